@@ -1,0 +1,108 @@
+using System;
+using System.Linq;
+using System.Text.RegularExpressions;
+using DevExpress.Xpo;
+using Newtonsoft.Json.Linq;
+using ObvaTo.Api.Services.Ports;
+using ObvaTo.Data;
+using ObvaTo.Data.SpDef;
+using ObvaTo.Data.Transport;
+using ObvaTo.Services.Clients;
+
+namespace ObvaTo.Api.Models.GroupConnection.Types
+{
+    /// <summary>
+    /// Connection group for LERS Lite adapters; like Lers_Plus but without an internal port
+    /// setting.
+    /// </summary>
+    public class Lers_Lite : GroupConnectionType
+    {
+        internal Lers_Lite(VspClient vspClient) :
+            base(ConnectionGroupTypeEnum.LersLite, vspClient)
+        {
+
+        }
+
+        public override JObject Validate(UnitOfWork session, GroupConnectionProps props)
+        {
+            JObject result = new JObject();
+
+            // The adapter ID may be any characters up to 29; uniqueness is checked within the
+            // Lers_Lite adapter group when ValidateAdapter is set.
+            if (StringHelper.IsNullOrWhiteSpace(props.Adapter))
+                result["adapter"] = "Не задан идентификатор адаптера.";
+            else if (props.Adapter.Length > 29)
+                result["adapter"] = "Неверное количество символов в идентификаторе адаптера.";
+            else if (ValidateAdapter && ConnectionTypeHelper.ExistsAdapterConnection(session, ConnectionAdapterGroupEnum.Lers_Lite, null, props.Id, props.Adapter, null))
+                result["adapter"] = "Идентификатор адаптера должен быть уникальным.";
+
+            // The phone is required for every variant except SMS, and when given it must match the
+            // mask.
+            if (StringHelper.IsNullOrWhiteSpace(props.Phone))
+            {
+                if (props.Type != ConnectionTypeEnum.LersLiteSms)
+                    result["phone"] = "Требуется указать номер телефона.";
+            }
+            else if (!Regex.Match(props.Phone, _phoneMask).Success)
+                result["phone"] = "Неверно задан телефон.";
+
+            if (props.Type == ConnectionTypeEnum.LersLiteCom || props.Type == ConnectionTypeEnum.LersLiteCid)
+            {
+                if (props.ComPort == null)
+                    result["comPort"] = "Не задан порт опроса.";
+
+                if (!HasAutoSpeed && !props.ComSpeed.HasValue)
+                    result["comSpeed"] = "Не задана скорость.";
+
+                // The call text is only required for the CID variant, and only an empty value
+                // fails; whitespace passes.
+                if (props.Type == ConnectionTypeEnum.LersLiteCid && StringHelper.IsNullOrEmpty(props.CallText))
+                    result["callText"] = "Не задан текст вызова.";
+            }
+
+            return result;
+        }
+
+        /// <summary>
+        /// New entries default to the SMS variant with parity 0, one stop bit and 9600.
+        /// </summary>
+        public override GroupConnectionProps Create(int systemNodeId)
+        {
+            GroupConnectionProps result = base.Create(systemNodeId);
+            result.Ports = Ports;
+            result.ComPort = Ports.FirstOrDefault();
+            result.Sips = GetSips(systemNodeId);
+            result.Type = ConnectionTypeEnum.LersLiteSms;
+            result.InternalParity = 0;
+            result.InternalStopBits = 1;
+            result.ComSpeed = 9600;
+            result.Sip = null;
+            result.TimeOut = 30;
+            result.CallText = null;
+
+            return result;
+        }
+
+        public override GroupConnectionProps Get(DbGroupConnection group)
+        {
+            GroupConnectionProps props = base.Get(group);
+            props.Ports = GetPorts(group);
+            props.ComPort = GetPort(group);
+            props.Sips = GetSips(group.SystemNodeId.Id);
+            props.TimeOut = group.TimeOut;
+            props.Adapter = group.AdapterId;
+            props.Phone = group.PhoneNumber;
+            props.ComSpeed = group.ComSpeed;
+            props.Sip = group.SipAccountId?.Id;
+            props.Properties = (DbGroupConnectionPropertyEnum)group.Properties;
+
+            props.InternalParity = group.InternalParity;
+            props.InternalStopBits = group.InternalStopBits;
+            // The call text lives in a separate properties record loaded from the same session.
+            GroupConnectionPropertiesSmsText smsText = GroupConnectionPropertiesSmsText.FromDb(group.Session, group);
+            props.CallText = smsText.CallText;
+
+            return props;
+        }
+    }
+}

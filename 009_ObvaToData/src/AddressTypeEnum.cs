@@ -1,0 +1,22 @@
+using System.ComponentModel;
+
+namespace ObvaTo.Data
+{
+	public enum AddressTypeEnum
+	{
+		/// <summary>
+		/// None has no Description, so any display text lookup by attribute finds nothing for it.
+		/// </summary>
+		None,
+		[Description("Город")]
+		City,
+		[Description("Район")]
+		District,
+		[Description("Улица")]
+		Street,
+		[Description("Дом")]
+		House,
+		[Description("Группа")]
+		Group
+	}
+}

@@ -1,0 +1,12 @@
+namespace ObvaTo.Data
+{
+    public enum BusAddressTypeEnum
+    {
+        /// <summary>
+        /// Unknown is 0, the default for an unset field.
+        /// </summary>
+        Unknown = 0,
+        BusAddress,
+        NetworkId,
+    }
+}

@@ -1,0 +1,14 @@
+namespace ObvaTo.Data
+{
+	/// <summary>
+	/// None is 0, so an unset choice reads as neither Store nor File.
+	/// </summary>
+	public enum CertificateStoreEnum
+	{
+		None = 0,
+
+		Store,
+
+		File
+	}
+}

@@ -1,0 +1,15 @@
+namespace ObvaTo.Data
+{
+    /// <summary>
+    /// Состояние устройства связи
+    /// </summary>
+    public enum CommunicationDeviceStateEnum
+    {
+        /// <summary>
+        /// Close is zero, so a default value reads as closed.
+        /// </summary>
+        Close = 0,
+        Open = 1,
+        Busy = 2
+    }
+}

@@ -1,0 +1,25 @@
+namespace ObvaTo.Data
+{
+    /// <summary>
+    /// Тип представления серийного номера прибора
+    /// </summary>
+    public enum EquipSerialNumberTypeEnum
+    {
+        /// <summary>
+        /// Неизвестно
+        /// </summary>
+        Unknown = 0,
+        /// <summary>
+        /// Числовое значение
+        /// </summary>
+        Number = 1,
+        /// <summary>
+        /// Текстовое значение
+        /// </summary>
+        Text = 2,
+        /// <summary>
+        /// Значение в виде DevEUI
+        /// </summary>
+        DevEUI = 3,
+    }
+}

@@ -1,0 +1,12 @@
+namespace ObvaTo.Data
+{
+    /// <summary>
+    /// The type name differs from its file name; the values mirror EquipSettingsResponseSourceEnum,
+    /// with 0 for direct and 1 for via adapter.
+    /// </summary>
+    public enum EquipSettingProcessReasonEnum
+    {
+        DirectExchange = 0,
+        ViaAdapter = 1,
+    }
+}

@@ -1,0 +1,21 @@
+using System.ComponentModel;
+
+namespace ObvaTo.Data
+{
+  /// <summary>
+  /// Тип задания СБОРА ДАННЫХ ПЕРЕДАЧИ
+  /// </summary>
+  public enum PollDataTimeTypeEnum
+  {
+    /// <summary>
+    /// На глубину
+    /// </summary>
+    [Description("На глубину")]
+    OnDepth = 0,
+    /// <summary>
+    /// С времени
+    /// </summary>
+    [Description("С даты")]
+    FromTime = 1
+  }
+}

@@ -1,0 +1,25 @@
+namespace ObvaTo.Data
+{
+  /// <summary>
+  /// Уточнение состава точек учета
+  /// </summary>
+  public enum ReportTaskSourceMeasureScheme
+  {
+    /// <summary>
+    /// Неизвестно
+    /// </summary>
+    Unknown = 0,
+    /// <summary>
+    /// Исключить точки учета
+    /// </summary>
+    None = 1,
+    /// <summary>
+    /// Включить все
+    /// </summary>
+    All = 2,
+    /// <summary>
+    /// Ручное
+    /// </summary>
+    Selected = 3
+  }
+}

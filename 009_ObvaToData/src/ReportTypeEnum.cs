@@ -1,0 +1,47 @@
+using System.ComponentModel;
+
+namespace ObvaTo.Data
+{
+  /// <summary>
+  /// Тип отчета
+  /// </summary>
+  public enum ReportTypeEnum
+  {
+    /// <summary>
+    /// Не определено
+    /// </summary>
+    [Description("Не определено")]
+    None = 0,
+    /// <summary>
+    /// Ведомость параметров
+    /// </summary>
+    [Description("Ведомость параметров")]
+    ParametersSheet = 1,
+    /// <summary>
+    /// Обобщенный отчет
+    /// </summary>
+    [Description("Балансовый отчет")]
+    Balance = 2,
+    /// <summary>
+    /// Сводный отчет
+    /// </summary>
+    [Description("Сводный отчет")]
+    Summary = 3,
+    /// <summary>
+    /// Ведомость параметров группы
+    /// </summary>
+    [Description("Ведомость параметров группы")]
+    ParametersSheetGroup = 4,
+    /// <summary>
+    /// Explicit value 5. Keep the number when reordering, because report types may be stored by
+    /// value.
+    /// </summary>
+    [Description("МОЭК")]
+    Brarerel = 5,
+    /// <summary>
+    /// Explicit value 6 and the highest one in use. Give a new report type a higher number.
+    /// </summary>
+    [Description("Паспорт")]
+    Passport = 6
+  }
+}

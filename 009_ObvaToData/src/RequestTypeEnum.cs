@@ -1,0 +1,85 @@
+namespace ObvaTo.Data
+{
+  /// <summary>
+  /// ТИП ЗАПРОСА
+  /// </summary>
+  public enum RequestTypeEnum
+  {
+    /// <summary>
+    /// Фиктив
+    /// </summary>  
+    None = 0,
+    /// <summary>
+    /// Чтение
+    /// </summary>
+    GetData = 1,
+    /// <summary>
+    /// Запись
+    /// </summary>
+    SetData = 2,
+    /// <summary>
+    /// ПакетноЗадание
+    /// </summary>
+    PacketJob = 3,
+    /// <summary>
+    /// Пакет
+    /// </summary>
+    Packet = 4,
+    /// <summary>
+    /// Подключение
+    /// </summary>
+    Connect = 5,
+    /// <summary>
+    /// Чтение строк
+    /// </summary>
+    ReadSwRows = 6,
+    /// <summary>
+    /// Сброс АС
+    /// </summary>
+    ResetAS = 7,
+    /// <summary>
+    /// Очистить ФЛЭШ
+    /// </summary>
+    FlashDelete = 8,
+    /// <summary>
+    /// Читать ФЛЭШ
+    /// </summary>
+    FlashRead = 9,
+    /// <summary>
+    /// Запись ФЛЭШ
+    /// </summary>
+    FlashWrite = 10,
+    /// <summary>
+    /// Запись ФЛЭШ 2
+    /// </summary>
+    FlashWrite2 = 11,
+    /// <summary>
+    /// Чтение EEPROM
+    /// </summary>
+    EepromRead = 12,
+    /// <summary>
+    /// Запись EEPROM
+    /// </summary>
+    EepromWrite = 13,
+    /// <summary>
+    /// Установка режима АССВ
+    /// </summary>
+    SetAssvControl = 14,
+    /// <summary>
+    /// Установка режима отключения управления
+    /// </summary>
+    SetDisableEquipControl = 15,
+    /// <summary>
+    /// Запрос акт. приборов
+    /// </summary>
+    KeepAlive = 16,
+    /// <summary>
+    /// Отправка смс
+    /// </summary>
+    SendSms = 17,
+    /// <summary>
+    /// Чтение смс
+    /// </summary>
+    ReadSms = 18
+  }
+}

@@ -1,0 +1,73 @@
+using System.ComponentModel;
+
+namespace ObvaTo.Data.Transport
+{
+    /// <summary>
+    /// Состояне сессии связи
+    /// </summary>
+    public enum TsSessionStateEnum
+    {
+        /// <summary>
+        /// Values 0 to 20 are fixed; the order is not the order of a session's life.
+        /// </summary>
+        [Description("Соединение не выполняется")]
+        Clear = 0,
+        [Description("Ожидание ответа прибора")]
+        Request = 1,
+        [Description("Ошибка обмена")]
+        Error = 2,
+        [Description("Обмен завершен")]
+        Answer = 3,
+        [Description("Инициализация модема (запрос)")]
+        ModemInit = 4,
+        [Description("Инициализация модема (ожидание ответа)")]
+        ModemWait = 5,
+        [Description("Устанавливается TCP/IP соединение")]
+        TCP_Conn = 6,
+        [Description("Пауза перед отсылкой запроса инициализации")]
+        GPRS_Init = 7,
+        [Description("Ожидание ответа инициализации")]
+        GPRS_Wait = 8,
+        [Description("Пауза перед отсылкой запроса журнала событий")]
+        GPRS_Init_SwLogRows = 9,
+        [Description("Ожидание журнала событий")]
+        GPRS_Wait_SwLogRows = 10,
+        [Description("Передача требования на разрыв соединения")]
+        ASSV_ASEV_Reset = 11,
+        [Description("Инициализация соединения")]
+        ConnectionInProcess = 12,
+        [Description("Соединение установлено")]
+        ConnectionPresent = 13,
+        [Description("Обработка входящего соединения")]
+        IncomingConnectionPresent = 14,
+        /// <summary>
+        /// Deleting (15) comes before ReadyForDelete (18), which marks the session as fully ready
+        /// to be destroyed.
+        /// </summary>
+        [Description("Уничтожение сеанса связи")]
+        Deleting = 15,
+        [Description("Ожидание входящего соединения GPRS")]
+        GPRS_WaitInputConnection = 16,
+        [Description("Выполнение разрыва модемного соединения")]
+        ModemBreaking = 17,
+        [Description("Сессия полностью готова к уничтожению")]
+        ReadyForDelete = 18,
+        [Description("Инициализация соединения с сервером СП")]
+        ProxyIncomingConnectionInProcess = 19,
+        [Description("Соединение с сервером СП установлено")]
+        ProxyIncomingConnectionPresent = 20
+    }
+
+    /// <summary>
+    /// Типы канала связи
+    /// </summary>
+    public enum TransportCommunicationSessionTypeEnum
+    {
+        /// <summary>
+        /// Numbers 0 to 2 are explicit.
+        /// </summary>
+        Regular = 0,
+        Assv = 1,
+        Asdv = 2
+    }
+}

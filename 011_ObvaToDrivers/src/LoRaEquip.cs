@@ -1,0 +1,18 @@
+using ObvaTo.Data.Transport;
+using ObvaTo.Entities;
+using ObvaTo.Services;
+using ObvaTo.Utils;
+
+namespace ObvaTo.Drivers
+{
+	/// <summary>
+	/// All behaviour comes from EquipBase; this type adds no members.
+	/// </summary>
+	public class LoRaEquip : EquipBase
+	{
+		/// <summary>
+		/// The third base argument is always null here.
+		/// </summary>
+		public LoRaEquip(Driver driver, EquipDef equipDef) : base(driver, equipDef, null) { }
+	}
+}

@@ -1,0 +1,51 @@
+using System;
+using System.Text;
+using ObvaTo.Data;
+
+namespace ObvaTo.Drivers
+{
+    public class MasterFlow_MF_Ix_Driver : Vkt9Driver
+    {
+        public MasterFlow_MF_Ix_Driver(EquipTypeInfo equipTypeInfo) : base(equipTypeInfo)
+        {
+        }
+
+        protected override string GetEquipVersion(ProcessResponseData data)
+        {
+            // Byte 2 of the response is the payload length and the payload starts at byte 3. The
+            // buffer is one byte longer than the copied payload, so its last slot stays zero.
+            byte[] array = new byte[(int)data.ResponseData[2] + 1];
+            Array.Copy(data.ResponseData, 3, array, 0, (int)data.ResponseData[2]);
+
+            string equipVersion = string.Empty;
+
+            switch (data.EquipTask.ReqParam.ReadCode)
+            {
+                case 0:
+                    // Read code 0 expects at least 8 payload bytes: a 4-byte model name, then
+                    // version bytes 4-5 and 6-7, each printed as two numbers joined by a dot.
+                    equipVersion += Encoding.Default.GetString(array, 0, 4) + " " + array[4].ToString() + "." + array[5].ToString() + " Ver " + array[6].ToString() + "." +
+                        array[7].ToString();
+                    break;
+                case 1:
+                    equipVersion += array[4].ToString() + "." + array[5].ToString();
+                    break;
+                case 2:
+                    equipVersion += array[6].ToString() + "." + array[7].ToString();
+                    break;
+                // Any other read code yields an empty string.
+                default:
+                    break;
+            }
+
+            return equipVersion;
+        }
+
+        protected override string GetDefaultSoftwareVersion()
+        {
+            return "MFBI 1.0 Ver 1.0";
+        }
+
+
+    }
+}

@@ -1,0 +1,29 @@
+using System;
+using ObvaTo.Helpers;
+using ObvaTo.Data;
+
+namespace ObvaTo.Drivers;
+
+public class PulsarGPRSProtocol
+{
+    /// <summary>
+    /// Returns an adapter identifier made from the whole reply as text, or null when the reply is
+    /// empty or holds only whitespace and NUL characters.
+    /// </summary>
+    public static PulsarGPRSSysInfo decode(System.IO.MemoryStream stream)
+    {
+        // GetBuffer returns the whole backing array, which can be longer than Length. The trim
+        // removes only the zero padding at the ends of the buffer.
+        var str = System.Text.Encoding.GetEncoding(1251).GetString(stream.GetBuffer()).Trim('\0');
+        PulsarGPRSSysInfo result = null;
+        if ((stream.Length > 0) && !str.IsNullOrWhiteSpace())
+        {
+            result = new PulsarGPRSSysInfo()
+            {
+                AdapterId = str,
+            };
+        }
+
+        return result;
+    }
+}

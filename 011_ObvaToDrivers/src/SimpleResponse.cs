@@ -1,0 +1,8 @@
+namespace ObvaTo.Drivers
+{
+    public class SimpleResponse
+    {
+        public string cmd;
+        public string err_string;
+    }
+}

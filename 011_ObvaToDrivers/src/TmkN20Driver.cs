@@ -1,0 +1,36 @@
+using ObvaTo.Data;
+
+
+
+namespace ObvaTo.Drivers
+
+{
+
+    /// <summary>
+    /// Reuses the TmkN30 driver logic and changes only the default version string.
+    /// </summary>
+    public class TmkN20Driver : TmkN30Driver
+
+    {
+
+        public TmkN20Driver(EquipTypeInfo equipTypeInfo) : base(equipTypeInfo)
+
+        {
+
+        }
+
+
+
+        /// <inheritdoc />
+
+        protected override string GetDefaultSoftwareVersion()
+
+        {
+
+            return "TMK20 1.0 Ver 1.0";
+
+        }
+
+    }
+
+}

@@ -1,0 +1,79 @@
+using System;
+using System.Collections.Generic;
+using System.Xml.Linq;
+using ObvaTo.Data;
+using ObvaTo.Data.SpDef;
+using ObvaTo.Services;
+
+namespace ObvaTo.External
+{
+    /// <summary>
+    /// Named group of measurement schemes. The XML stores only the scheme ids, which are resolved
+    /// against Data.MeasureSchemes on reading.
+    /// </summary>
+    [VspContentIdent("MeasureSchemeGroup")]
+    public class ExternalMeasureSchemeGroup : ExternalDataObject
+    {
+        public int Id { get; private set; }
+        public string Name { get; private set; }
+
+        public List<ExternalMeasureScheme> MeasureSchemes { get; private set; }
+        #region ctor
+        public ExternalMeasureSchemeGroup()
+        {
+            MeasureSchemes = new List<ExternalMeasureScheme>();
+        }
+        #endregion ctor
+
+        protected override void OnToXml(XElement xObject)
+        {
+            xObject.Add(new XAttribute(nameof(Id), Id.ToString()));
+            if (Name != null)
+                xObject.Add(new XAttribute(nameof(Name), Name));
+            // Schemes are written as id references only, and an empty list writes no container.
+            if (MeasureSchemes.Count > 0)
+            {
+                XElement xMeasures = new XElement("MeasureSchemes");
+                foreach (ExternalMeasureScheme measure in MeasureSchemes)
+                {
+                    XElement xMeasure = new XElement("MeasureScheme");
+                    xMeasure.Add(new XAttribute(nameof(measure.Id), measure.Id));
+                    xMeasures.Add(xMeasure);
+                }
+                xObject.Add(xMeasures);
+            }
+        }
+        protected override void OnFromXml(XElement xObject)
+        {
+            XAttribute xAttr;
+            if ((xAttr = xObject.Attribute(nameof(Id))) != null)
+                Id = int.Parse(xAttr.Value);
+            if ((xAttr = xObject.Attribute(nameof(Name))) != null)
+                Name = xAttr.Value;
+            XElement xMeasureSchemes;
+            if ((xMeasureSchemes = xObject.Element("MeasureSchemes")) != null)
+            {
+                foreach (XElement xMeasureScheme in xMeasureSchemes.Elements("MeasureScheme"))
+                {
+                    // Every referenced id must already exist in Data.MeasureSchemes, so schemes
+                    // have to be loaded before groups; an unknown id throws.
+                    ExternalMeasureScheme measureScheme = Data.MeasureSchemes[int.Parse(xMeasureScheme.Attribute(nameof(measureScheme.Id)).Value)];
+                    // A scheme whose equipment has a type with no Info is dropped, so a write then
+                    // read can shorten the list. Schemes with no equipment or no equipment type
+                    // are kept.
+                    if (measureScheme.Equip == null || measureScheme.Equip.EquipType == null || measureScheme.Equip.EquipType.Info != null)
+                        MeasureSchemes.Add(measureScheme);
+                }
+            }
+        }
+        /// <summary>
+        /// Only id and name come from the database row; MeasureSchemes stays empty here.
+        /// </summary>
+        protected override void OnFromObject(object obj, params object[] caches)
+        {
+            DbMeasureSchemeGroup DbObj = (DbMeasureSchemeGroup)obj;
+            Id = DbObj.Id;
+            Name = DbObj.Name;
+        }
+    }
+}

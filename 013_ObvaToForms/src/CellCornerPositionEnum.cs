@@ -1,0 +1,11 @@
+namespace ObvaTo.Forms
+{
+    public enum CellCornerPositionEnum
+    {
+        None,
+        TopLeft,
+        TopRight,
+        BottomLeft,
+        BottomRight
+    }
+}

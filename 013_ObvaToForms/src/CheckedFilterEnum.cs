@@ -1,0 +1,9 @@
+namespace ObvaTo.Forms
+{
+    public enum CheckedFilterEnum
+    {
+        None,
+        Checked,
+        Unchecked
+    }
+}

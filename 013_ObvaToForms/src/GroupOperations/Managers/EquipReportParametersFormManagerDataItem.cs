@@ -1,0 +1,31 @@
+using System.Windows.Forms;
+using DevExpress.Utils.Text;
+using DevExpress.Xpo;
+using ObvaTo.Common;
+using ObvaTo.Data;
+using ObvaTo.Forms.EquipReport;
+using ObvaTo.Forms.GroupOperations.Shared;
+using ObvaTo.Forms.Properties;
+using ObvaTo.Forms.Settings;
+using ObvaTo.Services.Clients;
+using System.Xml.Schema;
+using ObvaTo.Data.SpDef;
+using ObvaTo.Data.SpFn;
+using ObvaTo.Drivers;
+
+namespace ObvaTo.Forms.GroupOperations.Managers
+{
+    /// <summary>
+    /// Plain string parameter values for one device row.
+    /// </summary>
+    public class EquipReportParametersFormManagerDataItem
+    {
+        public string Consumer { get; set; }
+        public string Address { get; set; }
+        public string Contract { get; set; }
+        public string Gmin { get; set; }
+        public string Gmax { get; set; }
+        public string Temperature { get; set; }
+        public string Pressure { get; set; }
+    }
+}

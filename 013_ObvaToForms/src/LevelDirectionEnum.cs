@@ -1,0 +1,9 @@
+namespace ObvaTo.Forms
+{
+    public enum LevelDirectionEnum
+    {
+        None,
+        Up,
+        Down
+    }
+}

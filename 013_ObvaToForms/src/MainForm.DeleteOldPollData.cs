@@ -1,0 +1,24 @@
+using System;
+using ObvaTo.Data;
+
+namespace ObvaTo.Forms
+{
+    internal class DeletePollDataSettings
+    {
+        internal PollDataTypeEnum Data { get; set; }
+        internal DateTime? TimeStart { get; set; }
+        internal DateTime? TimeEnd { get; set; }
+        internal bool ShrinkDatabase { get; set; }
+    }
+
+    internal class DeletePollDataState
+    {
+        internal int EquipId { get; set; }
+        internal int? Percent { get; set; }
+        /// <summary>
+        /// Error starts as NotDefined, so a state that no step has set still reads as not defined
+        /// rather than as the enum's first member.
+        /// </summary>
+        internal ErrorEnum Error { get; set; } = ErrorEnum.NotDefined;
+    }
+}

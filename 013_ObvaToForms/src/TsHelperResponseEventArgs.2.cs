@@ -1,0 +1,8 @@
+namespace ObvaTo.Forms
+{
+  /// <summary>
+  /// Callback carrying a polling helper response.
+  /// </summary>
+  public delegate void TsHelperResponseEventHandler(object sender, TsHelperResponseEventArgs args);
+
+}

@@ -1,0 +1,13 @@
+namespace ObvaTo.Forms
+{
+	/// <summary>
+	/// Steps of the license wizard.
+	/// </summary>
+	internal enum VspFormLicenseWizardWorkTypeEnum
+	{
+		GetMachineId,
+		RequestEmail,
+		RequestOnline,
+		RequestOffline
+	}
+}

@@ -1,0 +1,362 @@
+namespace ObvaTo.Forms
+{
+    partial class VspGroupConnectionSettingsKarat902
+    {
+        private System.ComponentModel.IContainer components = null;
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (this.components != null))
+            {
+                this.components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        #region Component Designer generated code
+
+        private void InitializeComponent()
+        {
+            this.components = new System.ComponentModel.Container();
+            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(VspGroupConnectionSettingsKarat902));
+            this.imagesSipAccounts = new DevExpress.Utils.ImageCollection(this.components);
+            this.comPort = new ObvaTo.Forms.VspPopupContainerEdit();
+            this.labelSim2 = new DevExpress.XtraEditors.LabelControl();
+            this.labelSim1 = new DevExpress.XtraEditors.LabelControl();
+            this.phone2 = new DevExpress.XtraEditors.TextEdit();
+            this.labelPhone2 = new DevExpress.XtraEditors.LabelControl();
+            this.sip = new DevExpress.XtraEditors.ImageComboBoxEdit();
+            this.checkWithoutCall = new DevExpress.XtraEditors.CheckEdit();
+            this.checkSipAccount = new DevExpress.XtraEditors.CheckEdit();
+            this.checkModem = new DevExpress.XtraEditors.CheckEdit();
+            this.labSipAccount = new DevExpress.XtraEditors.LabelControl();
+            this.labComPort = new DevExpress.XtraEditors.LabelControl();
+            this.labComSpeed = new DevExpress.XtraEditors.LabelControl();
+            this.comSpeed = new DevExpress.XtraEditors.ComboBoxEdit();
+            this.phone = new DevExpress.XtraEditors.TextEdit();
+            this.labelPhone = new DevExpress.XtraEditors.LabelControl();
+            this.checkDisconnect = new DevExpress.XtraEditors.CheckEdit();
+            this.timeOut = new DevExpress.XtraEditors.SpinEdit();
+            this.labelControl4 = new DevExpress.XtraEditors.LabelControl();
+            this.labelControl3 = new DevExpress.XtraEditors.LabelControl();
+            this.adapter = new DevExpress.XtraEditors.TextEdit();
+            this.labelControl6 = new DevExpress.XtraEditors.LabelControl();
+            ((System.ComponentModel.ISupportInitialize)(this.imagesSipAccounts)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.comPort.Properties)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.phone2.Properties)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.sip.Properties)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.checkWithoutCall.Properties)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.checkSipAccount.Properties)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.checkModem.Properties)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.comSpeed.Properties)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.phone.Properties)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.checkDisconnect.Properties)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.timeOut.Properties)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.adapter.Properties)).BeginInit();
+            this.SuspendLayout();
+            // 
+            // imagesSipAccounts
+            // 
+            this.imagesSipAccounts.ImageStream = ((DevExpress.Utils.ImageCollectionStreamer)(resources.GetObject("imagesSipAccounts.ImageStream")));
+            this.imagesSipAccounts.InsertImage(global::ObvaTo.Forms.Properties.Resources.GroupConnection_SipAccount_16x16, "GroupConnection_SipAccount_16x16", typeof(global::ObvaTo.Forms.Properties.Resources), 0);
+            this.imagesSipAccounts.Images.SetKeyName(0, "GroupConnection_SipAccount_16x16");
+            // 
+            // comPort
+            // 
+            this.comPort.Location = new System.Drawing.Point(135, 116);
+            this.comPort.Name = "comPort";
+            this.comPort.Properties.Buttons.AddRange(new DevExpress.XtraEditors.Controls.EditorButton[] {
+            new DevExpress.XtraEditors.Controls.EditorButton(DevExpress.XtraEditors.Controls.ButtonPredefines.Combo)});
+            this.comPort.Size = new System.Drawing.Size(140, 20);
+            this.comPort.TabIndex = 31;
+            this.comPort.EditValueChanged += new System.EventHandler(this.modemPortEdit_EditValueChanged);
+            // 
+            // labelSim2
+            // 
+            this.labelSim2.Location = new System.Drawing.Point(243, 71);
+            this.labelSim2.Name = "labelSim2";
+            this.labelSim2.Size = new System.Drawing.Size(6, 13);
+            this.labelSim2.TabIndex = 28;
+            this.labelSim2.Text = "*";
+            // 
+            // labelSim1
+            // 
+            this.labelSim1.Location = new System.Drawing.Point(243, 45);
+            this.labelSim1.Name = "labelSim1";
+            this.labelSim1.Size = new System.Drawing.Size(6, 13);
+            this.labelSim1.TabIndex = 25;
+            this.labelSim1.Text = "*";
+            // 
+            // phone2
+            // 
+            this.phone2.CausesValidation = false;
+            this.phone2.Location = new System.Drawing.Point(77, 68);
+            this.phone2.Name = "phone2";
+            // 
+            // 
+            // 
+            this.phone2.Properties.MaskSettings.Set("MaskManagerType", typeof(DevExpress.Data.Mask.RegExpMaskManager));
+            this.phone2.Properties.MaskSettings.Set("allowBlankInput", true);
+            this.phone2.Properties.MaskSettings.Set("mask", "([+]|\\d)\\d*([;]|\\d*)");
+            this.phone2.Size = new System.Drawing.Size(160, 20);
+            this.phone2.TabIndex = 27;
+            // 
+            // labelPhone2
+            // 
+            this.labelPhone2.Location = new System.Drawing.Point(15, 71);
+            this.labelPhone2.Name = "labelPhone2";
+            this.labelPhone2.Size = new System.Drawing.Size(57, 13);
+            this.labelPhone2.TabIndex = 26;
+            this.labelPhone2.Text = "Телефон 2:";
+            // 
+            // sip
+            // 
+            this.sip.Location = new System.Drawing.Point(135, 167);
+            this.sip.Name = "sip";
+            this.sip.Properties.Buttons.AddRange(new DevExpress.XtraEditors.Controls.EditorButton[] {
+            new DevExpress.XtraEditors.Controls.EditorButton(DevExpress.XtraEditors.Controls.ButtonPredefines.Combo)});
+            this.sip.Properties.SmallImages = this.imagesSipAccounts;
+            this.sip.Properties.Sorted = true;
+            this.sip.Size = new System.Drawing.Size(286, 20);
+            this.sip.TabIndex = 36;
+            // 
+            // checkWithoutCall
+            // 
+            this.checkWithoutCall.Location = new System.Drawing.Point(15, 193);
+            this.checkWithoutCall.Name = "checkWithoutCall";
+            this.checkWithoutCall.Properties.AutoWidth = true;
+            this.checkWithoutCall.Properties.Caption = "Без вызова";
+            this.checkWithoutCall.Properties.CheckStyle = DevExpress.XtraEditors.Controls.CheckStyles.Radio;
+            this.checkWithoutCall.Properties.RadioGroupIndex = 0;
+            this.checkWithoutCall.Size = new System.Drawing.Size(80, 20);
+            this.checkWithoutCall.TabIndex = 37;
+            this.checkWithoutCall.TabStop = false;
+            this.checkWithoutCall.CheckedChanged += new System.EventHandler(this.check_CheckedChanged);
+            // 
+            // checkSipAccount
+            // 
+            this.checkSipAccount.Location = new System.Drawing.Point(15, 142);
+            this.checkSipAccount.Name = "checkSipAccount";
+            this.checkSipAccount.Properties.AutoWidth = true;
+            this.checkSipAccount.Properties.Caption = "Вызов через VoIP";
+            this.checkSipAccount.Properties.CheckStyle = DevExpress.XtraEditors.Controls.CheckStyles.Radio;
+            this.checkSipAccount.Properties.RadioGroupIndex = 0;
+            this.checkSipAccount.Size = new System.Drawing.Size(111, 20);
+            this.checkSipAccount.TabIndex = 34;
+            this.checkSipAccount.TabStop = false;
+            this.checkSipAccount.CheckedChanged += new System.EventHandler(this.check_CheckedChanged);
+            // 
+            // checkModem
+            // 
+            this.checkModem.EditValue = true;
+            this.checkModem.Location = new System.Drawing.Point(15, 94);
+            this.checkModem.Name = "checkModem";
+            this.checkModem.Properties.AutoWidth = true;
+            this.checkModem.Properties.Caption = "Вызов через модем";
+            this.checkModem.Properties.CheckStyle = DevExpress.XtraEditors.Controls.CheckStyles.Radio;
+            this.checkModem.Properties.RadioGroupIndex = 0;
+            this.checkModem.Size = new System.Drawing.Size(120, 20);
+            this.checkModem.TabIndex = 29;
+            this.checkModem.CheckedChanged += new System.EventHandler(this.check_CheckedChanged);
+            // 
+            // labSipAccount
+            // 
+            this.labSipAccount.Location = new System.Drawing.Point(38, 170);
+            this.labSipAccount.Name = "labSipAccount";
+            this.labSipAccount.Size = new System.Drawing.Size(66, 13);
+            this.labSipAccount.TabIndex = 35;
+            this.labSipAccount.Text = "SIP-аккаунт:";
+            // 
+            // labComPort
+            // 
+            this.labComPort.Location = new System.Drawing.Point(38, 119);
+            this.labComPort.Name = "labComPort";
+            this.labComPort.Size = new System.Drawing.Size(67, 13);
+            this.labComPort.TabIndex = 30;
+            this.labComPort.Text = "Порт опроса:";
+            // 
+            // labComSpeed
+            // 
+            this.labComSpeed.Location = new System.Drawing.Point(289, 119);
+            this.labComSpeed.Name = "labComSpeed";
+            this.labComSpeed.Size = new System.Drawing.Size(52, 13);
+            this.labComSpeed.TabIndex = 32;
+            this.labComSpeed.Text = "Скорость:";
+            // 
+            // comSpeed
+            // 
+            this.comSpeed.Location = new System.Drawing.Point(347, 116);
+            this.comSpeed.Name = "comSpeed";
+            this.comSpeed.Properties.Buttons.AddRange(new DevExpress.XtraEditors.Controls.EditorButton[] {
+            new DevExpress.XtraEditors.Controls.EditorButton(DevExpress.XtraEditors.Controls.ButtonPredefines.Combo)});
+            this.comSpeed.Properties.DropDownRows = 13;
+            this.comSpeed.Properties.TextEditStyle = DevExpress.XtraEditors.Controls.TextEditStyles.DisableTextEditor;
+            this.comSpeed.Size = new System.Drawing.Size(74, 20);
+            this.comSpeed.TabIndex = 33;
+            // 
+            // phone
+            // 
+            this.phone.CausesValidation = false;
+            this.phone.Location = new System.Drawing.Point(77, 42);
+            this.phone.Name = "phone";
+            // 
+            // 
+            // 
+            this.phone.Properties.MaskSettings.Set("MaskManagerType", typeof(DevExpress.Data.Mask.RegExpMaskManager));
+            this.phone.Properties.MaskSettings.Set("allowBlankInput", true);
+            this.phone.Properties.MaskSettings.Set("mask", "([+]|\\d)\\d*([;]|\\d*)");
+            this.phone.Size = new System.Drawing.Size(160, 20);
+            this.phone.TabIndex = 24;
+            // 
+            // labelPhone
+            // 
+            this.labelPhone.Location = new System.Drawing.Point(15, 45);
+            this.labelPhone.Name = "labelPhone";
+            this.labelPhone.Size = new System.Drawing.Size(57, 13);
+            this.labelPhone.TabIndex = 23;
+            this.labelPhone.Text = "Телефон 1:";
+            // 
+            // checkDisconnect
+            // 
+            this.checkDisconnect.Location = new System.Drawing.Point(15, 244);
+            this.checkDisconnect.Name = "checkDisconnect";
+            this.checkDisconnect.Properties.AutoWidth = true;
+            this.checkDisconnect.Properties.Caption = "Принудительно разрывать соединение при отсутствии задач";
+            this.checkDisconnect.Size = new System.Drawing.Size(339, 20);
+            this.checkDisconnect.TabIndex = 41;
+            // 
+            // timeOut
+            // 
+            this.timeOut.EditValue = new decimal(new int[] {
+            1,
+            0,
+            0,
+            0});
+            this.timeOut.Location = new System.Drawing.Point(74, 215);
+            this.timeOut.Name = "timeOut";
+            this.timeOut.Properties.Buttons.AddRange(new DevExpress.XtraEditors.Controls.EditorButton[] {
+            new DevExpress.XtraEditors.Controls.EditorButton(DevExpress.XtraEditors.Controls.ButtonPredefines.Combo)});
+            this.timeOut.Properties.MaskSettings.Set("MaskManagerType", typeof(DevExpress.Data.Mask.RegExpMaskManager));
+            this.timeOut.Properties.MaskSettings.Set("allowBlankInput", true);
+            this.timeOut.Properties.MaskSettings.Set("mask", "\\d+");
+            this.timeOut.Properties.MaxValue = new decimal(new int[] {
+            1000,
+            0,
+            0,
+            0});
+            this.timeOut.Properties.MinValue = new decimal(new int[] {
+            1,
+            0,
+            0,
+            0});
+            this.timeOut.Size = new System.Drawing.Size(72, 20);
+            this.timeOut.TabIndex = 39;
+            // 
+            // labelControl4
+            // 
+            this.labelControl4.Location = new System.Drawing.Point(152, 218);
+            this.labelControl4.Name = "labelControl4";
+            this.labelControl4.Size = new System.Drawing.Size(21, 13);
+            this.labelControl4.TabIndex = 40;
+            this.labelControl4.Text = "сек.";
+            // 
+            // labelControl3
+            // 
+            this.labelControl3.Location = new System.Drawing.Point(15, 218);
+            this.labelControl3.Name = "labelControl3";
+            this.labelControl3.Size = new System.Drawing.Size(50, 13);
+            this.labelControl3.TabIndex = 38;
+            this.labelControl3.Text = "Тайм-аут:";
+            // 
+            // adapter
+            // 
+            this.adapter.CausesValidation = false;
+            this.adapter.Location = new System.Drawing.Point(223, 12);
+            this.adapter.Name = "adapter";
+            // 
+            // 
+            // 
+            this.adapter.Properties.MaskSettings.Set("MaskManagerType", typeof(DevExpress.Data.Mask.RegExpMaskManager));
+            this.adapter.Properties.MaskSettings.Set("allowBlankInput", true);
+            this.adapter.Properties.MaskSettings.Set("mask", "\\d+");
+            this.adapter.Size = new System.Drawing.Size(130, 20);
+            this.adapter.TabIndex = 22;
+            // 
+            // labelControl6
+            // 
+            this.labelControl6.Location = new System.Drawing.Point(15, 15);
+            this.labelControl6.Name = "labelControl6";
+            this.labelControl6.Size = new System.Drawing.Size(138, 13);
+            this.labelControl6.TabIndex = 21;
+            this.labelControl6.Text = "Идентификатор адаптера:";
+            // 
+            // VspGroupConnectionSettingsKarat902
+            // 
+            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.Controls.Add(this.comPort);
+            this.Controls.Add(this.labelSim2);
+            this.Controls.Add(this.labelSim1);
+            this.Controls.Add(this.phone2);
+            this.Controls.Add(this.labelPhone2);
+            this.Controls.Add(this.sip);
+            this.Controls.Add(this.checkWithoutCall);
+            this.Controls.Add(this.checkSipAccount);
+            this.Controls.Add(this.checkModem);
+            this.Controls.Add(this.labSipAccount);
+            this.Controls.Add(this.labComPort);
+            this.Controls.Add(this.labComSpeed);
+            this.Controls.Add(this.comSpeed);
+            this.Controls.Add(this.phone);
+            this.Controls.Add(this.labelPhone);
+            this.Controls.Add(this.checkDisconnect);
+            this.Controls.Add(this.timeOut);
+            this.Controls.Add(this.labelControl4);
+            this.Controls.Add(this.labelControl3);
+            this.Controls.Add(this.adapter);
+            this.Controls.Add(this.labelControl6);
+            this.Name = "VspGroupConnectionSettingsKarat902";
+            this.Size = new System.Drawing.Size(437, 277);
+            ((System.ComponentModel.ISupportInitialize)(this.imagesSipAccounts)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.comPort.Properties)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.phone2.Properties)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.sip.Properties)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.checkWithoutCall.Properties)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.checkSipAccount.Properties)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.checkModem.Properties)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.comSpeed.Properties)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.phone.Properties)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.checkDisconnect.Properties)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.timeOut.Properties)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.adapter.Properties)).EndInit();
+            this.ResumeLayout(false);
+            this.PerformLayout();
+
+        }
+
+        private DevExpress.Utils.ImageCollection imagesSipAccounts;
+        private VspPopupContainerEdit comPort;
+        private DevExpress.XtraEditors.LabelControl labelSim2;
+        private DevExpress.XtraEditors.LabelControl labelSim1;
+        private DevExpress.XtraEditors.TextEdit phone2;
+        private DevExpress.XtraEditors.LabelControl labelPhone2;
+        private DevExpress.XtraEditors.ImageComboBoxEdit sip;
+        private DevExpress.XtraEditors.CheckEdit checkWithoutCall;
+        private DevExpress.XtraEditors.CheckEdit checkSipAccount;
+        private DevExpress.XtraEditors.CheckEdit checkModem;
+        private DevExpress.XtraEditors.LabelControl labSipAccount;
+        private DevExpress.XtraEditors.LabelControl labComPort;
+        private DevExpress.XtraEditors.LabelControl labComSpeed;
+        private DevExpress.XtraEditors.ComboBoxEdit comSpeed;
+        private DevExpress.XtraEditors.TextEdit phone;
+        private DevExpress.XtraEditors.LabelControl labelPhone;
+        private DevExpress.XtraEditors.CheckEdit checkDisconnect;
+        private DevExpress.XtraEditors.SpinEdit timeOut;
+        private DevExpress.XtraEditors.LabelControl labelControl4;
+        private DevExpress.XtraEditors.LabelControl labelControl3;
+        private DevExpress.XtraEditors.TextEdit adapter;
+        private DevExpress.XtraEditors.LabelControl labelControl6;
+
+        #endregion
+    }
+}

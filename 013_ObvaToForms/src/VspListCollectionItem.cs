@@ -1,0 +1,13 @@
+using ObvaTo.Data;
+
+namespace ObvaTo.Forms
+{
+    /// <summary>
+    /// A plain id and name pair that the list managers build from database objects.
+    /// </summary>
+    public class VspListCollectionItem : IIdProvider, INameProvider
+    {
+        public string Name { get; set; }
+        public int Id { get; set; }
+    }
+}

@@ -1,0 +1,17 @@
+using System;
+using System.Threading;
+using ObvaTo.Services;
+
+namespace ObvaTo.Services.AppService
+{
+    public class VspProxyServiceDisconnectedEventArgs : EventArgs
+    {
+        public VspMessageEndPoint EndPoint { get; private set; }
+        public CancellationToken CancellationToken { get; private set; }
+        public VspProxyServiceDisconnectedEventArgs(VspMessageEndPoint endPoint, CancellationToken cancellationToken)
+        {
+            EndPoint = endPoint;
+            CancellationToken = cancellationToken;
+        }
+    }
+}

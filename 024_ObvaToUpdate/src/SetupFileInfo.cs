@@ -1,0 +1,69 @@
+using System;
+using System.Collections.Generic;
+
+namespace ObvaTo.Update {
+    /// <summary>
+    /// One file an installer or update copies, with the source path it is read from, the
+    /// destination path it lands at, its size and checksum.
+    /// </summary>
+    public class SetupFileInfo {
+        private string sourceFileName;
+        private string destFileName;
+
+        public SetupRootPathInfo RootPath { get; private set; }
+        public string SourceFileName {
+            get { return sourceFileName; }
+            set { sourceFileName = MisarenUtils.NormalizePath(value); }
+        }
+        public string DestFileName {
+            get { return destFileName; }
+            set { destFileName = MisarenUtils.NormalizePath(value); }
+        }
+        public SetupComponent ParentComponents { get; set; }
+        public HashSet<MisarenPathStoreEnum> PathStores { get; private set; }
+        public SetupPathShortcut Shortcut { get; set; }
+        /// <summary>
+        /// Filled from the store as the uncompressed size for zip entries and the on-disk length
+        /// for files.
+        /// </summary>
+        public long Lenght { get; set; }
+
+        public List<string> LinkFiles { get; private set; }
+        /// <summary>
+        /// Only zip-backed stores yield a checksum. Files read from disk leave this at 0.
+        /// </summary>
+        public int Crc { get; set; }
+
+        internal SetupFileInfo(SetupRootPathInfo rootPath, string sourceFileName, string destFileName)
+            : this(rootPath, sourceFileName, destFileName, new HashSet<MisarenPathStoreEnum>()) {
+        }
+
+        public SetupFileInfo(SetupRootPathInfo rootPath, string sourceFileName, string destFileName, MisarenPathStoreEnum pathStore)
+            : this(rootPath, sourceFileName, destFileName, new MisarenPathStoreEnum[] { pathStore }) {
+        }
+
+        /// <summary>
+        /// A blank source name, a null store set or a null root throws. A blank destination falls
+        /// back to the source name, so the file keeps its relative path.
+        /// </summary>
+        private SetupFileInfo(SetupRootPathInfo rootPath, string sourceFileName, string destFileName, ICollection<MisarenPathStoreEnum> pathStores) {
+            if (String.IsNullOrWhiteSpace(sourceFileName)) {
+                throw new ArgumentException("fileName");
+            }
+            if (pathStores == null) {
+                throw new ArgumentException("pathStores");
+            }
+            this.RootPath = rootPath ?? throw new ArgumentException("rootPath");
+            this.SourceFileName = sourceFileName;
+            this.DestFileName = destFileName.IsNullOrWhiteSpace() == false ? destFileName : sourceFileName;
+            // A HashSet passed in is kept as the same object, so later AddRange calls on
+            // PathStores also change the caller's set. Any other collection is copied.
+            this.PathStores = pathStores.GetType() == typeof(HashSet<MisarenPathStoreEnum>) ? (HashSet<MisarenPathStoreEnum>)pathStores : pathStores.ToHashSet();
+            this.LinkFiles = new List<string>();
+        }
+
+        public override String ToString() {
+            return this.DestFileName;
+        }
+    }
+}

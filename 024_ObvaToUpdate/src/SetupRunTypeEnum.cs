@@ -1,0 +1,12 @@
+namespace ObvaTo.Update
+{
+  /// <summary>
+  /// Whether setup installs or removes.
+  /// </summary>
+  public enum SetupRunTypeEnum
+  {
+    Unknown,
+    Setup,
+    Uninstall
+  }
+}

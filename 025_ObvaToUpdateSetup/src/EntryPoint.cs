@@ -1,0 +1,30 @@
+using System;
+
+namespace ObvaTo.Update.Setup;
+
+/// <summary>
+/// Entry point
+/// </summary>
+internal static class EntryPoint
+{
+    /// <summary>
+    /// Main method 
+    /// </summary>
+    [STAThread]
+    private static int Main(string[] args)
+    {
+        // The resolver subscription must come before any type from other assemblies is touched.
+        global::AssemblyResolver.Subscribe();
+
+        return ExceuteEntryPoint(args);
+    }
+
+    /// <summary>
+    /// Kept as a separate method so Program's assemblies load only after the resolver is
+    /// subscribed.
+    /// </summary>
+    private static int ExceuteEntryPoint(string[] args)
+    {
+        return Program.Main(args);
+    }
+}
