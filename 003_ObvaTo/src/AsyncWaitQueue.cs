@@ -2,6 +2,7 @@ using System.Runtime.ExceptionServices;
 using System.Runtime.Versioning;
 using System.Threading;
 using System.Threading.Tasks;
+using Nito.Collections;
 
 namespace ObvaTo { 
 	internal sealed class AsyncWaitQueue<T>

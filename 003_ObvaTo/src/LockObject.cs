@@ -4,7 +4,7 @@ using System.Threading;
 
 namespace ObvaTo
 	{
-	public sealed class LockObject<T>
+	public sealed partial class LockObject<T>
 		{
 		internal readonly VspLockerSlim Locker;
 		internal T Object;

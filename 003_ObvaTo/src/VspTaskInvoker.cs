@@ -288,7 +288,7 @@ namespace ObvaTo
         /// </summary>
         /// <param name="del">Делегат метода</param>
         /// <param name="arguments">Аргументы</param>
-        public VspTask(Delegate del, Object[] arguments)
+        public VspTask(Delegate del, params Object[] arguments)
         {
             // No argument is checked here; a null delegate only fails later inside the worker,
             // when it tries to read Method.

@@ -1,0 +1,54 @@
+namespace ObvaTo
+{
+    /// <summary>
+    /// Точность отображения даты/времени; ключ VspGlobal.DateTimeFormats.
+    /// </summary>
+    public enum DateTimeAccuracyLevelEnum
+    {
+        None,
+        Year,
+        Month,
+        Day,
+        Hour,
+        Minute,
+        Second,
+        Millisecond
+    }
+
+    /// <summary>
+    /// Формат даты/времени для показа и для ввода.
+    /// </summary>
+    public sealed class DateTimeAccuracyFormat
+    {
+        public string ViewFormat { get; private set; }
+
+        public string EditFormat { get; private set; }
+
+        public DateTimeAccuracyFormat(string viewFormat, string editFormat)
+        {
+            ViewFormat = viewFormat;
+            EditFormat = editFormat;
+        }
+    }
+
+    /// <summary>
+    /// Часовой пояс со смещением от UTC (VspGlobal.TimeZones).
+    /// </summary>
+    public sealed class VspTimeZone
+    {
+        public string Name { get; private set; }
+
+        public System.TimeSpan Offset { get; private set; }
+
+        public VspTimeZone(System.TimeSpan offset)
+        {
+            Offset = offset;
+            Name = "UTC" + (offset < System.TimeSpan.Zero ? "-" : "+") + offset.ToString(@"hh\:mm");
+        }
+
+        public override string ToString()
+        {
+            return Name;
+        }
+    }
+}
