@@ -1,5 +1,4 @@
 using DevExpress.Xpo;
-using ProgramForms;
 using Project_WMBus;
 using System;
 using System.Collections.Generic;
@@ -8,12 +7,7 @@ using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 using ObvaTo.Data;
-using ObvaTo.Data.BoundLists;
-using ObvaTo.Data.DataObjects;
 using ObvaTo.Data.Transport;
-using ObvaTo.Data.UI;
-using ObvaTo.Forwarders;
-using ObvaTo.Forwarders.Data;
 using ObvaTo.Guardant;
 using ObvaTo.Drivers;
 

@@ -7,7 +7,6 @@ using DevExpress.Xpo;
 using ObvaTo.Data;
 using ObvaTo.Data.Transport;
 using ObvaTo.Guardant;
-using ObvaTo.Protocols;
 
 namespace ObvaTo.Drivers
 {

@@ -7,7 +7,6 @@ using System.Linq;
 using System.Text;
 using ObvaTo;
 using ObvaTo.Data;
-using ObvaTo.Drivers.Unsafe;
 
 namespace ObvaTo.Drivers
 {

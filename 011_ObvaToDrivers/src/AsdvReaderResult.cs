@@ -1,5 +1,4 @@
 using ObvaTo.Data;
-using ObvaTo.Drivers.Unsafe;
 using System.IO;
 using System.Runtime.CompilerServices;
 using System.IO.Compression;

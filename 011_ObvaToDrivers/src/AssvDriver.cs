@@ -391,5 +391,10 @@ namespace ObvaTo.Drivers
 
             return null;
         }
+
+        protected override string GetParsedParam(ProcessResponseData data)
+        {
+            throw new NotSupportedException();
+        }
     }
 }

@@ -8,7 +8,6 @@ using System.Text;
 using System.Xml.Linq;
 
 using ObvaTo.Data;
-using ObvaTo.Properties;
 
 
 namespace ObvaTo.Drivers

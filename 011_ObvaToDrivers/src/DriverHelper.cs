@@ -4,7 +4,6 @@ using System.Linq;
 using System.Reflection;
 using ObvaTo.Data;
 using ObvaTo.Data.Transport;
-using ObvaTo.Drivers.Signur;
 
 namespace ObvaTo.Drivers
 {

@@ -39,7 +39,13 @@ namespace ObvaTo.Drivers
 
         public const int FUNCTIONNUMBER_ARCHIVE = 0x41;
 
-        protected abstract string GetEquipVersion(ProcessResponseData data);
+        /// <summary>
+        /// Драйверы, которые не читают версию прибора отдельным запросом, её не разбирают.
+        /// </summary>
+        protected virtual string GetEquipVersion(ProcessResponseData data)
+        {
+            throw new NotSupportedException();
+        }
 
         protected abstract string GetParsedParam(ProcessResponseData data);
         protected abstract void OnProcessRequestReadInternal(ProcessRequestData data);

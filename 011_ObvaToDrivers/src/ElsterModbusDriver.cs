@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using ObvaTo.Drivers.Ports;
 using ObvaTo.Data;
-using ObvaTo.Protocols;
 
 namespace ObvaTo.Drivers
 {

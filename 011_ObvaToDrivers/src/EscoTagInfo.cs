@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using ObvaTo.Data;
 using ObvaTo.Services;
-using ObvaTo.Services.Protocols;
 namespace ObvaTo.Drivers
 {
     public class EscoTagInfo

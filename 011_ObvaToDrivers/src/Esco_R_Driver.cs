@@ -14,7 +14,7 @@ namespace ObvaTo.Drivers
         internal const int RegisterStoreSize = 2;
         public const int VERSION_X_X_XXXX_XXXX = 52;
 
-        public Esco_R_Driver(EquipTypeInfo equipTypeInfo, ObvaTo.Data.Protocol protocol)
+        public Esco_R_Driver(EquipTypeInfo equipTypeInfo, Protocol protocol)
             : base(equipTypeInfo, protocol)
         {
         }

@@ -18,7 +18,7 @@ namespace ObvaTo.Drivers
         public const int FUNCTIONNUMBER_ARCHIVE = 62;
         public const int FORMAT_HEX_REVERSE_WITHOUT_INDICATOR = 602;
 
-        public Esco_Terra_M_Driver(EquipTypeInfo equipTypeInfo, ObvaTo.Data.Protocol protocol)
+        public Esco_Terra_M_Driver(EquipTypeInfo equipTypeInfo, Protocol protocol)
             : base(equipTypeInfo, protocol)
         {
         }

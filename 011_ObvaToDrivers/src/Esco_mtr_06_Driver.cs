@@ -958,5 +958,15 @@ namespace ObvaTo.Drivers
         }
 
         #endregion
+
+        protected override void OnProcessRequestReadInternal(ProcessRequestData data)
+        {
+            throw new NotSupportedException();
+        }
+
+        protected override string GetParsedParam(ProcessResponseData data)
+        {
+            throw new NotSupportedException();
+        }
     }
 }

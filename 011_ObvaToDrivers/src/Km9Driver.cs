@@ -2,7 +2,7 @@ using ObvaTo.Data;
 
 namespace ObvaTo.Drivers
 {
-    public class Km9Driver : DriverStandartBaseValues
+    public class Km9Driver : KM5Driver
     {
         /// <summary>
         /// Km9 meters are read with the older Km5 protocol.

@@ -2,7 +2,6 @@ using System.IO.Ports;
 using System.Collections.Generic;
 using ObvaTo.Drivers.Ports;
 using ObvaTo.Data;
-using ObvaTo.Protocols;
 
 namespace ObvaTo.Drivers
 {

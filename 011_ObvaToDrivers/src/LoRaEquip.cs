@@ -1,7 +1,5 @@
 using ObvaTo.Data.Transport;
-using ObvaTo.Entities;
 using ObvaTo.Services;
-using ObvaTo.Utils;
 
 namespace ObvaTo.Drivers
 {

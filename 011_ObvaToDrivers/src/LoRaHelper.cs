@@ -1,7 +1,6 @@
 using System.Globalization;
 
 using ObvaTo.Data;
-using ObvaTo.Protocols;
 
 namespace ObvaTo.Drivers
 {

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 using ObvaTo.Data;
 using ObvaTo.Drivers.Ports;
-using ObvaTo.Services.Equip;
 
 namespace ObvaTo.Drivers
 {

@@ -1,7 +1,6 @@
 using System.IO.Ports;
 using ObvaTo.Data;
 using ObvaTo.Drivers.Ports;
-using ObvaTo.Services.Equip;
 
 namespace ObvaTo.Drivers
 {

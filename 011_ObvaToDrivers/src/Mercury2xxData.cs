@@ -1,8 +1,6 @@
 #nullable enable
 
 using System;
-using ObvaTo.Models;
-using ObvaTo.Properties;
 
 namespace ObvaTo.Drivers
 {

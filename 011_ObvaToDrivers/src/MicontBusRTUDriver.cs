@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using ObvaTo.Data;
-using ObvaTo.Guardant.Models;
-using ObvaTo.Models;
 using System.Text;
 
 namespace ObvaTo.Drivers

@@ -6,9 +6,6 @@ using System.Net.Sockets;
 using System.Text;
 using System.Text.RegularExpressions;
 
-using GsmComm.Impl;
-using GsmComm.Interfaces;
-using GsmComm.GsmCommunication;
 using GsmComm.PduConverter;
 using GsmComm.PduConverter.SmartMessaging;
 

@@ -1,5 +1,4 @@
 using System;
-using ObvaTo.Helpers;
 using ObvaTo.Data;
 
 namespace ObvaTo.Drivers;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using ObvaTo.Data;
-using ObvaTo.Data.Extensions;
 using ObvaTo.Data.Transport;
 
 namespace ObvaTo.Drivers

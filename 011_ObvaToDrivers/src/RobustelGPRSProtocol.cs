@@ -1,7 +1,6 @@
 #nullable disable
 using System;
 using System.Collections.Generic;
-using ObvaTo.Helpers;
 using ObvaTo.Data;
 
 namespace ObvaTo.Drivers

@@ -4,8 +4,6 @@ using System.IO.Ports;
 using System.Linq;
 using ObvaTo.Data;
 using ObvaTo.Drivers.Ports;
-using ObvaTo.Drivers.Tools;
-using ObvaTo.Exceptions;
 
 namespace ObvaTo.Drivers {
     /// <summary>

@@ -1,10 +1,8 @@
 using System;
 using System.IO;
-using ObvaTo.Helpers;
 
 
 namespace ObvaTo.Drivers;
-using Helpers;
 
 public class SA94_Protocol : Protocol
 {

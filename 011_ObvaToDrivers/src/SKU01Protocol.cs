@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using ObvaTo.Drivers.DownloadItems;
-using ObvaTo.Helpers;
 
 namespace ObvaTo.Drivers;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using ObvaTo.Data;
-using ObvaTo.Equip;
 
 
 namespace ObvaTo.Drivers

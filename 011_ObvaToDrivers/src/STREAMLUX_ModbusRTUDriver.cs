@@ -1,8 +1,5 @@
 using ObvaTo;
 using ObvaTo.Data;
-using ObvaTo.Equip;
-using ObvaTo.Exporting;
-using ObvaTo.Services.Base;
 using static ObvaTo.StringHelper;
 using static ObvaTo.VspCommonHelper;
 
@@ -13,7 +10,7 @@ namespace ObvaTo.Drivers
     /// </summary>
     public  class STREAMLUX_ModbusRTUDriver : RusFlow_ModbusRTUDriver
     {
-        public STREAMLUX_ModbusRTUDriver(EquipTypeInfo equipTypeInfo, Data.Protocol protocol) : base(equipTypeInfo, protocol)
+        public STREAMLUX_ModbusRTUDriver(EquipTypeInfo equipTypeInfo, Protocol protocol) : base(equipTypeInfo, protocol)
         {
         }
     }

@@ -4,8 +4,6 @@ using System.Globalization;
 using System.Linq;
 using System.Text;
 using ObvaTo.Data;
-using ObvaTo.Equip;
-using ObvaTo.Exporting;
 using static ObvaTo.VspCommonHelper;
 using static ObvaTo.StringHelper;
 using static ObvaTo.ExtensionHelper;

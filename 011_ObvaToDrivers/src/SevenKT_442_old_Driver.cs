@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ObvaTo.Data;
-using ObvaTo.Equip;
  
 
 namespace ObvaTo.Drivers
@@ -13,7 +12,7 @@ namespace ObvaTo.Drivers
         #region Constructor
 
         ///<inheritdoc />
-        public SevenKT_442_old_Driver(EquipTypeInfo equipTypeInfo, Data.Protocol protocol) : base(equipTypeInfo, protocol)
+        public SevenKT_442_old_Driver(EquipTypeInfo equipTypeInfo, Protocol protocol) : base(equipTypeInfo, protocol)
         {
         }
 

@@ -1,6 +1,4 @@
 using ObvaTo.Data;
-using ObvaTo.Equip;
-using ObvaTo.Services.Base;
 
 namespace ObvaTo.Drivers
 {
@@ -10,7 +8,7 @@ namespace ObvaTo.Drivers
         #region Constructor
 
         ///<inheritdoc />
-        public SevenKT_444Driver(EquipTypeInfo equipTypeInfo, Data.Protocol protocol) : base(equipTypeInfo, protocol)
+        public SevenKT_444Driver(EquipTypeInfo equipTypeInfo, Protocol protocol) : base(equipTypeInfo, protocol)
         {
         }
 

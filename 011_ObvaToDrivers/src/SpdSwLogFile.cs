@@ -7,7 +7,6 @@ using System.Text;
 using System.Xml.Linq;
 
 using ObvaTo.Data;
-using ObvaTo.Properties;
 
 
 namespace ObvaTo.Drivers

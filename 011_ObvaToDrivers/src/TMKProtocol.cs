@@ -1,4 +1,3 @@
-using Guardant.OPC;
 using System;
 using ObvaTo.Data;
 
@@ -27,9 +26,9 @@ namespace ObvaTo.Drivers
         public override Boolean CheckData(ref byte[] buffer) { return buffer.Length != 0; }
         public override Boolean CheckSum(ref byte[] buffer) { return true; }
 
-        public override ObvaTo.Data.ResponseStreamInfo FindResponse(ref System.IO.MemoryStream stream, ref ObvaTo.Data.EquipRequest equipRequest)
+        public override ResponseStreamInfo FindResponse(ref System.IO.MemoryStream stream, ref EquipRequest equipRequest)
         {
-            var result = new ObvaTo.Data.ResponseStreamInfo();
+            var result = new ResponseStreamInfo();
 
             if (stream.Length > 5)// ADR, 0x03, (byte)(patternLength * 2), 0x08, 0x05, 0x01, 0x07
             {
@@ -39,7 +38,7 @@ namespace ObvaTo.Drivers
                 if (stream.Length >= length)
                 {
                     result.ReviewedBytes = (int)stream.Length;
-                    result.ResponseLink = new ObvaTo.Data.ResponseLink(0, (int)stream.Length);
+                    result.ResponseLink = new ResponseLink(0, (int)stream.Length);
                 }
             }
             return result;

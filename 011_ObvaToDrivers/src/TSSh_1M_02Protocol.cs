@@ -83,6 +83,13 @@ public class TSSh_1M_02Protocol : Protocol {
     public override bool CheckSum(ref byte[] buffer) => true;
 
     /// <summary>
+    /// Адреса и контрольной суммы в кадрах нет
+    /// </summary>
+    public override byte[] GetAddress(int address) => new byte[0];
+
+    public override byte[] GetSum(ref byte[] buffer, int offset, int count) => new byte[0];
+
+    /// <summary>
     /// Ответ считается полным, только если запрос начинается с 0x85, а последний принятый байт
     /// равен 0x4F. До этого ResponseLink не задаётся и приём продолжается.
     /// </summary>

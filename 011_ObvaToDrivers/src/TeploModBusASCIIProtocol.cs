@@ -1,4 +1,3 @@
-using Guardant.OPC;
 using System;
 using System.Collections.Generic;
 using System.IO.Ports;
@@ -42,9 +41,9 @@ namespace ObvaTo.Drivers
             return false;
         }
 
-        public override ObvaTo.Data.ResponseStreamInfo FindResponse(ref System.IO.MemoryStream stream, ref Data.EquipRequest equipRequest)
+        public override ResponseStreamInfo FindResponse(ref System.IO.MemoryStream stream, ref EquipRequest equipRequest)
         {
-            var result = new Data.ResponseStreamInfo();
+            var result = new ResponseStreamInfo();
 
             //проверка минимальной длины 7битных cимволов
             if (stream.Length > 2)
@@ -83,7 +82,7 @@ namespace ObvaTo.Drivers
                     if (raw.Length >= length)
                     {
                         result.ReviewedBytes = end.Value + 2;
-                        result.ResponseLink = new Data.ResponseLink(0, end.Value + 2);
+                        result.ResponseLink = new ResponseLink(0, end.Value + 2);
                     }
                 }
             }

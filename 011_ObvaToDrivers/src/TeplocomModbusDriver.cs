@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
-using DevExpress.Data.Extensions;
 using ObvaTo.Data;
 
 namespace ObvaTo.Drivers

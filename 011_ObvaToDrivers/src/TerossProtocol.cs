@@ -1,4 +1,3 @@
-using Guardant.OPC;
 using System;
 using System.Threading.Tasks;
 using ObvaTo.Data;
@@ -73,9 +72,9 @@ namespace ObvaTo.Drivers
                 return base.OnCheckResponse(ref equipRequest);
         }
 
-        public override Data.ResponseStreamInfo FindResponse(ref System.IO.MemoryStream stream, ref EquipRequest equipRequest)
+        public override ResponseStreamInfo FindResponse(ref System.IO.MemoryStream stream, ref EquipRequest equipRequest)
         {
-            var result = new Data.ResponseStreamInfo();
+            var result = new ResponseStreamInfo();
 
             if (stream.Length > 8)//HDR[3]+FUNCT[1]
             {
@@ -155,7 +154,7 @@ namespace ObvaTo.Drivers
                 if (stream.Length == length)
                 {
                     result.ReviewedBytes = (int)stream.Length;
-                    result.ResponseLink = new Data.ResponseLink(0, (int)stream.Length);
+                    result.ResponseLink = new ResponseLink(0, (int)stream.Length);
                 }
             }
             return result;

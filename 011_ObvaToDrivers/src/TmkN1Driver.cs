@@ -1,9 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 
 using ObvaTo.Data;
 using static ObvaTo.VspCommonHelper;
-using DevExpress.Utils.Filtering;
 
 namespace ObvaTo.Drivers
 {
@@ -71,6 +71,19 @@ namespace ObvaTo.Drivers
             data.Error = ErrorEnum.e389;
             archiveDate = DateTime.MinValue;
             return false;
+        }
+
+        /// <summary>
+        /// Разбор записей архивов этого прибора в драйвере не описан
+        /// </summary>
+        protected override IEnumerable<string> ParseHourlyArchive(ProcessResponseData data)
+        {
+            throw new NotSupportedException();
+        }
+
+        protected override IEnumerable<string> ParseDailyArchive(ProcessResponseData data)
+        {
+            throw new NotSupportedException();
         }
 
         protected override object ParseSpecificParamInternal(ProcessResponseData data)

@@ -150,5 +150,9 @@ namespace ObvaTo.Drivers {
         }
         #endregion Overriden methods
         #endregion Methods
+
+        protected override void OnProcessRequestReadInternal(ProcessRequestData data) {
+            throw new NotSupportedException();
+        }
     }
 }

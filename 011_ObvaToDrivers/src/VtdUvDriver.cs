@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 using ObvaTo.Data;
 using ObvaTo.Data.Transport;
-using ObvaTo.Services.Process;
 
 namespace ObvaTo.Drivers
 {

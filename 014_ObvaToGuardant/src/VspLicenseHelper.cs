@@ -16,7 +16,7 @@ namespace ObvaTo.Guardant
         /// <summary>
         /// Разрешается ли использование функционала в зависимости от типа устройства
         /// </summary>
-        public static bool IsAllowedEquipType(VspLicense license, EquipTypeCodeEnum equipType, ConnectionTypeEnum connectionType)
+        public static bool IsAllowedEquipType(this VspLicense license, EquipTypeCodeEnum equipType, ConnectionTypeEnum connectionType)
         {
             //Если лицензия валидная (точнее не блокированная), то проверяем разрешённое устройство по типу ПУ и по типу использования
             //В противном случае только, если ПО расчёта производителя для любого типа ПУ
@@ -46,21 +46,27 @@ namespace ObvaTo.Guardant
         }
 
         /// <summary>
+        /// Проверяет допустим ли учёт объекта без указания прибора (только при действующей лицензии)
+        /// </summary>
+        public static bool IsAllowedReportObject(this VspLicense license) =>
+            IsAllowedReportObject(license, (Data.SpDef.DbEquip)null);
+
+        /// <summary>
         /// Проверяет допустим ли учёт объекта при работе с указанной лицензией или её отсутствием
         /// </summary>
-        public static bool IsAllowedReportObject(VspLicense license, ReportObject reportObject) =>
+        public static bool IsAllowedReportObject(this VspLicense license, ReportObject reportObject) =>
             IsAllowedReportObject(license, reportObject.GetEquip());
 
         /// <summary>
         /// Проверяет допустим ли учёт объекта при работе с указанной лицензией или её отсутствием
         /// </summary>
-        public static bool IsAllowedReportObject(VspLicense license, Data.SpDef.DbMeasureScheme dbMeasureScheme) =>
+        public static bool IsAllowedReportObject(this VspLicense license, Data.SpDef.DbMeasureScheme dbMeasureScheme) =>
             IsAllowedReportObject(license, dbMeasureScheme?.NodeEquipId?.EquipId);
 
         /// <summary>
         /// Проверяет допустим ли учёт объекта при работе с указанной лицензией или её отсутствием
         /// </summary>
-        public static bool IsAllowedReportObject(VspLicense license, Data.SpDef.DbEquip dbEquip)
+        public static bool IsAllowedReportObject(this VspLicense license, Data.SpDef.DbEquip dbEquip)
         {
             // Free device types are allowed whatever the licence state, as long as a licence
             // object exists to choose the list.

@@ -6,6 +6,7 @@ namespace ObvaTo.Guardant
     /// Zero, so an unset value reads as None.
     /// </summary>
     None = 0,
-    Protected = 1
+    Protected = 1,
+    Active = 2
   }
 }

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using ObvaTo.Data.Transport;
-using ObvaTo.Data.Xpo;
-using ObvaTo.TransportRegistry;
 
 namespace ObvaTo.Drivers.ObvaTo3 {
     class Sp3Driver_Esco_t : Sp3Driver {

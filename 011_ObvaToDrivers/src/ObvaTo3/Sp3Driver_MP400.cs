@@ -3,7 +3,6 @@ using ObvaTo.Data.Transport;
 using DevExpress.Xpo;
 using System.Collections.Generic;
 using System;
-using ObvaTo.LogManager;
 using System.Linq;
 using System.Globalization;
 using ObvaTo;

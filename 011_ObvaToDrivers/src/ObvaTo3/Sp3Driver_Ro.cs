@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.Linq;
 using System.Collections.Generic;
-using ObvaTo.Data.Equipment.Enums;
 using ObvaTo.Data.Transport;
 
 namespace ObvaTo.Drivers.ObvaTo3

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using ObvaTo.Data.EquipManager;
 using ObvaTo.Data.Transport;
 
 namespace ObvaTo.Drivers.ObvaTo3

@@ -4,10 +4,7 @@ using System.Linq;
 using System.Globalization;
 using ObvaTo.Data;
 using ObvaTo.Data.Transport;
-using ObvaTo.Data.Transport.Managed;
-using ObvaTo.Data.Transport.Managed.Generic;
 using ObvaTo;
-using ObvaTo.Logger;
 
 namespace ObvaTo.Drivers.ObvaTo3
 {

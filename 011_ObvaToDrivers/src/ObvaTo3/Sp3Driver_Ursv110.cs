@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using ObvaTo.Data.Transport;
-using ObvaTo.Drivers.ObvaTo3.Profile;
 
 namespace ObvaTo.Drivers.ObvaTo3
 {

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 using ObvaTo.Data;
 using System.ComponentModel.DataAnnotations.Schema;
-using ObvaTo.Drivers.Devices;
 using System.Globalization;
 
 namespace ObvaTo.Drivers.ObvaTo3

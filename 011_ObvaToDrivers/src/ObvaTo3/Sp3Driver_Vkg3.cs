@@ -5,7 +5,6 @@ using System.Linq;
 using ObvaTo;
 using ObvaTo.Data;
 using ObvaTo.Data.Transport;
-using ObvaTo.Extensions;
 
 namespace ObvaTo.Drivers.ObvaTo3
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using ObvaTo;
-using ObvaTo.Device;
 using System.Globalization;
 using ObvaTo.Data;
 using ObvaTo.Data.Transport;

@@ -1,0 +1,9 @@
+namespace ObvaTo.Drivers
+{
+    /// <summary>
+    /// Протокол приборов Магика (ModBus RTU)
+    /// </summary>
+    public class D2MagikaProtocol : ModBusRTUProtocol
+    {
+    }
+}

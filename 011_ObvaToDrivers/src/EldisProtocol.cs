@@ -1,0 +1,9 @@
+namespace ObvaTo.Drivers
+{
+    /// <summary>
+    /// Протокол приборов Эльдис (ModBus RTU)
+    /// </summary>
+    public class EldisProtocol : ModBusRTUProtocol
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace ObvaTo.Drivers
+{
+    /// <summary>
+    /// Протокол приборов СИГНУР: ModBus RTU
+    /// </summary>
+    public class SIGNURProtocol : ModBusRTUProtocol
+    {
+    }
+}

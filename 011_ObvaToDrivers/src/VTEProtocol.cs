@@ -1,0 +1,9 @@
+namespace ObvaTo.Drivers
+{
+    /// <summary>
+    /// Протокол приборов ВТЭ: ModBus RTU
+    /// </summary>
+    public class VTEProtocol : ModBusRTUProtocol
+    {
+    }
+}
