@@ -15,7 +15,7 @@ namespace ObvaTo.Services
 
         protected override void OnFromXml(XElement xObject)
         {
-            Result = HexString.ToBytes(xObject.Element("Data").Value);
+            Result = new ArraySegment<byte>(HexString.ToBytes(xObject.Element("Data").Value));
         }
 
         ArraySegment<byte> IBytesContent.ToBytes()

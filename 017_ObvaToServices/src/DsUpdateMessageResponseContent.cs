@@ -5,8 +5,8 @@ namespace ObvaTo.Services
     /// This identifier string ties the content type to its messages, so changing it breaks
     /// matching.
     /// </summary>
-    [Data.VspContentIdent("Response:Ds\\UpdateMessage")]
-    public class DsUpdateMessageResponseContent : Data.VspContentResponse
+    [VspContentIdent("Response:Ds\\UpdateMessage")]
+    public class DsUpdateMessageResponseContent : VspContentResponse
     {
         /// <summary>
         /// Adds nothing to the base XML; it is kept as the point to extend.

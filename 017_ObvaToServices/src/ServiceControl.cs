@@ -10,6 +10,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Xml.Linq;
 using ObvaTo.Data;
+using ObvaTo.Data.Models;
 namespace ObvaTo.Services
 {
     [Obfuscation(Exclude = true, Feature = Globals.Obfuscation.SharpObfuscationFeatureExcludeFromObfuscation, ApplyToMembers = false)]

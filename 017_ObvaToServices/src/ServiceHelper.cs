@@ -4,7 +4,9 @@ using System.Linq;
 using System.Net.Sockets;
 using System.Security.Authentication;
 using System.Threading;
+#if !NETFRAMEWORK
 using Microsoft.AspNetCore.Connections;
+#endif
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
 using ObvaTo.Data.Transport;
@@ -235,6 +237,8 @@ namespace ObvaTo.Services {
             }
         }
 
+#if !NETFRAMEWORK
+        // Used by the services (net10.0, Kestrel); the net48 programs have no connection contexts.
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public static string GetGrpcPeerName(in ConnectionContext connectionContext) {
             // A null context or a missing remote endpoint gives an empty string. The "ipv4:"
@@ -242,6 +246,7 @@ namespace ObvaTo.Services {
             if (connectionContext?.RemoteEndPoint == null) return "";
             return "ipv4:" + connectionContext.RemoteEndPoint.ToString();
         }
+#endif
 
     }
 }

@@ -162,6 +162,8 @@ namespace ObvaTo.Services
     [VspContentIdent("Request:Ts\\MachineId")]
     public class TsMachineIdRequestContent : VspContentRequest
     {
+        public static VspContentIdentAttribute ContentIdent => new VspContentIdentAttribute("Request:Ts\\MachineId");
+
         protected override void OnToXml(XElement xObject)
         {
         }

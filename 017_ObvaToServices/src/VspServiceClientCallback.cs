@@ -4,7 +4,9 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Net.Security;
 using Grpc.Core;
+#if !NETFRAMEWORK
 using Grpc.Net.Client;
+#endif
 using System.Net.Http;
 using System.Security.Cryptography.X509Certificates;
 using ObvaTo.Services;
@@ -28,7 +30,11 @@ public class VspServiceClientCallback : ObvaTo.Services.IVspService, IDisposable
     public event VspServiceClientResponseEventHandler ReceivedResponse;
 
     private CancellationTokenSource cancellationTokenSource;
+#if NETFRAMEWORK
+    private Channel Channel;
+#else
     private GrpcChannel Channel;
+#endif
     private ObvaTo.Services.VspGrpcServiceV1.VspGrpcServiceV1Client WrapChannel;
     public bool IsOpened { get; private set; }
 
@@ -54,6 +60,11 @@ public class VspServiceClientCallback : ObvaTo.Services.IVspService, IDisposable
 
     internal ObvaTo.Services.VspGrpcResponse Open(in Uri remoteAddress, in CancellationToken cancellationToken, in TimeSpan timeOut, in ObvaTo.Services.VspGrpcRequest initRequest)
     {
+#if NETFRAMEWORK
+        // net48 runs under Mono, whose HttpClient has no HTTP/2: the native Grpc.Core channel (h2c, no size limits).
+        var channel = new Channel(remoteAddress.Host, remoteAddress.Port, ChannelCredentials.Insecure,
+            new[] { new ChannelOption(ChannelOptions.MaxSendMessageLength, -1), new ChannelOption(ChannelOptions.MaxReceiveMessageLength, -1) });
+#else
         var socketsHttpHandler = new SocketsHttpHandler
         {
             UseProxy = false,
@@ -79,6 +90,7 @@ public class VspServiceClientCallback : ObvaTo.Services.IVspService, IDisposable
             DisposeHttpClient = true
 
         });
+#endif
 
         this.Channel = channel;
         this.WrapChannel = new ObvaTo.Services.VspGrpcServiceV1.VspGrpcServiceV1Client(channel);
@@ -162,10 +174,18 @@ public class VspServiceClientCallback : ObvaTo.Services.IVspService, IDisposable
     {
         using var call = this.WrapChannel.RequestSS(null, null, default);
 
+#if NETFRAMEWORK
+        // Grpc.Core.Api for .NET Framework has no IAsyncEnumerable reader (ReadAllAsync).
+        while (await call.ResponseStream.MoveNext(cancellationToken))
+        {
+            this.Response(call.ResponseStream.Current, cancellationToken);
+        }
+#else
         await foreach (var message in call.ResponseStream.ReadAllAsync(cancellationToken))
         {
             this.Response(message, cancellationToken);
         }
+#endif
     }
 
 

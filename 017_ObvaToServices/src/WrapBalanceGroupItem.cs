@@ -1,17 +1,8 @@
 using System;
-using ObvaTo.Data.Protocol;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
 using Google.Protobuf.WellKnownTypes;
 using DevExpress.Xpo;
-using System.Data.SqlClient;
-using ObvaTo.Services.DataWrap;
-using ObvaTo.Data.SpDef.Scheme;
-using ObvaTo.Components;
-using static ObvaTo.Data.LoggerHelper;
-using GrpcGatewayClient;
-using static Proto.Sp.GrpcReborn;
-using Grpc.Net.Client;
 using System.Text.Json.Serialization;
 
 namespace ObvaTo.Services

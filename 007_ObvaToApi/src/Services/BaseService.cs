@@ -52,12 +52,12 @@ namespace ObvaTo.Api.Services
             }
         }
 
-        protected MisarenClient MisarenClient { get; }
+        protected VspClient VspClient { get; }
         protected StatusInfo StatusInfo { get; }
 
-        public BaseService(MisarenClient client, StatusInfo statusInfo)
+        public BaseService(VspClient client, StatusInfo statusInfo)
         {
-            MisarenClient = client;
+            VspClient = client;
             StatusInfo = statusInfo;
         }
     }

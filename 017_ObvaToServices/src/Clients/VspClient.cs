@@ -8,13 +8,13 @@ using System.Collections.Generic;
 using System.Linq;
 using System.ServiceModel;
 using ObvaTo.Data;
+using SpDef = ObvaTo.Data.SpDef;
 using System.IO.Compression;
 using System.Threading;
 using System.Security.Principal;
 using System.Threading.Tasks;
 using ObvaTo.Data.Transport;
 using Grpc.Core;
-using VspServices;
 
 namespace ObvaTo.Services.Clients
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Xml.Linq;
-using ObvaTo.Classes;
 using ObvaTo.Services.Extension.Itb;
 
 namespace ObvaTo.Services.Extension

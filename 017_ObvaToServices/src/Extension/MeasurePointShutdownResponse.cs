@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Xml.Linq;
 using ObvaTo.Data;
-using ObvaTo.Classes;
 using ObvaTo.Services.Extension.Itb;
 
 namespace ObvaTo.Services.Extension

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Xml.Linq;
-using ObvaTo.Classes;
 
 namespace ObvaTo.Services.Extension
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
-using ObvaTo.Services.Common;
 using ObvaTo.Services.Extension.Itb;
 
 namespace ObvaTo.Services.Extension

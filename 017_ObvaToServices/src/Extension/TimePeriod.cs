@@ -1,7 +1,6 @@
 using System;
 using System.Xml.Linq;
 using ObvaTo.Data;
-using ObvaTo.Classes;
 
 namespace ObvaTo.Services.Extension
 {

@@ -3,7 +3,6 @@ using System.IO;
 using System.Net;
 using System.Threading;
 using System.Threading.Tasks;
-using ObvaTo.Classes;
 
 namespace ObvaTo.Services.Remote
 {

@@ -71,9 +71,9 @@ namespace ObvaTo.Api.Services.GroupConnection
             new EndPoint() { Name = "(по умолчанию)", Id = null, Image = -1},
         };
 
-        List<Models.GroupConnection.GroupConnectionType> _allTypes;
+        List<Api.Models.GroupConnection.GroupConnectionType> _allTypes;
 
-        List<Models.GroupConnection.GroupConnectionType> _types;
+        List<Api.Models.GroupConnection.GroupConnectionType> _types;
 
         public GroupConnectionTypeService(VspClient client, StatusInfo statusInfo, GroupConnectionTypeServiceOptions options) : base(client, statusInfo)
         {

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Threading;
 using ObvaTo.Api.Services.Enums;
 using ObvaTo.Data;
-using ObvaTo.Data.Extensions;
 using ObvaTo.Data.SpDef;
 using ObvaTo.Data.Transport;
 using ObvaTo.Services.Clients;
@@ -14,9 +13,9 @@ namespace ObvaTo.Api.Services.Ports
 {
     public class PortHelper
     {
-        private MisarenClient MisarenClient { get; set; }
+        private VspClient MisarenClient { get; set; }
 
-        public PortHelper(MisarenClient client)
+        public PortHelper(VspClient client)
         {
             MisarenClient = client;
         }

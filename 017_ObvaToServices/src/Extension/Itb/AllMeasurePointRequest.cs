@@ -40,12 +40,12 @@ namespace ObvaTo.Services.Extension.Itb
 
             // Login and Password are written only when set, so a request without credentials has
             // no Login or Password element at all.
-            if (!MisarenCommonHelper.IsNullOrDefaultValue(Login))
+            if (!VspCommonHelper.IsNullOrDefaultValue(Login))
             {
                 xRoot.Add(new XElement("Login", Login));
             }
 
-            if (!MisarenCommonHelper.IsNullOrDefaultValue(Password))
+            if (!VspCommonHelper.IsNullOrDefaultValue(Password))
             {
                 xRoot.Add(new XElement("Password", Password));
             }
@@ -71,10 +71,10 @@ namespace ObvaTo.Services.Extension.Itb
 
                 // A present but empty Login element leaves Login unset rather than setting it to
                 // an empty string.
-                if (!MisarenCommonHelper.IsNullOrDefaultValue(xRoot.Element("Login")) && !xRoot.Element("Login").IsEmpty)
+                if (!VspCommonHelper.IsNullOrDefaultValue(xRoot.Element("Login")) && !xRoot.Element("Login").IsEmpty)
                     request.Login = xRoot.Element("Login").Value;
 
-                if (!MisarenCommonHelper.IsNullOrDefaultValue(xRoot.Element("Password")) && !xRoot.Element("Password").IsEmpty)
+                if (!VspCommonHelper.IsNullOrDefaultValue(xRoot.Element("Password")) && !xRoot.Element("Password").IsEmpty)
                     request.Password = xRoot.Element("Password").Value;
             }
             catch
@@ -97,7 +97,7 @@ namespace ObvaTo.Services.Extension.Itb
         {
             // Only the first span from the XML declaration to the closing root tag is used; any
             // surrounding text and later copies are dropped.
-            var lst = MISAREN.UTL.StringHelper.FindSubstrings(str, "<?xml", $"</{RootName}>", StringComparison.CurrentCulture);
+            var lst = StringHelper.FindSubstrings(str, "<?xml", $"</{RootName}>", StringComparison.CurrentCulture);
 
             if (lst.Count > 0)
             {

@@ -1,7 +1,6 @@
 using System;
 using System.Xml.Linq;
 using System.Collections.Generic;
-using ObvaTo.Data.ExportImport;
 using System.Globalization;
 
 namespace ObvaTo.Services.Extension.Itb
@@ -129,7 +128,7 @@ namespace ObvaTo.Services.Extension.Itb
                     {
                         foreach (XElement xParam in xParams.Elements("Parameter"))
                         {
-                            smp.Parameters.Add(new ObvaTo.Services.Extension.Itb.Parameter()
+                            smp.Parameters.Add(new ObvaTo.Services.Extension.Parameter()
                             {
                                 Name = xParam.Element("Name").Value
                             });
@@ -139,15 +138,15 @@ namespace ObvaTo.Services.Extension.Itb
                     // the nine default names, so callers never see an empty list.
                     if (xParams.IsNullOrDefaultValue() || smp.Parameters.Count == 0)
                     {
-                        smp.Parameters.Add(new ObvaTo.Services.Extension.Itb.Parameter { Name = "V" });
-                        smp.Parameters.Add(new ObvaTo.Services.Extension.Itb.Parameter { Name = "M" });
-                        smp.Parameters.Add(new ObvaTo.Services.Extension.Itb.Parameter { Name = "MU" });
-                        smp.Parameters.Add(new ObvaTo.Services.Extension.Itb.Parameter { Name = "Q" });
-                        smp.Parameters.Add(new ObvaTo.Services.Extension.Itb.Parameter { Name = "VNR" });
-                        smp.Parameters.Add(new ObvaTo.Services.Extension.Itb.Parameter { Name = "VOS" });
-                        smp.Parameters.Add(new ObvaTo.Services.Extension.Itb.Parameter { Name = "T" });
-                        smp.Parameters.Add(new ObvaTo.Services.Extension.Itb.Parameter { Name = "PA" });
-                        smp.Parameters.Add(new ObvaTo.Services.Extension.Itb.Parameter { Name = "W" });
+                        smp.Parameters.Add(new ObvaTo.Services.Extension.Parameter { Name = "V" });
+                        smp.Parameters.Add(new ObvaTo.Services.Extension.Parameter { Name = "M" });
+                        smp.Parameters.Add(new ObvaTo.Services.Extension.Parameter { Name = "MU" });
+                        smp.Parameters.Add(new ObvaTo.Services.Extension.Parameter { Name = "Q" });
+                        smp.Parameters.Add(new ObvaTo.Services.Extension.Parameter { Name = "VNR" });
+                        smp.Parameters.Add(new ObvaTo.Services.Extension.Parameter { Name = "VOS" });
+                        smp.Parameters.Add(new ObvaTo.Services.Extension.Parameter { Name = "T" });
+                        smp.Parameters.Add(new ObvaTo.Services.Extension.Parameter { Name = "PA" });
+                        smp.Parameters.Add(new ObvaTo.Services.Extension.Parameter { Name = "W" });
                     }
                     res.MeteringPoints.Add(smp);
                 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Xml.Linq;
 using System.Linq;
 using ObvaTo.Data;
-using ObvaTo.Data.ExportImport;
 using System.Globalization;
 
 namespace ObvaTo.Services.Extension.Itb

@@ -33,12 +33,12 @@ namespace ObvaTo.Services.Extension.Itb
             xRoot.Add(new XAttribute(XNamespace.Xmlns + "xsd", "http://www.w3.org/2001/XMLSchema"));
             XDocument doc = new XDocument(declaration, xRoot);
 
-            if (!MisarenCommonHelper.IsNullOrDefaultValue(Login))
+            if (!VspCommonHelper.IsNullOrDefaultValue(Login))
             {
                 xRoot.Add(new XElement("Login", Login));
             }
 
-            if (!MisarenCommonHelper.IsNullOrDefaultValue(Password))
+            if (!VspCommonHelper.IsNullOrDefaultValue(Password))
             {
                 xRoot.Add(new XElement("Password", Password));
             }
@@ -80,10 +80,10 @@ namespace ObvaTo.Services.Extension.Itb
 
                 // The credentials are read the same way as in the other requests: a missing or
                 // empty element leaves the property unset.
-                if (!MisarenCommonHelper.IsNullOrDefaultValue(xRoot.Element("Login")) && !xRoot.Element("Login").IsEmpty)
+                if (!VspCommonHelper.IsNullOrDefaultValue(xRoot.Element("Login")) && !xRoot.Element("Login").IsEmpty)
                     request.Login = xRoot.Element("Login").Value;
 
-                if (!MisarenCommonHelper.IsNullOrDefaultValue(xRoot.Element("Password")) && !xRoot.Element("Password").IsEmpty)
+                if (!VspCommonHelper.IsNullOrDefaultValue(xRoot.Element("Password")) && !xRoot.Element("Password").IsEmpty)
                     request.Password = xRoot.Element("Password").Value;
 
                 MeteringPoint measurePoint;

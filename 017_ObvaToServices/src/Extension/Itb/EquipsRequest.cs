@@ -59,7 +59,7 @@ namespace ObvaTo.Services.Extension.Itb
                 {
                     request.Password = xDoc.Element("Password").Value;
                 }
-                if (xDoc.TryGetAttributeValue("OnlyWithoutMeasurePoints", out var hours))
+                if (xDoc.TryGetAttributeValue("OnlyWithoutMeasurePoints", out string hours))
                 {
                     request.OnlyWithoutMeasurePoints = bool.Parse(hours);
                 }

@@ -1,4 +1,3 @@
-using MISAREN.UTL;
 using System.Xml.Linq;
 
 namespace ObvaTo.Services.Extension.Itb

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
-using ObvaTo.Services.Servers;
 
 namespace ObvaTo.Services.Extension.Itb
 {

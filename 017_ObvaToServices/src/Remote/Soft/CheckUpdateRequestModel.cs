@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
-using ObvaTo.Classes;
 
 namespace ObvaTo.Services.Remote.Soft
 {

@@ -2,7 +2,6 @@ using Newtonsoft.Json;
 using System;
 using System.Net.Security;
 using System.Security.Cryptography.X509Certificates;
-using ObvaTo.Classes;
 
 namespace ObvaTo.Services.Remote.Soft
 {

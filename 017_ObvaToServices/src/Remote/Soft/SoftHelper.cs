@@ -5,7 +5,6 @@ using System.Net.Security;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading;
-using ObvaTo.Classes;
 
 namespace ObvaTo.Services.Remote.Soft
 {
@@ -40,7 +39,7 @@ namespace ObvaTo.Services.Remote.Soft
                 ServicePointManager.CheckCertificateRevocationList = false;
                 var urls = new string[]
                 {
-                    "https://api.vendor.example/soft/api/v1/update/check",
+                    "https://127.0.0.1/soft/api/v1/update/check",
                 };
                 foreach (var url in urls)
                 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ObvaTo.Classes;
 
 namespace ObvaTo.Services.Remote.Spl
 {

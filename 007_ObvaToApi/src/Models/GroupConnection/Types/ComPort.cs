@@ -17,7 +17,7 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
     /// </summary>
     public class ComPort : GroupConnectionType
     {
-        internal ComPort(MisarenClient misarenClient) : base(ConnectionGroupTypeEnum.ComPort, misarenClient) { }
+        internal ComPort(VspClient misarenClient) : base(ConnectionGroupTypeEnum.ComPort, misarenClient) { }
 
         public override JObject Validate(UnitOfWork session, GroupConnectionProps props)
         {

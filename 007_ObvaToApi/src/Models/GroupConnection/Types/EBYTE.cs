@@ -1,6 +1,5 @@
 using Newtonsoft.Json.Linq;
 using System.Text.RegularExpressions;
-using ObvaTo.Api.Models.License;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
 using static ObvaTo.Data.ConnectionAdapterGroupEnum;

@@ -15,7 +15,7 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
     /// </summary>
     public class Modem : GroupConnectionType
     {
-        internal Modem(MisarenClient misarenClient) : base(ConnectionGroupTypeEnum.Modem, misarenClient) { }
+        internal Modem(VspClient misarenClient) : base(ConnectionGroupTypeEnum.Modem, misarenClient) { }
 
         public override JObject Validate(UnitOfWork session, GroupConnectionProps props)
         {

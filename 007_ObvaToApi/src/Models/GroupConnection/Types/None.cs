@@ -13,7 +13,7 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
     /// </summary>
     public class None : GroupConnectionType
     {
-        internal None(MisarenClient misarenClient) : base(ConnectionGroupTypeEnum.None, misarenClient) { }
+        internal None(VspClient misarenClient) : base(ConnectionGroupTypeEnum.None, misarenClient) { }
 
         public override JObject Validate(UnitOfWork session, GroupConnectionProps props)
         {

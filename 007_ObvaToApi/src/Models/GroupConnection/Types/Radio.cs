@@ -15,7 +15,7 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
     /// </summary>
     public class Radio : GroupConnectionType
     {
-        internal Radio(MisarenClient misarenClient) : base(ConnectionGroupTypeEnum.Radio, misarenClient) { }
+        internal Radio(VspClient misarenClient) : base(ConnectionGroupTypeEnum.Radio, misarenClient) { }
 
         public override JObject Validate(UnitOfWork session, GroupConnectionProps props)
         {

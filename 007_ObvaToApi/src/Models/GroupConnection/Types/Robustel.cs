@@ -16,7 +16,7 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
     /// </summary>
     public class Robustel : GroupConnectionType
     {
-        internal Robustel(MisarenClient misarenClient) : base(ConnectionGroupTypeEnum.Robustel, misarenClient) { }
+        internal Robustel(VspClient misarenClient) : base(ConnectionGroupTypeEnum.Robustel, misarenClient) { }
 
         public override JObject Validate(UnitOfWork session, GroupConnectionProps props)
         {

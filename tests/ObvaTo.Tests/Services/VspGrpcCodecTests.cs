@@ -1,0 +1,129 @@
+using System;
+using System.Linq;
+using System.Xml.Linq;
+using DevExpress.Xpo.DB;
+using Google.Protobuf;
+using ObvaTo.Data;
+using ObvaTo.Data.Transport;
+using ObvaTo.Services;
+using Xunit;
+
+namespace ObvaTo.Tests.Services
+{
+    public class VspGrpcCodecTests
+    {
+        private static readonly Lazy<bool> Registered = new Lazy<bool>(() =>
+        {
+            VspContentClasses.RegisterClasses();
+            return true;
+        });
+
+        /// <summary>
+        /// The members that OnToXml of these classes writes without a null check (required by their readers).
+        /// </summary>
+        private static VspContent CreateContent(Type type)
+        {
+            var content = VspContent.CreateEmptyObject(type);
+            switch (content)
+            {
+                case AsDbModifyDataRequest c: c.DmlStatements = new ModificationStatement[0]; break;
+                case AsDbModifyDataResponse c: c.ModificationResult = new ModificationResult(); break;
+                case AsDbSelectDataRequest c: c.Selects = new SelectStatement[0]; break;
+                case AsDbSelectDataResponse c: c.Result = new SelectedData(); break;
+                case AsDbWarpSelectDataRequest c: c.Selects = new SelectStatement[0]; break;
+                case AsDbUpdateSchemaRequest c: c.Tables = new DBTable[0]; break;
+                case AsDbGetStorageTablesResponse c: c.Result = new DBTable[0]; break;
+                case AsDbDoRequest c: c.Command = "Command"; break;
+                case VspContentAuthorizationResponse c: c.ProductVersion = new Version(5, 1); break;
+                case DsSendEmailRequestContent c: c.RecipientEmail = "user@127.0.0.1"; c.SmtpProperties = new SmtpProperties(); break;
+                case DsSaveDataRequestContent c: c.Equip = new EquipDef(); break;
+                case DsSaveDataMsRequestContent c: c.MeasureScheme = new MeasureSchemeDef(); break;
+            }
+            return content;
+        }
+
+        /// <summary>
+        /// Every registered content goes through the codec of the gRPC messages (SetData, protobuf bytes, GetData)
+        /// as client and services exchange it, and comes back as the same type with the same XML.
+        /// </summary>
+        [Fact]
+        public void EveryRegisteredContentSurvivesTheGrpcMessageCodec()
+        {
+            Assert.True(Registered.Value);
+            Assert.NotEmpty(VspContent.TypedContents);
+
+            foreach (var pair in VspContent.TypedContents.Where(c => !c.Value.IsAbstract))
+            {
+                var content = CreateContent(pair.Value);
+                IVspGrpcMessage message;
+                if (content is VspContentResponse response)
+                {
+                    response.Error = ErrorEnum.NotFound;
+                    response.RequestId = 7;
+                    var grpcResponse = new VspGrpcResponse();
+                    grpcResponse.SetData(content);
+                    message = VspGrpcResponse.Parser.ParseFrom(grpcResponse.ToByteArray());
+                }
+                else
+                {
+                    var grpcRequest = new VspGrpcRequest();
+                    grpcRequest.SetData(content);
+                    message = VspGrpcRequest.Parser.ParseFrom(grpcRequest.ToByteArray());
+                }
+
+                var back = message.GetData();
+
+                Assert.Equal(pair.Key, message.DataIdent.ToStringUtf8());
+                Assert.IsType(pair.Value, back);
+                Assert.Equal(content.ToXml().ToString(), back.ToXml().ToString());
+                if (back is VspContentResponse backResponse)
+                {
+                    // Result code and request id travel in the message header, not in the content's XML.
+                    Assert.Equal(ErrorEnum.NotFound, backResponse.Error);
+                    Assert.Equal(7, backResponse.RequestId);
+                }
+            }
+        }
+
+        [Fact]
+        public void AnSpErrorResponseThrowsWhenItsContentIsRead()
+        {
+            Assert.True(Registered.Value);
+            var request = new VspGrpcRequest();
+            request.SetSender(VspMessageEndPointTypeEnum.Client, 3);
+
+            var error = request.MakeErrorResponse(ErrorEnum.NotFound, VspMessageEndPointTypeEnum.AppService, 1);
+            var received = VspGrpcResponse.Parser.ParseFrom(error.ToByteArray());
+
+            // The error goes back to the sender of the request.
+            Assert.Equal(VspMessageEndPointTypeEnum.Client, received.RecipientType);
+            Assert.Equal(3, received.RecipientSystemNodeId);
+            Assert.True(received.HasError());
+            var ex = Assert.Throws<Exception>(() => received.GetData<VspContentResponse>());
+            Assert.Equal(ErrorEnum.NotFound.GetDescription(), ex.Message);
+        }
+
+        [Fact]
+        public void AMessageWithoutContentIdentIsRefusedOnlyWhenAsked()
+        {
+            Assert.True(Registered.Value);
+            var request = new VspGrpcRequest { Data = ByteString.CopyFromUtf8("<Request />") };
+
+            Assert.False(request.TryGetData(false, out VspContent content));
+            Assert.Null(content);
+            Assert.Throws<InvalidCastException>(() => request.GetData());
+        }
+
+        [Fact]
+        public void AnEmptyDataFieldIsKeptApartFromAMissingOne()
+        {
+            // Data is a wrapped bytes field: an empty payload is present, a missing one is null.
+            var withEmpty = VspGrpcRequest.Parser.ParseFrom(new VspGrpcRequest { Data = ByteString.Empty }.ToByteArray());
+            var without = VspGrpcRequest.Parser.ParseFrom(new VspGrpcRequest().ToByteArray());
+
+            Assert.NotNull(withEmpty.Data);
+            Assert.True(withEmpty.Data.IsEmpty);
+            Assert.Null(without.Data);
+        }
+    }
+}
