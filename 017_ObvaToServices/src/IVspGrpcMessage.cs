@@ -42,6 +42,15 @@ namespace ObvaTo.Services
             ErrorType = VspGrpcErrorType.SpResult;
             ErrorCode = (int)error;
         }
+
+        /// <summary>
+        /// Sets an error code (HandleError throws with its description).
+        /// </summary>
+        public void SetError(ObvaTo.Data.ErrorEnum error)
+        {
+            ErrorType = VspGrpcErrorType.SpError;
+            ErrorCode = (int)error;
+        }
     }
 
     /// <summary>

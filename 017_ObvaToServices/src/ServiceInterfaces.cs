@@ -28,6 +28,32 @@ namespace ObvaTo.Services
         void FromBytes(in ArraySegment<byte> data);
     }
 
+    /// <summary>
+    /// A task a service starts for a client request and stops with the client's session.
+    /// </summary>
+    public interface IServiceTask
+    {
+        void Start();
+        void Stop();
+    }
+
+    /// <summary>
+    /// Display names of the services (ServiceControl.ServiceDescriptions).
+    /// </summary>
+    internal static class VspProjectInfo
+    {
+        internal static class Constants
+        {
+            internal const string AppServiceFullName = "ObvaTo Application Service";
+            internal const string TransportServiceFullName = "ObvaTo Transport Service";
+            internal const string DataServiceFullName = "ObvaTo Data Service";
+            internal const string WebServiceFullName = "ObvaTo Web Service";
+            internal const string OpcServiceNameFullName = "ObvaTo OPC Service";
+            internal const string OpcServiceProxyNameFullName = "ObvaTo OPC Service Proxy";
+            internal const string ExtensionServiceNameFullName = "ObvaTo Extension Service";
+        }
+    }
+
     internal static class Globals
     {
         internal static class Obfuscation

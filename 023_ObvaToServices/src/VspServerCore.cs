@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using ObvaTo.Data;
+using ObvaTo.Data.Transport;
 
 namespace ObvaTo.Services
 {

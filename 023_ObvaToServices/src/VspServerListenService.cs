@@ -147,7 +147,7 @@ namespace ObvaTo.Services
         /// <param name="ct">Сигнал отмены операции</param>
         /// <param name="userState">Пользовательский объект в задании</param>
         /// <returns>Результат операции</returns>
-        internal bool ResponseToInvoker(VspGrpcResponse message, CancellationToken ct, object userState)
+        internal bool ResponseToInvoker(VspGrpcResponse message, CancellationToken ct, object userState = null)
         {
             if (isDisposed || ResponseInvoker == null || ct.IsCancellationRequested)
                 return false;

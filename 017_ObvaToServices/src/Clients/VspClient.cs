@@ -144,7 +144,7 @@ namespace ObvaTo.Services.Clients
         {
             // The write lock and the IsDisposed check make Dispose run once, even when called from
             // several threads.
-            using (Locker.Lock(LockTypeEnum.Write))
+            using (LockTicket.Create(Locker, LockTypeEnum.Write))
             {
                 if (IsDisposed) return;
 
@@ -165,7 +165,7 @@ namespace ObvaTo.Services.Clients
         /// </summary>
         public void Disconnect()
         {
-            using (Locker.Lock(LockTypeEnum.Write))
+            using (LockTicket.Create(Locker, LockTypeEnum.Write))
             {
                 if (IsOpened)
                 {
@@ -276,7 +276,7 @@ namespace ObvaTo.Services.Clients
         /// <param name="isReconnect">Если false, то в случае синхронизации выполняется сброс кеша сессии кеширования.</param>
         private VspClientConnectResult Connect(VspClientConnectionSettings connectionInfo, Boolean isReconnect, CancellationToken cancellationToken, Boolean logSuccessfulLogin = false)
         {
-            using (Locker.Lock(LockTypeEnum.Write, cancellationToken))
+            using (LockTicket.Create(Locker, LockTypeEnum.Write, cancellationToken))
             {
                 ConnectionInfo = connectionInfo ?? throw new ArgumentNullException(nameof(connectionInfo));
                 return ConnectInternal(connectionInfo, isReconnect, cancellationToken, logSuccessfulLogin);
@@ -290,7 +290,7 @@ namespace ObvaTo.Services.Clients
         /// </summary>
         private VspClientConnectResult ConnectInternal(VspClientConnectionSettings connectionInfo, Boolean isReconnect, CancellationToken cancellationToken, Boolean logSuccessfulLogin = false)
         {
-            using (Locker.Lock(LockTypeEnum.Write))
+            using (LockTicket.Create(Locker, LockTypeEnum.Write))
             {
                 if (IsOpened) throw new InvalidOperationException("Коммуникационный объект уже находится в открытом состоянии.");
 
@@ -437,22 +437,22 @@ namespace ObvaTo.Services.Clients
                 }
                 catch (EndpointNotFoundException ex)
                 {
-                    VspLog.Default?.Write(VspLogMessageType.Error, DefaultErrorMessage, ex, writeToUserEventSource: true);
+                    VspLog.Default?.Write(VspLogMessageType.Error, DefaultErrorMessage, ex);
                     result.Error = new EndpointNotFoundException(DefaultErrorMessage);
                 }
                 catch (UnauthorizedAccessException ex)
                 {
-                    VspLog.Default?.Write(VspLogMessageType.Error, DefaultErrorMessage, ex, writeToUserEventSource: true);
+                    VspLog.Default?.Write(VspLogMessageType.Error, DefaultErrorMessage, ex);
                     result.Error = ex;
                 }
                 catch (RpcException ex)
                 {
-                    VspLog.Default?.Write(VspLogMessageType.Error, DefaultErrorMessage, ex, writeToUserEventSource: true);
+                    VspLog.Default?.Write(VspLogMessageType.Error, DefaultErrorMessage, ex);
                     result.Error = new Exception(DefaultErrorMessage);
                 }
                 catch (Exception ex)
                 {
-                    VspLog.Default?.Write(VspLogMessageType.Error, DefaultErrorMessage, ex, writeToUserEventSource: true);
+                    VspLog.Default?.Write(VspLogMessageType.Error, DefaultErrorMessage, ex);
                     result.Error = ex;
                 }
                 finally
@@ -602,7 +602,7 @@ namespace ObvaTo.Services.Clients
 
             // Handlers run under the client's write lock, so a slow subscriber blocks connect,
             // disconnect and ping. Exceptions from subscribers are swallowed.
-            using (Locker.Lock(LockTypeEnum.Write, ct))
+            using (LockTicket.Create(Locker, LockTypeEnum.Write, ct))
             {
                 if (message.SenderType == VspMessageEndPointTypeEnum.AppService)
                 {
@@ -665,7 +665,7 @@ namespace ObvaTo.Services.Clients
             // Ping does not wait for the lock. It returns false at once when another operation
             // holds it. Otherwise it returns true even if the request failed and the client was
             // disconnected.
-            using (var ticket = Locker.TryLock(LockTypeEnum.Write, TimeSpan.Zero, cancellationToken))
+            using (var ticket = LockTicket.Create(Locker, LockTypeEnum.Write, TimeSpan.Zero, cancellationToken))
             {
                 if (ticket == null) return false;
 

@@ -7,8 +7,6 @@ using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 using DevExpress.Xpo.Exceptions;
 using DevExpress.Xpo.Helpers;
-using DevExpress.Xpo.Logger;
-using DevExpress.Xpo.Logger.Transport;
 using DevExpress.Xpo.Metadata;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
@@ -29,7 +27,7 @@ namespace ObvaTo.Services.AppService
     private VspThread MainWorker { get; set; }
     private VspThread DatabaseWorker { get; set; }
     private Session DatabaseSession { get; set; }
-    private LockObject<VspDatabase> Database { get; set; }
+    internal LockObject<VspDatabase> Database { get; private set; }
     internal bool IsDatabaseOpened { get; private set; }
     internal DataEventInfo DataEvent { get; private set; }
 
@@ -37,6 +35,21 @@ namespace ObvaTo.Services.AppService
     internal LockObject<LicenseBag> LicenseBag { get; private set; }
     internal LicenseServiceTask LicenseTask { get; private set; }
     internal SystemPropertiesDomain DomainSystemProperties { get; private set; }
+
+    internal ServiceCore(VspLog logger, int port) : base(logger, port)
+    {
+      SubscriptionClasses = new HashSet<XPClassInfo> { VspDataHelper.XpoClasses.DbSystemNode, VspDataHelper.XpoClasses.DbSystemProperty, VspDataHelper.XpoClasses.DbUser };
+      MainEvent = new ManualResetEventSlim(false);
+      MainTask = new AppServiceTask();
+      Database = new LockObject<VspDatabase>(nameof(ServiceCore) + "." + nameof(Database));
+      LicenseBag = new LockObject<LicenseBag>(nameof(ServiceCore) + "." + nameof(LicenseBag), new LicenseBag());
+      MainWorker = new VspThread() { ThreadName = "AppService.Main" };
+      MainWorker.Work += MainWorker_Work;
+      MainWorker.Complete += SomeMainWorker_Complete;
+      DatabaseWorker = new VspThread() { ThreadName = "AppService.Database" };
+      DatabaseWorker.Work += DatabaseWorker_Work;
+      DatabaseWorker.Complete += SomeMainWorker_Complete;
+    }
 
     public bool IsDisposed { get; private set; }
     public event EventHandler Disposed;

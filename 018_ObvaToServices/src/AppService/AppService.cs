@@ -78,7 +78,7 @@ namespace ObvaTo.Services.AppService
                 {
                     foreach (var stream in ticket.Object)
                     {
-                        using (stream.Locker.Write())
+                        using (LockTicket.Create(stream.Locker, LockTypeEnum.Write))
                         {
                             stream.Dispose();
                         }
@@ -147,7 +147,7 @@ namespace ObvaTo.Services.AppService
                 return;
             }
 
-            ObvaTo.Services.Program.Log.Write(ObvaTo.VspLogMessageType.Debug, "{0} Proxy Response\n", DateTime.Now.ToString(ConsoleDateTimeFormat));
+            Program.Log.Write(ObvaTo.VspLogMessageType.Debug, "{0} Proxy Response\n", DateTime.Now.ToString(ConsoleDateTimeFormat));
             ResponseToInvoker(e.Message, e.CancellationToken);
         }
 
@@ -158,12 +158,12 @@ namespace ObvaTo.Services.AppService
                 return;
             }
 
-            ObvaTo.Services.Program.Log.Write(ObvaTo.VspLogMessageType.Debug, "{0} Proxy Disconnected\n", DateTime.Now.ToString(ConsoleDateTimeFormat));
+            Program.Log.Write(ObvaTo.VspLogMessageType.Debug, "{0} Proxy Disconnected\n", DateTime.Now.ToString(ConsoleDateTimeFormat));
 
             //notify client
             var message = new VspGrpcResponse()
             {
-                RecipientType = VspMessageEndPointTypeEnum.Undefined,
+                RecipientType = VspMessageEndPointTypeEnum.Unknown,
                 RecipientSystemNodeId = 0
             };
             message.SetSender(e.EndPoint);
@@ -486,7 +486,7 @@ namespace ObvaTo.Services.AppService
             //определяем, нужно будет обработать самомим запрос, или нужно только проксировать
             bool making = false;
             VspContent content = null;
-            if (message.RecipientType == VspMessageEndPointTypeEnum.AppService || message.RecipientType == VspMessageEndPointTypeEnum.Undefined)
+            if (message.RecipientType == VspMessageEndPointTypeEnum.AppService || message.RecipientType == VspMessageEndPointTypeEnum.Unknown)
             {
                 if (message.DataIdent.IsEmpty || StringHelper.IsNullOrEmpty(message.DataIdent.ToStringUtf8()))
                 {
@@ -545,6 +545,58 @@ namespace ObvaTo.Services.AppService
             catch
             {
                 return message.MakeErrorResponse("При выполнении запроса (проксировании) произошла непредвиденная ошибка.", VspMessageEndPointTypeEnum.AppService, Program.ServiceCore.SystemNode.Id);
+            }
+        }
+
+        /// <summary>
+        /// Answers a request addressed to this service: the data store calls go to the store opened at
+        /// sign-in, the other requests to the main task.
+        /// </summary>
+        private VspGrpcResponse OnRequest(VspGrpcRequest message, VspContent content, CancellationToken cancellationToken)
+        {
+            VspContentResponse response;
+            try
+            {
+                response = DataStoreRequest(content);
+                if (response == null)
+                {
+                    var clientContent = new AsClientContent(this, Program.ServiceCore.MainTask.GetNextContentRequsetId(cancellationToken), content as VspContentRequest) { AllowCallback = message.AllowCallback };
+                    Program.ServiceCore.MainTask.ProcessRequest(clientContent, cancellationToken);
+                    response = clientContent.ContentResponse ?? new VspContentResponse(ErrorEnum.BadClientRequest);
+                }
+            }
+            catch (Exception ex)
+            {
+                Program.Log.Write(ObvaTo.VspLogMessageType.Debug, "Ошибка выполнения запроса.", ex, true);
+                return message.MakeErrorResponse(ex.Message, VspMessageEndPointTypeEnum.AppService, Program.ServiceCore.SystemNode.Id);
+            }
+
+            var responseMessage = new VspGrpcResponse { SenderType = VspMessageEndPointTypeEnum.AppService, SenderSystemNodeId = Program.ServiceCore.SystemNode.Id, RecipientType = message.SenderType, RecipientSystemNodeId = message.SenderSystemNodeId };
+            responseMessage.SetData(response);
+            return responseMessage;
+        }
+
+        private VspContentResponse DataStoreRequest(VspContent content)
+        {
+            if (!(content is AsDbAllowShrinkDatabaseRequest || content is AsDbAutoCreateOptionRequest || content is AsDbDoRequest || content is AsDbGetStorageTablesListRequest
+                || content is AsDbGetStorageTablesRequest || content is AsDbModifyDataRequest || content is AsDbSelectDataRequest || content is AsDbShrinkDatabaseRequest
+                || content is AsDbUpdateSchemaRequest || content is AsDbWarpSelectDataRequest))
+                return null;
+            if (DataStore == null)
+                return new VspContentResponse(ErrorEnum.Unauthorized);
+
+            switch (content)
+            {
+                case AsDbWarpSelectDataRequest r: return new AsDbWarpSelectDataResponse { Error = ErrorEnum.None, Result = new ArraySegment<byte>(XpoDataSerializer.Warp(DataStore.SelectData(r.Selects))) };
+                case AsDbSelectDataRequest r: return new AsDbSelectDataResponse { Error = ErrorEnum.None, Result = DataStore.SelectData(r.Selects) };
+                case AsDbModifyDataRequest r: return new AsDbModifyDataResponse { Error = ErrorEnum.None, ModificationResult = DataStore.ModifyData(r.DmlStatements) };
+                case AsDbUpdateSchemaRequest r: return new AsDbUpdateSchemaResponse { Error = ErrorEnum.None, Result = DataStore.UpdateSchema(r.DontCreateIfFirstTableNotExist, r.Tables) };
+                case AsDbAutoCreateOptionRequest: return new AsDbAutoCreateOptionResponse { Error = ErrorEnum.None, AutoCreateOption = DataStore.AutoCreateOption };
+                case AsDbDoRequest r: return new AsDbDoResponse { Error = ErrorEnum.None, Result = ((ICommandChannel)DataStore).Do(r.Command, r.Args) };
+                case AsDbGetStorageTablesRequest r: return new AsDbGetStorageTablesResponse { Error = ErrorEnum.None, Result = ((IDataStoreSchemaExplorer)DataStore).GetStorageTables(r.Tables) };
+                case AsDbGetStorageTablesListRequest r: return new AsDbGetStorageTablesListResponse { Error = ErrorEnum.None, Result = ((IDataStoreSchemaExplorer)DataStore).GetStorageTablesList(r.IncludeViews) };
+                case AsDbAllowShrinkDatabaseRequest: return new AsDbAllowShrinkDatabaseResponse { Error = ErrorEnum.None, Result = DataStore is IShrinkDBSupport s1 && s1.AllowShrinkDatabase() };
+                default: return new AsDbShrinkDatabaseResponse { Error = ErrorEnum.None, Result = DataStore is IShrinkDBSupport s2 && s2.ShrinkDatabase() };
             }
         }
 

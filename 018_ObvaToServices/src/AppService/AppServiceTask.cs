@@ -73,7 +73,7 @@ namespace ObvaTo.Services.AppService
                                 for (int i = 0; i < items.Length; i++)
                                 {
                                     var item2 = items[i];
-                                    using (var item3 = item2.Locker.LockTry(LockTypeEnum.Write, TimeSpan.FromMilliseconds(50), e.CancellationToken, true))
+                                    using (var item3 = LockTicket.Create(item2.Locker, LockTypeEnum.Write, TimeSpan.FromMilliseconds(50), e.CancellationToken))
                                     {
                                         if (item3 != null)
                                         {

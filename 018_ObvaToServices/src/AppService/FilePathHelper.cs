@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
-using DevExpress.Utils.Extensions;
 using DevExpress.XtraReports.UI;
 using Grpc.Core;
 using Ionic.Crc;
@@ -141,7 +140,7 @@ namespace ObvaTo.Services.AppService
             {
                 foreach (var item in l.Object)
                 {
-                    using (var itemLocker = item.Locker.LockTry(LockTypeEnum.Write, TimeSpan.Zero))
+                    using (var itemLocker = LockTicket.Create(item.Locker, LockTypeEnum.Write, TimeSpan.Zero))
                     {
                         if (itemLocker != null)
                         {

@@ -4,6 +4,8 @@ using ObvaTo.Services;
 
 namespace ObvaTo.Services.AppService
 {
+    public delegate void VspProxyServiceDisconnectedEventHandler(object sender, VspProxyServiceDisconnectedEventArgs e);
+
     public class VspProxyServiceDisconnectedEventArgs : EventArgs
     {
         public VspMessageEndPoint EndPoint { get; private set; }

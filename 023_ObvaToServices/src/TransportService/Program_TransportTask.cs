@@ -453,7 +453,7 @@ namespace ObvaTo.Services.TransportService
         {
             // The callback runs on a pool thread. It takes the session lock and checks
             // ClientSocket, because the socket may already have been closed and nulled.
-            using (this.Locker.Lock(LockTypeEnum.ReadUpgradable))
+            using (LockTicket.Create(this.Locker, LockTypeEnum.Write))
             {
                 if (this.ClientSocket == null)
                     return;

@@ -155,6 +155,38 @@ namespace ObvaTo.Services.TransportService
         /// </summary>
         internal bool AllowUpdateDefinesFromDB;
 
+        internal ServiceCore(VspLog logger, int port) : base(logger, port)
+        {
+            TransportEvent = new ManualResetEventSlim(false);
+            TransportTask = new TransportServiceTask();
+            MachineIdBag = new LockObject<VspMachineId>(nameof(ServiceCore) + "." + nameof(MachineIdBag));
+            LicenseBag = new LockObject<LicenseBag>(nameof(ServiceCore) + "." + nameof(LicenseBag), new LicenseBag());
+            Database = new LockObject<VspDatabase>(nameof(ServiceCore) + "." + nameof(Database));
+            Equips = new LockObject<Dictionary<int, EquipDef>>(nameof(ServiceCore) + "." + nameof(Equips), new Dictionary<int, EquipDef>());
+            GroupConnections = new LockObject<Dictionary<int, GroupConnectionDef>>(nameof(ServiceCore) + "." + nameof(GroupConnections), new Dictionary<int, GroupConnectionDef>());
+            SipAccounts = new LockObject<Dictionary<int, SipAccountDef>>(nameof(ServiceCore) + "." + nameof(SipAccounts), new Dictionary<int, SipAccountDef>());
+            LoRaServers = new LockObject<Dictionary<int, LoRaServerDef>>(nameof(ServiceCore) + "." + nameof(LoRaServers), new Dictionary<int, LoRaServerDef>());
+            RedirectEndpoints = new LockObject<Dictionary<int, RedirectEndpointDef>>(nameof(ServiceCore) + "." + nameof(RedirectEndpoints), new Dictionary<int, RedirectEndpointDef>());
+            ModemPools = new LockObject<Dictionary<int, ModemPoolDef>>(nameof(ServiceCore) + "." + nameof(ModemPools), new Dictionary<int, ModemPoolDef>());
+            Modems = new LockObject<Dictionary<int, ModemDef>>(nameof(ServiceCore) + "." + nameof(Modems), new Dictionary<int, ModemDef>());
+            Params = new LockObject<Dictionary<int, ParamDef>>(nameof(ServiceCore) + "." + nameof(Params), new Dictionary<int, ParamDef>());
+            GroupConnectionRedirectProperties = new LockObject<Dictionary<int, GroupConnectionPropertiesRedirect>>(nameof(ServiceCore) + "." + nameof(GroupConnectionRedirectProperties), new Dictionary<int, GroupConnectionPropertiesRedirect>());
+            GroupConnectionTsProperties = new LockObject<Dictionary<int, GroupConnectionPropertiesTs>>(nameof(ServiceCore) + "." + nameof(GroupConnectionTsProperties), new Dictionary<int, GroupConnectionPropertiesTs>());
+            GroupConnectionCallTextProperties = new LockObject<Dictionary<int, GroupConnectionPropertiesSmsText>>(nameof(ServiceCore) + "." + nameof(GroupConnectionCallTextProperties), new Dictionary<int, GroupConnectionPropertiesSmsText>());
+            var classes = VspDataHelper.XpoClasses;
+            SubscriptionClasses = new HashSet<DevExpress.Xpo.Metadata.XPClassInfo> { classes.DbEquip, classes.DbEquipProperty, classes.DbEquipSetting, classes.DbGroupConnection, classes.DbGroupConnectionProperty,
+                classes.DbLoRaServer, classes.DbModem, classes.DbModemPool, classes.DbRedirectEndpoint, classes.DbSipAccount, classes.DbSystemNode, classes.DbSystemNodeProperty, classes.DbSystemProperty };
+            DatabaseWorker = new VspThread() { ThreadName = "TransportService.Database" };
+            DatabaseWorker.Work += DatabaseWorker_Work;
+            DatabaseWorker.Complete += SomeMainWorker_Complete;
+            LicenseWorker = new VspThread() { ThreadName = "TransportService.License" };
+            LicenseWorker.Work += LicenseWorker_Work;
+            LicenseWorker.Complete += SomeMainWorker_Complete;
+            TransportWorker = new VspThread() { ThreadName = "TransportService.Transport" };
+            TransportWorker.Work += TransportWorker_Work;
+            TransportWorker.Complete += SomeMainWorker_Complete;
+        }
+
         /// <summary>
         /// Признак того, что объект был освобожден.
         /// </summary>

@@ -3,14 +3,10 @@ using System.Collections.Generic;
 using System.Net.Sockets;
 using System.Timers;
 using LumiSoft.Net.Media;
-using LumiSoft.Net.Log;
-using LumiSoft.Net.AUTH;
 using LumiSoft.Net.SDP;
 using LumiSoft.Net.RTP;
 using LumiSoft.Net.SIP;
-using LumiSoft.Net.SIP.Debug;
 using LumiSoft.Net.SIP.Message;
-using LumiSoft.Net.SIP.Proxy;
 using LumiSoft.Net.SIP.Stack;
 using LumiSoft.Net.STUN.Client;
 

@@ -354,7 +354,7 @@ namespace ObvaTo.Services.TransportService
         /// </summary>
         public void Register()
         {
-            using var lockTicket = LockTicket.Create(in Locker, LockTypeEnum.Exclusive);
+            using var lockTicket = LockTicket.Create(in Locker, LockTypeEnum.Write);
             try
             {
                 IPAddress localIP = GetLocalAdress();
@@ -452,7 +452,7 @@ namespace ObvaTo.Services.TransportService
 
         private void Registration_StateChanged(object sender, EventArgs e)
         {
-            using var lockTicket = LockTicket.Create(in Locker, LockTypeEnum.Exclusive);
+            using var lockTicket = LockTicket.Create(in Locker, LockTypeEnum.Write);
             try
             {
                 SIP_UA_Registration reg = (SIP_UA_Registration)sender;
@@ -628,7 +628,7 @@ namespace ObvaTo.Services.TransportService
                 return;
 
             bool register = false;
-            using (var lockTicket = LockTicket.Create(in Locker, LockTypeEnum.Exclusive))
+            using (var lockTicket = LockTicket.Create(in Locker, LockTypeEnum.Write))
             {
                 // A number already being dialed is not dialed again. Other states for that number
                 // are dialed anew.
@@ -795,7 +795,7 @@ namespace ObvaTo.Services.TransportService
         {
             // Unsubscribing stops the finished sender from calling back into this instance. Errors
             // are ignored.
-            using var lockTicket = LockTicket.Create(in Locker, LockTypeEnum.Exclusive);
+            using var lockTicket = LockTicket.Create(in Locker, LockTypeEnum.Write);
             try
             {
                 ((SIP_RequestSender)sender).ResponseReceived -= new EventHandler<SIP_ResponseReceivedEventArgs>(ResponseReceived);
@@ -1098,7 +1098,7 @@ namespace ObvaTo.Services.TransportService
             // The given dialog is ended first, then every other live dialog of the number. The
             // timeout is then stopped and the pending INVITE cancelled. sendBye applies to all of
             // them.
-            using (var lockTicket = LockTicket.Create(in Locker, LockTypeEnum.Exclusive))
+            using (var lockTicket = LockTicket.Create(in Locker, LockTypeEnum.Write))
             {
                 try
                 {
@@ -1148,7 +1148,7 @@ namespace ObvaTo.Services.TransportService
         /// </summary>
         private void TerminateAll()
         {
-            using var lockTicket = LockTicket.Create(in Locker, LockTypeEnum.Exclusive);
+            using var lockTicket = LockTicket.Create(in Locker, LockTypeEnum.Write);
             try
             {
                 foreach (KeyValuePair<string, SipCall> c in calls)

@@ -62,7 +62,7 @@ namespace ObvaTo.Services.TransportService
                     {
                         // Each session's own lock is taken inside the bag lock, so this order
                         // (bag, then session) must be kept wherever both are taken.
-                        using (LockTicket ticket = session.Locker.Lock(LockTypeEnum.Lock))
+                        using (LockTicket ticket = LockTicket.Create(session.Locker, LockTypeEnum.Write))
                         {
                             session.DeleteKeepAlive(this);
                         }
@@ -99,10 +99,10 @@ namespace ObvaTo.Services.TransportService
         {
             // Undefined type and node id 0 act as wildcards; any other recipient is rejected
             // before the payload is decoded.
-            if ((message.RecipientType != VspMessageEndPointTypeEnum.Undefined && message.RecipientType != VspMessageEndPointTypeEnum.Services)
+            if ((message.RecipientType != VspMessageEndPointTypeEnum.Unknown && message.RecipientType != VspMessageEndPointTypeEnum.TransportService)
                 || (message.RecipientSystemNodeId != 0 && message.RecipientSystemNodeId != VspGlobal.ServerConfiguration.SystemNode.Id))
             {
-                return VspGrpcServiceV1Extensions.MakeErrorResponse(message, "В запросе указан неверный получатель", VspMessageEndPointTypeEnum.Services, Program.ServiceCore.SystemNode.Id);
+                return VspGrpcServiceV1Extensions.MakeErrorResponse(message, "В запросе указан неверный получатель", VspMessageEndPointTypeEnum.TransportService, Program.ServiceCore.SystemNode.Id);
             }
 
             try
@@ -111,14 +111,14 @@ namespace ObvaTo.Services.TransportService
                 // GetData is called.
                 if (message.DataIdent.IsEmpty || StringHelper.IsNullOrEmpty(message.DataIdent.ToStringUtf8()))
                 {
-                    return VspGrpcServiceV1Extensions.MakeErrorResponse(message, "No content ident id.", VspMessageEndPointTypeEnum.Services, Program.ServiceCore.SystemNode.Id);
+                    return VspGrpcServiceV1Extensions.MakeErrorResponse(message, "No content ident id.", VspMessageEndPointTypeEnum.TransportService, Program.ServiceCore.SystemNode.Id);
                 }
                 var newRequest = message.GetData();
 
                 // Проверка содержимого на тип запроса
                 if (!VspCommonHelper.IsAssignableTo(newRequest, typeof(VspContentRequest)))
                 {
-                    return VspGrpcServiceV1Extensions.MakeErrorResponse(message, "Unknown ident id.", VspMessageEndPointTypeEnum.Services, Program.ServiceCore.SystemNode.Id);
+                    return VspGrpcServiceV1Extensions.MakeErrorResponse(message, "Unknown ident id.", VspMessageEndPointTypeEnum.TransportService, Program.ServiceCore.SystemNode.Id);
                 }
 
                 if (Program.Log.IsEnabled(LogLevel.Debug))
@@ -312,10 +312,10 @@ namespace ObvaTo.Services.TransportService
 
                 if (response == null)
                 {
-                    return VspGrpcServiceV1Extensions.MakeErrorResponse(message, "При выполнении запроса произошла непредвиденная ошибка", VspMessageEndPointTypeEnum.Services, Program.ServiceCore.SystemNode.Id);
+                    return VspGrpcServiceV1Extensions.MakeErrorResponse(message, "При выполнении запроса произошла непредвиденная ошибка", VspMessageEndPointTypeEnum.TransportService, Program.ServiceCore.SystemNode.Id);
                 }
 
-                var responseMessage = new VspGrpcResponse { SenderType = VspMessageEndPointTypeEnum.Services, SenderSystemNodeId = VspGlobal.ServerConfiguration.SystemNode.Id, RecipientType = message.SenderType, RecipientSystemNodeId = message.SenderSystemNodeId };
+                var responseMessage = new VspGrpcResponse { SenderType = VspMessageEndPointTypeEnum.TransportService, SenderSystemNodeId = VspGlobal.ServerConfiguration.SystemNode.Id, RecipientType = message.SenderType, RecipientSystemNodeId = message.SenderSystemNodeId };
                 responseMessage.SetData(response);
                 return responseMessage;
             }
@@ -323,7 +323,7 @@ namespace ObvaTo.Services.TransportService
             {
                 // Any exception, including cancellation, is turned into a generic error response,
                 // so no exception ever reaches gRPC.
-                return VspGrpcServiceV1Extensions.MakeErrorResponse(message, "При выполнении запроса произошла непредвиденная ошибка", VspMessageEndPointTypeEnum.Services, Program.ServiceCore.SystemNode.Id);
+                return VspGrpcServiceV1Extensions.MakeErrorResponse(message, "При выполнении запроса произошла непредвиденная ошибка", VspMessageEndPointTypeEnum.TransportService, Program.ServiceCore.SystemNode.Id);
             }
         }
 
@@ -359,7 +359,7 @@ namespace ObvaTo.Services.TransportService
                     response.RequestId = clientContent.Id;
 
                     var message = new VspGrpcResponse();
-                    message.SenderType = VspMessageEndPointTypeEnum.Services;
+                    message.SenderType = VspMessageEndPointTypeEnum.TransportService;
                     message.SenderSystemNodeId = VspGlobal.ServerConfiguration.SystemNode.Id;
                     message.RecipientType = clientContent.Sender.Type;
                     message.RecipientSystemNodeId = clientContent.Sender.SystemNodeId;

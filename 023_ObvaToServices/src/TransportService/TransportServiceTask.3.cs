@@ -342,7 +342,7 @@ namespace ObvaTo.Services.TransportService
                                                             if (def.Result == ErrorEnum.NotInitialized)
                                                             {
                                                                 def.Result = ErrorEnum.InterfaceNotSupported;
-                                                                def.Value = MisarenCommonHelper.GetDescription(def.Result);
+                                                                def.Value = VspCommonHelper.GetDescription(def.Result);
                                                             }
 
                                                             foreach (var row in def.Rows)
@@ -350,7 +350,7 @@ namespace ObvaTo.Services.TransportService
                                                                 if (row.Result == ErrorEnum.NotInitialized)
                                                                 {
                                                                     row.Result = ErrorEnum.InterfaceNotSupported;
-                                                                    row.Value = MisarenCommonHelper.GetDescription(row.Result);
+                                                                    row.Value = VspCommonHelper.GetDescription(row.Result);
                                                                 }
                                                             }
                                                         }
@@ -567,7 +567,7 @@ namespace ObvaTo.Services.TransportService
                         {
                             // A USB connection with no device set never matches, not even another
                             // empty one.
-                            if (Conn1.MisarenUsbDevice != null && Conn1.MisarenUsbDevice.Equals(Conn2.MisarenUsbDevice))
+                            if (Conn1.VspUsbDevice != null && Conn1.VspUsbDevice.Equals(Conn2.VspUsbDevice))
                                 return true;
                         }
                         break;

@@ -346,7 +346,7 @@ namespace ObvaTo.Services.TransportService
             {
                 // Each session is write-locked while its equips are changed, on top of the bag
                 // lock the caller holds.
-                using (var _ = bag.CommSessions[si].Locker.Lock(LockTypeEnum.Write))
+                using (var _ = LockTicket.Create(bag.CommSessions[si].Locker, LockTypeEnum.Write))
                 {
                     for (var ei = 0; ei < bag.CommSessions[si].Equips.Count; ei++)
                     {
@@ -603,7 +603,7 @@ namespace ObvaTo.Services.TransportService
                 {
                     var session = lt.Object.CommSessions[iActiveSession];
 
-                    using (var sessionLock = session.Locker.Lock(LockTypeEnum.Write, e.CancellationToken))
+                    using (var sessionLock = LockTicket.Create(session.Locker, LockTypeEnum.Write, e.CancellationToken))
                     {
                         // A null lock means the session could not be locked (for example on
                         // cancellation). The session is left for a later pass.

@@ -30,7 +30,7 @@ namespace ObvaTo.Services.TransportService
         {
           // Zero timeout: a session that is busy right now is skipped and looked at again on a
           // later pass, rather than blocking the loop.
-          using (var slaveSessionLock = session.Locker.GetLock(LockTypeEnum.Write, TimeSpan.Zero,
+          using (var slaveSessionLock = LockTicket.Create(session.Locker, LockTypeEnum.Write, TimeSpan.Zero,
             e.CancellationToken))
           {
             if (slaveSessionLock != null)
@@ -51,7 +51,7 @@ namespace ObvaTo.Services.TransportService
                     bool stopLoop = true, isPassingSuccess = false;
                     foreach (var checkSession in bag.Object.CommSessions)
                     {
-                      using (var hostSessionLock = checkSession.Locker.GetLock(LockTypeEnum.Write, TimeSpan.FromMilliseconds(50), e.CancellationToken))
+                      using (var hostSessionLock = LockTicket.Create(checkSession.Locker, LockTypeEnum.Write, TimeSpan.FromMilliseconds(50), e.CancellationToken))
                       {
                         // One busy session makes the whole scan inconclusive, so the scan stops
                         // here.

@@ -51,7 +51,7 @@ namespace ObvaTo.Services.TransportService
             {
                 foreach (var commSession in bagTicket.Object.CommSessions)
                 {
-                    using (commSession.Locker.Lock(LockTypeEnum.ReadNoWait))
+                    using (LockTicket.Create(commSession.Locker, LockTypeEnum.Read, TimeSpan.Zero))
                     {
                         commSession.LetsBreakConnectionStart(ErrorEnum.NoError);
                     }
@@ -486,7 +486,7 @@ namespace ObvaTo.Services.TransportService
                         {
                             // Finished, broken or failed sessions are skipped, so a request naming
                             // such a session keeps its device's group.
-                            using (s.Locker.Lock(LockTypeEnum.ReadNoWait))
+                            using (LockTicket.Create(s.Locker, LockTypeEnum.Read, TimeSpan.Zero))
                             {
                                 switch (s.State)
                                 {

@@ -265,7 +265,7 @@ namespace ObvaTo.Services.TransportService
 
         private void TcpSendCallback_Redirect(IAsyncResult ar)
         {
-            using (Locker.Lock())
+            using (LockTicket.Create(Locker, LockTypeEnum.Write))
             {
                 // The redirect socket may have been closed while the send was pending; then there
                 // is nothing to finish.
@@ -299,7 +299,7 @@ namespace ObvaTo.Services.TransportService
             // The session is locked before comparing sockets, so a callback for a socket that was
             // replaced or closed in the meantime does nothing.
             using (var session = bag.Session.Read())
-            using (session.Object.Locker.Lock())
+            using (LockTicket.Create(session.Object.Locker, LockTypeEnum.Write))
             {
                 if (session.Object.RedirectSocket != bag)
                     return;
@@ -374,7 +374,7 @@ namespace ObvaTo.Services.TransportService
 
 
             using (var session = bag.Session.Read())
-            using (session.Object.Locker.Lock())
+            using (LockTicket.Create(session.Object.Locker, LockTypeEnum.Write))
             {
 
                 if (session.Object.RedirectSocket != bag)
@@ -424,7 +424,7 @@ namespace ObvaTo.Services.TransportService
         /// </summary>
         public void TcpReceive_Redirect()
         {
-            using (Locker.Lock())
+            using (LockTicket.Create(Locker, LockTypeEnum.Write))
             {
                 try
                 {

@@ -82,7 +82,7 @@ namespace ObvaTo.Services.TransportService {
 					}
 
 					if (StringHelper.IsNullOrWhiteSpace(ActivePhoneNumber)) {
-						Program.Log.Write(MisarenLogMessageType.Debug, "Ошибка 56");
+						Program.Log.Write(VspLogMessageType.Debug, "Ошибка 56");
 						Error = ErrorEnum.E56_SMS_SIP_EmptyPhone;
 						break;
 					}
@@ -109,7 +109,7 @@ namespace ObvaTo.Services.TransportService {
 					try {
 						if (bindSipAccount.Caller is null) {
 							//первоначальное создание для SIP
-							Program.Log.Write(MisarenLogMessageType.Debug, $"Session {Id}. SIP: \"{UsedSipAccount.Name}\" - инициализация аккаунта.");
+							Program.Log.Write(VspLogMessageType.Debug, $"Session {Id}. SIP: \"{UsedSipAccount.Name}\" - инициализация аккаунта.");
 							var sipCaller = new SipCaller(new CallerSetting(
 								UsedSipAccount.RegistrarServer,
 								UsedSipAccount.ProxyServer,
@@ -125,11 +125,11 @@ namespace ObvaTo.Services.TransportService {
 							sipCaller.ChangeState += Program.ServiceCore.TransportTask!.SIP_ChangeState;
 							sipCaller.CallError += Program.ServiceCore.TransportTask!.SIP_Error;
 							bindSipAccount.Caller = sipCaller;
-							Program.Log.Write(MisarenLogMessageType.Debug, $"Session {Id}. SIP: \"{UsedSipAccount.Name}\" - инициализация аккаунта выполнена успешно.");
+							Program.Log.Write(VspLogMessageType.Debug, $"Session {Id}. SIP: \"{UsedSipAccount.Name}\" - инициализация аккаунта выполнена успешно.");
 						}
 						else
 						if (!bindSipAccount.Caller.IsEqualSetting(UsedSipAccount)) {
-							Program.Log.Write(MisarenLogMessageType.Debug, $"Session {Id}. SIP: \"{UsedSipAccount.Name}\" - изменение настроек.");
+							Program.Log.Write(VspLogMessageType.Debug, $"Session {Id}. SIP: \"{UsedSipAccount.Name}\" - изменение настроек.");
 							bindSipAccount.Caller.Setting = new CallerSetting(
 								UsedSipAccount.RegistrarServer,
 								UsedSipAccount.ProxyServer,
@@ -145,11 +145,11 @@ namespace ObvaTo.Services.TransportService {
 							// Unregistering after a settings change forces the caller to register
 							// again with the new settings on its next use.
 							bindSipAccount.Caller.Unregister();
-							Program.Log.Write(MisarenLogMessageType.Debug, $"Session {Id}. SIP: \"{UsedSipAccount.Name}\" - изменение настроек выполнено успешно.");
+							Program.Log.Write(VspLogMessageType.Debug, $"Session {Id}. SIP: \"{UsedSipAccount.Name}\" - изменение настроек выполнено успешно.");
 						}
 					}
 					catch {
-						Program.Log.Write(MisarenLogMessageType.Debug, $"Session {Id}. SIP: \"{UsedSipAccount.Name}\" - ошибка.");
+						Program.Log.Write(VspLogMessageType.Debug, $"Session {Id}. SIP: \"{UsedSipAccount.Name}\" - ошибка.");
 						// After an account setup failure, the port is checked again because its
 						// state may have changed meanwhile; if it is now blocked, the session
 						// simply waits.
@@ -171,9 +171,9 @@ namespace ObvaTo.Services.TransportService {
 					// session holds this account's caller for writing, ct is null, no call is
 					// placed and no error is set, so the session stays in its current state and
 					// retries on a later pass.
-					using (var ct = bindSipAccount.Caller.Locker.Create(LockTypeEnum.Write, TimeSpan.Zero)) {
+					using (var ct = LockTicket.Create(bindSipAccount.Caller.Locker, LockTypeEnum.Write, TimeSpan.Zero)) {
 						if (ct != null) {
-							var phoneNumber = MisarenCommonHelper.GetNormalisedPhoneNumber(ActivePhoneNumber);
+							var phoneNumber = VspCommonHelper.GetNormalisedPhoneNumber(ActivePhoneNumber);
 
 							// The normalised number is accepted only if it has at least one digit;
 							// otherwise the next configured number is tried before failing with
@@ -250,12 +250,12 @@ namespace ObvaTo.Services.TransportService {
 										sp.DtrEnable = true;
 
 										try {
-											Program.Log.Write(MisarenLogMessageType.Debug, $"Session {Id}. {spf.Name} - открытие.");
+											Program.Log.Write(VspLogMessageType.Debug, $"Session {Id}. {spf.Name} - открытие.");
 											sp.Open();
-											Program.Log.Write(MisarenLogMessageType.Debug, $"Session {Id}. {spf.Name} - успешно открыт.");
+											Program.Log.Write(VspLogMessageType.Debug, $"Session {Id}. {spf.Name} - успешно открыт.");
 										}
 										catch {
-											Program.Log.Write(MisarenLogMessageType.Debug, $"Session {Id}. {spf.Name} - не удалось открыть порт.");
+											Program.Log.Write(VspLogMessageType.Debug, $"Session {Id}. {spf.Name} - не удалось открыть порт.");
 
 											// If the port became blocked while the open was being
 											// tried, the session waits rather than reporting an
@@ -275,7 +275,7 @@ namespace ObvaTo.Services.TransportService {
 													Error = ErrorEnum.E11_General_InputOutput_Error;
 												}
 												else {
-													bag.GetSerialPortUsing(spf.Name).BlockTime = MisarenCommonHelper.GetTickCount();
+													bag.GetSerialPortUsing(spf.Name).BlockTime = VspCommonHelper.GetTickCount();
 													Error = ErrorEnum.E11_General_InputOutput_Error;
 												}
 											}
@@ -385,12 +385,12 @@ namespace ObvaTo.Services.TransportService {
 						// types.
 						if (ConnectionTypeHelper.IsModemType(GroupConnection.Type)) sp.RtsEnable = true;
 						try {
-							Program.Log.Write(MisarenLogMessageType.Debug, $"Session {Id}. {spf1.Name} - открытие.");
+							Program.Log.Write(VspLogMessageType.Debug, $"Session {Id}. {spf1.Name} - открытие.");
 							sp.Open();
-							Program.Log.Write(MisarenLogMessageType.Debug, $"Session {Id}. {spf1.Name} - успешно открыт.");
+							Program.Log.Write(VspLogMessageType.Debug, $"Session {Id}. {spf1.Name} - успешно открыт.");
 						}
 						catch {
-							Program.Log.Write(MisarenLogMessageType.Debug, $"Session {Id}. {spf1.Name} - не удалось открыть порт.");
+							Program.Log.Write(VspLogMessageType.Debug, $"Session {Id}. {spf1.Name} - не удалось открыть порт.");
 							if (CheckReadyPortToConnect(bag, this, spf1.Name) == ErrorEnum.E63_Transport_PortIsBlocked) {
 								UpdateLastTransaction();
 							}
@@ -401,7 +401,7 @@ namespace ObvaTo.Services.TransportService {
 									Error = ErrorEnum.E11_General_InputOutput_Error;
 								}
 								else {
-									bag.GetSerialPortUsing(spf1.Name).BlockTime = MisarenCommonHelper.GetTickCount();
+									bag.GetSerialPortUsing(spf1.Name).BlockTime = VspCommonHelper.GetTickCount();
 									Error = ErrorEnum.E11_General_InputOutput_Error;
 								}
 							}
@@ -439,7 +439,7 @@ namespace ObvaTo.Services.TransportService {
 						break;
 					}
 
-					if (GroupConnection.MisarenUsbDevice is null) {
+					if (GroupConnection.VspUsbDevice is null) {
 						Error = ErrorEnum.E900_UsbDevice_IvalidDevice;
 						break;
 					}
@@ -452,10 +452,10 @@ namespace ObvaTo.Services.TransportService {
 					}
 
 					if (usbDevice is null) {
-						Program.Log.Write(MisarenLogMessageType.Debug, $"Session {Id}. {GroupConnection.MisarenUsbDevice}. Открываем USB-устройство.");
-						(usbDevice, usbReader, usbWriter) = MisarenUsbDeviceHelper.OpenUsbDevice(GroupConnection.MisarenUsbDevice);
+						Program.Log.Write(VspLogMessageType.Debug, $"Session {Id}. {GroupConnection.VspUsbDevice}. Открываем USB-устройство.");
+						(usbDevice, usbReader, usbWriter) = VspUsbDeviceHelper.OpenUsbDevice(GroupConnection.VspUsbDevice);
 						if (usbDevice is null) {
-							Program.Log.Write(MisarenLogMessageType.Debug, $"Session {Id}. {GroupConnection.MisarenUsbDevice}. Не удалось открыть USB-устройство.");
+							Program.Log.Write(VspLogMessageType.Debug, $"Session {Id}. {GroupConnection.VspUsbDevice}. Не удалось открыть USB-устройство.");
 							Error = ErrorEnum.E901_UsbDevice_CantOpen;
 							break;
 						}
@@ -525,9 +525,9 @@ namespace ObvaTo.Services.TransportService {
 					catch (Exception ex) {
 						// Cancellation exceptions are rethrown so that stopping the service is not
 						// logged as a connection error.
-						if (MisarenCommonHelper.IsCancelException(ex)) throw;
+						if (VspCommonHelper.IsCancelException(ex)) throw;
 
-						Program.Log.Write(MisarenLogMessageType.Debug, $"Session {Id}. Network: Невозможно выполнить подключение.", ex);
+						Program.Log.Write(VspLogMessageType.Debug, $"Session {Id}. Network: Невозможно выполнить подключение.", ex);
 						TcpClose_Socket();
 						Error = ErrorEnum.E114_NetworkStream_CantOpen;
 					}
@@ -558,16 +558,16 @@ namespace ObvaTo.Services.TransportService {
 		#region --DriverWebSocket--
 
 		private void WebSocket_Closed(object? sender, EventArgs e) {
-			Program.Log.Write(MisarenLogMessageType.Debug, $"Session {Id}. WebSocket: Закрытие подключения (Closed).");
+			Program.Log.Write(VspLogMessageType.Debug, $"Session {Id}. WebSocket: Закрытие подключения (Closed).");
 		}
 
 		private void WebSocket_Opened(object? sender, EventArgs e) {
-			using var ct = Locker.Create(LockTypeEnum.Write);
+			using var ct = LockTicket.Create(Locker, LockTypeEnum.Write);
 			DoPresentConnection();
 		}
 
 		private void WebSocket_MessageReceived(object? sender, MessageReceivedEventArgs e) {
-			using var ct = Locker.Create(LockTypeEnum.Write);
+			using var ct = LockTicket.Create(Locker, LockTypeEnum.Write);
 			// Debug responses from the LoRa server are dropped before they reach the protocol
 			// parser.
 			if (LoRaVegaServerProtocol.IsDebugResponse(e.Message)) return;
@@ -583,8 +583,8 @@ namespace ObvaTo.Services.TransportService {
 		}
 
 		private void WebSocket_Error(object? sender, SuperSocket.ClientEngine.ErrorEventArgs e) {
-			using var ct = Locker.Create(LockTypeEnum.Write);
-			Program.Log.Write(MisarenLogMessageType.Debug, $"Session {Id}. WebSocket: Error", e.Exception);
+			using var ct = LockTicket.Create(Locker, LockTypeEnum.Write);
+			Program.Log.Write(VspLogMessageType.Debug, $"Session {Id}. WebSocket: Error", e.Exception);
 			if (webSocket is not null) {
 				webSocket.Close();
 				webSocket = null;
@@ -608,7 +608,7 @@ namespace ObvaTo.Services.TransportService {
 			var sessionSocketBag = (TsSessionSocketBag)ar.AsyncState;
 			if (sessionSocketBag.Socket is null) return;
 			using var ltr = sessionSocketBag.Session.Read();
-			using var ct = ltr.Object.Locker.Create(LockTypeEnum.Write);
+			using var ct = LockTicket.Create(ltr.Object.Locker, LockTypeEnum.Write);
 			// The callback can arrive after the session has already replaced or closed its socket;
 			// comparing with the current ClientSocket under the write lock drops such stale
 			// completions so they cannot mark the new connection as failed or present.
@@ -621,9 +621,9 @@ namespace ObvaTo.Services.TransportService {
 				ltr.Object.TcpInit_Socket();
 			}
 			catch (Exception ex) {
-				if (MisarenCommonHelper.IsCancelException(ex)) throw;
+				if (VspCommonHelper.IsCancelException(ex)) throw;
 
-				Program.Log.Write(MisarenLogMessageType.Debug, $"Session {ltr.Object.Id}. Network: Не удалось выполнить подключение (Callback).", ex);
+				Program.Log.Write(VspLogMessageType.Debug, $"Session {ltr.Object.Id}. Network: Не удалось выполнить подключение (Callback).", ex);
 				ltr.Object.TcpClose_Socket();
 				ltr.Object.Error = ErrorEnum.E124_NetworkStream_Exception;
 			}
@@ -647,9 +647,9 @@ namespace ObvaTo.Services.TransportService {
 				ClientSocket.Socket!.BeginReceive(ClientSocket.ReceiveBuffer, 0, ClientSocket.ReceiveBuffer.Length, SocketFlags.None, TcpReceiveCallback_Socket, ClientSocket);
 			}
 			catch (Exception ex) {
-				if (MisarenCommonHelper.IsCancelException(ex)) throw;
+				if (VspCommonHelper.IsCancelException(ex)) throw;
 
-				Program.Log.Write(MisarenLogMessageType.Debug, $"Session {Id}. Network: Не удалось запустить чтение.", ex);
+				Program.Log.Write(VspLogMessageType.Debug, $"Session {Id}. Network: Не удалось запустить чтение.", ex);
 				TcpClose_Socket();
 				Error = ErrorEnum.E125_NetworkStream_CantStartReadOperation;
 			}
@@ -660,7 +660,7 @@ namespace ObvaTo.Services.TransportService {
 		/// decides what error, if any, to set.
 		/// </summary>
 		internal bool TcpReceive_Socket() {
-			using var ct = Locker.Create(LockTypeEnum.Write);
+			using var ct = LockTicket.Create(Locker, LockTypeEnum.Write);
 			try {
 				if (ClientSocket!.ReceiveBuffer is null) {
 					ClientSocket.ReceiveBuffer = new byte[Properties.TcpInputBufferLength];
@@ -670,9 +670,9 @@ namespace ObvaTo.Services.TransportService {
 				return true;
 			}
 			catch (Exception ex) {
-				if (MisarenCommonHelper.IsCancelException(ex)) throw;
+				if (VspCommonHelper.IsCancelException(ex)) throw;
 
-				Program.Log.Write(MisarenLogMessageType.Debug, $"Session {Id}. Network: Не удалось запустить чтение.", ex);
+				Program.Log.Write(VspLogMessageType.Debug, $"Session {Id}. Network: Не удалось запустить чтение.", ex);
 				TcpClose_Socket();
 				return false;
 			}

@@ -13,9 +13,6 @@ using System.Text.RegularExpressions;
 using System.Xml.Serialization;
 using DevExpress.Xpo;
 using LibUsbDotNet;
-using LumiSoft.Net.SMTP.Client;
-using Mail = LumiSoft.Net.Mail;
-using Network = LumiSoft.Net.TCP;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
 using ObvaTo.Drivers;
@@ -59,21 +56,21 @@ namespace ObvaTo.Services.TransportService
 
 						if (session.State == TsSessionStateEnum.Proxy_Execute_ATM)
 						{
-							Program.Log.Write(MisarenLogMessageType.Debug, $"Session {session.Id}, АССВ id={session.GroupConnection.AdapterId}. Получили ответ от адаптера.");
+							Program.Log.Write(VspLogMessageType.Debug, $"Session {session.Id}, АССВ id={session.GroupConnection.AdapterId}. Получили ответ от адаптера.");
 							session.ProcessProxyRequest(session.InputStream);
 						}
 						else
 						{
-							Program.Log.Write(MisarenLogMessageType.Debug, $"Session {session.Id}. Network: Пришел ответ. Размер: {nRead}, данные: {HexString.FromBytes(bag.ReceiveBuffer.Take(nRead))}");
+							Program.Log.Write(VspLogMessageType.Debug, $"Session {session.Id}. Network: Пришел ответ. Размер: {nRead}, данные: {HexString.FromBytes(bag.ReceiveBuffer.Take(nRead))}");
 							session.ProcessResponse(session.InputStream);
 						}
 					}
 					else
 					{
-						Program.Log.Write(MisarenLogMessageType.Debug, $"Session {session.Id}. Network: Закрытие подключения (Receive).");
-						Program.Log.Write(MisarenLogMessageType.Debug, $"Session {session.Id}. До закрытия сокета: Состояние сессии {session.State}, состояние канала {session.ChannelState}.");
+						Program.Log.Write(VspLogMessageType.Debug, $"Session {session.Id}. Network: Закрытие подключения (Receive).");
+						Program.Log.Write(VspLogMessageType.Debug, $"Session {session.Id}. До закрытия сокета: Состояние сессии {session.State}, состояние канала {session.ChannelState}.");
 						session.TcpClose_Socket();
-						Program.Log.Write(MisarenLogMessageType.Debug, $"Session {session.Id}. После закрытия сокета: Состояние сессии {session.State}, состояние канала {session.ChannelState}.");
+						Program.Log.Write(VspLogMessageType.Debug, $"Session {session.Id}. После закрытия сокета: Состояние сессии {session.State}, состояние канала {session.ChannelState}.");
 					}
 				}
 				catch (Exception ex)
@@ -83,10 +80,10 @@ namespace ObvaTo.Services.TransportService
 					if (ex.IsCancelException())
 						throw;
 
-					Program.Log.Write(MisarenLogMessageType.Debug, $"Session {session.Id}. Network: Закрытие подключения (Receive).", ex);
-					Program.Log.Write(MisarenLogMessageType.Debug, $"Session {session.Id}. До закрытия сокета: Состояние сессии {session.State}, состояние канала {session.ChannelState}.");
+					Program.Log.Write(VspLogMessageType.Debug, $"Session {session.Id}. Network: Закрытие подключения (Receive).", ex);
+					Program.Log.Write(VspLogMessageType.Debug, $"Session {session.Id}. До закрытия сокета: Состояние сессии {session.State}, состояние канала {session.ChannelState}.");
 					session.TcpClose_Socket();
-					Program.Log.Write(MisarenLogMessageType.Debug, $"Session {session.Id}. После закрытия сокета: Состояние сессии {session.State}, состояние канала {session.ChannelState}.");
+					Program.Log.Write(VspLogMessageType.Debug, $"Session {session.Id}. После закрытия сокета: Состояние сессии {session.State}, состояние канала {session.ChannelState}.");
 				}
 
 				// The next receive is queued only while the socket is still attached and the
@@ -120,20 +117,20 @@ namespace ObvaTo.Services.TransportService
 				else
 					State = TsSessionStateEnum.Unused;
 				
-				Program.Log.Write(MisarenLogMessageType.Debug, $"Session {Id}. Network: Закрытие сокета.");
+				Program.Log.Write(VspLogMessageType.Debug, $"Session {Id}. Network: Закрытие сокета.");
 			}
 			else if (State == TsSessionStateEnum.Socket_Close || State == TsSessionStateEnum.Proxy_Disconnect)
 			{
-				Program.Log.Write(MisarenLogMessageType.Debug, $"Session {Id}. Network: Уже идет разъединение с АССВ - ждем.");
+				Program.Log.Write(VspLogMessageType.Debug, $"Session {Id}. Network: Уже идет разъединение с АССВ - ждем.");
 			}
 			else if (State == TsSessionStateEnum.Proxy_Execute_ATM || State == TsSessionStateEnum.Proxy_Execute_FineClockTelephone)
 			{
-				Program.Log.Write(MisarenLogMessageType.Debug, $"Session {Id}. Network: Закрытие проксирования.");
+				Program.Log.Write(VspLogMessageType.Debug, $"Session {Id}. Network: Закрытие проксирования.");
 				State = TsSessionStateEnum.Unused;
 			}
 			else
 			{
-				Program.Log.Write(MisarenLogMessageType.Debug, $"Session {Id}. Network: Ошибка 122, текущее состояние: {State.ToString()}");
+				Program.Log.Write(VspLogMessageType.Debug, $"Session {Id}. Network: Ошибка 122, текущее состояние: {State.ToString()}");
 				Error = ErrorEnum.Error_122;
 			}
 			
@@ -167,7 +164,7 @@ namespace ObvaTo.Services.TransportService
 								fullStop = false;
 							else if (!SocketHelper.IsConnected(ClientSocket.Socket))
 							{
-								Program.Log.Write(MisarenLogMessageType.Debug, $"Session {Id}. Обнаружен закрытый сокет.");
+								Program.Log.Write(VspLogMessageType.Debug, $"Session {Id}. Обнаружен закрытый сокет.");
 								close = true;
 							}
 						}
@@ -187,7 +184,7 @@ namespace ObvaTo.Services.TransportService
 									fullStop = false;
 								else if (!SocketHelper.IsConnected(RedirectSocket.Socket))
 								{
-									Program.Log.Write(MisarenLogMessageType.Debug, $"Session {Id}. Proxy: Обнаружен закрытый сокет.");
+									Program.Log.Write(VspLogMessageType.Debug, $"Session {Id}. Proxy: Обнаружен закрытый сокет.");
 									close = true;
 								}
 							}
@@ -231,7 +228,7 @@ namespace ObvaTo.Services.TransportService
 					if (ex.IsCancelException())
 						throw;
 
-					Program.Log.Write(MisarenLogMessageType.Debug, $"Session {Id}. SerialPort: Не удалось выполнить чтение данных.", ex);
+					Program.Log.Write(VspLogMessageType.Debug, $"Session {Id}. SerialPort: Не удалось выполнить чтение данных.", ex);
 					Error = ErrorEnum.Error_24;
 					return;
 				}
@@ -245,7 +242,7 @@ namespace ObvaTo.Services.TransportService
 
 		private void SerialPortErrorRecived(object sender, SerialErrorReceivedEventArgs e)
 		{
-			Program.Log.Write(MisarenLogMessageType.Debug, $"Session {Id}. Serial port error: {e.EventType}");
+			Program.Log.Write(VspLogMessageType.Debug, $"Session {Id}. Serial port error: {e.EventType}");
 		}
 
 		private void SerialPortPinChanged(object sender, SerialPinChangedEventArgs e)
@@ -258,7 +255,7 @@ namespace ObvaTo.Services.TransportService
 			{
 				try
 				{
-					Program.Log.Write(MisarenLogMessageType.Debug, $"Session {Id}. Serial port #{UsedSerialPortName} closing...");
+					Program.Log.Write(VspLogMessageType.Debug, $"Session {Id}. Serial port #{UsedSerialPortName} closing...");
 					// Both buffers are discarded before Close. Any failure is only logged, and the
 					// port is still dropped and the modem state reset below.
 					SerialPort.DiscardOutBuffer();
@@ -266,11 +263,11 @@ namespace ObvaTo.Services.TransportService
 					SerialPort.Close();
 					SerialPort.ErrorReceived -= SerialPortErrorRecived;
 					SerialPort.PinChanged -= SerialPortPinChanged;
-					Program.Log.Write(MisarenLogMessageType.Debug, $"Session {Id}. Serial port #{UsedSerialPortName} closed");
+					Program.Log.Write(VspLogMessageType.Debug, $"Session {Id}. Serial port #{UsedSerialPortName} closed");
 				}
 				catch
 				{
-					Program.Log.Write(MisarenLogMessageType.Debug, $"Session {Id}. Serial port #{UsedSerialPortName} closed (with error)");
+					Program.Log.Write(VspLogMessageType.Debug, $"Session {Id}. Serial port #{UsedSerialPortName} closed (with error)");
 				}
 
 				UpdateSerialPortActive();
@@ -289,14 +286,14 @@ namespace ObvaTo.Services.TransportService
 		{
 			if (usbDevice != null)
 			{
-				Program.Log.Write(MisarenLogMessageType.Debug, $"Session {Id}. {GroupConnection.MisarenUsbDevice}. USB-устройство закрываем.");
-				MisarenUsbDeviceHelper.CloseUsbDevice(usbDevice);
+				Program.Log.Write(VspLogMessageType.Debug, $"Session {Id}. {GroupConnection.VspUsbDevice}. USB-устройство закрываем.");
+				VspUsbDeviceHelper.CloseUsbDevice(usbDevice);
 				usbDevice = null;
 				// usbReader is assumed to be non-null whenever usbDevice is set.
 				usbReader.DataReceived -= UsbReader_DataReceived;
 				usbReader = null;
 				usbWriter = null;
-				Program.Log.Write(MisarenLogMessageType.Debug, $"Session {Id}. {GroupConnection.MisarenUsbDevice}. USB-устройство закрыто.");
+				Program.Log.Write(VspLogMessageType.Debug, $"Session {Id}. {GroupConnection.VspUsbDevice}. USB-устройство закрыто.");
 			}
 		}
 
@@ -411,7 +408,7 @@ namespace ObvaTo.Services.TransportService
 						}
 						catch (Exception ex)
 						{
-							Program.Log.Write(MisarenLogMessageType.Error, "ERROR: Ошибка определения протокола TELEOFIS.", ex);
+							Program.Log.Write(VspLogMessageType.Error, "ERROR: Ошибка определения протокола TELEOFIS.", ex);
 						}
 
 						if (!foundProtocol)
@@ -444,7 +441,7 @@ namespace ObvaTo.Services.TransportService
 								// This opens a separate database connection on the receive path,
 								// and the lookup is repeated for every unrecognised packet until
 								// some protocol or adapter matches.
-								using (MisarenDatabase db = new MisarenDatabase(MisarenDataHelper.GetConnectionProvider(MisarenDataHelper.GetConnectionString(MisarenGlobal.ServerConfiguration.DataSource), AutoCreateOption.SchemaAlreadyExists, true), DataLayerTypeEnum.Simple, CachedTableCollection.Default, true))
+								using (VspDatabase db = new VspDatabase(VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(VspGlobal.ServerConfiguration.DataSource), AutoCreateOption.SchemaAlreadyExists, true), DataLayerTypeEnum.Simple, CachedTableCollection.Default, true))
 								{
 									using (UnitOfWork uow = db.CreateUnitOfWork())
 									{
@@ -475,18 +472,18 @@ namespace ObvaTo.Services.TransportService
 					// with ErrorProtocol instead of waiting for more data.
 					complete = true;
 					requestError = ErrorEnum.ErrorProtocol;
-					Program.Log.Write(MisarenLogMessageType.Error, $"ERROR: Ошибка разбора входящего пакета.", ex, true);
+					Program.Log.Write(VspLogMessageType.Error, $"ERROR: Ошибка разбора входящего пакета.", ex, true);
 				}
 
 				if (complete) // если команда выполнена или произошла ошибка
 				{
 					if (requestError == null)
 					{
-						Program.Log.Write(MisarenLogMessageType.Debug, $"Session {Id}. Пакет разобран");
+						Program.Log.Write(VspLogMessageType.Debug, $"Session {Id}. Пакет разобран");
 					}
 					else
 					{
-						Program.Log.Write(MisarenLogMessageType.Debug, $"Session {Id}. При обработке пакета произошла ошибка: {(int)requestError} - {((ErrorEnum)requestError).GetDescription()}");
+						Program.Log.Write(VspLogMessageType.Debug, $"Session {Id}. При обработке пакета произошла ошибка: {(int)requestError} - {((ErrorEnum)requestError).GetDescription()}");
 					}
 
 					if (State == TsSessionStateEnum.Execute)
@@ -529,7 +526,7 @@ namespace ObvaTo.Services.TransportService
 			{
 				if (ModemState == ModemStateEnum.SendSmsPhone)
 				{
-					Program.Log.Write(MisarenLogMessageType.Debug, $"Session {Id}. Modem response: {str}");
+					Program.Log.Write(VspLogMessageType.Debug, $"Session {Id}. Modem response: {str}");
 					
 					ModemState = ModemStateEnum.SendSmsText;
 					State = TsSessionStateEnum.Execute;
@@ -540,7 +537,7 @@ namespace ObvaTo.Services.TransportService
 			// если пришел ответ на смс-ку, закрывем модемное соединение
 			else if (str.IndexOf("\r\n+CMGS:") >= 0 && ModemState == ModemStateEnum.SendSmsText)
 			{
-				Program.Log.Write(MisarenLogMessageType.Debug, $"Session {Id}. Modem response: {str}");
+				Program.Log.Write(VspLogMessageType.Debug, $"Session {Id}. Modem response: {str}");
 				
 				// Calling-type connections only need the SMS delivered, so the port is released
 				// and the session waits as CommandSent.
@@ -571,7 +568,7 @@ namespace ObvaTo.Services.TransportService
 				if (!s.IsNullOrWhiteSpace())
 				{
 					ModemResponses.Add(s);
-					Program.Log.Write(MisarenLogMessageType.Debug, $"Session {Id}. Modem response: {s}");
+					Program.Log.Write(VspLogMessageType.Debug, $"Session {Id}. Modem response: {s}");
 					// Matching is by substring on lowercased text, so "ok" also matches inside
 					// longer lines. The check order decides which outcome wins.
 					s = s.ToLower();

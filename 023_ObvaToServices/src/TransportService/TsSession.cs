@@ -49,20 +49,6 @@ namespace ObvaTo.Services.TransportService
         string ModemInitString;
         public int MaxUserSilencePause = 2;
 
-        enum ModemStateEnum
-        {
-            INIT,
-            INITED,
-            CALLING
-        }
-
-        private enum ModemBreakStateEnum
-        {
-            WAIT,
-            PAUSE,
-            HANGUP
-        }
-
         ModemStateEnum ModemState;
         ModemBreakStateEnum ModemBreakState;
         readonly List<String> ModemResponses = new List<String>();

@@ -1,0 +1,148 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using DevExpress.Xpo;
+using DevExpress.Xpo.DB;
+using ObvaTo.Data;
+using ObvaTo.Data.SpDef;
+using ObvaTo.Services;
+using ObvaTo.Services.Clients;
+using ObvaTo.Tests.Update;
+using ObvaTo.Update;
+
+namespace ObvaTo.Tests.AppService
+{
+    /// <summary>
+    /// A database made by the setup code (024 SyncBase, as in SyncBaseTests) with this server's node and
+    /// a known admin password, and the services started as programs on 127.0.0.1 against it.
+    /// </summary>
+    internal sealed class ServiceTestEnvironment : IDisposable
+    {
+        public const string AdminPassword = "obvato";
+
+        public TestDatabase Database { get; } = new TestDatabase();
+        public Guid InstanceId { get; } = Guid.NewGuid();
+        public int SystemNodeId { get; }
+        public int AppServicePort { get; } = FreePort();
+        public int TransportServicePort { get; } = FreePort();
+
+        private readonly string root = Path.Combine(Path.GetTempPath(), "obvato-services-" + Guid.NewGuid().ToString("N"));
+        private readonly System.Collections.Generic.List<Process> processes = new System.Collections.Generic.List<Process>();
+
+        public ServiceTestEnvironment(bool licenceHolder = false)
+        {
+            InitHelperOfData.Init();
+            VspContentClasses.RegisterClasses();
+            Directory.CreateDirectory(VspGlobal.GetPath(VspPathEnum.DataPath, root));
+            var syncBase = new SyncBase { WorkType = SetupWorkType.Install, progressInfo = new ProgressInfo(), DataSource = Database.DataSource, SqlIsSource = false };
+            syncBase.Sync(new SyncTask { ProjectPath = VspGlobal.GetPath(VspPathEnum.DataPath, root), DBVersionOld = null, DBVersionNew = VspGlobal.DatabaseVersion });
+
+            using (var provider = (IVspProvider)VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(Database.DataSource), AutoCreateOption.SchemaAlreadyExists, true))
+            using (var dataLayer = VspSimpleDataLayer.Create(VspDataHelper.XpoDictionary, provider))
+            using (var uow = new UnitOfWork(dataLayer))
+            {
+                var node = new DbSystemNode(uow) { Name = "test", Guid = InstanceId.ToString("D"), InternalAddress = "127.0.0.1", ApplicationServicePort = AppServicePort, TransportServicePort = TransportServicePort };
+                uow.Query<DbUser>().Single(u => u.Name == "admin").Password = CryptHelper.GetHashFromString(AdminPassword);
+                uow.CommitChanges();
+                SystemNodeId = node.Id;
+                if (licenceHolder)
+                {
+                    var commonProperties = CommonProperties.FromDb(uow);
+                    commonProperties.LicenseSystemNode = node.Id;
+                    commonProperties.ToDb(uow);
+                    uow.CommitChanges();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Starts a service program (its assembly is next to the tests) from a folder of its own that holds
+        /// its settings files, as an installation has them beside the program.
+        /// </summary>
+        public void StartService(string assemblyName, int waitPort)
+        {
+            var bin = AppContext.BaseDirectory;
+            var dir = Path.Combine(root, assemblyName);
+            var installPath = Path.Combine(root, "install");
+            Directory.CreateDirectory(dir);
+            Directory.CreateDirectory(installPath);
+            foreach (var file in Directory.GetFiles(bin).Where(f => !f.EndsWith(".cfg")))
+                File.CreateSymbolicLink(Path.Combine(dir, Path.GetFileName(file)), file);
+            foreach (var sub in Directory.GetDirectories(bin))
+                Directory.CreateSymbolicLink(Path.Combine(dir, Path.GetFileName(sub)), sub);
+            var runtimeConfig = Path.Combine(dir, assemblyName + ".runtimeconfig.json");
+            if (!File.Exists(runtimeConfig))
+                File.WriteAllText(runtimeConfig, "{\"runtimeOptions\":{\"tfm\":\"net10.0\",\"frameworks\":[{\"name\":\"Microsoft.NETCore.App\",\"version\":\"10.0.0\"},{\"name\":\"Microsoft.AspNetCore.App\",\"version\":\"10.0.0\"}]}}");
+
+            File.WriteAllText(Path.Combine(dir, "RegistrySettings.cfg"),
+                $"<?xml version=\"1.0\" encoding=\"utf-8\"?><RegistrySettings><ProductVersion>1.0.0.0</ProductVersion><LogLevel>3</LogLevel><InstanceId>{InstanceId:D}</InstanceId>" +
+                $"<InternalFlags></InternalFlags><InstallPath>{installPath}</InstallPath><InstallComponents>4305</InstallComponents></RegistrySettings>");
+            var ds = Database.DataSource;
+            File.WriteAllText(Path.Combine(dir, "VspServerConfiguration.cfg"),
+                $"<?xml version=\"1.0\" encoding=\"utf-8\"?><VspServerConfiguration Version=\"1.0\"><DataSource><Provider>Postgres</Provider><Server>{ds.Server}</Server><Port>{ds.Port}</Port>" +
+                $"<UseSSL>false</UseSSL><Database>{ds.Database}</Database><User>{ds.User}</User><PasswordNoCrypt>{ds.Password}</PasswordNoCrypt></DataSource>" +
+                $"<SystemNode><Id>{SystemNodeId}</Id></SystemNode><Network><ApplicationServicePort>{AppServicePort}</ApplicationServicePort><DataServicePort>{FreePort()}</DataServicePort>" +
+                $"<TransportServicePort>{TransportServicePort}</TransportServicePort><TransportServiceAssvPort>{FreePort()}</TransportServiceAssvPort><OpcServicePort>{FreePort()}</OpcServicePort>" +
+                $"<OpcServiceClientPort>{FreePort()}</OpcServiceClientPort><LoRaUplinkPort>{FreePort()}</LoRaUplinkPort></Network></VspServerConfiguration>");
+
+            var process = Process.Start(new ProcessStartInfo("dotnet", assemblyName + ".dll") { WorkingDirectory = dir, UseShellExecute = false });
+            processes.Add(process);
+            var until = DateTime.UtcNow.AddSeconds(60);
+            while (true)
+            {
+                try
+                {
+                    using var tcp = new TcpClient();
+                    tcp.Connect(IPAddress.Loopback, waitPort);
+                    return;
+                }
+                catch (SocketException) when (DateTime.UtcNow < until && !process.HasExited)
+                {
+                    Thread.Sleep(200);
+                }
+            }
+        }
+
+        /// <summary>
+        /// A client as the programs use it, signed in as admin; the service opens its database in the
+        /// background, so the sign-in is repeated until the service answers with success.
+        /// </summary>
+        public VspClient ConnectClient()
+        {
+            var client = new VspClient(new CachedTableCollection(), VspClient.DefaultDataLayerType);
+            var settings = new VspClientConnectionSettings { Address = "127.0.0.1", Port = AppServicePort, ConnectTimeOut = 10, User = "admin", Password = CryptHelper.GetHashFromString(AdminPassword) };
+            var until = DateTime.UtcNow.AddSeconds(60);
+            VspClientConnectResult result;
+            while ((result = client.Connect(settings, CancellationToken.None)).Error != null && DateTime.UtcNow < until)
+                Thread.Sleep(500);
+            if (result.Error != null)
+                throw result.Error;
+            return client;
+        }
+
+        private static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        public void Dispose()
+        {
+            foreach (var process in processes)
+            {
+                if (!process.HasExited)
+                    process.Kill(true);
+                process.WaitForExit();
+            }
+            Database.Dispose();
+            Directory.Delete(root, true);
+        }
+    }
+}
