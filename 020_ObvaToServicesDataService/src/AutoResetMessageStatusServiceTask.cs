@@ -41,7 +41,7 @@ namespace ObvaTo.Services.DataService
 
         internal void Start(CancellationToken cancellationToken)
         {
-            using (this.Locker.GetLockTicket(LockTypeEnum.Write))
+            using (LockTicket.Create(this.Locker, LockTypeEnum.Write))
             {
                 Worker.Run(null, cancellationToken);
             }
@@ -49,7 +49,7 @@ namespace ObvaTo.Services.DataService
 
         internal void Stop()
         {
-            using (this.Locker.GetLockTicket(LockTypeEnum.Write))
+            using (LockTicket.Create(this.Locker, LockTypeEnum.Write))
             {
                 Worker.Abort();
             }

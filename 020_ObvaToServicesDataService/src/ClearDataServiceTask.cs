@@ -16,11 +16,8 @@ using DevExpress.Data.Filtering.Helpers;
 using ObvaTo.Data.SpDef;
 using ObvaTo.Data.SpData;
 using DevExpress.Xpo.Metadata.Helpers;
-using ObvaTo.Data.SpDef.DataExchange;
 using DevExpress.XtraReports.UI;
 using DevExpress.XtraReports.Parameters;
-using DevExpress.Data.PLinq.Helpers;
-using DevExpress.Xpo.Logger;
 using System.Collections.Concurrent;
 
 namespace ObvaTo.Services.DataService
@@ -69,7 +66,7 @@ namespace ObvaTo.Services.DataService
 		internal void Start(CancellationToken cancellationToken)
 		{
 			// Start and Stop share the write lock so a run and an abort cannot overlap.
-			using (this.Locker.EnterTicket(LockTypeEnum.Write))
+			using (LockTicket.Create(this.Locker, LockTypeEnum.Write))
 			{
 				this.Worker.Run(null, cancellationToken);
 
@@ -80,7 +77,7 @@ namespace ObvaTo.Services.DataService
 		/// <summary>Остановка задачи.  </summary>
 		internal void Stop()
 		{
-			using (this.Locker.EnterTicket(LockTypeEnum.Write))
+			using (LockTicket.Create(this.Locker, LockTypeEnum.Write))
 			{
 				this.Worker.Abort(true);
 			}

@@ -88,7 +88,7 @@ namespace ObvaTo.Services.DataService
         {
             // Completing stops every service task and empties the list, so a second call stops
             // nothing twice.
-            this.State = TaskStateEnum.done;
+            this.State = TaskStateEnum.Done;
             this.Error = error;
             if (this.ServiceTasks.Count > 0)
             {

@@ -2,8 +2,6 @@ using Microsoft.Extensions.Hosting;
 using System.Collections.Generic;
 using ObvaTo.Data;
 using ObvaTo.Data.Transport;
-using ObvaTo.Processing;
-using ObvaTo.Tools;
 
 namespace ObvaTo.Services.DataService
     {

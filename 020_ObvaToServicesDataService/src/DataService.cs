@@ -31,7 +31,7 @@ namespace ObvaTo.Services.DataService
                     {
                         // Each content is completed under its own writer lock while the collection
                         // write ticket is still held.
-                        using (var ticket2 = content.Locker.Lock(LockTypeEnum.Writer))
+                        using (var ticket2 = LockTicket.Create(content.Locker, LockTypeEnum.Write))
                             content.Complete(ErrorEnum.ContentServerInternalError);
                     }
                 }

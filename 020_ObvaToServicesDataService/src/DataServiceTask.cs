@@ -88,7 +88,7 @@ namespace ObvaTo.Services.DataService
                 // free when issued, but nothing here reserves them.
                 contents.Object.Add(clientContent.Id, clientContent);
             }
-            return ErrorEnum.Success;
+            return ErrorEnum.Ok;
         }
 
         /// <summary>
@@ -107,7 +107,7 @@ namespace ObvaTo.Services.DataService
                 if (equipTask != null && !clientTask.EquipTasks.Contains(equipTask))
                     clientTask.EquipTasks.Add(equipTask);
             }
-            return ErrorEnum.Success;
+            return ErrorEnum.Ok;
         }
 
 
@@ -184,7 +184,7 @@ namespace ObvaTo.Services.DataService
                         case VspContentNames.CommonCancelRequest: //Команда Cancel
                             // A cancel request does no work here. It takes effect in
                             // Process_ResponsesToClients, where it completes the target request.
-                            clientContent.State = TaskStateEnum.Stared;
+                            clientContent.State = TaskStateEnum.Started;
                             continue;
                         case VspContentNames.DsPollDataRequest: //Команда опроса прибора
                             #region Команда опроса приборов
@@ -232,7 +232,7 @@ namespace ObvaTo.Services.DataService
                                     {
                                         // Completing here leaves EquipTasks empty, so
                                         // Process_PollDataTasksToClients skips this task.
-                                        clientTask.Complete(ErrorEnum.Success);
+                                        clientTask.Complete(ErrorEnum.Ok);
                                         if (equipTasks != null && !equipTasks.InfoText.IsNullOrWhiteSpace())
                                             Program.Log.Write(VspLogMessageType.Debug, $"Сбор данных (Client). Нет задач для прибора Id={equipDef.Id}.", equipTasks.InfoText);
                                         else
@@ -263,7 +263,7 @@ namespace ObvaTo.Services.DataService
                                         // The 1 ms timeout gives up rather than blocking while the
                                         // Bag lock is held, which avoids a lock-order deadlock. On
                                         // failure the task is retried on the next pass.
-                                        using (var sessionTicket = LockTicket.Create(ref session.Locker, LockTypeEnum.Write, TimeSpan.FromMilliseconds(1), e.CancellationToken, true, false))
+                                        using (var sessionTicket = LockTicket.Create(session.Locker, LockTypeEnum.Write, TimeSpan.FromMilliseconds(1), e.CancellationToken, true, false))
                                         {
                                             if (sessionTicket == null)  //deadlock?
                                                 continue;
@@ -288,7 +288,7 @@ namespace ObvaTo.Services.DataService
                                                 continue;
 
                                             var error = AcceptClientTask(pdTicket, clientTask, equip, equipTasks);
-                                            if (error != ErrorEnum.Success)
+                                            if (error != ErrorEnum.Ok)
                                             {
                                                 clientTask.Complete(error);
                                             }
@@ -297,7 +297,7 @@ namespace ObvaTo.Services.DataService
                                         // This runs even after Complete was called above, so it
                                         // overwrites Completed with Stared. Reached only when both
                                         // locks were taken.
-                                        clientTask.State = TaskStateEnum.Stared;
+                                        clientTask.State = TaskStateEnum.Started;
                                     }   //TicketBag
                                 }
                                 catch (Exception ex)
@@ -313,7 +313,7 @@ namespace ObvaTo.Services.DataService
                             // NotStarted. Until then it is revisited on each pass.
                             if (clientContent.Tasks.Any(c => c.State == TaskStateEnum.NotStarted))
                                 continue;
-                            clientContent.State = TaskStateEnum.Stared;
+                            clientContent.State = TaskStateEnum.Started;
                             #endregion
                             continue;
                         case VspContentNames.DsSaveDataRequest: //Команда записи данных опроса
@@ -322,7 +322,7 @@ namespace ObvaTo.Services.DataService
                             clientContent.ServiceTasks.Add(taskSd);
                             // Stared is set before Start, so this content is not started twice
                             // even if Start takes time.
-                            clientContent.State = TaskStateEnum.Stared;  //На этом этапе помечаем задачу как Stared, чтобы не запускать обработку повторно
+                            clientContent.State = TaskStateEnum.Started;  //На этом этапе помечаем задачу как Stared, чтобы не запускать обработку повторно
                             taskSd.Start();
                             #endregion
                             continue;
@@ -330,7 +330,7 @@ namespace ObvaTo.Services.DataService
                             #region Команда записи данных опроса по схемме измерений
                             var taskSdMs = new SaveDataMsTask(clientContent);
                             clientContent.ServiceTasks.Add(taskSdMs);
-                            clientContent.State = TaskStateEnum.Stared;  //На этом этапе помечаем задачу как Stared, чтобы не запускать обработку повторно
+                            clientContent.State = TaskStateEnum.Started;  //На этом этапе помечаем задачу как Stared, чтобы не запускать обработку повторно
                             taskSdMs.Start();
                             #endregion
                             continue;
@@ -338,7 +338,7 @@ namespace ObvaTo.Services.DataService
                             #region Команда обновления сообщения
                             var taskUm = new UpdateMessageTask(clientContent);
                             clientContent.ServiceTasks.Add(taskUm);
-                            clientContent.State = TaskStateEnum.Stared;  //На этом этапе помечаем задачу как Stared, чтобы не запускать обработку повторно
+                            clientContent.State = TaskStateEnum.Started;  //На этом этапе помечаем задачу как Stared, чтобы не запускать обработку повторно
                             taskUm.Start();
                             #endregion
                             continue;
@@ -346,7 +346,7 @@ namespace ObvaTo.Services.DataService
                             #region Отправка почтового сообщения
                             var taskEm = new SendEmailTask(clientContent);
                             clientContent.ServiceTasks.Add(taskEm);
-                            clientContent.State = TaskStateEnum.Stared;  //На этом этапе помечаем задачу как Stared, чтобы не запускать обработку повторно
+                            clientContent.State = TaskStateEnum.Started;  //На этом этапе помечаем задачу как Stared, чтобы не запускать обработку повторно
                             taskEm.Start();
                             #endregion
                             continue;
@@ -389,7 +389,7 @@ namespace ObvaTo.Services.DataService
                         // All device tasks of a client task belong to one device, so the first
                         // task's session lock covers all of them. TimeSpan.Zero makes the lock
                         // attempt give up at once, and the task is retried on the next pass.
-                        using (var ticket = LockTicket.Create(ref clientTask.EquipTasks[0].Equip.Session.Locker, LockTypeEnum.Read, TimeSpan.Zero, e.CancellationToken, true, false))
+                        using (var ticket = LockTicket.Create(clientTask.EquipTasks[0].Equip.Session.Locker, LockTypeEnum.Read, TimeSpan.Zero, e.CancellationToken, true, false))
                         {
                             if (ticket == null) //deadlock?
                                 continue;
@@ -416,8 +416,8 @@ namespace ObvaTo.Services.DataService
                             if (clientTask.EquipTasks.All(c => c.State == TaskStateEnum.Completed))
                             {
                                 //Значит формирование ответа может производиться и при наличии исключений
-                                if (clientTask.EquipTasks.All(c => c.Error == ErrorEnum.Success))
-                                    clientTask.Complete(ErrorEnum.Success);
+                                if (clientTask.EquipTasks.All(c => c.Error == ErrorEnum.Ok))
+                                    clientTask.Complete(ErrorEnum.Ok);
                                 else
                                 {
                                     // Takes the first positive error code as the overall result.
@@ -448,7 +448,7 @@ namespace ObvaTo.Services.DataService
                 {
                     // The content lock is held while the response is built so that its state is
                     // not changed halfway through.
-                    using (var clientContentTicket = LockTicket.Create(ref clientContent.Locker, LockTypeEnum.Write, e.CancellationToken))
+                    using (var clientContentTicket = LockTicket.Create(clientContent.Locker, LockTypeEnum.Write, e.CancellationToken))
                     {
                         try
                         {
@@ -466,7 +466,7 @@ namespace ObvaTo.Services.DataService
                                         {
                                             if (clientTask.EquipTasks.Count > 0)
                                             {
-                                                using (var ticket = LockTicket.Create(ref clientTask.EquipTasks[0].Equip.Session.Locker, LockTypeEnum.Write, e.CancellationToken))
+                                                using (var ticket = LockTicket.Create(clientTask.EquipTasks[0].Equip.Session.Locker, LockTypeEnum.Write, e.CancellationToken))
                                                 {
                                                     foreach (var equipTask in clientTask.EquipTasks)
                                                     {
@@ -479,7 +479,7 @@ namespace ObvaTo.Services.DataService
                                         }
                                         cancelingClientContent.Complete(ErrorEnum.Canceled);
                                     }
-                                    clientContent.Complete(ErrorEnum.Success);
+                                    clientContent.Complete(ErrorEnum.Ok);
                                     responseContent = new VspContentResponse();
                                     responseContent.RequestId = clientContent.Id;
                                     break;
@@ -532,7 +532,7 @@ namespace ObvaTo.Services.DataService
                                     //Если тип ответа FullReadComplete, то в конце записываем общую ошибку
                                     if (clientContent.Tasks.Count == 0 && clientContent.Error == (ErrorEnum)(-1))
                                     {
-                                        clientContent.Complete(ErrorEnum.Success);
+                                        clientContent.Complete(ErrorEnum.Ok);
                                     }
 
                                     responseContent = pdResp;

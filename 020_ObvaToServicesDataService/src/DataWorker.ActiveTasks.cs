@@ -2,7 +2,6 @@ using DevExpress.Xpo;
 using System;
 using System.Collections.Concurrent;
 using ObvaTo.Drivers;
-using ObvaTo.Drivers.Exceptions;
 
 namespace ObvaTo.Services.DataService {
 	internal class PreTaskBase {

@@ -8,7 +8,6 @@ using System.Threading;
 using ObvaTo.Data;
 using ObvaTo.Data.Transport;
 using ObvaTo.Drivers;
-using ObvaTo.Services.Data.Transport;
 
 namespace ObvaTo.Services.DataService
 {
@@ -831,13 +830,13 @@ namespace ObvaTo.Services.DataService
 				TsTableResponse tableResponse = response.Responses[0];
 
 				// Если ошибок нет, записываем все подряд
-				if (response.Error == ErrorEnum.NoError || response.Error == ErrorEnum.None)
+				if (response.Error == ErrorEnum.Ok || response.Error == ErrorEnum.Ok)
 					foreach (Row row in tableResponse.Rows)
 						DataFileWriter.WriteLine(row.Value);
 
 				DataFileWriter.Flush();
 
-				return response.Error == ErrorEnum.NoError;
+				return response.Error == ErrorEnum.Ok;
 			}
 			catch
 			{

@@ -654,12 +654,12 @@ namespace ObvaTo.Services.DataService
             }
 
             ErrorEnum error = responseContent.Error;
-            using LockTicket _ = LockTicket.Create(ref Equip.Session.Locker, LockTypeEnum.Write, cancellationToken);
+            using LockTicket _ = LockTicket.Create(Equip.Session.Locker, LockTypeEnum.Write, cancellationToken);
 
             //Случай с отсутствием часов
             if (Stage == DsEquipTaskPollArchiveStageEnum.ReadTime && error == ErrorEnum.TagNotReady)
             {
-                error = ErrorEnum.Success;
+                error = ErrorEnum.Ok;
             }
 
             // Keep-alive answers only clear RequestId so the next keep-alive can be issued; their
@@ -674,14 +674,14 @@ namespace ObvaTo.Services.DataService
 
             // Only these three codes go on to stage-specific parsing; that parsing returns the
             // code that decides the transition below.
-            if (error == ErrorEnum.Unknown || error == ErrorEnum.Success || error == ErrorEnum.NoData)
+            if (error == ErrorEnum.Unknown || error == ErrorEnum.Ok || error == ErrorEnum.NoData)
             {
                 error = ProcessResponseInternal(responseContent);
             }
 
             switch (error)
             {
-                case ErrorEnum.Unknown or ErrorEnum.Success:
+                case ErrorEnum.Unknown or ErrorEnum.Ok:
                     // Assigning the current stage to itself keeps RequestId but refreshes the
                     // last-transaction time through the setter, so the task is not treated as
                     // idle.
@@ -773,7 +773,7 @@ namespace ObvaTo.Services.DataService
                         return ErrorEnum.RequestError;
                     }
 
-                    if (res.Responses[0].Result != ErrorEnum.Success)
+                    if (res.Responses[0].Result != ErrorEnum.Ok)
                     {
                         return res.Responses[0].Result;
                     }
@@ -818,7 +818,7 @@ namespace ObvaTo.Services.DataService
                         Stage = DsEquipTaskPollArchiveStageEnum.AfterConnect;
                     }
 
-                    return ErrorEnum.Success;
+                    return ErrorEnum.Ok;
                 case DsEquipTaskPollArchiveStageEnum.SetDisableEquipControlOn:
                 case DsEquipTaskPollArchiveStageEnum.SetDisableEquipControlOff:
                     {
@@ -828,7 +828,7 @@ namespace ObvaTo.Services.DataService
                             return ErrorEnum.RequestError;
                         }
 
-                        if (responseContentBase.Responses[0].Result != ErrorEnum.Success)
+                        if (responseContentBase.Responses[0].Result != ErrorEnum.Ok)
                         {
                             return responseContentBase.Responses[0].Result;
                         }
@@ -842,7 +842,7 @@ namespace ObvaTo.Services.DataService
                             SetStage(DsEquipTaskPollArchiveStageEnum.FileParsingStart);
                         }
 
-                        return ErrorEnum.Success;
+                        return ErrorEnum.Ok;
                     }
                 case DsEquipTaskPollArchiveStageEnum.ReadTime:
                     {
@@ -854,7 +854,7 @@ namespace ObvaTo.Services.DataService
                         if (responseContentBase.Responses.Count == 1)
                         {
                             RequestDef requestDef = responseContentBase.Responses[0];
-                            if (requestDef.Result != ErrorEnum.Success)
+                            if (requestDef.Result != ErrorEnum.Ok)
                             {
                                 if (requestDef.Result == ErrorEnum.TagNotReady)
                                 {//Случай с отсутствием часов
@@ -919,7 +919,7 @@ namespace ObvaTo.Services.DataService
                         if (EquipSettingProcessInfo.Requests.Count > 0)
                         {//Пришли не все настройки и нужно еще запрашивать
                             SetStage(DsEquipTaskPollArchiveStageEnum.ReadSettings);
-                            return ErrorEnum.Success;
+                            return ErrorEnum.Ok;
                         }
                         else
                         {
@@ -928,7 +928,7 @@ namespace ObvaTo.Services.DataService
                             // The device's type and serial number must match the stored equipment
                             // before its settings are saved.
                             ErrorEnum checkResult = EquipTypeInfo.CheckEqualTypeAndSerialNumber(equip.Driver.EquipTypeInfo, equip.EquipDef, equip.EquipDef.Settings);
-                            if (checkResult != ErrorEnum.Success)
+                            if (checkResult != ErrorEnum.Ok)
                             {
                                 return checkResult;
                             }
@@ -955,7 +955,7 @@ namespace ObvaTo.Services.DataService
                                 unitOfWork,
                                 SystemMessageObject.FromEquip(equip.EquipDef.Id),
                                 SystemMessageCode.FromEnum(PollDataMessageEnum.EquipSettingsChanged),
-                                ErrorEnum.Success);
+                                ErrorEnum.Ok);
                         }
 
                         return ErrorEnum.NoData;
@@ -983,7 +983,7 @@ namespace ObvaTo.Services.DataService
                                 if (CurrentPart.SaveDataAsdt((TsResponseContent)responseContentBase))
                                 {
                                     CurrentPart.ResponseCountReceived++;
-                                    return ErrorEnum.Success;
+                                    return ErrorEnum.Ok;
                                 }
                                 else
                                 {

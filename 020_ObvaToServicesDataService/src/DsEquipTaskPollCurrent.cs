@@ -406,7 +406,7 @@ namespace ObvaTo.Services.DataService
             var error = dataResponse.Error;
             // Holds the session lock exclusively for the rest of the handler, including every
             // database write below.
-            using var lockTicket = LockTicket.Create(ref Equip.Session.Locker, LockTypeEnum.RWLock_Exclusive, cancellationToken);
+            using var lockTicket = LockTicket.Create(Equip.Session.Locker, LockTypeEnum.Write, cancellationToken);
 
             var pollDataEquip = Equip;
 
@@ -496,7 +496,7 @@ namespace ObvaTo.Services.DataService
                     }
 
                     //общий результат чтения
-                    if (error == ErrorEnum.None)
+                    if (error == ErrorEnum.Ok)
                     {
                         // A result of None means the reply was not final. Responses are kept,
                         // activity is noted and the task waits for more.

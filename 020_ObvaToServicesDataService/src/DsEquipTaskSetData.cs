@@ -299,7 +299,7 @@ namespace ObvaTo.Services.DataService
 
 			// Responses are processed under the session's write lock, which serializes them with
 			// other users of the equip session.
-			using (LockTicket.Create(ref equip.Session.Locker, LockTypeEnum.Write, cancellationToken)) {
+			using (LockTicket.Create(equip.Session.Locker, LockTypeEnum.Write, cancellationToken)) {
 				switch (this.Stage) {
 					case DsEquipTaskSetDataStageEnum.ReadSettings: {
 						var response = (TsResponseContentBase)dataResponse;

@@ -113,7 +113,7 @@ namespace ObvaTo.Services.DataService
             if (requestDef != null) errorCode = requestDef.Result;
             // Completion and the timestamp update happen under the session write lock, so they
             // never interleave with other work on the same session.
-            using (LockTicket timeoutExceptionLock = LockTicket.Create(in session.Locker, LockTypeEnum.write, in cancellationToken))
+            using (LockTicket timeoutExceptionLock = LockTicket.Create(in session.Locker, LockTypeEnum.Write, in cancellationToken))
             {
                 switch (errorCode)
                 {

@@ -6,7 +6,6 @@ using System.Threading;
 using ObvaTo.Data;
 using ObvaTo.Data.SpData;
 using ObvaTo.Data.Transport;
-using ObvaTo.Data.VspXml.Equips;
 using ObvaTo.Services.DataService;
 using ObvaTo.Services.DataService.Tasks.TimeSync;
 
@@ -161,9 +160,9 @@ namespace ObvaTo.Services.DataService
             var equip = this.Equip;
             // The write lock on the equip session covers the result check, the save and the
             // completion, so they are not interleaved with other tasks for this equip.
-            using (this.Equip.Session.Locker.GetLockTicket(LockTypeEnum.Write, cancellationToken: cancellationToken))
+            using (LockTicket.Create(this.Equip.Session.Locker, LockTypeEnum.Write, cancellationToken))
             {
-                if (taskResult == ErrorEnum.Success)
+                if (taskResult == ErrorEnum.Ok)
                 {
                     if (typedResponseContent.Responses.Count == 0)
                     {
@@ -186,7 +185,7 @@ namespace ObvaTo.Services.DataService
                 }
 
                 //Сохранение в БД текущих значений
-                if (taskResult == ErrorEnum.Success)
+                if (taskResult == ErrorEnum.Ok)
                 {
                     using (var db = new VspDatabase(VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(VspGlobal.ServerConfiguration.DataSource)), DataLayerTypeEnum.Linq, CachedTableCollection.Default))
                     {

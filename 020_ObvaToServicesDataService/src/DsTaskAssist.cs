@@ -1,4 +1,3 @@
-using GrpcGalleza;
 using System;
 using System.Collections.Generic;
 using System.Linq;

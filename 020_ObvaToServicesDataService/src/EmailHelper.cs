@@ -66,7 +66,7 @@ namespace ObvaTo.Services.DataService
 				}
 				smtp.Send(message, cancellationToken);
 				smtp.Disconnect(true, default);
-				return ErrorEnum.OK;
+				return ErrorEnum.Ok;
 			}
 			catch (Exception exp)
 			{

@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
-using DevExpress.Data.Extensions;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 using ObvaTo.Data;
@@ -39,13 +38,13 @@ namespace ObvaTo.Services.DataService {
 		}
 
 		internal void Start(CancellationToken cancellationToken) {
-			using (Locker.EnterWriteLock()) {
+			using (LockTicket.Create(Locker, LockTypeEnum.Write)) {
 				Worker.Run(null, cancellationToken);
 			}
 		}
 
 		internal void Stop() {
-			using (Locker.EnterWriteLock()) {
+			using (LockTicket.Create(Locker, LockTypeEnum.Write)) {
 				Worker.Abort();
 			}
 		}

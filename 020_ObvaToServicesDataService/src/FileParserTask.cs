@@ -104,7 +104,7 @@ namespace ObvaTo.Services.DataService
             {
                 //либо все сохраняем, либо ничего
                 var error = PollDataHelper.SaveArchive(database, equipDef, archiveTable);
-                if (error != ErrorEnum.NoError)
+                if (error != ErrorEnum.Ok)
                 {
                     Program.Log.Write(VspLogMessageType.Error, error.GetDescription());
                     return error;
@@ -131,7 +131,7 @@ namespace ObvaTo.Services.DataService
                         Program.ServiceCore.UpdateLastEquipPollDataSource(database, equipDef.Id, pollDataSource);
                     }
 
-                    return ErrorEnum.NoError;
+                    return ErrorEnum.Ok;
                 }
             }
             catch (Exception ex)
@@ -155,7 +155,7 @@ namespace ObvaTo.Services.DataService
                 ErrorEnum error;
                 PollDataTypeEnum pollDataTypeEnum;
                 error = PollDataHelper.SaveCurrent(database, equipDef, dataTable, out pollDataTypeEnum);
-                if (error != ErrorEnum.NoError)
+                if (error != ErrorEnum.Ok)
                 {
                     Program.Log.Write(VspLogMessageType.Error, error.GetDescription());
                     return error;
@@ -185,7 +185,7 @@ namespace ObvaTo.Services.DataService
                     }
                 }
 
-                return ErrorEnum.NoError;
+                return ErrorEnum.Ok;
             }
             catch (Exception ex)
             {                
@@ -221,7 +221,7 @@ namespace ObvaTo.Services.DataService
 
                 ErrorEnum error = PollDataHelper.MakePresent(database, equipType, equipDef.Id, archiveTable.TableInfoBag, lookTime, baseArchiveDbTableStatistic, stabilDbTableStatistic, true, out isMakePresentError);
               
-                if (error != ErrorEnum.NoError)
+                if (error != ErrorEnum.Ok)
                 {                    
                     Program.Log.Write(VspLogMessageType.Error, error.GetDescription());
                     return error;
@@ -248,7 +248,7 @@ namespace ObvaTo.Services.DataService
                         MakeMeasureSchemeData(database, equipDef, lookTime, archiveTable.TableInfoBag.TableInfo.GetArchiveType(), updatedStatistic);
                     }
 
-                    return ErrorEnum.NoError;
+                    return ErrorEnum.Ok;
                 }
             }
             catch (Exception ex)
@@ -302,7 +302,7 @@ namespace ObvaTo.Services.DataService
                 using (var bag = database.CreateSessionBag<UnitOfWork, UnitOfWork>())
                 {
                     //загружаем схемы и связанные объекты
-                    ErrorEnum error = ErrorEnum.NoError;
+                    ErrorEnum error = ErrorEnum.Ok;
 
                     var measureSchemes = (from c in bag.SessionSpDef.Query<DbMeasureScheme>() where c.NodeEquipId != null && c.NodeEquipId.EquipId.Id == equipDef.Id select c).ToList();
                     if (measureSchemes.Count > 0)
@@ -323,12 +323,12 @@ namespace ObvaTo.Services.DataService
                             MeasureSchemeTableStatistic measureSchemeTableStatistic = Program.ServiceCore.GetMeasureSchemeTableStatistic(measureScheme.Id, archiveType);
 
                             //СЧ - основной
-                            ErrorEnum currError = ErrorEnum.NoError;
+                            ErrorEnum currError = ErrorEnum.Ok;
                             bool isError;
                             // Only the first failing scheme's error is returned. The rest are
                             // still processed.
-                            if ((currError = PollDataHelper.MakeMeasureSchemeData(database, measureScheme, schemeInfoCache[measureScheme.SchemeId], archiveType, equipTableStatistic, measureSchemeTableStatistic, makePresentLookTimeStart, true, out isError)) != ErrorEnum.NoError
-                                && error == ErrorEnum.NoError)
+                            if ((currError = PollDataHelper.MakeMeasureSchemeData(database, measureScheme, schemeInfoCache[measureScheme.SchemeId], archiveType, equipTableStatistic, measureSchemeTableStatistic, makePresentLookTimeStart, true, out isError)) != ErrorEnum.Ok
+                                && error == ErrorEnum.Ok)
                             {
                                 error = currError;
                             }
@@ -549,7 +549,7 @@ namespace ObvaTo.Services.DataService
                     }
                 }
 
-                return ErrorEnum.NoError;
+                return ErrorEnum.Ok;
             }
             catch (Exception ex)
             {
@@ -619,7 +619,7 @@ namespace ObvaTo.Services.DataService
                                             EquipTypeInfo equipType = EquipTypeHelper.FindEquipType((EquipTypeCodeEnum)equip.EquipTypeId.Code);
                                             if (equipType != null && EquipTypeInfo.CheckEqualTypeAndSerialNumber(equipType,
                                                     EquipDef.FromDb(equip), adapterFile.Equips[0].EquipDef.Settings) ==
-                                                ErrorEnum.NoError)
+                                                ErrorEnum.Ok)
                                                 adapterFile.Equips[0].EquipDef.Id = equipId;
                                         }
                                     }
@@ -629,7 +629,7 @@ namespace ObvaTo.Services.DataService
                             // Devices are saved only when the adapter loaded the whole file
                             // without error. Per-device failures below do not stop the loop, and
                             // only the first error is kept for the result.
-                            if (error == ErrorEnum.NoError)
+                            if (error == ErrorEnum.Ok)
                             {
                                 foreach (var equip in adapterFile.Equips)
                                 {
@@ -638,7 +638,7 @@ namespace ObvaTo.Services.DataService
                                         //поместили файл в базу данных
                                         var equipError = SaveEquipSettings(database, equip, commonProperties.AutoCreateEquips);
 
-                                        if (equipError == ErrorEnum.NoError)
+                                        if (equipError == ErrorEnum.Ok)
                                         {
                                             foreach (var table in equip.ArchiveTables)
                                             {
@@ -657,12 +657,12 @@ namespace ObvaTo.Services.DataService
                                                 // stored. The lookTime returned by the statistic
                                                 // update is the earliest point the processing has to
                                                 // revisit.
-                                                if (error1 == ErrorEnum.NoError)
+                                                if (error1 == ErrorEnum.Ok)
                                                 {
                                                     //2. обработка архива
                                                     MakeEquipPresent(database, equip.EquipDef, table, true, lookTime);
                                                 }
-                                                else if (error == ErrorEnum.NoError)
+                                                else if (error == ErrorEnum.Ok)
                                                 {
                                                     error = error1;
                                                 }
@@ -670,7 +670,7 @@ namespace ObvaTo.Services.DataService
                                                 //Разбор СЧ теперь в MakePresent                                                
                                             }
                                         }
-                                        else if (error == ErrorEnum.NoError)
+                                        else if (error == ErrorEnum.Ok)
                                         {
                                             error = equipError;
                                         }
@@ -707,7 +707,7 @@ namespace ObvaTo.Services.DataService
                 }
             }
 
-            if (error == ErrorEnum.NoError)
+            if (error == ErrorEnum.Ok)
             {
                 Program.Log.Write(VspLogMessageType.Debug, "Разбор файла: Успешно", FilePath);
             }
@@ -727,7 +727,7 @@ namespace ObvaTo.Services.DataService
             {
                 // EquipTask.Equip and its Session are dereferenced without a null check, so a task
                 // part with an EquipTask is expected to always have an Equip.
-                using (EquipTaskPart.EquipTask.Equip.Session.Locker.ForUse())
+                using (LockTicket.Create(EquipTaskPart.EquipTask.Equip.Session.Locker, LockTypeEnum.Write))
                 {
                     EquipTaskPart.Complete(error);
                 }
@@ -738,13 +738,13 @@ namespace ObvaTo.Services.DataService
             // it is, so it can be picked up again later.
             if (error >= 0)
             {
-                if (error == ErrorEnum.NoError)
+                if (error == ErrorEnum.Ok)
                     FileParserTask.ReplaceFile(FilePath, VspPathEnum.DataBackup);
                 else
                     FileParserTask.ReplaceFile(FilePath, VspPathEnum.DataError);
             }
 
-            return error == ErrorEnum.NoError;
+            return error == ErrorEnum.Ok;
         }
     }
 }

@@ -135,7 +135,7 @@ namespace ObvaTo.Services.DataService
                 ContentType = (int)(LoRaContentTypeEnum)data[4],
                 ContentPayload = data
             };
-            return ErrorEnum.None;
+            return ErrorEnum.Ok;
         }
 
         private bool TryParseEquipSettings(Session session, LoRaEquip equip, EquipSettingsInfo equipSettings, byte[] data)
@@ -211,13 +211,13 @@ namespace ObvaTo.Services.DataService
                 // skipped.
                 if (!((EquipBase)equip).Driver.Protocol.CheckSum(ref equipRequest.ResponseData) ||
                     !((EquipBase)equip).Driver.ProcessResponse(equipRequest).IsComplete ||
-                    equipTask.Error != ErrorEnum.None || equipTask.Value == null)
+                    equipTask.Error != ErrorEnum.Ok || equipTask.Value == null)
                     continue;
                 var requestDef = new RequestDef();
                 requestDef.RequestType = RequestTypeEnum.Read;
                 requestDef.EquipId = ((EquipBase)equip).EquipDef.Id;
                 requestDef.ParamId = paramDef.Id;
-                requestDef.Result = ErrorEnum.None;
+                requestDef.Result = ErrorEnum.Ok;
                 requestDef.Value = equipTask.Value;
                 equipTasks.Add(requestDef);
             }

@@ -39,13 +39,13 @@ namespace ObvaTo.Services.DataService
 
         internal void Start(CancellationToken cancellationToken)
         {
-            using (LockTicket.Create(Locker, LockTypeEnum.ReadWrite))
+            using (LockTicket.Create(Locker, LockTypeEnum.Write))
                 Worker.Run(null, cancellationToken);
         }
 
         internal void Stop()
         {
-            using (LockTicket.Create(Locker, LockTypeEnum.ReadWrite))
+            using (LockTicket.Create(Locker, LockTypeEnum.Write))
             {
                 // The worker is stopped before the tasks are closed, so it cannot recreate a task
                 // right after Stop clears the dictionary.
@@ -91,7 +91,7 @@ namespace ObvaTo.Services.DataService
                     {
                         using (var work = vdatabase.CreateUnitOfWork())
                         {
-                            using (LockTicket.Create(Locker, LockTypeEnum.ReadWrite))
+                            using (LockTicket.Create(Locker, LockTypeEnum.Write))
                             {
                                 // Из БД загружаем список автономных объектов - это LoRaServer.
                                 var dblorasrvs = work.Query<Data.SpDef.DbLoRaServer>().Where(it => it.SystemNodeId.Id == Program.ServiceCore.SystemNode.Id && it.Type == LoRaServerTypeEnum.IOTVega && !it.IsDisabled).ToArray().ToDictionary(it => it.Id);
@@ -143,7 +143,7 @@ namespace ObvaTo.Services.DataService
         /// </summary>
         public ErrorEnum Send(int loraId, string message)
         {
-            using (LockTicket.Create(Locker, LockTypeEnum.ReadOnly))
+            using (LockTicket.Create(Locker, LockTypeEnum.Read))
             {
                 if (IOTVegaTasks.TryGetValue(loraId, out var tsk))
                     return tsk.Send(message);

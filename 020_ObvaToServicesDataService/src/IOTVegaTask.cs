@@ -47,7 +47,7 @@ namespace ObvaTo.Services.DataService
 
         public void Work()
         {
-            using (LockTicket.Create(Locker, LockTypeEnum.ReadWrite))
+            using (LockTicket.Create(Locker, LockTypeEnum.Write))
                 switch (State)
                 {
                     // Login is sent from Work, not from the Opened handler, so the send happens
@@ -108,13 +108,13 @@ namespace ObvaTo.Services.DataService
 
         void WebSocket_Opened(object sender, EventArgs e)
         {
-            using (LockTicket.Create(Locker, LockTypeEnum.ReadWrite))
+            using (LockTicket.Create(Locker, LockTypeEnum.Write))
                 State = IOTVegaTaskStateEnum.Opened;
         }
 
         void WebSocket_Closed(object sender, EventArgs e)
         {
-            using (LockTicket.Create(Locker, LockTypeEnum.ReadWrite))
+            using (LockTicket.Create(Locker, LockTypeEnum.Write))
             {
                 // Handlers are detached and the socket is disposed before the state becomes
                 // Closed, so a late event from the dead socket cannot disturb the next connection.
@@ -136,7 +136,7 @@ namespace ObvaTo.Services.DataService
         {
             try
             {
-                using (LockTicket.Create(Locker, LockTypeEnum.ReadWrite))
+                using (LockTicket.Create(Locker, LockTypeEnum.Write))
                 {
                     switch (State)
                     {
@@ -231,7 +231,7 @@ namespace ObvaTo.Services.DataService
 
         void WebSocket_Error(object sender, SuperSocket.ClientEngine.ErrorEventArgs e)
         {
-            using (LockTicket.Create(Locker, LockTypeEnum.ReadWrite))
+            using (LockTicket.Create(Locker, LockTypeEnum.Write))
             {
                 Program.Log.Write(VspLogMessageType.Debug, $"LoRaServer {LoRaServer.Id}. WebSocket: Error", e.Exception);
                 if (webSocket != null)
@@ -244,7 +244,7 @@ namespace ObvaTo.Services.DataService
 
         public ErrorEnum Send(string message)
         {
-            using (LockTicket.Create(Locker, LockTypeEnum.ReadWrite))
+            using (LockTicket.Create(Locker, LockTypeEnum.Write))
             {
                 // Outgoing messages are passed on only after login and server info are complete.
                 // If the socket throws, the call reports not connected.
@@ -271,7 +271,7 @@ namespace ObvaTo.Services.DataService
         /// </summary>
         public void Close()
         {
-            using (LockTicket.Create(Locker, LockTypeEnum.ReadWrite))
+            using (LockTicket.Create(Locker, LockTypeEnum.Write))
             {
                 if (webSocket != null)
                 {

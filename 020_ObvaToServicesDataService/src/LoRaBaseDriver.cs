@@ -190,9 +190,9 @@ namespace ObvaTo.Services.DataService
 
                         IEnumerable<byte> payload = dbTable.ContentPayload;
                         Program.Log.Write(VspLogMessageType.Debug, string.Format("LoRa: Downlink message. DevEUI={0}, ContentType={1}, ContentPayload={2}, Retry ={3}, Error={4}.", dbEquip.GroupConnectionId.AdapterId, dbTable.ContentType, HexString.FromBytes(ref payload), dbTable.ProcessRetryCount, dbTable.ProcessError),
-                            (dbTable.ProcessError == (int)ErrorEnum.NoError) ? ((response != null) ? response.ToString() : null) : null);
+                            (dbTable.ProcessError == (int)ErrorEnum.Ok) ? ((response != null) ? response.ToString() : null) : null);
 
-                        return dbTable.ProcessError == (int)ErrorEnum.NoError;
+                        return dbTable.ProcessError == (int)ErrorEnum.Ok;
                     }
                 }
             }
@@ -222,9 +222,9 @@ namespace ObvaTo.Services.DataService
 
                 IEnumerable<byte> payload = dbTable.ContentPayload;
                 Program.Log.Write(VspLogMessageType.Debug, string.Format("LoRa: Downlink message. DevEUI={0}, ContentType={1}, ContentPayload={2}, Retry ={3}, Error={4}.", dbEquip.GroupConnectionId.AdapterId, dbTable.ContentType, HexString.FromBytes(ref payload), dbTable.ProcessRetryCount, dbTable.ProcessError),
-                            (dbTable.ProcessError == (int)ErrorEnum.NoError) ? ((response != null) ? response.ToString() : null) : null);
+                            (dbTable.ProcessError == (int)ErrorEnum.Ok) ? ((response != null) ? response.ToString() : null) : null);
 
-                return dbTable.ProcessError == (int)ErrorEnum.NoError;
+                return dbTable.ProcessError == (int)ErrorEnum.Ok;
             }
 
             return false;
@@ -316,10 +316,10 @@ namespace ObvaTo.Services.DataService
                     // rethrown below.
                     response = client.SendAsync(requestMessage, ct).GetAwaiter().GetResult();
                     ErrorEnum result = GetSpError(response.StatusCode);
-                    if (result != ErrorEnum.NoError)
+                    if (result != ErrorEnum.Ok)
                         return result;
 
-                    return ErrorEnum.NoError;
+                    return ErrorEnum.Ok;
                 }
             }
             catch (Exception ex)
@@ -339,7 +339,7 @@ namespace ObvaTo.Services.DataService
         private static ErrorEnum GetSpError(HttpStatusCode status)
         {
             if (200 <= (int)status && (int)status < 300)
-                return ErrorEnum.NoError;
+                return ErrorEnum.Ok;
 
             if (400 <= (int)status && (int)status < 500)
             {

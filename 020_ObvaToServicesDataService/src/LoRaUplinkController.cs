@@ -52,7 +52,7 @@ namespace ObvaTo.Services.DataService
 
 				//Парсим сообщение
 				ErrorEnum errorCode = LoRaMessage.TryParse(contentType, content, out LoRaMessage message);
-				if(errorCode != ErrorEnum.NoError || message == null) {
+				if(errorCode != ErrorEnum.Ok || message == null) {
 					if(errorCode == ErrorEnum.DataLoRaNoRequiredContentPart) _serverCore.Logger.LogDebug("LoRa: Skip content.");
 					else _serverCore.Logger.Write(VspLogMessageType.Debug, "LoRa: Bad content format.", content);
 					return Ok();

@@ -8,7 +8,7 @@ using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using JsonSerializer = System.Text.Json.JsonSerializer;
 using ObvaTo.Data;
-using ObvaTo.Data.PollDataProperties;
+using static ObvaTo.Data.PollDataProperties;
 using ObvaTo.Data.SpData;
 using ObvaTo.Data.SpDef;
 using ObvaTo.Drivers;
@@ -189,7 +189,7 @@ namespace ObvaTo.Services.DataService
             // anything else to unknown; for example 404 gives NotFound and 503 gives
             // LoRaSendRequestInternalServerError.
             if ((int)HttpStatusCode.OK <= (int)status && (int)status < (int)HttpStatusCode.MultipleChoices)
-                return ErrorEnum.NoError;
+                return ErrorEnum.Ok;
 
             if ((int)HttpStatusCode.BadRequest <= (int)status && (int)status < (int)HttpStatusCode.InternalServerError)
             {

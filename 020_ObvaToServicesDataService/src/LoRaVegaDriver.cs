@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using DevExpress.Xpo;
 using ObvaTo.Data;
-using ObvaTo.Data.PollDataProperties;
+using static ObvaTo.Data.PollDataProperties;
 using ObvaTo.Data.SpData;
 using ObvaTo.Data.SpDef;
 using ObvaTo.Data.Transport;
@@ -101,7 +101,7 @@ namespace ObvaTo.Services.DataService
                     result.ContentType = payLoadBytes[0];
                     result.ContentPayload = payLoadBytes;
 
-                    return ErrorEnum.NoError;
+                    return ErrorEnum.Ok;
                 }
                 else
                 {
@@ -133,7 +133,7 @@ namespace ObvaTo.Services.DataService
                     result.ContentType = payLoadBytes[0];
                     result.ContentPayload = payLoadBytes;
 
-                    return ErrorEnum.NoError;
+                    return ErrorEnum.Ok;
                 }
                 else
                 {
@@ -179,7 +179,7 @@ namespace ObvaTo.Services.DataService
                     result.ContentType = contentType2;
                     result.ContentPayload = payLoadBytes;
 
-                    return ErrorEnum.NoError;
+                    return ErrorEnum.Ok;
                 }
                 else
                 {
@@ -225,9 +225,9 @@ namespace ObvaTo.Services.DataService
                     request.ResponseData = new byte[data.Length];
                     Array.Copy(data, 0, request.ResponseData, 0, data.Length);
                     var response = equip.Driver.ProcessResponse(request);
-                    if (response.IsComplete && task.Error == ErrorEnum.NoError && !(task.Value is null))
+                    if (response.IsComplete && task.Error == ErrorEnum.Ok && !(task.Value is null))
                     {
-                        var r1 = new RequestDef() { RequestType = RequestTypeEnum.Settings, EquipId = equip.EquipDef.Id, ParamId = eqParam.Id, Result = ErrorEnum.NoError, Value = task.Value };
+                        var r1 = new RequestDef() { RequestType = RequestTypeEnum.Settings, EquipId = equip.EquipDef.Id, ParamId = eqParam.Id, Result = ErrorEnum.Ok, Value = task.Value };
                         requests.Add(r1);
                     }
                 }

@@ -48,13 +48,13 @@ namespace ObvaTo.Services.DataService {
 		#endregion
 		#region Internal Methods
 		internal void Start(CancellationToken cancellationToken) {
-			using (Locker.GetWriteLock()) {
+			using (LockTicket.Create(Locker, LockTypeEnum.Write)) {
 				Worker.Run(null, cancellationToken);
 			}
 		}
 
 		internal void Stop() {
-			using (Locker.GetWriteLock()) {
+			using (LockTicket.Create(Locker, LockTypeEnum.Write)) {
 				Worker.Abort();
 			}
 		}
@@ -387,7 +387,7 @@ namespace ObvaTo.Services.DataService {
 									ErrorEnum emailError = EmailHelper.SendEmail(systemMailindProps.Email, userMailingProps.User.Email, subject, body, true, default, mimeEntities.ToArray());
 									// A single outcome is written for the whole merged group. A
 									// send error is retryable for every message in the group.
-									SetError(session, dbMailingMessages, utcNow, emailError, emailError != ErrorEnum.None, maxRetryCount);
+									SetError(session, dbMailingMessages, utcNow, emailError, emailError != ErrorEnum.Ok, maxRetryCount);
 								} catch (Exception er) {
 									// A cancellation is rethrown so that the worker stops. It is
 									// not recorded as a send error.
@@ -445,7 +445,7 @@ namespace ObvaTo.Services.DataService {
 			// A message is finished after a success, a non-retryable error, or once its attempt
 			// count reaches maxRetryCount. With a limit of 3, a retryable failure is tried at most
 			// three times, about 15 minutes apart.
-			if (error == ErrorEnum.None || !allowRetry || maxRetryCount <= (int?)dbMailingMessage.SentRetryCount) {
+			if (error == ErrorEnum.Ok || !allowRetry || maxRetryCount <= (int?)dbMailingMessage.SentRetryCount) {
 				dbMailingMessage.IsDone = true;
 			}
 		}

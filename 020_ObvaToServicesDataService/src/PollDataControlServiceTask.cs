@@ -5,6 +5,7 @@ using System.Threading;
 using DevExpress.Xpo;
 using ObvaTo.Data;
 using ObvaTo.Data.Transport;
+using SpDef = ObvaTo.Data.SpDef;
 
 namespace ObvaTo.Services.DataService
 {
@@ -42,13 +43,13 @@ namespace ObvaTo.Services.DataService
 
 		internal void Start(CancellationToken cancellationToken)
 		{
-			using (var equips = Locker.Lock(LockTypeEnum.WriteLock))
+			using (var equips = LockTicket.Create(Locker, LockTypeEnum.Write))
 				Worker.Run(null, cancellationToken);
 		}
 
 		internal void Stop()
 		{
-			using (var equips = Locker.Lock(LockTypeEnum.WriteLock))
+			using (var equips = LockTicket.Create(Locker, LockTypeEnum.Write))
 			{
 				Worker.Abort(true);
 				EquipTasks.Clear();
@@ -201,7 +202,7 @@ namespace ObvaTo.Services.DataService
 											DsSession session;
 											if (Program.ServiceCore.PollDataTask.Bag.GetObject(bag).Sessions.TryGetValue(groupConnection.Id, out session))
 											{
-												using (var sessionLock = session.Locker.Lock(LockTypeEnum.ReadLock))
+												using (var sessionLock = LockTicket.Create(session.Locker, LockTypeEnum.Read))
 												{
 													if (session.IsAlive != null && session.IsAlive.Value) connectionAlive = true;
 												}
@@ -455,7 +456,7 @@ namespace ObvaTo.Services.DataService
 														// completed tasks are cleared. Otherwise, data is
 														// due when its last time plus the period, plus the
 														// waiting time if offline, is earlier than now.
-														if (controlTask == null || !controlTask.IsCompleted || controlTask.EquipTask.Error != ErrorEnum.None)
+														if (controlTask == null || !controlTask.IsCompleted || controlTask.EquipTask.Error != ErrorEnum.Ok)
 														{
 															var pollDataCurrentStatistic = Program.ServiceCore.GetCurrentStatistic(equip.Id, pollDataType);
 															if (pollDataCurrentStatistic == null) continue;
@@ -631,7 +632,7 @@ namespace ObvaTo.Services.DataService
 												// One CheckData message is written for each distinct
 												// error in the round. When there were no errors, a
 												// single message with error 0 is written instead.
-												var errors = controlTasks.Tasks.Select(it => it.EquipTask.Error).Where(it => it != ErrorEnum.None).Distinct();
+												var errors = controlTasks.Tasks.Select(it => it.EquipTask.Error).Where(it => it != ErrorEnum.Ok).Distinct();
 												foreach (var error in errors)
 												{
 													newCurrentControlMessageData = true;
@@ -757,7 +758,7 @@ namespace ObvaTo.Services.DataService
 		{
 			if (task != null && !task.IsCompleted)
 			{
-				using (var equips = task.EquipTask.Equip.Session.Locker.Lock(LockTypeEnum.WriteLock))
+				using (var equips = LockTicket.Create(task.EquipTask.Equip.Session.Locker, LockTypeEnum.Write))
 					task.EquipTask.Subscriptions.Remove(this);
 			}
 		}

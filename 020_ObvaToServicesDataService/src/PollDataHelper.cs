@@ -120,7 +120,7 @@ namespace ObvaTo.Services.DataService
 
                 // All inserts and updates are committed together in one commit at the end.
                 session.SessionSpData.CommitChanges();
-                return ErrorEnum.OK;
+                return ErrorEnum.Ok;
             }
         }
 
@@ -141,7 +141,7 @@ namespace ObvaTo.Services.DataService
             {
                 // An empty table is not an error, and nothing is written.
                 if (dataTable.Rows.Count == 0)
-                    return ErrorEnum.OK;
+                    return ErrorEnum.Ok;
 
                 // An unknown equipment type code makes the indexer throw. The catch below turns
                 // that into an error code.
@@ -318,7 +318,7 @@ namespace ObvaTo.Services.DataService
                         Program.ServiceCore.UpdateMessages(session.SessionSpDef, additionalData);
                     }
                 }
-                return ErrorEnum.OK;
+                return ErrorEnum.Ok;
             }
             catch
             {
@@ -602,7 +602,7 @@ namespace ObvaTo.Services.DataService
                     // Nothing changed and the caller did not force a run, so nothing is read or
                     // written.
                     if (!force)
-                        return ErrorEnum.OK;
+                        return ErrorEnum.Ok;
 
                     List<EquipSettingsInfo> equipSettingsList = EquipSettingsInfo.LoadEquipSettings((Session)session.SessionSpDef, equipId);
 
@@ -863,7 +863,7 @@ namespace ObvaTo.Services.DataService
                     }
                 }
 
-                return ErrorEnum.OK;
+                return ErrorEnum.Ok;
             }
             catch
             {
@@ -1363,7 +1363,7 @@ namespace ObvaTo.Services.DataService
                                             }
                                             else if (!force)
                                             {
-                                                return ErrorEnum.OK;
+                                                return ErrorEnum.Ok;
                                             }
                                         }
                                     }
@@ -1586,7 +1586,7 @@ namespace ObvaTo.Services.DataService
                             workMeasureSchemeData.ActiveSeasons = localSeasons;
 
                             workMeasureSchemeData.ArchiveTimeStampInterval = new ArchiveTimeStampInterval(new ArchiveTimeStamp(workMeasureSchemeData.ArchiveTimeSpan, ((DbBaseArchive)workMeasureSchemeData.RowsSource[0]).Key.TimeStamp), new ArchiveTimeStamp(workMeasureSchemeData.ArchiveTimeSpan, ((DbBaseArchive)workMeasureSchemeData.RowsSource[workMeasureSchemeData.RowsSource.Count - 1]).Key.TimeStamp));
-                            if (PresentHelper.MakeMeasureSchemeData(workSession, workMeasureSchemeData) == ErrorEnum.OK && workMeasureSchemeData.RowsSchemeResult.Count > 0)
+                            if (PresentHelper.MakeMeasureSchemeData(workSession, workMeasureSchemeData) == ErrorEnum.Ok && workMeasureSchemeData.RowsSchemeResult.Count > 0)
                             {
                                 // The earliest stamp written while the subscription is inactive is
                                 // kept, so it can be rebuilt once the subscription is active
@@ -1660,7 +1660,7 @@ namespace ObvaTo.Services.DataService
                     }
                 }
 
-                return ErrorEnum.OK;
+                return ErrorEnum.Ok;
             }
             catch (Exception err)
             {

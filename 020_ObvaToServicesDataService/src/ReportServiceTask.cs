@@ -39,13 +39,13 @@ namespace ObvaTo.Services.DataService
 		internal void Start(CancellationToken cancellationToken)
 		{
 			// The write lock keeps Start and Stop from overlapping on the worker.
-			using (this.Locker.EnterLock(LockTypeEnum.Write))
+			using (LockTicket.Create(this.Locker, LockTypeEnum.Write))
 				this.Worker.Run(null, cancellationToken);
 		}
 
 		internal void Stop()
 		{
-			using (this.Locker.EnterLock(LockTypeEnum.Write))
+			using (LockTicket.Create(this.Locker, LockTypeEnum.Write))
 				this.Worker.Abort(true);
 		}
 

@@ -125,7 +125,7 @@ namespace ObvaTo.Services.DataService
             {
                 // The client content is locked for read and write so the reply does not overlap
                 // other access to it.
-                using (ClientContent.Locker.GetTicket(LockTypeEnum.ReadWrite))
+                using (LockTicket.Create(ClientContent.Locker, LockTypeEnum.Write))
                     ClientContent.Complete((ErrorEnum)e.Result);
             }
         }

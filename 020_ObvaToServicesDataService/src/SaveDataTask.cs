@@ -110,7 +110,7 @@ namespace ObvaTo.Services.DataService
             {
                 // The client content is completed under its own write lock, the same lock guarding
                 // its other state changes.
-                using (LockTicket ticket = LockTicket.Create(in ClientContent.Locker, LockTypeEnum.write))
+                using (LockTicket ticket = LockTicket.Create(in ClientContent.Locker, LockTypeEnum.Write))
                     ClientContent.Complete((ErrorEnum)e.Result);
             }
         }

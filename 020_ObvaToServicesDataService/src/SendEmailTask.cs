@@ -94,7 +94,7 @@ namespace ObvaTo.Services.DataService
             // The client is answered only when the job was not cancelled and produced an
             // ErrorEnum, so a stopped job never completes the client content.
             if (!e.IsCanceled && e.Result is ErrorEnum && ClientContent != null)
-                using (LockTicket.Create(ref ClientContent.Locker))
+                using (LockTicket.Create(ClientContent.Locker, LockTypeEnum.Write))
                     ClientContent.Complete((ErrorEnum)e.Result);
         }
     }

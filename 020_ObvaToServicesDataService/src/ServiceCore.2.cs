@@ -275,7 +275,7 @@ namespace ObvaTo.Services.DataService
       AnalysisCommonProperties properties = SystemAnalysisCommonProperties;
       if (!properties.AutoResetMessageStatus)
       {
-        return ErrorEnum.NoError;
+        return ErrorEnum.Ok;
       }
 
       // Cutoff example: with AutoResetMessageStatusAge = 30, a message received 31 days before
@@ -332,7 +332,7 @@ namespace ObvaTo.Services.DataService
       // An empty collection returns NoError without taking the write lock.
       if (!updateMessageDataCollection.Any())
       {
-        return ErrorEnum.NoError;
+        return ErrorEnum.Ok;
       }
 
       // The write ticket is held for the whole helper call, so the in-memory statuses and the

@@ -1,4 +1,3 @@
-using ObvaTo.Services.DataService.ControlTasks;
 
 namespace ObvaTo.Services.DataService
 {
@@ -9,12 +8,9 @@ namespace ObvaTo.Services.DataService
   using System.Collections.Concurrent;
   using System.Data.Common;
   using System.Threading;
-  using ObvaTo.Contracts;
-  using ObvaTo.Contracts.DataService;
   using ObvaTo.Data;
   using ObvaTo.Drivers;
   using ObvaTo.Guardant;
-  using G = ObvaTo.Data.Generated;
 
   /// <summary>
   /// Реализует ядро службы DataService.

@@ -3,8 +3,8 @@ using DevExpress.Xpo.Metadata;
 using ObvaTo.Data;
 using System.Collections.Generic;
 using System.Linq;
-using ObvaTo.DAL;
 using static ObvaTo.Data.VspDataHelper;
+using ObvaTo.Data.SpDef;
 
 namespace ObvaTo.Services.DataService
 {
@@ -25,7 +25,7 @@ namespace ObvaTo.Services.DataService
                 var setDataSourceId = 0;
                 foreach (var propertyValue in dataEventObjectInfo.Properties)
                 {
-                    if (propertyValue.Key == nameof(DbSetDataSourceItems.SetDataSourceId))
+                    if (propertyValue.Key == nameof(DbSetDataSourceItem.SetDataSourceId))
                         int.TryParse(propertyValue.Value, out setDataSourceId);
                 }
 

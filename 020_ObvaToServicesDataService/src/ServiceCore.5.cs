@@ -6,7 +6,6 @@ using global::DevExpress.Xpo;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
 using ObvaTo.Data.Transport;
-using ObvaTo.Services.DataService.Services;
 
 namespace ObvaTo.Services.DataService
 {

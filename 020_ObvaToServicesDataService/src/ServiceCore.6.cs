@@ -17,7 +17,7 @@ using ObvaTo.Guardant;
 
 namespace ObvaTo.Services.DataService
 {
-    internal partial class ServiceCore : MisarenServerCore<DataService>, ISubscriberToCollections, ISubscriber, IDisposable
+    internal partial class ServiceCore : VspServerCore<DataService>, ISubscriberToCollections, ISubscriber, IDisposable
     {
         #region методы
 
@@ -251,7 +251,7 @@ namespace ObvaTo.Services.DataService
             catch (Exception e)
             {
                 if (e.IsCancelException()) throw; // завершение службы
-                Program.Log.Write(MisarenLogMessageType.Error, $"Не удалось определить задачи сбора данных для прибора Id = {equipDef.Id}.", e, true);
+                Program.Log.Write(VspLogMessageType.Error, $"Не удалось определить задачи сбора данных для прибора Id = {equipDef.Id}.", e, true);
                 return null;
             }
         }

@@ -13,8 +13,6 @@ using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
 using ObvaTo.Data.Transport;
 using ObvaTo.Guardant;
-using ObvaTo.Servers;
-using ObvaTo.Servers.Core;
 
 namespace ObvaTo.Services.DataService
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Threading;
 using ObvaTo.Data;
-using ObvaTo.Data.Exceptions;
 using ObvaTo.Data.Transport;
 
 namespace ObvaTo.Services.DataService

@@ -66,7 +66,7 @@ namespace ObvaTo.Services.DataService
                     session.CommitChanges();
                 }
 
-                return ErrorEnum.NoError;
+                return ErrorEnum.Ok;
             }
             finally
             {

@@ -48,13 +48,13 @@ namespace ObvaTo.Services.DataService
         /// <summary>Запустить задачу.</summary>
         internal void Start(CancellationToken cancellationToken = default(CancellationToken))
         {
-            using (Locker.CreateLockTicket(LockTypeEnum.Write))
+            using (LockTicket.Create(Locker, LockTypeEnum.Write))
                 Worker.Run(token: cancellationToken);
         }
         /// <summary>Остановить задачу.</summary>
         internal void Stop()
         {
-            using (Locker.CreateLockTicket(LockTypeEnum.Write))
+            using (LockTicket.Create(Locker, LockTypeEnum.Write))
                 Worker.Abort(true);
         }
 

@@ -55,7 +55,7 @@ namespace ObvaTo.Services.DataService
                 {
                     Program.ServiceCore.UpdateMessages(session, ClientRequest.UpdateMessageDatas);
                 }
-                error = ErrorEnum.NoError;
+                error = ErrorEnum.Ok;
             }
             catch (Exception ex)
             {
@@ -79,7 +79,7 @@ namespace ObvaTo.Services.DataService
             // The write lock keeps the completion from racing other access to the client content.
             if (!e.IsCanceled && e.Result is ErrorEnum && ClientContent != null)
             {
-                using (ClientContent.Locker.Write())
+                using (LockTicket.Create(ClientContent.Locker, LockTypeEnum.Write))
                 {
                     ClientContent.Complete((ErrorEnum)e.Result);
                 }

@@ -421,7 +421,7 @@ namespace ObvaTo.Services.ExtensionService
                 {
                     Name = propertyName,
                     Code = propertyName,
-                    DataType = (Int32)VspVariableTypeEnum.String,
+                    DataType = (Int32)CustomPropertyTypeEnum.String,
                     ObjectTypes=2,
                     UseValues = false
                 };

@@ -94,12 +94,12 @@ namespace ObvaTo.Services.ExtensionService
         List<Task> allTask = new List<Task>();
         foreach (var oneServer in allowedServers)
         {
-          if (oneServer.type == SpServerTypeEnum.ITB)
+          if (oneServer.type == SpServerTypeEnum.Itb)
           {
             SpReadServiceItb readService = new SpReadServiceItb { Database = database, SpServer = oneServer };
             allTask.Add(readService.WorkAsync(cancellationToken));
           }
-          else if (oneServer.type == SpServerTypeEnum.MSK)
+          else if (oneServer.type == SpServerTypeEnum.Msk)
           {
             SpReadServiceMsk readService = new SpReadServiceMsk { Database = database, SpServer = oneServer };
             allTask.Add(readService.WorkAsync(cancellationToken));

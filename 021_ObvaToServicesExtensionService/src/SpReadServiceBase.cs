@@ -282,7 +282,7 @@ namespace ObvaTo.Services.ExtensionService
             {
                 case SpServerProtocolEnum.TCP:
                     return new ExtentionWcfClient(SpServer.url);
-                case SpServerProtocolEnum.http:
+                case SpServerProtocolEnum.Http:
                     return new ExtentionHttpClient(SpServer.url);
                 default:
                     throw new NotImplementedException();

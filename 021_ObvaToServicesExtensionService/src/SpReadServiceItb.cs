@@ -153,7 +153,7 @@ namespace ObvaTo.Services.ExtensionService
                     }
 
                     // Удаленному серверу нужны конкретные схемы без множественных комбинаций
-                    var simpleSystemType = ExtensionHelper.GetSimlpeSystemType(workItemData.DbMeasureScheme.SchemeId.SystemType);
+                    var simpleSystemType = ExtensionHelper.GetSimlpeSystemType((SchemeSystemTypeEnum)workItemData.DbMeasureScheme.SchemeId.SystemType);
 
                     // Берем код необходимого ресерса из системного типа схемы
                     var resourceCode = ExtensionHelper.GetResourceCode(simpleSystemType);

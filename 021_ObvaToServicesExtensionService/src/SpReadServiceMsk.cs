@@ -121,7 +121,7 @@ namespace ObvaTo.Services.ExtensionService
                     //Чтобы включить первый запрашиваемый интервал в ответ, идется уменьшить время начала интервала
                     timeBegin = ArchiveTimeStamp.Move(workItemData.ArchiveTimeSpan, timeBegin, -1);
 
-                    var schemeSystemType = ((SchemeSystemTypeEnum)workItemData.DbMeasureScheme.SchemeId.SystemType).GetSimlpeSystemType();
+                    var schemeSystemType = ExtensionHelper.GetSimlpeSystemType((SchemeSystemTypeEnum)workItemData.DbMeasureScheme.SchemeId.SystemType);
                     var resource = schemeSystemType.GetResourceCode();
 
                     var request = new MeteringPointDataListRequest<MeteringPointMsk>

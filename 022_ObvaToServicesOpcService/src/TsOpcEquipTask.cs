@@ -118,7 +118,7 @@ namespace ObvaTo.Services.OpcService
                 Value = value;
                 MeasureUnit = measureUnitInfo;
                 State = TaskStateEnum.Complete;
-                Error = ErrorEnum.None;
+                Error = ErrorEnum.Ok;
                 ResponseTime = responseTime;
             }
         }

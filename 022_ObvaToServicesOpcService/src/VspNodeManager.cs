@@ -1051,7 +1051,7 @@ namespace ObvaTo.Services.OpcService
         /// Detaches every monitored item owned by a closing session. ToList takes a snapshot
         /// because StopMonitoringValue can remove tasks while the loop runs.
         /// </summary>
-        internal void StopSession(Session session)
+        internal void StopSession(Opc.Ua.Server.Session session)
         {
             lock (Lock)
             {
@@ -1069,7 +1069,7 @@ namespace ObvaTo.Services.OpcService
             }
         }
 
-        internal void StopSubscription(Subscription subscription)
+        internal void StopSubscription(Opc.Ua.Server.Subscription subscription)
         {
             lock (Lock)
             {
@@ -1224,7 +1224,7 @@ namespace ObvaTo.Services.OpcService
                 {
                     foreach (var variable in variablePair.Value)
                     {
-                        if (variable.EquipTask != null && variable.EquipTask.State == TaskStateEnum.Done)
+                        if (variable.EquipTask != null && variable.EquipTask.State == TaskStateEnum.Complete)
                         {
                             var rec = new UpdateValueArgs();
                             rec.Task = variable;
@@ -1376,7 +1376,7 @@ namespace ObvaTo.Services.OpcService
                                         var equipTask = transport.FindEquipTask(variable.Variable.Equip.Id, search);
                                         // An existing unfinished transport task with the same key
                                         // is joined instead of queuing a duplicate.
-                                        if (equipTask == null || equipTask.State != TaskStateEnum.Done)
+                                        if (equipTask == null || equipTask.State != TaskStateEnum.Complete)
                                         {
                                             equipTask = transport.AcceptTask(variable.Variable.Equip.Id, search, this);
                                             // equipTask не равно null только в случае если данный слушатель первый подписался на этот task

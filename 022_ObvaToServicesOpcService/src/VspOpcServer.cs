@@ -201,7 +201,7 @@ namespace ObvaTo.Services.OpcService {
             }
         }
 
-        private void SubscriptionManager_SubscriptionDeleted(Subscription subscription, bool deleted) {
+        private void SubscriptionManager_SubscriptionDeleted(Opc.Ua.Server.Subscription subscription, bool deleted) {
             if(deleted) {
                 using(var lockTicket = Manager.Write()) {
                     lockTicket.Object.StopSubscription(subscription);

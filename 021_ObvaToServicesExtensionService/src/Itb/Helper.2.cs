@@ -131,7 +131,7 @@ namespace ObvaTo.Services.ExtensionService.Itb
                         var dbCustomProperty = session.Query<DbCustomProperty>().FirstOrDefault(it => it.Code == objectCustomProperty.Code);
                         // A property code is accepted only if it exists and its ObjectTypes flags
                         // allow measure schemes.
-                        if (dbCustomProperty == null || !dbCustomProperty.ObjectTypes.HasFlag(CustomPropertyObjectTypeEnum.MeasureScheme))
+                        if (dbCustomProperty == null || !((CustomPropertyObjectTypeEnum)dbCustomProperty.ObjectTypes).HasFlag(CustomPropertyObjectTypeEnum.MeasureScheme))
                         {
                             throw new Exception("Не найден пользовательский параметр с кодом " + objectCustomProperty.Code);
                         }
@@ -185,7 +185,7 @@ namespace ObvaTo.Services.ExtensionService.Itb
             }
             catch (Exception e)
             {
-                Program.Log.Write(MisarenLogMessageType.Error, "update " + e.Message);
+                Program.Log.Write(VspLogMessageType.Error, "update " + e.Message);
                 response.ErrorCode = (int)ErrorResult.InternalError;
                 response.ErrorString = e.Message;
             }
@@ -355,7 +355,7 @@ namespace ObvaTo.Services.ExtensionService.Itb
             }
             catch (Exception e)
             {
-                Program.Log.Write(MisarenLogMessageType.Error, "UpdateMeasurePointShutdownRequest " + e.Message);
+                Program.Log.Write(VspLogMessageType.Error, "UpdateMeasurePointShutdownRequest " + e.Message);
                 response.ErrorCode = (int)ErrorResult.InternalError;
                 response.ErrorString = e.Message;
             }

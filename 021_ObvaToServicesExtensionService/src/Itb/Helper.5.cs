@@ -20,7 +20,7 @@ namespace ObvaTo.Services.ExtensionService.Itb
         /// metering point gets exactly one calculated entry, even when it fails, so callers can
         /// match results to requests by position and key.
         /// </summary>
-        private static CalculatedMeasurementsResponse GetData(MisarenDataSessionBase session, CalculatedMeasurementsRequest request, UserDef user = null)
+        private static CalculatedMeasurementsResponse GetData(VspDataSessionBase session, CalculatedMeasurementsRequest request, UserDef user = null)
         {
             // Inclusive day count; for example 1 March to 31 March gives 31 days, and any period
             // from 28 to 32 days counts as a reporting month.
@@ -42,7 +42,7 @@ namespace ObvaTo.Services.ExtensionService.Itb
                     meteringPoint.ErrorCode = 1;
                     mesResult.CalculatedMeteringPoints.Add(meteringPoint);
                 }
-                Program.Log.Write(MisarenLogMessageType.Warning, "Досчеты: период не равен отчетному.");
+                Program.Log.Write(VspLogMessageType.Warning, "Досчеты: период не равен отчетному.");
                 return mesResult;
             }
 
@@ -71,7 +71,7 @@ namespace ObvaTo.Services.ExtensionService.Itb
                 measureUnitInfo[MeasureUnitGroupTypeEnum.T] = MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.Celsius];
                 measureUnitInfo[MeasureUnitGroupTypeEnum.M] = MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.MegaTon];
                 measureUnitInfo[MeasureUnitGroupTypeEnum.V] = MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.m3];
-                measureUnitInfo[MeasureUnitGroupTypeEnum.none] = MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.ConventionalUnit];
+                measureUnitInfo[MeasureUnitGroupTypeEnum.None] = MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.ConventionalUnit];
                 foreach (var mp in mesResult.MeteringPoints)
                 {
                     var meteringPoint = new CalculatedMeteringPointResponse()
@@ -94,7 +94,7 @@ namespace ObvaTo.Services.ExtensionService.Itb
                     {
                         meteringPoint.ErrorString = "Досчеты: в запросе не указана плотность.";
                         meteringPoint.ErrorCode = 2;
-                        Program.Log.Write(MisarenLogMessageType.Warning, "Досчеты: в запросе не указана плотность.");
+                        Program.Log.Write(VspLogMessageType.Warning, "Досчеты: в запросе не указана плотность.");
                         continue;
                     }
 
@@ -102,7 +102,7 @@ namespace ObvaTo.Services.ExtensionService.Itb
                     {
                         meteringPoint.ErrorString = "Нет измеряемых данных за запрошенный интервал.";
                         meteringPoint.ErrorCode = 5;
-                        Program.Log.Write(MisarenLogMessageType.Warning, "Нет измеряемых данных за запрошенный интервал.");
+                        Program.Log.Write(VspLogMessageType.Warning, "Нет измеряемых данных за запрошенный интервал.");
                         continue;
                     }
 
@@ -111,7 +111,7 @@ namespace ObvaTo.Services.ExtensionService.Itb
                     {
                         meteringPoint.ErrorString = "Досчеты: не найдена запрашиваемая точка учета.";
                         meteringPoint.ErrorCode = 1;
-                        Program.Log.Write(MisarenLogMessageType.Warning, "Досчеты: не найдена запрашиваемая точка учета.");
+                        Program.Log.Write(VspLogMessageType.Warning, "Досчеты: не найдена запрашиваемая точка учета.");
                         continue;
                     }
 
@@ -120,7 +120,7 @@ namespace ObvaTo.Services.ExtensionService.Itb
                     {
                         meteringPoint.ErrorString = $"Досчеты: неизвестный тип архива.";
                         meteringPoint.ErrorCode = 6;
-                        Program.Log.Write(MisarenLogMessageType.Warning, meteringPoint.ErrorString);
+                        Program.Log.Write(VspLogMessageType.Warning, meteringPoint.ErrorString);
                         continue;
                     }
 
@@ -128,7 +128,7 @@ namespace ObvaTo.Services.ExtensionService.Itb
                     {
                         meteringPoint.ErrorString = $"Досчеты: у точки учета не задан прибор.";
                         meteringPoint.ErrorCode = 6;
-                        Program.Log.Write(MisarenLogMessageType.Warning, meteringPoint.ErrorString);
+                        Program.Log.Write(VspLogMessageType.Warning, meteringPoint.ErrorString);
                         continue;
                     }
 
@@ -138,7 +138,7 @@ namespace ObvaTo.Services.ExtensionService.Itb
                     {
                         meteringPoint.ErrorString = $"Досчеты: не удалость определить модель прибора.";
                         meteringPoint.ErrorCode = 6;
-                        Program.Log.Write(MisarenLogMessageType.Warning, meteringPoint.ErrorString);
+                        Program.Log.Write(VspLogMessageType.Warning, meteringPoint.ErrorString);
                         continue;
                     }
                     var tableArchive = equipTypeInfo.FindArchiveTable(calcArchiveType.ArchiveType);
@@ -147,7 +147,7 @@ namespace ObvaTo.Services.ExtensionService.Itb
                     {
                         meteringPoint.ErrorString = $"Досчеты: не удалость определить таблицу архива прибора.";
                         meteringPoint.ErrorCode = 6;
-                        Program.Log.Write(MisarenLogMessageType.Warning, meteringPoint.ErrorString);
+                        Program.Log.Write(VspLogMessageType.Warning, meteringPoint.ErrorString);
                         continue;
                     }
 
@@ -156,7 +156,7 @@ namespace ObvaTo.Services.ExtensionService.Itb
                     {
                         meteringPoint.ErrorString = $"Досчеты: не удалость определить настройки прибора прибора.";
                         meteringPoint.ErrorCode = 6;
-                        Program.Log.Write(MisarenLogMessageType.Warning, meteringPoint.ErrorString);
+                        Program.Log.Write(VspLogMessageType.Warning, meteringPoint.ErrorString);
                         continue;
                     }
 
@@ -347,7 +347,7 @@ namespace ObvaTo.Services.ExtensionService.Itb
                     {
                         meteringPoint.ErrorCode = calcIrcutsk.ErrorCode;
                         meteringPoint.ErrorString = calcIrcutsk.ErrorText;
-                        Program.Log.Write(MisarenLogMessageType.Warning, calcIrcutsk.ErrorText);
+                        Program.Log.Write(VspLogMessageType.Warning, calcIrcutsk.ErrorText);
                         continue;
                     }
 
@@ -389,7 +389,7 @@ namespace ObvaTo.Services.ExtensionService.Itb
                         }
                         lst.Add("-------------------------------------------------------------");
 
-                        Program.Log.Write(MisarenLogMessageType.Debug, string.Join("\r\n", lst));
+                        Program.Log.Write(VspLogMessageType.Debug, string.Join("\r\n", lst));
                     }
                 }
             }
@@ -402,7 +402,7 @@ namespace ObvaTo.Services.ExtensionService.Itb
                     mesResult.CalculatedMeteringPoints[mesResult.CalculatedMeteringPoints.Count - 1].ErrorString = e.Message;
                     mesResult.CalculatedMeteringPoints[mesResult.CalculatedMeteringPoints.Count - 1].ErrorCode = 6;
                 }
-                Program.Log.Write(MisarenLogMessageType.Error, e.Message);
+                Program.Log.Write(VspLogMessageType.Error, e.Message);
             }
 
             return mesResult;

@@ -8,7 +8,7 @@ using ObvaTo.Data.Common;
 using ObvaTo.Services.Extension;
 using ObvaTo.Services.Extension.Itb;
 using ObvaTo.Services.ExtensionService;
-using static ObvaTo.Data.DataProvider;
+using SpDef = ObvaTo.Data.SpDef;
 using static ObvaTo.VspGlobal;
 
 namespace ObvaTo.Services.ExtensionService.Itb
@@ -69,7 +69,7 @@ namespace ObvaTo.Services.ExtensionService.Itb
         #region Fields
 
         private static readonly CultureInfo cultureInfo = CultureInfo.InvariantCulture;       
-        private static readonly LockObject<object> houseCodeLocker = new LockObject<object>();
+        private static readonly LockObject<object> houseCodeLocker = new LockObject<object>(nameof(houseCodeLocker));
         private static readonly VspLockerSlim MeasureSchemeLocker = new VspLockerSlim("galleza_itb_measure_scheme");
 
         #endregion
@@ -82,7 +82,7 @@ namespace ObvaTo.Services.ExtensionService.Itb
             VspDataSessionBase session = null;
             // Takes the same lock as UpdateData, so statistics are never read while an update
             // holds it.
-            using (MeasureSchemeLocker.Lock(LockTypeEnum.NonConcurrent))
+            using (LockTicket.Create(MeasureSchemeLocker, LockTypeEnum.Write))
             {
                 var dataStore = VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(ServerConfiguration.DataSource), AutoCreateOption.SchemaAlreadyExists);
                 try
@@ -263,7 +263,7 @@ namespace ObvaTo.Services.ExtensionService.Itb
             // Statistics reads and updates share this non-concurrent lock, so a read never sees a
             // half-applied update. The lock is held from opening the connection until the unit of
             // work is disposed.
-            using (MeasureSchemeLocker.Lock(LockTypeEnum.NonConcurrent))
+            using (LockTicket.Create(MeasureSchemeLocker, LockTypeEnum.Write))
             {
                 var dataStore = VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(ServerConfiguration.DataSource), AutoCreateOption.SchemaAlreadyExists);
                 try

@@ -3,16 +3,11 @@ using System.Collections.Generic;
 using DevExpress.Xpo;
 using Newtonsoft.Json;
 using ObvaTo.Data;
-using ObvaTo.Data.ArchMeta;
 using ObvaTo.Data.SpDef;
 using ObvaTo.Services.Extension.Itb;
-using ObvaTo.ContractVer301;
 using System.Collections.Concurrent;
 using System.Linq;
-using ObvaTo.DataExchange;
 using ObvaTo.Services;
-using ObvaTo.Services.DataChange.Archive;
-using ObvaTo.Services.Export;
 
 namespace ObvaTo.Services.ExtensionService.Itb
 {
@@ -37,8 +32,8 @@ namespace ObvaTo.Services.ExtensionService.Itb
                 customProperty = new DbCustomProperty(session);
                 customProperty.Name = propertyName;
                 customProperty.Code = propertyName;
-                customProperty.DataType = CustomPropertyDataTypeEnum.Boolean;
-                customProperty.ObjectTypes = DocumentEquipTypeObjectTypeEnum.Equip;
+                customProperty.DataType = (int)CustomPropertyTypeEnum.Boolean;
+                customProperty.ObjectTypes = (int)CustomPropertyObjectTypeEnum.Equip;
                 customProperty.UseValues = false;
             }
 
