@@ -21,7 +21,7 @@ namespace ObvaTo
         /// decrypt = false: шифрует текст (UTF-8) и возвращает Base64; decrypt = true - обратно.
         /// useMachineKey привязывает ключ к компьютеру (имени машины), key добавляется к ключу.
         /// </summary>
-        public static string CryptStringToStringUTF8(string value, bool decrypt = true, bool useMachineKey = false, string key = null)
+        public static string CryptStringToStringUTF8(this string value, bool decrypt = true, bool useMachineKey = false, string key = null)
         {
             if (value == null)
             {

@@ -24,6 +24,11 @@ namespace ObvaTo
 
         public string EditFormat { get; private set; }
 
+        /// <summary>
+        /// Формат для привязок отчета, например "{0:dd.MM.yyyy}".
+        /// </summary>
+        public string XRBindingFormat => "{0:" + ViewFormat + "}";
+
         public DateTimeAccuracyFormat(string viewFormat, string editFormat)
         {
             ViewFormat = viewFormat;

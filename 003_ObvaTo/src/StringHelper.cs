@@ -257,5 +257,32 @@ namespace ObvaTo
         }
 
         #endregion Разбор и сборка
+
+        /// <summary>
+        /// string.Format с этой строкой как форматом.
+        /// </summary>
+        public static string Formato(this string format, params object[] args)
+        {
+            return string.Format(format, args);
+        }
+
+        public static string Format2(this string format, params object[] args)
+        {
+            return string.Format(format, args);
+        }
+
+        /// <summary>
+        /// Строка из '0' и '1' в байты: символ i - бит i (младший бит байта - первым), например "0100" дает бит 1.
+        /// </summary>
+        public static byte[] BitStringToBytes(this string bitString)
+        {
+            var result = new byte[(bitString.Length + 7) / 8];
+            for (int i = 0; i < bitString.Length; i++)
+            {
+                if (bitString[i] == '1')
+                    result[i / 8] |= (byte)(1 << (i % 8));
+            }
+            return result;
+        }
     }
 }

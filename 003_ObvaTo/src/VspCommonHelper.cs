@@ -138,6 +138,39 @@ namespace ObvaTo
         }
 
         /// <summary>
+        /// Значение в момент x на прямой через (x1, y1) и (x2, y2).
+        /// </summary>
+        public static double LinearInterpolation(DateTime x, DateTime x1, double y1, DateTime x2, double y2)
+        {
+            return LinearInterpolation(x.Ticks, x1.Ticks, y1, x2.Ticks, y2);
+        }
+
+        /// <summary>
+        /// Значение равно одному из перечисленных.
+        /// </summary>
+        public static bool In<T>(this T value, params T[] values)
+        {
+            return values.Contains(value);
+        }
+
+        /// <summary>
+        /// Словари равны: те же ключи с равными значениями.
+        /// </summary>
+        public static bool EqualsTo<TKey, TValue>(this IReadOnlyDictionary<TKey, TValue> dictionary, IReadOnlyDictionary<TKey, TValue> other)
+        {
+            if (ReferenceEquals(dictionary, other))
+                return true;
+            if (dictionary == null || other == null || dictionary.Count != other.Count)
+                return false;
+            foreach (var pair in dictionary)
+            {
+                if (!other.TryGetValue(pair.Key, out var value) || !EqualityComparer<TValue>.Default.Equals(pair.Value, value))
+                    return false;
+            }
+            return true;
+        }
+
+        /// <summary>
         /// Сумма заданных значений; null, если заданных нет, а nullIfAllNull = true.
         /// </summary>
         public static double? Sum(IEnumerable<double?> values, bool nullIfAllNull)
@@ -249,6 +282,24 @@ namespace ObvaTo
             return Guid.TryParse(text?.Trim(), out activateCode);
         }
 
+        /// <summary>
+        /// Код активации или null, если текст не GUID.
+        /// </summary>
+        public static Guid? TryParseActivateCode(this string text)
+        {
+            return TryParseActivateCode(text, out var activateCode) ? activateCode : (Guid?)null;
+        }
+
+        /// <summary>
+        /// Объект как T; null или объект другого типа - исключение.
+        /// </summary>
+        public static T NotNull<T>(this object obj) where T : class
+        {
+            if (obj == null)
+                throw new ArgumentNullException(nameof(obj));
+            return obj as T ?? throw new InvalidCastException($"{obj.GetType().FullName} -> {typeof(T).FullName}");
+        }
+
         public static bool IsCorrectEmail(this string email)
         {
             return !StringHelper.IsNullOrWhiteSpace(email) && Regex.IsMatch(email.Trim(), @"^[^@\s]+@[^@\s]+\.[^@\s]+$");
@@ -348,7 +399,7 @@ namespace ObvaTo
         /// <summary>
         /// Атрибут значения перечисления.
         /// </summary>
-        public static TAttribute GetAttribute<TEnum, TAttribute>(TEnum value) where TAttribute : Attribute
+        public static TAttribute GetAttribute<TEnum, TAttribute>(this TEnum value) where TAttribute : Attribute
         {
             return typeof(TEnum).GetField(value.ToString())?.GetCustomAttribute<TAttribute>();
         }
@@ -395,7 +446,7 @@ namespace ObvaTo
             return new HashSet<T>(items);
         }
 
-        public static HashSet<T> ToHashSet<T>(IEnumerable items)
+        public static HashSet<T> ToHashSet<T>(this IEnumerable items)
         {
             return new HashSet<T>(items.Cast<T>());
         }
@@ -417,6 +468,35 @@ namespace ObvaTo
             {
                 collection.Add(item);
             }
+        }
+
+        /// <summary>
+        /// Заменяет первый элемент, подходящий под match, на item; если такого нет, добавляет item.
+        /// </summary>
+        public static void Upsert<T>(this ICollection<T> collection, T item, Func<T, bool> match)
+        {
+            if (collection is IList<T> list)
+            {
+                for (int i = 0; i < list.Count; i++)
+                {
+                    if (match(list[i]))
+                    {
+                        list[i] = item;
+                        return;
+                    }
+                }
+                list.Add(item);
+                return;
+            }
+            foreach (var it in collection)
+            {
+                if (match(it))
+                {
+                    collection.Remove(it);
+                    break;
+                }
+            }
+            collection.Add(item);
         }
 
         public static void UpsertRange<T>(this ICollection<T> collection, IEnumerable<T> items)

@@ -311,6 +311,7 @@ namespace ObvaTo
                 case VspPathStoreEnum.User:
                 case VspPathStoreEnum.UserData:
                 case VspPathStoreEnum.VspUserSchemeLib:
+                case VspPathStoreEnum.UserStore:
                     return VspUtils.CombinePath(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments, Environment.SpecialFolderOption.DoNotVerify), "ObvaTo");
                 case VspPathStoreEnum.UserPath:
                 case VspPathStoreEnum.AppData:
@@ -432,5 +433,21 @@ namespace ObvaTo
         }
 
         #endregion Пути
+
+        /// <summary>
+        /// Папки системных файлов (хранилище VspPathStoreEnum.SystemStore).
+        /// </summary>
+        public static class SystemPath
+        {
+            public const VspPathEnum Reports = VspPathEnum.ReportsPath;
+        }
+
+        /// <summary>
+        /// Папки файлов пользователя (хранилище VspPathStoreEnum.UserStore).
+        /// </summary>
+        public static class UserPath
+        {
+            public const VspPathEnum Reports = VspPathEnum.ReportsPath;
+        }
     }
 }

@@ -64,7 +64,9 @@ namespace ObvaTo
         UserDocuments,
         PfxPath,
         Cache,
-        BingCache
+        BingCache,
+        // Ядро (драйверы приборов) адаптеров АССВ
+        Core
     }
 
     /// <summary>
@@ -107,7 +109,10 @@ namespace ObvaTo
         UserPath,
         VspUserSchemeLib,
         AppData,
-        Local
+        Local,
+        // Системные (общие) и пользовательские файлы (отчетные формы и т.п.)
+        SystemStore,
+        UserStore
     }
 
     /// <summary>

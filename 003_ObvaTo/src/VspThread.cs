@@ -9,7 +9,7 @@ namespace ObvaTo
     /// Complete приходят в контекст синхронизации того, кто вызвал Run (в окне - в поток окна).
     /// Отмена выставляет признак e.Cancel и (по желанию) отменяет e.CancellationToken.
     /// </summary>
-    public class VspThread : Component
+    public class VspThread : Component, ISetProgress
     {
         #region Делегаты и события
 

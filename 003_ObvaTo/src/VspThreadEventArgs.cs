@@ -6,7 +6,7 @@ namespace ObvaTo
     /// <summary>
     /// Аргумент события Work фонового потока.
     /// </summary>
-    public class VspThreadWorkEventArgs : EventArgs
+    public class VspThreadWorkEventArgs : EventArgs, ICancel
     {
         /// <summary>
         /// Поток, выполняющий работу (null, если работа вызвана напрямую).

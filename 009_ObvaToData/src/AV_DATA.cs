@@ -815,7 +815,7 @@ namespace ObvaTo.Data {
             // Keeps fields without a channel plus fields on the chosen channels, then groups them
             // by common parameter type. The first ToDictionary throws if the scheme yields the
             // same SchemeParam twice.
-            var dicParamByType = schemeParser.GetFieldPairs(schemeFilterParams: null, xpclassInfo: xpClassInfo)
+            var dicParamByType = schemeParser.GetFieldPairs(xpClassInfo: xpClassInfo)
                                                             .ToDictionary(c => c.SchemeParam, c => c)
                                                             .Where(it => it.Key.ChannelKey == null || filterChannels.Contains(it.Key.ChannelKey.ChannelType))
                                                             .GroupBy(it => it.Key.CommonParam.Type)

@@ -38,7 +38,7 @@ namespace ObvaTo.Data
         public DateTime DATATO;                             // конечная дата
 
         public CHANNEL[] CHANNELS;                          // каналы
-        public ReportMode MODE = ReportMode.None;                              // режим (ЦО / ГВС / ТЭ)
+        public ReportMode MODE = ReportMode.UNKNOWN;                              // режим (ЦО / ГВС / ТЭ)
 
         public void Prepare(VspDataSessionBase session, ReportParameters repParameters, ReportDataSetEquip reportData)
         {
@@ -83,7 +83,7 @@ namespace ObvaTo.Data
             }
 
             // This is also reached when ReportTableInfo is null, because MODE then stays None.
-            if (MODE == ReportMode.None)
+            if (MODE == ReportMode.UNKNOWN)
             {
                 throw new UserException("Неподдерживаемая схема подключения");
             }

@@ -13,6 +13,8 @@ namespace ObvaTo.Data
 		Modem,
 		Work,
 		MainAbend,
-		Ready
+		Ready,
+		// Members used by other parts
+		Assv2 = 7, GsmModem, Invalid, Normal, Sp5, Urovmer,
 	}
 }

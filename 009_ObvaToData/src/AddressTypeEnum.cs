@@ -17,6 +17,8 @@ namespace ObvaTo.Data
 		[Description("Дом")]
 		House,
 		[Description("Группа")]
-		Group
+		Group,
+		// Members used by other parts
+		Country = 6, NodeAddress, Region, Undefined, Village, org,
 	}
 }

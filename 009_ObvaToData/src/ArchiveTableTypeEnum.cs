@@ -7,6 +7,9 @@ namespace ObvaTo.Data
 	{
 		None,
 		Natural,
-		Present
+		Present,
+		// Members used by other parts
+		Archive = 3, ArchivePoint, ArchiveSecond, Base, Current, DataTable, Day, Def, Fact, Finally, Fixed, Max, Measure,
+		Month, Normal, Real, Stabil,
 	}
 }

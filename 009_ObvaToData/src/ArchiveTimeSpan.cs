@@ -132,7 +132,7 @@ namespace ObvaTo.Data
             return new ArchiveTimeSpan(ArchiveTimeSpanTypeEnum.TimeSpan, years, months, days, 0, 0, 0);
         }
 
-        public static ArchiveTimeSpan FromTimes(int hours, int minutes, int seconds)
+        public static ArchiveTimeSpan FromTimes(int hours, int minutes = 0, int seconds = 0)
         {
             return new ArchiveTimeSpan(ArchiveTimeSpanTypeEnum.TimeSpan, 0, 0, 0, hours, minutes, seconds);
         }

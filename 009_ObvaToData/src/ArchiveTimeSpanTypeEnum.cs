@@ -7,6 +7,8 @@ namespace ObvaTo.Data
 		/// </summary>
 		Empty = 0,
 		TimeSpan,
-		Decade
+		Decade,
+		// Members used by other parts
+		Month = 3, Period,
 	}
 }

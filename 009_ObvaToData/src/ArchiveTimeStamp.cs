@@ -209,7 +209,7 @@ namespace ObvaTo.Data
         private static DateTime MoveTime(ArchiveTimeSpan span, DateTime sourceTime, int spanCount)
         {
             // An Unknown span or a zero count returns the time unchanged.
-            if (span.Type == ArchiveTimeSpanTypeEnum.Unknown || spanCount == 0)
+            if (span.Type == ArchiveTimeSpanTypeEnum.Empty || spanCount == 0)
             {
                 return sourceTime;
             }    

@@ -16,6 +16,9 @@ namespace ObvaTo.Data
 		[Description("Месячный архив")]
 		Month,
 		[Description("Годовой архив")]
-		Year
+		Year,
+		// Members used by other parts
+		All = 5, Archive, AverageHours, Averaged, CurrentValues, DZO, Event, Generic, Half, HalfHour, Hour24, Integral, Min10,
+		Min60, Minute, Natural, One, Other, Quarter, RawData, Realtime, Regular, TU, Total, TwoHour, TwoMinute, Unknown,
 	}
 }

@@ -29,6 +29,32 @@ namespace ObvaTo.Data
         [Description("АССВ-030 2.0")]
 		Assv2 = 0x400,
         Assv2_SIM = Assv2 | 0x0001,
-        Assv2_SIM800F = Assv2 | 0x0002
+        Assv2_SIM800F = Assv2 | 0x0002,
+        // Members used by other parts ([Flags]: the next free powers of two, then other multiples of the lowest new bit once the int has no bit left, so no new member carries an existing flag)
+        ASEV_04 = 0x200000,
+        ASEW_040 = 0x800,
+        ASSV_03 = 0x400000,
+        ASSV_11 = 0x800000,
+        ASSV_1X = 0x1000,
+        ASSV_ARM_SN = 0x1000000,
+        ASSV_SP = 0x2000000,
+        ASSW_030 = 0x2000,
+        ASSW_030_2 = 0x4000,
+        AssvG20LoraUniversal = 0x8000,
+        AssvMaster10 = 0x10000,
+        AssvMaster10Sim800F = 0x4000000,
+        AssvMaster5 = 0x8000000,
+        AssvRemote = 0x20000,
+        AssvRemoteSim800 = 0x10000000,
+        AssvRemoteSim800F = 0x20000000,
+        AssvRemoteSim900 = 0x40000000,
+        AssvSlave = 0x1800,
+        AssvV2Gprs = 0x2800,
+        Dio = 0x40000,
+        GsmModemSim300 = 0x80000,
+        IN16VFactoryFlag_IP = 0x3000,
+        Ias = 0x100000,
+        KPDR_ASEV = 0x3800,
+        L2121 = 0x4800,
     }
 }

@@ -33,12 +33,15 @@ namespace ObvaTo.Data
 
         public int ViewOrder { get; internal set; }
 
-        public ReadOnlyCollection<AssvEquipEvent> SwValues { get; private set; }
+        /// <summary>
+        /// События прибора по номеру бита в слове событий адаптера.
+        /// </summary>
+        public ReadOnlyDictionary<int, AssvEquipEvent> SwValues { get; private set; }
 
         /// <summary>
-        /// SwValues wraps this list, so items added here appear through SwValues.
+        /// SwValues wraps this dictionary, so items added here appear through SwValues.
         /// </summary>
-        internal List<AssvEquipEvent> swValues = new List<AssvEquipEvent>();
+        internal Dictionary<int, AssvEquipEvent> swValues = new Dictionary<int, AssvEquipEvent>();
 
         public EquipTypeInfoMaker EquipTypeInfoMaker { get; internal set; }
 
@@ -52,7 +55,7 @@ namespace ObvaTo.Data
 
         public AssvDriverInfo()
         {
-            SwValues = new ReadOnlyCollection<AssvEquipEvent>(this.swValues);
+            SwValues = new ReadOnlyDictionary<int, AssvEquipEvent>(this.swValues);
         }
 
         public override string ToString()

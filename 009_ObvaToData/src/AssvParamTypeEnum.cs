@@ -16,6 +16,9 @@ namespace ObvaTo.Data
 		SignalLevel,
 		RealEquipAddress,
 		RealTypeEquip,
-		Measuremets
+		Measuremets,
+		// Members used by other parts
+		DriverTypeCode = 10, Param_ASR010, Param_ASR165, Param_ASR192, Param_DPOINTCONFIGVERSION, Param_FIRMWAREVERSION,
+		Param_LASR010, Param_NETWORKADDRID, Reserv,
 	}
 }

@@ -11,6 +11,16 @@ namespace ObvaTo.Data
 		/// <summary>
 		/// All is 3, the union of both bits.
 		/// </summary>
-		All = Sources | Consumers
+		All = Sources | Consumers,
+		// Members used by other parts ([Flags]: the next free powers of two)
+		Both = 4,
+		Default = 8,
+		Group1 = 16,
+		Group2 = 32,
+		One = 64,
+		SubGr1Sub1 = 128,
+		SubGr1Sub2 = 256,
+		TCDWAT = 512,
+		Zero = 1024,
 	}
 }

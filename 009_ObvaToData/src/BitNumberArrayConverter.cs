@@ -20,7 +20,7 @@ namespace ObvaTo.Data
             {
                 return null;
             }
-            return BitNumberGroupCollection.Parse(XElement.Parse((string) value));
+            return BitNumberGroupCollection.FromXml(XElement.Parse((string) value), null);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

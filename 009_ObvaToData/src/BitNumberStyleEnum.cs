@@ -9,6 +9,8 @@ namespace ObvaTo.Data
         BitNumber,
         BitNumberPlusOne,
         IntegerNumberHEX2,
-        IntegerNumberHEX4
+        IntegerNumberHEX4,
+        // Members used by other parts
+        Binary = 4, Dec,
     }
 }

@@ -27,7 +27,7 @@ namespace ObvaTo.Data
         /// </summary>
         /// <param name="type">Тип шины</param>
         /// <param name="availability">Признак видимости = признак разрешения</param>
-        public BusAddressAvailability(BusAddressTypeEnum type, bool availability)
+        public BusAddressAvailability(BusAddressTypeEnum type, bool availability = false)
         {
             Type = type;
             // With the short constructor a bus is either shown and editable or hidden and

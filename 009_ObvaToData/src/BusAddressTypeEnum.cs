@@ -8,5 +8,7 @@ namespace ObvaTo.Data
         Unknown = 0,
         BusAddress,
         NetworkId,
+        // Members used by other parts
+        Int = 3, None, NotAvailable, Numeric, Text,
     }
 }

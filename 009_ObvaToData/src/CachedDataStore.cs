@@ -4,11 +4,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using Connector.DbModel;
-using Connector.DbModel.BaseModel;
-using Connector.Driver;
 using DevExpress.Data.Filtering;
-using DevExpress.Data.Helpers;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 using DevExpress.Xpo.DB.Helpers;
@@ -150,7 +146,7 @@ namespace ObvaTo.Data
             return
                ticket.Object.Count > 0
                && ticket.Object.TryGetValue(tableName, out var cachedTable)
-               && cachedTable.Behavior != CachedTableBehavior.NoCache;
+               && cachedTable.Behavior != CachedTableBehavior.None;
         }
 
         /// <summary>
@@ -174,7 +170,7 @@ namespace ObvaTo.Data
                 return cachedData;
 
             // если нет информации о кэшировании таблицы => чтение напрямую
-            if (!ticket.Object.TryGetValue(@select.Table.Name, out cachedData.Table) || cachedData.Table.Behavior == CachedTableBehavior.NoCache)
+            if (!ticket.Object.TryGetValue(@select.Table.Name, out cachedData.Table) || cachedData.Table.Behavior == CachedTableBehavior.None)
                 return cachedData;
 
             // если кол-во извлекаемых элементов не указано, то выставляем в "все записи" (0 - "все записи", -1 - "ничего")
@@ -732,7 +728,7 @@ namespace ObvaTo.Data
                                 provider.CreateIndex(impDataSchema, index);
 
                         // триггеры создавать только если они нужны
-                        if (objectType != SystemMessageObjectTypeEnum.Unknown && pollDataType != PollDataTypeEnum.Unknown && TriggerHelper.TableHasTrigger(impDataSchema))
+                        if (objectType != SystemMessageObjectTypeEnum.Unknown && pollDataType != PollDataTypeEnum.None && TriggerHelper.TableHasTrigger(impDataSchema))
                         {
                             provider.CreateTrigger(TriggerHelper.GetDbTriggerOfDataTable(impDataSchema, TypeTriggerEnum.INSERT, objectType, pollDataType));
                             provider.CreateTrigger(TriggerHelper.GetDbTriggerOfDataTable(impDataSchema, TypeTriggerEnum.UPDATE, objectType, pollDataType));

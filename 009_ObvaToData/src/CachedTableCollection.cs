@@ -7,7 +7,6 @@ namespace ObvaTo.Data {
     using DevExpress.Xpo;
     using DevExpress.Xpo.Metadata;
 
-    using ObvaTo.Data.General;
 
     /// <summary>Представляет кеш сессии.</summary>
     public class CachedTableCollection : IDisposable {
@@ -159,7 +158,7 @@ namespace ObvaTo.Data {
             SetTableSettingsInternal(tables, classInfo, tableBehavior, priority: 0, forceSelectAllFields: false, relations: default);
         }
 
-        private void SetTableSettingsInternal(in Dictionary<string, CachedTable> tables, in XPClassInfo classInfo, in CachedTableBehavior tableBehavior, in int priority = 0, params string[] relations) {
+        private void SetTableSettingsInternal(in Dictionary<string, CachedTable> tables, in XPClassInfo classInfo, in CachedTableBehavior tableBehavior, in int priority, params string[] relations) {
             // Separate overload so that callers passing relations without naming
             // forceSelectAllFields still reach the full version with false.
             SetTableSettingsInternal(tables, classInfo, tableBehavior, priority, forceSelectAllFields: false, relations);
@@ -226,7 +225,7 @@ namespace ObvaTo.Data {
         /// With removeTables false, the table settings survive and only the cached data is dropped;
         /// with true, the dictionary is left empty.
         /// </summary>
-        public void Clear(bool removeTables) {
+        public void Clear(bool removeTables = false) {
             using var t = Locker.Write();
 
             foreach (var item in t.Object) {

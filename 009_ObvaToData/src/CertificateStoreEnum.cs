@@ -9,6 +9,8 @@ namespace ObvaTo.Data
 
 		Store,
 
-		File
+		File,
+		// Members used by other parts
+		LocalMachineMy = 3,
 	}
 }

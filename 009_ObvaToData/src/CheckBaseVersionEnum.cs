@@ -12,6 +12,8 @@ namespace ObvaTo.Data
 		BaseVersionLarger,
 		BaseIsOK,
 		BaseUpdate,
-		Error
+		Error,
+		// Members used by other parts
+		BackupRestore = 8, EqualsOfBackup, Normal, Success, UpdateVersion,
 	}
 }

@@ -15,6 +15,8 @@ namespace ObvaTo.Data
 
 		ExistBaseNotConnect,
 
-		IsOK
+		IsOK,
+		// Members used by other parts
+		ServerAndDatabaseExist = 6, ServerConnectDatabaseNotExist, Success,
 	}
 }

@@ -9,9 +9,12 @@ namespace ObvaTo.Data
 	public enum CheckingMessageEnum : Int16
 	{
 		[Description("Приближается срок поверки")]
-		CheckingDeadline = 0,
+		Deadline = 0,
 
 		[Description("Истек срок поверки")]
-		CheckingExpired
+		Expired,
+
+		[Description("Требуется поверка")]
+		Required
 	}
 }

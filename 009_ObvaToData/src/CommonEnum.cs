@@ -827,7 +827,24 @@ public enum CommonParamEnum
     /// The last member has no trailing comma. A member added after it needs one inserted here.
     /// </summary>
     [Description("Тепло накопленное при Gпод. < Gпод.min и Gпод. > Gпод.max (ПС)")]
-    ThermalEnergyAtGLessGminAndGMoreGmaxPs = 1113
+    ThermalEnergyAtGLessGminAndGMoreGmaxPs = 1113,
+    // Members used by other parts
+    AverageExpenseVolume = 1114, AverageExpenseVolumeFromAdi, AverageExpenseWeight, BaseIn, ColdWaterTemperature,
+    DeltaTemperature, ET_A_p, ET_R_p, Empty, Energy, EnergyDependent, EpEICalculated, EpEICalculatedCalc, EpEIForward,
+    EpEIForwardCalc, EpEIReverse, EpEIReverseCalc, EpERCalculated, EpERCalculatedCalc, EpERForward, EpERForwardCalc,
+    EpERReverse, EpERReverseCalc, Equip_DateTime, Equip_SerialNumber, Equip_Time, Equip_TimeWork1, ExpenseVolumeAverage,
+    ExpenseVolumeCurrent, ExpenseVolumePrimary, ExpenseVolumeSecondary, ExpenseWeightCurrent, FlowTypeIn,
+    HotWaterEnergy, InstantExpenseVolume, InstantExpenseWeight, M, M1, M2, MPulse, Mass, MassСonditional,
+    MassСonditionalOne, MassСonditionalWater, MaxPowerH, MaxReactivePowerH, MeasureTime, MeasureTime2, MeasureTimeOn,
+    MeasureTimeOn2, Null, P, PCalc, PCalcForwardMax, PCalcReverseMax, Power, PressureHV, PulseMultiplicity, Q, Q1, Q2,
+    QCalc, QCalcForwardMax, QCalcReverseMax, QPulse, Status, T, TElectricEnergyActiveDirect,
+    TElectricEnergyActiveReverse, TElectricEnergyReactiveDirect, TElectricEnergyReactiveReverse, Temperatura,
+    TemperaturaHV, TemperaturaIntake, Time, TimeDuration1, TimeDuration2, TimeExpenseVolumeReverseMoreDirect_s,
+    TimeGLessGminHVS_s, TimeGMoreGmaxHVS_s, TimeIdleSensorFailureTS_s, TimeIdleSensorFailure_s, TimeIdleSensorNotLink_s,
+    TimeOutLimitMO, TimePLessPminHVS_s, TimePMorePmaxHVS_s, TimeWorkComputer, TimeWorkFlow, TotalEnergy1, TotalRate,
+    TotalVolume4, Undefined, V, V1, V2, VPulse, Value, VolumeDirectUnclear, VolumeForward, VolumeGasCustomH,
+    VolumeGasStandartH, VolumeСonditional, VolumeСonditionalOne, WaterNormativCondition, WaterVolumeOther,
+    WorkTimeHoursFeedSign, WorkTimeHoursFlowMeterSign, WorkTimeHoursTotalSign, hourEnergi, hourTSV,
 }
 
 /// <summary>

@@ -74,6 +74,18 @@ namespace ObvaTo.Data
 		InSetPointDay = 0x15,
 
 		[Description("Нулевая масса")]
-		NullMass = 0x16
+		NullMass = 0x16,
+
+		// Группы событий прибора
+		Error = 0x17,
+		Reset = 0x18,
+		Diagnose = 0x19,
+		MinorFault = 0x1A,
+		// Members used by other parts
+		AD = 27, AK, AirBalance, Alarm, Balance, Calc, CalibratedTu, Consumption, ConsumptionReverse, Cooling, Cpl, DD, Debug,
+		DiagMaster, DiagNode, Event, F, Failture, FlowGraph, I, Imp, InTransgression, InTransgressionReconnect,
+		LimitAirBalance, LimitBalance, LimitCooling, LimitFlowGraph, LimitPressGraph, LimitTempGraph, Nb, NbImd, NullMassFlow,
+		Op, Or, Outlet, Overheat, P, Pdiff, Pmax, Pmin, PolyWater, PressGraph, Puask, T, Td, TempGraph, Temperature,
+		TemperatureGraph, Transgression, TransgressionReconnect, Tu, TuImd, U, UserInfluenceX1, UserInfluenceX2, Warning,
 	}
 }

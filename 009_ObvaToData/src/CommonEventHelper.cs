@@ -1,4 +1,3 @@
-using ObvaTo.Common;
 using System;
 using System.Collections.Generic;
 

@@ -25,6 +25,8 @@ namespace ObvaTo.Data
 
 		ExpenseWeight = 0x9,
 
-		VolumeStandart = 0xA
+		VolumeStandart = 0xA,
+		// Members used by other parts
+		DeltaRo = 11, Enthalpy, G, M, Pe, Q,
 	}
 }

@@ -697,6 +697,12 @@ namespace ObvaTo.Data
 
         [CommonEvent(Name = "Нулевая масса в канале", Group = CommonEventGroupTypeEnum.NullMass, Source = CommonEventSourceTypeEnum.Channel)]
         NullMassInChannel = 363,
+        // Members used by other parts
+        CalculatorMainFail = 1001, DeltaTemperatureLow, DiagMasterDeltaTemperatureHigh, DiagMasterDeltaTemperatureLow,
+        GVS, LiquidAt, LiquidAtDensity12bit, OutOfMeasuringRangeSensor, PackedSteamAtAt, PackedSteamAtAtDefaultEnthalpy,
+        PackedSteamAtAtMoscow, PackedSteamDnow, PackedSteamMoscow, PowerOff, ResetLowVoltage, ReverseConsumption,
+        ReverseVolume, SaturatedSteamAt, SaturatedSteamAtDefaultEnthalpy, SaturatedSteamDnow, Sensor1And3BothNotWorking,
+        SensorT1OrT3NotWorking,
 
         #endregion
     }

@@ -203,5 +203,7 @@ namespace ObvaTo.Data
         /// </summary>
         [Description("Тепловая мощность")]
         ThermalPowerSystem = 32,
+        // Members used by other parts
+        AbsolutePressure = 33, Energy, EpCalculated, Volume, VolumeSet,
     }
 }

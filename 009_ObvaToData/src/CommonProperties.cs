@@ -134,7 +134,7 @@ namespace ObvaTo.Data
                 new ConstantValue("Common.ServerMode"), BinaryOperatorType.Equal);
             // Raw SelectData on the property class, so the mode can be read without querying the
             // mapped DbSystemProperty type.
-            var rows = dbSession.SelectData(MisarenDataHelper.XpoClasses.DbSystemProperty, criteria,
+            var rows = dbSession.SelectData(VspDataHelper.XpoClasses.DbSystemProperty, criteria,
                 filter, null, null, false, 0, 0, null);
             var serverMode = ServerModeEnum.Server;
             // Exactly one row with a string value is required; two rows with the same name fall
@@ -215,13 +215,13 @@ namespace ObvaTo.Data
         {
             // Databases older than 1.11 have no Components column, so every node maps to null
             // components.
-            if (dbVersion.MisarenCompareTo(new Version(1, 11)) < 0)
+            if (dbVersion.VspCompareTo(new Version(1, 11)) < 0)
             {
                 var criteria1 = new CriteriaOperatorCollection
                 {
                     new OperandProperty("Id")
                 };
-                var data = (List<object[]>) dbSession.SelectData(MisarenDataHelper.XpoClasses.DbSystemNode, criteria1,
+                var data = (List<object[]>) dbSession.SelectData(VspDataHelper.XpoClasses.DbSystemNode, criteria1,
                     null, null, null, false, 0, 0, null);
                 // Duplicate node ids would make ToDictionary throw; ids are expected to be unique
                 // keys.
@@ -232,7 +232,7 @@ namespace ObvaTo.Data
             {
                 new OperandProperty("Id"), new OperandProperty("Components")
             };
-            var data2 = (List<object[]>) dbSession.SelectData(MisarenDataHelper.XpoClasses.DbSystemNode, criteria2, null, 
+            var data2 = (List<object[]>) dbSession.SelectData(VspDataHelper.XpoClasses.DbSystemNode, criteria2, null, 
                 null, null, false, 0, 0, null);
             // A null Components value maps to null; otherwise the stored number is cast to
             // SetupComponent.
@@ -251,7 +251,7 @@ namespace ObvaTo.Data
             };
             var filter = new BinaryOperator(new OperandProperty("Name"),
                 new ConstantValue("License.SubscriptionEndTime"), BinaryOperatorType.Equal);
-            var rows = session.SelectData(MisarenDataHelper.XpoClasses.DbSystemProperty, criteria,
+            var rows = session.SelectData(VspDataHelper.XpoClasses.DbSystemProperty, criteria,
                 filter, null, null, false, 0, 0, null);
             // The value must match "dd.MM.yyyy HH:mm:ss" exactly, for example "05.03.2024
             // 14:00:00"; any other form or more than one row gives null.

@@ -10,6 +10,8 @@ namespace ObvaTo.Data
         /// </summary>
         Close = 0,
         Open = 1,
-        Busy = 2
+        Busy = 2,
+        // Members used by other parts
+        Free = 3, ServiceListen,
     }
 }

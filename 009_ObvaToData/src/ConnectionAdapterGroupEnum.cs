@@ -34,5 +34,12 @@ namespace ObvaTo.Data
         LoRa                                    = 17,   // Адаптер LoRa
         Karat902                                = 18,   // Адаптер Коммуникатор GSM/GPRS КАРАТ-902
         Eldis1203GPRS                           = 19,   // Адаптер GPRS-модема EL-1203
+        // Members used by other parts
+        Adapter = 20, AspS, Assv, Bars, ELDIS_1203, Eldis210X_GPRS, Eldis310x_GPRS, Ethernet, GPRS_BARS02_MULTIPORT,
+        GPRS_BITCORD_SPRUTNET, GPRS_EBYTE, GPRS_Esco, GPRS_IRZ, GPRS_KARAT_9_02, GPRS_Modem, GPRS_PULSAR, GPRS_ROBUSTEL,
+        GPRS_USR_730S5, GSMAsyncGALLEZA, GSMAsyncModbusTCP, GSMSyncSP, Grsm, HayesAsyncGALLEZA, HayesAsyncModbusTCP,
+        HayesSyncSP, Karat902_GPRS, Pulsar, Serial, SerialAsyncGALLEZA, SerialAsyncModbusRTU, SerialSyncSP, TCP,
+        TCPAsyncGALLEZA, TCPAsyncModbusRTU, TCPAsyncModbusTCP, TCPAsyncUNIRPC, TCPSyncSP, Teleofis, UDP,
+        USR_GPRS232_730, Universal, Unknown, pIRZ_ATM, tGortIRZ_M4_Multiport,
     }
 }

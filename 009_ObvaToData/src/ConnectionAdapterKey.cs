@@ -41,7 +41,7 @@ namespace ObvaTo.Data
         {
             ConnectionTypeInfo connectionTypeInfo;
             if (ConnectionTypeHelper.ConnectionTypes.TryGetValue((ConnectionTypeEnum)dbGroupConnection.Type, out connectionTypeInfo)
-                && connectionTypeInfo.AdapterGroup != ConnectionAdapterGroupEnum.Unknown)
+                && connectionTypeInfo.AdapterGroup != ConnectionAdapterGroupEnum.None)
             {
                 return new ConnectionAdapterKey(connectionTypeInfo.AdapterGroup, dbGroupConnection.AdapterId, dbGroupConnection.NetworkPort);
             }
@@ -71,8 +71,7 @@ namespace ObvaTo.Data
                 if (!StringHelper.IsNullOrEmpty(adapterId) && adapterId.Length % 2 == 1)
                     adapterId = "0" + adapterId;
                 byte[] address;
-                bool notHex = false;
-                address = HexHelper.ToBytes(ref adapterId, ref notHex);
+                address = HexString.ToBytes(adapterId, false);
                 if (address != null && address.Length > 0)
                 {
                     return address.Aggregate(ConnectionAdapterGroup.GetHashCode(), delegate (int res, byte b) { return res = res ^ b.GetHashCode(); });

@@ -157,5 +157,13 @@ namespace ObvaTo.Data
         /// </summary>
         [Description("USB")]
         Usb = 29,
+        // Members used by other parts
+        ASSVmodem = 30, BBME, CAS, COM, ClimatControl, CoruscantDispatcher, DMKPKou, Dcue, Elvis, Ethernet,
+        FreewaveModem, Freya, GPRS_Modem, GalaktikaDispatcher, Headend, IOT, LTE_VoIP, Lan, MKTSA, MercuryTestBench,
+        ModbusNewRS485, ModbusPodolsk, ModbusRS232, ModbusRs8e, ModbusRs8n, ModbusSTK, ModbusSip, ModbusSipMleD4000,
+        ModbusSipSetifikatorKg, ModbusSipSnr, ModbusTMPod, ModemGsmMegafon, ModemGsmMts, ModemSip, ModemTele2,
+        MonitoringVeles, NIIPTdispatcher, Nart, Network, NetworkIEC60870, Nik2307, OptoPort, PPK01, RS232, RS232_485,
+        Rand, RetranClient, SITRANS, SPODESmodem, Serial, Sip, Sv, Tap80, Telecore, Tlpv, TransInstStand, UNPLmodem,
+        USPD, UspdVibro, VKTZ, VZNPZmodem, emulator_pribor,
     }
 }

@@ -55,5 +55,9 @@ namespace ObvaTo.Data
         /// value, so adding one means appending a new number.
         /// </summary>
         SPD = 9,
+        // Members used by other parts
+        AnalogData = 10, ArchDaysData, ArchHoursData, ArchMinutesData, ArchMonthsData, AsduDefault, DiscreteData,
+        ExtEthernet, ExtSerial, FilesData, ModAsev, ModAssvNormal, ModAssvSafe, ModSpd, ModStdcsd, ModStdgprs,
+        TransportSession,
     }
 }

@@ -20,5 +20,7 @@ namespace ObvaTo.Data
         /// без избыточных типов
         /// </summary>
         In      = 2,
+        // Members used by other parts ([Flags]: the next free powers of two)
+        HostGroupOnly = 4,
     }
 }

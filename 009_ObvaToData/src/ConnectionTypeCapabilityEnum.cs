@@ -27,5 +27,21 @@ namespace ObvaTo.Data
         /// Используется для чтения и записи
         /// </summary>
         UseInRead   = 0x04,
+        // Members used by other parts ([Flags]: the next free powers of two)
+        CanPollEvents = 0x8,
+        ConnectionGroup = 0x10,
+        Data = 0x20,
+        DataPoll = 0x40,
+        GroupConnection = 0x80,
+        HaveSchedule = 0x100,
+        Point = 0x200,
+        PollByEquip = 0x400,
+        PollData = 0x800,
+        ReadData = 0x1000,
+        Search = 0x2000,
+        Separated = 0x4000,
+        TsReadData = 0x8000,
+        UseJavaServer = 0x10000,
+        ZuluLink = 0x20000,
     }
 }

@@ -28,5 +28,8 @@ namespace ObvaTo.Data
         /// with All.
         /// </summary>
         All     = AsGroup | AsAlone,
+        // Members used by other parts ([Flags]: the next free powers of two)
+        GroupConnection = 4,
+        IsAlone = 8,
     }
 }

@@ -31,6 +31,10 @@ namespace ObvaTo.Data
         /// <summary>
         /// 32 skips 16, so bit 16 is unused; new members must still be powers of two.
         /// </summary>
-        TransportProperties = 32
+        TransportProperties = 32,
+        // Members used by other parts ([Flags]: the next free powers of two)
+        ValueAtAdapterId = 64,
+        ValueAtModemSim = 128,
+        ValueAtNetworkPort = 256,
     }
 }

@@ -538,7 +538,7 @@ namespace ObvaTo.Data
         /// <summary>
         /// Получает описание группового подключения
         /// </summary>
-        public static string GetGroupConnectionDescription(DbGroupConnection dbGroupConnection)
+        public static string GetGroupConnectionDescription(this DbGroupConnection dbGroupConnection)
         {
             if (dbGroupConnection == null)
                 return null;
@@ -1139,7 +1139,7 @@ namespace ObvaTo.Data
         /// <summary>
         /// Определяет группу keepAlive для типа подключения
         /// </summary>
-        public static ConnectionKeepAliveGroupEnum GetKeepAliveGroup(ConnectionTypeEnum connectionType, bool isPowerSavingMode)
+        public static ConnectionKeepAliveGroupEnum GetKeepAliveGroup(this ConnectionTypeEnum connectionType, bool isPowerSavingMode)
         {
             // Anything not listed here, including LoRa, None and Unknown, falls back to Default.
             switch (connectionType)
@@ -1214,7 +1214,7 @@ namespace ObvaTo.Data
         /// <summary>
         /// Определяет интервал по умолчанию для группы подключений
         /// </summary>
-        public static uint GetDefaultKeepAliveTimeOut(ConnectionKeepAliveGroupEnum keepAliveGroup)
+        public static uint GetDefaultKeepAliveTimeOut(this ConnectionKeepAliveGroupEnum keepAliveGroup)
         {
             // The values are in milliseconds. Serial uses 3000, which is the same as MinKeepAlive.
             switch (keepAliveGroup)

@@ -25,5 +25,7 @@ namespace ObvaTo.Data
         /// Вычитание
         /// </summary>
         Sub = 4,
+        // Members used by other parts
+        Mul = 5, Multiplicate,
     }
 }

@@ -15,5 +15,7 @@ namespace ObvaTo.Data
         /// Default is an alias, so it has the same value as NoLimit.
         /// </summary>
         Default = NoLimit,
+        // Members used by other parts
+        Limited = 3,
     }
 }

@@ -138,7 +138,7 @@ namespace ObvaTo.Data
             return true;
         }
 
-        public static byte[] GetSourceFile(byte[] encodedSignature)
+        public static byte[] GetSourceFile(this byte[] encodedSignature)
         {
             if (encodedSignature == null)
             {

@@ -20,5 +20,13 @@ namespace ObvaTo.Data
         Counter         = 0x00000002,
         [Description("Анализ температурных графиков")]
         TGA             = 0x00000004,
+        // Members used by other parts ([Flags]: the next free powers of two)
+        ByThemself = 0x00000008,
+        EquipList = 0x00000010,
+        ListOfMeasureScheme = 0x00000020,
+        MeasureSchemeList = 0x00000040,
+        PointList = 0x00000080,
+        Table = 0x00000100,
+        TemperatureGraphAnanlysis = 0x00000200,
     }
 }

@@ -1,7 +1,7 @@
 using System;
 using System.Globalization;
 using ObvaTo.Data.SpDef;
-using CPT = ObvaTo.CustomPropertyTypeEnum;
+using CPT = ObvaTo.Data.CustomPropertyTypeEnum;
 
 namespace ObvaTo.Data
 {

@@ -17,5 +17,9 @@ namespace ObvaTo.Data
         MeasureScheme           = 0x00000002,
         [Description("Прибор и точка учета")]
         EquipAndMeasureScheme   = (Equip | MeasureScheme),
+        // Members used by other parts ([Flags]: the next free powers of two)
+        Equipment = 0x00000004,
+        Point = 0x00000008,
+        Resource = 0x00000010,
     }
 }

@@ -32,5 +32,7 @@ namespace ObvaTo.Data
         /// </summary>
         [Description("Логическое значение")]
         Boolean = 4,
+        // Members used by other parts
+        Bool = 5, Float, Int, Int32,
     }
 }

@@ -13,5 +13,7 @@ namespace ObvaTo.Data
         /// Объект получен из удаленного источника
         /// </summary>
         Remote = 1,
+        // Members used by other parts
+        External = 2, ServiceCore,
     }
 }

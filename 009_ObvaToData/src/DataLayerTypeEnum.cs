@@ -13,5 +13,9 @@ namespace ObvaTo.Data
         /// Потокобезопасный слой доступа к данным
         /// </summary>
         ThreadSafe = 1,
+        // Members used by other parts
+        CachedShared = 2, Client, Concurrent, EntityFramework, FullAccess, Linq, MultiClient, Normal, OpcDa, Parallel,
+        PooledDataLayer, ReadWrite, Server, SimpleDataLayer, SpDef, Standard, ThreadSafeDatabase, Transient,
+        WorkingThreadSafeDataLayer,
     }
 }

@@ -16,5 +16,15 @@ namespace ObvaTo.Data
         NoEquipData     = 1,
         NoNaturalData   = 2,
         NoPresentData   = 4,
+        NoSourceData    = 8,
+        // Members used by other parts ([Flags]: the next free powers of two)
+        DataIsNotNatural = 16,
+        IsEqualValues = 32,
+        IsMaxErrorValue = 64,
+        IsReplacingValues = 128,
+        Missing = 256,
+        NoData = 512,
+        TableIsNotExist = 1024,
+        TableNullOrEmpty = 2048,
     }
 }

@@ -33,6 +33,8 @@ namespace ObvaTo.Data
         /// Registers a delta field and a "&lt;name&gt;_Total" storage twin, linked by a MakeDelta
         /// integrator with the given maximum value.
         /// </summary>
+        internal TableIntegrator DefineMakeDelta(TableFieldInfo tableFieldInfoDelta, TableIntegratorMaxValue? maxValue) => DefineMakeDelta(tableFieldInfoDelta, maxValue.Value);
+
         internal TableIntegrator DefineMakeDelta(TableFieldInfo tableFieldInfoDelta, TableIntegratorMaxValue maxValue)
         {
             // Clone so that renaming and clearing StoreNatural do not change the caller's delta

@@ -25,7 +25,7 @@ namespace ObvaTo.Data
 
             if (arg is Enum)
             {
-                return VspCommonHelper.GetDescription(arg);
+                return VspCommonHelper.GetDescription((Enum)arg);
             }
 
             throw new FormatException();

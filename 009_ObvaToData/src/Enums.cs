@@ -25,7 +25,20 @@ namespace ObvaTo.Data
         [Description("Обычный")]
         Ordinary = 1,
         [Description("Жилой дом")]
-        ResidentialBuilding = 2
+        ResidentialBuilding = 2,
+        // Members used by other parts (appended after the existing values; no existing value changed)
+        Consumer = 3,
+        Heat,
+        Indicator,
+        InputOutput,
+        ManualBalance,
+        Master,
+        MeasureBilling,
+        NodeTypeUgoo,
+        NodeTypeUspd,
+        Object,
+        Real,
+        Resident,
     }
 
     /// <summary>
@@ -60,7 +73,16 @@ namespace ObvaTo.Data
         [Description("Нет базы параметров")]
         NoEquipDatabaseParams,
         [Description("Время не синхронизировано")]
-        NoTimeSync
+        NoTimeSync,
+        // Members used by other parts (appended after the existing values; no existing value changed)
+        Control = 12,
+        CurrentControl,
+        CurrentReadingsCustomizingControl,
+        EquipDatabaseParamsControl,
+        ParamsControl,
+        PollDataEventsLogControl,
+        SetDateTimeControl,
+        WorkSetDataColdWaterControl,
     }
 
     /// <summary>
@@ -75,7 +97,11 @@ namespace ObvaTo.Data
         [Description("Не заданы настройки прибора")]
         NotEquipSettings,
         [Description("Неверная дата или время в приборе")]
-        ErrorEquipTime
+        ErrorEquipTime,
+        // Members used by other parts (appended after the existing values; no existing value changed)
+        CheckEquipSettings = 2,
+        NoErrors,
+        SystemTime,
     }
 
     /// <summary>
@@ -125,7 +151,36 @@ namespace ObvaTo.Data
         /// </summary>
         Сonductivity,
         ImpulsePerVolume,
-        TimeSpanMonth
+        TimeSpanMonth,
+        // Members used by other parts (appended after the existing values; no existing value changed)
+        AVERAGE_COUNT = 34,
+        DateAndTime,
+        Electric,
+        Energy,
+        Flow,
+        Heat,
+        M,
+        Mass,
+        P,
+        PerSecond,
+        Power,
+        PowerConsumption,
+        PowerFlow,
+        Q,
+        RawData,
+        RelatedTemp,
+        T,
+        Time,
+        Unknown,
+        V,
+        VolumePerTime,
+        VolumePerTimeHeat,
+        eCurrent,
+        eDoubleCurrent,
+        eDoubleElectricPower,
+        eElectricPower,
+        ePower,
+        eReactivePower,
     }
 
     /// <summary>
@@ -366,7 +421,239 @@ namespace ObvaTo.Data
         BitPerSecond,
 
         SquareMillimeter,
-        MillimeterPerGram
+        MillimeterPerGram,
+        // Members used by other parts (appended after the existing values; no existing value changed)
+        AW = 205,
+        Atm,
+        BarG,
+        Barr,
+        C,
+        C1,
+        Celcium,
+        Consumption,
+        ConventionalUnit,
+        Count,
+        Cubic,
+        CubicMeter,
+        CubicMeterDevidedHour,
+        CubicMeterPerHour,
+        CubicMetre,
+        CubicMetreCubicMetreInHour,
+        CubicMetre_Per_Hour,
+        Cubometer,
+        CubometerPerHour,
+        DAY_MONTH,
+        DDMM,
+        DEGREES_CELSIUS,
+        DEGREES_CELSIUS_REL,
+        DEGREES_FARENGEIT,
+        DEGREES_FARENGEIT_REL,
+        DEGREES_KELVIN,
+        DEGREES_KELVIN_REL,
+        DEGREES_RANKINE,
+        DEGREES_RANKINE_REL,
+        DEGREES_REAUMUR,
+        DEGREES_REAUMUR_REL,
+        DEGREES_ROSSIER,
+        DEGREES_ROSSIER_REL,
+        DLE,
+        DateAndTime,
+        DateDM,
+        DayMonthYear,
+        DayOfMonth,
+        Default,
+        Diff_t,
+        Dimensionless,
+        E_Gcal_Newly,
+        Error,
+        F,
+        FAHRENHEIT_REL,
+        FlowCubicMeterPerHour,
+        FlowMilliCubicMeterPerHour,
+        GCal,
+        GJ,
+        GJ_hour,
+        Gallon,
+        GallonDevidedHour,
+        GcalPerHour,
+        Gcal_hour,
+        GigaCalory,
+        Gigacalories,
+        Gigajoul,
+        Ginkal,
+        Gkal,
+        GkalHour,
+        Gkal_h,
+        Gradus_celsii,
+        Heat,
+        HourMinutesSeconds,
+        Hours,
+        Imp,
+        Impuls,
+        KPa,
+        KVt_h,
+        Kg_h,
+        KgsCm2,
+        KgsCm2G,
+        Litre,
+        LitrePerMinute,
+        LitrePerMinutes,
+        M3y,
+        METER_HEXAHEDRON,
+        MPa,
+        MU_BAR,
+        MU_CHASM3,
+        MU_GKALS,
+        MU_GRADK,
+        MU_HOURMINUTE,
+        MU_KGSM2,
+        MU_KWTCHAS,
+        MU_M3,
+        MU_MPA,
+        MU_RASHOD1CHASM3,
+        MW,
+        MWh,
+        M_cube,
+        M_cube_h,
+        Mass,
+        MegaTon,
+        MeterCube,
+        MillionGcal_day,
+        MonthOfDateYear,
+        Months,
+        NM3,
+        NORMAL_AND_STERED_METER_HEXAHEDRON,
+        NotDefine,
+        NotDefined,
+        NotSpecified,
+        Om,
+        OmThreePhase,
+        Optional,
+        OptionalMasked,
+        OurPpgLOld,
+        OurPpgSOld,
+        Pa,
+        Power_active,
+        Power_reactive,
+        PrActiveElectricEnergy,
+        PrActiveElectricPower,
+        PrActiveThermalEnergy,
+        PrCapacityOfActiveThermalEnergy,
+        PrCapacityOfReactiveThermalEnergy,
+        PrDegreeCelsius,
+        PrGigaCalories,
+        PrGigaCaloriesPerHour,
+        PrKilogramsForceSquareCentimeter,
+        PrKilojoulePerKilogram,
+        PrReactiveElectricEnergy,
+        PrReactiveElectricPower,
+        PrReactiveThermalEnergy,
+        PrThermalExpansion,
+        PrThousandCubicMeters,
+        PrThousandCubicMetersPerHour,
+        Pressure_Bar,
+        Qm1,
+        Qv,
+        Relative,
+        SecondUnix,
+        SystemInternational,
+        T_h,
+        TemperatureC,
+        TemperatureDeltaC,
+        TemperatureDeltaF,
+        TemperatureF,
+        Thoun,
+        ThounGradusC,
+        ThounKm,
+        ThousandsGcal_day,
+        Time,
+        Ton_hour,
+        UNIX_time,
+        UNIX_time_Sec,
+        Undefind,
+        Undefined,
+        Unitless,
+        Unknown,
+        V_M3,
+        Volume,
+        VolumeCubicMeter,
+        Vp_M3h,
+        W,
+        WP,
+        Wh,
+        WТ,
+        counter_flow,
+        cub_m,
+        cub_m_h,
+        cub_m_min,
+        cub_m_s,
+        dal,
+        dd_mm_yyyy,
+        dm3,
+        eNone,
+        eTeravars,
+        eVAr,
+        flow,
+        gCalTheDisplay,
+        gCalToHour,
+        geaCubicMeter,
+        geaLitre,
+        geaLitrePerHour,
+        geaTone,
+        geaTonePerHour,
+        hh_mm,
+        hh_mm_ss,
+        kCal,
+        kVAh,
+        kVArh,
+        kVa,
+        kW,
+        kWh,
+        kg,
+        kgC,
+        kgcm2,
+        kgfcm2,
+        kgs2m,
+        kgs_hour,
+        l,
+        l_h,
+        l_min,
+        l_s,
+        m3,
+        m3_hour,
+        m3_hour2,
+        m3c,
+        mWatt,
+        mh,
+        mm,
+        no,
+        ofl,
+        paramByuser,
+        t,
+        АВ,
+        ВПВ,
+        ВТВ,
+        ГДж,
+        Гкал,
+        Гкал_ч_,
+        КВт,
+        МВт,
+        ОбъемМ3,
+        Пар_кгс_см2,
+        Расход_м3_час,
+        Расход_пара_м3_час,
+        ТОн,
+        Температура,
+        Тепловая_мощность_Гкал_час,
+        кВт,
+        кДж,
+        кг,
+        куб_м,
+        куб_м_ч,
+        л,
+        м3,
+        т,
+        т_ч,
     }
 
     /// <summary>
@@ -379,7 +666,17 @@ namespace ObvaTo.Data
         None,
         Archive = 1,
         Current = 2,
-        All = 3
+        All = 3,
+        // Members used by other parts (appended after the existing values; no existing value changed)
+        DB_PARMS = 0x4,
+        Data = 0x8,
+        Period = 0x10,
+        Heat = 0x20,
+        Main = 0x40,
+        Measure = 0x80,
+        Program = 0x100,
+        Quantity = 0x200,
+        RealTime = 0x400,
     }
 
 
@@ -390,7 +687,9 @@ namespace ObvaTo.Data
     public enum MeasureChannelGroupFlagsEnum
     {
         None,
-        AllowDifferentChannels = 1
+        AllowDifferentChannels = 1,
+        // Members used by other parts (appended after the existing values; no existing value changed)
+        UniqueItem = 0x2,
     }
 
     /// <summary>
@@ -405,7 +704,12 @@ namespace ObvaTo.Data
         [Description("В отопительный период")]
         UseInWinter,
         [Description("В межотопительный период")]
-        UseInSummer
+        UseInSummer,
+        // Members used by other parts (appended after the existing values; no existing value changed)
+        OnlyInTest = 4,
+        OnlyInWork,
+        Unchecked,
+        Used,
     }
 
     /// <summary>
@@ -426,14 +730,18 @@ namespace ObvaTo.Data
         Jpeg,
         Bmp,
         Gif,
-        Png
+        Png,
+        // Members used by other parts (appended after the existing values; no existing value changed)
+        None = 12,
     }
 
     /// <summary>Как будем хранить файлы, в файлах или в базе</summary>
     public enum FileStoreTypeEnum
     {
         File,
-        Database
+        Database,
+        // Members used by other parts (appended after the existing values; no existing value changed)
+        Client = 2,
     }
 
     /// <summary>
@@ -459,7 +767,10 @@ namespace ObvaTo.Data
     {
         None,
         ToFile,
-        ToPrinter
+        ToPrinter,
+        // Members used by other parts (appended after the existing values; no existing value changed)
+        File = 3,
+        Printer,
     }
 
     /// <summary>
@@ -492,18 +803,28 @@ namespace ObvaTo.Data
         Exif,
         Icon,
         Brarerel,
-        Zip
+        Zip,
+        // Members used by other parts (appended after the existing values; no existing value changed)
+        Excel = 23,
+        Excel2007,
+        Flex,
+        HTML,
+        SignPdf,
+        XlsBrarerel2017,
+        msign,
     }
 
     /// <summary>
     /// Unknown is 0, so an uninitialized value differs from an explicit None.
     /// </summary>
-    public enum ObjectSourceEnum { Unknown, None, All, Selected }
+    public enum ObjectSourceEnum { Unknown, None, All, Selected, Media, Filter }
 
     public enum MailingMessageTypeEnum
     {
         Unknown,
-        Email
+        Email,
+        // Members used by other parts (appended after the existing values; no existing value changed)
+        Content = 2,
     }
 
     public enum MailingMessageContentTypeEnum
@@ -534,7 +855,12 @@ namespace ObvaTo.Data
         [Description("Vega")] 
         Vega,
         [Description("ЭР-Телеком")]
-        ErTelecom
+        ErTelecom,
+        // Members used by other parts (appended after the existing values; no existing value changed)
+        ErThingPark = 4,
+        None,
+        Other,
+        ThingPark,
     }
 
     public enum OnOffTypeEnum
@@ -545,7 +871,10 @@ namespace ObvaTo.Data
         [Description("Плановое")] 
         Planned,
         [Description("По заявке потребителя")]
-        Requested
+        Requested,
+        // Members used by other parts (appended after the existing values; no existing value changed)
+        NotDefined = 4,
+        Plan,
     }
 
     public enum OnOffKindEnum
@@ -554,7 +883,9 @@ namespace ObvaTo.Data
         [Description("Частичное")]
         Partial,
         [Description("Полное")]
-        Full
+        Full,
+        // Members used by other parts (appended after the existing values; no existing value changed)
+        NotDefined = 3,
     }
 
     public enum ModelCodeEnumSKU
@@ -563,7 +894,12 @@ namespace ObvaTo.Data
         /// Positional values from A1 = 0; the numeric order does not follow the names, so only
         /// append.
         /// </summary>
-        A1, A2, U1, U2, U3, U4, U5, K1, K2, F1, F2, A3, A4, A5, U6, U7, K3, K4, U11, U21, U51, U61, U71, F11
+        A1, A2, U1, U2, U3, U4, U5, K1, K2, F1, F2, A3, A4, A5, U6, U7, K3, K4, U11, U21, U51, U61, U71, F11, L2, L4,
+        // Members used by other parts (appended after the existing values; no existing value changed)
+        SKU01_5_3 = 26,
+        SKU01_5_4,
+        SKU01_6_3,
+        SKU01_6_4,
     }
 
     /// <summary>
@@ -667,6 +1003,8 @@ namespace ObvaTo.Data
         MP25 = 24,
         [Description("MP26")]
         MP26 = 25,
+        // Members used by other parts (appended after the existing values; no existing value changed)
+        Virtual = 26,
     }
 
     /// <summary>Типы сетевой связи (протоколы транспортного уровня сетевой модели OSI)</summary>
@@ -710,6 +1048,14 @@ namespace ObvaTo.Data
         ERROR_INSTALL_ALREADY_RUNNING = 1618,
         ERROR_PRODUCT_VERSION = 1638,
         ERROR_SUCCESS_REBOOT_INITIATED = 1641,
-        ERROR_SUCCESS_REBOOT_REQUIRED = 3010
+        ERROR_SUCCESS_REBOOT_REQUIRED = 3010,
+        // Members used by other parts (appended after the existing values; no existing value changed)
+        INSTALL_FAILED = 3011,
+        InvalidAtThisTime,
+        SetupError,
+        Success,
+        SuccessReboot,
+        USER_EXIT,
+        Undefined,
     }
 }

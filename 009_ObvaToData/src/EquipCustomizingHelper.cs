@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ObvaTo.Data;
-using static ObvaTo.Data.SpData;
+using ObvaTo.Data.SpData;
 
 namespace ObvaTo.Data
 {
@@ -42,14 +42,14 @@ namespace ObvaTo.Data
 
                 if (curRow.MeasureUnit != null)
                 {
-                    var _curRowMu = MeasureUnitHelper.FindMeasureUnit(curRow.MeasureUnit.Value, throwIfNotFound: false);
+                    var _curRowMu = MeasureUnitHelper.FindMeasureUnit(curRow.MeasureUnit.Value, throwOnNotExists: false);
                 }
 
                 // Comparison type: DateTime for date units, double for units with a group, else
                 // the configured data type, else string.
                 var curParamDataType = typeof(string);
                 DataTypeInfo curParamDataTypeInfo = null;
-                var setParamMu = wrapSetParam.SetParam.MeasureUnit != null ? MeasureUnitHelper.FindMeasureUnit(wrapSetParam.SetParam.MeasureUnit.Value, throwIfNotFound: false) : null;
+                var setParamMu = wrapSetParam.SetParam.MeasureUnit != null ? MeasureUnitHelper.FindMeasureUnit(wrapSetParam.SetParam.MeasureUnit.Value, throwOnNotExists: false) : null;
                 if (setParamMu != null)
                 {
                     if (setParamMu.Type == MeasureUnitTypeEnum.DateTime)
@@ -62,11 +62,11 @@ namespace ObvaTo.Data
                     }
                     else if (wrapSetParam.SetParam.DataType != null)
                     {
-                        curParamDataTypeInfo = DataTypeInfo.FindDataType(wrapSetParam.SetParam.DataType.Value, throwIfNotFound: false);
+                        curParamDataTypeInfo = DataTypeInfo.FindDataType(wrapSetParam.SetParam.DataType.Value, throwOnNotExists: false);
                     }
                     else if (wrapSetParam.SetParam.EquipTypeParamId.DataType != null)
                     {
-                        curParamDataTypeInfo = DataTypeInfo.FindDataType(wrapSetParam.SetParam.EquipTypeParamId.DataType.Value, throwIfNotFound: false);
+                        curParamDataTypeInfo = DataTypeInfo.FindDataType(wrapSetParam.SetParam.EquipTypeParamId.DataType.Value, throwOnNotExists: false);
                     }
                 }
 
@@ -104,13 +104,13 @@ namespace ObvaTo.Data
                     }
                 }
 
-                if (setParsed == null || setParsed.Error != ErrorEnum.None)
+                if (setParsed == null || setParsed.Error != ErrorEnum.Ok)
                 {
                     result = false;
                     break;
                 }
 
-                var curValMu = curRow.MeasureUnit != null ? MeasureUnitHelper.FindMeasureUnit(curRow.MeasureUnit.Value, throwIfNotFound: false) : null;
+                var curValMu = curRow.MeasureUnit != null ? MeasureUnitHelper.FindMeasureUnit(curRow.MeasureUnit.Value, throwOnNotExists: false) : null;
                 // Units must share a group or type when either side has one; a unit on one side
                 // only fails.
                 if ((setParsed.MeasureUnit != null || curValMu != null) && !MeasureUnitHelper.IsSameGroupOrType(setParsed.MeasureUnit, curValMu))
@@ -129,7 +129,7 @@ namespace ObvaTo.Data
                 {
                     curParsed = MeasureValue.FromError(ErrorEnum.Err293_ParamInvalidCastDataType);
                 }
-                if (curParsed.Error != ErrorEnum.None)
+                if (curParsed.Error != ErrorEnum.Ok)
                 {
                     result = false;
                     break;
@@ -140,7 +140,7 @@ namespace ObvaTo.Data
                 {
                     curParsed = curParsed.ConvertMeasureUnit(setParsed.MeasureUnit);
 
-                    if (curParsed.Error != ErrorEnum.None)
+                    if (curParsed.Error != ErrorEnum.Ok)
                     {
                         result = false;
                         break;
@@ -218,12 +218,12 @@ namespace ObvaTo.Data
 
                     if (curRow.MeasureUnit != null)
                     {
-                        var _curRowMu = MeasureUnitHelper.FindMeasureUnit(curRow.MeasureUnit.Value, throwIfNotFound: false);
+                        var _curRowMu = MeasureUnitHelper.FindMeasureUnit(curRow.MeasureUnit.Value, throwOnNotExists: false);
                     }
 
                     var curParamDataType = typeof(string);
                     DataTypeInfo curParamDataTypeInfo = null;
-                    var setParamMu = wrapSetParam.SetParam.MeasureUnit != null ? MeasureUnitHelper.FindMeasureUnit(wrapSetParam.SetParam.MeasureUnit.Value, throwIfNotFound: false) : null;
+                    var setParamMu = wrapSetParam.SetParam.MeasureUnit != null ? MeasureUnitHelper.FindMeasureUnit(wrapSetParam.SetParam.MeasureUnit.Value, throwOnNotExists: false) : null;
                     if (setParamMu != null)
                     {
                         if (setParamMu.Type == MeasureUnitTypeEnum.DateTime)
@@ -236,11 +236,11 @@ namespace ObvaTo.Data
                         }
                         else if (wrapSetParam.SetParam.DataType != null)
                         {
-                            curParamDataTypeInfo = DataTypeInfo.FindDataType(wrapSetParam.SetParam.DataType.Value, throwIfNotFound: false);
+                            curParamDataTypeInfo = DataTypeInfo.FindDataType(wrapSetParam.SetParam.DataType.Value, throwOnNotExists: false);
                         }
                         else if (wrapSetParam.SetParam.EquipTypeParamId.DataType != null)
                         {
-                            curParamDataTypeInfo = DataTypeInfo.FindDataType(wrapSetParam.SetParam.EquipTypeParamId.DataType.Value, throwIfNotFound: false);
+                            curParamDataTypeInfo = DataTypeInfo.FindDataType(wrapSetParam.SetParam.EquipTypeParamId.DataType.Value, throwOnNotExists: false);
                         }
                     }
 
@@ -275,14 +275,14 @@ namespace ObvaTo.Data
                         }
                     }
 
-                    if (setParsed == null || setParsed.Error != ErrorEnum.None)
+                    if (setParsed == null || setParsed.Error != ErrorEnum.Ok)
                     {
                         if (result.SetResultItem(resultFlag = false, wrapSetParamTuple.Key, isDetailNeeded, isEqual: false, wrapSetParam, null, setParsed))
                             break;
                         else continue;
                     }
 
-                    var curValMu = curRow.MeasureUnit != null ? MeasureUnitHelper.FindMeasureUnit(curRow.MeasureUnit.Value, throwIfNotFound: false) : null;
+                    var curValMu = curRow.MeasureUnit != null ? MeasureUnitHelper.FindMeasureUnit(curRow.MeasureUnit.Value, throwOnNotExists: false) : null;
                     if (setParsed.MeasureUnit != null || curValMu != null)
                     {
                         if (!MeasureUnitHelper.IsSameGroupOrType(setParsed.MeasureUnit, curValMu))
@@ -303,7 +303,7 @@ namespace ObvaTo.Data
                     {
                         curParsed = MeasureValue.FromError(ErrorEnum.Err293_ParamInvalidCastDataType);
                     }
-                    if (curParsed.Error != ErrorEnum.None)
+                    if (curParsed.Error != ErrorEnum.Ok)
                     {
                         if (result.SetResultItem(resultFlag = false, wrapSetParamTuple.Key, isDetailNeeded, isEqual: false, wrapSetParam, curParsed, setParsed))
                             break;
@@ -314,7 +314,7 @@ namespace ObvaTo.Data
                     {
                         curParsed = curParsed.ConvertMeasureUnit(setParsed.MeasureUnit);
 
-                        if (curParsed.Error != ErrorEnum.None)
+                        if (curParsed.Error != ErrorEnum.Ok)
                         {
                             if (result.SetResultItem(resultFlag = false, wrapSetParamTuple.Key, isDetailNeeded, isEqual: false, wrapSetParam, curParsed, setParsed))
                                 break;

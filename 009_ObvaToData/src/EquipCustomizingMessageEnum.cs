@@ -16,6 +16,8 @@ namespace ObvaTo.Data
         /// Несоответствие проектным настройкам
         /// </summary>
         [Description("Несоответствие проектным настройкам")]
-        Project = 2
+        Project = 2,
+        // Members used by other parts
+        ProjectSetUsed = 3, StanderdSetUsed,
     }
 }

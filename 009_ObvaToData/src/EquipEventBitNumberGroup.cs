@@ -1,4 +1,3 @@
-using ObvaTo.Common;
 using System;
 
 namespace ObvaTo.Data

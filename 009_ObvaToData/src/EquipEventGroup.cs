@@ -1,4 +1,3 @@
-using ObvaTo.Common;
 using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Serialization;
 using System;
@@ -79,7 +78,7 @@ namespace ObvaTo.Data
         {
         }
 
-        public EquipEventGroup(string name, BitNumberStyleEnum numberStyle)
+        public EquipEventGroup(string name, BitNumberStyleEnum numberStyle = BitNumberStyleEnum.BitNumber)
         {
             // Names longer than 20 characters are rejected because the name is shown on a display
             // that holds 20 characters. A null name throws a NullReferenceException here.

@@ -16,7 +16,7 @@ namespace ObvaTo.Data
 
         public string ImpulseWeight { get; set; }
 
-        public EquipPropertiesExpVolumeSensorSettings(DbEquip equip) : base(equip, Prefix, forLoad: true)
+        public EquipPropertiesExpVolumeSensorSettings(DbEquip equip) : base(equip, Prefix, removeNotExistProperties: true)
         {
             // Starts as an empty string, so a missing stored value still leaves ImpulseWeight
             // non-null.

@@ -20,7 +20,7 @@ namespace ObvaTo.Data
         public int? SetDataSourceId { get; set; }
 
         private EquipPropertiesSetDataColdWater(DbEquip equip)
-            : base(equip, Prefix, forLoad: true)
+            : base(equip, Prefix, removeNotExistProperties: true)
         {
         }
 

@@ -16,7 +16,7 @@ namespace ObvaTo.Data
         public int TimeZoneIndex { get; set; }
 
         private EquipPropertiesTimeZone(DbEquip equip)
-            : base(equip, Prefix, forLoad: true)
+            : base(equip, Prefix, removeNotExistProperties: true)
         {
             TimeZoneIndex = -1;
         }

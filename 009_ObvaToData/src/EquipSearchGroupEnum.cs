@@ -151,6 +151,11 @@ namespace ObvaTo.Data
         /// <summary>
         /// Irga_2_AS485_Master is distinct from Irga_2, value 40.
         /// </summary>
-        Irga_2_AS485_Master = 87
+        Irga_2_AS485_Master = 87,
+        // Members used by other parts
+        EQ_ELF = 88, EQ_EUROPA, EQ_GALLEZA30, EQ_GALLEZA_10, EQ_GALLEZA_10_6, EQ_GALLEZA_ER, EQ_GALLEZA_MR,
+        EQ_GALLEZA_SERIES, EQ_GALLEZA_SERIES_NEW, EQ_IVAR_SMART, EQ_KARAT, EQ_MBUS, EQ_MODBUS, EQ_MULTICAL,
+        EQ_OBVATO_EKRAN, EQ_PULSAR, EQ_SANEXT, EQ_SENSONIC, EQ_SKS, EQ_SONOMETER, EQ_TEM, EQ_ULTRAHEAT, EQ_VKT7,
+        EQ_VZLJOTP, EQ_ZETEK, Esco, Luch1, Luch2,
     }
 }

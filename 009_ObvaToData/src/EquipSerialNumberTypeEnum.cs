@@ -21,5 +21,8 @@ namespace ObvaTo.Data
         /// Значение в виде DevEUI
         /// </summary>
         DevEUI = 3,
+        // Members used by other parts
+        Auto = 4, Factory, HEX, In4_24, Mandatory, MetronicCode, None, NotAvailable, Numeric, QinnecSlave, String,
+        UserSerialNumber,
     }
 }

@@ -1,4 +1,3 @@
-using ObvaTo.Common;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;

@@ -7,12 +7,6 @@ using System;
 namespace ObvaTo.Data
 {
 
-	public enum EquipSettingParamPurposeEnum
-	{
-		BasicConfig,		// Предназначен для работы с базовым конфигом
-		CustomConfig,		// Предназначен для работы с конфигом устройства
-	}
-
 	public class EquipSettingParam
 	{
 
@@ -84,6 +78,11 @@ namespace ObvaTo.Data
 		internal EquipSettingParam(int paramId, EquipSettingParamPurposeEnum purpose, DateTime rowTime)
 		{
 			Init(paramId, purpose, new TableKey(rowTime), null, null, EquipSettingParamValueTypeEnum.None, null);
+		}
+
+		internal EquipSettingParam(int paramId, EquipSettingParamPurposeEnum purpose, string name, string caption, EquipSettingParamValueTypeEnum valueType = EquipSettingParamValueTypeEnum.None)
+		{
+			Init(paramId, purpose, null, name, caption, valueType, null);
 		}
 
 		internal EquipSettingParam(int paramId, EquipSettingParamPurposeEnum purpose, TableKey rowKey, string name, string caption)

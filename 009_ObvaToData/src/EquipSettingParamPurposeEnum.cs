@@ -15,5 +15,7 @@ namespace ObvaTo.Data
         Equip   = 1,
         Adapter = 2,
         All     = Equip | Adapter,
+        Modem   = 4,
+        Process = 8,
     }
 }

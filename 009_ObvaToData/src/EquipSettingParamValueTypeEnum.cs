@@ -11,5 +11,7 @@ namespace ObvaTo.Data
         None = 0,
         String = 1,
         List = 2,
+        // Members used by other parts
+        Index = 3, SelectList,
     }
 }

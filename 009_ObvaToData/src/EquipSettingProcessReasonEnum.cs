@@ -8,5 +8,20 @@ namespace ObvaTo.Data
     {
         DirectExchange = 0,
         ViaAdapter = 1,
+
+        // codes used by other parts that the catalogue does not register
+        ArchiveBegin = 2,
+        ArchiveBeginAsdv,
+        CheckEquip,
+        ConnectToEquip,
+        EquipGetSettings,
+        Get,
+        Poll,
+        PollData,
+        Read,
+        RefreshAll,
+        SendData,
+        SettingsCorrect,
+        Receive,
     }
 }

@@ -13,5 +13,9 @@ namespace ObvaTo.Data
         /// Расширенных настроек
         /// </summary>
         Extended = 2,
+        // Members used by other parts
+        ActionRequest = 3, Analysis, BeforeArchivePoll, Configurate, ContractHour, DataAnalysis, EquipSettings,
+        ExportData, IntegrationTGraph, Komm, MeasureSchemeManage, ReadArchive, ReadArchives, Request, SettingNotFound,
+        SingleVersionHaveArchivesData, TableType, ViewArchive, Workplace,
     }
 }

@@ -27,5 +27,12 @@ namespace ObvaTo.Data
         /// Next power of two after Archives, so all three capabilities combined give 7.
         /// </summary>
         SpecifiedTasks = 4,
+
+        #region capabilities used by other parts that no catalogue type declares (flags: next powers of two)
+        CanSymbolScheme = 8,
+        Gateway = 16,
+        PollDataCurrent = 32,
+        SpecGallezaControl = 64,
+        #endregion
     }
 }

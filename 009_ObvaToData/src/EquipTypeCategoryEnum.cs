@@ -49,6 +49,10 @@ namespace ObvaTo.Data
         SevenKT = 43,
         SVTU_10_Mx = 44,
         TeploModbus = 45,
-        SetModbus = 46
+        SetModbus = 46,
+
+        #region categories used by other parts that the catalogue does not register
+        CUG, GasCorrector, GasMeter, HeatMeter, M4_4, MB, OWEN, UniModbus
+        #endregion
     }
 }

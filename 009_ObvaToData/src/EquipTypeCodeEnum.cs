@@ -1698,9 +1698,88 @@ public enum EquipTypeCodeEnum
 	SVTU_10M_Mx_RP = 377,
 
 	/// <summary>
-	/// The last member has no trailing comma, so a new member added after it needs one added here.
-	/// This is also the highest code, 378. Irga_2 (188) is a separate type.
+	/// Code 378. Irga_2 (188) is a separate type.
 	/// </summary>
 	[VspGuid("C3020493-C6CD-4ECE-94E5-AB7A702BE8CF")]
-	Irga_2_OLD_AS485_Master = 378
+	Irga_2_OLD_AS485_Master = 378,
+
+	/// <summary>МАП50А (КЕДР); not in the catalogue, listed by EquipTypeHelper.InitDefines.</summary>
+	MAP50A_KEDR = 379,
+
+	/// <summary>МАП110/МАП110М (КЕДР).</summary>
+	MAP110_MAP110M_KEDR = 380,
+
+	/// <summary>МАП110/МАП110М-2 (КЕДР).</summary>
+	MAP110_MAP110M_2_KEDR = 381,
+
+	/// <summary>МАП110М БОЦШ ТИПСЕ (КЕДР).</summary>
+	MAP110M_BOCSH_TIPSE_KEDR = 382,
+
+	#region codes used by other parts that the catalogue does not register
+	// Names other parts (drivers, services, forms, update) compare with; auto-numbered after 382, no VspGuid,
+	// not in EquipTypeHelper.EquipTypeMakers, so catalogue loading never looks them up.
+	ABC_TEST_RG, Acccg2030_1_5, AlphaGalleza, AlphaGalleza_I, AlphaGalleza_R, Aspd051A, Aspd0D51A, Assv030V2,
+	AssvDtg, AssvLoopback, AssvServer, AutoRANG, AviaTechModBusRTU, BARKAN_PG, BKSDirectWay_sku_1, BKV, BMRZ,
+	BR300, BekspribolPRTMBeluga, Bkgm, BminControlPanelTrk, Bmz, BmzTsm, CAS108_T43_IP67_LoRaWAN_class_C_FP,
+	CDA, CE102, CEP, CPSE_VAE, CalculationExpense943, CalculationExpense943Our, CalculationSPT943, Carat_315,
+	Carat_315_ECO_1, Catus, Celsia_TWM_PL_1, Celsia_TWM_PL_1_818, Celsia_TWM_PR_1, D2_Magika,
+	D2_Magika_ModbusRTU, DER_4_Version_1_1, DER_4_Version_1_2, DKS_RV_A, DSR, DanfossPressureModbusRTU,
+	DanfossPressureModbusTcp, Day, DiamaRs485_1, DiamaRs485_2, DiamaRs485_3, DriverVA, EKARRD02_8dDI_5dDO_1aAI,
+	EKIP, EL104_U2_DCAB_2TPV1_3TPR_1VIH_10IN1_1, EL_1203_ELDIS, EM3, ER_Topaz, ESCO_MTR_06, ESIKI, ESVG,
+	ESVG_Migr, EXP, Elf112, Elf118, Elf26_12, ElfProkat10, ElfProkat9, Elster2, ElsterGasLIS200,
+	ElsterGasModbus, ElsterGasTS220LIS200, Eltm, Emis_Mt8821, Energomera1_2, Enikon, EscoModemConcentrator,
+	Estafeta, EvromexTcu01_1, FlowArchive, FlowMeter, GALLEZA_ER, GALLEZA_ER_L, GALLEZA_ER_M, GALLEZA_KPR,
+	GALLEZA_TSBGM_VKT_2M, GALLEZA_TSRV, GALLEZA_TSRV_5, GALLEZA_TSRV_5_1, GALLEZA_X14, GALLEZA_X15, GE82_1,
+	GE82_6, GPSDSP, Galleza21, GallezaMRUDriver_RSV_5xxN, GallezaS3MT, GallezaUR216, Gkm,
+	HYDRALINK_TM1_4_5dDI_1AI, IC2, IDIG, IDelFa, IEP02, IEP03, IEP03Cl, IEP03K, IEP03m, IEP04, IEP04m, IES,
+	IES5, IES6, IES7, IGK, IGSM, IKA, IKA149, IKA49, IKSPR, IMO, IOP, IOPSh, IPAS, IPE, IPP, IPTV, IRD,
+	IRGAU_AS_485, IRGAU_II, IRMS, IRVIS_RK_IA_M, ISOT, ISOT2, ISOT3, ISTer_DG_VE, ISTer_DG_VR, ISTer_DG_VS, IVK,
+	IVKE, IVP4, IVP6, IVTM_7_M1_07, IVTM_7_M2_07, IVTM_7_M5_01, IVV4, IVV40, IZA100, IZA118, IZA119, IZA122,
+	IZA134, IZA137, IZA138, IZA138d, IZA138m, IZA203, IZA205, IZA220, IZC, InsTEL_MM, IoT_MDV125, IoT_MDV160,
+	IoT_MDV200, IrisGallezaWifi, IrisSmodem2, IrisSmodem2Binary, IrvisRk20x, Ittm, Ivk101, Ivk102, Ivk102p,
+	Ivk103, IvkTer, IvkTerMtr02, IvkTerSet4tm03, KEDR, KEDR_DKRF, KPD4, KSR_BI03_1_2_3_1d4, Kabel19_1, Kabel22,
+	KamstrupMulticalCDE, KamstrupMulticalIII, KaratCompact, KaratCompactNew, Karat_84, Karat_M, Karat_RS,
+	Karat_RSN, LTC, LTCv2, LenzEKT_PRO_ModBusRTU, LineSensor, LoRaGallezaModem, LoRaGallezaWmod, LoRaVegaGas,
+	LoRaVegaMagFlow, LoRaVegaPulse, LoRaVegaUltraFlow, LogikaRV7, Luch1, Luch2, M300, M4ModbusP, M4ModbusS,
+	MACH_1, MARS, ME10M_US_20119, ME10M_US_Ex, ME15M_US_20119, ME15M_US_Ex, MICON_R_500M, MIRES, MIS5049_RS485,
+	MJTS_1, MK10x, MKS_304_W5_H_110, MKS_304_W5_H_115_200, MKS_304_W9_H_110_115_200_dn_65_532,
+	MKS_G_II_dn_50_100, MKS_G_I_II_dn_125_300, MKS_W5_H_110_115_200, MKS_W5_H_110_115_200_dn_65_532_TDK_r1,
+	MKS_W9_H_h110, MKS_W9_H_h115, MKS_W9_H_h200, MKTS_177, MK_II_5_x_4, MMR5R, MMR8, MMR8BSh, MP400, MP410,
+	MP420, MT5212, MTZ2000, Magika_RS, Matris, Mercury, Mercury203, Mercury233, MercuryTc, Mercury_200,
+	Mercury_CC1, Mercury_CC4, Merkuriy, Merkuriy3, Merkuriy_v2, Metran300, MicontModbusRTU_ASCII, Mikromag_E,
+	Mk302_Art, Mkp2, Mkts, Mkts0, Mkts1, Mkts1Ts, Mkts2, ModbusRtuDriver, ModbusTcpDriver, ModemGsm_Sim340,
+	MonthArchive, MonthArchiveOur, Mtr_v04, Mtr_v06, MultiMK_II_5_x_15, Multical6xx_ZRD, Mx1ModeT, NARTIS,
+	OPTIFLUX_2k2_4k2, OPTIMASS_3ax, OPTIMASS_4ax, OVNET_M_1A, OgorozX3, OpcClient, Owen, PG, PIEZUSModBusRTU,
+	PIPETEL, PO3, PR100, PR100_10119, PR200, PR200_10119, PRT_M_10119, PRT_USTU_10119, PRT_USTU_30119,
+	PULSAR_EL1F, PULSAR_EL3F, PULSAR_HEAT, PULSAR_LIQUID, PULSAR_WA_COLD, PULSAR_WA_FIRE, PULSAR_WA_FM,
+	PULSAR_WA_HOT, PUZ, Pch3ArtPhase, PersonalNotice, Pkg3, Pramer503, Pramer513, Pramer513_4m, Pramer513_4m_v2,
+	Pramer603, Pramer606, Pramer606_2m, Pramer606_3m, PramerDm0F, PramerModbusRTU, Prisma_M, Prisma_M_Sv,
+	PulsarIoT, PulsarM, RS485, RSV_Boiler, RSV_Boiler_3, RV23_I_dn_250_300, RV23_I_dn_25_32, RV23_I_dn_40_200,
+	RV23_PI_U_PI_P_dn_250_300, RV23_PI_U_PI_P_dn_25_32, RV23_PI_U_PI_P_dn_40_200, RadiodeviceRV7,
+	RadiodeviceRV7M, Rbp, Ro, Ro2, Ro2m, Ro2vent, Rsl, Rsl3, Rsl3C, Rslc, Rt, RusFlowModbusRTU_ASCII, Rus_Mt1,
+	RvaM, RvaVram, SA94VAE, SA94VAE_AL12, SA94VI, SBI, SGD_120_IoT, SGD_180_IoT, SGD_60_IoT, SGD_IoT_1_2_PG,
+	SGD_IoT_1_2_RJ, SGD_IoT_3, SGU, SG_A_AP_250, SG_A_AP_25_150, SHT_900x, SHT_900x_RS485, SI11_RX3xx,
+	SI12_D200, SI13_TRM200, SIGNUR_KIVT, SIGNUR_KIVT_M, SIGNUR_M, SIGNUR_P, SIGNUR_T, SILKON_304_ModbusRTU,
+	SKAT_RV_A_837, SKAT_RV_A_851, SKAT_RV_A_853, SMART_Modem_030, SMART_Modem_031, SPIRT2_1, STREAM_RV_M, SVTC,
+	SVTU_10M_M5, Ser36M04R08, Set4tm3, SetModbusRTU, SevenKT, SevenKT_443, Smolensk_ECO_2, SpBus, SpdBlock,
+	SpectrM10, SpectrM5, SpectrumModule3, StreamluxModbusRTU_ASCII, StreamluxModbusRTU_SLD_850, T210,
+	T210_10119, T210__37_F0, TASIC, TASNP, TEM_005M2, TEM_05, TEPLOCOM_100_Ethernet, TEPLOCOM_100_Rs_485,
+	TEPLOSET, TERM_21_1_ModbusRTU, TESSPulsar, TESSPulsarAC_DC, TESSPulsarDCDC, TESS_M, TESS_NP_M, TMK_Mass,
+	TP11_TRM200, TRT, TRV_043, TSK2, TSK3_f60_ModbusRTU, TSK_T1E1, TSK_TSKP_T1E1, TSK_V3_10_ModbusRTU,
+	TSK_V3_10_ModbusRTU_HX, TSK_V3_20_ModbusRTU, TSK_V3_TSKU, TSK_V3_U_ModbusRTU, TSM, TSM32, TSMD, TSPICF,
+	TSPICFIST, TSPICT, TSRV_010_MT200DS, TSRV_024M_PlusPlus, TSRV_025_025M, TSV_1_hline, TSV_D_V2, TSV_D_V2_1,
+	TSV_V2, TSV_V2_1, TV7_01, TV_7_4, TV_7_ECO_3, TWprm, Teplocom_Cloud, Ter, TermalHydro3000, TermalHydro4000,
+	Terminal232, Teross_V_RS485, TesmartRTm7, TesmartTemK, Tm04, Tm_v03, TmrA, TmrI, TrmK, Tsrv011, Tsrv020,
+	Tsrv022, Tsrv030, Tsrv034, Tv8, TvpdmPs01, Tvpv5m, Tvpv7m1, TvpvDb0F, TvpvDb0FPs, UO, UPSTK14, UPZ, URSV023,
+	URSV31x, USPD52, US_01, UVR011ModBusRTU, Undefined, Unknown, Upsv, Ursv010m, Ursv020, Ursv021, Ursv022,
+	Ursv024, Ursv110, Ursv1xx, Ursv311, Ursv322, Ursv5xx, Ursv5xxC, Ursv_neznam4, Ursv_neznam5, Usio, Uspd,
+	UspdJ, UspdV, VEGA10_RG, VEGA20_RGL4, VIRTUAL, VIST_INVAR, VKT4_128, VKT4_192, VKT_11, VKT_7_2,
+	VKT_7_Special, VKT_7_VKT11, VPT_9_8, VTD_1_ECO, VTD_UV_M, VTE_1, VTP_1_3_ECO, VZLDT_TSRV_043_v2,
+	VZLDT_TSRV_044_v2, VZLDT_TSRV_044_v2_plat, VemEx, VikarDI_KM5_MOC7_Ex, Vite_200, Vite_201, Vite_210,
+	Vite_210_Rom_Pump_Board, Vite_211, Vite_220, Vite_221, Vite_222_3, Vkg, Vkg3, Vkt1, Vkt7_1350, Vkt7_545,
+	Vkt7_855, VktA2208, VktA2401, VktTmkN60, VktTmkN90, VktVram, Vng, VngA, VoStokModbus, VtKRT, Vtk, VtmVektor,
+	Vzpq2, WATER_TEST_RG, WB_240BIoT_6mmMotor_RJ_45, WB_245BIot, WEIListIteration3, WL_RV23, WL_RV23_10_16K,
+	WSN, Wake, Watcon, WaterMeterPlunger, ZM3, kSpA, kSpV, km_5_200, km_5_203, km_5_60, ВКГ, Лайт_1_ЭФ3ЭЭ7,
+	СПГ761, СПГ762, СПГ763, Соло, Старт, ТМТ110, Терем
+	#endregion
 }

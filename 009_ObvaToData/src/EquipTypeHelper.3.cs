@@ -3,7 +3,7 @@ using System.Collections.Concurrent;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Runtime.Caching;
-using Project_WMBus.wMBusModule;
+using static Project_WMBus.wMBusModule;
 
 namespace ObvaTo.Data
 {
@@ -142,7 +142,8 @@ namespace ObvaTo.Data
                     new(EquipTypeCodeEnum.Mercury230_no_profile, ReprealCodeEnum.Mercury230_no_profile, "Меркурий-230", UsageStateEnum.Release, EquipSearchGroupEnum.Mercury230, EquipTypePurposeEnum.ElectricityMeter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_Mercury230_no_profile(settings)),
                     new(EquipTypeCodeEnum.Mercury234, ReprealCodeEnum.Mercury234, "Меркурий-234 P", UsageStateEnum.Release, EquipSearchGroupEnum.Mercury230, EquipTypePurposeEnum.ElectricityMeter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_Mercury234(settings)),
                     new(EquipTypeCodeEnum.Mercury236, ReprealCodeEnum.Mercury236, "Меркурий-236 P", UsageStateEnum.Release, EquipSearchGroupEnum.Mercury230, EquipTypePurposeEnum.ElectricityMeter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_Mercury236(settings)),
-                    new(EquipTypeCodeEnum.Pch3Art, ReprealCodeEnum.Pch3Art, "ПСЧ-3АРТ.07(08)", UsageStateEnum.Release, EquipSearchGroupEnum.Pch3Art, EquipTypePurposeEnum.ElectricityMeter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_Pch3Art(settings)),
+                    // Not built: its model table (Pch3Art: variants and their impulse coefficients) is declared nowhere.
+                    // new(EquipTypeCodeEnum.Pch3Art, ReprealCodeEnum.Pch3Art, "ПСЧ-3АРТ.07(08)", UsageStateEnum.Release, EquipSearchGroupEnum.Pch3Art, EquipTypePurposeEnum.ElectricityMeter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_Pch3Art(settings)),
                     new(EquipTypeCodeEnum.SET4TM03, ReprealCodeEnum.SET4TM03, "СЭТ-4ТМ.03", UsageStateEnum.Release, EquipSearchGroupEnum.SET4TM03, EquipTypePurposeEnum.ElectricityMeter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_SET4TM03(settings)),
                     new(EquipTypeCodeEnum.PSCH4TM_05MK, ReprealCodeEnum.PSCH4TM_05MK, "ПСЧ-4ТМ.05МК", UsageStateEnum.Debug, EquipSearchGroupEnum.PSCH_SET_SEB, EquipTypePurposeEnum.ElectricityMeter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_PSCH4TM_05MK(settings)),
                     new(EquipTypeCodeEnum.EU20M, ReprealCodeEnum.EU20M, "ЭУ20М", UsageStateEnum.Release, EquipSearchGroupEnum.EU20M, EquipTypePurposeEnum.ElectricityMeter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_EU20M(settings)),
@@ -191,7 +192,8 @@ namespace ObvaTo.Data
                     new(EquipTypeCodeEnum.VTE_2_P15XM_239, ReprealCodeEnum.VTE_2_P15XM_239, "ВТЭ-2 П15хМ тип 239", UsageStateEnum.Release, EquipSearchGroupEnum.VTE, EquipTypePurposeEnum.HeatMeter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_VTE_2_P15XM_239(settings)),
                     new(EquipTypeCodeEnum.TMK_N20, ReprealCodeEnum.TMK_N20, "ТМК-Н20", UsageStateEnum.Release, EquipSearchGroupEnum.TeplokomTMKModbus, EquipTypePurposeEnum.HeatMeter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_TMK_N20(settings)),
                     new(EquipTypeCodeEnum.TMK_N30, ReprealCodeEnum.TMK_N30, "ТМК-Н30", UsageStateEnum.Release, EquipSearchGroupEnum.TeplokomTMKModbus, EquipTypePurposeEnum.HeatMeter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_TMK_N30(settings)),
-                    new(EquipTypeCodeEnum.TMK_N120, ReprealCodeEnum.TMK_N120, "ТМК-Н120", UsageStateEnum.Release, EquipSearchGroupEnum.TeplokomTMKModbus, EquipTypePurposeEnum.HeatMeter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_TMK_N120(settings)),
+                    // Not built: its parameter ids (ParamIdEnum, EquipSettingParamEnum) are declared nowhere.
+                    // new(EquipTypeCodeEnum.TMK_N120, ReprealCodeEnum.TMK_N120, "ТМК-Н120", UsageStateEnum.Release, EquipSearchGroupEnum.TeplokomTMKModbus, EquipTypePurposeEnum.HeatMeter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_TMK_N120(settings)),
                     new(EquipTypeCodeEnum.TMK_N130, ReprealCodeEnum.TMK_N130, "ТМК-Н130", UsageStateEnum.Release, EquipSearchGroupEnum.TeplokomTMKModbus, EquipTypePurposeEnum.HeatMeter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_TMK_N130(settings)),
                     new(EquipTypeCodeEnum.TMK_N100, ReprealCodeEnum.TMK_N100, "ТМК-Н100", UsageStateEnum.Release, EquipSearchGroupEnum.TeplokomTMKModbus, EquipTypePurposeEnum.HeatMeter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_TMK_N100(settings)),
                     new(EquipTypeCodeEnum.TMK_N90, ReprealCodeEnum.TMK_N90, "ТМК-Н90", UsageStateEnum.Release, EquipSearchGroupEnum.TeplokomTMKModbus, EquipTypePurposeEnum.HeatMeter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_TMK_N90(settings)),
@@ -209,9 +211,11 @@ namespace ObvaTo.Data
                     new(EquipTypeCodeEnum.TERM_02, ReprealCodeEnum.TERM_02, "ТЭРМ-02", UsageStateEnum.Release, EquipSearchGroupEnum.TERMModbus, EquipTypePurposeEnum.FlowMeter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_TERM_02(settings)),
                     new(EquipTypeCodeEnum.UVP_280, ReprealCodeEnum.UVP_280, "УВП-280", UsageStateEnum.Release, EquipSearchGroupEnum.UVP280Modbus, EquipTypePurposeEnum.Registrar, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_UVP_280(settings)),
                     new(EquipTypeCodeEnum.UVR_011, ReprealCodeEnum.UVR_011, "УВР-011", UsageStateEnum.Release, EquipSearchGroupEnum.UVR011Modbus, EquipTypePurposeEnum.FlowMeter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_UVR_011(settings)),
-                    new(EquipTypeCodeEnum.MICONT_186, ReprealCodeEnum.MICONT_186, "МИКОНТ-186", UsageStateEnum.Release, EquipSearchGroupEnum.MICONT186Modbus, EquipTypePurposeEnum.HeatMeter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_MICONT_186(settings)),
+                    // Not built: its counters call DefineMakeDelta without a rollover limit.
+                    // new(EquipTypeCodeEnum.MICONT_186, ReprealCodeEnum.MICONT_186, "МИКОНТ-186", UsageStateEnum.Release, EquipSearchGroupEnum.MICONT186Modbus, EquipTypePurposeEnum.HeatMeter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_MICONT_186(settings)),
                     new(EquipTypeCodeEnum.Teplo3, ReprealCodeEnum.Teplo3, "Тепло-3", UsageStateEnum.Release, EquipSearchGroupEnum.Teplo3VModbus, EquipTypePurposeEnum.HeatMeter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_Teplo3(settings)),
                     new(EquipTypeCodeEnum.Teplo3V, ReprealCodeEnum.Teplo3V, "Тепло-3В", UsageStateEnum.Release, EquipSearchGroupEnum.Teplo3VModbus, EquipTypePurposeEnum.HeatMeter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_Teplo3V(settings)),
+                    new(EquipTypeCodeEnum.TMK_N1, ReprealCodeEnum.TMK_N1, "ТМК-Н1", UsageStateEnum.Release, EquipSearchGroupEnum.TMK, EquipTypePurposeEnum.HeatMeter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_TMK_N1(settings)),
                     new(EquipTypeCodeEnum.TMK_N2, ReprealCodeEnum.TMK_N2, "ТМК-Н2", UsageStateEnum.Release, EquipSearchGroupEnum.TMK, EquipTypePurposeEnum.HeatMeter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_TMK_N2(settings)),
                     new(EquipTypeCodeEnum.TMK_N3, ReprealCodeEnum.TMK_N3, "ТМК-Н3", UsageStateEnum.Release, EquipSearchGroupEnum.TMK, EquipTypePurposeEnum.HeatMeter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_TMK_N3(settings)),
                     new(EquipTypeCodeEnum.TMK_N5, ReprealCodeEnum.TMK_N5, "ТМК-Н5", UsageStateEnum.Release, EquipSearchGroupEnum.TMK, EquipTypePurposeEnum.HeatMeter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_TMK_N5(settings)),
@@ -226,7 +230,8 @@ namespace ObvaTo.Data
                     new(EquipTypeCodeEnum.Esco_R, ReprealCodeEnum.Esco_R, "ЭСКО-Р", UsageStateEnum.Release, EquipSearchGroupEnum.Esco_R, EquipTypePurposeEnum.FlowMeter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_Esco_R(settings)),
                     new(EquipTypeCodeEnum.KM_5, ReprealCodeEnum.KM_5, "КМ-5", UsageStateEnum.Release, EquipSearchGroupEnum.Km5, EquipTypePurposeEnum.HeatMeter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_KM_5(settings)),
                     new(EquipTypeCodeEnum.KM_9, ReprealCodeEnum.KM_9, "КМ-9", UsageStateEnum.Debug, EquipSearchGroupEnum.Km5, EquipTypePurposeEnum.HeatMeter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_KM9(settings)),
-                    new(EquipTypeCodeEnum.KM_5_6_I, ReprealCodeEnum.KM_5_6_I, "КМ-5-6И", UsageStateEnum.Release, EquipSearchGroupEnum.Km5, EquipTypePurposeEnum.HeatMeter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_KM_5_6_I(settings)),
+                    // Not built: its counters call DefineMakeDelta without a rollover limit.
+                    // new(EquipTypeCodeEnum.KM_5_6_I, ReprealCodeEnum.KM_5_6_I, "КМ-5-6И", UsageStateEnum.Release, EquipSearchGroupEnum.Km5, EquipTypePurposeEnum.HeatMeter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_KM_5_6_I(settings)),
                     new(EquipTypeCodeEnum.RM_5, ReprealCodeEnum.RM_5, "РМ-5", UsageStateEnum.Release, EquipSearchGroupEnum.Km5, EquipTypePurposeEnum.FlowMeter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_RM_5(settings)),
                     new(EquipTypeCodeEnum.Multical601, ReprealCodeEnum.Multical601, "Multical 601", UsageStateEnum.Release, EquipSearchGroupEnum.Multical60x, EquipTypePurposeEnum.HeatMeter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_Multical601(settings)),
                     new(EquipTypeCodeEnum.Multical602, ReprealCodeEnum.Multical602, "Multical 602", UsageStateEnum.Release, EquipSearchGroupEnum.Multical60x, EquipTypePurposeEnum.HeatMeter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_Multical602(settings)),
@@ -286,7 +291,8 @@ namespace ObvaTo.Data
                     new(EquipTypeCodeEnum.PulsarWaterMeter_V1_20, ReprealCodeEnum.PulsarWaterMeter_V1_20, "Пульсар модуль счетчика воды v1.20", UsageStateEnum.Release, EquipSearchGroupEnum.PulsarM, EquipTypePurposeEnum.FlowMeter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_PulsarWaterMeter_V1_20(settings)),
                     new(EquipTypeCodeEnum.PulsarWaterMeterMini_V1, ReprealCodeEnum.PulsarWaterMeterMini_V1, "Пульсар модуль счетчика воды Mini v1", UsageStateEnum.Release, EquipSearchGroupEnum.PulsarM, EquipTypePurposeEnum.FlowMeter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_PulsarWaterMeterMini_V1(settings)),
                     new(EquipTypeCodeEnum.PulsarWaterMeterMini_V2, ReprealCodeEnum.PulsarWaterMeterMini_V2, "Пульсар модуль счетчика воды Mini v2", UsageStateEnum.Release, EquipSearchGroupEnum.PulsarM, EquipTypePurposeEnum.FlowMeter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_PulsarWaterMeterMini_V2(settings)),
-                    new(EquipTypeCodeEnum.PulsarRegistar_3K_V1, ReprealCodeEnum.PulsarRegistar_3K_V1, "Пульсар счетчик импульсов 3К v1", UsageStateEnum.Release, EquipSearchGroupEnum.PulsarM, EquipTypePurposeEnum.Registrar, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_PulsarRegistar_3K_V1(settings)),
+                    // Not built: its parameter ids (ParamDescr.ID) are declared nowhere.
+                    // new(EquipTypeCodeEnum.PulsarRegistar_3K_V1, ReprealCodeEnum.PulsarRegistar_3K_V1, "Пульсар счетчик импульсов 3К v1", UsageStateEnum.Release, EquipSearchGroupEnum.PulsarM, EquipTypePurposeEnum.Registrar, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_PulsarRegistar_3K_V1(settings)),
                     new(EquipTypeCodeEnum.PulsarRegistar_3K_V2, ReprealCodeEnum.PulsarRegistar_3K_V2, "Пульсар счетчик импульсов 3К v2", UsageStateEnum.Release, EquipSearchGroupEnum.PulsarM, EquipTypePurposeEnum.Registrar, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_PulsarRegistar_3K_V2(settings)),
                     new(EquipTypeCodeEnum.PulsarRegistar_6K_V1, ReprealCodeEnum.PulsarRegistar_6K_V1, "Пульсар счетчик импульсов 6К v1", UsageStateEnum.Release, EquipSearchGroupEnum.PulsarM, EquipTypePurposeEnum.Registrar, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_PulsarRegistar_6K_V1(settings)),
                     new(EquipTypeCodeEnum.PulsarRegistar_10_16K_V1, ReprealCodeEnum.PulsarRegistar_10_16K_V1, "Пульсар счетчик импульсов 10/16К v1", UsageStateEnum.Release, EquipSearchGroupEnum.PulsarM, EquipTypePurposeEnum.Registrar, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_PulsarRegistar_10_16K_V1(settings)),
@@ -354,7 +360,8 @@ namespace ObvaTo.Data
                     new(EquipTypeCodeEnum.APZ_3420, ReprealCodeEnum.APZ_3420, "APZ 3420", UsageStateEnum.Release, EquipSearchGroupEnum.Unknown, EquipTypePurposeEnum.PressureSensor, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_APZ_3420(settings) ),
                     new(EquipTypeCodeEnum.NEO_TERM_EKT_PRO, ReprealCodeEnum.NEO_TERM_EKT_PRO, "ЭКТ Про", UsageStateEnum.Release, EquipSearchGroupEnum.NEO_TERM_EKT_PRO, EquipTypePurposeEnum.Regulator, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_NEO_TERM_EKT_PRO(settings)),
                     new(EquipTypeCodeEnum.TVK_01, ReprealCodeEnum.TVK_01, "ТВК-01", UsageStateEnum.Release, EquipSearchGroupEnum.TVKModbus, EquipTypePurposeEnum.HeatMeter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_TVK_01(settings)),
-                    new(EquipTypeCodeEnum.TVK_02, ReprealCodeEnum.TVK_02, "ТВК-02", UsageStateEnum.Release, EquipSearchGroupEnum.TVKModbus, EquipTypePurposeEnum.HeatMeter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_TVK_02(settings)),
+                    // Not built: its session sets need the Meta*Base constants, declared nowhere.
+                    // new(EquipTypeCodeEnum.TVK_02, ReprealCodeEnum.TVK_02, "ТВК-02", UsageStateEnum.Release, EquipSearchGroupEnum.TVKModbus, EquipTypePurposeEnum.HeatMeter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_TVK_02(settings)),
                     new(EquipTypeCodeEnum.STREAMLUX_SLS_720F, ReprealCodeEnum.STREAMLUX_SLS_720F, "STREAMLUX SLS-720F", UsageStateEnum.Release, EquipSearchGroupEnum.STREAMLUX_SLS_720, EquipTypePurposeEnum.FlowMeter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_STREAMLUX_SLS_720F(settings)),
                     new(EquipTypeCodeEnum.STREAMLUX_SLD_850, ReprealCodeEnum.STREAMLUX_SLD_850, "STREAMLUX SLD-850", UsageStateEnum.Release, EquipSearchGroupEnum.STREAMLUX_SLD_850, EquipTypePurposeEnum.FlowMeter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_STREAMLUX_SLD_850(settings)),
                     new(EquipTypeCodeEnum.VoStok, ReprealCodeEnum.VoStok, "ВоСток", UsageStateEnum.Release, EquipSearchGroupEnum.Unknown, EquipTypePurposeEnum.FlowMeter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_VoStok(settings)),
@@ -362,7 +369,8 @@ namespace ObvaTo.Data
                     new(EquipTypeCodeEnum.VegaSI12, ReprealCodeEnum.VegaSI12, "Вега СИ-12", UsageStateEnum.Release, EquipSearchGroupEnum.Unknown, EquipTypePurposeEnum.Registrar, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_Vega_SI12(settings)),
                     new(EquipTypeCodeEnum.VegaTP11, ReprealCodeEnum.VegaTP11, "Вега ТП-11", UsageStateEnum.Release, EquipSearchGroupEnum.Unknown, EquipTypePurposeEnum.Converter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_Vega_TP11(settings)),
                     new(EquipTypeCodeEnum.VegaSI11_rev2, ReprealCodeEnum.VegaSI11_rev2, "Вега СИ-11 REV.2", UsageStateEnum.Release, EquipSearchGroupEnum.Unknown, EquipTypePurposeEnum.Registrar, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_Vega_SI11_rev2(settings)),
-                    new(EquipTypeCodeEnum.SevenKT_442, ReprealCodeEnum.SevenKT_442, "7КТ-442", UsageStateEnum.Release, EquipSearchGroupEnum.SevenKT, EquipTypePurposeEnum.HeatMeter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_7KT_442(settings)),
+                    // Not built: its counters call DefineMakeDelta without a rollover limit.
+                    // new(EquipTypeCodeEnum.SevenKT_442, ReprealCodeEnum.SevenKT_442, "7КТ-442", UsageStateEnum.Release, EquipSearchGroupEnum.SevenKT, EquipTypePurposeEnum.HeatMeter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_7KT_442(settings)),
                     new(EquipTypeCodeEnum.SevenKT_240, ReprealCodeEnum.SevenKT_240, "7КТ-240", UsageStateEnum.Release, EquipSearchGroupEnum.SevenKT, EquipTypePurposeEnum.HeatMeter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_7KT_240(settings)),
                     new(EquipTypeCodeEnum.SevenKT_444, ReprealCodeEnum.SevenKT_444, "7КТ-444", UsageStateEnum.Release, EquipSearchGroupEnum.SevenKT, EquipTypePurposeEnum.HeatMeter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_7KT_444(settings)),
                     new(EquipTypeCodeEnum.SevenKT_442_old, ReprealCodeEnum.SevenKT_442_old, "7КТ-442 OLD", UsageStateEnum.Release, EquipSearchGroupEnum.SevenKT, EquipTypePurposeEnum.HeatMeter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_7KT_442_old(settings))
@@ -797,7 +805,8 @@ namespace ObvaTo.Data
             DefineSearchGroup("ТВ7М", EquipSearchGroupEnum.TV7M, EquipTypeCodeEnum.TV7M, oneChannelEquipType);
             DefineSearchGroup("Меркурий-23x", EquipSearchGroupEnum.Mercury230, EquipTypeCodeEnum.Mercury230, oneChannelEquipType);
             DefineSearchGroup("СЭТ-4ТМ.03", EquipSearchGroupEnum.SET4TM03, EquipTypeCodeEnum.SET4TM03, oneChannelEquipType);
-            DefineSearchGroup("ПСЧ-3АРТ.07", EquipSearchGroupEnum.Pch3Art, EquipTypeCodeEnum.Pch3Art, oneChannelEquipType);
+            // ПСЧ-3АРТ.07 is not built (see the catalogue above), and its group has no other type.
+            // DefineSearchGroup("ПСЧ-3АРТ.07", EquipSearchGroupEnum.Pch3Art, EquipTypeCodeEnum.Pch3Art, oneChannelEquipType);
             DefineSearchGroup("ПСЧ, СЭТ, СЭБ", EquipSearchGroupEnum.PSCH_SET_SEB, EquipTypeCodeEnum.PSCH4TM_05MK, oneChannelEquipType);
             DefineSearchGroup("МАЯК х02АРТ", EquipSearchGroupEnum.Mayak, EquipTypeCodeEnum.Mayak302Art, oneChannelEquipType);
             DefineSearchGroup("ВТД", EquipSearchGroupEnum.Vtd, EquipTypeCodeEnum.VTD, oneChannelEquipType);
@@ -849,11 +858,13 @@ namespace ObvaTo.Data
             DefineSearchGroup("Питерфлоу", EquipSearchGroupEnum.Piterflow, EquipTypeCodeEnum.Piterflow_RS, oneChannelEquipType);
             DefineSearchGroup("СКМ-2 v2", EquipSearchGroupEnum.SKM_2_V2, EquipTypeCodeEnum.SKM_2_V2, oneChannelEquipType);
             DefineSearchGroup("ТВК-0X", EquipSearchGroupEnum.TVKModbus, EquipTypeCodeEnum.TVK_01, oneChannelEquipType);
-            DefineSearchGroup("МИКОНТ-186", EquipSearchGroupEnum.MICONT186Modbus, EquipTypeCodeEnum.MICONT_186, oneChannelEquipType);
+            // МИКОНТ-186 is not built (see the catalogue above), and its group has no other type.
+            // DefineSearchGroup("МИКОНТ-186", EquipSearchGroupEnum.MICONT186Modbus, EquipTypeCodeEnum.MICONT_186, oneChannelEquipType);
             DefineSearchGroup("RusFlow", EquipSearchGroupEnum.RusFlow, EquipTypeCodeEnum.RusFlow, oneChannelEquipType);
             DefineSearchGroup("STREAMLUX SLS-720", EquipSearchGroupEnum.STREAMLUX_SLS_720, EquipTypeCodeEnum.STREAMLUX_SLS_720F, oneChannelEquipType);
             DefineSearchGroup("STREAMLUX SLD-850", EquipSearchGroupEnum.STREAMLUX_SLD_850, EquipTypeCodeEnum.STREAMLUX_SLD_850, oneChannelEquipType);
-            DefineSearchGroup("7КТ", EquipSearchGroupEnum.SevenKT, EquipTypeCodeEnum.SevenKT_442, oneChannelEquipType);
+            // 7КТ-442 is not built (see the catalogue above); 7КТ-240, the group's default in detection, is the example.
+            DefineSearchGroup("7КТ", EquipSearchGroupEnum.SevenKT, EquipTypeCodeEnum.SevenKT_240, oneChannelEquipType);
             DefineSearchGroup("СВТУ-10М", EquipSearchGroupEnum.SVTU_10M, EquipTypeCodeEnum.SVTU_10M_Mx, oneChannelEquipType);
             DefineSearchGroup("Тепло-3(В)", EquipSearchGroupEnum.Teplo3VModbus, EquipTypeCodeEnum.Teplo3V, oneChannelEquipType);
 

@@ -171,6 +171,10 @@ namespace ObvaTo.Data
 								case EquipTypeCodeEnum.Esco_Terra_M:
 								case EquipTypeCodeEnum.MAP50A_KEDR:
 								case EquipTypeCodeEnum.MAP110M_BOCSH_TIPSE_KEDR:
+								// 7КТ counters are floats and pass float.MaxValue (no rollover).
+								case EquipTypeCodeEnum.SevenKT_240:
+								case EquipTypeCodeEnum.SevenKT_444:
+								case EquipTypeCodeEnum.SevenKT_442_old:
 									continue;
 							}
 
@@ -245,7 +249,7 @@ namespace ObvaTo.Data
 							// A status-word parameter passes only when it has a current status
 							// format and both StoreCurrent and EventGroup are set; any missing
 							// part records it.
-							if (mp.StatusWordFormatCurrent != TableFieldDateFormatEnum.None)
+							if (mp.StatusWordFormatCurrent != StatusWordFormatEnum.Unknown)
 							{
 								if (mp.StoreCurrent != null && mp.EventGroup != null)
 								{

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace ObvaTo.Data
 {
-    public static class EquipTypeHelper
+    public static partial class EquipTypeHelper
     {
         /// <summary>
         /// Picks one model code from the protocol group that found the device and the version text

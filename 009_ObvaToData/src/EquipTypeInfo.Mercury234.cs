@@ -3,10 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Linq.Expressions;
-using ObvaTo.Data.Service;
 using ObvaTo.Data.Transport;
-using ObvaTo.Utils;
-using static ObvaTo.Data.Const;
 
 namespace ObvaTo.Data
 {

@@ -182,7 +182,7 @@ namespace ObvaTo.Data
             connectionTypes.Add(ConnectionTypeEnum.None, ConnectionTypeCaseEnum.All);
         }
 
-        protected void SetConnectionType(ConnectionTypeEnum connectionType, ConnectionTypeCaseEnum connectionTypeCase)
+        protected void SetConnectionType(ConnectionTypeEnum connectionType, ConnectionTypeCaseEnum connectionTypeCase = ConnectionTypeCaseEnum.All)
         {
             if (!connectionTypes.ContainsKey(connectionType))
                 connectionTypes.Add(connectionType, connectionTypeCase);
@@ -190,7 +190,7 @@ namespace ObvaTo.Data
                 connectionTypes[connectionType] = connectionTypeCase;
         }
 
-        protected void SetConnectionGroupType(ConnectionGroupTypeEnum connectionGroupTypeLarge, ConnectionTypeCaseEnum connectionTypeCase)
+        protected void SetConnectionGroupType(ConnectionGroupTypeEnum connectionGroupTypeLarge, ConnectionTypeCaseEnum connectionTypeCase = ConnectionTypeCaseEnum.All)
         {
             foreach (ConnectionTypeInfo cti in ConnectionTypeHelper.ConnectionTypes.Values)
                 if (cti.Group.Type == connectionGroupTypeLarge)
@@ -215,7 +215,7 @@ namespace ObvaTo.Data
                     (
                         from tfi in table.Fields
                         where tfi.StoreNatural is not null
-                        select new ArchiveFieldInfo(tfi.Name, (Boolean)tfi.StoreNatural, tfi.IsNoEquipDataSkip)
+                        select new ArchiveFieldInfo(tfi.Name, tfi.StoreNatural, tfi.IsNoEquipDataSkip)
                     ).ToArray();
                     break;
 
@@ -224,7 +224,7 @@ namespace ObvaTo.Data
                     (
                         from tfi in table.Fields
                         where tfi.StorePresent is not null
-                        select new ArchiveFieldInfo(tfi.Name, (Boolean)tfi.StorePresent, tfi.IsNoEquipDataSkip)
+                        select new ArchiveFieldInfo(tfi.Name, tfi.StorePresent, tfi.IsNoEquipDataSkip)
                     ).ToArray();
                     break;
             }
@@ -648,7 +648,7 @@ namespace ObvaTo.Data
                 measureChannel.Group.channels.Add(measureChannel);
         }
 
-        protected void DefineMeasureParam(MeasureParam measureParam)
+        protected MeasureParam DefineMeasureParam(MeasureParam measureParam)
         {
             // The owner and channel link are set before the duplicate check. A rejected parameter
             // therefore stays attached to its channel.
@@ -666,6 +666,8 @@ namespace ObvaTo.Data
             measureParams[measureParam.Name] = measureParam;
             if (measureParam.EquipTypeParamId is not null) 
                 measureParamsByEquipTypeParamId[(Int32)measureParam.EquipTypeParamId] = measureParam;
+
+            return measureParam;
         }
         #endregion
 
@@ -686,7 +688,7 @@ namespace ObvaTo.Data
             if (equipSettingParam.ParamId != 0 && equipSettingParam.Name == "SerialNumber")
                 DefineMeasureParam(new MeasureParam(
                     name: "SerialNumber",
-                    param: equipSettingParam.ParamId,
+                    equipSettingParam.ParamId,
                     CommonParamEnum.SerialNumber));
 
             return equipSettingParam;
@@ -702,7 +704,7 @@ namespace ObvaTo.Data
         /// <param name="table">Описываемый архив.</param>
         /// <param name="tableSource">Архив-кандидат на основу поля описываемого архива.</param>
         /// <param name="postFix">Альтернативный постфикс.</param>
-        protected void DefineTable(TableInfo table, TableInfo? tableSource = null, String? postFix = null)
+        protected TableInfo DefineTable(TableInfo table, TableInfo? tableSource = null, String? postFix = null)
         {
             // When a source table is given, its fields, integrators and event pairs are copied
             // into new collections, and OnDefineTable is not called.
@@ -756,6 +758,8 @@ namespace ObvaTo.Data
             
             if (!postFix.IsNullOrWhiteSpace())
                 table.Postfix = postFix;
+
+            return table;
         }
 
         internal virtual void OnDefineTable(DefineTableEventArgs args)
@@ -917,10 +921,10 @@ namespace ObvaTo.Data
 
         public ArchiveTimeSpan GetTableSpan(EquipSettingsInfo equipSettingsInfo, TableInfo? tableInfo, ParamDef? paramDef) => GetTableSpan(equipSettingsInfo, tableInfo, (paramDef is null) ? null : new TableParamInfo(paramDef));
 
-        public ArchiveTimeSpan GetTableSpan(EquipSettingsInfo equipSettingsInfo, TableInfo? tableInfo, TableParamInfo? tableParamInfo)
+        public ArchiveTimeSpan GetTableSpan(EquipSettingsInfo equipSettingsInfo, TableInfo? tableInfo, TableParamInfo? tableParamInfo = null)
         {
             if (tableInfo is not null && tableParamInfo is null)
-                tableParamInfo = new TableParamInfo(tableInfo.ParamId, 0);
+                tableParamInfo = new TableParamInfo(tableInfo.ParamId, 0, 0, 0, 0);
 
             ArchiveTimeSpan span = OnGetTableSpan(equipSettingsInfo, tableInfo, tableParamInfo);
             if (span == ArchiveTimeSpan.Empty && tableInfo is not null)
@@ -1111,7 +1115,7 @@ namespace ObvaTo.Data
         // Методы описания и инициализации событий.
         #region описания и инициализации событий
 
-        protected void DefineEquipEventGroup(MeasureParam measureParam, EquipEventGroup equipEventGroup)
+        protected EquipEventGroup DefineEquipEventGroup(MeasureParam measureParam, EquipEventGroup equipEventGroup)
         {
             // A measure parameter can belong to only one event group, and a second assignment
             // throws. Group names must also be unique, because Add throws on a repeated name.
@@ -1121,6 +1125,8 @@ namespace ObvaTo.Data
             equipEventGroup.EquipTypeInfo = this;
             equipEventGroups.Add(equipEventGroup.Name, equipEventGroup);
             measureParam.EventGroup = equipEventGroup;
+
+            return equipEventGroup;
         }
 
         internal virtual void OnGetEquipEvents(DefineEquipEventGroupEventArgs args)

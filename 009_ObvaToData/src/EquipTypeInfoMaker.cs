@@ -1,7 +1,6 @@
 #region using
 
 using System;
-using ObvaTo.Data.Metadata;
 
 #endregion
 

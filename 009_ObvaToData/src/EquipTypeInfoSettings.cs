@@ -1,6 +1,5 @@
 #region using
 
-using ObvaTo.Data.Metadata;
 
 #endregion
 

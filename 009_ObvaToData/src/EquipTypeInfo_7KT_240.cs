@@ -62,9 +62,9 @@ namespace ObvaTo.Data
           DefineMeasureParam(new MeasureParam(measureChannel, "T" + i, array2[i - 1], CommonParamEnum.Temperature));
         }
       }
-      DefineTable(new TableInfo(301049, TableKeyTypeEnum.Time, supportEvents: true, ArchiveTypeEnum.Hour, 1488));
-      DefineTable(new TableInfo(301050, TableKeyTypeEnum.Time, supportEvents: true, ArchiveTypeEnum.Day, 186));
-      DefineTable(new TableInfo(301051, TableKeyTypeEnum.Time, supportEvents: true, ArchiveTypeEnum.Month, 36));
+      DefineTable(new TableInfo(301049, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Hour, 1488));
+      DefineTable(new TableInfo(301050, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Day, 186));
+      DefineTable(new TableInfo(301051, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Month, 36));
     }
 
     protected override void OnProcessEquipSettingResponses(EquipSettingProcessInfo esProcessInfo, List<ObvaTo.Data.Transport.RequestDef> responses)

@@ -201,33 +201,33 @@ namespace ObvaTo.Data
                     // counts 12-19, E1 and E2 as 3-byte floats at 20 and 23, Err1 and Err2 at 26
                     // and 27, which makes 28 bytes. Offsets must not overlap, so resizing a field
                     // shifts every field after it.
-                    args.Fields.Add(new TableFieldInfo("Time", new(typeof(DateTime)), new(typeof(DateTime), 2)));
+                    args.Fields.Add(new TableFieldInfo("Time", new(typeof(DateTime)), new RealDeviceDataType(typeof(DateTime), 2)));
 
                     // Temperatures are signed hundredths: a raw 6523 gives 65.23 °C.
-                    args.Fields.Add(new TableFieldInfo(MeasureParams["T1"], "T1", MeasureUnitTypeEnum.Celsius, new(ConvertTypeEnum.Divide, 100), TableFieldDataType.Double, new(typeof(short), 2, 2)));
-                    args.Fields.Add(new TableFieldInfo(MeasureParams["T2"], "T2", MeasureUnitTypeEnum.Celsius, new(ConvertTypeEnum.Divide, 100), TableFieldDataType.Double, new(typeof(short), 2, 4)));
-                    args.Fields.Add(new TableFieldInfo(MeasureParams["T3"], "T3", MeasureUnitTypeEnum.Celsius, new(ConvertTypeEnum.Divide, 100), TableFieldDataType.Double, new(typeof(short), 2, 6)));
-                    args.Fields.Add(new TableFieldInfo(MeasureParams["T4"], "T4", MeasureUnitTypeEnum.Celsius, new(ConvertTypeEnum.Divide, 100), TableFieldDataType.Double, new(typeof(short), 2, 8)));
+                    args.Fields.Add(new TableFieldInfo(MeasureParams["T1"], "T1", MeasureUnitTypeEnum.Celsius, new ConvertInfo(ConvertTypeEnum.Divide, 100), TableFieldDataType.Double, new RealDeviceDataType(typeof(short), 2, 2)));
+                    args.Fields.Add(new TableFieldInfo(MeasureParams["T2"], "T2", MeasureUnitTypeEnum.Celsius, new ConvertInfo(ConvertTypeEnum.Divide, 100), TableFieldDataType.Double, new RealDeviceDataType(typeof(short), 2, 4)));
+                    args.Fields.Add(new TableFieldInfo(MeasureParams["T3"], "T3", MeasureUnitTypeEnum.Celsius, new ConvertInfo(ConvertTypeEnum.Divide, 100), TableFieldDataType.Double, new RealDeviceDataType(typeof(short), 2, 6)));
+                    args.Fields.Add(new TableFieldInfo(MeasureParams["T4"], "T4", MeasureUnitTypeEnum.Celsius, new ConvertInfo(ConvertTypeEnum.Divide, 100), TableFieldDataType.Double, new RealDeviceDataType(typeof(short), 2, 8)));
                     // Pressures are single bytes in tenths: a raw 64 gives 6.4. The largest value
                     // that fits is 25.5.
-                    args.Fields.Add(new TableFieldInfo(MeasureParams["P1"], "P1", MeasureUnitTypeEnum.AtmospherePressure, new(ConvertTypeEnum.Divide, 10), TableFieldDataType.Double, new(typeof(byte), 1, 10)));
-                    args.Fields.Add(new TableFieldInfo(MeasureParams["P2"], "P2", MeasureUnitTypeEnum.AtmospherePressure, new(ConvertTypeEnum.Divide, 10), TableFieldDataType.Double, new(typeof(byte), 1, 11)));
+                    args.Fields.Add(new TableFieldInfo(MeasureParams["P1"], "P1", MeasureUnitTypeEnum.AtmospherePressure, new ConvertInfo(ConvertTypeEnum.Divide, 10), TableFieldDataType.Double, new RealDeviceDataType(typeof(byte), 1, 10)));
+                    args.Fields.Add(new TableFieldInfo(MeasureParams["P2"], "P2", MeasureUnitTypeEnum.AtmospherePressure, new ConvertInfo(ConvertTypeEnum.Divide, 10), TableFieldDataType.Double, new RealDeviceDataType(typeof(byte), 1, 11)));
 
                     // Each pulse count "ВходN" must come directly before its "VN". V1..V4 carry no
                     // device type and are computed from these counts when the row is built.
-                    args.DefineMakeTotal(new TableFieldInfo("Вход1", TableFieldDataType.Double, new(typeof(ushort), 2, 12)));
+                    args.DefineMakeTotal(new TableFieldInfo("Вход1", TableFieldDataType.Double, new RealDeviceDataType(typeof(ushort), 2, 12)));
                     args.DefineMakeTotal(new TableFieldInfo(MeasureParams["V1"], "V1", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.None, TableFieldDataType.Double));
-                    args.DefineMakeTotal(new TableFieldInfo("Вход2", TableFieldDataType.Double, new(typeof(ushort), 2, 14)));
+                    args.DefineMakeTotal(new TableFieldInfo("Вход2", TableFieldDataType.Double, new RealDeviceDataType(typeof(ushort), 2, 14)));
                     args.DefineMakeTotal(new TableFieldInfo(MeasureParams["V2"], "V2", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.None, TableFieldDataType.Double));
-                    args.DefineMakeTotal(new TableFieldInfo("Вход3", TableFieldDataType.Double, new(typeof(ushort), 2, 16)));
+                    args.DefineMakeTotal(new TableFieldInfo("Вход3", TableFieldDataType.Double, new RealDeviceDataType(typeof(ushort), 2, 16)));
                     args.DefineMakeTotal(new TableFieldInfo(MeasureParams["V3"], "V3", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.None, TableFieldDataType.Double));
-                    args.DefineMakeTotal(new TableFieldInfo("Вход4", TableFieldDataType.Double, new(typeof(ushort), 2, 18)));
+                    args.DefineMakeTotal(new TableFieldInfo("Вход4", TableFieldDataType.Double, new RealDeviceDataType(typeof(ushort), 2, 18)));
                     args.DefineMakeTotal(new TableFieldInfo(MeasureParams["V4"], "V4", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.None, TableFieldDataType.Double));
-                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["E1"], "E1", MeasureUnitTypeEnum.GigaCalorie, TableFieldDataType.Double, new(typeof(float), 3, 20)));
-                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["E2"], "E2", MeasureUnitTypeEnum.GigaCalorie, TableFieldDataType.Double, new(typeof(float), 3, 23)));
+                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["E1"], "E1", MeasureUnitTypeEnum.GigaCalorie, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 3, 20)));
+                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["E2"], "E2", MeasureUnitTypeEnum.GigaCalorie, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 3, 23)));
 
-                    args.DefineEventPair(new TableFieldInfo(MeasureParams["Err1"], "Err1", TableFieldDataType.UInt32, new(typeof(byte), 1, 26)));
-                    args.DefineEventPair(new TableFieldInfo(MeasureParams["Err2"], "Err2", TableFieldDataType.UInt32, new(typeof(byte), 1, 27)));
+                    args.DefineEventPair(new TableFieldInfo(MeasureParams["Err1"], "Err1", TableFieldDataType.UInt32, new RealDeviceDataType(typeof(byte), 1, 26)));
+                    args.DefineEventPair(new TableFieldInfo(MeasureParams["Err2"], "Err2", TableFieldDataType.UInt32, new RealDeviceDataType(typeof(byte), 1, 27)));
                     break;
 
                 #endregion 300063 Часовые 
@@ -238,32 +238,32 @@ namespace ObvaTo.Data
                     // Daily record layout: Time 0-1, temperatures and pressures as in the hourly
                     // record, then V, E and M as 4-byte floats from 12 to 51, Err at 52 and 53,
                     // and T_НС at 54 and 55, which makes 56 bytes.
-                    args.Fields.Add(new TableFieldInfo("Time", new(typeof(DateTime)), new(typeof(DateTime), 2)));
+                    args.Fields.Add(new TableFieldInfo("Time", new(typeof(DateTime)), new RealDeviceDataType(typeof(DateTime), 2)));
 
-                    args.Fields.Add(new TableFieldInfo(MeasureParams["T1"], "T1", MeasureUnitTypeEnum.Celsius, new(ConvertTypeEnum.Divide, 100), TableFieldDataType.Double, new(typeof(short), 2, 2)));
-                    args.Fields.Add(new TableFieldInfo(MeasureParams["T2"], "T2", MeasureUnitTypeEnum.Celsius, new(ConvertTypeEnum.Divide, 100), TableFieldDataType.Double, new(typeof(short), 2, 4)));
-                    args.Fields.Add(new TableFieldInfo(MeasureParams["T3"], "T3", MeasureUnitTypeEnum.Celsius, new(ConvertTypeEnum.Divide, 100), TableFieldDataType.Double, new(typeof(short), 2, 6)));
-                    args.Fields.Add(new TableFieldInfo(MeasureParams["T4"], "T4", MeasureUnitTypeEnum.Celsius, new(ConvertTypeEnum.Divide, 100), TableFieldDataType.Double, new(typeof(short), 2, 8)));
-                    args.Fields.Add(new TableFieldInfo(MeasureParams["P1"], "P1", MeasureUnitTypeEnum.AtmospherePressure, new(ConvertTypeEnum.Divide, 10), TableFieldDataType.Double, new(typeof(byte), 1, 10)));
-                    args.Fields.Add(new TableFieldInfo(MeasureParams["P2"], "P2", MeasureUnitTypeEnum.AtmospherePressure, new(ConvertTypeEnum.Divide, 10), TableFieldDataType.Double, new(typeof(byte), 1, 11)));
+                    args.Fields.Add(new TableFieldInfo(MeasureParams["T1"], "T1", MeasureUnitTypeEnum.Celsius, new ConvertInfo(ConvertTypeEnum.Divide, 100), TableFieldDataType.Double, new RealDeviceDataType(typeof(short), 2, 2)));
+                    args.Fields.Add(new TableFieldInfo(MeasureParams["T2"], "T2", MeasureUnitTypeEnum.Celsius, new ConvertInfo(ConvertTypeEnum.Divide, 100), TableFieldDataType.Double, new RealDeviceDataType(typeof(short), 2, 4)));
+                    args.Fields.Add(new TableFieldInfo(MeasureParams["T3"], "T3", MeasureUnitTypeEnum.Celsius, new ConvertInfo(ConvertTypeEnum.Divide, 100), TableFieldDataType.Double, new RealDeviceDataType(typeof(short), 2, 6)));
+                    args.Fields.Add(new TableFieldInfo(MeasureParams["T4"], "T4", MeasureUnitTypeEnum.Celsius, new ConvertInfo(ConvertTypeEnum.Divide, 100), TableFieldDataType.Double, new RealDeviceDataType(typeof(short), 2, 8)));
+                    args.Fields.Add(new TableFieldInfo(MeasureParams["P1"], "P1", MeasureUnitTypeEnum.AtmospherePressure, new ConvertInfo(ConvertTypeEnum.Divide, 10), TableFieldDataType.Double, new RealDeviceDataType(typeof(byte), 1, 10)));
+                    args.Fields.Add(new TableFieldInfo(MeasureParams["P2"], "P2", MeasureUnitTypeEnum.AtmospherePressure, new ConvertInfo(ConvertTypeEnum.Divide, 10), TableFieldDataType.Double, new RealDeviceDataType(typeof(byte), 1, 11)));
 
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V1"], "V1", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new(typeof(float), 4, 12)));
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V2"], "V2", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new(typeof(float), 4, 16)));
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V3"], "V3", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new(typeof(float), 4, 20)));
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V4"], "V4", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new(typeof(float), 4, 24)));
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["E1"], "E1", MeasureUnitTypeEnum.GigaCalorie, TableFieldDataType.Double, new(typeof(float), 4, 28)));
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["E2"], "E2", MeasureUnitTypeEnum.GigaCalorie, TableFieldDataType.Double, new(typeof(float), 4, 32)));
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["M1"], "M1", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double, new(typeof(float), 4, 36)));
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["M2"], "M2", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double, new(typeof(float), 4, 40)));
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["M3"], "M3", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double, new(typeof(float), 4, 44)));
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["M4"], "M4", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double, new(typeof(float), 4, 48)));
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V1"], "V1", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, 12)));
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V2"], "V2", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, 16)));
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V3"], "V3", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, 20)));
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V4"], "V4", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, 24)));
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["E1"], "E1", MeasureUnitTypeEnum.GigaCalorie, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, 28)));
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["E2"], "E2", MeasureUnitTypeEnum.GigaCalorie, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, 32)));
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["M1"], "M1", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, 36)));
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["M2"], "M2", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, 40)));
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["M3"], "M3", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, 44)));
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["M4"], "M4", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, 48)));
 
-                    args.DefineEventPair(new TableFieldInfo(MeasureParams["Err1"], "Err1", TableFieldDataType.UInt32, new(typeof(byte), 1, 52)));
-                    args.DefineEventPair(new TableFieldInfo(MeasureParams["Err2"], "Err2", TableFieldDataType.UInt32, new(typeof(byte), 1, 53)));
+                    args.DefineEventPair(new TableFieldInfo(MeasureParams["Err1"], "Err1", TableFieldDataType.UInt32, new RealDeviceDataType(typeof(byte), 1, 52)));
+                    args.DefineEventPair(new TableFieldInfo(MeasureParams["Err2"], "Err2", TableFieldDataType.UInt32, new RealDeviceDataType(typeof(byte), 1, 53)));
                     // Idle time here is a single byte, so a daily value cannot exceed 255. The
                     // monthly record widens it to two bytes.
-                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["T_НС1"], "T_НС1", MeasureUnitTypeEnum.Hour, TableFieldDataType.Double, new(typeof(byte), 1, 54)));
-                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["T_НС2"], "T_НС2", MeasureUnitTypeEnum.Hour, TableFieldDataType.Double, new(typeof(byte), 1, 55)));
+                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["T_НС1"], "T_НС1", MeasureUnitTypeEnum.Hour, TableFieldDataType.Double, new RealDeviceDataType(typeof(byte), 1, 54)));
+                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["T_НС2"], "T_НС2", MeasureUnitTypeEnum.Hour, TableFieldDataType.Double, new RealDeviceDataType(typeof(byte), 1, 55)));
                     break;
 
                 #endregion 300064 Суточные 
@@ -275,35 +275,35 @@ namespace ObvaTo.Data
                     // Уст_хв at 1, the four pulse weights at 4..15, and Time at 16-19. Counters
                     // follow from 20, Err is at 64 and 65, and T_НС is at 66 and 68, which makes
                     // 70 bytes.
-                    args.Fields.Add(new TableFieldInfo("Time", new(typeof(DateTime)), new(typeof(DateTime), 4, 16)));
+                    args.Fields.Add(new TableFieldInfo("Time", new(typeof(DateTime)), new RealDeviceDataType(typeof(DateTime), 4, 16)));
                     args.Fields.Add(new TableFieldInfo("Номер_формулы", TableFieldDataType.UInt32, TableFieldDataType.None, new(typeof(byte), 1)));
-                    args.Fields.Add(new TableFieldInfo(MeasureParams["Уст_хв"], "Уст_хв", MeasureUnitTypeEnum.Celsius, TableFieldDataType.Double, new(typeof(float), 3, 1)));
+                    args.Fields.Add(new TableFieldInfo(MeasureParams["Уст_хв"], "Уст_хв", MeasureUnitTypeEnum.Celsius, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 3, 1)));
                     // The pulse weights in this record are 3-byte floats and are stored as archive
                     // values. They are separate from the UnitCode settings that the hourly volume
                     // calculation reads.
-                    args.Fields.Add(new TableFieldInfo(MeasureParams["Уст_L1"], "Уст_L1", MeasureUnitTypeEnum.MeterCubicPerImpulse, TableFieldDataType.Double, new(typeof(float), 3, 4)));
-                    args.Fields.Add(new TableFieldInfo(MeasureParams["Уст_L2"], "Уст_L2", MeasureUnitTypeEnum.MeterCubicPerImpulse, TableFieldDataType.Double, new(typeof(float), 3, 7)));
-                    args.Fields.Add(new TableFieldInfo(MeasureParams["Уст_L3"], "Уст_L3", MeasureUnitTypeEnum.MeterCubicPerImpulse, TableFieldDataType.Double, new(typeof(float), 3, 10)));
-                    args.Fields.Add(new TableFieldInfo(MeasureParams["Уст_L4"], "Уст_L4", MeasureUnitTypeEnum.MeterCubicPerImpulse, TableFieldDataType.Double, new(typeof(float), 3, 13)));
+                    args.Fields.Add(new TableFieldInfo(MeasureParams["Уст_L1"], "Уст_L1", MeasureUnitTypeEnum.MeterCubicPerImpulse, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 3, 4)));
+                    args.Fields.Add(new TableFieldInfo(MeasureParams["Уст_L2"], "Уст_L2", MeasureUnitTypeEnum.MeterCubicPerImpulse, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 3, 7)));
+                    args.Fields.Add(new TableFieldInfo(MeasureParams["Уст_L3"], "Уст_L3", MeasureUnitTypeEnum.MeterCubicPerImpulse, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 3, 10)));
+                    args.Fields.Add(new TableFieldInfo(MeasureParams["Уст_L4"], "Уст_L4", MeasureUnitTypeEnum.MeterCubicPerImpulse, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 3, 13)));
 
                     // Operating time is the only counter read as an unsigned 4-byte integer, and
                     // the only one given ZeroValue_UInt32.
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tраб"], "Tраб", MeasureUnitTypeEnum.Hour, TableFieldDataType.Double, new(typeof(uint), 4, 20)), ZeroValue_UInt32);
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V1"], "V1", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new(typeof(float), 4, 24)));
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V2"], "V2", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new(typeof(float), 4, 28)));
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V3"], "V3", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new(typeof(float), 4, 32)));
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V4"], "V4", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new(typeof(float), 4, 36)));
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["E1"], "E1", MeasureUnitTypeEnum.GigaCalorie, TableFieldDataType.Double, new(typeof(float), 4, 40)));
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["E2"], "E2", MeasureUnitTypeEnum.GigaCalorie, TableFieldDataType.Double, new(typeof(float), 4, 44)));
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["M1"], "M1", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double, new(typeof(float), 4, 48)));
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["M2"], "M2", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double, new(typeof(float), 4, 52)));
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["M3"], "M3", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double, new(typeof(float), 4, 56)));
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["M4"], "M4", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double, new(typeof(float), 4, 60)));
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tраб"], "Tраб", MeasureUnitTypeEnum.Hour, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 20)), ZeroValue_UInt32);
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V1"], "V1", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, 24)));
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V2"], "V2", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, 28)));
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V3"], "V3", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, 32)));
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V4"], "V4", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, 36)));
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["E1"], "E1", MeasureUnitTypeEnum.GigaCalorie, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, 40)));
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["E2"], "E2", MeasureUnitTypeEnum.GigaCalorie, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, 44)));
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["M1"], "M1", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, 48)));
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["M2"], "M2", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, 52)));
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["M3"], "M3", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, 56)));
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["M4"], "M4", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, 60)));
 
-                    args.DefineEventPair(new TableFieldInfo(MeasureParams["Err1"], "Err1", TableFieldDataType.UInt32, new(typeof(byte), 1, 64)));
-                    args.DefineEventPair(new TableFieldInfo(MeasureParams["Err2"], "Err2", TableFieldDataType.UInt32, new(typeof(byte), 1, 65)));
-                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["T_НС1"], "T_НС1", MeasureUnitTypeEnum.Hour, TableFieldDataType.Double, new(typeof(ushort), 2, 66)));
-                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["T_НС2"], "T_НС2", MeasureUnitTypeEnum.Hour, TableFieldDataType.Double, new(typeof(ushort), 2, 68)));
+                    args.DefineEventPair(new TableFieldInfo(MeasureParams["Err1"], "Err1", TableFieldDataType.UInt32, new RealDeviceDataType(typeof(byte), 1, 64)));
+                    args.DefineEventPair(new TableFieldInfo(MeasureParams["Err2"], "Err2", TableFieldDataType.UInt32, new RealDeviceDataType(typeof(byte), 1, 65)));
+                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["T_НС1"], "T_НС1", MeasureUnitTypeEnum.Hour, TableFieldDataType.Double, new RealDeviceDataType(typeof(ushort), 2, 66)));
+                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["T_НС2"], "T_НС2", MeasureUnitTypeEnum.Hour, TableFieldDataType.Double, new RealDeviceDataType(typeof(ushort), 2, 68)));
                     break;
 
                 #endregion 300065 Месячные

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using ObvaTo.Data.Transport;
-using ObvaTo.Utils;
 
 namespace ObvaTo.Data
 {
@@ -26,28 +25,28 @@ namespace ObvaTo.Data
         public EquipTypeInfo_7KT_442_old(EquipTypeInfoSettings settings) : base(settings)
         {
             DefineSettings(
-                new EquipSettingParam(303001, EquipSettingParamPurposeEnum.All, Name: "Version", Caption: @"Версия архива",
-                    ValueTypeEnum: EquipSettingParamValueTypeEnum.String))
+                new EquipSettingParam(303001, EquipSettingParamPurposeEnum.All, "Version", @"Версия архива",
+                    EquipSettingParamValueTypeEnum.String))
                 .ReadOnly = true;
             DefineSettings(
-                new EquipSettingParam(303003, EquipSettingParamPurposeEnum.All, Name: "ExtendedVersion", Caption: @"Версия прибора",
-                    ValueTypeEnum: EquipSettingParamValueTypeEnum.String))
+                new EquipSettingParam(303003, EquipSettingParamPurposeEnum.All, "ExtendedVersion", @"Версия прибора",
+                    EquipSettingParamValueTypeEnum.String))
                 .ReadOnly = true;
-            DefineSettings(new EquipSettingParam(303002, EquipSettingParamPurposeEnum.All, Name: "SerialNumber",
-                Caption: @"Заводской номер прибора"));
-            DefineSettings(new EquipSettingParam(303007, EquipSettingParamPurposeEnum.All, Name: "UnitCode1",
-                Caption: @"Вес импульса 1", ValueTypeEnum: EquipSettingParamValueTypeEnum.String));
-            DefineSettings(new EquipSettingParam(303008, EquipSettingParamPurposeEnum.All, Name: "UnitCode2",
-                Caption: @"Вес импульса 2", ValueTypeEnum: EquipSettingParamValueTypeEnum.String));
-            DefineSettings(new EquipSettingParam(303009, EquipSettingParamPurposeEnum.All, Name: "UnitCode3",
-                Caption: @"Вес импульса 3", ValueTypeEnum: EquipSettingParamValueTypeEnum.String));
-            DefineSettings(new EquipSettingParam(303010, EquipSettingParamPurposeEnum.All, Name: "UnitCode4",
-                Caption: @"Вес импульса 4", ValueTypeEnum: EquipSettingParamValueTypeEnum.String));
+            DefineSettings(new EquipSettingParam(303002, EquipSettingParamPurposeEnum.All, "SerialNumber",
+                @"Заводской номер прибора"));
+            DefineSettings(new EquipSettingParam(303007, EquipSettingParamPurposeEnum.All, "UnitCode1",
+                @"Вес импульса 1", EquipSettingParamValueTypeEnum.String));
+            DefineSettings(new EquipSettingParam(303008, EquipSettingParamPurposeEnum.All, "UnitCode2",
+                @"Вес импульса 2", EquipSettingParamValueTypeEnum.String));
+            DefineSettings(new EquipSettingParam(303009, EquipSettingParamPurposeEnum.All, "UnitCode3",
+                @"Вес импульса 3", EquipSettingParamValueTypeEnum.String));
+            DefineSettings(new EquipSettingParam(303010, EquipSettingParamPurposeEnum.All, "UnitCode4",
+                @"Вес импульса 4", EquipSettingParamValueTypeEnum.String));
 
             SchemeSystemType = SchemeSystemTypeEnum.SO_GVS_Refill_HVS;
 
             DefineMeasureParam(
-                new MeasureParam(Name: @"Time", 303011, CommonParamEnum.DateTime));
+                new MeasureParam(@"Time", 303011, CommonParamEnum.DateTime));
             DefineMeasureParam(
                 new MeasureParam((MeasureChannelBase)null, @"Tраб", 303012, CommonParamGroupEnum.TimeWork));
             DefineMeasureParam(
@@ -68,12 +67,12 @@ namespace ObvaTo.Data
                 // The Err status word has no parameter id of its own. It is filled only from
                 // archive rows, through the temperature check.
                 DefineMeasureParam(
-                    new MeasureParam(ms, $"Err{iMsm}", exclusive: false, StatusWordFormat: StatusWordFormatEnum.Binary,
-                        CommonParams: CommonParamEnum.StatusWord));
+                    new MeasureParam(ms, $"Err{iMsm}", false, StatusWordFormatEnum.Binary,
+                        CommonParamEnum.StatusWord));
                 // The event group is looked up by the parameter name defined just above, so the
                 // two names must stay identical.
                 DefineEquipEventGroup(MeasureParams[$"Err{iMsm}"],
-                    new EquipEventGroup($"Err{iMsm}", BitNumbering: BitNumberStyleEnum.BitNumber));
+                    new EquipEventGroup($"Err{iMsm}", BitNumberStyleEnum.BitNumber));
             }
 
             var chGroup = new MeasureChannelGroup();
@@ -90,7 +89,7 @@ namespace ObvaTo.Data
             var idsM = new[] { 303055, 303056, 303057, 303058 };
             for (var iCh = 1; iCh <= 4; iCh++)
             {
-                var ch = new MeasureChannel(chGroup, iCh, $"Канал {iCh}", SchemeChannels: new[]
+                var ch = new MeasureChannel(chGroup, iCh, $"Канал {iCh}", new[]
                 {
                     SchemeChannelTypeEnum.SO_in, SchemeChannelTypeEnum.SO_out, SchemeChannelTypeEnum.GVS_in,
                     SchemeChannelTypeEnum.GVS_out, SchemeChannelTypeEnum.HVS, SchemeChannelTypeEnum.Refill
@@ -117,9 +116,9 @@ namespace ObvaTo.Data
                 }
             }
 
-            DefineTable(new TableInfo(HourlyArchive, DeviceTable: 1128));
-            DefineTable(new TableInfo(DailyArchive, ArchiveTypeEnum: ArchiveTypeEnum.Day, DeviceTable: 62));
-            DefineTable(new TableInfo(MonthlyArchive, ArchiveTypeEnum: ArchiveTypeEnum.Month, DeviceTable: 12));
+            DefineTable(new TableInfo(HourlyArchive, ArchiveTypeEnum.Hour, 1128));
+            DefineTable(new TableInfo(DailyArchive, ArchiveTypeEnum.Day, 62));
+            DefineTable(new TableInfo(MonthlyArchive, ArchiveTypeEnum.Month, 12));
         }
 
         protected override void OnProcessEquipSettingResponses(EquipSettingProcessInfo esProcessInfo, List<RequestDef> responses)

@@ -37,9 +37,9 @@ namespace ObvaTo.Data
             #endregion
 
             // Depths are counts of records: 1925 hourly, 2200 daily, and 99 index rows.
-            DefineTable(new TableInfo(151025, TableKeyTypeEnum.Time, hasArchive: true, ArchiveTypeEnum.Hour, depth: 1925));
-            DefineTable(new TableInfo(151026, TableKeyTypeEnum.Time, hasArchive: true, ArchiveTypeEnum.Day, depth: 2200));
-            DefineTable(new TableInfo(151027, TableKeyTypeEnum.Index, hasArchive: false, ArchiveTypeEnum.None, depth: 99));
+            DefineTable(new TableInfo(151025, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Hour, 1925));
+            DefineTable(new TableInfo(151026, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Day, 2200));
+            DefineTable(new TableInfo(151027, TableKeyTypeEnum.Index, false, ArchiveTypeEnum.None, 99));
         }
 
         #region EquipSettings

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using ObvaTo.Data;
 using ObvaTo.Data.Transport;
 using System.Linq;
-using ObvaTo.Data.Helpers;
 
 namespace ObvaTo.Data
 {

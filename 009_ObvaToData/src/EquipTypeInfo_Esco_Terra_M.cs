@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
-using Common;
 
 namespace ObvaTo.Data
 {
@@ -191,11 +190,11 @@ namespace ObvaTo.Data
             // Table 278168 has no archive type and holds 880 records. It is the only table that
             // OnGetTableSpan gives a non-empty span. The remaining tables are hour, day, month and
             // year archives whose sizes differ.
-            this.DefineTable(new TableInfo(278168, TableKeyTypeEnum.Time, false, ArchiveTypeEnum.None, permRecordsCount: 880));
-            this.DefineTable(new TableInfo(278169, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Hour, permRecordsCount: 2048));
-            this.DefineTable(new TableInfo(278170, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Day, permRecordsCount: 1024));
-            this.DefineTable(new TableInfo(278171, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Month, permRecordsCount: 64));
-            this.DefineTable(new TableInfo(278172, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Year, permRecordsCount: 16));
+            this.DefineTable(new TableInfo(278168, TableKeyTypeEnum.Time, false, ArchiveTypeEnum.None, 880));
+            this.DefineTable(new TableInfo(278169, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Hour, 2048));
+            this.DefineTable(new TableInfo(278170, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Day, 1024));
+            this.DefineTable(new TableInfo(278171, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Month, 64));
+            this.DefineTable(new TableInfo(278172, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Year, 16));
         }
 
         protected override TableRowTimeTypeEnum OnGetTableRowTimeType(TableInfo tableInfo)

@@ -248,7 +248,7 @@ namespace ObvaTo.Data
 				case tableDay  :
 				case tableMonth:
 					{
-					args.Fields.Add(new TableFieldInfo(nameof(TableBase.Time)                        , new TableFieldDataType(typeof(DateTime))));
+					args.Fields.Add(new TableFieldInfo(MeasureParam.NameOfTime                         , new TableFieldDataType(typeof(DateTime))));
 					args.Fields.Add(new TableFieldInfo(MeasureParams["tхв"], "tхв", MeasureUnitTypeEnum.Celsius   , TableFieldDataType.Double));
 					args.Fields.Add(new TableFieldInfo(MeasureParams["Pхв"], "Pхв", MeasureUnitTypeEnum.MegaPascal, TableFieldDataType.Double));
 					args.Fields.Add(new TableFieldInfo(MeasureParams["tнар"], "tнар", MeasureUnitTypeEnum.Celsius   , TableFieldDataType.Double));

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using ObvaTo.Data.Commands;
 using ObvaTo.Data.SpDef;
-using ObvaTo.Data.SpDef.Communications;
 using ObvaTo.Data.Transport;
 
 namespace ObvaTo.Data

@@ -386,49 +386,49 @@ namespace ObvaTo.Data
 			// events.
 			if (args.EquipEventGroup.Name == "ОбщиеНС")
 			{
-				args.DefineEquipEvent(bit: 0, "Ошибка на дискретном выходе 0");
-				args.DefineEquipEvent(bit: 1, "Ошибка на дискретном выходе 1");
-				args.DefineEquipEvent(bit: 2, "Ошибка на дискретном выходе 2");
-				args.DefineEquipEvent(bit: 3, "Ошибка на дискретном выходе 3");
-				args.DefineEquipEvent(bit: 4, "Ошибка на дискретном выходе 4");
-				args.DefineEquipEvent(bit: 5, "Ошибка на дискретном выходе 5");
-				args.DefineEquipEvent(bit: 6, "Ошибка на дискретном выходе 6");
-				args.DefineEquipEvent(bit: 7, "Ошибка на дискретном выходе 7");
-				args.DefineEquipEvent(bit: 8, "Ошибка на дискретном выходе 8");
-				args.DefineEquipEvent(bit: 9, "Ошибка токового выхода 1 – расход меньше нижнего порога");
-				args.DefineEquipEvent(bit: 10, "Ошибка токового выхода 1 – расход больше верхнего порога");
-				args.DefineEquipEvent(bit: 11, "Ошибка токового выхода 2 – расход меньше нижнего порога");
-				args.DefineEquipEvent(bit: 12, "Ошибка токового выхода 2 – расход больше верхнего порога");
+				args.DefineEquipEvent(0, "Ошибка на дискретном выходе 0");
+				args.DefineEquipEvent(1, "Ошибка на дискретном выходе 1");
+				args.DefineEquipEvent(2, "Ошибка на дискретном выходе 2");
+				args.DefineEquipEvent(3, "Ошибка на дискретном выходе 3");
+				args.DefineEquipEvent(4, "Ошибка на дискретном выходе 4");
+				args.DefineEquipEvent(5, "Ошибка на дискретном выходе 5");
+				args.DefineEquipEvent(6, "Ошибка на дискретном выходе 6");
+				args.DefineEquipEvent(7, "Ошибка на дискретном выходе 7");
+				args.DefineEquipEvent(8, "Ошибка на дискретном выходе 8");
+				args.DefineEquipEvent(9, "Ошибка токового выхода 1 – расход меньше нижнего порога");
+				args.DefineEquipEvent(10, "Ошибка токового выхода 1 – расход больше верхнего порога");
+				args.DefineEquipEvent(11, "Ошибка токового выхода 2 – расход меньше нижнего порога");
+				args.DefineEquipEvent(12, "Ошибка токового выхода 2 – расход больше верхнего порога");
 			}
 			else if (args.EquipEventGroup.Name == "Отказы")
 			{
-				args.DefineEquipEvent(bit: 0, "Сбой связи с первичником");
-				args.DefineEquipEvent(bit: 1, "Сбой часов");
-				args.DefineEquipEvent(bit: 2, "Сбой FRAM");
-				args.DefineEquipEvent(bit: 3, "Сбой FLASH");
+				args.DefineEquipEvent(0, "Сбой связи с первичником");
+				args.DefineEquipEvent(1, "Сбой часов");
+				args.DefineEquipEvent(2, "Сбой FRAM");
+				args.DefineEquipEvent(3, "Сбой FLASH");
 			}
 			else if (args.EquipEventGroup.Name == "ФлИзменНС")
 			{
-				args.DefineEquipEvent(bit: 0, "Отсутствие питания");
-				args.DefineEquipEvent(bit: 1, "Отсутствие сигнала в канале уровня");
-				args.DefineEquipEvent(bit: 2, "Отсутствие датчика в канале уровня");
-				args.DefineEquipEvent(bit: 3, "Отсутствие термокоррекции (по измеряемой температуре) в канале уровня");
-				args.DefineEquipEvent(bit: 4, "Отсутствие термокоррекции (по реперу) в канале уровня");
-				args.DefineEquipEvent(bit: 5, "Некорректный уровень по результатам измерений");
-				args.DefineEquipEvent(bit: 6, "Превышение максимальной частоты в частотном выходе");
-				args.DefineEquipEvent(bit: 7, "Превышение верхнего порога по току");
-				args.DefineEquipEvent(bit: 8, "Принижение нижнего порога по току");
-				args.DefineEquipEvent(bit: 9, "Расход меньше нижнего номинального");
-				args.DefineEquipEvent(bit: 10, "Расход меньше нижнего критического");
-				args.DefineEquipEvent(bit: 11, "Расход больше верхнего номинального");
-				args.DefineEquipEvent(bit: 12, "Расход больше верхнего критического");
+				args.DefineEquipEvent(0, "Отсутствие питания");
+				args.DefineEquipEvent(1, "Отсутствие сигнала в канале уровня");
+				args.DefineEquipEvent(2, "Отсутствие датчика в канале уровня");
+				args.DefineEquipEvent(3, "Отсутствие термокоррекции (по измеряемой температуре) в канале уровня");
+				args.DefineEquipEvent(4, "Отсутствие термокоррекции (по реперу) в канале уровня");
+				args.DefineEquipEvent(5, "Некорректный уровень по результатам измерений");
+				args.DefineEquipEvent(6, "Превышение максимальной частоты в частотном выходе");
+				args.DefineEquipEvent(7, "Превышение верхнего порога по току");
+				args.DefineEquipEvent(8, "Принижение нижнего порога по току");
+				args.DefineEquipEvent(9, "Расход меньше нижнего номинального");
+				args.DefineEquipEvent(10, "Расход меньше нижнего критического");
+				args.DefineEquipEvent(11, "Расход больше верхнего номинального");
+				args.DefineEquipEvent(12, "Расход больше верхнего критического");
 				// Bits 13 to 15 are not defined for this group. A set bit there gets no
 				// description.
-				args.DefineEquipEvent(bit: 16, "Уровень меньше установленного минимального уровня в канале скорости");
-				args.DefineEquipEvent(bit: 17, "Отсутствие сигнала датчика скорости");
-				args.DefineEquipEvent(bit: 18, "Остановка потока");
-				args.DefineEquipEvent(bit: 19, "Обратное направление потока");
-                args.DefineEquipEvent(bit: 20, "Отсутствие термокоррекции скорости звука в воде");
+				args.DefineEquipEvent(16, "Уровень меньше установленного минимального уровня в канале скорости");
+				args.DefineEquipEvent(17, "Отсутствие сигнала датчика скорости");
+				args.DefineEquipEvent(18, "Остановка потока");
+				args.DefineEquipEvent(19, "Обратное направление потока");
+                args.DefineEquipEvent(20, "Отсутствие термокоррекции скорости звука в воде");
             }
         }
         #endregion

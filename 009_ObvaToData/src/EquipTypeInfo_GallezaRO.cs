@@ -1,4 +1,3 @@
-using AF;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -5,7 +5,7 @@ using ObvaTo.Data.Transport;
 
 namespace ObvaTo.Data
 {
-	[EquipTypeInfo(Key = "GallezaRSL", Name = "РС-Л", Type = EquipTypeEnum.GallezaRSL
+	[EquipTypeInfo(Key = "GallezaRSL", Name = "РС-Л", Type = EquipTypeCodeEnum.GallezaRSL
 		, FullName = "Имитатор открытого водомерного канала типа РС-Л"
 		, ConnectionType = ConnectionTypeEnum.ASDV
 		, Category = EquipCategoryEnum.Flow
@@ -76,8 +76,8 @@ namespace ObvaTo.Data
 
 			// The two status words use different formats: the setpoints are read as a bit string
 			// with the low bit on the right, the errors as binary.
-			DefineMeasureParam(new MeasureParam(ms, "Уставки", 33000, readStatusWord: true, statusWordFormat: StatusWordFormatEnum.BitStringLowAtRight, commonParams: new[] { CommonParamEnum.StatusWord }));
-			DefineMeasureParam(new MeasureParam(ms, "Ошибки", 33002, readStatusWord: true, statusWordFormat: StatusWordFormatEnum.Binary, commonParams: new[] { CommonParamEnum.StatusWord }));
+			DefineMeasureParam(new MeasureParam(ms, "Уставки", 33000, true, StatusWordFormatEnum.BitStringLowAtRight, new[] { CommonParamEnum.StatusWord }));
+			DefineMeasureParam(new MeasureParam(ms, "Ошибки", 33002, true, StatusWordFormatEnum.Binary, new[] { CommonParamEnum.StatusWord }));
 
 			var mcg = new MeasureChannelGroup(1, MeasureChannelGroupFlagsEnum.None);
 			DefineMeasureChannelGroup(mcg);

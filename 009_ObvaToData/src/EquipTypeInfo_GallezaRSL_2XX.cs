@@ -235,7 +235,7 @@ namespace ObvaTo.Data
 				this.DefineMeasureParam(new MeasureParam(ms, "НСпериф", CommonParamEnum.StatusWord));
 
 				// "Отказы" - отказы, справочник EquipEventGroups
-				this.DefineMeasureParam(new MeasureParam(ms, "Отказы", 42855, isReadByDefault: true, statusWordFormat: StatusWordFormatEnum.Binary, CommonParamEnum.StatusWord));
+				this.DefineMeasureParam(new MeasureParam(ms, "Отказы", 42855, true, StatusWordFormatEnum.Binary, CommonParamEnum.StatusWord));
 			}
 
 			// Параметры подсистем
@@ -256,7 +256,7 @@ namespace ObvaTo.Data
 					this.DefineMeasureChannel(mc);
 
 					// "Н2", ... "Н8" - событиями, Н1...Нn - справочник EquipEventGroups
-					this.DefineMeasureParam(new MeasureParam(mc, string.Concat("НС", channelNo.ToString()), V_Plus[channelNo - 1], isReadByDefault: true, statusWordFormat: StatusWordFormatEnum.Binary, CommonParamEnum.StatusWordChannel));
+					this.DefineMeasureParam(new MeasureParam(mc, string.Concat("НС", channelNo.ToString()), V_Plus[channelNo - 1], true, StatusWordFormatEnum.Binary, CommonParamEnum.StatusWordChannel));
 
 					// "Tпр2", ... "Tпр8" - "ВсегоВремя"
 					this.DefineMeasureParam(new MeasureParam(mc, string.Concat("Tпр", channelNo.ToString()), CommonParamEnum.TimeIdleChannel));
@@ -316,22 +316,22 @@ namespace ObvaTo.Data
 			//******************
 			// Архивы
 			//******************
-			this.DefineTable(new TableInfo(42945, TableKeyTypeEnum.Time, isTimeShifted: true, ArchiveTypeEnum.Hour, 1440, 80));
+			this.DefineTable(new TableInfo(42945, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Hour, 1440, 80));
 			// The day and month archives are tied to the hour table 42945, so that table has to be
 			// defined first, or the Tables lookup fails. The same rule applies to 42949, which is
 			// tied to 42952.
-			this.DefineTable(new TableInfo(42946, TableKeyTypeEnum.Time, isTimeShifted: true, ArchiveTypeEnum.Day, 60, 80), this.Tables[42945]);
-			this.DefineTable(new TableInfo(42947, TableKeyTypeEnum.Time, isTimeShifted: true, ArchiveTypeEnum.Month, 60, 80), this.Tables[42945]);
+			this.DefineTable(new TableInfo(42946, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Day, 60, 80), this.Tables[42945]);
+			this.DefineTable(new TableInfo(42947, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Month, 60, 80), this.Tables[42945]);
 			// This table is given an empty spacing at definition time. Its real spacing depends on
 			// the device's UnitCode2 setting and is supplied per device by OnGetTableSpan.
-			this.DefineTable(new TableInfo(42948, TableKeyTypeEnum.Time, isTimeShifted: false, ArchiveTimeSpan.Empty, 6000, 128));
-			this.DefineTable(new TableInfo(42952, TableKeyTypeEnum.Index, isTimeShifted: false, ArchiveTypeEnum.None, 512, 10));
-			this.DefineTable(new TableInfo(42949, TableKeyTypeEnum.Index, isTimeShifted: false, ArchiveTypeEnum.None, 512, 10), this.Tables[42952]);
+			this.DefineTable(new TableInfo(42948, TableKeyTypeEnum.Time, false, ArchiveTimeSpan.Empty, 6000, 128));
+			this.DefineTable(new TableInfo(42952, TableKeyTypeEnum.Index, false, ArchiveTypeEnum.None, 512, 10));
+			this.DefineTable(new TableInfo(42949, TableKeyTypeEnum.Index, false, ArchiveTypeEnum.None, 512, 10), this.Tables[42952]);
 			// Of the index-keyed tables, only 42949 is tied to another table.
-			this.DefineTable(new TableInfo(42951, TableKeyTypeEnum.Index, isTimeShifted: false, ArchiveTypeEnum.None, 60, 10));
-			this.DefineTable(new TableInfo(42953, TableKeyTypeEnum.Index, isTimeShifted: false, ArchiveTypeEnum.None, 512, 5));
+			this.DefineTable(new TableInfo(42951, TableKeyTypeEnum.Index, false, ArchiveTypeEnum.None, 60, 10));
+			this.DefineTable(new TableInfo(42953, TableKeyTypeEnum.Index, false, ArchiveTypeEnum.None, 512, 5));
 			// This index-keyed table is defined with a record size of 0.
-			this.DefineTable(new TableInfo(42954, TableKeyTypeEnum.Index, isTimeShifted: false, ArchiveTypeEnum.None, 512, 0));
+			this.DefineTable(new TableInfo(42954, TableKeyTypeEnum.Index, false, ArchiveTypeEnum.None, 512, 0));
 		}
 
 		#endregion

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using ObvaTo.Data;
 using ObvaTo.Data.Transport;
-using ObvaTo.Data.CommonParams;
 
 namespace ObvaTo.Data
 {

@@ -3,13 +3,18 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using ObvaTo.Data.Common;
-using ObvaTo.Data.Modbus;
 using ObvaTo.Data.Transport;
 
 namespace ObvaTo.Data
 {
 	public sealed class EquipTypeInfo_Galleza_EM_Expert_M : EquipTypeInfoGallezaModbus
 	{
+		// Номера настроек UnitCode{n} (EquipSettingsInfo[n]): 5 - контрактный час, 6 - контрактный день.
+		private static class WellKnownEquipSettingsAttribute
+		{
+			public const int UnitCode1 = 1, UnitCode2 = 2, UnitCode3 = 3, PollStartHour = 5, PollPeriodDay = 6;
+		}
+
 		internal EquipTypeInfo_Galleza_EM_Expert_M(EquipTypeInfoSettings settings) : base(settings)
 		{
 			Capability = EquipTypeCapabilityEnum.Params | EquipTypeCapabilityEnum.Archives;
@@ -91,21 +96,21 @@ namespace ObvaTo.Data
 			#endregion
 			#region Настройки
 
-			DefineSettings(new EquipSettingParam(69016, EquipSettingParamPurposeEnum.All, null, keyName: "Version", header: "Версия прибора", valueType: EquipSettingParamValueTypeEnum.List))
+			DefineSettings(new EquipSettingParam(69016, EquipSettingParamPurposeEnum.All, null, "Version", "Версия прибора", EquipSettingParamValueTypeEnum.List))
 				.values.Add("GALLEZA 76.64.00.00", "76.64.xx.xx");
 
-			DefineSettings(new EquipSettingParam(68972, EquipSettingParamPurposeEnum.All, null, keyName: "SerialNumber", header: "Заводской номер прибора"));
+			DefineSettings(new EquipSettingParam(68972, EquipSettingParamPurposeEnum.All, null, "SerialNumber", "Заводской номер прибора"));
 
-			var unitCode1 = DefineSettings(new EquipSettingParam(68771, EquipSettingParamPurposeEnum.All, null, keyName: "UnitCode1", header: "Единицы измерения расхода", valueType: EquipSettingParamValueTypeEnum.List)); unitCode1.values.Add("1", "л/мин"); unitCode1.values.Add("2", "л/с"); unitCode1.values.Add("3", "м3/с"); unitCode1.values.Add("4", "м3/ч");
-			var unitCode2 = DefineSettings(new EquipSettingParam(68772, EquipSettingParamPurposeEnum.All, null, keyName: "UnitCode2", header: "Единицы измерения объема", valueType: EquipSettingParamValueTypeEnum.List)); unitCode2.values.Add("1", "л"); unitCode2.values.Add("2", "м3");
+			var unitCode1 = DefineSettings(new EquipSettingParam(68771, EquipSettingParamPurposeEnum.All, null, "UnitCode1", "Единицы измерения расхода", EquipSettingParamValueTypeEnum.List)); unitCode1.values.Add("1", "л/мин"); unitCode1.values.Add("2", "л/с"); unitCode1.values.Add("3", "м3/с"); unitCode1.values.Add("4", "м3/ч");
+			var unitCode2 = DefineSettings(new EquipSettingParam(68772, EquipSettingParamPurposeEnum.All, null, "UnitCode2", "Единицы измерения объема", EquipSettingParamValueTypeEnum.List)); unitCode2.values.Add("1", "л"); unitCode2.values.Add("2", "м3");
 			// This setting has no value list and is hidden and read-only, so it is never offered
 			// for editing.
-			var unitCode3 = DefineSettings(new EquipSettingParam(82603, EquipSettingParamPurposeEnum.All, null, keyName: "UnitCode3", header: "Единицы измерения сопротивления", valueType: EquipSettingParamValueTypeEnum.List)); unitCode3.Visible = false; unitCode3.ReadOnly = true;
-			var unitCode4 = DefineSettings(new EquipSettingParam(68826, EquipSettingParamPurposeEnum.All, null, keyName: "UnitCode4", header: "Интервал архивирования", valueType: EquipSettingParamValueTypeEnum.List)); unitCode4.values.Add("7", "5 мин"); unitCode4.values.Add("8", "6 мин"); unitCode4.values.Add("9", "10 мин"); unitCode4.values.Add("10", "15 мин"); unitCode4.values.Add("11", "20 мин"); unitCode4.values.Add("12", "30 мин"); unitCode4.values.Add("13", "1 час"); unitCode4.values.Add("14", "2 часа"); unitCode4.values.Add("15", "3 часа"); unitCode4.values.Add("16", "4 часа"); unitCode4.values.Add("17", "6 часов"); unitCode4.values.Add("18", "8 часов"); unitCode4.values.Add("19", "12 часов");
+			var unitCode3 = DefineSettings(new EquipSettingParam(82603, EquipSettingParamPurposeEnum.All, null, "UnitCode3", "Единицы измерения сопротивления", EquipSettingParamValueTypeEnum.List)); unitCode3.Visible = false; unitCode3.ReadOnly = true;
+			var unitCode4 = DefineSettings(new EquipSettingParam(68826, EquipSettingParamPurposeEnum.All, null, "UnitCode4", "Интервал архивирования", EquipSettingParamValueTypeEnum.List)); unitCode4.values.Add("7", "5 мин"); unitCode4.values.Add("8", "6 мин"); unitCode4.values.Add("9", "10 мин"); unitCode4.values.Add("10", "15 мин"); unitCode4.values.Add("11", "20 мин"); unitCode4.values.Add("12", "30 мин"); unitCode4.values.Add("13", "1 час"); unitCode4.values.Add("14", "2 часа"); unitCode4.values.Add("15", "3 часа"); unitCode4.values.Add("16", "4 часа"); unitCode4.values.Add("17", "6 часов"); unitCode4.values.Add("18", "8 часов"); unitCode4.values.Add("19", "12 часов");
 			// Contract hour and day are marked for the device only. Their register ids are reused
 			// by the measure params on lines 107 and 108.
-			DefineSettings(new EquipSettingParam(68785, EquipSettingParamPurposeEnum.Equip, null, keyName: "UnitCode5", header: "Контрактный час"));
-			DefineSettings(new EquipSettingParam(68786, EquipSettingParamPurposeEnum.Equip, null, keyName: "UnitCode6", header: "Контрактный день"));
+			DefineSettings(new EquipSettingParam(68785, EquipSettingParamPurposeEnum.Equip, null, "UnitCode5", "Контрактный час"));
+			DefineSettings(new EquipSettingParam(68786, EquipSettingParamPurposeEnum.Equip, null, "UnitCode6", "Контрактный день"));
 
 			#endregion
 

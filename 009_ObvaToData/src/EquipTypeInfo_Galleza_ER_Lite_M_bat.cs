@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ObvaTo.Data.Transport;
-using static ObvaTo.Data.EquipTypeInfoModbusStatic;
 
 namespace ObvaTo.Data
 {
@@ -128,7 +127,7 @@ namespace ObvaTo.Data
 							, TableFieldDataType.Double
 							, new RealDeviceDataType(typeof(UInt32), 4, 24)));
 						args.DefineEventPair(new TableFieldInfo(MeasureParams["НС"], "НС", TableFieldDataType.UInt16, new RealDeviceDataType(typeof(UInt16), 2, 28)));
-						args.Fields.Add(new TableFieldInfo("CRC", DataType: TableFieldDataType.UInt16, new RealDeviceDataType(typeof(UInt16), 2, 30)));
+						args.Fields.Add(new TableFieldInfo("CRC", TableFieldDataType.UInt16, new RealDeviceDataType(typeof(UInt16), 2, 30)));
 					}
 					break;
 				case 211145:

@@ -67,7 +67,7 @@ public sealed class EquipTypeInfo_Galleza_ER_Lite_Plus : EquipTypeInfoGallezaMod
 
     protected override int OnGetVersionGroup(string version)
     {
-        List<int> versionParts = GetVersionParts(version, expectedCountParts: 2, listSize: 4);
+        List<int> versionParts = GetVersionParts(version, 2, 4);
 
         if (versionParts != null && versionParts[0] == 41 && versionParts[1] == 78)
         {

@@ -199,7 +199,7 @@ namespace ObvaTo.Data
         /// <param name="esProcessInfo">Данные процесса считывания / записи настроек оборудования</param>
         protected override void OnGetEquipSettingProcessInfo(EquipSettingProcessInfo esProcessInfo)
         {
-            if (esProcessInfo.Reason == EquipSettingsCheckReasonEnum.Loading)
+            if (esProcessInfo.Reason == EquipSettingProcessReasonEnum.DirectExchange)
             {
                 // On first load, only the parameters in alwaysExistParamIds are read, since the
                 // version is not known yet. OnProcessEquipSettingResponses adds the other requests
@@ -241,7 +241,7 @@ namespace ObvaTo.Data
 
             // Loading runs in two passes. Pass 0 has only the always-read parameters, so the
             // firmware version is known before deciding whether to ask for the rest.
-            if (esProcessInfo.Reason == EquipSettingsCheckReasonEnum.Loading)
+            if (esProcessInfo.Reason == EquipSettingProcessReasonEnum.DirectExchange)
             {
                 if (esProcessInfo.Stage == 0)
                 {

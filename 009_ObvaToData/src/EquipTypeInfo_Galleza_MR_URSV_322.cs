@@ -1,9 +1,7 @@
 using System;
-using ObvaTo.Data.Config;
 using ObvaTo.Data.Transport;
 using System.Collections.Generic;
 using System.Linq;
-using ObvaTo.Logic;
 
 namespace ObvaTo.Data
 {
@@ -84,7 +82,8 @@ namespace ObvaTo.Data
                     {
                         {"GALLEZA 78.01.00.00", "78.01.00.xx"},
                     }
-                },
+                });
+            DefineSettings(
                 new EquipSettingParam(62285, EquipSettingParamPurposeEnum.All,null, "SerialNumber","Заводской номер прибора")
             );
 

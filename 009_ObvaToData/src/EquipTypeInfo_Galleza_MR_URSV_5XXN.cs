@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ObvaTo.Data.Models;
 
 namespace ObvaTo.Data
 {
@@ -247,8 +246,8 @@ namespace ObvaTo.Data
 
             var channelNone = new MeasureSystem(1, "ИС");
             this.DefineMeasureSystem(channelNone);
-            this.DefineMeasureParam(new MeasureParam(channelNone, "ОбщиеНС", 110937, true, statusWordFormat: StatusWordFormatEnum.Binary, resultType: CommonParamEnum.StatusWord));
-            this.DefineMeasureParam(new MeasureParam(channelNone, "Отказы", 110938, true, statusWordFormat: StatusWordFormatEnum.Binary, resultType: CommonParamEnum.StatusWord));
+            this.DefineMeasureParam(new MeasureParam(channelNone, "ОбщиеНС", 110937, true, StatusWordFormatEnum.Binary, CommonParamEnum.StatusWord));
+            this.DefineMeasureParam(new MeasureParam(channelNone, "Отказы", 110938, true, StatusWordFormatEnum.Binary, CommonParamEnum.StatusWord));
 
             var groupVQ = new MeasureChannelGroup();
             this.DefineMeasureChannelGroup(groupVQ);
@@ -267,11 +266,11 @@ namespace ObvaTo.Data
 
                 this.DefineMeasureParam(new MeasureParam(mc, $"V{i}плюс", vP[i - 1], CommonParamEnum.VolumeDirect, CommonParamEnum.Volume));
                 this.DefineMeasureParam(new MeasureParam(mc, $"V{i}минус", vR[i - 1], CommonParamEnum.VolumeReverse, CommonParamEnum.Volume));
-                this.DefineMeasureParam(new MeasureParam(mc, $"Q{i}", qW[i - 1], resultType: CommonParamEnum.ExpenseVolume));
+                this.DefineMeasureParam(new MeasureParam(mc, $"Q{i}", qW[i - 1], CommonParamEnum.ExpenseVolume));
                 // TНС has no parameter id, so its values come only from archives. The same holds
                 // for tмин, tмакс and Tпр.
-                this.DefineMeasureParam(new MeasureParam(mc, $"TНС{i}", resultType: CommonParamEnum.TimeIdleChannel));
-                this.DefineMeasureParam(new MeasureParam(mc, $"НС{i}", kWordsN[i - 1], true, statusWordFormat: StatusWordFormatEnum.Binary, resultType: CommonParamEnum.StatusWordChannel));
+                this.DefineMeasureParam(new MeasureParam(mc, $"TНС{i}", CommonParamEnum.TimeIdleChannel));
+                this.DefineMeasureParam(new MeasureParam(mc, $"НС{i}", kWordsN[i - 1], true, StatusWordFormatEnum.Binary, CommonParamEnum.StatusWordChannel));
             }
 
             // The group variable is reused for the temperature group, so the flow group is no
@@ -283,11 +282,11 @@ namespace ObvaTo.Data
                     SchemeChannelTypeEnum.GVS_in, SchemeChannelTypeEnum.GVS_out,
                     SchemeChannelTypeEnum.Refill);
             this.DefineMeasureChannel(mc);
-            this.DefineMeasureParam(new MeasureParam(mc, "tср", 111100, resultType: CommonParamEnum.Temperature));
-            this.DefineMeasureParam(new MeasureParam(mc, "tмин", resultType: CommonParamEnum.TemperatureMin));
-            this.DefineMeasureParam(new MeasureParam(mc, "tмакс", resultType: CommonParamEnum.TemperatureMax));
+            this.DefineMeasureParam(new MeasureParam(mc, "tср", 111100, CommonParamEnum.Temperature));
+            this.DefineMeasureParam(new MeasureParam(mc, "tмин", CommonParamEnum.TemperatureMin));
+            this.DefineMeasureParam(new MeasureParam(mc, "tмакс", CommonParamEnum.TemperatureMax));
             this.DefineMeasureParam(new MeasureParam(mc, "Tпр"));
-            this.DefineMeasureParam(new MeasureParam(mc, "темпНС", 110897, true, statusWordFormat: StatusWordFormatEnum.Program, resultType: CommonParamEnum.StatusWord));
+            this.DefineMeasureParam(new MeasureParam(mc, "темпНС", 110897, true, StatusWordFormatEnum.Program, CommonParamEnum.StatusWord));
 
             // Each event group takes the name of its status parameter. OnGetEquipEvents and
             // OnGetEquipGroupValues pick the groups by these names.

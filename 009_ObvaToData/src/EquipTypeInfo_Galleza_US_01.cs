@@ -89,7 +89,7 @@ public sealed class EquipTypeInfo_Galleza_US_01 : EquipTypeInfo
 
     protected override int OnGetVersionGroup(string version)
     {
-        List<int> versionParts = GetVersionParts(version, expectedCountParts: 2, listSize: 4);
+        List<int> versionParts = GetVersionParts(version, 2, 4);
 
         // Any other family, or text that cannot be parsed, returns -1, so a version is accepted
         // only when it starts with 90.10.
@@ -191,7 +191,7 @@ public sealed class EquipTypeInfo_Galleza_US_01 : EquipTypeInfo
         // 12-15, Tраб at 16-19, then the 2-byte НС at 20-21.
         if (args.Table.ParamId == 106898)
         {
-            args.Fields.Add(new("Time", new(typeof(DateTime)), new(typeof(uint), 4, 0)));
+            args.Fields.Add(new("Time", new(typeof(DateTime)), new RealDeviceDataType(typeof(uint), 4, 0)));
 
             // Counters are stored as running totals and turned into per-row deltas. A counter
             // whose value passes the given zero point, 100 000 000 here and the full UInt32 range
@@ -200,7 +200,7 @@ public sealed class EquipTypeInfo_Galleza_US_01 : EquipTypeInfo
             args.DefineMakeDelta(new(MeasureParams["Vминус"], "Vминус", MeasureUnitTypeEnum.Liter, TableFieldDataType.UInt32, TableFieldDataType.Double, new(typeof(uint), 4, 8)), ZeroValue_100_000_000);
             args.DefineMakeDelta(new(MeasureParams["Tнар"], "Tнар", MeasureUnitTypeEnum.Second, TableFieldDataType.UInt32, TableFieldDataType.Double, new(typeof(uint), 4, 12)), ZeroValue_UInt32);
             args.DefineMakeDelta(new(MeasureParams["Tраб"], "Tраб", MeasureUnitTypeEnum.Second, TableFieldDataType.UInt32, TableFieldDataType.Double, new(typeof(uint), 4, 16)), ZeroValue_UInt32);
-            args.DefineEventPair(new(MeasureParams["НС"], "НС", TableFieldDataType.UInt16, new(typeof(ushort), 2, 20)));
+            args.DefineEventPair(new(MeasureParams["НС"], "НС", TableFieldDataType.UInt16, new RealDeviceDataType(typeof(ushort), 2, 20)));
         }
     }
 

@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using ObvaTo.Data.Transport;
-using ObvaTo.Tools;
-using ObvaTo.Communication;
 
 
 namespace ObvaTo.Data

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BinaryFile;
 using ObvaTo.Data.Transport;
-using ObvaTo.Interfaces;
 
 namespace ObvaTo.Data
 {
@@ -124,7 +122,7 @@ namespace ObvaTo.Data
                 this.DefineMeasureChannel( ch );
 
                 this.DefineMeasureParam( new MeasureParam( ch, "F" + i, Param[ i - 1 ],
-                    CommonParamGroupEnum.ExpenseVolumeSystem, CommonParamGroupEnum.ExpenseVolumeStandartSystem,
+                    new[] { CommonParamGroupEnum.ExpenseVolumeSystem, CommonParamGroupEnum.ExpenseVolumeStandartSystem },
                     CommonParamEnum.ExpenseVolume, CommonParamEnum.ExpenseVolumeColdWater, CommonParamEnum.ExpenseVolumeStandart, CommonParamEnum.ExpenseVolumeWork ) );
                 this.DefineMeasureParam( new MeasureParam( ch, "V" + i,
                     CommonParamGroupEnum.VolumeConsumed,

@@ -60,13 +60,12 @@ namespace ObvaTo.Data
 			DefineMeasureChannel(mc2);
 			DefineMeasureParam(new MeasureParam(mc2, "T2", 243053, CommonParamEnum.Temperature));
 
-			// Channels 3 to 6 are pulse inputs 1 to 4 and define V1 to V4, so V1 is defined again
-			// here on top of the system-level V1.
+			// Channels 3 to 6 are pulse inputs 1 to 4 and define V2 to V5, after the system-level V1.
 			for (var i = 3; i <= 6; i++)
 			{
 				var mc = new MeasureChannel(mcgMain, i, $"Импульсный вход {i - 2}", msTS, SchemeChannelTypeEnum.GVS_in, SchemeChannelTypeEnum.GVS_out, SchemeChannelTypeEnum.HVS, SchemeChannelTypeEnum.STV);
 				DefineMeasureChannel(mc);
-				DefineMeasureParam(new MeasureParam(mc, $"V{i - 2}", CommonParamEnum.Volume));
+				DefineMeasureParam(new MeasureParam(mc, $"V{i - 1}", CommonParamEnum.Volume));
 			}
 
 			#endregion
@@ -165,8 +164,7 @@ namespace ObvaTo.Data
 						args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Q1"], "Q1", MeasureUnitTypeEnum.GigaCalorie));
 						args.DefineMakeTotal(new TableFieldInfo(MeasureParams["G1"], "G1", MeasureUnitTypeEnum.Ton));
 
-						// The loop runs V1 to V5 although pulse channels define only V1 to V4, so
-						// V5 has to resolve through MeasureParams for this to work.
+						// V1 of the system and V2 to V5 of the pulse inputs.
 						for (var i = 1; i <= 5; i++)
 							args.DefineMakeTotal(new TableFieldInfo(MeasureParams[$"V{i}"], $"V{i}", MeasureUnitTypeEnum.MeterCubic));
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ObvaTo.Data.Errors;
 using ObvaTo.Data.Transport;
 
 namespace ObvaTo.Data

@@ -23,24 +23,24 @@ namespace ObvaTo.Data
             // multi-register values from this device are assembled. Only codes 0 and 1 are offered
             // for this model.
             EquipSettingParam p = DefineSettings(new EquipSettingParam(0, EquipSettingParamPurposeEnum.All, null, "ByteOrder", "Порядок байтов", EquipSettingParamValueTypeEnum.List));
-            _ = p.values.Add("0", "Смешанный, от младшего к старшему, байты в словах от старшего к младшему");
-            _ = p.values.Add("1", "От старшего к младшему");
+            p.values.Add("0", "Смешанный, от младшего к старшему, байты в словах от старшего к младшему");
+            p.values.Add("1", "От старшего к младшему");
             p.DefaultValue = "1";
 
             // The unit codes of the three totalizers sit at 183060, 183062 and 183064, two
             // addresses apart; the odd addresses in between are answered but ignored when
             // responses are processed.
             EquipSettingParam p2 = DefineSettings(new EquipSettingParam(183060, EquipSettingParamPurposeEnum.All, null, "UnitCode1", "Единицы измерения 1-oго счетчика", EquipSettingParamValueTypeEnum.List));
-            _ = p2.values.Add("0", "м3");
-            _ = p2.values.Add("2", "кг");
+            p2.values.Add("0", "м3");
+            p2.values.Add("2", "кг");
 
             EquipSettingParam p3 = DefineSettings(new EquipSettingParam(183062, EquipSettingParamPurposeEnum.All, null, "UnitCode2", "Единицы измерения 2-oго счетчика", EquipSettingParamValueTypeEnum.List));
-            _ = p3.values.Add("0", "м3");
-            _ = p3.values.Add("2", "кг");
+            p3.values.Add("0", "м3");
+            p3.values.Add("2", "кг");
 
             EquipSettingParam p4 = DefineSettings(new EquipSettingParam(183064, EquipSettingParamPurposeEnum.All, null, "UnitCode3", "Единицы измерения 3-oго счетчика", EquipSettingParamValueTypeEnum.List));
-            _ = p4.values.Add("0", "м3");
-            _ = p4.values.Add("2", "кг");
+            p4.values.Add("0", "м3");
+            p4.values.Add("2", "кг");
 
             // The meter may be placed in hot water, cold water, refill and STV schemes; the
             // channel types below cover the same set.

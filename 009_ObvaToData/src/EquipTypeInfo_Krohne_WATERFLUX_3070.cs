@@ -26,10 +26,10 @@ namespace ObvaTo.Data
             // Address 0 is not a device register; byte order is a local setting. Unlike the
             // ultrasonic model, all four word and byte orderings are offered.
             EquipSettingParam p = DefineSettings(new EquipSettingParam(0, EquipSettingParamPurposeEnum.All, null, "ByteOrder", "Порядок байтов", EquipSettingParamValueTypeEnum.List));
-            _ = p.values.Add("0", "От младшего к старшему");
-            _ = p.values.Add("1", "От старшего к младшему");
-            _ = p.values.Add("2", "Смешанный, от младшего к старшему, байты в словах от старшего к младшему");
-            _ = p.values.Add("3", "Смешанный, от старшего к младшему, байты в словах от младшего к старшему");
+            p.values.Add("0", "От младшего к старшему");
+            p.values.Add("1", "От старшего к младшему");
+            p.values.Add("2", "Смешанный, от младшего к старшему, байты в словах от старшего к младшему");
+            p.values.Add("3", "Смешанный, от старшего к младшему, байты в словах от младшего к старшему");
             p.DefaultValue = "1";
 
             SchemeSystemType = SchemeSystemTypeEnum.GVS | SchemeSystemTypeEnum.HVS | SchemeSystemTypeEnum.Refill | SchemeSystemTypeEnum.STV;

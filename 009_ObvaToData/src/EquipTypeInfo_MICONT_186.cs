@@ -834,7 +834,7 @@ namespace ObvaTo.Data
                 // must be declared the same way in OnDefineTable, or it will never be filled here.
                 foreach (var field in args.Fields.Where(f => f.Value.Field.DataTypeRealDevice == null &&
                                                         f.Value.Field.StoreNatural == null &&
-                                                        !f.Value.Field.Name.EndsWith(this.TotalFieldPostfix)).Select(f => f.Value))
+                                                        !f.Value.Field.Name.EndsWith(TotalFieldPostfix)).Select(f => f.Value))
                 {
                     #region Heat
                     // Matches both Qna#_heat and Qna#_volume. The raw Qna# field is not visited,

@@ -269,7 +269,7 @@ namespace ObvaTo.Data
 
 		protected override void OnGetEquipSettingProcessInfo(EquipSettingProcessInfo esProcessInfo)
 		{
-			if (esProcessInfo.Reason == EquipSettingsRefreshReasonEnum.RefreshAll) {
+			if (esProcessInfo.Reason == EquipSettingProcessReasonEnum.RefreshAll) {
 				// On a full refresh, only version and serial number are read at first. The rest is
 				// requested later, by OnProcessEquipSettingResponses, once the version is known.
 				esProcessInfo.Requests.RemoveAll(c => !onlyOldMT200ParamIds.Contains(c.ParamId));
@@ -325,7 +325,7 @@ namespace ObvaTo.Data
 			// Stage 0 of a full refresh only read version and serial number, because
 			// OnGetEquipSettingProcessInfo removed every other request. This step decides whether
 			// to queue the remaining settings for a second pass.
-			if (esProcessInfo.Reason == EquipSettingsRefreshReasonEnum.RefreshAll && esProcessInfo.Stage == 0) {
+			if (esProcessInfo.Reason == EquipSettingProcessReasonEnum.RefreshAll && esProcessInfo.Stage == 0) {
 				// Devices other than the old V1.x (x <= 16) firmware get the other settings read
 				// now. Stage is advanced and the method returns, so the defaulting below runs only
 				// for old firmware.

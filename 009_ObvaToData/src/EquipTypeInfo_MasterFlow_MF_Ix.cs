@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ObvaTo.Data.Transport;
-using static ObvaTo.Data.EquipTypeInfoModbusStatic;
 
 namespace ObvaTo.Data
 {

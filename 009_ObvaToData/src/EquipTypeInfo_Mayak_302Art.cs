@@ -110,10 +110,10 @@ namespace ObvaTo.Data
             }
 
             // Таблицы
-            DefineTable(new TableInfo(Archive_Profile, TableKeyTypeEnum.Time, isArchive: true, timeSpan: ArchiveTimeSpan.FromTimes(0, 30, 0), recordsMax: 8 * 768, archivePeriod: 0), null, "Profile");
+            DefineTable(new TableInfo(Archive_Profile, TableKeyTypeEnum.Time, true, ArchiveTimeSpan.FromTimes(0, 30, 0), 8 * 768, 0), null, "Profile");
             // The day archive keeps at most 5 * 25 records, and the month archive keeps 12.
-            DefineTable(new TableInfo(Archive_Day, TableKeyTypeEnum.Time, isArchive: true, archiveType: ArchiveTypeEnum.Day, recordsMax: 5 * 25, archivePeriod: 0));
-            DefineTable(new TableInfo(Archive_Month, TableKeyTypeEnum.Time, isArchive: true, archiveType: ArchiveTypeEnum.Month, recordsMax: 12, archivePeriod: 0));
+            DefineTable(new TableInfo(Archive_Day, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Day, 5 * 25, 0));
+            DefineTable(new TableInfo(Archive_Month, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Month, 12, 0));
 
         }
         #endregion

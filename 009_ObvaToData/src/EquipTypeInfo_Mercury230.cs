@@ -377,7 +377,7 @@ namespace ObvaTo.Data
             }
         }
 
-        internal override void OnMakePresentRowBegin(EquipTypeInfo.MakePresentRowEventArgs args)
+        internal override void OnMakePresentRowBegin(MakePresentRowEventArgs args)
         {
             // The sentinel replacement runs only for one-direction meters (Units4 == 1).
             // Bidirectional meters keep every raw value.
@@ -401,7 +401,7 @@ namespace ObvaTo.Data
             }
         }
 
-        internal override void OnGetEquipEvents(EquipTypeInfo.DefineEquipEventGroupEventArgs args)
+        internal override void OnGetEquipEvents(DefineEquipEventGroupEventArgs args)
         {
             // Events are chosen by the exact group name. Bits not listed for a group define no
             // event.

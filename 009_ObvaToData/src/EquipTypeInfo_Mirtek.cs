@@ -1,4 +1,3 @@
-using ObvaTo.Data.Errors;
 using ObvaTo.Data.Transport;
 
 namespace ObvaTo.Data

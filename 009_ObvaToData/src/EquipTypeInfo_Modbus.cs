@@ -1,4 +1,3 @@
-using ObvaTo.Data.Adc;
 
 using System;
 

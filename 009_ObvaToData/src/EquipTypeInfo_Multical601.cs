@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ObvaTo.Common.Helpers;
 using ObvaTo.Data.EquipType.Specified.Multical.Common;
 using ObvaTo.Data.Transport;
 

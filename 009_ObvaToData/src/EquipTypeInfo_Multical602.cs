@@ -164,51 +164,51 @@ namespace ObvaTo.Data
             DefineTable(new TableInfo(
                                 Archive_Hour, // ID таблицы
                                 TableKeyTypeEnum.Time,  // в архиве описан параметр времени, тип - время
-                                isJournal: true,// архив - журнальный
+                                true,// архив - журнальный
                                 ArchiveTypeEnum.Hour,// почасовой архив
-                                capacity: 24 * 58),
-                    onGetCurrentTime: null, 
-                    onGetEndOfInterval: null
+                                24 * 58),
+                    null, 
+                    null
                     );
 
             DefineTable(new TableInfo(
                                 Archive_Day, // ID таблицы
                                 TableKeyTypeEnum.Time,  // в архиве описан параметр времени, тип - время
-                                isJournal: true,// архив - журнальный
+                                true,// архив - журнальный
                                 ArchiveTypeEnum.Day,// посуточный архив
-                                capacity: 460), // не больше 460 записей
-                    onGetCurrentTime: null,
-                    onGetEndOfInterval: null
+                                460), // не больше 460 записей
+                    null,
+                    null
                     );
 
             DefineTable(new TableInfo(
                     Archive_Month, // ID таблицы
                     TableKeyTypeEnum.Time,  // в архиве описан параметр времени, тип - время
-                    isJournal: true, // архив - журнальный
+                    true, // архив - журнальный
                     ArchiveTypeEnum.Month,// помесячный архив
-                    capacity: 36), // не больше 36 записей (т.е. 3 года)
-                    onGetCurrentTime: null,
-                    onGetEndOfInterval: null
+                    36), // не больше 36 записей (т.е. 3 года)
+                    null,
+                    null
                     );
 
             DefineTable(new TableInfo(
                     Archive_Year, // ID таблицы
                     TableKeyTypeEnum.Time,  // в архиве описан параметр времени, тип - время
-                    isJournal: true, // архив - журнальный
+                    true, // архив - журнальный
                     ArchiveTypeEnum.Year,// погодовой архив
-                    capacity: 15), // не больше 15 записей
-                    onGetCurrentTime: null,
-                    onGetEndOfInterval: null
+                    15), // не больше 15 записей
+                    null,
+                    null
                     );
 
             // The event archive is keyed by index, not by time, and it is not a journal.
             DefineTable(new TableInfo(Archive_Infocode, // ID таблицы
                     TableKeyTypeEnum.Index, // в архиве описан параметр события, тип - значение события
-                    isJournal: false, // архив - НЕ журнальный 
+                    false, // архив - НЕ журнальный 
                     ArchiveTypeEnum.None, // архив - отсутствует тип
-                    capacity: 50), // не больше 50 записей
-                    onGetCurrentTime: null,
-                    onGetEndOfInterval: null
+                    50), // не больше 50 записей
+                    null,
+                    null
                     );
             #endregion
         }
@@ -1017,9 +1017,9 @@ namespace ObvaTo.Data
 
                                 // The total field made from this raw field has to show the same
                                 // unit, or totals and raw values would disagree.
-                                if (args.Fields.ContainsKey(ieRawField.Name + this.TotalFieldPostfix))
+                                if (args.Fields.ContainsKey(ieRawField.Name + TotalFieldPostfix))
                                 {
-                                    args.Fields[ieRawField.Name + this.TotalFieldPostfix].Settings = args.Fields[ieRawField.Name].Settings;
+                                    args.Fields[ieRawField.Name + TotalFieldPostfix].Settings = args.Fields[ieRawField.Name].Settings;
                                 }
 
                             }
@@ -1046,9 +1046,9 @@ namespace ObvaTo.Data
 
                                 args.Fields[ieRawField.Name].Settings = setting;
 
-                                if (args.Fields.ContainsKey(ieRawField.Name + this.TotalFieldPostfix))
+                                if (args.Fields.ContainsKey(ieRawField.Name + TotalFieldPostfix))
                                 {
-                                    args.Fields[ieRawField.Name + this.TotalFieldPostfix].Settings = setting;
+                                    args.Fields[ieRawField.Name + TotalFieldPostfix].Settings = setting;
                                 }
                             }
 
@@ -1086,9 +1086,9 @@ namespace ObvaTo.Data
                                 args.Fields[fieldName + lch].Settings = vf.Settings;
                                 args.Fields[fieldName + lch].Value = vf.Value;
 
-                                if (args.Fields.ContainsKey(fieldName + lch + this.TotalFieldPostfix))
+                                if (args.Fields.ContainsKey(fieldName + lch + TotalFieldPostfix))
                                 {
-                                    args.Fields[fieldName + lch + this.TotalFieldPostfix].Settings = vf.Settings;
+                                    args.Fields[fieldName + lch + TotalFieldPostfix].Settings = vf.Settings;
                                 }
                             }
                         }

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using ObvaTo.Data.EquipType.Specified.Multical.Common;
+// The 66-C/D/E reads the same ABCCCCCC code table as MULTICAL III (same lookups, same CCC codes).
+using Multical66CDECodes = ObvaTo.Data.EquipType.Specified.Multical.Common.MulticalIIICodes;
 using ObvaTo.Data.Transport;
 
 namespace ObvaTo.Data

@@ -1,5 +1,4 @@
 using System.Linq;
-using ObvaTo.Data.BusProtocol;
 using ObvaTo.Data.Transport;
 
 namespace ObvaTo.Data

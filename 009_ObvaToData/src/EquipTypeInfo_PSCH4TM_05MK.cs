@@ -167,7 +167,7 @@ namespace ObvaTo.Data
 
             // Profile1 has 1365*4 = 5460 slots. At the 30-minute default that covers 2730 hours,
             // about 113.75 days. The real interval comes from Units2 via OnGetTableSpan.
-            DefineTable(new TableInfo(Archive_Profile1, TableKeyTypeEnum.Time, true, ArchiveTimeSpan.FromTimes(hours: 0, minutes: 30, seconds: 0), recCount: 1365 * 4, firstRecordIndex: 0), null, "Profile1");
+            DefineTable(new TableInfo(Archive_Profile1, TableKeyTypeEnum.Time, true, ArchiveTimeSpan.FromTimes(hours: 0, minutes: 30, seconds: 0), 1365 * 4, 0), null, "Profile1");
             DefineTable(new TableInfo(Archive_Day, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Day, 31, 0));
             DefineTable(new TableInfo(Archive_MonthEnd, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Month, 12, 0));
             DefineTable(new TableInfo(Archive_DayStart, TableKeyTypeEnum.Time, false, ArchiveTypeEnum.Day, 31, 0));

@@ -250,7 +250,7 @@ namespace ObvaTo.Data
         protected override void OnGetEquipSettingProcessInfo(EquipSettingProcessInfo esProcessInfo)
         {
             //----------
-            if (esProcessInfo.Reason == EquipSettingsProcessReasonEnum.Receive)
+            if (esProcessInfo.Reason == EquipSettingProcessReasonEnum.Receive)
             {
                 // On Receive, VersionName (67605) is dropped from the first batch. It is requested
                 // later, at stage 1, only for devices that have a type-variant name.
@@ -297,7 +297,7 @@ namespace ObvaTo.Data
             var verNum = (string)esProcessInfo.EquipSettingsInfo.TempData["VersionNumber"];
 
             //---------- Читаем данные со 2й позиции, если прибора 
-            if (esProcessInfo.Reason == EquipSettingsProcessReasonEnum.Receive &&
+            if (esProcessInfo.Reason == EquipSettingProcessReasonEnum.Receive &&
                 esProcessInfo.Stage == 0 &&
                 Pch3Art.IsHasTypeVariantName(verNum))            
             {

@@ -1,11 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Net.Sockets;
-using ObvaTo.Data.Drivers;
-using ObvaTo.Data.Loader;
 using ObvaTo.Data.Transport;
-using ObvaTo.Parsing;
-using ObvaTo.Parsing.Generic;
 
 namespace ObvaTo.Data
 {

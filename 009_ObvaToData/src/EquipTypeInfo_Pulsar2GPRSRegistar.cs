@@ -12,18 +12,18 @@ namespace ObvaTo.Data
             : base(settings)
         {
 
-            var p = DefineSettings(new EquipSettingParam(paramId: 178000, purpose: EquipSettingParamPurposeEnum.All, refreshKey: null, name: "Version", displayName: "Идентификатор прибора", valueType: EquipSettingParamValueTypeEnum.String));
+            var p = DefineSettings(new EquipSettingParam(178000, EquipSettingParamPurposeEnum.All, null, "Version", "Идентификатор прибора", EquipSettingParamValueTypeEnum.String));
             p.ReadOnly = true;
-            p = DefineSettings(new EquipSettingParam(paramId: 178001, purpose: EquipSettingParamPurposeEnum.All, refreshKey: null, name: "SerialNumber", displayName: "Заводской номер прибора"));
-             p = DefineSettings(new EquipSettingParam(paramId: 178002, purpose: EquipSettingParamPurposeEnum.All, refreshKey: null, name: "UnitCode1", displayName: "Вес импульса 1", valueType: EquipSettingParamValueTypeEnum.String));
-            p = DefineSettings(new EquipSettingParam(paramId: 178003, purpose: EquipSettingParamPurposeEnum.All, refreshKey: null, name: "UnitCode2", displayName: "Вес импульса 2", valueType: EquipSettingParamValueTypeEnum.String));
+            p = DefineSettings(new EquipSettingParam(178001, EquipSettingParamPurposeEnum.All, null, "SerialNumber", "Заводской номер прибора"));
+             p = DefineSettings(new EquipSettingParam(178002, EquipSettingParamPurposeEnum.All, null, "UnitCode1", "Вес импульса 1", EquipSettingParamValueTypeEnum.String));
+            p = DefineSettings(new EquipSettingParam(178003, EquipSettingParamPurposeEnum.All, null, "UnitCode2", "Вес импульса 2", EquipSettingParamValueTypeEnum.String));
 
             var integralMeasureUnits = MeasureUnitHelper.GetIntegralMeasureUnits();
             var measureUnitsDublicate = MeasureUnitHelper.GetMeasureUnitsDublicate();
 
             // paramId 0 marks this as a list chosen in the settings, not read from the device.
             // OnProcessEquipSettingResponses fills only UnitCode1 and UnitCode2 from responses.
-            p = DefineSettings(new EquipSettingParam(paramId: 0, purpose: EquipSettingParamPurposeEnum.All, refreshKey: null, name: "UnitCode3", displayName: "Размерность канала 1", valueType: EquipSettingParamValueTypeEnum.List));
+            p = DefineSettings(new EquipSettingParam(0, EquipSettingParamPurposeEnum.All, null, "UnitCode3", "Размерность канала 1", EquipSettingParamValueTypeEnum.List));
             foreach (var item in integralMeasureUnits)
             {
                 // Units listed as duplicates get a group word appended, so that two entries with
@@ -44,7 +44,7 @@ namespace ObvaTo.Data
             p.DefaultValue = ((int)MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.MeterCubic].Type).ToString();
 
 
-            p = DefineSettings(new EquipSettingParam(paramId: 0, purpose: EquipSettingParamPurposeEnum.All, refreshKey: null, name: "UnitCode4", displayName: "Размерность канала 2", valueType: EquipSettingParamValueTypeEnum.List));
+            p = DefineSettings(new EquipSettingParam(0, EquipSettingParamPurposeEnum.All, null, "UnitCode4", "Размерность канала 2", EquipSettingParamValueTypeEnum.List));
             foreach (var item in integralMeasureUnits)
             {
                 if (measureUnitsDublicate.Contains(item.Type) && item.Group.Type == MeasureUnitGroupTypeEnum.ThermalEnergy)
@@ -64,7 +64,7 @@ namespace ObvaTo.Data
             // P_канал parameter.
             var pressureMeasureUnits = MeasureUnitHelper.FindMeasureUnitGroup(MeasureUnitGroupTypeEnum.Pressure, false).MeasureUnits;
 
-            p = DefineSettings(new EquipSettingParam(paramId: 0, purpose: EquipSettingParamPurposeEnum.All, refreshKey: null, name: "UnitCode5", displayName: "Размерность канала 3", valueType: EquipSettingParamValueTypeEnum.List));
+            p = DefineSettings(new EquipSettingParam(0, EquipSettingParamPurposeEnum.All, null, "UnitCode5", "Размерность канала 3", EquipSettingParamValueTypeEnum.List));
             foreach (var item in pressureMeasureUnits)
             {
                 p.values.Add(((int)item.Type).ToString(), item.Name);
@@ -74,7 +74,7 @@ namespace ObvaTo.Data
             p.values.Add((1).ToString(), MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.EmptyDash].Name);
             p.DefaultValue = ((int)MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.EmptyDash].Type).ToString();
 
-            p = DefineSettings(new EquipSettingParam(paramId: 0, purpose: EquipSettingParamPurposeEnum.All, refreshKey: null, name: "UnitCode6", displayName: "Размерность канала 4", valueType: EquipSettingParamValueTypeEnum.List));
+            p = DefineSettings(new EquipSettingParam(0, EquipSettingParamPurposeEnum.All, null, "UnitCode6", "Размерность канала 4", EquipSettingParamValueTypeEnum.List));
             foreach (var item in pressureMeasureUnits)
             {
                 p.values.Add(((int)item.Type).ToString(), item.Name);
@@ -87,10 +87,10 @@ namespace ObvaTo.Data
 
             var msSystemTime = new MeasureSystem(1, "ИС");
             DefineMeasureSystem(msSystemTime);
-            DefineMeasureParam(new MeasureParam("Time", paramId: 178004, commonParams: new CommonParamEnum[] { CommonParamEnum.DateTime }));
+            DefineMeasureParam(new MeasureParam("Time", 178004, new CommonParamEnum[] { CommonParamEnum.DateTime }));
             // The status word arrives as binary bit flags. The event group below numbers its
             // events by bit position.
-            DefineMeasureParam(new MeasureParam(msSystemTime, "НС", paramId: 178024, paramStructInBit: true, statusWordFormat: StatusWordFormatEnum.Binary, commonParams: new CommonParamEnum[] { CommonParamEnum.StatusWord }));
+            DefineMeasureParam(new MeasureParam(msSystemTime, "НС", 178024, true, StatusWordFormatEnum.Binary, new CommonParamEnum[] { CommonParamEnum.StatusWord }));
             DefineEquipEventGroup(MeasureParams["НС"], new EquipEventGroup("НС", BitNumberStyleEnum.BitNumber));
 
 
@@ -103,11 +103,11 @@ namespace ObvaTo.Data
             for (int i = 1; i <= 4; i++)
             {
                 var channel = new MeasureChannel(
-                        measureChannelGroup: channelGroup,
-                        number: i,
-                        displayName: string.Format("Канал {0}", i),
-                        measureSystem: msSystemTime,                             
-                        schemeChannelTypes: new SchemeChannelTypeEnum[] { SchemeChannelTypeEnum.GVS_in, SchemeChannelTypeEnum.GVS_out, SchemeChannelTypeEnum.HVS, SchemeChannelTypeEnum.STV, SchemeChannelTypeEnum.GS, SchemeChannelTypeEnum.ES_Tarif}); 
+                        channelGroup,
+                        i,
+                        string.Format("Канал {0}", i),
+                        msSystemTime,                             
+                        new SchemeChannelTypeEnum[] { SchemeChannelTypeEnum.GVS_in, SchemeChannelTypeEnum.GVS_out, SchemeChannelTypeEnum.HVS, SchemeChannelTypeEnum.STV, SchemeChannelTypeEnum.GS, SchemeChannelTypeEnum.ES_Tarif}); 
                 DefineMeasureChannel(channel);
                 // Channels 1 and 2 are pulse inputs. Each gets six derived quantities, all sharing
                 // the channel's one device paramId. Which quantity is filled depends on the unit
@@ -129,9 +129,9 @@ namespace ObvaTo.Data
 
             // Archive depths: 1080 hourly records (45 days), 180 daily records and 24 monthly
             // records. The field layout for all three is built in OnDefineTable.
-            DefineTable(new TableInfo(paramId: 178021, keyType: TableKeyTypeEnum.Time, isSummer: true, archDepthType: ArchiveTypeEnum.Hour, archDepth: 1080));
-            DefineTable(new TableInfo(paramId: 178022, keyType: TableKeyTypeEnum.Time, isSummer: true, archDepthType: ArchiveTypeEnum.Day, archDepth: 180));
-            DefineTable(new TableInfo(paramId: 178023, keyType: TableKeyTypeEnum.Time, isSummer: true, archDepthType: ArchiveTypeEnum.Month, archDepth: 24));
+            DefineTable(new TableInfo(178021, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Hour, 1080));
+            DefineTable(new TableInfo(178022, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Day, 180));
+            DefineTable(new TableInfo(178023, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Month, 24));
             
         }
 

@@ -179,29 +179,29 @@ namespace ObvaTo.Data
                     // Cumulative totals are stored as deltas between records; the ZeroValue_*
                     // argument differs by field (10 000 for energy, 100 000 for volume, 1 000 000
                     // for hours).
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Qтепл"], "Qтепл", MeasureUnitGroupTypeEnum.ThermalEnergy, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, storeNatural: new PulsarArchiveStructure(7))), ZeroValue_10_000);
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Qхол"], "Qхол", MeasureUnitGroupTypeEnum.ThermalEnergy, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, storeNatural: new PulsarArchiveStructure(21))), ZeroValue_10_000);
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V1"], "V1", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, storeNatural: new PulsarArchiveStructure(8))), ZeroValue_100_000);
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tнорм"], "Tнорм", MeasureUnitTypeEnum.Hour, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, storeNatural: new PulsarArchiveStructure(20))), ZeroValue_1_000_000);
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Qтепл"], "Qтепл", MeasureUnitGroupTypeEnum.ThermalEnergy, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, new PulsarArchiveStructure(7))), ZeroValue_10_000);
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Qхол"], "Qхол", MeasureUnitGroupTypeEnum.ThermalEnergy, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, new PulsarArchiveStructure(21))), ZeroValue_10_000);
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V1"], "V1", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, new PulsarArchiveStructure(8))), ZeroValue_100_000);
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tнорм"], "Tнорм", MeasureUnitTypeEnum.Hour, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, new PulsarArchiveStructure(20))), ZeroValue_1_000_000);
                     // Temperatures are instantaneous values, so they are added as plain fields and
                     // not as deltas.
-                    args.Fields.Add(new TableFieldInfo(MeasureParams["t1"], "t1", MeasureUnitTypeEnum.Celsius, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, storeNatural: new PulsarArchiveStructure(3))));
-                    args.Fields.Add(new TableFieldInfo(MeasureParams["t2"], "t2", MeasureUnitTypeEnum.Celsius, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, storeNatural: new PulsarArchiveStructure(4))));
+                    args.Fields.Add(new TableFieldInfo(MeasureParams["t1"], "t1", MeasureUnitTypeEnum.Celsius, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, new PulsarArchiveStructure(3))));
+                    args.Fields.Add(new TableFieldInfo(MeasureParams["t2"], "t2", MeasureUnitTypeEnum.Celsius, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, new PulsarArchiveStructure(4))));
                     // The status word is stored as an event pair, so changes in its bits become
                     // events defined in OnGetEquipEvents.
-                    args.DefineEventPair(new TableFieldInfo(MeasureParams["НС"], "НС", TableFieldDataType.UInt32, new RealDeviceDataType(typeof(uint), 4, storeNatural: new PulsarArchiveStructure(29))));
+                    args.DefineEventPair(new TableFieldInfo(MeasureParams["НС"], "НС", TableFieldDataType.UInt32, new RealDeviceDataType(typeof(uint), 4, new PulsarArchiveStructure(29))));
                     // Raw pulse input counters are read from archive positions 10 to 13 and then
                     // turned into deltas like the other cumulative values.
-                    args.DefineMakeDelta(new TableFieldInfo("Имп_вход_1", TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, storeNatural: new PulsarArchiveStructure(10))), ZeroValue_100_000);
+                    args.DefineMakeDelta(new TableFieldInfo("Имп_вход_1", TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, new PulsarArchiveStructure(10))), ZeroValue_100_000);
                     // Vимп1..4 have no device storage of their own; OnMakePresentRowBegin copies
                     // each one from the Имп_вход field with the same number, so every pair must
                     // keep matching trailing digits.
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Vимп1"], "Vимп1", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.None, TableFieldDataType.Double), ZeroValue_100_000);
-                    args.DefineMakeDelta(new TableFieldInfo("Имп_вход_2", TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, storeNatural: new PulsarArchiveStructure(11))), ZeroValue_100_000);
+                    args.DefineMakeDelta(new TableFieldInfo("Имп_вход_2", TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, new PulsarArchiveStructure(11))), ZeroValue_100_000);
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Vимп2"], "Vимп2", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.None, TableFieldDataType.Double), ZeroValue_100_000);
-                    args.DefineMakeDelta(new TableFieldInfo("Имп_вход_3", TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, storeNatural: new PulsarArchiveStructure(12))), ZeroValue_100_000);
+                    args.DefineMakeDelta(new TableFieldInfo("Имп_вход_3", TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, new PulsarArchiveStructure(12))), ZeroValue_100_000);
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Vимп3"], "Vимп3", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.None, TableFieldDataType.Double), ZeroValue_100_000);
-                    args.DefineMakeDelta(new TableFieldInfo("Имп_вход_4", TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, storeNatural: new PulsarArchiveStructure(13))), ZeroValue_100_000);
+                    args.DefineMakeDelta(new TableFieldInfo("Имп_вход_4", TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, new PulsarArchiveStructure(13))), ZeroValue_100_000);
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Vимп4"], "Vимп4", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.None, TableFieldDataType.Double), ZeroValue_100_000);
                     break;
             }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using ObvaTo.Data.Transport;
-using ObvaTo.ServiceModel;
 
 
 namespace ObvaTo.Data

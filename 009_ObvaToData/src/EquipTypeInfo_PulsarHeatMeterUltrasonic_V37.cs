@@ -98,9 +98,9 @@ namespace ObvaTo.Data
 
             // The last argument is the archive depth in records: 1488 hours is 62 days × 24, 184
             // days, and 60 months.
-            DefineTable(new TableInfo(164487, TableKeyTypeEnum.Time, hasArchive: true, ArchiveTypeEnum.Hour, 1488));  // Архив за час
-            DefineTable(new TableInfo(164488, TableKeyTypeEnum.Time, hasArchive: true, ArchiveTypeEnum.Day, 184));     // Архив за сутки
-            DefineTable(new TableInfo(164489, TableKeyTypeEnum.Time, hasArchive: true, ArchiveTypeEnum.Month, 60));    // Архив за месяц
+            DefineTable(new TableInfo(164487, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Hour, 1488));  // Архив за час
+            DefineTable(new TableInfo(164488, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Day, 184));     // Архив за сутки
+            DefineTable(new TableInfo(164489, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Month, 60));    // Архив за месяц
         }
 
         #region EquipSettings
@@ -192,44 +192,44 @@ namespace ObvaTo.Data
                     args.Fields.Add(new TableFieldInfo("Time", new TableFieldDataType(typeof(DateTime)), new RealDeviceDataType(typeof(DateTime), 6)));
                     // Energy fields carry the ThermalEnergy unit group, which is how
                     // GetTableFieldSettings finds them and applies the UnitCode6 unit.
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Qобщ"], "Qобщ", MeasureUnitGroupTypeEnum.ThermalEnergy, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, archiveStructure: new PulsarArchiveStructure(7))), ZeroValue_10_000);
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Qотопл"], "Qотопл", MeasureUnitGroupTypeEnum.ThermalEnergy, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, archiveStructure: new PulsarArchiveStructure(21))), ZeroValue_10_000);
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Qпотер"], "Qпотер", MeasureUnitGroupTypeEnum.ThermalEnergy, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, archiveStructure: new PulsarArchiveStructure(28))), ZeroValue_10_000);
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Qобщ"], "Qобщ", MeasureUnitGroupTypeEnum.ThermalEnergy, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, new PulsarArchiveStructure(7))), ZeroValue_10_000);
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Qотопл"], "Qотопл", MeasureUnitGroupTypeEnum.ThermalEnergy, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, new PulsarArchiveStructure(21))), ZeroValue_10_000);
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Qпотер"], "Qпотер", MeasureUnitGroupTypeEnum.ThermalEnergy, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, new PulsarArchiveStructure(28))), ZeroValue_10_000);
 
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V1"], "V1", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, archiveStructure: new PulsarArchiveStructure(8))), ZeroValue_100_000);
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V2"], "V2", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, archiveStructure: new PulsarArchiveStructure(27))), ZeroValue_100_000);
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Vпотер"], "Vпотер", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, archiveStructure: new PulsarArchiveStructure(14))), ZeroValue_100_000);
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Vреверс"], "Vреверс", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, archiveStructure: new PulsarArchiveStructure(30))), ZeroValue_100_000);
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["M1"], "M1", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, archiveStructure: new PulsarArchiveStructure(24))), ZeroValue_100_000);
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["M2"], "M2", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, archiveStructure: new PulsarArchiveStructure(25))), ZeroValue_100_000);
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Mпотер"], "Mпотер", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, archiveStructure: new PulsarArchiveStructure(26))), ZeroValue_100_000);
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Mреверс"], "Mреверс", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, archiveStructure: new PulsarArchiveStructure(31))), ZeroValue_100_000);
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V1"], "V1", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, new PulsarArchiveStructure(8))), ZeroValue_100_000);
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V2"], "V2", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, new PulsarArchiveStructure(27))), ZeroValue_100_000);
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Vпотер"], "Vпотер", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, new PulsarArchiveStructure(14))), ZeroValue_100_000);
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Vреверс"], "Vреверс", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, new PulsarArchiveStructure(30))), ZeroValue_100_000);
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["M1"], "M1", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, new PulsarArchiveStructure(24))), ZeroValue_100_000);
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["M2"], "M2", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, new PulsarArchiveStructure(25))), ZeroValue_100_000);
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Mпотер"], "Mпотер", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, new PulsarArchiveStructure(26))), ZeroValue_100_000);
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Mреверс"], "Mреверс", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, new PulsarArchiveStructure(31))), ZeroValue_100_000);
                     // Tнорм is a UInt32 on the device but is stored as Double, like the other
                     // counters.
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tнорм"], "Tнорм", MeasureUnitTypeEnum.Hour, TableFieldDataType.Double, new RealDeviceDataType(typeof(UInt32), 4, archiveStructure: new PulsarArchiveStructure(20))), ZeroValue_1_000_000);
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tнорм"], "Tнорм", MeasureUnitTypeEnum.Hour, TableFieldDataType.Double, new RealDeviceDataType(typeof(UInt32), 4, new PulsarArchiveStructure(20))), ZeroValue_1_000_000);
 
                     // Temperatures and pressures are instantaneous, so they are added as plain
                     // fields and not through DefineMakeDelta.
-                    args.Fields.Add(new TableFieldInfo(MeasureParams["t1"], "t1", MeasureUnitTypeEnum.Celsius, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, archiveStructure: new PulsarArchiveStructure(3))));
-                    args.Fields.Add(new TableFieldInfo(MeasureParams["t2"], "t2", MeasureUnitTypeEnum.Celsius, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, archiveStructure: new PulsarArchiveStructure(4))));
-                    args.Fields.Add(new TableFieldInfo(MeasureParams["P1"], "P1", MeasureUnitTypeEnum.MegaPascal, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, archiveStructure: new PulsarArchiveStructure(22))));
-                    args.Fields.Add(new TableFieldInfo(MeasureParams["P2"], "P2", MeasureUnitTypeEnum.MegaPascal, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, archiveStructure: new PulsarArchiveStructure(23))));
+                    args.Fields.Add(new TableFieldInfo(MeasureParams["t1"], "t1", MeasureUnitTypeEnum.Celsius, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, new PulsarArchiveStructure(3))));
+                    args.Fields.Add(new TableFieldInfo(MeasureParams["t2"], "t2", MeasureUnitTypeEnum.Celsius, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, new PulsarArchiveStructure(4))));
+                    args.Fields.Add(new TableFieldInfo(MeasureParams["P1"], "P1", MeasureUnitTypeEnum.MegaPascal, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, new PulsarArchiveStructure(22))));
+                    args.Fields.Add(new TableFieldInfo(MeasureParams["P2"], "P2", MeasureUnitTypeEnum.MegaPascal, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, new PulsarArchiveStructure(23))));
 
                     // The field name "НС" matches the event group defined on the НС status word.
-                    args.DefineEventPair(new TableFieldInfo(MeasureParams["НС"], "НС", TableFieldDataType.UInt32, new RealDeviceDataType(typeof(UInt32), 4, archiveStructure: new PulsarArchiveStructure(29))));
+                    args.DefineEventPair(new TableFieldInfo(MeasureParams["НС"], "НС", TableFieldDataType.UInt32, new RealDeviceDataType(typeof(UInt32), 4, new PulsarArchiveStructure(29))));
 
                     // Each raw pulse input (archive channels 10–13) is followed by a Vимп field
                     // with no device type. OnMakePresentRowBegin fills that Vимп field from the
                     // raw input with the same trailing number.
-                    args.DefineMakeDelta(new TableFieldInfo("Имп_вход_1", TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, archiveStructure: new PulsarArchiveStructure(10))), ZeroValue_100_000);
+                    args.DefineMakeDelta(new TableFieldInfo("Имп_вход_1", TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, new PulsarArchiveStructure(10))), ZeroValue_100_000);
                     // The missing RealDeviceDataType is what lets the filter in
                     // OnMakePresentRowBegin select this field.
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Vимп1"], "Vимп1", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.None, TableFieldDataType.Double), ZeroValue_100_000);
-                    args.DefineMakeDelta(new TableFieldInfo("Имп_вход_2", TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, archiveStructure: new PulsarArchiveStructure(11))), ZeroValue_100_000);
+                    args.DefineMakeDelta(new TableFieldInfo("Имп_вход_2", TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, new PulsarArchiveStructure(11))), ZeroValue_100_000);
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Vимп2"], "Vимп2", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.None, TableFieldDataType.Double), ZeroValue_100_000);
-                    args.DefineMakeDelta(new TableFieldInfo("Имп_вход_3", TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, archiveStructure: new PulsarArchiveStructure(12))), ZeroValue_100_000);
+                    args.DefineMakeDelta(new TableFieldInfo("Имп_вход_3", TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, new PulsarArchiveStructure(12))), ZeroValue_100_000);
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Vимп3"], "Vимп3", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.None, TableFieldDataType.Double), ZeroValue_100_000);
-                    args.DefineMakeDelta(new TableFieldInfo("Имп_вход_4", TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, archiveStructure: new PulsarArchiveStructure(13))), ZeroValue_100_000);
+                    args.DefineMakeDelta(new TableFieldInfo("Имп_вход_4", TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, new PulsarArchiveStructure(13))), ZeroValue_100_000);
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Vимп4"], "Vимп4", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.None, TableFieldDataType.Double), ZeroValue_100_000);
                     break;
             }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ObvaTo.Data.Transport;
-using ObvaToHelpers;
 
 namespace ObvaTo.Data
 {

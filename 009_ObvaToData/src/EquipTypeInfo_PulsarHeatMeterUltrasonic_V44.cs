@@ -113,7 +113,7 @@ namespace ObvaTo.Data
             TableInfo tableInfo;
             // Depths are 62 days of hourly rows (1488), 184 daily rows and 5 years of monthly rows
             // (60).
-            tableInfo = new TableInfo(197059, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Hour, count: 24 * 62);
+            tableInfo = new TableInfo(197059, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Hour, 24 * 62);
             DefineTable(tableInfo);
 
             tableInfo = new TableInfo(197060, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Day, 184);

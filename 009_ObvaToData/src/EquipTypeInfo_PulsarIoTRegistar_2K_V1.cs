@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
-using ObvaTo.Data.Base;
 using ObvaTo.Data.Transport;
-using ObvaTo.Tools;
 
 namespace ObvaTo.Data
 {

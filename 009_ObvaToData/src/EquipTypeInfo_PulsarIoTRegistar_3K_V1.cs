@@ -160,7 +160,7 @@ namespace ObvaTo.Data
                     // 2, after the timestamp. Channels 2 and 3 follow at offsets 6 and 10, 4 bytes
                     // apart.
                     args.DefineMakeDelta(new TableFieldInfo("Канал1", TableFieldDataType.Double,
-                                             new RealDeviceDataType(typeof(float), 4, 2, new PulsarArchiveStructure(channelNumber: 1))),(TableIntegratorMaxValue)IntegratorMaxValue);
+                                             new RealDeviceDataType(typeof(float), 4, 2, new PulsarArchiveStructure(1))),(TableIntegratorMaxValue)IntegratorMaxValue);
 
                     // The typed fields have no device data type; OnMakePresentRowBegin picks them
                     // by that and copies the raw channel value into the one whose group matches
@@ -179,7 +179,7 @@ namespace ObvaTo.Data
                         MeasureUnitGroupTypeEnum.Impulse, TableFieldDataType.None, TableFieldDataType.Double),(TableIntegratorMaxValue)IntegratorMaxValue);
 
                     args.DefineMakeDelta(new TableFieldInfo("Канал2", TableFieldDataType.Double,
-                                             new RealDeviceDataType(typeof(float), 4, 6, new PulsarArchiveStructure(channelNumber: 2))),(TableIntegratorMaxValue)IntegratorMaxValue);
+                                             new RealDeviceDataType(typeof(float), 4, 6, new PulsarArchiveStructure(2))),(TableIntegratorMaxValue)IntegratorMaxValue);
 
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["M_канал2"], "M_канал2",
                         MeasureUnitGroupTypeEnum.Weight, TableFieldDataType.None, TableFieldDataType.Double),(TableIntegratorMaxValue)IntegratorMaxValue);
@@ -195,7 +195,7 @@ namespace ObvaTo.Data
                         MeasureUnitGroupTypeEnum.Impulse, TableFieldDataType.None, TableFieldDataType.Double),(TableIntegratorMaxValue)IntegratorMaxValue);
 
                     args.DefineMakeDelta(new TableFieldInfo("Канал3", TableFieldDataType.Double,
-                                             new RealDeviceDataType(typeof(float), 4, 10, new PulsarArchiveStructure(channelNumber: 3))),(TableIntegratorMaxValue)IntegratorMaxValue);
+                                             new RealDeviceDataType(typeof(float), 4, 10, new PulsarArchiveStructure(3))),(TableIntegratorMaxValue)IntegratorMaxValue);
 
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["M_канал3"], "M_канал3",
                         MeasureUnitGroupTypeEnum.Weight, TableFieldDataType.None, TableFieldDataType.Double),(TableIntegratorMaxValue)IntegratorMaxValue);
@@ -216,7 +216,7 @@ namespace ObvaTo.Data
                     // Monthly record offsets continue from 14, then 18 and 22, each channel 4
                     // bytes apart. They must match the device's monthly archive layout.
                     args.DefineMakeDelta(new TableFieldInfo("Канал1", TableFieldDataType.Double,
-                                             new RealDeviceDataType(typeof(float), 4, 14, new PulsarArchiveStructure(channelNumber: 1))),(TableIntegratorMaxValue)IntegratorMaxValue);
+                                             new RealDeviceDataType(typeof(float), 4, 14, new PulsarArchiveStructure(1))),(TableIntegratorMaxValue)IntegratorMaxValue);
 
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["M_канал1"], "M_канал1",
                         MeasureUnitGroupTypeEnum.Weight, TableFieldDataType.None, TableFieldDataType.Double),(TableIntegratorMaxValue)IntegratorMaxValue);
@@ -232,7 +232,7 @@ namespace ObvaTo.Data
                         MeasureUnitGroupTypeEnum.Impulse, TableFieldDataType.None, TableFieldDataType.Double),(TableIntegratorMaxValue)IntegratorMaxValue);
 
                     args.DefineMakeDelta(new TableFieldInfo("Канал2", TableFieldDataType.Double,
-                                             new RealDeviceDataType(typeof(float), 4, 18, new PulsarArchiveStructure(channelNumber: 2))),(TableIntegratorMaxValue)IntegratorMaxValue);
+                                             new RealDeviceDataType(typeof(float), 4, 18, new PulsarArchiveStructure(2))),(TableIntegratorMaxValue)IntegratorMaxValue);
 
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["M_канал2"], "M_канал2",
                         MeasureUnitGroupTypeEnum.Weight, TableFieldDataType.None, TableFieldDataType.Double),(TableIntegratorMaxValue)IntegratorMaxValue);
@@ -248,7 +248,7 @@ namespace ObvaTo.Data
                         MeasureUnitGroupTypeEnum.Impulse, TableFieldDataType.None, TableFieldDataType.Double),(TableIntegratorMaxValue)IntegratorMaxValue);
 
                     args.DefineMakeDelta(new TableFieldInfo("Канал3", TableFieldDataType.Double,
-                                             new RealDeviceDataType(typeof(float), 4, 22, new PulsarArchiveStructure(channelNumber: 3))),(TableIntegratorMaxValue)IntegratorMaxValue);
+                                             new RealDeviceDataType(typeof(float), 4, 22, new PulsarArchiveStructure(3))),(TableIntegratorMaxValue)IntegratorMaxValue);
 
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["M_канал3"], "M_канал3",
                         MeasureUnitGroupTypeEnum.Weight, TableFieldDataType.None, TableFieldDataType.Double),(TableIntegratorMaxValue)IntegratorMaxValue);

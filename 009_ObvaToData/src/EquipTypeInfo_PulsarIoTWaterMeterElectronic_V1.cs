@@ -119,7 +119,7 @@ namespace ObvaTo.Data
                                              MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double,
                                              new RealDeviceDataType(typeof(float), 4,
                                                  args.Table.ParamId == 259006 ? 2 : 6,
-                                                 new PulsarArchiveStructure(channelNumber: 1))), ZeroValue_100_000);
+                                                 new PulsarArchiveStructure(1))), ZeroValue_100_000);
                 }
                     break;
             }

@@ -102,7 +102,7 @@ namespace ObvaTo.Data
 					args.Fields.Add(new TableFieldInfo("Time", new TableFieldDataType(typeof(DateTime)), new RealDeviceDataType(typeof(DateTime), 6)));
 					// Volume is read as a 4-byte Single in cubic meters with ZeroValue_100_000;
 					// the day archive (250006) passes 2 and the month archive passes 6.
-					args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V"], "V", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new RealDeviceDataType(typeof(Single), 4, args.Table.ParamId == 250006 ? 2u : 6, new PulsarArchiveStructure(1))), ZeroValue_100_000);
+					args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V"], "V", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new RealDeviceDataType(typeof(Single), 4, args.Table.ParamId == 250006 ? 2 : 6, new PulsarArchiveStructure(1))), ZeroValue_100_000);
 					break;
 			}
 		}

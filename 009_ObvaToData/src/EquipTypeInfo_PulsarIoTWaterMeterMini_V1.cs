@@ -109,7 +109,7 @@ namespace ObvaTo.Data
 					args.Fields.Add(new TableFieldInfo("Time", new TableFieldDataType(typeof(DateTime)), new RealDeviceDataType(typeof(DateTime), 6)));
 					// Volume is read as a 4-byte Int32 in liters; the day archive (263006) passes
 					// 2 and the month archive (263007) passes 6 to the device data type.
-					args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V"], "V", MeasureUnitTypeEnum.Liter, TableFieldDataType.Double, new RealDeviceDataType(typeof(Int32), 4, args.Table.ParamId == 263006 ? 2u : 6, new PulsarArchiveStructure(1))), ZeroValue_1_000_000_000);
+					args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V"], "V", MeasureUnitTypeEnum.Liter, TableFieldDataType.Double, new RealDeviceDataType(typeof(Int32), 4, args.Table.ParamId == 263006 ? 2 : 6, new PulsarArchiveStructure(1))), ZeroValue_1_000_000_000);
 					break;
 			}
 		}

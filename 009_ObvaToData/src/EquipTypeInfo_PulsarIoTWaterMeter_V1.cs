@@ -104,7 +104,7 @@ namespace ObvaTo.Data
 					// Volume is a 4-byte Int32 in liters, with the zero value
 					// ZeroValue_1_000_000_000 shared with the Mini model; the day archive (249006)
 					// passes 2 and the month archive passes 6.
-					args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V"], "V", MeasureUnitTypeEnum.Liter, TableFieldDataType.Double, new RealDeviceDataType(typeof(Int32), 4, args.Table.ParamId == 249006 ? 2u : 6, new PulsarArchiveStructure(1))), ZeroValue_1_000_000_000);
+					args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V"], "V", MeasureUnitTypeEnum.Liter, TableFieldDataType.Double, new RealDeviceDataType(typeof(Int32), 4, args.Table.ParamId == 249006 ? 2 : 6, new PulsarArchiveStructure(1))), ZeroValue_1_000_000_000);
 					break;
 			}
 		}

@@ -3,10 +3,7 @@ using System.Linq;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
-using ObvaTo.Data.Process;
 using ObvaTo.Data.Transport;
-using ObvaTo.SupportClasses;
-using CustomFramework.CustomExceptions;
 
 
 namespace ObvaTo.Data

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using ObvaTo.Data.Collections;
-using ObvaTo.Data.General;
 
 namespace ObvaTo.Data
 {

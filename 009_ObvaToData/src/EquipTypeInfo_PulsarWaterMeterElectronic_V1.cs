@@ -20,10 +20,10 @@ namespace ObvaTo.Data
         {
             // Настройки (чтение-запись)
             // -----------------------------
-            DefineSettings(new EquipSettingParam(229000, purpose: EquipSettingParamPurposeEnum.All, tableKey: null, name: "Version",
-                       description: "Идентификатор прибора", valueType: EquipSettingParamValueTypeEnum.String)).ReadOnly = true;
-            DefineSettings(new EquipSettingParam(229001, purpose: EquipSettingParamPurposeEnum.All, tableKey: null, name: "SerialNumber",
-                       description: "Заводской номер прибора"));
+            DefineSettings(new EquipSettingParam(229000, EquipSettingParamPurposeEnum.All, null, "Version",
+                       "Идентификатор прибора", EquipSettingParamValueTypeEnum.String)).ReadOnly = true;
+            DefineSettings(new EquipSettingParam(229001, EquipSettingParamPurposeEnum.All, null, "SerialNumber",
+                       "Заводской номер прибора"));
 
             // Схема
             // -----------------------------

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using ObvaTo.Data.Transport;
 using System.Text.RegularExpressions;
 
 namespace ObvaTo.Data

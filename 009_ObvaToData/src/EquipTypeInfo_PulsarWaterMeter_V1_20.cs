@@ -20,14 +20,14 @@ namespace ObvaTo.Data
         {
             // Настройки (чтение-запись)
             // -----------------------------
-            DefineSettings(new EquipSettingParam(209000, purpose: EquipSettingParamPurposeEnum.All, tableKey: null, name: "Version",
-                       description: "Идентификатор прибора", valueType: EquipSettingParamValueTypeEnum.String)).ReadOnly = true;
-            DefineSettings(new EquipSettingParam(209001, purpose: EquipSettingParamPurposeEnum.All, tableKey: null, name: "SerialNumber",
-                       description: "Заводской номер прибора"));
-            DefineSettings(new EquipSettingParam(209008, purpose: EquipSettingParamPurposeEnum.All, tableKey: null, name: "UnitCode1",
-                       description: "Объём на поворот диска", valueType: EquipSettingParamValueTypeEnum.String));
-            DefineSettings(new EquipSettingParam(209009, purpose: EquipSettingParamPurposeEnum.All, tableKey: null, name: "UnitCode2",
-                       description: "Порог переполнения счетчика", valueType: EquipSettingParamValueTypeEnum.String));
+            DefineSettings(new EquipSettingParam(209000, EquipSettingParamPurposeEnum.All, null, "Version",
+                       "Идентификатор прибора", EquipSettingParamValueTypeEnum.String)).ReadOnly = true;
+            DefineSettings(new EquipSettingParam(209001, EquipSettingParamPurposeEnum.All, null, "SerialNumber",
+                       "Заводской номер прибора"));
+            DefineSettings(new EquipSettingParam(209008, EquipSettingParamPurposeEnum.All, null, "UnitCode1",
+                       "Объём на поворот диска", EquipSettingParamValueTypeEnum.String));
+            DefineSettings(new EquipSettingParam(209009, EquipSettingParamPurposeEnum.All, null, "UnitCode2",
+                       "Порог переполнения счетчика", EquipSettingParamValueTypeEnum.String));
 
             // Схема
             // -----------------------------

@@ -1,10 +1,7 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using ObvaTo.Data.Process;
 using ObvaTo.Data.Transport;
-using ObvaTo.SupportClasses;
-using CustomFramework.CustomExceptions;
 
 namespace ObvaTo.Data
 {

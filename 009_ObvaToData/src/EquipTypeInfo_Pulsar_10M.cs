@@ -19,40 +19,40 @@ namespace ObvaTo.Data
         {
             {
                 // Версия
-                this.DefineSettings(new EquipSettingParam(0x28A00L, EquipSettingParamPurposeEnum.All, null, "Version", "Идентификатор прибора", EquipSettingParamValueTypeEnum.String)).ReadOnly = true;
+                this.DefineSettings(new EquipSettingParam(0x28A00, EquipSettingParamPurposeEnum.All, null, "Version", "Идентификатор прибора", EquipSettingParamValueTypeEnum.String)).ReadOnly = true;
 
                 // Заводской номер
-                this.DefineSettings(new EquipSettingParam(0x28A01L, EquipSettingParamPurposeEnum.All, null, "SerialNumber", "Заводской номер прибора"));
+                this.DefineSettings(new EquipSettingParam(0x28A01, EquipSettingParamPurposeEnum.All, null, "SerialNumber", "Заводской номер прибора"));
 
                 // Вес импульса 1
-                this.DefineSettings(new EquipSettingParam(0x28A08L, EquipSettingParamPurposeEnum.All, null, "UnitCode1", "Вес импульса 1", EquipSettingParamValueTypeEnum.String));
+                this.DefineSettings(new EquipSettingParam(0x28A08, EquipSettingParamPurposeEnum.All, null, "UnitCode1", "Вес импульса 1", EquipSettingParamValueTypeEnum.String));
 
                 // Вес импульса 2
-                this.DefineSettings(new EquipSettingParam(0x28A09L, EquipSettingParamPurposeEnum.All, null, "UnitCode2", "Вес импульса 2", EquipSettingParamValueTypeEnum.String));
+                this.DefineSettings(new EquipSettingParam(0x28A09, EquipSettingParamPurposeEnum.All, null, "UnitCode2", "Вес импульса 2", EquipSettingParamValueTypeEnum.String));
 
                 // Вес импульса 3
-                this.DefineSettings(new EquipSettingParam(0x28A0AL, EquipSettingParamPurposeEnum.All, null, "UnitCode3", "Вес импульса 3", EquipSettingParamValueTypeEnum.String));
+                this.DefineSettings(new EquipSettingParam(0x28A0A, EquipSettingParamPurposeEnum.All, null, "UnitCode3", "Вес импульса 3", EquipSettingParamValueTypeEnum.String));
 
                 // Вес импульса 4
-                this.DefineSettings(new EquipSettingParam(0x28A0BL, EquipSettingParamPurposeEnum.All, null, "UnitCode4", "Вес импульса 4", EquipSettingParamValueTypeEnum.String));
+                this.DefineSettings(new EquipSettingParam(0x28A0B, EquipSettingParamPurposeEnum.All, null, "UnitCode4", "Вес импульса 4", EquipSettingParamValueTypeEnum.String));
 
                 // Вес импульса 5
-                this.DefineSettings(new EquipSettingParam(0x28A0CL, EquipSettingParamPurposeEnum.All, null, "UnitCode5", "Вес импульса 5", EquipSettingParamValueTypeEnum.String));
+                this.DefineSettings(new EquipSettingParam(0x28A0C, EquipSettingParamPurposeEnum.All, null, "UnitCode5", "Вес импульса 5", EquipSettingParamValueTypeEnum.String));
 
                 // Вес импульса 6
-                this.DefineSettings(new EquipSettingParam(0x28A0DL, EquipSettingParamPurposeEnum.All, null, "UnitCode6", "Вес импульса 6", EquipSettingParamValueTypeEnum.String));
+                this.DefineSettings(new EquipSettingParam(0x28A0D, EquipSettingParamPurposeEnum.All, null, "UnitCode6", "Вес импульса 6", EquipSettingParamValueTypeEnum.String));
 
                 // Вес импульса 7
-                this.DefineSettings(new EquipSettingParam(0x28A0EL, EquipSettingParamPurposeEnum.All, null, "UnitCode7", "Вес импульса 7", EquipSettingParamValueTypeEnum.String));
+                this.DefineSettings(new EquipSettingParam(0x28A0E, EquipSettingParamPurposeEnum.All, null, "UnitCode7", "Вес импульса 7", EquipSettingParamValueTypeEnum.String));
 
                 // Вес импульса 8
-                this.DefineSettings(new EquipSettingParam(0x28A0FL, EquipSettingParamPurposeEnum.All, null, "UnitCode8", "Вес импульса 8", EquipSettingParamValueTypeEnum.String));
+                this.DefineSettings(new EquipSettingParam(0x28A0F, EquipSettingParamPurposeEnum.All, null, "UnitCode8", "Вес импульса 8", EquipSettingParamValueTypeEnum.String));
 
                 // Вес импульса 9
-                this.DefineSettings(new EquipSettingParam(0x28A10L, EquipSettingParamPurposeEnum.All, null, "UnitCode9", "Вес импульса 9", EquipSettingParamValueTypeEnum.String));
+                this.DefineSettings(new EquipSettingParam(0x28A10, EquipSettingParamPurposeEnum.All, null, "UnitCode9", "Вес импульса 9", EquipSettingParamValueTypeEnum.String));
 
                 // Вес импульса 10
-                this.DefineSettings(new EquipSettingParam(0x28A11L, EquipSettingParamPurposeEnum.All, null, "UnitCode10", "Вес импульса 10", EquipSettingParamValueTypeEnum.String));
+                this.DefineSettings(new EquipSettingParam(0x28A11, EquipSettingParamPurposeEnum.All, null, "UnitCode10", "Вес импульса 10", EquipSettingParamValueTypeEnum.String));
 
                 List<MeasureUnitInfo> measureUnitInfos = MeasureUnitHelper.GetIntegralMeasureUnits();
                 List<MeasureUnitTypeEnum> measureUnitsDublicate = MeasureUnitHelper.GetMeasureUnitsDublicate();
@@ -64,7 +64,7 @@ namespace ObvaTo.Data
                     // the pulse weights UnitCode1..10. Their param ID is 0, so they are not mapped
                     // to any device register and are not filled by OnProcessEquipSettingResponses.
                     EquipSettingParam equipSettingParam = this.DefineSettings(new EquipSettingParam(
-                        0L,
+                        0,
                         EquipSettingParamPurposeEnum.All,
                         null,
                         "UnitCode" + $"{i + 10}",
@@ -107,13 +107,13 @@ namespace ObvaTo.Data
             {
                 // Время
                 this.DefineMeasureParam(new MeasureParam(
-                    "Time", 0x28A02L,
+                    "Time", 0x28A02,
                     CommonParamEnum.DateTime));
 
                 // НС
                 this.DefineMeasureParam(new MeasureParam(
                     measureSystemInteg,
-                    "НС", 0x28A07L,
+                    "НС", 0x28A07,
                     true, StatusWordFormatEnum.Binary,
                     CommonParamEnum.StatusWord));
                 // Status-word bits are shown by bit number. The events for this group are defined
@@ -177,17 +177,17 @@ namespace ObvaTo.Data
 
             {
                 // Таблица архива часовых данных
-                this.DefineTable(new TableInfo(0x28A30L, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Hour, 0x438, 0));
+                this.DefineTable(new TableInfo(0x28A30, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Hour, 0x438, 0));
             }
 
             {
                 // Таблица архива суточных данных
-                this.DefineTable(new TableInfo(0x28A31L, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Day, 0xB4, 0));
+                this.DefineTable(new TableInfo(0x28A31, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Day, 0xB4, 0));
             }
 
             {
                 // Таблица архива месячных данных
-                this.DefineTable(new TableInfo(0x28A32L, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Month, 0x18, 0));
+                this.DefineTable(new TableInfo(0x28A32, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Month, 0x18, 0));
             }
         }
         #endregion

@@ -5,6 +5,10 @@ namespace ObvaTo.Data
     /// </summary>
     public abstract class EquipTypeInfo_Pulsar_Base : EquipTypeInfo
     {
+        // Номера битов слова событий (EventID_n - бит n).
+        protected const int EventID_0 = 0, EventID_1 = 1, EventID_2 = 2, EventID_3 = 3, EventID_4 = 4, EventID_5 = 5, EventID_6 = 6, EventID_7 = 7,
+            EventID_8 = 8, EventID_9 = 9, EventID_10 = 10, EventID_11 = 11, EventID_12 = 12, EventID_13 = 13, EventID_14 = 14;
+
         protected EquipTypeInfo_Pulsar_Base(EquipTypeInfoSettings settings)
             : base(settings, EquipTypeCategoryEnum.Pulsar)
         {

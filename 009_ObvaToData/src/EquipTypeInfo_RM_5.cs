@@ -185,7 +185,7 @@ namespace ObvaTo.Data
             if (args.TableContractTimeInfo != null)
             {
                 // для архива за год зануляем приращения в самой дате переключения
-                var yearArchStamp = new ArchiveTimeStamp(ObvaTo.ArchiveTimeSpan.ArchiveSpans[ArchiveTypeEnum.Year], args.RowPresent.Key.TimeStamp, null);
+                var yearArchStamp = new ArchiveTimeStamp(ArchiveTimeSpan.ArchiveSpans[ArchiveTypeEnum.Year], args.RowPresent.Key.TimeStamp, null);
                 // Increments are zeroed only when the period being built and the row's year stamp
                 // resolve to the same contract start. This keeps the switch date itself from
                 // carrying a delta into the new yearly period.

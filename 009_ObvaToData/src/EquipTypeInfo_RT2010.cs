@@ -206,45 +206,45 @@ public sealed class EquipTypeInfo_RT2010 : EquipTypeInfo
             case 146780:
             case 146781:
                 // Index comes from the record key, not from the byte layout.
-                args.Fields.Add(new("Index", new(typeof(int))));
+                args.Fields.Add(new("Index", new TableFieldDataType(typeof(int))));
                 // Date is read from bytes 4-6 and time from bytes 0-2, so the time comes first in
                 // the record even though it is added second. Measured fields start at byte 7.
-                args.Fields.Add(new("Дата", TableFieldDataType.UInt32, new(typeof(UInt64), 3, 4)));
-                args.Fields.Add(new("Время", TableFieldDataType.UInt32, new(typeof(UInt64), 3, 0)));
+                args.Fields.Add(new("Дата", TableFieldDataType.UInt32, new RealDeviceDataType(typeof(UInt64), 3, 4)));
+                args.Fields.Add(new("Время", TableFieldDataType.UInt32, new RealDeviceDataType(typeof(UInt64), 3, 0)));
                 // Two-byte fields follow each other from byte 7 up to 26, and the one-byte relay
                 // value at 27 ends the error record at 28 bytes.
-                args.Fields.Add(new("tпод", TableFieldDataType.UInt16, new(typeof(UInt16), 2, 7)));
-                args.Fields.Add(new("tобр", TableFieldDataType.UInt16, new(typeof(UInt16), 2, 9)));
-                args.Fields.Add(new("tп1", TableFieldDataType.UInt16, new(typeof(UInt16), 2, 11)));
-                args.Fields.Add(new("tп2", TableFieldDataType.UInt16, new(typeof(UInt16), 2, 13)));
-                args.Fields.Add(new("tп", TableFieldDataType.UInt16, new(typeof(UInt16), 2, 15)));
-                args.Fields.Add(new("tнар", TableFieldDataType.UInt16, new(typeof(UInt16), 2, 17)));
-                args.Fields.Add(new("tграф", TableFieldDataType.UInt16, new(typeof(UInt16), 2, 19)));
-                args.Fields.Add(new("tуст", TableFieldDataType.UInt16, new(typeof(UInt16), 2, 21)));
-                args.Fields.Add(new("tтреб", TableFieldDataType.UInt16, new(typeof(UInt16), 2, 23)));
-                args.Fields.Add(new("Tвозд", TableFieldDataType.UInt16, new(typeof(UInt16), 2, 25)));
-                args.Fields.Add(new("Реле", TableFieldDataType.Byte, new(typeof(byte), 1, 27)));
+                args.Fields.Add(new("tпод", TableFieldDataType.UInt16, new RealDeviceDataType(typeof(UInt16), 2, 7)));
+                args.Fields.Add(new("tобр", TableFieldDataType.UInt16, new RealDeviceDataType(typeof(UInt16), 2, 9)));
+                args.Fields.Add(new("tп1", TableFieldDataType.UInt16, new RealDeviceDataType(typeof(UInt16), 2, 11)));
+                args.Fields.Add(new("tп2", TableFieldDataType.UInt16, new RealDeviceDataType(typeof(UInt16), 2, 13)));
+                args.Fields.Add(new("tп", TableFieldDataType.UInt16, new RealDeviceDataType(typeof(UInt16), 2, 15)));
+                args.Fields.Add(new("tнар", TableFieldDataType.UInt16, new RealDeviceDataType(typeof(UInt16), 2, 17)));
+                args.Fields.Add(new("tграф", TableFieldDataType.UInt16, new RealDeviceDataType(typeof(UInt16), 2, 19)));
+                args.Fields.Add(new("tуст", TableFieldDataType.UInt16, new RealDeviceDataType(typeof(UInt16), 2, 21)));
+                args.Fields.Add(new("tтреб", TableFieldDataType.UInt16, new RealDeviceDataType(typeof(UInt16), 2, 23)));
+                args.Fields.Add(new("Tвозд", TableFieldDataType.UInt16, new RealDeviceDataType(typeof(UInt16), 2, 25)));
+                args.Fields.Add(new("Реле", TableFieldDataType.Byte, new RealDeviceDataType(typeof(byte), 1, 27)));
                 break;
             case 146782:
             case 146783:
-                args.Fields.Add(new("Index", new(typeof(int))));
-                args.Fields.Add(new("Дата", TableFieldDataType.UInt32, new(typeof(UInt64), 3, 4)));
-                args.Fields.Add(new("Время", TableFieldDataType.UInt32, new(typeof(UInt64), 3, 0)));
+                args.Fields.Add(new("Index", new TableFieldDataType(typeof(int))));
+                args.Fields.Add(new("Дата", TableFieldDataType.UInt32, new RealDeviceDataType(typeof(UInt64), 3, 4)));
+                args.Fields.Add(new("Время", TableFieldDataType.UInt32, new RealDeviceDataType(typeof(UInt64), 3, 0)));
                 // Alarm records carry two one-byte fields at 7 and 8, then two-byte values from 9
                 // to 30, so the record is 31 bytes long.
-                args.Fields.Add(new("Режим", TableFieldDataType.Byte, new(typeof(byte), 1, 7)));
-                args.Fields.Add(new("Тип_рег", TableFieldDataType.Byte, new(typeof(byte), 1, 8)));
-                args.Fields.Add(new("Кнак_1", TableFieldDataType.UInt16, new(typeof(UInt16), 2, 9)));
-                args.Fields.Add(new("Кнак_2", TableFieldDataType.UInt16, new(typeof(UInt16), 2, 11)));
-                args.Fields.Add(new("Тнач_от", TableFieldDataType.UInt16, new(typeof(UInt16), 2, 13)));
-                args.Fields.Add(new("Тизл_от", TableFieldDataType.UInt16, new(typeof(UInt16), 2, 15)));
-                args.Fields.Add(new("Ккорр", TableFieldDataType.UInt16, new(typeof(UInt16), 2, 17)));
-                args.Fields.Add(new("tц", TableFieldDataType.UInt16, new(typeof(UInt16), 2, 19)));
-                args.Fields.Add(new("tпост", TableFieldDataType.UInt16, new(typeof(UInt16), 2, 21)));
-                args.Fields.Add(new("Кп", TableFieldDataType.UInt16, new(typeof(UInt16), 2, 23)));
-                args.Fields.Add(new("Ки", TableFieldDataType.UInt16, new(typeof(UInt16), 2, 25)));
-                args.Fields.Add(new("Кд", TableFieldDataType.UInt16, new(typeof(UInt16), 2, 27)));
-                args.Fields.Add(new("Защ_инт", TableFieldDataType.UInt16, new(typeof(UInt16), 2, 29)));
+                args.Fields.Add(new("Режим", TableFieldDataType.Byte, new RealDeviceDataType(typeof(byte), 1, 7)));
+                args.Fields.Add(new("Тип_рег", TableFieldDataType.Byte, new RealDeviceDataType(typeof(byte), 1, 8)));
+                args.Fields.Add(new("Кнак_1", TableFieldDataType.UInt16, new RealDeviceDataType(typeof(UInt16), 2, 9)));
+                args.Fields.Add(new("Кнак_2", TableFieldDataType.UInt16, new RealDeviceDataType(typeof(UInt16), 2, 11)));
+                args.Fields.Add(new("Тнач_от", TableFieldDataType.UInt16, new RealDeviceDataType(typeof(UInt16), 2, 13)));
+                args.Fields.Add(new("Тизл_от", TableFieldDataType.UInt16, new RealDeviceDataType(typeof(UInt16), 2, 15)));
+                args.Fields.Add(new("Ккорр", TableFieldDataType.UInt16, new RealDeviceDataType(typeof(UInt16), 2, 17)));
+                args.Fields.Add(new("tц", TableFieldDataType.UInt16, new RealDeviceDataType(typeof(UInt16), 2, 19)));
+                args.Fields.Add(new("tпост", TableFieldDataType.UInt16, new RealDeviceDataType(typeof(UInt16), 2, 21)));
+                args.Fields.Add(new("Кп", TableFieldDataType.UInt16, new RealDeviceDataType(typeof(UInt16), 2, 23)));
+                args.Fields.Add(new("Ки", TableFieldDataType.UInt16, new RealDeviceDataType(typeof(UInt16), 2, 25)));
+                args.Fields.Add(new("Кд", TableFieldDataType.UInt16, new RealDeviceDataType(typeof(UInt16), 2, 27)));
+                args.Fields.Add(new("Защ_инт", TableFieldDataType.UInt16, new RealDeviceDataType(typeof(UInt16), 2, 29)));
                 break;
 
         }

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ObvaTo.Data.Scheme;
-using ObvaTo.Data.Table;
 using ObvaTo.Data.Transport;
 
 namespace ObvaTo.Data

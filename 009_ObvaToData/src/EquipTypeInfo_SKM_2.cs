@@ -46,33 +46,33 @@ namespace ObvaTo.Data
             #region EquipSettings
 
             // Version is read-only and is filled from the device response.
-            this.DefineSettings(new EquipSettingParam(150000u, EquipSettingParamPurposeEnum.All, null, "Version", "Версия прибора", EquipSettingParamValueTypeEnum.String)).ReadOnly = true;
+            this.DefineSettings(new EquipSettingParam(150000, EquipSettingParamPurposeEnum.All, null, "Version", "Версия прибора", EquipSettingParamValueTypeEnum.String)).ReadOnly = true;
 
-            this.DefineSettings(new EquipSettingParam(150001u, EquipSettingParamPurposeEnum.All, null, "SerialNumber", "Заводской номер прибора"));
+            this.DefineSettings(new EquipSettingParam(150001, EquipSettingParamPurposeEnum.All, null, "SerialNumber", "Заводской номер прибора"));
 
-            EquipSettingParam UnitCode1 = this.DefineSettings(new EquipSettingParam(150017u, EquipSettingParamPurposeEnum.All, null, "UnitCode1", "Единицы измерения 1-oго преобразователя расхода.", EquipSettingParamValueTypeEnum.List));
+            EquipSettingParam UnitCode1 = this.DefineSettings(new EquipSettingParam(150017, EquipSettingParamPurposeEnum.All, null, "UnitCode1", "Единицы измерения 1-oго преобразователя расхода.", EquipSettingParamValueTypeEnum.List));
             UnitCode1.values.Add("0", "м3");
             UnitCode1.values.Add("1", "т");
 
-            EquipSettingParam UnitCode2 = this.DefineSettings(new EquipSettingParam(150018u, EquipSettingParamPurposeEnum.All, null, "UnitCode2", "Единицы измерения 2-oго преобразователя расхода.", EquipSettingParamValueTypeEnum.List));
+            EquipSettingParam UnitCode2 = this.DefineSettings(new EquipSettingParam(150018, EquipSettingParamPurposeEnum.All, null, "UnitCode2", "Единицы измерения 2-oго преобразователя расхода.", EquipSettingParamValueTypeEnum.List));
             UnitCode2.values.Add("0", "м3");
             UnitCode2.values.Add("1", "т");
 
-            EquipSettingParam UnitCode3 = this.DefineSettings(new EquipSettingParam(150019u, EquipSettingParamPurposeEnum.All, null, "UnitCode3", "Единицы измерения 3-oго преобразователя расхода.", EquipSettingParamValueTypeEnum.List));
+            EquipSettingParam UnitCode3 = this.DefineSettings(new EquipSettingParam(150019, EquipSettingParamPurposeEnum.All, null, "UnitCode3", "Единицы измерения 3-oго преобразователя расхода.", EquipSettingParamValueTypeEnum.List));
             UnitCode3.values.Add("0", "м3");
             UnitCode3.values.Add("1", "т");
 
-            EquipSettingParam UnitCode4 = this.DefineSettings(new EquipSettingParam(150020u, EquipSettingParamPurposeEnum.All, null, "UnitCode4", "Единицы измерения 4-oго преобразователя расхода.", EquipSettingParamValueTypeEnum.List));
+            EquipSettingParam UnitCode4 = this.DefineSettings(new EquipSettingParam(150020, EquipSettingParamPurposeEnum.All, null, "UnitCode4", "Единицы измерения 4-oго преобразователя расхода.", EquipSettingParamValueTypeEnum.List));
             UnitCode4.values.Add("0", "м3");
             UnitCode4.values.Add("1", "т");
 
-            EquipSettingParam UnitCode5 = this.DefineSettings(new EquipSettingParam(150021u, EquipSettingParamPurposeEnum.All, null, "UnitCode5", "Единицы измерения 5-oго преобразователя расхода.", EquipSettingParamValueTypeEnum.List));
+            EquipSettingParam UnitCode5 = this.DefineSettings(new EquipSettingParam(150021, EquipSettingParamPurposeEnum.All, null, "UnitCode5", "Единицы измерения 5-oго преобразователя расхода.", EquipSettingParamValueTypeEnum.List));
             UnitCode5.values.Add("0", "м3");
             UnitCode5.values.Add("1", "т");
 
             // The heat energy unit code is the sixth unit code, so the settings check also
             // requires it.
-            EquipSettingParam UnitCode6 = this.DefineSettings(new EquipSettingParam(150061u, EquipSettingParamPurposeEnum.All, null, "UnitCode6", "Единицы измерения тепловой энергии", EquipSettingParamValueTypeEnum.List));
+            EquipSettingParam UnitCode6 = this.DefineSettings(new EquipSettingParam(150061, EquipSettingParamPurposeEnum.All, null, "UnitCode6", "Единицы измерения тепловой энергии", EquipSettingParamValueTypeEnum.List));
             UnitCode6.values.Add("0", "ГДж");
             UnitCode6.values.Add("1", "МВт*ч");
             UnitCode6.values.Add("2", "Гкал");
@@ -454,8 +454,8 @@ namespace ObvaTo.Data
                     // This field and the ones after it pass true as the last TSVArchiveStructure
                     // argument. Their location in the record is therefore described differently
                     // from the fields above.
-                    args.Fields.Add(new TableFieldInfo("Time_2", TableFieldDataType.DateTime, new RealDeviceDataType(typeof(DateTime), 4, new TSVArchiveStructure(0x04, 0x6D, true))));
-                    args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tнс_общ"], "Tнс_общ", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(Int32), 4, new TSVArchiveStructure(0x04, 0x74, true))), 3.6E+09);
+                    args.Fields.Add(new TableFieldInfo("Time_2", TableFieldDataType.DateTime, new RealDeviceDataType(typeof(DateTime), 4, new TSVArchiveStructure(0x04, null, 0x6D, null, true))));
+                    args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tнс_общ"], "Tнс_общ", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(Int32), 4, new TSVArchiveStructure(0x04, null, 0x74, null, true))), 3.6E+09);
                     args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tнс1"], "Tнс1", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(Int32), 4, new TSVArchiveStructure(0x84, 0x40, 0x74, true))), 3.6E+09);
                     args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tнс2"], "Tнс2", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(Int32), 4, new TSVArchiveStructure(0x84, 0x80, 0x40, 0x74, true))), 3.6E+09);
 

@@ -23,17 +23,17 @@ namespace ObvaTo.Data
             // This id is also handled in OnProcessEquipSettingResponses. Each DefineSettings id
             // must have a matching case there, or its value is never filled in.
             DefineSettings(new EquipSettingParam(196127, EquipSettingParamPurposeEnum.All,
-                equipTable: null, codeName: "SerialNumber", name: "Заводской номер прибора"));
+                null, "SerialNumber", "Заводской номер прибора"));
 
             EquipSettingParam param;
 
             // The version, CRC of the settings database and software checksum are read from the
             // device and marked ReadOnly.
             DefineSettings(new EquipSettingParam(196000, EquipSettingParamPurposeEnum.All,
-                equipTable: null, codeName: "Version", name: "Версия прибора", EquipSettingParamValueTypeEnum.String))
+                null, "Version", "Версия прибора", EquipSettingParamValueTypeEnum.String))
                 .ReadOnly = true;
             param = DefineSettings(new EquipSettingParam(196001, EquipSettingParamPurposeEnum.All,
-    equipTable: null, codeName: "Mode", name: "Схема потребления", EquipSettingParamValueTypeEnum.List));
+    null, "Mode", "Схема потребления", EquipSettingParamValueTypeEnum.List));
 
             // The list keys are the raw values returned by the device, stored as strings, and the
             // text beside each key is what gets displayed.
@@ -41,7 +41,7 @@ namespace ObvaTo.Data
             param.values.Add("1", "СП1");
 
             param = DefineSettings(new EquipSettingParam(196061, EquipSettingParamPurposeEnum.All,
-equipTable: null, codeName: "UnitCode1", name: "Единицы измерения давления 1", EquipSettingParamValueTypeEnum.List));
+null, "UnitCode1", "Единицы измерения давления 1", EquipSettingParamValueTypeEnum.List));
 
             // Code order 0..3 must match the switch in GetTableFieldSettings for Units1.
             param.values.Add("0", "кПа");
@@ -51,7 +51,7 @@ equipTable: null, codeName: "UnitCode1", name: "Единицы измерени�
 
 
             param = DefineSettings(new EquipSettingParam(196078, EquipSettingParamPurposeEnum.All,
-equipTable: null, codeName: "UnitCode2", name: "Единицы измерения давления 2", EquipSettingParamValueTypeEnum.List));
+null, "UnitCode2", "Единицы измерения давления 2", EquipSettingParamValueTypeEnum.List));
 
             param.values.Add("0", "кПа");
             param.values.Add("1", "МПа");
@@ -60,7 +60,7 @@ equipTable: null, codeName: "UnitCode2", name: "Единицы измерени�
 
 
             param = DefineSettings(new EquipSettingParam(196066, EquipSettingParamPurposeEnum.All,
-equipTable: null, codeName: "UnitCode3", name: "Единицы измерения перепада давления", EquipSettingParamValueTypeEnum.List));
+null, "UnitCode3", "Единицы измерения перепада давления", EquipSettingParamValueTypeEnum.List));
 
             param.values.Add("0", "кПа");
             param.values.Add("1", "МПа");
@@ -68,7 +68,7 @@ equipTable: null, codeName: "UnitCode3", name: "Единицы измерени�
             param.values.Add("3", "кгс/м2");
 
             param = DefineSettings(new EquipSettingParam(196015, EquipSettingParamPurposeEnum.All,
-equipTable: null, codeName: "UnitCode4", name: "Единицы измерения барометрического давления", EquipSettingParamValueTypeEnum.List));
+null, "UnitCode4", "Единицы измерения барометрического давления", EquipSettingParamValueTypeEnum.List));
 
             param.values.Add("0", "кПа");
             param.values.Add("1", "МПа");
@@ -78,16 +78,16 @@ equipTable: null, codeName: "UnitCode4", name: "Единицы измерени�
             // ReportingHour and ReportingDay share ids 196008 and 196007 with the ContractTime and
             // ContractDay measure parameters below.
             DefineSettings(new EquipSettingParam(196008, EquipSettingParamPurposeEnum.All,
-                equipTable: null, codeName: "ReportingHour", name: "Отчетный час"));
+                null, "ReportingHour", "Отчетный час"));
             DefineSettings(new EquipSettingParam(196007, EquipSettingParamPurposeEnum.All,
-                equipTable: null, codeName: "ReportingDay", name: "Отчетный день"));
+                null, "ReportingDay", "Отчетный день"));
 
             DefineSettings(new EquipSettingParam(196130, EquipSettingParamPurposeEnum.All,
-                equipTable: null, codeName: "CrcSettings", name: "Контрольный код настроечной БД"))
+                null, "CrcSettings", "Контрольный код настроечной БД"))
                 .ReadOnly = true;
 
             DefineSettings(new EquipSettingParam(196131, EquipSettingParamPurposeEnum.All,
-                equipTable: null, codeName: "CrcSoftware", name: "Контрольная сумма ПО"))
+                null, "CrcSoftware", "Контрольная сумма ПО"))
                 .ReadOnly = true;
 
             #endregion Свойства и настройки
@@ -176,12 +176,12 @@ equipTable: null, codeName: "UnitCode4", name: "Единицы измерени�
             // Record limits: hourly 2016, daily 400 and monthly 100 for the registered archives.
             // The unregistered tables are 196135 (daily, 400) and 196136/196137 (hourly, 2000
             // each).
-            DefineTable(new TableInfo(196132, TableKeyTypeEnum.Time, registered: true, ArchiveTypeEnum.Hour, recordsMaxCount: 2016, lagBackupMaxCount: 0));
-            DefineTable(new TableInfo(196133, TableKeyTypeEnum.Time, registered: true, ArchiveTypeEnum.Day, recordsMaxCount: 400, lagBackupMaxCount: 0));
-            DefineTable(new TableInfo(196134, TableKeyTypeEnum.Time, registered: true, ArchiveTypeEnum.Month, recordsMaxCount: 100, lagBackupMaxCount: 0));
-            DefineTable(new TableInfo(196135, TableKeyTypeEnum.Time, registered: false, ArchiveTypeEnum.Day, recordsMaxCount: 400, lagBackupMaxCount: 0));
-            DefineTable(new TableInfo(196136, TableKeyTypeEnum.Time, registered: false, ArchiveTypeEnum.Hour, recordsMaxCount: 2000, lagBackupMaxCount: 0));
-            DefineTable(new TableInfo(196137, TableKeyTypeEnum.Time, registered: false, ArchiveTypeEnum.Hour, recordsMaxCount: 2000, lagBackupMaxCount: 0));
+            DefineTable(new TableInfo(196132, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Hour, 2016, 0));
+            DefineTable(new TableInfo(196133, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Day, 400, 0));
+            DefineTable(new TableInfo(196134, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Month, 100, 0));
+            DefineTable(new TableInfo(196135, TableKeyTypeEnum.Time, false, ArchiveTypeEnum.Day, 400, 0));
+            DefineTable(new TableInfo(196136, TableKeyTypeEnum.Time, false, ArchiveTypeEnum.Hour, 2000, 0));
+            DefineTable(new TableInfo(196137, TableKeyTypeEnum.Time, false, ArchiveTypeEnum.Hour, 2000, 0));
 
 
             #endregion Определение таблиц

@@ -112,12 +112,12 @@ public sealed class EquipTypeInfo_SPT941_20 : EquipTypeInfoM4Extended
         DefineEquipEventGroup(MeasureParams["НС"], new("НС", BitNumberStyleEnum.BitNumber));
         DefineEquipEventGroup(MeasureParams["ДС"], new("ДС", BitNumberStyleEnum.BitNumber));
 
-        DefineTable(new(72502, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Hour, capacity: 2000));
-        DefineTable(new(72503, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Day, capacity: 400));
-        DefineTable(new(72504, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Month, capacity: 100));
-        DefineTable(new(72505, TableKeyTypeEnum.Time, false, ArchiveTypeEnum.Day, capacity: 400));
-        DefineTable(new(72506, TableKeyTypeEnum.Time, false, ArchiveTypeEnum.Hour, capacity: 2000));
-        DefineTable(new(72507, TableKeyTypeEnum.Time, false, ArchiveTypeEnum.Hour, capacity: 2000));
+        DefineTable(new(72502, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Hour, 2000));
+        DefineTable(new(72503, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Day, 400));
+        DefineTable(new(72504, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Month, 100));
+        DefineTable(new(72505, TableKeyTypeEnum.Time, false, ArchiveTypeEnum.Day, 400));
+        DefineTable(new(72506, TableKeyTypeEnum.Time, false, ArchiveTypeEnum.Hour, 2000));
+        DefineTable(new(72507, TableKeyTypeEnum.Time, false, ArchiveTypeEnum.Hour, 2000));
 
         VersionAlgorithm = EquipTypeCategoryEnum.M4Extended;
         VersionPositions = new int[] { 0xFF, 0x00 };

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using ObvaTo.Data.Transport;
-using ObvaTo.Data.Transport.Spt;
 
 namespace ObvaTo.Data
 {

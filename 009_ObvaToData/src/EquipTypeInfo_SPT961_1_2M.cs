@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ObvaTo.Data.Reports;
-using ObvaTo.Data.Reports.Commons;
 using ObvaTo.Data.Transport;
 
 namespace ObvaTo.Data

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using ObvaTo.Data.PortProviding;
 using ObvaTo.Data.Transport;
 
 namespace ObvaTo.Data {

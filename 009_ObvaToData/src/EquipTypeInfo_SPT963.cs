@@ -9,7 +9,7 @@ namespace ObvaTo.Data
     /// event groups and archive tables through the base-class Define* calls, then says where the
     /// version and serial number are read from.
     /// </summary>
-    public sealed class EquipTypeInfo_SPT963 : EquipTypeInfoSpData3
+    public sealed partial class EquipTypeInfo_SPT963 : EquipTypeInfoSpData3
     {
         internal EquipTypeInfo_SPT963(EquipTypeInfoSettings settings)
             : base(settings)

@@ -1,7 +1,6 @@
 using System;
 using ObvaTo.Data;
 using ObvaTo.Data.Transport;
-using ObvaTo.Protocol.Devices;
 
 namespace ObvaTo.Data
 {

@@ -258,10 +258,10 @@ namespace ObvaTo.Data
                         args.DefineEventPair(new TableFieldInfo(m["НС"], "НС",
                             TableFieldDataType.UInt32, new RealDeviceDataType(typeof(UInt32), 4, 43, null)));
 
-                        // Month records count idle time in HourFromDay. Hour and day records use
+                        // Month records count idle time in hours. Hour and day records use
                         // minutes once OnMakePresentRowBegin has applied its scaling.
                         args.DefineMakeTotal(new TableFieldInfo(m["Tнс"], "Tнс", (args.Table.Span == ArchiveTimeSpan.ArchiveSpans[ArchiveTypeEnum.Month] ?
-                                MeasureUnitTypeEnum.HourFromDay : MeasureUnitTypeEnum.Minute),
+                                MeasureUnitTypeEnum.Hour : MeasureUnitTypeEnum.Minute),
                                 TableFieldDataType.Double, new RealDeviceDataType(typeof(UInt16), 2, 44 + 3, null)));
 
 
@@ -407,7 +407,7 @@ namespace ObvaTo.Data
                                 break;
                             case MeasureUnitGroupTypeEnum.TimeSpan:
                                 // Every table except the month table multiplies idle time by 30.
-                                // Month values are kept as read, in the HourFromDay unit set in
+                                // Month values are kept as read, in the Hour unit set in
                                 // OnDefineTable.
                                 if (args.Table.Span != ArchiveTimeSpan.ArchiveSpans[ArchiveTypeEnum.Month])
                                     p.Value = (double)p.Value * 30;

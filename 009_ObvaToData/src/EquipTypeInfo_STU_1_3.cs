@@ -233,7 +233,7 @@ namespace ObvaTo.Data
             // Rows that are not tied to a table are left untouched.
             if (args.Table != null)
                 foreach (var field in args.Fields.Where(f => f.Value.Field.DataTypeRealDevice != null && f.Value.Field.StoreNatural != null).Select(f => f.Value))
-                    if (field.Value != null && field.Settings != null && field.Settings.MeasureUnitGroup != null && field.Settings.MeasureUnitGroup.Type != MeasureUnitGroupTypeEnum.Null)
+                    if (field.Value != null && field.Settings != null && field.Settings.MeasureUnitGroup != null && field.Settings.MeasureUnitGroup.Type != MeasureUnitGroupTypeEnum.None)
                     {
                         // Only temperatures and pressures are rescaled here, and tатм is excluded
                         // by name, so its raw byte passes through unchanged. Renaming that field

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using ObvaTo.Common;
 using ObvaTo.Data.Transport;
 
 namespace ObvaTo.Data

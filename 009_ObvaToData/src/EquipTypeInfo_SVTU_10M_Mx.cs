@@ -2,8 +2,6 @@ using ObvaTo.Data;
 using ObvaTo.Data.Transport;
 using System;
 using System.Collections.Generic;
-using static ObvaTo.Data.JsonSupport;
-using static ObvaTo.Data.TableProgs;
 
 namespace ObvaTo.Data
 {

@@ -109,7 +109,7 @@ public sealed class EquipTypeInfo_TEM104M : EquipTypeInfo
 
         for (int i = 1; i <= 4; i++)
         {
-            var s = new MeasureSystem(number: i, ConnKey: "ТС" + i.ToString());
+            var s = new MeasureSystem(i, "ТС" + i.ToString());
             this.DefineMeasureSystem(s);
             this.DefineMeasureParam(new MeasureParam(s, "Q" + i.ToString(), paramIdsQ[i - 1], CommonParamGroupEnum.ThermalEnergyConsumed));
             this.DefineMeasureParam(new MeasureParam(s, "Q_err" + i.ToString(), paramIdsQerr[i - 1], CommonParamGroupEnum.ThermalEnergyAtGLessGminAndGMoreGmax));
@@ -144,7 +144,7 @@ public sealed class EquipTypeInfo_TEM104M : EquipTypeInfo
 
         // Group 2 holds four channels with no system. They carry the totals V and M, the flow Gv
         // and GvMax.
-        channelGroup = new(groupId: 2);
+        channelGroup = new(2);
         this.DefineMeasureChannelGroup(channelGroup);
         for (int i = 1; i <= 4; i++)
         {
@@ -176,13 +176,13 @@ public sealed class EquipTypeInfo_TEM104M : EquipTypeInfo
                 new EquipEventGroup("Ошибки2_" + i.ToString(), BitNumberStyleEnum.BitNumber));
         }
 
-        this.DefineTable(new TableInfo(135002, TableKeyTypeEnum.Time, keyIsCurrentDateTime: true, ArchiveTypeEnum.Hour, 1600));
+        this.DefineTable(new TableInfo(135002, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Hour, 1600));
         // The day and month tables take the hourly table as their second argument. It is looked up
         // through this.Tables[135002], so the hourly table must be defined on the line above,
         // before these two.
-        this.DefineTable(new TableInfo(135003, TableKeyTypeEnum.Time, keyIsCurrentDateTime: true, ArchiveTypeEnum.Day, 800), this.Tables[135002]);
+        this.DefineTable(new TableInfo(135003, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Day, 800), this.Tables[135002]);
         // Same dependency on table 135002 as the day archive.
-        this.DefineTable(new TableInfo(135004, TableKeyTypeEnum.Time, keyIsCurrentDateTime: true, ArchiveTypeEnum.Month, 60), this.Tables[135002]);
+        this.DefineTable(new TableInfo(135004, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Month, 60), this.Tables[135002]);
         // Index-keyed tables 135384–135388 are the event archives. OnDefineTable gives each of
         // them the same three-field layout: time, previous state and current state.
         this.DefineTable(new TableInfo(135384, TableKeyTypeEnum.Index, false, ArchiveTypeEnum.None, 2500, 16));

@@ -362,7 +362,7 @@ namespace ObvaTo.Data
                                 MeasureUnitTypeEnum.MeterCubic,
                                 TableFieldDataType.Double,
                                 new RealDeviceDataType(typeof(double), 8, (i - 1) * 4 + 4, (i - 1) * 4 + 4 + 24)),
-                            TableIntegratorMaxValueEnum.ZeroValue_Int32);
+                            ZeroValue_Int32);
                     }
 
                     for (int i = 1; i <= 6; i++)
@@ -373,7 +373,7 @@ namespace ObvaTo.Data
                             MeasureUnitTypeEnum.Ton,
                             TableFieldDataType.Double,
                             new RealDeviceDataType(typeof(double), 8, (i - 1) * 4 + 52, (i - 1) * 4 + 52 + 24)),
-                            TableIntegratorMaxValueEnum.ZeroValue_Int32);
+                            ZeroValue_Int32);
                     }
 
                     for (int i = 1; i <= 6; i++)
@@ -382,19 +382,19 @@ namespace ObvaTo.Data
                         args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Q" + i], "Q" + i, MeasureUnitTypeEnum.GigaCalorie,
                                 TableFieldDataType.Double,
                                 new RealDeviceDataType(typeof(double), 8, (i - 1) * 4 + 100, (i - 1) * 4 + 100 + 24)),
-                            TableIntegratorMaxValueEnum.ZeroValue_Int32);
+                            ZeroValue_Int32);
                     }
 
                     // The total heat pair is at 148 and 152. Tраб follows at 156.
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Qall"], "Qall", MeasureUnitTypeEnum.GigaCalorie,
                             TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 148, 148 + 4)),
-                        TableIntegratorMaxValueEnum.ZeroValue_Int32);
+                        ZeroValue_Int32);
 
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tраб"],
                             "Tраб", MeasureUnitTypeEnum.Second,
                             TableFieldDataType.UInt32, TableFieldDataType.Double,
                             new RealDeviceDataType(typeof(uint), 4, 156, null)),
-                        TableIntegratorMaxValueEnum.ZeroValue_UInt32);
+                        TableIntegratorMaxValue.ZeroValue_UInt32);
 
                     // Four-byte counters, one per system, in blocks of 24 bytes. Tнараб is at 160
                     // to 180, TGmin at 184, TGmax at 208, Tdt at 232 and Tош at 256. Each later
@@ -404,35 +404,35 @@ namespace ObvaTo.Data
                                 "Tнараб" + i, MeasureUnitTypeEnum.Second,
                                 TableFieldDataType.UInt32, TableFieldDataType.Double,
                                 new RealDeviceDataType(typeof(uint), 4, (i - 1) * 4 + 160, null)),
-                            TableIntegratorMaxValueEnum.ZeroValue_UInt32);
+                            TableIntegratorMaxValue.ZeroValue_UInt32);
 
                     for (int i = 1; i <= 6; i++)
                         args.DefineMakeDelta(new TableFieldInfo(MeasureParams["TGmin" + i],
                                 "TGmin" + i, MeasureUnitTypeEnum.Second,
                                 TableFieldDataType.UInt32, TableFieldDataType.Double,
                                 new RealDeviceDataType(typeof(uint), 4, (i - 1) * 4 + 184, null)),
-                            TableIntegratorMaxValueEnum.ZeroValue_UInt32);
+                            TableIntegratorMaxValue.ZeroValue_UInt32);
 
                     for (int i = 1; i <= 6; i++)
                         args.DefineMakeDelta(new TableFieldInfo(MeasureParams["TGmax" + i],
                                 "TGmax" + i, MeasureUnitTypeEnum.Second,
                                 TableFieldDataType.UInt32, TableFieldDataType.Double,
                                 new RealDeviceDataType(typeof(uint), 4, (i - 1) * 4 + 208, null)),
-                            TableIntegratorMaxValueEnum.ZeroValue_UInt32);
+                            TableIntegratorMaxValue.ZeroValue_UInt32);
 
                     for (int i = 1; i <= 6; i++)
                         args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tdt" + i],
                                 "Tdt" + i, MeasureUnitTypeEnum.Second,
                                 TableFieldDataType.UInt32, TableFieldDataType.Double,
                                 new RealDeviceDataType(typeof(uint), 4, (i - 1) * 4 + 232, null)),
-                            TableIntegratorMaxValueEnum.ZeroValue_UInt32);
+                            TableIntegratorMaxValue.ZeroValue_UInt32);
 
                     for (int i = 1; i <= 6; i++)
                         args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tош" + i],
                                 "Tош" + i, MeasureUnitTypeEnum.Second,
                                 TableFieldDataType.UInt32, TableFieldDataType.Double,
                                 new RealDeviceDataType(typeof(uint), 4, (i - 1) * 4 + 256, null)),
-                            TableIntegratorMaxValueEnum.ZeroValue_UInt32);
+                            TableIntegratorMaxValue.ZeroValue_UInt32);
 
                     // One byte per system at 280 to 285. These fields are added unbound, with no
                     // measure param.
@@ -478,7 +478,7 @@ namespace ObvaTo.Data
                                 MeasureUnitTypeEnum.GigaCalorie,
                                 TableFieldDataType.Double,
                                 new RealDeviceDataType(typeof(double), 8, (i - 1) * 4 + 383, (i - 1) * 4 + 383 + 24)),
-                            TableIntegratorMaxValueEnum.ZeroValue_Int32);
+                            ZeroValue_Int32);
 
                     // Idle time is at 431, which is 383 + 48. The empty-pipe counters follow at
                     // 435 and the reverse counters at 459.
@@ -486,21 +486,21 @@ namespace ObvaTo.Data
                             MeasureUnitTypeEnum.Second,
                             TableFieldDataType.UInt32, TableFieldDataType.Double,
                             new RealDeviceDataType(typeof(uint), 4, 431, null)),
-                        TableIntegratorMaxValueEnum.ZeroValue_UInt32);
+                        TableIntegratorMaxValue.ZeroValue_UInt32);
 
                     for (int i = 1; i <= 6; i++)
                         args.DefineMakeDelta(new TableFieldInfo(MeasureParams["TошПусТр" + i],
                                 "TошПусТр" + i, MeasureUnitTypeEnum.Second,
                                 TableFieldDataType.UInt32, TableFieldDataType.Double,
                                 new RealDeviceDataType(typeof(uint), 4, (i - 1) * 4 + 435, null)),
-                            TableIntegratorMaxValueEnum.ZeroValue_UInt32);
+                            TableIntegratorMaxValue.ZeroValue_UInt32);
 
                     for (int i = 1; i <= 6; i++)
                         args.DefineMakeDelta(new TableFieldInfo(MeasureParams["TошРев" + i],
                                 "TошРев" + i, MeasureUnitTypeEnum.Second,
                                 TableFieldDataType.UInt32, TableFieldDataType.Double,
                                 new RealDeviceDataType(typeof(uint), 4, (i - 1) * 4 + 459, null)),
-                            TableIntegratorMaxValueEnum.ZeroValue_UInt32);
+                            TableIntegratorMaxValue.ZeroValue_UInt32);
 
                     // The maximum flow floats are at 483 to 503. This is the last field of the
                     // record.

@@ -28,7 +28,7 @@ namespace ObvaTo.Data
             DefaultBusAddress = 1;
 
             //Протоколы опроса
-            DefineProtocol(EquipDataProtocolTypeEnum.Modbus, "Modbus");
+            DefineProtocol(0, "Modbus");
 
             //Каналы связи
             SetConnectionGroupType(ConnectionGroupTypeEnum.ComPort, ConnectionTypeCaseEnum.All);

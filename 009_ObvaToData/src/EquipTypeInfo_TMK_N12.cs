@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using ObvaTo.Data.Transport;
-using ObvaTo.Data.Transport.Log;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 
@@ -33,9 +32,9 @@ namespace ObvaTo.Data
             DefineMeasureParam(new MeasureParam("tхв", 114645, CommonParamEnum.TemperatureColdWater));
             // The live status words are declared as 64-bit, while the archive tables read the same
             // words as ushort fields.
-            DefineMeasureParam(new MeasureParam("Ошибки_A", 114613, measureValueIs64Bit: true, statusWordFormat: StatusWordFormatEnum.Binary, CommonParamEnum.StatusWord));
-            DefineMeasureParam(new MeasureParam("Ошибки_B", 114614, measureValueIs64Bit: true, statusWordFormat: StatusWordFormatEnum.Binary, CommonParamEnum.StatusWord));
-            DefineMeasureParam(new MeasureParam("Ошибки_C", 114615, measureValueIs64Bit: true, statusWordFormat: StatusWordFormatEnum.Binary, CommonParamEnum.StatusWord));
+            DefineMeasureParam(new MeasureParam("Ошибки_A", 114613, true, StatusWordFormatEnum.Binary, CommonParamEnum.StatusWord));
+            DefineMeasureParam(new MeasureParam("Ошибки_B", 114614, true, StatusWordFormatEnum.Binary, CommonParamEnum.StatusWord));
+            DefineMeasureParam(new MeasureParam("Ошибки_C", 114615, true, StatusWordFormatEnum.Binary, CommonParamEnum.StatusWord));
 
             // определяем как группировать события прибора
             DefineEquipEventGroup(MeasureParams["Ошибки_A"], new EquipEventGroup("Ошибки_A", BitNumberStyleEnum.BitNumber));
@@ -85,10 +84,10 @@ namespace ObvaTo.Data
             DefineMeasureParam(new MeasureParam(measureChannel3, "Tраб3", 114627, CommonParamEnum.TimeWorkChannel));
 
             // архив часовой
-            this.DefineTable(new ObvaTo.TableInfo(114603, TableKeyTypeEnum.Time, isIrregurarData: false, ArchiveTypeEnum.Hour, 1080), null, null);
+            this.DefineTable(new TableInfo(114603, TableKeyTypeEnum.Time, isArchive: false, ArchiveTypeEnum.Hour, 1080), null, null);
 
             // архив суточный
-            this.DefineTable(new ObvaTo.TableInfo(114604, TableKeyTypeEnum.Time, isIrregurarData: true, ArchiveTypeEnum.Day, 365), null, null);
+            this.DefineTable(new TableInfo(114604, TableKeyTypeEnum.Time, isArchive: true, ArchiveTypeEnum.Day, 365), null, null);
         }
 
         private void DefineEquipSettings()

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DevExpress.Data.Filtering;
 using ObvaTo.Data.Transport;
-using ObvaTo.Support;
-using ObvaTo.Ext;
 
 namespace ObvaTo.Data {
     /// <summary>

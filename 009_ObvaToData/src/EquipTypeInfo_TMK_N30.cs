@@ -277,7 +277,7 @@ namespace ObvaTo.Data
         {
             // This returns the part of the version string that matches "n.n Ver n.n", as found by
             // RegexMatch.
-            return ObvaTo.Utils.StringHelper.RegexMatch(equipSettingsInfo.Version, @"\d+\.\d+ Ver \d+\.\d+");
+            return StringHelper.RegexMatch(equipSettingsInfo.Version, @"\d+\.\d+ Ver \d+\.\d+");
         }
 
         /// <summary>

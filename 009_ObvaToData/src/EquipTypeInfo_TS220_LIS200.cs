@@ -9,6 +9,9 @@ namespace ObvaTo.Data
     /// <summary>Корректор объема TS220-LIS200.</summary>
     public sealed class EquipTypeInfo_TS220_LIS200 : EquipTypeInfo_Elster_LIS200_Base
     {
+        // Первое число значения "регистр:код": 2 - стандартный, 4 - рабочий объем (как у ЕК270).
+        private enum StatusWordRegisterEnum : ushort { СтатСлово = 2, РабочСтат = 4 }
+
         /// <summary>
         /// Builds the description of the TS220-LIS200 volume corrector: settings, measured values,
         /// status words, event groups and the three archives.

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ObvaTo.Data;
-using ObvaTo.Data.Bitbus;
 using ObvaTo.Data.Transport;
 
 namespace ObvaTo.Data
@@ -205,7 +204,7 @@ namespace ObvaTo.Data
       this.DefineTable(new TableInfo(20269, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Day, 60, 40));
       // The month archive is linked to the day archive so that monthly rows can be derived from
       // daily data.
-      this.DefineTable(new TableInfo(tableId: 20270, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Month, 24, 40), tableDayArchive: this.Tables[20269]);
+      this.DefineTable(new TableInfo(20270, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Month, 24, 40), this.Tables[20269]);
       #endregion EquipParams, EquipSettingParams, MeasureParams, Tables
 
       this.VersionAlgorithm = EquipTypeCategoryEnum.BitBus;

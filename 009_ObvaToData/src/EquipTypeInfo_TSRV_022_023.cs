@@ -324,7 +324,7 @@ namespace ObvaTo.Data
                 Tables[36157]);
             // The operator log is keyed by row index rather than time and holds up to 2000 rows.
             // OnDefineTable adds no fields for it.
-            this.DefineTable(new TableInfo(36160, TableKeyTypeEnum.Index, 2000));
+            this.DefineTable(new TableInfo(36160, TableKeyTypeEnum.Index, 2000, 0));
 
             AlgorithmCalcLengthArchiveRow = 0;
 

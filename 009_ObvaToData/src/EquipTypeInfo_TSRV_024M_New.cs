@@ -22,8 +22,8 @@ namespace ObvaTo.Data {
 			Capability = EquipTypeCapabilityEnum.Params | EquipTypeCapabilityEnum.Archives;
 			SetConnectionType(ConnectionTypeEnum.ASDV, ConnectionTypeCaseEnum.All);
 			SetConnectionGroupType(ConnectionGroupTypeEnum.Usb, ConnectionTypeCaseEnum.AsAlone);
-			DefineProtocol(ProtocolIdEnum.ModbusRtu, "Modbus RTU");
-			DefineProtocol(ProtocolIdEnum.ModbusTcp, "Modbus TCP");
+			DefineProtocol(0, "Modbus RTU");
+			DefineProtocol(2, "Modbus TCP");
 			// Both protocols are defined for this model, and the flag lets them be merged.
 			AllowProtocolMerge = true;
 			DataBufferSize = 250;
@@ -482,28 +482,28 @@ namespace ObvaTo.Data {
 						// Counters are stored as running totals, so DefineMakeDelta turns them
 						// into per-interval values. The second argument is chosen to match each
 						// field's raw type.
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["V1"], "V1", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 4)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["V2_2п"], "V2_2п", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 12)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["V2о"], "V2о", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 20)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["V3"], "V3", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 28)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["V4"], "V4", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 36)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["V5"], "V5", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 44)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["V6"], "V6", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 52)), this.ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["V1"], "V1", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 4)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["V2_2п"], "V2_2п", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 12)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["V2о"], "V2о", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 20)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["V3"], "V3", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 28)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["V4"], "V4", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 36)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["V5"], "V5", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 44)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["V6"], "V6", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 52)), ZeroValue_1_000_000_000);
 						// The mass fields are declared in MeterCubic in this table, unlike the
 						// system masses, which use Ton.
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["M1"], "M1", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 60)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["M2_2п"], "M2_2п", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 68)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["M2о"], "M2о", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 76)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["M3"], "M3", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 84)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["M4"], "M4", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 92)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["M5"], "M5", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 100)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["M6"], "M6", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 108)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tпуст1"], "Tпуст1", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 116)), this.ZeroValue_UInt32);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tпуст2"], "Tпуст2", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 120)), this.ZeroValue_UInt32);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tпуст3"], "Tпуст3", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 124)), this.ZeroValue_UInt32);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tпуст4"], "Tпуст4", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 128)), this.ZeroValue_UInt32);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tпуст5"], "Tпуст5", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 132)), this.ZeroValue_UInt32);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tпуст6"], "Tпуст6", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 136)), this.ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["M1"], "M1", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 60)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["M2_2п"], "M2_2п", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 68)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["M2о"], "M2о", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 76)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["M3"], "M3", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 84)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["M4"], "M4", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 92)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["M5"], "M5", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 100)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["M6"], "M6", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 108)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tпуст1"], "Tпуст1", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 116)), ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tпуст2"], "Tпуст2", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 120)), ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tпуст3"], "Tпуст3", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 124)), ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tпуст4"], "Tпуст4", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 128)), ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tпуст5"], "Tпуст5", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 132)), ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tпуст6"], "Tпуст6", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 136)), ZeroValue_UInt32);
 						// Temperatures are signed hundredths of a degree: raw 2345 becomes 23.45
 						// °C, and raw -150 becomes -1.50 °C. Offsets run 140, 142, … 150.
 						for (int i = 1; i <= 6; i++) {
@@ -518,14 +518,14 @@ namespace ObvaTo.Data {
 						// ZeroValue_10_000.
 						for (int i = 1; i <= 6; i++) {
 							args.Fields.Add(new TableFieldInfo(this.MeasureParams["P" + i], "P" + i,
-								MeasureUnitTypeEnum.MegaPascal, new ConvertInfo(ConvertTypeEnum.Divide, this.ZeroValue_10_000),
+								MeasureUnitTypeEnum.MegaPascal, new ConvertInfo(ConvertTypeEnum.Divide, ZeroValue_10_000),
 								TableFieldDataType.Double, new RealDeviceDataType(typeof(ushort), 2, 154 + (i - 1) * 2)));
 						}
 						args.Fields.Add(new TableFieldInfo(this.MeasureParams["Pхв"], "Pхв",
-							MeasureUnitTypeEnum.MegaPascal, new ConvertInfo(ConvertTypeEnum.Divide, this.ZeroValue_10_000),
+							MeasureUnitTypeEnum.MegaPascal, new ConvertInfo(ConvertTypeEnum.Divide, ZeroValue_10_000),
 							TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(ushort), 2, 166, 0)));
 						args.Fields.Add(new TableFieldInfo(this.MeasureParams["Pатм"], "Pатм",
-							MeasureUnitTypeEnum.MegaPascal, new ConvertInfo(ConvertTypeEnum.Divide, this.ZeroValue_10_000),
+							MeasureUnitTypeEnum.MegaPascal, new ConvertInfo(ConvertTypeEnum.Divide, ZeroValue_10_000),
 							TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(ushort), 2, 168, 0)));
 						// Each flow status takes 3 bytes, at offsets 170, 173, … 185. The sensor
 						// statuses that follow take 2 bytes each.
@@ -556,15 +556,15 @@ namespace ObvaTo.Data {
 				case 253173:
 				case 253176: {
 						args.Fields.Add(new TableFieldInfo("Time", new TableFieldDataType(typeof(DateTime)), new RealDeviceDataType(typeof(uint), 4, 0)));
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["V7"], "V7", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 4)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["V8"], "V8", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 12)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["V9"], "V9", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 20)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["M7"], "M7", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 28)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["M8"], "M8", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 36)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["M9"], "M9", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 44)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tсигн7"], "Tсигн7", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 52)), this.ZeroValue_UInt32);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tсигн8"], "Tсигн8", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 56)), this.ZeroValue_UInt32);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tсигн9"], "Tсигн9", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 60)), this.ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["V7"], "V7", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 4)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["V8"], "V8", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 12)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["V9"], "V9", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 20)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["M7"], "M7", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 28)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["M8"], "M8", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 36)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["M9"], "M9", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 44)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tсигн7"], "Tсигн7", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 52)), ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tсигн8"], "Tсигн8", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 56)), ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tсигн9"], "Tсигн9", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 60)), ZeroValue_UInt32);
 						args.DefineEventPair(new TableFieldInfo(this.MeasureParams["СостПР7"], "СостПР7",
 							new TableFieldDataType(typeof(byte[]), 3), new RealDeviceDataType(typeof(byte[]), 3, 64)));
 						args.DefineEventPair(new TableFieldInfo(this.MeasureParams["СостПР8"], "СостПР8",
@@ -585,50 +585,50 @@ namespace ObvaTo.Data {
 				case 253174:
 				case 253177: {
 						args.Fields.Add(new TableFieldInfo("Time", new TableFieldDataType(typeof(DateTime)), new RealDeviceDataType(typeof(uint), 4, 0)));
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tэп"], "Tэп", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 4)), this.ZeroValue_UInt32);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tотс_пит"], "Tотс_пит", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 8)), this.ZeroValue_UInt32);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tреж"], "Tреж", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 12)), this.ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tэп"], "Tэп", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 4)), ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tотс_пит"], "Tотс_пит", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 8)), ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tреж"], "Tреж", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 12)), ZeroValue_UInt32);
 						// Tперев is read as a signed int, unlike the other timers, so it is paired
 						// with ZeroValue_Int32.
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tперев"], "Tперев", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(int), 4, 16)), this.ZeroValue_Int32);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Qтс1"], "Qтс1", MeasureUnitTypeEnum.GigaJoule, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 20)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Qтс2"], "Qтс2", MeasureUnitTypeEnum.GigaJoule, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 28)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Qтс3"], "Qтс3", MeasureUnitTypeEnum.GigaJoule, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 36)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Qтс4"], "Qтс4", MeasureUnitTypeEnum.GigaJoule, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 44)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Qтс5"], "Qтс5", MeasureUnitTypeEnum.GigaJoule, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 52)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Mтс1"], "Mтс1", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 60)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Mтс2"], "Mтс2", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 68)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Mтс3"], "Mтс3", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 76)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Mтс4"], "Mтс4", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 84)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Mтс5"], "Mтс5", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 92)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tрабтс1"], "Tрабтс1", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 100)), this.ZeroValue_UInt32);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tрабтс2"], "Tрабтс2", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 104)), this.ZeroValue_UInt32);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tрабтс3"], "Tрабтс3", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 108)), this.ZeroValue_UInt32);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tрабтс4"], "Tрабтс4", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 112)), this.ZeroValue_UInt32);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tрабтс5"], "Tрабтс5", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 116)), this.ZeroValue_UInt32);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tошдтс1"], "Tошдтс1", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 120)), this.ZeroValue_UInt32);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tошдтс2"], "Tошдтс2", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 124)), this.ZeroValue_UInt32);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tошдтс3"], "Tошдтс3", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 128)), this.ZeroValue_UInt32);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tошдтс4"], "Tошдтс4", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 132)), this.ZeroValue_UInt32);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tошдтс5"], "Tошдтс5", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 136)), this.ZeroValue_UInt32);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Qтс1_штат"], "Qтс1_штат", MeasureUnitTypeEnum.GigaJoule, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 140)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Mтс1_штат"], "Mтс1_штат", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 148)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tнс1тс1"], "Tнс1тс1", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 156)), this.ZeroValue_UInt32);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tнс2тс1"], "Tнс2тс1", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 160)), this.ZeroValue_UInt32);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tнс3тс1"], "Tнс3тс1", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 164)), this.ZeroValue_UInt32);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tнс4тс1"], "Tнс4тс1", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 168)), this.ZeroValue_UInt32);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Qтс2_штат"], "Qтс2_штат", MeasureUnitTypeEnum.GigaJoule, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 172)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Mтс2_штат"], "Mтс2_штат", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 180)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tнс1тс2"], "Tнс1тс2", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 188)), this.ZeroValue_UInt32);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tнс2тс2"], "Tнс2тс2", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 192)), this.ZeroValue_UInt32);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tнс3тс2"], "Tнс3тс2", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 196)), this.ZeroValue_UInt32);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tнс4тс2"], "Tнс4тс2", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 200)), this.ZeroValue_UInt32);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Qтс3_штат"], "Qтс3_штат", MeasureUnitTypeEnum.GigaJoule, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 204)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Mтс3_штат"], "Mтс3_штат", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 212)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tнс1тс3"], "Tнс1тс3", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 220)), this.ZeroValue_UInt32);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tнс2тс3"], "Tнс2тс3", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 224)), this.ZeroValue_UInt32);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tнс3тс3"], "Tнс3тс3", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 228)), this.ZeroValue_UInt32);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tнс4тс3"], "Tнс4тс3", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 232)), this.ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tперев"], "Tперев", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(int), 4, 16)), ZeroValue_Int32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Qтс1"], "Qтс1", MeasureUnitTypeEnum.GigaJoule, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 20)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Qтс2"], "Qтс2", MeasureUnitTypeEnum.GigaJoule, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 28)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Qтс3"], "Qтс3", MeasureUnitTypeEnum.GigaJoule, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 36)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Qтс4"], "Qтс4", MeasureUnitTypeEnum.GigaJoule, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 44)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Qтс5"], "Qтс5", MeasureUnitTypeEnum.GigaJoule, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 52)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Mтс1"], "Mтс1", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 60)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Mтс2"], "Mтс2", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 68)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Mтс3"], "Mтс3", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 76)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Mтс4"], "Mтс4", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 84)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Mтс5"], "Mтс5", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 92)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tрабтс1"], "Tрабтс1", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 100)), ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tрабтс2"], "Tрабтс2", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 104)), ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tрабтс3"], "Tрабтс3", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 108)), ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tрабтс4"], "Tрабтс4", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 112)), ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tрабтс5"], "Tрабтс5", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 116)), ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tошдтс1"], "Tошдтс1", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 120)), ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tошдтс2"], "Tошдтс2", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 124)), ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tошдтс3"], "Tошдтс3", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 128)), ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tошдтс4"], "Tошдтс4", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 132)), ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tошдтс5"], "Tошдтс5", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 136)), ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Qтс1_штат"], "Qтс1_штат", MeasureUnitTypeEnum.GigaJoule, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 140)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Mтс1_штат"], "Mтс1_штат", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 148)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tнс1тс1"], "Tнс1тс1", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 156)), ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tнс2тс1"], "Tнс2тс1", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 160)), ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tнс3тс1"], "Tнс3тс1", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 164)), ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tнс4тс1"], "Tнс4тс1", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 168)), ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Qтс2_штат"], "Qтс2_штат", MeasureUnitTypeEnum.GigaJoule, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 172)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Mтс2_штат"], "Mтс2_штат", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 180)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tнс1тс2"], "Tнс1тс2", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 188)), ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tнс2тс2"], "Tнс2тс2", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 192)), ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tнс3тс2"], "Tнс3тс2", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 196)), ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tнс4тс2"], "Tнс4тс2", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 200)), ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Qтс3_штат"], "Qтс3_штат", MeasureUnitTypeEnum.GigaJoule, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 204)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Mтс3_штат"], "Mтс3_штат", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double, new RealDeviceDataType(typeof(double), 8, 212)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tнс1тс3"], "Tнс1тс3", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 220)), ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tнс2тс3"], "Tнс2тс3", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 224)), ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tнс3тс3"], "Tнс3тс3", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 228)), ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tнс4тс3"], "Tнс4тс3", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 232)), ZeroValue_UInt32);
 						args.DefineEventPair(new TableFieldInfo(this.MeasureParams["СостТС"], "СостТС",
 							new TableFieldDataType(typeof(byte[]), 4), new RealDeviceDataType(typeof(byte[]), 4, 236)));
 						args.DefineEventPair(new TableFieldInfo(this.MeasureParams["СостТСинт"], "СостТСинт",
@@ -665,26 +665,26 @@ namespace ObvaTo.Data {
 				case 253180:
 				case 253181: {
 						args.Fields.Add(new TableFieldInfo("Time", new TableFieldDataType(typeof(DateTime)), RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 0, 0)));
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["V1"], "V1", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 4, 0)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["V2_2п"], "V2_2п", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 12, 0)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["V2о"], "V2о", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 20, 0)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["V3"], "V3", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 28, 0)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["V4"], "V4", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 36, 0)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["V5"], "V5", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 44, 0)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["V6"], "V6", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 52, 0)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["M1"], "M1", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 60, 0)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["M2_2п"], "M2_2п", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 68, 0)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["M2о"], "M2о", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 76, 0)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["M3"], "M3", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 84, 0)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["M4"], "M4", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 92, 0)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["M5"], "M5", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 100, 0)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["M6"], "M6", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 108, 0)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tпуст1"], "Tпуст1", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 116, 0)), this.ZeroValue_UInt32);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tпуст2"], "Tпуст2", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 120, 0)), this.ZeroValue_UInt32);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tпуст3"], "Tпуст3", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 124, 0)), this.ZeroValue_UInt32);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tпуст4"], "Tпуст4", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 128, 0)), this.ZeroValue_UInt32);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tпуст5"], "Tпуст5", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 132, 0)), this.ZeroValue_UInt32);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tпуст6"], "Tпуст6", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 136, 0)), this.ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["V1"], "V1", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 4, 0)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["V2_2п"], "V2_2п", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 12, 0)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["V2о"], "V2о", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 20, 0)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["V3"], "V3", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 28, 0)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["V4"], "V4", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 36, 0)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["V5"], "V5", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 44, 0)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["V6"], "V6", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 52, 0)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["M1"], "M1", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 60, 0)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["M2_2п"], "M2_2п", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 68, 0)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["M2о"], "M2о", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 76, 0)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["M3"], "M3", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 84, 0)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["M4"], "M4", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 92, 0)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["M5"], "M5", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 100, 0)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["M6"], "M6", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 108, 0)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tпуст1"], "Tпуст1", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 116, 0)), ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tпуст2"], "Tпуст2", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 120, 0)), ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tпуст3"], "Tпуст3", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 124, 0)), ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tпуст4"], "Tпуст4", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 128, 0)), ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tпуст5"], "Tпуст5", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 132, 0)), ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tпуст6"], "Tпуст6", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 136, 0)), ZeroValue_UInt32);
 						for (int i = 1; i <= 6; i++) {
 							args.Fields.Add(new TableFieldInfo(this.MeasureParams["t" + i], "t" + i,
 								MeasureUnitTypeEnum.Celsius, new ConvertInfo(ConvertTypeEnum.Divide, 100),
@@ -695,14 +695,14 @@ namespace ObvaTo.Data {
 							TableFieldDataType.Double, new RealDeviceDataType(typeof(short), 2, 152)));
 						for (int i = 1; i <= 6; i++) {
 							args.Fields.Add(new TableFieldInfo(this.MeasureParams["P" + i], "P" + i,
-								MeasureUnitTypeEnum.MegaPascal, new ConvertInfo(ConvertTypeEnum.Divide, this.ZeroValue_10_000),
+								MeasureUnitTypeEnum.MegaPascal, new ConvertInfo(ConvertTypeEnum.Divide, ZeroValue_10_000),
 								TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(ushort), 2, 154 + (i - 1) * 2, 0)));
 						}
 						args.Fields.Add(new TableFieldInfo(this.MeasureParams["Pхв"], "Pхв",
-							MeasureUnitTypeEnum.MegaPascal, new ConvertInfo(ConvertTypeEnum.Divide, this.ZeroValue_10_000),
+							MeasureUnitTypeEnum.MegaPascal, new ConvertInfo(ConvertTypeEnum.Divide, ZeroValue_10_000),
 							TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(ushort), 2, 166, 0)));
 						args.Fields.Add(new TableFieldInfo(this.MeasureParams["Pатм"], "Pатм",
-							MeasureUnitTypeEnum.MegaPascal, new ConvertInfo(ConvertTypeEnum.Divide, this.ZeroValue_10_000),
+							MeasureUnitTypeEnum.MegaPascal, new ConvertInfo(ConvertTypeEnum.Divide, ZeroValue_10_000),
 							TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(ushort), 2, 168, 0)));
 						for (int i = 1; i <= 6; i++) {
 							args.DefineEventPair(new TableFieldInfo(this.MeasureParams["СостПР" + i], "СостПР" + i,
@@ -724,15 +724,15 @@ namespace ObvaTo.Data {
 						// The times of parts 1 and 2 are kept as Time_1 and Time_2, so that they
 						// stay separate from the common Time field.
 						args.Fields.Add(new TableFieldInfo("Time_1", TableFieldDataType.DateTime, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 0, 1)));
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["V7"], "V7", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 4, 1)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["V8"], "V8", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 12, 1)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["V9"], "V9", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 20, 1)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["M7"], "M7", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 28, 1)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["M8"], "M8", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 36, 1)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["M9"], "M9", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 44, 1)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tсигн7"], "Tсигн7", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 52, 1)), this.ZeroValue_UInt32);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tсигн8"], "Tсигн8", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 56, 1)), this.ZeroValue_UInt32);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tсигн9"], "Tсигн9", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 60, 1)), this.ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["V7"], "V7", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 4, 1)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["V8"], "V8", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 12, 1)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["V9"], "V9", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 20, 1)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["M7"], "M7", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 28, 1)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["M8"], "M8", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 36, 1)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["M9"], "M9", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 44, 1)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tсигн7"], "Tсигн7", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 52, 1)), ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tсигн8"], "Tсигн8", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 56, 1)), ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tсигн9"], "Tсигн9", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 60, 1)), ZeroValue_UInt32);
 						args.DefineEventPair(new TableFieldInfo(this.MeasureParams["СостПР7"], "СостПР7",
 							new TableFieldDataType(typeof(byte[]), 3), RealDeviceDataType.ConstructWithArchiveNumber(typeof(byte[]), 3, 64, 1)));
 						args.DefineEventPair(new TableFieldInfo(this.MeasureParams["СостПР8"], "СостПР8",
@@ -742,48 +742,48 @@ namespace ObvaTo.Data {
 
 						// Part 2 omits СостТСинт. That status is read once, from part 0.
 						args.Fields.Add(new TableFieldInfo("Time_2", TableFieldDataType.DateTime, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 0, 2)));
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tэп"], "Tэп", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 4, 2)), this.ZeroValue_UInt32);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tотс_пит"], "Tотс_пит", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 8, 2)), this.ZeroValue_UInt32);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tреж"], "Tреж", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 12, 2)), this.ZeroValue_UInt32);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tперев"], "Tперев", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(int), 4, 16, 2)), this.ZeroValue_Int32);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Qтс1"], "Qтс1", MeasureUnitTypeEnum.GigaJoule, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 20, 2)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Qтс2"], "Qтс2", MeasureUnitTypeEnum.GigaJoule, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 28, 2)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Qтс3"], "Qтс3", MeasureUnitTypeEnum.GigaJoule, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 36, 2)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Qтс4"], "Qтс4", MeasureUnitTypeEnum.GigaJoule, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 44, 2)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Qтс5"], "Qтс5", MeasureUnitTypeEnum.GigaJoule, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 52, 2)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Mтс1"], "Mтс1", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 60, 2)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Mтс2"], "Mтс2", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 68, 2)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Mтс3"], "Mтс3", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 76, 2)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Mтс4"], "Mтс4", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 84, 2)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Mтс5"], "Mтс5", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 92, 2)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tрабтс1"], "Tрабтс1", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 100, 2)), this.ZeroValue_UInt32);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tрабтс2"], "Tрабтс2", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 104, 2)), this.ZeroValue_UInt32);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tрабтс3"], "Tрабтс3", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 108, 2)), this.ZeroValue_UInt32);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tрабтс4"], "Tрабтс4", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 112, 2)), this.ZeroValue_UInt32);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tрабтс5"], "Tрабтс5", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 116, 2)), this.ZeroValue_UInt32);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tошдтс1"], "Tошдтс1", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 120, 2)), this.ZeroValue_UInt32);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tошдтс2"], "Tошдтс2", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 124, 2)), this.ZeroValue_UInt32);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tошдтс3"], "Tошдтс3", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 128, 2)), this.ZeroValue_UInt32);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tошдтс4"], "Tошдтс4", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 132, 2)), this.ZeroValue_UInt32);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tошдтс5"], "Tошдтс5", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 136, 2)), this.ZeroValue_UInt32);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Qтс1_штат"], "Qтс1_штат", MeasureUnitTypeEnum.GigaJoule, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 140, 2)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Mтс1_штат"], "Mтс1_штат", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 148, 2)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tнс1тс1"], "Tнс1тс1", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 156, 2)), this.ZeroValue_UInt32);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tнс2тс1"], "Tнс2тс1", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 160, 2)), this.ZeroValue_UInt32);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tнс3тс1"], "Tнс3тс1", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 164, 2)), this.ZeroValue_UInt32);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tнс4тс1"], "Tнс4тс1", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 168, 2)), this.ZeroValue_UInt32);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Qтс2_штат"], "Qтс2_штат", MeasureUnitTypeEnum.GigaJoule, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 172, 2)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Mтс2_штат"], "Mтс2_штат", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 180, 2)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tнс1тс2"], "Tнс1тс2", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 188, 2)), this.ZeroValue_UInt32);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tнс2тс2"], "Tнс2тс2", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 192, 2)), this.ZeroValue_UInt32);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tнс3тс2"], "Tнс3тс2", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 196, 2)), this.ZeroValue_UInt32);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tнс4тс2"], "Tнс4тс2", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 200, 2)), this.ZeroValue_UInt32);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Qтс3_штат"], "Qтс3_штат", MeasureUnitTypeEnum.GigaJoule, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 204, 2)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Mтс3_штат"], "Mтс3_штат", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 212, 2)), this.ZeroValue_1_000_000_000);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tнс1тс3"], "Tнс1тс3", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 220, 2)), this.ZeroValue_UInt32);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tнс2тс3"], "Tнс2тс3", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 224, 2)), this.ZeroValue_UInt32);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tнс3тс3"], "Tнс3тс3", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 228, 2)), this.ZeroValue_UInt32);
-						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tнс4тс3"], "Tнс4тс3", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 232, 2)), this.ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tэп"], "Tэп", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 4, 2)), ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tотс_пит"], "Tотс_пит", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 8, 2)), ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tреж"], "Tреж", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 12, 2)), ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tперев"], "Tперев", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(int), 4, 16, 2)), ZeroValue_Int32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Qтс1"], "Qтс1", MeasureUnitTypeEnum.GigaJoule, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 20, 2)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Qтс2"], "Qтс2", MeasureUnitTypeEnum.GigaJoule, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 28, 2)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Qтс3"], "Qтс3", MeasureUnitTypeEnum.GigaJoule, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 36, 2)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Qтс4"], "Qтс4", MeasureUnitTypeEnum.GigaJoule, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 44, 2)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Qтс5"], "Qтс5", MeasureUnitTypeEnum.GigaJoule, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 52, 2)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Mтс1"], "Mтс1", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 60, 2)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Mтс2"], "Mтс2", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 68, 2)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Mтс3"], "Mтс3", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 76, 2)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Mтс4"], "Mтс4", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 84, 2)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Mтс5"], "Mтс5", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 92, 2)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tрабтс1"], "Tрабтс1", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 100, 2)), ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tрабтс2"], "Tрабтс2", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 104, 2)), ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tрабтс3"], "Tрабтс3", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 108, 2)), ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tрабтс4"], "Tрабтс4", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 112, 2)), ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tрабтс5"], "Tрабтс5", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 116, 2)), ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tошдтс1"], "Tошдтс1", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 120, 2)), ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tошдтс2"], "Tошдтс2", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 124, 2)), ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tошдтс3"], "Tошдтс3", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 128, 2)), ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tошдтс4"], "Tошдтс4", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 132, 2)), ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tошдтс5"], "Tошдтс5", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 136, 2)), ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Qтс1_штат"], "Qтс1_штат", MeasureUnitTypeEnum.GigaJoule, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 140, 2)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Mтс1_штат"], "Mтс1_штат", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 148, 2)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tнс1тс1"], "Tнс1тс1", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 156, 2)), ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tнс2тс1"], "Tнс2тс1", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 160, 2)), ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tнс3тс1"], "Tнс3тс1", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 164, 2)), ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tнс4тс1"], "Tнс4тс1", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 168, 2)), ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Qтс2_штат"], "Qтс2_штат", MeasureUnitTypeEnum.GigaJoule, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 172, 2)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Mтс2_штат"], "Mтс2_штат", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 180, 2)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tнс1тс2"], "Tнс1тс2", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 188, 2)), ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tнс2тс2"], "Tнс2тс2", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 192, 2)), ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tнс3тс2"], "Tнс3тс2", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 196, 2)), ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tнс4тс2"], "Tнс4тс2", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 200, 2)), ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Qтс3_штат"], "Qтс3_штат", MeasureUnitTypeEnum.GigaJoule, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 204, 2)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Mтс3_штат"], "Mтс3_штат", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(double), 8, 212, 2)), ZeroValue_1_000_000_000);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tнс1тс3"], "Tнс1тс3", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 220, 2)), ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tнс2тс3"], "Tнс2тс3", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 224, 2)), ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tнс3тс3"], "Tнс3тс3", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 228, 2)), ZeroValue_UInt32);
+						args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["Tнс4тс3"], "Tнс4тс3", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, RealDeviceDataType.ConstructWithArchiveNumber(typeof(uint), 4, 232, 2)), ZeroValue_UInt32);
 						args.DefineEventPair(new TableFieldInfo(this.MeasureParams["СостТС"], "СостТС",
 							new TableFieldDataType(typeof(byte[]), 4), RealDeviceDataType.ConstructWithArchiveNumber(typeof(byte[]), 4, 236, 2)));
 					}

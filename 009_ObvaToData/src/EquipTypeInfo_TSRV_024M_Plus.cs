@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using ObvaTo.Data.Transport;
-using ObvaTo.Data.Protocol;
-using ObvaTo.Data.Protocol.Trei;
 
 namespace ObvaTo.Data {
 	/// <summary>

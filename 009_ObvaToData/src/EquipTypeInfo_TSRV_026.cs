@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ObvaTo.Communication;
-using ObvaTo.Data.SchemeDevice;
 using ObvaTo.Data.Transport;
 
 #nullable disable
@@ -415,9 +413,9 @@ public sealed class EquipTypeInfo_TSRV_026 : EquipTypeInfoGallezaModbus
     this.DefineEquipEventGroup(this.MeasureParams["НС"], new EquipEventGroup("НС", BitNumberStyleEnum.BitNumber));
     // Hourly, daily and monthly archives hold 898, 360 and 48 rows. The daily and monthly tables
     // pass the hourly table as their second argument, so the hourly one must be defined first.
-    this.DefineTable(new TableInfo(47370, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Hour, 898, 0), (TableInfo) null, (TableInfo) null);
-    this.DefineTable(new TableInfo(47371, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Day, 360, 0), this.Tables[47370], (TableInfo) null);
-    this.DefineTable(new TableInfo(47372, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Month, 48, 0), this.Tables[47370], (TableInfo) null);
+    this.DefineTable(new TableInfo(47370, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Hour, 898, 0), (TableInfo) null);
+    this.DefineTable(new TableInfo(47371, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Day, 360, 0), this.Tables[47370]);
+    this.DefineTable(new TableInfo(47372, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Month, 48, 0), this.Tables[47370]);
     this.AlgorithmCalcLengthArchiveRow = 0;
     this.VersionAlgorithm = EquipTypeCategoryEnum.Modbus;
     this.VersionPositions = new int[2]{ 255, 0 };

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
 using System.Diagnostics.CodeAnalysis;
-using DevExpress.Utils;
 using DevExpress.Xpo;
 using ObvaTo.Data.Transport;
 
@@ -234,9 +233,9 @@ namespace ObvaTo.Data
             // The hour archive must be defined first, because the day and month archives pass
             // Tables[59269] as their second argument and that entry has to exist already. Depths
             // are 898 hourly, 360 daily and 48 monthly rows.
-            DefineTable(new TableInfo(59269, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Hour, 898, AutoGenerateEnum.Auto), null);
-            DefineTable(new TableInfo(59270, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Day, 360, AutoGenerateEnum.Auto), Tables[59269]);
-            DefineTable(new TableInfo(59271, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Month, 48, AutoGenerateEnum.Auto), Tables[59269]);
+            DefineTable(new TableInfo(59269, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Hour, 898, 0), null);
+            DefineTable(new TableInfo(59270, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Day, 360, 0), Tables[59269]);
+            DefineTable(new TableInfo(59271, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Month, 48, 0), Tables[59269]);
             #endregion [.Tables.]
 
             #region [.VersionDetail.,SerialNumberDetail.]

@@ -60,7 +60,7 @@ namespace ObvaTo.Data
 			DefineSettings(new EquipSettingParam(47962, EquipSettingParamPurposeEnum.All, null, "SerialNumber", "Заводской номер прибора"));
 			// The operator log is read from the meter on every settings read rather than taken
 			// from stored settings, because its newest row carries the log markers.
-			DefineSettings(new EquipSettingParam(48060, EquipSettingParamPurposeEnum.All, new TableKey(TableTemplateTypeEnum.UserAction), string.Empty, "Журнал действий оператора")).AlwaysReadFromEquip = true;
+			DefineSettings(new EquipSettingParam(48060, EquipSettingParamPurposeEnum.All, new TableKey(0), string.Empty, "Журнал действий оператора")).AlwaysReadFromEquip = true;
 			//Последняя запись журнала, хранится здесь, так как не может быть в архивах, но должен учитываться при выгрузке архивов, записываться в файлы выгрузок и считываться при перевыгрузке
 			EquipSettingParam ep1 = DefineSettings(new EquipSettingParam(0, EquipSettingParamPurposeEnum.None, null, "UserActionsLastTime", "Журнал действий оператора: время последней записи", EquipSettingParamValueTypeEnum.String));
 			// These two markers are filled only from the log's newest row in
@@ -196,7 +196,7 @@ namespace ObvaTo.Data
 			DefineTable(new TableInfo(48058, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Day, 366), Tables[48057]);
 			DefineTable(new TableInfo(48059, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Month, 48), Tables[48057]);
 			// The operator log is indexed by record number, up to 2000 rows.
-			DefineTable(new TableInfo(48060, TableKeyTypeEnum.Index, 2000));
+			DefineTable(new TableInfo(48060, TableKeyTypeEnum.Index, 2000, 0));
 			AlgorithmCalcLengthArchiveRow = 0;
 			#endregion Archives
 
@@ -257,7 +257,7 @@ namespace ObvaTo.Data
         {
 			//Принимать решения по наличию устройства или сбросу настроек только по параметрам заполненным по умолчанию,
 			//Остальные параметры для разных версий нужно пробовать
-			if (esProcessInfo.Reason == EquipSettingsReasonEnum.CheckEquip)
+			if (esProcessInfo.Reason == EquipSettingProcessReasonEnum.CheckEquip)
 			{
 				// During the device check, only the parameters every variant answers are kept. The
 				// version-dependent ones are added in the second stage, once the version is known,
@@ -347,7 +347,7 @@ namespace ObvaTo.Data
 			}
 
 			//Второй этап для версию 13 и новее
-			if (esProcessInfo.Reason == EquipSettingsReasonEnum.CheckEquip && esProcessInfo.Stage == 0)
+			if (esProcessInfo.Reason == EquipSettingProcessReasonEnum.CheckEquip && esProcessInfo.Stage == 0)
 			{
 				List<int> versionPartsFriendly = GetVersionParts(esProcessInfo.EquipSettingsInfo.Version, 3, 4);
 				if (versionPartsFriendly != null && versionPartsFriendly[0] == 76 && versionPartsFriendly[1] == 40)

@@ -232,7 +232,7 @@ namespace ObvaTo.Data
     /// </summary>
     protected override void OnGetEquipSettingProcessInfo(EquipSettingProcessInfo esProcessInfo)
     {
-      if (esProcessInfo.Reason == EquipSettingsCheckReasonEnum.Created)
+      if (esProcessInfo.Reason == EquipSettingProcessReasonEnum.DirectExchange)
         esProcessInfo.Requests.RemoveAll(c => !onlyForOldVersion.Contains(c.ParamId));
     }
 
@@ -275,7 +275,7 @@ namespace ObvaTo.Data
 
       }
 
-      if (esProcessInfo.Reason == EquipSettingsCheckReasonEnum.Created && esProcessInfo.Stage == 0) // на этапе 0
+      if (esProcessInfo.Reason == EquipSettingProcessReasonEnum.DirectExchange && esProcessInfo.Stage == 0) // на этапе 0
       {
         // Only devices at 63.01.01 with a fourth version part of 12 or less skip the second stage;
         // the rest get all remaining setting requests and move to stage 1.

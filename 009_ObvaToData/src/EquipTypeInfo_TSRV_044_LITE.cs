@@ -20,8 +20,8 @@ namespace ObvaTo.Data
             this.Capability = EquipTypeCapabilityEnum.Params | EquipTypeCapabilityEnum.Archives;
             this.SetConnectionType(ConnectionTypeEnum.ASDV, ConnectionTypeCaseEnum.All);
             this.SetConnectionGroupType(ConnectionGroupTypeEnum.Usb, ConnectionTypeCaseEnum.AsAlone);
-            this.DefineProtocol(RequestNamespaceEnum.ModbusRtu, "Modbus RTU");
-            this.DefineProtocol(RequestNamespaceEnum.Modbus, "Modbus TCP");
+            this.DefineProtocol(0, "Modbus RTU");
+            this.DefineProtocol(2, "Modbus TCP");
             this.AllowProtocolMerge = true;
             // Responses are split to fit this buffer size; the archive records of 215, 242 and 457
             // bytes below are larger than it.

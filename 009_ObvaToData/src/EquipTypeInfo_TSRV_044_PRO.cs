@@ -251,30 +251,30 @@ namespace ObvaTo.Data
             // Each table's dataBlockSize equals the end of its last field. Here that is СостТСинт
             // at 213 with 2 bytes, giving 215. Changing any field offset or length in
             // OnDefineTable must keep this size in step.
-            this.DefineTable(new TableInfo(239169, TableKeyTypeEnum.Time, isMaster: false, archiveType: ArchiveTypeEnum.Hour, maxItemsCount: 2400, dataBlockSize: 215));
+            this.DefineTable(new TableInfo(239169, TableKeyTypeEnum.Time, false, ArchiveTypeEnum.Hour, 2400, 215));
             // The day and month tables pass the hour table with the same layout as slaveTable. The
             // hour table must therefore be defined first, because this.Tables[...] looks it up by
             // id.
-            this.DefineTable(new TableInfo(239172, TableKeyTypeEnum.Time, isMaster: false, archiveType: ArchiveTypeEnum.Day, maxItemsCount: 1461, dataBlockSize: 215), slaveTable: this.Tables[239169]);
-            this.DefineTable(new TableInfo(239175, TableKeyTypeEnum.Time, isMaster: false, archiveType: ArchiveTypeEnum.Month, maxItemsCount: 144, dataBlockSize: 215), slaveTable: this.Tables[239169]);
+            this.DefineTable(new TableInfo(239172, TableKeyTypeEnum.Time, false, ArchiveTypeEnum.Day, 1461, 215), this.Tables[239169]);
+            this.DefineTable(new TableInfo(239175, TableKeyTypeEnum.Time, false, ArchiveTypeEnum.Month, 144, 215), this.Tables[239169]);
             // Block size 75 is the end of СостТСинт at 73 with 2 bytes.
-            this.DefineTable(new TableInfo(239170, TableKeyTypeEnum.Time, isMaster: false, archiveType: ArchiveTypeEnum.Hour, maxItemsCount: 2400, dataBlockSize: 75));
-            this.DefineTable(new TableInfo(239173, TableKeyTypeEnum.Time, isMaster: false, archiveType: ArchiveTypeEnum.Day, maxItemsCount: 1461, dataBlockSize: 75), slaveTable: this.Tables[239170]);
-            this.DefineTable(new TableInfo(239176, TableKeyTypeEnum.Time, isMaster: false, archiveType: ArchiveTypeEnum.Month, maxItemsCount: 144, dataBlockSize: 75), slaveTable: this.Tables[239170]);
+            this.DefineTable(new TableInfo(239170, TableKeyTypeEnum.Time, false, ArchiveTypeEnum.Hour, 2400, 75));
+            this.DefineTable(new TableInfo(239173, TableKeyTypeEnum.Time, false, ArchiveTypeEnum.Day, 1461, 75), this.Tables[239170]);
+            this.DefineTable(new TableInfo(239176, TableKeyTypeEnum.Time, false, ArchiveTypeEnum.Month, 144, 75), this.Tables[239170]);
             // Block size 242 is the end of СостТСинт at 240 with 2 bytes.
-            this.DefineTable(new TableInfo(239171, TableKeyTypeEnum.Time, isMaster: false, archiveType: ArchiveTypeEnum.Hour, maxItemsCount: 2400, dataBlockSize: 242));
-            this.DefineTable(new TableInfo(239174, TableKeyTypeEnum.Time, isMaster: false, archiveType: ArchiveTypeEnum.Day, maxItemsCount: 1461, dataBlockSize: 242), slaveTable: this.Tables[239171]);
-            this.DefineTable(new TableInfo(239177, TableKeyTypeEnum.Time, isMaster: false, archiveType: ArchiveTypeEnum.Month, maxItemsCount: 144, dataBlockSize: 242), slaveTable: this.Tables[239171]);
+            this.DefineTable(new TableInfo(239171, TableKeyTypeEnum.Time, false, ArchiveTypeEnum.Hour, 2400, 242));
+            this.DefineTable(new TableInfo(239174, TableKeyTypeEnum.Time, false, ArchiveTypeEnum.Day, 1461, 242), this.Tables[239171]);
+            this.DefineTable(new TableInfo(239177, TableKeyTypeEnum.Time, false, ArchiveTypeEnum.Month, 144, 242), this.Tables[239171]);
 
             // Event log records are keyed by index, not time. The block size of 16 is the end of
             // the previous-value field at 12 with 4 bytes.
-            this.DefineTable(new TableInfo(239178, TableKeyTypeEnum.Index, isMaster: false, archiveType: ArchiveTypeEnum.None, maxItemsCount: 3000, dataBlockSize: 16)); // События
+            this.DefineTable(new TableInfo(239178, TableKeyTypeEnum.Index, false, ArchiveTypeEnum.None, 3000, 16)); // События
             // The combined tables read the three blocks together, so their size is 215 + 75 + 242
             // = 532. Their fields use archive numbers 0, 1 and 2 to say which block each offset
             // belongs to.
-            this.DefineTable(new TableInfo(239179, TableKeyTypeEnum.Time, isMaster: true, archiveType: ArchiveTypeEnum.Hour, maxItemsCount: 2400, dataBlockSize: 532));
-            this.DefineTable(new TableInfo(239180, TableKeyTypeEnum.Time, isMaster: true, archiveType: ArchiveTypeEnum.Day, maxItemsCount: 1461, dataBlockSize: 532), slaveTable: this.Tables[239179]);
-            this.DefineTable(new TableInfo(239181, TableKeyTypeEnum.Time, isMaster: true, archiveType: ArchiveTypeEnum.Month, maxItemsCount: 144, dataBlockSize: 532), slaveTable: this.Tables[239179]);
+            this.DefineTable(new TableInfo(239179, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Hour, 2400, 532));
+            this.DefineTable(new TableInfo(239180, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Day, 1461, 532), this.Tables[239179]);
+            this.DefineTable(new TableInfo(239181, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Month, 144, 532), this.Tables[239179]);
         }
 
         #endregion

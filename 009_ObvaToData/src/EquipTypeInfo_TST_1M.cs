@@ -649,7 +649,7 @@ namespace ObvaTo.Data
                 foreach (var fv in args.Fields.Where(f => f.Value.Field.DataTypeRealDevice != null && f.Value.Field.StoreNatural != null).Select(f => f.Value))
                 {
                     // Если есть регистровая структура и на поле задана единица измерения.
-                    if (fv.Value != null && fv.Settings != null && fv.Settings.MeasureUnitGroup != null && fv.Settings.MeasureUnitGroup.Type != MeasureUnitGroupTypeEnum.Undefined)
+                    if (fv.Value != null && fv.Settings != null && fv.Settings.MeasureUnitGroup != null && fv.Settings.MeasureUnitGroup.Type != MeasureUnitGroupTypeEnum.None)
                     {
                         if (fv.Settings.MeasureUnitGroup.Type == MeasureUnitGroupTypeEnum.TimeSpan)
                         {

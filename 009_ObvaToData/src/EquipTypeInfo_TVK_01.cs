@@ -539,24 +539,24 @@ namespace ObvaTo.Data
           // The key column. Every table is keyed by time (TableKeyTypeEnum.Time).
           args.Fields.Add(new TableFieldInfo("Time", new TableFieldDataType(typeof(DateTime))));
           // V1 to V3 are 4-byte floats at offsets 4, 8 and 12.
-          args.DefineMakeTotal(new TableFieldInfo(MeasureParams["V1"], "V1", MeasureUnitTypeEnum.CubicMeter,
+          args.DefineMakeTotal(new TableFieldInfo(MeasureParams["V1"], "V1", MeasureUnitTypeEnum.MeterCubic,
             TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4)
             { AddressToPosition = new Dictionary<int, int> { { 0, 4 } } }));
 
-          args.DefineMakeTotal(new TableFieldInfo(MeasureParams["V2"], "V2", MeasureUnitTypeEnum.CubicMeter,
+          args.DefineMakeTotal(new TableFieldInfo(MeasureParams["V2"], "V2", MeasureUnitTypeEnum.MeterCubic,
             TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4)
             { AddressToPosition = new Dictionary<int, int> { { 0, 8 } } }));
 
-          args.DefineMakeTotal(new TableFieldInfo(MeasureParams["V3"], "V3", MeasureUnitTypeEnum.CubicMeter,
+          args.DefineMakeTotal(new TableFieldInfo(MeasureParams["V3"], "V3", MeasureUnitTypeEnum.MeterCubic,
             TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4)
             { AddressToPosition = new Dictionary<int, int> { { 0, 12 } } }));
 
           // M1 and M2 are floats at offsets 28 and 32, right after the volume block.
-          args.DefineMakeTotal(new TableFieldInfo(MeasureParams["M1"], "M1", MeasureUnitTypeEnum.TonHour,
+          args.DefineMakeTotal(new TableFieldInfo(MeasureParams["M1"], "M1", MeasureUnitTypeEnum.TonPerHour,
             TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4)
             { AddressToPosition = new Dictionary<int, int> { { 0, 28 } } }));
 
-          args.DefineMakeTotal(new TableFieldInfo(MeasureParams["M2"], "M2", MeasureUnitTypeEnum.TonHour,
+          args.DefineMakeTotal(new TableFieldInfo(MeasureParams["M2"], "M2", MeasureUnitTypeEnum.TonPerHour,
             TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4)
             { AddressToPosition = new Dictionary<int, int> { { 0, 32 } } }));
 
@@ -788,21 +788,21 @@ namespace ObvaTo.Data
           #region Суммарный(итоговый) архив без приращений
           // ZeroValue_1_000_000_000 is the zero-value argument passed for float totals.
           // DefineMakeDelta uses it when deriving increments.
-          args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V1"], "V1", MeasureUnitTypeEnum.CubicMeter,
+          args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V1"], "V1", MeasureUnitTypeEnum.MeterCubic,
             TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4)
             { AddressToPosition = new Dictionary<int, int> { { 0, 4 } } }), ZeroValue_1_000_000_000);
 
-          args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V2"], "V2", MeasureUnitTypeEnum.CubicMeter,
+          args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V2"], "V2", MeasureUnitTypeEnum.MeterCubic,
             TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4)
             { AddressToPosition = new Dictionary<int, int> { { 0, 8 } } }), ZeroValue_1_000_000_000);
-          args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V3"], "V3", MeasureUnitTypeEnum.CubicMeter,
+          args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V3"], "V3", MeasureUnitTypeEnum.MeterCubic,
             TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4)
             { AddressToPosition = new Dictionary<int, int> { { 0, 12 } } }), ZeroValue_1_000_000_000);
 
-          args.DefineMakeDelta(new TableFieldInfo(MeasureParams["M1"], "M1", MeasureUnitTypeEnum.TonHour,
+          args.DefineMakeDelta(new TableFieldInfo(MeasureParams["M1"], "M1", MeasureUnitTypeEnum.TonPerHour,
             TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4)
             { AddressToPosition = new Dictionary<int, int> { { 0, 28 } } }), ZeroValue_1_000_000_000);
-          args.DefineMakeDelta(new TableFieldInfo(MeasureParams["M2"], "M2", MeasureUnitTypeEnum.TonHour,
+          args.DefineMakeDelta(new TableFieldInfo(MeasureParams["M2"], "M2", MeasureUnitTypeEnum.TonPerHour,
             TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4)
             { AddressToPosition = new Dictionary<int, int> { { 0, 32 } } }), ZeroValue_1_000_000_000);
 
@@ -952,23 +952,23 @@ namespace ObvaTo.Data
 
           // The offsets here must stay equal to those of the hour, day and month layout, because
           // both describe the interval view of the record.
-          args.DefineMakeTotal(new TableFieldInfo(MeasureParams["V1"], "V1", MeasureUnitTypeEnum.CubicMeter,
+          args.DefineMakeTotal(new TableFieldInfo(MeasureParams["V1"], "V1", MeasureUnitTypeEnum.MeterCubic,
             TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4)
             { AddressToPosition = new Dictionary<int, int> { { 0, 4 } } }));
 
-          args.DefineMakeTotal(new TableFieldInfo(MeasureParams["V2"], "V2", MeasureUnitTypeEnum.CubicMeter,
+          args.DefineMakeTotal(new TableFieldInfo(MeasureParams["V2"], "V2", MeasureUnitTypeEnum.MeterCubic,
             TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4)
             { AddressToPosition = new Dictionary<int, int> { { 0, 8 } } }));
 
-          args.DefineMakeTotal(new TableFieldInfo(MeasureParams["V3"], "V3", MeasureUnitTypeEnum.CubicMeter,
+          args.DefineMakeTotal(new TableFieldInfo(MeasureParams["V3"], "V3", MeasureUnitTypeEnum.MeterCubic,
             TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4)
             { AddressToPosition = new Dictionary<int, int> { { 0, 12 } } }));
 
-          args.DefineMakeTotal(new TableFieldInfo(MeasureParams["M1"], "M1", MeasureUnitTypeEnum.TonHour,
+          args.DefineMakeTotal(new TableFieldInfo(MeasureParams["M1"], "M1", MeasureUnitTypeEnum.TonPerHour,
             TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4)
             { AddressToPosition = new Dictionary<int, int> { { 0, 28 } } }));
 
-          args.DefineMakeTotal(new TableFieldInfo(MeasureParams["M2"], "M2", MeasureUnitTypeEnum.TonHour,
+          args.DefineMakeTotal(new TableFieldInfo(MeasureParams["M2"], "M2", MeasureUnitTypeEnum.TonPerHour,
             TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4)
             { AddressToPosition = new Dictionary<int, int> { { 0, 32 } } }));
 
@@ -1173,21 +1173,21 @@ namespace ObvaTo.Data
           #region Суммарный(итоговый) с приращениями архив
           // The "_итог" names keep these fields apart from the interval fields above, which take
           // their parameter from the same MeasureParams entry.
-          args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V1"], "V1_итог", MeasureUnitTypeEnum.CubicMeter,
+          args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V1"], "V1_итог", MeasureUnitTypeEnum.MeterCubic,
             TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4)
             { AddressToPosition = new Dictionary<int, int> { { 0, 4 } } }), ZeroValue_1_000_000_000);
 
-          args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V2"], "V2_итог", MeasureUnitTypeEnum.CubicMeter,
+          args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V2"], "V2_итог", MeasureUnitTypeEnum.MeterCubic,
             TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4)
             { AddressToPosition = new Dictionary<int, int> { { 0, 8 } } }), ZeroValue_1_000_000_000);
-          args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V3"], "V3_итог", MeasureUnitTypeEnum.CubicMeter,
+          args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V3"], "V3_итог", MeasureUnitTypeEnum.MeterCubic,
             TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4)
             { AddressToPosition = new Dictionary<int, int> { { 0, 12 } } }), ZeroValue_1_000_000_000);
 
-          args.DefineMakeDelta(new TableFieldInfo(MeasureParams["M1"], "M1_итог", MeasureUnitTypeEnum.TonHour,
+          args.DefineMakeDelta(new TableFieldInfo(MeasureParams["M1"], "M1_итог", MeasureUnitTypeEnum.TonPerHour,
             TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4)
             { AddressToPosition = new Dictionary<int, int> { { 0, 28 } } }), ZeroValue_1_000_000_000);
-          args.DefineMakeDelta(new TableFieldInfo(MeasureParams["M2"], "M2_итог", MeasureUnitTypeEnum.TonHour,
+          args.DefineMakeDelta(new TableFieldInfo(MeasureParams["M2"], "M2_итог", MeasureUnitTypeEnum.TonPerHour,
             TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4)
             { AddressToPosition = new Dictionary<int, int> { { 0, 32 } } }), ZeroValue_1_000_000_000);
 

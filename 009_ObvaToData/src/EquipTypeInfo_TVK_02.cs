@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ObvaTo.CommonTypes;
-using ObvaTo.CommonTypes.Enums;
 
 namespace ObvaTo.Data
 {
@@ -38,34 +36,34 @@ namespace ObvaTo.Data
                     //Расход теплоносителя
                     args.DefineMakeTotal(new TableFieldInfo(MeasureParams["V1"], 
                         "V1", 
-                        MeasureUnitTypeEnum.M3, 
+                        MeasureUnitTypeEnum.MeterCubic, 
                         TableFieldDataType.Double, 
                         new RealDeviceDataType(typeof(float), 4,new Dictionary<int, int>() { { 0, 4 } })));
                     // Volumes V1..V6 are consecutive 4-byte floats. Each offset is the previous
                     // one plus 4 (4, 8 ... 24), so changing one size shifts every later offset.
                     args.DefineMakeTotal(new TableFieldInfo(MeasureParams["V2"],
                         "V2", 
-                        MeasureUnitTypeEnum.M3, 
+                        MeasureUnitTypeEnum.MeterCubic, 
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 8 } })));
                     args.DefineMakeTotal(new TableFieldInfo(MeasureParams["V3"], 
                         "V3",
-                        MeasureUnitTypeEnum.M3, 
+                        MeasureUnitTypeEnum.MeterCubic, 
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 12 } })));
                     args.DefineMakeTotal(new TableFieldInfo(MeasureParams["V4"], 
                         "V4",
-                        MeasureUnitTypeEnum.M3, 
+                        MeasureUnitTypeEnum.MeterCubic, 
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 16 } })));
                     args.DefineMakeTotal(new TableFieldInfo(MeasureParams["V5"], 
                         "V5",
-                        MeasureUnitTypeEnum.M3, 
+                        MeasureUnitTypeEnum.MeterCubic, 
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 20 } })));
                     args.DefineMakeTotal(new TableFieldInfo(MeasureParams["V6"], 
                         "V6",
-                        MeasureUnitTypeEnum.M3, 
+                        MeasureUnitTypeEnum.MeterCubic, 
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 24 } })));
 
@@ -73,40 +71,40 @@ namespace ObvaTo.Data
                     //Масса
                     args.DefineMakeTotal(new TableFieldInfo(MeasureParams["M1"], 
                         "M1",
-                        MeasureUnitTypeEnum.Tone, 
+                        MeasureUnitTypeEnum.Ton, 
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 28 } })));
                     args.DefineMakeTotal(new TableFieldInfo(MeasureParams["M2"], 
                         "M2",
-                        MeasureUnitTypeEnum.Tone, 
+                        MeasureUnitTypeEnum.Ton, 
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 32 } })));
                     args.DefineMakeTotal(new TableFieldInfo(MeasureParams["M3"], 
                         "M3",
-                        MeasureUnitTypeEnum.Tone, 
+                        MeasureUnitTypeEnum.Ton, 
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 36 } })));
                     args.DefineMakeTotal(new TableFieldInfo(MeasureParams["M4"], 
                         "M4",
-                        MeasureUnitTypeEnum.Tone, 
+                        MeasureUnitTypeEnum.Ton, 
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 40 } })));
                     args.DefineMakeTotal(new TableFieldInfo(MeasureParams["M5"], 
                         "M5",
-                        MeasureUnitTypeEnum.Tone,
+                        MeasureUnitTypeEnum.Ton,
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 44 } })));
 
                     //Тепловая мощность
                     args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Q3"],
                         "Q3",
-                        MeasureUnitGroupTypeEnum.MW,
+                        MeasureUnitTypeEnum.MegaWatt,
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 48 } })));
 
                     //Температура в подаче/обратного трубопровода 1 контура теплоснабжения, гвс, хв            
                     args.Fields.Add(new TableFieldInfo(MeasureParams["t1"],
-                        "t1", MeasureUnitTypeEnum.Celsium, new ConvertInfo(ConvertTypeEnum.Divide,100.0),
+                        "t1", MeasureUnitTypeEnum.Celsius, new ConvertInfo(ConvertTypeEnum.Divide,100.0),
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(Int16), 2, new Dictionary<int, int>() { { 0, 52 } })));
 
@@ -114,62 +112,62 @@ namespace ObvaTo.Data
                     // 100. A raw 6523 gives 65.23 °C and a raw -150 gives -1.5 °C. Because the
                     // type is signed, values below zero survive.
                     args.Fields.Add(new TableFieldInfo(MeasureParams["t2"],
-                        "t2", MeasureUnitTypeEnum.Celsium, new ConvertInfo(ConvertTypeEnum.Divide, 100.0),
+                        "t2", MeasureUnitTypeEnum.Celsius, new ConvertInfo(ConvertTypeEnum.Divide, 100.0),
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(Int16), 2, new Dictionary<int, int>() { { 0, 54 } })));
 
                     args.Fields.Add(new TableFieldInfo(MeasureParams["t3"],
-                        "t3", MeasureUnitTypeEnum.Celsium, new ConvertInfo(ConvertTypeEnum.Divide, 100.0),
+                        "t3", MeasureUnitTypeEnum.Celsius, new ConvertInfo(ConvertTypeEnum.Divide, 100.0),
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(Int16), 2, new Dictionary<int, int>() { { 0, 56 } })));
 
                     args.Fields.Add(new TableFieldInfo(MeasureParams["t4"],
-                        "t4", MeasureUnitTypeEnum.Celsium, new ConvertInfo(ConvertTypeEnum.Divide, 100.0),
+                        "t4", MeasureUnitTypeEnum.Celsius, new ConvertInfo(ConvertTypeEnum.Divide, 100.0),
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(Int16), 2, new Dictionary<int, int>() { { 0, 58 } })));
 
                     args.Fields.Add(new TableFieldInfo(MeasureParams["t5"],
-                        "t5", MeasureUnitTypeEnum.Celsium, new ConvertInfo(ConvertTypeEnum.Divide, 100.0),
+                        "t5", MeasureUnitTypeEnum.Celsius, new ConvertInfo(ConvertTypeEnum.Divide, 100.0),
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(Int16), 2, new Dictionary<int, int>() { { 0, 60 } })));
 
                     // tхв ends the temperature block at 62..63. The pressures start right after it
                     // at 64.
                     args.Fields.Add(new TableFieldInfo(MeasureParams["tхв"],
-                        "tхв", MeasureUnitTypeEnum.Celsium, new ConvertInfo(ConvertTypeEnum.Divide, 100.0),
+                        "tхв", MeasureUnitTypeEnum.Celsius, new ConvertInfo(ConvertTypeEnum.Divide, 100.0),
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(Int16), 2, new Dictionary<int, int>() { { 0, 62 } })));
 
                     //Давление в подачи/обратного трубопровода 1 контура теплоснабжения, гвс, хв 
-                    args.Fields.Add(new TableFieldInfo(MeasureParams["P1"], "P1", MeasureUnitGroupTypeEnum.MPa,
+                    args.Fields.Add(new TableFieldInfo(MeasureParams["P1"], "P1", MeasureUnitTypeEnum.MegaPascal,
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(UInt16), 2, new Dictionary<int, int>() { { 0, 64 } })));
 
                     // Pressures are unsigned 2-byte values with no ConvertInfo. The raw integer
                     // goes to the MPa field without scaling, and a negative reading cannot be
                     // represented.
-                    args.Fields.Add(new TableFieldInfo(MeasureParams["P2"], "P2", MeasureUnitGroupTypeEnum.MPa, 
+                    args.Fields.Add(new TableFieldInfo(MeasureParams["P2"], "P2", MeasureUnitTypeEnum.MegaPascal, 
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(UInt16), 2, new Dictionary<int, int>() { { 0, 66 } })));
 
-                    args.Fields.Add(new TableFieldInfo(MeasureParams["P3"], "P3", MeasureUnitGroupTypeEnum.MPa, 
+                    args.Fields.Add(new TableFieldInfo(MeasureParams["P3"], "P3", MeasureUnitTypeEnum.MegaPascal, 
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(UInt16), 2, new Dictionary<int, int>() { { 0, 68 } })));
 
-                    args.Fields.Add(new TableFieldInfo(MeasureParams["P4"], "P4", MeasureUnitGroupTypeEnum.MPa, 
+                    args.Fields.Add(new TableFieldInfo(MeasureParams["P4"], "P4", MeasureUnitTypeEnum.MegaPascal, 
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(UInt16), 2, new Dictionary<int, int>() { { 0, 70 } })));
 
-                    args.Fields.Add(new TableFieldInfo(MeasureParams["P5"], "P5", MeasureUnitGroupTypeEnum.MPa, 
+                    args.Fields.Add(new TableFieldInfo(MeasureParams["P5"], "P5", MeasureUnitTypeEnum.MegaPascal, 
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(UInt16), 2, new Dictionary<int, int>() { { 0, 72 } })));
 
-                    args.Fields.Add(new TableFieldInfo(MeasureParams["P6"], "P6", MeasureUnitGroupTypeEnum.MPa, 
+                    args.Fields.Add(new TableFieldInfo(MeasureParams["P6"], "P6", MeasureUnitTypeEnum.MegaPascal, 
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(UInt16), 2, new Dictionary<int, int>() { { 0, 74 } })));
 
                     // Pхв at 76..77 is the last pressure. The UInt16 time counters follow at 78.
-                    args.Fields.Add(new TableFieldInfo(MeasureParams["Pхв"], "Pхв", MeasureUnitGroupTypeEnum.MPa, 
+                    args.Fields.Add(new TableFieldInfo(MeasureParams["Pхв"], "Pхв", MeasureUnitTypeEnum.MegaPascal, 
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(UInt16), 2, new Dictionary<int, int>() { { 0, 76 } })));
 
@@ -314,61 +312,61 @@ namespace ObvaTo.Data
                     //Тепловая мощность
                     args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Q_Тс1"],
                         "Q_Тс1",
-                        MeasureUnitGroupTypeEnum.MW,
+                        MeasureUnitTypeEnum.MegaWatt,
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4,new Dictionary<int, int>() { { 0, 130 } })));
 
                     //Тепловая мощность потребления тепла
                     args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Qо_Тс1"],
                         "Qо_Тс1",
-                        MeasureUnitGroupTypeEnum.MW,
+                        MeasureUnitTypeEnum.MegaWatt,
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4,new Dictionary<int, int>() { { 0, 134 } })));
 
                     //Тепловая мощность потребления гвс
                     args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Qгвс_Тс1"],
                         "Qгвс_Тс1",
-                        MeasureUnitGroupTypeEnum.MW,
+                        MeasureUnitTypeEnum.MegaWatt,
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 138 } })));
 
                     //Тепловая мощность потребления из сети
                     args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Qиз_Тс1"],
                        "Qиз_Тс1",
-                        MeasureUnitGroupTypeEnum.MW,
+                        MeasureUnitTypeEnum.MegaWatt,
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 142 } })));
 
                     //Тепловая мощность потребления из подпитки системы
                     args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Qэп_Тс1"],
                       "Qэп_Тс1",
-                        MeasureUnitGroupTypeEnum.MW,
+                        MeasureUnitTypeEnum.MegaWatt,
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 146 } })));
 
                     //Тепловая мощность потребления непосредственным путем
                     args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Qф_Тс1"],
                         "Qф_Тс1",
-                        MeasureUnitGroupTypeEnum.MW,
+                        MeasureUnitTypeEnum.MegaWatt,
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 150 } })));
 
                     //Тепловая мощность разность расходов
                     args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Qdt_Тс1"],
                         "Qdt_Тс1",
-                        MeasureUnitGroupTypeEnum.MW,
+                        MeasureUnitTypeEnum.MegaWatt,
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 154 } })));
 
                     //Тепловая мощность измерительной схеме
                     args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Qmax_Тс1"], "Qmax_Тс1", 
-                        MeasureUnitGroupTypeEnum.MW, TableFieldDataType.Double,
+                        MeasureUnitTypeEnum.MegaWatt, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 158 } })));
 
 
                     //Тепловая мощность при минимальном расходе
                     args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Qmin_Тс1"], "Qmin_Тс1",
-                        MeasureUnitGroupTypeEnum.MW, TableFieldDataType.Double,
+                        MeasureUnitTypeEnum.MegaWatt, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 162 } })));
 
                     //Время 
@@ -418,61 +416,61 @@ namespace ObvaTo.Data
                     //Тепловая мощность
                     args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Q_Тс2"],
                         "Q_Тс2",
-                        MeasureUnitGroupTypeEnum.MW,
+                        MeasureUnitTypeEnum.MegaWatt,
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 192 } })));
 
                     //Тепловая мощность потребления тепла
                     args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Qо_Тс2"],
                         "Qо_Тс2",
-                        MeasureUnitGroupTypeEnum.MW,
+                        MeasureUnitTypeEnum.MegaWatt,
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4,new Dictionary<int, int>() { { 0, 196 } })));
 
                     //Тепловая мощность потребления гвс
                     args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Qгвс_Тс2"],
                         "Qгвс_Тс2",
-                        MeasureUnitGroupTypeEnum.MW,
+                        MeasureUnitTypeEnum.MegaWatt,
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 200 } })));
 
                     //Тепловая мощность потребления из сети
                     args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Qиз_Тс2"],
                        "Qиз_Тс2",
-                        MeasureUnitGroupTypeEnum.MW,
+                        MeasureUnitTypeEnum.MegaWatt,
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 204 } })));
 
                     //Тепловая мощность потребления из подпитки системы
                     args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Qэп_Тс2"],
                       "Qэп_Тс2",
-                        MeasureUnitGroupTypeEnum.MW,
+                        MeasureUnitTypeEnum.MegaWatt,
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 208 } })));
 
                     //Тепловая мощность потребления непосредственным путем
                     args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Qф_Тс2"],
                         "Qф_Тс2",
-                        MeasureUnitGroupTypeEnum.MW,
+                        MeasureUnitTypeEnum.MegaWatt,
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 212 } })));
 
                     //Тепловая мощность разность расходов
                     args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Qdt_Тс2"],
                         "Qdt_Тс2",
-                        MeasureUnitGroupTypeEnum.MW,
+                        MeasureUnitTypeEnum.MegaWatt,
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 216 } })));
 
                     //Тепловая мощность измерительной схеме
                     args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Qmax_Тс2"], "Qmax_Тс2",
-                        MeasureUnitGroupTypeEnum.MW, TableFieldDataType.Double,
+                        MeasureUnitTypeEnum.MegaWatt, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 220 } })));
 
 
                     //Тепловая мощность при минимальном расходе
                     args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Qmin_Тс2"], "Qmin_Тс2",
-                        MeasureUnitGroupTypeEnum.MW, TableFieldDataType.Double,
+                        MeasureUnitTypeEnum.MegaWatt, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 224 } })));
 
                     //Время 
@@ -528,7 +526,7 @@ namespace ObvaTo.Data
                     //Расход теплоносителя
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V1"], 
                         "V1", 
-                        MeasureUnitTypeEnum.M3, 
+                        MeasureUnitTypeEnum.MeterCubic, 
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 4 } })),
                         TableIntegratorMaxValue.ZeroValue_1_000_000_000);
@@ -538,31 +536,31 @@ namespace ObvaTo.Data
                     // limit too.
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V2"],
                         "V2", 
-                        MeasureUnitTypeEnum.M3, 
+                        MeasureUnitTypeEnum.MeterCubic, 
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 8 } })),
                         TableIntegratorMaxValue.ZeroValue_1_000_000_000);
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V3"], 
                         "V3", 
-                        MeasureUnitTypeEnum.M3, 
+                        MeasureUnitTypeEnum.MeterCubic, 
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 12 } })),
                         TableIntegratorMaxValue.ZeroValue_1_000_000_000);
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V4"], 
                         "V4", 
-                        MeasureUnitTypeEnum.M3, 
+                        MeasureUnitTypeEnum.MeterCubic, 
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 16 } })),
                         TableIntegratorMaxValue.ZeroValue_1_000_000_000);
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V5"],
                         "V5",
-                        MeasureUnitTypeEnum.M3, 
+                        MeasureUnitTypeEnum.MeterCubic, 
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 20 } })),
                         TableIntegratorMaxValue.ZeroValue_1_000_000_000);
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V6"],
                         "V6",
-                        MeasureUnitTypeEnum.M3, 
+                        MeasureUnitTypeEnum.MeterCubic, 
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 24 } })),
                         TableIntegratorMaxValue.ZeroValue_1_000_000_000);
@@ -571,31 +569,31 @@ namespace ObvaTo.Data
                     //Масса теплоносителя
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["M1"],
                         "M1",
-                        MeasureUnitTypeEnum.Tone, 
+                        MeasureUnitTypeEnum.Ton, 
                         TableFieldDataType.Double, 
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 28 } })),
                         TableIntegratorMaxValue.ZeroValue_1_000_000_000);
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["M2"],
                         "M2",
-                        MeasureUnitTypeEnum.Tone, 
+                        MeasureUnitTypeEnum.Ton, 
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 32 } })),
                         TableIntegratorMaxValue.ZeroValue_1_000_000_000);
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["M3"],
                         "M3",
-                        MeasureUnitTypeEnum.Tone, 
+                        MeasureUnitTypeEnum.Ton, 
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 36 } })),
                         TableIntegratorMaxValue.ZeroValue_1_000_000_000);
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["M4"],
                         "M4",
-                        MeasureUnitTypeEnum.Tone,
+                        MeasureUnitTypeEnum.Ton,
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 40 } })),
                         TableIntegratorMaxValue.ZeroValue_1_000_000_000);
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["M5"],
                         "M5",
-                        MeasureUnitTypeEnum.Tone, 
+                        MeasureUnitTypeEnum.Ton, 
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 44 } })),
                         TableIntegratorMaxValue.ZeroValue_1_000_000_000);
@@ -603,7 +601,7 @@ namespace ObvaTo.Data
                     //Тепловая мощность
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Q3"],
                         "Q3",
-                        MeasureUnitGroupTypeEnum.MW, 
+                        MeasureUnitTypeEnum.MegaWatt, 
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 48 } })),
                         TableIntegratorMaxValue.ZeroValue_1_000_000_000);
@@ -706,7 +704,7 @@ namespace ObvaTo.Data
                     //Тепловая мощность
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Q_Тс1"],
                         "Q_Тс1",
-                        MeasureUnitGroupTypeEnum.MW, 
+                        MeasureUnitTypeEnum.MegaWatt, 
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 118 } })),
                         TableIntegratorMaxValue.ZeroValue_1_000_000_000);
@@ -714,7 +712,7 @@ namespace ObvaTo.Data
                     //Тепловая мощность потребления тепла
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Qо_Тс1"],
                         "Qо_Тс1",
-                        MeasureUnitGroupTypeEnum.MW, 
+                        MeasureUnitTypeEnum.MegaWatt, 
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 122 } })),
                         TableIntegratorMaxValue.ZeroValue_1_000_000_000);
@@ -722,7 +720,7 @@ namespace ObvaTo.Data
                     //Тепловая мощность потребления гвс
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Qгвс_Тс1"], 
                         "Qгвс_Тс1",
-                        MeasureUnitGroupTypeEnum.MW, 
+                        MeasureUnitTypeEnum.MegaWatt, 
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 126 } })),
                         TableIntegratorMaxValue.ZeroValue_1_000_000_000);
@@ -730,7 +728,7 @@ namespace ObvaTo.Data
                     //Тепловая мощность потребления из сети
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Qиз_Тс1"], 
                         "Qиз_Тс1",
-                        MeasureUnitGroupTypeEnum.MW, 
+                        MeasureUnitTypeEnum.MegaWatt, 
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 130 } })),
                         TableIntegratorMaxValue.ZeroValue_1_000_000_000);
@@ -738,7 +736,7 @@ namespace ObvaTo.Data
                     //Тепловая мощность потребления из подпитки системы
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Qэп_Тс1"], 
                         "Qэп_Тс1",
-                        MeasureUnitGroupTypeEnum.MW, 
+                        MeasureUnitTypeEnum.MegaWatt, 
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 134 } })), 
                         TableIntegratorMaxValue.ZeroValue_1_000_000_000);
@@ -746,7 +744,7 @@ namespace ObvaTo.Data
                     //Тепловая мощность потребления непосредственным путем
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Qф_Тс1"], 
                         "Qф_Тс1",
-                        MeasureUnitGroupTypeEnum.MW, 
+                        MeasureUnitTypeEnum.MegaWatt, 
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 138 } })), 
                         TableIntegratorMaxValue.ZeroValue_1_000_000_000);
@@ -754,21 +752,21 @@ namespace ObvaTo.Data
                     //Тепловая мощность разность расходов
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Qdt_Тс1"], 
                         "Qdt_Тс1",
-                        MeasureUnitGroupTypeEnum.MW, 
+                        MeasureUnitTypeEnum.MegaWatt, 
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 142 } })), 
                         TableIntegratorMaxValue.ZeroValue_1_000_000_000);
 
                     //Тепловая мощность измерительной схеме
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Qmax_Тс1"], "Qmax_Тс1",
-                        MeasureUnitGroupTypeEnum.MW, TableFieldDataType.Double,
+                        MeasureUnitTypeEnum.MegaWatt, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 146 } })),
                         TableIntegratorMaxValue.ZeroValue_1_000_000_000);
 
 
                     //Тепловая мощность при минимальном расходе
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Qmin_Тс1"], "Qmin_Тс1",
-                        MeasureUnitGroupTypeEnum.MW, TableFieldDataType.Double,
+                        MeasureUnitTypeEnum.MegaWatt, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 150 } })), 
                         TableIntegratorMaxValue.ZeroValue_1_000_000_000);
 
@@ -820,7 +818,7 @@ namespace ObvaTo.Data
                     //Тепловая мощность
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Q_Тс2"],
                         "Q_Тс2",
-                        MeasureUnitGroupTypeEnum.MW,
+                        MeasureUnitTypeEnum.MegaWatt,
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 186 } })),
                         TableIntegratorMaxValue.ZeroValue_1_000_000_000);
@@ -828,7 +826,7 @@ namespace ObvaTo.Data
                     //Тепловая мощность потребления тепла
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Qо_Тс2"],
                         "Qо_Тс2",
-                        MeasureUnitGroupTypeEnum.MW,
+                        MeasureUnitTypeEnum.MegaWatt,
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 190 } })),
                         TableIntegratorMaxValue.ZeroValue_1_000_000_000);
@@ -836,7 +834,7 @@ namespace ObvaTo.Data
                     //Тепловая мощность потребления гвс
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Qгвс_Тс2"],
                         "Qгвс_Тс2",
-                        MeasureUnitGroupTypeEnum.MW,
+                        MeasureUnitTypeEnum.MegaWatt,
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 194 } })),
                         TableIntegratorMaxValue.ZeroValue_1_000_000_000);
@@ -844,7 +842,7 @@ namespace ObvaTo.Data
                     //Тепловая мощность потребления из сети
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Qиз_Тс2"],
                         "Qиз_Тс2",
-                        MeasureUnitGroupTypeEnum.MW,
+                        MeasureUnitTypeEnum.MegaWatt,
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 198 } })),
                         TableIntegratorMaxValue.ZeroValue_1_000_000_000);
@@ -852,7 +850,7 @@ namespace ObvaTo.Data
                     //Тепловая мощность потребления из подпитки системы
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Qэп_Тс2"],
                       "Qэп_Тс2",
-                        MeasureUnitGroupTypeEnum.MW,
+                        MeasureUnitTypeEnum.MegaWatt,
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 202 } })),
                         TableIntegratorMaxValue.ZeroValue_1_000_000_000);
@@ -860,7 +858,7 @@ namespace ObvaTo.Data
                     //Тепловая мощность потребления непосредственным путем
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Qф_Тс2"],
                         "Qф_Тс2",
-                        MeasureUnitGroupTypeEnum.MW,
+                        MeasureUnitTypeEnum.MegaWatt,
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 206 } })),
                         TableIntegratorMaxValue.ZeroValue_1_000_000_000);
@@ -868,21 +866,21 @@ namespace ObvaTo.Data
                     //Тепловая мощность разность расходов
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Qdt_Тс2"],
                         "Qdt_Тс2",
-                        MeasureUnitGroupTypeEnum.MW,
+                        MeasureUnitTypeEnum.MegaWatt,
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 210 } })),
                         TableIntegratorMaxValue.ZeroValue_1_000_000_000);
 
                     //Тепловая мощность измерительной схеме
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Qmax_Тс2"], "Qmax_Тс2",
-                        MeasureUnitGroupTypeEnum.MW, TableFieldDataType.Double,
+                        MeasureUnitTypeEnum.MegaWatt, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 214 } })),
                         TableIntegratorMaxValue.ZeroValue_1_000_000_000);
 
 
                     //Тепловая мощность при минимальном расходе
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Qmin_Тс2"], "Qmin_Тс2",
-                        MeasureUnitGroupTypeEnum.MW, TableFieldDataType.Double,
+                        MeasureUnitTypeEnum.MegaWatt, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 218 } })),
                         TableIntegratorMaxValue.ZeroValue_1_000_000_000);
 
@@ -940,71 +938,71 @@ namespace ObvaTo.Data
                     args.Fields.Add(new TableFieldInfo("Time", new TableFieldDataType(typeof(DateTime))));
 
                     //Расход теплоносителя
-                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["V1"], "V1", MeasureUnitTypeEnum.M3, TableFieldDataType.Double,
+                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["V1"], "V1", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 4 } })));
                     // The totals in this case use exactly the hourly offsets and types from the
                     // case above. The two lists must be kept in step.
-                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["V2"], "V2", MeasureUnitTypeEnum.M3, TableFieldDataType.Double,
+                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["V2"], "V2", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 8 } })));
-                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["V3"], "V3", MeasureUnitTypeEnum.M3, TableFieldDataType.Double,
+                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["V3"], "V3", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 12 } })));
-                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["V4"], "V4", MeasureUnitTypeEnum.M3, TableFieldDataType.Double,
+                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["V4"], "V4", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 16 } })));
-                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["V5"], "V5", MeasureUnitTypeEnum.M3, TableFieldDataType.Double,
+                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["V5"], "V5", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 20 } })));
-                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["V6"], "V6", MeasureUnitTypeEnum.M3, TableFieldDataType.Double,
+                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["V6"], "V6", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 24 } })));
 
                     //Масса
-                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["M1"], "M1", MeasureUnitTypeEnum.Tone, TableFieldDataType.Double,
+                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["M1"], "M1", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 28 } })));
-                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["M2"], "M2", MeasureUnitTypeEnum.Tone, TableFieldDataType.Double,
+                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["M2"], "M2", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 32 } })));
-                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["M3"], "M3", MeasureUnitTypeEnum.Tone, TableFieldDataType.Double,
+                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["M3"], "M3", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 36 } })));
-                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["M4"], "M4", MeasureUnitTypeEnum.Tone, TableFieldDataType.Double,
+                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["M4"], "M4", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 40 } })));
-                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["M5"], "M5", MeasureUnitTypeEnum.Tone, TableFieldDataType.Double,
+                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["M5"], "M5", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 44 } })));
 
                     //Тепловая мощность
-                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Q3"], "Q3", MeasureUnitGroupTypeEnum.MW, TableFieldDataType.Double,
+                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Q3"], "Q3", MeasureUnitTypeEnum.MegaWatt, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 48 } })));
 
                     //Температура в подаче/обратного трубопровода 1 контура теплоснабжения, гвс, хв
-                    args.Fields.Add(new TableFieldInfo(MeasureParams["t1"], "t1", MeasureUnitTypeEnum.Celsium, new ConvertInfo(ConvertTypeEnum.Divide, 100.0),
+                    args.Fields.Add(new TableFieldInfo(MeasureParams["t1"], "t1", MeasureUnitTypeEnum.Celsius, new ConvertInfo(ConvertTypeEnum.Divide, 100.0),
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(Int16), 2, new Dictionary<int, int>() { { 0, 52 } })));
-                    args.Fields.Add(new TableFieldInfo(MeasureParams["t2"], "t2", MeasureUnitTypeEnum.Celsium, new ConvertInfo(ConvertTypeEnum.Divide, 100.0),
+                    args.Fields.Add(new TableFieldInfo(MeasureParams["t2"], "t2", MeasureUnitTypeEnum.Celsius, new ConvertInfo(ConvertTypeEnum.Divide, 100.0),
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(Int16), 2, new Dictionary<int, int>() { { 0, 54 } })));
-                    args.Fields.Add(new TableFieldInfo(MeasureParams["t3"], "t3", MeasureUnitTypeEnum.Celsium, new ConvertInfo(ConvertTypeEnum.Divide, 100.0),
+                    args.Fields.Add(new TableFieldInfo(MeasureParams["t3"], "t3", MeasureUnitTypeEnum.Celsius, new ConvertInfo(ConvertTypeEnum.Divide, 100.0),
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(Int16), 2, new Dictionary<int, int>() { { 0, 56 } })));
-                    args.Fields.Add(new TableFieldInfo(MeasureParams["t4"], "t4", MeasureUnitTypeEnum.Celsium, new ConvertInfo(ConvertTypeEnum.Divide, 100.0),
+                    args.Fields.Add(new TableFieldInfo(MeasureParams["t4"], "t4", MeasureUnitTypeEnum.Celsius, new ConvertInfo(ConvertTypeEnum.Divide, 100.0),
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(Int16), 2, new Dictionary<int, int>() { { 0, 58 } })));
-                    args.Fields.Add(new TableFieldInfo(MeasureParams["t5"], "t5", MeasureUnitTypeEnum.Celsium, new ConvertInfo(ConvertTypeEnum.Divide, 100.0),
+                    args.Fields.Add(new TableFieldInfo(MeasureParams["t5"], "t5", MeasureUnitTypeEnum.Celsius, new ConvertInfo(ConvertTypeEnum.Divide, 100.0),
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(Int16), 2, new Dictionary<int, int>() { { 0, 60 } })));
-                    args.Fields.Add(new TableFieldInfo(MeasureParams["tхв"], "tхв", MeasureUnitTypeEnum.Celsium, new ConvertInfo(ConvertTypeEnum.Divide, 100.0),
+                    args.Fields.Add(new TableFieldInfo(MeasureParams["tхв"], "tхв", MeasureUnitTypeEnum.Celsius, new ConvertInfo(ConvertTypeEnum.Divide, 100.0),
                         TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(Int16), 2, new Dictionary<int, int>() { { 0, 62 } })));
 
                     //Давление в подачи/обратного трубопровода 1 контура теплоснабжения, гвс, хв
-                    args.Fields.Add(new TableFieldInfo(MeasureParams["P1"], "P1", MeasureUnitGroupTypeEnum.MPa, TableFieldDataType.Double,
+                    args.Fields.Add(new TableFieldInfo(MeasureParams["P1"], "P1", MeasureUnitTypeEnum.MegaPascal, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(UInt16), 2, new Dictionary<int, int>() { { 0, 64 } })));
-                    args.Fields.Add(new TableFieldInfo(MeasureParams["P2"], "P2", MeasureUnitGroupTypeEnum.MPa, TableFieldDataType.Double,
+                    args.Fields.Add(new TableFieldInfo(MeasureParams["P2"], "P2", MeasureUnitTypeEnum.MegaPascal, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(UInt16), 2, new Dictionary<int, int>() { { 0, 66 } })));
-                    args.Fields.Add(new TableFieldInfo(MeasureParams["P3"], "P3", MeasureUnitGroupTypeEnum.MPa, TableFieldDataType.Double,
+                    args.Fields.Add(new TableFieldInfo(MeasureParams["P3"], "P3", MeasureUnitTypeEnum.MegaPascal, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(UInt16), 2, new Dictionary<int, int>() { { 0, 68 } })));
-                    args.Fields.Add(new TableFieldInfo(MeasureParams["P4"], "P4", MeasureUnitGroupTypeEnum.MPa, TableFieldDataType.Double,
+                    args.Fields.Add(new TableFieldInfo(MeasureParams["P4"], "P4", MeasureUnitTypeEnum.MegaPascal, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(UInt16), 2, new Dictionary<int, int>() { { 0, 70 } })));
-                    args.Fields.Add(new TableFieldInfo(MeasureParams["P5"], "P5", MeasureUnitGroupTypeEnum.MPa, TableFieldDataType.Double,
+                    args.Fields.Add(new TableFieldInfo(MeasureParams["P5"], "P5", MeasureUnitTypeEnum.MegaPascal, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(UInt16), 2, new Dictionary<int, int>() { { 0, 72 } })));
-                    args.Fields.Add(new TableFieldInfo(MeasureParams["P6"], "P6", MeasureUnitGroupTypeEnum.MPa, TableFieldDataType.Double,
+                    args.Fields.Add(new TableFieldInfo(MeasureParams["P6"], "P6", MeasureUnitTypeEnum.MegaPascal, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(UInt16), 2, new Dictionary<int, int>() { { 0, 74 } })));
-                    args.Fields.Add(new TableFieldInfo(MeasureParams["Pхв"], "Pхв", MeasureUnitGroupTypeEnum.MPa, TableFieldDataType.Double,
+                    args.Fields.Add(new TableFieldInfo(MeasureParams["Pхв"], "Pхв", MeasureUnitTypeEnum.MegaPascal, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(UInt16), 2, new Dictionary<int, int>() { { 0, 76 } })));
 
                     //Время прибора 1 контура
@@ -1069,23 +1067,23 @@ namespace ObvaTo.Data
                         new RealDeviceDataType(typeof(Byte), 1, new Dictionary<int, int>() { { 0, 120 } })));
 
                     //Подключение 1
-                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Q_Тс1"], "Q_Тс1", MeasureUnitGroupTypeEnum.MW, TableFieldDataType.Double,
+                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Q_Тс1"], "Q_Тс1", MeasureUnitTypeEnum.MegaWatt, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 130 } })));
-                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Qо_Тс1"], "Qо_Тс1", MeasureUnitGroupTypeEnum.MW, TableFieldDataType.Double,
+                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Qо_Тс1"], "Qо_Тс1", MeasureUnitTypeEnum.MegaWatt, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 134 } })));
-                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Qгвс_Тс1"], "Qгвс_Тс1", MeasureUnitGroupTypeEnum.MW, TableFieldDataType.Double,
+                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Qгвс_Тс1"], "Qгвс_Тс1", MeasureUnitTypeEnum.MegaWatt, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 138 } })));
-                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Qиз_Тс1"], "Qиз_Тс1", MeasureUnitGroupTypeEnum.MW, TableFieldDataType.Double,
+                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Qиз_Тс1"], "Qиз_Тс1", MeasureUnitTypeEnum.MegaWatt, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 142 } })));
-                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Qэп_Тс1"], "Qэп_Тс1", MeasureUnitGroupTypeEnum.MW, TableFieldDataType.Double,
+                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Qэп_Тс1"], "Qэп_Тс1", MeasureUnitTypeEnum.MegaWatt, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 146 } })));
-                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Qф_Тс1"], "Qф_Тс1", MeasureUnitGroupTypeEnum.MW, TableFieldDataType.Double,
+                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Qф_Тс1"], "Qф_Тс1", MeasureUnitTypeEnum.MegaWatt, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 150 } })));
-                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Qdt_Тс1"], "Qdt_Тс1", MeasureUnitGroupTypeEnum.MW, TableFieldDataType.Double,
+                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Qdt_Тс1"], "Qdt_Тс1", MeasureUnitTypeEnum.MegaWatt, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 154 } })));
-                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Qmax_Тс1"], "Qmax_Тс1", MeasureUnitGroupTypeEnum.MW, TableFieldDataType.Double,
+                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Qmax_Тс1"], "Qmax_Тс1", MeasureUnitTypeEnum.MegaWatt, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 158 } })));
-                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Qmin_Тс1"], "Qmin_Тс1", MeasureUnitGroupTypeEnum.MW, TableFieldDataType.Double,
+                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Qmin_Тс1"], "Qmin_Тс1", MeasureUnitTypeEnum.MegaWatt, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 162 } })));
 
                     // The summary totals keep 2-byte UInt16 times at 166..180, like the hourly
@@ -1112,23 +1110,23 @@ namespace ObvaTo.Data
                         new RealDeviceDataType(typeof(UInt16), 2, new Dictionary<int, int>() { { 0, 182 } })));
 
                     //Подключение 2
-                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Q_Тс2"], "Q_Тс2", MeasureUnitGroupTypeEnum.MW, TableFieldDataType.Double,
+                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Q_Тс2"], "Q_Тс2", MeasureUnitTypeEnum.MegaWatt, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 192 } })));
-                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Qо_Тс2"], "Qо_Тс2", MeasureUnitGroupTypeEnum.MW, TableFieldDataType.Double,
+                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Qо_Тс2"], "Qо_Тс2", MeasureUnitTypeEnum.MegaWatt, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 196 } })));
-                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Qгвс_Тс2"], "Qгвс_Тс2", MeasureUnitGroupTypeEnum.MW, TableFieldDataType.Double,
+                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Qгвс_Тс2"], "Qгвс_Тс2", MeasureUnitTypeEnum.MegaWatt, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 200 } })));
-                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Qиз_Тс2"], "Qиз_Тс2", MeasureUnitGroupTypeEnum.MW, TableFieldDataType.Double,
+                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Qиз_Тс2"], "Qиз_Тс2", MeasureUnitTypeEnum.MegaWatt, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 204 } })));
-                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Qэп_Тс2"], "Qэп_Тс2", MeasureUnitGroupTypeEnum.MW, TableFieldDataType.Double,
+                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Qэп_Тс2"], "Qэп_Тс2", MeasureUnitTypeEnum.MegaWatt, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 208 } })));
-                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Qф_Тс2"], "Qф_Тс2", MeasureUnitGroupTypeEnum.MW, TableFieldDataType.Double,
+                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Qф_Тс2"], "Qф_Тс2", MeasureUnitTypeEnum.MegaWatt, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 212 } })));
-                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Qdt_Тс2"], "Qdt_Тс2", MeasureUnitGroupTypeEnum.MW, TableFieldDataType.Double,
+                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Qdt_Тс2"], "Qdt_Тс2", MeasureUnitTypeEnum.MegaWatt, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 216 } })));
-                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Qmax_Тс2"], "Qmax_Тс2", MeasureUnitGroupTypeEnum.MW, TableFieldDataType.Double,
+                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Qmax_Тс2"], "Qmax_Тс2", MeasureUnitTypeEnum.MegaWatt, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 220 } })));
-                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Qmin_Тс2"], "Qmin_Тс2", MeasureUnitGroupTypeEnum.MW, TableFieldDataType.Double,
+                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Qmin_Тс2"], "Qmin_Тс2", MeasureUnitTypeEnum.MegaWatt, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 224 } })));
 
                     args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Tсчет_Тс2"], "Tсчет_Тс2", MeasureUnitTypeEnum.Second, TableFieldDataType.Double,
@@ -1154,48 +1152,48 @@ namespace ObvaTo.Data
                         new RealDeviceDataType(typeof(UInt16), 2, new Dictionary<int, int>() { { 0, 244 } })));
 
                     //Итоговые значения
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V1"], "V1_итог", MeasureUnitTypeEnum.M3, TableFieldDataType.Double,
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V1"], "V1_итог", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 4 } })),
                         TableIntegratorMaxValue.ZeroValue_1_000_000_000);
                     // Each "_итог" field reuses the MeasureParams entry of the matching total
                     // above. The suffix on the field name is the only thing that tells the pair
                     // apart in the table.
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V2"], "V2_итог", MeasureUnitTypeEnum.M3, TableFieldDataType.Double,
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V2"], "V2_итог", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 8 } })),
                         TableIntegratorMaxValue.ZeroValue_1_000_000_000);
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V3"], "V3_итог", MeasureUnitTypeEnum.M3, TableFieldDataType.Double,
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V3"], "V3_итог", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 12 } })),
                         TableIntegratorMaxValue.ZeroValue_1_000_000_000);
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V4"], "V4_итог", MeasureUnitTypeEnum.M3, TableFieldDataType.Double,
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V4"], "V4_итог", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 16 } })),
                         TableIntegratorMaxValue.ZeroValue_1_000_000_000);
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V5"], "V5_итог", MeasureUnitTypeEnum.M3, TableFieldDataType.Double,
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V5"], "V5_итог", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 20 } })),
                         TableIntegratorMaxValue.ZeroValue_1_000_000_000);
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V6"], "V6_итог", MeasureUnitTypeEnum.M3, TableFieldDataType.Double,
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V6"], "V6_итог", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 24 } })),
                         TableIntegratorMaxValue.ZeroValue_1_000_000_000);
 
                     // These mass deltas read the same floats at 28..44 as the M totals and apply
                     // the 1_000_000_000 integrator limit.
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["M1"], "M1_итог", MeasureUnitTypeEnum.Tone, TableFieldDataType.Double,
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["M1"], "M1_итог", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 28 } })),
                         TableIntegratorMaxValue.ZeroValue_1_000_000_000);
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["M2"], "M2_итог", MeasureUnitTypeEnum.Tone, TableFieldDataType.Double,
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["M2"], "M2_итог", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 32 } })),
                         TableIntegratorMaxValue.ZeroValue_1_000_000_000);
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["M3"], "M3_итог", MeasureUnitTypeEnum.Tone, TableFieldDataType.Double,
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["M3"], "M3_итог", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 36 } })),
                         TableIntegratorMaxValue.ZeroValue_1_000_000_000);
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["M4"], "M4_итог", MeasureUnitTypeEnum.Tone, TableFieldDataType.Double,
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["M4"], "M4_итог", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 40 } })),
                         TableIntegratorMaxValue.ZeroValue_1_000_000_000);
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["M5"], "M5_итог", MeasureUnitTypeEnum.Tone, TableFieldDataType.Double,
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["M5"], "M5_итог", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 44 } })),
                         TableIntegratorMaxValue.ZeroValue_1_000_000_000);
 
                     // Q3_итог reads the same float at 48 as the Q3 total.
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Q3"], "Q3_итог", MeasureUnitGroupTypeEnum.MW, TableFieldDataType.Double,
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Q3"], "Q3_итог", MeasureUnitTypeEnum.MegaWatt, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 48 } })),
                         TableIntegratorMaxValue.ZeroValue_1_000_000_000);
 
@@ -1259,31 +1257,31 @@ namespace ObvaTo.Data
 
                     // Connection 1 "_итог" floats start at 118 as in the daily layout, not at 130
                     // as in the totals above.
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Q_Тс1"], "Q_Тс1_итог", MeasureUnitGroupTypeEnum.MW, TableFieldDataType.Double,
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Q_Тс1"], "Q_Тс1_итог", MeasureUnitTypeEnum.MegaWatt, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 118 } })),
                         TableIntegratorMaxValue.ZeroValue_1_000_000_000);
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Qо_Тс1"], "Qо_Тс1_итог", MeasureUnitGroupTypeEnum.MW, TableFieldDataType.Double,
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Qо_Тс1"], "Qо_Тс1_итог", MeasureUnitTypeEnum.MegaWatt, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 122 } })),
                         TableIntegratorMaxValue.ZeroValue_1_000_000_000);
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Qгвс_Тс1"], "Qгвс_Тс1_итог", MeasureUnitGroupTypeEnum.MW, TableFieldDataType.Double,
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Qгвс_Тс1"], "Qгвс_Тс1_итог", MeasureUnitTypeEnum.MegaWatt, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 126 } })),
                         TableIntegratorMaxValue.ZeroValue_1_000_000_000);
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Qиз_Тс1"], "Qиз_Тс1_итог", MeasureUnitGroupTypeEnum.MW, TableFieldDataType.Double,
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Qиз_Тс1"], "Qиз_Тс1_итог", MeasureUnitTypeEnum.MegaWatt, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 130 } })),
                         TableIntegratorMaxValue.ZeroValue_1_000_000_000);
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Qэп_Тс1"], "Qэп_Тс1_итог", MeasureUnitGroupTypeEnum.MW, TableFieldDataType.Double,
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Qэп_Тс1"], "Qэп_Тс1_итог", MeasureUnitTypeEnum.MegaWatt, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 134 } })),
                         TableIntegratorMaxValue.ZeroValue_1_000_000_000);
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Qф_Тс1"], "Qф_Тс1_итог", MeasureUnitGroupTypeEnum.MW, TableFieldDataType.Double,
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Qф_Тс1"], "Qф_Тс1_итог", MeasureUnitTypeEnum.MegaWatt, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 138 } })),
                         TableIntegratorMaxValue.ZeroValue_1_000_000_000);
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Qdt_Тс1"], "Qdt_Тс1_итог", MeasureUnitGroupTypeEnum.MW, TableFieldDataType.Double,
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Qdt_Тс1"], "Qdt_Тс1_итог", MeasureUnitTypeEnum.MegaWatt, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 142 } })),
                         TableIntegratorMaxValue.ZeroValue_1_000_000_000);
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Qmax_Тс1"], "Qmax_Тс1_итог", MeasureUnitGroupTypeEnum.MW, TableFieldDataType.Double,
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Qmax_Тс1"], "Qmax_Тс1_итог", MeasureUnitTypeEnum.MegaWatt, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 146 } })),
                         TableIntegratorMaxValue.ZeroValue_1_000_000_000);
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Qmin_Тс1"], "Qmin_Тс1_итог", MeasureUnitGroupTypeEnum.MW, TableFieldDataType.Double,
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Qmin_Тс1"], "Qmin_Тс1_итог", MeasureUnitTypeEnum.MegaWatt, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 150 } })),
                         TableIntegratorMaxValue.ZeroValue_1_000_000_000);
 
@@ -1316,31 +1314,31 @@ namespace ObvaTo.Data
 
                     // Connection 2 "_итог" floats start at 186, the daily offset, where the totals
                     // use 192.
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Q_Тс2"], "Q_Тс2_итог", MeasureUnitGroupTypeEnum.MW, TableFieldDataType.Double,
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Q_Тс2"], "Q_Тс2_итог", MeasureUnitTypeEnum.MegaWatt, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 186 } })),
                         TableIntegratorMaxValue.ZeroValue_1_000_000_000);
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Qо_Тс2"], "Qо_Тс2_итог", MeasureUnitGroupTypeEnum.MW, TableFieldDataType.Double,
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Qо_Тс2"], "Qо_Тс2_итог", MeasureUnitTypeEnum.MegaWatt, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 190 } })),
                         TableIntegratorMaxValue.ZeroValue_1_000_000_000);
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Qгвс_Тс2"], "Qгвс_Тс2_итог", MeasureUnitGroupTypeEnum.MW, TableFieldDataType.Double,
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Qгвс_Тс2"], "Qгвс_Тс2_итог", MeasureUnitTypeEnum.MegaWatt, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 194 } })),
                         TableIntegratorMaxValue.ZeroValue_1_000_000_000);
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Qиз_Тс2"], "Qиз_Тс2_итог", MeasureUnitGroupTypeEnum.MW, TableFieldDataType.Double,
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Qиз_Тс2"], "Qиз_Тс2_итог", MeasureUnitTypeEnum.MegaWatt, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 198 } })),
                         TableIntegratorMaxValue.ZeroValue_1_000_000_000);
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Qэп_Тс2"], "Qэп_Тс2_итог", MeasureUnitGroupTypeEnum.MW, TableFieldDataType.Double,
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Qэп_Тс2"], "Qэп_Тс2_итог", MeasureUnitTypeEnum.MegaWatt, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 202 } })),
                         TableIntegratorMaxValue.ZeroValue_1_000_000_000);
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Qф_Тс2"], "Qф_Тс2_итог", MeasureUnitGroupTypeEnum.MW, TableFieldDataType.Double,
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Qф_Тс2"], "Qф_Тс2_итог", MeasureUnitTypeEnum.MegaWatt, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 206 } })),
                         TableIntegratorMaxValue.ZeroValue_1_000_000_000);
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Qdt_Тс2"], "Qdt_Тс2_итог", MeasureUnitGroupTypeEnum.MW, TableFieldDataType.Double,
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Qdt_Тс2"], "Qdt_Тс2_итог", MeasureUnitTypeEnum.MegaWatt, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 210 } })),
                         TableIntegratorMaxValue.ZeroValue_1_000_000_000);
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Qmax_Тс2"], "Qmax_Тс2_итог", MeasureUnitGroupTypeEnum.MW, TableFieldDataType.Double,
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Qmax_Тс2"], "Qmax_Тс2_итог", MeasureUnitTypeEnum.MegaWatt, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 214 } })),
                         TableIntegratorMaxValue.ZeroValue_1_000_000_000);
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Qmin_Тс2"], "Qmin_Тс2_итог", MeasureUnitGroupTypeEnum.MW, TableFieldDataType.Double,
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Qmin_Тс2"], "Qmin_Тс2_итог", MeasureUnitTypeEnum.MegaWatt, TableFieldDataType.Double,
                         new RealDeviceDataType(typeof(float), 4, new Dictionary<int, int>() { { 0, 218 } })),
                         TableIntegratorMaxValue.ZeroValue_1_000_000_000);
 

@@ -1,7 +1,5 @@
 using System;
 using System.Data.OleDb;
-using ObvaTo.Exchange;
-using ObvaTo.Driver;
 
 namespace ObvaTo.Data
 {

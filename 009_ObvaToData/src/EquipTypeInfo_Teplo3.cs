@@ -100,7 +100,7 @@ namespace ObvaTo.Data
 			// so every array needs exactly four entries, listed in channel order.
 			for (int i = 1; i <= 4; i++)
 			{
-				var ch = new MeasureChannel(chGroup, i, $"Канал {i}", allowedChannelTypes: new SchemeChannelTypeEnum[]{
+				var ch = new MeasureChannel(chGroup, i, $"Канал {i}", new SchemeChannelTypeEnum[]{
 					SchemeChannelTypeEnum.SO_in, SchemeChannelTypeEnum.SO_out, SchemeChannelTypeEnum.GVS_in,
 					SchemeChannelTypeEnum.GVS_out, SchemeChannelTypeEnum.HVS, SchemeChannelTypeEnum.Refill
 				});

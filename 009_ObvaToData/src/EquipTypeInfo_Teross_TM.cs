@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using ObvaTo;
 using ObvaTo.Data.Transport;
-using ObvaTo.Src;
 
 namespace ObvaTo.Data
 {

@@ -195,7 +195,7 @@ namespace ObvaTo.Data {
 				// P = P*1.6/65535 # 1.6 - верхний предел измерений (из настроек)
 				foreach (var field in args.Fields.Where(f => f.Value.Field.DataTypeRealDevice != null && f.Value.Field.StoreNatural != null).Select(f => f.Value)) {
 					// Fields with no value, no settings or an unknown unit group are left as read.
-					if (field.Value != null && field.Settings != null && field.Settings.MeasureUnitGroup != null && field.Settings.MeasureUnitGroup.Type != MeasureUnitGroupTypeEnum.Unknown)
+					if (field.Value != null && field.Settings != null && field.Settings.MeasureUnitGroup != null && field.Settings.MeasureUnitGroup.Type != MeasureUnitGroupTypeEnum.None)
 						if (field.Settings.MeasureUnitGroup.Type == MeasureUnitGroupTypeEnum.Pressure) {
 							// UnitCode3 holds the maximum pressure setting, so it controls the
 							// pressure scale for every row in every archive.

@@ -383,7 +383,7 @@ namespace ObvaTo.Data {
 			// archives, 14–27 the daily ones, 28–41 the service ones, 42–43 the two common hourly
 			// and daily tables. Reordering or inserting an id here shifts every index and silently
 			// attaches fields of the wrong metering system.
-			var index = tables.IndexOf(x => x == args.Table.ParamId);
+			var index = Array.FindIndex(tables, x => x == args.Table.ParamId);
 
 			// Indexes 0–41 each describe one metering system, so the system number is the index
 			// modulo 14 plus one. For example, index 30 (table 201676, service) gives 30 mod 14 =

@@ -1,4 +1,3 @@
-using ObvaTo.Data.Contract;
 using ObvaTo.Data.Transport;
 
 namespace ObvaTo.Data

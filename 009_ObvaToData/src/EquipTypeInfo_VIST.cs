@@ -2,9 +2,7 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using ObvaTo.Data;
-using ObvaTo.Data.Invariable;
 using ObvaTo.Data.Transport;
-using ObvaTo.Event;
 
 namespace ObvaTo.Data
 {
@@ -161,7 +159,7 @@ namespace ObvaTo.Data
 
             // Hourly archive with time as the key. The size and the field layout in OnDefineTable
             // belong to the same table id, 149248.
-            DefineTable(new TableInfo(149248, TableKeyTypeEnum.Time, isHourMain: true, ArchiveTypeEnum.Hour, size: 2376, 0));
+            DefineTable(new TableInfo(149248, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Hour, 2376, 0));
         }
 
         protected override TableRowTimeTypeEnum OnGetTableRowTimeType(TableInfo tableInfo)
@@ -220,26 +218,26 @@ namespace ObvaTo.Data
             if (args.Table.ParamId == 149248)
             {
                 // The time field has mask 0 and comes first in the record.
-                args.Fields.Add(new TableFieldInfo("Time", new TableFieldDataType(typeof(DateTime)), new RealDeviceDataType(typeof(DateTime), 1, 0, new VistArchive(Number: 1, null, TypeCode.DateTime, null, null))));
+                args.Fields.Add(new TableFieldInfo("Time", new TableFieldDataType(typeof(DateTime)), new RealDeviceDataType(typeof(DateTime), 1, 0, new VistArchive(1, null, TypeCode.DateTime, null, null))));
 
                 for (int hsNumber = 1; hsNumber <= 3; hsNumber++)
                 {
                     // Operating time is one byte in hundredths of an hour: raw 250 becomes 2.5 h.
                     args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Tнар" + hsNumber.ToString()], "Tнар" + hsNumber.ToString(), MeasureUnitTypeEnum.Hour, new ConvertInfo(ConvertTypeEnum.Divide, 100.0),
-                    TableFieldDataType.Double, new RealDeviceDataType(typeof(byte), 1, 0, new VistArchive(Number: hsNumber, null, TypeCode.Byte, null, null))));
+                    TableFieldDataType.Double, new RealDeviceDataType(typeof(byte), 1, 0, new VistArchive(hsNumber, null, TypeCode.Byte, null, null))));
                     // Volume masks per pipeline are 2, 4 and 8, doubling on each pass.
                     int bit = 2;
                     for (int number = 1; number <= 3; number++)
                     {
                         args.DefineMakeTotal(new TableFieldInfo(MeasureParams["V" + NamePipeline[number - 1] + hsNumber.ToString()], "V" + NamePipeline[number - 1] + hsNumber.ToString(), MeasureUnitTypeEnum.MeterCubic,
-                                TableFieldDataType.Double, new RealDeviceDataType(typeof(int), 4, bit, new VistArchive(Number: hsNumber, BitArchive: number, TypeCode.Int32, number - 1, null))));
+                                TableFieldDataType.Double, new RealDeviceDataType(typeof(int), 4, bit, new VistArchive(hsNumber, number, TypeCode.Int32, number - 1, null))));
                         bit <<= 1;
                     }
                     for (int number = 1; number <= 3; number++)
                     {
                         // Mass masks are 4 << pipeline, giving 8, 16 and 32.
                         args.DefineMakeTotal(new TableFieldInfo(MeasureParams["M" + NamePipeline[number - 1] + hsNumber.ToString()], "M" + NamePipeline[number - 1] + hsNumber.ToString(), MeasureUnitTypeEnum.Ton,
-                                TableFieldDataType.Double, new RealDeviceDataType(typeof(int), 4, 4 << number, new VistArchive(Number: hsNumber, BitArchive: number, TypeCode.Int32, number - 1, null))));
+                                TableFieldDataType.Double, new RealDeviceDataType(typeof(int), 4, 4 << number, new VistArchive(hsNumber, number, TypeCode.Int32, number - 1, null))));
                     }
                     for (int number = 1; number <= 3; number++)
                     {
@@ -247,43 +245,43 @@ namespace ObvaTo.Data
                         // 65.3 °C. Masks are 128 << pipeline, giving 256, 512 and 1024. -1000 is
                         // passed as the field default.
                         args.Fields.Add(new TableFieldInfo(MeasureParams["t" + NamePipeline[number - 1] + hsNumber.ToString()], "t" + NamePipeline[number - 1] + hsNumber.ToString(), MeasureUnitTypeEnum.Celsius, new ConvertInfo(ConvertTypeEnum.Divide, 10),
-                                TableFieldDataType.Double, new RealDeviceDataType(typeof(short), 2, 128 << number, new VistArchive(Number: hsNumber, BitArchive: number, TypeCode.Int16, null, Default: -1000))));
+                                TableFieldDataType.Double, new RealDeviceDataType(typeof(short), 2, 128 << number, new VistArchive(hsNumber, number, TypeCode.Int16, null, -1000))));
                     }
                     // The outside temperature uses the same tenths scale and default as the
                     // pipeline temperatures, with mask 1024.
                     args.Fields.Add(new TableFieldInfo(MeasureParams["tнв" + hsNumber.ToString()], "tнв" + hsNumber.ToString(), MeasureUnitTypeEnum.Celsius, new ConvertInfo(ConvertTypeEnum.Divide, 10),
-                                TableFieldDataType.Double, new RealDeviceDataType(typeof(short), 2, 1024, new VistArchive(Number: hsNumber, null, TypeCode.Int16, null, Default: -1000))));
+                                TableFieldDataType.Double, new RealDeviceDataType(typeof(short), 2, 1024, new VistArchive(hsNumber, null, TypeCode.Int16, null, -1000))));
                     for (int number = 1; number <= 3; number++)
                     {
                         // Pressure is one byte in tenths: raw 65 becomes 6.5. Masks are 2048 <<
                         // pipeline, giving 4096, 8192 and 16384. The default is 0.
                         args.Fields.Add(new TableFieldInfo(MeasureParams["P" + NamePipeline[number - 1] + hsNumber.ToString()], "P" + NamePipeline[number - 1] + hsNumber.ToString(), MeasureUnitTypeEnum.AtmospherePressure, new ConvertInfo(ConvertTypeEnum.Divide, 10),
-                                TableFieldDataType.Double, new RealDeviceDataType(typeof(byte), 1, 2048 << number, new VistArchive(Number: hsNumber, BitArchive: number, TypeCode.Byte, null, Default: 0))));
+                                TableFieldDataType.Double, new RealDeviceDataType(typeof(byte), 1, 2048 << number, new VistArchive(hsNumber, number, TypeCode.Byte, null, 0))));
                     }
 
                     // Heat is a 32-bit value with index 3, after the volume and mass fields, which
                     // take pipeline indices 0..2.
                     args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Q" + hsNumber.ToString()], "Q" + hsNumber.ToString(), MeasureUnitTypeEnum.GigaCalorie,
-                                TableFieldDataType.Double, new RealDeviceDataType(typeof(int), 4, 16384, new VistArchive(Number: hsNumber, null, TypeCode.Int32, 3, null))));
+                                TableFieldDataType.Double, new RealDeviceDataType(typeof(int), 4, 16384, new VistArchive(hsNumber, null, TypeCode.Int32, 3, null))));
 
                     // The error word is stored as an event pair rather than a total, so bit
                     // changes between hours become events.
-                    args.DefineEventPair(new TableFieldInfo(MeasureParams["Ошибки" + hsNumber.ToString()], "Ошибки" + hsNumber.ToString(), TableFieldDataType.UInt32, new RealDeviceDataType(typeof(uint), 4, 0x8000, new VistArchive(Number: hsNumber, null, TypeCode.UInt32, null, null))));
+                    args.DefineEventPair(new TableFieldInfo(MeasureParams["Ошибки" + hsNumber.ToString()], "Ошибки" + hsNumber.ToString(), TableFieldDataType.UInt32, new RealDeviceDataType(typeof(uint), 4, 0x8000, new VistArchive(hsNumber, null, TypeCode.UInt32, null, null))));
 
                     // The time counters use hundredths of an hour, like Tнар. Masks run 0x10000,
                     // 0x20000, 0x40000, 0x80000, then 0x200000 and 0x400000.
                     args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Tqмин" + hsNumber.ToString()], "Tqмин" + hsNumber.ToString(), MeasureUnitTypeEnum.Hour, new ConvertInfo(ConvertTypeEnum.Divide, 100.0),
-                                                TableFieldDataType.Double, new RealDeviceDataType(typeof(byte), 1, 0x10000, new VistArchive(Number: hsNumber, null, TypeCode.Byte, null, null))));
+                                                TableFieldDataType.Double, new RealDeviceDataType(typeof(byte), 1, 0x10000, new VistArchive(hsNumber, null, TypeCode.Byte, null, null))));
                     args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Tqмакс" + hsNumber.ToString()], "Tqмакс" + hsNumber.ToString(), MeasureUnitTypeEnum.Hour, new ConvertInfo(ConvertTypeEnum.Divide, 100.0),
-                                                TableFieldDataType.Double, new RealDeviceDataType(typeof(byte), 1, 0x20000, new VistArchive(Number: hsNumber, null, TypeCode.Byte, null, null))));
+                                                TableFieldDataType.Double, new RealDeviceDataType(typeof(byte), 1, 0x20000, new VistArchive(hsNumber, null, TypeCode.Byte, null, null))));
                     args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Tdt" + hsNumber.ToString()], "Tdt" + hsNumber.ToString(), MeasureUnitTypeEnum.Hour, new ConvertInfo(ConvertTypeEnum.Divide, 100.0),
-                                                TableFieldDataType.Double, new RealDeviceDataType(typeof(byte), 1, 0x40000, new VistArchive(Number: hsNumber, null, TypeCode.Byte, null, null))));
+                                                TableFieldDataType.Double, new RealDeviceDataType(typeof(byte), 1, 0x40000, new VistArchive(hsNumber, null, TypeCode.Byte, null, null))));
                     args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Tпит" + hsNumber.ToString()], "Tпит" + hsNumber.ToString(), MeasureUnitTypeEnum.Hour, new ConvertInfo(ConvertTypeEnum.Divide, 100.0),
-                                                TableFieldDataType.Double, new RealDeviceDataType(typeof(byte), 1, 0x80000, new VistArchive(Number: hsNumber, null, TypeCode.Byte, null, null))));
+                                                TableFieldDataType.Double, new RealDeviceDataType(typeof(byte), 1, 0x80000, new VistArchive(hsNumber, null, TypeCode.Byte, null, null))));
                     args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Tобщ" + hsNumber.ToString()], "Tобщ" + hsNumber.ToString(), MeasureUnitTypeEnum.Hour, new ConvertInfo(ConvertTypeEnum.Divide, 100.0),
-                                                TableFieldDataType.Double, new RealDeviceDataType(typeof(byte), 1, 0x200000, new VistArchive(Number: hsNumber, null, TypeCode.Byte, null, null))));
+                                                TableFieldDataType.Double, new RealDeviceDataType(typeof(byte), 1, 0x200000, new VistArchive(hsNumber, null, TypeCode.Byte, null, null))));
                     args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Tпт" + hsNumber.ToString()], "Tпт" + hsNumber.ToString(), MeasureUnitTypeEnum.Hour, new ConvertInfo(ConvertTypeEnum.Divide, 100.0),
-                                                TableFieldDataType.Double, new RealDeviceDataType(typeof(byte), 1, 0x400000, new VistArchive(Number: hsNumber, null, TypeCode.Byte, null, null))));
+                                                TableFieldDataType.Double, new RealDeviceDataType(typeof(byte), 1, 0x400000, new VistArchive(hsNumber, null, TypeCode.Byte, null, null))));
                 }
             }
 

@@ -18,13 +18,13 @@ namespace ObvaTo.Data
             this.Capability = EquipTypeCapabilityEnum.Params | EquipTypeCapabilityEnum.Archives;
 
             //Версия
-            this.DefineSettings(new EquipParser.EquipSettingParam(67800, EquipSettingParamPurposeEnum.All, null, "Version", "Версия прибора", EquipParser.EquipSettingParamValueTypeEnum.String)).ReadOnly = true;
+            this.DefineSettings(new EquipSettingParam(67800, EquipSettingParamPurposeEnum.All, null, "Version", "Версия прибора", EquipSettingParamValueTypeEnum.String)).ReadOnly = true;
 
             //Заводской номер
-            this.DefineSettings(new EquipParser.EquipSettingParam(67801, EquipSettingParamPurposeEnum.All, null, "SerialNumber", "Заводской номер прибора"));
+            this.DefineSettings(new EquipSettingParam(67801, EquipSettingParamPurposeEnum.All, null, "SerialNumber", "Заводской номер прибора"));
 
             //Отчетный час
-            this.DefineSettings(new EquipParser.EquipSettingParam(67806, EquipSettingParamPurposeEnum.All, null, "UnitCode1", "Отчетный час"));
+            this.DefineSettings(new EquipSettingParam(67806, EquipSettingParamPurposeEnum.All, null, "UnitCode1", "Отчетный час"));
 
             this.SchemeSystemType = SchemeSystemTypeEnum.GS;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using ObvaTo.Data.Infrastructure;
 using ObvaTo.Data.Transport;
 
 namespace ObvaTo.Data

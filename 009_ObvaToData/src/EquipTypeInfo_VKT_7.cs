@@ -311,7 +311,7 @@ namespace ObvaTo.Data
                 result |= EquipSettingsCheckResultEnum.NoVersion;
 
             //  Проверка версии сервера
-            if (Utils.StringHelper.IsNullOrWhiteSpace(equipSettings["ServerVersion"]))
+            if (StringHelper.IsNullOrWhiteSpace(equipSettings["ServerVersion"]))
                 result |= EquipSettingsCheckResultEnum.NoVersion;
 
             //  Проверка настроек
@@ -323,7 +323,7 @@ namespace ObvaTo.Data
                 }
 
             //  Проверка настроек UnitCode11
-            if (Utils.StringHelper.IsNullOrWhiteSpace(equipSettings["UnitCode11"]))
+            if (StringHelper.IsNullOrWhiteSpace(equipSettings["UnitCode11"]))
                 result |= EquipSettingsCheckResultEnum.NoSettings;
 
             // The report day in setting 12 must be in the range 1 to 31.
@@ -386,7 +386,7 @@ namespace ObvaTo.Data
                         // makes int.Parse throw.
                         string[] decimals = response.Values[0].Split(',');
                         for (int i = 0; i < decimals.Length; i++)
-                            if (!Utils.StringHelper.IsNullOrWhiteSpace(decimals[i]))
+                            if (!StringHelper.IsNullOrWhiteSpace(decimals[i]))
                                 esProcessInfo.EquipSettingsInfo[i + 2] = int.Parse(decimals[i]);
                         break;
 

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Security.Cryptography;
 using ObvaTo.Data;
 using ObvaTo.Data.Transport;
-using ObvaTo.Forms.DriverInteraction;
 
 namespace ObvaTo.Data {
 	public sealed class EquipTypeInfo_VKT_9: EquipTypeInfoModbus {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ObvaTo.Data.Dialog;
 using ObvaTo.Data.Transport;
 
 namespace ObvaTo.Data

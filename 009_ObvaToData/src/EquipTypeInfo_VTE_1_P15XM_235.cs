@@ -236,7 +236,7 @@ namespace ObvaTo.Data {
             int day;
             // The reporting day must parse as an integer from 1 to 31. The check does not compare
             // it with the length of any particular month, so 31 is accepted.
-            if (MisarenCommonHelper.IsNullOrDefaultValue(val) || !int.TryParse(val, out day) || day < 1 || day > 31)
+            if (VspCommonHelper.IsNullOrDefaultValue(val) || !int.TryParse(val, out day) || day < 1 || day > 31)
                 res = res | EquipSettingsCheckResultEnum.NoSettings;
             // - настройки системы отопления
             if (equipSettings["UnitCode1"] == null)

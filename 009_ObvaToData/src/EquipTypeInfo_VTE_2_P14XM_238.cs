@@ -87,7 +87,7 @@ namespace ObvaTo.Data
             // defined before the per-system loop and have no system attached.
             DefineMeasureParam(new MeasureParam("Time", 168035, CommonParamEnum.DateTime));
             DefineMeasureParam(new MeasureParam("ContractDay", 168076, CommonParamEnum.ContractDay));
-            DefineMeasureParam(new MeasureParam("DeviceErrorCode", 168022, isFormattible: true, format: StatusWordFormatEnum.Binary,
+            DefineMeasureParam(new MeasureParam("DeviceErrorCode", 168022, true, StatusWordFormatEnum.Binary,
                 CommonParamEnum.StatusWord));
 
             // These parameters have no request id. They are filled only from archive fields with
@@ -121,7 +121,7 @@ namespace ObvaTo.Data
                 DefineMeasureParam(new MeasureParam(ms, "QDeltaT_" + r, CommonParamGroupEnum.ThermalEnergyAtDeltaTMoreDifferenceTemperatures));
 
                 DefineMeasureParam(new MeasureParam(ms, "ErrorCode_" + r, error_codes[r - 1],
-                    isFormattible: true, format: StatusWordFormatEnum.Binary, CommonParamEnum.StatusWord));
+                    true, StatusWordFormatEnum.Binary, CommonParamEnum.StatusWord));
 
                 // Channel 1 carries the supply temperature and pressure, channel 2 the return, and
                 // channel 3 has a temperature with no pressure.
@@ -185,14 +185,14 @@ namespace ObvaTo.Data
 
             // The capacities give 3600 hourly records (150 days), 4400 daily records (about 12
             // years) and 144 monthly records (12 years).
-            DefineTable(new TableInfo(168037, TableKeyTypeEnum.Time, isKeyRelative: true,
-                ArchiveTypeEnum.Hour, defaultCapacity: 3600, minKeyValue: 0));
+            DefineTable(new TableInfo(168037, TableKeyTypeEnum.Time, true,
+                ArchiveTypeEnum.Hour, 3600, 0));
 
-            DefineTable(new TableInfo(168038, TableKeyTypeEnum.Time, isKeyRelative: true,
-                ArchiveTypeEnum.Day, defaultCapacity: 4400, minKeyValue: 0));
+            DefineTable(new TableInfo(168038, TableKeyTypeEnum.Time, true,
+                ArchiveTypeEnum.Day, 4400, 0));
 
-            DefineTable(new TableInfo(168039, TableKeyTypeEnum.Time, isKeyRelative: true,
-                ArchiveTypeEnum.Month, defaultCapacity: 144, minKeyValue: 0));
+            DefineTable(new TableInfo(168039, TableKeyTypeEnum.Time, true,
+                ArchiveTypeEnum.Month, 144, 0));
         }
 
         #endregion

@@ -161,67 +161,67 @@ namespace ObvaTo.Data {
                     // Every archive record is read from the same fixed byte layout, so the offsets
                     // below hold for all three tables. The record time is read as 6 bytes at
                     // offset 215, which lies after the status bytes at 211 and 213.
-                    args.Fields.Add(new TableFieldInfo("Time", new TableFieldDataType(typeof(DateTime)), new RealDeviceDataType(typeof(uint), bytesNeed: 6, offset: 215)));
+                    args.Fields.Add(new TableFieldInfo("Time", new TableFieldDataType(typeof(DateTime)), new RealDeviceDataType(typeof(uint), 6, 215)));
 
                     // The hour counters are unsigned 16-bit, so 0xFFFE is passed as their
                     // error-value marker. The float totals below pass ZeroValue_10_000_000 in its
                     // place.
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tnorm"], "Tnorm_итог", MeasureUnitTypeEnum.Hour, TableFieldDataType.UInt16, TableFieldDataType.Double, new RealDeviceDataType(typeof(ushort), bytesNeed: 2, offset: 5)), errorArchiveValue);
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Terror"], "Terror_итог", MeasureUnitTypeEnum.Hour, TableFieldDataType.UInt16, TableFieldDataType.Double, new RealDeviceDataType(typeof(ushort), bytesNeed: 2, offset: 7)), errorArchiveValue);
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tnorm"], "Tnorm_итог", MeasureUnitTypeEnum.Hour, TableFieldDataType.UInt16, TableFieldDataType.Double, new RealDeviceDataType(typeof(ushort), 2, 5)), errorArchiveValue);
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Terror"], "Terror_итог", MeasureUnitTypeEnum.Hour, TableFieldDataType.UInt16, TableFieldDataType.Double, new RealDeviceDataType(typeof(ushort), 2, 7)), errorArchiveValue);
 
                     // These running totals are registered as "_итог" fields through
                     // DefineMakeDelta. The interval values with the same names are registered
                     // separately through DefineMakeTotal, so each parameter has both forms.
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Q"], "Q_итог", MeasureUnitTypeEnum.GigaCalorie, TableFieldDataType.Float, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), bytesNeed: 4, offset: 11)), ZeroValue_10_000_000);
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Q"], "Q_итог", MeasureUnitTypeEnum.GigaCalorie, TableFieldDataType.Float, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, 11)), ZeroValue_10_000_000);
                     // The volume totals for channels 1 to 3 sit 4 bytes apart at offsets 19, 23
                     // and 27. The mass totals sit at 43, 47 and 51. Moving one offset without the
                     // rest would shift every field after it.
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V1"], "V1_итог", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Float, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), bytesNeed: 4, offset: 19)), ZeroValue_10_000_000);
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V2"], "V2_итог", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Float, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), bytesNeed: 4, offset: 23)), ZeroValue_10_000_000);
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V3"], "V3_итог", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Float, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), bytesNeed: 4, offset: 27)), ZeroValue_10_000_000);
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["M1"], "M1_итог", MeasureUnitTypeEnum.Ton, TableFieldDataType.Float, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), bytesNeed: 4, offset: 43)), ZeroValue_10_000_000);
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["M2"], "M2_итог", MeasureUnitTypeEnum.Ton, TableFieldDataType.Float, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), bytesNeed: 4, offset: 47)), ZeroValue_10_000_000);
-                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["M3"], "M3_итог", MeasureUnitTypeEnum.Ton, TableFieldDataType.Float, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), bytesNeed: 4, offset: 51)), ZeroValue_10_000_000);
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V1"], "V1_итог", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Float, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, 19)), ZeroValue_10_000_000);
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V2"], "V2_итог", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Float, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, 23)), ZeroValue_10_000_000);
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V3"], "V3_итог", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Float, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, 27)), ZeroValue_10_000_000);
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["M1"], "M1_итог", MeasureUnitTypeEnum.Ton, TableFieldDataType.Float, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, 43)), ZeroValue_10_000_000);
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["M2"], "M2_итог", MeasureUnitTypeEnum.Ton, TableFieldDataType.Float, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, 47)), ZeroValue_10_000_000);
+                    args.DefineMakeDelta(new TableFieldInfo(MeasureParams["M3"], "M3_итог", MeasureUnitTypeEnum.Ton, TableFieldDataType.Float, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, 51)), ZeroValue_10_000_000);
 
                     // The interval operating time is in minutes, while the running total at offset
                     // 5 is in hours. The units differ on purpose and must stay matched to the
                     // device bytes.
-                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Tnorm"], "Tnorm", MeasureUnitTypeEnum.Minute, TableFieldDataType.UInt16, TableFieldDataType.Double, new RealDeviceDataType(typeof(ushort), bytesNeed: 2, offset: 67)));
+                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Tnorm"], "Tnorm", MeasureUnitTypeEnum.Minute, TableFieldDataType.UInt16, TableFieldDataType.Double, new RealDeviceDataType(typeof(ushort), 2, 67)));
 
-                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Q"], "Q", MeasureUnitTypeEnum.GigaCalorie, TableFieldDataType.Float, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), bytesNeed: 4, offset: 69)));
-                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["V1"], "V1", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Float, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), bytesNeed: 4, offset: 77)));
-                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["V2"], "V2", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Float, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), bytesNeed: 4, offset: 81)));
-                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["V3"], "V3", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Float, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), bytesNeed: 4, offset: 85)));
-                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["M1"], "M1", MeasureUnitTypeEnum.Ton, TableFieldDataType.Float, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), bytesNeed: 4, offset: 101)));
-                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["M2"], "M2", MeasureUnitTypeEnum.Ton, TableFieldDataType.Float, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), bytesNeed: 4, offset: 105)));
-                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["M3"], "M3", MeasureUnitTypeEnum.Ton, TableFieldDataType.Float, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), bytesNeed: 4, offset: 109)));
+                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Q"], "Q", MeasureUnitTypeEnum.GigaCalorie, TableFieldDataType.Float, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, 69)));
+                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["V1"], "V1", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Float, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, 77)));
+                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["V2"], "V2", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Float, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, 81)));
+                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["V3"], "V3", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Float, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, 85)));
+                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["M1"], "M1", MeasureUnitTypeEnum.Ton, TableFieldDataType.Float, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, 101)));
+                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["M2"], "M2", MeasureUnitTypeEnum.Ton, TableFieldDataType.Float, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, 105)));
+                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["M3"], "M3", MeasureUnitTypeEnum.Ton, TableFieldDataType.Float, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, 109)));
 
                     // The temperatures and pressures are instant readings, so they are added as
                     // plain fields, with no delta or total derived from them.
-                    args.Fields.Add(new TableFieldInfo(MeasureParams["tпод"], "tпод", MeasureUnitTypeEnum.Celsius, TableFieldDataType.Float, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), bytesNeed: 4, offset: 125)));
-                    args.Fields.Add(new TableFieldInfo(MeasureParams["tобр"], "tобр", MeasureUnitTypeEnum.Celsius, TableFieldDataType.Float, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), bytesNeed: 4, offset: 129)));
-                    args.Fields.Add(new TableFieldInfo(MeasureParams["tдоп"], "tдоп", MeasureUnitTypeEnum.Celsius, TableFieldDataType.Float, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), bytesNeed: 4, offset: 141)));
-                    args.Fields.Add(new TableFieldInfo(MeasureParams["Pпод"], "Pпод", MeasureUnitTypeEnum.MegaPascal, TableFieldDataType.Float, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), bytesNeed: 4, offset: 149)));
-                    args.Fields.Add(new TableFieldInfo(MeasureParams["Pобр"], "Pобр", MeasureUnitTypeEnum.MegaPascal, TableFieldDataType.Float, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), bytesNeed: 4, offset: 153)));
+                    args.Fields.Add(new TableFieldInfo(MeasureParams["tпод"], "tпод", MeasureUnitTypeEnum.Celsius, TableFieldDataType.Float, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, 125)));
+                    args.Fields.Add(new TableFieldInfo(MeasureParams["tобр"], "tобр", MeasureUnitTypeEnum.Celsius, TableFieldDataType.Float, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, 129)));
+                    args.Fields.Add(new TableFieldInfo(MeasureParams["tдоп"], "tдоп", MeasureUnitTypeEnum.Celsius, TableFieldDataType.Float, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, 141)));
+                    args.Fields.Add(new TableFieldInfo(MeasureParams["Pпод"], "Pпод", MeasureUnitTypeEnum.MegaPascal, TableFieldDataType.Float, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, 149)));
+                    args.Fields.Add(new TableFieldInfo(MeasureParams["Pобр"], "Pобр", MeasureUnitTypeEnum.MegaPascal, TableFieldDataType.Float, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, 153)));
 
                     // The interval idle-time fields that follow are also in minutes, and each one
                     // pairs with a heat or energy value read right after it.
-                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Terror"], "Terror", MeasureUnitTypeEnum.Minute, TableFieldDataType.UInt16, TableFieldDataType.Double, new RealDeviceDataType(typeof(ushort), bytesNeed: 2, offset: 165)));
+                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Terror"], "Terror", MeasureUnitTypeEnum.Minute, TableFieldDataType.UInt16, TableFieldDataType.Double, new RealDeviceDataType(typeof(ushort), 2, 165)));
 
-                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["TerrorMinExp"], "TerrorMinExp", MeasureUnitTypeEnum.Minute, TableFieldDataType.UInt16, TableFieldDataType.Double, new RealDeviceDataType(typeof(ushort), bytesNeed: 2, offset: 169)));
-                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["QMinExp"], "QMinExp", MeasureUnitTypeEnum.GigaCalorie, TableFieldDataType.Float, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), bytesNeed: 4, offset: 173)));
-                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["TerrorMaxExp"], "TerrorMaxExp", MeasureUnitTypeEnum.Minute, TableFieldDataType.UInt16, TableFieldDataType.Double, new RealDeviceDataType(typeof(ushort), bytesNeed: 2, offset: 181)));
-                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["QMaxExp"], "QMaxExp", MeasureUnitTypeEnum.GigaCalorie, TableFieldDataType.Float, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), bytesNeed: 4, offset: 185)));
-                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["TerrorDeltaT"], "TerrorDeltaT", MeasureUnitTypeEnum.Minute, TableFieldDataType.UInt16, TableFieldDataType.Double, new RealDeviceDataType(typeof(ushort), bytesNeed: 2, offset: 193)));
-                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["QDeltaT"], "QDeltaT", MeasureUnitTypeEnum.GigaCalorie, TableFieldDataType.Float, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), bytesNeed: 4, offset: 197)));
-                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["TerrorPwr"], "TerrorPwr", MeasureUnitTypeEnum.Minute, TableFieldDataType.UInt16, TableFieldDataType.Double, new RealDeviceDataType(typeof(ushort), bytesNeed: 2, offset: 205)));
-                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["TerrorRev"], "TerrorRev", MeasureUnitTypeEnum.Minute, TableFieldDataType.UInt16, TableFieldDataType.Double, new RealDeviceDataType(typeof(ushort), bytesNeed: 2, offset: 207)));
+                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["TerrorMinExp"], "TerrorMinExp", MeasureUnitTypeEnum.Minute, TableFieldDataType.UInt16, TableFieldDataType.Double, new RealDeviceDataType(typeof(ushort), 2, 169)));
+                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["QMinExp"], "QMinExp", MeasureUnitTypeEnum.GigaCalorie, TableFieldDataType.Float, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, 173)));
+                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["TerrorMaxExp"], "TerrorMaxExp", MeasureUnitTypeEnum.Minute, TableFieldDataType.UInt16, TableFieldDataType.Double, new RealDeviceDataType(typeof(ushort), 2, 181)));
+                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["QMaxExp"], "QMaxExp", MeasureUnitTypeEnum.GigaCalorie, TableFieldDataType.Float, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, 185)));
+                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["TerrorDeltaT"], "TerrorDeltaT", MeasureUnitTypeEnum.Minute, TableFieldDataType.UInt16, TableFieldDataType.Double, new RealDeviceDataType(typeof(ushort), 2, 193)));
+                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["QDeltaT"], "QDeltaT", MeasureUnitTypeEnum.GigaCalorie, TableFieldDataType.Float, TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4, 197)));
+                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["TerrorPwr"], "TerrorPwr", MeasureUnitTypeEnum.Minute, TableFieldDataType.UInt16, TableFieldDataType.Double, new RealDeviceDataType(typeof(ushort), 2, 205)));
+                    args.DefineMakeTotal(new TableFieldInfo(MeasureParams["TerrorRev"], "TerrorRev", MeasureUnitTypeEnum.Minute, TableFieldDataType.UInt16, TableFieldDataType.Double, new RealDeviceDataType(typeof(ushort), 2, 207)));
 
                     // Each status field is a single byte, so only bits 0 to 7 can be decoded. The
                     // ErrorCode list defines bits 0 to 7 and the DeviceErrorCode list defines bits
                     // 0 to 4.
-                    args.DefineEventPair(new TableFieldInfo(MeasureParams["ErrorCode"], "ErrorCode", TableFieldDataType.Byte, new RealDeviceDataType(typeof(byte), bytesNeed: 1, offset: 211)));
-                    args.DefineEventPair(new TableFieldInfo(MeasureParams["DeviceErrorCode"], "DeviceErrorCode", TableFieldDataType.Byte, new RealDeviceDataType(typeof(byte), bytesNeed: 1, offset: 213)));
+                    args.DefineEventPair(new TableFieldInfo(MeasureParams["ErrorCode"], "ErrorCode", TableFieldDataType.Byte, new RealDeviceDataType(typeof(byte), 1, 211)));
+                    args.DefineEventPair(new TableFieldInfo(MeasureParams["DeviceErrorCode"], "DeviceErrorCode", TableFieldDataType.Byte, new RealDeviceDataType(typeof(byte), 1, 213)));
 
                     break;
             }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using static ObvaTo.Data.EquipSettingParam;
-using static ObvaTo.Data.RequestHelper;
 
 namespace ObvaTo.Data
 {

@@ -53,4 +53,7 @@ public enum EquipTypePurposeEnum
 	PressureSensor,
 	[Description("Программируемое реле")]
 	ProgrammableRelay,
+	// Members used by other parts
+	Calorimetry = 14, Electricity, FlowMeasurement, GasConsumeMeter, GasCorrectors, HeatConsumeMeter, TVConsumeMeter,
+	WaterConsumeMeter,
 }

@@ -20,9 +20,9 @@ namespace ObvaTo.Data
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override string ToString()
         {
-            // The format name and display name are joined with a separator string from the string
-            // table.
-            return (this.Format + StringTable.Get(0x1692c) + this.DisplayName);
+            // The separator came from the obfuscator's string table; it is not decoded, the two
+            // names are joined directly.
+            return (this.Format + string.Empty + this.DisplayName);
         }
 
         public DevExpress.XtraPrinting.ExportFormat Format

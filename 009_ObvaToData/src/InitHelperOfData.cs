@@ -11,7 +11,9 @@ using System.Reflection;
 using System.Runtime.InteropServices;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
+#if NETCOREAPP
 using System.Runtime.Loader;
+#endif
 
 namespace ObvaTo.Data
 {
@@ -22,7 +24,10 @@ namespace ObvaTo.Data
         {
             if (!isHasInit)
             {
+#if NETCOREAPP
+                // net48 has no AssemblyLoadContext: the framework loads the SNI library itself.
                 AssemblyLoadContext.Default.ResolvingUnmanagedDll += LoadContextDefault_ResolvingUnmanagedDll;
+#endif
                 Settings.Default.UserDesignerOptions.ConvertBindingsToExpressions = PromptBoolean.True;
                 Settings.Default.UserDesignerOptions.DataBindingMode = DataBindingMode.Expressions;
                 Settings.Default.UserDesignerOptions.ReportLoadingRestrictionLevel = RestrictionLevel.Disabled;
@@ -42,7 +47,6 @@ namespace ObvaTo.Data
                 ReportBaseTemplate.InitDefines(useDbMini);
                 { var n = ConnectionTypeHelper.ConnectionTypes.Count; }
                 { var n = AssvHelper.Drivers.Count; }
-                { var n = AsdvHelper.DriversByView.Count; }
                 { var n = SpdHelper.SwValues.Count; }
                 XpoDefault.Dictionary = VspDataHelper.XpoDictionary;
                 { var n = CommonEventHelper.Events.Count; }
@@ -52,6 +56,7 @@ namespace ObvaTo.Data
 
         }
 
+#if NETCOREAPP
         /// <summary>
         /// Данный кусок кода позволяет использовать DevExpress.Xpo.v21.2 в её новой версии. Возникает ошибка загрузки библиотеки Assembly: Microsoft.Data.SqlClient.SNI.dll
         /// Поэтому библиотека Microsoft.Data.SqlClient.SNI.dll подгружается из каталога оборудования
@@ -69,5 +74,6 @@ namespace ObvaTo.Data
             return IntPtr.Zero;
 
         }
+#endif
     }
 }

@@ -25,7 +25,7 @@ namespace ObvaTo.Data
     public override ConnectionAdapterKey GetConnectionAdapterKey()
     {
       // The adapter key is identified by AdapterId alone, and the third key part is null.
-      return new ConnectionAdapterKey(Adapters.ConnectionAdapterGroupEnum.LoRaVegaServer, AdapterId, null);
+      return new ConnectionAdapterKey(ConnectionAdapterGroupEnum.LoRaVegaServer, AdapterId, null);
     }
 
     /// <summary>

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Security.Cryptography.X509Certificates;
 using DevExpress.Xpo;
-using ObvaTo.Data.SpArch;
 using ObvaTo.Data.SpDef;
 
 namespace ObvaTo.Data

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using ObvaTo.Data.Transport;
-using ObvaTo.Core;
 
 namespace ObvaTo.Data
 {
@@ -113,10 +112,12 @@ namespace ObvaTo.Data
         internal MeasureParam(MeasureChannelBase channel, string name, params CommonParamGroupEnum[] commonParamGroups) { Init(channel, name, default, default, StatusWordFormatEnum.Unknown, commonParamGroups, default); }
         internal MeasureParam(MeasureChannelBase channel, string name, int equipTypeParamId, params CommonParamGroupEnum[] commonParamGroups) { Init(channel, name, equipTypeParamId, default, StatusWordFormatEnum.Unknown, commonParamGroups, default); }
 
-        internal MeasureParam(string name, CommonParamGroupEnum[] commonParamGroups, CommonParamEnum[] commonParams) { Init(null, name, default, default, StatusWordFormatEnum.Unknown, commonParamGroups, commonParams); }
-        internal MeasureParam(string name, int equipTypeParamId, CommonParamGroupEnum[] commonParamGroups, CommonParamEnum[] commonParams) { Init(null, name, equipTypeParamId, default, StatusWordFormatEnum.Unknown, commonParamGroups, commonParams); }
-        internal MeasureParam(MeasureChannelBase channel, string name, CommonParamGroupEnum[] commonParamGroups, CommonParamEnum[] commonParams) { Init(channel, name, default, default, StatusWordFormatEnum.Unknown, commonParamGroups, commonParams); }
-        internal MeasureParam(MeasureChannelBase channel, string name, int equipTypeParamId, CommonParamGroupEnum[] commonParamGroups, CommonParamEnum[] commonParams) { Init(channel, name, equipTypeParamId, default, StatusWordFormatEnum.Unknown, commonParamGroups, commonParams); }
+        internal MeasureParam(string name, CommonParamGroupEnum[] commonParamGroups, params CommonParamEnum[] commonParams) { Init(null, name, default, default, StatusWordFormatEnum.Unknown, commonParamGroups, commonParams); }
+        internal MeasureParam(string name, int equipTypeParamId, CommonParamGroupEnum[] commonParamGroups, params CommonParamEnum[] commonParams) { Init(null, name, equipTypeParamId, default, StatusWordFormatEnum.Unknown, commonParamGroups, commonParams); }
+        internal MeasureParam(MeasureChannelBase channel, string name, CommonParamGroupEnum[] commonParamGroups, params CommonParamEnum[] commonParams) { Init(channel, name, default, default, StatusWordFormatEnum.Unknown, commonParamGroups, commonParams); }
+        internal MeasureParam(MeasureChannelBase channel, string name, int equipTypeParamId, CommonParamGroupEnum[] commonParamGroups, params CommonParamEnum[] commonParams) { Init(channel, name, equipTypeParamId, default, StatusWordFormatEnum.Unknown, commonParamGroups, commonParams); }
+        internal MeasureParam(MeasureChannelBase channel, string name, CommonParamGroupEnum commonParamGroup, params CommonParamEnum[] commonParams) { Init(channel, name, default, default, StatusWordFormatEnum.Unknown, new[] { commonParamGroup }, commonParams); }
+        internal MeasureParam(MeasureChannelBase channel, string name, int equipTypeParamId, CommonParamGroupEnum commonParamGroup, params CommonParamEnum[] commonParams) { Init(channel, name, equipTypeParamId, default, StatusWordFormatEnum.Unknown, new[] { commonParamGroup }, commonParams); }
 
         /// <summary>
         /// Group descriptions come first, then single parameters, joined with commas.

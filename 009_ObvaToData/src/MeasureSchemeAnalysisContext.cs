@@ -426,14 +426,14 @@ namespace ObvaTo.Data
                     bool? isSummerIn = null;
                     if (seasonAutoSet.SummerCondition.ByT1 || seasonAutoSet.SummerCondition.ByM1)
                     {
-                        isSummerIn = (!seasonAutoSet.SummerCondition.ByT1 || ((analysysRow.T1.HasValue) && (analysysRow.T1 < seasonAutoSet.SummerCondition.T1)))
-                            && (!seasonAutoSet.SummerCondition.ByM1 || ((analysysRow.Gm1.HasValue) && (analysysRow.Gm1 < seasonAutoSet.SummerCondition.M1)));
+                        isSummerIn = (!seasonAutoSet.SummerCondition.ByT1 || ((analysysRow.T1.HasValue) && (analysysRow.T1 < (double)seasonAutoSet.SummerCondition.T1)))
+                            && (!seasonAutoSet.SummerCondition.ByM1 || ((analysysRow.Gm1.HasValue) && (analysysRow.Gm1 < (double)seasonAutoSet.SummerCondition.M1)));
                     }
                     bool? isSummerOut = null;
                     if (seasonAutoSet.SummerCondition.ByT2 || seasonAutoSet.SummerCondition.ByM2)
                     {
-                        isSummerOut = (!seasonAutoSet.SummerCondition.ByT2 || ((analysysRow.T2.HasValue) && (analysysRow.T2 < seasonAutoSet.SummerCondition.T2)))
-                            && (!seasonAutoSet.SummerCondition.ByM2 || ((analysysRow.Gm2.HasValue) && (analysysRow.Gm2 < seasonAutoSet.SummerCondition.M2)));
+                        isSummerOut = (!seasonAutoSet.SummerCondition.ByT2 || ((analysysRow.T2.HasValue) && (analysysRow.T2 < (double)seasonAutoSet.SummerCondition.T2)))
+                            && (!seasonAutoSet.SummerCondition.ByM2 || ((analysysRow.Gm2.HasValue) && (analysysRow.Gm2 < (double)seasonAutoSet.SummerCondition.M2)));
                     }
 
                     if (seasonAutoSet.SummerCondition.ConditionType == SetConditionTypeEnum.And)
@@ -458,14 +458,14 @@ namespace ObvaTo.Data
                     bool? isWinterIn = null;
                     if (seasonAutoSet.WinterCondition.ByT1 || seasonAutoSet.WinterCondition.ByM1)
                     {
-                        isWinterIn = (!seasonAutoSet.WinterCondition.ByT1 || ((analysysRow.T1.HasValue) && (analysysRow.T1 >= seasonAutoSet.WinterCondition.T1)))
-                            && (!seasonAutoSet.WinterCondition.ByM1 || ((analysysRow.Gm1.HasValue) && (analysysRow.Gm1 >= seasonAutoSet.WinterCondition.M1)));
+                        isWinterIn = (!seasonAutoSet.WinterCondition.ByT1 || ((analysysRow.T1.HasValue) && (analysysRow.T1 >= (double)seasonAutoSet.WinterCondition.T1)))
+                            && (!seasonAutoSet.WinterCondition.ByM1 || ((analysysRow.Gm1.HasValue) && (analysysRow.Gm1 >= (double)seasonAutoSet.WinterCondition.M1)));
                     }
                     bool? isWinterOut = null;
                     if (seasonAutoSet.WinterCondition.ByT2 || seasonAutoSet.WinterCondition.ByM2)
                     {
-                        isWinterOut = (!seasonAutoSet.WinterCondition.ByT2 || ((analysysRow.T2.HasValue) && (analysysRow.T2 >= seasonAutoSet.WinterCondition.T2)))
-                            && (!seasonAutoSet.WinterCondition.ByM2 || ((analysysRow.Gm2.HasValue) && (analysysRow.Gm2 >= seasonAutoSet.WinterCondition.M2)));
+                        isWinterOut = (!seasonAutoSet.WinterCondition.ByT2 || ((analysysRow.T2.HasValue) && (analysysRow.T2 >= (double)seasonAutoSet.WinterCondition.T2)))
+                            && (!seasonAutoSet.WinterCondition.ByM2 || ((analysysRow.Gm2.HasValue) && (analysysRow.Gm2 >= (double)seasonAutoSet.WinterCondition.M2)));
                     }
 
                     if (seasonAutoSet.WinterCondition.ConditionType == SetConditionTypeEnum.And)

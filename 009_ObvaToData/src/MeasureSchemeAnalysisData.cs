@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Linq;
 using System.Collections.Generic;
-using ObvaTo.Data.MeasureScheme2;
 
 namespace ObvaTo.Data
 {

@@ -5,7 +5,6 @@ using ObvaTo.Data.SpData;
 using System.Linq.Expressions;
 using Newtonsoft.Json;
 using ObvaTo.Data.SpDef;
-using ObvaTo.Data.SpDifSet;
 
 namespace ObvaTo.Data
 {

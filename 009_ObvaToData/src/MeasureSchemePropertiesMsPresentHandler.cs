@@ -14,7 +14,7 @@ namespace ObvaTo.Data
         public MsPresentHandlerProperies? Value { get; set; }
 
         private MeasureSchemePropertiesMsPresentHandler(DbMeasureScheme measureScheme)
-            : base(measureScheme, MsPresentHandlerProperies.Prefix, forLoad: true)
+            : base(measureScheme, MsPresentHandlerProperies.Prefix, removeNotExistProperties: true)
         {
         }
 

@@ -10,7 +10,7 @@ namespace ObvaTo.Data
 	public class MeasureSchemePropertiesSeasonAutoSet : MeasureSchemePropertiesScope
 	{
 		public MeasureSchemePropertiesSeasonAutoSet(DbMeasureScheme measureScheme)
-			: base(measureScheme, "Analysis.SeasonAutoSet", forLoad: true)
+			: base(measureScheme, "Analysis.SeasonAutoSet", removeNotExistProperties: true)
 		{
 		}
 

@@ -257,7 +257,7 @@ namespace ObvaTo.Data
     /// <summary>
     /// Создать объект из строки
     /// </summary>
-    public static MeasureValue Parse(string strVal, MeasureUnitInfo measureUnit, DataTypeInfo defaultDataType)
+    public static MeasureValue Parse(string strVal, MeasureUnitInfo measureUnit, DataTypeInfo defaultDataType = null)
     {
       if(measureUnit == null)
       {

@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ObvaTo.Data.MsPresentContextSchemeSpace;
 using ObvaTo.Data.SpData;
-using ObvaTo.Data.SpData.MeasureScheme.Archive;
-using ObvaTo.Parser.Common;
 namespace ObvaTo.Data
 {
     /// <summary>
@@ -30,7 +27,7 @@ namespace ObvaTo.Data
             // First throws when the field list has no ArchivePeriod member. A context built
             // without that field therefore fails here, after the handler list has already been
             // built.
-            FieldOfArchivePeriod = valueContextScheme.Fields.First(c => c.PresentMember.Name == nameof(DbArchiveMeasureScheme.ArchivePeriod));
+            FieldOfArchivePeriod = valueContextScheme.Fields.First(c => c.PresentMember.Name == VspDataHelper.NameOfArchivePeriod);
         }
         /// <summary>
         /// Rows are handled one after another on the same field objects. This instance holds state
@@ -556,11 +553,11 @@ namespace ObvaTo.Data
         {
             // Missing fields come back as null here and are not treated as an error. The null
             // check below relies on that.
-            MsPresentField presentFieldWork = MsPresentValueObjectContext.FindPresentField(msPresentFields, container, commonWork, throwNotFoud: false);
-            MsPresentField presentFieldIdle = MsPresentValueObjectContext.FindPresentField(msPresentFields, container, commonIdle, throwNotFoud: false);
+            MsPresentField presentFieldWork = MsPresentValueObjectContext.FindPresentField(msPresentFields, container, commonWork, isTotal: false);
+            MsPresentField presentFieldIdle = MsPresentValueObjectContext.FindPresentField(msPresentFields, container, commonIdle, isTotal: false);
             if (presentFieldWork != null || presentFieldIdle != null)
             {
-                MsPresentField fieldOfArcPeriod = msPresentFields.FirstOrDefault(c => c.PresentMember.Name == nameof(DbArchiveMeasureScheme.ArchivePeriod));
+                MsPresentField fieldOfArcPeriod = msPresentFields.FirstOrDefault(c => c.PresentMember.Name == VspDataHelper.NameOfArchivePeriod);
                 if (fieldOfArcPeriod != null)
                 {
                     handlers.Add(new MsPresentHandlerTimeReverse(fieldOfArcPeriod,
@@ -576,8 +573,8 @@ namespace ObvaTo.Data
         private static void MakeMsPresentHandler_Replace(List<MsPresentHandler> handlers, List<MsPresentField> msPresentFields, SchemeParamСontainer container,
           CommonParamEnum commonTarget, CommonParamEnum commonSource, bool notReplaceWithZero)
         {
-            MsPresentField presentFieldTarget = MsPresentValueObjectContext.FindPresentField(msPresentFields, container, commonTarget, throwNotFoud: false);
-            MsPresentField presentFieldSource = MsPresentValueObjectContext.FindPresentField(msPresentFields, container, commonSource, throwNotFoud: false);
+            MsPresentField presentFieldTarget = MsPresentValueObjectContext.FindPresentField(msPresentFields, container, commonTarget, isTotal: false);
+            MsPresentField presentFieldSource = MsPresentValueObjectContext.FindPresentField(msPresentFields, container, commonSource, isTotal: false);
             if (presentFieldTarget != null || presentFieldSource != null)
             {
                 handlers.Add(new MsPresentHandlerReplace(presentFieldTarget, presentFieldSource, notReplaceWithZero));
@@ -732,11 +729,11 @@ namespace ObvaTo.Data
         private static void MakeMsPresentHandler_EnergyPower(List<MsPresentHandler> handlers, List<MsPresentField> msPresentFields, SchemeParamСontainer container,
          CommonParamEnum commonEnergy, CommonParamEnum commonPower)
         {
-            MsPresentField presentFieldEnergy = MsPresentValueObjectContext.FindPresentField(msPresentFields, container, commonEnergy, throwNotFoud: false);
-            MsPresentField presentFieldPower = MsPresentValueObjectContext.FindPresentField(msPresentFields, container, commonPower, throwNotFoud: false);
+            MsPresentField presentFieldEnergy = MsPresentValueObjectContext.FindPresentField(msPresentFields, container, commonEnergy, isTotal: false);
+            MsPresentField presentFieldPower = MsPresentValueObjectContext.FindPresentField(msPresentFields, container, commonPower, isTotal: false);
             if (presentFieldEnergy != null || presentFieldPower != null)
             {
-                MsPresentField fieldOfArcPeriod = msPresentFields.FirstOrDefault(c => c.PresentMember.Name == nameof(DbArchiveMeasureScheme.ArchivePeriod));
+                MsPresentField fieldOfArcPeriod = msPresentFields.FirstOrDefault(c => c.PresentMember.Name == VspDataHelper.NameOfArchivePeriod);
                 if (fieldOfArcPeriod != null)
                 {
                     handlers.Add(new MsPresentHandlerEnergyPower(fieldOfArcPeriod,

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using ObvaTo.Data.SpArch;
 using ObvaTo.Data.SpData;
 using ObvaTo.Data.SpDef;
 

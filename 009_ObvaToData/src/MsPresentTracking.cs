@@ -4,7 +4,6 @@ using System.Xml.Linq;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 using DevExpress.Xpo.Metadata;
-using ObvaTo.Data.SpArch;
 using ObvaTo.Data.SpData;
 using ObvaTo.Data.SpDef;
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using ObvaTo.Receiver.Common.BL.Interfaces;
 
 namespace ObvaTo.Data {
     /// <summary>

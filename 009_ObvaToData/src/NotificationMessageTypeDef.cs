@@ -1,5 +1,4 @@
 using System;
-using ObvaTo.SysBase;
 using ObvaTo.Data.SpDef;
 
 namespace ObvaTo.Data

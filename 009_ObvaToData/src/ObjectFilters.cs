@@ -140,7 +140,7 @@ namespace ObvaTo.Data
 
       // Empty means any system type. Otherwise SystemType's flags must all be present in the
       // type's SchemeSystemType.
-      if(SystemType != SchemeSystemTypeEnum.Empty)
+      if(SystemType != SchemeSystemTypeEnum.None)
       {
         EquipTypeInfo equipTypeInfo = EquipTypeHelper.FindEquipType((EquipTypeCodeEnum)equipType.Code);
         if(equipTypeInfo == null)

@@ -231,6 +231,13 @@ namespace ObvaTo.Data
         ES_6_Tarif = 209,
         [VspGuid("c0efef0d-f8dc-4ffd-b385-d52ac4b5974f")]
         ES_7_Tarif = 210,
+        // Members used by other parts (appended after the existing values; no existing value changed)
+        NotSupported = 211,
+        OperativeControl,
+        Temp,
+        Test,
+        Traffic_count_car_day,
+        Traffic_count_car_hour,
     }
 
     /// <summary>
@@ -246,6 +253,16 @@ namespace ObvaTo.Data
         Reject,
         [Description("Подтвержден")]
         Confirm,
+        [Description("Установлен")]
+        Manual,
+        // Members used by other parts (appended after the existing values; no existing value changed)
+        Confirm3 = 5,
+        ManualConfirm,
+        No,
+        Processing,
+        Reject2,
+        Suggest1,
+        Suggestion,
     }
 
     /// <summary>
@@ -263,6 +280,8 @@ namespace ObvaTo.Data
         Summer = 0x02,       //Лето
         [Description("Отопительный/Межотопительный")]
         All = 0x03,        //Зима + лето
+        // Members used by other parts (appended after the existing values; no existing value changed)
+        Static = 0x4,
     }
 
     public enum SelectTypeEnum
@@ -292,6 +311,12 @@ namespace ObvaTo.Data
 
         [Description("Датчик массового расхода")]
         ExpenseWeight = 0x10,
+
+        [Description("Импульсный датчик")]
+        Imp = 0x08,
+        // Members used by other parts (appended after the existing values; no existing value changed)
+        All = 17,
+        T1,
     }
 
     public enum ServerModeEnum
@@ -301,6 +326,12 @@ namespace ObvaTo.Data
         Server,
         [Description("Архивный считыватель")]
         ArchiveReader,
+        // Members used by other parts (appended after the existing values; no existing value changed)
+        ArchiveDataReader = 3,
+        Independently,
+        Master,
+        None,
+        Reserve,
     }
 
     public enum SetConditionTypeEnum
@@ -316,6 +347,9 @@ namespace ObvaTo.Data
     {
         None,
         ColdWater,
+        // Members used by other parts (appended after the existing values; no existing value changed)
+        NoDefined = 2,
+        Write,
     }
 
     public enum SetDataSourceItemTypeEnum
@@ -323,6 +357,8 @@ namespace ObvaTo.Data
         None,
         Const,
         Equip,
+        // Members used by other parts (appended after the existing values; no existing value changed)
+        Constant = 3,
     }
 
     public enum SetOpcNodeIdStyleEnum
@@ -338,6 +374,8 @@ namespace ObvaTo.Data
         Uncertain,
         Bad,
         DontChange,
+        // Members used by other parts (appended after the existing values; no existing value changed)
+        NotChange = 4,
     }
 
     /// <summary>
@@ -355,6 +393,32 @@ namespace ObvaTo.Data
         MeasureScheme,
         [Description("На группу точек учета")]
         MeasureSchemeGroup,
+        // Members used by other parts (appended after the existing values; no existing value changed)
+        Allow = 6,
+        CLIENT_DEVICE_PARAM,
+        CLIENT_SITUATION,
+        CLIENT_TYPE_DEFAULT,
+        Devices,
+        Equip,
+        EquipList,
+        EquipProperty,
+        EquipTypeCode,
+        EquipVisual,
+        Equipment,
+        EquipmentSchema,
+        Group,
+        GroupType,
+        List,
+        MnemoSchema,
+        Real,
+        Set,
+        Single,
+        SymbolMeasureScheme,
+        TablGrph,
+        Template,
+        Training,
+        Type,
+        Unknown,
     }
 
     public enum SimNumberEnum
@@ -362,12 +426,18 @@ namespace ObvaTo.Data
         Unknown,
         Sim1,
         Sim2,
+        // Members used by other parts (appended after the existing values; no existing value changed)
+        None = 3,
+        Second,
+        SimCard2,
     }
 
     public enum SpServerProtocolEnum
     {
         Wcf,
         Http,
+        // Members used by other parts (appended after the existing values; no existing value changed)
+        TCP = 2,
     }
 
     public enum SpServerTypeEnum
@@ -388,7 +458,10 @@ namespace ObvaTo.Data
         BitNumberStringSpace,
         BitNumberStringComma,
         BitNumberStringCommaBitPlusOne,
-
+        // Members used by other parts (appended after the existing values; no existing value changed)
+        Absent = 10,
+        None,
+        NotDefined,
     }
 
     /// <summary>
@@ -402,6 +475,56 @@ namespace ObvaTo.Data
         Collections = 0x01,
         Collection = 0x02,
         Object = 0x04,
+        // Members used by other parts (appended after the existing values; no existing value changed)
+        Address = 0x8,
+        Archive = 0x10,
+        Both = 0x20,
+        ClassifierChanged = 0x40,
+        Client = 0x80,
+        ClientNotifications = 0x100,
+        CustomProperties = 0x200,
+        Data = 0x400,
+        DataClient = 0x800,
+        DataEventToObject = 0x1000,
+        DataEventsToObject = 0x2000,
+        DataManager = 0x4000,
+        DataObject = 0x8000,
+        DataSource = 0x10000,
+        Database = 0x20000,
+        DatabaseChanged = 0x40000,
+        DatabaseEvents = 0x80000,
+        DbEquip = 0x100000,
+        Default = 0x200000,
+        Form = 0x400000,
+        FormData = 0x800000,
+        Forms = 0x1000000,
+        Grid = 0x2000000,
+        Id = 0x4000000,
+        Infrastructure = 0x8000000,
+        Named = 0x10000000,
+        ObjectAndCollections = 0x20000000,
+        ObjectEvents = 0x40000000,
+        Objects = 0x18,
+        Other = 0x28,
+        PerformForm = 0x30,
+        Scada = 0x38,
+        SchemeList = 0x48,
+        Server = 0x50,
+        ServiceAndSession = 0x58,
+        Session = 0x60,
+        SomeClass = 0x68,
+        SpDef = 0x70,
+        SystemNodeObjects = 0x78,
+        Table = 0x88,
+        ToObject = 0x90,
+        Update = 0x98,
+        View = 0xA0,
+        ViewList = 0xA8,
+        ViewerMain = 0xB0,
+        VspDatabase = 0xB8,
+        Workspace = 0xC0,
+        Xpo = 0xC8,
+        XpoAppDataLayer = 0xD0,
     }
 
     /// <summary>
@@ -413,6 +536,9 @@ namespace ObvaTo.Data
         None = 0,
 
         SkipAssvEquipDriver = 0x01,
+        // Members used by other parts (appended after the existing values; no existing value changed)
+        MainEquip = 0x2,
+        SkipSolved = 0x4,
     }
 
     /// <summary>
@@ -468,6 +594,14 @@ namespace ObvaTo.Data
 
         [Description("Балансовая группа")]
         BalanceGroup = 15,
+        // Members used by other parts (appended after the existing values; no existing value changed)
+        ArchiveMeasureSchemeTable = 16,
+        CurValParams,
+        Current,
+        GroupConnektion,
+        LRWAN,
+        LoRa,
+        None,
     }
 
     /// <summary>
@@ -506,6 +640,10 @@ namespace ObvaTo.Data
 
         [Description("Адаптер связи")]
         Adapter = 0x0100,
+        // Members used by other parts (appended after the existing values; no existing value changed)
+        CurValParams = 0x200,
+        FileAsp = 0x400,
+        LogicEquip = 0x800,
     }
 
     public enum SystemMessageStatusEnum
@@ -521,6 +659,20 @@ namespace ObvaTo.Data
 
         [Description("Сброшена")]
         Reset,
+        // Members used by other parts (appended after the existing values; no existing value changed)
+        Active = 4,
+        ActiveDispatcher,
+        AuxiliaryChange,
+        Bad,
+        Error,
+        InActive,
+        Ok,
+        OkRemove,
+        Removed,
+        Set,
+        Skip,
+        Undefined,
+        Unknown,
     }
 
     /// <summary>
@@ -541,6 +693,22 @@ namespace ObvaTo.Data
         Assv2,
         Checking,
         EquipCustomizing,
+        // Members used by other parts (appended after the existing values; no existing value changed)
+        AnalysisEquip = 12,
+        AnalysisMeasureScheme,
+        AssvIas,
+        AssvRas,
+        CheckData,
+        Solve,
+        Unknown,
+        assay,
+        assv2Sw1,
+        customizingMessages,
+        equip,
+        errors,
+        schemeObjects,
+        signaling,
+        spdErrors,
     }
 
     /// <summary>
@@ -615,6 +783,11 @@ namespace ObvaTo.Data
         None = 0,
         MakeDelta,
         MakeTotal,
+        // Members used by other parts (appended after the existing values; no existing value changed)
+        Additional = 3,
+        Bag,
+        Integrator,
+        Total,
     }
 
     public enum TableKeyTypeEnum
@@ -622,6 +795,22 @@ namespace ObvaTo.Data
         Unknown,
         Time,
         Index,
+        // Members used by other parts (appended after the existing values; no existing value changed)
+        ArchiveHour = 3,
+        DateTime,
+        Default,
+        Extended,
+        KEY_DEVICE,
+        ModBus,
+        None,
+        Number,
+        Range,
+        Raw,
+        String,
+        TimeRange,
+        TimeStamp,
+        Word,
+        eIndex,
     }
 
     public enum TableRowTimeTypeEnum
@@ -629,6 +818,12 @@ namespace ObvaTo.Data
         Unknown,
         EndOfInterval,
         StartNextInterval,
+        // Members used by other parts (appended after the existing values; no existing value changed)
+        Begin = 3,
+        End,
+        FirstElement,
+        Interval,
+        LastElement,
     }
 
     public enum TemperatureGraphAnalysisTypeEnum
@@ -641,6 +836,13 @@ namespace ObvaTo.Data
 
         [Description("По температуре подачи")]
         TemperatureDirect,
+        // Members used by other parts (appended after the existing values; no existing value changed)
+        AutomaticControl = 3,
+        BY_HOT_WATER,
+        BY_OUTSIDE_AIR,
+        ByTnv,
+        DoNot,
+        UseTemperatureOutsideAndConsumption,
     }
 
     /// <summary>
@@ -669,11 +871,33 @@ namespace ObvaTo.Data
 
         [Description("WmsMap")]
         WmsMap,
+        // Members used by other parts (appended after the existing values; no existing value changed)
+        Bing = 7,
+        HereMaps,
+        IMAP,
+        MapQuest,
+        OSM,
+        OpenSteep,
+        Scheme,
+        Teleatlas,
+        Unknown,
+        VspGis,
+        WMS,
+        gisRaster,
     }
 
     public enum TypeParameterViewSymbolSchemeEnum
     {
         CurrentValue,
+        // Members used by other parts (appended after the existing values; no existing value changed)
+        Current = 1,
+        DpzTime,
+        Measuring,
+        Normal,
+        Operational,
+        Param,
+        ParameterValue,
+        Real,
     }
 
     /// <summary>
@@ -700,6 +924,26 @@ namespace ObvaTo.Data
         None,
         Debug,
         Release,
+        // Members used by other parts (appended after the existing values; no existing value changed)
+        Active = 3,
+        DebugInSP,
+        Debugged,
+        Debugging,
+        Developed,
+        Development,
+        Disabled,
+        Exploitation,
+        ForDebug,
+        ForRelease,
+        NotUsed,
+        NotUsing,
+        Obsolete,
+        Skipped,
+        Supported,
+        Test,
+        Used,
+        Work,
+        Working,
     }
 
     /// <summary>
@@ -717,6 +961,17 @@ namespace ObvaTo.Data
         UserUnlock = 55,
         PasswordChanged = 60,
         AccountPropertyNotChanged = 70,
+        // Members used by other parts (appended after the existing values; no existing value changed)
+        AccountLocked = 71,
+        AuthorizeResult,
+        CreateDomainUser,
+        LoginFailedMessage,
+        PasswordChange,
+        PasswordValidation,
+        UserActivatedCode,
+        UserCreatedCode,
+        UserDeactivatedCode,
+        UserState,
     }
 
     /// <summary>
@@ -743,6 +998,22 @@ namespace ObvaTo.Data
         EmailChanged = 43,
         PhoneChanged = 44,
         InvalidPassword = 71,
+        // Members used by other parts (appended after the existing values; no existing value changed)
+        DomainUserCreated = 72,
+        FailedLogin,
+        FailedLoginLimitReached,
+        LockedDueToLoginAttemptsLimitExceeded,
+        PasswordChangedWithNotification,
+        PasswordValidationError,
+        Success,
+        UnlockedDueToLoginLockTimeoutExpiry,
+        UserActivatedCode,
+        UserCreatedCode,
+        UserDeactivatedCode,
+        UserDisabled,
+        UserIsDisabled,
+        WebLoginDisabled,
+        WrongPassword,
     }
 
     public enum UserGroupEnum
@@ -754,5 +1025,15 @@ namespace ObvaTo.Data
         Moderator,
         [Description("Пользователь")]
         User,
+        [Description("Настраиваемая")]
+        Custom,
+        // Members used by other parts (appended after the existing values; no existing value changed)
+        Administrator = 5,
+        Guest,
+        Null,
+        Operator,
+        SuperAdmin,
+        System,
+        Администранты,
     }
 }

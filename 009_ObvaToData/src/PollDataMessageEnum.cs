@@ -77,5 +77,7 @@ namespace ObvaTo.Data
     /// </summary>
     [System.ComponentModel.Description("Сбор приборных настроек")]
     PollEquipSettings = 12,
+    // Members used by other parts
+    EquipSettingsChanged = 13, ReadEquipSettingsSucc, UPDATE_EQUIP_SETTINGS,
   }
 }

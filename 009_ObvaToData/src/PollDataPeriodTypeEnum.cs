@@ -30,6 +30,8 @@ namespace ObvaTo.Data
     /// Каждый участок времени
     /// </summary>
     [Description("чч:мн:сс")]
-    EveryTimeSpan = 4
+    EveryTimeSpan = 4,
+    // Members used by other parts
+    Day = 5, Hour, Minute, Month, Sec, Timeout, archiveTimePeriod, schedule, seconds,
   }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Xml.Linq;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
-using ObvaTo.Data.SpArch;
 using ObvaTo.Data.SpData;
 using ObvaTo.Data.SpDef;
 

@@ -74,7 +74,7 @@ namespace ObvaTo.Data
         /// Returns an empty result when the table does not exist, so it compares as unequal to any
         /// non-empty old snapshot.
         /// </summary>
-        public static PollDataTableScopeHash CollectFromDbTable(MisarenDataSessionBase session, TableInfo tableInfo, ArchiveTableTypeEnum archiveTableType, int equipId, ArchiveTypeEnum scopeSize)
+        public static PollDataTableScopeHash CollectFromDbTable(VspDataSessionBase session, TableInfo tableInfo, ArchiveTableTypeEnum archiveTableType, int equipId, ArchiveTypeEnum scopeSize)
         {
             var result = new PollDataTableScopeHash(tableInfo.ParamId, scopeSize);
 
@@ -175,7 +175,7 @@ namespace ObvaTo.Data
                         {
                             // Keys can differ at the same index when a group appeared or vanished,
                             // so the earlier of the two is taken.
-                            lookTime = MisarenCommonHelper.Min(ordTableScopeHash[i].Key, ordOldTableScopeHash[i].Key);
+                            lookTime = VspCommonHelper.Min(ordTableScopeHash[i].Key, ordOldTableScopeHash[i].Key);
                             break;
                         }
                     }

@@ -7,7 +7,6 @@ using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using ObvaTo.Data.SpData;
 using ObvaTo.Data.SpDef;
-using ObvaTo.Extentions;
 
 namespace ObvaTo.Data
 {
@@ -295,7 +294,7 @@ namespace ObvaTo.Data
                 projectionProperties.Add(new AggregateOperand(null, DbBaseArchive.Fields.TimeStamp, Aggregate.Max));
                 projectionProperties.Add(new AggregateOperand(null, DbBaseArchive.Fields.Time, Aggregate.Min));
                 projectionProperties.Add(new AggregateOperand(null, DbBaseArchive.Fields.Time, Aggregate.Max));
-                var criteriaOperator = new BinaryOperator(DbBaseArchive.Fields.EquipId, new ConstantValue(equipId), BinaryOperatorType.Equal);
+                CriteriaOperator criteriaOperator = new BinaryOperator(DbBaseArchive.Fields.EquipId, new ConstantValue(equipId), BinaryOperatorType.Equal);
                 var projectionPropertys = new CriteriaOperatorCollection();
                 projectionPropertys.Add(DbBaseArchive.Fields.EquipId);
                 // Groups by EquipId, which the filter also fixes. The result therefore has at most

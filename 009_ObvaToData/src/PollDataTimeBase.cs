@@ -14,7 +14,7 @@ namespace ObvaTo.Data {
 			string[] parts = s.Split('+');
 			// The first '+'-separated part must name an enum member or Enum.Parse throws; any type
 			// but Depth goes to the interval parser.
-			if ((PollDataTimeTypeEnum)Enum.Parse(typeof(PollDataTimeTypeEnum), parts[0]) == PollDataTimeTypeEnum.Depth) {
+			if ((PollDataTimeTypeEnum)Enum.Parse(typeof(PollDataTimeTypeEnum), parts[0]) == PollDataTimeTypeEnum.OnDepth) {
 				return PollDataTimeDepth.ParseInternal(parts);
 			}
 			return PollDataTimeInterval.ParseInternal(parts);

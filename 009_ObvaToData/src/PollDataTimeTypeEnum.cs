@@ -16,6 +16,8 @@ namespace ObvaTo.Data
     /// С времени
     /// </summary>
     [Description("С даты")]
-    FromTime = 1
+    FromTime = 1,
+    // Members used by other parts
+    Depth = 2, Interval, Periodic,
   }
 }

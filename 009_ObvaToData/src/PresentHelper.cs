@@ -22,7 +22,7 @@ namespace ObvaTo.Data
         /// When fields is given, only the base columns and the requested scheme fields are selected
         /// into new objects.
         /// </summary>
-        public static LoadMeasureSchemeDataResult LoadMsPresent(Session sessionSpData, DbMeasureScheme dbMeasureScheme, SchemeInfo schemeInfo, ArchiveTypeEnum archiveType, ArchiveTimeStampInterval timeStampInterval, HashSet<string> fields)
+        public static LoadMeasureSchemeDataResult LoadMsPresent(Session sessionSpData, DbMeasureScheme dbMeasureScheme, SchemeInfo schemeInfo, ArchiveTypeEnum archiveType, ArchiveTimeStampInterval timeStampInterval, HashSet<string> fields = null)
         {
             XPClassInfo xpoClassScheme;
             List<DbArchiveMeasureScheme> rowsScheme;
@@ -97,7 +97,7 @@ namespace ObvaTo.Data
             MeasureSchemeParamInfo msParam;
             MsPresentField objMpVal;
             msPresentFields = new List<MsPresentField>();
-            objMpVal = new MsPresentField(xpoClassScheme.GetMember(nameof(DbMeasureScheme.ArchivePeriod)), null, false);
+            objMpVal = new MsPresentField(xpoClassScheme.GetMember(VspDataHelper.NameOfArchivePeriod), null, false);
             msPresentFields.Add(objMpVal);
             objMpVal.MeasureUnit = MeasureUnitHelper.MeasureUnitGroups[MeasureUnitGroupTypeEnum.TimeSpan].BaseMeasureUnit;
             msPresentFields.Add(new MsPresentField(xpoClassScheme.GetMember(DbArchiveMeasureScheme.StoreFields.SourceEvents), null,false, true));
@@ -233,7 +233,7 @@ namespace ObvaTo.Data
                 xpoClassScheme = schemeInfo.GetXPClassInfo(session, archiveType);
 
                 ftFields = GetMsPresentFields(schemeInfo, xpoClassScheme, null, null, null);
-                pfArchivePeriod = ftFields.First(c => c.PresentMember.Name == nameof(DbMeasureScheme.ArchivePeriod));
+                pfArchivePeriod = ftFields.First(c => c.PresentMember.Name == VspDataHelper.NameOfArchivePeriod);
                 pfSourceEvents = ftFields.First(c => c.PresentMember.Name == DbArchiveMeasureScheme.StoreFields.SourceEvents);
                 pfSourceEvents_Object = ftFields.First(c => c.PresentMember.Name == DbArchiveMeasureScheme.StoreFields.SourceEvents+"_Object");
                 pfEvents = ftFields.First(c => c.PresentMember.Name == DbArchiveMeasureScheme.StoreFields.Events);
@@ -402,7 +402,7 @@ namespace ObvaTo.Data
             ArchiveTimeStamp timestampArchiveEnd;
             XPClassInfo xpoClassSource;
             XPClassInfo xpoClassScheme;
-            ReportDataSource rdsSource;
+            ReportDataSourceEnum rdsSource;
             List<MsPresentField> mpFieldsNoEvents;
             MsPresentValueObjectContext mpValueObjectContext;
             MsPresentFieldHandlerContext mpFieldHandlerContext;
@@ -434,7 +434,7 @@ namespace ObvaTo.Data
             mpValueObjectContext = new MsPresentValueObjectContext(xpoClassScheme, mpFieldsNoEvents, context.SchemeInfo, context.ArchiveTimeSpan, context.HandlerProperies);
 
             mpFieldHandlerContext = new MsPresentFieldHandlerContext(mpValueObjectContext);
-            mpFieldPeriod = mpFieldsNoEvents.First(c => c.PresentMember.Name == nameof(DbMeasureScheme.ArchivePeriod));
+            mpFieldPeriod = mpFieldsNoEvents.First(c => c.PresentMember.Name == VspDataHelper.NameOfArchivePeriod);
 
             timestampArchive = timestampArchiveStart;
             rowSourceIndex = 0;
@@ -584,7 +584,7 @@ namespace ObvaTo.Data
                 {
                     rowScheme.SourceTime = tableContractTime.ContractStartToArchiveTime(timestampTable);
                     rowScheme.SourceRowVersion = null;
-                    rowScheme.Property = (int)DbBaseArchiveMemberGroupEnum.NoSourceData;
+                    rowScheme.Property = (int)DbBaseArchivePropertyEnum.NoSourceData;
                 }
                 else
                 {
@@ -1108,7 +1108,7 @@ namespace ObvaTo.Data
                             {
                                 presentField.Value = presentField.Settings.Convert.Convert(Convert.ToDouble(presentField.Value));
                             }
-                            if (presentField.Settings.MeasureUnit != null && presentField.Settings.MeasureUnit.BaseConvert != null && presentField.Settings.MeasureUnit.BaseConvert.Type != ConvertTypeEnum.NoConvert)
+                            if (presentField.Settings.MeasureUnit != null && presentField.Settings.MeasureUnit.BaseConvert != null && presentField.Settings.MeasureUnit.BaseConvert.Type != ConvertTypeEnum.None)
                             {
                                 presentField.Value = presentField.Settings.MeasureUnit.BaseConvert.Convert(Convert.ToDouble(presentField.Value));
                             }
@@ -1221,7 +1221,7 @@ namespace ObvaTo.Data
                         bagPresent.Key.EquipId = dbEquip.Id;
                         bagPresent.Key.TimeStamp = (int)row[0];
                         bagPresent.Property = (int)row[1];
-                        bagPresent.SetMemberValue(nameof(bagPresent.RowVersion), row[2]);
+                        bagPresent.SetMemberValue(DbBaseArchive.StoreFields.RowVersion, row[2]);
                         foreach (KeyValuePair<XPMemberInfo, int> objEntry in bagNaturalFieldIndexes)
                         {
                             if (row[objEntry.Value] != null)
@@ -1279,7 +1279,7 @@ namespace ObvaTo.Data
                         presentField.Field = field;
                         presentField.MemberPresent = xpoClassTable.FindMember(field.Name);
                         measureUnitGroup = field.Settings?.MeasureUnitGroup;
-                        if (measureUnitGroup != null && measureUnitGroup.Type != MeasureUnitGroupTypeEnum.Unknown)
+                        if (measureUnitGroup != null && measureUnitGroup.Type != MeasureUnitGroupTypeEnum.None)
                         {
                             presentField.Settings = new TableFieldSettings(measureUnitGroup.BaseMeasureUnit);
                             if (measureUnitsForView != null && measureUnitsForView.TryGetValue(measureUnitGroup.Type, out measureUnitForView) && presentField.Settings.MeasureUnit != measureUnitForView)
@@ -1360,7 +1360,7 @@ namespace ObvaTo.Data
                         rowBefore = (DbBaseArchivePresent)xpoClassTable.CreateNewObject(session.SessionSpData);
                         rowBefore.Key.EquipId = dbEquip.Id;
                         rowBefore.Key.TimeStamp = timeStampPrev;
-                        rowBefore.SetMemberValue(nameof(rowBefore.Time), (timestampPresentStart - 1).Time);
+                        rowBefore.SetMemberValue(DbBaseArchive.StoreFields.Time, (timestampPresentStart - 1).Time);
                         rowsPresent.Insert(0, rowBefore);
                         rowBeforeCreated = true;
                     }

@@ -24,6 +24,11 @@ namespace ObvaTo.Data
             this.PrinterType = printerType;
         }
 
+        public PrinterInfo(DevExpress.Printing.PrinterItem printerItem)
+            : this(printerItem.FullName, printerItem.DisplayName, (int)printerItem.PrinterType)
+        {
+        }
+
         public override string ToString()
         {
             return this.DisplayName;

@@ -36,6 +36,9 @@ namespace ObvaTo.Data
         }
 
         public RealDeviceDataType() { }
+
+        /// <summary>Смещение значения в записи по адресу параметра.</summary>
+        public Dictionary<int, int> AddressToPosition { get; set; }
         public RealDeviceDataType(Type type)
         {
             Type = type;

@@ -13,7 +13,7 @@ namespace ObvaTo.Data
 
         public DbReport Object { get; private set; }
 
-        public ReportBag(DbReport obj, ReportTableInfo reportTableInfo, bool? landscape)
+        public ReportBag(DbReport obj, ReportTableInfo reportTableInfo, bool? landscape = null)
         {
             this.Object = obj;
             // A null report gives ReportId 0.

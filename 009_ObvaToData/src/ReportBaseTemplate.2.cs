@@ -5,7 +5,6 @@ using System.Drawing;
 using DevExpress.XtraPrinting;
 using DevExpress.XtraReports.UI;
 using DevExpress.XtraReports.Parameters;
-using ObvaTo.Data.Report;
 using System.Linq;
 
 namespace ObvaTo.Data {
@@ -21,7 +20,6 @@ namespace ObvaTo.Data {
 
         //------------------------------------------------------------------------------------------
         private static char[] FieldNameSeparator = new char[] { ';' };
-        private static ReadOnlyCollection<ReportTableInfoMaker> reportTables = null;
 
         //------------------------------------------------------------------------------------------
 

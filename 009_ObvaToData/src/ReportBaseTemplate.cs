@@ -5,13 +5,6 @@ using System.Drawing;
 using System.Linq;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
-using DevExpress.XtraPrinting.LineBreaking;
-using DevExpress.XtraPrinting.Preview;
-using ObvaTo.BLL;
-using ObvaTo.BLL.MeasureComparing;
-using ObvaTo.BLL.MeasureConverting;
-using ObvaTo.Data.DataModel;
-using ObvaTo.Data.Reports;
 using ObvaTo.Drivers;
 using FontStyle = System.Drawing.FontStyle;
 

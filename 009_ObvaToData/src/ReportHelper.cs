@@ -31,6 +31,18 @@ namespace ObvaTo.Data
 		public static string TemperatureOutsideFieldName = "TemperatureOutside";
 		public static string SeasonIdFieldName = "SeasonId";
 		public static string SeasonTextFieldName = "SeasonText";
+		// Колонки таблиц данных отчета (см. ReportItemDataSetHelper.GenerateDataFields)
+		public const string TimeSourceFieldName = "TimeArchive";
+		public const string TimeReportStartFieldName = "TimeReportStart";
+		public const string TimeContractStartFieldName = "TimeContractStart";
+		public const string TimeContractEndFieldName = "TimeContractEnd";
+		public const string ArchivePeriodFieldName = "ArchivePeriod";
+		public const string EventsFieldName = "Events";
+		public const string IsEmptyFieldName = "IsEmpty";
+		public const string OnOffRecordsColumnName = "OnOffRecords";
+		public const string CAARecordsColumnName = "CAARecords";
+		public const string InvalidDataColumnName = "InvalidData";
+		public const string SchemeFieldPrefix = "Scheme";
 		public static string DetailReport = "DetailReport";
 		public static string GroupHeader = "GroupHeader";
 		public static string Detail = "Detail";
@@ -1486,7 +1498,7 @@ namespace ObvaTo.Data
 		/// <param name="obj">Объект</param>
 		/// <param name="report">Шаблон отчета</param>
 		/// <returns></returns>
-		public static bool ValidReport(IReportInfo obj, IReportInfo report, bool strict)
+		public static bool ValidReport(IReportInfo obj, IReportInfo report, bool strict = true)
 		{
 			if (obj == null)
 				return false;
@@ -1494,7 +1506,7 @@ namespace ObvaTo.Data
 			// when any flag overlaps.
 			if (obj.ReportType != ReportTypeEnum.None && obj.ReportType != report.ReportType)
 				return false;
-			if (obj.ReportObjectType != ReportObjectTypeEnum.Unknown && obj.ReportObjectType != report.ReportObjectType)
+			if (obj.ReportObjectType != ReportObjectTypeEnum.None && obj.ReportObjectType != report.ReportObjectType)
 				return false;
 			if (obj.DataSource != ReportDataSourceEnum.Unknown && (obj.DataSource & report.DataSource) == 0)
 				return false;
@@ -1655,9 +1667,9 @@ namespace ObvaTo.Data
 		/// <param name="rep"></param>
 		/// <param name="reportData"></param>
 		/// <returns></returns>
-		public static HashSet<MisarenBinding> GetUsedMisarenBindings(XtraReport rep, ReportDataSet reportData)
+		public static HashSet<VspBinding> GetUsedMisarenBindings(XtraReport rep, ReportDataSet reportData)
 		{
-			var result = new HashSet<MisarenBinding>();
+			var result = new HashSet<VspBinding>();
 			// A data context over the calculated fields lets bindings through calculated fields
 			// resolve to their source columns.
 			using (var dataCxt = new XRDataContextBase(rep.CalculatedFields, true))
@@ -1758,7 +1770,7 @@ namespace ObvaTo.Data
 				return path;
 			return parentPath + "." + path;
 		}
-		private static void FillUsedMisarenBinding(XRDataContextBase dataContext, ReportDataSet dataSource, HashSet<MisarenBinding> result, string parentDataMember, string binding)
+		private static void FillUsedMisarenBinding(XRDataContextBase dataContext, ReportDataSet dataSource, HashSet<VspBinding> result, string parentDataMember, string binding)
 		{
 			DevExpress.Data.Browsing.IRelatedDataBrowser dbr = null;
 			if (!StringHelper.IsNullOrWhiteSpace(parentDataMember))
@@ -1793,7 +1805,7 @@ namespace ObvaTo.Data
 						if (clm != null && clm.Table != null)
 						{
 							// Поле данных
-							result.Add(new MisarenBinding(clm.Table.TableName, clm.ColumnName));
+							result.Add(new VspBinding(clm.Table.TableName, clm.ColumnName));
 						}
 					}
 				}
@@ -1826,7 +1838,7 @@ namespace ObvaTo.Data
 				if (!EquipTypeHelper.TryFindEquipType((EquipTypeCodeEnum)dbEquip.EquipTypeId.Code, out equipTypeInfo))
 					return null;
 				equipSettingsInfo = EquipSettingsInfo.LoadEquipSettingsLast(session, dbEquip.Id);
-				if (reportParameters.ArchiveType != ArchiveTypeEnum.Unknown)
+				if (reportParameters.ArchiveType != ArchiveTypeEnum.None)
 				{
 					equipTableInfo = equipTypeInfo.FindArchiveTable(reportParameters.ArchiveType);
 					if (equipTableInfo != null)
@@ -1876,13 +1888,13 @@ namespace ObvaTo.Data
 			};
 		}
 
-		public static void PrepareReport(bool allowReportObjectData, MisarenDataSessionBase session, XtraReport report, ReportDataSet reportData, ReportInfo reportInfoClass, ReportParameters reportParameters, bool loadAllParams = false)
+		public static void PrepareReport(bool allowReportObjectData, VspDataSessionBase session, XtraReport report, ReportDataSet reportData, ReportInfo reportInfoClass, ReportParameters reportParameters, bool loadAllParams = false)
 		{
 			// A base report has no layout of its own and takes its settings from the table info,
 			// so that info is required.
 			if (reportInfoClass.IsBase && reportParameters.ReportTableInfo == null)
 				throw new NullReferenceException(nameof(ReportTableInfo));
-			var reportInfo = reportInfoClass.IsBase ? reportParameters.ReportTableInfo.Settings : reportInfoClass;
+			IReportInfo reportInfo = reportInfoClass.IsBase ? reportParameters.ReportTableInfo.Settings : reportInfoClass;
 			ReportViewHelper.InitReportDataSet(session.SessionSpDef, reportData, reportInfo);
 			report.DataSource = reportData;
 			// A null binding set means every parameter is loaded. Otherwise only columns
@@ -1918,11 +1930,11 @@ namespace ObvaTo.Data
 			else
 				throw new InvalidOperationException();
 		}
-		private static void PrepareReportPasport(bool allowReportObjectData, MisarenDataSessionBase session, XtraReport report, ReportDataSet reportData, IReportInfo reportInfo, ReportParameters reportParameters, HashSet<MisarenBinding> usedMisarenBindings)
+		private static void PrepareReportPasport(bool allowReportObjectData, VspDataSessionBase session, XtraReport report, ReportDataSet reportData, IReportInfo reportInfo, ReportParameters reportParameters, HashSet<VspBinding> usedMisarenBindings)
 		{
 			ReportViewHelper.FillReportData(allowReportObjectData, reportData, session, reportInfo, reportParameters, usedMisarenBindings);
 		}
-		private static void PrepareReportEquip(bool allowReportObjectData, MisarenDataSessionBase session, XtraReport report, ReportDataSet reportData, IReportInfo reportInfo, ReportParameters reportParameters, HashSet<MisarenBinding> usedMisarenBindings)
+		private static void PrepareReportEquip(bool allowReportObjectData, VspDataSessionBase session, XtraReport report, ReportDataSet reportData, IReportInfo reportInfo, ReportParameters reportParameters, HashSet<VspBinding> usedMisarenBindings)
 		{
 			if (ReportViewHelper.FillReportData(allowReportObjectData, reportData, session, reportInfo, reportParameters, usedMisarenBindings))
 			{
@@ -1937,19 +1949,19 @@ namespace ObvaTo.Data
 				}
 			}
 		}
-		private static void PrepareReportBalanceGroup(bool allowReportObjectData, MisarenDataSessionBase session, XtraReport report, ReportDataSet reportData, IReportInfo reportInfo, ReportParameters reportParameters, HashSet<MisarenBinding> usedMisarenBindings)
+		private static void PrepareReportBalanceGroup(bool allowReportObjectData, VspDataSessionBase session, XtraReport report, ReportDataSet reportData, IReportInfo reportInfo, ReportParameters reportParameters, HashSet<VspBinding> usedMisarenBindings)
 		{
 			if (ReportViewHelper.FillReportData(allowReportObjectData, reportData, session, reportInfo, reportParameters, usedMisarenBindings))
 			{
 				UpdateArchiveBalanceGroup(report, reportParameters);
 			}
 		}
-		private static void PrepareReportSummary(bool allowReportObjectData, MisarenDataSessionBase session, XtraReport report, ReportDataSet reportData, IReportInfo reportInfo, ReportParameters reportParameters, HashSet<MisarenBinding> usedMisarenBindings)
+		private static void PrepareReportSummary(bool allowReportObjectData, VspDataSessionBase session, XtraReport report, ReportDataSet reportData, IReportInfo reportInfo, ReportParameters reportParameters, HashSet<VspBinding> usedMisarenBindings)
 		{
 			ReportViewHelper.FillReportData(allowReportObjectData, reportData, session, reportInfo, reportParameters, usedMisarenBindings);
 
 		}
-		private static void PrepareReportEquipGroup(bool allowReportObjectData, MisarenDataSessionBase session, XtraReport report, ReportDataSet reportData, IReportInfo reportInfo, ReportParameters reportParameters, HashSet<MisarenBinding> usedMisarenBindings)
+		private static void PrepareReportEquipGroup(bool allowReportObjectData, VspDataSessionBase session, XtraReport report, ReportDataSet reportData, IReportInfo reportInfo, ReportParameters reportParameters, HashSet<VspBinding> usedMisarenBindings)
 		{
 			if (ReportViewHelper.FillReportData(allowReportObjectData, reportData, session, reportInfo, reportParameters, usedMisarenBindings))
 			{
@@ -2043,7 +2055,7 @@ namespace ObvaTo.Data
 			}
 			fileNameParametrs["Address"] = address;
 			fileNameParametrs["ContractNumber"] = contractNumber;
-			if (reportParameters.ArchiveType != ArchiveTypeEnum.Unknown)
+			if (reportParameters.ArchiveType != ArchiveTypeEnum.None)
 				fileNameParametrs["ArchiveType"] = reportParameters.ArchiveType.GetDescription();
 			if (reportParameters.PeriodTimeStart != DateTime.MinValue)
 				fileNameParametrs["ReportStartTime"] = reportParameters.PeriodTimeStart.ToString("dd.MM.yyyy");
@@ -2227,15 +2239,15 @@ namespace ObvaTo.Data
 		#region UpdateReportFiles
 		public static void UpdateReportFiles(bool systemReports, bool userReports)
 		{
-			var paths = new List<MisarenPathInfo>();
+			var paths = new List<VspPathInfo>();
 			if (systemReports)
-				paths.Add(MisarenPathInfo.Create(MisarenPathStoreEnum.SystemStore, MisarenGlobal.SystemPath.Reports));
+				paths.Add(VspPathInfo.Create(VspPathStoreEnum.SystemStore, VspGlobal.SystemPath.Reports));
 			if (userReports)
-				paths.Add(MisarenPathInfo.Create(MisarenPathStoreEnum.UserStore, MisarenGlobal.UserPath.Reports));
+				paths.Add(VspPathInfo.Create(VspPathStoreEnum.UserStore, VspGlobal.UserPath.Reports));
 			var files = new HashSet<string>();
 			foreach (var path in paths)
 			{
-				files.AddRange(DirectoryHelper.GetFilesSafe(MisarenGlobal.GetPath(path), $"*.{MisarenGlobal.FileExtentions.ReportTemplate}", SearchOption.AllDirectories));
+				files.AddRange(DirectoryHelper.GetFilesSafe(VspGlobal.GetPath(path), $"*.{VspGlobal.FileExtentions.ReportTemplate}", SearchOption.AllDirectories));
 				// Files accumulate across paths, so earlier files are resaved again on each later
 				// path. Load and save failures are ignored.
 				foreach (var file in files)
@@ -2255,17 +2267,17 @@ namespace ObvaTo.Data
 		#region Sync
 		public static void Sync(UnitOfWork session, bool onlySystemReports)
 		{
-			var pathInfoList = new List<MisarenPathInfo>();
-			pathInfoList.Add(MisarenPathInfo.Create(MisarenPathStoreEnum.SystemStore, MisarenGlobal.SystemPath.Reports));
+			var pathInfoList = new List<VspPathInfo>();
+			pathInfoList.Add(VspPathInfo.Create(VspPathStoreEnum.SystemStore, VspGlobal.SystemPath.Reports));
 			if (!onlySystemReports)
-				pathInfoList.Add(MisarenPathInfo.Create(MisarenPathStoreEnum.UserStore, MisarenGlobal.UserPath.Reports));
+				pathInfoList.Add(VspPathInfo.Create(VspPathStoreEnum.UserStore, VspGlobal.UserPath.Reports));
 			Sync(session, pathInfoList, true, onlySystemReports);
 		}
-		private static void Sync(UnitOfWork session, List<MisarenPathInfo> pathInfoList, bool removeExcessReportFromDb, bool onlySystemReports)
+		private static void Sync(UnitOfWork session, List<VspPathInfo> pathInfoList, bool removeExcessReportFromDb, bool onlySystemReports)
 		{
 			var files = new HashSet<string>();
 			foreach (var pathInfo in pathInfoList)
-				files.AddRange(DirectoryHelper.GetFilesSafe(MisarenGlobal.GetPath(pathInfo), $"*.{MisarenGlobal.FileExtentions.ReportTemplate}", SearchOption.AllDirectories));
+				files.AddRange(DirectoryHelper.GetFilesSafe(VspGlobal.GetPath(pathInfo), $"*.{VspGlobal.FileExtentions.ReportTemplate}", SearchOption.AllDirectories));
 
 			// удаляем дубли
 			var dbReports = session.Query<DbReport>().ToArray().GroupBy(it => Guid.ParseExact(it.Guid, "D")).ToArray();

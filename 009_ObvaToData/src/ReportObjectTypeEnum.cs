@@ -46,6 +46,14 @@ namespace ObvaTo.Data
     /// Объект учета
     /// </summary>
     [Description("Объект учета")]
-    Node = 7
+    Node = 7,
+    SummaryNode = 8,
+    Initiator = 9,
+    Проводник = 10,
+    // Members used by other parts
+    Any = 11, BalanceGroup, Daily, Device, Event, Group, LimitedByCustom, LimitedByDate, LimitedByString,
+    MeasureSchemeList, MeasureSchemeReport, MeasureSchemeReportGuard, Monthly, MultiPoint, MultipleMeasureSchemeReport,
+    Obj, ObjGroup, Point, PointReport, ReflectedWave, Scheme, ScmHarmonic, ScmMinMax, ScmSeconds, ScmSettings,
+    SingleEquipReport, Station, Undefined, Yearly,
   }
 }

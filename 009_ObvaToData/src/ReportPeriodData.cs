@@ -66,9 +66,9 @@ namespace ObvaTo.Data
             ReportPeriodTypeEnum periodType, 
             DateTime timeStart, 
             DateTime timeEnd,
-            bool initStartTime, 
-            SystemPropertiesReportPeriod systemPropertiesReportPeriod, 
-            ContractTimeInfo reportContractTimeInfo)
+            bool initStartTime = false, 
+            SystemPropertiesReportPeriod systemPropertiesReportPeriod = null, 
+            ContractTimeInfo reportContractTimeInfo = null)
         {
             ReportPeriodData periodData = new ReportPeriodData();
             // Reporting and contract periods are a single fixed interval set by the start alone;

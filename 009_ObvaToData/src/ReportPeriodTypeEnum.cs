@@ -20,6 +20,9 @@ namespace ObvaTo.Data
     /// <summary>
     /// По контракту
     /// </summary>
-    Contract
+    Contract,
+    // Members used by other parts
+    ContractTime = 4, Custom, Day, DayApr, Default, Hours, Interval, MountApr, None, OneMonth, Range, UserPeriod,
+    costCalculated, eiPeriod, requestTimePeriod,
   }
 }

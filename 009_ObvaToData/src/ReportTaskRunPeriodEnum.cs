@@ -20,6 +20,8 @@ namespace ObvaTo.Data
     /// После периода расчета
     /// </summary>
     [Description("После периода")]
-    AfterReportEndTime = 2
+    AfterReportEndTime = 2,
+    // Members used by other parts
+    Day = 3, Inner, Month, None, Outer, afterArchiveIntegrationFirstDayMonth,
   }
 }

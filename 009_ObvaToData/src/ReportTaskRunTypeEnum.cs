@@ -17,5 +17,7 @@ namespace ObvaTo.Data
     /// По времени
     /// </summary>
     ByTime,
+    // Members used by other parts
+    AfterDataAcquisition = 3, AtTime, Data, None, OnCompleteParamsPeriod, OnTime, Time,
   }
 }

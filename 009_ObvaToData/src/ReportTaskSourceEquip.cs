@@ -20,6 +20,9 @@ namespace ObvaTo.Data
     /// <summary>
     /// Выбранные
     /// </summary>
-    Selected = 3
+    Selected = 3,
+    // Members used by other parts (appended after the existing values; no existing value changed)
+    EquipsOrLists = 4,
+    equip,
   }
 }

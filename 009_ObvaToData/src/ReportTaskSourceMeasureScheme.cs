@@ -20,6 +20,10 @@ namespace ObvaTo.Data
     /// <summary>
     /// Ручное
     /// </summary>
-    Selected = 3
+    Selected = 3,
+    // Members used by other parts (appended after the existing values; no existing value changed)
+    AllMeasureSchemes = 4,
+    MeasureSchemeOrLists,
+    point,
   }
 }

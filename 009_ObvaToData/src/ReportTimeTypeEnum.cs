@@ -9,6 +9,8 @@ namespace ObvaTo.Data
     /// Zero is the default, so an unset field reads as Archive.
     /// </summary>
     Archive,
-    ContractEnd = 3
+    ContractEnd = 3,
+    // Members used by other parts
+    Device = 4, Fact, Original, ReportUtc, Work, lastTime, requestTime,
   }
 }

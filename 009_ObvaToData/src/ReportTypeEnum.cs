@@ -42,6 +42,21 @@ namespace ObvaTo.Data
     /// Explicit value 6 and the highest one in use. Give a new report type a higher number.
     /// </summary>
     [Description("Паспорт")]
-    Passport = 6
+    Passport = 6,
+    // Виды актов (базовая отчетная форма)
+    Akt_Pub = 7,
+    Akt_Commerz = 8,
+    Akt_Gov = 9,
+    Akt_Tech = 10,
+    APR_Commerz_GovToP = 11,
+    APR_Commerz_GovToP_Enegro = 12,
+    // Members used by other parts
+    Archive = 13, BalanceScheme, Base, Brarerel2019, ChannelArchive, ChannelArchiveBrarerel, Common, ConsistencyData,
+    Current, Daily, DailyReport, DefaultReport, EndOfMonth, Equip, EquipReport, Equipment, Express, Form, Groups,
+    HourReport, ListMeasureScheme, LivingRepProtocol, Mailing, MeasureParSheet, MeasureScheme, MeasureSchemeGroup,
+    Monitoring, Month, Monthly, MoscowReport, Operative, PassportMeasureScheme, PresentData, ProtocolOther,
+    ProtocolTest, RegimeConsumption, RegimeExploitationSummary, RegimeExploitationSummaryDaysH,
+    RegimeExploitationSummaryDaysW, ReportOfConsolidated, ReportOfMonitoringEnergyConsumption, Schematic, SummaryNode,
+    SummarySheet, ThreeBlock, Trend, View, Yearly,
   }
 }

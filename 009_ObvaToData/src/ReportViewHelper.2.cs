@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using ObvaTo.Data.DB.Helpers;
 using ObvaTo.Data.SpDef;
 
 namespace ObvaTo.Data
@@ -21,7 +20,7 @@ namespace ObvaTo.Data
 
             DbEquip dbEquip = reportPrepareInfo.DbEquip;
             DbMeasureScheme dbScheme = reportPrepareInfo.DbMeasureScheme;
-            Scheme scheme = reportPrepareInfo.Scheme;
+            SchemeInfo scheme = reportPrepareInfo.Scheme;
             List<MeasureSchemeParamInfo> msParams = reportPrepareInfo.MsParams;
             DateTime? timeNextChecking = null;
 
@@ -200,7 +199,7 @@ namespace ObvaTo.Data
                 {
                     DbEquip dbEquip2 = mspi.NodeEquip.EquipId;
                     SensorTypeEnum sensor = mspi.SchemeParam.CommonParam.Sensor;
-                    if (sensor != SensorTypeEnum.Unknown)
+                    if (sensor != SensorTypeEnum.None)
                     {
                         // The sensor's field name becomes a column prefix on the single Sensor
                         // row. A second parameter with the same field name overwrites the first.

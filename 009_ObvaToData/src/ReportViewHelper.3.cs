@@ -39,7 +39,7 @@ namespace ObvaTo.Data
             // Assumes the Settings table already holds at least one row; Rows[0] throws on an
             // empty table.
             var drSetting = ds.Settings.Rows[0];
-            var spanFormat = reportPrepareInfo.Span.GetDateTimeFormatView(DateTimeAccuracyLevelEnum.Min);
+            var spanFormat = reportPrepareInfo.Span.GetDateTimeFormatView(DateTimeAccuracyLevelEnum.Minute);
             drSetting["Report_TimeRangeText"] = $"с {reportParameters.PeriodTimeStart.ToString(spanFormat)} по {reportParameters.PeriodTimeEnd.ToString(spanFormat)}";
             // With object data disallowed the method stops after passport and period text, and
             // reports success.

@@ -7,7 +7,7 @@ using DevExpress.Xpo;
 using DevExpress.Xpo.Metadata;
 
 namespace ObvaTo.Data {
-    public static class ReportViewHelper {
+    public static partial class ReportViewHelper {
         /// <summary>
         /// Maps each persistent member of the device archive class to the index of the same-named
         /// table column; fields missing from the table are skipped.
@@ -15,7 +15,7 @@ namespace ObvaTo.Data {
         public static Dictionary<XPMemberInfo, int> GetAllMembersEquip(XPClassInfo xpoClassPresent, DataTable table, TableInfo tableInfo)
         {
             var result = new Dictionary<XPMemberInfo, int>();
-            var keyTime = xpoClassPresent.FindMember(SpData.StoreFields.SourceTime);
+            var keyTime = xpoClassPresent.FindMember(SpData.DbBaseArchivePresent.StoreFields.SourceTime);
             if (keyTime != null)
             { // есть ключ по времени
                 // The source time member is mapped to the archive time column, not a column of its
@@ -49,10 +49,10 @@ namespace ObvaTo.Data {
         {
             var result = new Dictionary<XPMemberInfo, int>();
             // ключ строки
-            var keyTime = xpClassScheme.FindMember(SpData.DbArchiveMeasureSchemeKey.StoreFields.Time);
+            var keyTime = xpClassScheme.FindMember(SpData.DbArchiveMeasureScheme.StoreFields.Time);
             if (keyTime!=null)
             { // есть ключ по времени
-                var index = table.Columns.IndexOf(SpData.DbArchiveMeasureSchemeKey.StoreFields.Time);
+                var index = table.Columns.IndexOf(SpData.DbArchiveMeasureScheme.StoreFields.Time);
                 if (index>=0)
                 { // ключ по времени входит в поля таблицы
                     // значит заполним это поле из XPO объекта, потом переопределим из таблицы настроек
@@ -429,7 +429,7 @@ namespace ObvaTo.Data {
                     // вычисление часовых значений
                     if (needFillDataSchemeHour && dataSchemeHour.TryGetValue(timeStampStart.ToInt(), out var rowsSchemeHour)) {
                         foreach (var fieldInfo in aggregateInfos.Fields) {
-                            if (fieldInfo.AggregateType == ReportAggregateTypeEnum.BeginEnd) {
+                            if (fieldInfo.AggregateType == ReportFieldAggregateTypeEnum.AvgByHourAndMax) {
                                 // Peak value for the period: scheme rows inside the optional
                                 // First/Last offsets from the period start are grouped into
                                 // one-hour buckets, each bucket is averaged and the largest

@@ -1,8 +1,6 @@
 using DevExpress.Data.Filtering;
-using DevExpress.Printing.Core;
 using DevExpress.Xpo;
 using DevExpress.XtraReports.UI;
-using Helper;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -143,7 +141,7 @@ namespace ObvaTo.Data
 			var reportEquipSettingsInfo = EquipSettingsInfo.LoadEquipSettingsLast(session, equip.Id);
 			// Checking against the latest saved equipment settings is needed because the table
 			// span and contract time below are both derived from them.
-			if (equipTypeInfo.CheckEquipSettings(reportEquipSettingsInfo, EquipSettingsCheckReasonEnum.Present, true) != ErrorEnum.Ok)
+			if (equipTypeInfo.CheckEquipSettings(reportEquipSettingsInfo, EquipSettingsCheckReasonEnum.Present, true) != EquipSettingsCheckResultEnum.Ok)
 				return new ReportCheckViewInfo(ErrorEnum.Err280_Report_NoEquipSettings);
 
 			var archiveTableInfo = equipTypeInfo.FindArchiveTable(archiveType);
@@ -212,7 +210,7 @@ namespace ObvaTo.Data
 			{
 				// The date format follows the archive kind, so an hourly archive and a daily
 				// archive show the period with different precision.
-				var timeFormat = ArchiveTimeSpan.ArchiveSpans[reportParameters.ArchiveType].GetDateTimeFormatView(DateTimeAccuracyLevelEnum.Seconds);
+				var timeFormat = ArchiveTimeSpan.ArchiveSpans[reportParameters.ArchiveType].GetDateTimeFormatView(DateTimeAccuracyLevelEnum.Second);
 				row["Report_TimeRangeText"] = string.Format("с {0} по {1}", reportParameters.PeriodTimeStart.ToString(timeFormat), reportParameters.PeriodTimeEnd.ToString(timeFormat));
 				row["Report_TimeStart"] = reportParameters.PeriodTimeStart;
 				row["Report_TimeEnd"] = reportParameters.PeriodTimeEnd;

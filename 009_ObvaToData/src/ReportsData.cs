@@ -1,5 +1,4 @@
 using DevExpress.Data.Filtering;
-using DevExpress.Data.Helpers;
 using DevExpress.Xpo;
 using System;
 using System.Collections.Generic;

@@ -443,6 +443,13 @@ namespace ObvaTo.Data
     /// <summary>
     /// Highest code, 378. Add a new model after it with the next unused number.
     /// </summary>
-    Irga_2_OLD_AS485_Master = 378
+    Irga_2_OLD_AS485_Master = 378,
+    /// <summary>
+    /// Код типа драйвера, которого нет среди моделей.
+    /// </summary>
+    Unknown = -1,
+    // Members used by other parts
+    ACCORD_RV_01 = 379, Bkgm, BminControlPanelTrk, Bva, CRG600, Commerce, Mkts0, Mkts1, Mkts2, None, Reporting,
+    STM_32_A, Supervisor, TrmR, USPD52, Upsd, Upsv, Uspd, UspdJ, UspdV, Vkg, Vkgm, Vtk,
   }
 }

@@ -23,6 +23,16 @@ namespace ObvaTo.Data
     /// <summary>
     /// Получить образец передачи/получения
     /// </summary>
-    ObtainRawData = 4
+    ObtainRawData = 4,
+    // Members used by other parts ([Flags]: the next free powers of two)
+    AddWithoutLatinToCyrLetters = 8,
+    ConvertToLocaleDate = 16,
+    ConvertToLocaleTime = 32,
+    IgnoreSecurity = 64,
+    ParamValue = 128,
+    RawData = 256,
+    RequestTime = 512,
+    ResponseTime = 1024,
+    SyncTime = 2048,
   }
 }

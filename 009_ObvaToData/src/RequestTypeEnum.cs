@@ -80,6 +80,23 @@ namespace ObvaTo.Data
     /// <summary>
     /// Чтение смс
     /// </summary>
-    ReadSms = 18
+    ReadSms = 18,
+    // Members used by other parts
+    AbsentTime = 19, AppWrite, ApplyParam, ArchiveJob, ArchiveRecord, ArrayGet, AssvControl,
+    AssvJournalEventsPackageRead, AssvMainTablePackage, BulkRead, CONN_PING, CheckParam, CommStatusBits,
+    CommStatusBitsΔ, Command, ControlGsmModem, CorrectTime1, CorrectTime2, CurrBoilerHouse, Current, DebagLog,
+    Device_ApplyCommandPackage, Device_Command, Device_ReadBuffer, Device_ReadTablePackage, Device_ReadTablePackageOne,
+    DirectA, DirectD, DirectIo, Event, ExecCommand, FactoryIdent, FileUploadToLocalServer, ForRead, FromWriteBuffer,
+    GetBDI3, GetEventSystem, GetRMT, GetSMS, GetTuningCode, GetTuningName, KeyReceiveDemand, KeyReceiveMem,
+    KeyReceiveSynchro, KeyTransmitMem, MegafonTransgranDirectInit, ModemControlPowerOff, ModemControlReceiveSms,
+    ModemControlRequestBalance, ModemControlRequestLocateMap, ModemControlRequestLocateReq, ModemControlReset,
+    ModemControlTransferInBackup, PollData, PowerON, RT_WRITE, Read, ReadArchive, ReadArchiveDay, ReadArchiveHour,
+    ReadCurrent, ReadEventSystem, ReadKeepAlive, ReadPack, ReadParam, ReadSeparetedEnergo, ReadSystemInfo2, ReadTime,
+    ReadTimeBeginOrEnd, ReadTotalEnergo, ReadTuning, ReadValue, ReadVoltage, ReqBDI, ReqDAT, ReqWC, ReqWF, ReqWI, ReqWR,
+    ReqWRInt64, ResetGallezaProtectingCommandChannel, ResetValue, SMS_READ, SMS_SEND, SS_WRITE, SendMessageSms,
+    SendSmsBreak, SendSmsFinish, SendSmsGetRemainCount, SendSmsInit, SendSmsWrite, SetCurrentDateTime, SetServerTcp,
+    Setting, SettingsGet, SmsWrite, SpdGetEvent, Standard, UdsObjState, WRITE_DECIMAL, Write, WriteAndVerification,
+    WriteData, WriteParam, WriteParamRequest, WriteParameter, WriteTaskAndMonitoring, WriteTime, WriteTuning,
+    WriteValue, eRead, eReadArchive, single,
   }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ObvaTo.Contracts;
 
 namespace ObvaTo.Data
 {

@@ -66,7 +66,7 @@ namespace ObvaTo.Data
             
         }
 
-        public SchemeChannelKey(SchemeChannelTypeEnum channelType, int number, bool isExclude)
+        public SchemeChannelKey(SchemeChannelTypeEnum channelType, int number, bool isExclude = false)
         {
             ChannelType = channelType;
             Number = number;
@@ -142,7 +142,7 @@ namespace ObvaTo.Data
         {
             SchemeChannelTypeEnum channelType = Enum.GetValues(typeof(SchemeChannelTypeEnum)).OfType<SchemeChannelTypeEnum>().FirstOrDefault(it => name.StartsWith(it.GetDescription()));
 
-            if (channelType == SchemeChannelTypeEnum.None)
+            if (channelType == SchemeChannelTypeEnum.Unknown)
                 return null;
 
             // Replace removes every occurrence of the description, not only the leading one.

@@ -144,6 +144,12 @@ namespace ObvaTo.Data
     /// </summary>
     [Description("Сточные воды")]
     [Suffix("ств")]
-    STV = 34
+    STV = 34,
+    // Members used by other parts
+    A_ForwardFlowLine = 35, B_ReturnFlowLine, C_ForwardFlowLine, D_ReturnFlowLine, DirectPipe, Discharge, FeedSign,
+    FeedTSign, G, GVS_1, GVS_2, HotWater, HotWaterSupply, I, IntestRes85, Ip1LinkMeasureT1ChannelInput11,
+    Ip1LinkMeasureT8ChannelInput11, Ip2LinkMeasureT1ChannelInput11, Ip2LinkMeasureT2ChannelInput11, P_1, Pn, Podpitka,
+    Q, Qm, ReversPipe, ReverseSign, ReverseTSign, SO_1, Supply, SupplyL0, SupplyL1, SupplyRevert, TS_in, TS_out, V,
+    WarmSupplementaryL0, WarmSupplementaryL1,
   }
 }

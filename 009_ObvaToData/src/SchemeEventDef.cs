@@ -106,7 +106,7 @@ namespace ObvaTo.Data
                     // если в базовой схеме такое состояние отсутсвует 
                     // то используем состояние по умолчанию (Configurable = false)
                     DbMeasureSchemeEvent dbEvent;
-                    if (baseMeasureScheme.TryGetValue(ee.Number, out dbEvent))
+                    if (baseMeasureScheme.TryGetValue((short)ee.Number, out dbEvent))
                     {
                         schemeEvent.Using = (EventUsingEnum)dbEvent.Using;
                         // если состояние базовой схемы помечено как не исп. отключаем данное состояние

@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
 using System.Text;
-using BaseLib;
 using DevExpress.Xpo;
 using DevExpress.Xpo.Helpers;
 using ObvaTo.Data.SpDef;
@@ -37,7 +36,7 @@ namespace ObvaTo.Data
 			return systemType.HasFlag(SchemeSystemTypeEnum.SO) || systemType.HasFlag(SchemeSystemTypeEnum.SV) || systemType.HasFlag(SchemeSystemTypeEnum.GVS);
 		}
 
-		public static bool IsHaveSeasons(SchemeSystemTypeEnum systemType)
+		public static bool IsHaveSeasons(this SchemeSystemTypeEnum systemType)
 		{
 			return systemType.HasFlag(SchemeSystemTypeEnum.SO) || systemType.HasFlag(SchemeSystemTypeEnum.SV);
 		}
@@ -67,7 +66,7 @@ namespace ObvaTo.Data
 			return true;
 		}
 
-		public static bool AllowTemperatureGraph(SchemeSystemTypeEnum systemType)
+		public static bool AllowTemperatureGraph(this SchemeSystemTypeEnum systemType)
 		{
 			return systemType.HasFlag(SchemeSystemTypeEnum.SO) || systemType.HasFlag(SchemeSystemTypeEnum.SV);
 		}

@@ -50,9 +50,14 @@ namespace ObvaTo.Data
       this.MeasureType = measureType;
     }
 
-    public string GetFieldName(string prefix, bool isTotal = false)
+    public string GetFieldName(string prefix = null, bool isTotal = false)
     {
       return SchemeHelper.GetFieldName(prefix, ChannelKey, CommonParam, isTotal);
+    }
+
+    public string GetShortName(bool isTotal = false)
+    {
+      return SchemeHelper.GetShortName(this, isTotal);
     }
 
     public override string ToString()

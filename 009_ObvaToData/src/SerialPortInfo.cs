@@ -15,7 +15,7 @@ namespace ObvaTo.Data
 		public string PortName { get; set; }
 		public bool IsAvailable { get; set; }
 
-		public SerialPortInfo(string portName, bool isAvailable)
+		public SerialPortInfo(string portName, bool isAvailable = true)
 		{
 			PortName = portName;
 			IsAvailable = isAvailable;

@@ -18,6 +18,17 @@ namespace ObvaTo.Data
             result = session.GetObjectByKey<T>(id, alwaysGetFromDataStore);
             return result != null;
         }
+        /// <summary>Время UTC из базы в местное время (null остается null).</summary>
+        public static DateTime? DateTimeToLocal(DateTime? utc)
+        {
+            return utc?.GetDateTimeToLocal();
+        }
+
+        public static DateTime GetDateTimeToLocal(this DateTime utc)
+        {
+            return DateTime.SpecifyKind(utc, DateTimeKind.Utc).ToLocalTime();
+        }
+
         public static TimeSpan GetSystemTimeUtcSpanOffset(this Session session)
         {
             // The server's UTC offset in whole minutes is DATEDIFF(minute, UtcNow, Now); for
@@ -70,7 +81,7 @@ namespace ObvaTo.Data
         }
 
         //===========================================
-        public static IEnumerable<T> GetObjectsByKeys<T>(this Session session, ICollection idCollection, bool alwaysGetFromDb, bool throwOnException)
+        public static IEnumerable<T> GetObjectsByKeys<T>(this Session session, ICollection idCollection, bool alwaysGetFromDb = false, bool throwOnException = true)
         {
             IEnumerable<T> result = null;
             try

@@ -13,7 +13,7 @@ namespace ObvaTo.Data
         /// Sets shared by the whole equipment type come first, then sets linked to this device
         /// alone. Shared sets are skipped in the second pass so they are not added twice.
         /// </summary>
-        public static List<WrapEquipSet> GetEquipSets(DbEquip dbEquip)
+        public static List<WrapEquipSet> GetEquipSets(this DbEquip dbEquip)
         {
             Session session = dbEquip.Session;
             List<WrapEquipSet> result = new List<WrapEquipSet>();
@@ -31,7 +31,7 @@ namespace ObvaTo.Data
             return result;
         }
 
-        public static List<WrapEquipSetParam> GetEquipSetParams(WrapEquipSet equipSet)
+        public static List<WrapEquipSetParam> GetEquipSetParams(this WrapEquipSet equipSet)
         {
             return GetEquipSetParams(equipSet.Set, equipSet.Equip);
         }
@@ -61,7 +61,7 @@ namespace ObvaTo.Data
         }
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        public static WrapEquipSetParam GetEquipSetParam(DbSetParam dbSetParam, WrapEquipSet equipSet)
+        public static WrapEquipSetParam GetEquipSetParam(this DbSetParam dbSetParam, WrapEquipSet equipSet)
         {
             return GetEquipSetParam(dbSetParam, equipSet.Equip);
         }

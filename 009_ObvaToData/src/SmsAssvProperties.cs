@@ -46,7 +46,7 @@ namespace ObvaTo.Data
 
         private void InternalFromXml(XElement xObject)
         {
-            if (xObject.TryGetAttributeValue(nameof(ReadAssvSmsEnable), out var s))
+            if (xObject.TryGetAttributeValue(nameof(ReadAssvSmsEnable), out string s))
                 ReadAssvSmsEnable = bool.Parse(s);
 
             // Same fallback as the dictionary path: the "Port" attribute "4" becomes "COM4".

@@ -73,7 +73,7 @@ namespace ObvaTo.Data
 
         private void InternalFromXml(XElement xObject)
         {
-            if (xObject.TryGetAttributeValue(nameof(PortName), out var s))
+            if (xObject.TryGetAttributeValue(nameof(PortName), out string s))
                 PortName = s;
             else if (xObject.TryGetAttributeValue("Port", out s))
                 PortName = "COM" + s;

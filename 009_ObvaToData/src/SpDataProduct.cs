@@ -6,7 +6,6 @@ namespace ObvaTo.Data
     using System.Text;
     using System.Xml.Linq;
     using ObvaTo.Data.SpDef;
-    using ObvaTo.Reports;
 
     /// <summary>
     /// Уставка на регистрацию события
@@ -407,7 +406,7 @@ namespace ObvaTo.Data
         /// <param name="scheme">Схема</param>
         /// <param name="dbSettings">Настройки</param>
         /// <returns>Значение</returns>
-        public static AnalysisSettings FromDb(SchemeInfo scheme, Dictionary<SchemeEventMeaning, DbMeasureSchemeAnalysisSetting> dbSettings)
+        public static AnalysisSettings FromDb(SchemeInfo scheme, Dictionary<SchemeEventMeaning, DbMeasureSchemeAnalysisSetting> dbSettings = null)
         {
             // The defaults are built from the scheme first, so stored rows only overwrite settings
             // the scheme still has; rows for events the scheme lacks are ignored.
@@ -535,7 +534,7 @@ namespace ObvaTo.Data
                 {
                     // Events with any out-of-range type other than None are excluded from this
                     // set.
-                    if (commonEvent.OutOfRangeType != CommonEventOutOfRangeTypeEnum.None)
+                    if (commonEvent.OutOfRangeType != CommonEventOutOfRangeTypeEnum.Unknown)
                         continue;
 
                     switch (commonEvent.Type)

@@ -76,7 +76,7 @@ namespace ObvaTo.Data
 			HashSet<string> filePathCatalogue = new HashSet<string>();
 			foreach (VspPathInfo pathInfo in paths)
 			{
-				filePathCatalogue.AddRange(ObvaTo.Data.DirectoryHelper.GetFilesSafe(VspGlobal.GetPath(pathInfo), string.Format("*.{0}", VspGlobal.FileExtentions.SymbolScheme), SearchOption.AllDirectories));
+				filePathCatalogue.AddRange(DirectoryHelper.GetFilesSafe(VspGlobal.GetPath(pathInfo), string.Format("*.{0}", VspGlobal.FileExtentions.SymbolScheme), SearchOption.AllDirectories));
 			}
 
 			// Throws if a stored Guid is not in "D" format or appears twice.

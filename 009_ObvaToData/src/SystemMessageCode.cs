@@ -170,7 +170,7 @@ namespace ObvaTo.Data
         {
             // The cast truncates without a check, so numbers outside the short range wrap. For
             // example, 40000 becomes -25536.
-            return new SystemMessageCode(SystemMessageTypeEnum.Equip, (short)code)
+            return new SystemMessageCode(SystemMessageTypeEnum.EquipEvent, (short)code)
             {
                 EventGroup = eventGroup
             };
@@ -180,7 +180,7 @@ namespace ObvaTo.Data
             // A SchemeSystemTypeEnum.None scope and a missing channel both map to null, so scheme
             // codes without a scope compare equal to those built by the plain factories with type
             // Scheme.
-            return new SystemMessageCode(SystemMessageTypeEnum.Scheme, (short)schemeEvent.CommonEvent.Type)
+            return new SystemMessageCode(SystemMessageTypeEnum.SchemeEventMeaning, (short)schemeEvent.CommonEvent.Type)
             {
                 ScopeSystemType = schemeEvent.Scope.SystemType == SchemeSystemTypeEnum.None ? (short?)null : (short)schemeEvent.Scope.SystemType,
                 ScopeChannelType = schemeEvent.Scope.Channel?.ChannelType == null ? (byte?)null : (byte)schemeEvent.Scope.Channel?.ChannelType,

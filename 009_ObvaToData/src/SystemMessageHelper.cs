@@ -58,23 +58,23 @@ namespace ObvaTo.Data
             {
                 case SystemMessageObjectTypeEnum.SystemNode:
                     {
-                        return XpoClasses.DbSystemNode;
+                        return VspDataHelper.XpoClasses.DbSystemNode;
                     }
                 case SystemMessageObjectTypeEnum.GroupConnection:
                     {
-                        return XpoClasses.DbGroupConnection;
+                        return VspDataHelper.XpoClasses.DbGroupConnection;
                     }
                 case SystemMessageObjectTypeEnum.Equip:
                     {
-                        return XpoClasses.DbEquip;
+                        return VspDataHelper.XpoClasses.DbEquip;
                     }
                 case SystemMessageObjectTypeEnum.MeasureScheme:
                     {
-                        return XpoClasses.DbMeasureScheme;
+                        return VspDataHelper.XpoClasses.DbMeasureScheme;
                     }
                 case SystemMessageObjectTypeEnum.User:
                     {
-                        return XpoClasses.DbUser;
+                        return VspDataHelper.XpoClasses.DbUser;
                     }
             }
 
@@ -115,7 +115,7 @@ namespace ObvaTo.Data
                     {
                         if (data.TryGetObject<DbMeasureScheme>(messageObject, out var obj))
                         {
-                            return obj.GetSystemNodeId();
+                            return obj.SystemNodeId?.Id;
                         }
                         return null;
                     }

@@ -21,7 +21,7 @@ namespace ObvaTo.Data
             }
         }
 
-        public void AddObject(SystemMessageObjectTypeEnum objectType, int objectId, SystemMessageFilterEnum filter)
+        public void AddObject(SystemMessageObjectTypeEnum objectType, int objectId, SystemMessageFilterEnum filter = SystemMessageFilterEnum.None)
         {
             AddObject(new SystemMessageObject(objectType, objectId), filter);
         }
@@ -64,7 +64,7 @@ namespace ObvaTo.Data
                 // other groups keep them.
                 if (group.Key.filter.HasFlag(SystemMessageFilterEnum.SkipAssvEquipDriver))
                 {
-                    andList.Add(CriteriaOperator.Parse($"[{path}Type] <> ?", (byte)MeasureChannelTypeEnum.Driver));
+                    andList.Add(CriteriaOperator.Parse($"[{path}Type] <> ?", (byte)SystemMessageTypeEnum.Assv));
                 }
 
                 orList.Add(CriteriaOperator.And(andList));

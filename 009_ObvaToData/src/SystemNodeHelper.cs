@@ -101,7 +101,7 @@ namespace ObvaTo.Data
 
         public static List<int?> GetUserAddressSelectedList(Session session, int id)
         {
-            var response = new XPQuery<DbUserAddress>(session).Where(userAddress => userAddress.UserId.Id == id).Select(userAddress => userAddress.AddressId.Id).ToList();
+            var response = new XPQuery<DbUserAddress>(session).Where(userAddress => userAddress.UserId.Id == id).Select(userAddress => (int?)userAddress.AddressId.Id).ToList();
             return response;
 
         }
@@ -117,14 +117,14 @@ namespace ObvaTo.Data
             var unids = new XPQuery<DbUserNotification>(session).Where(un => un.UserId.Id == id).Select(un => un.Id).ToList();
             // The user's notification ids are loaded first and passed to Contains as a list. A
             // node linked to several of the user's notifications appears once per link.
-            var response = new XPQuery<DbUserNotificationSystemNode>(session).Where(unsn => unids.Contains(unsn.UserNotificationId.Id)).Select(unsn => unsn.SystemNodeId.Id).ToList();
+            var response = new XPQuery<DbUserNotificationSystemNode>(session).Where(unsn => unids.Contains(unsn.UserNotificationId.Id)).Select(unsn => (int?)unsn.SystemNodeId.Id).ToList();
             return response;
         }
 
         public static List<int?> GetUserNotificationAddressSelectedList(Session session, int id)
         {
             var unids = new XPQuery<DbUserNotification>(session).Where(un => un.UserId.Id == id).Select(un => un.Id).ToList();
-            var response = new XPQuery<DbUserNotificationAddress>(session).Where(unsn => unids.Contains(unsn.UserNotificationId.Id)).Select(unsn => unsn.AddressId.Id).ToList();
+            var response = new XPQuery<DbUserNotificationAddress>(session).Where(unsn => unids.Contains(unsn.UserNotificationId.Id)).Select(unsn => (int?)unsn.AddressId.Id).ToList();
             return response;
         }
     }

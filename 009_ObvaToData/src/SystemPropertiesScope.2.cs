@@ -20,7 +20,7 @@ namespace ObvaTo.Data
 
         #region Ctor
 
-        public SystemPropertiesScope(string scope, bool removeNotExistProperties) : base(scope, removeNotExistProperties) { }
+        public SystemPropertiesScope(string scope, bool removeNotExistProperties = false) : base(scope, removeNotExistProperties) { }
 
         #endregion Ctor
 

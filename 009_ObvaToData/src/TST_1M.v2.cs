@@ -1,4 +1,3 @@
-using ObvaTo.Data.Models;
 
 namespace ObvaTo.Data;
 

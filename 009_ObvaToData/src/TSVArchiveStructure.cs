@@ -48,6 +48,11 @@ namespace ObvaTo.Data
         /// <summary>
         /// Конструктор для ситуации, когда колонка содержит блок "чистых данных", т.е. без занчений единиц измерения.
         /// </summary>
+        public TSVArchiveStructure(byte dif, byte vif, bool isSecondHalf = false) : this(dif, null, vif, null, isSecondHalf) { }
+        public TSVArchiveStructure(byte dif, byte dife1, byte vif, bool isSecondHalf = false) : this(dif, new[] { dife1 }, vif, null, isSecondHalf) { }
+        public TSVArchiveStructure(byte dif, byte dife1, byte dife2, byte vif, bool isSecondHalf = false) : this(dif, new[] { dife1, dife2 }, vif, null, isSecondHalf) { }
+        public TSVArchiveStructure(byte dif, byte dife1, byte dife2, byte dife3, byte vif, bool isSecondHalf = false) : this(dif, new[] { dife1, dife2, dife3 }, vif, null, isSecondHalf) { }
+        public TSVArchiveStructure(byte dif, byte dife1, byte dife2, byte dife3, byte dife4, byte vif, bool isSecondHalf = false) : this(dif, new[] { dife1, dife2, dife3, dife4 }, vif, null, isSecondHalf) { }
         public TSVArchiveStructure(byte dif, byte[] extraDifes, byte vif, byte[] extraVifes, bool isSecondHalf)
         {
             // The extension arrays are stored by reference, so changes the caller makes to them

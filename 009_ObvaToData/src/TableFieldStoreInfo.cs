@@ -7,7 +7,7 @@ namespace ObvaTo.Data
         public TableFieldDataType DataType { get; private set; }
         public bool IsStored { get; internal set; }
 
-        public TableFieldStoreInfo(TableFieldDataType dataType, bool isStored)
+        public TableFieldStoreInfo(TableFieldDataType dataType, bool isStored = true)
         {
             // Rejects null with NullReferenceException rather than ArgumentNullException.
             if (dataType == null) throw new NullReferenceException(nameof(dataType));

@@ -47,6 +47,9 @@ namespace ObvaTo.Data {
         internal TableInfo(int paramId, TableKeyTypeEnum keyType, int maxRowCount, int rowLength)
             : this(paramId, keyType, false, ArchiveTimeSpan.Empty, maxRowCount, rowLength) { }
 
+        /// <summary>Архив с ключом по времени.</summary>
+        internal TableInfo(int paramId, ArchiveTypeEnum archiveType, int maxRowCount)
+            : this(paramId, TableKeyTypeEnum.Time, true, archiveType, maxRowCount) { }
         internal TableInfo(int paramId, TableKeyTypeEnum keyType, bool isArchive, ArchiveTypeEnum archiveType)
             : this(paramId, keyType, isArchive, ArchiveTimeSpan.FromArchiveType(archiveType), 0, 0) { }
         internal TableInfo(int paramId, TableKeyTypeEnum keyType, bool isArchive, ArchiveTypeEnum archiveType,
@@ -56,11 +59,16 @@ namespace ObvaTo.Data {
             int maxRowCount, int rowLength)
             : this(paramId, keyType, isArchive, ArchiveTimeSpan.FromArchiveType(archiveType), maxRowCount, rowLength) { }
         internal TableInfo(int paramId, TableKeyTypeEnum keyType, bool isArchive, ArchiveTypeEnum archiveType,
-            int maxRowCount, int rowLength, int[] archiveIndexes)
+            int maxRowCount, int rowLength, params int[] archiveIndexes)
             : this(paramId, keyType, isArchive, ArchiveTimeSpan.FromArchiveType(archiveType), maxRowCount, rowLength, archiveIndexes) { }
 
+        internal TableInfo(int paramId, TableKeyTypeEnum keyType, bool isArchive)
+            : this(paramId, keyType, isArchive, ArchiveTimeSpan.Empty, 0, 0) { }
         internal TableInfo(int paramId, TableKeyTypeEnum keyType, bool isArchive, ArchiveTimeSpan archiveTimeSpan)
             : this(paramId, keyType, isArchive, archiveTimeSpan, 0, 0) { }
+        internal TableInfo(int paramId, TableKeyTypeEnum keyType, bool isArchive, ArchiveTimeSpan archiveTimeSpan,
+            int maxRowCount)
+            : this(paramId, keyType, isArchive, archiveTimeSpan, maxRowCount, 0) { }
         internal TableInfo(int paramId, TableKeyTypeEnum keyType, bool isArchive, ArchiveTimeSpan archiveTimeSpan,
             int maxRowCount, int rowLength)
             : this(paramId, keyType, isArchive, archiveTimeSpan, maxRowCount, rowLength, null) { }

@@ -14,7 +14,7 @@ namespace ObvaTo.Data {
         /// <summary>
         /// Total and delta fields are required and throw if null; the maximum value may be null.
         /// </summary>
-        internal TableIntegrator(TableIntegratorTypeEnum type, TableFieldInfo totalField, TableFieldInfo deltaField, TableIntegratorMaxValue maxValue) {
+        internal TableIntegrator(TableIntegratorTypeEnum type, TableFieldInfo totalField, TableFieldInfo deltaField, TableIntegratorMaxValue maxValue = default) {
             Type = type;
             TotalField = totalField ?? throw new ArgumentNullException("totalField");
             DeltaField = deltaField ?? throw new ArgumentNullException("deltaField");

@@ -66,7 +66,7 @@ namespace ObvaTo.Data
         }
 
         // ключ, имеющий только время (без даты)
-        public static readonly TableKey ParseOnlyFakeTimeKey = new TableKey(ObvaTo.Utils.ArchiveTimeStamp.MinTimeValue);
+        public static readonly TableKey ParseOnlyFakeTimeKey = new TableKey(ArchiveTimeStamp.MinTimeValue);
 
 
         /// <summary>

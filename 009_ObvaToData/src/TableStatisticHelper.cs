@@ -4,7 +4,6 @@ using System.Linq;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo.Metadata;
 using System.Collections.Concurrent;
-using ObvaTo.Statistic;
 
 
 namespace ObvaTo.Data

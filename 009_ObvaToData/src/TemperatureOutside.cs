@@ -69,7 +69,7 @@ namespace ObvaTo.Data
 			// ближайшее значение до и после
 			if (index > 0 && index < this.valuesByTime.Count && (time - this.valuesByTime.Values[index - 1].Time) < TemperatureOutside.MaxSpan && (this.valuesByTime.Values[index].Time - time) < TemperatureOutside.MaxSpan)
 			{
-				double value = MisarenCommonHelper.LinearInterpolation(
+				double value = VspCommonHelper.LinearInterpolation(
 					time,
 					this.valuesByTime.Values[index - 1].Time,
 					this.valuesByTime.Values[index - 1].Tnv,

@@ -159,7 +159,7 @@ namespace ObvaTo.Data
             if (user.Enabled) return false;
             var lastEvent = user.Session.Query<DbUserAccountEvent>()
                 .OrderByDescending(e => e.Timestamp)
-                .FirstOrDefault(e => e.UserId == user && e.EventCode == (int) UserAccountEventCodeEnum.AccountLocked);
+                .FirstOrDefault(e => e.UserId == user && e.EventCode == (int) UserAccountEventCodeEnum.UserLock);
             if (lastEvent == null) return false;
 
             result = DateTime.UtcNow - lastEvent.Timestamp;

@@ -1,7 +1,6 @@
 using ObvaTo.Data.SpDef;
 using DevExpress.Xpo;
 using DevExpress.Data.Filtering;
-using ObvaTo.Data.Filter;
 
 using System;
 using System.ComponentModel;

@@ -50,7 +50,7 @@ namespace ObvaTo.Data
         /// <summary>
         /// Applies database parameters for the given step.
         /// </summary>
-        void SetDataBaseParams(int step);
+        void SetDataBaseParams(DataBaseParamsLevel step);
         /// <summary>
         /// The explicit transaction calls must be paired, and schema calls in between share the one
         /// transaction.
@@ -87,6 +87,11 @@ namespace ObvaTo.Data
     /// Values are positional; FkRule orders Cascade, SetNULL and SetDefault after NoAction = 0.
     /// </summary>
     public enum FkRule { NoAction, Cascade, SetNULL, SetDefault }
+    /// <summary>
+    /// Level of database parameters: Query before an update, Maintenance after the schema changes
+    /// and before the data load.
+    /// </summary>
+    public enum DataBaseParamsLevel { Query, Maintenance }
     /// <summary>
     /// A relation can be enforced as a real foreign key or by a trigger.
     /// </summary>

@@ -574,7 +574,7 @@ namespace ObvaTo.Data
       return result;
     }
 
-    public static string GetConnectionString(DataSourceConfiguration configuration, bool? pooling = null)
+    public static string GetConnectionString(this DataSourceConfiguration configuration, bool? pooling = null)
     {
       switch (configuration.Provider) {
         case "MSSqlServer": {
@@ -651,7 +651,7 @@ namespace ObvaTo.Data
 
     #endregion
     
-    public static IDataStore GetConnectionProvider(string connectionString, AutoCreateOption autoCreateOption, bool throwOnError = false)
+    public static IDataStore GetConnectionProvider(string connectionString, AutoCreateOption autoCreateOption = AutoCreateOption.SchemaAlreadyExists, bool throwOnError = false)
     {
       IDataStore result = null;
       try {

@@ -28,6 +28,10 @@ namespace ObvaTo.Data
 		private DateTime DataEventStartTime => DataEventLastTime.AddMinutes(-1);
 		public DataEventInfo DataEvent { get; private set; }
 
+		/// <summary>Простой слой доступа к данным (DataLayerTypeEnum.Simple).</summary>
+		public VspDatabase(IDataStore dataStore) : this(dataStore, DataLayerTypeEnum.Simple)
+			{
+			}
 		public VspDatabase(IDataStore dataStore, DataLayerTypeEnum dataLayerType) : this(dataStore, dataLayerType, tables: null, allowSyncDataEvents: true)
 			{
 			}
@@ -216,6 +220,11 @@ namespace ObvaTo.Data
 		private Dictionary<Session, ObjectSet> objectsToRemove = new Dictionary<Session, ObjectSet>();
 		
 		private Dictionary<Session, Subscription> Subscriptions = new Dictionary<Session, Subscription>();
+		/// <summary>Подписка на изменения коллекций (SubscriberTarget.Collections).</summary>
+		public void SubscribeToDataEvents(Session session, ISubscriberToCollections subscriber)
+			{
+			SubscribeToDataEvents(session, subscriber, SubscriberTarget.Collections);
+			}
 		public void SubscribeToDataEvents(Session session, ISubscriber subscriber, SubscriberTarget target)
 			{
 			SubscribeToDataEvents(session, subscriber, target, new XPClassInfo[0]);

@@ -1,4 +1,4 @@
-using ObvaTo.Data.Project_WMBus.wMBusModule;
+using static Project_WMBus.wMBusModule;
 using System.Collections.Generic;
 using System.Linq;
 using System;

@@ -46,11 +46,11 @@ namespace ObvaTo.Data
 
             obj.ServerUri = rootXe.Attribute("ServerUri").Value;
             obj.Layer = rootXe.Attribute("Layer").Value;
-            if (rootXe.TryGetAttributeValue("User", out var user))
+            if (rootXe.TryGetAttributeValue("User", out string user))
             {
                 obj.User = user;
             }
-            if (rootXe.TryGetAttributeValue("Password", out var password))
+            if (rootXe.TryGetAttributeValue("Password", out string password))
             {
                 // The flag true here reverses the false used in ToString, turning the stored form
                 // back into plain text.

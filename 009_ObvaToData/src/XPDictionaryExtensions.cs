@@ -9,7 +9,7 @@ namespace ObvaTo.Data
 
     public static class XPDictionaryExtensions
     {
-        public static XPClassInfo CreateXPClassInfoByTableAlwaysCreateNew(XPDictionary dictionary, DBTable table)
+        public static XPClassInfo CreateXPClassInfoByTableAlwaysCreateNew(this XPDictionary dictionary, DBTable table)
         {
             return dictionary.CreateXPClassInfoByTable<XPDataTableObject>(table, true, "Dynamic");
         }

@@ -14,7 +14,11 @@ namespace ObvaTo.Data
         [Description("7.0.X.X")]
         V7,
         [Description("8.0.X.X")]
-        V8
+        V8,
+        // Members used by other parts (appended after the existing values; no existing value changed)
+        x5x32 = 4,
+        x5x64,
+        x6x32,
     }
 
 }

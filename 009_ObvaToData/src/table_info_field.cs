@@ -55,6 +55,8 @@ namespace ObvaTo.Data {
             Size = size;
         }
 
+        public static implicit operator TableFieldDataType(Type type) => new TableFieldDataType(type);
+
         public override string ToString() {
             // Nullable types print as the underlying type plus "+Nullable", such as
             // "System.Int32+Nullable" for int?.
@@ -72,6 +74,9 @@ namespace ObvaTo.Data {
     /// measure parameter, unit settings, and a skip flag.
     /// </summary>
     public class TableFieldInfo {
+        /// <summary>Имена ключевых полей таблицы архива (индекс записи и время).</summary>
+        public const string IndexName = "Index";
+        public const string DateTimeName = "Time";
 
         public string Name { get; internal set; }
         /// <summary>
@@ -256,7 +261,18 @@ namespace ObvaTo.Data {
         public TableFieldInfo(MeasureParam measureParam, string name, MeasureUnitGroupTypeEnum measureUnitGroupType, ConvertInfo convertInfo, TableFieldDataType dataTypeNatural, TableFieldDataType dataTypePresent, RealDeviceDataType dataTypeRealDevice) {
             Init(measureParam, name, dataTypeNatural, dataTypePresent, dataTypeRealDevice, new TableFieldSettings(measureUnitGroupType, convertInfo));
         }
-        
+
+        // Сокращенные формы описания поля: без типа данных значение - Double, Type - тип значения поля,
+        // без имени - имя измеряемого параметра
+        internal TableFieldInfo(string name) : this(name, TableFieldDataType.Double, TableFieldDataType.Double) { }
+        internal TableFieldInfo(string name, MeasureUnitTypeEnum measureUnitType) : this(name, measureUnitType, TableFieldDataType.Double, TableFieldDataType.Double) { }
+        internal TableFieldInfo(MeasureParam measureParam) : this(measureParam, measureParam.Name, TableFieldDataType.Double) { }
+        internal TableFieldInfo(MeasureParam measureParam, string name) : this(measureParam, name, TableFieldDataType.Double) { }
+        internal TableFieldInfo(MeasureParam measureParam, MeasureUnitTypeEnum measureUnitType) : this(measureParam, measureParam.Name, measureUnitType, TableFieldDataType.Double) { }
+        internal TableFieldInfo(MeasureParam measureParam, string name, MeasureUnitTypeEnum measureUnitType) : this(measureParam, name, measureUnitType, TableFieldDataType.Double) { }
+        internal TableFieldInfo(MeasureParam measureParam, string name, MeasureUnitGroupTypeEnum measureUnitGroupType) : this(measureParam, name, measureUnitGroupType, TableFieldDataType.Double) { }
+        internal TableFieldInfo(MeasureParam measureParam, string name, MeasureUnitTypeEnum measureUnitType, ConvertInfo convertInfo) : this(measureParam, name, measureUnitType, convertInfo, TableFieldDataType.Double) { }
+
         /// <summary>
         /// Prints the field name alone; names are not checked for uniqueness here.
         /// </summary>

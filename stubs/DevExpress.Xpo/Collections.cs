@@ -305,6 +305,8 @@ namespace DevExpress.Xpo.Helpers
     {
         /// <summary>Forgets the object, so the next read by its key loads a fresh instance.</summary>
         public static void UnregisterObject(Session session, object theObject) => session.UnregisterFromIdentityMap((PersistentBase)theObject);
+        /// <summary>The loaded objects of the class in the session's identity map, as a collection.</summary>
+        public static object GetMap(Session session, XPClassInfo classInfo) => session.GetIdentityMapObjects(classInfo);
     }
 
     public interface IObjectLayer

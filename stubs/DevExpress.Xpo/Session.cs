@@ -54,6 +54,9 @@ namespace DevExpress.Xpo
         IDataLayer dataLayer;
 
         public Session() : this(XpoDefault.DataLayer) { }
+
+        /// <summary>LINQ query over the persistent class T (also callable without a using of DevExpress.Xpo).</summary>
+        public XPQuery<T> Query<T>() => new XPQuery<T>(this);
         public Session(IDataLayer layer, params IDisposable[] disposeOnDisconnect)
         {
             dataLayer = layer;
@@ -132,6 +135,9 @@ namespace DevExpress.Xpo
             if (map.TryGetValue(key, out var known) && known == obj) map.Remove(key);
         }
 
+        /// <summary>The objects of the class that the session holds in its identity map (a snapshot).</summary>
+        internal ICollection GetIdentityMapObjects(XPClassInfo ci) => identityMap.TryGetValue(ci, out var map) ? map.Values.ToList() : new List<PersistentBase>();
+
         internal void RegisterInIdentityMap(PersistentBase obj) => MapOf(obj.ClassInfo)[NormalizeKey(obj.ClassInfo, obj.ClassInfo.GetId(obj))] = obj;
 
         internal void RegisterNewObject(PersistentBase obj)
@@ -209,6 +215,7 @@ namespace DevExpress.Xpo
             if (missing.Count > 0) LoadByKeys(classInfo, missing.Distinct().ToList(), alwaysGetFromDb);
             return keys.Select(k => GetLoadedObjectByKey(classInfo, k)).Where(o => o != null).ToList();
         }
+        public ICollection GetObjectsByKey(XPClassInfo classInfo, ICollection idCollection) => GetObjectsByKey(classInfo, idCollection, false);
         public ICollection GetObjectsByKey(Type classType, ICollection idCollection, bool alwaysGetFromDb) => GetObjectsByKey(GetClassInfo(classType), idCollection, alwaysGetFromDb);
         public ICollection<T> GetObjectsByKey<T>(IEnumerable idCollection, bool alwaysGetFromDb) => GetObjectsByKey(GetClassInfo(typeof(T)), idCollection.Cast<object>().ToList(), alwaysGetFromDb).Cast<T>().ToList();
 
@@ -713,6 +720,8 @@ namespace DevExpress.Xpo
         }
         public void UpdateSchema() => UpdateSchema(Dictionary.Classes.Where(c => c.IsPersistent).ToArray());
         public void CreateObjectTypeRecords() { }
+        /// <summary>The stand-in keeps no XPObjectType rows, so there is nothing to create for the given assemblies either.</summary>
+        public void CreateObjectTypeRecords(bool throwOnError, params System.Reflection.Assembly[] assemblies) { }
 
         #endregion
 
@@ -722,6 +731,10 @@ namespace DevExpress.Xpo
             (DataLayer as ICommandChannel ?? DataLayer?.ConnectionProvider as ICommandChannel ?? throw new NotSupportedException("The data layer does not take commands")).Do(command, args);
 
         public int ExecuteNonQuery(string sql) => Convert.ToInt32(Do(CommandChannelHelper.Command_ExecuteNonQuerySQL, sql));
+        /// <summary>Runs SQL whose parameters are named in the text (e.g. @diffMinute).</summary>
+        public int ExecuteNonQuery(string sql, string[] parameterNames, object[] parameterValues) =>
+            Convert.ToInt32(Do(CommandChannelHelper.Command_ExecuteNonQuerySQL,
+                new DevExpress.Xpo.DB.Helpers.Query(sql, new QueryParameterCollection(parameterValues.Select(v => v as OperandValue ?? new OperandValue(v)).ToArray()), parameterNames)));
         public object ExecuteScalar(string sql) => Do(CommandChannelHelper.Command_ExecuteScalarSQL, sql);
         public SelectedData ExecuteQuery(string sql) => (SelectedData)Do(CommandChannelHelper.Command_ExecuteQuerySQL, sql);
         public void ExplicitBeginTransaction() => Do(CommandChannelHelper.Command_ExplicitBeginTransaction, null);

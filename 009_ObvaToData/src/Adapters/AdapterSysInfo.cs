@@ -1,4 +1,3 @@
-using ObvaTo.Data.Packets;
 
 namespace ObvaTo.Data.Adapters
 {

@@ -11,7 +11,12 @@ namespace ObvaTo.Data.Analysis
         [Description("Анализ температурного графика")]
         Temperature = 1,
         [Description("Анализ качества поставки ГВС ТУ")]
-        TemperatureQualityHws = 2
+        TemperatureQualityHws = 2,
+        // Members used by other parts (appended after the existing values; no existing value changed)
+        ObjectTemperature = 3,
+        QualityHws,
+        QualityHwsHours,
+        TemperatureGraph,
     }
 
     [SuppressMessage("Style", "IDE1006:Стили именования", Justification = "<Ожидание>")]

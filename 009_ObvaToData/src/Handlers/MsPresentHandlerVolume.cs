@@ -89,7 +89,7 @@ namespace ObvaTo.Data.Handlers
                     {
                         // V = VDirect − |VReverse|, so the sign of the reverse reading does not
                         // matter: 120 and −15 or 120 and 15 both give 105.
-                        context.SetValue(this.V, context.CalculateBinary(VspFunctionTypeBinaryEnum.Minus, this.VDirect, context.CalculateUnary(VspFunctionTypeUnaryEnum.Abs, this.VReverse)));
+                        context.SetValue(this.V, context.GetBinaryValue(VspFunctionTypeBinaryEnum.Minus, this.VDirect, context.GetUnaryValue(VspFunctionTypeUnaryEnum.Abs, this.VReverse)));
                     }
                 }
             }

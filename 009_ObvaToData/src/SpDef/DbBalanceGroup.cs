@@ -1,7 +1,6 @@
 using System.Reflection;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
-using ObvaTo.Common;
 using System.ServiceModel;
 namespace ObvaTo.Data.SpDef
 {

@@ -1,6 +1,5 @@
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
-using ObvaTo.Common;
 using System.ServiceModel;
 namespace ObvaTo.Data.SpDef
 {

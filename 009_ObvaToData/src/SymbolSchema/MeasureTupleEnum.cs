@@ -103,6 +103,7 @@ namespace ObvaTo.Data.SymbolSchema
         /// Negative values are the non-archive kinds; ArchDay = 0 here while ArchTypeEnum.Day = 1,
         /// so the two enums cannot be cast into each other.
         /// </summary>
+        Undefined = -4,
         [Description("Адаптер")]
         Adapter = -3,
         [Description("Журналы")]

@@ -37,6 +37,25 @@ namespace ObvaTo.Data.SymbolSchema
         TemperatureParamLabel,
 
         ParamDispatcherGraphTbl,
+        // Members used by other parts (appended after the existing values; no existing value changed)
+        Complex = 19,
+        Equip,
+        GRPH,
+        Group,
+        GrphObj,
+        ItemTypeLabelValue,
+        Label,
+        LabelValue,
+        ParamSimpleGrphObj,
+        Pict,
+        PictureObject,
+        PictureValue,
+        SimpleSymbol,
+        Spreadsheet,
+        TempGraphParamLabel,
+        TemperatureGraph,
+        TimeLabel,
+        ТемператураЗначениеМетки,
     }
 
     /// <summary>
@@ -73,7 +92,48 @@ namespace ObvaTo.Data.SymbolSchema
         [Description("Нет данных о наружной температуре в диспетчерском графике")]
         NoOutTemperature = 11,
         [Description("Диспетчерский график не назначен")]
-        OffDispatcherGraph = 12
+        OffDispatcherGraph = 12,
+        // Members used by other parts (appended after the existing values; no existing value changed)
+        ABSENTS = 13,
+        BadFormatInternal,
+        ChangeHigh,
+        ChangeLow,
+        ChangeRange,
+        CriticalErrorInternal,
+        Dissabled,
+        EMERGENCY,
+        Edit,
+        HLAGFormatInternal,
+        HLDFormatInternal,
+        HighAlarmState,
+        HighHighAlarmState,
+        ItemStatusAlarm,
+        ItemStatusBadFormat,
+        ItemStatusCorrect,
+        ItemStatusCorrectCritical,
+        ItemStatusHLAGFormat,
+        ItemStatusHLDFormat,
+        ItemStatusHLRGFormat,
+        ItemStatusNotCorrect,
+        ItemStatusUpdated,
+        NONEQUIPMENT,
+        NoInformationMax,
+        None,
+        NotAlarmState,
+        NotCriticalErrorInternal,
+        OFFSERVICE,
+        OPERATIVE,
+        RangeState,
+        ShowValueInternal,
+        Undefined,
+        СостояниеBadFormat,
+        СостояниеCriticalError,
+        СостояниеHLAGFormat,
+        СостояниеHLDFormat,
+        СостояниеLoadProg,
+        СостояниеNotCriticalError,
+        СостояниеOperable,
+        СостояниеShowValue,
     }
 
     /// <summary>
@@ -136,6 +196,17 @@ namespace ObvaTo.Data.SymbolSchema
 
         [Description("Не заданы настройки прибора")]
         UnknownEquipSettings = 13,
+        // Members used by other parts (appended after the existing values; no existing value changed)
+        ArchError11 = 14,
+        ArchError12,
+        ArchError13,
+        ArchError4,
+        ArchError5,
+        ArchError6,
+        ArchError8,
+        ArchError9,
+        Exceptdion,
+        NoError,
     }
 
     /// <summary>
@@ -179,7 +250,15 @@ namespace ObvaTo.Data.SymbolSchema
         ReadCircArch = 5,
 
         [Description("Однократный запрос архивов")]
-        ReadOnceArch = 6
+        ReadOnceArch = 6,
+        // Members used by other parts (appended after the existing values; no existing value changed)
+        Auto = 7,
+        ByParams,
+        FromLevelTwo,
+        FromSychronize,
+        Get00h00mConfiguration,
+        Manual,
+        ToLevelTwo,
     }
 
     /// <summary>
@@ -195,7 +274,28 @@ namespace ObvaTo.Data.SymbolSchema
         SetWriteValue,
         SetCriticalError,
         SetNotCriticalError,
-        SetDisabled
+        SetDisabled,
+        // Members used by other parts (appended after the existing values; no existing value changed)
+        ConContent = 5,
+        ConSave,
+        EquipDiagnostic,
+        EquipNormal,
+        EquipNotDiagnostic,
+        Error,
+        IdValue,
+        Normal,
+        NotResponseForRequest,
+        NotSet,
+        TypeAlarm,
+        TypeNoData,
+        TypeNoDataCritical,
+        TypeNoDataNotCritical,
+        TypeValue,
+        Валидно,
+        КритичОшибка,
+        Любое,
+        Отсутствует,
+        Ошибка,
     }
 
     /// <summary>

@@ -8,7 +8,13 @@ namespace ObvaTo.Data.SymbolSchema
         /// </summary>
         None = -1,
         Temperature1fact,
-        Temperature2fact
+        Temperature2fact,
+        // Members used by other parts (appended after the existing values; no existing value changed)
+        T1fact = 2,
+        T2fact,
+        UnDefine,
+        График_Т1,
+        График_Т2,
     }
 
     public enum TemperatureGraphParamEnum
@@ -19,6 +25,11 @@ namespace ObvaTo.Data.SymbolSchema
         None = -1,
         Temperature1Set,
         Temperature2Set,
-        TemperatureOutside
+        TemperatureOutside,
+        // Members used by other parts (appended after the existing values; no existing value changed)
+        T1 = 3,
+        T2,
+        Tof,
+        UnDefine,
     }
 }

@@ -10,6 +10,10 @@ namespace ObvaTo.Data.SymbolSchema
         [Description("Схема")]
         Schema = 0,
         [Description("Шаблон схемы")]
-        Shablon = 1
+        Shablon = 1,
+        // Members used by other parts (appended after the existing values; no existing value changed)
+        DataBase = 2,
+        OnlyProperties,
+        Vzbase,
     }
 }

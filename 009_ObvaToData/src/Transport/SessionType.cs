@@ -21,6 +21,9 @@ namespace ObvaTo.Data.Transport
         [Description("коммункационная сессия транспортного сервиса")]
         TransportSession = 1,
         [Description("сессия архивного сервиса")]
-        ArchiveService = 2
+        ArchiveService = 2,
+        // Members used by other parts (appended after the existing values; no existing value changed)
+        Communication = 3,
+        Transport,
     }
 }

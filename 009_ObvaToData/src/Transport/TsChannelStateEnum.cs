@@ -12,6 +12,9 @@ namespace ObvaTo.Data.Transport
         Opened,
         Closing,
         Closed,
-        Faulted
+        Faulted,
+        // Members used by other parts
+        Broken = 6, CommunicationChannel_IsOpenFaulted, Disabled, Disconnected, ERROR, IDLE, Inactive, Ok, Reboot,
+        Session, Timer,
     }
 }

@@ -373,6 +373,13 @@ namespace DevExpress.Xpo.DB
 
         public abstract string[] GetStorageTablesList(bool includeViews);
 
+        /// <summary>The tables of the list that the store does not hold yet.</summary>
+        public virtual System.Collections.ICollection CollectTablesToCreate(System.Collections.ICollection tables)
+        {
+            var existing = new HashSet<string>(GetStorageTablesList(true), StringComparer.OrdinalIgnoreCase);
+            return tables.Cast<DBTable>().Where(t => !existing.Contains(ComposeSafeTableName(t.Name))).ToList();
+        }
+
         public virtual DBTable[] GetStorageTables(params string[] tables)
         {
             var list = new List<DBTable>();

@@ -123,5 +123,8 @@ namespace DevExpress.Xpo.DB
         public bool IsForeignKeyIncluded(DBForeignKey fk) => ForeignKeys.Any(f => f.Name == fk.Name);
         public bool IsIndexIncluded(DBIndex index) => Indexes.Any(i => i.Name == index.Name);
         public override string ToString() => Name;
+        /// <summary>Tables are equal by name (as the vendor's).</summary>
+        public override bool Equals(object obj) => obj is DBTable t && t.Name == Name;
+        public override int GetHashCode() => (Name ?? "").GetHashCode();
     }
 }

@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using DevExpress.Data.Filtering;
 
 namespace DevExpress.Xpo.DB
@@ -43,6 +44,9 @@ namespace DevExpress.Xpo.DB
         public QueryOperand(string columnName, string nodeAlias, DBColumnType columnType) { ColumnName = columnName; NodeAlias = nodeAlias; ColumnType = columnType; }
         public QueryOperand(DBColumn column, string nodeAlias) : this(column.Name, nodeAlias, column.ColumnType) { }
         public override T Accept<T>(ICriteriaVisitor<T> visitor) => ((IQueryCriteriaVisitor<T>)visitor).Visit(this);
+        /// <summary>Two operands are equal when they name the same column of the same node (as the vendor's).</summary>
+        public override bool Equals(object obj) => obj is QueryOperand q && q.ColumnName == ColumnName && q.NodeAlias == NodeAlias;
+        public override int GetHashCode() => (ColumnName ?? "").GetHashCode() ^ (NodeAlias ?? "").GetHashCode();
     }
 
     /// <summary>
@@ -105,9 +109,16 @@ namespace DevExpress.Xpo.DB
         public string Alias { get; set; }
         public JoinType Type { get; set; }
         public CriteriaOperator Condition { get; set; }
-        public List<JoinNode> SubNodes { get; } = new List<JoinNode>();
+        public JoinNodeCollection SubNodes { get; } = new JoinNodeCollection();
         public JoinNode() { }
         public JoinNode(DBTable table, string alias, JoinType type) { Table = table; Alias = alias; Type = type; }
+    }
+
+    /// <summary>The joined nodes of a statement; equal when they hold equal nodes in the same order.</summary>
+    public class JoinNodeCollection : List<JoinNode>
+    {
+        public override bool Equals(object obj) => obj is JoinNodeCollection other && this.SequenceEqual(other);
+        public override int GetHashCode() => Count;
     }
 
     [Serializable]

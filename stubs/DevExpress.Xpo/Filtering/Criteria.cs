@@ -113,6 +113,9 @@ namespace DevExpress.Data.Filtering
         public CriteriaOperatorCollection() { }
         public CriteriaOperatorCollection(int capacity) : base(capacity) { }
         public CriteriaOperatorCollection(IEnumerable<CriteriaOperator> items) : base(items) { }
+        /// <summary>Equal when they hold equal operators in the same order (as the vendor's).</summary>
+        public override bool Equals(object obj) => obj is CriteriaOperatorCollection other && this.SequenceEqual(other);
+        public override int GetHashCode() => Count;
     }
 
     [Serializable]

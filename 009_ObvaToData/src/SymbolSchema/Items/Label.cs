@@ -4,7 +4,6 @@ using System.Xml;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Serialization;
-using ObvaTo.Data.SymbolSchema.Items.ItemVisitor;
 
 namespace ObvaTo.Data.SymbolSchema.Items;
 /// <summary>

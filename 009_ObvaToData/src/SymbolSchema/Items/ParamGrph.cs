@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Globalization;
 using System.Xml;
 using Newtonsoft.Json;
-using ObvaTo.Data.SymbolSchema.Items.ItemVisitor;
 using ObvaTo.Data.SymbolSchema.JsonConverters;
 
 namespace ObvaTo.Data.SymbolSchema.Items;

@@ -3,7 +3,6 @@ using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Serialization;
 using System.Drawing;
 using System.Xml;
-using ObvaTo.Data.XmlProject;
 
 namespace ObvaTo.Data.SymbolSchema.Items
 {

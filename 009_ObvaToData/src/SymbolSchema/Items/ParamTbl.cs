@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
-using ObvaTo.Data.SymbolSchema.Items.ItemVisitor;
 
 namespace ObvaTo.Data.SymbolSchema.Items;
 /// <summary>

@@ -5,7 +5,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Serialization;
 using ObvaTo.Data.SymbolSchema.Enums;
-using ObvaTo.Data.SymbolSchema.Items.ItemVisitor;
 using ObvaTo.Data.SymbolSchema.JsonConverters;
 
 namespace ObvaTo.Data.SymbolSchema.Items;

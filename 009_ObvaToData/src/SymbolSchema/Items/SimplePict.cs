@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 using System.Xml;
 using DevExpress.Xpo;
-using ObvaTo.Data.XmlProject;
 
 namespace ObvaTo.Data.SymbolSchema.Items
 {

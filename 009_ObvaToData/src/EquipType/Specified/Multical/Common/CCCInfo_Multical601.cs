@@ -226,7 +226,7 @@ namespace ObvaTo.Data.EquipType.Specified.Multical.Common {
         /// Returns the measurement unit for a code within the given unit group, looked up in these
         /// tables by CCCTableHelper.
         /// </summary>
-        public static Multical.MeasureUnitTypeEnum GetMeasureUnitByCCC(string CCC_Code, Multical.MeasureUnitGroupTypeEnum group) {
+        public static MeasureUnitTypeEnum GetMeasureUnitByCCC(string CCC_Code, MeasureUnitGroupTypeEnum group) {
             return CCCTableHelper.GetMeasureUnitByCCC(tables, CCC_Code, group);
         }
 
@@ -234,7 +234,7 @@ namespace ObvaTo.Data.EquipType.Specified.Multical.Common {
         /// Returns the integrator limit value for a code. The settings are passed on to
         /// CCCTableHelper together with these tables.
         /// </summary>
-        public static double GetIntegratorLimitValueByCCC(string CCC_Code, Multical.TableFieldSettings settings) {
+        public static double GetIntegratorLimitValueByCCC(string CCC_Code, TableFieldSettings settings) {
             return CCCTableHelper.GetIntegratorLimitValueByCCC(tables, CCC_Code, settings);
         }
     }

@@ -11,9 +11,9 @@ namespace ObvaTo.Data.EquipType.Specified.Multical.Common
 
         private readonly List<CCCTableLine> lines = new List<CCCTableLine>();
 
-        public CCCTable(string DeviceType)
+        public CCCTable(string title)
         {
-            this.DeviceType = DeviceType;
+            this.DeviceType = title;
         }
         public CCCTable(string DeviceType, List<CCCTableLine> lines)
         {

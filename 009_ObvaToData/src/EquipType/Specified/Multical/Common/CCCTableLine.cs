@@ -22,53 +22,53 @@ namespace ObvaTo.Data.EquipType.Specified.Multical.Common
         /// <summary>
         /// Offsets-only row. Counter and Expense stay 0, and every optional value stays null.
         /// </summary>
-        public CCCTableLine(string code, SeparatorOffsets separatorOffsets)
+        public CCCTableLine(string CCC_Code, SeparatorOffsets CCC_Format)
         {
-            Code = code;
-            SeparatorOffsets = separatorOffsets;
+            Code = CCC_Code;
+            SeparatorOffsets = CCC_Format;
         }
 
         /// <summary>
         /// Sets ImpPerLiter but neither LiterPerImp nor Qmax.
         /// </summary>
-        public CCCTableLine(string code, int counter, int expense, SeparatorOffsets separatorOffsets, double? impPerLiter, string qp, string[] type)
+        public CCCTableLine(string CCC_Code, int C2_Qmax, int C2_Resolution_Rmax, SeparatorOffsets CCC_Format, double? X1, string Y1, string[] CCC_analog = null)
         {
-            Code = code;
-            Counter = counter;
-            Expense = expense;
-            SeparatorOffsets = separatorOffsets;
-            ImpPerLiter = impPerLiter;
-            this.qp = qp;
-            Type = type;
+            Code = CCC_Code;
+            Counter = C2_Qmax;
+            Expense = C2_Resolution_Rmax;
+            SeparatorOffsets = CCC_Format;
+            ImpPerLiter = X1;
+            this.qp = Y1;
+            Type = CCC_analog;
         }
 
         /// <summary>
         /// Numeric-only row, so qp and Type stay null.
         /// </summary>
-        public CCCTableLine(string code, int counter, int expense, SeparatorOffsets separatorOffsets, double? literPerImp, double? impPerLiter, double? qmax)
+        public CCCTableLine(string CCC_Code, int C2_Qmax, int C2_Resolution_Rmax, SeparatorOffsets CCC_Format, double? X1, double? Y1, double? calculationValueForOneImpulse)
         {
-            Code = code;
-            Counter = counter;
-            Expense = expense;
-            SeparatorOffsets = separatorOffsets;
-            LiterPerImp = literPerImp;
-            ImpPerLiter = impPerLiter;
-            Qmax = qmax;
+            Code = CCC_Code;
+            Counter = C2_Qmax;
+            Expense = C2_Resolution_Rmax;
+            SeparatorOffsets = CCC_Format;
+            LiterPerImp = X1;
+            ImpPerLiter = Y1;
+            Qmax = calculationValueForOneImpulse;
         }
 
         /// <summary>
         /// Sets both pulse values but leaves Qmax null.
         /// </summary>
-        public CCCTableLine(string code, int counter, int expense, SeparatorOffsets separatorOffsets, double? literPerImp, double? impPerLiter, string qp, string[] type)
+        public CCCTableLine(string CCC_Code, int C2_Qmax, int C2_Resolution_Rmax, SeparatorOffsets CCC_Format, double? X1, double? Y1, string Q3_Qn_Dn, string[] CCC_analog = null)
         {
-            Code = code;
-            Counter = counter;
-            Expense = expense;
-            SeparatorOffsets = separatorOffsets;
-            LiterPerImp = literPerImp;
-            ImpPerLiter = impPerLiter;
-            this.qp = qp;
-            Type = type;
+            Code = CCC_Code;
+            Counter = C2_Qmax;
+            Expense = C2_Resolution_Rmax;
+            SeparatorOffsets = CCC_Format;
+            LiterPerImp = X1;
+            ImpPerLiter = Y1;
+            this.qp = Q3_Qn_Dn;
+            Type = CCC_analog;
         }
 
         /// <summary>

@@ -1,0 +1,71 @@
+using System;
+using System.Collections.Generic;
+
+namespace ObvaTo.Data
+{
+    /// <summary>
+    /// Справочник драйверов приборов адаптеров АССВ/АСЕВ и тексты событий адаптеров.
+    /// Описания драйверов заполняются при регистрации (AddDriver); в поставке их нет.
+    /// </summary>
+    public static class AssvHelper
+    {
+        private static readonly Dictionary<int, AssvDriverInfo> drivers = new Dictionary<int, AssvDriverInfo>();
+        private static readonly List<string> swValues1 = new List<string>();
+        private static readonly List<string> swValues2 = new List<string>();
+
+        /// <summary>
+        /// Драйверы по коду типа прибора АССВ (AssvDriverInfo.AssvEquipTypeId).
+        /// </summary>
+        public static ReadOnlyDictionary<int, AssvDriverInfo> Drivers { get; } = new ReadOnlyDictionary<int, AssvDriverInfo>(drivers);
+
+        private static readonly Dictionary<int, AssvDriverInfo> driversByDriverType = new Dictionary<int, AssvDriverInfo>();
+
+        /// <summary>
+        /// Драйверы по типу драйвера, который сообщает адаптер (AssvDriverInfo.iDriverID).
+        /// </summary>
+        public static ReadOnlyDictionary<int, AssvDriverInfo> DriversByDriverType { get; } = new ReadOnlyDictionary<int, AssvDriverInfo>(driversByDriverType);
+
+        /// <summary>
+        /// Тексты событий адаптера АССВ-030/АСЕВ-040 по коду события.
+        /// </summary>
+        public static ReadOnlyCollection<string> SwValues1 { get; } = new ReadOnlyCollection<string>(swValues1);
+
+        /// <summary>
+        /// Тексты событий адаптера АССВ-030 2.0 по коду события.
+        /// </summary>
+        public static ReadOnlyCollection<string> SwValues2 { get; } = new ReadOnlyCollection<string>(swValues2);
+
+        internal static void AddDriver(AssvDriverInfo driverInfo)
+        {
+            drivers[driverInfo.AssvEquipTypeId] = driverInfo;
+            driversByDriverType[driverInfo.iDriverID] = driverInfo;
+        }
+
+        /// <summary>
+        /// Код типа прибора, сообщаемый адаптером (тип драйвера), как ReprealCodeEnum; Unknown - код не известен.
+        /// </summary>
+        public static ReprealCodeEnum? GetReprealCode(int driverType)
+        {
+            return Enum.IsDefined(typeof(ReprealCodeEnum), driverType) ? (ReprealCodeEnum)driverType : ReprealCodeEnum.Unknown;
+        }
+    }
+
+    /// <summary>
+    /// Событие прибора, передаваемое адаптером АССВ (номер и текст).
+    /// </summary>
+    public class AssvEquipEvent
+    {
+        /// <summary>Номер бита события в группе событий прибора (-1 - событие не отображается).</summary>
+        public int Number { get; internal set; }
+
+        /// <summary>Группа событий прибора (ключ EquipTypeInfo.EquipEventGroups).</summary>
+        public string Group { get; internal set; }
+
+        public string Name { get; internal set; }
+
+        public override string ToString()
+        {
+            return Name;
+        }
+    }
+}
