@@ -31,7 +31,7 @@ namespace ObvaTo.Drivers
             }
             else if (AdapterFile.IsAstExtention(filePath))
             {
-                return new AstFile();
+                return null; // the .ast reader (AstFile) exists nowhere in the repo, so no reader is offered for it
             }
             else if (AdapterFile.IsAsdpExtention(filePath))
             {

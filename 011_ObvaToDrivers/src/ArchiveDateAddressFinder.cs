@@ -401,7 +401,7 @@ namespace ObvaTo.Drivers
 						{
 							continueSearch = false;
 							offset = maxRecordsCount - 1;
-							return Data.ErrorEnum.NO_ERROR;
+							return Data.ErrorEnum.Ok;
 						}
 					}
 				}
@@ -434,7 +434,7 @@ namespace ObvaTo.Drivers
 					continueSearch = false;
 				}
 			}
-			return Data.ErrorEnum.NO_ERROR;
+			return Data.ErrorEnum.Ok;
 		}
 
 		#endregion

@@ -31,7 +31,7 @@ namespace ObvaTo.Drivers
 			// The base algorithm only reads the requested date and reports no error; searching is
 			// done by overrides.
 			var requestDate = equipTask.RowKey.GetTime();
-			return Data.ErrorEnum.NO_ERROR;
+			return Data.ErrorEnum.Ok;
 		}
 
 		protected bool continueSearch = true;

@@ -220,7 +220,7 @@ namespace ObvaTo.Drivers
 									// index 0 and more than 3 bytes follow it.
 									if (needByteCount == 0)
 									{
-										int ind = SpDataProtocol.FindMarker(SpDataProtocol.Etx, buffer, 0, read);
+										int ind = SpDataProtocol.FindMarker(SpDataProtocol.ETX, buffer, 0, read);
 										if (ind > 0 && read - ind > 3)
 											return new AsReaderResult(buffer, read);
 									}

@@ -20,7 +20,7 @@ namespace ObvaTo.Drivers
 
         public AsReaderResult(byte[] buffer, int receivedByteCount)
         {
-            Error = ErrorEnum.NONE;
+            Error = ErrorEnum.Ok;
             Buffer = buffer;
             ReceivedByteCount = receivedByteCount;
         }

@@ -46,31 +46,31 @@ namespace ObvaTo.Drivers {
                     this.Equips.Add(CreateErrorEquip(ErrorEnum.WirelessUnknownDriveType, string.Format("Неизвестный тип прибора. Код типа: {0}.", identificator._Type.GetDescription<Project_WMBus.wMBusModule.DeviceTypeCode>())));
                     // Any rejection returns at once with NoError after adding an error record, so
                     // packets after the rejected one in the file are not processed at all.
-                    return ErrorEnum.NoError;
+                    return ErrorEnum.Ok;
                 }
                 var equipType = idTypes.Item1;
 
                 var equipTypeInfo = EquipTypeHelper.FindEquipType(equipType);
                 if (equipTypeInfo == null) {
                     this.Equips.Add(CreateErrorEquip(ErrorEnum.WirelessUnknownDriveType, string.Format("Неизвестный тип прибора. Код типа: {0}.", (int)equipType)));
-                    return ErrorEnum.NoError;
+                    return ErrorEnum.Ok;
                 }
                 var archiveType = idTypes.Item2;
 
                 var driver = DriverHelper.GetDriver(equipTypeInfo.Code);
                 if (driver == null) {
                     this.Equips.Add(CreateErrorEquip(ErrorEnum.UnsupportedEquipType, string.Format("Неподдерживаемый тип прибора: \"{0}\".", equipTypeInfo.Name)));
-                    return ErrorEnum.NoError;
+                    return ErrorEnum.Ok;
                 }
 
                 // Outside debug builds only types in the Work state pass; a Test type passes only
                 // when the common properties allow debug equipment, and every other state is
                 // rejected.
                 if (!VspGlobal.IsDebug) {
-                    if (driver.EquipTypeInfo.State != UsageStateEnum.Work) {
-                        if (driver.EquipTypeInfo.State != UsageStateEnum.Test || !commonProperties.AllowDebugEquips) {
+                    if (driver.EquipTypeInfo.State != UsageStateEnum.Release) {
+                        if (driver.EquipTypeInfo.State != UsageStateEnum.Debug || !commonProperties.AllowDebugEquips) {
                             this.Equips.Add(CreateErrorEquip(ErrorEnum.UnsupportedEquipType, string.Format("Неподдерживаемый тип прибора: \"{0}\".", equipTypeInfo.Name)));
-                            return ErrorEnum.NoError;
+                            return ErrorEnum.Ok;
                         }
                     }
                 }
@@ -79,7 +79,7 @@ namespace ObvaTo.Drivers {
                 // data comes from a file.
                 if (!VspLicenseHelper.IsAllowedEquipType(license, equipTypeInfo.Code, ConnectionTypeEnum.TCPServer)) {
                     this.Equips.Add(CreateErrorEquip(ErrorEnum.EquipTypeNotAvalable, string.Format("Тип прибора: \"{0}\".", equipTypeInfo.Name)));
-                    return ErrorEnum.NoError;
+                    return ErrorEnum.Ok;
                 }
 
                 EquipDef equipDef = new EquipDef();
@@ -92,17 +92,17 @@ namespace ObvaTo.Drivers {
                 string ver;
                 // A missing version template is reported as an unknown device type, not as a
                 // separate error.
-                if (GetVersion(equipType, identificator, out ver) != ErrorEnum.NoError) {
+                if (GetVersion(equipType, identificator, out ver) != ErrorEnum.Ok) {
                     this.Equips.Add(CreateErrorEquip(ErrorEnum.WirelessUnknownDriveType, string.Format("Неизвестный тип прибора. Код типа: {0}.", (int)equipType)));
-                    return ErrorEnum.NoError;
+                    return ErrorEnum.Ok;
                 }
                 equip.Version = ver;
 
                 archiveTable = new ArchiveTable();
                 archiveTable.TableInfoBag = new TableInfoBag(equip.Driver.EquipTypeInfo.Tables[GetArchiveTableId(equipTypeInfo, archiveType)]);
-                archiveTable.ArchiveHeaders = GetFieldNameString(equipTypeInfo, archiveType).GetValues();
+                archiveTable.ArchiveHeaders = ObvaTo.Data.ResponseData.GetValues(GetFieldNameString(equipTypeInfo, archiveType));
 
-                var values = GetArchiveString(equipTypeInfo, archiveType, archiveTable, response, vDBs).GetValues();
+                var values = ObvaTo.Data.ResponseData.GetValues(GetArchiveString(equipTypeInfo, archiveType, archiveTable, response, vDBs));
                 // The row time stamp is parsed from the first value of the archive string, so the
                 // first header field must be the date and must be filled in the same "dd.MM.yyyy
                 // HH:mm:ss" form.
@@ -112,7 +112,7 @@ namespace ObvaTo.Drivers {
 
                 EquipSettingParam equipSettingParam = EquipTypeHelper.FindEquipType(equip.Driver.EquipTypeInfo.Code).EquipSettings.FindByName("Version");
                 eqp.EquipId = 0;
-                eqp.Result = ErrorEnum.NoError;
+                eqp.Result = ErrorEnum.Ok;
                 eqp.ParamId = equipSettingParam.ParamId;
                 // Setting values use the same tab-prefixed, form-feed-terminated framing as the
                 // archive strings.
@@ -122,7 +122,7 @@ namespace ObvaTo.Drivers {
                 eqp = new RequestDef();
                 equipSettingParam = EquipTypeHelper.FindEquipType(equip.Driver.EquipTypeInfo.Code).EquipSettings.FindByName("SerialNumber");
                 eqp.EquipId = 0;
-                eqp.Result = ErrorEnum.NoError;
+                eqp.Result = ErrorEnum.Ok;
                 eqp.ParamId = equipSettingParam.ParamId;
                 eqp.Value = string.Format("\t{0}\f", equip.SerialNumber);
                 archiveTable.EquipSettingsResponses.Add(eqp);
@@ -140,12 +140,12 @@ namespace ObvaTo.Drivers {
                     return ErrorEnum.NoDataFound;
                 }
 
-                archiveTable.Error = ErrorEnum.NoError;
+                archiveTable.Error = ErrorEnum.Ok;
                 equip.ArchiveTables.Add(archiveTable);
                 this.Equips.Add(equip);
             }
 
-            return ErrorEnum.NoError;
+            return ErrorEnum.Ok;
         }
 
         /// <summary>
@@ -284,7 +284,7 @@ namespace ObvaTo.Drivers {
             // template "1." and byte 3 give "1.3".
             version = version + identificator._Version.ToString();
 
-            return ErrorEnum.NoError;
+            return ErrorEnum.Ok;
         }
 
         private string GetSerialNumber(wMBusModule.IdentificatorStruct identificator) {

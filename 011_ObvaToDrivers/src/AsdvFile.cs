@@ -44,7 +44,7 @@ namespace ObvaTo.Drivers
 			AsdvHeader            header;
 			byte[]                asdvJobBuf = new byte[JobSize];
 			ushort                fileVersion   = 0;
-			ErrorEnum             error         = ErrorEnum.NoError;
+			ErrorEnum             error         = ErrorEnum.Ok;
 
 			// The header at index n sits at byte n * 12, for example the fifth header (n = 4)
 			// starts at byte 48.
@@ -193,9 +193,9 @@ namespace ObvaTo.Drivers
 						// Outside debug builds, only Supported drivers are used. Development
 						// drivers are used as well when AllowDebugEquips is set.
 						if (VspGlobal.IsDebug == false &&
-							driver.EquipTypeInfo.State != UsageStateEnum.Supported)
+							driver.EquipTypeInfo.State != UsageStateEnum.Release)
 						{
-							if (!(driver.EquipTypeInfo.State == UsageStateEnum.Development && commonProperties.AllowDebugEquips))
+							if (!(driver.EquipTypeInfo.State == UsageStateEnum.Debug && commonProperties.AllowDebugEquips))
 							{
 								skipEquip = true;
 								Equips.Add(CreateErrorEquip(ErrorEnum.EquipTypeUnsupported, $"Неподдерживаемый тип прибора: \"{equipDriverType.EquipTypeMaker.Name}\"."));
@@ -223,7 +223,7 @@ namespace ObvaTo.Drivers
 				}
 			}
 
-			return Equips.Count > 0 && Equips[0].ArchiveTables.Count > 0 ? ErrorEnum.NoError : error;
+			return Equips.Count > 0 && Equips[0].ArchiveTables.Count > 0 ? ErrorEnum.Ok : error;
 		}
 
 		/// <summary>
@@ -416,14 +416,14 @@ namespace ObvaTo.Drivers
 
 				// The two stored checksum bytes must equal SpData.GetSum over the record data. A
 				// single mismatch rejects the whole block.
-				byte[] calculatedSum = SpData.GetSum(ref buf, 0, buf.Length);
+				byte[] calculatedSum = Protocols.SpData.GetSum(ref buf, 0, buf.Length);
 				if (sum[0] != calculatedSum[0] || sum[1] != calculatedSum[1])
 				{
 					return ErrorEnum.AsdvFileInvalidFormat;
 				}
 				equip.Responses.Add(buf);
 			}
-			ErrorEnum ret = ErrorEnum.NoError;
+			ErrorEnum ret = ErrorEnum.Ok;
 
 			// Archive blocks end the current group of responses. Settings responses are kept until
 			// now so that Version and SerialNumber can be read from them first.
@@ -456,11 +456,11 @@ namespace ObvaTo.Drivers
 
 				ArchiveTable archiveTable = new ArchiveTable();
 
-				if (ret == ErrorEnum.NoError)
+				if (ret == ErrorEnum.Ok)
 				{
 					// InfoType is read as a poll data type whose flags must name exactly one kind,
 					// for example only hourly data. Otherwise the block is rejected.
-					HashSet<PollDataTypeEnum> pollDataTypes = VspCommonHelper.GetEnumUsedFlagValues<PollDataTypeEnum>(PollDataCommonHelper.GetPollDataType((AsdvJobPollDataTypeEnum)header.InfoType));
+					List<PollDataTypeEnum> pollDataTypes = VspCommonHelper.GetEnumUsedFlagValues<PollDataTypeEnum>(PollDataCommonHelper.GetPollDataType((AsdvJobPollDataTypeEnum)header.InfoType));
 					if (pollDataTypes.Count != 1)
 					{
 						ret = ErrorEnum.AsdvFileInvalidFormat;
@@ -475,7 +475,7 @@ namespace ObvaTo.Drivers
 					}
 				}
 
-				if (ret == ErrorEnum.NoError)
+				if (ret == ErrorEnum.Ok)
 				{
 					// A device type the licence excludes still gets an empty table marked
 					// LicenseExclusionEquipType, so the log reports it as skipped rather than
@@ -514,7 +514,7 @@ namespace ObvaTo.Drivers
 						taskDepth = $"{currentAsdvJob.TimeStart.Year + 2000:d4}.{currentAsdvJob.TimeStart.Month:d2}.{currentAsdvJob.TimeStart.Day:d2}:{currentAsdvJob.TimeStart.Hour:d2}-{currentAsdvJob.TimeEnd.Year + 2000:d4}.{currentAsdvJob.TimeEnd.Month:d2}.{currentAsdvJob.TimeEnd.Day:d2}:{currentAsdvJob.TimeEnd.Hour:d2}";
 					}
 
-					Log.Write(VspLogMessageType.Debug, (ret == ErrorEnum.NoError ? "Успешный разбор архива прибора" : ret == ErrorEnum.LicenseExclusionEquipType ? "Разбор архива пропущен" : "Неудачный разбор архива прибора"),
+					Log.Write(VspLogMessageType.Debug, (ret == ErrorEnum.Ok ? "Успешный разбор архива прибора" : ret == ErrorEnum.LicenseExclusionEquipType ? "Разбор архива пропущен" : "Неудачный разбор архива прибора"),
 						$"EquipTypeId={((int) equip.Driver.EquipTypeInfo.Code).ToString()}, SerialNumber={equip.SerialNumber}, TablePostfix={archiveTable.TableInfoBag.TableInfo.Postfix}, RowCount={archiveTable.Rows.Count.ToString()}, TaskDepth={taskDepth}");
 				}
 			}
@@ -562,7 +562,7 @@ namespace ObvaTo.Drivers
 
 								request.ResponseData = buffer;
 								equip.Driver.ProcessResponse(request);
-								if (task.Error != ErrorEnum.NoError)
+								if (task.Error != ErrorEnum.Ok)
 								{
 									Log?.Write(VspLogMessageType.Debug, VspCommonHelper.GetDescription<ErrorEnum>(task.Error));
 									return null;
@@ -765,7 +765,7 @@ namespace ObvaTo.Drivers
 							}
 
 							equip.Driver.ProcessResponse(req);
-							if (equipTask.Error != ErrorEnum.NoError)
+							if (equipTask.Error != ErrorEnum.Ok)
 							{
 								Log?.Write(VspLogMessageType.Debug, VspCommonHelper.GetDescription<ErrorEnum>(equipTask.Error));
 								return ErrorEnum.ArchiveParseError;
@@ -906,7 +906,7 @@ namespace ObvaTo.Drivers
 										case EquipTypeCodeEnum.IC2:
 										case EquipTypeCodeEnum.M300:
 										case EquipTypeCodeEnum.RvaVram:
-										case EquipTypeCodeEnum.Vkt7:
+										case EquipTypeCodeEnum.VKT_7:
 										case EquipTypeCodeEnum.VktVram:
 											if (archiveTable.TableInfoBag.UsedSpan == ArchiveTimeSpan.ArchiveSpans[ArchiveTypeEnum.Day])
 											{
@@ -969,7 +969,7 @@ namespace ObvaTo.Drivers
 								}
 								equipTask.RowKey = null;
 								equip.Driver.ProcessResponse(req);
-								if (equipTask.Error != ErrorEnum.NoError)
+								if (equipTask.Error != ErrorEnum.Ok)
 								{
 									Log?.Write(VspLogMessageType.Debug, VspCommonHelper.GetDescription<ErrorEnum>(equipTask.Error));
 									return ErrorEnum.ArchiveParseError;
@@ -1004,7 +1004,7 @@ namespace ObvaTo.Drivers
 
 							equip.Driver.ProcessResponse(req);
 
-							if (equipTask.Error != ErrorEnum.NoError)
+							if (equipTask.Error != ErrorEnum.Ok)
 							{
 								Log?.Write(VspLogMessageType.Debug, VspCommonHelper.GetDescription<ErrorEnum>(equipTask.Error));
 								return ErrorEnum.ArchiveParseError;
@@ -1150,7 +1150,7 @@ namespace ObvaTo.Drivers
 									break;
 								}
 
-								case EquipTypeCodeEnum.Elf:
+								case EquipTypeCodeEnum.ELF:
 								{
 									// Below hourly spans, the response is reused (ii--) until the
 									// expected stamp reaches the last sub-hour slot of the hour.
@@ -1317,7 +1317,7 @@ namespace ObvaTo.Drivers
 					archiveTable.Rows.AddRange(archiveTableRows.Values.OrderBy(c => c.TimeStamp));
 				}
 
-				return ErrorEnum.NoError;
+				return ErrorEnum.Ok;
 			}
 			catch
 			{
@@ -1340,7 +1340,7 @@ namespace ObvaTo.Drivers
 				for (int ii = 0; ii < equip.EquipSettingBags.Count; ii++)
 				{
 					req = equip.Driver.EquipTypeInfo.GetEquipSettingRequest(equip.EquipSettingBags[ii].ParamInfo, equip.EquipDef.Id);
-					req.Result = ErrorEnum.NoError;
+					req.Result = ErrorEnum.Ok;
 					// Requests start with a placeholder value. Requests with a range carry the bag
 					// value as a single row at the range start, and the others carry it as their
 					// value.
@@ -1349,7 +1349,7 @@ namespace ObvaTo.Drivers
 					if (req.Range != null)
 					{
 						Row row = new Row(req.Range.Start);
-						row.Result = ErrorEnum.NoError;
+						row.Result = ErrorEnum.Ok;
 						row.Value  = equip.EquipSettingBags[ii].Value;
 						req.Rows.Add(row);
 					}

@@ -66,7 +66,7 @@ namespace ObvaTo.Drivers
             try
             {
                 var error = ReadAsdvInternal(serialPort, timeOut, args, out var asdvJob, out var stream);
-                if (error == ErrorEnum.NONE)
+                if (error == ErrorEnum.Ok)
                 {
                     result.Stream = stream;
 
@@ -75,7 +75,7 @@ namespace ObvaTo.Drivers
                     // before trusting the file.
                     result.FilePath = filePath;
                 }
-                if (error == ErrorEnum.NONE)
+                if (error == ErrorEnum.Ok)
                 {
                     // With SendProgRequest, the device is cleared only when the job's Retry byte
                     // has its high bit 0x80 set.
@@ -131,7 +131,7 @@ namespace ObvaTo.Drivers
                 //Запрос чтения программной памяти с адреса 84, 18 байт
                 byte[] request = CreateRequest(AsdvRequestEnum.GetProgMemory, 84, 18, new byte[2], null);
                 var response = ProcessRequest(serialPort, request, 0, timeOut, args, sendStuffing: false);
-                if (response.Error != ErrorEnum.NONE) return response.Error;
+                if (response.Error != ErrorEnum.Ok) return response.Error;
                 // The checksum skips the first two received bytes, which are not covered by it.
                 if (!Protocols.SpData.CheckSum(response.Buffer, 2, response.ReceivedByteCount - 2)) return (ErrorEnum)(-1);
                 SpDataPackageInfo readResponse = SpDataProtocol.Unpack(response.Buffer, response.ReceivedByteCount);
@@ -144,7 +144,7 @@ namespace ObvaTo.Drivers
                 if (versionParts == null || versionParts.Count != 4) return (ErrorEnum)(-1);
                 if (versionParts[0] != 'I') return (ErrorEnum)(-1);
 
-                return ErrorEnum.NONE;
+                return ErrorEnum.Ok;
             }
             catch (Exception ex)
             {
@@ -164,7 +164,7 @@ namespace ObvaTo.Drivers
             //Запрос очистки архива
             byte[] request = CreateRequest(AsdvRequestEnum.ClearData, 0, 0);
             response = ProcessRequest(serialPort, request, 0, timeOut, args, sendStuffing: false);
-            if (response.Error != ErrorEnum.NONE) return response.Error;
+            if (response.Error != ErrorEnum.Ok) return response.Error;
             if (Protocols.SpData.CheckSum(response.Buffer, 2, response.ReceivedByteCount - 2))
             {
                 var result = SpDataProtocol.Unpack(response.Buffer, response.ReceivedByteCount);
@@ -177,8 +177,8 @@ namespace ObvaTo.Drivers
             // No reply length is expected and the timeout is fixed at 500 ms, because the device
             // restarts after this command.
             response = ProcessRequest(serialPort, request, -1, 500, args, sendStuffing: false);
-            if (response.Error != ErrorEnum.NONE) return response.Error;
-            return ErrorEnum.NONE;
+            if (response.Error != ErrorEnum.Ok) return response.Error;
+            return ErrorEnum.Ok;
         }
 
         /// <summary>
@@ -196,7 +196,7 @@ namespace ObvaTo.Drivers
             //Чтение системной EEPROM 1 - добавляем в кэш
             byte[] request = CreateRequest(AsdvRequestEnum.GetEEPROM, 0, 16);
             var response = ProcessRequest(serialPort, request, 0, timeOut, args, cache: ref cache, addStuffing: false);
-            if (response.Error != ErrorEnum.NONE) return response.Error;
+            if (response.Error != ErrorEnum.Ok) return response.Error;
             SpDataPackageInfo eepromResponse1 = null;
             if (Protocols.SpData.CheckSum(response.Buffer, 2, response.ReceivedByteCount - 2)) eepromResponse1 = SpDataProtocol.Unpack(response.Buffer, response.ReceivedByteCount);
             if (eepromResponse1 == null || eepromResponse1.Function != 51 || eepromResponse1.Data == null) return ErrorEnum.MAGIC_CHK;
@@ -204,7 +204,7 @@ namespace ObvaTo.Drivers
             //Чтение системной EEPROM 2 - добавляем в кэш
             request = CreateRequest(AsdvRequestEnum.GetEEPROM, 512, 16);
             response = ProcessRequest(serialPort, request, 0, timeOut, args, cache: ref cache, addStuffing: false);
-            if (response.Error != ErrorEnum.NONE) return response.Error;
+            if (response.Error != ErrorEnum.Ok) return response.Error;
             SpDataPackageInfo eepromResponse2 = null;
             if (Protocols.SpData.CheckSum(response.Buffer, 2, response.ReceivedByteCount - 2)) eepromResponse2 = SpDataProtocol.Unpack(response.Buffer, response.ReceivedByteCount);
             if (eepromResponse2 == null || eepromResponse2.Function != 51 || eepromResponse2.Data == null) return ErrorEnum.MAGIC_CHK;
@@ -212,7 +212,7 @@ namespace ObvaTo.Drivers
             //Чтение программной памяти - добавляем в кэш
             request = CreateRequest(AsdvRequestEnum.GetProgMemory, 84, 46);
             response = ProcessRequest(serialPort, request, 0, timeOut, args, cache: ref cache, addStuffing: false);
-            if (response.Error != ErrorEnum.NONE) return response.Error;
+            if (response.Error != ErrorEnum.Ok) return response.Error;
             SpDataPackageInfo progResponse = null;
             if (Protocols.SpData.CheckSum(response.Buffer, 2, response.ReceivedByteCount - 2)) progResponse = SpDataProtocol.Unpack(response.Buffer, response.ReceivedByteCount);
             if (progResponse == null || progResponse.Function != 57 || progResponse.Data == null) return ErrorEnum.MAGIC_CHK;
@@ -256,7 +256,7 @@ namespace ObvaTo.Drivers
             //Читаем адрес задания по номеру
             request = CreateRequest(AsdvRequestEnum.GetFLASH, 0, 12);
             response = ProcessRequest(serialPort, request, 12, timeOut, args, cache: ref cache, addStuffing: false);
-            if (response.Error != ErrorEnum.NONE) return response.Error;
+            if (response.Error != ErrorEnum.Ok) return response.Error;
             byte[] asdvHeaderBuffer = new byte[12];
             Array.Copy(response.Buffer, 0, asdvHeaderBuffer, 0, 12);
             var asdvHeader = AsdvHeader.Parse(asdvHeaderBuffer);
@@ -265,7 +265,7 @@ namespace ObvaTo.Drivers
             //Читаем задание
             request = CreateRequest(AsdvRequestEnum.GetFLASH, asdvHeader.Address, 12);
             response = ProcessRequest(serialPort, request, 12, timeOut, args, cache: ref cache, addStuffing: false);
-            if (response.Error != ErrorEnum.NONE)
+            if (response.Error != ErrorEnum.Ok)
             {
                 return response.Error;
             }
@@ -278,7 +278,7 @@ namespace ObvaTo.Drivers
             //Читаем оглавление
             request = CreateRequest(AsdvRequestEnum.GetFLASH, count * 12, 12);
             response = ProcessRequest(serialPort, request, 12, timeOut, args, cache: ref cache, addStuffing: false);
-            if (response.Error != ErrorEnum.NONE)
+            if (response.Error != ErrorEnum.Ok)
             {
                 return response.Error;
             }
@@ -306,7 +306,7 @@ namespace ObvaTo.Drivers
                 int readLength = readBytesTotal - readBytes <= response.Buffer.Length ? readBytesTotal - readBytes : response.Buffer.Length;
                 request = CreateRequest(AsdvRequestEnum.GetFLASH, readBytes, readLength);
                 response = ProcessRequest(serialPort, request, readLength, timeOut, args, cache: ref cache, addStuffing: false);
-                if (response.Error != ErrorEnum.NONE)
+                if (response.Error != ErrorEnum.Ok)
                 {
                     bool canExit = true;
                     // Only ERR_TX_RX is retried, up to 3 attempts in a row for the same offset. A
@@ -345,7 +345,7 @@ namespace ObvaTo.Drivers
             }
             args.Thread.SetProgress(100, $"Получение данных 100%");
             stream = readStream;
-            return ErrorEnum.NONE;
+            return ErrorEnum.Ok;
         }
 
         public byte[] CreateRequest(AsdvRequestEnum requestType, int address, int length)

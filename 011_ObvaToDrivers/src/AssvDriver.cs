@@ -84,7 +84,7 @@ namespace ObvaTo.Drivers
                                     // Начиная с версии 1.1 есть пароль 
                                     if (data.EquipTask.Equip.TempData.TryGetValue(NameOfPasswordState, out var r))
                                     {
-                                        if (r is ErrorEnum passwordState && passwordState == ErrorEnum.Success)
+                                        if (r is ErrorEnum passwordState && passwordState == ErrorEnum.Ok)
                                             data.EquipTask.Stage = 1;
                                     }
                                 }
@@ -196,7 +196,7 @@ namespace ObvaTo.Drivers
             if (adapterCodeBytes.Count > 0)
             {
                 data.RequestData = adapterCodeBytes.ToArray();
-                data.Error = ErrorEnum.Success;
+                data.Error = ErrorEnum.Ok;
             }
         }
 
@@ -223,7 +223,7 @@ namespace ObvaTo.Drivers
                         }
                         IEnumerable<byte> tempBytes = data.EquipTask.TempData;
                         data.Value = HexString.FromBytes(ref tempBytes);
-                        data.Error = ErrorEnum.Success;
+                        data.Error = ErrorEnum.Ok;
                         return;
 
                     case RequestTypeEnum.GetEventSystem:
@@ -236,19 +236,19 @@ namespace ObvaTo.Drivers
                             return;
                         }
                         data.Value = string.Empty;
-                        data.Error = ErrorEnum.Success;
+                        data.Error = ErrorEnum.Ok;
                         return;
 
                     case RequestTypeEnum.ReadEventSystem:
                         data.Value = string.Empty;
-                        data.Error = ErrorEnum.Success;
+                        data.Error = ErrorEnum.Ok;
                         return;
 
                     // Запись без ответа сутройства
                     case RequestTypeEnum.ResetValue:
                     case RequestTypeEnum.ResetGallezaProtectingCommandChannel:
                         data.Value = string.Empty;
-                        data.Error = ErrorEnum.Success;
+                        data.Error = ErrorEnum.Ok;
                         return;
 
                     case RequestTypeEnum.ReadTuning:
@@ -258,7 +258,7 @@ namespace ObvaTo.Drivers
                         {
                             // Remembered on the device, not the task, so later setting requests to
                             // the same device start at stage 1 and send no password.
-                            data.EquipTask.Equip.TempData[NameOfPasswordState] = ErrorEnum.Success;
+                            data.EquipTask.Equip.TempData[NameOfPasswordState] = ErrorEnum.Ok;
                         }
                         break;
                 }
@@ -272,7 +272,7 @@ namespace ObvaTo.Drivers
                 }
 
                 data.Value = string.Empty;
-                data.Error = ErrorEnum.Success;
+                data.Error = ErrorEnum.Ok;
             }
             else
             {
@@ -376,7 +376,7 @@ namespace ObvaTo.Drivers
 
                 // Value and unit are framed by tab separators and ended with a form feed.
                 data.Value = $"\t{value}\t{MeasureUnitHelper.MeasureUnitToString(muInfo)}\f";
-                data.Error = ErrorEnum.Success;
+                data.Error = ErrorEnum.Ok;
             }
         }
 

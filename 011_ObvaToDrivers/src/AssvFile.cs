@@ -45,6 +45,32 @@ namespace ObvaTo.Drivers
         }
 
         /// <summary>
+        /// Прочитать файл, записанный SaveToFile; null, если файл не прочитан или поврежден
+        /// </summary>
+        /// <param name="filePath">Путь к файлу</param>
+        /// <param name="lockError">Файл занят или отсутствует</param>
+        public static AssvSwLogFile LoadFromFile(string filePath, out bool lockError)
+        {
+            var header = SwLogFileHeader.Read(filePath, out lockError);
+            if (header == null)
+                return null;
+            try
+            {
+                return new AssvSwLogFile
+                {
+                    SysInfo = AssvSysInfo.FromXml(XElement.Parse(header["AdapterInfo"])),
+                    LogInfo = AssvSwLogInfo.Parse(HexString.ToBytes(header["Data"])),
+                    TimeReceived = SwLogFileHeader.ParseTime(header["TimeReceived"]),
+                    TimeReceivedUtc = SwLogFileHeader.ParseTime(header["TimeReceivedUtc"])
+                };
+            }
+            catch
+            {
+                return null;
+            }
+        }
+
+        /// <summary>
         /// Сохранить файл
         /// </summary>
         /// <param name="assvSysInfo">Информация об адаптере</param>
@@ -271,7 +297,7 @@ namespace ObvaTo.Drivers
         public static AssvSwLogInfo Parse(byte[] data)
         {
             // Any error code, including ErrUnexpected from an exception, is turned into null.
-            if (AssvSwLogInfo.TryParse(data, out AssvSwLogInfo retVal) == ErrorEnum.None && retVal != null)
+            if (AssvSwLogInfo.TryParse(data, out AssvSwLogInfo retVal) == ErrorEnum.Ok && retVal != null)
             {
                 return retVal;
             }
@@ -336,7 +362,7 @@ namespace ObvaTo.Drivers
                 result.Header = assvSwLogHeader;
                 result.Rows = list;
 
-                return ErrorEnum.None;
+                return ErrorEnum.Ok;
             }
             catch
             {

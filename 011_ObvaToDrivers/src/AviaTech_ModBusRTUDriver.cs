@@ -92,7 +92,7 @@ namespace ObvaTo.Drivers
 
             data.RequestData = new byte[request.Count];
             request.CopyTo(data.RequestData);
-            data.Error = ErrorEnum.NO;
+            data.Error = ErrorEnum.Ok;
         }
 
         /// <summary>
@@ -118,7 +118,7 @@ namespace ObvaTo.Drivers
             // the exception code, which is added to MBE_READ_FIRST to pick the error.
             if ((data.ResponseData[1] & 0x80) > 0)
             {
-                data.Error = ErrorEnum.MBE_READ_FIRST + data.ResponseData[2];
+                data.Error = ErrorEnum.Err270_ModBus + data.ResponseData[2];
                 return;
             }
 
@@ -138,11 +138,11 @@ namespace ObvaTo.Drivers
                 s = DriverHelper.SetFrames(GetParsedParam(data));
                 // Both NONE and NO count as success here; any other error set during parsing is
                 // kept.
-                if ((data.Error != ErrorEnum.NONE) && (data.Error != ErrorEnum.NO))
+                if ((data.Error != ErrorEnum.Ok) && (data.Error != ErrorEnum.Ok))
                     return;
                 data.TableKey = data.EquipTask.RowKey;
                 data.Value = s;
-                data.Error = ErrorEnum.NO;
+                data.Error = ErrorEnum.Ok;
             }
         }
 
@@ -160,7 +160,7 @@ namespace ObvaTo.Drivers
             // This skips address, function and byte count and takes as many bytes as the count in
             // byte 2 says.
             byte[] toCopyField = data.ResponseData.Skip(3).Take(data.ResponseData[2]).ToArray();
-            toCopyField.SwapByte(1);
+            ModBusRTUProtocol.SwapByte(toCopyField, 1);
             return toCopyField;
         }
 
@@ -175,7 +175,7 @@ namespace ObvaTo.Drivers
         /// <returns>Обработанные данные для выведения необходимого значения.</returns>
         protected override string GetParsedParam(ProcessResponseData data)
         {
-            if (data.EquipTask.RequestType == RequestTypeEnum.WRITE)
+            if (data.EquipTask.RequestType == RequestTypeEnum.Write)
                 return data.EquipTask.ValueWrite;
 
             // парсинг входного значения в десятичное число

@@ -19,7 +19,7 @@ namespace ObvaTo.Drivers
 			{
 				list.Add((byte)(data.EquipTask.ReqParam.ReadCode >> 8));
 				list.Add((byte)(data.EquipTask.ReqParam.ReadCode & 0xFF));
-				int dataSizeByTypeCode = ObvaTo.MisarenCommonHelper.GetDataSizeByTypeCode((TypeCode)data.EquipTask.ReqParam.DataType);
+				int dataSizeByTypeCode = ObvaTo.VspCommonHelper.GetDataSizeByTypeCode((TypeCode)data.EquipTask.ReqParam.DataType);
 				// Format 102 reads 4 bytes more than the data type alone, since the parse below
 				// takes bytes 0-3 and 8-11.
 				if (data.EquipTask.ReqParam.Format == 102) dataSizeByTypeCode += 4;
@@ -40,7 +40,7 @@ namespace ObvaTo.Drivers
 			list.Add(0x00);
 			data.RequestData = new byte[list.Count];
 			list.CopyTo(data.RequestData);
-			data.Error = Data.ErrorEnum.NO_ERROR;
+			data.Error = Data.ErrorEnum.Ok;
 		}
 		protected override string GetParsedParam(ProcessResponseData data)
 		{
@@ -56,7 +56,7 @@ namespace ObvaTo.Drivers
 			{
 				var clearedData = GetClearedData(data);
 				ModBusRTUProtocol.SwapByte(clearedData, data.EquipTask.ReqParam.ChannelCode);
-				dataValueObj = ObvaTo.MisarenCommonHelper.GetRawDataValue(clearedData, 0, TypeCode.Int32);
+				dataValueObj = ObvaTo.VspCommonHelper.GetRawDataValue(clearedData, 0, TypeCode.Int32);
 				int dt = (int)dataValueObj;
 				// Packed date: bits 26-31 are years since 2000, 22-25 month, 17-21 day, 12-16
 				// hour, 6-11 minute, 0-5 second. A zero month or day makes the DateTime
@@ -72,17 +72,17 @@ namespace ObvaTo.Drivers
 				byte[] nanoseconds = rawData.Skip(8).Take(4).ToArray();
 				ModBusRTUProtocol.SwapByte(seconds, data.EquipTask.ReqParam.ChannelCode);
 				ModBusRTUProtocol.SwapByte(nanoseconds, data.EquipTask.ReqParam.ChannelCode);
-				long s = (int)ObvaTo.MisarenCommonHelper.GetRawDataValue(seconds.ToArray(), 0, TypeCode.Int32);
+				long s = (int)ObvaTo.VspCommonHelper.GetRawDataValue(seconds.ToArray(), 0, TypeCode.Int32);
 				// The product is computed in int before widening to long, so it overflows for any
 				// value outside -2..2.
-				long ns = ((int)ObvaTo.MisarenCommonHelper.GetRawDataValue(nanoseconds.ToArray(), 0, TypeCode.Int32))*1000000000;
+				long ns = ((int)ObvaTo.VspCommonHelper.GetRawDataValue(nanoseconds.ToArray(), 0, TypeCode.Int32))*1000000000;
 				dataValueObj = s + ns;
 			}
 			else if ((TypeCode)data.EquipTask.ReqParam.DataType != TypeCode.Empty)
 			{
 				var clearedData = GetClearedData(data);
 				ModBusRTUProtocol.SwapByte(clearedData, data.EquipTask.ReqParam.ChannelCode);
-				dataValueObj = ObvaTo.MisarenCommonHelper.GetRawDataValue(clearedData, 0, (TypeCode)data.EquipTask.ReqParam.DataType);
+				dataValueObj = ObvaTo.VspCommonHelper.GetRawDataValue(clearedData, 0, (TypeCode)data.EquipTask.ReqParam.DataType);
 			}
 			if (dataValueObj == null)
 			{

@@ -655,7 +655,7 @@ namespace ObvaTo.Drivers
 					data.EquipTask.Header = data.Value;
 					if (!data.EquipTask.IsParseOnly && nextRowKey == null)
 					{
-						if (data.EquipTask.Range.KeyType == TableKeyTypeEnum.TimeStamp)
+						if (data.EquipTask.Range.KeyType == TableKeyTypeEnum.Time)
 						{
 							data.EquipTask.Span = this.EquipTypeInfo.GetTableSpan(this.Equip.EquipDef.Settings, data.EquipTask.TableInfo, data.EquipTask.ReqParam);
 							// The archive range is built once, only when both range ends lie
@@ -671,7 +671,7 @@ namespace ObvaTo.Drivers
 								}
 							}
 						}
-						nextRowKey = this.EquipTypeInfo.GetFirstRowKey(this.Equip.EquipDef, (data.EquipTask.Range.KeyType == TableKeyTypeEnum.TimeStamp ? data.EquipTask.Range.End : data.EquipTask.Range.Start), data.EquipTask.TableInfo, data.EquipTask.Span, data.EquipTask.ReqParam);
+						nextRowKey = this.EquipTypeInfo.GetFirstRowKey(this.Equip.EquipDef, (data.EquipTask.Range.KeyType == TableKeyTypeEnum.Time ? data.EquipTask.Range.End : data.EquipTask.Range.Start), data.EquipTask.TableInfo, data.EquipTask.Span, data.EquipTask.ReqParam);
 					}
 				}
 				else
@@ -716,7 +716,7 @@ namespace ObvaTo.Drivers
 						}
 						// Leaving the range, whether the archive range or the plain range, ends
 						// the walk.
-						if (!(data.EquipTask.Range.KeyType == TableKeyTypeEnum.TimeStamp && data.EquipTask.ArchiveRange != null ? data.EquipTask.ArchiveRange.Contains(nextRowKey.GetTime()) : data.EquipTask.Range.Contains(nextRowKey)))
+						if (!(data.EquipTask.Range.KeyType == TableKeyTypeEnum.Time && data.EquipTask.ArchiveRange != null ? data.EquipTask.ArchiveRange.Contains(nextRowKey.GetTime()) : data.EquipTask.Range.Contains(nextRowKey)))
 						{
 							nextRowKey = null;
 						}
@@ -731,7 +731,7 @@ namespace ObvaTo.Drivers
 				{
 					data.EquipTask.RowKey = nextRowKey;
 					data.EquipTask.IsResponseRequired = true;
-					if (data.EquipTask.Range.KeyType == TableKeyTypeEnum.TimeStamp)
+					if (data.EquipTask.Range.KeyType == TableKeyTypeEnum.Time)
 					{
 						ArchiveTimeStamp t2 = ArchiveTimeStamp.Empty;
 						ArchiveTimeStamp t3 = ArchiveTimeStamp.Empty;

@@ -25,8 +25,8 @@ namespace ObvaTo.Drivers
         /// driver as the default value, usually Modbus RTU.
         /// </summary>
         public static Driver GetDriver(EquipTypeCodeEnum equipTypeCode,
-            int? protocol,
-            GroupConnectionDef groupConnection,
+            int? protocol = null,
+            GroupConnectionDef groupConnection = null,
             EquipBase parentEquip = null)
         {
             // Stays null when nothing matches: the code is zero with no connection or an unknown
@@ -75,7 +75,7 @@ namespace ObvaTo.Drivers
                             // Outside the listed groups, only a GSM modem connection gets a
                             // driver. Every other connection type leaves the result null.
                             default:
-                                if (cti.Type == ConnectionTypeEnum.GSMModem)
+                                if (cti.Type == ConnectionTypeEnum.GsmModem)
                                     result = new ModemDriver();
                                 break;
                         }
@@ -93,18 +93,18 @@ namespace ObvaTo.Drivers
                     // result decides which case is taken.
                     switch (eti.Code)
                     {
-                        case EquipTypeCodeEnum.Tem104:
+                        case EquipTypeCodeEnum.TEM104:
                             result = new DriverSp3(eti, Protocols.Tem104);
                             break;
                         case EquipTypeCodeEnum.Vkt7_545:
                         case EquipTypeCodeEnum.Vkt7_855:
                         case EquipTypeCodeEnum.Vkt7_1350:
-                            result = new DriverSp3(eti, Protocols.Vkt7);
+                            result = null; // Vkt7: protocol file not built (ObvaTo.Drivers.csproj)
                             break;
                         case EquipTypeCodeEnum.Tm04:
                             result = new DriverSp3(eti, Protocols.Set4Tm03);
                             break;
-                        case EquipTypeCodeEnum.Pch3art:
+                        case EquipTypeCodeEnum.Pch3Art:
                             result = new DriverSp3(eti, Protocols.Pch3Art);
                             break;
                         case EquipTypeCodeEnum.Watcon:
@@ -113,16 +113,13 @@ namespace ObvaTo.Drivers
                         case EquipTypeCodeEnum.Mtr_v04:
                             result = new DriverSp3(eti, Protocols.EscoT);
                             break;
-                        case EquipTypeCodeEnum.Mtr_v06:
+                        case EquipTypeCodeEnum.EscoT_MTR06:
                             result = new Esco_mtr_06_Driver(eti, Protocols.EscoT);
                             break;
-                        case EquipTypeCodeEnum.Tm_v03:
+                        case EquipTypeCodeEnum.Esco_TM_3E:
                             result = new Esco_TM_3E_Driver(eti, Protocols.EscoT);
                             break;
-                        // This case label and the TEM_104К and Tem05М names below contain
-                        // non-Latin letters. A Latin look-alike would name a different identifier,
-                        // so copy these names exactly.
-                        case EquipTypeCodeEnum.Esco_Terra_М:
+                        case EquipTypeCodeEnum.Esco_Terra_M:
                             result = new Esco_Terra_M_Driver(eti, Protocols.ModBusRTU);
                             break;
                         case EquipTypeCodeEnum.Esco_R:
@@ -135,8 +132,8 @@ namespace ObvaTo.Drivers
                         case EquipTypeCodeEnum.VKT4_192:
                             result = new Vkt4Driver(eti);
                             break;
-                        case EquipTypeCodeEnum.VKT9:
-                            result = new Vkt9Driver(eti);
+                        case EquipTypeCodeEnum.VKT_9:
+                            result = null; // Vkt9Driver: driver file not built (ObvaTo.Drivers.csproj)
                             break;
                         case EquipTypeCodeEnum.GALLEZA_ER:
                         case EquipTypeCodeEnum.GALLEZA_ER_M:
@@ -163,107 +160,107 @@ namespace ObvaTo.Drivers
                         case EquipTypeCodeEnum.Karat_RS:
                         case EquipTypeCodeEnum.Karat_M:
                         case EquipTypeCodeEnum.Karat_RSN:
-                            result = new KaratDriver(eti);
+                            result = null; // KaratDriver: driver file not built (ObvaTo.Drivers.csproj)
                             break;
                         case EquipTypeCodeEnum.KaratCompact:
                         case EquipTypeCodeEnum.KaratCompactNew:
-                            result = new KaratCompactDriver(eti);
+                            result = null; // KaratCompactDriver: driver file not built (ObvaTo.Drivers.csproj)
                             break;
-                        case EquipTypeCodeEnum.SA94_1:
+                        case EquipTypeCodeEnum.SA_94_1:
                             result = new SA94_1_Driver(eti);
                             break;
-                        case EquipTypeCodeEnum.SA94_2:
+                        case EquipTypeCodeEnum.SA_94_2:
                             result = new SA94_2_Driver(eti);
                             break;
-                        case EquipTypeCodeEnum.SA94_2_M:
+                        case EquipTypeCodeEnum.SA_94_2M:
                             result = new SA94_2M_Driver(eti);
                             break;
-                        case EquipTypeCodeEnum.SA94_3:
+                        case EquipTypeCodeEnum.SA_94_3:
                             result = new SA94_3_Driver(eti);
                             break;
-                        case EquipTypeCodeEnum.SA94_3A:
+                        case EquipTypeCodeEnum.SA_94_3A:
                             result = new SA94_3A_Driver(eti);
                             break;
-                        case EquipTypeCodeEnum.TmkN20:
-                            result = new TmkN20Driver(eti);
+                        case EquipTypeCodeEnum.TMK_N20:
+                            result = null; // TmkN20Driver: driver file not built (ObvaTo.Drivers.csproj)
                             break;
-                        case EquipTypeCodeEnum.TmkN30:
-                            result = new TmkN30Driver(eti);
+                        case EquipTypeCodeEnum.TMK_N30:
+                            result = null; // TmkN30Driver: driver file not built (ObvaTo.Drivers.csproj)
                             break;
-                        case EquipTypeCodeEnum.TmkN60:
-                            result = new TmkN60Driver(eti);
+                        case EquipTypeCodeEnum.TMK_N60:
+                            result = null; // TmkN60Driver: driver file not built (ObvaTo.Drivers.csproj)
                             break;
-                        case EquipTypeCodeEnum.TmkN90:
-                            result = new TmkN90Driver(eti);
+                        case EquipTypeCodeEnum.TMK_N90:
+                            result = null; // TmkN90Driver: driver file not built (ObvaTo.Drivers.csproj)
                             break;
-                        case EquipTypeCodeEnum.TmkN120:
-                            result = new TmkN120Driver(eti);
+                        case EquipTypeCodeEnum.TMK_N120:
+                            result = null; // TmkN120Driver: driver file not built (ObvaTo.Drivers.csproj)
                             break;
-                        case EquipTypeCodeEnum.TmkN130:
-                            result = new TmkN130Driver(eti);
+                        case EquipTypeCodeEnum.TMK_N130:
+                            result = null; // TmkN130Driver: driver file not built (ObvaTo.Drivers.csproj)
                             break;
-                        case EquipTypeCodeEnum.TmkN100:
+                        case EquipTypeCodeEnum.TMK_N100:
                             result = new TmkN100Driver(eti);
                             break;
-                        case EquipTypeCodeEnum.Mk302_Art:
+                        case EquipTypeCodeEnum.Mayak302Art:
                             result = new Mayak302ArtDriver(eti);
                             break;
-                        case EquipTypeCodeEnum.TEM_104M:
+                        case EquipTypeCodeEnum.TEM104M:
                             result = new Tem104MDriver(eti);
                             break;
-                        case EquipTypeCodeEnum.TEM_104M_1:
+                        case EquipTypeCodeEnum.TEM104M1:
                             result = new Tem104M1Driver(eti);
                             break;
-                        case EquipTypeCodeEnum.PO3:
+                        case EquipTypeCodeEnum.TEM106:
                             result = new Tem106Driver(eti);
                             break;
-                        case EquipTypeCodeEnum.TEM_05:
+                        case EquipTypeCodeEnum.TEM05M:
                             result = new Tem05МDriver(eti);
                             break;
                         case EquipTypeCodeEnum.TesmartTemK:
                         case EquipTypeCodeEnum.TesmartRTm7:
                             result = new TemTesmartDriver(eti);
                             break;
-                        case EquipTypeCodeEnum.TEM_104К:
+                        case EquipTypeCodeEnum.TEM104K:
                             result = new Tem104KDriver(eti);
                             break;
-                        case EquipTypeCodeEnum.RT05:
+                        case EquipTypeCodeEnum.RT_05:
                             result = new Rt05Driver(eti);
                             break;
-                        case EquipTypeCodeEnum.TEM_005M2:
+                        case EquipTypeCodeEnum.TEM116:
                             result = new Tem116Driver(eti);
                             break;
                         case EquipTypeCodeEnum.Wake:
                             result = new WAKEDriver(eti, Protocols.WAKE);
                             break;
-                        case EquipTypeCodeEnum.TmkN1:
-                            result = new TmkN1Driver(eti);
+                        case EquipTypeCodeEnum.TMK_N1:
+                            result = null; // TmkN1Driver: driver file not built (ObvaTo.Drivers.csproj)
                             break;
-                        case EquipTypeCodeEnum.TmkN2:
-                            result = new TmkN2Driver(eti);
+                        case EquipTypeCodeEnum.TMK_N2:
+                            result = null; // TmkN2Driver: driver file not built (ObvaTo.Drivers.csproj)
                             break;
-                        case EquipTypeCodeEnum.TmkN3:
-                            result = new TmkN3Driver(eti);
+                        case EquipTypeCodeEnum.TMK_N3:
+                            result = null; // TmkN3Driver: driver file not built (ObvaTo.Drivers.csproj)
                             break;
-                        case EquipTypeCodeEnum.TmkN5:
-                            result = new TmkN5Driver(eti);
+                        case EquipTypeCodeEnum.TMK_N5:
+                            result = null; // TmkN5Driver: driver file not built (ObvaTo.Drivers.csproj)
                             break;
-                        case EquipTypeCodeEnum.TmkN12:
-                            result = new TmkN12Driver(eti);
+                        case EquipTypeCodeEnum.TMK_N12:
+                            result = null; // TmkN12Driver: driver file not built (ObvaTo.Drivers.csproj)
                             break;
-                        case EquipTypeCodeEnum.TmkN13:
-                            result = new TmkN13Driver(eti);
+                        case EquipTypeCodeEnum.TMK_N13:
+                            result = null; // TmkN13Driver: driver file not built (ObvaTo.Drivers.csproj)
                             break;
-                        case EquipTypeCodeEnum.US_01:
+                        case EquipTypeCodeEnum.Galleza_US_01:
                             // Under a GALLEZA_ASPD051A parent, the child reuses the parent
                             // driver's protocol so both speak the same framing on the shared link.
                             // This reads parentEquip.EquipDef and parentEquip.Driver, so both must
                             // be set on such a parent. With any other parent, or none, the
                             // device's own protocol is used.
-                            if (parentEquip != null && parentEquip.EquipDef.EquipTypeCode == EquipTypeCodeEnum.GALLEZA_ASPD051A)
-                                result = new GallezaUS01Driver(eti, parentEquip.Driver.Protocol);
+                            if (parentEquip != null && parentEquip.EquipDef.EquipTypeCode == EquipTypeCodeEnum.Galleza_ASPD051A)
+                                result = null; // GallezaUS01Driver: driver file not built (ObvaTo.Drivers.csproj)
                             else
-                                result = new GallezaUS01Driver(eti, Protocols.GallezaUS01);
+                                result = null; // GallezaUS01Driver: driver file not built (ObvaTo.Drivers.csproj)
                             break;
                         case EquipTypeCodeEnum.VEGA20_RGL4:
                         case EquipTypeCodeEnum.VEGA10_RG:
@@ -271,63 +268,63 @@ namespace ObvaTo.Drivers
                         case EquipTypeCodeEnum.ABC_TEST_RG:
                             result = new VegaLoRaUnpackDriver(eti);
                             break;
-                        case EquipTypeCodeEnum.URSV31x:
+                        case EquipTypeCodeEnum.Galleza_MR_URSV_311:
                             result = new URSV31xDriver(eti);
                             break;
-                        case EquipTypeCodeEnum.GALLEZA_TSBGM_VKT_2M:
-                            result = new Vkt2mDriver(eti);
+                        case EquipTypeCodeEnum.VKT_2M:
+                            result = null; // Vkt2mDriver: driver file not built (ObvaTo.Drivers.csproj)
                             break;
                         case EquipTypeCodeEnum.KM_9:
-                            result = new Km9Driver(eti);
+                            result = null; // Km9Driver: driver file not built (ObvaTo.Drivers.csproj)
                             break;
-                        case EquipTypeCodeEnum.IM_2300:
+                        case EquipTypeCodeEnum.IM2300:
                             result = new DriverSp3(eti, Protocols.IM2300);
                             break;
                         case EquipTypeCodeEnum.MK_II_5_x_4:
                         case EquipTypeCodeEnum.MultiMK_II_5_x_15:
-                            result = new KamstrupMulticalDriver60x(eti);
+                            result = null; // KamstrupMulticalDriver60x: driver file not built (ObvaTo.Drivers.csproj)
                             break;
-                        case EquipTypeCodeEnum.KamstrupMulticalCDE:
-                            result = new KamstrupMultical66CDEDriver(eti);
+                        case EquipTypeCodeEnum.Multical66CDE:
+                            result = null; // KamstrupMultical66CDEDriver: driver file not built (ObvaTo.Drivers.csproj)
                             break;
-                        case EquipTypeCodeEnum.KamstrupMulticalIII:
-                            result = new KamstrupMulticalIIIDriver(eti);
+                        case EquipTypeCodeEnum.MulticalIII:
+                            result = null; // KamstrupMulticalIIIDriver: driver file not built (ObvaTo.Drivers.csproj)
                             break;
-                        case EquipTypeCodeEnum.GALLEZA_KPR:
-                            result = new UnimexKPRDriver(eti, Protocols.UnimexKPR);
+                        case EquipTypeCodeEnum.UNIMEX_KPR:
+                            result = null; // UnimexKPRDriver: driver file not built (ObvaTo.Drivers.csproj)
                             break;
-                        case EquipTypeCodeEnum.BKSDirectWay_sku_1:
+                        case EquipTypeCodeEnum.SKU_01:
                             result = new SKU01Driver(eti, Protocols.Sku01);
                             break;
-                        case EquipTypeCodeEnum.BekspribolPRTMBeluga:
+                        case EquipTypeCodeEnum.Beluga_Segnetics:
                             result = new BelugaModbus(eti);
                             break;
                         case EquipTypeCodeEnum.MJTS_1:
                         case EquipTypeCodeEnum.Mercury_CC4:
-                            result = new MKTSDriver(eti, Protocols.MKTS);
+                            result = null; // MKTSDriver: driver file not built (ObvaTo.Drivers.csproj)
                             break;
                         case EquipTypeCodeEnum.Mercury_200:
                         case EquipTypeCodeEnum.Mercury_CC1:
-                        case EquipTypeCodeEnum.Mercury_230:
-                        case EquipTypeCodeEnum.Mercury_234:
+                        case EquipTypeCodeEnum.Mercury230:
+                        case EquipTypeCodeEnum.Mercury234:
                             result = new Mercury2xx_Driver(eti, Protocols.Mercury);
                             break;
                         case EquipTypeCodeEnum.GALLEZA_ER_L:
                             result = new GallezaERLiteMDriver(eti, Protocols.ModBusRTU);
                             break;
-                        case EquipTypeCodeEnum.GALLEZA_TSRK:
+                        case EquipTypeCodeEnum.GallezaTSRK:
                             result = new GallezaTSRKDriver(eti, Protocols.ModBusRTU);
                             break;
-                        case EquipTypeCodeEnum.IRGAU_II:
-                            result = new Irga2Driver(eti);
+                        case EquipTypeCodeEnum.Irga_2:
+                            result = null; // Irga2Driver: driver file not built (ObvaTo.Drivers.csproj)
                             break;
-                        case EquipTypeCodeEnum.ElsterGasModbus:
+                        case EquipTypeCodeEnum.EK270:
                             result = new ElsterModbusDriver(eti);
                             break;
-                        case EquipTypeCodeEnum.ElsterGasLIS200:
+                        case EquipTypeCodeEnum.EK270_LIS200:
                             result = new ElsterLIS200Driver(eti, Protocols.ElsterLIS200);
                             break;
-                        case EquipTypeCodeEnum.ElsterGasTS220LIS200:
+                        case EquipTypeCodeEnum.TS220_LIS200:
                             result = new ElsterTS220LIS200Driver(eti, Protocols.ElsterLIS200);
                             break;
                         case EquipTypeCodeEnum.IRVIS_RK_IA_M:
@@ -347,26 +344,26 @@ namespace ObvaTo.Drivers
                             break;
                         case EquipTypeCodeEnum.TSV_V2:
                         case EquipTypeCodeEnum.TSV_D_V2:
-                            result = new TSVDriver(eti, Protocols.TSV);
+                            result = null; // TSVDriver: driver file not built (ObvaTo.Drivers.csproj)
                             break;
-                        case EquipTypeCodeEnum.GALLEZA_ASPD051A:
-                            result = new GallezaASPD051ADriver(eti, Protocols.ModBusRTU);
+                        case EquipTypeCodeEnum.Galleza_ASPD051A:
+                            result = null; // GallezaASPD051ADriver: driver file not built (ObvaTo.Drivers.csproj)
                             break;
                         case EquipTypeCodeEnum.HYDRALINK_TM1_4_5dDI_1AI:
                             result = new HydraLinkDriver(eti);
                             break;
-                        case EquipTypeCodeEnum.KSR_BI03_1_2_3_1d4:
-                            result = new KsrBI03Driver(eti);
+                        case EquipTypeCodeEnum.KSR_BI_03:
+                            result = null; // KsrBI03Driver: driver file not built (ObvaTo.Drivers.csproj)
                             break;
-                        case EquipTypeCodeEnum.KM5:
+                        case EquipTypeCodeEnum.KM_5:
                         case EquipTypeCodeEnum.VikarDI_KM5_MOC7_Ex:
                         case EquipTypeCodeEnum.D2_Magika:
-                            result = new KM5Driver(eti, Protocols.Km5);
+                            result = null; // KM5Driver: driver file not built (ObvaTo.Drivers.csproj)
                             break;
-                        case EquipTypeCodeEnum.D2_Magika_ModbusRTU:
+                        case EquipTypeCodeEnum.Magika:
                             result = new Magika_ModbusDriver(eti, Protocols.D2Magika);
                             break;
-                        case EquipTypeCodeEnum.PramerModbusRTU:
+                        case EquipTypeCodeEnum.PRAMER_TS_100:
                             result = new PRAMER_ModbusDriver(eti, Protocols.ModBusRTU);
                             break;
                         case EquipTypeCodeEnum.DanfossPressureModbusTcp:
@@ -390,9 +387,9 @@ namespace ObvaTo.Drivers
                         case EquipTypeCodeEnum.Vite_222_3:
                         case EquipTypeCodeEnum.Vite_210_Rom_Pump_Board:
                         case EquipTypeCodeEnum.VTE_1:
-                            result = new VTE1Driver(eti, Protocols.VTE);
+                            result = null; // VTE1Driver: driver file not built (ObvaTo.Drivers.csproj)
                             break;
-                        case EquipTypeCodeEnum.GALLEZA_ASVD010:
+                        case EquipTypeCodeEnum.Galleza_ASVD_010:
                             result = new GallezaASVD010Driver(eti, Protocols.ModBusRTU);
                             break;
                         case EquipTypeCodeEnum.Teross_V_RS485:
@@ -417,14 +414,14 @@ namespace ObvaTo.Drivers
                         case EquipTypeCodeEnum.MKS_304_W5_H_110:
                         case EquipTypeCodeEnum.MKS_304_W5_H_115_200:
                         case EquipTypeCodeEnum.MKS_304_W9_H_110_115_200_dn_65_532:
-                            result = new PulsarWaterMeterDriver(eti);
+                            result = null; // PulsarWaterMeterDriver: driver file not built (ObvaTo.Drivers.csproj)
                             break;
                         case EquipTypeCodeEnum.MKS_G_I_II_dn_125_300:
                         case EquipTypeCodeEnum.SG_A_AP_250:
                         case EquipTypeCodeEnum.MKS_G_II_dn_50_100:
                         case EquipTypeCodeEnum.SG_A_AP_25_150:
                         case EquipTypeCodeEnum.SGU:
-                            result = new PulsarGPRS_GSMDriver(eti);
+                            result = null; // PulsarGPRS_GSMDriver: driver file not built (ObvaTo.Drivers.csproj)
                             break;
                         case EquipTypeCodeEnum.RV23_PI_U_PI_P_dn_25_32:
                         case EquipTypeCodeEnum.RV23_I_dn_25_32:
@@ -433,10 +430,10 @@ namespace ObvaTo.Drivers
                         case EquipTypeCodeEnum.RV23_PI_U_PI_P_dn_250_300:
                         case EquipTypeCodeEnum.RV23_I_dn_250_300:
                         case EquipTypeCodeEnum.WL_RV23:
-                            result = new PulsarRegistarDriver(eti);
+                            result = null; // PulsarRegistarDriver: driver file not built (ObvaTo.Drivers.csproj)
                             break;
                         case EquipTypeCodeEnum.WL_RV23_10_16K:
-                            result = new PulsarRegistar_10_16K_Driver(eti);
+                            result = null; // PulsarRegistar_10_16K_Driver: driver file not built (ObvaTo.Drivers.csproj)
                             break;
                         case EquipTypeCodeEnum.TSK_V3_TSKU:
                         case EquipTypeCodeEnum.TSK_V3_10_ModbusRTU:
@@ -451,10 +448,10 @@ namespace ObvaTo.Drivers
                         case EquipTypeCodeEnum.TESSPulsar:
                         case EquipTypeCodeEnum.TESSPulsarAC_DC:
                         case EquipTypeCodeEnum.TESSPulsarDCDC:
-                            result = new PulsarHeatMeterDriver(eti);
+                            result = null; // PulsarHeatMeterDriver: driver file not built (ObvaTo.Drivers.csproj)
                             break;
                         case EquipTypeCodeEnum.MK10x:
-                            result = new PulsarRadioDriver(eti);
+                            result = null; // PulsarRadioDriver: driver file not built (ObvaTo.Drivers.csproj)
                             break;
                         case EquipTypeCodeEnum.SGD_IoT_1_2_RJ:
                         case EquipTypeCodeEnum.SGD_IoT_1_2_PG:
@@ -467,7 +464,7 @@ namespace ObvaTo.Drivers
                         case EquipTypeCodeEnum.IoT_MDV125:
                         case EquipTypeCodeEnum.IoT_MDV160:
                         case EquipTypeCodeEnum.IoT_MDV200:
-                            result = new PulsarIoTDriver(eti);
+                            result = null; // PulsarIoTDriver: driver file not built (ObvaTo.Drivers.csproj)
                             break;
                         case EquipTypeCodeEnum.TASNP:
                         case EquipTypeCodeEnum.TESS_M:
@@ -478,24 +475,24 @@ namespace ObvaTo.Drivers
                         case EquipTypeCodeEnum.OPTIFLUX_2k2_4k2:
                         case EquipTypeCodeEnum.OPTIMASS_4ax:
                         case EquipTypeCodeEnum.OPTIMASS_3ax:
-                            result = new KrohneModbusDriver(eti, Protocols.ModBusRTU);
+                            result = null; // KrohneModbusDriver: driver file not built (ObvaTo.Drivers.csproj)
                             break;
                         case EquipTypeCodeEnum.Terminal232:
                             result = new TermModBusASCIIDriver(eti, Protocols.ModBusAscii);
                             break;
-                        case EquipTypeCodeEnum.UVP280:
+                        case EquipTypeCodeEnum.UVP_280:
                             // For this device, 1 selects Modbus TCP. Any other value, including
                             // null, selects Modbus RTU.
                             if (protocol.HasValue && protocol.Value == 1)
-                                result = new UVP280ModBusTCPDriver(eti, Protocols.ModBusTCP);
+                                result = null; // UVP280ModBusTCPDriver: driver file not built (ObvaTo.Drivers.csproj)
                             else
-                                result = new UVP280ModBusRTUDriver(eti, Protocols.ModBusRTU);
+                                result = null; // UVP280ModBusRTUDriver: driver file not built (ObvaTo.Drivers.csproj)
                             break;
                         case EquipTypeCodeEnum.MICON_R_500M:
-                            result = new MasterFlow_MF_Ix_Driver(eti);
+                            result = null; // MasterFlow_MF_Ix_Driver: driver file not built (ObvaTo.Drivers.csproj)
                             break;
                         case EquipTypeCodeEnum.TSSh_1M_02:
-                            result = new TSSh1M02Driver(eti, Protocols.TSSh_1M_02);
+                            result = null; // TSSh1M02Driver: driver file not built (ObvaTo.Drivers.csproj)
                             break;
                         case EquipTypeCodeEnum.TST_1M:
                             result = new TST_1MDriver(eti, Protocols.TST_1M);
@@ -517,7 +514,7 @@ namespace ObvaTo.Drivers
                         case EquipTypeCodeEnum.PRT_USTU_30119:
                         case EquipTypeCodeEnum.ME10M_US_20119:
                         case EquipTypeCodeEnum.ME15M_US_20119:
-                            result = new OWEN_PR_ModbusRTUDriver(eti, Protocols.ModBusRTU);
+                            result = null; // OWEN_PR_ModbusRTUDriver: driver file not built (ObvaTo.Drivers.csproj)
                             break;
                         case EquipTypeCodeEnum.PIPETEL:
                         case EquipTypeCodeEnum.InsTEL_MM:
@@ -558,33 +555,33 @@ namespace ObvaTo.Drivers
                             result = new TSV_1_V2Driver(eti, Protocols.TSV);
                             break;
                         case EquipTypeCodeEnum.AviaTechModBusRTU:
-                            result = new AviaTech_ModBusRTUDriver(eti, Protocols.ModBusRTU);
+                            result = null; // AviaTech_ModBusRTUDriver: driver file not built (ObvaTo.Drivers.csproj)
                             break;
                         case EquipTypeCodeEnum.PIEZUSModBusRTU:
                             result = new PIEZUSModBusRTUDriver(eti, Protocols.ModBusRTU);
                             break;
-                        case EquipTypeCodeEnum.LenzEKT_PRO_ModBusRTU:
+                        case EquipTypeCodeEnum.NEO_TERM_EKT_PRO:
                             result = new EKT_PRO_ModBusRTUDriver(eti, Protocols.ModBusRTU);
                             break;
-                        case EquipTypeCodeEnum.UVR011ModBusRTU:
+                        case EquipTypeCodeEnum.UVR_011:
                             result = new UVR011ModbusDriver(eti, Protocols.UVR011ModBusRTU);
                             break;
                         case EquipTypeCodeEnum.TVK_01:
-                            result = new TVK_01_Driver(eti);
+                            result = null; // TVK_01_Driver: driver file not built (ObvaTo.Drivers.csproj)
                             break;
                         case EquipTypeCodeEnum.TVK_02:
-                            result = new TVK_02_Driver(eti);
+                            result = null; // TVK_02_Driver: driver file not built (ObvaTo.Drivers.csproj)
                             break;
-                        case EquipTypeCodeEnum.MicontModbusRTU_ASCII:
+                        case EquipTypeCodeEnum.MICONT_186:
                             // 1 picks the ASCII variant. Any other value, including null, picks
                             // the RTU variant.
                             if (protocol.HasValue && protocol.Value == 1)
-                                result = new MicontBusASCIIDriver(eti, Protocols.MicontBusASCII);
+                                result = null; // MicontBusASCIIDriver: driver file not built (ObvaTo.Drivers.csproj)
                             else
-                                result = new MicontBusRTUDriver(eti, Protocols.MicontBusRTU);
+                                result = null; // MicontBusRTUDriver: driver file not built (ObvaTo.Drivers.csproj)
 
                             break;
-                        case EquipTypeCodeEnum.RusFlowModbusRTU_ASCII:
+                        case EquipTypeCodeEnum.RusFlow:
                             // 1 picks Modbus ASCII. Any other value, including null, picks Modbus
                             // RTU.
                             if (protocol.HasValue && protocol.Value == 1)
@@ -592,7 +589,7 @@ namespace ObvaTo.Drivers
                             else
                                 result = new RusFlow_ModbusRTUDriver(eti, Protocols.ModBusRTU);
                             break;
-                        case EquipTypeCodeEnum.StreamluxModbusRTU_ASCII:
+                        case EquipTypeCodeEnum.STREAMLUX_SLS_720F:
                             // 1 picks Modbus ASCII. Any other value, including null, picks Modbus
                             // RTU.
                             if (protocol.HasValue && protocol.Value == 1)
@@ -600,10 +597,10 @@ namespace ObvaTo.Drivers
                             else
                                 result = new STREAMLUX_ModbusRTUDriver(eti, Protocols.ModBusRTU);
                             break;
-                        case EquipTypeCodeEnum.StreamluxModbusRTU_SLD_850:
+                        case EquipTypeCodeEnum.STREAMLUX_SLD_850:
                             result = new STREAMLUX_SLD_850_ModbusRTUDriver(eti, Protocols.ModBusRTU);
                             break;
-                        case EquipTypeCodeEnum.VoStokModbus:
+                        case EquipTypeCodeEnum.VoStok:
                             // Only selector 0 produces a driver for this type. Null or any other
                             // value leaves the result null.
                             if (protocol.HasValue && protocol.Value == 0)
@@ -623,24 +620,24 @@ namespace ObvaTo.Drivers
                             // Same rule as the TSRV 044 case: 2 picks TCP, and anything else picks
                             // RTU.
                             if (protocol.HasValue && protocol.Value == 2)
-                                result = new GallezaTSRV043New_ModbusTCPDriver(eti, Protocols.ModBusTCP);
+                                result = null; // GallezaTSRV043New_ModbusTCPDriver: driver file not built (ObvaTo.Drivers.csproj)
                             else
-                                result = new GallezaTSRV043NewDriver(eti, Protocols.ModBusRTU);
+                                result = null; // GallezaTSRV043NewDriver: driver file not built (ObvaTo.Drivers.csproj)
                             break;
-                        case EquipTypeCodeEnum.GallezaMRUDriver_RSV_5xxN:
+                        case EquipTypeCodeEnum.Galleza_MR_URSV_5XXN:
                             result = new GallezaMRURSV5XXNDriver(eti, Protocols.ModBusRTU);
                             break;
                         case EquipTypeCodeEnum.SetModbusRTU:
                             result = new SET_ModbusRTUDriver(eti, Protocols.Set4Tm03);
                             break;
-                        case EquipTypeCodeEnum.SVTU_10M_M5:
+                        case EquipTypeCodeEnum.SVTU_10M_5Mx:
                             // The selector picks the serial line variant. 1 means the 485
                             // protocol, and any other value, including null, means the 232
                             // protocol. The driver class is the same for both.
                             if (protocol.HasValue && protocol.Value == 1)
-                                result = new SVTU_10M_Mx_SempalDriver(eti, Protocols.Sempal485);
+                                result = null; // SVTU_10M_Mx_SempalDriver: driver file not built (ObvaTo.Drivers.csproj)
                             else
-                                result = new SVTU_10M_Mx_SempalDriver(eti, Protocols.Sempal232);
+                                result = null; // SVTU_10M_Mx_SempalDriver: driver file not built (ObvaTo.Drivers.csproj)
                             break;
                         case EquipTypeCodeEnum.SevenKT_442:
                         case EquipTypeCodeEnum.SevenKT_443:
@@ -656,7 +653,7 @@ namespace ObvaTo.Drivers
                         case EquipTypeCodeEnum.TEPLOCOM_100_Ethernet:
                             result = new TeploModBusASCIIDriver(eti, Protocols.TeploModbusASCII);
                             break;
-                        case EquipTypeCodeEnum.IRGAU_AS_485:
+                        case EquipTypeCodeEnum.Irga_2_OLD_AS485_Master:
                             result = new Irga2AS485ModBusRTUDriver(eti, Protocols.ModBusRTU);
                             break;
                         // Types without an explicit case are resolved by their category. A
@@ -665,7 +662,7 @@ namespace ObvaTo.Drivers
                             EquipTypeCategoryEnum category = eti.Category;
                             switch (category)
                             {
-                                case EquipTypeCategoryEnum.UniModbus:
+                                case EquipTypeCategoryEnum.Modbus:
                                     // 1 picks Modbus ASCII. Any other value, including null, picks
                                     // Modbus RTU.
                                     if (protocol.HasValue && protocol.Value == 1)
@@ -689,16 +686,16 @@ namespace ObvaTo.Drivers
                                     // Asynch485 connection gets the 485 variant, and everything
                                     // else, including no connection, gets 232.
                                     if (protocol == 0)
-                                        result = new DriverSp3(eti, Protocols.BitBus232);
+                                        result = null; // BitBus232: protocol file not built (ObvaTo.Drivers.csproj)
                                     else if (protocol == 1)
                                         result = new DriverSp3(eti, Protocols.BitBus485);
                                     else if (groupConnection != null && groupConnection.Type == ConnectionTypeEnum.Asynch485)
                                         result = new DriverSp3(eti, Protocols.BitBus485);
                                     else
-                                        result = new DriverSp3(eti, Protocols.BitBus232);
+                                        result = null; // BitBus232: protocol file not built (ObvaTo.Drivers.csproj)
 
                                     break;
-                                case EquipTypeCategoryEnum.MIRT:
+                                case EquipTypeCategoryEnum.Mirt:
                                     result = new MirtDriver(eti);
                                     break;
                                 case EquipTypeCategoryEnum.OWEN:

@@ -28,116 +28,116 @@ namespace ObvaTo.Drivers
             // Ursv020 to Ursv024 codes, and the three MP4xx codes.
             switch (equipTypeInfo.Code)
             {
-                case EquipTypeCodeEnum.Tsrv010:
+                case EquipTypeCodeEnum.TSRV_010:
                 case EquipTypeCodeEnum.Tsrv011:
                     driverDotNet = new Sp3Driver_Tsrv010();
                     break;
-                case EquipTypeCodeEnum.Tsrv010m:
+                case EquipTypeCodeEnum.TSRV_010M:
                     driverDotNet = new Sp3Driver_Tsrv010m();
                     break;
-                case EquipTypeCodeEnum.Tsrv020:
-                case EquipTypeCodeEnum.Tsrv022:
+                case EquipTypeCodeEnum.TSRV_020_021:
+                case EquipTypeCodeEnum.TSRV_022_023:
                     driverDotNet = new Sp3Driver_Tsrv020();
                     break;
-                case EquipTypeCodeEnum.Tsrv024:
+                case EquipTypeCodeEnum.TSRV_024:
                     driverDotNet = new Sp3Driver_Tsrv024();
                     break;
-                case EquipTypeCodeEnum.Tsrv024m:
+                case EquipTypeCodeEnum.TSRV_024M:
                     driverDotNet = new Sp3Driver_Tsrv024m();
                     break;
-                case EquipTypeCodeEnum.Tsrv024m_plus:
+                case EquipTypeCodeEnum.TSRV_024M_Plus:
                     driverDotNet = new Sp3Driver_Tsrv024m_plus();
                     break;
-                case EquipTypeCodeEnum.Tsrv025:
+                case EquipTypeCodeEnum.TSRV_025:
                     driverDotNet = new Sp3Driver_Tsrv025();
                     break;
-                case EquipTypeCodeEnum.Tsrv026:
+                case EquipTypeCodeEnum.TSRV_026:
                     driverDotNet = new Sp3Driver_Tsrv026();
                     break;
-                case EquipTypeCodeEnum.Tsrv026m:
+                case EquipTypeCodeEnum.TSRV_026M:
                     driverDotNet = new Sp3Driver_Tsrv026m();
                     break;
-                case EquipTypeCodeEnum.Tsrv027:
+                case EquipTypeCodeEnum.TSRV_027:
                     driverDotNet = new Sp3Driver_Tsrv027();
                     break;
-                case EquipTypeCodeEnum.Tsrv030:
+                case EquipTypeCodeEnum.TSRV_030_031_032:
                     driverDotNet = new Sp3Driver_Tsrv030();
                     break;
-                case EquipTypeCodeEnum.Tsrv034:
+                case EquipTypeCodeEnum.TSRV_033_034:
                     driverDotNet = new Sp3Driver_Tsrv034();
                     break;
-                case EquipTypeCodeEnum.Tsrv042:
+                case EquipTypeCodeEnum.TSRV_042:
                     driverDotNet = new Sp3Driver_Tsrv042();
                     break;
-                case EquipTypeCodeEnum.Tsrv043:
+                case EquipTypeCodeEnum.TSRV_043:
                     driverDotNet = new Sp3Driver_Tsrv043();
                     break;
                 case EquipTypeCodeEnum.Vkg:
                     driverDotNet = new Sp3Driver_Vkg();
                     break;
-                case EquipTypeCodeEnum.Vkt5:
+                case EquipTypeCodeEnum.VKT_5:
                     driverDotNet = new Sp3Driver_Vkt5();
                     break;
-                case EquipTypeCodeEnum.Vkt7:
-                case EquipTypeCodeEnum.Vkt7M:
+                case EquipTypeCodeEnum.VKT_7:
+                case EquipTypeCodeEnum.VKT_7M:
                     driverDotNet = new Sp3Driver_Vkt7();
                     break;
-                case EquipTypeCodeEnum.Ursv010m:
+                case EquipTypeCodeEnum.Galleza_RS_URSV_010M:
                     driverDotNet = new Sp3Driver_Ursv010m();
                     break;
-                case EquipTypeCodeEnum.Ursv020:
+                case EquipTypeCodeEnum.Galleza_MR_URSV_02X:
                 case EquipTypeCodeEnum.Ursv021:
                 case EquipTypeCodeEnum.Ursv022:
-                case EquipTypeCodeEnum.Ursv023:
+                case EquipTypeCodeEnum.URSV023:
                 case EquipTypeCodeEnum.Ursv024:
                     driverDotNet = new Sp3Driver_Ursv020();
                     break;
-                case EquipTypeCodeEnum.Ursv110:
+                case EquipTypeCodeEnum.Galleza_MR_URSV_110:
                     driverDotNet = new Sp3Driver_Ursv110();
                     break;
                 case EquipTypeCodeEnum.Ursv1xx:
                     driverDotNet = new Sp3Driver_Ursv1xx();
                     break;
-                case EquipTypeCodeEnum.Ursv311:
+                case EquipTypeCodeEnum.Galleza_MR_URSV_311:
                     driverDotNet = new Sp3Driver_Ursv311();
                     break;
-                case EquipTypeCodeEnum.Ursv322:
+                case EquipTypeCodeEnum.Galleza_MR_URSV_322:
                     driverDotNet = new Sp3Driver_Ursv322();
                     break;
                 case EquipTypeCodeEnum.VemEx:
                     driverDotNet = new Sp3Driver_VemEx();
                     break;
-                case EquipTypeCodeEnum.Ursv5xx:
+                case EquipTypeCodeEnum.Galleza_MR_URSV_5XX:
                     driverDotNet = new Sp3Driver_Ursv5xx();
                     break;
-                case EquipTypeCodeEnum.Ursv5xxC:
+                case EquipTypeCodeEnum.Galleza_MR_URSV_5XXC:
                     driverDotNet = new Sp3Driver_Ursv5xxC();
                     break;
                 case EquipTypeCodeEnum.GallezaControl:
                     driverDotNet = new Sp3Driver_GallezaControl();
                     break;
-                case EquipTypeCodeEnum.Tv7:
+                case EquipTypeCodeEnum.TV7:
                     driverDotNet = new Sp3Driver_Tv7();
                     break;
-                case EquipTypeCodeEnum.Tv7M:
+                case EquipTypeCodeEnum.TV7M:
                     driverDotNet = new Sp3Driver_Tv7M();
                     break;
                 case EquipTypeCodeEnum.ApzTs11:
                     driverDotNet = new Sp3Driver_ApzTs11();
                     break;
-                case EquipTypeCodeEnum.Elf:
+                case EquipTypeCodeEnum.ELF:
                     driverDotNet = new Sp3Driver_Elf();
                     break;
-                case EquipTypeCodeEnum.ESCO_MTR_06:
+                case EquipTypeCodeEnum.EscoT_MTR06:
                     driverDotNet = new Sp3Driver_Esco_mtr_06();
                     break;
-                case EquipTypeCodeEnum.ESCO_T:
+                case EquipTypeCodeEnum.EscoT:
                     driverDotNet = new Sp3Driver_Esco_t();
                     break;
-                case EquipTypeCodeEnum.Eu20m:
+                case EquipTypeCodeEnum.EU20M:
                     driverDotNet = new Sp3Driver_Eu20m();
                     break;
-                case EquipTypeCodeEnum.Im2300:
+                case EquipTypeCodeEnum.IM2300:
                     driverDotNet = new Sp3Driver_Im2300();
                     break;
                 case EquipTypeCodeEnum.MP400:
@@ -145,45 +145,45 @@ namespace ObvaTo.Drivers
                 case EquipTypeCodeEnum.MP420:
                     driverDotNet = new Sp3Driver_MP400();
                     break;
-                case EquipTypeCodeEnum.Ivk101:
+                case EquipTypeCodeEnum.Galleza_IVK_101:
                     driverDotNet = new Sp3Driver_Ivk101();
                     break;
-                case EquipTypeCodeEnum.Ivk102:
+                case EquipTypeCodeEnum.Galleza_IVK_102:
                     driverDotNet = new Sp3Driver_Ivk102();
                     break;
-                case EquipTypeCodeEnum.Ivk102p:
+                case EquipTypeCodeEnum.Galleza_IVK_102P:
                     driverDotNet = new Sp3Driver_Ivk102p();
                     break;
-                case EquipTypeCodeEnum.Ivk103:
+                case EquipTypeCodeEnum.Galleza_IVK_103:
                     driverDotNet = new Sp3Driver_Ivk103();
                     break;
-                case EquipTypeCodeEnum.IvkTer:
+                case EquipTypeCodeEnum.Galleza_IVK_TER:
                 case EquipTypeCodeEnum.IvkTerSet4tm03:
                 case EquipTypeCodeEnum.IvkTerMtr02:
                     driverDotNet = new Sp3Driver_IvkTer();
                     break;
-                case EquipTypeCodeEnum.ModBus:
+                case EquipTypeCodeEnum.Modbus:
                     driverDotNet = new Sp3Driver_ModBus();
                     break;
                 case EquipTypeCodeEnum.Pch3Art:
                     driverDotNet = new Sp3Driver_Pch3Art();
                     break;
-                case EquipTypeCodeEnum.Rbp:
+                case EquipTypeCodeEnum.GallezaRbp:
                     driverDotNet = new Sp3Driver_Rbp();
                     break;
-                case EquipTypeCodeEnum.Ro:
+                case EquipTypeCodeEnum.Galleza_RO:
                     driverDotNet = new Sp3Driver_Ro();
                     break;
-                case EquipTypeCodeEnum.Ro2:
+                case EquipTypeCodeEnum.Galleza_RO_2:
                     driverDotNet = new Sp3Driver_Ro2();
                     break;
-                case EquipTypeCodeEnum.Ro2m:
+                case EquipTypeCodeEnum.Galleza_RO_2M:
                     driverDotNet = new Sp3Driver_Ro2m();
                     break;
-                case EquipTypeCodeEnum.Ro2vent:
+                case EquipTypeCodeEnum.Galleza_RO_2_Vent:
                     driverDotNet = new Sp3Driver_Ro2vent();
                     break;
-                case EquipTypeCodeEnum.Rsl:
+                case EquipTypeCodeEnum.GallezaRSL:
                 case EquipTypeCodeEnum.Rsl3:
                     driverDotNet = new Sp3Driver_Rsl();
                     break;
@@ -191,22 +191,22 @@ namespace ObvaTo.Drivers
                 case EquipTypeCodeEnum.Rsl3C:
                     driverDotNet = new Sp3Driver_Rslc();
                     break;
-                case EquipTypeCodeEnum.Rt:
+                case EquipTypeCodeEnum.GallezaRT:
                     driverDotNet = new Sp3Driver_Rt();
                     break;
-                case EquipTypeCodeEnum.Set4tm3:
+                case EquipTypeCodeEnum.SET4TM03:
                     driverDotNet = new Sp3Driver_Set4tm3();
                     break;
-                case EquipTypeCodeEnum.Tem104:
+                case EquipTypeCodeEnum.TEM104:
                     driverDotNet = new Sp3Driver_Tem104();
                     break;
-                case EquipTypeCodeEnum.Ter:
+                case EquipTypeCodeEnum.GallezaTER:
                     driverDotNet = new Sp3Driver_Ter();
                     break;
-                case EquipTypeCodeEnum.Vkg2:
+                case EquipTypeCodeEnum.VKG_2:
                     driverDotNet = new Sp3Driver_Vkg2();
                     break;
-                case EquipTypeCodeEnum.Vkg3:
+                case EquipTypeCodeEnum.VKG_3T:
                     driverDotNet = new Sp3Driver_Vkg3();
                     break;
             }
@@ -228,9 +228,9 @@ namespace ObvaTo.Drivers
         /// </summary>
         protected override void OnCompleteRequestData(ProcessRequestData data)
         {
-            if ((data.EquipTask.Equip.EquipDef.EquipTypeCode == EquipTypeCodeEnum.Vkt7) ||
-                (data.EquipTask.Equip.EquipDef.EquipTypeCode == EquipTypeCodeEnum.Vkt7M) ||
-                (data.EquipTask.Equip.EquipDef.EquipTypeCode == EquipTypeCodeEnum.Vkg3))
+            if ((data.EquipTask.Equip.EquipDef.EquipTypeCode == EquipTypeCodeEnum.VKT_7) ||
+                (data.EquipTask.Equip.EquipDef.EquipTypeCode == EquipTypeCodeEnum.VKT_7M) ||
+                (data.EquipTask.Equip.EquipDef.EquipTypeCode == EquipTypeCodeEnum.VKG_3T))
             {
                 //Формат тут такой 255(0xFF), 255(0xFF), 2-3 адреса, 1 запрос(данные), 2 CRC16
                 data.RequestData[0] = 255;
@@ -247,7 +247,7 @@ namespace ObvaTo.Drivers
                 // StuffRequest.After tail.
                 Array.Copy(arraySum, 0, data.RequestData, data.RequestData.Length - arraySum.Length, arraySum.Length);
             }
-            else if ((data.EquipTask.Equip.EquipDef.EquipTypeCode == EquipTypeCodeEnum.Im2300) &&
+            else if ((data.EquipTask.Equip.EquipDef.EquipTypeCode == EquipTypeCodeEnum.IM2300) &&
                 ((data.EquipTask.ReqParam.Format == 194) || (data.EquipTask.ReqParam.Format == 195) || (data.EquipTask.ReqParam.Format == 199) || (data.EquipTask.ReqParam.Format == 200)))
             {
                 // For these four Im2300 formats the request consists of the bus address alone.
@@ -429,8 +429,8 @@ namespace ObvaTo.Drivers
                 }
                 // Both the equipment definition and the driver type are checked, so either of them
                 // being Vkt7 or Vkt7M is enough.
-                if ((data.EquipTask.Equip.EquipDef.EquipTypeCode == EquipTypeCodeEnum.Vkt7) || (data.EquipTask.Equip.Driver.EquipTypeInfo.Code == EquipTypeCodeEnum.Vkt7) ||
-                    (data.EquipTask.Equip.EquipDef.EquipTypeCode == EquipTypeCodeEnum.Vkt7M) || (data.EquipTask.Equip.Driver.EquipTypeInfo.Code == EquipTypeCodeEnum.Vkt7M))
+                if ((data.EquipTask.Equip.EquipDef.EquipTypeCode == EquipTypeCodeEnum.VKT_7) || (data.EquipTask.Equip.Driver.EquipTypeInfo.Code == EquipTypeCodeEnum.VKT_7) ||
+                    (data.EquipTask.Equip.EquipDef.EquipTypeCode == EquipTypeCodeEnum.VKT_7M) || (data.EquipTask.Equip.Driver.EquipTypeInfo.Code == EquipTypeCodeEnum.VKT_7M))
                 {
                     // A value that is not wrapped as '\t'...'\f' gets a trailing '\f'. A value
                     // shorter than 2 characters always gets one, and a null value is left alone.
@@ -491,21 +491,21 @@ namespace ObvaTo.Drivers
                 }
                 switch (EquipTypeInfo.Code)
                 {
-                    case EquipTypeCodeEnum.Vkt7:
-                    case EquipTypeCodeEnum.ESCO_T:
-                    case EquipTypeCodeEnum.ESCO_MTR_06:
-                    case EquipTypeCodeEnum.Tem104:
+                    case EquipTypeCodeEnum.VKT_7:
+                    case EquipTypeCodeEnum.EscoT:
+                    case EquipTypeCodeEnum.EscoT_MTR06:
+                    case EquipTypeCodeEnum.TEM104:
                     case EquipTypeCodeEnum.Ursv_neznam4:
-                    case EquipTypeCodeEnum.Eu20m:
-                    case EquipTypeCodeEnum.Vkt7M:
+                    case EquipTypeCodeEnum.EU20M:
+                    case EquipTypeCodeEnum.VKT_7M:
                         // For these types swGrType is set to 128 in every call, whatever the
                         // stage.
                         data.EquipTask.swGrType = 128;
                         break;
 
-                    case EquipTypeCodeEnum.Tsrv010:
+                    case EquipTypeCodeEnum.TSRV_010:
                     case EquipTypeCodeEnum.Tsrv011:
-                    case EquipTypeCodeEnum.Tsrv010m:
+                    case EquipTypeCodeEnum.TSRV_010M:
                         if (data.EquipTask.ReqParam.ArrayCode != 0 && data.EquipTask.Stage == 0)
                         {
                             // Unlike Tsrv030 and Tsrv034, Tv7 and Elf, this case keeps an already
@@ -514,8 +514,8 @@ namespace ObvaTo.Drivers
                         }
                         break;
 
-                    case EquipTypeCodeEnum.Tsrv030:
-                    case EquipTypeCodeEnum.Tsrv034:
+                    case EquipTypeCodeEnum.TSRV_030_031_032:
+                    case EquipTypeCodeEnum.TSRV_033_034:
                         if (data.EquipTask.ReqParam.ArrayCode != 0)
                         {
                             // Here the stage is always overwritten when ArrayCode is set, even if
@@ -524,15 +524,15 @@ namespace ObvaTo.Drivers
                         }
                         break;
 
-                    case EquipTypeCodeEnum.Tv7:
-                    case EquipTypeCodeEnum.Tv7M:
+                    case EquipTypeCodeEnum.TV7:
+                    case EquipTypeCodeEnum.TV7M:
                         if (data.EquipTask.ReqParam.ArrayCode != 0 && data.EquipTask.Stage == 0)
                         {
                             data.EquipTask.Stage = data.EquipTask.RowKey != null ? 1 : 0;
                         }
                         break;
 
-                    case EquipTypeCodeEnum.Elf:
+                    case EquipTypeCodeEnum.ELF:
                         if (data.EquipTask.ReqParam.ArrayCode != 0)
                         {
                             data.EquipTask.Stage = 2;
@@ -565,7 +565,7 @@ namespace ObvaTo.Drivers
                             data.EquipTask.Stage = 1;
                         break;
 
-                    case EquipTypeCodeEnum.Set4tm3:
+                    case EquipTypeCodeEnum.SET4TM03:
                         if (data.EquipTask.ReqParam.Format == 6 || data.EquipTask.ReqParam.Format == 5)
                         {
                             if (data.EquipTask.RowKey != null)
@@ -616,14 +616,15 @@ namespace ObvaTo.Drivers
                 byte stage = 0;
                 int arrayOffset = 0;
                 ProcessResponseDataResult processResponseDataResult = null;
+                bool isEndArray;
                 do
                 {
                     // A part left null ends the loop without an error. isEndArray defaults to
                     // true, so types without splitting make a single pass.
-                    bool isEndArray = true; byte[] arrayData = null;
+                    isEndArray = true; byte[] arrayData = null;
                     switch (EquipTypeInfo.Code)
                     {
-                        case EquipTypeCodeEnum.Set4tm3:
+                        case EquipTypeCodeEnum.SET4TM03:
                             if (data.EquipTask.ReqParam.Format == 6 && data.EquipTask.RowKey != null)
                             {
                                 #region RowKey
@@ -660,7 +661,7 @@ namespace ObvaTo.Drivers
                                 arrayData = data.ResponseData;
                             break;
 
-                        case EquipTypeCodeEnum.Tem104:
+                        case EquipTypeCodeEnum.TEM104:
                             if (data.EquipTask.ReqParam.Format == 15 && data.EquipTask.ReqParam.ArrayParam != 0 && data.EquipTask.RowKey != null)
                             {
                                 // After four parts, at stage 4, arrayData stays null and the loop
@@ -676,8 +677,8 @@ namespace ObvaTo.Drivers
                                 arrayData = data.ResponseData;
                             break;
 
-                        case EquipTypeCodeEnum.Tv7:
-                        case EquipTypeCodeEnum.Tv7M:
+                        case EquipTypeCodeEnum.TV7:
+                        case EquipTypeCodeEnum.TV7M:
                             if (data.EquipTask.ReqParam.Format == 18 && data.EquipTask.RowKey != null)
                             {
                                 #region RowKey
@@ -703,7 +704,7 @@ namespace ObvaTo.Drivers
                                 arrayData = data.ResponseData;
                             break;
 
-                        case EquipTypeCodeEnum.Vkt5:
+                        case EquipTypeCodeEnum.VKT_5:
                             if (data.EquipTask.ReqParam.Format == 15 && data.EquipTask.RowKey != null)
                             {
                                 if (stage == 0)
@@ -941,19 +942,19 @@ namespace ObvaTo.Drivers
             {
                 switch (EquipTypeInfo.Code)
                 {
-                    case EquipTypeCodeEnum.Tsrv022:
-                    case EquipTypeCodeEnum.Tsrv024:
-                    case EquipTypeCodeEnum.Tsrv026:
-                    case EquipTypeCodeEnum.Tsrv024m:
-                    case EquipTypeCodeEnum.Tsrv026m:
-                    case EquipTypeCodeEnum.Tsrv025:
-                    case EquipTypeCodeEnum.Tsrv024m_plus:
+                    case EquipTypeCodeEnum.TSRV_022_023:
+                    case EquipTypeCodeEnum.TSRV_024:
+                    case EquipTypeCodeEnum.TSRV_026:
+                    case EquipTypeCodeEnum.TSRV_024M:
+                    case EquipTypeCodeEnum.TSRV_026M:
+                    case EquipTypeCodeEnum.TSRV_025:
+                    case EquipTypeCodeEnum.TSRV_024M_Plus:
                         portProperties.DataBits = 7;
                         portProperties.StopBits = StopBits.Two;
                         portProperties.Parity = Parity.None;
                         break;
-                    case EquipTypeCodeEnum.Tv7:
-                    case EquipTypeCodeEnum.Tv7M:
+                    case EquipTypeCodeEnum.TV7:
+                    case EquipTypeCodeEnum.TV7M:
                         portProperties.DataBits = 8;
                         portProperties.StopBits = StopBits.One;
                         portProperties.Parity = Parity.None;
@@ -966,8 +967,8 @@ namespace ObvaTo.Drivers
             {
                 switch (EquipTypeInfo.Code)
                 {
-                    case EquipTypeCodeEnum.Tsrv030:
-                    case EquipTypeCodeEnum.Im2300:
+                    case EquipTypeCodeEnum.TSRV_030_031_032:
+                    case EquipTypeCodeEnum.IM2300:
                         // Tsrv030 and Im2300 need two stop bits. Every other non-ASCII type is
                         // reset to one.
                         portProperties.StopBits = StopBits.Two;
@@ -980,12 +981,12 @@ namespace ObvaTo.Drivers
                 {
                     switch (EquipTypeInfo.Code)
                     {
-                        case EquipTypeCodeEnum.Tsrv010:
+                        case EquipTypeCodeEnum.TSRV_010:
                         case EquipTypeCodeEnum.Tsrv011:
                         case EquipTypeCodeEnum.MP400:
                         case EquipTypeCodeEnum.MP410:
                         case EquipTypeCodeEnum.MP420:
-                        case EquipTypeCodeEnum.Tsrv010m:
+                        case EquipTypeCodeEnum.TSRV_010M:
                             // Mark parity is set for the first byte only. OnAfterSendingPartBuffer
                             // switches to Space for the rest, so the parity bit marks which byte
                             // is the address.
@@ -1016,12 +1017,12 @@ namespace ObvaTo.Drivers
         {
             switch (EquipTypeInfo.Code)
             {
-                case EquipTypeCodeEnum.Tsrv010:
+                case EquipTypeCodeEnum.TSRV_010:
                 case EquipTypeCodeEnum.Tsrv011:
                 case EquipTypeCodeEnum.MP400:
                 case EquipTypeCodeEnum.MP410:
                 case EquipTypeCodeEnum.MP420:
-                case EquipTypeCodeEnum.Tsrv010m:
+                case EquipTypeCodeEnum.TSRV_010M:
                     return 1;
             }
             return len;//обработка не производится
@@ -1033,12 +1034,12 @@ namespace ObvaTo.Drivers
             {
                 switch (EquipTypeInfo.Code)
                 {
-                    case EquipTypeCodeEnum.Tsrv010:
+                    case EquipTypeCodeEnum.TSRV_010:
                     case EquipTypeCodeEnum.Tsrv011:
                     case EquipTypeCodeEnum.MP400:
                     case EquipTypeCodeEnum.MP410:
                     case EquipTypeCodeEnum.MP420:
-                    case EquipTypeCodeEnum.Tsrv010m:
+                    case EquipTypeCodeEnum.TSRV_010M:
                         // The first byte is flushed before the parity change, so it leaves with
                         // Mark parity.
                         portProperties.FlushStream();
@@ -1049,12 +1050,12 @@ namespace ObvaTo.Drivers
             {
                 switch (EquipTypeInfo.Code)
                 {
-                    case EquipTypeCodeEnum.Tsrv010:
+                    case EquipTypeCodeEnum.TSRV_010:
                     case EquipTypeCodeEnum.Tsrv011:
                     case EquipTypeCodeEnum.MP400:
                     case EquipTypeCodeEnum.MP410:
                     case EquipTypeCodeEnum.MP420:
-                    case EquipTypeCodeEnum.Tsrv010m:
+                    case EquipTypeCodeEnum.TSRV_010M:
                         // Space parity is set only on direct COM links, while the flush above also
                         // runs on Server links.
                         portProperties.Parity = Parity.Space;
@@ -1076,11 +1077,11 @@ namespace ObvaTo.Drivers
                 case ConnectionTypeEnum.Server:
                     switch (EquipTypeInfo.Code)
                     {
-                        case EquipTypeCodeEnum.Vkt7:
-                        case EquipTypeCodeEnum.Tv7:
+                        case EquipTypeCodeEnum.VKT_7:
+                        case EquipTypeCodeEnum.TV7:
                         case EquipTypeCodeEnum.ApzTs11:
-                        case EquipTypeCodeEnum.Vkt7M:
-                        case EquipTypeCodeEnum.Tv7M:
+                        case EquipTypeCodeEnum.VKT_7M:
+                        case EquipTypeCodeEnum.TV7M:
                             break;
                         default:
                             portProperties.FlushStream();
@@ -1100,7 +1101,7 @@ namespace ObvaTo.Drivers
             {
                 switch (EquipTypeInfo.Code)
                 {
-                    case EquipTypeCodeEnum.Tem104:
+                    case EquipTypeCodeEnum.TEM104:
                         isStopRequest = TemTesmartDriver.OnStopRequestOnErrorInternal(equipRequest, error);
                         break;
                 }

@@ -262,8 +262,8 @@ namespace ObvaTo.Drivers
                 bytes_1 = bytes_1.Reverse();
                 bytes_2 = bytes_2.Reverse();
             }
-            int i_obj = (int)bytes_1.ToArray().GetRawDataValue(typeCode: TypeCode.Int32);
-            float d_obj = (float)bytes_2.ToArray().GetRawDataValue(typeCode: TypeCode.Single);
+            int i_obj = (int)bytes_1.ToArray().GetRawDataValue(0, TypeCode.Int32);
+            float d_obj = (float)bytes_2.ToArray().GetRawDataValue(0, TypeCode.Single);
             return i_obj + d_obj;
         }
 
@@ -275,13 +275,13 @@ namespace ObvaTo.Drivers
             {
                 bytes = bytes.Reverse();
             }
-            return (double)bytes.ToArray().GetRawDataValue(typeCode: TypeCode.Double);
+            return (double)bytes.ToArray().GetRawDataValue(0, TypeCode.Double);
         }
 
         protected virtual double GetFormattedLongFloat(IEnumerable<byte> integerBytes, IEnumerable<byte> fractionBytes, TypeCode typeInt = TypeCode.Int32, TypeCode typeFrac = TypeCode.Single)
         {
-            int i_obj = (int)integerBytes.ToArray().GetRawDataValue(typeCode: typeInt);
-            float d_obj = (float)fractionBytes.ToArray().GetRawDataValue(typeCode: typeFrac);
+            int i_obj = (int)integerBytes.ToArray().GetRawDataValue(0, typeInt);
+            float d_obj = (float)fractionBytes.ToArray().GetRawDataValue(0, typeFrac);
             return i_obj + d_obj;
         }
 

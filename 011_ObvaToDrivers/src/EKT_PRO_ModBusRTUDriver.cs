@@ -61,7 +61,7 @@ public class EKT_PRO_ModBusRTUDriver : GallezaModBusRTUDriver
     bytes.Add(0);
     data.RequestData = new byte[bytes.Count];
     bytes.CopyTo(data.RequestData);
-    data.Error = ErrorEnum.NONE;
+    data.Error = ErrorEnum.Ok;
   }
 
   /// <inheritdoc/>
@@ -82,10 +82,10 @@ public class EKT_PRO_ModBusRTUDriver : GallezaModBusRTUDriver
   {
     string str = string.Empty;
     // A set high bit in the function byte marks an exception reply; byte 2 is added to
-    // ERROR_MODBUS_FUNC, so exception code 2 gives ERROR_MODBUS_FUNC + 2.
+    // Err270_ModBus, so exception code 2 gives Err270_ModBus + 2.
     if ((data.ResponseData[1] & 0x80) > 0)
     {
-      data.Error = (ErrorEnum)((int)ErrorEnum.ERROR_MODBUS_FUNC + data.ResponseData[2]);
+      data.Error = (ErrorEnum)((int)ErrorEnum.Err270_ModBus + data.ResponseData[2]);
       return;
     }
     if (data.EquipTask.ReqParam.Format == ARCHIVE)
@@ -97,13 +97,13 @@ public class EKT_PRO_ModBusRTUDriver : GallezaModBusRTUDriver
       str = DriverHelper.SetFrames(GetParsedParam(data));
     }
     // An error set while parsing is kept, and Value and TableKey are left untouched.
-    if (data.Error != ErrorEnum.EMPTY && data.Error != ErrorEnum.NONE)
+    if (data.Error != ErrorEnum.Unknown && data.Error != ErrorEnum.Ok)
     {
       return;
     }
     data.TableKey = data.EquipTask.RowKey;
     data.Value = str;
-    data.Error = ErrorEnum.NONE;
+    data.Error = ErrorEnum.Ok;
   }
 
   internal override byte[] GetClearedAndSwappedData(ProcessResponseData data)
@@ -118,7 +118,7 @@ public class EKT_PRO_ModBusRTUDriver : GallezaModBusRTUDriver
   /// <inheritdoc/>
   protected override string GetParsedParam(ProcessResponseData data)
   {
-    if (data.EquipTask.RequestType == RequestTypeEnum.WRITE)
+    if (data.EquipTask.RequestType == RequestTypeEnum.Write)
     {
       return data.EquipTask.ValueWrite;
     }

@@ -74,11 +74,11 @@ namespace ObvaTo.Drivers
                 ProcessCurrentsRequest(data, request);
             // If a sub-step flagged an error (for example MeasureParametrNotApplicable),
             // RequestData is left as it was and nothing new is built.
-            if (data.Error != ErrorEnum.Undefined && data.Error != ErrorEnum.NoError)
+            if (data.Error != ErrorEnum.Unknown && data.Error != ErrorEnum.Ok)
                 return;
             data.RequestData = new byte[request.Count];
             request.CopyTo(data.RequestData);
-            data.Error = ErrorEnum.NoError;
+            data.Error = ErrorEnum.Ok;
         }
 
         private void ProcessIdentificationRequest(ProcessRequestData data, List<byte> request)
@@ -292,7 +292,7 @@ namespace ObvaTo.Drivers
                     str = DriverHelper.SetFramesAndJoin(this.GetStringsNoData(data.EquipTask.RowKey.GetTime()));
                     data.TableKey = data.EquipTask.RowKey;
                     data.Value = str;
-                    data.Error = ErrorEnum.NoError;
+                    data.Error = ErrorEnum.Ok;
                 }
                 else
                     this.CheckElsterResponseError(data);
@@ -365,11 +365,11 @@ namespace ObvaTo.Drivers
                 }
                 else
                     str = DriverHelper.SetFrames(this.GetParsedParam(data));
-                if (data.Error != ErrorEnum.Undefined && data.Error != ErrorEnum.NoError)
+                if (data.Error != ErrorEnum.Unknown && data.Error != ErrorEnum.Ok)
                     return;
                 data.TableKey = data.EquipTask.RowKey;
                 data.Value = str;
-                data.Error = ErrorEnum.NoError;
+                data.Error = ErrorEnum.Ok;
             }
         }
 
@@ -624,7 +624,7 @@ namespace ObvaTo.Drivers
                     }
 
                     Row row = new Row(new TableKey(parsedDateTime));
-                    row.Result = ErrorEnum.NoError;
+                    row.Result = ErrorEnum.Ok;
                     row.Value = DriverHelper.SetFramesAndJoin((IEnumerable<string>)list1);
                     list1.Clear();
                     data.EquipTask.Rows.Add(row);
@@ -636,7 +636,7 @@ namespace ObvaTo.Drivers
                 TableKey tableKey = new TableKey(data.EquipTask.Range.End.GetTime() + new TimeSpan(31, 0, 0, 0));
                 data.NextTableKey = tableKey;
                 data.Value = "";
-                data.Error = ErrorEnum.NoError;
+                data.Error = ErrorEnum.Ok;
                 list1 = (List<string>)null;
             }
             return list1;

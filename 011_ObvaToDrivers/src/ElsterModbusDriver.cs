@@ -47,7 +47,7 @@ namespace ObvaTo.Drivers
             }
             else
             {
-                count = MisarenCommonHelper.GetDataSizeByTypeCode(type);
+                count = VspCommonHelper.GetDataSizeByTypeCode(type);
             }
             if (count == 0)
             {
@@ -64,12 +64,12 @@ namespace ObvaTo.Drivers
 
             data.RequestData = new byte[request.Count];
             request.CopyTo(data.RequestData);
-            data.Error = ErrorEnum.SUCCESS;
+            data.Error = ErrorEnum.Ok;
         }
 
         protected override void OnProcessRequestWriteInternal(ProcessRequestData data)
         {
-            if (data.EquipTask.ReqParam.FunctionNumber == (byte)DataFunction.WRITE_MULTIPLE_REGISTERS)
+            if (data.EquipTask.ReqParam.FunctionNumber == ModBusRTUProtocol.MODBUS_FUNCTION_NUMBER_WRITE_MULTILE_REGISTERS)
             {
                 if (data.EquipTask.ValueWrite == null)
                 {
@@ -85,7 +85,7 @@ namespace ObvaTo.Drivers
                 // A nonzero RawDataSize overrides the size implied by the type, so the register
                 // count written follows the configured width.
                 int count = (data.EquipTask.ReqParam.RawDataSize == 0 ?
-                    MisarenCommonHelper.GetDataSizeByTypeCode(type) : data.EquipTask.ReqParam.RawDataSize);
+                    VspCommonHelper.GetDataSizeByTypeCode(type) : data.EquipTask.ReqParam.RawDataSize);
                 if (count == 0)
                 {
                     data.Error = ErrorEnum.ERROR_DEVICE_INCORRECT_SIZE_VALUE_TABLE;
@@ -116,7 +116,7 @@ namespace ObvaTo.Drivers
                     return;
                 }
                 data.RequestData = WriteRegisterRequest(data, byteValue);
-                data.Error = ErrorEnum.SUCCESS;
+                data.Error = ErrorEnum.Ok;
             }
             else
             {
@@ -163,7 +163,7 @@ namespace ObvaTo.Drivers
             {
                 value = DriverHelper.SetFrames(data.EquipTask.ValueWrite);
             }
-            else if (data.EquipTask.ReqParam.DataType == (int)DataTypeCode.dtDateTime)
+            else if (data.EquipTask.ReqParam.DataType == (int)TypeCode.DateTime)
             {
                 if (data.EquipTask.ReqParam.Format == 100)
                 {
@@ -204,10 +204,10 @@ namespace ObvaTo.Drivers
             }
             // An error raised while decoding keeps the value and table key from being stored;
             // ERROR_UNKNOWN is treated as the state where nothing has been set yet.
-            if (data.Error != ErrorEnum.ERROR_UNKNOWN && data.Error != ErrorEnum.SUCCESS) return;
+            if (data.Error != ErrorEnum.Unknown && data.Error != ErrorEnum.Ok) return;
             data.TableKey = data.EquipTask.RowKey;
             data.Value = value;
-            data.Error = ErrorEnum.SUCCESS;
+            data.Error = ErrorEnum.Ok;
         }
 
         protected override string GetParsedParam(ProcessResponseData data)
@@ -217,11 +217,11 @@ namespace ObvaTo.Drivers
             int offset = (data.EquipTask.ReqParam.RawDataType + 3);
             TypeCode type = (TypeCode)data.EquipTask.ReqParam.DataType;
             //резкодировка полученного байтового массива в данные прочитанного параметра
-            if ((int)type != (int)DataTypeCode.dtEmpty)
+            if ((int)type != (int)TypeCode.Empty)
             {
                 if (data.EquipTask.ReqParam.RawDataSize == 0) // для байта размером 0 задается тип данных и он берется из типа, длина данных из типа
                 {
-                    sizeData = MisarenCommonHelper.GetDataSizeByTypeCode(type);
+                    sizeData = VspCommonHelper.GetDataSizeByTypeCode(type);
                 }
                 else   // для битовой маски сравнения выбирается ReqParams.RawDataSize
                 {
@@ -247,11 +247,11 @@ namespace ObvaTo.Drivers
                             // big-endian and the conversion reads little-endian.
                             SetOrderOfWords(data, dataBuffer);
                             Array.Reverse(dataBuffer);
-                            result = MisarenCommonHelper.GetRawDataValue(dataBuffer, 0, type);
+                            result = VspCommonHelper.GetRawDataValue(dataBuffer, 0, type);
                             break;
                         case TypeCode.UInt16:
                             Array.Reverse(dataBuffer);
-                            result = MisarenCommonHelper.GetRawDataValue(dataBuffer, 0, type);
+                            result = VspCommonHelper.GetRawDataValue(dataBuffer, 0, type);
                             break;
                         // For this parameter a String type holds a 4-byte integer part and a
                         // 2-byte part counted in ten-thousandths: 12 and 5000 give 12.5.

@@ -52,7 +52,7 @@ namespace ObvaTo.Drivers
             Equip = equipTask.Equip;
             RequestType = RequestTypeEnum.Standard;
             Status = EquipRequestStatusEnum.None;
-            Error = ErrorEnum.Undefined;
+            Error = ErrorEnum.Unknown;
         }
 
         public void Complete(ErrorEnum error)

@@ -106,7 +106,7 @@ namespace ObvaTo.Drivers
 
         public EquipTask(EquipBase equip, ArchJob archiveJob):base()
         {
-            Error = ErrorEnum.Undefined;
+            Error = ErrorEnum.Unknown;
             Equip = equip;
             References = new HashSet<object>();
             TempData = new List<byte>();
@@ -116,7 +116,7 @@ namespace ObvaTo.Drivers
 
         public EquipTask(EquipBase equip, ParamDef myPar) : base()
         {
-            Error = ErrorEnum.Undefined;
+            Error = ErrorEnum.Unknown;
             Equip = equip;
             References = new HashSet<object>();
             TempData = new List<byte>();
@@ -125,7 +125,7 @@ namespace ObvaTo.Drivers
 
         public void ClearError()
         {
-            Error = ErrorEnum.Undefined;
+            Error = ErrorEnum.Unknown;
         }
 
 		public void Complete(ErrorEnum error)
@@ -153,7 +153,7 @@ namespace ObvaTo.Drivers
                 }
             }
             // On success, Value and Rows are left as they are and Phase is not set to 100.
-            if (error == ErrorEnum.NoError)
+            if (error == ErrorEnum.Ok)
             {
                 Error = error;
                 return;

@@ -63,7 +63,7 @@ namespace ObvaTo.Drivers
 
             requestDataList.CopyTo(data.RequestData);
 
-            data.Error = ErrorEnum.ERR_NO;
+            data.Error = ErrorEnum.Ok;
         }
 
         /// <summary>
@@ -136,7 +136,7 @@ namespace ObvaTo.Drivers
                 else
                     data.RequestData = this.WriteRegisterRequest(data, writeArray);
 
-                data.Error = ErrorEnum.ERR_NO;
+                data.Error = ErrorEnum.Ok;
                 return;
             }
             data.Error = ErrorEnum.ERR_CONFIG_INVALID_REQUEST_TYPE;
@@ -181,11 +181,11 @@ namespace ObvaTo.Drivers
             string response = string.Empty;
 
             // A set high bit in the function byte marks an exception reply. Byte 2 is the
-            // exception code, mapped as an offset from ERR_DE_FIRST, so code 2 becomes
-            // ERR_DE_FIRST + 2.
+            // exception code, mapped as an offset from Err270_ModBus, so code 2 becomes
+            // Err270_ModBus + 2.
             if ((data.ResponseData[1] & 0x80) > 0)
             {
-                data.Error = (ErrorEnum)(ErrorEnum.ERR_DE_FIRST + data.ResponseData[2]);
+                data.Error = (ErrorEnum)(ErrorEnum.Err270_ModBus + data.ResponseData[2]);
                 return;
             }
 
@@ -197,11 +197,11 @@ namespace ObvaTo.Drivers
 
             // GetParsedParam reports failures through data.Error, and in that case Value and
             // TableKey are left unchanged.
-            if (data.Error != ErrorEnum.ERR_PARTIAL && data.Error != ErrorEnum.ERR_NO)
+            if (data.Error != ErrorEnum.ERR_PARTIAL && data.Error != ErrorEnum.Ok)
                 return;
 
             data.Value = response;
-            data.Error = ErrorEnum.ERR_NO;
+            data.Error = ErrorEnum.Ok;
             data.TableKey = data.EquipTask.RowKey;
 
         }

@@ -78,7 +78,7 @@ namespace ObvaTo.Drivers
 
             requestDataList.CopyTo(data.RequestData);
 
-            data.Error = ErrorEnum.ERR_NO;
+            data.Error = ErrorEnum.Ok;
         }
 
         /// <summary>
@@ -103,10 +103,10 @@ namespace ObvaTo.Drivers
             // as 5.
             switch (archType)
             {
-                case ArchiveTypeEnum.Daily:
+                case ArchiveTypeEnum.Day:
                     archiveType = 0x00;
                     break;
-                case ArchiveTypeEnum.Half_Hour:
+                case ArchiveTypeEnum.HalfHour:
                     archiveType = 0x01;
                     break;
                 case ArchiveTypeEnum.Hour:
@@ -222,7 +222,7 @@ namespace ObvaTo.Drivers
                 else
                     data.RequestData = this.WriteRegisterRequest(data, writeArray);
 
-                data.Error = ErrorEnum.ERR_NO;
+                data.Error = ErrorEnum.Ok;
                 return;
             }
             data.Error = ErrorEnum.ERR_CONFIG_INVALID_REQUEST_TYPE;
@@ -262,10 +262,10 @@ namespace ObvaTo.Drivers
             string response = string.Empty;
 
             // A set high bit in the function byte marks an exception reply. Its code in byte 2
-            // maps to ERR_DE_FIRST plus that code.
+            // maps to Err270_ModBus plus that code.
             if ((data.ResponseData[1] & 0x80) > 0)
             {
-                data.Error = (ErrorEnum)(ErrorEnum.ERR_DE_FIRST + data.ResponseData[2]);
+                data.Error = (ErrorEnum)(ErrorEnum.Err270_ModBus + data.ResponseData[2]);
                 return;
             }
 
@@ -326,7 +326,7 @@ namespace ObvaTo.Drivers
                         tagEscoTerra.Refresh();
                         data.EquipTask.Stage = 0;
                         data.EquipTask.Tag = tagEscoTerra;
-                        data.Error = ErrorEnum.ERR_NO;
+                        data.Error = ErrorEnum.Ok;
                         return;
                     }
 
@@ -360,18 +360,18 @@ namespace ObvaTo.Drivers
                         tagEscoTerra.Refresh();
                         data.EquipTask.Stage = 0;
                         data.EquipTask.Tag = tagEscoTerra;
-                        data.Error = ErrorEnum.ERR_NO;
+                        data.Error = ErrorEnum.Ok;
                     }
                 }
             }
 
             // Parsing failures arrive through data.Error, and in that case Value and TableKey are
             // left unchanged.
-            if (data.Error != ErrorEnum.ERR_PARTIAL && data.Error != ErrorEnum.ERR_NO)
+            if (data.Error != ErrorEnum.ERR_PARTIAL && data.Error != ErrorEnum.Ok)
                 return;
 
             data.Value = response;
-            data.Error = ErrorEnum.ERR_NO;
+            data.Error = ErrorEnum.Ok;
             data.TableKey = data.EquipTask.RowKey;
 
         }
@@ -390,7 +390,7 @@ namespace ObvaTo.Drivers
             byte[] receivedBuffer;
             // если искомая запись пуста, то одно из полей(обычно первое) буфера(штамп времени) не совпадёт с искомым => вернём пустую строку
             var tagEscoTerra = (Esco_Terra_M_TagInfo)data.EquipTask.Tag;
-            if (data.EquipTask.RowKey.Type == TableKeyTypeEnum.TimeStamp && fields.Count > 0)
+            if (data.EquipTask.RowKey.Type == TableKeyTypeEnum.Time && fields.Count > 0)
             {
                 if (fields[0].StoreNatural.DataType.Type == typeof(DateTime) || fields[0].StoreNatural.DataType.Type == typeof(DateTime?))
                 {

@@ -249,7 +249,7 @@ namespace ObvaTo.Drivers
                                 case ArchiveTypeEnum.Day:
                                     typeArchive = 0x01;
                                     break;
-                                case ArchiveTypeEnum.Mount:
+                                case ArchiveTypeEnum.Month:
                                     typeArchive = 0x02;
                                     break;
                             }
@@ -322,7 +322,7 @@ namespace ObvaTo.Drivers
 
             data.EquipTask.Tag = tags;
 
-            data.Error = ErrorEnum.NoError;
+            data.Error = ErrorEnum.Ok;
         }
 
         /// <summary>
@@ -540,7 +540,7 @@ namespace ObvaTo.Drivers
                     }
 
                     data.Value = strReturn;
-                    data.Error = ErrorEnum.NoError;
+                    data.Error = ErrorEnum.Ok;
                     data.TableKey = data.EquipTask.RowKey;
                     return;
             }
@@ -577,14 +577,14 @@ namespace ObvaTo.Drivers
             strReturn = DriverHelper.SetFrames($"{ConvertDataValueToStrValue(sendStr, true)}\t{MeasureUnitHelper.MeasureUnitToString(unit)}");
 
             // If data already holds an error other than Unknown or NoError, Value stays unset.
-            if (data.Error != ErrorEnum.Unknown && data.Error != ErrorEnum.NoError)
+            if (data.Error != ErrorEnum.Unknown && data.Error != ErrorEnum.Ok)
             {
                 return;
             }
 
             data.Value = strReturn;
 
-            data.Error = ErrorEnum.NoError;
+            data.Error = ErrorEnum.Ok;
             data.TableKey = data.EquipTask.RowKey;
         }
 
@@ -608,7 +608,7 @@ namespace ObvaTo.Drivers
                 return archive;
             }
 
-            if (data.Error != ErrorEnum.Unknown && data.Error != ErrorEnum.NoError)
+            if (data.Error != ErrorEnum.Unknown && data.Error != ErrorEnum.Ok)
             {
                 return archive;
             }

@@ -107,7 +107,7 @@ namespace ObvaTo.Drivers
                 }
 
                 data.RequestData = WriteRegisterRequest(data, valueBytesToWrite);
-                data.Error = ErrorEnum.eNoError;
+                data.Error = ErrorEnum.Ok;
                 return;
             }
             

@@ -74,7 +74,7 @@ namespace ObvaTo.Drivers
             }
 
             // Index-keyed rows start with the index, unless the first field already is "Index".
-            if (data.EquipTask.RowKey.Type == TableKeyTypeEnum.eIndex)
+            if (data.EquipTask.RowKey.Type == TableKeyTypeEnum.Index)
             {
                 if (fieldsNeedToStore.Count == 0 || (fieldsNeedToStore.Count > 0 && fieldsNeedToStore[0].Name != "Index")) 
                 {

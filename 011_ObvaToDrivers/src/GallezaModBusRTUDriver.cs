@@ -78,7 +78,7 @@ namespace ObvaTo.Drivers
             request.Add(0);
             request.Add(0);
             data.RequestData = request.ToArray();
-            data.Error = ErrorEnum.NONE;
+            data.Error = ErrorEnum.Ok;
         }
 
         /// <summary>
@@ -95,6 +95,31 @@ namespace ObvaTo.Drivers
             request.Add((byte)data.EquipTask.ReqParam.ParamNumber);
             request.AddRange(BitConverter.GetBytes(key).Reverse());
             return true;
+        }
+
+        /// <summary>
+        /// Запрос записи регистров (функция 16): адрес регистра - код чтения параметра, число регистров, число байт, данные, место под CRC
+        /// </summary>
+        protected byte[] WriteRegisterRequest(ProcessRequestData data, byte[] dataRequest)
+        {
+            int registerCount = (dataRequest.Length + 1) / 2;
+            var request = new List<byte> { 0, ModBusRTUProtocol.PresetMultipleHoldingRegisters,
+                (byte)(data.EquipTask.ReqParam.ReadCode >> 8), (byte)(data.EquipTask.ReqParam.ReadCode & 0xFF),
+                (byte)(registerCount >> 8), (byte)(registerCount & 0xFF), (byte)dataRequest.Length };
+            request.AddRange(dataRequest);
+            request.Add(0);
+            request.Add(0);
+            return request.ToArray();
+        }
+
+        /// <summary>
+        /// Запрос записи катушки (функция 5): 1 - включить (FF 00), иначе выключить (00 00)
+        /// </summary>
+        protected byte[] WriteCoilRequest(ProcessRequestData data, byte[] dataRequest)
+        {
+            return new byte[] { 0, ModBusRTUProtocol.MODBUS_FUNCTION_NUMBER_WRITE_SINGLE_COIL,
+                (byte)(data.EquipTask.ReqParam.ReadCode >> 8), (byte)(data.EquipTask.ReqParam.ReadCode & 0xFF),
+                dataRequest.Length > 0 && dataRequest[0] == 1 ? (byte)0xFF : (byte)0, 0, 0, 0 };
         }
 
         /// <summary>
@@ -152,7 +177,7 @@ namespace ObvaTo.Drivers
             request.Add(0);
             request.Add(0);
             data.RequestData = request.ToArray();
-            data.Error = ErrorEnum.NONE;
+            data.Error = ErrorEnum.Ok;
         }
 
         #endregion
@@ -161,10 +186,10 @@ namespace ObvaTo.Drivers
 
         protected override void OnProcessResponse(ProcessResponseData data)
         {
-            // Исключение ModBus: к ERROR_MODBUS_FUNC прибавляется код исключения
+            // Исключение ModBus: к Err270_ModBus прибавляется код исключения
             if ((data.ResponseData[1] & 0x80) > 0)
             {
-                data.Error = (ErrorEnum)((int)ErrorEnum.ERROR_MODBUS_FUNC + data.ResponseData[2]);
+                data.Error = (ErrorEnum)((int)ErrorEnum.Err270_ModBus + data.ResponseData[2]);
                 return;
             }
             string str;
@@ -177,11 +202,11 @@ namespace ObvaTo.Drivers
                 str = DriverHelper.SetFrames(GetEquipVersion(data));
             else
                 str = DriverHelper.SetFrames(GetParsedParam(data));
-            if (data.Error != ErrorEnum.EMPTY && data.Error != ErrorEnum.NONE && data.Error != ErrorEnum.Unknown)
+            if (data.Error != ErrorEnum.Unknown && data.Error != ErrorEnum.Ok)
                 return;
             data.TableKey = data.EquipTask.RowKey;
             data.Value = str;
-            data.Error = ErrorEnum.NONE;
+            data.Error = ErrorEnum.Ok;
         }
 
         /// <summary>

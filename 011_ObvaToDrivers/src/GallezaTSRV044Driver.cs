@@ -45,7 +45,7 @@ namespace ObvaTo.Drivers
                 return GetStringsNoData(data.EquipTask);
             }
 
-            if (data.EquipTask.RowKey.Type == TableKeyTypeEnum.DateTime)
+            if (data.EquipTask.RowKey.Type == TableKeyTypeEnum.Time)
             {
                 if (fields.Count > 0)
                 {

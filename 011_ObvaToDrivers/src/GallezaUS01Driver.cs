@@ -78,7 +78,7 @@ namespace ObvaTo.Drivers
                             data.Error = ErrorEnum.Exception;
                             return;
                     }
-                    data.Error = ErrorEnum.NoError;
+                    data.Error = ErrorEnum.Ok;
                     return;
                 }
                 if (data.EquipTask.ReqParam.ParamNumber == 1040)
@@ -101,7 +101,7 @@ namespace ObvaTo.Drivers
                     // Each bus address owns 4 registers here. Address 3 gives 33100 + 2*4 = 33108.
                     int regNumb = 33100 + (this.Equip.EquipDef.BusAddress - 1) * 4;
                     data.RequestData = parentRTU.ReadRegisterRequest((byte)data.EquipTask.ReqParam.FunctionNumber, (ushort)regNumb, (ushort)regCount);
-                    data.Error = ErrorEnum.NoError;
+                    data.Error = ErrorEnum.Ok;
                     return;
                 }
                 if (data.EquipTask.ReqParam.ParamNumber == 1050)
@@ -122,7 +122,7 @@ namespace ObvaTo.Drivers
                     // Each bus address owns 2 registers here. Address 3 gives 32780 + 2*2 = 32784.
                     int regNumb = 32780 + (this.Equip.EquipDef.BusAddress - 1) * 2;
                     data.RequestData = parentRTU.ReadRegisterRequest((byte)data.EquipTask.ReqParam.FunctionNumber, (ushort)regNumb, (ushort)regCount);
-                    data.Error = ErrorEnum.NoError;
+                    data.Error = ErrorEnum.Ok;
                     return;
                 }
                 if (data.EquipTask.ReqParam.ParamNumber == 1100)//2:0xD1:0x41
@@ -147,7 +147,7 @@ namespace ObvaTo.Drivers
                     data1.Add(0x00);
                     data1.Add(0x00);
                     data.RequestData = data1.ToArray();
-                    data.Error = ErrorEnum.NoError;
+                    data.Error = ErrorEnum.Ok;
                     return;
                 }
 
@@ -182,7 +182,7 @@ namespace ObvaTo.Drivers
                     data1.Add(0x00);
                     data1.Add(0x00);
                     data.RequestData = data1.ToArray();
-                    data.Error = ErrorEnum.NoError;
+                    data.Error = ErrorEnum.Ok;
                     return;
                 }
                 data.Error = ErrorEnum.Exception;
@@ -194,7 +194,7 @@ namespace ObvaTo.Drivers
             data2.Add(0x00);
             data.RequestData = new byte[data2.Count];
             data2.CopyTo(data.RequestData);
-            data.Error = ErrorEnum.NoError;
+            data.Error = ErrorEnum.Ok;
         }
 
         protected override void OnProcessResponse(ProcessResponseData data)
@@ -251,7 +251,7 @@ namespace ObvaTo.Drivers
                     }
                     // The result holds two frames: the version string and the unit name.
                     data.Value = string.Format("\t{0}\f\t{1}\f", uwv.VersionString, MeasureUnitHelper.MeasureUnitToString((MeasureUnitTypeEnum)data.EquipTask.ReqParam.MeasureUnitCode));
-                    data.Error = ErrorEnum.NoError;
+                    data.Error = ErrorEnum.Ok;
                     return;
                 }
                 if (data.EquipTask.ReqParam.ParamNumber == 1040)
@@ -261,7 +261,7 @@ namespace ObvaTo.Drivers
                     // Success needs a NoError reply holding exactly one value whose first
                     // sub-value parses as a UInt64 above 0. Every other case, including an error
                     // from the parent, is replaced with WM_ErrEquipNotFound and a null value.
-                    if ((data.Error == ErrorEnum.NoError) && (!StringHelper.IsNullOrWhiteSpace(data.Value)))
+                    if ((data.Error == ErrorEnum.Ok) && (!StringHelper.IsNullOrWhiteSpace(data.Value)))
                     {
                         var pd1 = ResponseData.GetValues(data.Value);
                         if ((pd1.Length == 1) && (!StringHelper.IsNullOrWhiteSpace(pd1[0])))
@@ -362,7 +362,7 @@ namespace ObvaTo.Drivers
                     // WM_ErrFormatTableData.
                     if (data.Value != null)
                     {
-                        data.Error = ErrorEnum.NoError;
+                        data.Error = ErrorEnum.Ok;
                         return;
                     }
                     data.Error = ErrorEnum.WM_ErrFormatTableData;
@@ -386,7 +386,7 @@ namespace ObvaTo.Drivers
                         {
                             data.TableKey = data.EquipTask.GetContractRowKey();
                             data.Value = DriverHelper.SetFramesAndJoin(parentRTU.GetStringsNoData(data.TableKey));
-                            data.Error = ErrorEnum.NoError;
+                            data.Error = ErrorEnum.Ok;
                             return;
                         }
                         data.Error = ErrorEnum.Error + data.ResponseData[2];
@@ -397,7 +397,7 @@ namespace ObvaTo.Drivers
                     if (this.IsGetArchiveStructure(data))
                     {
                         data.Value = DriverHelper.SetFramesAndJoin(this.GetTableFieldNames(this.EquipTypeInfo.Tables[data.EquipTask.ReqParam.Id], false));
-                        data.Error = ErrorEnum.NoError;
+                        data.Error = ErrorEnum.Ok;
                         return;
                     }
                     if (data.ResponseData[2] < 0x15)
@@ -423,7 +423,7 @@ namespace ObvaTo.Drivers
                     {
                         data.TableKey = data.EquipTask.GetContractRowKey();
                         data.Value = DriverHelper.SetFramesAndJoin(parentRTU.GetStringsNoData(data.TableKey));
-                        data.Error = ErrorEnum.NoError;
+                        data.Error = ErrorEnum.Ok;
                         return;
                     }
                     //WMBUS
@@ -436,7 +436,7 @@ namespace ObvaTo.Drivers
                     {
                         data.TableKey = data.EquipTask.GetContractRowKey();
                         data.Value = DriverHelper.SetFramesAndJoin(parentRTU.GetStringsNoData(data.TableKey));
-                        data.Error = ErrorEnum.NoError;
+                        data.Error = ErrorEnum.Ok;
                         return;
                     }
                     var VDBStructs = Project_WMBus.wMBusModule.FillVDBStructs(data.ResponseData.Skip(19).Take(data.ResponseData.Length - 21).ToArray());
@@ -462,7 +462,7 @@ namespace ObvaTo.Drivers
                         {
                             data.TableKey = data.EquipTask.GetContractRowKey();
                             data.Value = DriverHelper.SetFramesAndJoin(parentRTU.GetStringsNoData(data.TableKey));
-                            data.Error = ErrorEnum.NoError;
+                            data.Error = ErrorEnum.Ok;
                             return;
                         }
                     }
@@ -487,7 +487,7 @@ namespace ObvaTo.Drivers
                     var rvVL = VDBStructs.FirstOrDefault(c => (((int)c._VIF._UnitAndMultiplier == 0xFD) && (c._VIFEs.Length == 1) && (c._VIFEs[0]._UnitAndMultiplier == 23)));
                     if (rvVL != null)
                         data.Value += string.Format("\t{0}\f", BitConverter.ToUInt16(rvVL._Data, 0));
-                    data.Error = ErrorEnum.NoError;
+                    data.Error = ErrorEnum.Ok;
                     return;
                 }
                 data.Error = ErrorEnum.WM_DriverNotHaveTableData;
@@ -506,7 +506,7 @@ namespace ObvaTo.Drivers
             if (data.EquipTask.ReqParam.FunctionNumber == 17)
             {
                 data.Value = String.Format("\t{0}\f", "GALLEZA US-01");
-                data.Error = ErrorEnum.NoError;
+                data.Error = ErrorEnum.Ok;
                 return;
             }
             // Format 2 reverses the 8 bytes at ReadCode in place, so ResponseData is changed for
@@ -536,7 +536,7 @@ namespace ObvaTo.Drivers
                 // separate frame for each.
                 data.Value = String.Format("\t{0}\t{1}\f", value.ToString(), measure.Name);
             }
-            data.Error = ErrorEnum.NoError;
+            data.Error = ErrorEnum.Ok;
         }
     }
 }

@@ -32,7 +32,7 @@ namespace ObvaTo.Drivers
 			bytes.Add(0);
 			data.RequestData = new byte[bytes.Count];
 			bytes.CopyTo(data.RequestData);
-			data.Error = ErrorEnum.NoError;
+			data.Error = ErrorEnum.Ok;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -53,7 +53,7 @@ namespace ObvaTo.Drivers
 				var org = Convert.ToInt32(Encoding.UTF8.GetString(data.ResponseData, 8, 8), 16);
 				data.Value = string.Format("{0:X8}h {0:F} Cnt10", org);
 			}
-			data.Error = ErrorEnum.NoError;
+			data.Error = ErrorEnum.Ok;
 		}
 	}
 }

@@ -137,7 +137,7 @@ namespace ObvaTo.Drivers
             // state is created.
             if (data.EquipTask.RequestType == RequestTypeEnum.WriteAndVerification)
             {
-                data.Error = ErrorEnum.ET_PROTOCOL_WRITEVERF310;
+                data.Error = ErrorEnum.Err310_WriteValueIsNotSupported;
                 return;
             }
             // State is created once per task and reused on every later stage and row.
@@ -152,12 +152,12 @@ namespace ObvaTo.Drivers
                 {
                     if (!int.TryParse(data.EquipTask.Equip.EquipDef.Settings["UnitCode1"], out hydraObject.countVirtualEquip))
                     {
-                        data.Error = ErrorEnum.ET_PROTOCOL_WRONGINITTYPE142;
+                        data.Error = ErrorEnum.Err142;
                         return;
                     }
                     if (hydraObject.countVirtualEquip < 1 || hydraObject.countVirtualEquip > 3)
                     {
-                        data.Error = ErrorEnum.ET_PROTOCOL_WRONGINITTYPE142;
+                        data.Error = ErrorEnum.Err142;
                         return;
                     }
                 }
@@ -217,7 +217,7 @@ namespace ObvaTo.Drivers
             // The state is stored back so the response handler finds the same object.
             data.EquipTask.Tag = hydraObject;
             data.RequestData = Encoding.ASCII.GetBytes(request);
-            data.Error = ErrorEnum.ET_NOERROR0;
+            data.Error = ErrorEnum.Ok;
         }
 
         /// <summary>
@@ -313,7 +313,7 @@ namespace ObvaTo.Drivers
                 responseBytes = data.ResponseData.Skip(6).ToArray();
                 value = Encoding.GetEncoding(1251).GetString(responseBytes);
             }
-            data.Error = ErrorEnum.ET_NOERROR0;
+            data.Error = ErrorEnum.Ok;
             if (data.EquipTask.Stage == 0)
             {
                 // Archive structure requests answer at stage 0 with the field names and send no
@@ -344,7 +344,7 @@ namespace ObvaTo.Drivers
                             if (!regularParam(ref value, @"\w*{TIME=[\S*\s*]*\}", @"\d{2}:\d{2}:\d{2}"))
                             {
                                 data.Value = string.Empty;
-                                data.Error = ErrorEnum.ET_PROTOCOL_CHECKSUM91;
+                                data.Error = ErrorEnum.Err91;
                                 return;
                             }
                             // TIME is kept until the DATE reply of the next stage can be joined
@@ -360,7 +360,7 @@ namespace ObvaTo.Drivers
                                     if (!HasBytes(responseBytes, 0, 62))
                                     {
                                         data.Value = string.Empty;
-                                        data.Error = ErrorEnum.ET_PROTOCOL_CHECKSUM91;
+                                        data.Error = ErrorEnum.Err91;
                                         return;
                                     }
                                     hydraObject.headers[hydraObject.currentVirtualEquip].set = responseBytes[4];
@@ -447,7 +447,7 @@ namespace ObvaTo.Drivers
                         if (data.EquipTask.ReqParam.ReadCode < 0 || readStrs.Length <= data.EquipTask.ReqParam.ReadCode + (data.EquipTask.ReqParam.ReadCode == 0 ? 1 : 0))
                         {
                             data.Value = string.Empty;
-                            data.Error = ErrorEnum.ET_PROTOCOL_CHECKSUM91;
+                            data.Error = ErrorEnum.Err91;
                             return;
                         }
                         if (data.EquipTask.ReqParam.ReadCode == 0)
@@ -490,7 +490,7 @@ namespace ObvaTo.Drivers
                         if (!HasBytes(responseBytes, data.EquipTask.ReqParam.ReadCode, rawsize))
                         {
                             data.Value = string.Empty;
-                            data.Error = ErrorEnum.ET_PROTOCOL_CHECKSUM91;
+                            data.Error = ErrorEnum.Err91;
                             return;
                         }
                         rawdata = new byte[rawsize];
@@ -500,7 +500,7 @@ namespace ObvaTo.Drivers
                         object varwData = rawdata.GetRawDataValue(0, rawTypeCode);
                         if (varwData == null)
                         {
-                            data.Error = ErrorEnum.ET_PROTOCOL_CONVERT104;
+                            data.Error = ErrorEnum.Err104;
                             data.Value = string.Empty;
                             return;
                         }
@@ -513,7 +513,7 @@ namespace ObvaTo.Drivers
                             if (!HasBytes(responseBytes, data.EquipTask.ReqParam.WriteCode, 1))
                             {
                                 data.Value = string.Empty;
-                                data.Error = ErrorEnum.ET_PROTOCOL_CHECKSUM91;
+                                data.Error = ErrorEnum.Err91;
                                 return;
                             }
                             funcNum = responseBytes[data.EquipTask.ReqParam.WriteCode];
@@ -536,14 +536,14 @@ namespace ObvaTo.Drivers
                         {
                             // Without a measure unit the value is still stored, but it is reported
                             // with an error.
-                            data.Error = ErrorEnum.ET_PROTOCOL_BITMOVE105;
+                            data.Error = ErrorEnum.Err105;
                         }
                         break;
                     case 2:
                         if (!regularParam(ref value, @"\w*{DATE=[\S*\s*]*\}", @"\d{2}.\d{2}.\d{2}"))
                         {
                             data.Value = string.Empty;
-                            data.Error = ErrorEnum.ET_PROTOCOL_CHECKSUM91;
+                            data.Error = ErrorEnum.Err91;
                             return;
                         }
                         // Combines the TIME kept from stage 1 with the DATE reply and parses them
@@ -551,7 +551,7 @@ namespace ObvaTo.Drivers
                         if (!DateTime.TryParse($"{hydraObject.Time} {value}", out DateTime dateTime))
                         {
                             data.Value = string.Empty;
-                            data.Error = ErrorEnum.GD_SIMPLY_FORMAT252;
+                            data.Error = ErrorEnum.Err252_EquipTimeInvalidFormat;
                             return;
                         }
 
@@ -562,14 +562,14 @@ namespace ObvaTo.Drivers
                         if (!regularParam(ref value, @"\w*{VDC=[\S*\s*]*\}", @"\d{1,2}"))
                         {
                             data.Value = string.Empty;
-                            data.Error = ErrorEnum.ET_PROTOCOL_CHECKSUM91;
+                            data.Error = ErrorEnum.Err91;
                             return;
                         }
                         int num = 0;
                         if (!int.TryParse(value, out num))
                         {
                             data.Value = string.Empty;
-                            data.Error = ErrorEnum.ET_PROTOCOL_CONVERTTYPE95;
+                            data.Error = ErrorEnum.Err95;
                             return;
                         }
                         value = $"\t{num}\u000C";
@@ -579,7 +579,7 @@ namespace ObvaTo.Drivers
                             if (!HasBytes(responseBytes, 0, 5))
                             {
                                 data.Value = string.Empty;
-                                data.Error = ErrorEnum.ET_PROTOCOL_CHECKSUM91;
+                                data.Error = ErrorEnum.Err91;
                                 return;
                             }
                             // Bytes 1..4 are a non-zero flag read in host order. The value is in
@@ -613,12 +613,12 @@ namespace ObvaTo.Drivers
                                 }
                                 else
                                 {
-                                    data.Error = ErrorEnum.ET_PROTOCOL_BITMOVE105;
+                                    data.Error = ErrorEnum.Err105;
                                 }
                             }
                             else
                             {
-                                data.Error = ErrorEnum.GD_NODATAAVAILABLE173;
+                                data.Error = ErrorEnum.Err173;
                             }
                         }
                         break;
@@ -627,7 +627,7 @@ namespace ObvaTo.Drivers
                             if (!HasBytes(responseBytes, 0, 5))
                             {
                                 data.Value = string.Empty;
-                                data.Error = ErrorEnum.ET_PROTOCOL_CHECKSUM91;
+                                data.Error = ErrorEnum.Err91;
                                 return;
                             }
                             var ack = BitConverter.ToUInt32(responseBytes, 1);
@@ -649,7 +649,7 @@ namespace ObvaTo.Drivers
                                         if (!HasBytes(responseBytes, 0, 10))
                                         {
                                             data.Value = string.Empty;
-                                            data.Error = ErrorEnum.ET_PROTOCOL_CHECKSUM91;
+                                            data.Error = ErrorEnum.Err91;
                                             return;
                                         }
                                         var bytes = new byte[4];
@@ -666,7 +666,7 @@ namespace ObvaTo.Drivers
                                         if (!HasBytes(responseBytes, 0, 8))
                                         {
                                             data.Value = string.Empty;
-                                            data.Error = ErrorEnum.ET_PROTOCOL_CHECKSUM91;
+                                            data.Error = ErrorEnum.Err91;
                                             return;
                                         }
                                         bytes = new byte[2];
@@ -682,7 +682,7 @@ namespace ObvaTo.Drivers
                                         if (!HasBytes(responseBytes, 0, 7))
                                         {
                                             data.Value = string.Empty;
-                                            data.Error = ErrorEnum.ET_PROTOCOL_CHECKSUM91;
+                                            data.Error = ErrorEnum.Err91;
                                             return;
                                         }
                                         uVal_ = responseBytes[5];
@@ -715,12 +715,12 @@ namespace ObvaTo.Drivers
                                 }
                                 else
                                 {
-                                    data.Error = ErrorEnum.ET_PROTOCOL_BITMOVE105;
+                                    data.Error = ErrorEnum.Err105;
                                 }
                             }
                             else
                             {
-                                data.Error = ErrorEnum.GD_NODATAAVAILABLE173;
+                                data.Error = ErrorEnum.Err173;
                             }
                         }
                         break;
@@ -730,7 +730,7 @@ namespace ObvaTo.Drivers
                         if (!HasBytes(responseBytes, 0, 6))
                         {
                             data.Value = string.Empty;
-                            data.Error = ErrorEnum.ET_PROTOCOL_CHECKSUM91;
+                            data.Error = ErrorEnum.Err91;
                             return;
                         }
                         hydraObject.archives[hydraObject.currentVirtualEquip].archive = responseBytes;

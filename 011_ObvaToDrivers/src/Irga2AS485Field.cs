@@ -4,7 +4,6 @@ using ObvaTo.Data;
 using System.Linq;
 using System.IO.Ports;
 using ObvaTo.Guardant;
-using static ObvaTo.Log;
 using System.Net.Sockets;
 
 namespace ObvaTo.Drivers

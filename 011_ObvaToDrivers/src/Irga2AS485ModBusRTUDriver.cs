@@ -61,7 +61,7 @@ namespace ObvaTo.Drivers
 			// code. This is why responses take the function code from index 1.
 			request.Add(0);
 			//Если запрос на запись
-			if (data.EquipTask.ReqParam.FunctionNumber == (int)ModBusFunctionCodeEnum.WriteMultipleRegisters)
+			if (data.EquipTask.ReqParam.FunctionNumber == ModBusRTUProtocol.MODBUS_FUNCTION_NUMBER_WRITE_MULTILE_REGISTERS)
 			{
 				// Stages 0 and 1 are checked before format and write code. So every write task,
 				// archive or not, first sends the monitor-control write and then the exchange-mode
@@ -98,7 +98,7 @@ namespace ObvaTo.Drivers
 				}
 			}
 			//Если запрос на чтение
-			else if (data.EquipTask.ReqParam.FunctionNumber == (int)ModBusFunctionCodeEnum.ReadHoldingRegisters)
+			else if (data.EquipTask.ReqParam.FunctionNumber == ModBusRTUProtocol.MODBUS_FUNCTION_NUMBER_READ_HOLDING_REGISTER)
 			{
 				CommonReadRegisterRequest(data, request);
 			}
@@ -113,7 +113,7 @@ namespace ObvaTo.Drivers
 
 			#endregion Формирование запроса
 
-			data.Error = ErrorEnum.Successfully;
+			data.Error = ErrorEnum.Ok;
 		}
 
 		/// <summary>
@@ -310,7 +310,7 @@ namespace ObvaTo.Drivers
 		private void CommonReadRegisterRequest(ProcessRequestData data, List<byte> request)
 		{
 			request.Add(0x03);//code function
-			if (data.EquipTask.ReqParam.FunctionNumber == (int)ModBusFunctionCodeEnum.ReadHoldingRegisters)
+			if (data.EquipTask.ReqParam.FunctionNumber == ModBusRTUProtocol.MODBUS_FUNCTION_NUMBER_READ_HOLDING_REGISTER)
 			{
 				//Начальный адрес
 				request.Add((byte)((data.EquipTask.ReqParam.ReadCode) >> 8));
@@ -392,14 +392,14 @@ namespace ObvaTo.Drivers
 			// Parsers report specific failures through data.Error, and those end here with no
 			// value and no table key. Only Error and Successfully fall through; the value is then
 			// stored and the status set to Successfully.
-			if (data.Error is not ErrorEnum.Error and not ErrorEnum.Successfully)
+			if (data.Error is not ErrorEnum.Error and not ErrorEnum.Ok)
 			{
 				return;
 			}
 
 			data.TableKey = data.EquipTask.RowKey;
 			data.Value = val;
-			data.Error = ErrorEnum.Successfully;
+			data.Error = ErrorEnum.Ok;
 		}
 
 		protected override IEnumerable<string> GetParsedArchive(ProcessResponseData data)
@@ -820,7 +820,7 @@ namespace ObvaTo.Drivers
 			//смотрим в запрос
 			object val = null;
 			//Запись
-			if (data.EquipTask.ReqParam.FunctionNumber == (int)ModBusFunctionCodeEnum.WriteMultipleRegisters)
+			if (data.EquipTask.ReqParam.FunctionNumber == ModBusRTUProtocol.MODBUS_FUNCTION_NUMBER_WRITE_MULTILE_REGISTERS)
 			{
 				// Write tasks pass through stages 0 and 1 first. Code 0x53 is parsed at stage 2.
 				// Every other write code is parsed at stage 4, after the session count and command

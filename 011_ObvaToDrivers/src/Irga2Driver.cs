@@ -53,7 +53,7 @@ namespace ObvaTo.Drivers
                 }
                 else
                 {
-                    count = MisarenCommonHelper.GetDataSizeByTypeCode(type);
+                    count = VspCommonHelper.GetDataSizeByTypeCode(type);
                 }
                 if (count == 0)
                 {
@@ -70,7 +70,7 @@ namespace ObvaTo.Drivers
 
             data.RequestData = new byte[request.Count];
             request.CopyTo(data.RequestData);
-            data.Error = ErrorEnum.SUCCESS;
+            data.Error = ErrorEnum.Ok;
         }
 
         private void ProcessArchiveRequest(ProcessRequestData data, List<byte> request)
@@ -134,7 +134,7 @@ namespace ObvaTo.Drivers
                     value = DriverHelper.SetFramesAndJoin(GetStringsNoData(data.EquipTask.RowKey.GetTime()));
                     data.TableKey = data.EquipTask.RowKey;
                     data.Value = value;
-                    data.Error = ErrorEnum.SUCCESS;
+                    data.Error = ErrorEnum.Ok;
                     return;
                 }
                 else
@@ -151,10 +151,10 @@ namespace ObvaTo.Drivers
             {
                 value = DriverHelper.SetFrames(GetParsedParam(data));
             }
-            if (data.Error != ErrorEnum.ERROR_UNKNOWN && data.Error != ErrorEnum.SUCCESS) return;
+            if (data.Error != ErrorEnum.Unknown && data.Error != ErrorEnum.Ok) return;
             data.TableKey = data.EquipTask.RowKey;
             data.Value = value;
-            data.Error = ErrorEnum.SUCCESS;
+            data.Error = ErrorEnum.Ok;
         }
 
         protected override IEnumerable<string> GetParsedArchive(ProcessResponseData data)
@@ -204,7 +204,7 @@ namespace ObvaTo.Drivers
                         }
                         else
                         {
-                            values.Add(data.EquipTask.TableContractTime.ContractStartToContractEndTime(formatRecord).ToString("dd.MM.yyyy HH:mm:ss", MisarenGlobal.CultureRu));
+                            values.Add(data.EquipTask.TableContractTime.ContractStartToContractEndTime(formatRecord).ToString("dd.MM.yyyy HH:mm:ss", VspGlobal.CultureRu));
                             values.AddRange(ParseArchive(data));
                         }
                     }
@@ -236,7 +236,7 @@ namespace ObvaTo.Drivers
                         // included, and each field's words are byte-swapped before conversion.
                         Array.Copy(data.ResponseData, field.DataTypeRealDevice.Offset, byteBuffer, 0, count);
                         byteBuffer = ModBusRTUProtocol.SwapByte(byteBuffer, 1);
-                        objVal = MisarenCommonHelper.GetRawDataValue(byteBuffer, 0, type);
+                        objVal = VspCommonHelper.GetRawDataValue(byteBuffer, 0, type);
                     }
                     // When a field's type is Empty, objVal keeps the previous field's value.
                     values.Add(ConvertDataValueToStrValue(objVal, true));
@@ -257,9 +257,9 @@ namespace ObvaTo.Drivers
             buf2 = ModBusRTUProtocol.SwapByte(buf2, 1);
             try
             {
-                object val = MisarenCommonHelper.GetRawDataValue(buf1, 0, TypeCode.UInt32);
+                object val = VspCommonHelper.GetRawDataValue(buf1, 0, TypeCode.UInt32);
                 dateOfRequiredRecvord = EquipTypeHelper.UnixTimeStampToDateTime((uint)val);
-                val = MisarenCommonHelper.GetRawDataValue(buf2, 0, TypeCode.UInt32);
+                val = VspCommonHelper.GetRawDataValue(buf2, 0, TypeCode.UInt32);
                 formationDateOfRecord = EquipTypeHelper.UnixTimeStampToDateTime((uint)val);
                 return true;
             }
@@ -281,7 +281,7 @@ namespace ObvaTo.Drivers
             {
                 if (data.EquipTask.ReqParam.RawDataSize == 0) // для байта размером 0 задается тип данных и он берется из типа, длина данных из типа
                 {
-                    sizeData = MisarenCommonHelper.GetDataSizeByTypeCode(type);
+                    sizeData = VspCommonHelper.GetDataSizeByTypeCode(type);
                 }
                 else   // для битовой маски сравнения выбирается ReqParams.RawDataSize
                 {
@@ -312,7 +312,7 @@ namespace ObvaTo.Drivers
                         return string.Empty;
                     }
                 }
-                else result = MisarenCommonHelper.GetRawDataValue(dataBuffer, 0, type);
+                else result = VspCommonHelper.GetRawDataValue(dataBuffer, 0, type);
             }
             // расшифровка параметров
             MeasureUnitInfo measureUnitInfo;

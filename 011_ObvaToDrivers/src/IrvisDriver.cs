@@ -126,7 +126,7 @@ namespace ObvaTo.Drivers
 
 			data.RequestData = new byte[request.Count];
 			request.CopyTo(data.RequestData);
-			data.Error = ErrorEnum.Success;
+			data.Error = ErrorEnum.Ok;
 		}
 
 		/// <summary>
@@ -217,7 +217,7 @@ namespace ObvaTo.Drivers
 
 				data.RequestData = new byte[request.Count];
 				request.CopyTo(data.RequestData);
-				data.Error = ErrorEnum.Success;
+				data.Error = ErrorEnum.Ok;
 			}
 			else
 			{
@@ -313,14 +313,14 @@ namespace ObvaTo.Drivers
 			// Errors set during parsing stop the row from being stored; Processing still counts as
 			// a good result.
 			if (data.Error != ErrorEnum.Processing
-				&& data.Error != ErrorEnum.Success)
+				&& data.Error != ErrorEnum.Ok)
 			{
 				return;
 			}
 
 			data.TableKey = data.EquipTask.RowKey;
 			data.Value = value;
-			data.Error = ErrorEnum.Success;
+			data.Error = ErrorEnum.Ok;
 		}
 
 		/// <summary>
@@ -518,7 +518,7 @@ namespace ObvaTo.Drivers
 				data.EquipTask.Tag = tagInfo;
 
 				if (data.Error != ErrorEnum.Processing
-					&& data.Error != ErrorEnum.Success)
+					&& data.Error != ErrorEnum.Ok)
 				{
 					return strings;
 				}
@@ -595,7 +595,7 @@ namespace ObvaTo.Drivers
 					data.EquipTask.Tag = tagInfo;
 
 					if (data.Error != ErrorEnum.Processing
-						&& data.Error != ErrorEnum.Success)
+						&& data.Error != ErrorEnum.Ok)
 					{
 						return strings;
 					}
@@ -614,7 +614,7 @@ namespace ObvaTo.Drivers
 					data.EquipTask.Tag = tagInfo;
 
 					if (data.Error != ErrorEnum.Processing
-						&& data.Error != ErrorEnum.Success)
+						&& data.Error != ErrorEnum.Ok)
 					{
 						return strings;
 					}

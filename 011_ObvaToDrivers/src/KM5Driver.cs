@@ -240,7 +240,7 @@ namespace ObvaTo.Drivers
             request.Add(0); // CRC
             data.RequestData = new byte[request.Count];
             request.CopyTo(data.RequestData);
-            data.Error = ErrorEnum.Success;
+            data.Error = ErrorEnum.Ok;
         }
 
         private void ProcessArchiveRequest(ProcessRequestData data, List<byte> request)
@@ -376,7 +376,7 @@ namespace ObvaTo.Drivers
                     result = DriverHelper.SetFramesAndJoin(GetParsedArchiveFromAsd(data));
                 }
                 data.Value = result;
-                data.Error = ErrorEnum.Success;
+                data.Error = ErrorEnum.Ok;
                 return;
             }
             if (data.EquipTask.ReqParam.Format == ParameterFormat.BaseArchivePart) /* 15 */
@@ -393,11 +393,11 @@ namespace ObvaTo.Drivers
             }
             // Parsing errors other than a retry leave Value and TableKey untouched. A retry or
             // success is reported as Success with the row key of the task.
-            if (data.Error != ErrorEnum.Retry_Request && data.Error != ErrorEnum.Success) return;
+            if (data.Error != ErrorEnum.Retry_Request && data.Error != ErrorEnum.Ok) return;
 
             data.TableKey = data.EquipTask.RowKey;
             data.Value = result;
-            data.Error = ErrorEnum.Success;
+            data.Error = ErrorEnum.Ok;
         }
 
         protected override string GetParsedParam(ProcessResponseData data)
@@ -629,7 +629,7 @@ namespace ObvaTo.Drivers
                     tagKm5 = (KM5TagInfo[])data.EquipTask.Tag;
                     tagKm5[0].ResponseAnswer(data);
                     data.EquipTask.Tag = tagKm5;
-                    if (data.Error != ErrorEnum.Retry_Request && data.Error != ErrorEnum.Success) return result;
+                    if (data.Error != ErrorEnum.Retry_Request && data.Error != ErrorEnum.Ok) return result;
                     // NeedRetry repeats the request for the same channel without emitting a row.
                     // The multi-channel branch also leaves Stage unchanged in this case.
                     if (tagKm5[0].NeedRetry())
@@ -686,7 +686,7 @@ namespace ObvaTo.Drivers
                     // Tag is written back on every path so later replies see the updated channel
                     // state.
                     data.EquipTask.Tag = tagKm5;
-                    if (data.Error != ErrorEnum.Retry_Request && data.Error != ErrorEnum.Success) return result;
+                    if (data.Error != ErrorEnum.Retry_Request && data.Error != ErrorEnum.Ok) return result;
                     if (tagKm5[k].NeedRetry()) // если получили нулевой текущий архив
                     {
                         OnProcessRequest(data);
@@ -906,7 +906,7 @@ namespace ObvaTo.Drivers
                 {
                     data.TableKey = data.EquipTask.RowKey;
                     result.AddRange(GetStringsNoData(k));
-                    data.Error = ErrorEnum.Success;
+                    data.Error = ErrorEnum.Ok;
                     return result;
                 }
 

@@ -20,7 +20,7 @@ public class KM5Protocol : Protocol {
     public override bool CheckAddress(ref byte[] buffer, int address) {
         // Десятичная запись адреса перечитывается как шестнадцатеричная: 1234 становится 0x1234.
         // Если разбор не удался, адрес становится 0.
-        int.TryParse(address.ToString(), System.Globalization.NumberStyles.HexNumber, MisarenGlobal.CultureRu, out address);
+        int.TryParse(address.ToString(), System.Globalization.NumberStyles.HexNumber, VspGlobal.CultureRu, out address);
         // Кадр, начинающийся с 51 52 53 54, принимается при любом адресе.
         if (buffer[0] == 0x51 && buffer[1] == 0x52 && buffer[2] == 0x53 && buffer[3] == 0x54) {
             return true;
@@ -39,7 +39,7 @@ public class KM5Protocol : Protocol {
     }
 
     public override byte[] GetAddress(int address) {
-        int.TryParse(address.ToString(), System.Globalization.NumberStyles.HexNumber, MisarenGlobal.CultureRu, out address);
+        int.TryParse(address.ToString(), System.Globalization.NumberStyles.HexNumber, VspGlobal.CultureRu, out address);
 
         // Четыре байта адреса отдаются младшим байтом вперёд после того же перечитывания как hex.
         return new[] { (byte)address, (byte)(address >> 8), (byte)(address >> 16), (byte)(address >> 24) };

@@ -47,12 +47,12 @@ namespace ObvaTo.Drivers
             result.Add(10);
 
             // Errors set earlier by the caller leave RequestData unset.
-            if (data.Error != ErrorEnum.NoError && data.Error != ErrorEnum.NotDefined)
+            if (data.Error != ErrorEnum.Ok && data.Error != ErrorEnum.Unknown)
                 return;
 
             data.RequestData = new byte[result.Count];
             result.CopyTo(data.RequestData);
-            data.Error = ErrorEnum.NoError;
+            data.Error = ErrorEnum.Ok;
         }
 
         protected override void OnProcessResponse(ProcessResponseData data)
@@ -122,29 +122,29 @@ namespace ObvaTo.Drivers
                         data.EquipTask.Tag = curDate;
                         data.TableKey = data.EquipTask.RowKey;
                         data.Value = DriverHelper.SetFramesAndJoin(GetFieldNameStrings(data, false));
-                        data.Error = ErrorEnum.NoError;
+                        data.Error = ErrorEnum.Ok;
                         return;
                     }
 
                     var rows = ParseArchive(data);
 
-                    if (data.Error != ErrorEnum.NoError && data.Error != ErrorEnum.NotDefined)
+                    if (data.Error != ErrorEnum.Ok && data.Error != ErrorEnum.Unknown)
                         return;
 
                     data.EquipTask.Rows.AddRange(rows);
 
-                    data.Error = ErrorEnum.NoError;
+                    data.Error = ErrorEnum.Ok;
 
                     data.EquipTask.RowComplete = true;
                     return;
             }
 
-            if (data.Error != ErrorEnum.NoError && data.Error != ErrorEnum.NotDefined)
+            if (data.Error != ErrorEnum.Ok && data.Error != ErrorEnum.Unknown)
                 return;
 
             data.TableKey = data.EquipTask.RowKey;
             data.Value = generalChecks;
-            data.Error = ErrorEnum.NoError;
+            data.Error = ErrorEnum.Ok;
         }
 
         protected override string GetParsedParam(ProcessResponseData data)
@@ -246,7 +246,7 @@ namespace ObvaTo.Drivers
             if (value == null)
                 value = raw3;
 
-            if (data.Error != ErrorEnum.NoError && data.Error != ErrorEnum.NotDefined)
+            if (data.Error != ErrorEnum.Ok && data.Error != ErrorEnum.Unknown)
                 return string.Empty;
 
             if (value == null)
@@ -338,7 +338,7 @@ namespace ObvaTo.Drivers
 
             if (!(data.EquipTask.Tag is DateTime curDate))
             {
-                data.Error = ErrorEnum.DateTimeParseError;
+                data.Error = ErrorEnum.DATETIME_PARSE_ERROR;
                 return res;
             }
 
@@ -540,7 +540,7 @@ namespace ObvaTo.Drivers
 
                         res.Add(new Row(record.TableKey)
                                 {
-                                    Result = ErrorEnum.NoError,
+                                    Result = ErrorEnum.Ok,
                                     Value = DriverHelper.SetFramesAndJoin(arritem)
                                 });
                     }
@@ -550,7 +550,7 @@ namespace ObvaTo.Drivers
 
                         res.Add(new Row(new TableKey(index))
                                 {
-                                    Result = ErrorEnum.NoError,
+                                    Result = ErrorEnum.Ok,
                                     Value = DriverHelper.SetFramesAndJoin(arritem)
                                 });
                     }
@@ -577,7 +577,7 @@ namespace ObvaTo.Drivers
 
                         res.Add(new Row(record.TableKey)
                                 {
-                                    Result = ErrorEnum.NoError,
+                                    Result = ErrorEnum.Ok,
                                     Value = DriverHelper.SetFramesAndJoin(arritem)
                                 });
                     }
@@ -587,7 +587,7 @@ namespace ObvaTo.Drivers
 
                         res.Add(new Row(new TableKey(stamp.Time))
                                 {
-                                    Result = ErrorEnum.NoError,
+                                    Result = ErrorEnum.Ok,
                                     Value = DriverHelper.SetFramesAndJoin(arritem)
                                 });
                     }

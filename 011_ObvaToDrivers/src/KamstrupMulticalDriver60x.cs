@@ -238,14 +238,14 @@ namespace ObvaTo.Drivers
 			}
 
 			// ProcessArchiveRequest can set an error. Returning here leaves RequestData unchanged.
-			if (data.Error != ErrorEnum.Unknown && data.Error != ErrorEnum.No)
+			if (data.Error != ErrorEnum.Unknown && data.Error != ErrorEnum.Ok)
 				return ;
 
 			request.Add(0x00);
 			request.Add(0x00);
 			data.RequestData = new byte[request.Count];
 			request.CopyTo(data.RequestData);
-			data.Error = ErrorEnum.No;
+			data.Error = ErrorEnum.Ok;
 		}
 
         /// <summary>
@@ -576,13 +576,13 @@ namespace ObvaTo.Drivers
 			}
 			// The parse helpers report failure through data.Error and return empty strings. The
 			// error check must come before Value is set.
-			if (data.Error != ErrorEnum.Unknown && data.Error != ErrorEnum.No)
+			if (data.Error != ErrorEnum.Unknown && data.Error != ErrorEnum.Ok)
 				return;
 
 
 			data.TableKey = data.EquipTask.RowKey;
 			data.Value = resultFrame;
-			data.Error = ErrorEnum.No;
+			data.Error = ErrorEnum.Ok;
 
 		}
 
@@ -613,7 +613,7 @@ namespace ObvaTo.Drivers
                     result = GetFieldNameStrings(data, false).ToList();
                     data.TableKey = data.EquipTask.RowKey;
                     data.Value = DriverHelper.SetFramesAndJoin(result);
-                    data.Error = ErrorEnum.No;
+                    data.Error = ErrorEnum.Ok;
                     return result;
                 }
 
@@ -670,7 +670,7 @@ namespace ObvaTo.Drivers
 
                     data.EquipTask.RowComplete = true;
                     data.TableKey = data.EquipTask.RowKey;
-                    data.Error = ErrorEnum.No;
+                    data.Error = ErrorEnum.Ok;
                     return result;
                 }
                 else
@@ -1147,7 +1147,7 @@ namespace ObvaTo.Drivers
             {
                 result.AddRange(package.Records.Where(r => r.TableKey.GetTime() != DateTime.MinValue).Select(goodRecord => new ObvaTo.Data.Transport.Row(new ObvaTo.Data.TableKey(goodRecord.TableKey.GetTime()))
                 {
-                    Result = ErrorEnum.No,
+                    Result = ErrorEnum.Ok,
                     Value = DriverHelper.SetFramesAndJoin((new List<string> { ConvertDataValueToStrValue(goodRecord.TableKey.GetTime(), true) }).Concat(goodRecord.Cells))
                 }));
             }
@@ -1174,7 +1174,7 @@ namespace ObvaTo.Drivers
                         newTableKey = new TableKey(newTimestamp);
                         rows.Add(new ObvaTo.Data.Transport.Row(newTableKey)
                         {
-                            Result = ErrorEnum.No,
+                            Result = ErrorEnum.Ok,
                             Value = DriverHelper.SetFramesAndJoin(GetStringsNoData(newTimestamp))
                         });
                         // The gap is measured again from the row just inserted, so the loop ends
@@ -1191,7 +1191,7 @@ namespace ObvaTo.Drivers
 		{
 			return new ObvaTo.Data.Transport.Row(new ObvaTo.Data.TableKey(goodRecord.TableKey.GetTime()))
 			{
-				Result = ErrorEnum.No,
+				Result = ErrorEnum.Ok,
 				Value = DriverHelper.SetFramesAndJoin((new List<string>
 				{
 					ConvertDataValueToStrValue(goodRecord.TableKey.GetTime(), true)

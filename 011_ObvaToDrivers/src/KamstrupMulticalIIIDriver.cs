@@ -70,11 +70,11 @@ namespace ObvaTo.Drivers
             request.Add(0x0A);
 
             // An error set earlier is kept, and no request bytes are produced.
-            if (data.Error != ErrorEnum.DriverDevicePolling && data.Error != ErrorEnum.DriverNoError)
+            if (data.Error != ErrorEnum.Unknown && data.Error != ErrorEnum.Ok)
                 return;
             data.RequestData = new byte[request.Count];
             request.CopyTo(data.RequestData);
-            data.Error = ErrorEnum.DriverNoError;
+            data.Error = ErrorEnum.Ok;
         }
 
         protected override void OnProcessResponse(ProcessResponseData data)
@@ -104,24 +104,24 @@ namespace ObvaTo.Drivers
                     {
                         data.TableKey = data.EquipTask.RowKey;
                         data.Value = GetFieldNameStrings(data, false).SetFramesAndJoin();
-                        data.Error = ErrorEnum.DriverNoError;
+                        data.Error = ErrorEnum.Ok;
                         return;
                     }
                     var parsedArchive = ParseArchive(data);
-                    if (data.Error != ErrorEnum.DriverDevicePolling && data.Error != ErrorEnum.DriverNoError)
+                    if (data.Error != ErrorEnum.Unknown && data.Error != ErrorEnum.Ok)
                         return;
                     // Archive rows go straight into the task rows and the row is marked complete;
                     // Value and TableKey stay unset here.
                     data.EquipTask.Rows.AddRange(parsedArchive);
-                    data.Error = ErrorEnum.DriverNoError;
+                    data.Error = ErrorEnum.Ok;
                     data.EquipTask.RowComplete = true;
                     return;
             }
-            if (data.Error != ErrorEnum.DriverDevicePolling && data.Error != ErrorEnum.DriverNoError)
+            if (data.Error != ErrorEnum.Unknown && data.Error != ErrorEnum.Ok)
                 return;
             data.TableKey = data.EquipTask.RowKey;
             data.Value = tableKey;
-            data.Error = ErrorEnum.DriverNoError;
+            data.Error = ErrorEnum.Ok;
         }
 
         /// <summary>
@@ -248,7 +248,7 @@ namespace ObvaTo.Drivers
             {
                 receivedParameter = receivedString;
             }
-            if (data.Error != ErrorEnum.DriverNoError && data.Error !=ErrorEnum.DriverDevicePolling)
+            if (data.Error != ErrorEnum.Ok && data.Error !=ErrorEnum.Unknown)
             {
                 return string.Empty;
             }
@@ -460,7 +460,7 @@ namespace ObvaTo.Drivers
                     requestedArchiveDates.AddRange(record.Cells);
                     parsedRows.Add(new Row(record.TableKey)
                     {
-                        Result = ErrorEnum.DriverNoError,
+                        Result = ErrorEnum.Ok,
                         Value = requestedArchiveDates.SetFramesAndJoin()
                     });
                 }
@@ -470,7 +470,7 @@ namespace ObvaTo.Drivers
                     requestedArchiveDates.AddRange(GetStringsNoData(stamp.Time));
                     parsedRows.Add(new Row(new TableKey(stamp.Time))
                     {
-                        Result = ErrorEnum.DriverNoError,
+                        Result = ErrorEnum.Ok,
                         Value = requestedArchiveDates.SetFramesAndJoin()
                     });
                 }

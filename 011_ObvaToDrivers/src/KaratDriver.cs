@@ -134,7 +134,7 @@ namespace ObvaTo.Drivers
             data.RequestData = new byte[request.Count];
             request.CopyTo(data.RequestData);
 
-            data.Error = ErrorEnum.NoError;
+            data.Error = ErrorEnum.Ok;
         }
 
         private void ProcessArchiveRequest(ProcessRequestData data, List<byte> request)
@@ -450,7 +450,7 @@ namespace ObvaTo.Drivers
 
                 data.RequestData = WriteRegisterRequest(data, values);
 
-                data.Error = ErrorEnum.NoError;
+                data.Error = ErrorEnum.Ok;
             }
             else
             {
@@ -519,19 +519,19 @@ namespace ObvaTo.Drivers
                         if (data.EquipTask.ReqParam.Format == FORMAT_NAMEANDVERSION)
                         {
                             data.Value = "\t307\t-\f";
-                            data.Error = ErrorEnum.NoError;
+                            data.Error = ErrorEnum.Ok;
                             return;
                         }
                         if (data.EquipTask.ReqParam.Format == FORMAT_PRESSUREMEASURE)
                         {
                             data.Value = "\t0\t-\f";
-                            data.Error = ErrorEnum.NoError;
+                            data.Error = ErrorEnum.Ok;
                             return;
                         }
                         if (data.EquipTask.ReqParam.Format == FORMAT_THERMALENERGYMEASURE)
                         {
                             data.Value = "\t0\t-\f";
-                            data.Error = ErrorEnum.NoError;
+                            data.Error = ErrorEnum.Ok;
                             return;
                         }
                         data.Error = ErrorEnum.ERROR_RESPONSE_ERROR_CODE_2;
@@ -557,7 +557,7 @@ namespace ObvaTo.Drivers
             }
             else
             {
-                if (data.EquipTask.RequestType == RequestTypeEnum.WRITE)
+                if (data.EquipTask.RequestType == RequestTypeEnum.Write)
                 {
                     // This is the stage-0 reply of a write. Byte 2 is the payload length; the
                     // payload is kept in TempData and the actual write request is built at once.
@@ -692,14 +692,14 @@ namespace ObvaTo.Drivers
 
                 // An empty-data status is allowed through and replaced with NoError; any other
                 // error set by a decoder ends processing here.
-                if (data.Error != ErrorEnum.NO_RESPONSE_DATA_EMPTY && data.Error != ErrorEnum.NoError)
+                if (data.Error != ErrorEnum.NO_RESPONSE_DATA_EMPTY && data.Error != ErrorEnum.Ok)
                 {
                     return;
                 }
 
                 data.TableKey = data.EquipTask.RowKey;
                 data.Value = dataResult;
-                data.Error = ErrorEnum.NoError;
+                data.Error = ErrorEnum.Ok;
             }
         }
 
@@ -734,7 +734,7 @@ namespace ObvaTo.Drivers
                     oneLine.Add("Событие");
                 }
 
-                data.Error = ErrorEnum.NoError;
+                data.Error = ErrorEnum.Ok;
                 return oneLine;
             }
 
@@ -831,7 +831,7 @@ namespace ObvaTo.Drivers
                     oneLine.Add(data.EquipTask.RowKey.GetIndex().ToString());
                     oneLine.Add("Нет данных");
                     data.EquipTask.Stage = 0;
-                    data.Error = ErrorEnum.NoError;
+                    data.Error = ErrorEnum.Ok;
                     return oneLine;
                 }
                 else
@@ -840,7 +840,7 @@ namespace ObvaTo.Drivers
                     oneLine.Add(dateToBeParsed.ToString("dd.MM.yyyy HH:mm:ss", CultureRu));
                     oneLine.AddRange(ParseJournalString(data));
                     data.EquipTask.Stage = 0;
-                    data.Error = ErrorEnum.NoError;
+                    data.Error = ErrorEnum.Ok;
                     data.TableKey = data.EquipTask.RowKey;
                     return oneLine;
                 }
@@ -913,7 +913,7 @@ namespace ObvaTo.Drivers
                     switch (data.EquipTask.Equip.EquipDef.Settings.Units1)
                     {
                         case 0: measureUnit = MeasureUnitTypeEnum.BarG; break;
-                        case 1: measureUnit = MeasureUnitTypeEnum.Mpa; break;
+                        case 1: measureUnit = MeasureUnitTypeEnum.MPa; break;
                         default:
                             data.Error = ErrorEnum.EQUIPDEF_UNIT1_NO_REPLACE;
                             return string.Empty;
@@ -1146,7 +1146,7 @@ namespace ObvaTo.Drivers
                             switch (data.EquipTask.Equip.EquipDef.Settings.Units1)
                             {
                                 case 0: return MeasureUnitTypeEnum.BarG;
-                                case 1: return MeasureUnitTypeEnum.Mpa;
+                                case 1: return MeasureUnitTypeEnum.MPa;
                                 default: return MeasureUnitTypeEnum.NotDefine;
                             }
 
@@ -1165,7 +1165,7 @@ namespace ObvaTo.Drivers
                         case KaratParamType.ElectricEnergy_C2:
                         case KaratParamType.ElectricEnergy_C3:
                         case KaratParamType.ElectricEnergy_C4:
-                            return MeasureUnitTypeEnum.KiloWatt_hour;
+                            return MeasureUnitTypeEnum.KiloWattHour;
 
                         case KaratParamType.Worktime:
                         case KaratParamType.Tmin:

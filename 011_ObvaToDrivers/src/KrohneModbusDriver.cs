@@ -98,7 +98,7 @@ namespace ObvaTo.Drivers
                 {
                     data.RequestData = WriteRegisterRequest(data, bytesToWrite);
                 }
-                data.Error = ErrorEnum.NONE;
+                data.Error = ErrorEnum.Ok;
             }
             else if (data.EquipTask.ReqParam.FunctionNumber == 0x01)
             {
@@ -113,7 +113,7 @@ namespace ObvaTo.Drivers
                 {
                     data.RequestData = WriteRegisterRequest(data, bytesToWrite);
                 }
-                data.Error = ErrorEnum.NONE;
+                data.Error = ErrorEnum.Ok;
             }
             else
             {
@@ -128,8 +128,8 @@ namespace ObvaTo.Drivers
         /// </summary>
         private byte[] SetOrderOfBytesToWrite(ProcessRequestData data, byte[] buffer)
         {
-            if (EquipTypeInfo?.Code == 244 ||
-                EquipTypeInfo?.Code == 245)
+            if ((int?)EquipTypeInfo?.Code == 244 ||
+                (int?)EquipTypeInfo?.Code == 245)
             {
                 switch (data.EquipTask.Equip.EquipDef.Settings["ByteOrder"])
                 {
@@ -218,7 +218,7 @@ namespace ObvaTo.Drivers
         {
             object dataValue = null;
             string strValue = string.Empty;
-            if (data.EquipTask.RequestType == RequestTypeEnum.WRITE)
+            if (data.EquipTask.RequestType == RequestTypeEnum.Write)
             {
                 return data.EquipTask.ValueWrite;
             }
@@ -364,8 +364,8 @@ namespace ObvaTo.Drivers
         /// </summary>
         private byte[] SetOrderOfBytesToRead(ProcessResponseData data, byte[] buffer)
         {
-            if (EquipTypeInfo?.Code == 244 ||
-                EquipTypeInfo?.Code == 245)
+            if ((int?)EquipTypeInfo?.Code == 244 ||
+                (int?)EquipTypeInfo?.Code == 245)
             {
                 switch (data.EquipTask.Equip.EquipDef.Settings["ByteOrder"])
                 {

@@ -77,7 +77,7 @@ namespace ObvaTo.Drivers
             // A write with no value fails before any frame is built.
             if (equipTask.RequestType == RequestTypeEnum.Write && equipTask.ValueWrite == null)
             {
-                data.Error = ErrorEnum.Message142;
+                data.Error = ErrorEnum.Err142;
                 return;
             }
 
@@ -330,7 +330,7 @@ namespace ObvaTo.Drivers
 
             data.RequestData = new byte[buffer.Count];
             buffer.CopyTo(data.RequestData);
-            data.Error = ErrorEnum.Success;
+            data.Error = ErrorEnum.Ok;
         }
 
         /// <summary>
@@ -410,7 +410,7 @@ namespace ObvaTo.Drivers
 
                 if (buf[2] != 0x21 && buf[2] != reqInd)
                 {
-                    data.Error = ErrorEnum.Message725;
+                    data.Error = ErrorEnum.Err725_Logika_RequestCodeMismatch;
                     return;
                 }
             }
@@ -451,12 +451,12 @@ namespace ObvaTo.Drivers
 
                 // The result echoes ValueWrite; nothing is read back.
                 var ui = GetMeasureUnitInfo(data);
-                data.Error = ErrorEnum.Success;
+                data.Error = ErrorEnum.Ok;
 
                 if (ui != null)
                     data.Value = $"\t{data.EquipTask.ValueWrite}\t{ui.Name}\f";
                 else
-                    data.Error = ErrorEnum.Message105;
+                    data.Error = ErrorEnum.Err105;
                 return;
             }
 
@@ -500,7 +500,7 @@ namespace ObvaTo.Drivers
                         }
 
                         data.Value = text;
-                        data.Error = ErrorEnum.Success;
+                        data.Error = ErrorEnum.Ok;
                     }
                     else
                     {
@@ -542,7 +542,7 @@ namespace ObvaTo.Drivers
 
 
                 data.Value = text;
-                data.Error = ErrorEnum.Success;
+                data.Error = ErrorEnum.Ok;
                 return;
             }
 
@@ -568,7 +568,7 @@ namespace ObvaTo.Drivers
                         text += buf[5] + "\f";
                     }
                     data.Value = text;
-                    data.Error = ErrorEnum.Success;
+                    data.Error = ErrorEnum.Ok;
                     return;
                 }
                 else if (data.EquipTask.ReqParam.Format == 3)
@@ -587,7 +587,7 @@ namespace ObvaTo.Drivers
                     }
 
                     data.Value = text;
-                    data.Error = ErrorEnum.Success;
+                    data.Error = ErrorEnum.Ok;
                     return;
                 }
                 else
@@ -812,10 +812,10 @@ namespace ObvaTo.Drivers
                 }
                 else
                 {
-                    data.Error = ErrorEnum.Message105;
+                    data.Error = ErrorEnum.Err105;
                 }
 
-                data.Error = ErrorEnum.Success;
+                data.Error = ErrorEnum.Ok;
                 return;
             }
             if (data.EquipTask.ReqParam.ParamNumber >= 1500)
@@ -877,7 +877,7 @@ namespace ObvaTo.Drivers
                 data.NextTableKey = new TableKey(revTime);
             }
             data.Value = text;
-            data.Error = ErrorEnum.Success;
+            data.Error = ErrorEnum.Ok;
         }
 
         /// <summary>
@@ -902,7 +902,7 @@ namespace ObvaTo.Drivers
                             case "1":
                                 return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.MPa];
                             case "2":
-                                return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.psi];
+                                return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.Psi];
                             case "3":
                                 return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.kgs2m];
                             default:
@@ -919,7 +919,7 @@ namespace ObvaTo.Drivers
                             case "1":
                                 return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.MPa];
                             case "2":
-                                return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.psi];
+                                return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.Psi];
                             case "3":
                                 return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.kgs2m];
                             default:
@@ -936,7 +936,7 @@ namespace ObvaTo.Drivers
                             case "1":
                                 return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.MPa];
                             case "2":
-                                return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.psi];
+                                return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.Psi];
                             case "3":
                                 return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.kgs2m];
                             default:
@@ -953,7 +953,7 @@ namespace ObvaTo.Drivers
                             case "1":
                                 return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.MPa];
                             case "2":
-                                return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.psi];
+                                return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.Psi];
                             case "3":
                                 return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.kgs2m];
                             default:
@@ -970,7 +970,7 @@ namespace ObvaTo.Drivers
                             case "1":
                                 return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.MPa];
                             case "2":
-                                return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.psi];
+                                return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.Psi];
                             case "3":
                                 return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.kgs2m];
                             default:
@@ -987,7 +987,7 @@ namespace ObvaTo.Drivers
                             case "1":
                                 return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.MPa];
                             case "2":
-                                return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.psi];
+                                return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.Psi];
                             case "3":
                                 return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.kgs2m];
                             default:
@@ -1004,7 +1004,7 @@ namespace ObvaTo.Drivers
                             case "1":
                                 return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.MPa];
                             case "2":
-                                return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.psi];
+                                return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.Psi];
                             case "3":
                                 return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.kgs2m];
                             default:
@@ -1021,7 +1021,7 @@ namespace ObvaTo.Drivers
                             case "1":
                                 return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.MPa];
                             case "2":
-                                return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.psi];
+                                return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.Psi];
                             case "3":
                                 return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.kgs2m];
                             default:
@@ -1039,7 +1039,7 @@ namespace ObvaTo.Drivers
                         switch (data.EquipTask.Equip.EquipDef.Settings["UnitCode1"])
                         {
                             case "0":
-                                return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.psi];
+                                return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.Psi];
                             case "1":
                                 return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.MPa];
                             case "2":

@@ -27,7 +27,7 @@ namespace ObvaTo.Drivers
             switch (Equip.GroupConnectionDef.Type)
             {
                 case ConnectionTypeEnum.RS485:
-                case ConnectionTypeEnum.USB:
+                case ConnectionTypeEnum.Usb:
                     portProperties.RtsEnable = true;
                     break;
             }
@@ -52,7 +52,7 @@ namespace ObvaTo.Drivers
             switch (Equip.GroupConnectionDef.Type)
             {
                 case ConnectionTypeEnum.RS485:
-                case ConnectionTypeEnum.USB:
+                case ConnectionTypeEnum.Usb:
                     portProperties.FlushStream();
                     break;
             }

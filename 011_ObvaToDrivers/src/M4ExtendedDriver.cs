@@ -279,7 +279,7 @@ namespace ObvaTo.Drivers
 
             data.RequestData = new byte[requestData.Count];
             requestData.CopyTo(data.RequestData);
-            data.Error = ErrorEnum.NoError;
+            data.Error = ErrorEnum.Ok;
         }
 
         protected override void OnProcessResponse(ProcessResponseData data)
@@ -333,7 +333,7 @@ namespace ObvaTo.Drivers
                         else
                         {
                             minfo = GetMeasureUnitInfo(data);
-                            data.Error = ErrorEnum.NoError;
+                            data.Error = ErrorEnum.Ok;
                             if (minfo != null)
                             {
                                 data.Value = string.Format("\t{0}\t{1}\f", data.EquipTask.ValueWrite, minfo.Name);
@@ -417,7 +417,7 @@ namespace ObvaTo.Drivers
                     }
                 }
                 data.Value = strTemp;
-                data.Error = ErrorEnum.NoError;
+                data.Error = ErrorEnum.Ok;
                 return;
             }
 
@@ -447,7 +447,7 @@ namespace ObvaTo.Drivers
                     }
 
                     data.Value = strTemp;
-                    data.Error = ErrorEnum.NoError;
+                    data.Error = ErrorEnum.Ok;
                 }
                 else
                 {
@@ -505,7 +505,7 @@ namespace ObvaTo.Drivers
                             data.EquipTask.ReqParam.ReadCode++; // Вернуть назад код запроса
                         }
                         
-                        data.Error = ErrorEnum.NoError;
+                        data.Error = ErrorEnum.Ok;
 
                         minfo = GetMeasureUnitInfo(data);
                         if (minfo != null)
@@ -630,7 +630,7 @@ namespace ObvaTo.Drivers
 
                                     strTemp += "\t" + sr[i + 2] + "\f";
 
-                                    var row = new Data.Transport.Row(data.EquipTask.RowKey) { Result = ErrorEnum.NoError, Value = strTemp };
+                                    var row = new Data.Transport.Row(data.EquipTask.RowKey) { Result = ErrorEnum.Ok, Value = strTemp };
 
                                     data.EquipTask.Rows.Add(row);
                                 }
@@ -652,7 +652,7 @@ namespace ObvaTo.Drivers
                     data.NextTableKey = new TableKey(data.EquipTask.Range.End.GetTime() + new TimeSpan(1, 0, 0, 0));
 
                 data.Value = strTemp;
-                data.Error = ErrorEnum.NoError;
+                data.Error = ErrorEnum.Ok;
             }
         }
 
@@ -745,7 +745,7 @@ namespace ObvaTo.Drivers
                         byte[] DATA = new byte[packet[9]];
                         Array.Copy(packet, 10, DATA, 0, packet[9]);
                         Array.Reverse(DATA);
-                        strTemp += DATA.FromBytes(false);
+                        strTemp += HexString.FromBytes(DATA, false);
                     }
                     break;
                 case 0x16: // string
@@ -820,7 +820,7 @@ namespace ObvaTo.Drivers
                                 break;
                             default:
                                 if (10 + packet[9] <= packet.Length)
-                                    strTemp += packet.Skip(10).Take(packet[9]).FromBytes(false);
+                                    strTemp += HexString.FromBytes(packet.Skip(10).Take(packet[9]), false);
                                 break;
                         }
                     }
@@ -830,7 +830,7 @@ namespace ObvaTo.Drivers
                     break;
             }
 
-            data.Error = ErrorEnum.NoError;
+            data.Error = ErrorEnum.Ok;
 
             var minfo = GetMeasureUnitInfo(data);
             if (minfo != null)
@@ -858,7 +858,7 @@ namespace ObvaTo.Drivers
                             case "0":
                                 return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.UNIX_time];
                             case "1":
-                                return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.ddmmyyyy];
+                                return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.dd_mm_yyyy];
                             case "2":
                                 return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.dd_mm_yyyy];
                         }
@@ -889,7 +889,7 @@ namespace ObvaTo.Drivers
                             case "0":
                                 return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.UNIX_time];
                             case "1":
-                                return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.ddmmyyyy];
+                                return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.dd_mm_yyyy];
                             case "2":
                                 return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.dd_mm_yyyy];
                         }
@@ -920,7 +920,7 @@ namespace ObvaTo.Drivers
                             case "0":
                                 return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.UNIX_time];
                             case "1":
-                                return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.ddmmyyyy];
+                                return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.dd_mm_yyyy];
                             case "2":
                                 return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.dd_mm_yyyy];
                         }
@@ -951,7 +951,7 @@ namespace ObvaTo.Drivers
                             case "0":
                                 return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.UNIX_time];
                             case "1":
-                                return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.ddmmyyyy];
+                                return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.dd_mm_yyyy];
                             case "2":
                                 return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.dd_mm_yyyy];
                         }
@@ -981,7 +981,7 @@ namespace ObvaTo.Drivers
                             case "0":
                                 return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.Count];
                             case "1":
-                                return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.ddmmyyyy];
+                                return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.dd_mm_yyyy];
                             case "2":
                                 return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.UNIX_time];
                             case "3":
@@ -995,7 +995,7 @@ namespace ObvaTo.Drivers
                             case "0":
                                 return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.Count];
                             case "1":
-                                return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.ddmmyyyy];
+                                return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.dd_mm_yyyy];
                             case "2":
                                 return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.UNIX_time];
                             case "3":
@@ -1009,7 +1009,7 @@ namespace ObvaTo.Drivers
                             case "0":
                                 return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.Count];
                             case "1":
-                                return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.ddmmyyyy];
+                                return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.dd_mm_yyyy];
                             case "2":
                                 return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.UNIX_time];
                             case "3":
@@ -1023,7 +1023,7 @@ namespace ObvaTo.Drivers
                             case "0":
                                 return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.Count];
                             case "1":
-                                return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.ddmmyyyy];
+                                return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.dd_mm_yyyy];
                             case "2":
                                 return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.UNIX_time];
                             case "3":
@@ -1037,7 +1037,7 @@ namespace ObvaTo.Drivers
                             case "0":
                                 return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.Count];
                             case "1":
-                                return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.ddmmyyyy];
+                                return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.dd_mm_yyyy];
                             case "2":
                                 return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.UNIX_time];
                             case "3":
@@ -1051,7 +1051,7 @@ namespace ObvaTo.Drivers
                             case "0":
                                 return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.Count];
                             case "1":
-                                return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.ddmmyyyy];
+                                return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.dd_mm_yyyy];
                             case "2":
                                 return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.UNIX_time];
                             case "3":
@@ -1065,7 +1065,7 @@ namespace ObvaTo.Drivers
                             case "0":
                                 return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.Count];
                             case "1":
-                                return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.ddmmyyyy];
+                                return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.dd_mm_yyyy];
                             case "2":
                                 return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.UNIX_time];
                             case "3":
@@ -1079,7 +1079,7 @@ namespace ObvaTo.Drivers
                             case "0":
                                 return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.Count];
                             case "1":
-                                return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.ddmmyyyy];
+                                return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.dd_mm_yyyy];
                             case "2":
                                 return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.UNIX_time];
                             case "3":
@@ -1097,7 +1097,7 @@ namespace ObvaTo.Drivers
                             case "0":
                                 return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.Count];
                             case "1":
-                                return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.ddmmyyyy];
+                                return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.dd_mm_yyyy];
                             case "2":
                                 return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.UNIX_time];
                             case "3":
@@ -1112,7 +1112,7 @@ namespace ObvaTo.Drivers
                             case "0":
                                 return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.Count];
                             case "1":
-                                return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.ddmmyyyy];
+                                return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.dd_mm_yyyy];
                             case "2":
                                 return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.UNIX_time];
                             case "3":
@@ -1127,7 +1127,7 @@ namespace ObvaTo.Drivers
                             case "0":
                                 return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.Count];
                             case "1":
-                                return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.ddmmyyyy];
+                                return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.dd_mm_yyyy];
                             case "2":
                                 return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.UNIX_time];
                             case "3":
@@ -1142,7 +1142,7 @@ namespace ObvaTo.Drivers
                             case "0":
                                 return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.Count];
                             case "1":
-                                return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.ddmmyyyy];
+                                return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.dd_mm_yyyy];
                             case "2":
                                 return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.UNIX_time];
                             case "3":
@@ -1326,7 +1326,7 @@ namespace ObvaTo.Drivers
                                             {
                                                 byte[] DATA2 = new byte[16];
                                                 Array.Copy(data, cur, DATA2, 0, 16);
-                                                StrAns += "\t" + DATA2.FromBytes(false) + "\f";
+                                                StrAns += "\t" + HexString.FromBytes(DATA2, false) + "\f";
                                             }
                                             break;
                                         default:

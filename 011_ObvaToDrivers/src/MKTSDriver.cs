@@ -118,7 +118,7 @@ namespace ObvaTo.Drivers
             request.Add(0);   // ETX (End of TeXt)
             data.RequestData = new byte[request.Count];
             request.CopyTo(data.RequestData);
-            data.Error = ErrorEnum.VSP_SUCCESS;
+            data.Error = ErrorEnum.Ok;
         }
 
 
@@ -230,7 +230,7 @@ namespace ObvaTo.Drivers
 
                 data.RequestData = new byte[request.Count];
                 request.CopyTo(data.RequestData);
-                data.Error = ErrorEnum.VSP_SUCCESS;
+                data.Error = ErrorEnum.Ok;
             }
             else
                 data.Error = ErrorEnum.VSP_INTG_PARAM_FORMAT_UNDEFINED;
@@ -289,7 +289,7 @@ namespace ObvaTo.Drivers
                     res = DriverHelper.SetFramesAndJoin(GetParsedArchiveFromAsd(data));
 
                 data.Value = res;
-                data.Error = ErrorEnum.VSP_SUCCESS;
+                data.Error = ErrorEnum.Ok;
                 return;
             }
 
@@ -305,11 +305,11 @@ namespace ObvaTo.Drivers
 
                     // A scatter warning still lets the rows through. Any other error leaves the
                     // rows unadded.
-                    if (data.Error != ErrorEnum.VSP_USO_SCATTER && data.Error != ErrorEnum.VSP_SUCCESS)
+                    if (data.Error != ErrorEnum.Unknown && data.Error != ErrorEnum.Ok)
                         return;
 
                     data.EquipTask.Rows.AddRange(parsedJournal);
-                    data.Error = ErrorEnum.VSP_SUCCESS;
+                    data.Error = ErrorEnum.Ok;
                     // Journal rows go into EquipTask.Rows rather than into data.Value.
                     data.EquipTask.RowComplete = true;
                     return;
@@ -333,12 +333,12 @@ namespace ObvaTo.Drivers
             }
 
             // As with the journal, a scatter result is stored and reported as success.
-            if (data.Error != ErrorEnum.VSP_SUCCESS && data.Error != ErrorEnum.VSP_USO_SCATTER)
+            if (data.Error != ErrorEnum.Ok && data.Error != ErrorEnum.Unknown)
                 return;
 
             data.TableKey = data.EquipTask.RowKey;
             data.Value = res;
-            data.Error = ErrorEnum.VSP_SUCCESS;
+            data.Error = ErrorEnum.Ok;
         }
 
         //****************************************************************************
@@ -393,7 +393,7 @@ namespace ObvaTo.Drivers
                     requests[0].ResponseAnswer(data);
                     data.EquipTask.Tag = requests;
 
-                    if (data.Error != ErrorEnum.VSP_USO_SCATTER && data.Error != ErrorEnum.VSP_SUCCESS)
+                    if (data.Error != ErrorEnum.Unknown && data.Error != ErrorEnum.Ok)
                         return res;
 
                     // The tag wants another exchange. The next request is issued, and the row
@@ -453,7 +453,7 @@ namespace ObvaTo.Drivers
                     {
                         requests[od].ResponseAnswer(data);
                         data.EquipTask.Tag = requests;
-                        if (data.Error != ErrorEnum.VSP_USO_SCATTER && data.Error != ErrorEnum.VSP_SUCCESS)
+                        if (data.Error != ErrorEnum.Unknown && data.Error != ErrorEnum.Ok)
                             return res;
 
                         if (requests[od].NeedRetry())
@@ -899,7 +899,7 @@ namespace ObvaTo.Drivers
 
                 values.Add(i.ToString());
                 values.AddRange(ParseJournal(parcel, data));
-                var row = new Row(new TableKey(i)) { Result = ErrorEnum.VSP_SUCCESS, Value = DriverHelper.SetFramesAndJoin(values) };
+                var row = new Row(new TableKey(i)) { Result = ErrorEnum.Ok, Value = DriverHelper.SetFramesAndJoin(values) };
                 res.Add(row);
                 // Cleared so the next row starts with its own index.
                 values.Clear();

@@ -96,14 +96,14 @@ namespace ObvaTo.Drivers
                     case 3:
                         {
                             ErrorEnum error = FillRequestFormat3(request, data);
-                            if (error != ErrorEnum.NoError)
+                            if (error != ErrorEnum.Ok)
                                 data.Error = error;
                             break;
                         }
                     case 4:
                         {
                             ErrorEnum error = FillRequestFormat4(request, data);
-                            if (error != ErrorEnum.NoError)
+                            if (error != ErrorEnum.Ok)
                                 data.Error = error;
                             break;
                         }
@@ -111,21 +111,21 @@ namespace ObvaTo.Drivers
                     case 8:
                         {
                             ErrorEnum error = FillIntrevalArchiveRequest(request, data);
-                            if (error != ErrorEnum.NoError)
+                            if (error != ErrorEnum.Ok)
                                 data.Error = error;
                             break;
                         }
                     case 6:
                         {
                             ErrorEnum error = FillDayArchiveRequest(request, data);
-                            if (error != ErrorEnum.NoError)
+                            if (error != ErrorEnum.Ok)
                                 data.Error = error;
                             break;
                         }
                     case 7:
                         {
                             ErrorEnum error = FillMounthArchiveRequest(request, data);
-                            if (error != ErrorEnum.NoError)
+                            if (error != ErrorEnum.Ok)
                                 data.Error = error;
                             break;
                         }
@@ -140,7 +140,7 @@ namespace ObvaTo.Drivers
             // Копируем буфер во внешний массив
             data.RequestData = new byte[request.Count];
             request.CopyTo(data.RequestData);
-            data.Error = ErrorEnum.NoError;
+            data.Error = ErrorEnum.Ok;
         }
 
         protected override void OnProcessResponse(ProcessResponseData data)
@@ -249,7 +249,7 @@ namespace ObvaTo.Drivers
                             data.Value = String.Format("\t{0}\t{1}\f", value, measure.Name);
                         else
                             data.Error = ErrorEnum.Mercury2xx_SetupMismatch;
-                        data.Error = ErrorEnum.NoError;
+                        data.Error = ErrorEnum.Ok;
                         return;
                     }
                 case 5:
@@ -977,7 +977,7 @@ namespace ObvaTo.Drivers
             }
             data.TableKey = data.EquipTask.RowKey;
             data.Value = value;
-            data.Error = ErrorEnum.NoError;
+            data.Error = ErrorEnum.Ok;
         }
 
         private bool AllowMonthRequest(ProcessResponseData data)
@@ -1064,7 +1064,7 @@ namespace ObvaTo.Drivers
             else
                 return ErrorEnum.RequestCodeIsInvalid;
 
-            return ErrorEnum.NoError;
+            return ErrorEnum.Ok;
         }
 
         private ErrorEnum FillRequestFormat3(List<byte> request, ProcessRequestData data)
@@ -1216,7 +1216,7 @@ namespace ObvaTo.Drivers
                     return ErrorEnum.RequestCodeIsInvalid;
             }
 
-            return ErrorEnum.NoError;
+            return ErrorEnum.Ok;
         }
 
         private ErrorEnum FillDayArchiveRequest(List<byte> request, ProcessRequestData data)
@@ -1281,7 +1281,7 @@ namespace ObvaTo.Drivers
                     }
                 default: break;
             }
-            return ErrorEnum.NoError;
+            return ErrorEnum.Ok;
         }
 
         public byte[] IntToBCD(uint numericvalue, int bytesize = 1)
@@ -1363,7 +1363,7 @@ namespace ObvaTo.Drivers
                     }
                 default: break;
             }
-            return ErrorEnum.NoError;
+            return ErrorEnum.Ok;
         }
         private ErrorEnum FillIntrevalArchiveRequest(List<byte> request, ProcessRequestData data)
         {
@@ -1433,7 +1433,7 @@ namespace ObvaTo.Drivers
                 default:
                     break;
             }
-            return ErrorEnum.NoError;
+            return ErrorEnum.Ok;
         }
 
         private string UnpackAnswerFormat3(ProcessResponseData data)

@@ -49,7 +49,7 @@ namespace ObvaTo.Drivers
             {
                 // Only the low nibble of the response function byte is compared, because the high
                 // nibble carries the reply flags.
-                return framePDULeft[1] == (framePDURight[1] & 0x0F) ? ErrorEnum.NONE : ErrorEnum.InvalidResponseFunctionCode; // проверка номера функции в пакете запроса с номером функции в пакете ответа
+                return framePDULeft[1] == (framePDURight[1] & 0x0F) ? ErrorEnum.Ok : ErrorEnum.InvalidResponseFunctionCode; // проверка номера функции в пакете запроса с номером функции в пакете ответа
             }
 
             return base.OnCheckResponse(ref equipRequest);

@@ -99,7 +99,7 @@ namespace ObvaTo.Drivers
 
                 // A zero length means RawDataSize was not set and the data type has no fixed size.
                 // The request is refused and RequestData is left unset.
-                int length = data.EquipTask.ReqParam.RawDataSize > 0 ? data.EquipTask.ReqParam.RawDataSize : MisarenCommonHelper.GetDataSizeByTypeCode((TypeCode)(data.EquipTask.ReqParam.RawDataType));
+                int length = data.EquipTask.ReqParam.RawDataSize > 0 ? data.EquipTask.ReqParam.RawDataSize : VspCommonHelper.GetDataSizeByTypeCode((TypeCode)(data.EquipTask.ReqParam.RawDataType));
                 if (length == 0)
                 {
                     data.Error = ErrorEnum.InvalidRequestParam;
@@ -116,7 +116,7 @@ namespace ObvaTo.Drivers
             data.RequestData = new byte[request.Count];
             request.CopyTo(data.RequestData);
 
-            data.Error = ErrorEnum.Success;
+            data.Error = ErrorEnum.Ok;
         }
 
         /// <summary>
@@ -247,7 +247,7 @@ namespace ObvaTo.Drivers
                 request.Add((byte)(data.EquipTask.ReqParam.ReadCode & 0x00FF));  //AddrL
                 request.Add((byte)((data.EquipTask.ReqParam.ReadCode & 0xFF00) >> 8));  //AddrH
 
-                int length = data.EquipTask.ReqParam.RawDataSize > 0 ? data.EquipTask.ReqParam.RawDataSize : MisarenCommonHelper.GetDataSizeByTypeCode((TypeCode)(data.EquipTask.ReqParam.RawDataType));
+                int length = data.EquipTask.ReqParam.RawDataSize > 0 ? data.EquipTask.ReqParam.RawDataSize : VspCommonHelper.GetDataSizeByTypeCode((TypeCode)(data.EquipTask.ReqParam.RawDataType));
                 if(length == 0)
                 {
                     data.Error = ErrorEnum.InvalidRequestParam;
@@ -274,7 +274,7 @@ namespace ObvaTo.Drivers
                 date[3] = (byte)dateTimeValue.Day;
                 date[4] = (byte)dateTimeValue.Month;
 
-                var bytes = MisarenCommonHelper.GetBytes(Convert.ToUInt16(dateTimeValue.Year));
+                var bytes = VspCommonHelper.GetBytes(Convert.ToUInt16(dateTimeValue.Year));
                 date[5] = bytes[0];  //LoByte
                 date[6] = bytes[1];  //HiByte
 
@@ -287,7 +287,7 @@ namespace ObvaTo.Drivers
                 data.RequestData = new byte[request.Count];
                 request.CopyTo(data.RequestData);
 
-                data.Error = ErrorEnum.Success;
+                data.Error = ErrorEnum.Ok;
             }
             else
             {
@@ -361,14 +361,14 @@ namespace ObvaTo.Drivers
 
             // InvalidResponseData is treated like Success and overwritten with Success. Any other
             // error returns without setting TableKey or Value.
-            if ((data.Error != ErrorEnum.InvalidResponseData && data.Error != ErrorEnum.Success))
+            if ((data.Error != ErrorEnum.InvalidResponseData && data.Error != ErrorEnum.Ok))
             {
                 return;
             }
 
             data.TableKey = data.EquipTask.RowKey;
             data.Value = value;
-            data.Error = ErrorEnum.Success;
+            data.Error = ErrorEnum.Ok;
         }
 
         /// <summary>
@@ -490,7 +490,7 @@ namespace ObvaTo.Drivers
                     int length1 = 0;
                     if (data.EquipTask.ReqParam.RawDataSize == 0)
                     {
-                        length1 = MisarenCommonHelper.GetDataSizeByTypeCode(typeCode1);
+                        length1 = VspCommonHelper.GetDataSizeByTypeCode(typeCode1);
                     }
                     else
                     {
@@ -505,7 +505,7 @@ namespace ObvaTo.Drivers
                     var dataArray1 = new byte[length1];
                     Array.Copy(recordTag.FullRequiredRecordArray, offset1, dataArray1, 0, length1);
 
-                    value = MisarenCommonHelper.GetRawDataValue(dataArray1, 0, typeCode1);
+                    value = VspCommonHelper.GetRawDataValue(dataArray1, 0, typeCode1);
                 }
             }
             else
@@ -568,7 +568,7 @@ namespace ObvaTo.Drivers
 
                         // Unlike the function 1 branch, RawDataSize is not consulted here. The
                         // slice is always the size of DataType.
-                        int length1 = MisarenCommonHelper.GetDataSizeByTypeCode(typeCode);
+                        int length1 = VspCommonHelper.GetDataSizeByTypeCode(typeCode);
 
                         if (!HasRange(dataBuffer, offset, length1))
                         {
@@ -617,7 +617,7 @@ namespace ObvaTo.Drivers
                         case "2":
                         case "3":
                         case "4":
-                            value = MisarenCommonHelper.GetRawDataValue(valueBuffer, 0, dataTypeCode);
+                            value = VspCommonHelper.GetRawDataValue(valueBuffer, 0, dataTypeCode);
                             break;
                         case "5": // если 5 (Сброс в сумматоре)
                             value = null;
@@ -639,7 +639,7 @@ namespace ObvaTo.Drivers
                             value = null;
                             break;
                         case "5": // если 5 (Сброс в сумматоре)
-                            value = MisarenCommonHelper.GetRawDataValue(valueBuffer, 0, dataTypeCode);
+                            value = VspCommonHelper.GetRawDataValue(valueBuffer, 0, dataTypeCode);
                             break;
                         case "0": // если 0 (Кол-во импульсов)
                             value = null;
@@ -658,7 +658,7 @@ namespace ObvaTo.Drivers
                         case "2":
                         case "3":
                         case "4":
-                            value = MisarenCommonHelper.GetRawDataValue(valueBuffer, 0, dataTypeCode);
+                            value = VspCommonHelper.GetRawDataValue(valueBuffer, 0, dataTypeCode);
                             break;
                         case "5": // если 5 (Сброс в сумматоре)
                             value = null;
@@ -679,7 +679,7 @@ namespace ObvaTo.Drivers
                             value = null;
                             break;
                         case "5": // если 5 (Сброс в сумматоре)
-                            value = MisarenCommonHelper.GetRawDataValue(valueBuffer, 0, dataTypeCode);
+                            value = VspCommonHelper.GetRawDataValue(valueBuffer, 0, dataTypeCode);
                             break;
                         case "0": // если 0 (Кол-во импульсов)
                             value = null;
@@ -700,7 +700,7 @@ namespace ObvaTo.Drivers
                         case "2":
                         case "3":
                         case "4":
-                            value = MisarenCommonHelper.GetRawDataValue(valueBuffer, 0, dataTypeCode);
+                            value = VspCommonHelper.GetRawDataValue(valueBuffer, 0, dataTypeCode);
                             break;
                         case "5": // если 5 (Сброс в сумматоре)
                             value = null;
@@ -722,7 +722,7 @@ namespace ObvaTo.Drivers
                             value = null;
                             break;
                         case "5": // если 5 (Сброс в сумматоре)
-                            value = MisarenCommonHelper.GetRawDataValue(valueBuffer, 0, dataTypeCode);
+                            value = VspCommonHelper.GetRawDataValue(valueBuffer, 0, dataTypeCode);
                             break;
                         case "0": // если 0 (Кол-во импульсов)
                             value = null;
@@ -741,7 +741,7 @@ namespace ObvaTo.Drivers
                         case "2":
                         case "3":
                         case "4":
-                            value = MisarenCommonHelper.GetRawDataValue(valueBuffer, 0, dataTypeCode);
+                            value = VspCommonHelper.GetRawDataValue(valueBuffer, 0, dataTypeCode);
                             break;
                         case "5": // если 5 (Сброс в сумматоре)
                             value = null;
@@ -763,7 +763,7 @@ namespace ObvaTo.Drivers
                             value = null;
                             break;
                         case "5": // если 5 (Сброс в сумматоре)
-                            value = MisarenCommonHelper.GetRawDataValue(valueBuffer, 0, dataTypeCode);
+                            value = VspCommonHelper.GetRawDataValue(valueBuffer, 0, dataTypeCode);
                             break;
                         case "0": // если 0 (Кол-во импульсов)
                             value = null;
@@ -784,7 +784,7 @@ namespace ObvaTo.Drivers
                         case "2":
                         case "3":
                         case "4":
-                            value = MisarenCommonHelper.GetRawDataValue(valueBuffer, 0, dataTypeCode);
+                            value = VspCommonHelper.GetRawDataValue(valueBuffer, 0, dataTypeCode);
                             break;
                         case "5": // если 5 (Сброс в сумматоре)
                             value = null;
@@ -807,7 +807,7 @@ namespace ObvaTo.Drivers
                             value = null;
                             break;
                         case "5": // если 5 (Сброс в сумматоре)
-                            value = MisarenCommonHelper.GetRawDataValue(valueBuffer, 0, dataTypeCode);
+                            value = VspCommonHelper.GetRawDataValue(valueBuffer, 0, dataTypeCode);
                             break;
                         case "0": // если 0 (Кол-во импульсов)
                             value = null;
@@ -817,7 +817,7 @@ namespace ObvaTo.Drivers
             } 
             else
             {
-                value = MisarenCommonHelper.GetRawDataValue(valueBuffer, 0, dataTypeCode);
+                value = VspCommonHelper.GetRawDataValue(valueBuffer, 0, dataTypeCode);
             }
             return value;
         }
@@ -1085,7 +1085,7 @@ namespace ObvaTo.Drivers
                                     // The time string comes first so the columns line up with the
                                     // "Time" header built by GetArchiveStructure. The values
                                     // follow in NormalArchiveConfiguration order.
-                                    values.Add(receivedDate.ToString("dd.MM.yyyy HH:mm:ss", MisarenGlobal.CultureRu));
+                                    values.Add(receivedDate.ToString("dd.MM.yyyy HH:mm:ss", VspGlobal.CultureRu));
                                     values.AddRange(ParseArchive(data, receivedBuffer2));
 
                                     data.TableKey = new TableKey(receivedDate);

@@ -46,7 +46,7 @@ namespace ObvaTo.Drivers
                 if (equipRequest.ResponseData?.Length > 5)
                 {
                     return equipRequest.RequestData[1] == (byte)(equipRequest.ResponseData[1] & 0x0F)
-                        ? ErrorEnum.NONE
+                        ? ErrorEnum.Ok
                         : ErrorEnum.InvalidResponseFunctionCode;
                     // проверка номера функции в пакете запроса с номером функции в пакете ответа
                 }

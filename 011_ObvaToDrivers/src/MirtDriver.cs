@@ -188,7 +188,7 @@ namespace ObvaTo.Drivers
             aBytes[2] |= (byte) (length & 0x1F);
             data.RequestData = new byte[aBytes.Count];
             aBytes.CopyTo(data.RequestData);
-            data.Error = ErrorEnum.None;
+            data.Error = ErrorEnum.Ok;
         }
 
         /// <summary>
@@ -389,7 +389,7 @@ namespace ObvaTo.Drivers
                     if (data.EquipTask.Stage == 1)
                     {
                         time = new DateTime(time.Year, time.Month, time.Day);
-                        result += "\t" + time.ToString("dd.MM.yyyy HH:mm:ss", MisarenGlobal.CultureRu) + "\u000C";
+                        result += "\t" + time.ToString("dd.MM.yyyy HH:mm:ss", VspGlobal.CultureRu) + "\u000C";
                     }
 
                     result += "\t" + data.ResponseData[17] + "\u000C"; //version
@@ -410,7 +410,7 @@ namespace ObvaTo.Drivers
                             // Hourly archives truncate the timestamp to the whole hour for the
                             // first column.
                             time = new DateTime(time.Year, time.Month, time.Day, time.Hour, 0, 0);
-                            result += "\t" + time.ToString("dd.MM.yyyy HH:mm:ss", MisarenGlobal.CultureRu) + "\u000C";
+                            result += "\t" + time.ToString("dd.MM.yyyy HH:mm:ss", VspGlobal.CultureRu) + "\u000C";
                         }
 
                         // Hourly records start one byte later than the monthly and daily ones, so
@@ -448,7 +448,7 @@ namespace ObvaTo.Drivers
             // finished; intermediate stages return earlier without setting it.
             data.TableKey = data.EquipTask.RowKey;
             data.Value = result;
-            data.Error = ErrorEnum.None;
+            data.Error = ErrorEnum.Ok;
         }
 
         private string GetNameDevice(int versionProtocol, int versionSoftware)
@@ -489,7 +489,7 @@ namespace ObvaTo.Drivers
             ConnectionTypeEnum connType = Equip.GroupConnectionDef.Type;
             // The stream is flushed after sending only on serial links; other connection types are
             // left as they are.
-            if (connType == ConnectionTypeEnum.Rs485 || connType == ConnectionTypeEnum.Rs232)
+            if (connType == ConnectionTypeEnum.RS485 || connType == ConnectionTypeEnum.RS232)
             {
                 portProperties.FlushStream();
             }

@@ -91,7 +91,7 @@ namespace ObvaTo.Drivers
             if (equipRequest.RequestData?.Length >= 4 && equipRequest.ResponseData?.Length > 2)
             {
                 return equipRequest.RequestData[1] == (byte)(equipRequest.ResponseData[1] & 0x7F)
-                    ? ErrorEnum.NONE
+                    ? ErrorEnum.Ok
                     : ErrorEnum.InvalidResponseFunctionCode;
             }
             return base.OnCheckResponse(ref equipRequest);

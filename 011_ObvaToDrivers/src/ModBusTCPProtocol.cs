@@ -56,7 +56,7 @@ namespace ObvaTo.Drivers
                     // The function code sits at offset 7; clearing bit 0x80 lets an exception
                     // reply match its request.
                     return equipRequest.RequestData[7] == (byte)(equipRequest.ResponseData[7] & 0x7F)
-                        ? ErrorEnum.NONE
+                        ? ErrorEnum.Ok
                         : ErrorEnum.InvalidResponseFunctionCode;
                     // проверка номера функции в пакете запроса с номером функции в пакете ответа
                 }

@@ -161,7 +161,7 @@ namespace ObvaTo.Drivers
                     }
                     break;
 
-                case RequestTypeEnum.SmsRead:
+                case RequestTypeEnum.SMS_READ:
 
                     if (data.EquipTask.Stage == 0)
                     {
@@ -197,7 +197,7 @@ namespace ObvaTo.Drivers
             if (reqData.Count > 0)
             {
                 data.RequestData = reqData.ToArray();
-                data.Error = ErrorEnum.None;
+                data.Error = ErrorEnum.Ok;
             }
         }
 
@@ -234,7 +234,7 @@ namespace ObvaTo.Drivers
                         {
                             //больше нет отправляемых сообщений, завершаем отправку сообщений
                             data.Value = "";
-                            data.Error = ErrorEnum.None;
+                            data.Error = ErrorEnum.Ok;
                         }
                         else
                         {
@@ -247,7 +247,7 @@ namespace ObvaTo.Drivers
                     }
                     break;//case Write
 
-                case RequestTypeEnum.SmsRead:
+                case RequestTypeEnum.SMS_READ:
 
                     if ((data.EquipTask.Stage == 0) || (data.EquipTask.Stage == 1))
                     {
@@ -285,7 +285,7 @@ namespace ObvaTo.Drivers
                         if (rawShortMessagesParsed.Count == 0)
                         {
                             data.Value = string.Empty;
-                            data.Error = ErrorEnum.None;
+                            data.Error = ErrorEnum.Ok;
                             return;
                         }
 
@@ -339,7 +339,7 @@ namespace ObvaTo.Drivers
                         {
                             //собираем полные сообщения из кусков
                             data.Value = DriverHelper.SetFramesAndJoin((data.EquipTask.Tag as ReadSmsData).ShortMessages.Where(n => n.Data != null && n.Data.UserDataLength > 0 && n.Data.UserDataText[0] == '%').Select(c => c.Data.UserDataText.Replace("%", "")).ToList());
-                            data.Error = ErrorEnum.None;
+                            data.Error = ErrorEnum.Ok;
                             return;
                         }
                     }
@@ -350,7 +350,7 @@ namespace ObvaTo.Drivers
             // Also reached after the next request has been issued, so every intermediate step
             // reports an empty value with no error.
             data.Value = string.Empty;
-            data.Error = ErrorEnum.None;
+            data.Error = ErrorEnum.Ok;
         }
 
         /// <summary>
@@ -365,7 +365,7 @@ namespace ObvaTo.Drivers
                 if (equipRequest.Task.Stage == 1) return 1000;
                 else return 2000;
             }
-            else if (equipRequest.Task.RequestType == RequestTypeEnum.SmsRead)
+            else if (equipRequest.Task.RequestType == RequestTypeEnum.SMS_READ)
             {
                 if (equipRequest.Task.Stage == 0 || equipRequest.Task.Stage == 1) return 1000;
                 if (equipRequest.Task.Stage == 2) return 1000;

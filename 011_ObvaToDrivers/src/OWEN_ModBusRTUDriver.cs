@@ -29,7 +29,7 @@ namespace ObvaTo.Drivers
                 // reply, so the response bytes are ignored.
                 virtualSerialNumber = DriverHelper.SetFrames(data.EquipTask.Equip.EquipDef.SerialNumber.Trim());
                 data.Value = virtualSerialNumber;
-                data.Error = ErrorEnum.ERROR_OK;
+                data.Error = ErrorEnum.Ok;
             }
             else
                 base.OnProcessResponse(data);
@@ -170,12 +170,12 @@ namespace ObvaTo.Drivers
                             else
                                 data.RequestData = WriteRegisterRequest(data, data2);
 
-                            data.Error = ErrorEnum.ERROR_OK;
+                            data.Error = ErrorEnum.Ok;
                         }
                         else if (data.EquipTask.ReqParam.FunctionNumber == 1 || data.EquipTask.ReqParam.FunctionNumber == 5)
                         {
                             data.RequestData = WriteCoilRequest(data, bModuleCount);
-                            data.Error = ErrorEnum.ERROR_OK;
+                            data.Error = ErrorEnum.Ok;
                         }
                         else
                             data.Error = ErrorEnum.ERROR_WRONG_DEVICE_WRITE_CODE;

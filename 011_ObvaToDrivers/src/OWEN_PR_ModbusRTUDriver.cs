@@ -74,14 +74,14 @@ public class OWEN_PR_ModbusRTUDriver : OWEN_ModbusRTUDriver
     bytes.Add(0);
     data.RequestData = new byte[bytes.Count];
     bytes.CopyTo(data.RequestData);
-    data.Error = ErrorEnum.NONE;
+    data.Error = ErrorEnum.Ok;
   }
 
   protected override string GetParsedParam(ProcessResponseData data)
   {
     object? resultValue = null;
     string resultString = string.Empty;
-    if (data.EquipTask.RequestType == RequestTypeEnum.WRITE)
+    if (data.EquipTask.RequestType == RequestTypeEnum.Write)
     {
       return data.EquipTask.ValueWrite;
     }
@@ -229,14 +229,14 @@ public class OWEN_PR_ModbusRTUDriver : OWEN_ModbusRTUDriver
       {
         data.RequestData = WriteRegisterRequest(data, bytes);
       }
-      data.Error = ErrorEnum.NONE;
+      data.Error = ErrorEnum.Ok;
     }
     else if (data.EquipTask.ReqParam.FunctionNumber == ModBusRTUProtocol.MODBUS_FUNCTION_NUMBER_READ_COILS ||
          data.EquipTask.ReqParam.FunctionNumber == ModBusRTUProtocol.MODBUS_FUNCTION_NUMBER_WRITE_SINGLE_COIL)
     {
       // Coil writes use the value bytes without any swapping.
       data.RequestData = WriteCoilRequest(data, valueBytes);
-      data.Error = ErrorEnum.NONE;
+      data.Error = ErrorEnum.Ok;
     }
     else
     {

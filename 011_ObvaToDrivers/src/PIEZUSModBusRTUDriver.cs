@@ -80,7 +80,7 @@ namespace ObvaTo.Drivers
                     data.RequestData = Enumerable.Empty<byte>().ToArray();
                 else
                     data.RequestData = WriteRegisterRequest(data, dataRequest);
-                data.Error = ErrorEnum.ERROR_NONE;
+                data.Error = ErrorEnum.Ok;
                 return;
             }
 

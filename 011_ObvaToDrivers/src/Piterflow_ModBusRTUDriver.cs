@@ -113,7 +113,7 @@ namespace ObvaTo.Drivers
 
             data.RequestData = new byte[request.Count];
             request.CopyTo(data.RequestData);
-            data.Error = ErrorEnum.ERROR_NONE;
+            data.Error = ErrorEnum.Ok;
         }
 
         //формирует заголовок запроса для чтения архива
@@ -195,7 +195,7 @@ namespace ObvaTo.Drivers
             // gives ERROR_INVALID_LENGTH_CMD + 2.
             if ((data.ResponseData[1] & 0x80) > 0)
             {
-                data.Error = ErrorEnum.ERROR_INVALID_LENGTH_CMD + data.ResponseData[2];
+                data.Error = ErrorEnum.Err270_ModBus + data.ResponseData[2];
                 return;
             }
 
@@ -206,12 +206,12 @@ namespace ObvaTo.Drivers
 
             // Parsers report failure through data.Error; NO_ERROR and ERROR_NONE both count as
             // success.
-            if (data.Error != ErrorEnum.NO_ERROR && data.Error != ErrorEnum.ERROR_NONE)
+            if (data.Error != ErrorEnum.Ok && data.Error != ErrorEnum.Ok)
                 return;
 
             data.TableKey = data.EquipTask.RowKey;
             data.Value = value;
-            data.Error = ErrorEnum.ERROR_NONE;
+            data.Error = ErrorEnum.Ok;
         }
 
         /// <summary>

@@ -49,7 +49,7 @@ namespace ObvaTo.Drivers
 
         protected virtual ObvaTo.Data.ErrorEnum OnCheckResponse(ref EquipRequest equipRequest)
         {
-            return ObvaTo.Data.ErrorEnum.NoError;
+            return ObvaTo.Data.ErrorEnum.Ok;
         }
 
         /* Таблица характеристик протокола */

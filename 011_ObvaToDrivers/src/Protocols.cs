@@ -15,7 +15,7 @@ namespace ObvaTo.Drivers
         public static ModBusTCPProtocol ModBusTCP { get; private set; }
         public static M4DataProtocol M4Data { get; private set; }
         public static M4ExtendedProtocol M4Extended { get; private set; }
-        public static BitBus232Protocol BitBus232 { get; private set; }
+        // public static BitBus232Protocol BitBus232 { get; private set; } (protocol file not built, see ObvaTo.Drivers.csproj)
         public static BitBus485Protocol BitBus485 { get; private set; }
         public static MirtProtocol Mirt { get; private set; }
         public static SPD_Protocol SPD { get; private set; }
@@ -24,7 +24,7 @@ namespace ObvaTo.Drivers
         public static MercuryProtocol Mercury { get; private set; }
         public static Set4Tm03Protocol Set4Tm03 {  get; private set; }
         public static Pch3ArtProtocol Pch3Art { get; private set; }
-        public static Vkt7Protocol Vkt7 { get; private set; }
+        // public static Vkt7Protocol Vkt7 { get; private set; } (protocol file not built, see ObvaTo.Drivers.csproj)
         public static Vkt4Protocol Vkt4 { get; private set; }
         public static KM5Protocol Km5 { get; private set; }
         public static Eu20MProtocol Eu20M { get; private set; }
@@ -36,8 +36,8 @@ namespace ObvaTo.Drivers
         public static GallezaUS01_Protocol GallezaUS01 { get; private set; }
         public static IM2300Protocol IM2300 { get; private set; }
         public static Multical6xxProtocol Multical6xx { get; private set; }
-        public static Multical66CDEProtocol Multical66CDE { get; private set; }
-        public static MulticalIIIProtocol MulticalIII { get; private set; }
+        // public static Multical66CDEProtocol Multical66CDE { get; private set; } (protocol file not built, see ObvaTo.Drivers.csproj)
+        // public static MulticalIIIProtocol MulticalIII { get; private set; } (protocol file not built, see ObvaTo.Drivers.csproj)
         public static UnimexKPRProtocol UnimexKPR { get; private set; }
         public static SKU01Protocol Sku01 { get; private set; }
         public static SA94_Protocol SA94_Protocol { get; private set; }
@@ -79,7 +79,7 @@ namespace ObvaTo.Drivers
             ModBusTCP = new ModBusTCPProtocol();
             M4Data = new M4DataProtocol();
             M4Extended = new M4ExtendedProtocol();
-            BitBus232 = new BitBus232Protocol();
+            // BitBus232 = new BitBus232Protocol(); (protocol file not built, see ObvaTo.Drivers.csproj)
             BitBus485 = new BitBus485Protocol();
             Mirt = new MirtProtocol();
             SPD = new SPD_Protocol();
@@ -88,7 +88,7 @@ namespace ObvaTo.Drivers
             Mercury = new MercuryProtocol();
             Set4Tm03 = new Set4Tm03Protocol();
             Pch3Art = new Pch3ArtProtocol();
-            Vkt7 = new Vkt7Protocol();
+            // Vkt7 = new Vkt7Protocol(); (protocol file not built, see ObvaTo.Drivers.csproj)
             Vkt4 = new Vkt4Protocol();
             Km5 = new KM5Protocol();
             Eu20M = new Eu20MProtocol();
@@ -100,8 +100,8 @@ namespace ObvaTo.Drivers
             VKT = new VKTProtocol();
             IM2300 = new IM2300Protocol();
             Multical6xx = new Multical6xxProtocol();
-            Multical66CDE = new Multical66CDEProtocol();
-            MulticalIII = new MulticalIIIProtocol();
+            // Multical66CDE = new Multical66CDEProtocol(); (protocol file not built, see ObvaTo.Drivers.csproj)
+            // MulticalIII = new MulticalIIIProtocol(); (protocol file not built, see ObvaTo.Drivers.csproj)
             UnimexKPR = new UnimexKPRProtocol();
             Sku01 = new SKU01Protocol();
             SA94_Protocol = new SA94_Protocol();

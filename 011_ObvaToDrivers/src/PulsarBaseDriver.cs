@@ -93,7 +93,7 @@ namespace ObvaTo.Drivers {
             data.RequestData = new byte[request.Count];
             request.CopyTo(data.RequestData);
 
-            data.Error = ErrorEnum.NoError;
+            data.Error = ErrorEnum.Ok;
         }
         /// <summary>
         /// Body layout: function byte, total frame length (0x0A = 4 address + 1 function + 1 length
@@ -358,7 +358,7 @@ namespace ObvaTo.Drivers {
                 data.RequestData = new byte[request.Count];
                 request.CopyTo(data.RequestData);
 
-                data.Error = ErrorEnum.NoError;
+                data.Error = ErrorEnum.Ok;
             } else {
                 data.Error = ErrorEnum.FORMAT_ERROR;
             }
@@ -429,7 +429,7 @@ namespace ObvaTo.Drivers {
                             data.TableKey = new TableKey(data.EquipTask.TableContractTime.ContractStartToArchiveTime(archiveTimeStampCalc));
                             val = DriverHelper.SetFramesAndJoin(GetStringsNoData(data.EquipTask.TableContractTime.ContractStartToArchiveTime(archiveTimeStampCalc)));
                             data.Value = val;
-                            data.Error = ErrorEnum.NoError;
+                            data.Error = ErrorEnum.Ok;
                         }
                         break;
                     case 0x01:
@@ -446,7 +446,7 @@ namespace ObvaTo.Drivers {
                                 ) {
                                 var valEnd = DriverHelper.SetFramesAndJoin(GetParsedArchive(data));
                                 data.Value = valEnd;
-                                data.Error = ErrorEnum.NoError;
+                                data.Error = ErrorEnum.Ok;
                                 return;
                             }
                         }
@@ -466,14 +466,14 @@ namespace ObvaTo.Drivers {
                             tag.Refresh();
                             data.EquipTask.Stage = 0;
                             data.Value = val;
-                            data.Error = ErrorEnum.NoError;
+                            data.Error = ErrorEnum.Ok;
                             return;
                         } else if (data.EquipTask.ReqParam.Format == FORMAT_OLD_NEW_PASSWORD) {
                             val = string.Format("\t{0}\t{1}\f",
                                 string.Empty,
                                 MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.Undefind].Name);
                             data.Value = val;
-                            data.Error = ErrorEnum.NoError;
+                            data.Error = ErrorEnum.Ok;
                             return;
                         } else {
                             data.Error = ErrorEnum.REQUEST_ERROR_THE_COMMAND_IS_NOT_SUPPORTED_BY_THIS_DEVICE;
@@ -494,7 +494,7 @@ namespace ObvaTo.Drivers {
                 }
                 return;
             }
-            if (data.EquipTask.RequestType == RequestTypeEnum.WRITE) {
+            if (data.EquipTask.RequestType == RequestTypeEnum.Write) {
                 val = DriverHelper.SetFrames(data.EquipTask.ValueWrite);
             } else {
                 if (data.EquipTask.ReqParam.Format == FORMAT_ARCHIVE) {// прочли архив
@@ -508,11 +508,11 @@ namespace ObvaTo.Drivers {
                             // CancelByCustomReason is accepted as success here. The journal rows
                             // go straight into the task's rows, and the row is marked complete
                             // instead of setting Value.
-                            if (data.Error != ErrorEnum.CancelByCustomReason && data.Error != ErrorEnum.NoError) {
+                            if (data.Error != ErrorEnum.CancelByCustomReason && data.Error != ErrorEnum.Ok) {
                                 return;
                             } else {
                                 data.EquipTask.Rows.AddRange(rows);
-                                data.Error = ErrorEnum.NoError;
+                                data.Error = ErrorEnum.Ok;
                                 data.EquipTask.RowComplete = true;
                                 return;
                             }
@@ -522,12 +522,12 @@ namespace ObvaTo.Drivers {
                     val = DriverHelper.SetFrames(GetParsedParam(data));
                 }
             }
-            if (data.Error != ErrorEnum.CancelByCustomReason && data.Error != ErrorEnum.NoError) {
+            if (data.Error != ErrorEnum.CancelByCustomReason && data.Error != ErrorEnum.Ok) {
                 return;
             }
             data.TableKey = data.EquipTask.RowKey;
             data.Value = val;
-            data.Error = ErrorEnum.NoError;
+            data.Error = ErrorEnum.Ok;
         }
         protected virtual IEnumerable<TableFieldInfo> GetActualArchiveFields(ProcessResponseData data) {
             return null;
@@ -591,7 +591,7 @@ namespace ObvaTo.Drivers {
 						    var archiveTimeStampCalc = data.EquipTask.TableContractTime.ArchiveToContractStart(archiveTimeStampNew);
 						    var dtNew = data.EquipTask.TableContractTime.ContractStartToArchiveTime(archiveTimeStampCalc);
 
-                            ret.Add(dtNew.ToString("dd.MM.yyyy HH:mm:ss", MisarenGlobal.CultureRu));
+                            ret.Add(dtNew.ToString("dd.MM.yyyy HH:mm:ss", VspGlobal.CultureRu));
 						    data.TableKey = new TableKey(data.EquipTask.TableContractTime.ContractStartToArchiveTime(archiveTimeStampCalc));
 
                             ret.AddRange(ParseArchive(data));

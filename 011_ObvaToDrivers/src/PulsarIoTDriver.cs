@@ -152,7 +152,7 @@ namespace ObvaTo.Drivers
                 request.Add(0);
                 data.RequestData = new byte[request.Count];
                 request.CopyTo(data.RequestData);
-                data.Error = ErrorEnum.None;
+                data.Error = ErrorEnum.Ok;
                 return;
             }
             data.Error = ErrorEnum.PulsarIoTWrongGatewaySettings;
@@ -424,11 +424,11 @@ namespace ObvaTo.Drivers
                 return ErrorEnum.WrongData;
             }
             ErrorEnum error;
-            if ((error = Equip.Driver.Protocol.CheckResponse(ref equipRequest)) != ErrorEnum.None)
+            if ((error = Equip.Driver.Protocol.CheckResponse(ref equipRequest)) != ErrorEnum.Ok)
             {
                 return error;
             }
-            return ErrorEnum.None;
+            return ErrorEnum.Ok;
         }
 
         protected override string GetParsedParam(ProcessResponseData data)
@@ -450,7 +450,7 @@ namespace ObvaTo.Drivers
                 }
                 // Any error already set ends the parse with an empty value. Undefined counts as no
                 // error yet.
-                if (data.Error != ErrorEnum.Undefined && data.Error != ErrorEnum.None)
+                if (data.Error != ErrorEnum.Unknown && data.Error != ErrorEnum.Ok)
                 {
                     return string.Empty;
                 }
@@ -465,7 +465,7 @@ namespace ObvaTo.Drivers
                 MeasureUnitInfo measureUnitInfo = GetMeasureUnitInfo(data);
                 if (measureUnitInfo == null)
                 {
-                    data.Error = ErrorEnum.MeasureUnitNotFound;
+                    data.Error = ErrorEnum.MEASURE_UNIT_NOT_FOUND;
                     return string.Empty;
                 }
                 return string.Format("{0}\t{1}", ConvertDataValueToStrValue(value, true), MeasureUnitHelper.MeasureUnitToString(measureUnitInfo));
@@ -1052,7 +1052,7 @@ namespace ObvaTo.Drivers
                     return GetStringsNoData(data.EquipTask.TableContractTime.ContractStartToArchiveTime(contractStart));
                 }
             }
-            if (data.Error != ErrorEnum.Undefined && data.Error != ErrorEnum.None)
+            if (data.Error != ErrorEnum.Unknown && data.Error != ErrorEnum.Ok)
             {
                 return result;
             }
@@ -1137,14 +1137,14 @@ namespace ObvaTo.Drivers
                     values.Add(tagInfo.GetIoTDeviceDescription(transmitter.item.Item5));
                     Row row = new Row(new TableKey(transmitter.index))
                     {
-                        Result = ErrorEnum.None,
+                        Result = ErrorEnum.Ok,
                         Value = DriverHelper.SetFramesAndJoin(values)
                     };
                     values.Clear();
                     rows.Add(row);
                 }
             }
-            if (data.Error != ErrorEnum.Undefined && data.Error != ErrorEnum.None)
+            if (data.Error != ErrorEnum.Unknown && data.Error != ErrorEnum.Ok)
             {
                 return rows;
             }

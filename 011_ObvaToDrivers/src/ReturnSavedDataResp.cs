@@ -132,7 +132,7 @@ namespace ObvaTo.Drivers
                                 {
 
                                     request.Task.Value = '\t' + $"{response.Item2}" + '\f';
-                                    if (request.MergeType != EquipTaskMergeMethod.ReadSingle)
+                                    if (request.MergeType != RequestMergeTypeEnum.None)
                                         foreach (var task in request.EquipTasks)
                                         {
                                             if (EquipTypesResponses[request.Equip.EquipDef.EquipTypeCode].TryGetValue((int)task.ReqParam.Id, out response) == true)
@@ -145,7 +145,7 @@ namespace ObvaTo.Drivers
                     }
                     else
                     {
-                        if (request.MergeType != EquipTaskMergeMethod.ReadSingle)
+                        if (request.MergeType != RequestMergeTypeEnum.None)
                             foreach (var task in request.EquipTasks)
                             {
                                 task.Value = '\t' + "0" + '\f';

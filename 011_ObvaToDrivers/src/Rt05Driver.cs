@@ -125,7 +125,7 @@ namespace ObvaTo.Drivers
                 else if (data.EquipTask.ReqParam.Format == FORMAT_HEXSTRING)
                     num = data.EquipTask.ReqParam.RawDataSize;
                 else
-                    num = MisarenCommonHelper.GetDataSizeByTypeCode((TypeCode)data.EquipTask.ReqParam.RawDataType);
+                    num = VspCommonHelper.GetDataSizeByTypeCode((TypeCode)data.EquipTask.ReqParam.RawDataType);
 
                 // The length goes out as one byte, so only 1..255 is accepted.
                 if ((num == 0) || ((num >> 0x08) > 0))
@@ -144,13 +144,13 @@ namespace ObvaTo.Drivers
             else
             {
                 // Keeps an error already set while the archive request was being built.
-                if (data.Error != ErrorEnum.NoError && data.Error != ErrorEnum.Unknown)
+                if (data.Error != ErrorEnum.Ok && data.Error != ErrorEnum.Unknown)
                     return;
                 // Placeholder for the checksum that OnCompleteRequestData writes.
                 list.Add(0x00);
                 data.RequestData = new byte[list.Count];
                 list.CopyTo(data.RequestData);
-                data.Error = ErrorEnum.NoError;
+                data.Error = ErrorEnum.Ok;
             }
         }
 
@@ -192,11 +192,11 @@ namespace ObvaTo.Drivers
                 }
                 else
                     equipVersion = DriverHelper.SetFrames(GetParsedParam(data));
-                if (data.Error != ErrorEnum.NoError && data.Error != ErrorEnum.Unknown)
+                if (data.Error != ErrorEnum.Ok && data.Error != ErrorEnum.Unknown)
                     return;
                 data.TableKey = data.EquipTask.RowKey;
                 data.Value = equipVersion;
-                data.Error = ErrorEnum.NoError;
+                data.Error = ErrorEnum.Ok;
             }
         }
 
@@ -342,7 +342,7 @@ namespace ObvaTo.Drivers
 
         protected virtual object GetRawDataValue(byte[] buffer, int startIndex, TypeCode typeCode)
         {
-            return MisarenCommonHelper.GetRawDataValue(buffer, 0, typeCode);
+            return VspCommonHelper.GetRawDataValue(buffer, 0, typeCode);
         }
 
         protected virtual IEnumerable<string> GetParsedJournal(ProcessResponseData data)
@@ -356,7 +356,7 @@ namespace ObvaTo.Drivers
                     // for the rows that follow.
                     InitializeArchiveDateFinder(data.EquipTask, SizeOfArchiveRecord);
                 }
-                data.Error = ErrorEnum.NoError;
+                data.Error = ErrorEnum.Ok;
                 return GetFieldNameStrings(data, true);
             }
             // Outside the structure request only the row index is returned.
@@ -377,7 +377,7 @@ namespace ObvaTo.Drivers
             {
                 if (data.EquipTask.Tag == null)
                     InitializeArchiveDateFinder(data.EquipTask, SizeOfArchiveRecord);
-                data.Error = ErrorEnum.NoError;
+                data.Error = ErrorEnum.Ok;
                 return GetFieldNameStrings(data, true);
             }
             if (data.EquipTask.Tag == null)
@@ -391,7 +391,7 @@ namespace ObvaTo.Drivers
                 // The finder consumes the search reply. While it still has requests to make, the
                 // next one is sent and the row stays empty.
                 adaf.ResponseAnswer(data);
-                if (data.Error != ErrorEnum.NoError && data.Error != ErrorEnum.Unknown)
+                if (data.Error != ErrorEnum.Ok && data.Error != ErrorEnum.Unknown)
                     return list;
                 if (adaf.HaveRequests())
                 {
@@ -402,7 +402,7 @@ namespace ObvaTo.Drivers
                 // reset and "no data" is returned without an error.
                 if (adaf.IsEmptyAddress())
                 {
-                    data.Error = ErrorEnum.NoError;
+                    data.Error = ErrorEnum.Ok;
                     adaf.Refresh();
                     return GetStringsNoData(data.EquipTask);
                 }
@@ -427,17 +427,17 @@ namespace ObvaTo.Drivers
                 // a different time counts as no data, not an error.
                 if (!adaf.FillDateTimeFromBuffer(out date, data.EquipTask.TempData.Take(4).ToArray()) || (data.EquipTask.RowKey.GetTime() != date))
                 {
-                    data.Error = ErrorEnum.NoError;
+                    data.Error = ErrorEnum.Ok;
                     return GetStringsNoData(data.EquipTask);
                 }
-                list.Add(date.ToString("dd.MM.yyyy HH:mm:ss", MisarenGlobal.CultureRu));
+                list.Add(date.ToString("dd.MM.yyyy HH:mm:ss", VspGlobal.CultureRu));
                 list.AddRange(ParseGluedArchive(data));
                 // Stage, finder and buffer are reset so the next row starts its search from
                 // scratch.
                 data.EquipTask.Stage = 0;
                 adaf.Refresh();
                 data.EquipTask.TempData.Clear();
-                data.Error = ErrorEnum.NoError;
+                data.Error = ErrorEnum.Ok;
                 return list;
             }
             data.Error = ErrorEnum.GetParsedArchive;
@@ -525,7 +525,7 @@ namespace ObvaTo.Drivers
             // Requests stop after two minutes since the request timestamp. With no timestamp the
             // method returns null.
             if (equipRequest.RequestTimeStamp.HasValue)
-                return MisarenCommonHelper.GetTickCountDiff(equipRequest.RequestTimeStamp.Value) >= ((int)TimeSpan.FromMinutes(2).TotalMilliseconds);
+                return VspCommonHelper.GetTickCountDiff(equipRequest.RequestTimeStamp.Value) >= ((int)TimeSpan.FromMinutes(2).TotalMilliseconds);
             return null;
         }
 

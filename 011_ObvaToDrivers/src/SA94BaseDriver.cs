@@ -154,11 +154,11 @@ namespace ObvaTo.Drivers {
                 var request = FillRequestSelectDevice(data);
                 // ERR_UNKNOWN is treated like NONE here and is cleared to NONE once the request is
                 // stored.
-                if(data.Error != ErrorEnum.NONE && data.Error != ErrorEnum.ERR_UNKNOWN) {
+                if(data.Error != ErrorEnum.Ok && data.Error != ErrorEnum.Unknown) {
                     return;
                 }
                 data.RequestData = request.ToArray();
-                data.Error = ErrorEnum.NONE;
+                data.Error = ErrorEnum.Ok;
                 return;
             }
             OnProcessRequestReadInternal(data);
@@ -182,7 +182,7 @@ namespace ObvaTo.Drivers {
             request.Add((byte)((busAddress & 0x3FFF) >> 7));
             request.Add((byte)((busAddress & 0x3FFF) & 0x7F));
 
-            data.Error = ErrorEnum.NONE;
+            data.Error = ErrorEnum.Ok;
             return request;
         }
         /// <summary>
@@ -265,12 +265,12 @@ namespace ObvaTo.Drivers {
                 request = FillRequestReadStatistics(data);
             }
 
-            if(data.Error != ErrorEnum.NONE && data.Error != ErrorEnum.ERR_UNKNOWN) {
+            if(data.Error != ErrorEnum.Ok && data.Error != ErrorEnum.Unknown) {
                 return;
             }
             data.RequestData = new byte[request.Count];
             request.CopyTo(data.RequestData);
-            data.Error = ErrorEnum.NONE;
+            data.Error = ErrorEnum.Ok;
         }
         /// <summary>
         /// Обрабатывает опрос архивных данных
@@ -631,12 +631,12 @@ namespace ObvaTo.Drivers {
                 responseValue = DriverHelper.SetFrames(GetParsedParam(data));
             }
 
-            if(data.Error != ErrorEnum.NONE && data.Error != ErrorEnum.ERR_UNKNOWN) {
+            if(data.Error != ErrorEnum.Ok && data.Error != ErrorEnum.Unknown) {
                 return;
             }
             data.TableKey = data.EquipTask.RowKey;
             data.Value = responseValue;
-            data.Error = ErrorEnum.NONE;
+            data.Error = ErrorEnum.Ok;
         }
         /// <summary>
         /// Возвращает значение параметра устройства
@@ -889,7 +889,7 @@ namespace ObvaTo.Drivers {
                     // OnProcessResponceInternal then returns early on the blank joined string, so
                     // this value is the one kept.
                     data.Value = $"\t{jEventIndex}\u000C\tНет данных\u000C";
-                    data.Error = ErrorEnum.NONE;
+                    data.Error = ErrorEnum.Ok;
                     return result;
                 }
 
@@ -930,7 +930,7 @@ namespace ObvaTo.Drivers {
                     if(!FillDateTimeFromJournal(data, rawJournalEventBytes, out DateTime eventTime)) {
                         data.TableKey = data.EquipTask.RowKey;
                         data.Value = $"\t{jEventIndex}\u000C\tНет данных\u000C";
-                        data.Error = ErrorEnum.NONE;
+                        data.Error = ErrorEnum.Ok;
                         return result;
                     }
 
@@ -961,7 +961,7 @@ namespace ObvaTo.Drivers {
                 else {
                     data.TableKey = data.EquipTask.RowKey;
                     data.Value = $"\t{jEventIndex}\u000C\tНет данных\u000C";
-                    data.Error = ErrorEnum.NONE;
+                    data.Error = ErrorEnum.Ok;
                     return result;
                 }
             }
@@ -1423,7 +1423,7 @@ namespace ObvaTo.Drivers {
                             }
                             else {
                                 switch(fi.Settings.MeasureUnitGroup.Type) {
-                                    case MeasureUnitGroupTypeEnum.PRESSURE:
+                                    case MeasureUnitGroupTypeEnum.Pressure:
                                         if(data.EquipTask.ReqParam.ParamNumber == 1501 && IsExtendedStatistics(data)) {
                                             if(fi.Name.Contains("Tрабс")) {
                                                 // This reads size + 1 bytes, reversed from the
@@ -1511,7 +1511,7 @@ namespace ObvaTo.Drivers {
             // earlier error therefore also makes them fail.
             blockIndex = GetCountBetweenArchiveRecords(data, firstDate, taskTime) / CountOfArchivesInBlock(data);
 
-            return (data.Error == ErrorEnum.ERR_UNKNOWN || data.Error == ErrorEnum.NONE);
+            return (data.Error == ErrorEnum.Unknown || data.Error == ErrorEnum.Ok);
         }
         /// <summary>
         /// Besides the block index, this stores the record distance as SearchIndex, which the
@@ -1532,7 +1532,7 @@ namespace ObvaTo.Drivers {
             data.EquipTask.Tag = saD;
             blockIndex = cntwn / CountOfArchivesInBlock(data);
 
-            return (data.Error == ErrorEnum.ERR_UNKNOWN || data.Error == ErrorEnum.NONE);
+            return (data.Error == ErrorEnum.Unknown || data.Error == ErrorEnum.Ok);
         }
         /// <summary>
         /// Вычисляет смещение архивной записи в блоке с записями
@@ -1545,7 +1545,7 @@ namespace ObvaTo.Drivers {
         protected bool CalcArchiveIndex(ProcessRequestData data, DateTime firstDate, DateTime taskTime, out int archiveIndex) {
             archiveIndex = GetCountBetweenArchiveRecords(data, firstDate, taskTime) % CountOfArchivesInBlock(data);
 
-            return (data.Error == ErrorEnum.ERR_UNKNOWN || data.Error == ErrorEnum.NONE);
+            return (data.Error == ErrorEnum.Unknown || data.Error == ErrorEnum.Ok);
         }
         protected bool CalcArchiveIndex(ProcessRequestData data, ArchiveTimeStamp firstDateStamp, ArchiveTimeStamp taskTimeStamp, out int archiveIndex) {
             int cntwn = ArchiveTimeStamp.GetDifferenceAbs(firstDateStamp, taskTimeStamp);
@@ -1553,7 +1553,7 @@ namespace ObvaTo.Drivers {
             // 9 records in the extended layout gives record 1.
             archiveIndex = cntwn % CountOfArchivesInBlock(data);
 
-            return (data.Error == ErrorEnum.ERR_UNKNOWN || data.Error == ErrorEnum.NONE);
+            return (data.Error == ErrorEnum.Unknown || data.Error == ErrorEnum.Ok);
         }
         #endregion
 

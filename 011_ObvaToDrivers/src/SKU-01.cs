@@ -54,6 +54,11 @@ namespace ObvaTo.Drivers
 
 		public const int FORMAT_ARCHIVE = 65;
 
+		public SKU01Driver(EquipTypeInfo equipTypeInfo, Protocol protocol)
+			: base(equipTypeInfo, protocol)
+		{
+		}
+
 		#region Overrides
 			
 		protected override void OnCompleteRequestData(ProcessRequestData data)
@@ -77,7 +82,7 @@ namespace ObvaTo.Drivers
 				this.ProcessArchiveRequest(data, request);
 				// On an unsupported archive type the partial frame is dropped and RequestData is
 				// left unchanged.
-				if (data.Error != ErrorEnum.ErrorNone)
+				if (data.Error != ErrorEnum.Ok)
 					return;
 			}
 			else
@@ -100,11 +105,11 @@ namespace ObvaTo.Drivers
 			request.Add(0x00);
 			request.Add(0x16);	// конец запроса
 
-            if (data.Error == ErrorEnum.Success || data.Error == ErrorEnum.ErrorNone)
+            if (data.Error == ErrorEnum.Ok || data.Error == ErrorEnum.Ok)
             {
                 data.RequestData = new byte[request.Count];
                 request.CopyTo(data.RequestData);
-                data.Error = ErrorEnum.Success;
+                data.Error = ErrorEnum.Ok;
             }
         }
 
@@ -118,13 +123,13 @@ namespace ObvaTo.Drivers
 			int offset;
 			// Minutes and hours share one layout; any other archive type is rejected before
 			// anything is added to the request.
-			switch (EquipTypeInfo.Tables[data.EquipTask.ReqParam.Id].Span.GetArchiveType())
+			switch (ArchiveTimeSpan.GetArchiveType(EquipTypeInfo.Tables[data.EquipTask.ReqParam.Id].Span))
 			{
-				case ArchiveTypeEnum.Minutes:
-				case ArchiveTypeEnum.Hours:
+				case ArchiveTypeEnum.Minute:
+				case ArchiveTypeEnum.Hour:
 					offset = 4;
 					break;
-				case ArchiveTypeEnum.Days:
+				case ArchiveTypeEnum.Day:
 					offset = 0;
 					break;
 				default:
@@ -146,10 +151,10 @@ namespace ObvaTo.Drivers
 			if (data.EquipTask.Tag == null || data.EquipTask.Tag.GetType() != typeof(SKU01Data))
 				data.EquipTask.Tag = new SKU01Data();
 
-			switch (EquipTypeInfo.Tables[data.EquipTask.ReqParam.Id].Span.GetArchiveType())
+			switch (ArchiveTimeSpan.GetArchiveType(EquipTypeInfo.Tables[data.EquipTask.ReqParam.Id].Span))
 			{
-				case ArchiveTypeEnum.Minutes:
-				case ArchiveTypeEnum.Hours:
+				case ArchiveTypeEnum.Minute:
+				case ArchiveTypeEnum.Hour:
 					// The structure request asks for zero records back; the device time it returns
 					// is stored in the tag and used for later requests.
 					if (this.IsGetArchiveStructure(data))
@@ -166,7 +171,7 @@ namespace ObvaTo.Drivers
 						// cannot be computed.
 						if (tag.EquipTime == DateTime.MinValue)
 						{
-							data.Error = ErrorEnum.ErrorNoData;
+							data.Error = ErrorEnum.ERROR_NO_DATA;
 							return;
 						}
 
@@ -198,7 +203,7 @@ namespace ObvaTo.Drivers
 					request.Add(0x01);
 					break;
 
-				case ArchiveTypeEnum.Days:
+				case ArchiveTypeEnum.Day:
 					if (this.IsGetArchiveStructure(data))
 					{
 						// Daily structure requests always use function 0x28, whatever function is
@@ -210,12 +215,12 @@ namespace ObvaTo.Drivers
 						var tag = (SKU01Data)data.EquipTask.Tag;
 						if (tag.EquipTime == DateTime.MinValue)
 						{
-							data.Error = ErrorEnum.ErrorNoData;
+							data.Error = ErrorEnum.ERROR_NO_DATA;
 							return;
 						}
 						if (data.EquipTask.TableContractTime == null)
 						{
-							data.Error = ErrorEnum.ErrorNoData;
+							data.Error = ErrorEnum.ERROR_NO_DATA;
 							return;
 						}
 						request.Add((byte)data.EquipTask.ReqParam.FunctionNumber);
@@ -289,7 +294,7 @@ namespace ObvaTo.Drivers
                     var stringList = new List<string> { "Time" };
                     stringList.AddRange(SKU01Helper.GetFieldsByModel(model, data.EquipTask.Equip.EquipDef.Settings.Units3 != 0));
 					data.Value = DriverHelper.SetFramesAndJoin(stringList);
-					data.Error = ErrorEnum.Success;
+					data.Error = ErrorEnum.Ok;
 					return;
 				}
 
@@ -307,20 +312,20 @@ namespace ObvaTo.Drivers
 					{
 						data.TableKey = new TableKey(data.EquipTask.TableContractTime.ContractStartToContractEndTime(requestedArchiveTime));
 						data.Value = DriverHelper.SetFramesAndJoin(this.GetStringsNoData(data.EquipTask.TableContractTime.ContractStartToContractEndTime(requestedArchiveTime)));
-						data.Error = ErrorEnum.Success;
+						data.Error = ErrorEnum.Ok;
 						return;
 					}
 
 					tag.CountBetween = ArchiveTimeStamp.GetDifferenceAbs(requestedArchiveTime, requestedTime);
 
 					int index;
-					switch (EquipTypeInfo.Tables[data.EquipTask.ReqParam.Id].Span.GetArchiveType())
+					switch (ArchiveTimeSpan.GetArchiveType(EquipTypeInfo.Tables[data.EquipTask.ReqParam.Id].Span))
 					{
-						case ArchiveTypeEnum.Minutes:
-						case ArchiveTypeEnum.Hours:
+						case ArchiveTypeEnum.Minute:
+						case ArchiveTypeEnum.Hour:
 							index = 30;
 							break;
-						case ArchiveTypeEnum.Days:
+						case ArchiveTypeEnum.Day:
 							// Daily responses hold 34-byte records after a 30-byte header, and the
 							// requested record is located by its distance.
 							index = 30 + tag.CountBetween * 34;
@@ -351,11 +356,11 @@ namespace ObvaTo.Drivers
 				value = this.GetParsedParam(data).SetFrames();
 			}
 
-			if (data.Error != ErrorEnum.Success && data.Error != ErrorEnum.ErrorNone)
+			if (data.Error != ErrorEnum.Ok && data.Error != ErrorEnum.Ok)
 				return;
 
 			data.Value = value;
-			data.Error = ErrorEnum.Success;
+			data.Error = ErrorEnum.Ok;
 		}
 
 		protected override IEnumerable<string> GetParsedArchive(ProcessResponseData data)
@@ -370,13 +375,13 @@ namespace ObvaTo.Drivers
 			fields = SKU01Helper.GetIntersectionOfFieldsByModel(fields, model, data.EquipTask.Equip.EquipDef.Settings.Units3 != 0);
 			object raw;
 			int skip;
-			switch (EquipTypeInfo.Tables[data.EquipTask.ReqParam.Id].Span.GetArchiveType())
+			switch (ArchiveTimeSpan.GetArchiveType(EquipTypeInfo.Tables[data.EquipTask.ReqParam.Id].Span))
 			{
-				case ArchiveTypeEnum.Minutes:
-				case ArchiveTypeEnum.Hours:
+				case ArchiveTypeEnum.Minute:
+				case ArchiveTypeEnum.Hour:
 					skip = 0;
 					break;
-				case ArchiveTypeEnum.Days:
+				case ArchiveTypeEnum.Day:
 					skip = ((SKU01Data)data.EquipTask.Tag).CountBetween * 34;
 					break;
 				default:

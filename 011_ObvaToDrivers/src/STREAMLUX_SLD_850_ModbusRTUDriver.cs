@@ -6,7 +6,6 @@ using System.Text;
 using ObvaTo.Data;
 using static ObvaTo.VspCommonHelper;
 using static ObvaTo.StringHelper;
-using static ObvaTo.ExtensionHelper;
 
 namespace ObvaTo.Drivers
 {
@@ -50,7 +49,7 @@ namespace ObvaTo.Drivers
             data.RequestData = new byte[cmd.Count];
             cmd.CopyTo(data.RequestData);
 
-            data.Error = ErrorEnum.NoError;
+            data.Error = ErrorEnum.Ok;
         }
 
 
@@ -163,7 +162,7 @@ namespace ObvaTo.Drivers
             else
             {
                 rawDataSize = typeCode.GetDataSizeByTypeCode();
-                bytes = valueToWrite.GetBytes();
+                bytes = VspCommonHelper.GetBytes(valueToWrite);
             }
 
 
@@ -196,7 +195,7 @@ namespace ObvaTo.Drivers
                 else
                     data.RequestData = WriteRegisterRequest(data, reqData);
 
-                data.Error = ErrorEnum.NoError;
+                data.Error = ErrorEnum.Ok;
                 return;
             }
         }
@@ -397,7 +396,7 @@ namespace ObvaTo.Drivers
                             case "3": measureUnitCode = 186; break;
                             case "4": measureUnitCode = 187; break;
                             // Setting 5 maps to no known unit.
-                            case "5": data.Error = ErrorEnum.MeasureUnitNotFound; return;
+                            case "5": data.Error = ErrorEnum.MEASURE_UNIT_NOT_FOUND; return;
                             default: data.Error = ErrorEnum.WrongEquipParameters; return;
                         }
                         break;
@@ -407,7 +406,7 @@ namespace ObvaTo.Drivers
                             case "0": measureUnitCode = 7; break;
                             case "1": measureUnitCode = 129; break;
                             // Settings 2 and 3 map to no known unit.
-                            case "2": case "3": data.Error = ErrorEnum.MeasureUnitNotFound; return;
+                            case "2": case "3": data.Error = ErrorEnum.MEASURE_UNIT_NOT_FOUND; return;
                             default: data.Error = ErrorEnum.WrongEquipParameters; return;
                         }
                         break;
@@ -417,7 +416,7 @@ namespace ObvaTo.Drivers
             }
             if (!MeasureUnitHelper.MeasureUnits.TryGetValue((MeasureUnitTypeEnum)measureUnitCode, out var execMeasureUnit))
             {
-                data.Error = ErrorEnum.MeasureUnitNotFound;
+                data.Error = ErrorEnum.MEASURE_UNIT_NOT_FOUND;
                 return;
             }
 
@@ -426,7 +425,7 @@ namespace ObvaTo.Drivers
             valueString = DriverHelper.SetFrames($"{valueString}\t{execMeasureUnit.Name}");
 
             data.Value = valueString;
-            data.Error = ErrorEnum.NoError;
+            data.Error = ErrorEnum.Ok;
 
             // Results are filed under the row key of the request.
             data.TableKey = data.EquipTask.RowKey;

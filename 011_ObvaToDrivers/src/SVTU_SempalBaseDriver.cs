@@ -40,7 +40,7 @@ public abstract class SVTU_SempalBaseDriver : DriverStandartBaseValues
   protected override void OnProcessRequestReadInternal(ProcessRequestData data)
   {
     // Write tasks are refused on the read path as well.
-    if (data.EquipTask.RequestType == RequestTypeEnum.WRITE)
+    if (data.EquipTask.RequestType == RequestTypeEnum.Write)
     {
       data.Error = ErrorEnum.OPERATION_NOT_SUPPORTED_FOR_EQUIP;
       return;
@@ -151,7 +151,7 @@ public abstract class SVTU_SempalBaseDriver : DriverStandartBaseValues
     bytes.AddRange(sempalData);
     data.RequestData = new byte[bytes.Count];
     bytes.CopyTo(data.RequestData);
-    data.Error = ErrorEnum.NONE;
+    data.Error = ErrorEnum.Ok;
   }
 
   protected override void OnProcessRequestWriteInternal(ProcessRequestData data)
@@ -206,7 +206,7 @@ public abstract class SVTU_SempalBaseDriver : DriverStandartBaseValues
       result = DriverHelper.SetFrames(GetParsedParam(data));
     }
     data.Value = result;
-    data.Error = ErrorEnum.NONE;
+    data.Error = ErrorEnum.Ok;
     data.TableKey = data.EquipTask.RowKey;
   }
 
@@ -233,7 +233,7 @@ public abstract class SVTU_SempalBaseDriver : DriverStandartBaseValues
       }
       sempalData.ParamList = paramList;
       ++data.EquipTask.Stage;
-      data.Error = ErrorEnum.NONE;
+      data.Error = ErrorEnum.Ok;
       return list;
     }
     // архив пустой, отправим на хозяйство цепочка архива

@@ -192,7 +192,7 @@ namespace ObvaTo.Drivers
             messageBytes.Add(0);
             data.RequestData = new byte[messageBytes.Count];
             messageBytes.CopyTo(data.RequestData);
-            data.Error = ErrorEnum.No;
+            data.Error = ErrorEnum.Ok;
         }
         private void ProcessArchiveRequest(ProcessRequestData data, List<byte> request)
         {
@@ -276,7 +276,7 @@ namespace ObvaTo.Drivers
                 messageBytes.Add(0);
                 data.RequestData = new byte[messageBytes.Count];
                 messageBytes.CopyTo(data.RequestData);
-                data.Error = ErrorEnum.No;
+                data.Error = ErrorEnum.Ok;
             }
             else
             {
@@ -292,7 +292,7 @@ namespace ObvaTo.Drivers
                 // Wake stages expect no reply. Stage 2 gets a NoResponse of 0, and the other wake
                 // stages get 1000.
                 data.NoResponse = (uint)(data.EquipTask.Stage == 2 ? 0 : 1000);
-                data.Error = ErrorEnum.No;
+                data.Error = ErrorEnum.Ok;
                 return;
             }
             base.OnProcessRequest(data);
@@ -350,11 +350,11 @@ namespace ObvaTo.Drivers
             else
                 result = GetParsedParam(data).SetFrames();
             // Any error other than NoParsed leaves the table key and value unset.
-            if (data.Error != ErrorEnum.NoParsed && data.Error != ErrorEnum.No)
+            if (data.Error != ErrorEnum.NoParsed && data.Error != ErrorEnum.Ok)
                 return;
             data.TableKey = data.EquipTask.RowKey;
             data.Value = result;
-            data.Error = ErrorEnum.No;
+            data.Error = ErrorEnum.Ok;
         }
 
 

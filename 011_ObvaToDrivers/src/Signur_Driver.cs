@@ -92,15 +92,15 @@ namespace ObvaTo.Drivers
 				// frame comes out one byte shorter.
 				if (data.EquipTask.ReqParam.ReadCode == 15 || data.EquipTask.ReqParam.ReadCode == 16 || data.EquipTask.ReqParam.ReadCode == 18)
 				{
-					if (Equip.EquipDef.EquipTypeCode == 0xC6 || Equip.EquipDef.EquipTypeCode == 0x173 || Equip.EquipDef.EquipTypeCode == 0x109 || Equip.EquipDef.EquipTypeCode == 0x10a)
+					if ((int)Equip.EquipDef.EquipTypeCode == 0xC6 || (int)Equip.EquipDef.EquipTypeCode == 0x173 || (int)Equip.EquipDef.EquipTypeCode == 0x109 || (int)Equip.EquipDef.EquipTypeCode == 0x10a)
 					{
 						request.Add((byte)6);
 					}
-					else if (Equip.EquipDef.EquipTypeCode == 0xCe || Equip.EquipDef.EquipTypeCode == 0xCF || Equip.EquipDef.EquipTypeCode == 0x108 || Equip.EquipDef.EquipTypeCode == 0x107)
+					else if ((int)Equip.EquipDef.EquipTypeCode == 0xCe || (int)Equip.EquipDef.EquipTypeCode == 0xCF || (int)Equip.EquipDef.EquipTypeCode == 0x108 || (int)Equip.EquipDef.EquipTypeCode == 0x107)
 					{
 						request.Add((byte)4);
 					}
-					else if (Equip.EquipDef.EquipTypeCode == 0xF9)
+					else if ((int)Equip.EquipDef.EquipTypeCode == 0xF9)
 					{
 						if (data.EquipTask.ReqParam.ChannelNumber == 1)
 						{
@@ -111,7 +111,7 @@ namespace ObvaTo.Drivers
 							request.Add((byte)0x34);
 						}
 					}
-					else if (Equip.EquipDef.EquipTypeCode == 0xD1)
+					else if ((int)Equip.EquipDef.EquipTypeCode == 0xD1)
 					{
 						if (data.EquipTask.ReqParam.ChannelNumber == 1)
 						{
@@ -136,11 +136,11 @@ namespace ObvaTo.Drivers
 				byte len = 2;
 				if(data.EquipTask.ReqParam.ReadCode == 15 || data.EquipTask.ReqParam.ReadCode == 16 || data.EquipTask.ReqParam.ReadCode == 18)
 				{
-					if (Equip.EquipDef.EquipTypeCode == 0xC6 || Equip.EquipDef.EquipTypeCode == 0x173 || Equip.EquipDef.EquipTypeCode == 0x109 || Equip.EquipDef.EquipTypeCode == 0xD1 || Equip.EquipDef.EquipTypeCode == 0x10a)
+					if ((int)Equip.EquipDef.EquipTypeCode == 0xC6 || (int)Equip.EquipDef.EquipTypeCode == 0x173 || (int)Equip.EquipDef.EquipTypeCode == 0x109 || (int)Equip.EquipDef.EquipTypeCode == 0xD1 || (int)Equip.EquipDef.EquipTypeCode == 0x10a)
 					{
 						len = 10;
 					}
-					else if (Equip.EquipDef.EquipTypeCode == 0xCe || Equip.EquipDef.EquipTypeCode == 0xCF || Equip.EquipDef.EquipTypeCode == 0xF9 || Equip.EquipDef.EquipTypeCode == 0x108)
+					else if ((int)Equip.EquipDef.EquipTypeCode == 0xCe || (int)Equip.EquipDef.EquipTypeCode == 0xCF || (int)Equip.EquipDef.EquipTypeCode == 0xF9 || (int)Equip.EquipDef.EquipTypeCode == 0x108)
 					{
 						len = 6;
 					}
@@ -160,7 +160,7 @@ namespace ObvaTo.Drivers
 
 				data.RequestData = new byte[request.Count];
 				request.CopyTo(data.RequestData);
-				data.Error = ErrorEnum.NoError;
+				data.Error = ErrorEnum.Ok;
 				return;
 			}
 
@@ -206,7 +206,7 @@ namespace ObvaTo.Drivers
 
 				data.RequestData = new byte[request.Count];
 				request.CopyTo(data.RequestData);
-				data.Error = ErrorEnum.NoError;
+				data.Error = ErrorEnum.Ok;
 				return;
 			}
 
@@ -237,7 +237,7 @@ namespace ObvaTo.Drivers
 
 				data.RequestData = new byte[request.Count];
 				request.CopyTo(data.RequestData);
-				data.Error = ErrorEnum.NoError;
+				data.Error = ErrorEnum.Ok;
 				return;
 			}
 			#endregion
@@ -322,7 +322,7 @@ namespace ObvaTo.Drivers
 
 				data.RequestData = new byte[request.Count];
 				request.CopyTo(data.RequestData);
-				data.Error = ErrorEnum.NoError;
+				data.Error = ErrorEnum.Ok;
 				return;
 			}
 			#endregion
@@ -365,10 +365,10 @@ namespace ObvaTo.Drivers
 						// 0xCe needs it at 80 or more, while the other listed types always
 						// qualify. Byte 1 is tested whatever the offset. Otherwise the four bytes
 						// are read as text with Encoding.Default, which is UTF-8 on .NET 5.
-						if(Equip.EquipDef.EquipTypeCode == 0xC6 && responseData[1] > 82 ||
-							Equip.EquipDef.EquipTypeCode == 0xCe && responseData[1] >= 80 ||
-							(Equip.EquipDef.EquipTypeCode == 0xCF || Equip.EquipDef.EquipTypeCode == 0xF9 || Equip.EquipDef.EquipTypeCode == 0x108 ||
-							Equip.EquipDef.EquipTypeCode == 0x107 || Equip.EquipDef.EquipTypeCode == 0x173))
+						if((int)Equip.EquipDef.EquipTypeCode == 0xC6 && responseData[1] > 82 ||
+							(int)Equip.EquipDef.EquipTypeCode == 0xCe && responseData[1] >= 80 ||
+							((int)Equip.EquipDef.EquipTypeCode == 0xCF || (int)Equip.EquipDef.EquipTypeCode == 0xF9 || (int)Equip.EquipDef.EquipTypeCode == 0x108 ||
+							(int)Equip.EquipDef.EquipTypeCode == 0x107 || (int)Equip.EquipDef.EquipTypeCode == 0x173))
 						{
 							parsedValue = BitConverter.ToUInt32(responseData, offset);
 						}
@@ -395,7 +395,7 @@ namespace ObvaTo.Drivers
 							Array.Copy(responseData, offset, buffer, 0, 4);
 							int pow = 0;
 							double powVal = 0;
-							if (Equip.EquipDef.EquipTypeCode == 0xC6 || Equip.EquipDef.EquipTypeCode == 0x173 || Equip.EquipDef.EquipTypeCode == 0x109 || Equip.EquipDef.EquipTypeCode == 0xD1 || Equip.EquipDef.EquipTypeCode == 0x10a)
+							if ((int)Equip.EquipDef.EquipTypeCode == 0xC6 || (int)Equip.EquipDef.EquipTypeCode == 0x173 || (int)Equip.EquipDef.EquipTypeCode == 0x109 || (int)Equip.EquipDef.EquipTypeCode == 0xD1 || (int)Equip.EquipDef.EquipTypeCode == 0x10a)
 							{
 								// The decimal exponent sits at a fixed payload byte per type
 								// group, and an unlisted type keeps pow 0. Value = raw × 10^(pow −
@@ -403,7 +403,7 @@ namespace ObvaTo.Drivers
 								// 12.345 with pow 0.
 								pow = responseData[12];
 							}
-							else if(Equip.EquipDef.EquipTypeCode == 0xCe || Equip.EquipDef.EquipTypeCode == 0xCF || Equip.EquipDef.EquipTypeCode == 0xF9 || Equip.EquipDef.EquipTypeCode == 0x108)
+							else if((int)Equip.EquipDef.EquipTypeCode == 0xCe || (int)Equip.EquipDef.EquipTypeCode == 0xCF || (int)Equip.EquipDef.EquipTypeCode == 0xF9 || (int)Equip.EquipDef.EquipTypeCode == 0x108)
 							{
 								pow = responseData[16];
 							}
@@ -461,12 +461,12 @@ namespace ObvaTo.Drivers
 							Array.Copy(responseData, offset, buffer, 0, 4);
 							int pow = 0;
 							double powVal = 0;
-							if (Equip.EquipDef.EquipTypeCode == 0xC6 || Equip.EquipDef.EquipTypeCode == 0x173 || Equip.EquipDef.EquipTypeCode == 0x109 || Equip.EquipDef.EquipTypeCode == 0xD1 || Equip.EquipDef.EquipTypeCode == 0x10a)
+							if ((int)Equip.EquipDef.EquipTypeCode == 0xC6 || (int)Equip.EquipDef.EquipTypeCode == 0x173 || (int)Equip.EquipDef.EquipTypeCode == 0x109 || (int)Equip.EquipDef.EquipTypeCode == 0xD1 || (int)Equip.EquipDef.EquipTypeCode == 0x10a)
 							{
 								// Same scaling as read code 5, with the exponent at byte 18 or 10.
 								pow = responseData[18];
 							}
-							else if (Equip.EquipDef.EquipTypeCode == 0xCe || Equip.EquipDef.EquipTypeCode == 0xCF || Equip.EquipDef.EquipTypeCode == 0xF9 || Equip.EquipDef.EquipTypeCode == 0x108)
+							else if ((int)Equip.EquipDef.EquipTypeCode == 0xCe || (int)Equip.EquipDef.EquipTypeCode == 0xCF || (int)Equip.EquipDef.EquipTypeCode == 0xF9 || (int)Equip.EquipDef.EquipTypeCode == 0x108)
 							{
 								pow = responseData[10];
 							}
@@ -887,13 +887,13 @@ namespace ObvaTo.Drivers
 			#endregion
 
 			// An error set above stays in data.Error, and no value is stored.
-			if (data.Error != ErrorEnum.SocketOpen && data.Error != ErrorEnum.NoError)
+			if (data.Error != ErrorEnum.SocketOpen && data.Error != ErrorEnum.Ok)
 			{
 				return;
 			}
 
 			data.Value = valueStr;
-			data.Error = ErrorEnum.NoError;
+			data.Error = ErrorEnum.Ok;
 			data.TableKey = data.EquipTask.RowKey;
 		}
 
@@ -917,7 +917,7 @@ namespace ObvaTo.Drivers
 			{
 				// This catches the EquipDef error that GetArchiveRecordIndex sets for a function
 				// without a time step.
-				if (data.Error != ErrorEnum.SocketOpen && data.Error != ErrorEnum.NoError)
+				if (data.Error != ErrorEnum.SocketOpen && data.Error != ErrorEnum.Ok)
 				{
 					return false;
 				}

@@ -311,7 +311,7 @@ namespace ObvaTo.Drivers
 			requestData.Add(0x00);
 			data.RequestData = new byte[requestData.Count];
 			requestData.CopyTo(data.RequestData);
-			data.Error = ErrorEnum.NotError;
+			data.Error = ErrorEnum.Ok;
 		}
 
 
@@ -686,7 +686,7 @@ namespace ObvaTo.Drivers
 							{
 								str = "\t" + data.EquipTask.RowKey.GetTime().ToString("dd.MM.yyyy HH:mm:ss", CultureInfo.InvariantCulture) + "\f" + "\t" + "\f" + "\t" + "\f";
 								Row row = new Row(new TableKey(data.EquipTask.RowKey.GetTime()));
-								row.Result = ErrorEnum.NotError;
+								row.Result = ErrorEnum.Ok;
 								row.Value = str;
 								data.EquipTask.Rows.Add(row);
 							}
@@ -714,7 +714,7 @@ namespace ObvaTo.Drivers
 									str = str + "\t" + u + "\f";
 
 									Row row = new Row(new TableKey(timestamp));
-									row.Result = ErrorEnum.NotError;
+									row.Result = ErrorEnum.Ok;
 									row.Value = str;
 									data.EquipTask.Rows.Add(row);
 								}
@@ -730,7 +730,7 @@ namespace ObvaTo.Drivers
 								{
 									str = "\t" + ats.Time.ToString("dd.MM.yyyy HH:mm:ss", CultureInfo.InvariantCulture) + "\f" + "\tНет данных" + "\f" + "\t" + "\f" + "\t" + "\f";
 									Row row = new Row(new TableKey(ats.Time));
-									row.Result = ErrorEnum.NotError;
+									row.Result = ErrorEnum.Ok;
 									row.Value = str;
 									data.EquipTask.Rows.Add(row);
 								}
@@ -758,7 +758,7 @@ namespace ObvaTo.Drivers
 									str = str + "\t" + u + "\f";
 
 									Row row = new Row(new TableKey(timestamp));
-									row.Result = ErrorEnum.NotError;
+									row.Result = ErrorEnum.Ok;
 									row.Value = str;
 									// A repeated timestamp in one reply makes Add throw.
 									dict.Add(timestamp, row);
@@ -775,7 +775,7 @@ namespace ObvaTo.Drivers
 									{
 										str = "\t" + ats.Time.ToString("dd.MM.yyyy HH:mm:ss", CultureInfo.InvariantCulture) + "\f" + "\tНет данных\f" + "\t" + "\f" + "\t" + "\f";
 										Row row = new Row(new TableKey(ats.Time));
-										row.Result = ErrorEnum.NotError;
+										row.Result = ErrorEnum.Ok;
 										row.Value = str;
 										data.EquipTask.Rows.Add(row);
 									}
@@ -825,7 +825,7 @@ namespace ObvaTo.Drivers
 				}
 			}
 			data.Value = str;
-			data.Error = ErrorEnum.NotError;
+			data.Error = ErrorEnum.Ok;
 		}
 
 		private void CorrectParamResponse(ProcessResponseData data, string str)
@@ -880,12 +880,12 @@ namespace ObvaTo.Drivers
 				}
 
 				data.Value = $"\t{strArray[0]}\t{MeasureUnitHelper.MeasureUnitToString(info)}\f";
-				data.Error = ErrorEnum.NotError;
+				data.Error = ErrorEnum.Ok;
 			}
 			else
 			{
 				data.Value = str;
-				data.Error = ErrorEnum.NotError;
+				data.Error = ErrorEnum.Ok;
 			}
 		}
 

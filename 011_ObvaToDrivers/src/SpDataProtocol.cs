@@ -773,7 +773,7 @@ namespace ObvaTo.Drivers
                                     }
                                     break;
 
-                                case AssvParamTypeEnum.DeviceVersionNameString:
+                                case AssvParamTypeEnum.DeviceVersionName:
                                     {
                                         result.DeviceVersionName = System.Text.Encoding.GetEncoding(866).GetString(item.Value);
                                     }
@@ -789,7 +789,7 @@ namespace ObvaTo.Drivers
                                     }
                                     break;
 
-                                case AssvParamTypeEnum.ActiveSimPhone:
+                                case AssvParamTypeEnum.ActiveSim:
                                     {
                                         if (item.Value.Length >= 1)
                                         {
@@ -798,7 +798,7 @@ namespace ObvaTo.Drivers
                                                 case 1: result.ActiveSim = SimNumberEnum.Sim1; break;
                                                 case 2: result.ActiveSim = SimNumberEnum.Sim2; break;
 
-                                                default: result.ActiveSim = SimNumberEnum.Unknow; break;
+                                                default: result.ActiveSim = SimNumberEnum.Unknown; break;
                                             }
                                         }
                                     }
@@ -813,7 +813,7 @@ namespace ObvaTo.Drivers
                                     }
                                     break;
 
-                                case AssvParamTypeEnum.MeasureChanel:
+                                case AssvParamTypeEnum.Measuremets:
                                     {
                                         if (item.Value.Length >= 1)
                                         {

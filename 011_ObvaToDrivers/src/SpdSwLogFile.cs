@@ -115,7 +115,7 @@ namespace ObvaTo.Drivers
         /// <returns>Если null то возникла ошибка при преобразовании</returns>
         public static SpdSwLogInfo Parse(byte[] data)
         {
-            if (SpdSwLogInfo.TryParse(data, out SpdSwLogInfo retVal) == ErrorEnum.None && retVal != null)
+            if (SpdSwLogInfo.TryParse(data, out SpdSwLogInfo retVal) == ErrorEnum.Ok && retVal != null)
             {
                 return retVal;
             }
@@ -162,7 +162,7 @@ namespace ObvaTo.Drivers
 
                 result.Rows = list;
 
-                return ErrorEnum.None;
+                return ErrorEnum.Ok;
             }
             catch
             {
@@ -219,6 +219,32 @@ namespace ObvaTo.Drivers
 
         private SpdSwLogFile()
         {
+        }
+
+        /// <summary>
+        /// Прочитать файл, записанный SaveToFile; null, если файл не прочитан или поврежден
+        /// </summary>
+        /// <param name="filePath">Путь к файлу</param>
+        /// <param name="lockError">Файл занят или отсутствует</param>
+        public static SpdSwLogFile LoadFromFile(string filePath, out bool lockError)
+        {
+            var header = SwLogFileHeader.Read(filePath, out lockError);
+            if (header == null)
+                return null;
+            try
+            {
+                return new SpdSwLogFile
+                {
+                    SysInfo = SpdSysInfo.FromXml(XElement.Parse(header["AdapterInfo"])),
+                    LogInfo = SpdSwLogInfo.Parse(HexString.ToBytes(header["Data"])),
+                    TimeReceived = SwLogFileHeader.ParseTime(header["TimeReceived"]),
+                    TimeReceivedUtc = SwLogFileHeader.ParseTime(header["TimeReceivedUtc"])
+                };
+            }
+            catch
+            {
+                return null;
+            }
         }
 
         /// <summary>

@@ -78,7 +78,7 @@ namespace ObvaTo.Drivers
 
             // Parsing may have set an error. In that case the prepared string is dropped and
             // neither the value nor the key is written.
-            if (data.Error != ErrorEnum.Undefined && data.Error != ErrorEnum.Ok)
+            if (data.Error != ErrorEnum.Unknown && data.Error != ErrorEnum.Ok)
             {
                 return;
             }
@@ -112,7 +112,7 @@ namespace ObvaTo.Drivers
             var taskTimeStamp = data.EquipTask.TimeStampRow;
             tag.ResponseAnswer(data);
             data.EquipTask.Tag = tag;
-            if (data.Error != ErrorEnum.Undefined && data.Error != ErrorEnum.Ok)
+            if (data.Error != ErrorEnum.Unknown && data.Error != ErrorEnum.Ok)
             {
                 return ret;
             }

@@ -84,7 +84,7 @@ namespace ObvaTo.Drivers
 
 			data.RequestData = new byte[request.Count];
 			request.CopyTo(data.RequestData);
-			data.Error = ErrorEnum.NoError;
+			data.Error = ErrorEnum.Ok;
 		}
 
 		private void ProcessArchiveRequest(ProcessRequestData data, List<byte> request)
@@ -172,7 +172,7 @@ namespace ObvaTo.Drivers
 
 				data.RequestData = new byte[request.Count];
 				request.CopyTo(data.RequestData);
-				data.Error = ErrorEnum.NoError;
+				data.Error = ErrorEnum.Ok;
 
 			}
 			else
@@ -219,12 +219,12 @@ namespace ObvaTo.Drivers
 
 			// NoData still falls through, so an empty result is stored and the error is reset to
 			// NoError. Any other error leaves data.Value and TableKey unset.
-			if ((data.Error != ErrorEnum.NoData) && (data.Error != ErrorEnum.NoError))
+			if ((data.Error != ErrorEnum.NoData) && (data.Error != ErrorEnum.Ok))
 				return;
 
 			data.TableKey = data.EquipTask.RowKey;
 			data.Value = value;
-			data.Error = ErrorEnum.NoError;
+			data.Error = ErrorEnum.Ok;
 		}
 
 

@@ -805,7 +805,7 @@ namespace ObvaTo.Drivers
 							measureUnitTypeEnum = MeasureUnitTypeEnum.GigaCalory;
 							break;
 						case 1:
-							measureUnitTypeEnum = MeasureUnitTypeEnum.Megawatt;
+							measureUnitTypeEnum = MeasureUnitTypeEnum.MegaWatt;
 							break;
 						case 2:
 							measureUnitTypeEnum = MeasureUnitTypeEnum.Gigajoul;
@@ -864,7 +864,7 @@ namespace ObvaTo.Drivers
 			{
 				case PrimaryVIFCode.PowerWatt_10n:
 				case PrimaryVIFCode.PowerWatt_10n1:
-					result = MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.Megawatt];
+					result = MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.MegaWatt];
 					break;
 
 				case PrimaryVIFCode.Volumel_10n:

@@ -81,7 +81,7 @@ namespace ObvaTo.Drivers
 
             data.RequestData = new byte[request.Count];
             request.CopyTo(data.RequestData);
-            data.Error = ErrorEnum.NO_ERROR;
+            data.Error = ErrorEnum.Ok;
         }
 
         private void ProcessIdentificationRequest(ProcessRequestData data, List<byte> request)
@@ -207,14 +207,14 @@ namespace ObvaTo.Drivers
             // leaves Value and TableKey unset.
             if ((data.Error != ErrorEnum.ERROR_VALUE_MINUS_ONE)
                 &&
-                (data.Error != ErrorEnum.NO_ERROR))
+                (data.Error != ErrorEnum.Ok))
             {
                 return;
             }
 
             data.TableKey = data.EquipTask.RowKey;
             data.Value = processedValue;
-            data.Error = ErrorEnum.NO_ERROR;
+            data.Error = ErrorEnum.Ok;
         }
 
         protected override string GetParsedParam(ProcessResponseData data)

@@ -116,7 +116,7 @@ namespace ObvaTo.Drivers
 					switch (data.EquipTask.Equip.EquipDef.Settings["UnitCode3"])
 					{
 						case "0":
-							return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.bar];
+							return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.Bar];
 						case "1":
 							return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.MPa];
 					}	

@@ -129,7 +129,7 @@ namespace ObvaTo.Drivers {
             }
             // An error set by a branch stops the frame here, so RequestData keeps its earlier
             // content.
-            if (data.Error != ErrorEnum.ERROR_DRIVER_UNKNOWN && data.Error != ErrorEnum.NOERROR) {
+            if (data.Error != ErrorEnum.Unknown && data.Error != ErrorEnum.Ok) {
                 return;
             }
             // Placeholder for the checksum. OnCompleteRequestData overwrites the trailing bytes
@@ -137,7 +137,7 @@ namespace ObvaTo.Drivers {
             request.Add((byte)0);
             data.RequestData = new byte[request.Count];
             request.CopyTo(data.RequestData);
-            data.Error = ErrorEnum.NOERROR;
+            data.Error = ErrorEnum.Ok;
         }
 
         /// <summary>
@@ -195,12 +195,12 @@ namespace ObvaTo.Drivers {
                 result = DriverHelper.SetFrames(GetParsedParam(data));
             }
             // Helpers above may set an error; the result is then dropped.
-            if (data.Error != ErrorEnum.ERROR_DRIVER_UNKNOWN && data.Error != ErrorEnum.NOERROR) {
+            if (data.Error != ErrorEnum.Unknown && data.Error != ErrorEnum.Ok) {
                 return;
             }
             data.TableKey = data.EquipTask.RowKey;
             data.Value = result;
-            data.Error = ErrorEnum.NOERROR;
+            data.Error = ErrorEnum.Ok;
         }
 
         /// <summary>
@@ -366,14 +366,14 @@ namespace ObvaTo.Drivers {
                 if (data.EquipTask.Tag == null) {
                     this.InitializeArchiveDateFinder(data.EquipTask, this.SizeOfArchiveRecord);
                 }
-                data.Error = ErrorEnum.NOERROR;
+                data.Error = ErrorEnum.Ok;
                 return GetFieldNameStrings(data, true);
             }
 
             // Monthly archive 1502 is always reported empty. Hourly archive 1500 is empty for
             // firmware below 2.08, so 2.07 gives no data and 2.08 is read.
             if (IsNoMonthlyArchive(data) || IsNoHourlyArchive(data)) {
-                data.Error = ErrorEnum.NOERROR;
+                data.Error = ErrorEnum.Ok;
                 return GetStringsNoData(data.EquipTask);
             }
 
@@ -386,7 +386,7 @@ namespace ObvaTo.Drivers {
             if (data.EquipTask.Stage == 0) {
                 // Разобрать ответ
                 adaf.ResponseAnswer(data);
-                if (data.Error != ErrorEnum.ERROR_DRIVER_UNKNOWN && data.Error != ErrorEnum.NOERROR) {
+                if (data.Error != ErrorEnum.Unknown && data.Error != ErrorEnum.Ok) {
                     return result;
                 }
                 // Определить что делать дальше
@@ -395,7 +395,7 @@ namespace ObvaTo.Drivers {
                     this.OnProcessRequest(data);
                     return result;
                 } else if (adaf.IsEmptyAddress()) {
-                    data.Error = ErrorEnum.NOERROR;
+                    data.Error = ErrorEnum.Ok;
                     adaf.Refresh();
                     return GetStringsNoData(data.EquipTask);
                 } else {
@@ -413,7 +413,7 @@ namespace ObvaTo.Drivers {
                 // differs from the row key is reported as no data.
                 if (!adaf.FillDateTimeFromBuffer(out tmpdt, data.EquipTask.TempData.Take(4).ToArray()) || data.EquipTask.RowKey.GetTime() != tmpdt) {
                     // Не подходит время, считаем что это пустой архив
-                    data.Error = ErrorEnum.NOERROR;
+                    data.Error = ErrorEnum.Ok;
                     return GetStringsNoData(data.EquipTask);
                 }
                 // Сформировать время это первая часть
@@ -426,7 +426,7 @@ namespace ObvaTo.Drivers {
                 adaf.Refresh();
                 // Cleared so the next record does not start with this one's bytes.
                 data.EquipTask.TempData.Clear();
-                data.Error = ErrorEnum.NOERROR;
+                data.Error = ErrorEnum.Ok;
                 return result;
             }
             // Неизвестный stage при запросе архива

@@ -133,14 +133,14 @@ namespace ObvaTo.Drivers
             }
 
             // A branch may have set an error already; the request is then left unsent.
-            if (data.Error != ErrorEnum.equNoError && data.Error != ErrorEnum.equErrNone)
+            if (data.Error != ErrorEnum.Ok && data.Error != ErrorEnum.Ok)
                 return;
 
             // The trailing zero byte is appended last so that it follows the whole command.
             temp.Add(0x00);
             data.RequestData = new byte[temp.Count];
             temp.CopyTo(data.RequestData);
-            data.Error = ErrorEnum.equNoError;
+            data.Error = ErrorEnum.Ok;
         }
 
         protected void FillRequestReadJournal(ProcessRequestData data, List<byte> request, long address)
@@ -231,13 +231,13 @@ namespace ObvaTo.Drivers
                 return;
             }
 
-            if (data.Error != ErrorEnum.equNoError && data.Error != ErrorEnum.equErrNone)
+            if (data.Error != ErrorEnum.Ok && data.Error != ErrorEnum.Ok)
                 return;
 
             // The row key is copied so that archive replies land in the row that was requested.
             data.TableKey = data.EquipTask.RowKey;
             data.Value = frames;
-            data.Error = ErrorEnum.equNoError;
+            data.Error = ErrorEnum.Ok;
         }
 
         protected override object GetGluedLongFloat(ProcessResponseData data)
@@ -346,7 +346,7 @@ namespace ObvaTo.Drivers
                 }
             }
 
-            data.Error = ErrorEnum.equNoError;
+            data.Error = ErrorEnum.Ok;
             return retval;
         }
     }

@@ -115,7 +115,7 @@ namespace ObvaTo.Drivers
             }
 
             // An error set by the archive branch is kept and no request data is produced.
-            if (data.Error != ErrorEnum.ERR_UNDEFINED && data.Error != ErrorEnum.ERR_NOERROR)
+            if (data.Error != ErrorEnum.Unknown && data.Error != ErrorEnum.Ok)
             {
                 return;
             }
@@ -124,7 +124,7 @@ namespace ObvaTo.Drivers
 
             data.RequestData = new byte[buf.Count];
             buf.CopyTo(data.RequestData);
-            data.Error = ErrorEnum.ERR_NOERROR;
+            data.Error = ErrorEnum.Ok;
         }
 
         protected override void OnCompleteRequestData(ProcessRequestData data)
@@ -159,7 +159,7 @@ namespace ObvaTo.Drivers
             portProperties.RtsEnable = true;
 
             // Переопределение параметров порта для Тэм-05М*.
-            if (EquipTypeInfo.Code == 317)
+            if ((int)EquipTypeInfo.Code == 317)
             {
                 portProperties.DataBits = 8;
                 portProperties.StopBits = StopBits.Two;

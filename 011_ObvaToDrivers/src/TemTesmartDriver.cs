@@ -199,7 +199,7 @@ namespace ObvaTo.Drivers
                 }
                 else if (data.EquipTask.ReqParam.Format == 102 || data.EquipTask.ReqParam.Format == FORMAT_LONGFLOATCOMMAQ || data.EquipTask.ReqParam.Format == FORMAT_LONGFLOATCOMMAMV)
                 {
-                    var s = VspCommonHelper.GetDataSizeByTypeCode(data.EquipTask.ReqParam.DataType);
+                    var s = VspCommonHelper.GetDataSizeByTypeCode((TypeCode)data.EquipTask.ReqParam.DataType);
                     // Two values of size s are separated by a gap of RawDataSize bytes. For
                     // example, Int32 (4) with a gap of 8 requests 16 bytes, and the parts sit at
                     // reply offsets 6..9 and 18..21.
@@ -211,7 +211,7 @@ namespace ObvaTo.Drivers
                 }
                 else
                 {
-                    count = VspCommonHelper.GetDataSizeByTypeCode(data.EquipTask.ReqParam.DataType);
+                    count = VspCommonHelper.GetDataSizeByTypeCode((TypeCode)data.EquipTask.ReqParam.DataType);
                 }
 
                 // The count must fit in one byte (1..255). For example, 256 >> 8 = 1 is rejected.
@@ -231,7 +231,7 @@ namespace ObvaTo.Drivers
             }
 
             //все пучком запрос составлен
-            if (data.Error != ErrorEnum.Unknown && data.Error != ErrorEnum.NoError)
+            if (data.Error != ErrorEnum.Unknown && data.Error != ErrorEnum.Ok)
             {
                 return;
             }
@@ -242,7 +242,7 @@ namespace ObvaTo.Drivers
 
             data.RequestData = new byte[request.Count];
             request.CopyTo(data.RequestData);
-            data.Error = ErrorEnum.NoError;
+            data.Error = ErrorEnum.Ok;
         }
 
         protected virtual void InitializeArchiveDateFinder(EquipTask equipTask, int recordSize)
@@ -302,7 +302,7 @@ namespace ObvaTo.Drivers
                 parsedParam = DriverHelper.SetFrames(GetParsedParam(data));
             }
 
-            if (data.Error != ErrorEnum.Unknown && data.Error != ErrorEnum.NoError)
+            if (data.Error != ErrorEnum.Unknown && data.Error != ErrorEnum.Ok)
             {
                 return;
             }
@@ -310,7 +310,7 @@ namespace ObvaTo.Drivers
             data.TableKey = data.EquipTask.RowKey;
             data.Value = parsedParam;
 
-            data.Error = ErrorEnum.NoError;
+            data.Error = ErrorEnum.Ok;
         }
 
         protected virtual void ProcessArchiveRequest(ProcessRequestData data, List<byte> request)
@@ -483,7 +483,7 @@ namespace ObvaTo.Drivers
         {
             if (data.EquipTask.ReqParam.Format == 102)
             {
-                var size = VspCommonHelper.GetDataSizeByTypeCode(data.EquipTask.ReqParam.DataType);
+                var size = VspCommonHelper.GetDataSizeByTypeCode((TypeCode)data.EquipTask.ReqParam.DataType);
                 // The part after the gap is passed first and decoded as Int32. The part at offset
                 // 6 is passed second and decoded as Single. Each part is byte-reversed before
                 // decoding.
@@ -494,7 +494,7 @@ namespace ObvaTo.Drivers
             }
             if (data.EquipTask.ReqParam.Format == FORMAT_LONGFLOATCOMMAQ)
             {
-                var size = VspCommonHelper.GetDataSizeByTypeCode(data.EquipTask.ReqParam.DataType);
+                var size = VspCommonHelper.GetDataSizeByTypeCode((TypeCode)data.EquipTask.ReqParam.DataType);
                 Int32 comma;
                 // The key is built from the channel, for example "CoefficientOfReduction2" for
                 // channel 2.
@@ -513,7 +513,7 @@ namespace ObvaTo.Drivers
             }
             if (data.EquipTask.ReqParam.Format == FORMAT_LONGFLOATCOMMAMV)
             {
-                var size = VspCommonHelper.GetDataSizeByTypeCode(data.EquipTask.ReqParam.DataType);
+                var size = VspCommonHelper.GetDataSizeByTypeCode((TypeCode)data.EquipTask.ReqParam.DataType);
                 Int32 comma;
                 if (!Int32.TryParse(data.EquipTask.Equip.EquipDef.Settings["CoefficientOfReduction" + data.EquipTask.ReqParam.ChannelNumber], out comma))
                 {
@@ -553,13 +553,13 @@ namespace ObvaTo.Drivers
                     InitializeArchiveDateFinder(data.EquipTask, SizeOfArchiveRecord);
                 }
 
-                data.Error = ErrorEnum.NoError;
+                data.Error = ErrorEnum.Ok;
                 return GetFieldNameStrings(data, true);
             }
 
             if (IsNoMonthlyArchive(data))
             {
-                data.Error = ErrorEnum.NoError;
+                data.Error = ErrorEnum.Ok;
                 return GetStringsNoData(data.EquipTask);
             }
 
@@ -578,7 +578,7 @@ namespace ObvaTo.Drivers
             {
                 address.ResponseAnswer(data); // Pop Address or PartsRequests
 
-                if (data.Error != ErrorEnum.Unknown && data.Error != ErrorEnum.NoError)
+                if (data.Error != ErrorEnum.Unknown && data.Error != ErrorEnum.Ok)
                 {
                     return result;
                 }
@@ -593,7 +593,7 @@ namespace ObvaTo.Drivers
 
                 if (address.IsEmptyAddress())
                 {
-                    data.Error = ErrorEnum.NoError;
+                    data.Error = ErrorEnum.Ok;
 
                     address.Refresh();
                     return GetStringsNoData(data.EquipTask);
@@ -624,7 +624,7 @@ namespace ObvaTo.Drivers
                 // rather than as an error.
                 if (!address.FillDateTimeFromBuffer(out dateFromStartArchive, data.EquipTask.TempData.Take(4).ToArray()) || data.EquipTask.RowKey.GetTime() != dateFromStartArchive || ((int)data.EquipTask.ReqParam.EquipTypeCode.GetValueOrDefault() == 154 && !CheckSumBaseZero(data.EquipTask.TempData)))
                 {
-                    data.Error = ErrorEnum.NoError;
+                    data.Error = ErrorEnum.Ok;
                     return GetStringsNoData(data.EquipTask);
                 }
 
@@ -639,7 +639,7 @@ namespace ObvaTo.Drivers
                 address.Refresh();
                 data.EquipTask.TempData.Clear();
 
-                data.Error = ErrorEnum.NoError;
+                data.Error = ErrorEnum.Ok;
                 return result;
             }
 
@@ -691,7 +691,7 @@ namespace ObvaTo.Drivers
                         // A non-digit second character gives -1 and aborts the whole record.
                         if (index != -1)
                         {
-                            var array1 = (data.EquipTask.TempData.Skip((int)tableField.DataTypeRealDevice.Bag.Value).Take(4)).Reverse();
+                            var array1 = (data.EquipTask.TempData.Skip((int)tableField.DataTypeRealDevice.Bag).Take(4)).Reverse();
                             var array2 = (data.EquipTask.TempData.Skip(tableField.DataTypeRealDevice.Offset).Take(4)).Reverse();
                             value = GetFormattedLongFloat(array1, array2, TypeCode.Int32, TypeCode.Single) / CoefficientOfReductionMV(comma[index - 1]);
                         }
@@ -706,7 +706,7 @@ namespace ObvaTo.Drivers
                         var index = (int)Char.GetNumericValue(tableField.Name[1]);
                         if (index != -1)
                         {
-                            var array1 = (data.EquipTask.TempData.Skip((int)tableField.DataTypeRealDevice.Bag.Value).Take(4)).Reverse();
+                            var array1 = (data.EquipTask.TempData.Skip((int)tableField.DataTypeRealDevice.Bag).Take(4)).Reverse();
                             var array2 = (data.EquipTask.TempData.Skip(tableField.DataTypeRealDevice.Offset).Take(4)).Reverse();
                             value = GetFormattedLongFloat(array1, array2, TypeCode.Int32, TypeCode.Single) / CoefficientOfReductionQ(comma[index - 1]);
                         }
@@ -718,7 +718,7 @@ namespace ObvaTo.Drivers
                     }
                     else
                     {
-                        var array1 = (data.EquipTask.TempData.Skip((int)tableField.DataTypeRealDevice.Bag.Value).Take(4)).Reverse();
+                        var array1 = (data.EquipTask.TempData.Skip((int)tableField.DataTypeRealDevice.Bag).Take(4)).Reverse();
                         var array2 = (data.EquipTask.TempData.Skip(tableField.DataTypeRealDevice.Offset).Take(4)).Reverse();
                         value = GetFormattedLongFloat(array1, array2, TypeCode.Int32, TypeCode.Single);
                     }

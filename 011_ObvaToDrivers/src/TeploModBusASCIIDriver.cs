@@ -315,7 +315,7 @@ namespace ObvaTo.Drivers
 
                 request.CopyTo(data.RequestData);
 
-                data.Error = ErrorEnum.NoError;
+                data.Error = ErrorEnum.Ok;
                 return;
             }
 
@@ -391,7 +391,7 @@ namespace ObvaTo.Drivers
                 }
                 else
                 {
-                    bufferSize = MisarenCommonHelper.GetDataSizeByTypeCode((TypeCode)data.EquipTask.ReqParam.DataType);
+                    bufferSize = VspCommonHelper.GetDataSizeByTypeCode((TypeCode)data.EquipTask.ReqParam.DataType);
                 }
             }
 
@@ -406,7 +406,7 @@ namespace ObvaTo.Drivers
 
             data.RequestData = new byte[request.Count];
             request.CopyTo(data.RequestData);
-            data.Error = ErrorEnum.NoError;
+            data.Error = ErrorEnum.Ok;
         }
 
         protected override void OnProcessRequestWriteInternal(ProcessRequestData data)
@@ -561,7 +561,7 @@ namespace ObvaTo.Drivers
                 // added to ProtocolDeviceErrorCode270.
                 if ((data.ResponseData[1] & 0x80) > 0)
                 {
-                    data.Error = ErrorEnum.ProtocolDeviceErrorCode270 + data.ResponseData[2];
+                    data.Error = ErrorEnum.Err270_ModBus + data.ResponseData[2];
                     return;
                 }
 
@@ -575,14 +575,14 @@ namespace ObvaTo.Drivers
 
                 // An error set while parsing the archive is returned as is, before the value and
                 // key are written.
-                if ((data.Error != ErrorEnum.Undefined) && (data.Error != ErrorEnum.NoError))
+                if ((data.Error != ErrorEnum.Unknown) && (data.Error != ErrorEnum.Ok))
                 {
                     return;
                 }
 
                 data.TableKey = data.EquipTask.RowKey;
                 data.Value = arrayIndication;
-                data.Error = ErrorEnum.NoError;
+                data.Error = ErrorEnum.Ok;
                 return;
             }
 
@@ -911,7 +911,7 @@ namespace ObvaTo.Drivers
                     var archiveTimeExParam2 = data.EquipTask.TableContractTime.ArchiveToContractStart(new ArchiveTimeStamp(data.EquipTask.Span, parsedDateTime));
                     var archiveResultTime2 = data.EquipTask.TableContractTime.ContractStartToArchiveTime(archiveTimeExParam2);
 
-                    resultStrings.Add(archiveResultTime2.ToString("dd.MM.yyyy HH:mm:ss", MisarenGlobal.CultureRu));
+                    resultStrings.Add(archiveResultTime2.ToString("dd.MM.yyyy HH:mm:ss", VspGlobal.CultureRu));
 
                     resultStrings.AddRange(ParseArchive(data));
 
@@ -932,7 +932,7 @@ namespace ObvaTo.Drivers
                     var archiveTimeExpectedParam = data.EquipTask.TableContractTime.ArchiveToContractStart(new ArchiveTimeStamp(data.EquipTask.Span, parsedDateTime));
                     var archiveTime = data.EquipTask.TableContractTime.ContractStartToArchiveTime(archiveTimeExpectedParam);
 
-                    resultStrings.Add(archiveTime.ToString("dd.MM.yyyy HH:mm:ss", MisarenGlobal.CultureRu));
+                    resultStrings.Add(archiveTime.ToString("dd.MM.yyyy HH:mm:ss", VspGlobal.CultureRu));
 
                     resultStrings.AddRange(ParseArchive(data));
 
@@ -1106,7 +1106,7 @@ namespace ObvaTo.Drivers
                         }
                         else
                         {
-                            parsedValue = MisarenCommonHelper.GetRawDataValue(neededParamBytes, 0, dataTypeCode);
+                            parsedValue = VspCommonHelper.GetRawDataValue(neededParamBytes, 0, dataTypeCode);
                         }
 
                         resultStrings.Add(ConvertDataValueToStrValue(parsedValue, true));
@@ -1125,7 +1125,7 @@ namespace ObvaTo.Drivers
             int paramLength;
             if (data.EquipTask.ReqParam.RawDataSize == 0)
             {
-                paramLength = MisarenCommonHelper.GetDataSizeByTypeCode(dataType);
+                paramLength = VspCommonHelper.GetDataSizeByTypeCode(dataType);
             }
             else
             {
@@ -1211,7 +1211,7 @@ namespace ObvaTo.Drivers
                 }
                 else
                 {
-                    parsedValue = MisarenCommonHelper.GetRawDataValue(paramBytes, 0, dataType);
+                    parsedValue = VspCommonHelper.GetRawDataValue(paramBytes, 0, dataType);
                 }
             }
 

@@ -283,7 +283,7 @@ namespace ObvaTo.Drivers
                     Array.Reverse(writeBytes);
 
                 data.RequestData = GetWriteRequest(writeCodesPair.Item1, writeBytes);
-                data.Error = ErrorEnum.ErrorNone;
+                data.Error = ErrorEnum.Ok;
                 return;
             }
 
@@ -330,7 +330,7 @@ namespace ObvaTo.Drivers
                     }
 
                     data.RequestData = GetWriteRequest(writeCodesPair.Item1, writeBytes);
-                    data.Error = ErrorEnum.ErrorNone;
+                    data.Error = ErrorEnum.Ok;
                     return;
                 }
             }
@@ -435,7 +435,7 @@ namespace ObvaTo.Drivers
             request.Add(0x00);
             request.Add(0x00);
             data.RequestData = request.ToArray();
-            data.Error = ErrorEnum.ErrorNone;
+            data.Error = ErrorEnum.Ok;
         }
 
         #endregion Process request
@@ -503,7 +503,7 @@ namespace ObvaTo.Drivers
                 if (data.EquipTask.RowKey == null)
                 {
                     data.Value = ProcessArchiveHeaderResponse(data);
-                    data.Error = ErrorEnum.ErrorNone;
+                    data.Error = ErrorEnum.Ok;
                     return;
                 }
                 var rawBytes = GetCleanedArchiveData(data.ResponseData);
@@ -513,7 +513,7 @@ namespace ObvaTo.Drivers
                 {
                     data.TableKey = data.EquipTask.RowKey;
                     data.Value = $"\t{data.EquipTask.RowKey.GetIndex()}\f\t{"Нет данных"}\f";
-                    data.Error = ErrorEnum.ErrorNone;
+                    data.Error = ErrorEnum.Ok;
                     return;
                 }
 
@@ -525,7 +525,7 @@ namespace ObvaTo.Drivers
 
                 strData += GetRecordString(rawBytes, data.EquipTask, EquipTypeInfo.GetVersionGroup(GetDefaultSoftwareVersion()));
                 data.Value = strData;
-                data.Error = ErrorEnum.ErrorNone;
+                data.Error = ErrorEnum.Ok;
                 data.TableKey = data.EquipTask.RowKey;
                 return;
             }
@@ -539,7 +539,7 @@ namespace ObvaTo.Drivers
             var tableKey = data.EquipTask.RowKey;
             // For date-keyed tables, the key is replaced by the date in the first value cell, so
             // rows are keyed by the device's own timestamp.
-            if (tableKey != null && tableKey.Type == TableKeyTypeEnum.DateTime && !StringHelper.IsNullOrWhiteSpace(strData))
+            if (tableKey != null && tableKey.Type == TableKeyTypeEnum.Time && !StringHelper.IsNullOrWhiteSpace(strData))
             {
                 var values = ResponseData.GetValues(strData);
                 DateTime dt;
@@ -552,7 +552,7 @@ namespace ObvaTo.Drivers
 
             data.TableKey = tableKey;
             data.Value = strData;
-            data.Error = ErrorEnum.ErrorNone;
+            data.Error = ErrorEnum.Ok;
             // Stage is reset only here. The incomplete archive path (Format 65) returns earlier
             // and keeps its stage.
             data.EquipTask.Stage = 0;
@@ -800,7 +800,7 @@ namespace ObvaTo.Drivers
                     }
 
                     data.Value = string.Format("\t{0}\t{1}\f", data.EquipTask.ValueWrite, measureUnit.Name);
-                    data.Error = ErrorEnum.ErrorNone;
+                    data.Error = ErrorEnum.Ok;
                     return;
                 }
             }
@@ -824,7 +824,7 @@ namespace ObvaTo.Drivers
                     }
 
                     // The text ends at the first NUL byte.
-                    var lengthWithoutEmptyBites = sourceArr.FindIndex(c => c == 0x00);
+                    var lengthWithoutEmptyBites = Array.FindIndex(sourceArr, c => c == 0x00);
                     if (lengthWithoutEmptyBites == -1)
                     {
                         lengthWithoutEmptyBites = sourceArr.Length;
@@ -930,7 +930,7 @@ namespace ObvaTo.Drivers
                 data.Value = string.Format("\t{0}\t{1}\f", valString, measureUnit.Name);
             }
 
-            data.Error = ErrorEnum.ErrorNone;
+            data.Error = ErrorEnum.Ok;
         }
         
         /// <summary>

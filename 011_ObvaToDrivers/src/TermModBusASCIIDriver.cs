@@ -106,7 +106,7 @@ namespace ObvaTo.Drivers
                 request.Add(0); //CRC - затычка
                 data.RequestData = new byte[request.Count];
                 request.CopyTo(data.RequestData);
-                data.Error = ErrorEnum.NOERROR;
+                data.Error = ErrorEnum.Ok;
             }
             else
                 base.OnProcessRequest(data);
@@ -224,7 +224,7 @@ namespace ObvaTo.Drivers
                 else
                     data.RequestData = WriteRegisterRequest(data, newValData);
 
-                data.Error = ErrorEnum.NOERROR;
+                data.Error = ErrorEnum.Ok;
             }            
             else
                 data.Error = ErrorEnum.FORMAT_MAC_ADDRESS;
@@ -266,8 +266,8 @@ namespace ObvaTo.Drivers
                 if ((data.ResponseData[1] & 0x80) > 0)
                 {   //исключительные ответы прибора
                     // Device exceptions set the high bit of the function code. Byte 2 is the
-                    // exception code, added to ErrorEnum.EXCEPTION.
-                    data.Error = ErrorEnum.EXCEPTION + data.ResponseData[2];
+                    // exception code, added to ErrorEnum.Exception.
+                    data.Error = ErrorEnum.Err270_ModBus + data.ResponseData[2];
                     return;
                 }
 
@@ -449,7 +449,7 @@ namespace ObvaTo.Drivers
                                 data.EquipTask.TableContractTime.ArchiveToContractStart(new ArchiveTimeStamp(data.EquipTask.Span, data.EquipTask.RowKey.GetTime()))));
 
 
-                            data.Error = ErrorEnum.NOERROR;
+                            data.Error = ErrorEnum.Ok;
                             return;
                         }
                         else if (timeStampWhatLook > timeStampFromArchive) // с прошлых классов мы знаем, что больший индекс это отстуствующий замер, но другой, перебор назад
@@ -461,7 +461,7 @@ namespace ObvaTo.Drivers
                             data.TableKey = new TableKey(data.EquipTask.TableContractTime.ContractStartToArchiveTime(
                                 data.EquipTask.TableContractTime.ArchiveToContractStart(new ArchiveTimeStamp(data.EquipTask.Span, data.EquipTask.RowKey.GetTime()))));
 
-                            data.Error = ErrorEnum.NOERROR;
+                            data.Error = ErrorEnum.Ok;
                             return;
                         }
 
@@ -486,7 +486,7 @@ namespace ObvaTo.Drivers
                     }
                 }
                 data.Value = strJoins;
-                data.Error = ErrorEnum.NOERROR;
+                data.Error = ErrorEnum.Ok;
                 data.TableKey = data.EquipTask.RowKey;
                 return;
             }

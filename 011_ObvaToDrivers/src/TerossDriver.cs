@@ -130,7 +130,7 @@ namespace ObvaTo.Drivers
       data.RequestData = new byte[request.Count];
       request.CopyTo(data.RequestData);
 
-      data.Error = ErrorEnum.NULL_ERROR;
+      data.Error = ErrorEnum.Ok;
     }
 
     protected override void OnProcessRequestReadInternal(ProcessRequestData data)
@@ -273,7 +273,7 @@ namespace ObvaTo.Drivers
       data.RequestData = new byte[request.Count];
       request.CopyTo(data.RequestData);
 
-      data.Error = ErrorEnum.NULL_ERROR;
+      data.Error = ErrorEnum.Ok;
     }
 
     protected override void OnProcessResponse(ProcessResponseData data)
@@ -337,14 +337,14 @@ namespace ObvaTo.Drivers
 
       // The parse methods can set their own Error. Only NO_FURTHER_READ_DRIVER and NULL_ERROR let
       // the value and key through, so a row is never stored after a parse failure.
-      if ((data.Error != ErrorEnum.NO_FURTHER_READ_DRIVER) && (data.Error != ErrorEnum.NULL_ERROR))
+      if ((data.Error != ErrorEnum.NO_FURTHER_READ_DRIVER) && (data.Error != ErrorEnum.Ok))
       {
         return;
       }
 
       data.TableKey = data?.EquipTask?.RowKey;
       data.Value = value;
-      data.Error = ErrorEnum.NULL_ERROR;
+      data.Error = ErrorEnum.Ok;
     }
 
     protected override string GetParsedParam(ProcessResponseData data)
@@ -369,11 +369,11 @@ namespace ObvaTo.Drivers
         }
         else if (data.EquipTask.ReqParam.RawDataOffset == 10)
         {
-          value = GetRawDataValue(input,10, type);
+          value = VspCommonHelper.GetRawDataValue(input,10, type);
         }
         else if (data.EquipTask.ReqParam.RawDataOffset == 12)
         {
-          value = GetRawDataValue(input, 12, type);
+          value = VspCommonHelper.GetRawDataValue(input, 12, type);
         }
       }
 
@@ -497,10 +497,10 @@ namespace ObvaTo.Drivers
           // The record found by index must carry the requested date to the span's precision. If it
           // does not, the read is reset and a no-data row is returned, keyed to the contract start
           // of the requested time.
-          if ((correctedSpan == ArchiveTypeEnum.HOUR) && ((year != requestDate.Year - 2000) || (month != requestDate.Month) || (day != requestDate.Day))
-              || ((correctedSpan == ArchiveTypeEnum.DAY) && ((year != requestDate.Year - 2000) || (month != requestDate.Month) || (day != requestDate.Day)))
-              || (correctedSpan == ArchiveTypeEnum.MONTH) && ((year != requestDate.Year - 2000) || (month != requestDate.Month))
-              || (correctedSpan == ArchiveTypeEnum.YEAR) && (year != requestDate.Year - 2000))
+          if ((correctedSpan == ArchiveTypeEnum.Hour) && ((year != requestDate.Year - 2000) || (month != requestDate.Month) || (day != requestDate.Day))
+              || ((correctedSpan == ArchiveTypeEnum.Day) && ((year != requestDate.Year - 2000) || (month != requestDate.Month) || (day != requestDate.Day)))
+              || (correctedSpan == ArchiveTypeEnum.Month) && ((year != requestDate.Year - 2000) || (month != requestDate.Month))
+              || (correctedSpan == ArchiveTypeEnum.Year) && (year != requestDate.Year - 2000))
           {
             for (var i = 0; i < tags.Length; i++)
             {
@@ -521,7 +521,7 @@ namespace ObvaTo.Drivers
             // Hourly records follow the day's index, so the hour is added and wrapped at the table
             // size. For example, with max 1000, index 990 and hour 15, the sum is 1005 and it
             // wraps to 5.
-            if (correctedSpan == ArchiveTypeEnum.HOUR)
+            if (correctedSpan == ArchiveTypeEnum.Hour)
             {
               recIndex += (ushort)requestDate.Hour;
               if (recIndex >= tableMaxRecordCount)
@@ -540,7 +540,7 @@ namespace ObvaTo.Drivers
           var hour = tags[1].ReceivedBuffer[8];
           // For hourly data the stamp becomes the end of the previous hour, so hour 10 gives
           // 09:59:59. Other spans are stamped 23:59:59 of the record day.
-          if (correctedSpan == ArchiveTypeEnum.HOUR)
+          if (correctedSpan == ArchiveTypeEnum.Hour)
           {
             hour -= 1;
           }
@@ -614,7 +614,7 @@ namespace ObvaTo.Drivers
                 value = HexString.FromBytes(ref rawBytes);
                 break;
               default:
-                value = GetRawDataValue(rawBuffer, 0, type);
+                value = VspCommonHelper.GetRawDataValue(rawBuffer, 0, type);
                 break;
             }
             var cTimeToCheck = new ArchiveTimeStamp(data.EquipTask.Span, tags[1].ReceivedArchiveDate.Value);

@@ -87,7 +87,7 @@ namespace ObvaTo.Drivers
             request.Add(0x00);   //контрольный байт 
             data.RequestData = new byte[request.Count];
             request.CopyTo(data.RequestData);
-            data.Error = ErrorEnum.EquipNoError;
+            data.Error = ErrorEnum.Ok;
         }
 
         /// <summary>
@@ -141,11 +141,11 @@ namespace ObvaTo.Drivers
                         data.TableKey = new TableKey(data.EquipTask.TableContractTime.ContractStartToArchiveTime(timeStamp));
                         value = DriverHelper.SetFramesAndJoin(GetStringsNoData(data.EquipTask.TableContractTime.ContractStartToArchiveTime(timeStamp)));
                         data.Value = value;
-                        data.Error = ErrorEnum.EquipNoError;
+                        data.Error = ErrorEnum.Ok;
                     }
-                    else data.Error = ErrorEnum.EquipErrorRS000 + data.ResponseData[2];
+                    else data.Error = ErrorEnum.Err270_ModBus + data.ResponseData[2];
                 }
-                else data.Error = ErrorEnum.EquipErrorRS000 + data.ResponseData[2];
+                else data.Error = ErrorEnum.Err270_ModBus + data.ResponseData[2];
 
                 return;
             }
@@ -161,11 +161,11 @@ namespace ObvaTo.Drivers
 
             // EquipErrorRS001 is accepted as a success here as well, and the row is stored under
             // the task's own row key.
-            if (data.Error == ErrorEnum.EquipErrorRS001 || data.Error == ErrorEnum.EquipNoError)
+            if (data.Error == ErrorEnum.EquipErrorRS001 || data.Error == ErrorEnum.Ok)
             {
                 data.TableKey = data.EquipTask.RowKey;
                 data.Value = value;
-                data.Error = ErrorEnum.EquipNoError;
+                data.Error = ErrorEnum.Ok;
             }
         }
 

@@ -220,7 +220,7 @@ namespace ObvaTo.Drivers
 
                     else
 
-                        result += GetRecordString(processdata, data.EquipTask, param: requestInfo.ParamNumber, algorithm: requestInfo.AlgorithmCode);
+                        result += GetRecordString(processdata, data.EquipTask, paramId: requestInfo.ParamNumber, algorithm: requestInfo.AlgorithmCode);
 
                 }
 
@@ -244,7 +244,7 @@ namespace ObvaTo.Drivers
 
                 data.Value = result;
 
-                data.Error = ErrorEnum.NO_ERROR;
+                data.Error = ErrorEnum.Ok;
 
                 isCompleteRead = false;
 
@@ -557,7 +557,7 @@ namespace ObvaTo.Drivers
 
                             // Записываем общую
 
-                            archiveInfo.Result += GetRecordString(commonHour, data.EquipTask, param: archiveInfo.CurrentRequestInfo.ParamNumber, algorithm: archiveInfo.CurrentRequestInfo.AlgorithmCode);
+                            archiveInfo.Result += GetRecordString(commonHour, data.EquipTask, paramId: archiveInfo.CurrentRequestInfo.ParamNumber, algorithm: archiveInfo.CurrentRequestInfo.AlgorithmCode);
 
                         }
 
@@ -567,7 +567,7 @@ namespace ObvaTo.Drivers
 
                             // пишем ТС
 
-                            archiveInfo.Result += GetRecordString(ts, data.EquipTask, param: archiveInfo.CurrentRequestInfo.ParamNumber, algorithm: archiveInfo.CurrentRequestInfo.AlgorithmCode);
+                            archiveInfo.Result += GetRecordString(ts, data.EquipTask, paramId: archiveInfo.CurrentRequestInfo.ParamNumber, algorithm: archiveInfo.CurrentRequestInfo.AlgorithmCode);
 
                         }
 
@@ -579,9 +579,9 @@ namespace ObvaTo.Drivers
 
                         // A plain archive writes both blocks, and the common block always uses
                         // algorithm 1.
-                        archiveInfo.Result += GetRecordString(commonHour, data.EquipTask, param: archiveInfo.CurrentRequestInfo.ParamNumber, algorithm: 1);
+                        archiveInfo.Result += GetRecordString(commonHour, data.EquipTask, paramId: archiveInfo.CurrentRequestInfo.ParamNumber, algorithm: 1);
 
-                        archiveInfo.Result += GetRecordString(ts, data.EquipTask, param: archiveInfo.CurrentRequestInfo.ParamNumber, algorithm: archiveInfo.CurrentRequestInfo.AlgorithmCode);
+                        archiveInfo.Result += GetRecordString(ts, data.EquipTask, paramId: archiveInfo.CurrentRequestInfo.ParamNumber, algorithm: archiveInfo.CurrentRequestInfo.AlgorithmCode);
 
                     }
 
@@ -675,7 +675,7 @@ namespace ObvaTo.Drivers
 
             {
 
-                data.Error = ErrorEnum.Error142;
+                data.Error = ErrorEnum.Err142;
 
                 return;
 

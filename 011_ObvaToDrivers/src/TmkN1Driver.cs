@@ -68,7 +68,7 @@ namespace ObvaTo.Drivers
 
             // Any function other than 82 or 83 is not an archive this meter supports, so the error
             // is set on the data before failing.
-            data.Error = ErrorEnum.e389;
+            data.Error = ErrorEnum.Err389_TMKN_INVALID_ARCHIVE_TYPE;
             archiveDate = DateTime.MinValue;
             return false;
         }
@@ -118,7 +118,7 @@ namespace ObvaTo.Drivers
 
             object paramValue = ParseSpecificParamInternal(data);
             // An error code of -1 is treated the same as no error.
-            if (data.Error != ErrorEnum.NoError && (int) data.Error != -1)
+            if (data.Error != ErrorEnum.Ok && (int) data.Error != -1)
                 return string.Empty;
 
             if (paramValue == null)
@@ -134,7 +134,7 @@ namespace ObvaTo.Drivers
                     var dataTypeCode = (TypeCode)data.EquipTask.ReqParam.DataType;
                     if (dataTypeCode == TypeCode.Empty)
                     {
-                        data.Error = ErrorEnum.e387;
+                        data.Error = ErrorEnum.Err387_TMKN_UNKNOWN_PARAM_SIZE;
                         return null;
                     }
 
@@ -143,7 +143,7 @@ namespace ObvaTo.Drivers
                     byte[] paramBuffer = GetNormalSizeBuffer(GetBufferStandartParam(data), GetDataSizeByTypeCode(dataTypeCode));
                     if (paramBuffer.Length == 0)
                     {
-                        data.Error = ErrorEnum.e104;
+                        data.Error = ErrorEnum.Err104;
                         return null;
                     }
 
@@ -153,19 +153,19 @@ namespace ObvaTo.Drivers
 
             // The fallback parsers may have set an error, so the check is repeated before the
             // value is used.
-            if (data.Error != ErrorEnum.NoError && (int) data.Error != -1)
+            if (data.Error != ErrorEnum.Ok && (int) data.Error != -1)
                 return string.Empty;
 
             if (paramValue == null)
             {
-                data.Error = ErrorEnum.e104;
+                data.Error = ErrorEnum.Err104;
                 return string.Empty;
             }
 
             var measureUnit = GetMeasureUnitInfo(data);
             if (measureUnit == null)
             {
-                data.Error = ErrorEnum.e105;
+                data.Error = ErrorEnum.Err105;
                 return string.Empty;
             }
 
@@ -204,7 +204,7 @@ namespace ObvaTo.Drivers
                     switch (heatUnit)
                     {
                         case "0":
-                            return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.Gcal];
+                            return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.GCal];
                         case "1":
                             return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.MWh];
                         default:

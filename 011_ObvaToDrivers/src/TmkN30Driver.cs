@@ -115,7 +115,7 @@ namespace ObvaTo.Drivers
                 result = ProcessArchiveHeaderResponse(data);
 
                 data.Value = result;
-                data.Error = ErrorEnum.None;
+                data.Error = ErrorEnum.Ok;
                 state = false;
                 return result;
             }
@@ -354,7 +354,7 @@ namespace ObvaTo.Drivers
             string result = "\tTime\u000C";
             // Time-stamped tables list every field. Other tables list only fields with both a
             // stored and a device data type, after a leading Time column.
-            if (data.EquipTask.TableInfo != null && data.EquipTask.TableInfo.KeyType == TableKeyTypeEnum.TimeStamp)
+            if (data.EquipTask.TableInfo != null && data.EquipTask.TableInfo.KeyType == TableKeyTypeEnum.Time)
             {
                 result = string.Empty;
                 foreach (var info in EquipTypeInfo.Tables[data.EquipTask.ReqParam.Id].Fields)

@@ -67,7 +67,7 @@ namespace ObvaTo.Drivers
             data.RequestData = new byte[request.Count];
             request.CopyTo(data.RequestData);
 
-            data.Error = ErrorEnum.isGood;
+            data.Error = ErrorEnum.Ok;
         }
 
         protected virtual void ProcessArchiveRequest(ProcessRequestData data, List<byte> request)
@@ -136,7 +136,7 @@ namespace ObvaTo.Drivers
             {
                 int hourlyRecordIndex = GetArchiveRecordIndex(data, tagInfo.DeviceTime, data.EquipTask.RowKey.GetTime());
 
-                if (data.Error != ErrorEnum.dontHaveMatchResult && data.Error != ErrorEnum.isGood)
+                if (data.Error != ErrorEnum.Unknown && data.Error != ErrorEnum.Ok)
                 {
                     return false;
                 }
@@ -153,7 +153,7 @@ namespace ObvaTo.Drivers
                 {
                     int dailyRecordIndex = GetArchiveRecordIndex(data, tagInfo.DeviceTime, data.EquipTask.RowKey.GetTime());
 
-                    if (data.Error != ErrorEnum.dontHaveMatchResult && data.Error != ErrorEnum.isGood)
+                    if (data.Error != ErrorEnum.Unknown && data.Error != ErrorEnum.Ok)
                     {
                         return false;
                     }
@@ -256,14 +256,14 @@ namespace ObvaTo.Drivers
 
             // Archive paths that re-send a request return an empty list with the error left as
             // set; this check keeps such intermediate replies from being stored as values.
-            if (data.Error != ErrorEnum.isGood && data.Error != ErrorEnum.dontHaveMatchResult)
+            if (data.Error != ErrorEnum.Ok && data.Error != ErrorEnum.Unknown)
             {
                 return;
             }
 
             data.TableKey = data.EquipTask.RowKey;
             data.Value = textValue;
-            data.Error = ErrorEnum.isGood;
+            data.Error = ErrorEnum.Ok;
         }
 
         /// <summary>
@@ -318,7 +318,7 @@ namespace ObvaTo.Drivers
             TmkNTagInfo tagInfo = (TmkNTagInfo)data.EquipTask.Tag;
 
             int archiveRecordIndex = GetArchiveRecordIndex(data, tagInfo.DeviceTime, data.EquipTask.RowKey.GetTime());
-            if (data.Error != ErrorEnum.dontHaveMatchResult && data.Error != ErrorEnum.isGood)
+            if (data.Error != ErrorEnum.Unknown && data.Error != ErrorEnum.Ok)
             {
                 return false;
             }
@@ -421,7 +421,7 @@ namespace ObvaTo.Drivers
                         tagInfo.NeedRetry = false;
                         tagInfo.HaveRetries = true;
 
-                        result.Add(deviceTime.ToString("dd.MM.yyyy HH:mm:ss", MisarenGlobal.CultureRu));
+                        result.Add(deviceTime.ToString("dd.MM.yyyy HH:mm:ss", VspGlobal.CultureRu));
                         result.AddRange(GetParsedArchiveBody(data));
                     }
                     else if (tagInfo.HaveRetries) // # 3
@@ -484,7 +484,7 @@ namespace ObvaTo.Drivers
                             tagInfo.SearchIndex = (short)
                                     (GetArchiveRecordIndex(data, tagInfo.DeviceTime, data.EquipTask.RowKey.GetTime()) + 1);
 
-                            result.Add(deviceTime.ToString("dd.MM.yyyy HH:mm:ss", MisarenGlobal.CultureRu));
+                            result.Add(deviceTime.ToString("dd.MM.yyyy HH:mm:ss", VspGlobal.CultureRu));
                             result.AddRange(GetParsedArchiveBody(data));
                         }
                         else if (tagInfo.HaveRetries) // # 8
@@ -555,7 +555,7 @@ namespace ObvaTo.Drivers
                             tagInfo.SearchAlgorithm = 2;
                             tagInfo.SearchIndex = searchIndex;
 
-                            result.Add(deviceTime.ToString("dd.MM.yyyy HH:mm:ss", MisarenGlobal.CultureRu));
+                            result.Add(deviceTime.ToString("dd.MM.yyyy HH:mm:ss", VspGlobal.CultureRu));
                             result.AddRange(GetParsedArchiveBody(data));
                         }
                         else
@@ -623,7 +623,7 @@ namespace ObvaTo.Drivers
                             tagInfo.NeedRetry = false;
                             tagInfo.HaveRetries = true;
 
-                            result.Add(deviceTime.ToString("dd.MM.yyyy HH:mm:ss", MisarenGlobal.CultureRu));
+                            result.Add(deviceTime.ToString("dd.MM.yyyy HH:mm:ss", VspGlobal.CultureRu));
                             result.AddRange(GetParsedArchiveBody(data));
                         }
                         else if (tagInfo.HaveRetries) // #23
@@ -656,7 +656,7 @@ namespace ObvaTo.Drivers
                 }
             }
 
-            data.Error = ErrorEnum.isGood;
+            data.Error = ErrorEnum.Ok;
 
             data.EquipTask.Tag = tagInfo;
             return result;
@@ -760,13 +760,13 @@ namespace ObvaTo.Drivers
 
         protected override string GetParsedParam(ProcessResponseData data)
         {
-            if (data.EquipTask.RequestType == RequestTypeEnum.write)
+            if (data.EquipTask.RequestType == RequestTypeEnum.Write)
             {
                 return data.EquipTask.ValueWrite;
             }
 
             object parsedParam = ParseSpecificParamInternal(data);
-            if (data.Error != ErrorEnum.isGood && data.Error != ErrorEnum.dontHaveMatchResult)
+            if (data.Error != ErrorEnum.Ok && data.Error != ErrorEnum.Unknown)
             {
                 return string.Empty;
             }
@@ -789,7 +789,7 @@ namespace ObvaTo.Drivers
                     }
 
                     byte[] buffer = GetNormalSizeBuffer(
-                            GetBufferStandartParam(data), MisarenCommonHelper.GetDataSizeByTypeCode(typeCode));
+                            GetBufferStandartParam(data), VspCommonHelper.GetDataSizeByTypeCode(typeCode));
 
                     if (buffer.Length == 0)
                     {
@@ -797,11 +797,11 @@ namespace ObvaTo.Drivers
                         return null;
                     }
 
-                    parsedParam = MisarenCommonHelper.GetRawDataValue(buffer.ToArray(), 0, (TypeCode)data.EquipTask.ReqParam.DataType);
+                    parsedParam = VspCommonHelper.GetRawDataValue(buffer.ToArray(), 0, (TypeCode)data.EquipTask.ReqParam.DataType);
                 }
             }
 
-            if (data.Error != ErrorEnum.isGood && data.Error != ErrorEnum.dontHaveMatchResult)
+            if (data.Error != ErrorEnum.Ok && data.Error != ErrorEnum.Unknown)
             {
                 return string.Empty;
             }
@@ -855,7 +855,7 @@ namespace ObvaTo.Drivers
                         case "0":
                             return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.gCalTheDisplay];
                         case "1":
-                            return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.gigajoule];
+                            return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.GigaJoule];
                         default:
                             return null;
                     }
@@ -867,7 +867,7 @@ namespace ObvaTo.Drivers
                         case "0":
                             return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.gCalToHour];
                         case "1":
-                            return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.gigajoulePerHour];
+                            return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.GigaJoulePerHour];
                         default:
                             return null;
                     }
@@ -941,14 +941,14 @@ namespace ObvaTo.Drivers
                 return null;
             }
 
-            buffer = GetNormalSizeBuffer(buffer, MisarenCommonHelper.GetDataSizeByTypeCode(typeCode));
+            buffer = GetNormalSizeBuffer(buffer, VspCommonHelper.GetDataSizeByTypeCode(typeCode));
             if (buffer.Length == 0)
             {
                 data.Error = ErrorEnum.typeParamSizeIsIncorrect;
                 return null;
             }
 
-            return MisarenCommonHelper.GetRawDataValue(buffer.ToArray(), 0, (TypeCode)data.EquipTask.ReqParam.DataType);
+            return VspCommonHelper.GetRawDataValue(buffer.ToArray(), 0, (TypeCode)data.EquipTask.ReqParam.DataType);
         }
     }
 

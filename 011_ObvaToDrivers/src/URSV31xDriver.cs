@@ -37,7 +37,7 @@ namespace ObvaTo.Drivers
 
             data.RequestData = new byte[reqData.Count];
             reqData.CopyTo(data.RequestData);
-            data.Error = ErrorEnum.None;
+            data.Error = ErrorEnum.Ok;
         }
 
         protected override void OnProcessResponse(ObvaTo.Drivers.ProcessResponseData data)
@@ -55,7 +55,7 @@ namespace ObvaTo.Drivers
                 // returned at once with "-" as its unit.
                 if ((ushort)dataValue == 13824)//GALLEZA 78.00.XX.XX
                 {
-                    data.Error = ErrorEnum.None;
+                    data.Error = ErrorEnum.Ok;
                     data.Value = "\tGALLEZA 78.00.XX.XX\t-\f";
                     return;
                 }
@@ -90,7 +90,7 @@ namespace ObvaTo.Drivers
                 data.Value = string.Empty;
             }
 
-            data.Error = ErrorEnum.None;
+            data.Error = ErrorEnum.Ok;
             // Result frame is tab, value, tab, unit name, form feed, the same frame the module
             // identity answer uses.
             data.Value = string.Format("\t{0}\t{1}\f", ConvertDataValueToStrValue(dataValue), measureUnitInfo.Name);

@@ -98,7 +98,7 @@ namespace ObvaTo.Drivers
 
             data.RequestData = new byte[request.Count];
             request.CopyTo(data.RequestData);
-            data.Error = ErrorEnum.Success;
+            data.Error = ErrorEnum.Ok;
         }
 
         /// <summary>
@@ -276,7 +276,7 @@ namespace ObvaTo.Drivers
                 {
                     data.RequestData = WriteRegisterRequest(data, d);
                 }
-                data.Error = ErrorEnum.Success;
+                data.Error = ErrorEnum.Ok;
             }
             else
             {
@@ -348,13 +348,13 @@ namespace ObvaTo.Drivers
 
             // Uninstalled counts as success here. Any other error keeps its code and leaves Value
             // and TableKey untouched.
-            if (data.Error != ErrorEnum.Uninstalled && data.Error != ErrorEnum.Success)
+            if (data.Error != ErrorEnum.Unknown && data.Error != ErrorEnum.Ok)
             {
                 return;
             }
             data.TableKey = data.EquipTask.RowKey;
             data.Value = value;
-            data.Error = ErrorEnum.Success;
+            data.Error = ErrorEnum.Ok;
         }
 
         /// <summary>
@@ -428,7 +428,7 @@ namespace ObvaTo.Drivers
                         //Обрабатываем ответ от энергоконтроллера.
                         uvp280TagInfos[0].ResponseAnswer(data);
                         data.EquipTask.Tag = uvp280TagInfos;
-                        if (data.Error != ErrorEnum.Uninstalled && data.Error != ErrorEnum.Success)
+                        if (data.Error != ErrorEnum.Unknown && data.Error != ErrorEnum.Ok)
                         {
                             return stringList;
                         }
@@ -523,7 +523,7 @@ namespace ObvaTo.Drivers
                         uvp280TagInfos[ActivePipeNumbers[CurrentIndex] - 1].ResponseAnswer(data);
                         data.EquipTask.Tag = uvp280TagInfos;
 
-                        if (data.Error != ErrorEnum.Uninstalled && data.Error != ErrorEnum.Success)
+                        if (data.Error != ErrorEnum.Unknown && data.Error != ErrorEnum.Ok)
                         {
                             return stringList;
                         }

@@ -171,28 +171,28 @@ namespace ObvaTo.Drivers {
 						} else {
 							StatusRetryCount = 0;
                             needRetry = false;
-                            data.Error = ErrorEnum.e594;
+                            data.Error = ErrorEnum.Err594_UVP280_CollectingProcessing;
                         }
 						break;
 					case 0:
 						needRetry = false;
-						data.Error = ErrorEnum.e589;
+						data.Error = ErrorEnum.Err589_UVP280_RequestFail;
 						break;
 					case 4:
 						needRetry = false;
-						data.Error = ErrorEnum.e590;
+						data.Error = ErrorEnum.Err590_UVP280_StartDateFail;
 						break;
 					case 5:
 						needRetry = false;
-						data.Error = ErrorEnum.e591;
+						data.Error = ErrorEnum.Err591_UVP280_EndDateFail;
 						break;
 					case 6:
 						needRetry = false;
-						data.Error = ErrorEnum.e592;
+						data.Error = ErrorEnum.Err592_UVP280_IncorrectPipeNumber;
 						break;
 					case 7:
 						needRetry = false;
-						data.Error = ErrorEnum.e593;
+						data.Error = ErrorEnum.Err593_UVP280_CollectingTimeOutFail;
 						break;
 					default:
 						break;

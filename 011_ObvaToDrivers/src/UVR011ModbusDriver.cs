@@ -143,7 +143,7 @@ namespace ObvaTo.Drivers
 
             data.RequestData = new byte[request.Count];
             request.CopyTo(data.RequestData);
-            data.Error = ErrorEnum.ERR_OK;
+            data.Error = ErrorEnum.Ok;
         }
 
         /// <summary>
@@ -431,7 +431,7 @@ namespace ObvaTo.Drivers
 
                 data.RequestData = new byte[lBuffer.Count];
                 lBuffer.CopyTo(data.RequestData);
-                data.Error = ErrorEnum.ERR_OK;
+                data.Error = ErrorEnum.Ok;
             }
             //исключение (запись невозможна)
             else
@@ -455,7 +455,7 @@ namespace ObvaTo.Drivers
             if ((data.ResponseData[1] & 0x80) > 0)
             {
                 // The exception code is added to the base error, so code 2 yields base + 2.
-                data.Error = ErrorEnum.INT_ERR_CODE_MISTAKE_ANSWER_DEV + data.ResponseData[2];
+                data.Error = ErrorEnum.Err270_ModBus + data.ResponseData[2];
                 return;
             }
 
@@ -469,14 +469,14 @@ namespace ObvaTo.Drivers
             }
             // INT_ERR_DELETE_COUNT_REQUEST passes through like success. Any other error returns
             // before TableKey and Value are set.
-            if (data.Error != ErrorEnum.INT_ERR_DELETE_COUNT_REQUEST && data.Error != ErrorEnum.ERR_OK)
+            if (data.Error != ErrorEnum.INT_ERR_DELETE_COUNT_REQUEST && data.Error != ErrorEnum.Ok)
             {
                 return;
             }
 
             data.TableKey = data.EquipTask.RowKey;
             data.Value = parsed;
-            data.Error = ErrorEnum.ERR_OK;
+            data.Error = ErrorEnum.Ok;
         }
 
         /// <summary>

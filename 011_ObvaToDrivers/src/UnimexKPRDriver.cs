@@ -61,13 +61,13 @@ namespace ObvaTo.Drivers
 
             // ProcessArchiveRequest may have set an error. In that case RequestData is left as it
             // was and the bytes built above are dropped.
-            if (data.Error != ErrorEnum.eReqDataError && data.Error != ErrorEnum.eNoError)
+            if (data.Error != ErrorEnum.eReqDataError && data.Error != ErrorEnum.Ok)
                 return;
 
             data.RequestData = new byte[request.Count];
             request.CopyTo(data.RequestData);
 
-            data.Error = ErrorEnum.eNoError;
+            data.Error = ErrorEnum.Ok;
         }
 
         /// <summary>
@@ -235,9 +235,9 @@ namespace ObvaTo.Drivers
                 // A record counts as present only when 0x55 sits at the offset fixed for its
                 // archive type (41, 62 or 119). This check runs before the structure branch as
                 // well.
-                if ((archiveType == ArchiveTypeEnum.eDays && data.ResponseData[41] != 0x55) || 
-                    (archiveType == ArchiveTypeEnum.eHours && data.ResponseData[62] != 0x55) ||
-                    (archiveType == ArchiveTypeEnum.eMinutes && data.ResponseData[119] != 0x55)) 
+                if ((archiveType == ArchiveTypeEnum.Day && data.ResponseData[41] != 0x55) || 
+                    (archiveType == ArchiveTypeEnum.Hour && data.ResponseData[62] != 0x55) ||
+                    (archiveType == ArchiveTypeEnum.Minute && data.ResponseData[119] != 0x55)) 
                 {
                     strValue = DriverHelper.SetFramesAndJoin(GetStringsNoData(data.EquipTask));   
                 }
@@ -258,7 +258,7 @@ namespace ObvaTo.Drivers
                     data.EquipTask.Tag = tag;
 
                     data.Value = DriverHelper.SetFramesAndJoin(GetFieldNameStrings(data, false));
-                    data.Error = ErrorEnum.eNoError;
+                    data.Error = ErrorEnum.Ok;
                     // This returns early, so TableKey is not set for a structure reply.
                     return;
                 }
@@ -325,12 +325,12 @@ namespace ObvaTo.Drivers
             }
 
             // Parse errors leave TableKey and Value unset.
-            if (data.Error != ErrorEnum.eReqDataError && data.Error != ErrorEnum.eNoError)
+            if (data.Error != ErrorEnum.eReqDataError && data.Error != ErrorEnum.Ok)
                 return;
 
             data.TableKey = data.EquipTask.RowKey;
             data.Value = strValue;
-            data.Error = ErrorEnum.eNoError;
+            data.Error = ErrorEnum.Ok;
         }
 
         private int FillIndexFromArchive(out int indexToBeFilled, ProcessResponseData data) 

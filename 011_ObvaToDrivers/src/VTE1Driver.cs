@@ -25,39 +25,39 @@ namespace ObvaTo.Drivers
             int subNetWorkAddress = 0;
 
             // Вычисляем адрес в подсети устройства
-            if (data.EquipTask.ReqParam.EquipTypeCode == 217)
+            if ((int?)data.EquipTask.ReqParam.EquipTypeCode == 217)
             {
                 subNetWorkAddress = 225;
             }
-            else if (data.EquipTask.ReqParam.EquipTypeCode == 230)
+            else if ((int?)data.EquipTask.ReqParam.EquipTypeCode == 230)
             {
                 subNetWorkAddress = 227;
             }
-            else if (data.EquipTask.ReqParam.EquipTypeCode == 235)
+            else if ((int?)data.EquipTask.ReqParam.EquipTypeCode == 235)
             {
                 subNetWorkAddress = 229;
             }
-            else if (data.EquipTask.ReqParam.EquipTypeCode == 233)
+            else if ((int?)data.EquipTask.ReqParam.EquipTypeCode == 233)
             {
                 subNetWorkAddress = 234;
             }
-            else if (data.EquipTask.ReqParam.EquipTypeCode == 234)
+            else if ((int?)data.EquipTask.ReqParam.EquipTypeCode == 234)
             {
                 subNetWorkAddress = 235;
             }
-            else if (data.EquipTask.ReqParam.EquipTypeCode == 227)
+            else if ((int?)data.EquipTask.ReqParam.EquipTypeCode == 227)
             {
                 subNetWorkAddress = 236;
             }
-            else if (data.EquipTask.ReqParam.EquipTypeCode == 232)
+            else if ((int?)data.EquipTask.ReqParam.EquipTypeCode == 232)
             {
                 subNetWorkAddress = 237;
             }
-            else if (data.EquipTask.ReqParam.EquipTypeCode == 229)
+            else if ((int?)data.EquipTask.ReqParam.EquipTypeCode == 229)
             {
                 subNetWorkAddress = 238;
             }
-            else if (data.EquipTask.ReqParam.EquipTypeCode == 231)
+            else if ((int?)data.EquipTask.ReqParam.EquipTypeCode == 231)
             {
                 subNetWorkAddress = 239;
             }
@@ -122,7 +122,7 @@ namespace ObvaTo.Drivers
             request.Add(0x00); // Контрольная сумма - равна нулю, заполняем позже
             data.RequestData = new byte[request.Count];
             request.CopyTo(data.RequestData);
-            data.Error = ErrorEnum.NONE;
+            data.Error = ErrorEnum.Ok;
         }
 
         /// <summary>
@@ -163,9 +163,9 @@ namespace ObvaTo.Drivers
                     // Pointer position depends on type and archive. Types 217, 230 and 235 read an
                     // Int16 at 0 for 1500, otherwise a byte at 2. The others read an Int16 at 0, 2
                     // or 4 for 1500, 1501 or 1502.
-                    if (data.EquipTask.ReqParam.EquipTypeCode == 217 ||
-                        data.EquipTask.ReqParam.EquipTypeCode == 230 ||
-                        data.EquipTask.ReqParam.EquipTypeCode == 235 )
+                    if ((int?)data.EquipTask.ReqParam.EquipTypeCode == 217 ||
+                        (int?)data.EquipTask.ReqParam.EquipTypeCode == 230 ||
+                        (int?)data.EquipTask.ReqParam.EquipTypeCode == 235 )
                     {
                         if (data.EquipTask.ReqParam.ParamNumber == 1500)
                         {
@@ -176,12 +176,12 @@ namespace ObvaTo.Drivers
                             rawData = ObvaTo.VspCommonHelper.GetRawDataValue(clearedData, 2, TypeCode.Byte);
                         }
                     }
-                    else if (data.EquipTask.ReqParam.EquipTypeCode == 233 ||
-                        data.EquipTask.ReqParam.EquipTypeCode == 234 ||
-                        data.EquipTask.ReqParam.EquipTypeCode == 227 ||
-                        data.EquipTask.ReqParam.EquipTypeCode == 232 ||
-                        data.EquipTask.ReqParam.EquipTypeCode == 229 ||
-                        data.EquipTask.ReqParam.EquipTypeCode == 231)
+                    else if ((int?)data.EquipTask.ReqParam.EquipTypeCode == 233 ||
+                        (int?)data.EquipTask.ReqParam.EquipTypeCode == 234 ||
+                        (int?)data.EquipTask.ReqParam.EquipTypeCode == 227 ||
+                        (int?)data.EquipTask.ReqParam.EquipTypeCode == 232 ||
+                        (int?)data.EquipTask.ReqParam.EquipTypeCode == 229 ||
+                        (int?)data.EquipTask.ReqParam.EquipTypeCode == 231)
                     {
                         if (data.EquipTask.ReqParam.ParamNumber == 1500)
                         {
@@ -215,7 +215,7 @@ namespace ObvaTo.Drivers
 
                     if (data.EquipTask.TableInfo.GetArchiveType() == ArchiveTypeEnum.Hour)
                     {
-                        if (data.EquipTask.ReqParam.EquipTypeCode == 217 || data.EquipTask.ReqParam.EquipTypeCode == 230 )
+                        if ((int?)data.EquipTask.ReqParam.EquipTypeCode == 217 || (int?)data.EquipTask.ReqParam.EquipTypeCode == 230 )
                         {
                             // Hourly archives of 217 and 230 move oldRecord up to the next
                             // multiple of 8, or wrap it to 0 past the end. For example, 13 becomes
@@ -232,7 +232,7 @@ namespace ObvaTo.Drivers
 
                     data.EquipTask.Tag = vteTagInfo;
                     // Only types 217 and 230 leave stage 0 here.
-                    if (data.EquipTask.ReqParam.EquipTypeCode == 217 || data.EquipTask.ReqParam.EquipTypeCode == 230)
+                    if ((int?)data.EquipTask.ReqParam.EquipTypeCode == 217 || (int?)data.EquipTask.ReqParam.EquipTypeCode == 230)
                     {
                         data.EquipTask.Stage++;
                     }
@@ -251,7 +251,7 @@ namespace ObvaTo.Drivers
                     {
                         // The record time is an hours byte followed by a days UInt16. They sit at
                         // 40/41 for 217, 32/33 for 230, 155/156 for 235 and 209/210 for the rest.
-                        if (data.EquipTask.ReqParam.EquipTypeCode == 217)
+                        if ((int?)data.EquipTask.ReqParam.EquipTypeCode == 217)
                         {
                             if (data.EquipTask.ReqParam.ParamNumber == 1500)
                             {
@@ -263,7 +263,7 @@ namespace ObvaTo.Drivers
                             }
                             timestampDays = Convert.ToUInt16(ObvaTo.VspCommonHelper.GetRawDataValue(clearedData, 41, TypeCode.UInt16));
                         } 
-                        else if (data.EquipTask.ReqParam.EquipTypeCode == 230)
+                        else if ((int?)data.EquipTask.ReqParam.EquipTypeCode == 230)
                         {
                             if (data.EquipTask.ReqParam.ParamNumber == 1500)
                             {
@@ -275,17 +275,17 @@ namespace ObvaTo.Drivers
                             }
                             timestampDays = Convert.ToUInt16(ObvaTo.VspCommonHelper.GetRawDataValue(clearedData, 33, TypeCode.UInt16));
                         }
-                        else if (data.EquipTask.ReqParam.EquipTypeCode == 235)
+                        else if ((int?)data.EquipTask.ReqParam.EquipTypeCode == 235)
                         {
                             timestampHours = Convert.ToUInt16(ObvaTo.VspCommonHelper.GetRawDataValue(clearedData, 155, TypeCode.Byte));
                             timestampDays = Convert.ToUInt16(ObvaTo.VspCommonHelper.GetRawDataValue(clearedData, 156, TypeCode.UInt16));
                         }
-                        else if (data.EquipTask.ReqParam.EquipTypeCode == 233 ||
-                        data.EquipTask.ReqParam.EquipTypeCode == 234 ||
-                        data.EquipTask.ReqParam.EquipTypeCode == 227 ||
-                        data.EquipTask.ReqParam.EquipTypeCode == 232 ||
-                        data.EquipTask.ReqParam.EquipTypeCode == 229 ||
-                        data.EquipTask.ReqParam.EquipTypeCode == 231)
+                        else if ((int?)data.EquipTask.ReqParam.EquipTypeCode == 233 ||
+                        (int?)data.EquipTask.ReqParam.EquipTypeCode == 234 ||
+                        (int?)data.EquipTask.ReqParam.EquipTypeCode == 227 ||
+                        (int?)data.EquipTask.ReqParam.EquipTypeCode == 232 ||
+                        (int?)data.EquipTask.ReqParam.EquipTypeCode == 229 ||
+                        (int?)data.EquipTask.ReqParam.EquipTypeCode == 231)
                         {
                             timestampHours = Convert.ToUInt16(ObvaTo.VspCommonHelper.GetRawDataValue(clearedData, 209, TypeCode.Byte));
                             timestampDays = Convert.ToUInt16(ObvaTo.VspCommonHelper.GetRawDataValue(clearedData, 210, TypeCode.UInt16));
@@ -312,7 +312,7 @@ namespace ObvaTo.Drivers
                         {
                             data.Value = DriverHelper.SetFramesAndJoin(GetStringsNoData(data.EquipTask));
 
-                            data.Error = ErrorEnum.NONE;
+                            data.Error = ErrorEnum.Ok;
                             data.TableKey = data.EquipTask.RowKey;
 
                             return;
@@ -326,7 +326,7 @@ namespace ObvaTo.Drivers
                     {
                         if (clearedData.Length != 0)
                         {
-                            if (data.EquipTask.ReqParam.EquipTypeCode == 217)
+                            if ((int?)data.EquipTask.ReqParam.EquipTypeCode == 217)
                             {
                                 if (data.EquipTask.ReqParam.ParamNumber == 1500)
                                 {
@@ -338,7 +338,7 @@ namespace ObvaTo.Drivers
                                 }
                                 timestampDays = Convert.ToUInt16(ObvaTo.VspCommonHelper.GetRawDataValue(clearedData, 41, TypeCode.UInt16));
                             }
-                            else if (data.EquipTask.ReqParam.EquipTypeCode == 230)
+                            else if ((int?)data.EquipTask.ReqParam.EquipTypeCode == 230)
                             {
                                 if (data.EquipTask.ReqParam.ParamNumber == 1500)
                                 {
@@ -350,17 +350,17 @@ namespace ObvaTo.Drivers
                                 }
                                 timestampDays = Convert.ToUInt16(ObvaTo.VspCommonHelper.GetRawDataValue(clearedData, 33, TypeCode.UInt16));
                             }
-                            else if (data.EquipTask.ReqParam.EquipTypeCode == 235)
+                            else if ((int?)data.EquipTask.ReqParam.EquipTypeCode == 235)
                             {
                                 timestampHours = Convert.ToUInt16(ObvaTo.VspCommonHelper.GetRawDataValue(clearedData, 155, TypeCode.Byte));
                                 timestampDays = Convert.ToUInt16(ObvaTo.VspCommonHelper.GetRawDataValue(clearedData, 156, TypeCode.UInt16));
                             }
-                            else if (data.EquipTask.ReqParam.EquipTypeCode == 233 ||
-                            data.EquipTask.ReqParam.EquipTypeCode == 234 ||
-                            data.EquipTask.ReqParam.EquipTypeCode == 227 ||
-                            data.EquipTask.ReqParam.EquipTypeCode == 232 ||
-                            data.EquipTask.ReqParam.EquipTypeCode == 229 ||
-                            data.EquipTask.ReqParam.EquipTypeCode == 231)
+                            else if ((int?)data.EquipTask.ReqParam.EquipTypeCode == 233 ||
+                            (int?)data.EquipTask.ReqParam.EquipTypeCode == 234 ||
+                            (int?)data.EquipTask.ReqParam.EquipTypeCode == 227 ||
+                            (int?)data.EquipTask.ReqParam.EquipTypeCode == 232 ||
+                            (int?)data.EquipTask.ReqParam.EquipTypeCode == 229 ||
+                            (int?)data.EquipTask.ReqParam.EquipTypeCode == 231)
                             {
                                 timestampHours = Convert.ToUInt16(ObvaTo.VspCommonHelper.GetRawDataValue(clearedData, 209, TypeCode.Byte));
                                 timestampDays = Convert.ToUInt16(ObvaTo.VspCommonHelper.GetRawDataValue(clearedData, 210, TypeCode.UInt16));
@@ -392,7 +392,7 @@ namespace ObvaTo.Drivers
                             {
                                 data.Value = DriverHelper.SetFramesAndJoin(GetStringsNoData(data.EquipTask));
 
-                                data.Error = ErrorEnum.NONE;
+                                data.Error = ErrorEnum.Ok;
                                 data.TableKey = data.EquipTask.RowKey;
 
                                 return;
@@ -461,7 +461,7 @@ namespace ObvaTo.Drivers
                         {
                             data.Value = DriverHelper.SetFramesAndJoin(GetStringsNoData(data.EquipTask));
 
-                            data.Error = ErrorEnum.NONE;
+                            data.Error = ErrorEnum.Ok;
                             data.TableKey = data.EquipTask.RowKey;
 
                             return;
@@ -482,7 +482,7 @@ namespace ObvaTo.Drivers
                 // Archive rows skip the measure-unit lookup and the algorithm below.
                 data.Value = fieldValues;
 
-                data.Error = ErrorEnum.NONE;
+                data.Error = ErrorEnum.Ok;
                 data.TableKey = data.EquipTask.RowKey;
 
                 return;
@@ -568,7 +568,7 @@ namespace ObvaTo.Drivers
 
             data.Value = fieldValues;
 
-            data.Error = ErrorEnum.NONE;
+            data.Error = ErrorEnum.Ok;
             data.TableKey = data.EquipTask.RowKey;
         }
 
@@ -596,39 +596,39 @@ namespace ObvaTo.Drivers
             int subNetWorkAddress = 0;
 
             // Вычисляем адрес в подсети устройства
-            if (data.EquipTask.ReqParam.EquipTypeCode == 217)
+            if ((int?)data.EquipTask.ReqParam.EquipTypeCode == 217)
             {
                 subNetWorkAddress = 225;
             }
-            else if (data.EquipTask.ReqParam.EquipTypeCode == 230)
+            else if ((int?)data.EquipTask.ReqParam.EquipTypeCode == 230)
             {
                 subNetWorkAddress = 227;
             }
-            else if (data.EquipTask.ReqParam.EquipTypeCode == 235)
+            else if ((int?)data.EquipTask.ReqParam.EquipTypeCode == 235)
             {
                 subNetWorkAddress = 229;
             }
-            else if (data.EquipTask.ReqParam.EquipTypeCode == 233)
+            else if ((int?)data.EquipTask.ReqParam.EquipTypeCode == 233)
             {
                 subNetWorkAddress = 234;
             }
-            else if (data.EquipTask.ReqParam.EquipTypeCode == 234)
+            else if ((int?)data.EquipTask.ReqParam.EquipTypeCode == 234)
             {
                 subNetWorkAddress = 235;
             }
-            else if (data.EquipTask.ReqParam.EquipTypeCode == 227)
+            else if ((int?)data.EquipTask.ReqParam.EquipTypeCode == 227)
             {
                 subNetWorkAddress = 236;
             }
-            else if (data.EquipTask.ReqParam.EquipTypeCode == 232)
+            else if ((int?)data.EquipTask.ReqParam.EquipTypeCode == 232)
             {
                 subNetWorkAddress = 237;
             }
-            else if (data.EquipTask.ReqParam.EquipTypeCode == 229)
+            else if ((int?)data.EquipTask.ReqParam.EquipTypeCode == 229)
             {
                 subNetWorkAddress = 238;
             }
-            else if (data.EquipTask.ReqParam.EquipTypeCode == 231)
+            else if ((int?)data.EquipTask.ReqParam.EquipTypeCode == 231)
             {
                 subNetWorkAddress = 239;
             }
@@ -724,7 +724,7 @@ namespace ObvaTo.Drivers
             ushort timestampHours = 0;
             ushort timestampDays = 0;
 
-            if (data.EquipTask.ReqParam.EquipTypeCode == 217)
+            if ((int?)data.EquipTask.ReqParam.EquipTypeCode == 217)
             {
                 if (data.EquipTask.ReqParam.ParamNumber == 1500)
                 {
@@ -736,7 +736,7 @@ namespace ObvaTo.Drivers
                 }
                 timestampDays = Convert.ToUInt16(ObvaTo.VspCommonHelper.GetRawDataValue(clearedData, 41, TypeCode.UInt16));
             }
-            else if (data.EquipTask.ReqParam.EquipTypeCode == 230)
+            else if ((int?)data.EquipTask.ReqParam.EquipTypeCode == 230)
             {
                 if (data.EquipTask.ReqParam.ParamNumber == 1500)
                 {
@@ -748,17 +748,17 @@ namespace ObvaTo.Drivers
                 }
                 timestampDays = Convert.ToUInt16(ObvaTo.VspCommonHelper.GetRawDataValue(clearedData, 33, TypeCode.UInt16));
             }
-            else if (data.EquipTask.ReqParam.EquipTypeCode == 235)
+            else if ((int?)data.EquipTask.ReqParam.EquipTypeCode == 235)
             {
                 timestampHours = Convert.ToUInt16(ObvaTo.VspCommonHelper.GetRawDataValue(clearedData, 155, TypeCode.Byte));
                 timestampDays = Convert.ToUInt16(ObvaTo.VspCommonHelper.GetRawDataValue(clearedData, 156, TypeCode.UInt16));
             }
-            else if (data.EquipTask.ReqParam.EquipTypeCode == 233 ||
-                data.EquipTask.ReqParam.EquipTypeCode == 234 ||
-                data.EquipTask.ReqParam.EquipTypeCode == 227 ||
-                data.EquipTask.ReqParam.EquipTypeCode == 232 ||
-                data.EquipTask.ReqParam.EquipTypeCode == 229 ||
-                data.EquipTask.ReqParam.EquipTypeCode == 231)
+            else if ((int?)data.EquipTask.ReqParam.EquipTypeCode == 233 ||
+                (int?)data.EquipTask.ReqParam.EquipTypeCode == 234 ||
+                (int?)data.EquipTask.ReqParam.EquipTypeCode == 227 ||
+                (int?)data.EquipTask.ReqParam.EquipTypeCode == 232 ||
+                (int?)data.EquipTask.ReqParam.EquipTypeCode == 229 ||
+                (int?)data.EquipTask.ReqParam.EquipTypeCode == 231)
             {
                 timestampHours = Convert.ToUInt16(ObvaTo.VspCommonHelper.GetRawDataValue(clearedData, 209, TypeCode.Byte));
                 timestampDays = Convert.ToUInt16(ObvaTo.VspCommonHelper.GetRawDataValue(clearedData, 210, TypeCode.UInt16));

@@ -6,7 +6,6 @@ using System.Linq;
 
 using ObvaTo.Data;
 using ObvaTo.Guardant;
-using static ObvaTo.Data.ArchiveTimeStampHelper;
 using static ObvaTo.Data.EquipTypeHelper;
 using static ObvaTo.Data.MeasureUnitHelper;
 using static ObvaTo.VspCommonHelper;
@@ -46,7 +45,7 @@ namespace ObvaTo.Drivers {
 
             data.RequestData = new byte[request.Count];
             request.CopyTo(data.RequestData);
-            data.Error = ErrorEnum.NoError;
+            data.Error = ErrorEnum.Ok;
         }
 
         /// <summary>
@@ -63,7 +62,7 @@ namespace ObvaTo.Drivers {
                     parsed = DriverHelper.SetFramesAndJoin(GetParsedArchiveFromLoRaMessage(data));
                 }
                 data.Value = parsed;
-                data.Error = ErrorEnum.NoError;
+                data.Error = ErrorEnum.Ok;
                 return;
             }
         }
@@ -89,7 +88,7 @@ namespace ObvaTo.Drivers {
                 var paramValueBuffer = data.ResponseData.Skip(dataOffset).Take(paramLength).ToArray();
                 dataOffset += paramLength;
                 if (paramCode == data.EquipTask.ReqParam.ReadCode) {
-                    paramValue = GetRawDataValue(paramValueBuffer, 0, dataType);
+                    paramValue = VspCommonHelper.GetRawDataValue(paramValueBuffer, 0, dataType);
                     if (!algorithmFuncs.ContainsKey(data.EquipTask.ReqParam.AlgorithmCode))
                         break;
                     else
@@ -104,7 +103,7 @@ namespace ObvaTo.Drivers {
                 data.Error = ErrorEnum.ParseFailed;
                 return String.Empty;
             }
-            return String.Format("{0}\t{1}", ConvertDataValueToStrValue(paramValue, true), MeasureUnitToString(measureUnitInfo));
+            return String.Format("{0}\t{1}", ConvertDataValueToStrValue(paramValue, true), MeasureUnitHelper.MeasureUnitToString(measureUnitInfo));
         }
         IEnumerable<string> GetParsedArchiveFromLoRaMessage(ProcessResponseData data) {
             var fieldValues = new List<string>();

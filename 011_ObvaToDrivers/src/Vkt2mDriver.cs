@@ -46,11 +46,11 @@ namespace ObvaTo.Drivers
 
             // An earlier error other than Incomplite leaves RequestData unset, so no request is
             // built.
-            if (data.Error != ErrorEnum.None && data.Error != ErrorEnum.Incomplite)
+            if (data.Error != ErrorEnum.Ok && data.Error != ErrorEnum.Unknown)
                 return;
             data.RequestData = new byte[buf.Count];
             buf.CopyTo(data.RequestData);
-            data.Error = ErrorEnum.None;
+            data.Error = ErrorEnum.Ok;
         }
 
 
@@ -106,7 +106,7 @@ namespace ObvaTo.Drivers
             buf.Add(0x00);
             data.RequestData = new byte[buf.Count];
             buf.CopyTo(data.RequestData);
-            data.Error = ErrorEnum.None;
+            data.Error = ErrorEnum.Ok;
         }
 
 
@@ -158,12 +158,12 @@ namespace ObvaTo.Drivers
 
             // Parse errors set by GetParsedParam stop here, so Value and TableKey are left
             // unchanged.
-            if (data.Error != ErrorEnum.None && data.Error != ErrorEnum.Incomplite)
+            if (data.Error != ErrorEnum.Ok && data.Error != ErrorEnum.Unknown)
                 return;
 
             data.TableKey = data.EquipTask.RowKey;
             data.Value = result;
-            data.Error = ErrorEnum.None;
+            data.Error = ErrorEnum.Ok;
         }
 
         protected void OnProcessResponse_Old(ProcessResponseData data)
@@ -172,11 +172,11 @@ namespace ObvaTo.Drivers
   
             if (data.EquipTask.ReqParam.Format != (int)TsFrameCodeEnum.ReadDeviceInfo && data.EquipTask.ReqParam.Format != (int)TsFrameCodeEnum.GotoForArchive)
                 result = DriverHelper.SetFrames(GetParsedParam(data));
-            if (data.Error != ErrorEnum.None && data.Error != ErrorEnum.Incomplite)
+            if (data.Error != ErrorEnum.Ok && data.Error != ErrorEnum.Unknown)
                 return;
             data.TableKey = data.EquipTask.RowKey;
             data.Value = "\t" + result + "\u000C";
-            data.Error = ErrorEnum.None;
+            data.Error = ErrorEnum.Ok;
         }
 
 

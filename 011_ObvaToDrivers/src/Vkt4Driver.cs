@@ -109,7 +109,7 @@ namespace ObvaTo.Drivers
             }
             data.RequestData = new byte[request.Count];
             request.CopyTo(data.RequestData);
-            data.Error = ErrorEnum.OK;
+            data.Error = ErrorEnum.Ok;
         }
 
         #region Вспомогательные методы
@@ -187,7 +187,7 @@ namespace ObvaTo.Drivers
                         }
 
                         data.Value = result;
-                        data.Error = ErrorEnum.OK;
+                        data.Error = ErrorEnum.Ok;
                         return;
                     }
                     // At stage 0, archive reads return only the column names. The records come in
@@ -196,7 +196,7 @@ namespace ObvaTo.Drivers
                     {
                         result = GetFieldNameString(data);
                         data.Value = result;
-                        data.Error = ErrorEnum.OK;
+                        data.Error = ErrorEnum.Ok;
                         return;
                     }
                     else
@@ -240,7 +240,7 @@ namespace ObvaTo.Drivers
             }
             data.TableKey = data.EquipTask.RowKey;
             data.Value = result;
-            data.Error = ErrorEnum.OK;
+            data.Error = ErrorEnum.Ok;
         }
         private string ParseDateTime(ProcessResponseData data)
         {

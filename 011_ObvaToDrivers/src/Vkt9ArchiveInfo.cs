@@ -234,7 +234,7 @@ namespace ObvaTo.Drivers
             {
                 switch (equipTypeInfo.Code)
                 {
-                    case EquipTypeCodeEnum.Vkt9:
+                    case EquipTypeCodeEnum.VKT_9:
                         {
                             // TryGetValue sets result to 0 on a miss, so an unmapped kind also
                             // yields 0.

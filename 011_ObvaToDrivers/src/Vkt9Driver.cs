@@ -83,7 +83,7 @@ namespace ObvaTo.Drivers
 						case "0":
 							return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.GJ];
 						case "1":
-							return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.Gcal];
+							return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.GCal];
 						default:
 							return null;
 					}

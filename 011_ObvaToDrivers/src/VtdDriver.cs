@@ -40,7 +40,7 @@ namespace ObvaTo.Drivers
             srq.Add(0);
             srq.Add(0);
             data.RequestData = srq.ToArray();
-            data.Error = ErrorEnum.NoError;
+            data.Error = ErrorEnum.Ok;
         }
 
         internal static string GetNameDevice(byte ver) {

@@ -212,7 +212,7 @@ namespace ObvaTo.Drivers
             requestData.Add(0x00);
 
             data.RequestData = requestData.ToArray();
-            data.Error = ErrorEnum.NoError;
+            data.Error = ErrorEnum.Ok;
         }
 
         private void OnProcessRequestWriteInternal(ProcessRequestData data)
@@ -248,7 +248,7 @@ namespace ObvaTo.Drivers
             requestData.Add(0x00);
 
             data.RequestData = requestData.ToArray();
-            data.Error = ErrorEnum.NoError;
+            data.Error = ErrorEnum.Ok;
         }
 
         /// <inheritdoc/>
@@ -284,7 +284,7 @@ namespace ObvaTo.Drivers
                                 data.TableKey = data.EquipTask.RowKey;
                                 strResult += "\t" + data.EquipTask.RowKey.GetTime().ToString("dd.MM.yyyy HH:mm:ss", CultureInfo.InvariantCulture) + "\f";
                                 strResult += "\tНет данных\f";
-                                data.Value = strResult; data.Error = ErrorEnum.NoError; return;
+                                data.Value = strResult; data.Error = ErrorEnum.Ok; return;
                             }
                             else
                             {
@@ -312,7 +312,7 @@ namespace ObvaTo.Drivers
                 strResult = string.Format("\t{0}\t{1}\f", value, measure.Name);
 
                 data.TableKey = data.EquipTask.RowKey;
-                data.Value = strResult; data.Error = ErrorEnum.NoError; return;
+                data.Value = strResult; data.Error = ErrorEnum.Ok; return;
             }
 
             #region Параметры всех форматов
@@ -485,7 +485,7 @@ namespace ObvaTo.Drivers
                 {
                     strResult = GetFieldsName(data);
                     data.EquipTask.Stage++;
-                    data.Value = strResult; data.Error = ErrorEnum.NoError; return;
+                    data.Value = strResult; data.Error = ErrorEnum.Ok; return;
                 }
                 if (data.EquipTask.Stage == 1)
                 {
@@ -510,7 +510,7 @@ namespace ObvaTo.Drivers
 
                         var nextRow = new Row(data.EquipTask.RowKey)
                         {
-                            Result = ErrorEnum.NoError,
+                            Result = ErrorEnum.Ok,
                             Value = strResult
                         };
                         data.EquipTask.Rows.Add(nextRow);
@@ -525,7 +525,7 @@ namespace ObvaTo.Drivers
                 {
                     strResult = GetFieldsName(data);
                     data.EquipTask.Stage++;
-                    data.Value = strResult; data.Error = ErrorEnum.NoError; return;
+                    data.Value = strResult; data.Error = ErrorEnum.Ok; return;
                 }
                 if (data.EquipTask.Stage == 1)
                 {
@@ -550,7 +550,7 @@ namespace ObvaTo.Drivers
 
                         var nextRow = new Row(data.EquipTask.RowKey)
                         {
-                            Result = ErrorEnum.NoError,
+                            Result = ErrorEnum.Ok,
                             Value = strResult
                         };
                         data.EquipTask.Rows.Add(nextRow);
@@ -565,7 +565,7 @@ namespace ObvaTo.Drivers
                 {
                     strResult = GetFieldsForNSArchives(data);
                     data.EquipTask.Stage++;
-                    data.Value = strResult; data.Error = ErrorEnum.NoError; return;
+                    data.Value = strResult; data.Error = ErrorEnum.Ok; return;
                 }
                 if (data.EquipTask.Stage == 1)
                 {
@@ -661,7 +661,7 @@ namespace ObvaTo.Drivers
                             }
                             var nextRow = new Row(data.EquipTask.RowKey)
                             {
-                                Result = ErrorEnum.NoError,
+                                Result = ErrorEnum.Ok,
                                 Value = strResult
                             };
                             data.EquipTask.Rows.Add(nextRow);
@@ -677,7 +677,7 @@ namespace ObvaTo.Drivers
                 {
                     strResult = GetFieldsName(data);
                     data.EquipTask.Stage++;
-                    data.Value = strResult; data.Error = ErrorEnum.NoError; return;
+                    data.Value = strResult; data.Error = ErrorEnum.Ok; return;
                 }
                 if (data.EquipTask.Stage == 1)
                 {
@@ -777,7 +777,7 @@ namespace ObvaTo.Drivers
             #endregion Параметры всех форматов
 
             data.TableKey = data.EquipTask.RowKey;
-            data.Value = strResult; data.Error = ErrorEnum.NoError; return;
+            data.Value = strResult; data.Error = ErrorEnum.Ok; return;
         }
 
         /// <summary>

@@ -317,7 +317,7 @@ namespace ObvaTo.Guardant
                         return MakeError(null, FailReadRemote);
                 }
                 var sender = new VspMessageEndPoint(VspMessageEndPointTypeEnum.Client, vspClient.SystemNodeId);
-                var recipient = new VspMessageEndPoint(VspMessageEndPointTypeEnum.DataSource, vspClient.SystemNodeId);
+                var recipient = new VspMessageEndPoint(VspMessageEndPointTypeEnum.AppService, vspClient.SystemNodeId);
                 return LoadFromService(vspClient, sender, recipient, token, cancellationToken);
             }
             catch (Exception ex)
@@ -349,7 +349,7 @@ namespace ObvaTo.Guardant
                 requestMsg.AllowCallback = false;
                 requestMsg.SetData(request);
                 var requestResult = client.Request(requestMsg, cancellationToken).GetData<VspContentResponse>();
-                if (requestResult.Error != Data.ErrorEnum.Success)
+                if (requestResult.Error != Data.ErrorEnum.Ok)
                     return MakeError(null, $"Не удалось получить сведения о лицензии из-за ошибки # {(int)requestResult.Error}");
                 // The response must carry the licence-response identifier. Any other content type
                 // is reported as error 91 rather than being cast.

@@ -325,7 +325,7 @@ namespace ObvaTo.Guardant
         request.AllowCallback = false;
         request.SetData(content);
         var response = client.Request(request, cancellationToken).GetData<VspContentResponse>();
-        if (response.Error != ErrorEnum.Successful)
+        if (response.Error != ErrorEnum.Ok)
         {
           return MakeError($"Не удалось получить сведения об идентификаторе компьютера из-за ошибки # {(int)response.Error}");
         }

@@ -52,17 +52,9 @@ namespace ObvaTo.Drivers.ObvaTo3
         internal readonly EquipTableContractTime TableContractTime = new EquipTableContractTime();
 
         internal readonly EquipSettingMap EquipSettings = new EquipSettingMap();
-        internal readonly ADDSTRUCT pAddStruct = new ADDSTRUCT();
-    }
-
-    /// <summary>
-    /// Дополнительные данные задачи: группа версии прибора, пароль, буфер поверки
-    /// </summary>
-    internal class ADDSTRUCT
-    {
-        internal int iEqVersion;
-        internal string sPSW;
-        internal byte[] pVerificationBuffer;
+        // Промежуточные значения драйвера между стадиями опроса (по имени)
+        internal readonly StringMap TempData = new StringMap();
+        internal readonly DOPSTRUCT pAddStruct = new DOPSTRUCT();
     }
 
     /// <summary>

@@ -58,7 +58,7 @@ namespace ObvaTo.Drivers.ObvaTo3
 			if (!driverDotNet.NeedUseGetParamType)
 			{
 				result.IsMultipleStage = true;
-				result.Error = ErrorEnum.Success;
+				result.Error = ErrorEnum.Ok;
 				return result;
 			}
 
@@ -66,7 +66,7 @@ namespace ObvaTo.Drivers.ObvaTo3
 			pTask.m_ParPar = parameters.Param.ParamNumber;
 
 			result.IsMultipleStage = driverDotNet.GetParamType(pTask);
-			result.Error = ErrorEnum.Success;
+			result.Error = ErrorEnum.Ok;
 
 			return result;
 		}
@@ -175,7 +175,7 @@ namespace ObvaTo.Drivers.ObvaTo3
 				pTask.m_mLen = 0;
 				pTask.m_mStart = 0;
 			}
-			else if (TableKeyTypeEnum.Number == parameters.TableKeyType)
+			else if (TableKeyTypeEnum.Index == parameters.TableKeyType)
 			{
 				pTask.m_mLen = 1;
 				pTask.m_mStart = parameters.EquipTask.RowKey.GetIndex();
@@ -383,7 +383,7 @@ namespace ObvaTo.Drivers.ObvaTo3
 			// second.
 			string[] pair = strValue.Split(new Char[] { '\t', '\f' }, StringSplitOptions.RemoveEmptyEntries);
 
-			if (TableKeyTypeEnum.Number == parameters.TableKeyType)
+			if (TableKeyTypeEnum.Index == parameters.TableKeyType)
 			{
 				int index;
 				if (1 <= pair.Length && int.TryParse(pair[0], out index))
@@ -440,7 +440,7 @@ namespace ObvaTo.Drivers.ObvaTo3
 				// carried forward.
 				SaveTaskSettings(parameters);
 
-				if (ErrorEnum.Success == result.Error)
+				if (ErrorEnum.Ok == result.Error)
 				{
 					int length = requestData.Count;
 					// Padding bytes are left zero around the request, e.g. 10 data bytes with 2
@@ -501,7 +501,7 @@ namespace ObvaTo.Drivers.ObvaTo3
 				int iRes = driverDotNet.UnpackAnswer(parameters, pTask, pEquip, answerData, units, arch);
 
 				result.Error = EquipTypeHelper.ConvertDllResToServiceRes(iRes);
-				if (ErrorEnum.Success != result.Error)
+				if (ErrorEnum.Ok != result.Error)
 				{
 					pTask.bClear = false; 
 					return result;
@@ -544,7 +544,7 @@ namespace ObvaTo.Drivers.ObvaTo3
 					else if (null == parameters.EquipTask.RowKey)
 					{
 						// Без ключа просто отдаем таблицу.
-						if (TableKeyTypeEnum.Number == parameters.TableKeyType)
+						if (TableKeyTypeEnum.Index == parameters.TableKeyType)
 						{
 							// Without a row key the whole table is returned with a header column
 							// named Index or Time prepared to it.

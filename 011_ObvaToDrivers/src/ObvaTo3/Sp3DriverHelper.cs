@@ -121,7 +121,7 @@ namespace ObvaTo.Drivers.ObvaTo3
         /// Styles other than 0..2 fall back to style 0. With needTF set, the text gets a leading
         /// tab and a trailing form feed.
         /// </summary>
-        public static string FormatDateTime(DateTime time, bool needTF, int style)
+        public static string FormatDateTime(this DateTime time, bool needTF, int style = 0)
         {
             switch (style)
             {
@@ -136,11 +136,11 @@ namespace ObvaTo.Drivers.ObvaTo3
             }
         }
 
-        internal static string Format(object val) => MeasureValue.Pack(val);
+        internal static string Format(this object val) => MeasureValue.Pack(val);
 
         #region Scanf
 
-        internal static bool Scanf<T>(string text, out T result) => MeasureValue.TryUnpack(text, out result);
+        internal static bool Scanf<T>(this string text, out T result) => MeasureValue.TryUnpack(text, out result);
 
         #endregion
 
@@ -162,7 +162,7 @@ namespace ObvaTo.Drivers.ObvaTo3
         /// around a placeholder stays in its group, so it still has to match. A run of whitespace
         /// in the spec matches any run of whitespace in text.
         /// </summary>
-        internal static void Scanf(string text, string fieldSpecification, params object[] targets)
+        internal static void Scanf(this string text, string fieldSpecification, params object[] targets)
         {
             try
             {
@@ -235,7 +235,7 @@ namespace ObvaTo.Drivers.ObvaTo3
         /// method returns one parsed object per placeholder token. An entry stays null when its
         /// group index is out of range or its type name is unknown.
         /// </summary>
-        internal static object[] Scanf(string text, string fieldSpecification)
+        internal static object[] Scanf(this string text, string fieldSpecification)
         {
             object[] results = null;
             try
@@ -531,7 +531,7 @@ namespace ObvaTo.Drivers.ObvaTo3
         /// ignored, so local and UTC values convert the same way. A time past the uint range gives
         /// an unchecked cast result.
         /// </summary>
-        public static uint DateToSecs(in DateTime myDate)
+        public static uint DateToSecs(this in DateTime myDate)
         {
             double dSecs;
 
@@ -552,7 +552,7 @@ namespace ObvaTo.Drivers.ObvaTo3
         /// </summary>
         /// <param name="dwSecs">Секунды от 1970.1.1</param>
         /// <returns></returns>
-        public static DateTime TranslateSecsToDate(in uint dwSecs)
+        public static DateTime TranslateSecsToDate(this in uint dwSecs)
         {
             return TimeAt1970.AddSeconds(dwSecs);
         }
@@ -605,7 +605,7 @@ namespace ObvaTo.Drivers.ObvaTo3
             int hour = taskTime.GetHour();
             int minute = taskTime.GetMinute();
             int second = taskTime.GetSecond();
-            if (archiveType == ArchiveTypeEnum.Integrals || archiveType == ArchiveTypeEnum.Integral)
+            if (archiveType == ArchiveTypeEnum.Integral || archiveType == ArchiveTypeEnum.Integral)
             {
                 if (contractDay >= 1 && contractDay <= 28)
                 {
@@ -620,7 +620,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                 }
             }
 
-            if (archiveType == ArchiveTypeEnum.Integrals || archiveType == ArchiveTypeEnum.Integral ||
+            if (archiveType == ArchiveTypeEnum.Integral || archiveType == ArchiveTypeEnum.Integral ||
                 archiveType == ArchiveTypeEnum.HalfHour)
             {
                 // For integral and half-hour archives a contract hour in 0..23 moves back one
@@ -641,7 +641,7 @@ namespace ObvaTo.Drivers.ObvaTo3
 
             // Every archive type listed here ends at the last second of its hour. Other types keep
             // the task's minute and second.
-            if (archiveType == ArchiveTypeEnum.Integrals || archiveType == ArchiveTypeEnum.Integral ||
+            if (archiveType == ArchiveTypeEnum.Integral || archiveType == ArchiveTypeEnum.Integral ||
                 archiveType == ArchiveTypeEnum.HalfHour || archiveType == ArchiveTypeEnum.Other)
             {
                 minute = 59;

@@ -45,4 +45,14 @@ namespace ObvaTo.Drivers.ObvaTo3
     internal sealed class Sp3Driver_Tsrv043 : Sp3DriverWithoutFormats { }
     internal sealed class Sp3Driver_Ursv010m : Sp3DriverWithoutFormats { }
     internal sealed class Sp3Driver_Vkt5 : Sp3DriverWithoutFormats { }
+
+    // Драйверы, чьи файлы не собираются: их таблицы форматов, коды ошибок и команд в комплекс не входят (см. ObvaTo.Drivers.csproj)
+    internal sealed class Sp3Driver_Ivk102 : Sp3DriverWithoutFormats { }
+    internal sealed class Sp3Driver_Ivk103 : Sp3DriverWithoutFormats { }
+    internal sealed class Sp3Driver_Ro2 : Sp3DriverWithoutFormats { }
+    internal sealed class Sp3Driver_Rt : Sp3DriverWithoutFormats { }
+    internal sealed class Sp3Driver_Tsrv024m_plus : Sp3DriverWithoutFormats { }
+    internal sealed class Sp3Driver_Tv7 : Sp3DriverWithoutFormats { }
+    internal sealed class Sp3Driver_Ursv5xx : Sp3DriverWithoutFormats { }
+    internal sealed class Sp3Driver_Ursv5xxC : Sp3DriverWithoutFormats { }
 }

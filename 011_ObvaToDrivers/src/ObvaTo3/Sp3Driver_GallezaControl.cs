@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using ObvaTo.Data;
 
 namespace ObvaTo.Drivers.ObvaTo3;
 
@@ -45,7 +46,7 @@ internal class Sp3Driver_GallezaControl : Sp3Driver {
         }
 
         if (Sp3DriverHelper.GetAt(Answer, 0) == code) {
-            return (int) ErrorEnum.NoError;
+            return (int) ErrorEnum.Ok;
         }
 
         // The expected code with the high bit set marks an error reply. Error code 3 maps to
@@ -133,7 +134,7 @@ internal class Sp3Driver_GallezaControl : Sp3Driver {
                 return (int) ErrorEnum.FormatDisabled;
         }
 
-        return (int) ErrorEnum.NoError;
+        return (int) ErrorEnum.Ok;
     }
 
     /// <summary>
@@ -153,16 +154,16 @@ internal class Sp3Driver_GallezaControl : Sp3Driver {
             case Sp3DriverDataTypeEnum.t3_BYTE:
                 Value = bValue.ToString();
                 break;
-            case Sp3DriverDataTypeEnum.t4_CHAR:
+            case Sp3DriverDataTypeEnum.t4_SByte:
                 Value = chValue.ToString();
                 break;
-            case Sp3DriverDataTypeEnum.t5_WORD:
+            case Sp3DriverDataTypeEnum.t5_UShort:
                 Value = wValue.ToString();
                 break;
-            case Sp3DriverDataTypeEnum.t6_INT:
+            case Sp3DriverDataTypeEnum.t6_Short:
                 Value = shValue.ToString();
                 break;
-            case Sp3DriverDataTypeEnum.t7_HALF:
+            case Sp3DriverDataTypeEnum.t7_String:
                 Value = strValue;
                 break;
             case Sp3DriverDataTypeEnum.t8_Double:
@@ -172,7 +173,7 @@ internal class Sp3Driver_GallezaControl : Sp3Driver {
                 return (int) ErrorEnum.UnknownFormatData;
         }
 
-        return (int) ErrorEnum.NoError;
+        return (int) ErrorEnum.Ok;
     }
 
     /// <summary>
@@ -186,7 +187,7 @@ internal class Sp3Driver_GallezaControl : Sp3Driver {
             case 1001:
             case 1003:
             case 1102:
-                return (int) ErrorEnum.NoError;
+                return (int) ErrorEnum.Ok;
         }
 
         return (int) ErrorEnum.UnknownNameParametr;
@@ -225,7 +226,7 @@ internal class Sp3Driver_GallezaControl : Sp3Driver {
             myTask.m_Answer = "\tДанные отвергнуты" + '\f';
             myTask.bClear = false;
             return (int) ErrorEnum.AttemptUnload;
-        } else if (iError != (int) ErrorEnum.NoError) {
+        } else if (iError != (int) ErrorEnum.Ok) {
             return iError;
         }
 
@@ -235,7 +236,7 @@ internal class Sp3Driver_GallezaControl : Sp3Driver {
             myTask.m_Answer = "\tДанные отвергнуты" + '\f';
             myTask.bClear = false;
             return (int) ErrorEnum.AttemptUnload;
-        } else if (iError != (int) ErrorEnum.NoError) {
+        } else if (iError != (int) ErrorEnum.Ok) {
             return iError;
         }
 
@@ -256,20 +257,20 @@ internal class Sp3Driver_GallezaControl : Sp3Driver {
             iError = Algoritm(ref iDataType, ref dwValue, ref flValue, ref bValue, ref chValue, ref wValue, ref shValue,
                 ref strValue, ref dValue, myTask, ref iFlagReadWrite, ref Value);
 
-            if (iError != (int) ErrorEnum.NoError) {
+            if (iError != (int) ErrorEnum.Ok) {
                 return iError;
             }
         } else {
             iError = SpecAlgoritm(ref iDataType, ref dwValue, ref flValue, ref bValue, ref chValue, ref wValue,
                 ref shValue, ref strValue, ref dValue, myTask, myUzel, ref iFlagReadWrite, ref Value, ref Unit);
-            if (iError != (int) ErrorEnum.NoError) {
+            if (iError != (int) ErrorEnum.Ok) {
                 return iError;
             }
         }
 
         myTask.m_Answer = "\t" + Value + "\t" + Unit + '\f';
         myTask.bClear = false;
-        return (int) ErrorEnum.NoError;
+        return (int) ErrorEnum.Ok;
     }
 
     internal override int FillRequestWrite(ObvaTo.Data.Transport.EquipManagerParams parameters, ClientTask myTask,
@@ -293,7 +294,7 @@ internal class Sp3Driver_GallezaControl : Sp3Driver {
             return (int) (ErrorEnum.UnknownNumberParametr);
         }
 
-        return (int) ErrorEnum.NoError;
+        return (int) ErrorEnum.Ok;
     }
 
     internal override int FillRequestRead(ObvaTo.Data.Transport.EquipManagerParams parameters, ClientTask myTask,
@@ -324,6 +325,6 @@ internal class Sp3Driver_GallezaControl : Sp3Driver {
                 return (int) (ErrorEnum.FormatDisabled);
         }
 
-        return (int) ErrorEnum.NoError;
+        return (int) ErrorEnum.Ok;
     }
 }

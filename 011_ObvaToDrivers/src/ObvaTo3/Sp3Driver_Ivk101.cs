@@ -661,7 +661,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                     case Sp3DriverDataTypeEnum.t3_BYTE:
                         Value = bValue.ToString();
                         break;
-                    case Sp3DriverDataTypeEnum.t4_Char:
+                    case Sp3DriverDataTypeEnum.t4_SByte:
                         Value = chValue.ToString();
                         break;
                     case Sp3DriverDataTypeEnum.t5_UShort:
@@ -676,7 +676,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                     case Sp3DriverDataTypeEnum.t8_Double:
                         Value = dValue.ToString("G7", System.Globalization.CultureInfo.InvariantCulture);
                         break;
-                    case Sp3DriverDataTypeEnum.t10_SecDWORD:
+                    case Sp3DriverDataTypeEnum.t10_INT32:
                         // The value is reinterpreted as signed; for example, 0xFFFFFFFF prints as
                         // -1.
                         Value = ((int)dwValue).ToString();

@@ -410,13 +410,13 @@ namespace ObvaTo.Drivers.ObvaTo3
                             case (int)Sp3DriverDataTypeEnum.t3_BYTE:
                                 Value = bValue.ToString();
                                 break;
-                            case (int)Sp3DriverDataTypeEnum.t4_SBYTE:
+                            case (int)Sp3DriverDataTypeEnum.t4_SByte:
                                 Value = chValue.ToString();
                                 break;
                             case (int)Sp3DriverDataTypeEnum.t5_UShort:
                                 Value = wValue.ToString();
                                 break;
-                            case (int)Sp3DriverDataTypeEnum.t6_SHORT:
+                            case (int)Sp3DriverDataTypeEnum.t6_Short:
                                 Value = shValue.ToString();
                                 break;
                             case (int)Sp3DriverDataTypeEnum.t7_String:

@@ -166,7 +166,7 @@ namespace ObvaTo.Drivers.ObvaTo3 {
                         if ( temp32 != 2 ) return 22;
 
                         iDataType = Sp3DriverDataTypeEnum.t1_DWORD;
-                        if ( !Scanf(myTask.m_Answer, out dwValue) ) return 23;
+                        if ( !Sp3DriverHelper.Scanf(myTask.m_Answer, out dwValue) ) return 23;
                     }
                     break;
                 case 2:
@@ -195,7 +195,7 @@ namespace ObvaTo.Drivers.ObvaTo3 {
                         temp32 = Answer.GetAt(3); temp32 = ( temp32 << 8 ) | Answer.GetAt(4);
                         if ( temp32 != 2 ) return 22;
                         iDataType = Sp3DriverDataTypeEnum.t2_FLOAT;
-                        if ( !Scanf(myTask.m_Answer, out flValue) ) return 23;
+                        if ( !Sp3DriverHelper.Scanf(myTask.m_Answer, out flValue) ) return 23;
                     }
                     break;
                 case 4:
@@ -272,7 +272,7 @@ namespace ObvaTo.Drivers.ObvaTo3 {
                         if ( temp32 != 2 ) return 22;
                         iDataType = Sp3DriverDataTypeEnum.t1_DWORD;
 
-                        if ( !Scanf(myTask.m_Answer, out dwValue) ) return 23;
+                        if ( !Sp3DriverHelper.Scanf(myTask.m_Answer, out dwValue) ) return 23;
                     }
                     break;
                 case 17: // IvkTer
@@ -292,7 +292,7 @@ namespace ObvaTo.Drivers.ObvaTo3 {
                         temp32 = Answer.GetAt(3); temp32 = ( temp32 << 8 ) | Answer.GetAt(4);
                         if ( temp32 != 4 ) return 22;
                         iDataType = Sp3DriverDataTypeEnum.t8_Double;
-                        if ( !Scanf(myTask.m_Answer, out dValue) ) return 23;
+                        if ( !Sp3DriverHelper.Scanf(myTask.m_Answer, out dValue) ) return 23;
                     }
                     break;
 
@@ -322,7 +322,7 @@ namespace ObvaTo.Drivers.ObvaTo3 {
                 ref int iFlagReadWrite,
                 ref string Value) {
             if ( myTask.m_AlgorithmCode == 5 ) {
-                Value = FormatDateTime(TranslateSecsToDate(dwValue), false, 0);
+                Value = Sp3DriverHelper.FormatDateTime(Sp3DriverHelper.TranslateSecsToDate(dwValue), false, 0);
             }
             else {
                 switch ( iDataType ) {
@@ -335,7 +335,7 @@ namespace ObvaTo.Drivers.ObvaTo3 {
                     case Sp3DriverDataTypeEnum.t3_BYTE:
                         Value = bValue.ToString();
                         break;
-                    case Sp3DriverDataTypeEnum.t4_CHAR:
+                    case Sp3DriverDataTypeEnum.t4_SByte:
                         Value = chValue.ToString();
                         break;
                     case Sp3DriverDataTypeEnum.t5_UShort:
@@ -455,7 +455,7 @@ namespace ObvaTo.Drivers.ObvaTo3 {
                 temp32 = ( temp32 << 8 ) | pByte[4];
                 temp32 = ( temp32 << 8 ) | pByte[5];
                 temp32 = ( temp32 << 8 ) | pByte[6];
-                dt = TranslateSecsToDate(temp32);
+                dt = Sp3DriverHelper.TranslateSecsToDate(temp32);
 
                 // For a TimeRange key only records inside [TimeStamp, TimeStampNext) count, so a
                 // record stamped exactly TimeStampNext is outside. Other key types accept any
@@ -476,10 +476,10 @@ L0:
                 case 20:
                 case 26:
                 case 27:
-                    cr = FormatDateTime(dt, true, 1) + "\tDopUkazatel" + (char) 12;
+                    cr = Sp3DriverHelper.FormatDateTime(dt, true, 1) + "\tDopUkazatel" + (char) 12;
                     break;
                 default:
-                    cr = FormatDateTime(dt, true, 0);
+                    cr = Sp3DriverHelper.FormatDateTime(dt, true, 0);
                     break;
             }
             return cr;
@@ -601,7 +601,7 @@ L0:
                             // With code 60 and format 15 or 16, the task gets a "no data" row
                             // stamped with taskTime and counts as success.
                             if ( myTask.m_Format == 15 || myTask.m_Format == 16 ) {
-                                strValue = FormatDateTime(myTask.taskTime, true, 1);
+                                strValue = Sp3DriverHelper.FormatDateTime(myTask.taskTime, true, 1);
                                 strValue += "\tDopUkazatel" + (char) 12;
                                 strValue += "\tНет данных" + (char) 12;
                                 myTask.m_Answer = strValue;
@@ -987,10 +987,10 @@ L0:
             {
                 // Flow values are converted from the task's measure unit to cubic units before
                 // encoding. Without a measure unit the result is 13.
-                if ( !Scanf(NewValue, out double value) || parameters.EquipTask.MeasureUnit == null )
+                if ( !Sp3DriverHelper.Scanf(NewValue, out double value) || parameters.EquipTask.MeasureUnit == null )
                     return 13;
 
-                NewValue = Format((float)MeasureUnitHelper.Convert(value, parameters.EquipTask.MeasureUnit.Type, MeasureUnitTypeEnum.Cubic));
+                NewValue = Sp3DriverHelper.Format((float)MeasureUnitHelper.Convert(value, parameters.EquipTask.MeasureUnit.Type, MeasureUnitTypeEnum.Cubic));
             }
 
             switch ( myTask.m_Format ) {
@@ -1003,7 +1003,7 @@ L0:
                     Request.Add(0);
                     Request.Add(0x02);
                     Request.Add(0x04);
-                    if ( !Scanf(NewValue, out temp32) ) return 13;
+                    if ( !Sp3DriverHelper.Scanf(NewValue, out temp32) ) return 13;
                     Request.Add((byte) ( temp32 >> 24 ));
                     Request.Add((byte) ( temp32 >> 16 ));
                     Request.Add((byte) ( temp32 >> 8 ));
@@ -1018,9 +1018,9 @@ L0:
                     Request.Add(0);
                     Request.Add(0x02);
                     Request.Add(0x04);
-                    if ( !Scanf(NewValue, out ftemp) ) return 13;
+                    if ( !Sp3DriverHelper.Scanf(NewValue, out ftemp) ) return 13;
                     Request.AddRange(BitConverter.GetBytes(ftemp).Reverse().ToArray());
-                    myTask.m_Answer = Format(ftemp);
+                    myTask.m_Answer = Sp3DriverHelper.Format(ftemp);
                     break;
                 case 5:
                     // Single-register write with high byte 0. The value is cut to its low byte, so
@@ -1028,7 +1028,7 @@ L0:
                     Request.Add(0x06);
                     Request.Add((byte) ( myTask.m_ReadCode >> 8 ));
                     Request.Add((byte) myTask.m_ReadCode);
-                    if ( !Scanf(NewValue, out temp32) ) return 13;
+                    if ( !Sp3DriverHelper.Scanf(NewValue, out temp32) ) return 13;
                     btemp = (byte) temp32;
                     Request.Add(0);
                     Request.Add(btemp);
@@ -1037,7 +1037,7 @@ L0:
                     Request.Add(0x06);
                     Request.Add((byte) ( myTask.m_ReadCode >> 8 ));
                     Request.Add((byte) myTask.m_ReadCode);
-                    if ( !Scanf(NewValue, out wtemp) ) return 13;
+                    if ( !Sp3DriverHelper.Scanf(NewValue, out wtemp) ) return 13;
                     Request.Add((byte) ( wtemp >> 8 ));
                     Request.Add((byte) wtemp);
                     break;
@@ -1048,9 +1048,9 @@ L0:
                     Request.Add(0);
                     Request.Add(0x02);
                     Request.Add(0x04);
-                    if ( !Scanf(NewValue, out DateTime dt) ) return 13;
+                    if ( !Sp3DriverHelper.Scanf(NewValue, out DateTime dt) ) return 13;
                     // The date goes out as the seconds count DateToSecs produces.
-                    temp32 = DateToSecs(dt);
+                    temp32 = Sp3DriverHelper.DateToSecs(dt);
                     Request.Add((byte) ( temp32 >> 24 ));
                     Request.Add((byte) ( temp32 >> 16 ));
                     Request.Add((byte) ( temp32 >> 8 ));
@@ -1142,25 +1142,25 @@ L0:
 
                             if ( myTask.m_ParPar == 1500 ) {
                                 Request.Add(0);
-                                Request.Add((byte) GetHour(myTask.taskTime));
+                                Request.Add((byte) myTask.taskTime.GetHour());
                             }
                             else if ( myTask.m_ParPar == 1501 ) {
                                 Request.Add(0);
                                 Request.Add(0);
                             }
                             else if ( myTask.m_ParPar == 1503 ) {
-                                Request.Add((byte) GetMinute(myTask.taskTime));
-                                Request.Add((byte) GetHour(myTask.taskTime));
+                                Request.Add((byte) myTask.taskTime.GetMinute());
+                                Request.Add((byte) myTask.taskTime.GetHour());
                             }
                             else {
                                 Request.Add(0);
                                 Request.Add(0);
                             }
 
-                            Request.Add((byte) GetDay(myTask.taskTime));
-                            Request.Add((byte) GetMonth(myTask.taskTime));
+                            Request.Add((byte) myTask.taskTime.GetDay());
+                            Request.Add((byte) myTask.taskTime.GetMonth());
 
-                            year = GetYear(myTask.taskTime);
+                            year = myTask.taskTime.GetYear();
 
                             // Years 1970-1999 send year - 1900 and later years send year - 2000,
                             // so 1985 gives 85 and 2023 gives 23. An earlier year adds no year
@@ -1229,15 +1229,15 @@ L0:
                             Request.Add(0);
 
                             if ( myTask.m_ParPar == 1500 ) {
-                                Request.Add((byte) GetHour(myTask.taskTime));
+                                Request.Add((byte) myTask.taskTime.GetHour());
                             }
                             else {
                                 Request.Add(0);
                             }
 
-                            Request.Add((byte) GetDay(myTask.taskTime));
-                            Request.Add((byte) GetMonth(myTask.taskTime));
-                            year = GetYear(myTask.taskTime);
+                            Request.Add((byte) myTask.taskTime.GetDay());
+                            Request.Add((byte) myTask.taskTime.GetMonth());
+                            year = myTask.taskTime.GetYear();
 
                             if ( year >= 1970 && year <= 1999 ) {
                                 Request.Add((byte) ( year - 1900 ));

@@ -11,6 +11,16 @@ namespace ObvaTo.Drivers.ObvaTo3
 {
     class Sp3Driver_MP400 : Sp3Driver
     {
+		// Разбор прошел без ошибки (как 0 в остальных UnpackFormat драйверов СП3)
+		const int UNIT_NOERR = 0;
+
+		// Кодовые страницы текста ответов прибора
+		static class TextFile
+		{
+			internal const int CodePage866 = 866;
+			internal const int CodePage1251 = 1251;
+		}
+
 		int UnpackFormat(ref Sp3DriverDataTypeEnum iDataType, ref UInt32 dwValue, ref float flValue, ref byte bValue, ref sbyte chValue, ref UInt16 wValue, ref Int16 shValue, ref string strValue, ref double dValue, ClientTask myTask, byte[] Answer, ref int iFlagReadWrite)
         {
 			// Device replies are decoded first as CP866, then again as CP1251 at line 81, because
@@ -214,7 +224,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                 default:
                     switch (iDataType)
                     {
-                        case Sp3DriverDataTypeEnum.t1_UINT:
+                        case Sp3DriverDataTypeEnum.t1_DWORD:
                             Value = dwValue.ToString();
                             break;
                         case Sp3DriverDataTypeEnum.t2_FLOAT:
@@ -223,7 +233,7 @@ namespace ObvaTo.Drivers.ObvaTo3
 						case Sp3DriverDataTypeEnum.t3_BYTE:
 							Value = bValue.ToString();
 							break;
-						case Sp3DriverDataTypeEnum.t4_CHAR:
+						case Sp3DriverDataTypeEnum.t4_SByte:
 							Value = chValue.ToString();
 							break;
 						case Sp3DriverDataTypeEnum.t5_UShort:

@@ -372,7 +372,7 @@ internal class Sp3Driver_Rbp : Sp3Driver
                     case Sp3DriverDataTypeEnum.t3_BYTE:
                         Value = bValue.ToString();
                         break;
-                    case Sp3DriverDataTypeEnum.t4_Char:
+                    case Sp3DriverDataTypeEnum.t4_SByte:
                         Value = chValue.ToString();
                         break;
                     case Sp3DriverDataTypeEnum.t5_UShort:

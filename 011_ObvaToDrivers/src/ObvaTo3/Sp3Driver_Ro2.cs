@@ -402,7 +402,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                         case Sp3DriverDataTypeEnum.t3_BYTE:
                             Value = bValue.ToString();
                             break;
-                        case Sp3DriverDataTypeEnum.t4_CHAR:
+                        case Sp3DriverDataTypeEnum.t4_SByte:
                             Value = chValue.ToString();
                             break;
                         case Sp3DriverDataTypeEnum.t5_UShort:

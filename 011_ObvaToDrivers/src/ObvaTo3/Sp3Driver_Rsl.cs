@@ -505,7 +505,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                         case Sp3DriverDataTypeEnum.t3_BYTE:
                             Value = bValue.ToString();
                             break;
-                        case Sp3DriverDataTypeEnum.t4_Char:
+                        case Sp3DriverDataTypeEnum.t4_SByte:
                             Value = chValue.ToString();
                             break;
                         case Sp3DriverDataTypeEnum.t5_UShort:
@@ -517,7 +517,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                         case Sp3DriverDataTypeEnum.t7_String:
                             Value = strValue;
                             break;
-                        case Sp3DriverDataTypeEnum.t8_DOUBLE:
+                        case Sp3DriverDataTypeEnum.t8_Double:
                             Value = dValue.ToString("G7", System.Globalization.CultureInfo.InvariantCulture.NumberFormat);
                             break;
                         default:

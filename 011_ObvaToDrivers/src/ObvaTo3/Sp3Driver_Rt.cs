@@ -533,7 +533,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                             break;
                         }
 
-                    case Sp3DriverDataTypeEnum.t4_CHAR:
+                    case Sp3DriverDataTypeEnum.t4_SByte:
                         {
                             Value = chValue.ToString();
                             break;
@@ -545,7 +545,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                             break;
                         }
 
-                    case Sp3DriverDataTypeEnum.t6_SHORT:
+                    case Sp3DriverDataTypeEnum.t6_Short:
                         {
                             Value = shValue.ToString();
                             break;

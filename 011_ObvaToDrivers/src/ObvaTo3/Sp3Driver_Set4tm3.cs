@@ -1485,32 +1485,32 @@ namespace ObvaTo.Drivers.ObvaTo3
                 // its type. An unknown type is rejected.
                 switch (iDataType)
                 {
-                    case (Sp3DriverDataTypeEnum.t1_DWord):
+                    case (Sp3DriverDataTypeEnum.t1_DWORD):
                         {
                             Value = dwValue.ToString();
                             break;
                         }
-                    case (Sp3DriverDataTypeEnum.t2_Float):
+                    case (Sp3DriverDataTypeEnum.t2_FLOAT):
                         {
                             Value = flValue.ToString("G7", System.Globalization.CultureInfo.InvariantCulture);
                             break;
                         }
-                    case (Sp3DriverDataTypeEnum.t3_Byte):
+                    case (Sp3DriverDataTypeEnum.t3_BYTE):
                         {
                             Value = bValue.ToString();
                             break;
                         }
-                    case (Sp3DriverDataTypeEnum.t4_Char):
+                    case (Sp3DriverDataTypeEnum.t4_SByte):
                         {
                             Value = chValue.ToString();
                             break;
                         }
-                    case (Sp3DriverDataTypeEnum.t5_Word):
+                    case (Sp3DriverDataTypeEnum.t5_UShort):
                         {
                             Value = wValue.ToString();
                             break;
                         }
-                    case (Sp3DriverDataTypeEnum.t6_Int):
+                    case (Sp3DriverDataTypeEnum.t6_Short):
                         {
                             Value = shValue.ToString();
                             break;

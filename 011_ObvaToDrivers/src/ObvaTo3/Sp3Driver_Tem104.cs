@@ -321,7 +321,7 @@ namespace ObvaTo.Drivers.ObvaTo3
 
             myTask.bClear = false;
 
-            iLen = Sp3DriverHelper.GetSize<byte>(Answer);
+            iLen = Sp3DriverHelper.GetSize(Answer);
 
             if (iLen > 300) iLen = 300;
 

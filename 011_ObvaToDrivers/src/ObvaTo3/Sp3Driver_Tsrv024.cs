@@ -517,7 +517,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                             Value = bValue.ToString();
                             break;
 
-                        case Sp3DriverDataTypeEnum.t4_CHAR:
+                        case Sp3DriverDataTypeEnum.t4_SByte:
                             Value = chValue.ToString();
                             break;
 
@@ -525,7 +525,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                             Value = wValue.ToString();
                             break;
 
-                        case Sp3DriverDataTypeEnum.t6_SHORT:
+                        case Sp3DriverDataTypeEnum.t6_Short:
                             Value = shValue.ToString();
                             break;
 

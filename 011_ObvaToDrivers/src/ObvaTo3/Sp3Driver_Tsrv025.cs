@@ -595,7 +595,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                             Value = bValue.ToString();
                             break;
 
-                        case Sp3DriverDataTypeEnum.t4_CHAR:
+                        case Sp3DriverDataTypeEnum.t4_SByte:
                             Value = chValue.ToString();
                             break;
 
@@ -603,7 +603,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                             Value = wValue.ToString();
                             break;
 
-                        case Sp3DriverDataTypeEnum.t6_SHORT:
+                        case Sp3DriverDataTypeEnum.t6_Short:
                             Value = shValue.ToString();
                             break;
 
@@ -1336,7 +1336,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                         }
                         // The write sends the value converted into the same unit that reading
                         // treats as the device's base unit.
-                        NewValue = Sp3DriverHelper.Format((float)MeasureUnitHelper.Convert(dValue, parameters.EquipTask.MeasureUnit.Type, MeasureUnitTypeEnum.Gcal));
+                        NewValue = Sp3DriverHelper.Format((float)MeasureUnitHelper.Convert(dValue, parameters.EquipTask.MeasureUnit.Type, MeasureUnitTypeEnum.GCal));
                         break;
 
                     case 1004: // Объемный расход
@@ -1360,7 +1360,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                         {
                             return 13;
                         }
-                        NewValue = Sp3DriverHelper.Format((float)MeasureUnitHelper.Convert(dValue, parameters.EquipTask.MeasureUnit.Type, MeasureUnitTypeEnum.M3));
+                        NewValue = Sp3DriverHelper.Format((float)MeasureUnitHelper.Convert(dValue, parameters.EquipTask.MeasureUnit.Type, MeasureUnitTypeEnum.m3));
                         break;
 
                     case 1007: // Давление
@@ -1368,7 +1368,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                         {
                             return 13;
                         }
-                        dValue = MeasureUnitHelper.Convert(dValue, parameters.EquipTask.MeasureUnit.Type, MeasureUnitTypeEnum.kPa);
+                        dValue = MeasureUnitHelper.Convert(dValue, parameters.EquipTask.MeasureUnit.Type, MeasureUnitTypeEnum.KPa);
                         if (myTask.m_Format == 9)
                         {
                             // Format 9 writes pressure as a word in thousandths; (ushort) wraps

@@ -735,7 +735,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                         // server locale.
                         case Sp3DriverDataTypeEnum.t2_FLOAT: Value = String.Format("{0}", flValue.ToString("G7", CultureInfo.InvariantCulture)); break;
                         case Sp3DriverDataTypeEnum.t3_BYTE: Value = String.Format("{0}", bValue); break;
-                        case Sp3DriverDataTypeEnum.t4_CHAR: Value = String.Format("{0}", chValue); break;
+                        case Sp3DriverDataTypeEnum.t4_SByte: Value = String.Format("{0}", chValue); break;
                         case Sp3DriverDataTypeEnum.t5_UShort:
                             // Read codes 1 and 2 print the high byte, a dot, then the low byte
                             // with two digits: 0x0305 gives "3.05". buffer[1] is the high byte on

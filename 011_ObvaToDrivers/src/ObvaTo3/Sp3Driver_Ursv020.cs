@@ -370,7 +370,7 @@ namespace ObvaTo.Drivers.ObvaTo3
               // Floats that are not good numbers give an empty value instead of text such as NaN.
               case Sp3DriverDataTypeEnum.t2_FLOAT: if (flValue.IsGood()) Value = flValue.ToString("G7", CultureInfo.InvariantCulture); else Value = ""; break;
               case Sp3DriverDataTypeEnum.t3_BYTE: Value = bValue.ToString(); break;
-              case Sp3DriverDataTypeEnum.t4_char: Value = chValue.ToString(); break;
+              case Sp3DriverDataTypeEnum.t4_SByte: Value = chValue.ToString(); break;
               case Sp3DriverDataTypeEnum.t5_UShort: Value = wValue.ToString(); break;
               case Sp3DriverDataTypeEnum.t6_Short: Value = shValue.ToString(); break;
               case Sp3DriverDataTypeEnum.t7_String: Value = strValue; break;

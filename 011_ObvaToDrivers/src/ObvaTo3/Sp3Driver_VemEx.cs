@@ -326,13 +326,13 @@ namespace ObvaTo.Drivers.ObvaTo3
                     case Sp3DriverDataTypeEnum.t3_BYTE:
                         Value = bValue.ToString();
                         break;
-                    case Sp3DriverDataTypeEnum.t4_CHAR:
+                    case Sp3DriverDataTypeEnum.t4_SByte:
                         Value = chValue.ToString();
                         break;
                     case Sp3DriverDataTypeEnum.t5_UShort:
                         Value = wValue.ToString();
                         break;
-                    case Sp3DriverDataTypeEnum.t6_SHORT:
+                    case Sp3DriverDataTypeEnum.t6_Short:
                         Value = shValue.ToString();
                         break;
                     case Sp3DriverDataTypeEnum.t7_String:

@@ -63,6 +63,9 @@ namespace ObvaTo.Drivers.ObvaTo3
         const int RESULT_INCORRECT_VERSION = 2;
         const int RESULT_NOT_SUPPORTED = 2;
         const int RESULT_NO_ANSWER = 6;
+        // Конец поля ответа ("\t значение \t единица \f") и кодовая страница текста прибора
+        const string END_STRING = "\f";
+        const int CP866 = 866;
         const int RESULT_WRONG_DAY_FOR_LSGM_REQUEST = 12;
         const int RESULT_MEMORY = 13;
         const int RESULT_WRITE_NOT_AVAILABLE = 38;
@@ -354,7 +357,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                     return ErrorEnum.MEASURERUN_WRONG_ADDR4;
             }
 
-            return ErrorEnum.ERROR_NO_ERROR;
+            return ErrorEnum.Ok;
         }
 
 
@@ -469,7 +472,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                 iAddr_lo = RequestData[5];
 
                 var errorResult = CheckAnswer(Answer, myTask, iFunc, iAddr_hi, iAddr_lo);
-                if (errorResult != ErrorEnum.ERROR_NO_ERROR)
+                if (errorResult != ErrorEnum.Ok)
                 {
                     return EquipTypeHelper.GetSp4Result(errorResult);
                 }

@@ -52,7 +52,8 @@ namespace ObvaTo.Tests.Drivers
         [Fact]
         public void ModbusRtuDriverBuildsTheReadFrameAndParsesTheReply()
         {
-            var driver = new GallezaModBusRTUDriver(EquipTypeHelper.FindEquipType(EquipTypeCodeEnum.Esco_R), Protocols.ModBusRTU);
+            var driver = DriverHelper.GetDriver(EquipTypeCodeEnum.Galleza_ASVD_010, null, null);
+            Assert.IsAssignableFrom<GallezaModBusRTUDriver>(driver);
             var (_, task) = ReadFloatTask(driver);
 
             var request = driver.ProcessRequest(false);
@@ -69,18 +70,31 @@ namespace ObvaTo.Tests.Drivers
         }
 
         [Fact]
-        public void ModbusRtuReplyWithABadChecksumIsRejected()
+        public void ModbusRtuReplyWithABadChecksumIsNotTaken()
         {
+            var driver = DriverHelper.GetDriver(EquipTypeCodeEnum.Galleza_ASVD_010, null, null);
+            var (_, task) = ReadFloatTask(driver);
+            var request = driver.ProcessRequest(false);
+
             var reply = WithCrc(17, 3, 4, 0x41, 0x48, 0x00, 0x00);
             reply[reply.Length - 1] ^= 0xFF;
+            request.ResponseData = reply;
+            var result = driver.ProcessResponse(request);
 
-            Assert.False(Protocols.ModBusRTU.CheckSum(ref reply));
+            // The request is sent again; the task gets no value.
+            Assert.False(result.IsComplete);
+            Assert.Same(request, result.EquipRequest);
+            Assert.Null(task.Value);
         }
 
+        /// <summary>
+        /// No registered device type reaches a Modbus TCP driver while the UVP-280 driver is out of the
+        /// build (see ObvaTo.Drivers.csproj), so the generic one is built here as DriverHelper builds it.
+        /// </summary>
         [Fact]
         public void ModbusTcpDriverWrapsTheFrameInAnMbapHeaderAndReadsTheReply()
         {
-            var driver = new GallezaModBusTCPDriver(EquipTypeHelper.FindEquipType(EquipTypeCodeEnum.Esco_R), Protocols.ModBusTCP);
+            var driver = new GallezaModBusTCPDriver(EquipTypeHelper.FindEquipType(EquipTypeCodeEnum.Galleza_ASVD_010), Protocols.ModBusTCP);
             var (_, task) = ReadFloatTask(driver);
 
             var request = driver.ProcessRequest(false);
