@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.IO;
-using System.Windows.Forms;
 using System.Xml.Linq;
 
 namespace ObvaTo.Update
@@ -26,7 +25,7 @@ namespace ObvaTo.Update
         {
             // Lives beside the executable with the extension replaced, e.g. Update.exe gives
             // Update.xml.
-            get { return Path.ChangeExtension(Application.ExecutablePath, "xml"); }
+            get { return Path.ChangeExtension(VspGlobal.GetCurrentProcessFullPath(), "xml"); }
         }
 
         public Config()

@@ -8,9 +8,7 @@ using DevExpress.Xpo.Metadata;
 using DevExpress.Xpo.Metadata.Helpers;
 using DevExpress.Data.Filtering;
 using System.Collections.Generic;
-using ObvaTo.Data.SyncTable;
 using ObvaTo.Data;
-using ObvaTo.Common;
 
 namespace ObvaTo.Update
 {
@@ -70,7 +68,7 @@ namespace ObvaTo.Update
         /// </summary>
         /// <param name="table">Описание таблицы</param>
         /// <param name="fieldNames">Наименования полей в таблице</param>
-        protected void AddPrimaryKey(DBTable table, string[] fieldNames)
+        protected void AddPrimaryKey(DBTable table, params string[] fieldNames)
         {
             table.PrimaryKey = new DBPrimaryKey();
             table.PrimaryKey.Columns.AddRange(fieldNames);
@@ -108,7 +106,7 @@ namespace ObvaTo.Update
         /// <param name="allowNull">Разрешить быть пустым</param>
         /// <param name="size">Размер</param>
         /// <param name="isIdentity">Идентификатор</param>
-        protected DBColumn AddColumn(DBTable table, string name, DBColumnType type, bool allowNull, int size = 0, bool isIdentity = false)
+        protected DBColumn AddColumn(DBTable table, string name, DBColumnType type, bool allowNull = true, int size = 0, bool isIdentity = false)
         {
             var column = FindColumn(table, name);
             if (column == null)
@@ -376,7 +374,7 @@ namespace ObvaTo.Update
         /// <param name="type">Тип</param>
         /// <param name="size">Размер</param>
         /// <param name="allowNull">Допускается быть null</param>
-        protected DBColumn UpdateColumn(string tableName, string name, DBColumnType type, bool allowNull, int size = 0)
+        protected DBColumn UpdateColumn(string tableName, string name, DBColumnType type, bool allowNull = true, int size = 0)
         {
             var dbTable = this.SyncInfo.ExistDbTables[tableName];
             var column = this.FindColumn(dbTable, name);
@@ -398,7 +396,7 @@ namespace ObvaTo.Update
                 if (column.IsNullable != allowNull)
                 {
                     column.IsNullable = allowNull;
-                    alterType |= AlterColumnTypeEnum.IsNullable;
+                    alterType |= AlterColumnTypeEnum.Nullable;
                 }
                 if (alterType != AlterColumnTypeEnum.None)
                 {
@@ -858,6 +856,6 @@ namespace ObvaTo.Update
         /// <summary>
         /// Выполнение шага обновления
         /// </summary>
-        public abstract void WorkStep(SyncOperationStepEnum step);
+        public virtual void WorkStep(SyncOperationStepEnum step) { }
     }
 }

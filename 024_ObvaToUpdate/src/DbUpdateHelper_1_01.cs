@@ -1,5 +1,4 @@
 using System;
-using Common;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 using Ionic.Zip;

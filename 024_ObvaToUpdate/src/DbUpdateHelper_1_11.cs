@@ -29,7 +29,7 @@ namespace ObvaTo.Update
             // belongs to this data layer.
             var dictionary = new ReflectionDictionary();
 
-            using (var dataLayer = MisarenSimpleDataLayer.CreateSchemaAlreadyExists(dictionary, SyncInfo.Provider))
+            using (var dataLayer = VspSimpleDataLayer.CreateSchemaAlreadyExists(dictionary, SyncInfo.Provider))
             {
                 using (var session = new Session(dataLayer))
                 {

@@ -19,7 +19,7 @@ namespace ObvaTo.Update
 
         public override void WorkStep(SyncOperationStepEnum step)
         {
-            using (var dataLayer = MisarenSimpleDataLayer.CreateSchemaAlreadyExists(new ReflectionDictionary(), SyncInfo.Provider))
+            using (var dataLayer = VspSimpleDataLayer.CreateSchemaAlreadyExists(new ReflectionDictionary(), SyncInfo.Provider))
             {
                 using (var session = new Session(dataLayer))
                 {

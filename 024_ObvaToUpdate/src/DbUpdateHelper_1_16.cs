@@ -24,14 +24,14 @@ namespace ObvaTo.Update
 
         public override void WorkStep(SyncOperationStepEnum step)
         {
-            using (var dataLayer = MisarenSimpleDataLayer.CreateSchemaAlreadyExists(new ReflectionDictionary(), SyncInfo.Provider))
+            using (var dataLayer = VspSimpleDataLayer.CreateSchemaAlreadyExists(new ReflectionDictionary(), SyncInfo.Provider))
             {
                 using (var session = new Session(dataLayer))
                 {
                     if (step == SyncOperationStepEnum.AfterRemoveTriggersAndKeys)
                     {
                         // A result of -1 means the old version is lower than the one given.
-                        if (MisarenCommonHelper.MisarenCompareTo(SyncInfo.Args.DBVersionOld, new Version(1, 16)) == -1)
+                        if (VspCommonHelper.VspCompareTo(SyncInfo.Args.DBVersionOld, new Version(1, 16)) == -1)
                         {
                             if (!ExistTable("UserEquipList"))
                             {
@@ -48,7 +48,7 @@ namespace ObvaTo.Update
                             }
                         }
 
-                        if (MisarenCommonHelper.MisarenCompareTo(SyncInfo.Args.DBVersionOld, new Version(1, 16, 1)) == -1)
+                        if (VspCommonHelper.VspCompareTo(SyncInfo.Args.DBVersionOld, new Version(1, 16, 1)) == -1)
                         {
                             if (!ExistTable("MeasureSchemeList"))
                             {
@@ -105,12 +105,12 @@ namespace ObvaTo.Update
                             }
                         }
 
-                        if (MisarenCommonHelper.MisarenCompareTo(SyncInfo.Args.DBVersionOld, new Version(1, 16, 2)) == -1)
+                        if (VspCommonHelper.VspCompareTo(SyncInfo.Args.DBVersionOld, new Version(1, 16, 2)) == -1)
                         {
                             UpdateColumn("Report", "Events", DBColumnType.String, true);
                         }
 
-                        if (MisarenCommonHelper.MisarenCompareTo(SyncInfo.Args.DBVersionOld, new Version(1, 16, 3)) == -1)
+                        if (VspCommonHelper.VspCompareTo(SyncInfo.Args.DBVersionOld, new Version(1, 16, 3)) == -1)
                         {
                             UpdateColumn("Equip", "Note", DBColumnType.String, true, 200);
 
@@ -119,7 +119,7 @@ namespace ObvaTo.Update
                             UpdateColumn("Node", "Note", DBColumnType.String, true, 200);
                         }
 
-                        if (MisarenCommonHelper.MisarenCompareTo(SyncInfo.Args.DBVersionOld, new Version(1, 16, 4)) == -1)
+                        if (VspCommonHelper.VspCompareTo(SyncInfo.Args.DBVersionOld, new Version(1, 16, 4)) == -1)
                         {
                             var equipTypes = new HashSet<EquipTypeCodeEnum>();
 
@@ -156,12 +156,12 @@ namespace ObvaTo.Update
                             }
                         }
 
-                        if (MisarenCommonHelper.MisarenCompareTo(SyncInfo.Args.DBVersionOld, new Version(1, 16, 5)) == -1)
+                        if (VspCommonHelper.VspCompareTo(SyncInfo.Args.DBVersionOld, new Version(1, 16, 5)) == -1)
                         {
                             UpdateColumn("MeasureScheme", "Events", DBColumnType.String, true);
                         }
 
-                        if (MisarenCommonHelper.MisarenCompareTo(SyncInfo.Args.DBVersionOld, new Version(1, 16, 6)) == -1)
+                        if (VspCommonHelper.VspCompareTo(SyncInfo.Args.DBVersionOld, new Version(1, 16, 6)) == -1)
                         {
                             // Covers every archive table named Table_…_Natural_… or
                             // Table_…_Present_…, of any device type.

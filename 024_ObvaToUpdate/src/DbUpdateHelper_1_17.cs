@@ -203,8 +203,8 @@ namespace ObvaTo.Update
                             var classInfo = sessDataLayer.Dictionary.CreateXPClassInfoByTableAlwaysCreateNew(SyncInfo.ExistDbTables["MeasureScheme"]);
                             // Sets both flags to true for every MeasureScheme row, since no
                             // criteria are given.
-                            sess.Update(classInfo, "IsWorkInSummer", true);
-                            sess.Update(classInfo, "IsWorkInWinter", true);
+                            sess.Update(classInfo, "IsWorkInSummer", true, null);
+                            sess.Update(classInfo, "IsWorkInWinter", true, null);
                         }
 
                         if (VspCommonHelper.VspCompareTo(SyncInfo.Args.DBVersionOld, new Version(1, 17, 7)) == -1)

@@ -345,7 +345,7 @@ namespace ObvaTo.Update
             AddPrimaryKey(tbl, "Id");
             AddColumn(tbl, "Id", DBColumnType.Int32, false, 0, true);
             AddColumn(tbl, nameof(SymbolScheme.Name), DBColumnType.String, false, 200, false);
-            AddColumn(tbl, nameof(SymbolScheme.EquipId), DBColumnType.Int32, true, 0, false);
+            AddColumn(tbl, "EquipId", DBColumnType.Int32, true, 0, false);
             AddColumn(tbl, nameof(SymbolScheme.EquipTypeId), DBColumnType.Int32, true, 0, false);
             AddColumn(tbl, nameof(SymbolScheme.MeasureSchemeId), DBColumnType.Int32, true, 0, false);
             AddColumn(tbl, nameof(SymbolScheme.SchemeId), DBColumnType.Int32, true, 0, false);

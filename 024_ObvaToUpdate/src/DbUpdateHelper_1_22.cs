@@ -135,7 +135,7 @@ public class DbUpdateHelper_1_22: DbUpdateHelper
         DropTable(dbTable);
       }
 
-      DeletePresentStatistic(d, EquipTypeCodeEnum.GallezaRsl2XX);
+      DeletePresentStatistic(d, EquipTypeCodeEnum.GallezaRSL_2XX);
     }
 
     if (VspCommonHelper.VspCompareTo(SyncInfo.Args.DBVersionOld, new Version(1, 22, 6)) == -1)

@@ -1,5 +1,4 @@
 using System;
-using Common;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;

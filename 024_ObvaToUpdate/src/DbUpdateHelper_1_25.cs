@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DevExpress.Xpo;
 using DevExpress.Data.Filtering;
-using DevExpress.Data.Extensions;
 using DevExpress.Xpo.DB;
 using DevExpress.Xpo.Metadata;
 using DevExpress.Xpo.Metadata.Helpers;
@@ -16,7 +15,7 @@ namespace ObvaTo.Update {
 
 		public override void WorkStep(SyncOperationStepEnum step) {
 			XPDictionary dic = new ReflectionDictionary();
-			using(MisarenSimpleDataLayer layer = MisarenSimpleDataLayer.CreateSchemaAlreadyExists(dic, SyncInfo.Provider)) {
+			using(VspSimpleDataLayer layer = VspSimpleDataLayer.CreateSchemaAlreadyExists(dic, SyncInfo.Provider)) {
 				using(Session session = new Session(layer)) {
 					switch(step) {
 						case SyncOperationStepEnum.AfterRemoveTriggersAndKeys: {
@@ -24,7 +23,7 @@ namespace ObvaTo.Update {
 							// one, so a database already at a later step skips it. Blocks are
 							// ordered by version and later ones rely on the columns earlier ones
 							// created.
-							if(MisarenCommonHelper.MisarenCompareTo(SyncInfo.Args.DBVersionOld, new Version(1, 25, 1)) == -1) {
+							if(VspCommonHelper.VspCompareTo(SyncInfo.Args.DBVersionOld, new Version(1, 25, 1)) == -1) {
 								UpdateColumnWithDefValue("ReportTask", "StoreType", DBColumnType.Int32, false, 0, layer, 1);
 								UpdateColumnWithDefValue("ReportTask", "RunType", DBColumnType.Int32, false, 0, layer, 1);
 								UpdateColumn("ReportTask", "RunDataWaitTimeSpan", DBColumnType.String, true, 8);
@@ -33,16 +32,16 @@ namespace ObvaTo.Update {
 								UpdateColumn("ReportTask", "RunMonth", DBColumnType.Int32, true, 0);
 								UpdateColumn("ReportTask", "RunTimeSpan", DBColumnType.String, true, 8);
 							}
-							if(MisarenCommonHelper.MisarenCompareTo(SyncInfo.Args.DBVersionOld, new Version(1, 25, 2)) == -1) {
+							if(VspCommonHelper.VspCompareTo(SyncInfo.Args.DBVersionOld, new Version(1, 25, 2)) == -1) {
 								UpdateColumnWithDefValue("ReportFile", "StoreType", DBColumnType.Int32, false, 0, layer, 1);
 							}
-							if(MisarenCommonHelper.MisarenCompareTo(SyncInfo.Args.DBVersionOld, new Version(1, 25, 3)) == -1) {
+							if(VspCommonHelper.VspCompareTo(SyncInfo.Args.DBVersionOld, new Version(1, 25, 3)) == -1) {
 								UpdateColumn("MeasureSchemeProperty", "Name", DBColumnType.String, false, 100);
 								UpdateColumn("EquipProperty", "Name", DBColumnType.String, false, 100);
 								UpdateColumn("SystemNodeProperty", "Name", DBColumnType.String, false, 100);
 								UpdateColumn("SystemProperty", "Name", DBColumnType.String, false, 100);
 							}
-							if(MisarenCommonHelper.MisarenCompareTo(SyncInfo.Args.DBVersionOld, new Version(1, 25, 4)) == -1) {
+							if(VspCommonHelper.VspCompareTo(SyncInfo.Args.DBVersionOld, new Version(1, 25, 4)) == -1) {
 								string[] tables = new[] { "Table_TSRV_SMART_Natural_Hour", "Table_TSRV_SMART_Natural_Day", "Table_TSRV_SMART_Natural_Month", "Table_TSRV_SMART_Present_Hour",
 									"Table_TSRV_SMART_Present_Day", "Table_TSRV_SMART_Present_Month" };
 
@@ -82,10 +81,10 @@ namespace ObvaTo.Update {
 									}
 								}
 							}
-							if(MisarenCommonHelper.MisarenCompareTo(SyncInfo.Args.DBVersionOld, new Version(1, 25, 5)) == -1) {
+							if(VspCommonHelper.VspCompareTo(SyncInfo.Args.DBVersionOld, new Version(1, 25, 5)) == -1) {
 								DeletePresentStatistic(layer, EquipTypeCodeEnum.TV7_01);
 							}
-							if(MisarenCommonHelper.MisarenCompareTo(SyncInfo.Args.DBVersionOld, new Version(1, 25, 6)) == -1) {
+							if(VspCommonHelper.VspCompareTo(SyncInfo.Args.DBVersionOld, new Version(1, 25, 6)) == -1) {
 								string[] tablesKG = new[] { "Table_Galleza_KG_Natural_Hour", "Table_Galleza_KG_Natural_Day", "Table_Galleza_KG_Natural_Month", "Table_Galleza_KG_Present_Hour",
 									"Table_Galleza_KG_Present_Day", "Table_Galleza_KG_Present_Month" };
 								string[] columnsKG = new[] { "VрабИзм", "Tраб", "TотсПР", "TошВыч", "TснТочнВыч" };
@@ -107,10 +106,10 @@ namespace ObvaTo.Update {
 									Sync.progressInfo.SetProgressSubText("");
 								}
 							}
-							if(MisarenCommonHelper.MisarenCompareTo(SyncInfo.Args.DBVersionOld, new Version(1, 25, 7)) == -1) {
+							if(VspCommonHelper.VspCompareTo(SyncInfo.Args.DBVersionOld, new Version(1, 25, 7)) == -1) {
 								UpdateColumnWithDefValue("ReportTask", "EnableCalcWhenIdle", DBColumnType.Boolean, false, 0, layer, false);
 							}
-							if(MisarenCommonHelper.MisarenCompareTo(SyncInfo.Args.DBVersionOld, new Version(1, 25, 8)) == -1) {
+							if(VspCommonHelper.VspCompareTo(SyncInfo.Args.DBVersionOld, new Version(1, 25, 8)) == -1) {
 								string[] tablesSmart = new[] { "Table_TSRV_SMART_Present_Hour", "Table_TSRV_SMART_Present_Day", "Table_TSRV_SMART_Present_Month" };
 								foreach(string tableName in tablesSmart) {
 									if(ExistTable(tableName)) {
@@ -119,7 +118,7 @@ namespace ObvaTo.Update {
 									}
 								}
 							}
-							if(MisarenCommonHelper.MisarenCompareTo(SyncInfo.Args.DBVersionOld, new Version(1, 25, 9)) == -1) {
+							if(VspCommonHelper.VspCompareTo(SyncInfo.Args.DBVersionOld, new Version(1, 25, 9)) == -1) {
 								string[] tablesSmart = new[] { "Table_TSRV_SMART_Natural_Hour", "Table_TSRV_SMART_Natural_Day", "Table_TSRV_SMART_Natural_Month" };
 								foreach(string tableName in tablesSmart) {
 									if(ExistTable(tableName)) {
@@ -136,7 +135,7 @@ namespace ObvaTo.Update {
 									}
 								}
 							}
-							if(MisarenCommonHelper.MisarenCompareTo(SyncInfo.Args.DBVersionOld, new Version(1, 25, 11)) == -1) {
+							if(VspCommonHelper.VspCompareTo(SyncInfo.Args.DBVersionOld, new Version(1, 25, 11)) == -1) {
 								DeletePresentStatistic(layer, EquipTypeCodeEnum.SMART_Modem_030);
 								DeletePresentStatistic(layer, EquipTypeCodeEnum.SMART_Modem_031);
 								string[] tablesSmartState = new[] { "Table_TSRV_SMART_Present_Hour", "Table_TSRV_SMART_Present_Day", "Table_TSRV_SMART_Present_Month", "Table_TSRV_026M_03_50_Present_Hour",
@@ -154,12 +153,12 @@ namespace ObvaTo.Update {
 									}
 								}
 							}
-							if(MisarenCommonHelper.MisarenCompareTo(SyncInfo.Args.DBVersionOld, new Version(1, 25, 12)) == -1) {
+							if(VspCommonHelper.VspCompareTo(SyncInfo.Args.DBVersionOld, new Version(1, 25, 12)) == -1) {
 								// Runs after the per-type deletions above, which it supersedes for
 								// databases older than this step.
 								DeletePresentStatisticForAllMeasureSchemes(layer);
 							}
-							if(MisarenCommonHelper.MisarenCompareTo(SyncInfo.Args.DBVersionOld, new Version(1, 25, 13)) == -1) {
+							if(VspCommonHelper.VspCompareTo(SyncInfo.Args.DBVersionOld, new Version(1, 25, 13)) == -1) {
 								// The conversion runs only while a DriverType column still exists,
 								// which makes a rerun after it has been dropped a no-op.
 								if(ExistColumn("SystemMessageStatus", "DriverType") || ExistColumn("SystemMessage", "DriverType")) {
@@ -169,7 +168,7 @@ namespace ObvaTo.Update {
 										// Данный патч будет выполняться очень долго, поэтому нужно запустить явную транзакцию, чтобы не было ошибок по таймауту - перестанет
 										// существовать временная таблица с ID оборудования, только потому, что между запросами прошло более 20 секунд (по умолчанию) - timeout
 										// в таком случае нужно увеличить не только параметр командного таймаута, но и запусить все запросы в транзакции, после которой происходит
-										// очистка данных в текущей сессии (MisarenDataHelper.Clear).
+										// очистка данных в текущей сессии (VspDataHelper.Clear).
 										SyncInfo.Provider.ExplicitBeginTransaction();
 										// Запрашиваем ID и код оборудования
 										var statementEquip = new SelectStatement(SyncInfo.ExistDbTables["Equip"], "N0");
@@ -356,7 +355,7 @@ namespace ObvaTo.Update {
 															// Clearing the session cache and collecting after
 															// each page keeps memory bounded across millions of
 															// rows.
-															MisarenDataHelper.Clear(uow); GC.Collect();
+															VspDataHelper.Clear(uow); GC.Collect();
 															// Progress is cumulative over pages. Example: 250000
 															// rows in total, after the second page 200000 * 100
 															// / 250000 = 80%.

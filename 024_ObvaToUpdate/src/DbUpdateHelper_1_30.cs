@@ -214,7 +214,7 @@ namespace ObvaTo.Update
                                 finally { SyncInfo.Provider.CommandTimeOut = timeout; }
 
                                 // удалить кривую графику и статистику
-                                DeletePresentStatistic(dl, SchemeSystemTypeEnum.Electro);
+                                DeletePresentStatistic(dl, SchemeSystemTypeEnum.ES);
                             }
 
                             if (VspCommonHelper.VspCompareTo(SyncInfo.Args.DBVersionOld, new Version(1, 30, 11)) == -1)
@@ -365,7 +365,7 @@ namespace ObvaTo.Update
                                                     // Rights.Web.View.Edit set to "False".
                                                     foreach (var item in resultUserIds)
                                                     {
-                                                        if ((int)item[1] == (int)SystemGroupsUserEnum.Administrators)
+                                                        if ((int)item[1] == (int)UserGroupEnum.Admin)
                                                         {// администраторам добавить запрет на редактирование
                                                             var obj = (XPBaseObject)xpClassInfo2.CreateNewObject(uow);
                                                             obj.SetMemberValue("UserId", (int)item[0]);

@@ -95,7 +95,7 @@ namespace ObvaTo.Update
 								// Statistics for energy-account schemes are dropped after the
 								// column type change so they are recalculated with the double
 								// values.
-								DeletePresentStatistic(dataLayer, ObvaTo.Data.SchemeSystemTypeEnum.UseEnergoAccount);
+								DeletePresentStatistic(dataLayer, ObvaTo.Data.SchemeSystemTypeEnum.ES);
 							}
 							if (VspCommonHelper.VspCompareTo(SyncInfo.Args.DBVersionOld, dbVersionMGP1) == -1)
 							{

@@ -6,7 +6,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using ObvaTo.Common;
 using ObvaTo.Data;
 using static ObvaTo.Data.VspDataHelper;
 
@@ -150,7 +149,7 @@ namespace ObvaTo.Update {
                                     // so the same text can map to one row per object type.
                                     Dictionary<string, XPBaseObject> dictionaryMSTemplates =
                                         (from row in reportFileNameTemplates.Cast<XPBaseObject>()
-                                         where (ReportObjectTypeEnum)row.GetMemberValue("ReportObjectType") == ReportObjectTypeEnum.MeasuredScheme &&
+                                         where (ReportObjectTypeEnum)row.GetMemberValue("ReportObjectType") == ReportObjectTypeEnum.MeasureScheme &&
                                            (ReportTypeEnum)row.GetMemberValue("ReportType") == ReportTypeEnum.Mailing
                                          group row by (string)row.GetMemberValue("Template") into @group
                                          select @group).ToDictionary(
@@ -160,7 +159,7 @@ namespace ObvaTo.Update {
                                     // A task with a null template gets no reference, and the same
                                     // text is given one shared template row.
                                     foreach (XPBaseObject reportTask in reportTasks) {
-                                        string eqTemplate = GetValue(reportTask, memberInfoMailingFileNameTemplateEquip) as string;
+                                        string eqTemplate = VspDataHelper.GetValue(reportTask, memberInfoMailingFileNameTemplateEquip) as string;
                                         if (eqTemplate != null) {
                                             XPBaseObject xpBaseObjEq;
                                             if (!dictionaryEquipTemplates.TryGetValue(eqTemplate, out xpBaseObjEq)) {
@@ -182,13 +181,13 @@ namespace ObvaTo.Update {
                                             reportTask.SetMemberValue("NameTemplateIdEqParSheet", xpBaseObjEq);
                                         }
 
-                                        string msTemplate = GetValue(reportTask, memberInfoMailingFileNameTemplateMeasureScheme) as string;
+                                        string msTemplate = VspDataHelper.GetValue(reportTask, memberInfoMailingFileNameTemplateMeasureScheme) as string;
                                         if (msTemplate != null) {
                                             XPBaseObject xpBaseObjMs;
                                             if (!dictionaryMSTemplates.TryGetValue(msTemplate, out xpBaseObjMs)) {
                                                 xpBaseObjMs = (XPBaseObject)xpClassReportFileNameTemplate.CreateNewObject(uow);
                                                 xpBaseObjMs.SetMemberValue("Name", msTemplate);
-                                                xpBaseObjMs.SetMemberValue("ReportObjectType", (int)ReportObjectTypeEnum.MeasuredScheme);
+                                                xpBaseObjMs.SetMemberValue("ReportObjectType", (int)ReportObjectTypeEnum.MeasureScheme);
                                                 xpBaseObjMs.SetMemberValue("ReportType", (int)ReportTypeEnum.Mailing);
                                                 xpBaseObjMs.SetMemberValue("Template", msTemplate);
                                                 xpBaseObjMs.SetMemberValue("RowVersion", 0);

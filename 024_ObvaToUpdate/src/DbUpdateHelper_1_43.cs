@@ -58,8 +58,6 @@ namespace ObvaTo.Update {
                             AddColumn(table, "SetDataSourceId", DBColumnType.Int32);
                             AddColumn(table, "CommonParam", DBColumnType.Int32);
                             AddColumn(table, "Type", DBColumnType.Int32);
-                            // Value, MeasureUnit, EquipId and EquipTypeParamId are nullable, while
-                            // the remaining columns are not.
                             AddColumn(table, "Value", DBColumnType.String, true);
                             AddColumn(table, "MeasureUnit", DBColumnType.Int32, true);
                             AddColumn(table, "EquipId", DBColumnType.Int32, true);

@@ -4,7 +4,6 @@ using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 
 using ObvaTo.Data;
-using ObvaTo.Data.Ts6.Data;
 
 namespace ObvaTo.Update
 {

@@ -6,9 +6,7 @@ using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 
 using ObvaTo.Data;
-using ObvaTo.Data.Ts6;
 using DevExpress.Data.Filtering;
-using ObvaTo.Data.Ts6.Metadata;
 
 namespace ObvaTo.Update
 {
@@ -68,7 +66,7 @@ namespace ObvaTo.Update
 			}
 
 			if (VspCommonHelper.VspCompareTo(SyncInfo.Args.DBVersionOld, new Version(1, 47, 5)) == -1 &&
-				ExistTable("Table_LoRa_Messages") && !ExistColumn("Table_LoRa_Messages", nameof(Data.Ts6.Data.LoRaMessageData.EquipId)))
+				ExistTable("Table_LoRa_Messages") && !ExistColumn("Table_LoRa_Messages", nameof(Data.SpData.DbTable_LoRa_MessageBase.StoreFieldsClass.EquipId)))
 			{
 				// A message table without EquipId is dropped whole rather than migrated; the 1.48
 				// steps then add Port and DevAddress only if the table exists.

@@ -6,8 +6,6 @@ using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 
 using ObvaTo.Data;
-using ObvaTo.Data.Ts6;
-using ObvaTo.Data.Ts6.Metadata;
 using DevExpress.Data.Filtering;
 
 namespace ObvaTo.Update
@@ -42,15 +40,15 @@ namespace ObvaTo.Update
 
 			// обновление объектов БД
 			if (VspCommonHelper.VspCompareTo(SyncInfo.Args.DBVersionOld, new Version(1, 48, 1)) == -1 &&
-				ExistTable("Table_LoRa_Messages") && !ExistColumn("Table_LoRa_Messages", nameof(Data.Ts6.Data.LoRaMessageData.Port)))
+				ExistTable("Table_LoRa_Messages") && !ExistColumn("Table_LoRa_Messages", nameof(Data.SpData.DbTable_LoRa_MessageBase.StoreFieldsClass.Port)))
 			{
 			   // The column is added as non-null, so existing rows need a value; they get port 0.
-			   UpdateColumnWithDefValue("Table_LoRa_Messages", nameof(Data.Ts6.Data.LoRaMessageData.Port), DBColumnType.Int32, false, default, dataLayer, 0);
+			   UpdateColumnWithDefValue("Table_LoRa_Messages", nameof(Data.SpData.DbTable_LoRa_MessageBase.StoreFieldsClass.Port), DBColumnType.Int32, false, default, dataLayer, 0);
 			}
 			if (VspCommonHelper.VspCompareTo(SyncInfo.Args.DBVersionOld, new Version(1, 48, 2)) == -1 &&
 				ExistTable("Table_LoRa_Messages"))
 			{
-				UpdateColumn("Table_LoRa_Messages", nameof(Data.Ts6.Data.LoRaMessageData.DevAddress), DBColumnType.Int32, true);
+				UpdateColumn("Table_LoRa_Messages", nameof(Data.SpData.DbTable_LoRa_MessageBase.StoreFieldsClass.DevAddress), DBColumnType.Int32, true);
 			}
 
 			if (VspCommonHelper.VspCompareTo(SyncInfo.Args.DBVersionOld, new Version(1, 48, 5)) == -1)
@@ -69,7 +67,7 @@ namespace ObvaTo.Update
 					AddColumn(tbl, nameof(MeasureSchemeOnOffRecord.PeriodEnd), DBColumnType.DateTime);
 					AddColumn(tbl, nameof(MeasureSchemeOnOffRecord.OnOffType), DBColumnType.Int32, false, default, false);
 					AddColumn(tbl, nameof(MeasureSchemeOnOffRecord.OnOffKind), DBColumnType.Int32, false, default, false);
-					AddColumn(tbl, nameof(MeasureSchemeOnOffRecord.RowVersion), DBColumnType.Int32, false, default, false);
+					AddColumn(tbl, "RowVersion", DBColumnType.Int32, false, default, false);
 					AddColumn(tbl, nameof(MeasureSchemeOnOffRecord.TimeCreateUtc), DBColumnType.DateTime); // b 22.05.2021
 					AddColumn(tbl, nameof(MeasureSchemeOnOffRecord.TimeLastEditUtc), DBColumnType.DateTime); // b 22.05.2021
 					AddColumn(tbl, nameof(MeasureSchemeOnOffRecord.UserIdLastEdit), DBColumnType.Int32); // b 22.05.2021
@@ -140,7 +138,7 @@ namespace ObvaTo.Update
 					AddColumn(tbl, nameof(MeasureSchemeCommercialApprovalAbsenceRecord.TimeCreateUtc), DBColumnType.DateTime); // b 22.05.2021
 					AddColumn(tbl, nameof(MeasureSchemeCommercialApprovalAbsenceRecord.TimeLastEditUtc), DBColumnType.DateTime); // b 22.05.2021
 					AddColumn(tbl, nameof(MeasureSchemeCommercialApprovalAbsenceRecord.UserIdLastEdit), DBColumnType.Int32); // b 22.05.2021
-					AddColumn(tbl, nameof(MeasureSchemeCommercialApprovalAbsenceRecord.RowVersion), DBColumnType.Int32, false, default, false);
+					AddColumn(tbl, "RowVersion", DBColumnType.Int32, false, default, false);
 
 					CreateTable(tbl);
 				}
@@ -156,7 +154,7 @@ namespace ObvaTo.Update
 					AddColumn(tbl, nameof(UserSystemNode.Id), DBColumnType.Int32, false, default, true);
 					AddColumn(tbl, nameof(UserSystemNode.UserId), DBColumnType.Int32, false, default, false);
 					AddColumn(tbl, nameof(UserSystemNode.SystemNodeId), DBColumnType.Int32, false, default, false);
-					AddColumn(tbl, nameof(UserSystemNode.RowVersion), DBColumnType.Int32, false, default, false);
+					AddColumn(tbl, "RowVersion", DBColumnType.Int32, false, default, false);
 
 					CreateTable(tbl);
 				}

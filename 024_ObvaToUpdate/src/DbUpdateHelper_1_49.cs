@@ -4,13 +4,10 @@ using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 
 using ObvaTo.Data;
-using ObvaTo.Data.Ts6;
-using ObvaTo.Data.Ts6.Metadata;
 using DevExpress.Data.Filtering;
 
 namespace ObvaTo.Update
 {
-	using ObvaTo.Data.Ts6.Data;
 	// версия БД 1.49 соответствует 1.50
 	// 51 - 1.50 (GallezaDG 1.51.0)
 	public class DbUpdateHelper_1_49: DbUpdateHelper
@@ -46,7 +43,7 @@ namespace ObvaTo.Update
 					AddColumn(tbl, nameof(UserNotificationSystemNode.Id), DBColumnType.Int32, false, default, true);
 					AddColumn(tbl, nameof(UserNotificationSystemNode.UserNotificationId), DBColumnType.Int32, false, default, false);
 					AddColumn(tbl, nameof(UserNotificationSystemNode.SystemNodeId), DBColumnType.Int32, false, default, false);
-					AddColumn(tbl, nameof(UserNotificationSystemNode.RowVersion), DBColumnType.Int32, false, default, false);
+					AddColumn(tbl, "RowVersion", DBColumnType.Int32, false, default, false);
 
 					CreateTable(tbl);
 				}
@@ -63,7 +60,7 @@ namespace ObvaTo.Update
 					AddColumn(tbl, nameof(UserAddress.Id), DBColumnType.Int32, false, default, true);
 					AddColumn(tbl, nameof(UserAddress.UserId), DBColumnType.Int32, false, default, false);
 					AddColumn(tbl, nameof(UserAddress.AddressId), DBColumnType.Int32, false, default, false);
-					AddColumn(tbl, nameof(UserAddress.RowVersion), DBColumnType.Int32, false, default, false);
+					AddColumn(tbl, "RowVersion", DBColumnType.Int32, false, default, false);
 
 					CreateTable(tbl);
 				}
@@ -78,7 +75,7 @@ namespace ObvaTo.Update
 					AddColumn(tbl, nameof(UserNotificationAddress.Id), DBColumnType.Int32, false, default, true);
 					AddColumn(tbl, nameof(UserNotificationAddress.UserNotificationId), DBColumnType.Int32, false, default, false);
 					AddColumn(tbl, nameof(UserNotificationAddress.AddressId), DBColumnType.Int32, false, default, false);
-					AddColumn(tbl, nameof(UserNotificationAddress.RowVersion), DBColumnType.Int32, false, default, false);
+					AddColumn(tbl, "RowVersion", DBColumnType.Int32, false, default, false);
 
 					CreateTable(tbl);
 				}

@@ -4,8 +4,6 @@ using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 
 using ObvaTo.Data;
-using ObvaTo.Data.Ts6;
-using ObvaTo.Data.Ts6.Metadata;
 
 namespace ObvaTo.Update
 {

@@ -16,7 +16,7 @@ namespace ObvaTo.Update
         {
         }
 
-        public void SetProgress(string text, int? percent)
+        public void SetProgress(string text, int? percent = null)
         {
             SetProgress(true, text, percent);
         }

@@ -27,12 +27,12 @@ namespace ObvaTo.Update
             RootPath = rootPath ?? throw new ArgumentException("rootPath");
             Name = name;
         }
-        public SetupDirectoryInfo(SetupRootPathInfo rootPath, string name, VspPathStoreEnum pathStore)
+        public SetupDirectoryInfo(SetupRootPathInfo rootPath, string name, VspPathStoreEnum PathSetup)
         {
             if (StringHelper.IsNullOrWhiteSpace(name))
                 throw new ArgumentException("name");
 
-            PathStores = new HashSet<VspPathStoreEnum>(new VspPathStoreEnum[] { pathStore });
+            PathStores = new HashSet<VspPathStoreEnum>(new VspPathStoreEnum[] { PathSetup });
             RootPath = rootPath ?? throw new ArgumentException("rootPath");
             Name = name;
         }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace ObvaTo.Update {
     /// <summary>
@@ -13,14 +14,14 @@ namespace ObvaTo.Update {
         public SetupRootPathInfo RootPath { get; private set; }
         public string SourceFileName {
             get { return sourceFileName; }
-            set { sourceFileName = MisarenUtils.NormalizePath(value); }
+            set { sourceFileName = VspUtils.NormalizePath(value, false); }
         }
         public string DestFileName {
             get { return destFileName; }
-            set { destFileName = MisarenUtils.NormalizePath(value); }
+            set { destFileName = VspUtils.NormalizePath(value, false); }
         }
         public SetupComponent ParentComponents { get; set; }
-        public HashSet<MisarenPathStoreEnum> PathStores { get; private set; }
+        public HashSet<VspPathStoreEnum> PathStores { get; private set; }
         public SetupPathShortcut Shortcut { get; set; }
         /// <summary>
         /// Filled from the store as the uncompressed size for zip entries and the on-disk length
@@ -35,18 +36,22 @@ namespace ObvaTo.Update {
         public int Crc { get; set; }
 
         internal SetupFileInfo(SetupRootPathInfo rootPath, string sourceFileName, string destFileName)
-            : this(rootPath, sourceFileName, destFileName, new HashSet<MisarenPathStoreEnum>()) {
+            : this(rootPath, sourceFileName, destFileName, new HashSet<VspPathStoreEnum>()) {
         }
 
-        public SetupFileInfo(SetupRootPathInfo rootPath, string sourceFileName, string destFileName, MisarenPathStoreEnum pathStore)
-            : this(rootPath, sourceFileName, destFileName, new MisarenPathStoreEnum[] { pathStore }) {
+        public SetupFileInfo(SetupRootPathInfo rootPath, string sourceFileName, string destFileName, VspPathStoreEnum pathStore)
+            : this(rootPath, sourceFileName, destFileName, new VspPathStoreEnum[] { pathStore }) {
+        }
+
+        public SetupFileInfo(SetupRootPathInfo rootPath, string sourceFileName, VspPathStoreEnum PathSetup)
+            : this(rootPath, sourceFileName, null, PathSetup) {
         }
 
         /// <summary>
         /// A blank source name, a null store set or a null root throws. A blank destination falls
         /// back to the source name, so the file keeps its relative path.
         /// </summary>
-        private SetupFileInfo(SetupRootPathInfo rootPath, string sourceFileName, string destFileName, ICollection<MisarenPathStoreEnum> pathStores) {
+        private SetupFileInfo(SetupRootPathInfo rootPath, string sourceFileName, string destFileName, ICollection<VspPathStoreEnum> pathStores) {
             if (String.IsNullOrWhiteSpace(sourceFileName)) {
                 throw new ArgumentException("fileName");
             }
@@ -58,7 +63,7 @@ namespace ObvaTo.Update {
             this.DestFileName = destFileName.IsNullOrWhiteSpace() == false ? destFileName : sourceFileName;
             // A HashSet passed in is kept as the same object, so later AddRange calls on
             // PathStores also change the caller's set. Any other collection is copied.
-            this.PathStores = pathStores.GetType() == typeof(HashSet<MisarenPathStoreEnum>) ? (HashSet<MisarenPathStoreEnum>)pathStores : pathStores.ToHashSet();
+            this.PathStores = pathStores.GetType() == typeof(HashSet<VspPathStoreEnum>) ? (HashSet<VspPathStoreEnum>)pathStores : pathStores.ToHashSet();
             this.LinkFiles = new List<string>();
         }
 

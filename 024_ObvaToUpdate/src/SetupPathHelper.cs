@@ -19,23 +19,53 @@ namespace ObvaTo.Update {
         public static PlatformTypeEnum[] Platforms_x64 { get; }
         public static PlatformTypeEnum[] Platforms_All { get; }
 
-        private static SetupPathInfo DefinePath(String sourceDirectoryName, String fileName, SetupComponent parentComponents, params MisarenPathStoreEnum[] pathStores) {
+        /// <summary>
+        /// Таблица правил: пути относительно папки установки ("Program Files" дистрибутива). Программы и
+        /// библиотеки лежат в Bin, сборки под платформу - в Bin/x86 и Bin/x64, данные для обновления БД - в Data.
+        /// </summary>
+        static SetupPathHelper() {
+            Platforms_x86 = new PlatformTypeEnum[] { PlatformTypeEnum.x86 };
+            Platforms_x64 = new PlatformTypeEnum[] { PlatformTypeEnum.x64 };
+            Platforms_All = new PlatformTypeEnum[] { PlatformTypeEnum.x86, PlatformTypeEnum.x64 };
+            paths = new List<SetupPathInfo>();
+            Paths = paths.AsReadOnly();
+
+            DefinePath("Bin", "*.dll", SetupComponent.All, VspPathStoreEnum.PathSetup);
+            DefinePath("Bin", "*.json", SetupComponent.All, VspPathStoreEnum.PathSetup);
+            DefinePath(PlatformTypeEnum.x86, "Bin/x86", "Bin/x86", "*.*", SetupComponent.All, VspPathStoreEnum.PathSetup);
+            DefinePath(PlatformTypeEnum.x64, "Bin/x64", "Bin/x64", "*.*", SetupComponent.All, VspPathStoreEnum.PathSetup);
+            DefinePath("Bin", "ObvaTo.Client.exe", SetupComponent.Client, VspPathStoreEnum.PathSetup).Shortcut = new SetupPathShortcut(CreateLinkEnum.StartMenu | CreateLinkEnum.Desktop, null, "Орбита. Клиент");
+            DefinePath("Bin", "ObvaTo.ReportViewer.exe", SetupComponent.Client, VspPathStoreEnum.PathSetup).Shortcut = new SetupPathShortcut(CreateLinkEnum.StartMenu, null, "Телемер СП. Просмотровщик отчетов");
+            DefinePath("Bin", "ObvaTo.DataReader.exe", SetupComponent.DataReader, VspPathStoreEnum.PathSetup);
+            DefinePath("Bin", "ObvaTo.Adapters.Setup.exe", SetupComponent.Adapters, VspPathStoreEnum.PathSetup).Shortcut = new SetupPathShortcut(CreateLinkEnum.StartMenu, null, "Взлет СП. Настройка АССВ, АСЕВ");
+            DefinePath("Bin", "ObvaTo.Adapters.Modem.exe", SetupComponent.Adapters, VspPathStoreEnum.PathSetup);
+            DefinePath("Bin", "ObvaTo.Services.Console.exe", SetupComponent.Server, VspPathStoreEnum.PathSetup);
+            DefinePath("Bin", "ObvaTo.Services.AppService.exe", SetupComponent.Server, VspPathStoreEnum.PathSetup);
+            DefinePath("Bin", "ObvaTo.Services.DataService.exe", SetupComponent.Server, VspPathStoreEnum.PathSetup);
+            DefinePath("Bin", "ObvaTo.Services.TransportService.exe", SetupComponent.Server, VspPathStoreEnum.PathSetup);
+            DefinePath("Bin", "ObvaTo.Services.ExtensionService.exe", SetupComponent.ExtensionService, VspPathStoreEnum.PathSetup);
+            DefinePath("Bin", "ObvaTo.Services.OpcService.exe", SetupComponent.OpcService, VspPathStoreEnum.PathSetup);
+            DefinePath("Bin", "ObvaTo.Services.WebService.exe", SetupComponent.MainWeb, VspPathStoreEnum.PathSetup);
+            DefinePath("Data", "*.*", SetupComponent.Server, VspPathStoreEnum.PathSetup);
+        }
+
+        private static SetupPathInfo DefinePath(String sourceDirectoryName, String fileName, SetupComponent parentComponents, params VspPathStoreEnum[] pathStores) {
             return DefinePath(SetupPathHelper.Platforms_All, sourceDirectoryName, sourceDirectoryName, fileName, false, parentComponents, pathStores);
         }
-        private static SetupPathInfo DefinePath(PlatformTypeEnum platformType, String sourceDirectoryName, String destDirectoryName, String fileName, SetupComponent parentComponents, params MisarenPathStoreEnum[] pathStores) {
+        private static SetupPathInfo DefinePath(PlatformTypeEnum platformType, String sourceDirectoryName, String destDirectoryName, String fileName, SetupComponent parentComponents, params VspPathStoreEnum[] pathStores) {
             return DefinePath(new PlatformTypeEnum[] { platformType }, sourceDirectoryName, destDirectoryName, fileName, false, parentComponents, pathStores);
         }
-        private static SetupPathInfo DefinePath(PlatformTypeEnum[] platformTypes, String sourceDirectoryName, String destDirectoryName, String fileName, SetupComponent parentComponents, params MisarenPathStoreEnum[] pathStores) {
+        private static SetupPathInfo DefinePath(PlatformTypeEnum[] platformTypes, String sourceDirectoryName, String destDirectoryName, String fileName, SetupComponent parentComponents, params VspPathStoreEnum[] pathStores) {
             return DefinePath(platformTypes, sourceDirectoryName, destDirectoryName, fileName, false, parentComponents, pathStores);
         }
-        private static SetupPathInfo DefinePath(String sourceDirectoryName, String fileName, Boolean useNotExist, SetupComponent parentComponents, params MisarenPathStoreEnum[] pathStores) {
+        private static SetupPathInfo DefinePath(String sourceDirectoryName, String fileName, Boolean useNotExist, SetupComponent parentComponents, params VspPathStoreEnum[] pathStores) {
             return DefinePath(SetupPathHelper.Platforms_All, sourceDirectoryName, sourceDirectoryName, fileName, useNotExist, parentComponents, pathStores);
         }
         /// <summary>
         /// Every overload ends here. Each call appends the new rule to the shared paths list, so
         /// calling it twice registers the rule twice.
         /// </summary>
-        private static SetupPathInfo DefinePath(PlatformTypeEnum[] platformTypes, String sourceDirectoryName, String destDirectoryName, String fileName, Boolean useNotExist, SetupComponent parentComponents, params MisarenPathStoreEnum[] pathStores) {
+        private static SetupPathInfo DefinePath(PlatformTypeEnum[] platformTypes, String sourceDirectoryName, String destDirectoryName, String fileName, Boolean useNotExist, SetupComponent parentComponents, params VspPathStoreEnum[] pathStores) {
             SetupPathInfo info = new SetupPathInfo(platformTypes, sourceDirectoryName, destDirectoryName, fileName);
             info.ParentComponents = parentComponents;
             info.UseNotExist = useNotExist;
@@ -47,7 +77,7 @@ namespace ObvaTo.Update {
         }
 
         public static List<String> GetDirectoryNames(String directoryName) {
-            return MisarenUtils.NormalizePath(directoryName).Split(MisarenUtils.DirSeparator, StringSplitOptions.RemoveEmptyEntries).ToList();
+            return VspUtils.NormalizePath(directoryName).Split(VspUtils.DirSeparator, StringSplitOptions.RemoveEmptyEntries).ToList();
         }
 
         /// <summary>
@@ -58,7 +88,7 @@ namespace ObvaTo.Update {
         public static SetupComponent GetAvailableComponents(String rootPath) {
             SetupComponent ret = SetupComponent.All;
             SetupPathStore source = SetupPathStore.FromDisk(new SetupRootPathInfo(rootPath));
-            String sourceDirNameFull = MisarenUtils.GetNormalisedFullPath(rootPath, false);
+            String sourceDirNameFull = VspUtils.GetNormalisedFullPath(rootPath, false);
 
             foreach (SetupPathInfo path in SetupPathHelper.Paths.Where(c => c.Type == SetupPathTypeEnum.File)) {
                 Boolean exists = false;
@@ -67,12 +97,12 @@ namespace ObvaTo.Update {
                 // directly under the root.
                 foreach (String dirName in dirNames.Count > 0 ? dirNames : new List<String>(1) { "" }) {
                     if (path.FileName.Contains("*") == false) {
-                        if (File.Exists(MisarenUtils.CombinePath(sourceDirNameFull, dirName, path.FileName)) == false) {
+                        if (File.Exists(VspUtils.CombinePath(sourceDirNameFull, dirName, path.FileName)) == false) {
                             continue;
                         }
                         exists = true;
                         break;
-                    } else if (Directory.Exists(MisarenUtils.CombinePath(sourceDirNameFull, dirName)) && DirectoryHelper.GetFilesSafe(MisarenUtils.CombinePath(sourceDirNameFull, dirName), path.FileName, SearchOption.TopDirectoryOnly).Length > 0) {
+                    } else if (Directory.Exists(VspUtils.CombinePath(sourceDirNameFull, dirName)) && DirectoryHelper.GetFilesSafe(VspUtils.CombinePath(sourceDirNameFull, dirName), path.FileName, SearchOption.TopDirectoryOnly).Length > 0) {
                         exists = true;
                         break;
                     }
@@ -90,9 +120,9 @@ namespace ObvaTo.Update {
         /// A rule is used only if it shares at least one component, one store and one platform with
         /// the request. toDest picks destination instead of source directories for matching.
         /// </summary>
-        public static SetupFileList GetFileListFromPath(Boolean toDest, PlatformTypeEnum[] platformTypes, SetupPathStore setupPathStore, SetupRootPathInfo rootPathInfo, IEnumerable<SetupPathInfo> setupPaths, SetupComponent components, ICollection<MisarenPathStoreEnum> stores, Boolean throwOnNotExist) {
+        public static SetupFileList GetFileListFromPath(Boolean toDest, PlatformTypeEnum[] platformTypes, SetupPathStore setupPathStore, SetupRootPathInfo rootPathInfo, IEnumerable<SetupPathInfo> setupPaths, SetupComponent components, ICollection<VspPathStoreEnum> stores, Boolean throwOnNotExist) {
             SetupFileList ret = new SetupFileList();
-            String rootPathNF = MisarenUtils.GetNormalisedFullPath(rootPathInfo.Path);
+            String rootPathNF = VspUtils.GetNormalisedFullPath(rootPathInfo.Path);
 
             // No components or an empty store set gives an empty list, not an error.
             if (components != SetupComponent.None && stores.Count > 0) {
@@ -115,11 +145,11 @@ namespace ObvaTo.Update {
                     String path = toDest ? setupPath.DestDirectoryName : setupPath.SourceDirectoryName;
                     // The rule's path with wildcard segments removed. Wildcard hits must lie below
                     // this fixed prefix.
-                    String pathFix = MisarenUtils.CombinePath(path.Split(MisarenUtils.DirSeparatorsAll, StringSplitOptions.RemoveEmptyEntries).Where(c => c.Contains("*") == false).ToArray());
+                    String pathFix = VspUtils.CombinePath(path.Split(VspUtils.DirSeparatorsAll, StringSplitOptions.RemoveEmptyEntries).Where(c => c.Contains("*") == false).ToArray());
 
                     List<String> dirNames = setupPathStore.CollectDirectories(rootPathInfo.Path, path, setupPath.UseNotExist, throwOnNotExist);
                     foreach (String dirName in dirNames) {
-                        dirNameNormalize = MisarenUtils.NormalizePath(dirName, false);
+                        dirNameNormalize = VspUtils.NormalizePath(dirName, false);
                         // Directories are merged by normalised name, so a directory hit by several
                         // rules appears once with the union of their components and stores.
                         if ((directory = ret.Directories.FirstOrDefault(c => c.Name == dirNameNormalize)) == null) {
@@ -133,8 +163,8 @@ namespace ObvaTo.Update {
                         List<String> dirNames2 = dirNames.Count > 0 ? dirNames : new List<String>(1) { "" };
                         List<SetupFileInfo> fileInfos_file = new List<SetupFileInfo>();
                         foreach (String dirName in dirNames2) {
-                            dirNameNormalize = MisarenUtils.NormalizePath(dirName, false);
-                            combinedPath = MisarenUtils.CombinePath(rootPathNF, dirNameNormalize);
+                            dirNameNormalize = VspUtils.NormalizePath(dirName, false);
+                            combinedPath = VspUtils.CombinePath(rootPathNF, dirNameNormalize);
                             if (setupPath.FileName.Contains("*")) {
                                 if (dirNameNormalize.StartsWith(pathFix)) {
                                     if (setupPathStore.ExistsDirectory(combinedPath)) {
@@ -152,15 +182,15 @@ namespace ObvaTo.Update {
                                     }
                                 }
                             } else {
-                                if (setupPathStore.ExistsFile(MisarenUtils.CombinePath(combinedPath, setupPath.FileName))) {
+                                if (setupPathStore.ExistsFile(VspUtils.CombinePath(combinedPath, setupPath.FileName))) {
                                     // Reading sources from a rule whose source and destination
                                     // directories differ in more than case gives the file an
                                     // explicit destination. Otherwise the destination defaults to
                                     // the source path.
                                     if (toDest == false && setupPath.SourceDirectoryName.ToLower() != setupPath.DestDirectoryName.ToLower()) {
-                                        fileInfos_file.Add(new SetupFileInfo(rootPathInfo, MisarenUtils.CombinePath(dirNameNormalize, setupPath.FileName), MisarenUtils.CombinePath(setupPath.DestDirectoryName, setupPath.FileName)));
+                                        fileInfos_file.Add(new SetupFileInfo(rootPathInfo, VspUtils.CombinePath(dirNameNormalize, setupPath.FileName), VspUtils.CombinePath(setupPath.DestDirectoryName, setupPath.FileName)));
                                     } else {
-                                        fileInfos_file.Add(new SetupFileInfo(rootPathInfo, MisarenUtils.CombinePath(dirNameNormalize, setupPath.FileName), null));
+                                        fileInfos_file.Add(new SetupFileInfo(rootPathInfo, VspUtils.CombinePath(dirNameNormalize, setupPath.FileName), null));
                                     }
                                 }
                             }
@@ -223,13 +253,13 @@ namespace ObvaTo.Update {
             ReadOptions readOptions = new ReadOptions();
             readOptions.Encoding = Encoding.UTF8;
             // Entry names are read as UTF-8 so that non-ASCII paths match the rule names.
-            using (ZipFile zip = ZipFile.Read(MisarenUtils.CombinePath(MisarenGlobal.GetPath(MisarenPathEnum.SystemPath, MisarenPathStoreEnum.Data), "SetupPackage.zip"), readOptions)) {
+            using (ZipFile zip = ZipFile.Read(VspUtils.CombinePath(VspGlobal.GetPath(VspPathEnum.Update, VspPathStoreEnum.Local), "SetupPackage.zip"), readOptions)) {
                 SetupFileInfo fileInfo;
                 SetupPathStore setupPathStore = SetupPathStore.FromZipFile(new SetupRootPathInfo(SetupPathStore.ZipRootPrefix), zip);
                 foreach (KeyValuePair<String, SetupComponent> keyValuePair in new Dictionary<String, SetupComponent> {
                     { "Setup.exe", SetupComponent.All },
-                    { "Install/" + "aspnetcore-runtime-5.0.13-win-x64.exe", SetupComponent.Instant__server },
-                    { "Install/" + "aspnetcore-runtime-5.0.13-win-x86.exe", SetupComponent.Instant__server },
+                    { "Install/" + "aspnetcore-runtime-5.0.13-win-x64.exe", SetupComponent.Server },
+                    { "Install/" + "aspnetcore-runtime-5.0.13-win-x86.exe", SetupComponent.Server },
                     { "Install/" + "VC_redist.x64.exe", SetupComponent.All },
                     { "Install/" + "VC_redist.x86.exe", SetupComponent.All },
                     { "Install/" + "Windows6.1-KB3063858-x64.msu", SetupComponent.All },
@@ -249,21 +279,21 @@ namespace ObvaTo.Update {
                     { "Install/" + "Driver ASSV-030 v2.0" + "/" + "readme.txt", SetupComponent.All },
                     { "Install/" + "Driver ASSV-030 v2.0" + "/" + "version.txt", SetupComponent.All },
                 }) {
-                    fileInfo = new SetupFileInfo(setupPathStore.RootPath, keyValuePair.Key, null, MisarenPathStoreEnum.Data);
+                    fileInfo = new SetupFileInfo(setupPathStore.RootPath, keyValuePair.Key, null, VspPathStoreEnum.Data);
                     fileInfo.ParentComponents = keyValuePair.Value;
-                    fileInfo.Lenght = setupPathStore.GetFileSize(MisarenUtils.CombinePath(setupPathStore.RootPath.Path, keyValuePair.Key));
-                    fileInfo.Crc = setupPathStore.GetCrc32(MisarenUtils.CombinePath(setupPathStore.RootPath.Path, keyValuePair.Key));
+                    fileInfo.Lenght = setupPathStore.GetFileSize(VspUtils.CombinePath(setupPathStore.RootPath.Path, keyValuePair.Key));
+                    fileInfo.Crc = setupPathStore.GetCrc32(VspUtils.CombinePath(setupPathStore.RootPath.Path, keyValuePair.Key));
                     ret.Add(fileInfo);
                 }
 
-                SetupRootPathInfo setupRootPathInfo = new SetupRootPathInfo(MisarenUtils.CombinePath(SetupPathStore.ZipRootPrefix, "Program Files"));
+                SetupRootPathInfo setupRootPathInfo = new SetupRootPathInfo(VspUtils.CombinePath(SetupPathStore.ZipRootPrefix, "Program Files"));
                 SetupPathStore setupPathStore2 = SetupPathStore.FromZipFile(setupRootPathInfo, zip);
-                foreach (SetupFileInfo fromPathFileInfo in SetupPathHelper.GetFileListFromPath(false, platformTypes, setupPathStore2, setupRootPathInfo, SetupPathHelper.Paths, components, new MisarenPathStoreEnum[] { MisarenPathStoreEnum.Data, MisarenPathStoreEnum.Install }, false).Files) {
+                foreach (SetupFileInfo fromPathFileInfo in SetupPathHelper.GetFileListFromPath(false, platformTypes, setupPathStore2, setupRootPathInfo, SetupPathHelper.Paths, components, new VspPathStoreEnum[] { VspPathStoreEnum.Data, VspPathStoreEnum.PathSetup }, false).Files) {
                     // Matching ran relative to "Program Files", so the folder is put back in front
                     // to form the full entry name in the zip for the CRC lookup and for the
                     // result.
-                    fromPathFileInfo.SourceFileName = MisarenUtils.CombinePath("Program Files", fromPathFileInfo.SourceFileName);
-                    fromPathFileInfo.Crc = setupPathStore2.GetCrc32(MisarenUtils.CombinePath(setupPathStore.RootPath.Path, fromPathFileInfo.SourceFileName));
+                    fromPathFileInfo.SourceFileName = VspUtils.CombinePath("Program Files", fromPathFileInfo.SourceFileName);
+                    fromPathFileInfo.Crc = setupPathStore2.GetCrc32(VspUtils.CombinePath(setupPathStore.RootPath.Path, fromPathFileInfo.SourceFileName));
                     ret.Add(fromPathFileInfo);
                 }
             }

@@ -15,7 +15,7 @@ namespace ObvaTo.Update {
         public string DestDirectoryName { get; private set; }
         public string FileName { get; private set; }
         public SetupComponent ParentComponents { get; set; }
-        public HashSet<MisarenPathStoreEnum> PathStores { get; private set; }
+        public HashSet<VspPathStoreEnum> PathStores { get; private set; }
         public SetupPathShortcut Shortcut { get; set; }
         /// <summary>
         /// When set, directory segments are listed even if they do not exist, so destination trees
@@ -34,14 +34,14 @@ namespace ObvaTo.Update {
 
         public SetupPathInfo(PlatformTypeEnum[] platformTypes, string sourceDirectoryName, string destDirectoryName, string fileName) {
             this.PlatformTypes = platformTypes ?? throw new ArgumentNullException("platformTypes");
-            this.SourceDirectoryName = MisarenUtils.NormalizePath(sourceDirectoryName, false);
-            this.DestDirectoryName = MisarenUtils.NormalizePath(destDirectoryName, false);
-            this.FileName = MisarenUtils.NormalizePath(fileName);
-            this.PathStores = new HashSet<MisarenPathStoreEnum>();
+            this.SourceDirectoryName = VspUtils.NormalizePath(sourceDirectoryName, false);
+            this.DestDirectoryName = VspUtils.NormalizePath(destDirectoryName, false);
+            this.FileName = VspUtils.NormalizePath(fileName, false);
+            this.PathStores = new HashSet<VspPathStoreEnum>();
         }
 
         public override String ToString() {
-            return MisarenUtils.CombinePath(this.SourceDirectoryName, this.FileName);
+            return VspUtils.CombinePath(this.SourceDirectoryName, this.FileName);
         }
     }
 }

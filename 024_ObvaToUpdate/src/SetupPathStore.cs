@@ -18,7 +18,7 @@ namespace ObvaTo.Update {
             this.zip = zipFile;
         }
 
-        public static readonly String ZipRootPrefix = MisarenUtils.GetNormalisedFullPath("/zip");
+        public static readonly String ZipRootPrefix = VspUtils.GetNormalisedFullPath("/zip");
 
         public static SetupPathStore FromDisk(SetupRootPathInfo rootPathInfo) {
             if (rootPathInfo == null) {
@@ -43,19 +43,19 @@ namespace ObvaTo.Update {
         /// matching subdirectories.
         /// </summary>
         internal List<String> CollectDirectories(String rootPath, String directoryName, Boolean useNotExist, Boolean throwOnNotExist) {
-            var dirs = directoryName.Split(MisarenUtils.DirSeparatorsAll, StringSplitOptions.RemoveEmptyEntries);
+            var dirs = directoryName.Split(VspUtils.DirSeparatorsAll, StringSplitOptions.RemoveEmptyEntries);
             List<String> ret = new List<String>();
             String tmp = String.Empty;
 
-            String rootPathNF = MisarenUtils.GetNormalisedFullPath(rootPath);
+            String rootPathNF = VspUtils.GetNormalisedFullPath(rootPath);
             for (Int32 i = 0; i < dirs.Length; i++) {
                 if (i == dirs.Length - 1 && dirs[i].Contains("*")) {
-                    foreach (String dirName in this.GetDirectories(MisarenUtils.CombinePath(rootPathNF, tmp), dirs[i], SearchOption.AllDirectories)) {
+                    foreach (String dirName in this.GetDirectories(VspUtils.CombinePath(rootPathNF, tmp), dirs[i], SearchOption.AllDirectories)) {
                         ret.Add(dirName.Remove(0, rootPathNF.Length));
                     }
                 } else {
-                    tmp = MisarenUtils.CombinePath(tmp, dirs[i]);
-                    if (this.ExistsDirectory(MisarenUtils.CombinePath(rootPathNF, tmp)) || useNotExist) {
+                    tmp = VspUtils.CombinePath(tmp, dirs[i]);
+                    if (this.ExistsDirectory(VspUtils.CombinePath(rootPathNF, tmp)) || useNotExist) {
                         ret.Add(tmp);
                     } else {
                         if (throwOnNotExist) {
@@ -80,7 +80,7 @@ namespace ObvaTo.Update {
             if (String.IsNullOrWhiteSpace(zipPath)) {
                 return String.Empty;
             }
-            return MisarenUtils.NormalizePathUnix(zipPath);
+            return VspUtils.NormalizePathUnix(zipPath);
         }
         internal Boolean ExistsDirectory(String path) {
             if (this.zip != null) {
@@ -99,12 +99,12 @@ namespace ObvaTo.Update {
                 String zipPath = this.GetZipPath(path);
                 List<string> dirs = new List<string>();
                 foreach (String dirName in this.zip.EntryFileNames) {
-                    if (String.IsNullOrWhiteSpace(zipPath) || dirName.StartsWith(zipPath, true, MisarenGlobal.CultureRu)) {
+                    if (String.IsNullOrWhiteSpace(zipPath) || dirName.StartsWith(zipPath, true, VspGlobal.CultureRu)) {
                         String dirNameOnly = Path.GetDirectoryName(dirName);
                         if (String.IsNullOrWhiteSpace(dirNameOnly) || dirNameOnly.Length <= zipPath.Length) {
                             continue;
                         }
-                        dirNameOnly = MisarenUtils.CombinePath(ZipRootPrefix, dirNameOnly);
+                        dirNameOnly = VspUtils.CombinePath(ZipRootPrefix, dirNameOnly);
                         if (dirs.Contains(dirNameOnly) == false) {
                             dirs.Add(dirNameOnly);
                         }
@@ -142,7 +142,7 @@ namespace ObvaTo.Update {
                     directoryPath = null;
                 }
                 ICollection<ZipEntry> entries = this.zip.SelectEntries(selector, directoryPath);
-                return entries.Count > 0 ? entries.Select(c => MisarenUtils.CombinePath(ZipRootPrefix, c.FileName)).ToArray() : new String[] { };
+                return entries.Count > 0 ? entries.Select(c => VspUtils.CombinePath(ZipRootPrefix, c.FileName)).ToArray() : new String[] { };
             }
             return DirectoryHelper.GetFilesSafe(path, pattern, option);
         }

@@ -7,7 +7,7 @@ namespace ObvaTo.Update {
         public string Path { get; private set; }
 
         public SetupRootPathInfo(string path) {
-            this.Path = !path.IsNullOrWhiteSpace() ? MisarenUtils.GetNormalisedFullPath(path, false) : string.Empty;
+            this.Path = !path.IsNullOrWhiteSpace() ? VspUtils.GetNormalisedFullPath(path, false) : string.Empty;
         }
 
         public override string ToString() {

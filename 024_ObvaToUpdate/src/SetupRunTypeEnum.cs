@@ -5,8 +5,9 @@ namespace ObvaTo.Update
   /// </summary>
   public enum SetupRunTypeEnum
   {
-    Unknown,
+    None,
     Setup,
-    Uninstall
+    Uninstall,
+    Update
   }
 }

@@ -333,7 +333,7 @@ namespace ObvaTo.Update
                         {
                             // Tables whose copy mode is None are never synchronized from the
                             // files. A table can still be reached as the parent of another table.
-                            if (syncInfo.Tables.Values[i].CopyMode != DataCopyModeEnum.None)
+                            if (syncInfo.Tables.Values[i].CopyMode != DataCopyModeEnum.No)
                             {
                                 SyncTableDefines(session, syncInfo, syncInfo.Tables.Values[i].Name);
                             }
@@ -346,7 +346,7 @@ namespace ObvaTo.Update
                     // keep their names, and new groups take the enum description as their name.
                     foreach (UserGroupEnum code in Enum.GetValues(typeof(UserGroupEnum)))
                     {
-                        if (code == UserGroupEnum.None)
+                        if (code == UserGroupEnum.Unknown)
                         {
                             continue;
                         }
@@ -428,7 +428,7 @@ namespace ObvaTo.Update
                     foreach (DBForeignKey fk in table.ForeignKeys)
                     {
                         var fkInfo = ForeignKeyHelper.GetForeiginKeyInfo(table, fk);
-                        if (fkInfo.Type == ForeignKeyType.AddByXpo)
+                        if (fkInfo.Type == ForeignKeyType.ForeignKey)
                         {
                             syncInfo.Provider.CreateForeignKey(table, fk, fkInfo.OnDelete, fkInfo.OnUpdate);
                         }
@@ -444,9 +444,9 @@ namespace ObvaTo.Update
                     DBTable table = syncInfo.DbTables.Values[i];
                     if (TriggerHelper.TableHasTrigger(table))
                     {
-                        syncInfo.Provider.CreateTrigger(TriggerHelper.GetDbTriggerOfDefineTable(table, TypeTriggerEnum.BeforeInsert, syncInfo.DbTables.Values));
-                        syncInfo.Provider.CreateTrigger(TriggerHelper.GetDbTriggerOfDefineTable(table, TypeTriggerEnum.BeforeUpdate, syncInfo.DbTables.Values));
-                        syncInfo.Provider.CreateTrigger(TriggerHelper.GetDbTriggerOfDefineTable(table, TypeTriggerEnum.BeforeDelete, syncInfo.DbTables.Values));
+                        syncInfo.Provider.CreateTrigger(TriggerHelper.GetDbTriggerOfDefineTable(table, TypeTriggerEnum.INSERT, syncInfo.DbTables.Values));
+                        syncInfo.Provider.CreateTrigger(TriggerHelper.GetDbTriggerOfDefineTable(table, TypeTriggerEnum.UPDATE, syncInfo.DbTables.Values));
+                        syncInfo.Provider.CreateTrigger(TriggerHelper.GetDbTriggerOfDefineTable(table, TypeTriggerEnum.DELETE, syncInfo.DbTables.Values));
                     }
                     this.progressInfo.SetProgress("Настройка триггеров таблиц описаний...", (i + 1) * 100 / syncInfo.DbTables.Count, VspProgressBarStyle.Blocks);
                 }
@@ -473,9 +473,9 @@ namespace ObvaTo.Update
                             dbTable.Name = pollDataTable.Name;
                             if (TriggerHelper.TableHasTrigger(dbTable))
                             {
-                                syncInfo.Provider.CreateTrigger(TriggerHelper.GetDbTriggerOfDataTable(dbTable, TypeTriggerEnum.BeforeInsert, pollDataTable.ObjectType, pollDataTable.PollDataType));
-                                syncInfo.Provider.CreateTrigger(TriggerHelper.GetDbTriggerOfDataTable(dbTable, TypeTriggerEnum.BeforeUpdate, pollDataTable.ObjectType, pollDataTable.PollDataType));
-                                syncInfo.Provider.CreateTrigger(TriggerHelper.GetDbTriggerOfDataTable(dbTable, TypeTriggerEnum.BeforeDelete, pollDataTable.ObjectType, pollDataTable.PollDataType));
+                                syncInfo.Provider.CreateTrigger(TriggerHelper.GetDbTriggerOfDataTable(dbTable, TypeTriggerEnum.INSERT, pollDataTable.ObjectType, pollDataTable.PollDataType));
+                                syncInfo.Provider.CreateTrigger(TriggerHelper.GetDbTriggerOfDataTable(dbTable, TypeTriggerEnum.UPDATE, pollDataTable.ObjectType, pollDataTable.PollDataType));
+                                syncInfo.Provider.CreateTrigger(TriggerHelper.GetDbTriggerOfDataTable(dbTable, TypeTriggerEnum.DELETE, pollDataTable.ObjectType, pollDataTable.PollDataType));
                             }
                         }
                         this.progressInfo.SetProgress("Настройка триггеров таблиц данных...", (i + 1) * 100 / existDataTable.Length, VspProgressBarStyle.Blocks);
@@ -618,7 +618,7 @@ namespace ObvaTo.Update
                 SyncTableDefines(session, syncInfo, fk.PrimaryKeyTable);
             }
 
-            DbTrigger dbTriggerBeforeInsert = TriggerHelper.GetDbTriggerOfDefineTable(dbTable2, TypeTriggerEnum.BeforeInsert, syncInfo.DbTables.Values);
+            DbTrigger dbTriggerBeforeInsert = TriggerHelper.GetDbTriggerOfDefineTable(dbTable2, TypeTriggerEnum.INSERT, syncInfo.DbTables.Values);
             foreach (DbTriggerRestriction r in dbTriggerBeforeInsert.Restrictions)
             {
                 SyncTableDefines(session, syncInfo, r.Table);

@@ -1,0 +1,26 @@
+// Имена, под которыми заплатки называют классы данных (nameof полей, перечисления); в ObvaTo.Data они стоят под этими именами.
+global using EquipTypeModification = ObvaTo.Data.SpDef.DbEquipTypeModification;
+global using SystemMessage = ObvaTo.Data.SpDef.DbSystemMessage;
+global using SystemMessageStatus = ObvaTo.Data.SpDef.DbSystemMessageStatus;
+global using SymbolScheme = ObvaTo.Data.SpDef.DbSymbolScheme;
+global using SymbolSchemeEquip = ObvaTo.Data.SpDef.DbSymbolSchemeEquip;
+global using UserSystemNode = ObvaTo.Data.SpDef.DbUserSystemNode;
+global using UserNotificationSystemNode = ObvaTo.Data.SpDef.DbUserNotificationSystemNode;
+global using UserNotificationAddress = ObvaTo.Data.SpDef.DbUserNotificationAddress;
+global using UserAddress = ObvaTo.Data.SpDef.DbUserAddress;
+global using User = ObvaTo.Data.SpDef.DbUser;
+global using SystemDataEvent = ObvaTo.Data.SpDef.DbSystemDataEvent.KeyStruct;
+global using GroupConnection = ObvaTo.Data.SpDef.DbGroupConnection;
+global using MeasureScheme = ObvaTo.Data.SpDef.DbMeasureScheme;
+global using MeasureSchemeOnOffRecord = ObvaTo.Data.SpDef.DbMeasureSchemeOnOffRecord;
+global using MeasureSchemeCommercialApprovalAbsenceRecord = ObvaTo.Data.SpDef.DbMeasureSchemeCommercialApprovalAbsenceRecord;
+global using MeasureTaskDataProperty = ObvaTo.Data.SpDef.DbSet;
+global using EquipType = ObvaTo.Data.SpDef.DbEquipType;
+global using EquipTypeParam = ObvaTo.Data.SpDef.DbEquipTypeParam;
+global using Equip = ObvaTo.Data.SpDef.DbEquip;
+global using NodeEquip = ObvaTo.Data.SpDef.DbNodeEquip;
+global using Modem = ObvaTo.Data.SpDef.DbModem;
+global using MeasurePeriod = ObvaTo.Data.ArchiveTypeEnum;
+global using ObvaToDataEquipBase = ObvaTo.Data.SpData.DbBaseArchivePresent.StoreFieldsClass;
+global using ObvaToDataEquipNatural = ObvaTo.Data.SpData.DbBaseArchive.StoreFieldsClass;
+global using ObvaToDataMeasureBase = ObvaTo.Data.SpData.DbArchiveMeasureScheme.DbArchiveMeasureSchemeStoreFields;

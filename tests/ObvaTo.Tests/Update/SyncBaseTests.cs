@@ -1,0 +1,133 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using DevExpress.Xpo;
+using DevExpress.Xpo.DB;
+using ObvaTo;
+using ObvaTo.Data;
+using ObvaTo.Data.SpDef;
+using ObvaTo.Update;
+using Xunit;
+
+namespace ObvaTo.Tests.Update
+{
+    /// <summary>
+    /// The database update as the setup program (025 MainForm.3) runs it: SyncBase.Sync, then the
+    /// stored product version, then the check that every program makes before it opens the database.
+    /// </summary>
+    public class SyncBaseTests : IDisposable
+    {
+        private readonly TestDatabase db = new TestDatabase();
+        private readonly string setupRoot = Path.Combine(Path.GetTempPath(), "obvato-setup-" + Guid.NewGuid().ToString("N"));
+        private readonly List<int?> progress = new List<int?>();
+
+        public SyncBaseTests()
+        {
+            InitHelperOfData.Init();
+            Directory.CreateDirectory(VspGlobal.GetPath(VspPathEnum.DataPath, setupRoot));
+        }
+
+        public void Dispose()
+        {
+            db.Dispose();
+            Directory.Delete(setupRoot, true);
+        }
+
+        /// <summary>The calls of the setup program: SyncBase with its settings, then Product.Version.</summary>
+        private void RunSetupUpdate(Version dataBaseVersion)
+        {
+            var progressInfo = new ProgressInfo();
+            progressInfo.ProgressChanged += (s, e) => progress.Add(progressInfo.Percent);
+            SyncBase sb = new SyncBase();
+            sb.WorkType = dataBaseVersion == null ? SetupWorkType.Install : SetupWorkType.Update;
+            sb.progressInfo = progressInfo;
+            sb.DataSource = db.DataSource;
+            sb.SqlIsSource = false;
+            if (dataBaseVersion != null)
+            {
+                sb.MakeBackup = false;
+            }
+            SyncTask st = new SyncTask();
+            st.ProjectPath = VspGlobal.GetPath(VspPathEnum.DataPath, setupRoot);
+            st.DBVersionOld = dataBaseVersion;
+            st.DBVersionNew = VspGlobal.DatabaseVersion;
+            sb.Sync(st);
+
+            using (IVspProvider dbProvider = OpenProvider())
+            using (IDataLayer dataLayer = VspSimpleDataLayer.Create(VspDataHelper.XpoDictionary, dbProvider))
+            using (UnitOfWork uow = new UnitOfWork(dataLayer))
+            {
+                DbSystemProperty tmpAppVersion = uow.Query<DbSystemProperty>().FirstOrDefault(it => it.Name == "Product.Version")
+                    ?? new DbSystemProperty(uow) { Name = "Product.Version" };
+                tmpAppVersion.Value = VspCommonHelper.GetVersionText(VspGlobal.ProductVersion, 2);
+                uow.CommitChanges();
+            }
+        }
+
+        private IVspProvider OpenProvider()
+        {
+            return (IVspProvider)VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(db.DataSource), AutoCreateOption.SchemaAlreadyExists, true);
+        }
+
+        private CheckDatabaseVersionResult Check()
+        {
+            using (IVspProvider provider = OpenProvider())
+            {
+                return CheckDatabaseVersion.Check(provider);
+            }
+        }
+
+        private string StoredProperty(string name)
+        {
+            return (string)db.Scalar($"SELECT \"Value\" FROM \"SystemProperty\" WHERE \"Name\" = '{name}'");
+        }
+
+        [Fact]
+        public void SyncBringsANewDatabaseToTheCurrentVersionAndTheCheckPasses()
+        {
+            Assert.Equal(CheckBaseVersionEnum.BaseIsEmpty, Check().CheckBaseStatus);
+
+            RunSetupUpdate(null);
+
+            var result = Check();
+            Assert.True(result.CheckBaseStatus == CheckBaseVersionEnum.BaseIsOK, result.ErrorText);
+            Assert.Equal(0, VspCommonHelper.VspCompareTo(VspGlobal.DatabaseVersion, result.DatabaseVersion));
+            Assert.Equal(100, progress.Max());
+            Assert.Equal(1L, db.Scalar("SELECT COUNT(*) FROM \"User\" WHERE \"Name\" = 'admin'"));
+        }
+
+        [Fact]
+        public void UpdateFromThePreviousVersionKeepsTheAdminAccountAndItsGroups()
+        {
+            RunSetupUpdate(null);
+            db.Execute("UPDATE \"User\" SET \"Password\" = 'changed' WHERE \"Name\" = 'admin'");
+            db.Execute("UPDATE \"SystemProperty\" SET \"Value\" = '1.51.8' WHERE \"Name\" = 'Db.Version'");
+            var before = Check();
+            Assert.Equal(CheckBaseVersionEnum.BaseVersionLess, before.CheckBaseStatus);
+
+            RunSetupUpdate(before.DatabaseVersion);
+
+            Assert.Equal(CheckBaseVersionEnum.BaseIsOK, Check().CheckBaseStatus);
+            Assert.Equal("changed", db.Scalar("SELECT \"Password\" FROM \"User\" WHERE \"Name\" = 'admin'"));
+            Assert.Equal(1L, db.Scalar("SELECT COUNT(*) FROM \"User\""));
+            Assert.Equal((long)Enum.GetValues(typeof(UserGroupEnum)).Length - 1, db.Scalar("SELECT COUNT(*) FROM \"UserGroup\""));
+        }
+
+        [Fact]
+        public void AFailingPatchReportsItsErrorAndLeavesTheStoredVersion()
+        {
+            RunSetupUpdate(null);
+            // Patch 1.51.3 widens GroupConnection.UsbDevice; without the table it cannot run.
+            db.Execute("DROP TABLE \"GroupConnection\" CASCADE");
+            db.Execute("UPDATE \"SystemProperty\" SET \"Value\" = '1.51.2' WHERE \"Name\" = 'Db.Version'");
+
+            var error = Assert.ThrowsAny<Exception>(() => RunSetupUpdate(new Version(1, 51, 2)));
+
+            Assert.Contains("GroupConnection", error.ToString());
+            Assert.Equal("1.51.2", StoredProperty("Db.Version"));
+            var result = Check();
+            Assert.Equal(CheckBaseVersionEnum.BaseUpdate, result.CheckBaseStatus);
+        }
+    }
+}
