@@ -5,7 +5,6 @@ using Microsoft.AspNetCore.Hosting;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Hosting;
 using ObvaTo.Data;
-using ObvaTo.Provider;
 
 
 namespace ObvaTo.Services.WebService

@@ -9,10 +9,7 @@ using DevExpress.Xpo.DB;
 using DevExpress.Xpo.Helpers;
 using DevExpress.Xpo.Metadata;
 using ObvaTo.Api.Services.Enums;
-using ObvaTo.Api.Services.ModelsApi;
 using ObvaTo.Data;
-using ObvaTo.Data.Presentation;
-using ObvaTo.Data.Rtdb.Block;
 
 namespace ObvaTo.Services.WebService
 {
@@ -221,7 +218,7 @@ namespace ObvaTo.Services.WebService
                                 Stopwatch sw = new Stopwatch();
                                 sw.Start();
 
-                                StatusInfoCommonData.UpdateDefault(DatabaseSession, cancellationToken: e.CancellationToken);
+                                StatusInfoCommonData.UpdateDefault(DatabaseSession, null, false, e.CancellationToken);
 
                                 sw.Stop();
                             }

@@ -58,11 +58,11 @@ namespace ObvaTo.Services.WebService.Controllers
             };
             try
             {
-                using (var database = new VspDatabase(VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(VspGlobal.ServerConfiguration.DataSource), AutoCreateOption.SchemaAlreadyExists, true), DataLayerTypeEnum.Threaded, CachedTableCollection.Default, true))
+                using (var database = new VspDatabase(VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(VspGlobal.ServerConfiguration.DataSource), AutoCreateOption.SchemaAlreadyExists, true), DataLayerTypeEnum.ThreadSafe, CachedTableCollection.Default, true))
                 using (UnitOfWork session = database.CreateUnitOfWork())
                 {
                     DbUser dbUser = null;
-                    var admin = AuthHelper.GetUserByFullName(session, model.User, ref dbUser);
+                    var admin = AuthHelper.GetUserByFullName(session, model.User, out dbUser);
 
                     if (admin == null)
                         return ErrorResult(403, AuthFailedMessage, AuthFailed);
@@ -86,7 +86,7 @@ namespace ObvaTo.Services.WebService.Controllers
                             UserIsDisabled);
                     }
 
-                    if (rightInfo.Deny(UserRightEnum.WebLogin))
+                    if (rightInfo.Deny(UserRightEnum.WebLoginAllow))
                     {
                         UserAccountEventHelper.CreateEvent(session, dbUser, UserAccountEventCodeEnum.LoginFailedMessage,
                             UserAccountEventStatusCodeEnum.WebLoginDisabled, userContext);

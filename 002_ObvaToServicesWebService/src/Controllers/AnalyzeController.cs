@@ -34,7 +34,7 @@ namespace ObvaTo.Services.WebService.Controllers
         [WebServiceAuthorize(UserRight = UserRightEnum.AnalyzeView)]
         public ContentResult AnalyzeTemperature (int id, double timeStart, double timeEnd)
         {
-            return Content(JsonConvert.SerializeObject(new AnalyzeService(Client, StatusInfo).GetData(id, UnixTimeStampToDateTime(timeStart), UnixTimeStampToDateTime(timeEnd), AnalyseTypeEnum.ObjectTemperature), new Newtonsoft.Json.JsonConverter[] { new Api.JsonConverters.UnixTimeStampConverter() }), "application/json");
+            return Content(JsonConvert.SerializeObject(new AnalyzeService(Client, StatusInfo).GetData(id, UnixTimeStampToDateTime(timeStart), UnixTimeStampToDateTime(timeEnd), AnalyseTypeEnum.ObjectTemperature), new Newtonsoft.Json.JsonConverter[] { new JsonConverters.UnixTimeStampConverter() }), "application/json");
         }
 
         /// <summary>
@@ -45,7 +45,7 @@ namespace ObvaTo.Services.WebService.Controllers
         [WebServiceAuthorize(UserRight = UserRightEnum.AnalyzeView)]
         public ContentResult AnalyzeQualityHws(int id, double timeStart, double timeEnd)
         {
-            return Content(JsonConvert.SerializeObject(new AnalyzeService(Client, StatusInfo).GetData(id, UnixTimeStampToDateTime(timeStart), UnixTimeStampToDateTime(timeEnd), AnalyseTypeEnum.QualityHwsHours), new Newtonsoft.Json.JsonConverter[] { new Api.JsonConverters.UnixTimeStampConverter() }), "application/json");
+            return Content(JsonConvert.SerializeObject(new AnalyzeService(Client, StatusInfo).GetData(id, UnixTimeStampToDateTime(timeStart), UnixTimeStampToDateTime(timeEnd), AnalyseTypeEnum.QualityHwsHours), new Newtonsoft.Json.JsonConverter[] { new JsonConverters.UnixTimeStampConverter() }), "application/json");
         }
 
         /// <summary>
@@ -72,7 +72,7 @@ namespace ObvaTo.Services.WebService.Controllers
         [WebServiceAuthorize(UserRight = UserRightEnum.AnalyzeView)]
         public ContentResult Analyze([FromBody]Analyze analyze)
         {
-            return Content(JsonConvert.SerializeObject(new AnalyzeService(Client, StatusInfo).Analyze(analyze), new Api.JsonConverters.UnixTimeStampConverter(), new Api.JsonConverters.DecimalTireConverter()), "application/json");
+            return Content(JsonConvert.SerializeObject(new AnalyzeService(Client, StatusInfo).Analyze(analyze), new JsonConverters.UnixTimeStampConverter(), new JsonConverters.DecimalTireConverter()), "application/json");
         }
     }
 }

@@ -5,8 +5,6 @@ using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.SignalR;
 using ObvaTo.Api.Services.Models;
-using ObvaTo.Data.OPCDA;
-using ObvaTo.Data.SpSys;
 using ObvaTo.Services.WebService.Controllers.Base;
 using ObvaTo.Services.WebService.Enums;
 using ObvaTo.Services.WebService.Filters.Archive;
@@ -50,7 +48,7 @@ namespace ObvaTo.Services.WebService.Controllers
             // Only Equip and Point archive types are handled; any other type returns the empty
             // columns, values and measures arrays with a success result.
             var archiveService = new ArchiveService(Client, StatusInfo);
-            if (param.Type == ArchiveType.Equip)
+            if (param.Type == ArchiveType.Device)
                 archiveService.GetEquipData(param, result);
             else if (param.Type == ArchiveType.Point)
                 archiveService.GetPointData(param, result);

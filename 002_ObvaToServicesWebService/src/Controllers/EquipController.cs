@@ -9,7 +9,6 @@ using ObvaTo.Api.Services.Enums;
 using ObvaTo.Api.Services.Models;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
-using ObvaTo.Data.SpSys;
 using ObvaTo.Services.WebService.Controllers.Base;
 using ObvaTo.Services.WebService.Filters;
 using ObvaTo.Services.WebService.Filters.Equip;

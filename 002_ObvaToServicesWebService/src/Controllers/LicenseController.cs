@@ -82,9 +82,9 @@ namespace ObvaTo.Services.WebService.Controllers
             storeType = license.StoreType,
             messages = list,
             isActiveSubscription = license.IsActiveSubscription,
-            productVersion = MisarenGlobal.ProductVersion.ToString(),
-            databaseVersion = MisarenGlobal.DatabaseVersion.ToString(),
-            releaseDate = MisarenGlobal.ReleaseDate.ToString("dd.MM.yyyy")
+            productVersion = VspGlobal.ProductVersion.ToString(),
+            databaseVersion = VspGlobal.DatabaseVersion.ToString(),
+            releaseDate = VspGlobal.ReleaseDate.ToString("dd.MM.yyyy")
           };
 
           return GetContent(content);
@@ -112,7 +112,7 @@ namespace ObvaTo.Services.WebService.Controllers
     [WebServiceAuthorize(UserRight = UserRightEnum.Administrator)]
     public ActionResult ValidateEmail(string email)
     {
-      var isCorrect = MisarenCommonHelper.IsCorrectEmail(email);
+      var isCorrect = VspCommonHelper.IsCorrectEmail(email);
       if (!isCorrect)
       {
         return ErrorResult(statusCode:ErrorStatus, error: "Invalid email", mediaType: "text/plain; encoding=utf-8");
@@ -127,7 +127,7 @@ namespace ObvaTo.Services.WebService.Controllers
     public ActionResult ValidateActivationCode(string activationCode)
     {
       // Only the parse result is checked, and the parsed value is discarded here.
-      var isCorrect = MisarenCommonHelper.TryParseActivateCode(activationCode);
+      var isCorrect = VspCommonHelper.TryParseActivateCode(activationCode);
       if (!isCorrect.HasValue)
       {
         return ErrorResult(statusCode:ErrorStatus, error: "Invalid activation code", mediaType: "text/plain; encoding=utf-8");
@@ -258,7 +258,7 @@ namespace ObvaTo.Services.WebService.Controllers
         return ErrorResult(statusCode:ErrorStatus, error: GetParameterInvalidMessage("name"), mediaType: "text/plain; encoding=utf-8");
       }
 
-      if (string.IsNullOrWhiteSpace(email) || !MisarenCommonHelper.IsCorrectEmail(email) || email.Length > 255)
+      if (string.IsNullOrWhiteSpace(email) || !VspCommonHelper.IsCorrectEmail(email) || email.Length > 255)
       {
         return ErrorResult(statusCode:ErrorStatus, error: GetParameterInvalidMessage("email"), mediaType: "text/plain; encoding=utf-8");
       }
@@ -301,7 +301,7 @@ namespace ObvaTo.Services.WebService.Controllers
 
       // The activation code is parsed once and its value is passed on. Invalid input returns
       // before the timer is armed.
-      var activateCode = MisarenCommonHelper.TryParseActivateCode(activationCode);
+      var activateCode = VspCommonHelper.TryParseActivateCode(activationCode);
       if (!activateCode.HasValue)
       {
         return ErrorResult(statusCode:ErrorStatus, error: GetParameterInvalidMessage("activationCode"), mediaType: "text/plain; encoding=utf-8");
@@ -343,7 +343,7 @@ namespace ObvaTo.Services.WebService.Controllers
         return ErrorResult(statusCode:ErrorStatus, error: GetParameterInvalidMessage("name"), mediaType: "text/plain; encoding=utf-8");
       }
 
-      if (string.IsNullOrWhiteSpace(email) || !MisarenCommonHelper.IsCorrectEmail(email))
+      if (string.IsNullOrWhiteSpace(email) || !VspCommonHelper.IsCorrectEmail(email))
       {
         return ErrorResult(statusCode:ErrorStatus, error: GetParameterInvalidMessage("email"), mediaType: "text/plain; encoding=utf-8");
       }
@@ -375,7 +375,7 @@ namespace ObvaTo.Services.WebService.Controllers
       using var timeoutToken = new CancellationTokenSource();
       using var cts = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken, timeoutToken.Token);
 
-      var activateCode = MisarenCommonHelper.TryParseActivateCode(activationCode);
+      var activateCode = VspCommonHelper.TryParseActivateCode(activationCode);
       if (!activateCode.HasValue)
       {
         return ErrorResult(statusCode:ErrorStatus, error: GetParameterInvalidMessage("activationCode"), mediaType: "text/plain; encoding=utf-8");

@@ -1,6 +1,5 @@
 using DevExpress.AspNetCore.Reporting;
 using DevExpress.XtraReports.UI;
-using DevExpress.XtraReports.Web.Extensions;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
@@ -13,7 +12,6 @@ using System.Threading.Tasks;
 using ObvaTo.Api.Services.Enums;
 using ObvaTo.Api.Services.Models;
 using ObvaTo.Data;
-using ObvaTo.RepositoryFunctions;
 using ObvaTo.Services.WebService.Controllers.Base;
 using ObvaTo.Services.WebService.Filters;
 using ObvaTo.Services.WebService.Filters.ReportTask;

@@ -31,7 +31,7 @@ namespace ObvaTo.Services.WebService.Filters
             if (connection == null || connection[context.HttpContext.User.Identity.Name] == null) return;
 
             var client = connection[context.HttpContext.User.Identity.Name].VspClient.Client;
-            var allow = UserRight != UserRightEnum.Empty && client.UserRights.Allow(UserRight) ||
+            var allow = UserRight != UserRightEnum.None && client.UserRights.Allow(UserRight) ||
                         UserRights != null && UserRights.Length > 0 && client.UserRights.AnyAllow(UserRights);
             if (client.IsOpened && !allow)
             {

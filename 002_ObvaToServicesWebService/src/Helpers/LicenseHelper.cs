@@ -131,7 +131,7 @@ namespace ObvaTo.Services.WebService.Helpers
                    return serverResponse.Error;
                });
             // Any code other than Success aborts and includes the code in the message.
-            if (error != ErrorEnum.Success)
+            if (error != ErrorEnum.Ok)
                 throw new UserException($"Не удалось активировать лицензию. Код ошибки {error}");
         }
 
@@ -209,7 +209,7 @@ namespace ObvaTo.Services.WebService.Helpers
                    var serverResponse = client.Request(serverRequest, c).GetData<VspContentResponse>();
                    return serverResponse.Error;
                });
-            if (error != ErrorEnum.Success)
+            if (error != ErrorEnum.Ok)
                 throw new UserException($"Не удалось деактивировать лицензию. Код ошибки {error}");
         }
 

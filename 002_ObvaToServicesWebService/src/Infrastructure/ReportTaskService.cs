@@ -11,8 +11,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using ObvaTo.Api;
 using ObvaTo.Api.Services.Models;
-using ObvaTo.Api.Services.Services;
-using ObvaTo.Api.Services.Services.Single;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
 using ObvaTo.Services.Clients;
@@ -146,15 +144,15 @@ namespace ObvaTo.Services.WebService.Infrastructure {
 
         // Only these two source values add groups from measuring points; any other value
         // contributes nothing from points.
-        if (sourcePoint == ReportTaskSourceMeasureScheme.AllPoints ||
-            sourcePoint == ReportTaskSourceMeasureScheme.SelectionPoint) {
+        if (sourcePoint == ReportTaskSourceMeasureScheme.All ||
+            sourcePoint == ReportTaskSourceMeasureScheme.Selected) {
           var dbSchemes = new HashSet<DbScheme>();
 
-          if (sourcePoint == ReportTaskSourceMeasureScheme.AllPoints) {
+          if (sourcePoint == ReportTaskSourceMeasureScheme.All) {
             dbSchemes.AddRange(from r in uow.Query<DbMeasureScheme>().ToHashSet()
               where StatusInfo.IsAllowedMeasureScheme(r.Id)
               select r.SchemeId);
-          } else if (sourcePoint == ReportTaskSourceMeasureScheme.SelectionPoint) {
+          } else if (sourcePoint == ReportTaskSourceMeasureScheme.Selected) {
             if (pointLists != null && pointLists.Length > 0) {
               foreach (var dbPointList in uow.GetObjectsByKeys<DbMeasureSchemeList>(pointLists)) {
                 dbSchemes.AddRange(from r in uow.Query<DbMeasureSchemeListItem>().Where(r => r.MeasureSchemeListId == dbPointList).ToArray()
@@ -172,20 +170,20 @@ namespace ObvaTo.Services.WebService.Infrastructure {
           // The HashSet of schemes means each scheme is loaded only once even when reached through
           // several lists. Schemes that fail to load are skipped.
           foreach (var schemeInfo in (from r in dbSchemes select SchemeInfo.Load(FileStore.FromDatabase(r))).Where(r => r != null)) {
-            unions.AddRange(from r in schemeInfo.GetUsedMeasureUnitGroups(MeasureTypeEnum.RealTime, true) select r.Type);
+            unions.AddRange(from r in schemeInfo.GetUsedMeasureUnitGroups(MeasureTypeEnum.Current, true) select r.Type);
           }
         }
 
         // Only these two source values add groups from equipment archive tables of the given
         // archive type.
-        if (sourceEquip == ReportTaskSourceEquip.AllEquips || sourceEquip == ReportTaskSourceEquip.SelectionEquip) {
+        if (sourceEquip == ReportTaskSourceEquip.All || sourceEquip == ReportTaskSourceEquip.Selected) {
           var dbEquipTypes = new HashSet<EquipTypeCodeEnum>();
 
-          if (sourceEquip == ReportTaskSourceEquip.AllEquips) {
+          if (sourceEquip == ReportTaskSourceEquip.All) {
             dbEquipTypes.AddRange((from r in uow.Query<DbEquip>().ToHashSet()
               where StatusInfo.IsAllowedEquip(r.Id)
               select (EquipTypeCodeEnum) r.EquipTypeId.Code).ToHashSet());
-          } else if (sourceEquip == ReportTaskSourceEquip.SelectionEquip) {
+          } else if (sourceEquip == ReportTaskSourceEquip.Selected) {
             if (equipLists != null && equipLists.Length > 0) {
               foreach (var dbEquipList in uow.GetObjectsByKeys<DbEquipList>(equipLists)) {
                 dbEquipTypes.AddRange((from r in uow.Query<DbEquipListItem>().Where(r => r.EquipListId == dbEquipList).ToArray()
@@ -288,8 +286,8 @@ namespace ObvaTo.Services.WebService.Infrastructure {
           res = new JObject {
             ["id"] = task.Id, ["name"] = task.Name, ["active"] = task.Active, ["timeStart"] = task.TimeStart,
             ["timeEnd"] = task.TimeEnd,
-            ["winter"] = ((SeasonTypeEnum) task.Seasons).HasFlag(SeasonTypeEnum.Zima),
-            ["summer"] = ((SeasonTypeEnum) task.Seasons).HasFlag(SeasonTypeEnum.Leto),
+            ["winter"] = ((SeasonTypeEnum) task.Seasons).HasFlag(SeasonTypeEnum.Winter),
+            ["summer"] = ((SeasonTypeEnum) task.Seasons).HasFlag(SeasonTypeEnum.Summer),
             ["archiveType"] = (int) GetArchiveType((ReportDataSourceEnum) task.DataSource), ["periodType"] = task.PeriodType,
             ["contractMonth"] = task.PeriodMonth ?? ContractTimeInfo.Default.Month, ["contractDay"] = task.PeriodDay ?? ContractTimeInfo.Default.Day,
             ["contractHours"] = contractTimeSpan.Hours, ["contractMinutes"] = contractTimeSpan.Minutes,
@@ -400,7 +398,7 @@ namespace ObvaTo.Services.WebService.Infrastructure {
               // A run day is kept only for Hours and One archives, and a run month only for One;
               // for other archives they are cleared to null. With no value given, both default to
               // 1.
-              task.RunDay = reportTask.ArchiveType == ArchiveTypeEnum.Hours ||
+              task.RunDay = reportTask.ArchiveType == ArchiveTypeEnum.Hour ||
                             reportTask.ArchiveType == ArchiveTypeEnum.One ? reportTask.RunDay ?? 1 : null;
               task.RunMonth = reportTask.ArchiveType == ArchiveTypeEnum.One ? reportTask.RunMonth ?? 1 : null;
               break;
@@ -484,10 +482,10 @@ namespace ObvaTo.Services.WebService.Infrastructure {
     ArchiveTypeEnum GetArchiveType(ReportDataSourceEnum reportDataSource) {
       switch (reportDataSource) {
         case ReportDataSourceEnum.Minutes:
-          return ArchiveTypeEnum.Minutes;
-        case ReportDataSourceEnum.Hours:
-          return ArchiveTypeEnum.Hours;
-        case ReportDataSourceEnum.Days:
+          return ArchiveTypeEnum.Minute;
+        case ReportDataSourceEnum.Hour:
+          return ArchiveTypeEnum.Hour;
+        case ReportDataSourceEnum.Day:
           return ArchiveTypeEnum.One;
         default:
           return ArchiveTypeEnum.RawData;

@@ -17,7 +17,7 @@ namespace ObvaTo.Services.WebService.Infrastructure
             var fileInfo = new FileInfo(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "settings.json"));
             // Reads and parses once per instance, so a missing file or malformed JSON fails at
             // construction.
-            Settings = JObject.Parse(File.ReadAllText(fileInfo.FullName));
+            Settings = JObject.Parse(System.IO.File.ReadAllText(fileInfo.FullName));
         }
 
         public string Title => Settings.Value<string>("title");

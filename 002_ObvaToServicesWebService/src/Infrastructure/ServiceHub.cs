@@ -220,23 +220,23 @@ namespace ObvaTo.Services.WebService.Infrastructure
             result["analyzeTypes"] = Utils.GetEnumObject(new EnumJsonConverter<AnalyseTypeEnum>());
             result["archiveTypes"] = new JObject
             {
-                [$"{(int)ArchiveTypeEnum.hour}"] = new JObject
+                [$"{(int)ArchiveTypeEnum.Hour}"] = new JObject
                 {
                     ["format"] = "DD.MM.YYYY HH:mm:ss",
                     ["text"] = "Часовой",
-                    ["type"] = Enum.GetName(typeof(ArchiveTypeEnum), ArchiveTypeEnum.hour)?.ToCamelCase()
+                    ["type"] = Enum.GetName(typeof(ArchiveTypeEnum), ArchiveTypeEnum.Hour)?.ToCamelCase()
                 },
-                [$"{(int)ArchiveTypeEnum.day}"] = new JObject
+                [$"{(int)ArchiveTypeEnum.Day}"] = new JObject
                 {
                     ["format"] = "DD.MM.YYYY",
                     ["text"] = "Суточный",
-                    ["type"] = Enum.GetName(typeof(ArchiveTypeEnum), ArchiveTypeEnum.day)?.ToCamelCase()
+                    ["type"] = Enum.GetName(typeof(ArchiveTypeEnum), ArchiveTypeEnum.Day)?.ToCamelCase()
                 },
-                [$"{(int)ArchiveTypeEnum.month}"] = new JObject
+                [$"{(int)ArchiveTypeEnum.Month}"] = new JObject
                 {
                     ["format"] = "MMMM YYYY",
                     ["text"] = "Месячный",
-                    ["type"] = Enum.GetName(typeof(ArchiveTypeEnum), ArchiveTypeEnum.month)?.ToCamelCase()
+                    ["type"] = Enum.GetName(typeof(ArchiveTypeEnum), ArchiveTypeEnum.Month)?.ToCamelCase()
                 }
             };
             result["comPortSpeeds"] = new JArray(SerialPortHelper.ComPortSpeeds.ToArray());
@@ -261,20 +261,20 @@ namespace ObvaTo.Services.WebService.Infrastructure
             {
                 [$"{(int)0}"] = new JObject
                 {
-                    ["type"] = SchemeSystemTypeEnum.all.ToString(),
+                    ["type"] = SchemeSystemTypeEnum.All.ToString(),
                     ["text"] = "Все",
                 },
                 [$"{(int)1}"] = new JObject
                 {
                     ["image"] = "point-so",
-                    ["type"] = SchemeSystemTypeEnum.so.ToString(),
-                    ["text"] = SchemeHelper.GetSystemTypeName(SchemeSystemTypeEnum.so),
+                    ["type"] = SchemeSystemTypeEnum.SO.ToString(),
+                    ["text"] = SchemeHelper.GetSystemTypeName(SchemeSystemTypeEnum.SO),
                 },
                 [$"{(int)2}"] = new JObject
                 {
                     ["image"] = "point-gvs",
-                    ["type"] = SchemeSystemTypeEnum.gvs.ToString(),
-                    ["text"] = SchemeHelper.GetSystemTypeName(SchemeSystemTypeEnum.gvs),
+                    ["type"] = SchemeSystemTypeEnum.GVS.ToString(),
+                    ["text"] = SchemeHelper.GetSystemTypeName(SchemeSystemTypeEnum.GVS),
                 },
                 [$"{(int)SchemeSystemTypeEnum.fake}"] = new JObject
                 {
@@ -284,8 +284,8 @@ namespace ObvaTo.Services.WebService.Infrastructure
                 [$"{(int)4}"] = new JObject
                 {
                     ["image"] = "point-hvs",
-                    ["type"] = SchemeSystemTypeEnum.hvs.ToString(),
-                    ["text"] = SchemeHelper.GetSystemTypeName(SchemeSystemTypeEnum.hvs),
+                    ["type"] = SchemeSystemTypeEnum.HVS.ToString(),
+                    ["text"] = SchemeHelper.GetSystemTypeName(SchemeSystemTypeEnum.HVS),
                 },
                 [$"{(int)64}"] = new JObject
                 {
@@ -322,11 +322,11 @@ namespace ObvaTo.Services.WebService.Infrastructure
                     ["type"] = SchemeSystemTypeEnum.voVirtual.ToString(),
                     ["text"] = SchemeHelper.GetSystemTypeName(SchemeSystemTypeEnum.voVirtual),
                 },
-                [$"{(int)SchemeSystemTypeEnum.vo}"] = new JObject
+                [$"{(int)SchemeSystemTypeEnum.VO}"] = new JObject
                 {
                     ["image"] = "point-electric",
-                    ["type"] = SchemeSystemTypeEnum.vo.ToString(),
-                    ["text"] = SchemeHelper.GetSystemTypeName(SchemeSystemTypeEnum.vo)
+                    ["type"] = SchemeSystemTypeEnum.VO.ToString(),
+                    ["text"] = SchemeHelper.GetSystemTypeName(SchemeSystemTypeEnum.VO)
                 },
                 [$"{(int)SchemeSystemTypeEnum.go}"] = new JObject
                 {
@@ -334,11 +334,11 @@ namespace ObvaTo.Services.WebService.Infrastructure
                     ["type"] = SchemeSystemTypeEnum.go.ToString(),
                     ["text"] = SchemeHelper.GetSystemTypeName(SchemeSystemTypeEnum.go),
                 },
-                [$"{(int)SchemeSystemTypeEnum.ps}"] = new JObject
+                [$"{(int)SchemeSystemTypeEnum.PS}"] = new JObject
                 {
                     ["image"] = "point-ps",
-                    ["type"] = SchemeSystemTypeEnum.ps.ToString(),
-                    ["text"] = SchemeHelper.GetSystemTypeName(SchemeSystemTypeEnum.ps),
+                    ["type"] = SchemeSystemTypeEnum.PS.ToString(),
+                    ["text"] = SchemeHelper.GetSystemTypeName(SchemeSystemTypeEnum.PS),
                 },
                 [$"{(int)SchemeSystemTypeEnum.windSpeed}"] = new JObject
                 {
@@ -362,11 +362,11 @@ namespace ObvaTo.Services.WebService.Infrastructure
                     ["type"] = SchemeSystemTypeEnum.refillSo.ToString(),
                     ["text"] = SchemeHelper.GetSystemTypeName(SchemeSystemTypeEnum.refillSo),
                 },
-                [$"{(int)SchemeSystemTypeEnum.soGvs}"] = new JObject
+                [$"{(int)SchemeSystemTypeEnum.SO_GVS}"] = new JObject
                 {
                     ["image"] = "point-sogvs",
-                    ["type"] = SchemeSystemTypeEnum.soGvs.ToString(),
-                    ["text"] = SchemeHelper.GetSystemTypeName(SchemeSystemTypeEnum.soGvs),
+                    ["type"] = SchemeSystemTypeEnum.SO_GVS.ToString(),
+                    ["text"] = SchemeHelper.GetSystemTypeName(SchemeSystemTypeEnum.SO_GVS),
                 },
                 [$"{(int)SchemeSystemTypeEnum.refillSoGvs}"] = new JObject
                 {
@@ -374,21 +374,21 @@ namespace ObvaTo.Services.WebService.Infrastructure
                     ["type"] = SchemeSystemTypeEnum.refillSoGvs.ToString(),
                     ["text"] = SchemeHelper.GetSystemTypeName(SchemeSystemTypeEnum.refillSoGvs),
                 },
-                [$"{(int)SchemeSystemTypeEnum.electric}"] = new JObject
+                [$"{(int)SchemeSystemTypeEnum.Electric}"] = new JObject
                 {
-                    ["type"] = SchemeSystemTypeEnum.electric.ToString(),
-                    ["text"] = SchemeHelper.GetSystemTypeName(SchemeSystemTypeEnum.electric),
+                    ["type"] = SchemeSystemTypeEnum.Electric.ToString(),
+                    ["text"] = SchemeHelper.GetSystemTypeName(SchemeSystemTypeEnum.Electric),
                 },
                 [$"{(int)134}"] = new JObject
                 {
                     ["type"] = SchemeSystemTypeEnum.gvsVirtual.ToString(),
                     ["text"] = SchemeHelper.GetSystemTypeName(SchemeSystemTypeEnum.gvsVirtual),
                 },
-                [$"{(int)SchemeSystemTypeEnum.psgvs}"] = new JObject
+                [$"{(int)SchemeSystemTypeEnum.PS_GVS}"] = new JObject
                 {
                     ["image"] = "point-psgvs",
-                    ["type"] = SchemeSystemTypeEnum.psgvs.ToString(),
-                    ["text"] = SchemeHelper.GetSystemTypeName(SchemeSystemTypeEnum.psgvs)
+                    ["type"] = SchemeSystemTypeEnum.PS_GVS.ToString(),
+                    ["text"] = SchemeHelper.GetSystemTypeName(SchemeSystemTypeEnum.PS_GVS)
                 },
                 [$"{(int)SchemeSystemTypeEnum.soNear}"] = new JObject
                 {
@@ -403,7 +403,7 @@ namespace ObvaTo.Services.WebService.Infrastructure
             };
             result["pollDataPeriodTypes"] = Utils.GetEnumObject(new EnumJsonConverter<PollDataPeriodTypeEnum>(), PollDataPeriodTypeEnum.archiveTimePeriod);
             result["pollDataTimeTypes"] = Utils.GetEnumObject(new EnumJsonConverter<PollDataTimeTypeEnum>());
-            result["pollDataTypes"] = Utils.GetEnumObject(new EnumJsonConverter<PollDataTypeEnum>(), PollDataTypeEnum.all, PollDataTypeEnum.daysCount, PollDataTypeEnum.mainArchive, PollDataTypeEnum.unknown);
+            result["pollDataTypes"] = Utils.GetEnumObject(new EnumJsonConverter<PollDataTypeEnum>(), PollDataTypeEnum.All, PollDataTypeEnum.daysCount, PollDataTypeEnum.mainArchive, PollDataTypeEnum.Unknown);
             result["reportDataSource"] = Utils.GetEnumObject(new EnumJsonConverter<ReportDataSourceEnum>(), ReportDataSourceEnum.request);
             result["reportPeriodTypes"] = new JObject
             {
@@ -521,15 +521,15 @@ namespace ObvaTo.Services.WebService.Infrastructure
                                 ["connections"] = new JArray(MapConnectParams.Parse(map.ConnectParams).Params.Select(r =>
                                         {
                                             object o = null;
-                                            if (map.GISType == (int)TypeMapEnum.wms)
+                                            if (map.GISType == (int)TypeMapEnum.WmsMap)
                                             {
                                                 o = WmsConnectParams.Parse(r.Data);
                                             }
-                                            else if (map.GISType == (int)TypeMapEnum.openStreetMap)
+                                            else if (map.GISType == (int)TypeMapEnum.OpenStreetMap)
                                             {
                                                 o = OpenStreetConnectParams.Parse(r.Data);
                                             }
-                                            else if (map.GISType == (int)TypeMapEnum.raster)
+                                            else if (map.GISType == (int)TypeMapEnum.RasterMap)
                                             {
                                                 o = RasterConnectParams.Parse(r.Data);
                                             }
@@ -548,7 +548,7 @@ namespace ObvaTo.Services.WebService.Infrastructure
                 }
             }
             initJObject["userRightGroupEnum"] = new JObject();
-            foreach (var item in ((UserRightGroupEnum[])Enum.GetValues(typeof(UserRightGroupEnum))).ToHashSet().Where(r => r != UserRightGroupEnum.none).OrderBy(r => r.GetDescription()))
+            foreach (var item in ((UserRightGroupEnum[])Enum.GetValues(typeof(UserRightGroupEnum))).ToHashSet().Where(r => r != UserRightGroupEnum.None).OrderBy(r => r.GetDescription()))
             {
                 initJObject["userRightGroupEnum"][$"{item.ToString().ToCamelCase()}"] = item.GetDescription();
             }
@@ -659,7 +659,7 @@ namespace ObvaTo.Services.WebService.Infrastructure
                 ["name"] = "Внешние сигналы АССВ-030 2.0",
                 ["templates"] = assv2Sw2
             };
-            result[SystemMessageTypeEnum.checking.ToString().ToCamelCase()] = new JObject
+            result[SystemMessageTypeEnum.Checking.ToString().ToCamelCase()] = new JObject
             {
                 ["name"] = "Контроль поступления данных",
                 ["templates"] = control
@@ -684,7 +684,7 @@ namespace ObvaTo.Services.WebService.Infrastructure
                 ["name"] = "Поверка",
                 ["templates"] = global
             };
-            result[SystemMessageTypeEnum.pollData.ToString().ToCamelCase()] = new JObject
+            result[SystemMessageTypeEnum.PollData.ToString().ToCamelCase()] = new JObject
             {
                 ["name"] = "Сбор данных",
                 ["templates"] = pollData

@@ -8,7 +8,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using ObvaTo;
-using ObvaTo.Api.Services.Enums.Rt;
+using ObvaTo.Api.Services.Enums;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
 using ObvaTo.Services.Clients;
@@ -129,13 +129,64 @@ namespace ObvaTo.Services.WebService.Infrastructure
         private string userName { get; set; }
         internal LockObject<Session> Session { get; set; }
         /// <summary>
+        /// One container per signed-in user (id of the first SignalR connection, user name). The
+        /// client connects to the local application service on behalf of the user found in the
+        /// database; the classes in Mapper are the ones the browser follows.
+        /// </summary>
+        public VspClientСontainer(string id, string userName, string password)
+        {
+            Id = id;
+            this.userName = userName;
+            Locker = new VspLockerSlim(nameof(VspClientСontainer));
+            Session = new LockObject<Session>(nameof(VspClientСontainer) + "." + nameof(Session));
+            Client = new VspClient(CachedTableCollection.Default, VspClient.DefaultDataLayerType);
+
+            XpoClasses classes = VspDataHelper.XpoClasses;
+            Mapper = new Dictionary<XPClassInfo, ItemType>
+            {
+                { classes.DbAddress, ItemType.Address },
+                { classes.DbBalanceGroup, ItemType.BalanceGroup },
+                { classes.DbCustomProperty, ItemType.CustomProperty },
+                { classes.DbEquip, ItemType.Equip },
+                { classes.DbEquipList, ItemType.EquipList },
+                { classes.DbEquipReport, ItemType.EquipReport },
+                { classes.DbEquipType, ItemType.EquipType },
+                { classes.DbGroupConnection, ItemType.GroupConnection },
+                { classes.DbMeasureScheme, ItemType.MeasureScheme },
+                { classes.DbMeasureSchemeList, ItemType.MeasureSchemeList },
+                { classes.DbMeasureSchemeReport, ItemType.MeasureSchemeReport },
+                { classes.DbMeasureSchemeGroup, ItemType.MeasureSchemeGroup },
+                { classes.DbNode, ItemType.Node },
+                { classes.DbReport, ItemType.Report },
+                { classes.DbReportTask, ItemType.ReportTask },
+                { classes.DbSet, ItemType.Set },
+                { classes.DbSetEquip, ItemType.SetEquip },
+                { classes.DbSymbolScheme, ItemType.SymbolScheme },
+                { classes.DbSystemNode, ItemType.SystemNode },
+                { classes.DbTemperatureGraph, ItemType.TemperatureGraph },
+                { classes.DbTemperatureOutside, ItemType.TemperatureOutside },
+                { classes.DbUser, ItemType.User },
+                { classes.DbUserGroup, ItemType.UserGroup },
+                { classes.DbUserGroupItem, ItemType.UserGroupItem },
+            };
+            _subscriptionClasses = new HashSet<XPClassInfo>(Mapper.Keys);
+
+            DatabaseWorker = new VspThread();
+            DatabaseWorker.ThreadName = nameof(DatabaseWorker);
+            DatabaseWorker.Work += DatabaseWorker_Work;
+            DatabaseWorker.Complete += DatabaseWorker_Complete;
+
+            ConnectionSettings = GetClientConnectionSettings();
+        }
+
+        /// <summary>
         /// The container disposes itself when the worker thread ends, for example after CancelAsync
         /// on a failed login or a critical error.
         /// </summary>
         private void DatabaseWorker_Complete(object sender, VspThreadCompleteEventArgs e) => this.Dispose();
         public bool Connect(bool logSuccessfulLogin, out string errorText)
         {
-            using (LockTicket.Create(Locker, LockTypeEnum.Writing))
+            using (LockTicket.Create(Locker, LockTypeEnum.Write))
             {
                 try
                 {
@@ -295,7 +346,7 @@ namespace ObvaTo.Services.WebService.Infrastructure
                 var isFali = false;
                 var s = 200;
 
-                using (LockTicket.Create(Locker, LockTypeEnum.Writing, e.CancellationToken))
+                using (LockTicket.Create(Locker, LockTypeEnum.Write, e.CancellationToken))
                 {
                     try
                     {
@@ -390,7 +441,7 @@ namespace ObvaTo.Services.WebService.Infrastructure
                    port = VspGlobal.ServerConfiguration.Network.ApplicationServicePort;
                 }
 
-                using (var database = new VspDatabase(VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(VspGlobal.ServerConfiguration.DataSource), AutoCreateOption.SchemaAlreadyExists, true), DataLayerTypeEnum.ThreadSafeProvider))
+                using (var database = new VspDatabase(VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(VspGlobal.ServerConfiguration.DataSource), AutoCreateOption.SchemaAlreadyExists, true), DataLayerTypeEnum.ThreadSafe))
                 using (var session = database.CreateSession(false))
                 {
                     User = AuthHelper.GetUserByFullName(session, userName);
@@ -419,7 +470,7 @@ namespace ObvaTo.Services.WebService.Infrastructure
                 IsDisposed = true;
             }
 
-            using (LockTicket.Create(Locker, LockTypeEnum.Writing))
+            using (LockTicket.Create(Locker, LockTypeEnum.Write))
             {
                 // The worker is cancelled while the Writing lock is held. Its current pass has
                 // already finished, so no reconnect can run during teardown.
@@ -442,7 +493,7 @@ namespace ObvaTo.Services.WebService.Infrastructure
         /// </summary>
         public void DataEventToObject(object sender, DataEventToObjectEventArgs args)
         {
-            if (args.EventType == DataEventTypeEnum.Refresh)
+            if (args.EventType == DataEventTypeEnum.Update)
             {
                 using (var session = Session.Write())
                 {
@@ -541,7 +592,7 @@ namespace ObvaTo.Services.WebService.Infrastructure
                         UserChanged?.Invoke(this, new UserUpdateEventArgs((DbUser)obj));
                 }
             }
-            if (args.EventType == DataEventTypeEnum.Delete)
+            if (args.EventType == DataEventTypeEnum.Remove)
             {
                 var item = Objects.FirstOrDefault(r => r.Id == args.Id && r.Type == args.ClassInfo.ClassType);
                 // The id is removed from the shared tree, so later removal messages from

@@ -1,4 +1,3 @@
-using ObvaTo.Api.Services.ModelsApi;
 using ObvaTo.Data;
 using ObvaTo.Services.WebService.Models.UI;
 using System.Reflection;

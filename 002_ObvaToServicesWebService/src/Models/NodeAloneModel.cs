@@ -1,7 +1,5 @@
 using ObvaTo.Api.Services.Enums;
-using ObvaTo.Api.Services.ModelsApi;
 using ObvaTo.Data;
-using ObvaTo.Data.Rtdb;
 using ObvaTo.Services.WebService.Models.UI;
 using System.Reflection;
 

@@ -111,11 +111,11 @@ namespace ObvaTo.Services.WebService.Controllers.Base
 			return File(bytes, MimeType(exportType), encodedFileName);
 		}
 
-		/// <param name="httpStatusCode">VSP http status code</param>
-		/// <param name="errorMessage">VSP error message</param>
+		/// <param name="statusCode">VSP http status code</param>
+		/// <param name="error">VSP error message</param>
 		/// <param name="errorHeaderValue">VSP error details</param>
 		/// <param name="encodeHeader">If true header value will be Base64-encoded</param>
-		protected ActionResult ErrorResult(int httpStatusCode, string errorMessage, object errorHeaderValue = null, bool encodeHeader = false, string contentType = "text/plain; encoding=utf-8")
+		protected ActionResult ErrorResult(int statusCode, string error, object errorHeaderValue = null, bool encodeHeader = false, string mediaType = "text/plain; encoding=utf-8")
 		{
 			if (errorHeaderValue != null)
 			{
@@ -127,10 +127,16 @@ namespace ObvaTo.Services.WebService.Controllers.Base
 			// The status code is used exactly as given; no check that it is a valid HTTP code.
 			return new ContentResult
 			{
-				ContentType = contentType,
-				StatusCode = (int)httpStatusCode,
-				Content = errorMessage,
+				ContentType = mediaType,
+				StatusCode = (int)statusCode,
+				Content = error,
 			};
+		}
+
+		/// <param name="detail">Error details, sent Base64-encoded in the X-VSP-Error header when isExposeError is true</param>
+		protected ActionResult ErrorResult(int statusCode, string error, string detail, bool isExposeError, string mediaType)
+		{
+			return ErrorResult(statusCode, error, isExposeError ? detail : null, true, mediaType);
 		}
 
 		protected ContentResult GenericJsonResult(object data, int statusCode)

@@ -173,7 +173,7 @@ namespace ObvaTo.Services.WebService.Filters.Archive
                             // Проверка настроек.
                             EquipSettingsCheckResultEnum setting = equipType.CheckEquipSettings(settings, EquipSettingsCheckReasonEnum.ContractHour, true);
 
-                            if (setting != EquipSettingsCheckResultEnum.None)
+                            if (setting != EquipSettingsCheckResultEnum.Ok)
                                 result = new ContentResult
                                 {
                                     StatusCode = Error,
@@ -328,7 +328,7 @@ namespace ObvaTo.Services.WebService.Filters.Archive
                         // Проверка настроек.
                         EquipSettingsCheckResultEnum setting = equipType.CheckEquipSettings(settings, EquipSettingsCheckReasonEnum.ContractHour, true);
 
-                        if (setting != EquipSettingsCheckResultEnum.None)
+                        if (setting != EquipSettingsCheckResultEnum.Ok)
                             result = new ContentResult
                             {
                                 StatusCode = Error,

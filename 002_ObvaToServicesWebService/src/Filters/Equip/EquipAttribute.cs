@@ -70,7 +70,7 @@ namespace ObvaTo.Services.WebService.Filters.Equip
                         errors["devEUI"] = "Требуется указать идентификатор DevEUI";
 
                     // A network id is required only for Lora groups.
-                    if (!isDcue && props.NetworkId.IsNullOrEmpty() && props.GroupType == ConnectionGroupTypeEnum.Lora)
+                    if (!isDcue && props.NetworkId.IsNullOrEmpty() && props.GroupType == ConnectionGroupTypeEnum.LoRa)
                         errors["networkId"] = "Требуется указать сетевой адрес.";
 
                     // A bus address is required unless the group is Lan or the type code appears

@@ -22,7 +22,7 @@ namespace ObvaTo.Services.WebService.Filters.Error
                 context.Result = new ObjectResult(new {type = ex.Type.ToString().ToCamelCase(), message = ex.Message}) { StatusCode = ex.Status };
                 context.ExceptionHandled = true;
             }
-            else if(context.Exception is AccessRightExсeption)
+            else if(context.Exception is AccessRightExeption)
             {
                 // Access-right failures use the nonstandard status 552, which keeps them apart
                 // from the 403 used for object access.

@@ -36,7 +36,7 @@ namespace ObvaTo.Services.WebService.Filters.Report
                             var equipType = EquipTypeHelper.FindEquipType((EquipTypeCodeEnum)measureScheme.NodeEquipId.EquipId.EquipTypeId.Code);
                             var equipSettings = EquipSettingsInfo.LoadEquipSettingsLast(uow, measureScheme.NodeEquipId.EquipId.Id);
                             if (equipType.CheckEquipSettings(equipSettings, EquipSettingsCheckReasonEnum.Request, true) !=
-                                EquipSettingsCheckResultEnum.Success)
+                                EquipSettingsCheckResultEnum.Ok)
                             {
                                 context.Result = new ContentResult
                                 {
@@ -99,7 +99,7 @@ namespace ObvaTo.Services.WebService.Filters.Report
                                 var equipType = EquipTypeHelper.FindEquipType((EquipTypeCodeEnum)measureScheme.NodeEquipId.EquipId.EquipTypeId.Code);
                                 var equipSettings = EquipSettingsInfo.LoadEquipSettingsLast(uow, measureScheme.NodeEquipId.EquipId.Id);
                                 if (equipType.CheckEquipSettings(equipSettings, EquipSettingsCheckReasonEnum.Request, true) !=
-                                    EquipSettingsCheckResultEnum.Success)
+                                    EquipSettingsCheckResultEnum.Ok)
                                 {
                                     context.Result = new ContentResult
                                     {

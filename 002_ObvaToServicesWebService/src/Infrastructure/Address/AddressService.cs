@@ -145,7 +145,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Address
                 {
                     var dbAddress = unitOfWork.GetObjectByKey<DbAddress>(id);
 
-                    result = JArray.FromObject(StatusInfo.GetDbMeasureSchemes(dbAddress)
+                    result = JArray.FromObject(StatusInfo.GetDbMeasureSchemes(dbAddress, false)
                         .Select(r => new JObject 
                         { 
                             ["id"] = r.Id,

@@ -14,10 +14,8 @@ using ObvaTo.Data.SpData;
 using ObvaTo.Data.SpDef;
 using ObvaTo.Services.Clients;
 using ObvaTo.Services.WebService.Enums;
-using ObvaTo.Services.WebService.Data.Helpers;
 using ObvaTo.Services.WebService.Infrastructure.Base;
 using System.Reflection;
-using ObvaTo.Services.WebService.Infrastructure.Excel;
 
 namespace ObvaTo.Services.WebService.Infrastructure.Analyze
 {
@@ -317,7 +315,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Analyze
             }
 
             var equipSettings = EquipSettingsInfo.LoadEquipSettingsLast(equip);
-            if (equipType.CheckEquipSettings(equipSettings, EquipSettingsCheckReasonEnum.MeasureSchemeManage, true) != EquipSettingsCheckResultEnum.Success)
+            if (equipType.CheckEquipSettings(equipSettings, EquipSettingsCheckReasonEnum.MeasureSchemeManage, true) != EquipSettingsCheckResultEnum.Ok)
             {
                 throw new UserException("Не заданы настройки прибора.");
             }
@@ -351,7 +349,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Analyze
             {
                 throw new UserException("Не удалось определить температурный график.");
             }
-            var graph = TemperatureGraph.FromDb(schema.TemperatureGraphId);
+            var graph = Data.TemperatureGraph.FromDb(schema.TemperatureGraphId);
             if (graph.Values.Count == 0)
             {
                 throw new UserException("Температурный график не содержит значения.");
@@ -378,8 +376,8 @@ namespace ObvaTo.Services.WebService.Infrastructure.Analyze
             }
 
             var timeInterval = new ArchiveTimeStampInterval(
-                 new ArchiveTimeStamp(ArchiveTimeSpan.ArchiveSpans[ArchiveTypeEnum.Minute], timeStart),
-                 new ArchiveTimeStamp(ArchiveTimeSpan.ArchiveSpans[ArchiveTypeEnum.Minute], timeEnd)
+                 new ArchiveTimeStamp(ArchiveTimeSpan.FromTimes(0, 1), timeStart),
+                 new ArchiveTimeStamp(ArchiveTimeSpan.FromTimes(0, 1), timeEnd)
             );
 
             var properties = new CriteriaOperatorCollection
@@ -467,7 +465,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Analyze
             }
 
             EquipSettingsInfo equipSettings = EquipSettingsInfo.LoadEquipSettingsLast(equip);
-            if (equipType.CheckEquipSettings(equipSettings, EquipSettingsCheckReasonEnum.MeasureSchemeManage, true) != EquipSettingsCheckResultEnum.Success)
+            if (equipType.CheckEquipSettings(equipSettings, EquipSettingsCheckReasonEnum.MeasureSchemeManage, true) != EquipSettingsCheckResultEnum.Ok)
             {
                 throw new UserException("Не заданы настройки прибора.");
             }
@@ -497,8 +495,8 @@ namespace ObvaTo.Services.WebService.Infrastructure.Analyze
             }
 
             var timeInterval = new ArchiveTimeStampInterval(
-                 new ArchiveTimeStamp(ArchiveTimeSpan.ArchiveSpans[ArchiveTypeEnum.Minute], timeStart),
-                 new ArchiveTimeStamp(ArchiveTimeSpan.ArchiveSpans[ArchiveTypeEnum.Minute], timeEnd)
+                 new ArchiveTimeStamp(ArchiveTimeSpan.FromTimes(0, 1), timeStart),
+                 new ArchiveTimeStamp(ArchiveTimeSpan.FromTimes(0, 1), timeEnd)
             );
 
             var properties = new CriteriaOperatorCollection

@@ -21,15 +21,12 @@ using ObvaTo.Data.SpDef;
 using ObvaTo.Services.Clients;
 using ObvaTo.Services.WebService.Controllers;
 using ObvaTo.Services.WebService.Enums;
-using ObvaTo.Services.WebService.Extensions;
 using ObvaTo.Services.WebService.Helpers;
 using ObvaTo.Services.WebService.Infrastructure.Base;
-using ObvaTo.Services.WebService.Infrastructure.Extensions;
 using ObvaTo.Services.WebService.Models;
 using ObvaTo.Services.WebService.Models.Archive;
 using ObvaTo.Services.WebService.Models.Interfaces;
 using ObvaTo.Services.WebService.Models.UI;
-using ObvaTo.Services.WebService.Report;
 
 namespace ObvaTo.Services.WebService.Infrastructure.Archive
 {
@@ -52,13 +49,13 @@ namespace ObvaTo.Services.WebService.Infrastructure.Archive
             }
         };
 
-        public ArchiveService(MisarenClient client, StatusInfo statusInfo) : base(client, statusInfo)
+        public ArchiveService(VspClient client, StatusInfo statusInfo) : base(client, statusInfo)
         {
         }
 
         private void FillPointData(IArchiveParams param, LoadDataArchiveInfo data)
         {
-            using (var sessions = this.MisarenClient.CreateSessionBag(false))
+            using (var sessions = this.VspClient.CreateSessionBag(false))
             {
                 // Fails with NullReferenceException if no scheme has this Id, since Point is
                 // dereferenced on the next line.
@@ -291,7 +288,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Archive
 
         public void GetEquipData(global::ObvaTo.Services.WebService.Models.Archive.Archive param, Result result)
         {
-            using (var sessions = this.MisarenClient.CreateSessionBag(false))
+            using (var sessions = this.VspClient.CreateSessionBag(false))
             {
                 var equip = sessions.SessionSpDef.GetObjectByKey<DbEquip>(param.Id);
                 var equipTypeInfo = EquipTypeHelper.FindEquipType((EquipTypeCodeEnum) equip.EquipTypeId.Code);
@@ -578,11 +575,11 @@ namespace ObvaTo.Services.WebService.Infrastructure.Archive
             string name = "";
             var headers = new List<string>();
             var rowValues = new List<IEnumerable<string>>();
-            using (var uow = MisarenClient.CreateUnitOfWork(true))
+            using (var uow = VspClient.CreateUnitOfWork(true))
             {
                 // Any other archive type leaves columns and values unset, giving a file with no
                 // headers or rows and an empty name.
-                if (param.Type == ArchiveType.Equip)
+                if (param.Type == ArchiveType.Device)
                 {
                     GetEquipData(param, result);
                     var equip = uow.GetObjectByKey<DbEquip>(param.Id);

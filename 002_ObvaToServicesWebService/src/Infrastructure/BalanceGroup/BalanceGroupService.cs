@@ -226,7 +226,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.BalanceGroup
             return result;
         }
 
-        public async Task Save(BalanceGroup balanceGroup)
+        public async Task Save(Models.BalanceGroup.BalanceGroup balanceGroup)
         {
             await Task.Run(() =>
             {

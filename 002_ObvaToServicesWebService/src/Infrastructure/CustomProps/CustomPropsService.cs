@@ -111,7 +111,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.CustomProps
 				using var uow = this.VspClient.CreateUnitOfWork();
 				// Only the keys that exist are loaded; the objects are passed through
 				// GetObjectsToDelete before deletion, which may add dependent objects.
-				var       i   = uow.GetObjectsByKey(XpoClasses.DbCustomProperty, ids, true)
+				var       i   = uow.GetObjectsByKey(VspDataHelper.XpoClasses.DbCustomProperty, ids, true)
 				                     .Cast<ObvaTo.Data.SpDef.DbCustomProperty>();
 				this.VspClient.DeleteObjectsFromDb(this.VspClient.GetObjectsToDelete(i));
 			});

@@ -68,7 +68,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Equip
 		{
 			await Task.Run(() =>
 			{
-				using (Session session = (Session)VspClient.CreateUnitOfWork(true))
+				using (UnitOfWork session = VspClient.CreateUnitOfWork(true))
 				{
 					DbEquipList dbEquipList = null;
 					if (id.HasValue)

@@ -213,7 +213,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Equip
 						["id"] = responseEquip.Id
 					};
 
-					if (responseEquip.Error == ErrorEnum.Success)
+					if (responseEquip.Error == ErrorEnum.Ok)
 					{
 						if (dbEquips != null && statistic != null &&
 						    dbEquips.TryGetValue(responseEquip.Id, out var dbEquip) &&

@@ -17,7 +17,6 @@ namespace ObvaTo.Services.WebService.Infrastructure.Equip
     using ObvaTo.Services.Clients;
     using ObvaTo.Services.WebService.Infrastructure.Base;
     using ObvaTo.Services.WebService.Models.Equip;
-    using ObvaTo.Services.WebService.Points;
 
     internal class EquipService : BaseService
     {
@@ -173,8 +172,8 @@ namespace ObvaTo.Services.WebService.Infrastructure.Equip
                         var global = PollDataProperties.FromDb(session, equip);
                         // Device settings of null mean system defaults; the system values are then
                         // loaded so the form still shows real numbers.
-                        var archiveProperties = global.PollData.Properties ?? PollDataProperties.FromDb(session, null).PollData.Properties;
-                        var controlProperties = global.Control.Properties ?? PollDataProperties.FromDb(session, null).Control.Properties;
+                        var archiveProperties = global.PollData.Properties ?? PollDataProperties.FromDb(session).PollData.Properties;
+                        var controlProperties = global.Control.Properties ?? PollDataProperties.FromDb(session).Control.Properties;
 
                         var equipTypeAllowPollData = info != null ? info.GetAllowPollData() : PollDataTypeEnum.All;
 
@@ -654,7 +653,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Equip
                             }
 
                             archive.PollData.Properties.Data = archiveData;
-                            archive.PollData.Properties.PeriodEquipSettings = new PollDataPeriod(PollDataPeriodTypeEnum.Day, props.PollData.PeriodEquipSettings);
+                            archive.PollData.Properties.PeriodEquipSettings = new PollDataPeriod(PollDataPeriodTypeEnum.EveryDay, props.PollData.PeriodEquipSettings);
                             // The end of the allowed range gets 59 seconds so the whole last
                             // minute is included; 08:00–17:30 becomes 08:00:00–17:30:59.
                             archive.PollData.Properties.AllowPollRange = new TimeSpanRange(new TimeSpan(props.PollData.AllowStartHour, props.PollData.AllowStartMin, 0), new TimeSpan(props.PollData.AllowEndHour, props.PollData.AllowEndMin, 59));
@@ -1289,7 +1288,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Equip
             var result = new JArray();
             using (var session = VspClient.CreateUnitOfWork())
             {
-                var coldWaterSets = session.Query<DbSetDataSource>().Where(r => r.Purpose == (int)DataSourcePurposeEnum.ColdWater).ToArray().Select(r => new JObject
+                var coldWaterSets = session.Query<DbSetDataSource>().Where(r => r.Purpose == (int)SetDataPurposeEnum.ColdWater).ToArray().Select(r => new JObject
                 {
                     ["id"] = r.Id,
                     ["name"] = r.Name
@@ -1493,9 +1492,9 @@ namespace ObvaTo.Services.WebService.Infrastructure.Equip
 
         protected static PollDataSourceEnum GetPollDataSource(DbEquip equip, Dictionary<VspObjectKey, IVspObjectKeySupport> statistic)
         {
-            var result = PollDataSourceEnum.None;
+            var result = PollDataSourceEnum.Unknown;
             var key = new PollDataLastStatistic.Key(equip.Id);
-            // Devices without a parsed last-source record report PollDataSourceEnum.None.
+            // Devices without a parsed last-source record report PollDataSourceEnum.Unknown.
             if (statistic.ContainsKey(key) && statistic[key].GetType() == typeof(PollDataLastStatistic))
             {
                 var lastStatistic = (PollDataLastStatistic)statistic[key];

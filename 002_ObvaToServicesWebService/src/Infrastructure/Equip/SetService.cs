@@ -14,13 +14,9 @@ using ObvaTo.Api.Enums;
 using ObvaTo.Api.EventArguments;
 using ObvaTo.Api.Services.Models;
 using ObvaTo.Data;
-using ObvaTo.Data.SettingsDef;
 using ObvaTo.Data.SpData;
 using ObvaTo.Data.SpDef;
 using ObvaTo.Data.Transport;
-using ObvaTo.External;
-using ObvaTo.External.Reports;
-using ObvaTo.External.VR;
 using ObvaTo.Services.Clients;
 using ObvaTo.Services.WebService.Enums;
 using ObvaTo.Services.WebService.Helpers;
@@ -98,7 +94,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Equip
                             null, param.PeriodStart, param.PeriodEnd, true);
                         if (param.SortIndex == ((int)EquipSetSortTypeEnum.Time))
                         {
-                            if (param.Sort == EquipSetSortEnum.Asc) pollRows = pollRows.OrderBy(r => r.TimeUtc).ToArray();
+                            if (param.Sort == SortType.Asc) pollRows = pollRows.OrderBy(r => r.TimeUtc).ToArray();
                             else pollRows = pollRows.OrderByDescending(r => r.TimeUtc).ToArray();
                         }
 
@@ -133,7 +129,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Equip
                                     t.PollSetParam = pollSetParams[0];
                                 }
                             }
-                            if (row.Error == (((int)ErrorEnum.None)) && row.Value != null)
+                            if (row.Error == (((int)ErrorEnum.Ok)) && row.Value != null)
                             {
                                 t.MeasureUnits.Add(row.MeasureUnit.HasValue ? MeasureUnitHelper.FindMeasureUnit(row.MeasureUnit.Value, false) : null);
                             }
@@ -203,7 +199,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Equip
                                     {
                                         if (channelColumn.MeasureUnit.Group != null && measures.TryGetValue(channelColumn.MeasureUnit.Group.Type, out var measureUnit))
                                             channelColumn.MeasureUnit = measureUnit;
-                                        if (channelColumn.MeasureUnit.Type == MeasureUnitTypeEnum.Datetime)
+                                        if (channelColumn.MeasureUnit.Type == MeasureUnitTypeEnum.DateTime)
                                         {
                                             channelColumn.Type = typeof(DateTime);
                                         }
@@ -272,7 +268,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Equip
                                     JObject pointValue = null;
                                     if (row != null)
                                     {
-                                        if (row.Error != (int)ErrorEnum.None)
+                                        if (row.Error != (int)ErrorEnum.Ok)
                                         {
                                             valuesByTime.Add(GetErrorObject(row.Error.ToString(), ((ErrorEnum)row.Error).GetDescription()));
 
@@ -887,7 +883,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Equip
                             };
                             if (r.ChannelNumber.HasValue)
                             {
-                                if (r.ChannelNumber.Value.IsNeedEnterChannel())
+                                if (EquipTypeInfo.IsNeedEnterChannel(r.ChannelNumber.Value))
                                 {
                                     requestDef.ChannelNumber = r.ChannelNumber.Value;
                                     if (r.ReadCode.HasValue)
@@ -963,7 +959,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Equip
                     EquipId = equip.Id,
                     ParamId = setParameter.EquipTypeParamId
                 };
-                if (equip.Session.GetObjectByKey<DbEquipTypeParam>(setParameter.EquipTypeParamId).ChannelNumber.IsNeedEnterChannel())
+                if (EquipTypeInfo.IsNeedEnterChannel(equip.Session.GetObjectByKey<DbEquipTypeParam>(setParameter.EquipTypeParamId).ChannelNumber))
                 {
                     if (setParameter.ChannelNumber.HasValue)
                     {
@@ -985,7 +981,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Equip
 
         private void OnResponse(object sender, TsHelperResponseEventArgs args)
         {
-            if (args.Response is TsResponseContent response)
+            if (args.ResponseContent is TsResponseContent response)
             {
                 foreach (var item in response.Responses)
                 {
@@ -997,10 +993,10 @@ namespace ObvaTo.Services.WebService.Infrastructure.Equip
                     MeasureValue measureValue = null;
                     switch (item.Result)
                     {
-                        case ErrorEnum.Undefined:
+                        case ErrorEnum.Unknown:
                         case ErrorEnum.InProgress:
                             break;
-                        case ErrorEnum.None:
+                        case ErrorEnum.Ok:
                             MeasureUnitInfo equipMeasureUnit = null;
                             var responseData = ResponseData.Parse(item);
                             if (responseData.Values.Length > 1 && responseData.Values[1] != null)
@@ -1010,7 +1006,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Equip
 
                             measureValue = MeasureValue.Parse(responseData.Values[0], equipMeasureUnit);
                             if (measureValue == null) break;
-                            if (measureValue.Error == ErrorEnum.None)
+                            if (measureValue.Error == ErrorEnum.Ok)
                             {
                                 if (this.Convert)
                                 {

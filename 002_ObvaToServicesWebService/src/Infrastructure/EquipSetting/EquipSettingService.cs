@@ -98,7 +98,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.EquipSetting
             });
         }
 
-        public async Task Save(EquipSetting props)
+        public async Task Save(Models.EquipSetting.EquipSetting props)
         {
             await Task.Run(() =>
             {

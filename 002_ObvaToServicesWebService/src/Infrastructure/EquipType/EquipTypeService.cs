@@ -11,7 +11,6 @@ using ObvaTo.Data.SpDef;
 using ObvaTo.Services.Clients;
 using ObvaTo.Services.WebService.Infrastructure.Base;
 using ObvaTo.Services.WebService.Models.EquipType;
-using ObvaTo.Services.WebService.Models.EquipType.Interface;
 
 namespace ObvaTo.Services.WebService.Infrastructure.EquipType
 

@@ -7,7 +7,6 @@ using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
 using ObvaTo.Services.Clients;
 using ObvaTo.Services.WebService.Infrastructure.Base;
-using ObvaTo.Services.WebService.Infrastructure.Helpers;
 
 namespace ObvaTo.Services.WebService.Infrastructure.EquipmentCollection
 {

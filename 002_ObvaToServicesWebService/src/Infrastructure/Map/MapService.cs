@@ -15,7 +15,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Map
 {
     class MapService : BaseService
     {
-        public MapService(MisarenClient misarenClient, StatusInfo statusInfo) : base(misarenClient, statusInfo)
+        public MapService(VspClient misarenClient, StatusInfo statusInfo) : base(misarenClient, statusInfo)
         {
         }
 
@@ -25,12 +25,12 @@ namespace ObvaTo.Services.WebService.Infrastructure.Map
             {
                 var r = await Task.Run(async () =>
                 {
-                    using (var session = MisarenClient.CreateUnitOfWork())
+                    using (var session = VspClient.CreateUnitOfWork())
                     {
-                        var user = session.Query<DbUser>().FirstOrDefault(r => r.Id == MisarenClient.UserId);
+                        var user = session.Query<DbUser>().FirstOrDefault(r => r.Id == VspClient.UserId);
                         var defaultGis = UserPropertiesDefaultGis.FromDb(session, user);
 
-                        var map = session.Query<DbMap>().FirstOrDefault(r => r.Id == defaultGis.MapId && r.GISType == TypeMapEnum.Wms);
+                        var map = session.Query<DbMap>().FirstOrDefault(r => r.Id == defaultGis.MapId && r.GISType == (int)TypeMapEnum.WmsMap);
 
                         if (map != null)
                         {

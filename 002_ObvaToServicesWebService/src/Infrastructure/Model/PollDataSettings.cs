@@ -69,7 +69,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Model
                     }
                 }
                 
-                task.Data = PollDataTypeEnum.NotSet;
+                task.Data = PollDataTypeEnum.None;
 
                 if (ArchiveMonth) task.Data |= PollDataTypeEnum.ArchiveMonth;
                 if (ArchiveDay) task.Data |= PollDataTypeEnum.ArchiveDay;

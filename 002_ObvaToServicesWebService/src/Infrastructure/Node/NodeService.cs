@@ -8,10 +8,8 @@ using System.Threading.Tasks;
 using ObvaTo.Api.Services.Models;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
-using ObvaTo.Dx;
 using ObvaTo.Services.Clients;
 using ObvaTo.Services.WebService.Infrastructure.Base;
-using ObvaTo.Services.WebService.Infrastructure.Base.Response;
 using ObvaTo.Services.WebService.Models;
 using ObvaTo.Services.WebService.Models.Node;
 
@@ -19,7 +17,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Node
 {
     class NodeService : BaseService
     {
-        public NodeService(MisarenClient client, StatusInfo statusInfo) : base(client, statusInfo)
+        public NodeService(VspClient client, StatusInfo statusInfo) : base(client, statusInfo)
         {
         }
 
@@ -29,7 +27,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Node
             {
                 var r = new JObject();
 
-                using (var session = MisarenClient.CreateUnitOfWork())
+                using (var session = VspClient.CreateUnitOfWork())
                 {
                     var node = session.Query<DbNode>().FirstOrDefault(r => r.Id == id);
                     r = new JObject()
@@ -52,7 +50,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Node
                                         {"id", r.EquipId.Id},
                                         {"type", (int) DxTreeListNodeType.Equip},
                                         {"name", r.EquipId.FullName},
-                                        {"connectionGroupType", r.EquipId.GroupConnectionId != null ? (int) ConnectionTypeHelper.ConnectionTypes[r.EquipId.GroupConnectionId.Type].Group.Type : 0},
+                                        {"connectionGroupType", r.EquipId.GroupConnectionId != null ? (int) ConnectionTypeHelper.ConnectionTypes[(ConnectionTypeEnum)r.EquipId.GroupConnectionId.Type].Group.Type : 0},
                                         {"state", (int) SystemMessageHelper.GetMaxCommonStatus(StatusInfo.GetEquipCommonStatus(r.EquipId.Id))}
                                     }
                                     ))
@@ -81,7 +79,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Node
         {
             await Task.Run(() =>
             {
-                using (var session = MisarenClient.CreateUnitOfWork())
+                using (var session = VspClient.CreateUnitOfWork())
                 {
                     DbNode dbNode = null;
 
@@ -135,9 +133,9 @@ namespace ObvaTo.Services.WebService.Infrastructure.Node
         {
             var r = new JArray();
             
-            if (MisarenClient != null && MisarenClient.IsOpened)
+            if (VspClient != null && VspClient.IsOpened)
             {
-                using (var session = MisarenClient.CreateUnitOfWork())
+                using (var session = VspClient.CreateUnitOfWork())
                 {
                     r = JArray.FromObject(session.Query<DbEquip>().ToArray().Where(r => StatusInfo.IsAllowedEquip(r.Id))
                         .Select(r => new JObject
@@ -145,7 +143,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Node
                             { "id", r.Id },
                             { "type", (int)DxTreeListNodeType.Equip},
                             { "name", r.FullName},
-                            { "connectionGroupType", r.GroupConnectionId != null ? (int) ConnectionTypeHelper.ConnectionTypes[r.GroupConnectionId.Type].Group.Type : 0 },
+                            { "connectionGroupType", r.GroupConnectionId != null ? (int) ConnectionTypeHelper.ConnectionTypes[(ConnectionTypeEnum)r.GroupConnectionId.Type].Group.Type : 0 },
                             { "state", (int) SystemMessageHelper.GetMaxCommonStatus(StatusInfo.GetEquipCommonStatus(r.Id))}
                         }
                         )
@@ -160,7 +158,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Node
         {
             var r = new JArray();
             
-            using (var session = MisarenClient.CreateUnitOfWork())
+            using (var session = VspClient.CreateUnitOfWork())
             {
                 r = JArray.FromObject(session.Query<DbNode>().ToArray().Where(r => StatusInfo.IsAllowedNode(r.Id))
                     .Select(r => new JObject
@@ -179,19 +177,19 @@ namespace ObvaTo.Services.WebService.Infrastructure.Node
             return r;
         }
 
-        Func<DbMeasureScheme, bool> HasArchives = r => MisarenClient.HasArchive(r);
+        Func<DbMeasureScheme, bool> HasArchives = r => VspClient.HasArchive(r);
 
         public void Delete(int id)
         {
             try
             {
-                using (var session = MisarenClient.CreateUnitOfWork())
+                using (var session = VspClient.CreateUnitOfWork())
                 {
                     var node = session.Query<DbNode>().FirstOrDefault(r => r.Id == id);
 
                     if (node != null)
                     {
-                        MisarenClient.DeleteObjectsFromDb(MisarenClient.GetObjectsToDelete(new DbNode[] { node }));
+                        VspClient.DeleteObjectsFromDb(VspClient.GetObjectsToDelete(new DbNode[] { node }));
                     }
                 }
             }

@@ -76,6 +76,32 @@ namespace ObvaTo.Services.WebService.Infrastructure.Point
         }
 
         /// <summary>
+        /// Загрузка точки учета для редактирования: поля, которые принимает Save
+        /// </summary>
+        /// <param name="id">Код точки учета</param>
+        public Models.Point.Point Edit(int id)
+        {
+            using (var session = VspClient.CreateUnitOfWork(true))
+            {
+                var point = session.GetObjectByKey<DbMeasureScheme>(id);
+                if (point == null)
+                    return null;
+                return new Models.Point.Point
+                {
+                    Id = point.Id,
+                    NodeId = point.NodeId?.Id,
+                    Name = point.Name,
+                    Note = point.Note,
+                    TimeStart = point.TimeStart,
+                    TimeEnd = point.TimeEnd,
+                    SchemaId = point.SchemeId?.Id,
+                    EquipId = point.NodeEquipId?.EquipId?.Id,
+                    System = point.EquipSystemNumber,
+                };
+            }
+        }
+
+        /// <summary>
         /// Сохраняет параметры точки учета. Обновляет или добавляет в базу данных
         /// </summary>
         /// <param name="props">Параметры точки учета</param>
@@ -170,7 +196,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Point
                     {
                         // ToList loads all properties first, so the HasFlag filter runs in memory.
                         // Only properties allowed for metering points can be attached.
-                        var customProps = session.Query<DbCustomProperty>().ToList().Where(r => r.ObjectTypes.HasFlag(CustomPropertyObjectTypeEnum.MeasureScheme));
+                        var customProps = session.Query<DbCustomProperty>().ToList().Where(r => ((CustomPropertyObjectTypeEnum)r.ObjectTypes).HasFlag(CustomPropertyObjectTypeEnum.MeasureScheme));
 
                         var pointCustomProps = session.Query<DbMeasureSchemeCustomProperty>().Where(c => c.MeasureSchemeId == point);
                         foreach (var customProp in props.CustomProps)
@@ -747,10 +773,10 @@ namespace ObvaTo.Services.WebService.Infrastructure.Point
                         {
                             var channelKey = SchemeChannelKey.FormOther(r.SchemeChannelId);
                             var channel = SchemaInfo.Channels.FirstOrDefault(it => Equals(channelKey, it.Key));
-                            channel?.SchemeParams.TryGetValue(r.CommonParam, out schemeParam);
+                            channel?.SchemeParams.TryGetValue((CommonParamEnum)r.CommonParam, out schemeParam);
                         }
                         else
-                            SchemaInfo.SchemeParams.TryGetValue(r.CommonParam, out schemeParam);
+                            SchemaInfo.SchemeParams.TryGetValue((CommonParamEnum)r.CommonParam, out schemeParam);
 
                         if (!r.ArchiveMeasureParam.IsNullOrWhiteSpace())
                             archiveParam = EquipTypeInfo.FindMeasureParam(r.ArchiveMeasureParam);

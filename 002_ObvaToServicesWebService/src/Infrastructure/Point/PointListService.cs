@@ -9,16 +9,11 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
-using ObvaTo.Hubs;
 using ObvaTo.Services;
 using ObvaTo.Services.Clients;
-using ObvaTo.Services.Models;
-using ObvaTo.Services.Models.Settings;
-using ObvaTo.Services.WebService.Hubs;
 using ObvaTo.Services.WebService.Infrastructure.Equip;
 using ObvaTo.Services.WebService.Infrastructure.Model;
 using ObvaTo.Services.WebService.Infrastructure.Point;
-using ObvaTo.Services.WebService.Models.Settings;
 
 namespace ObvaTo.Services.WebService.Infrastructure.Point
 {
@@ -41,7 +36,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Point
                     var statistic = GetStatistic(session, equips);
 
                     var properties = session.Query<DbCustomProperty>().ToHashSet().Where(r =>
-                        r.ObjectTypes.HasFlag(CustomPropertyObjectTypeEnum.Point) && (r.DisplayIn & (byte) CustomPropertyDisplayInEnum.PointList) == 1);
+                        ((CustomPropertyObjectTypeEnum)r.ObjectTypes).HasFlag(CustomPropertyObjectTypeEnum.Point) && (r.DisplayIn & (byte) CustomPropertyDisplayInEnum.PointList) == 1);
 
                     var lastPollDataSources = GetLastPollDataSources(session, equips);
                     var timeOffsets = EquipService.GetTimeOffsets(session, equips);
@@ -78,7 +73,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Point
                     var statistic = GetStatistic(session, equips);
 
                     var properties = session.Query<DbCustomProperty>().ToHashSet().Where(r =>
-                        r.ObjectTypes.HasFlag(CustomPropertyObjectTypeEnum.Point) && (r.DisplayIn & (byte)CustomPropertyDisplayInEnum.PointList) == 1);
+                        ((CustomPropertyObjectTypeEnum)r.ObjectTypes).HasFlag(CustomPropertyObjectTypeEnum.Point) && (r.DisplayIn & (byte)CustomPropertyDisplayInEnum.PointList) == 1);
 
                     var pointProperties = GetPointProperties(session, listItems.Select(it => it.MeasureSchemeId));
 

@@ -9,7 +9,6 @@ using ObvaTo.Api.EventArguments;
 using ObvaTo.Api.Services.Models;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
-using ObvaTo.Data.Vsp;
 using ObvaTo.Services.Clients;
 using ObvaTo.Services.WebService.Infrastructure.Model;
 using Message = ObvaTo.Api.Services.Models.Message;
@@ -176,7 +175,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Point
                         if (scheme == null)
                             continue;
 
-                        if (responseEquip.Error == ErrorEnum.None)
+                        if (responseEquip.Error == ErrorEnum.Ok)
                         {
                             message.Data["state"] = "success";
                             message.Data["text"] = "Выполнено";
@@ -189,7 +188,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Point
                             OnMessage(message);
                             QueuedEquips.Remove(scheme);
                         }
-                        else if (responseEquip.Error > ErrorEnum.None)
+                        else if (responseEquip.Error > ErrorEnum.Ok)
                         {
                             message.Data["state"] = "error";
                             message.Data["text"] = ServiceHelper.GetErrorText(responseEquip.Error);
@@ -206,7 +205,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Point
 
         private void OnDsHelperStopped(object sender, DsHelperStoppedEventArgs args)
         {
-            if (args.Task.Result > ErrorEnum.None)
+            if (args.Task.Result > ErrorEnum.Ok)
             {
                 var skipped = QueuedEquips
                     .Where(r => args.Task.Equips.Contains(r.Key)).SelectMany(r => r);

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using ObvaTo.Data;
-using ObvaTo.Data.Export;
 using ObvaTo.Data.SpDef;
 using ObvaTo.Services;
 using ObvaTo.Services.Clients;
@@ -121,7 +120,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Point
         private JObject GetPointReport(DbMeasureSchemeReport pointReport)
         {
             // Both flags set give Winter | Summer; neither set leaves Undefined.
-            SeasonTypeEnum season = SeasonTypeEnum.Undefined;
+            SeasonTypeEnum season = SeasonTypeEnum.None;
 
             if (pointReport.IsWorkInWinter) season |= SeasonTypeEnum.Winter;
             if (pointReport.IsWorkInSummer) season |= SeasonTypeEnum.Summer;

@@ -90,7 +90,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Point
         {
             // A missing id or an equipment without a stored source both give None.
             if (!equipId.HasValue || !lastPollDataSources.TryGetValue(equipId.Value, out var source))
-                return PollDataSourceEnum.None;
+                return PollDataSourceEnum.Unknown;
 
             return source;
         }

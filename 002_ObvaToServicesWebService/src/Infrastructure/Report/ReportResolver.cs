@@ -100,8 +100,8 @@ namespace ObvaTo.Services.WebService.Infrastructure.Report
                                 throw new ResponseException("Требуется выбрать шаблон.");
                             }
 
-                            var check = ReportViewHelper.CheckOfView(uow, reportObject, reportParamsBase.ArchiveType, ArchiveTableTypeEnum.Mount, reportParamsBase.PeriodStart, reportParamsBase.PeriodEnd);
-                            if (check != ErrorEnum.NotError)
+                            var check = ReportViewHelper.CheckOfView(uow, reportObject, reportParamsBase.ArchiveType, ArchiveTableTypeEnum.Month, reportParamsBase.PeriodStart, reportParamsBase.PeriodEnd);
+                            if (check != ErrorEnum.Ok)
                             {
                                 throw new ResponseException(check.GetDescription() + ".");
                             }

@@ -121,7 +121,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Report
                     this.StatusInfo, measureScheme).GetReportObjects(session, reportType)[0];
 
             ReportDataSourceEnum reportSource = 
-                ReportDataSourceEnum.None;
+                ReportDataSourceEnum.Unknown;
             if (reportType != ReportTypeEnum.Passport)
             {
                 reportSource = EquipTypeHelper.FindEquipType((EquipTypeCodeEnum)measureScheme.NodeEquipId.EquipId.EquipTypeId.Code).GetReportDataSource();
@@ -368,7 +368,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Report
 
             var equipSettings = EquipSettingsInfo.LoadEquipSettingsLast(equip.Session, equip.Id);
             var tableBag = table.Span == ArchiveTimeSpan.Empty ?
-                new TableInfoBag(table, table.EquipTypeInfo.GetTableSpan(equipSettings, table, null)) :
+                new TableInfoBag(table, table.EquipTypeInfo.GetTableSpan(equipSettings, table)) :
                 new TableInfoBag(table, null);
             var contractTime = equipType.GetTableContractTime(equipSettings, tableBag).ContractTime;
 
@@ -694,7 +694,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Report
         {
             try
             {
-                var reportDataSource = ReportDataSourceEnum.None;
+                var reportDataSource = ReportDataSourceEnum.Unknown;
                 switch (model.ArchiveType)
                 {
                     case ArchiveTypeEnum.Hour:
@@ -902,7 +902,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Report
                     using (var session = VspClient.CreateUnitOfWork(true))
                     {
                         var reportFile = ReportFileHelper.FindReportFileInDb(Convert(parameters, session),
-                            session, ReportTaskStoreTypeEnum.Db, FileFormatEnum.SignPdf);
+                            session, ReportTaskStoreTypeEnum.Database, FileFormatEnum.SignPdf);
                         if (reportFile != null)
                         {
                             data = new JObject()
@@ -1115,7 +1115,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Report
                 ReportParameters reportParams = Convert(parameters, session);
 
                 DbReportFile dbReportFile = ReportFileHelper.FindReportFileInDb(reportParams,
-                    session, ReportTaskStoreTypeEnum.Db, FileFormatEnum.SignPdf);
+                    session, ReportTaskStoreTypeEnum.Database, FileFormatEnum.SignPdf);
 
                 if (dbReportFile == null)
                 {
@@ -1149,7 +1149,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Report
                             session.Query<DbEquip>().
                             FirstOrDefault(r => r.Id == parameters.Items[0]) : null,
 
-                        StoreType = (int)ReportTaskStoreTypeEnum.Db,
+                        StoreType = (int)ReportTaskStoreTypeEnum.Database,
                         FileFormat = (int)FileFormatEnum.SignPdf,
                         Error = (int)ReportTaskErrorEnum.None,
                     };

@@ -8,7 +8,6 @@ using DevExpress.Xpo;
 using ObvaTo.Api.EventArguments;
 using ObvaTo.Api.Services.Models;
 using ObvaTo.Data;
-using ObvaTo.Data.Services.Models;
 using ObvaTo.Data.SpDef;
 using ObvaTo.Data.Transport;
 using ObvaTo.Services.Clients;
@@ -302,7 +301,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.SymbolSchemas
             };
 
             task.UpsertGroupConnection(equip.GroupConnectionId);
-            task.UpsertEquip(EquipDef.FromDb(equip), null);
+            task.UpsertEquip(EquipDef.FromDb(equip, false), null);
 
             if (equip.EquipTypeId.Code == 81)
                 task.Requests.AddRange(parameters.Select(r => new RequestDef
@@ -348,7 +347,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.SymbolSchemas
                 };
 
                 task.UpsertGroupConnection(equip.GroupConnectionId);
-                task.UpsertEquip(EquipDef.FromDb(equip), null);
+                task.UpsertEquip(EquipDef.FromDb(equip, false), null);
 
                 var parameterInfo = equip.Session.GetObjectByKey<DbEquipTypeParam>(parameter.ParamId);
                 var requestDef = new RequestDef
@@ -387,7 +386,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.SymbolSchemas
         /// </summary>
         private void OnResponse(object sender, TsHelperResponseEventArgs args)
         {
-            if (args.Response is TsResponseContent content)
+            if (args.ResponseContent is TsResponseContent content)
             {
                 foreach (var response in content.Responses)
                 {
@@ -403,7 +402,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.SymbolSchemas
                         }
                     };
 
-                    if (response.Result == ObvaTo.Data.ErrorEnum.NonError)
+                    if (response.Result == ObvaTo.Data.ErrorEnum.Ok)
                     {
                         var data = ResponseData.Parse(response);
 
@@ -458,11 +457,11 @@ namespace ObvaTo.Services.WebService.Infrastructure.SymbolSchemas
             };
 
             tsHelper.Response += delegate (object sender, TsHelperResponseEventArgs args) {
-                if (args.Response is TsResponseContent content)
+                if (args.ResponseContent is TsResponseContent content)
                 {
                     foreach (var response in content.Responses)
                     {
-                        if (response.Result != ErrorEnum.NonError)
+                        if (response.Result != ErrorEnum.Ok)
                         {
                             // When several responses fail, the last error text is the one
                             // reported.

@@ -23,7 +23,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.SymbolSchemas
 {
     internal class SymbolSchemaService : BaseService
     {
-        public SymbolSchemaService(MisarenClient client, StatusInfo statusInfo) : base(client, statusInfo)
+        public SymbolSchemaService(VspClient client, StatusInfo statusInfo) : base(client, statusInfo)
         {
         }
 
@@ -31,11 +31,11 @@ namespace ObvaTo.Services.WebService.Infrastructure.SymbolSchemas
         {
             var result = new JArray();
 
-            if (MisarenClient != null && MisarenClient.IsOpened)
+            if (VspClient != null && VspClient.IsOpened)
             {
-                using (var unitOfWork = MisarenClient.CreateUnitOfWork(true))
+                using (var unitOfWork = VspClient.CreateUnitOfWork(true))
                 {
-                    var schemes = StatusInfo.GetDbSymbolSchemes(unitOfWork);
+                    IEnumerable<DbSymbolScheme> schemes = StatusInfo.GetDbSymbolSchemes(unitOfWork);
 
                     if (!param.PurposeGroup.IsNullOrDefaultValue())
                         schemes = schemes.Where(r => r.PurposeGroup == (int)param.PurposeGroup.Value);
@@ -100,9 +100,9 @@ namespace ObvaTo.Services.WebService.Infrastructure.SymbolSchemas
         {
             DbSymbolScheme result = null;
 
-            if (MisarenClient != null && MisarenClient.IsOpened)
+            if (VspClient != null && VspClient.IsOpened)
             {
-                using (var unitOfWork = MisarenClient.CreateUnitOfWork(true))
+                using (var unitOfWork = VspClient.CreateUnitOfWork(true))
                 {
                     result = unitOfWork.GetObjectByKey<DbSymbolScheme>(schemaId);
                 }
@@ -116,7 +116,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.SymbolSchemas
             var result = await Task.Run(() =>
             {
                 var value = new JObject();
-                using (var unitOfWork = MisarenClient.CreateUnitOfWork(true))
+                using (var unitOfWork = VspClient.CreateUnitOfWork(true))
                 {
                     var dbSchema = unitOfWork.GetObjectByKey<DbSymbolScheme>(schemaId);
                     var templateStr = Encoding.Unicode.GetString(Decompress(dbSchema.Template));
@@ -186,9 +186,9 @@ namespace ObvaTo.Services.WebService.Infrastructure.SymbolSchemas
         public JArray Equips()
         {
             var value = new JArray();
-            if (MisarenClient != null && MisarenClient.IsOpened)
+            if (VspClient != null && VspClient.IsOpened)
             {
-                using (var unitOfWork = MisarenClient.CreateUnitOfWork(true))
+                using (var unitOfWork = VspClient.CreateUnitOfWork(true))
                 {
                     value = JArray.FromObject(unitOfWork.Query<DbEquip>().ToArray().Where(r => StatusInfo.IsAllowedEquip(r.Id) && r.GroupConnectionId != null)
                     .Select(r => new JObject
@@ -218,9 +218,9 @@ namespace ObvaTo.Services.WebService.Infrastructure.SymbolSchemas
         public JArray GetEquipsForAction(int id)
         {
             var value = new JArray();
-            if (MisarenClient != null && MisarenClient.IsOpened)
+            if (VspClient != null && VspClient.IsOpened)
             {
-                using (var unitOfWork = MisarenClient.CreateUnitOfWork(true))
+                using (var unitOfWork = VspClient.CreateUnitOfWork(true))
                 {
                     var schema = unitOfWork.GetObjectByKey<DbSymbolScheme>(id);
                     if (schema != null)
@@ -244,7 +244,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.SymbolSchemas
         public JObject Schema(int id)
         {
             var value = new JObject();
-            using (var unitOfWork = MisarenClient.CreateUnitOfWork(true))
+            using (var unitOfWork = VspClient.CreateUnitOfWork(true))
             {
                 var schema = unitOfWork.Query<DbSymbolScheme>().FirstOrDefault(r => r.Id == id);
                 if (schema != null)
@@ -285,7 +285,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.SymbolSchemas
         {
             await Task.Run(() =>
             {
-                using (var unitOfWork = MisarenClient.CreateUnitOfWork(true))
+                using (var unitOfWork = VspClient.CreateUnitOfWork(true))
                 {
                     DbSymbolScheme item = null;
                     if (schema.Id.HasValue)

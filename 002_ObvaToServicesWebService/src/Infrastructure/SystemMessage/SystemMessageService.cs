@@ -14,7 +14,6 @@ using ObvaTo.Services.Clients;
 using ObvaTo.Api.Enums;
 using ObvaTo.Api.Services.Models;
 using ObvaTo.Data;
-using ObvaTo.Data.FieldData;
 using ObvaTo.Data.SpDef;
 using ObvaTo.Services.WebService.Infrastructure.Base;
 using ObvaTo.Services.WebService.Models.SystemMessage;
@@ -315,7 +314,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.SystemMessage
                     Id = status.Id,
                     ObjectId = status.MessageObject.ObjectId,
                     HasAnalyze = hasAnalyze,
-                    Recieve = status.TimeReceivedUtc.ProcessDateTimeReadFromDb(),
+                    Recieve = status.TimeReceivedUtc.GetDateTimeToLocal(),
                     Event = status.TimeEvent,
                     Type = SystemMessageHelper.GetObjectTypeText(status, data),
                     Text = SystemMessageHelper.GetObjectText(status, data),
@@ -325,6 +324,26 @@ namespace ObvaTo.Services.WebService.Infrastructure.SystemMessage
                     Reset = SystemMessageHelper.AllowUserReset(status.Code.Type)
                 };
             return state;
+        }
+
+        /// <summary>
+        /// What the client needs to open the analysis of a measure scheme event: the scheme, the
+        /// component that shows the event group, the event's scope, its source and the scheme's
+        /// measure groups. Empty when the event has no analysis.
+        /// </summary>
+        private JObject GetMessage(DbMeasureScheme scheme, SchemeEventMeaning schemeEvent, SystemMessageSourceTypeEnum source, IEnumerable<MeasureUnitGroupTypeEnum> measures)
+        {
+            JObject result = new JObject();
+            if (scheme == null || schemeEvent == null)
+                return result;
+            JsonSerializer js = new JsonSerializer();
+            js.Converters.Add(new ScopeConverter());
+            result["id"] = scheme.Id;
+            result["component"] = GetComponent(schemeEvent);
+            result["scope"] = JToken.FromObject(schemeEvent.Scope, js);
+            result["source"] = (int)source;
+            result["measures"] = new JArray(measures.Select(r => (int)r));
+            return result;
         }
 
         private string GetComponent(SchemeEventMeaning schemeEvent)

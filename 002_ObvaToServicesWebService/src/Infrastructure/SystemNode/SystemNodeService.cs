@@ -41,7 +41,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.SystemNode
             ConnectionKeepAliveGroupEnum.TransportSession
         };
 
-        public SystemNodeService(MisarenClient client, StatusInfo statusInfo) : base(client, statusInfo)
+        public SystemNodeService(VspClient client, StatusInfo statusInfo) : base(client, statusInfo)
         {
         }
 
@@ -57,7 +57,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.SystemNode
             // is filled in inside the delegate and returned once it finishes.
             await Task.Run(() =>
             {
-                using UnitOfWork session = MisarenClient.CreateUnitOfWork(true);
+                using UnitOfWork session = VspClient.CreateUnitOfWork(true);
 
                 // Объект СУД.
                 DbSystemNode systemNode = session
@@ -65,7 +65,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.SystemNode
                     .FirstOrDefault(r => r.Id == id);
 
                 // Получить имя последовательного порта.
-                PortHelper helper = new PortHelper(MisarenClient);
+                PortHelper helper = new PortHelper(VspClient);
                 Port port = null;
                 // GetPorts reports the node's selected port through this event while it runs. Line
                 // 191 reads port.Number afterwards, so this handler must be attached before
@@ -148,7 +148,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.SystemNode
                     .Select(r => new JObject
                     {
                         ["id"] = r.Id,
-                        ["operator"] = ((LoRaTypeEnum)r.Type).ToString().ToCamel(),
+                        ["operator"] = ((LoRaTypeEnum)r.Type).ToString().ToCamelCase(),
                         ["name"] = r.Name,
                         ["networkAddress"] = r.NetworkAddress,
                         ["userName"] = r.UserName,
@@ -206,7 +206,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.SystemNode
 
                 result["serialPort"] = port.Number;
                 result["serialPorts"] = JArray.FromObject(comPorts
-                    .Where(r => r.Type == PortType.Serial)
+                    .Where(r => r.Type == PortType.Com)
                     .Select(r => new JObject
                     {
                         ["name"] = r.Name,
@@ -245,7 +245,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.SystemNode
 
                 // Redirect data is sent only when the registry flag is present. Without it the
                 // keys are omitted, not left empty.
-                if (MisarenGlobal.RegistrySettings.InternalFlags.Contains("AllowRedirectEndpoints"))
+                if (VspGlobal.RegistrySettings.InternalFlags.Contains("AllowRedirectEndpoints"))
                 {
                     SystemNodePropertiesRedirect props = SystemNodePropertiesRedirect.FromDb(session, systemNode);
                     if (props.RedirectEndpointIdKnown != null)
@@ -273,15 +273,15 @@ namespace ObvaTo.Services.WebService.Infrastructure.SystemNode
 
                 // Keep-alive timeouts are sent only when the node has the data service and the
                 // user holds SystemNodeConfig. Otherwise the "groups" key is absent.
-                if (systemNode.HasComponents(SetupComponent.DataService) &&
-                    MisarenClient.UserRights.Allow(UserRightEnum.SystemNodeConfig))
+                if (systemNode.HasComponents(SetupComponent.Server) &&
+                    VspClient.UserRights.Allow(UserRightEnum.SystemNodeConfig))
                 {
                     SystemNodePropertiesKeepAlive props = SystemNodePropertiesKeepAlive.FromDb(session, systemNode);
                     JObject jGroups = new JObject();
                     // Keys are the camel-case names of the fixed groups in KeepAliveGroups, so a
                     // group not in that array is never shown.
                     foreach (ConnectionKeepAliveGroupEnum g in KeepAliveGroups)
-                        jGroups[g.ToString().ToCamel()] = props.GetKeepAliveTime(g);
+                        jGroups[g.ToString().ToCamelCase()] = props.GetKeepAliveTime(g);
                     result["groups"] = jGroups;
                 }
 
@@ -300,7 +300,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.SystemNode
         {
             await Task.Run(() =>
             {
-                using UnitOfWork session = MisarenClient.CreateUnitOfWork(true);
+                using UnitOfWork session = VspClient.CreateUnitOfWork(true);
 
                 // Запись настроек для выбранного системного конфига.
                 DbSystemNode dbSystemNode = session
@@ -316,8 +316,8 @@ namespace ObvaTo.Services.WebService.Infrastructure.SystemNode
                 #region Таймауты пакетов «живости»
 
                 // Saving timeouts requires OpcuaConfig and the data service component.
-                if (MisarenClient.UserRights.Allow(UserRightEnum.OpcuaConfig) &&
-                    dbSystemNode.HasComponents(SetupComponent.DataService))
+                if (VspClient.UserRights.Allow(UserRightEnum.OpcuaConfig) &&
+                    dbSystemNode.HasComponents(SetupComponent.Server))
                 {
                     var props = SystemNodePropertiesKeepAlive.FromDb(session, dbSystemNode);
                     if (props != null)
@@ -336,7 +336,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.SystemNode
 
                 #region Телефонные аккаунты
 
-                if (MisarenClient.UserRights.Allow(UserRightEnum.SipConfig))
+                if (VspClient.UserRights.Allow(UserRightEnum.SipConfig))
                 {
                     var cur = session
                         .Query<DbSipAccount>()
@@ -403,7 +403,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.SystemNode
 
                 #region Модемы
 
-                if (MisarenClient.UserRights.Allow(UserRightEnum.ModemsConfig))
+                if (VspClient.UserRights.Allow(UserRightEnum.ModemsConfig))
                 {
                     // Пулы.
                     DbModemPool[] dbPools = session
@@ -486,7 +486,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.SystemNode
 
                 #region Переадресация
 
-                if (MisarenClient.UserRights.Allow(UserRightEnum.RedirectConfig))
+                if (VspClient.UserRights.Allow(UserRightEnum.RedirectConfig))
                 {
                     // Удалить лишние.
                     DbRedirectEndpoint[] cur = session
@@ -526,7 +526,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.SystemNode
 
                 #region LoRa-сервера
 
-                if (MisarenClient.UserRights.Allow(UserRightEnum.LoraConfig))
+                if (VspClient.UserRights.Allow(UserRightEnum.LoraConfig))
                 {
                     var cur = session
                         .Query<DbLoRaServer>()
@@ -587,7 +587,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.SystemNode
 
                 #region Переадресация
 
-                if (MisarenClient.UserRights.Allow(UserRightEnum.RedirectConfig))
+                if (VspClient.UserRights.Allow(UserRightEnum.RedirectConfig))
                 {
                     SystemNodePropertiesRedirect props = SystemNodePropertiesRedirect.FromDb(session, dbSystemNode);
                     if (props != null)

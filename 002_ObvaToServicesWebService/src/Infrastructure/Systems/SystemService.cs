@@ -4,7 +4,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
-using ObvaTo.Api.Services;
+using ObvaTo.Api.Enums;
 using ObvaTo.Api.Services.Models;
 using ObvaTo.Api.Services.Ports;
 using ObvaTo.Data;
@@ -39,7 +39,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Systems
 					var isAlone = uow.Query<DbSystemNode>().Count() == 1;
 
 					var portsCollection = new Dictionary<DbSystemNode, IEnumerable<Port>>();
-					foreach (var item in uow.Query<DbSystemNode>().ToArray().Where(r => r.HasComponents(SetupComponent.Core)))
+					foreach (var item in uow.Query<DbSystemNode>().ToArray().Where(r => r.HasComponents(SetupComponent.Server)))
 					{
 						var cts = new CancellationTokenSource(TimeSpan.FromSeconds(4));
 						var cts2 = CancellationTokenSource.CreateLinkedTokenSource(ct, cts.Token);
@@ -96,7 +96,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Systems
 					};
 
 					// Опрос
-					var pollDataProperties = PollDataProperties.FromDb(uow, null);
+					var pollDataProperties = PollDataProperties.FromDb(uow);
 
 					var mailingProperties = SystemPropertiesMailing.FromDb(uow);
 
@@ -220,11 +220,11 @@ namespace ObvaTo.Services.WebService.Infrastructure.Systems
 					if (pair.Value != null)
 					{
 						if (!smsProperties.Sms.PortName.IsNullOrWhiteSpace())
-							port = pair.Value.FirstOrDefault(r => r.Type == Api.Services.Enums.PortType.SerialPort && r.Name == new SerialPortInfo(smsProperties.Sms.PortName).ToString());
+							port = pair.Value.FirstOrDefault(r => r.Type == Api.Services.Enums.PortType.Com && r.Name == new SerialPortInfo(smsProperties.Sms.PortName).ToString());
 						else if (smsProperties.Sms.ModemId.HasValue)
 							port = pair.Value.FirstOrDefault(r => r.Id == smsProperties.Sms.ModemId && r.Type == Api.Services.Enums.PortType.Modem);
 						else if (smsProperties.Sms.ModemPoolId.HasValue)
-							port = pair.Value.FirstOrDefault(r => r.Id == smsProperties.Sms.ModemPoolId && r.Type == Api.Services.Enums.PortType.ModemPool);
+							port = pair.Value.FirstOrDefault(r => r.Id == smsProperties.Sms.ModemPoolId && r.Type == Api.Services.Enums.PortType.Pool);
 						else
 							port = pair.Value.FirstOrDefault(r => r.Type == Api.Services.Enums.PortType.NotSet && r.Name == Api.Services.Enums.PortType.NotSet.GetDescription());
 					}
@@ -286,7 +286,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Systems
 
 						data["certificates"] = new JObject
 						{
-							["servers"] = JArray.FromObject(uow.Query<DbSystemNode>().ToArray().Where(r => r.HasComponents(SetupComponent.Core)).Select(r => new JObject
+							["servers"] = JArray.FromObject(uow.Query<DbSystemNode>().ToArray().Where(r => r.HasComponents(SetupComponent.Server)).Select(r => new JObject
 							{
 								["id"] = r.Id,
 								["name"] = r.Name,
@@ -334,7 +334,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Systems
 					// Опрос
                     if (systemData.PollData != null)
 					{
-						var pd = PollDataProperties.FromDb(uow, null);
+						var pd = PollDataProperties.FromDb(uow);
 
 						pd.PollData.Enabled = systemData.PollData.Enabled;
 						if (pd.PollData.Properties.IsNull())
@@ -413,7 +413,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Systems
 						}
 
 						pd.PollData.Properties.Data = data;
-						pd.PollData.Properties.PeriodEquipSettings = new PollDataPeriod(PollDataPeriodTypeEnum.Minute, systemData.PollData.PeriodEquipSettings);
+						pd.PollData.Properties.PeriodEquipSettings = new Data.PollDataPeriod(PollDataPeriodTypeEnum.Minute, systemData.PollData.PeriodEquipSettings);
 						pd.PollData.Properties.AllowPollRange = new TimeSpanRange(new TimeSpan(systemData.PollData.AllowStartHour, systemData.PollData.AllowStartMin, 0), new TimeSpan(systemData.PollData.AllowEndHour, systemData.PollData.AllowEndMin, 59));
 						pd.PollData.Properties.AllowFillDataFar = systemData.PollData.AllowCaptureData;
 						pd.PollData.Properties.AutoEnableControl = systemData.PollData.AutoEnableControl;
@@ -532,7 +532,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Systems
 						smtpProperties.NotificationEmailEnable = systemData.MailingData.NotificationEmailEnable;
 						smtpProperties.ReportEmailEnable = systemData.MailingData.ReportEmailEnable;
 						smtpProperties.ReportEmailMaxFilesCount = systemData.MailingData.ReportEmailMaxFilesCount;
-						smtpProperties.ReportEmailMaxFilesSize = (long)(systemData.MailingData.ReportEmailMaxFilesSize * 1024 * 1024);
+						smtpProperties.ReportEmailMaxFilesSize = (int)(systemData.MailingData.ReportEmailMaxFilesSize * 1024 * 1024);
 						if (systemData.MailingData.NotificationEmailEnable)
 						{
 							smtpProperties.Email.Host = systemData.MailingData.Email.Host;
@@ -549,7 +549,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Systems
 							smsProperties.Sms.PortName = null;
 							smsProperties.Sms.ModemId = null;
 							smsProperties.Sms.ModemPoolId = null;
-							if (systemData.MailingData.Sms.Port.Type == Api.Services.Enums.PortType.SerialPort)
+							if (systemData.MailingData.Sms.Port.Type == Api.Services.Enums.PortType.Com)
 							{
 								smsProperties.Sms.PortName = SerialPortHelper.GetSerialPortName(systemData.MailingData.Sms.Port.Name);
 							}
@@ -557,7 +557,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Systems
 							{
 								smsProperties.Sms.ModemId = systemData.MailingData.Sms.Port.Id;
 							}
-							else if (systemData.MailingData.Sms.Port.Type == Api.Services.Enums.PortType.ModemPool)
+							else if (systemData.MailingData.Sms.Port.Type == Api.Services.Enums.PortType.Pool)
 							{
 								smsProperties.Sms.ModemPoolId = systemData.MailingData.Sms.Port.Id;
 							}
@@ -707,7 +707,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Systems
 
 			helper.Response += (sender, args) =>
 			{
-				if (args.Response is TsResponseContent content)
+				if (args.ResponseContent is TsResponseContent content)
 				{
 					result.Text = "Сообщение успешно отправлено";
 					isRunning = false;
@@ -751,7 +751,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Systems
 								PortSpeed = (int)smsData.PortSpeed
 							};
 
-							if (smsData.Port.Type == Api.Services.Enums.PortType.SerialPort)
+							if (smsData.Port.Type == Api.Services.Enums.PortType.Com)
 							{
 								sms.PortName = SerialPortHelper.GetSerialPortName(smsData.Port.Name);
 							}
@@ -759,7 +759,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Systems
 							{
 								sms.ModemId = smsData.Port.Id;
 							}
-							else if (smsData.Port.Type == Api.Services.Enums.PortType.ModemPool)
+							else if (smsData.Port.Type == Api.Services.Enums.PortType.Pool)
 							{
 								sms.ModemPoolId = smsData.Port.Id;
 							}

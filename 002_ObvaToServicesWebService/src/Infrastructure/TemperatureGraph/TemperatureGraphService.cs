@@ -10,18 +10,18 @@ using ObvaTo.Services.WebService.Models.TemperatureGraph;
 
 namespace ObvaTo.Services.WebService.Infrastructure.TemperatureGraph {
     internal class TemperatureGraphService: BaseService {
-        public TemperatureGraphService(MisarenClient client, StatusInfo statusInfo): base(client, statusInfo) { }
+        public TemperatureGraphService(VspClient client, StatusInfo statusInfo): base(client, statusInfo) { }
 
         internal async Task Delete(int[] ids) {
             // Each operation runs its blocking database work on the thread pool inside its own
             // unit of work.
             await Task.Run(() => {
-                using (var uow = MisarenClient.CreateUnitOfWork(true)) {
+                using (var uow = VspClient.CreateUnitOfWork(true)) {
                     // Ids that match no row are skipped; when none match, nothing is deleted and
                     // no error is raised.
                     var tgs = uow.Query<DbTemperatureGraph>().Where(r => ids.Contains(r.Id)).ToArray();
                     if(tgs != null && tgs.Any())
-                        MisarenClient.DeleteObjectsFromDb(MisarenClient.GetObjectsToDelete(tgs));
+                        VspClient.DeleteObjectsFromDb(VspClient.GetObjectsToDelete(tgs));
                 }
             });
         }
@@ -29,7 +29,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.TemperatureGraph {
         internal async Task<object> Edit(int id) {
             var tg = await Task.Run(() => {
                 TemperatureGraphModel resultTg = null;
-                using (var uow = MisarenClient.CreateUnitOfWork(true)) {
+                using (var uow = VspClient.CreateUnitOfWork(true)) {
                     var value = uow.Query<DbTemperatureGraph>().FirstOrDefault(r => r.Id == id);
                     if (value != null)
                         return TemperatureGraphModel.FromDb(value);
@@ -44,7 +44,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.TemperatureGraph {
 
         internal async Task<IEnumerable<TemperatureGraphModel>> TemperatureGraphs() {
             var tgs = await Task.Run(() => {
-                using (var uow = MisarenClient.CreateUnitOfWork(true)) {
+                using (var uow = VspClient.CreateUnitOfWork(true)) {
                     var tgs = uow.Query<DbTemperatureGraph>().ToArray();
 
                     // Values are fetched for all schedules in one query and grouped by schedule
@@ -68,7 +68,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.TemperatureGraph {
 
         internal async Task<TemperatureGraphServiceSaveResult> Save(TemperatureGraphModel tg) {
             var result = await Task.Run((() => {
-                using (var uow = MisarenClient.CreateUnitOfWork(true)) {
+                using (var uow = VspClient.CreateUnitOfWork(true)) {
                     // The model does its own validation and persistence in this unit of work; its
                     // errors are passed back to the caller with the result instead of being
                     // thrown.
@@ -83,7 +83,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.TemperatureGraph {
 
         internal async Task<TemperatureGraphServiceRecalculateResult> Recalculate(TemperatureGraphModelBase tg) {
             var result = await Task.Run((() => {
-                using (var uow = MisarenClient.CreateUnitOfWork(true)) {
+                using (var uow = VspClient.CreateUnitOfWork(true)) {
                     // Recalculation returns the computed values alongside any errors, so the
                     // caller can show the result without a separate save.
                     var res = tg.Recalculate(uow, out var errors, out var data);

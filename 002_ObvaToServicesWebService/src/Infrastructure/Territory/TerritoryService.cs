@@ -33,7 +33,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Territory
                 // An unknown id does nothing and raises no error.
                 if (info != null)
                 {
-                    var deleteObjects = VspClient.GetObjectsToDelete(info);
+                    var deleteObjects = VspClient.GetObjectsToDelete(new[] { info });
                     VspClient.DeleteObjectsFromDb(deleteObjects);
                 }
             });

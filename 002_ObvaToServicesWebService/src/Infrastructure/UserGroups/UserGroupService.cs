@@ -39,7 +39,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.UserGroups
                         new JObject
                         {
                             ["id"] = r.Id,
-                            ["code"] = ((UserGroupEnum) r.Code).ToString().ToCamel(),
+                            ["code"] = ((UserGroupEnum) r.Code).ToString().ToCamelCase(),
                             ["name"] = r.Name
                         });
 
@@ -66,7 +66,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.UserGroups
 
                 obj["id"] = id;
                 obj["name"] = info.Name;
-                obj["code"] = ((UserGroupEnum) info.Code).ToString().ToCamel();
+                obj["code"] = ((UserGroupEnum) info.Code).ToString().ToCamelCase();
 
                 // Rights are added to the result only for moderators; others get id, name and code
                 // alone.
@@ -76,15 +76,15 @@ namespace ObvaTo.Services.WebService.Infrastructure.UserGroups
 
                     // Rights are ordered by description, so the JSON keys come out in a stable
                     // order.
-                    foreach (var value in UserRightHelper.UserRights.Values.OrderBy(r => r.GetDescription()))
+                    foreach (var value in UserRightHelper.UserRights.Values.OrderBy(r => r.Description))
                     {
-                        var key = value.Code.ToString().ToCamel();
+                        var key = value.Code.ToString().ToCamelCase();
                         // A null access means not set, which gives allow false and deny false;
                         // true gives allow only and false gives deny only.
                         var access = rights.GetAccess(value.Code);
                         obj["rights"][key] = new JObject
                         {
-                            ["group"] = value.Group.ToString().ToCamel(),
+                            ["group"] = value.Group.ToString().ToCamelCase(),
                             ["description"] = value.Description,
                             ["allow"] = access ?? false,
                             ["deny"] = access == false
@@ -92,7 +92,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.UserGroups
 
                         if (value.Parent != null)
                         {
-                            obj["rights"][key]["parent"] = value.Parent.Code.ToString().ToCamel();
+                            obj["rights"][key]["parent"] = value.Parent.Code.ToString().ToCamelCase();
                         }
                     }
                 }

@@ -31,6 +31,6 @@ namespace ObvaTo.Services.WebService.Models.Archive
 
         public int SortIndex { get; set; }
 
-        public ArchiveType Type { get; } = ArchiveType.Point;
+        public ArchiveType Type { get; } = Enums.ArchiveType.Point;
     }
 }

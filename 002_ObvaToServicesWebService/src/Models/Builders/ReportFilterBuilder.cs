@@ -30,7 +30,7 @@ namespace ObvaTo.Services.WebService.Models.Builders
                         // settings.
                         if (tableInfo.Span == ArchiveTimeSpan.Empty)
                         {
-                            tib = new TableInfoBag(tableInfo, tableInfo.EquipTypeInfo.GetTableSpan(equipSettingsInfo, tableInfo, null));
+                            tib = new TableInfoBag(tableInfo, tableInfo.EquipTypeInfo.GetTableSpan(equipSettingsInfo, tableInfo));
                         }
                         else
                         {

@@ -66,7 +66,7 @@ namespace ObvaTo.Services.WebService.Models.Report
 
         public int Id => Report.Id;
 
-        public bool IsBase => ReportIsBase(Report);
+        public bool IsBase => ReportHelper.ReportIsBase(Report);
 
         public string Name => Report.Name;
 
@@ -77,12 +77,12 @@ namespace ObvaTo.Services.WebService.Models.Report
 
         public string DefaultPattern { get; private set; }
 
-        public IEnumerable<ArchiveTypeEnum> ArchiveTypes => GetArchiveTypes((ReportDataSourceEnum)Report.DataSource);
+        public IEnumerable<ArchiveTypeEnum> ArchiveTypes => ReportHelper.GetArchiveTypes((ReportDataSourceEnum)Report.DataSource);
 
         /// <summary>
         /// Maps each archive type of the report's data source back to a data source.
         /// </summary>
-        public IEnumerable<ReportDataSourceEnum> Sources => GetArchiveTypes((ReportDataSourceEnum)Report.DataSource).Select(i => i.GetReportDataSource());
+        public IEnumerable<ReportDataSourceEnum> Sources => ReportHelper.GetArchiveTypes((ReportDataSourceEnum)Report.DataSource).Select(i => i.GetReportDataSource());
 
         public IEnumerable<PatternModel> Patterns { get; }
 

@@ -5,6 +5,6 @@ namespace ObvaTo.Services.WebService.Models.Report
     [System.Reflection.Obfuscation(Exclude = false)]
     public class SignCertParams : ReportParams
     {
-        public Certificate Certificate { get; set; }
+        public Api.Models.AsHelp.Certificate Certificate { get; set; }
     }
 }

@@ -21,6 +21,6 @@ namespace ObvaTo.Services.WebService.Models.ReportFile
         /// </summary>
         public IFormFile FormFile { get; set; }
 
-        public Certificate Certificate { get; set; }
+        public Api.Models.AsHelp.Certificate Certificate { get; set; }
     }
 }

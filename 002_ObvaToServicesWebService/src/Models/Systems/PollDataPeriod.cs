@@ -32,7 +32,7 @@ namespace ObvaTo.Services.WebService.Models.Systems
             error = null;
             switch (PeriodType)
             {
-                case PollDataPeriodTypeEnum.seconds:
+                case PollDataPeriodTypeEnum.EveryTimeSpan:
                     // Seconds type is the sum of hours, minutes and seconds, so it fails only when
                     // all three are zero.
                     if (PeriodSec == 0 && PeriodMin == 0 && PeriodHour == 0)
@@ -66,13 +66,13 @@ namespace ObvaTo.Services.WebService.Models.Systems
         {
             switch (PeriodType)
             {
-                case PollDataPeriodTypeEnum.month:
-                case PollDataPeriodTypeEnum.day:
-                case PollDataPeriodTypeEnum.hour:
+                case PollDataPeriodTypeEnum.EveryMonth:
+                case PollDataPeriodTypeEnum.EveryDay:
+                case PollDataPeriodTypeEnum.EveryHour:
                     // Month, day and hour use PeriodNum as the count of units.
                     pollDataPeriodBag.Period = new ObvaTo.Data.PollDataPeriod(PeriodType, PeriodNum);
                     break;
-                case PollDataPeriodTypeEnum.seconds:
+                case PollDataPeriodTypeEnum.EveryTimeSpan:
                     // Stored as total seconds; 1 h 30 min 15 s gives 5415.
                     pollDataPeriodBag.Period = new ObvaTo.Data.PollDataPeriod(PeriodType,
                         (int) new TimeSpan(PeriodHour, PeriodMin, PeriodSec).TotalSeconds);

@@ -1,4 +1,3 @@
-using ObvaTo.Data.Settings;
 using System.Reflection;
 
 namespace ObvaTo.Services.WebService.Models.User
