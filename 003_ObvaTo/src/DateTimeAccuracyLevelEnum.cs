@@ -12,7 +12,9 @@ namespace ObvaTo
         Hour,
         Minute,
         Second,
-        Millisecond
+        Millisecond,
+        // Used by other parts (002)
+        S2
     }
 
     /// <summary>
@@ -33,6 +35,19 @@ namespace ObvaTo
         {
             ViewFormat = viewFormat;
             EditFormat = editFormat;
+        }
+    }
+
+    /// <summary>
+    /// Стандартный формат даты/времени (VspGlobal.StandardDateTimeFormat7).
+    /// </summary>
+    public sealed class StandardDateTimeFormat
+    {
+        public string ShortText { get; private set; }
+
+        public StandardDateTimeFormat(string shortText)
+        {
+            ShortText = shortText;
         }
     }
 

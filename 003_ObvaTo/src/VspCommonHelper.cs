@@ -40,7 +40,8 @@ namespace ObvaTo
         }
 
         /// <summary>
-        /// Текст версии из numComponents частей (не больше, чем задано в версии).
+        /// Текст версии: не меньше numComponents частей (не больше, чем задано в версии); нулевые части сверх
+        /// numComponents в конце отбрасываются (1.51.9 -> "1.51.9", 1.0.0.0 -> "1.0").
         /// </summary>
         public static string GetVersionText(this Version version, int numComponents = 4)
         {
@@ -50,7 +51,13 @@ namespace ObvaTo
             }
 
             int defined = version.Revision >= 0 ? 4 : version.Build >= 0 ? 3 : 2;
-            return version.ToString(Math.Max(1, Math.Min(numComponents, defined)));
+            int[] parts = { version.Major, version.Minor, version.Build, version.Revision };
+            int count = defined;
+            while (count > numComponents && parts[count - 1] == 0)
+            {
+                count--;
+            }
+            return version.ToString(Math.Max(1, count));
         }
 
         #endregion Версии
@@ -92,6 +99,14 @@ namespace ObvaTo
         #endregion Исключения
 
         #region Значения
+
+        /// <summary>
+        /// Ссылка не задана (null).
+        /// </summary>
+        public static bool IsNull(this object value)
+        {
+            return value == null;
+        }
 
         public static bool IsNullOrDefaultValue<T>(this T value)
         {
@@ -227,6 +242,15 @@ namespace ObvaTo
         public static DateTime LimitAsCurrentTS(this DateTime time)
         {
             return new DateTime(time.Ticks - time.Ticks % TimeSpan.TicksPerMillisecond, time.Kind);
+        }
+
+        /// <summary>
+        /// Время с точностью формата format (например, "dd.MM.yyyy HH:mm:ss" - до секунды).
+        /// </summary>
+        public static DateTime Limit(this DateTime time, string format)
+        {
+            var culture = System.Globalization.CultureInfo.InvariantCulture;
+            return DateTime.SpecifyKind(DateTime.ParseExact(time.ToString(format, culture), format, culture), time.Kind);
         }
 
         /// <summary>

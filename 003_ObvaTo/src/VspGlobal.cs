@@ -175,6 +175,11 @@ namespace ObvaTo
 
         public const string VspSqlDateTimeFormat = "yyyy-MM-dd HH:mm:ss.fff";
 
+        /// <summary>
+        /// Сортируемый формат, допустимый в имени файла (файлы журналов адаптеров).
+        /// </summary>
+        public static StandardDateTimeFormat StandardDateTimeFormat7 { get; } = new StandardDateTimeFormat("yyyyMMdd_HHmmss");
+
         public static IReadOnlyDictionary<DateTimeAccuracyLevelEnum, DateTimeAccuracyFormat> DateTimeFormats { get; } =
             new ReadOnlyDictionary<DateTimeAccuracyLevelEnum, DateTimeAccuracyFormat>(new Dictionary<DateTimeAccuracyLevelEnum, DateTimeAccuracyFormat>
             {

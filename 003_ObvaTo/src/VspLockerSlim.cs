@@ -25,6 +25,16 @@ namespace ObvaTo
 
 		#region Захват
 
+		public LockTicket ReadTicket(CancellationToken cancellationToken = default)
+			{
+			return LockTicket.Create(this, LockTypeEnum.Read, cancellationToken);
+			}
+
+		public LockTicket WriteTicket(CancellationToken cancellationToken = default)
+			{
+			return LockTicket.Create(this, LockTypeEnum.Write, cancellationToken);
+			}
+
 		internal IDisposable ReaderLock(CancellationToken cancellationToken, bool throwOnFail)
 			{
 			int threadId = Environment.CurrentManagedThreadId;

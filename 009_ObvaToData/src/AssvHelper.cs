@@ -63,6 +63,9 @@ namespace ObvaTo.Data
 
         public string Name { get; internal set; }
 
+        /// <summary>Событие пропускается при разборе файлов адаптера (так помечено в описании драйвера).</summary>
+        public bool Skip { get; internal set; }
+
         public override string ToString()
         {
             return Name;

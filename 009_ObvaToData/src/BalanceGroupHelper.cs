@@ -214,7 +214,7 @@ namespace ObvaTo.Data
         /// Собрать СИ используемые в этой группе балансов
         /// </summary>
         /// <param name="dbBalanceGroup">Группа балансов</param>
-        public static DbMeasureScheme[] CollectMeasureSchemesOfBalanceGroup(DbBalanceGroup dbBalanceGroup)
+        public static DbMeasureScheme[] CollectMeasureSchemesOfBalanceGroup(this DbBalanceGroup dbBalanceGroup)
         {
             var measureSchemesInBalanceGroup1 = new Dictionary<DbBalanceGroup, DbMeasureScheme[]>();
             var measureSchemesInBalanceGroup2 = new Dictionary<DbBalanceGroup, DbMeasureScheme[]>();

@@ -480,24 +480,24 @@ namespace ObvaTo.Data
         /// <summary>
         /// Проверяет, что идентификатор типа подключения для SIP-аккаунта
         /// </summary>
-        public static bool IsSipType(ConnectionTypeEnum connectionType) => SipConnectionTypes.Contains(connectionType);
+        public static bool IsSipType(this ConnectionTypeEnum connectionType) => SipConnectionTypes.Contains(connectionType);
 
         /// <summary>
         /// Определяет, что идентификатор типа подключения работает с модемом (зовно)
         /// </summary>
-        public static bool IsModemCallingType(ConnectionTypeEnum connectionType) => ModemCallingConnectionTypes.Contains(connectionType);
+        public static bool IsModemCallingType(this ConnectionTypeEnum connectionType) => ModemCallingConnectionTypes.Contains(connectionType);
 
         /// <summary>
         /// True only for RS232, RS485 and the IEC 1107 optical port. The RS-over-Ethernet type is
         /// not included.
         /// </summary>
-        public static bool IsSerialPortType(ConnectionTypeEnum connectionType) => SerialPortConnectionTypes.Contains(connectionType);
+        public static bool IsSerialPortType(this ConnectionTypeEnum connectionType) => SerialPortConnectionTypes.Contains(connectionType);
 
         /// <summary>
         /// True for every type in ModemConnectionTypes, including radio and the CSD-capable
         /// adapters.
         /// </summary>
-        public static bool IsModemType(ConnectionTypeEnum connectionType) => ModemConnectionTypes.Contains(connectionType);
+        public static bool IsModemType(this ConnectionTypeEnum connectionType) => ModemConnectionTypes.Contains(connectionType);
 
         /// <summary>
         /// Получает дескриптор группы подключений по ID
@@ -832,7 +832,7 @@ namespace ObvaTo.Data
         /// <summary>
         /// Проверяет наличие подключений для АСЕВ/АССВ/АСДВ/АСУВ
         /// </summary>
-        public static bool ExistsAdapterConnection(DevExpress.Xpo.Session session, ConnectionTypeEnum connectionType, int? systemNodeId, int? skipGroupConnectionId, string adapterId, int? networkPort)
+        public static bool ExistsAdapterConnection(DevExpress.Xpo.Session session, ConnectionTypeEnum connectionType, int? systemNodeId, int? skipGroupConnectionId, string adapterId, int? networkPort = null)
         {
             // The whole matching list is built just to test whether it has any elements. A type
             // with no descriptor always gives false.
@@ -842,7 +842,7 @@ namespace ObvaTo.Data
         /// <summary>
         /// Проверяет наличие подключений для АСЕВ/АССВ/АСДВ/АСУВ
         /// </summary>
-        public static bool ExistsAdapterConnection(DevExpress.Xpo.Session session, ConnectionAdapterGroupEnum connectionAdapterGroup, int? systemNodeId, int? skipGroupConnectionId, string adapterId, int? networkPort)
+        public static bool ExistsAdapterConnection(DevExpress.Xpo.Session session, ConnectionAdapterGroupEnum connectionAdapterGroup, int? systemNodeId, int? skipGroupConnectionId, string adapterId, int? networkPort = null)
         {
             // This overload goes straight to the adapter group, so it does not need a descriptor
             // lookup for the type.
@@ -852,7 +852,7 @@ namespace ObvaTo.Data
         /// <summary>
         /// Находит подключения для АСЕВ/АССВ/АСДВ/АСУВ
         /// </summary>
-        public static List<DbGroupConnection> FindAdapterConnections(DevExpress.Xpo.Session session, ConnectionTypeEnum connectionType, int? systemNodeId, int? skipGroupConnectionId, string adapterId, int? networkPort)
+        public static List<DbGroupConnection> FindAdapterConnections(DevExpress.Xpo.Session session, ConnectionTypeEnum connectionType, int? systemNodeId, int? skipGroupConnectionId, string adapterId, int? networkPort = null)
         {
             // Unknown types produce an empty list. They do not widen the search to every
             // connection.
@@ -870,7 +870,7 @@ namespace ObvaTo.Data
         /// <summary>
         /// Находит подключения для АСЕВ/АССВ/АСДВ/АСУВ
         /// </summary>
-        public static List<DbGroupConnection> FindAdapterConnections(DevExpress.Xpo.Session session, ConnectionAdapterGroupEnum connectionAdapterGroup, int? systemNodeId, int? skipGroupConnectionId, string adapterId, int? networkPort)
+        public static List<DbGroupConnection> FindAdapterConnections(DevExpress.Xpo.Session session, ConnectionAdapterGroupEnum connectionAdapterGroup, int? systemNodeId, int? skipGroupConnectionId, string adapterId, int? networkPort = null)
         {
             return FindAdapterConnections(session.Query<DbGroupConnection>(), connectionAdapterGroup, systemNodeId, skipGroupConnectionId, adapterId, networkPort);
         }
@@ -878,7 +878,7 @@ namespace ObvaTo.Data
         /// <summary>
         /// Находит подключения для АСЕВ/АССВ/АСДВ/АСУВ
         /// </summary>
-        public static List<DbGroupConnection> FindAdapterConnections(IEnumerable<DbGroupConnection> allGroupConnections, ConnectionAdapterGroupEnum connectionAdapterGroup, int? systemNodeId, int? skipGroupConnectionId, string adapterId, int? networkPort)
+        public static List<DbGroupConnection> FindAdapterConnections(IEnumerable<DbGroupConnection> allGroupConnections, ConnectionAdapterGroupEnum connectionAdapterGroup, int? systemNodeId, int? skipGroupConnectionId, string adapterId, int? networkPort = null)
         {
             // Groups with no member types, including None, return an empty list without querying
             // anything.

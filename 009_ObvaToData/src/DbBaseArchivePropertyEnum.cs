@@ -26,5 +26,6 @@ namespace ObvaTo.Data
         NoData = 512,
         TableIsNotExist = 1024,
         TableNullOrEmpty = 2048,
+        Main = 4096,
     }
 }

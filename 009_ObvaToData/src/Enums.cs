@@ -861,6 +861,8 @@ namespace ObvaTo.Data
         None,
         Other,
         ThingPark,
+        Galleza,
+        ChirpStack,
     }
 
     public enum OnOffTypeEnum

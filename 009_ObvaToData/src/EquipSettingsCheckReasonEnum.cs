@@ -16,6 +16,6 @@ namespace ObvaTo.Data
         // Members used by other parts
         ActionRequest = 3, Analysis, BeforeArchivePoll, Configurate, ContractHour, DataAnalysis, EquipSettings,
         ExportData, IntegrationTGraph, Komm, MeasureSchemeManage, ReadArchive, ReadArchives, Request, SettingNotFound,
-        SingleVersionHaveArchivesData, TableType, ViewArchive, Workplace,
+        SingleVersionHaveArchivesData, TableType, ViewArchive, Workplace, BeforeRequest,
     }
 }

@@ -81,5 +81,14 @@ namespace ObvaTo.Data
             foreach (var item in wanted)
                 new DbTableField(session) { Key = new DbTableField.KeyStruct { TableId = item.Key.TableId, Name = item.Key.Name }, MeasureUnit = item.Value };
         }
+
+        /// <summary>
+        /// Ожидаемое число ответов при опросе архива за интервал (для хода опроса): по одной записи
+        /// на шаг архива, не меньше одного.
+        /// </summary>
+        public static int GetResponseCount(EquipTypeCodeEnum code, ArchiveTimeStampInterval interval, EquipSettingProcessReasonEnum reason)
+        {
+            return Math.Max(1, ArchiveTimeStamp.GetIntervalRowCount(interval.TimeStart, interval.TimeEnd));
+        }
     }
 }

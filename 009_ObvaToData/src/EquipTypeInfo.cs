@@ -576,6 +576,16 @@ namespace ObvaTo.Data
         public Boolean AllowPollDataEquipEvents() => Capability.HasFlag(EquipTypeCapabilityEnum.Params) &&
             MeasureParams.Any(c => IsStoredStatusWordMeasureParam(c.Value));
 
+        /// <summary>
+        /// Журнал событий прибора: есть, если тип описывает события (EquipEventGroups).
+        /// </summary>
+        public Boolean AllowJournalEvent() => EquipEventGroups.Count > 0;
+
+        /// <summary>
+        /// Типы опроса журнала событий прибора.
+        /// </summary>
+        public IEnumerable<PollDataTypeEnum> GetJournalEventParams() => AllowJournalEvent() ? new[] { PollDataTypeEnum.JournalEvent } : new PollDataTypeEnum[0];
+
         public PollDataTypeEnum GetAllowPollData()
         {
             PollDataTypeEnum pollDataType = PollDataTypeEnum.None;

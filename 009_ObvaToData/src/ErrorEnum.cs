@@ -969,5 +969,6 @@ namespace ObvaTo.Data {
         outOfRangeWriting, reqParamFunctionNumberIsIncorrect, requestFunctionCodeDoesNotMatchReply, tagIsIncorrect,
         typeParamIsIncorrect, typeParamSizeIsIncorrect, uSD_READ_FAIL, uSD_READ_NOT, wrongRequestId,
         wrongServerResponse, ДанныеНеДоступны, НеизвестнаяЕдиницаИзмерения, СontinuousIntervals,
+        transport_socket_error, source_node_aborted, transport_service_disconnected, transport_server_busy, transport_service_is_closed,
     }
 }

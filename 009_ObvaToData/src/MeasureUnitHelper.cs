@@ -237,7 +237,7 @@ namespace ObvaTo.Data
             return Convert(value, FindMeasureUnit(from), FindMeasureUnit(to));
         }
 
-        public static bool IsSameGroup(MeasureUnitInfo measureUnit1, MeasureUnitInfo measureUnit2)
+        public static bool IsSameGroup(this MeasureUnitInfo measureUnit1, MeasureUnitInfo measureUnit2)
         {
             return measureUnit1?.Group != null && measureUnit2?.Group != null && measureUnit1.Group.Type == measureUnit2.Group.Type;
         }
@@ -274,6 +274,53 @@ namespace ObvaTo.Data
         public static List<MeasureUnitTypeEnum> GetMeasureUnitsDublicate()
         {
             return GetIntegralMeasureUnits().GroupBy(it => it.Name).Where(g => g.Count() > 1).SelectMany(g => g).Select(it => it.Type).ToList();
+        }
+
+        /// <summary>
+        /// Единица не задана (None) или "разные" (Various - задана только группа, см. TableFieldSettings):
+        /// вместо нее показывают единицу группы или единицу значения.
+        /// </summary>
+        public static bool IsForReplace(this MeasureUnitTypeEnum type)
+        {
+            return type == MeasureUnitTypeEnum.None || type == MeasureUnitTypeEnum.Various;
+        }
+
+        /// <summary>
+        /// Единица группы для показа по умолчанию - базовая единица группы.
+        /// </summary>
+        public static MeasureUnitInfo GetDefaultMeasureUnitForView(this MeasureUnitGroupInfo group)
+        {
+            return group?.BaseMeasureUnit;
+        }
+
+        public static Dictionary<MeasureUnitGroupTypeEnum, MeasureUnitInfo> GetDefaultMeasureUnitsForView()
+        {
+            return MeasureUnitGroups.ToDictionary(it => it.Key, it => GetDefaultMeasureUnitForView(it.Value));
+        }
+
+        /// <summary>
+        /// Типы данных значения в единице (правило MeasureValue.Parse): дата/время - DateTime,
+        /// единица группы пересчитывается, поэтому числа (и строка); единица вне групп - любой тип.
+        /// </summary>
+        public static List<DataTypeInfo> GetDataTypesByMeasureUnit(this MeasureUnitInfo measureUnit)
+        {
+            if (measureUnit.Type == MeasureUnitTypeEnum.DateTime)
+                return new List<DataTypeInfo> { DataTypeInfo.DateTime };
+            var all = Enum.GetValues(typeof(TypeCode)).Cast<TypeCode>().Select(it => DataTypeInfo.FindDataType(it, false)).Where(it => it != null);
+            return measureUnit.Group != null ? all.Where(it => it != DataTypeInfo.DateTime && it != DataTypeInfo.Boolean).ToList() : all.ToList();
+        }
+
+        /// <summary>
+        /// Тип данных по умолчанию: тип из описания параметра, если он допустим для единицы, иначе
+        /// как в MeasureValue.Parse (DateTime, Double для единицы группы, иначе String).
+        /// </summary>
+        public static DataTypeInfo GetDataTypeDefaultByMeasureUnit(this MeasureUnitInfo measureUnit, DataTypeInfo defaultDataType)
+        {
+            if (defaultDataType != null && GetDataTypesByMeasureUnit(measureUnit).Contains(defaultDataType))
+                return defaultDataType;
+            if (measureUnit.Type == MeasureUnitTypeEnum.DateTime)
+                return DataTypeInfo.DateTime;
+            return measureUnit.Group != null ? DataTypeInfo.Double : DataTypeInfo.String;
         }
 
         /// <summary>

@@ -24,6 +24,16 @@ namespace ObvaTo.Data
         /// </summary>
         public ConvertInfo BaseConvert { get; private set; }
 
+        /// <summary>
+        /// Базовая единица группы (None - единица вне групп).
+        /// </summary>
+        public MeasureUnitTypeEnum BaseType => Group?.BaseMeasureUnit.Type ?? MeasureUnitTypeEnum.None;
+
+        /// <summary>
+        /// Код UN/CEFACT единицы (null - не задан).
+        /// </summary>
+        public MeasureUnitUneceInfo MeasureUnitUneceInfo { get; internal set; }
+
         internal MeasureUnitInfo(MeasureUnitTypeEnum type, string name, ConvertInfo baseConvert)
         {
             Type = type;

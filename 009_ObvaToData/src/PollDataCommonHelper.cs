@@ -201,7 +201,7 @@ namespace ObvaTo.Data
         /// <summary>
         /// Matches exact values only, so a value combining several archive flags gives None.
         /// </summary>
-        public static ArchiveTypeEnum GetArchiveType(PollDataTypeEnum pollDataType)
+        public static ArchiveTypeEnum GetArchiveType(this PollDataTypeEnum pollDataType)
         {
             if (pollDataType == PollDataTypeEnum.ArchiveHour)
             {

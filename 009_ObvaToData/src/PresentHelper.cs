@@ -1245,7 +1245,7 @@ namespace ObvaTo.Data
         /// totals from equipment assignment start counters and from total tables, converts units
         /// for view and decodes event words. rowsPresent must be non-empty and sorted.
         /// </summary>
-        public static EqMakeViewResult MakeView(VspDataSessionBase session, DbEquip dbEquip, TableInfoBag tableInfoBag, ArchiveTimeStampInterval timeStampInterval, List<DbBaseArchivePresent> rowsPresent, List<EquipSettingsInfo> equipSettingsList, Dictionary<MeasureUnitGroupTypeEnum, MeasureUnitInfo> measureUnitsForView, bool allowMakeTotal, HashSet<string> requiredFields = null)
+        public static EqMakeViewResult MakeView(VspDataSessionBase session, DbEquip dbEquip, TableInfoBag tableInfoBag, ArchiveTimeStampInterval timeStampInterval, List<DbBaseArchivePresent> rowsPresent, List<EquipSettingsInfo> equipSettingsList, Dictionary<MeasureUnitGroupTypeEnum, MeasureUnitInfo> measureUnitsForView, bool allowMakeTotal = true, HashSet<string> requiredFields = null)
         {
             try
             {

@@ -1326,7 +1326,7 @@ namespace ObvaTo.Data
 		/// <param name="session"></param>
 		/// <param name="reportObject"></param>
 		/// <returns></returns>
-		public static DbReport GetDefaultReport(Session session, ReportObject reportObject)
+		public static DbReport GetDefaultReport(this Session session, ReportObject reportObject)
 		{
 			DbReport dbReport = null;
 			switch (reportObject.Object)
@@ -1430,7 +1430,7 @@ namespace ObvaTo.Data
 					break;
 			}
 		}
-		public static bool ReportIsBase(DbReport dbReport)
+		public static bool ReportIsBase(this DbReport dbReport)
 		{
 			// Guids are compared as strings, case-insensitively, in the "D" format.
 			return String.Equals(dbReport.Guid, ReportInfo.ReportBaseGuid.ToString("D"), StringComparison.CurrentCultureIgnoreCase);
@@ -2421,7 +2421,7 @@ namespace ObvaTo.Data
 		{
 			return ReportBaseTemplate.rowHeightDay;
 		}
-		public static ReportDataSourceEnum GetReportDataSource(ArchiveTypeEnum archiveType)
+		public static ReportDataSourceEnum GetReportDataSource(this ArchiveTypeEnum archiveType)
 		{
 			switch (archiveType)
 			{
@@ -2435,7 +2435,7 @@ namespace ObvaTo.Data
 					return ReportDataSourceEnum.Unknown;
 			}
 		}
-		public static List<ArchiveTypeEnum> GetArchiveTypes(ReportDataSourceEnum reportDataSource)
+		public static List<ArchiveTypeEnum> GetArchiveTypes(this ReportDataSourceEnum reportDataSource)
 		{
 			var r = new List<ArchiveTypeEnum>();
 			if (reportDataSource.HasFlag(ReportDataSourceEnum.Hour))
@@ -2446,7 +2446,7 @@ namespace ObvaTo.Data
 				r.Add(ArchiveTypeEnum.Month);
 			return r;
 		}
-		public static ReportDataSourceEnum GetReportDataSource(EquipTypeInfo equipTypeInfo)
+		public static ReportDataSourceEnum GetReportDataSource(this EquipTypeInfo equipTypeInfo)
 		{
 			if (equipTypeInfo == null)
 				return ReportDataSourceEnum.All;

@@ -60,6 +60,11 @@ namespace ObvaTo.Data
 
         public bool EnableCalcWhenIdle { get; set; }
 
+        /// <summary>
+        /// Считать средневзвешенную по массе температуру.
+        /// </summary>
+        public bool AverageMassTemperature { get; set; }
+
         public ReportTimeTypeEnum ReportTimeType { get; set; } = ReportTimeTypeEnum.ContractEnd;
 
         public ArchiveTableTypeEnum ArchiveTableType { get; private set; } = ArchiveTableTypeEnum.Present;

@@ -83,9 +83,8 @@ namespace ObvaTo.Data
     ReadSms = 18,
     // Members used by other parts
     AbsentTime = 19, AppWrite, ApplyParam, ArchiveJob, ArchiveRecord, ArrayGet, AssvControl,
-    AssvJournalEventsPackageRead, AssvMainTablePackage, BulkRead, CONN_PING, CheckParam, CommStatusBits,
+    BulkRead, CONN_PING, CheckParam, CommStatusBits,
     CommStatusBitsΔ, Command, ControlGsmModem, CorrectTime1, CorrectTime2, CurrBoilerHouse, Current, DebagLog,
-    Device_ApplyCommandPackage, Device_Command, Device_ReadBuffer, Device_ReadTablePackage, Device_ReadTablePackageOne,
     DirectA, DirectD, DirectIo, Event, ExecCommand, FactoryIdent, FileUploadToLocalServer, ForRead, FromWriteBuffer,
     GetBDI3, GetEventSystem, GetRMT, GetSMS, GetTuningCode, GetTuningName, KeyReceiveDemand, KeyReceiveMem,
     KeyReceiveSynchro, KeyTransmitMem, MegafonTransgranDirectInit, ModemControlPowerOff, ModemControlReceiveSms,
@@ -98,5 +97,8 @@ namespace ObvaTo.Data
     Setting, SettingsGet, SmsWrite, SpdGetEvent, Standard, UdsObjState, WRITE_DECIMAL, Write, WriteAndVerification,
     WriteData, WriteParam, WriteParamRequest, WriteParameter, WriteTaskAndMonitoring, WriteTime, WriteTuning,
     WriteValue, eRead, eReadArchive, single,
+    // Device commands and package reads that run without a catalogue parameter (023 tests the range Device_Command..AssvJournalEventsPackageRead)
+    Device_Command, Device_ApplyCommandPackage, Device_ReadBuffer, Device_ReadTablePackage, Device_ReadTablePackageOne,
+    AssvMainTablePackage, AssvJournalEventsPackageRead,
   }
 }

@@ -19,6 +19,32 @@ namespace ObvaTo.Data
 		#endregion Fields
 
 		#region Methods
+		/// <summary>
+		/// Полное наименование точки учета с такими именем, прибором и системой (как DbMeasureScheme.FullName,
+		/// например для точки, которой еще нет в БД).
+		/// </summary>
+		public static string GetMeasureSchemeFullName(string name, DbEquip equip, int? system)
+		{
+			string result = name ?? String.Empty;
+			if (equip != null)
+			{
+				EquipTypeInfo eti = EquipTypeHelper.FindEquipType((EquipTypeCodeEnum)equip.EquipTypeId.Code);
+				if (eti != null)
+				{
+					if (!StringHelper.IsNullOrWhiteSpace(result))
+						result += ", ";
+					result += eti.Name;
+					MeasureSystem measureSystem = system.HasValue ? eti.MeasureSystems.FirstOrDefault(c => c.Number == system.Value) : null;
+					if (measureSystem != null)
+						result += " (" + measureSystem.Name + ")";
+				}
+				if (!StringHelper.IsNullOrWhiteSpace(equip.SerialNumber))
+					result += (StringHelper.IsNullOrWhiteSpace(result) ? "" : ", ") + equip.SerialNumber;
+			}
+			else if (system.HasValue)
+				result += " (ИС" + system.Value.ToString() + ")";
+			return result;
+		}
 		public static bool HasTemperatureAndTemperatureAverage(SchemeInfo scheme)
 		{
 			return scheme.Channels.Any(it => it.FindParam(CommonParamEnum.Temperature) != null && it.FindParam(CommonParamEnum.TemperatureAverage) != null);
@@ -34,6 +60,14 @@ namespace ObvaTo.Data
 		public static bool IsHaveHeat(this SchemeSystemTypeEnum systemType)
 		{
 			return systemType.HasFlag(SchemeSystemTypeEnum.SO) || systemType.HasFlag(SchemeSystemTypeEnum.SV) || systemType.HasFlag(SchemeSystemTypeEnum.GVS);
+		}
+
+		/// <summary>
+		/// Средневзвешенная по массе температура считается для систем, переносящих тепло (как IsHaveHeat).
+		/// </summary>
+		public static bool AllowCalcAverageMassTemperature(SchemeSystemTypeEnum systemType)
+		{
+			return systemType.IsHaveHeat();
 		}
 
 		public static bool IsHaveSeasons(this SchemeSystemTypeEnum systemType)

@@ -182,9 +182,25 @@ namespace ObvaTo.Data
             return GetXPClassInfo(dataSession.SessionSpData, archiveType);
         }
 
-        public HashSet<MeasureUnitGroupInfo> GetUsedMeasureUnitGroups()
+        /// <summary>
+        /// Группы единиц параметров схемы данного вида измерения; для отчета к накопительной группе
+        /// добавляется группа ее расхода (как TableInfo.GetUsedMeasureUnitGroups).
+        /// </summary>
+        public HashSet<MeasureUnitGroupInfo> GetUsedMeasureUnitGroups(MeasureTypeEnum measureType = MeasureTypeEnum.All, bool forReport = false)
         {
-            return AllSchemeParams.Where(it => it.CommonParam.UnitGroup != null).Select(it => it.CommonParam.UnitGroup).ToHashSet();
+            var groups = AllSchemeParams.Where(it => (it.MeasureType & measureType) != 0 && it.CommonParam.UnitGroup != null).Select(it => it.CommonParam.UnitGroup).ToHashSet();
+            if (forReport)
+            {
+                foreach (var group in groups.ToArray())
+                {
+                    var rateGroup = group.Type == MeasureUnitGroupTypeEnum.ThermalEnergy ? MeasureUnitGroupTypeEnum.ThermalPower
+                        : group.Type == MeasureUnitGroupTypeEnum.Volume ? MeasureUnitGroupTypeEnum.VolumeExpense
+                        : group.Type == MeasureUnitGroupTypeEnum.Weight ? MeasureUnitGroupTypeEnum.WeightExpense : MeasureUnitGroupTypeEnum.None;
+                    if (rateGroup != MeasureUnitGroupTypeEnum.None)
+                        groups.Add(MeasureUnitHelper.FindMeasureUnitGroup(rateGroup));
+                }
+            }
+            return groups;
         }
 
         #endregion

@@ -732,7 +732,7 @@ namespace ObvaTo.Data
         /// NoControl, Ok. For example, Warning|NoData|NotConfirm gives Warning, and NotConfirm
         /// alone gives Ok. Unknown is compared exactly before any flag test.
         /// </summary>
-        public static CommonStatusEnum GetMaxCommonStatus(CommonStatusEnum commonStatus)
+        public static CommonStatusEnum GetMaxCommonStatus(this CommonStatusEnum commonStatus)
         {
             if (commonStatus == CommonStatusEnum.Unknown)
             {

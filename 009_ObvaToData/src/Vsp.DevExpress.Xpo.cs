@@ -30,6 +30,10 @@ namespace ObvaTo.Data
         /// </summary>
         int Size { get; set; }
         DateTime TimeChanged { get; set; }
+        /// <summary>
+        /// Владелец файла (оборудование, точка учета или узел).
+        /// </summary>
+        object Parent { get; set; }
     }
 
     /// <summary>

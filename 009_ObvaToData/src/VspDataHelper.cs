@@ -965,6 +965,14 @@ namespace ObvaTo.Data
     #region Session
 
     /// <summary>
+    /// The same stored object loaded in another session (looked up by its key); null stays null.
+    /// </summary>
+    public static T GetFromSession<T>(this T obj, Session session) where T : IXPSimpleObject
+    {
+      return obj == null ? default(T) : (T)session.GetObjectByKey(obj.ClassInfo, obj.Session.GetKeyValue(obj));
+    }
+
+    /// <summary>
     /// Хранится ли в БД класс с таким именем какой-то таблицы
     /// </summary>
     /// <param name="session"></param>

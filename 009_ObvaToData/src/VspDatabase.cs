@@ -153,6 +153,10 @@ namespace ObvaTo.Data
 				}
 			return result;
 			}
+		public VspDataSession<UnitOfWork, UnitOfWork> CreateSessionBag(Boolean subscribeSpDef = true)
+			{
+			return CreateSessionBag<UnitOfWork, UnitOfWork>(subscribeSpDef);
+			}
 		public VspDataSession<TDef, TData> CreateSessionBag<TDef, TData>(Boolean subscribeSpDef = true)
 			where TDef : Session
 			where TData : Session

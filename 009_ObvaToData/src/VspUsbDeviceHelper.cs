@@ -78,7 +78,7 @@ namespace ObvaTo.Data
 							{
 								if (usbDevice is IUsbDevice wholeUsbDevice)
 								{
-									if (Helper.IsLinux)
+									if (VspGlobal.IsLinux())
 									{
 										// On Linux a kernel driver may hold interface 0, so it is
 										// detached before claiming.

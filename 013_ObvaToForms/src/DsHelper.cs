@@ -7,7 +7,7 @@ using ObvaTo.Data.SpDef;
 using ObvaTo.Services;
 using ObvaTo.Services.Clients;
 
-namespace ObvaTo.Forms
+namespace ObvaTo.Services
 {
     public class DsHelper : Component
     {
@@ -19,11 +19,30 @@ namespace ObvaTo.Forms
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public bool IsRunning { get; private set; }
 
+        VspClient client;
+
+        /// <summary>
+        /// The client the requests go through (VspClient.Default unless set).
+        /// </summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public VspClient Client
+        {
+            get { return client ?? VspClient.Default; }
+            set
+            {
+                Client.ReceiveDataService -= OnVspClientReceiveDataService;
+                Client.Disconnected -= OnVspClientDisconnected;
+                client = value;
+                Client.ReceiveDataService += OnVspClientReceiveDataService;
+                Client.Disconnected += OnVspClientDisconnected;
+            }
+        }
+
         /// <summary>
         /// <param name="sender">Объекскт DsHelper.</param>
         /// <param name="e">Параметры события: DsHelperStartedEventArgs.</param>
         /// </summary>
-        public event DsHelperStartedEventHandler Started;
+        public event DsHelperStartedEventHandler Request;
         /// <summary>
         /// <param name="sender">Объекскт DsHelper.</param>
         /// <param name="e">Параметры события: DsHelperStoppedEventArgs.</param>
@@ -44,8 +63,8 @@ namespace ObvaTo.Forms
             ActiveTasks = new ReadOnlyDictionary<int, List<DsHelperTask>>(_activeTasks);
             // These are subscriptions to a shared client, so they are removed in OnDisposed;
             // otherwise the client would keep this component alive.
-            VspClient.Default.ReceiveDataService += OnVspClientReceiveDataService;
-            VspClient.Default.Disconnected += OnVspClientDisconnected;
+            Client.ReceiveDataService += OnVspClientReceiveDataService;
+            Client.Disconnected += OnVspClientDisconnected;
             Disposed += OnDisposed;
         }
 
@@ -56,12 +75,12 @@ namespace ObvaTo.Forms
 
         void OnDisposed(object sender, EventArgs e)
         {
-            VspClient.Default.ReceiveDataService -= OnVspClientReceiveDataService;
-            VspClient.Default.Disconnected -= OnVspClientDisconnected;
+            Client.ReceiveDataService -= OnVspClientReceiveDataService;
+            Client.Disconnected -= OnVspClientDisconnected;
 
             // Subscribers are cleared before stopping, so disposal completes the tasks without
             // raising Stopped to forms that may already be gone.
-            Started = null;
+            Request = null;
             Stopped = null;
             Response = null;
 
@@ -82,7 +101,7 @@ namespace ObvaTo.Forms
                 // Replies are matched by the sender's node and by the request id last sent for a
                 // task. Replies that are not responses, or that come from an inactive node or for
                 // an unknown request, are dropped.
-                if (e.Content is VspContentResponse && _activeTasks.TryGetValue(e.Message.Sender.SystemNodeId, out ts))
+                if (e.Content is VspContentResponse && _activeTasks.TryGetValue(e.Message.SenderSystemNodeId, out ts))
                 {
                     foreach (DsHelperTask t in ts) {
                         if (t.LastRequestId == ((VspContentResponse)e.Content).RequestId) {
@@ -134,6 +153,13 @@ namespace ObvaTo.Forms
             }
         }
 
+        /// <summary>
+        /// The tasks grouped by their node (the callers that pass a list or one task).
+        /// </summary>
+        public void Start(IEnumerable<DsHelperTask> tasks) => Start(tasks.GroupBy(t => t.SystemNodeId).ToDictionary(g => g.Key, g => g.ToList()));
+
+        public void Start(DsHelperTask task) => Start(new[] { task });
+
         public void Stop(ErrorEnum tasksResult, string message = null)
         {
             lock (this) {
@@ -153,7 +179,7 @@ namespace ObvaTo.Forms
             // A cancel is sent only for a task the server has accepted (Started with a known
             // request id) and only while connected. It goes without callback, and a failure to
             // cancel is ignored because the task is being completed anyway.
-            if (task.State == TaskStateEnum.Started && VspClient.Default.IsOpened && task.LastRequestId != null) {
+            if (task.State == TaskStateEnum.Started && Client.IsOpened && task.LastRequestId != null) {
                 try {
                     VspContentCancelRequest r = new VspContentCancelRequest {
                         RequestId = (int) task.LastRequestId
@@ -223,7 +249,7 @@ namespace ObvaTo.Forms
 
                 if (e != null) {
                     switch (e.Content.Ident.Id) {
-                        case VspContentIdent.DsPollDataResponse:
+                        case VspContentClasses.DsPollDataResponse:
                             DsPollDataResponseContent responsePoll = (DsPollDataResponseContent) e.Content;
 
                             if (Response != null) {
@@ -238,7 +264,7 @@ namespace ObvaTo.Forms
                                     if (!task.ProcessStyle.HasFlag(RequestProcessStyleEnum.Continuous))
                                         SetTaskComplete(task, ErrorEnum.Unknown, "");
                                     break;
-                                case ErrorEnum.None:
+                                case ErrorEnum.Ok:
                                     // Если есть хотя бы один положительный ответ.
                                     if (responsePoll.Equips.Any(x => x.Error != 0)) {
                                         SetTaskComplete(task , responsePoll.Error);
@@ -259,7 +285,7 @@ namespace ObvaTo.Forms
                             };
 
                             break;
-                        case VspContentIdent.DsSaveDataResponse:
+                        case VspContentClasses.DsSaveDataResponse:
                             DsSaveDataResponseContent responseSave = (DsSaveDataResponseContent) e.Content;
 
                             if (Response != null) {
@@ -269,7 +295,7 @@ namespace ObvaTo.Forms
                             task.State = TaskStateEnum.Completed;
                             SetTaskComplete(task, responseSave.Error);
                             break;
-                        case VspContentIdent.DsUpdateMessageResponse:
+                        case VspContentClasses.DsUpdateMessageResponse:
                             DsUpdateMessageResponseContent responseMessage = (DsUpdateMessageResponseContent) e.Content;
 
                             if (Response != null) {
@@ -332,6 +358,14 @@ namespace ObvaTo.Forms
 
                             request = t1;
                             break;
+                        case DsHelperTaskTypeEnum.SendEmail:
+                            DsHelperTaskSendEmail m = (DsHelperTaskSendEmail) task;
+
+                            request = new DsSendEmailRequestContent {
+                                RecipientEmail = m.RecipientEmail,
+                                SmtpProperties = m.SmtpProperties
+                            };
+                            break;
                         default:
                             SetTaskComplete(task, ErrorEnum.DsHelperUnsupportedTaskType, null);
                             break;
@@ -344,7 +378,7 @@ namespace ObvaTo.Forms
 
                         // On a refused request the task is completed at once, and that moves on to
                         // the next task on the node.
-                        if (resp.Error != ErrorEnum.None) {
+                        if (resp.Error != ErrorEnum.Ok) {
                             SetTaskComplete(task, resp.Error);
                             return;
                         }
@@ -357,8 +391,8 @@ namespace ObvaTo.Forms
                         if (task.State == TaskStateEnum.Pending)
                             task.State = TaskStateEnum.Started;
 
-                        if (Started != null)
-                            Started(this, new DsHelperStartedEventArgs(task));
+                        if (Request != null)
+                            Request(this, new DsHelperStartedEventArgs(task));
                     }
                 }
             }
@@ -369,21 +403,17 @@ namespace ObvaTo.Forms
 
         VspContentResponse DoVspClientRequest(DsHelperTask task, VspContentRequest request, bool allowCallback = true)
         {
-            VspMessage m = new VspMessage();
-            m.Sender.Type = VspMessageEndPointTypeEnum.Client;
-            m.Sender.SystemNodeId = VspClient.Default.SystemNodeId;
-            m.Recipient.Type = VspMessageEndPointTypeEnum.Server;
-            m.Recipient.SystemNodeId = task.SystemNodeId;
+            var m = new VspGrpcRequest();
+            m.SenderType = VspMessageEndPointTypeEnum.Client;
+            m.SenderSystemNodeId = Client.SystemNodeId;
+            m.RecipientType = VspMessageEndPointTypeEnum.DataService;
+            m.RecipientSystemNodeId = task.SystemNodeId;
             m.AllowCallback = allowCallback;
-            m.Content = request.ToXml().ToString();
-
-            VspClientResponseEventArgs e = VspClient.Default.Request(m);
-            e.HandleError();
+            m.SetData(request);
 
             // The reply's RequestId is what later matches incoming service messages to a task, so
-            // the parsed content must be a VspContentResponse or the cast throws.
-            VspContentResponse r = (VspContentResponse) VspContent.FromXml(System.Xml.Linq.XElement.Parse(e.Content));
-            return r;
+            // the content must be a VspContentResponse (an error reply throws here).
+            return Client.Request(m, System.Threading.CancellationToken.None).GetData<VspContentResponse>();
         }
 
         protected override void Dispose(bool disposing)

@@ -1,4 +1,4 @@
-namespace ObvaTo.Forms
+namespace ObvaTo.Services
 {
   /// <summary>
   /// Callback carrying a polling helper response.

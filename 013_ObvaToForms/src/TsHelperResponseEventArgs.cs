@@ -1,8 +1,9 @@
 using System;
 using ObvaTo.Data;
 using ObvaTo.Data.Transport;
+using ObvaTo.Services;
 
-namespace ObvaTo.Forms
+namespace ObvaTo.Services
 {
     /// <summary>
     /// Carries one response from the background helper together with the task that produced it.

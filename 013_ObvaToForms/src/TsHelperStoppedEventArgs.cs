@@ -1,6 +1,7 @@
 using System;
+using ObvaTo.Services;
 
-namespace ObvaTo.Forms
+namespace ObvaTo.Services
 {
     /// <summary>
     /// Sent when the helper stops; GoodRequest tells success, and Message may be null.

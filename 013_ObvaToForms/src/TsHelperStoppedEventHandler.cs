@@ -1,10 +1,7 @@
-using System.Windows.Forms;
-using ObvaTo.Common;
 using ObvaTo.Data;
-using ObvaTo.Drivers;
 using ObvaTo.Services;
 
-namespace ObvaTo.Forms
+namespace ObvaTo.Services
 {
   /// <summary>
   /// Callback raised when the polling helper stops.

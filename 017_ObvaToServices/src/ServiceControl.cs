@@ -524,7 +524,7 @@ namespace ObvaTo.Services
         public const string XName = "ObvaToEventLog";
         public static void WriteAppEventSuccess()
         {
-            WriteAppEvent(ErrorEnum.Success, null, null);
+            WriteAppEvent(ErrorEnum.Ok, null, null);
         }
         public static void WriteAppEventError(string message = null, Exception error = null)
         {

@@ -132,10 +132,4 @@ namespace ObvaTo
     {
         None, Windows, Linux, LinuxInContainer,
     }
-
-    [Flags]
-    public enum ProductComponentEnum
-    {
-        None = 0,
-    }
 }

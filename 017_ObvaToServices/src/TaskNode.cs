@@ -26,7 +26,7 @@ namespace ObvaTo.Services
             this.State = TaskStateEnum.New;
             // None - 1 marks a task that has not finished yet, as distinct from None, which means
             // it completed without error.
-            this.Error = ErrorEnum.None - 1;
+            this.Error = ErrorEnum.Ok - 1;
         }
 
         public void Run()
@@ -96,16 +96,16 @@ namespace ObvaTo.Services
         /// </summary>
         protected virtual void OnCompleteChild(TaskNode task)
         {
-            if (this.State != TaskStateEnum.Completed && this.CompleteStrategy.HasFlag(TaskCompleteStrategyEnum.OnFirstError) && task.Error != ErrorEnum.None)
+            if (this.State != TaskStateEnum.Completed && this.CompleteStrategy.HasFlag(TaskCompleteStrategyEnum.OnFirstError) && task.Error != ErrorEnum.Ok)
             {
                 this.Complete(task.Error);
             }
 
             if (this.State != TaskStateEnum.Completed && this.CompleteStrategy.HasFlag(TaskCompleteStrategyEnum.OnCompleteChilds) && this.childs.All(c => c.State == TaskStateEnum.Completed))
             {
-                var t = this.childs.FirstOrDefault(c => c.Error != ErrorEnum.None);
+                var t = this.childs.FirstOrDefault(c => c.Error != ErrorEnum.Ok);
 
-                this.Complete(t != null ? t.Error : ErrorEnum.None);
+                this.Complete(t != null ? t.Error : ErrorEnum.Ok);
             }
         }
 

@@ -32,6 +32,16 @@ namespace ObvaTo.Services
 
 		internal bool IsWork { get; private set; }
 
+		internal TsHelperSystemNode(TsHelper tsHelper, int systemNodeId)
+		{
+			TsHelper = tsHelper;
+			SystemNodeId = systemNodeId;
+			Locker = new VspLockerSlim(nameof(TsHelperSystemNode));
+			Tasks = new LockObject<List<TsHelperTask>>(nameof(TsHelperSystemNode) + "." + nameof(Tasks), new List<TsHelperTask>());
+			Thread = new VspThread();
+			Thread.Work += Thread_Work;
+		}
+
 		/// <summary>
 		/// Guarded so Stop runs only on the first Dispose.
 		/// </summary>
@@ -200,7 +210,7 @@ namespace ObvaTo.Services
 			request.SetData(vspContentRequest);
 
 			var result = Client.Request(request, cancellationToken).GetData<VspContentResponse>();
-			if (result.Error == ErrorEnum.success)
+			if (result.Error == ErrorEnum.Ok)
 			{
 				task.LastRequestId = result.RequestId;
 			}
@@ -438,7 +448,7 @@ namespace ObvaTo.Services
 
 						if (result.CommandType == TransportServiceCommandEnum.GetSessionList)
 						{
-							if (result.Error != ErrorEnum.success)
+							if (result.Error != ErrorEnum.Ok)
 							{
 								StopTask(task, false, ServiceHelper.GetErrorText(result.Error));
 							}
@@ -457,7 +467,7 @@ namespace ObvaTo.Services
 
 						if (result.CommandType == TransportServiceCommandEnum.GetDevices)
 						{
-							if (result.Error != ErrorEnum.success)
+							if (result.Error != ErrorEnum.Ok)
 							{
 								StopTask(task, false, ServiceHelper.GetErrorText(result.Error));
 								return;
@@ -468,7 +478,7 @@ namespace ObvaTo.Services
 
 						if (result.CommandType == TransportServiceCommandEnum.CheckTcpPort)
 						{
-							if (result.Error != ErrorEnum.success)
+							if (result.Error != ErrorEnum.Ok)
 							{
 								StopTask(task, false, ServiceHelper.GetErrorText(result.Error));
 								return;
@@ -479,7 +489,7 @@ namespace ObvaTo.Services
 
 						if (result.CommandType == TransportServiceCommandEnum.ControlModem)
 						{
-							if (result.Error != ErrorEnum.success)
+							if (result.Error != ErrorEnum.Ok)
 							{
 								StopTask(task, false, ServiceHelper.GetErrorText(result.Error));
 								return;
@@ -505,7 +515,7 @@ namespace ObvaTo.Services
 								return;
 
 							case EquipRequestStageEnum.GetSettings:
-								if (result.Error != ErrorEnum.success || result.Responses.Any(c => c.Result != ErrorEnum.success))
+								if (result.Error != ErrorEnum.Ok || result.Responses.Any(c => c.Result != ErrorEnum.Ok))
 								{
 									StopTask(task, false, "Ошибка: Не удалось получить настройки прибора. " + ServiceHelper.GetErrorText(result));
 									return;
@@ -620,9 +630,9 @@ namespace ObvaTo.Services
 									}
 									return;
 								}
-								if (result.Error == ErrorEnum.success)
+								if (result.Error == ErrorEnum.Ok)
 								{
-									if (result.Responses.Any(c => c.Result != ErrorEnum.success))
+									if (result.Responses.Any(c => c.Result != ErrorEnum.Ok))
 									{
 										StopTask(task, false, ServiceHelper.GetErrorText(result));
 									}
@@ -712,7 +722,7 @@ namespace ObvaTo.Services
 
 							var groupConnection = new GroupConnectionDef()
 							{
-								Type = ConnectionTypeEnum.Gsm,
+								Type = ConnectionTypeEnum.GSM,
 								ComPortName = ((TsHelperTaskControlModem)task).Properties.PortName,								
 								ModemId = (((TsHelperTaskControlModem)task).Properties is SmsProperties) ? ((SmsProperties)((TsHelperTaskControlModem)task).Properties).ModemId : null,
 								ModemPoolId = (((TsHelperTaskControlModem)task).Properties is SmsProperties) ? ((SmsProperties)((TsHelperTaskControlModem)task).Properties).ModemPoolId : null,
@@ -746,7 +756,7 @@ namespace ObvaTo.Services
 										var equipSettingsInfo = EquipSettingsInfo.LoadEquipSettingsLast(unitOfWork, equipDef.Id);
 										var equipType = EquipTypeHelper.FindEquipType(equipDef.EquipTypeCode);
 
-										if (equipType.CheckEquipSettings(equipSettingsInfo, EquipSettingsCheckReasonEnum.BeforeRequest) != EquipSettingsCheckResultEnum.NoChanges)
+										if (equipType.CheckEquipSettings(equipSettingsInfo, EquipSettingsCheckReasonEnum.BeforeRequest) != EquipSettingsCheckResultEnum.Ok)
 										{
 											var equipSettingProcess = equipType.GetEquipSettingProcessInfo(EquipSettingProcessReasonEnum.SettingsCorrect, equipDef.Id, equipSettingsInfo);
 											

@@ -117,6 +117,7 @@ namespace ObvaTo.Services
         public const string DsSaveDataMsResponse = "Response:Ds\\SaveDataMs";
 
         public const string DsUpdateMessageRequest = "Request:Ds\\UpdateMessage";
+        public const string DsUpdateMessageResponse = "Response:Ds\\UpdateMessage";
 
         public const string DsSendEmailRequest = "Request:Ds\\SendEmail";
 
@@ -227,6 +228,7 @@ namespace ObvaTo.Services
             VspContent.RegisterContent(typeof(DsSaveDataMsResponseContent));
 
             VspContent.RegisterContent(typeof(DsUpdateMessageRequestContent));
+            VspContent.RegisterContent(typeof(DsUpdateMessageResponseContent));
 
             VspContent.RegisterContent(typeof(DsSendEmailRequestContent));
 

@@ -314,7 +314,7 @@ namespace ObvaTo.Services
         /// The stored equipment is a clone with the given settings applied, so later changes to
         /// equip do not reach objTo.
         /// </summary>
-        public static void UpsertEquip(this ITsContentData objTo, EquipDef equip, EquipSettingsInfo equipSettingsForReplace)
+        public static void UpsertEquip(this ITsContentData objTo, EquipDef equip, EquipSettingsInfo equipSettingsForReplace = null)
         {
             objTo.Equips.Upsert(equip.Clone(equipSettingsForReplace), c => c.Id == equip.Id);
         }

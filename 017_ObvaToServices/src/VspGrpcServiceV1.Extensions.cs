@@ -286,7 +286,7 @@ namespace ObvaTo.Services
         public static bool HasError(this VspGrpcResponse response)
         {
             // Any code above None counts as an error, Unknown included. This path never throws.
-            return response.GetErrorInternal(false) > ErrorEnum.None;
+            return response.GetErrorInternal(false) > ErrorEnum.Ok;
         }
         
         private static ErrorEnum GetErrorInternal(this VspGrpcResponse response, bool throwIfCritical)
@@ -324,7 +324,7 @@ namespace ObvaTo.Services
                     switch ((ServiceException) response.ErrorCode.Value)
                     {
                         case ServiceException.None:
-                            return ErrorEnum.None;
+                            return ErrorEnum.Ok;
                             
                         default:
                             if (throwIfCritical)

@@ -21,6 +21,10 @@ namespace ObvaTo.Data.SpData {
                 SetPropertyValue("SourceRowVersion", ref fSourceRowVersion, value);
             }
         }
+        /// <summary>
+        /// Метка времени строки (Key.TimeStamp).
+        /// </summary>
+        public int TimeStamp => Key.TimeStamp;
         DateTime fSourceTime;
         public DateTime SourceTime {
             get {

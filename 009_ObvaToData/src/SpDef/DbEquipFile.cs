@@ -26,6 +26,7 @@ namespace ObvaTo.Data.SpDef
             get { return fEquipId; }
             set { SetPropertyValue<DbEquip>(nameof(EquipId), ref fEquipId, value); }
         }
+        object IDbObjectFile.Parent { get => EquipId; set => EquipId = (DbEquip)value; }
         string fName;
         [Size(512)]
         public string Name

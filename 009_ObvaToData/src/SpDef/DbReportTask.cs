@@ -33,6 +33,7 @@ namespace ObvaTo.Data.SpDef
 		private int fSourceMeasureScheme;
 		private Boolean fAddEmptyRows;
 		private Boolean fEnableCalcWhenIdle;
+		private Boolean fAverageMassTemperature;
 		private string fMeasureUnits;
 		private int fSeasons;
 		private int fStoreType;
@@ -192,6 +193,15 @@ namespace ObvaTo.Data.SpDef
 		{
 			get { return fEnableCalcWhenIdle; }
 			set { SetPropertyValue<Boolean>("EnableCalcWhenIdle", ref fEnableCalcWhenIdle, value); }
+		}
+
+		/// <summary>
+		/// Считать средневзвешенную по массе температуру.
+		/// </summary>
+		public Boolean AverageMassTemperature
+		{
+			get { return fAverageMassTemperature; }
+			set { SetPropertyValue<Boolean>("AverageMassTemperature", ref fAverageMassTemperature, value); }
 		}
 
 		/// <summary>

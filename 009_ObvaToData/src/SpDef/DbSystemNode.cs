@@ -78,6 +78,11 @@ namespace ObvaTo.Data.SpDef
             get { return fOpcServiceClientPort; }
             set { base.SetPropertyValue<System.Int32>("OpcServiceClientPort", ref fOpcServiceClientPort, value); }
         }
+        System.Int32 fExtensionServicePort;
+        public System.Int32 ExtensionServicePort {
+            get { return fExtensionServicePort; }
+            set { base.SetPropertyValue<System.Int32>("ExtensionServicePort", ref fExtensionServicePort, value); }
+        }
 
         /// <summary>
         /// Size(36) fits the hyphenated text form of a GUID, for example 8-4-4-4-12 hex digits plus

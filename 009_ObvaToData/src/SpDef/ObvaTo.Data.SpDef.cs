@@ -290,6 +290,7 @@ namespace ObvaTo.Data.SpDef {
 			get { return fMeasureSchemeId; }
 			set { SetPropertyValue<DbMeasureScheme>(nameof(MeasureSchemeId), ref fMeasureSchemeId, value); }
 		}
+		object IDbObjectFile.Parent { get => MeasureSchemeId; set => MeasureSchemeId = (DbMeasureScheme)value; }
 		/// <summary>
 		/// Name is required and limited to 512 characters.
 		/// </summary>
@@ -539,6 +540,22 @@ namespace ObvaTo.Data.SpDef {
 			get { return fName; }
 			set { SetPropertyValue<string>(nameof(Name), ref fName, value); }
 		}
+		bool fIsDisabled;
+		/// <summary>
+		/// Модем выключен (не используется).
+		/// </summary>
+		public bool IsDisabled {
+			get { return fIsDisabled; }
+			set { SetPropertyValue<bool>(nameof(IsDisabled), ref fIsDisabled, value); }
+		}
+		int? fCBSTSpeed;
+		/// <summary>
+		/// Скорость передачи данных GSM-модема (параметр AT+CBST); null - не задана.
+		/// </summary>
+		public int? CBSTSpeed {
+			get { return fCBSTSpeed; }
+			set { SetPropertyValue<int?>(nameof(CBSTSpeed), ref fCBSTSpeed, value); }
+		}
 		[DevExpress.Xpo.AssociationAttribute(@"DbGroupConnectionReferencesDbModem")]
 		public XPCollection<DbGroupConnection> GroupConnections {
 			get { return GetCollection<DbGroupConnection>(nameof(GroupConnections)); }
@@ -605,6 +622,7 @@ namespace ObvaTo.Data.SpDef {
 			get { return fNodeId; }
 			set { SetPropertyValue<DbNode>(nameof(NodeId), ref fNodeId, value); }
 		}
+		object IDbObjectFile.Parent { get => NodeId; set => NodeId = (DbNode)value; }
 		/// <summary>
 		/// Name is required and limited to 512 characters.
 		/// </summary>

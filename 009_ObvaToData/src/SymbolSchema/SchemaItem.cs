@@ -134,6 +134,8 @@ namespace ObvaTo.Data.SymbolSchema
         СостояниеNotCriticalError,
         СостояниеOperable,
         СостояниеShowValue,
+        Error,
+        UnknownState,
     }
 
     /// <summary>

@@ -216,6 +216,11 @@ namespace ObvaTo.Data.Transport
 		}
 		#endregion equip xml
 
+		public static EquipDef FromDb(DbEquip dbEquip)
+		{
+			return FromDb(dbEquip, false);
+		}
+
 		/// <summary>
 		/// When loadEquipSettingsLast is false, no settings are loaded and the result has an empty
 		/// settings map.

@@ -39,6 +39,23 @@ namespace ObvaTo.Data.Transport
         /// <summary>Строки списков (сессии транспортного сервиса)</summary>
         public List<ListRow> ListRows { get; private set; } = new List<ListRow>();
 
+        // Состояние обслуживания запроса в транспортном сервисе (в XML не передается)
+        public int Priority;
+        public TimeSpan? BreakConnectionTimeout;
+        /// <summary>Запрос взят в работу</summary>
+        public bool IsServed;
+        /// <summary>Время постановки запроса в работу</summary>
+        public DateTime intervalTime;
+        /// <summary>Сессия, обслуживающая запрос</summary>
+        public int? SessionId;
+        public ArchiveTimeSpan Span;
+
+        /// <summary>Запрос завершается с этим результатом.</summary>
+        public void SetError(ErrorEnum error)
+        {
+            Result = error;
+        }
+
         /// <summary>
         /// Один и тот же параметр: прибор, параметр, тип запроса, канал и коды чтения/записи совпадают.
         /// </summary>

@@ -15,6 +15,9 @@ namespace ObvaTo.Data.Transport
         public int EquipId;
         /// <summary>Текст состояния сессии.</summary>
         public string SessionState;
+        /// <summary>Описание соединения и последовательный порт сессии.</summary>
+        public string ConnectionPort;
+        public string SerialPort;
 
         public XElement ToXml()
         {
@@ -25,6 +28,10 @@ namespace ObvaTo.Data.Transport
             xObject.Add(new XAttribute(nameof(EquipId), EquipId));
             if (SessionState != null)
                 xObject.Add(new XAttribute(nameof(SessionState), SessionState));
+            if (ConnectionPort != null)
+                xObject.Add(new XAttribute(nameof(ConnectionPort), ConnectionPort));
+            if (SerialPort != null)
+                xObject.Add(new XAttribute(nameof(SerialPort), SerialPort));
             return xObject;
         }
 
@@ -44,6 +51,8 @@ namespace ObvaTo.Data.Transport
                 result.EquipId = int.Parse(xAttribute.Value);
             if ((xAttribute = xObject.Attribute(nameof(SessionState))) != null)
                 result.SessionState = xAttribute.Value;
+            result.ConnectionPort = xObject.Attribute(nameof(ConnectionPort))?.Value;
+            result.SerialPort = xObject.Attribute(nameof(SerialPort))?.Value;
             return result;
         }
     }

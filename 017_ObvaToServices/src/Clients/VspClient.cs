@@ -40,6 +40,15 @@ namespace ObvaTo.Services.Clients
             }
         }
 
+        /// <summary>
+        /// The equipment type of the point keeps archives.
+        /// </summary>
+        public static bool HasArchive(SpDef.DbMeasureScheme measureScheme)
+        {
+            var equipType = measureScheme.NodeEquipId?.EquipId?.EquipTypeId;
+            return equipType != null && EquipTypeHelper.FindEquipType((EquipTypeCodeEnum)equipType.Code) is EquipTypeInfo equipTypeInfo && equipTypeInfo.IsHaveArchives;
+        }
+
         public VspClientConnectionSettings ConnectionInfo { get; private set; }
 
         /// <summary>
@@ -323,7 +332,7 @@ namespace ObvaTo.Services.Clients
                     proxy = new AppServiceClient();
                     contentResponse = proxy.Open(new Uri($"http://{connectionInfo.Address}:{connectionInfo.Port}"), cancellationToken, TimeSpan.FromSeconds(connectionInfo.ConnectTimeOut), requestMessage)
                         .GetData<VspContentResponse>();
-                    if (contentResponse.Error != ErrorEnum.Success)
+                    if (contentResponse.Error != ErrorEnum.Ok)
                     {
                         String errorMessage = "Не удалось выполнить вход.\r\n" + contentResponse.Error.GetDescription();
                         if (contentResponse is VspContentAuthorizationResponse authContentResponse)
@@ -561,7 +570,7 @@ namespace ObvaTo.Services.Clients
 
         public void SyncDataEvents(DataEventInfo assignDataEvent = null)
         {
-            if (Database != null) Database.SyncDataEvents(assignDataEvent, clearData: false);
+            if (Database != null) Database.SyncDataEvents(assignDataEvent);
         }
         /// <summary>
         /// Вызывается после закрытия канала.
@@ -706,7 +715,7 @@ namespace ObvaTo.Services.Clients
                 contentRequest.CommandType = TransportServiceCommandEnum.GetDevices;
                 contentRequest.ParamEvents = ResponseEventTypeEnum.StopOnFirstError;
                 TsResponseContent response = ProcessMessage<TsResponseContent>(false, contentRequest, new VspMessageEndPoint(VspMessageEndPointTypeEnum.TransportService, systemNodeId), cancellationToken);
-                if (response.Error == ErrorEnum.Success)
+                if (response.Error == ErrorEnum.Ok)
                 {
                     return response.ComDevices;
                 }
@@ -731,7 +740,7 @@ namespace ObvaTo.Services.Clients
                 contentRequest.CommandType = TransportServiceCommandEnum.CheckTcpPort;
                 contentRequest.ParamEvents = ResponseEventTypeEnum.StopOnFirstError;
                 TsResponseContent response = ProcessMessage<TsResponseContent>(false, contentRequest, new VspMessageEndPoint(VspMessageEndPointTypeEnum.TransportService, systemNodeId), cancellationToken);
-                if (response.Error == ErrorEnum.Success)
+                if (response.Error == ErrorEnum.Ok)
                 {
                     return response.ComDevices;
                 }

@@ -127,7 +127,7 @@ namespace ObvaTo.Services.AppService
             message.SetData(new VspContentDataEventResponse()
             {
                 DataEvent = e.Value,
-                Error = ErrorEnum.NoError
+                Error = ErrorEnum.Ok
             });
 
             using (var ticket = ResponseInvoker.TaskBag.Write(ref cancellationToken))
@@ -241,7 +241,7 @@ namespace ObvaTo.Services.AppService
                                     session.CommitChanges();
                                     Program.Log.Write(ObvaTo.VspLogMessageType.Information, "Кол-во неудачных попыток входа пользователя " + userDef.FullName +
                                         " превысило лимит, но тайм-аут блокировки уже истек. Пользователь разблокирован");
-                                    return new VspContentResponse(ErrorEnum.NoError);
+                                    return new VspContentResponse(ErrorEnum.Ok);
                                 }
 
                                 UserAccountEventHelper.CreateEvent(session, dbUser, UserAccountEventCodeEnum.AuthorizeResult, UserAccountEventStatusCodeEnum.UserDisabled, userAccountEventContext);
@@ -400,7 +400,7 @@ namespace ObvaTo.Services.AppService
 
                 var authorizationResponse = new VspContentAuthorizationResponse()
                 {
-                    Error = ErrorEnum.NoError,
+                    Error = ErrorEnum.Ok,
                     UserId = userDef.Id,
                     SystemNodeId = VspGlobal.ServerConfiguration.SystemNode.Id,
                     DbConnectionStringHash = dataSourceConnectionString == null ? null : CryptHelper.GetHashFromString(dataSourceConnectionString.ToLower(VspGlobal.CultureRu)),
@@ -587,16 +587,16 @@ namespace ObvaTo.Services.AppService
 
             switch (content)
             {
-                case AsDbWarpSelectDataRequest r: return new AsDbWarpSelectDataResponse { Error = ErrorEnum.None, Result = new ArraySegment<byte>(XpoDataSerializer.Warp(DataStore.SelectData(r.Selects))) };
-                case AsDbSelectDataRequest r: return new AsDbSelectDataResponse { Error = ErrorEnum.None, Result = DataStore.SelectData(r.Selects) };
-                case AsDbModifyDataRequest r: return new AsDbModifyDataResponse { Error = ErrorEnum.None, ModificationResult = DataStore.ModifyData(r.DmlStatements) };
-                case AsDbUpdateSchemaRequest r: return new AsDbUpdateSchemaResponse { Error = ErrorEnum.None, Result = DataStore.UpdateSchema(r.DontCreateIfFirstTableNotExist, r.Tables) };
-                case AsDbAutoCreateOptionRequest: return new AsDbAutoCreateOptionResponse { Error = ErrorEnum.None, AutoCreateOption = DataStore.AutoCreateOption };
-                case AsDbDoRequest r: return new AsDbDoResponse { Error = ErrorEnum.None, Result = ((ICommandChannel)DataStore).Do(r.Command, r.Args) };
-                case AsDbGetStorageTablesRequest r: return new AsDbGetStorageTablesResponse { Error = ErrorEnum.None, Result = ((IDataStoreSchemaExplorer)DataStore).GetStorageTables(r.Tables) };
-                case AsDbGetStorageTablesListRequest r: return new AsDbGetStorageTablesListResponse { Error = ErrorEnum.None, Result = ((IDataStoreSchemaExplorer)DataStore).GetStorageTablesList(r.IncludeViews) };
-                case AsDbAllowShrinkDatabaseRequest: return new AsDbAllowShrinkDatabaseResponse { Error = ErrorEnum.None, Result = DataStore is IShrinkDBSupport s1 && s1.AllowShrinkDatabase() };
-                default: return new AsDbShrinkDatabaseResponse { Error = ErrorEnum.None, Result = DataStore is IShrinkDBSupport s2 && s2.ShrinkDatabase() };
+                case AsDbWarpSelectDataRequest r: return new AsDbWarpSelectDataResponse { Error = ErrorEnum.Ok, Result = new ArraySegment<byte>(XpoDataSerializer.Warp(DataStore.SelectData(r.Selects))) };
+                case AsDbSelectDataRequest r: return new AsDbSelectDataResponse { Error = ErrorEnum.Ok, Result = DataStore.SelectData(r.Selects) };
+                case AsDbModifyDataRequest r: return new AsDbModifyDataResponse { Error = ErrorEnum.Ok, ModificationResult = DataStore.ModifyData(r.DmlStatements) };
+                case AsDbUpdateSchemaRequest r: return new AsDbUpdateSchemaResponse { Error = ErrorEnum.Ok, Result = DataStore.UpdateSchema(r.DontCreateIfFirstTableNotExist, r.Tables) };
+                case AsDbAutoCreateOptionRequest: return new AsDbAutoCreateOptionResponse { Error = ErrorEnum.Ok, AutoCreateOption = DataStore.AutoCreateOption };
+                case AsDbDoRequest r: return new AsDbDoResponse { Error = ErrorEnum.Ok, Result = ((ICommandChannel)DataStore).Do(r.Command, r.Args) };
+                case AsDbGetStorageTablesRequest r: return new AsDbGetStorageTablesResponse { Error = ErrorEnum.Ok, Result = ((IDataStoreSchemaExplorer)DataStore).GetStorageTables(r.Tables) };
+                case AsDbGetStorageTablesListRequest r: return new AsDbGetStorageTablesListResponse { Error = ErrorEnum.Ok, Result = ((IDataStoreSchemaExplorer)DataStore).GetStorageTablesList(r.IncludeViews) };
+                case AsDbAllowShrinkDatabaseRequest: return new AsDbAllowShrinkDatabaseResponse { Error = ErrorEnum.Ok, Result = DataStore is IShrinkDBSupport s1 && s1.AllowShrinkDatabase() };
+                default: return new AsDbShrinkDatabaseResponse { Error = ErrorEnum.Ok, Result = DataStore is IShrinkDBSupport s2 && s2.ShrinkDatabase() };
             }
         }
 

@@ -98,7 +98,7 @@ namespace ObvaTo.Services.AppService
                 case "Request:Common\\DataEvent":
                     clientContent.ContentResponse = new VspContentDataEventResponse()
                     {
-                        Error = ErrorEnum.None,
+                        Error = ErrorEnum.Ok,
                         DataEvent = Program.ServiceCore.DataEvent
                     };
                     break;
@@ -106,7 +106,7 @@ namespace ObvaTo.Services.AppService
                     clientContent.ContentResponse = clientContent.Service.Authorize(clientContent.ContentRequest as VspContentAuthorizationRequest, cancellationToken);
                     break;
                 case "Request:Common\\Ping":
-                    clientContent.ContentResponse = new VspContentResponse(ErrorEnum.None);
+                    clientContent.ContentResponse = new VspContentResponse(ErrorEnum.Ok);
                     break;
                 case "Request:As\\FilePath":
                     clientContent.ContentResponse = FilePathHelper.GetFilePaths(clientContent);
@@ -123,7 +123,7 @@ namespace ObvaTo.Services.AppService
                         var response = new TsLicenseResponseContent();
                         if (l.Object.License != null)
                             response.XLicense = l.Object.License.ToXml();
-                        response.Error = ErrorEnum.None;
+                        response.Error = ErrorEnum.Ok;
                         clientContent.ContentResponse = response;
                     }
                     break;
@@ -143,7 +143,7 @@ namespace ObvaTo.Services.AppService
                                 var response = new VspConnectedUsersResponse()
                                 {
                                     Users = uniqueUserIds,
-                                    Error = ErrorEnum.None,
+                                    Error = ErrorEnum.Ok,
                                 };
 
                                 clientContent.ContentResponse = response;
@@ -163,7 +163,7 @@ namespace ObvaTo.Services.AppService
                                 var response = new VspCertificatesResponse()
                                 {
                                     cryptCertificates = CryptSignHelper.GetRootCertificate(),
-                                    Error = ErrorEnum.None,
+                                    Error = ErrorEnum.Ok,
                                 };
 
                                 clientContent.ContentResponse = response;
@@ -173,7 +173,7 @@ namespace ObvaTo.Services.AppService
                                 var response = new VspCertificatesResponse()
                                 {
                                     cryptCertificates = CryptSignHelper.GetListOfLocalCertificates(request.SubjectName, CertificateStoreEnum.LocalMachineMy),
-                                    Error = ErrorEnum.None,
+                                    Error = ErrorEnum.Ok,
                                 };
 
                                 clientContent.ContentResponse = response;
@@ -210,7 +210,7 @@ namespace ObvaTo.Services.AppService
                             var response = new VspCreateCertificateResponse()
                             {
                                 Result = "OK",
-                                Error = ErrorEnum.None
+                                Error = ErrorEnum.Ok
                             };
 
                             clientContent.ContentResponse = response;
@@ -264,7 +264,7 @@ namespace ObvaTo.Services.AppService
                             var response = new VspSignReportResponse()
                             {
                                 Result = "OK",
-                                Error = ErrorEnum.None,
+                                Error = ErrorEnum.Ok,
                                 Report = signedReport
                             };
 
@@ -289,7 +289,7 @@ namespace ObvaTo.Services.AppService
                             }
                             var response = new VspGetCertificatesResponse()
                             {
-                                Error = ErrorEnum.None,
+                                Error = ErrorEnum.Ok,
                                 Certificate = cryptCertificate.Export(X509ContentType.Pfx, password)
                             };
 

@@ -75,7 +75,7 @@ namespace ObvaTo.Services.AppService
                     }
                 }
 
-                response.Error = ErrorEnum.None;
+                response.Error = ErrorEnum.Ok;
                 return response;
             }
             else
@@ -113,7 +113,7 @@ namespace ObvaTo.Services.AppService
                     response.Paths.Add(pathInfo);
                 }
 
-                response.Error = ErrorEnum.None;
+                response.Error = ErrorEnum.Ok;
                 return response;
             }
         }
@@ -213,7 +213,7 @@ namespace ObvaTo.Services.AppService
                         l.Object.Add(itemFilePath);
                 }
 
-                response.Error = ErrorEnum.None;
+                response.Error = ErrorEnum.Ok;
             }
             else
             {
@@ -248,7 +248,7 @@ namespace ObvaTo.Services.AppService
                             stream.Dispose();
                     }
                 }
-                response.Error = ErrorEnum.None;
+                response.Error = ErrorEnum.Ok;
             }
             return response;
         }
@@ -267,7 +267,7 @@ namespace ObvaTo.Services.AppService
             var setupFileInfos = SetupPathHelper.GetSetupFilesFromUpdatePackage(SetupPathHelper.Platforms_All, requestContent.Components);
 
             var response = new AsFilePathUpdateResponseContent();
-            response.Error = ErrorEnum.None;
+            response.Error = ErrorEnum.Ok;
             response.Command = "Setup.exe";
             response.Arguments = "/update /RemoveSelf";
             foreach (var setupFile in setupFileInfos)
@@ -279,7 +279,7 @@ namespace ObvaTo.Services.AppService
                     pathInfo.Crc = setupFile.Crc;
                 response.Paths.Add(pathInfo);
             }
-            response.Error = ErrorEnum.None;
+            response.Error = ErrorEnum.Ok;
             return response;
         }
     }

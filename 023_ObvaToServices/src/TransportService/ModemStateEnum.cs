@@ -46,6 +46,10 @@ namespace ObvaTo.Services.TransportService
     /// <summary>
     /// General failure, separate from NoCarrier.
     /// </summary>
-    Error
+    Error,
+    /// <summary>
+    /// Запрос версии модема (AT+GMR)
+    /// </summary>
+    AT_GMR
   }
 }

@@ -9,6 +9,7 @@ using System.IO;
 using System.IO.Ports;
 using System.Net;
 using System.Net.Sockets;
+using ProtocolType = System.Net.Sockets.ProtocolType;
 using System.Threading.Tasks;
 using WebSocket4Net;
 using ObvaTo.Data;
@@ -43,7 +44,7 @@ namespace ObvaTo.Services.TransportService
             this.InputStream.SetLength(0);
             
             this.State = TsSessionStateEnum.WaitAnswer;
-            request.Status = EquipRequestStatusEnum.WaitAnswer;
+            request.Status = EquipRequestStatusEnum.InProcess;
 			
 			// RetryCount goes up on every send, including the first. After the first attempt it is
 			// 1, not 0.
@@ -162,7 +163,7 @@ namespace ObvaTo.Services.TransportService
                     Program.Log.Write(VspLogMessageType.Debug, string.Format("Session {0}. Посылаем запрос: {1}", this.Id, HexString.FromBytes(request.RequestData)));
                     this.TcpSend_Socket(request.RequestData);
                     return;
-                case ConnectionTypeEnum.tftp:
+                case ConnectionTypeEnum.TFTP:
                     arr = TftpProtocol.Pack(request.RequestData);
                     Program.Log.Write(VspLogMessageType.Debug, string.Format("Session {0}. Посылаем запрос: {1}", this.Id, HexString.FromBytes(arr)));
                     this.TcpSend_Socket(arr);
@@ -239,12 +240,12 @@ namespace ObvaTo.Services.TransportService
                     // While not authorized, the first call sends only the login and moves to
                     // WaitingAuth. In WaitingAuth nothing is sent. Either way the actual data
                     // request goes out only on a later call after authorization.
-                    if (AuthState == AuthStateEnum.NotAuthorized)
+                    if (AuthState == AuthStateEnum.UNAUTH)
                     {
                         webSocket.Send(new UserAuthReq(LoRaServer.UserName, LoRaServer.Password).toJson());
-                        AuthState = AuthStateEnum.WaitingAuth;
+                        AuthState = AuthStateEnum.WAIT;
                     }
-                    else if (AuthState == AuthStateEnum.Authorized)
+                    else if (AuthState == AuthStateEnum.AUTH)
                     {
                         webSocket.Send(new ReturnSavedDataReq(CurrentEquipRequest).toJson());
                     }
@@ -502,6 +503,8 @@ namespace ObvaTo.Services.TransportService
 
         internal EquipTypeInfo EquipTypeInfo { get; private set; }
 
+        internal int Id => EquipDef.Id;
+
         internal Dictionary<String, String> AdditionalSettings { get; private set; }
 
         public override AssvSysInfo AssvSysInfo { get { return Session?.AssvSysInfo; } }
@@ -557,7 +560,7 @@ namespace ObvaTo.Services.TransportService
         {
             if (this.socket != null)
             {
-                ObvaTo.ServiceHelper.CloseSafely(this.socket);
+                ServiceHelper.CloseSafely(this.socket);
                 this.socket = null;
             }
         }

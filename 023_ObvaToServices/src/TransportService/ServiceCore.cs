@@ -1245,7 +1245,7 @@ namespace ObvaTo.Services.TransportService
             {
                 // A class is processed when the session already holds objects of that type or when
                 // it is one of the subscription classes. Any other class is skipped at no cost.
-                var idMapCollection = DatabaseSession.GetMap(objRemove.Key) as System.Collections.ICollection;
+                var idMapCollection = SessionIdentityMap.GetMap(DatabaseSession, objRemove.Key) as System.Collections.ICollection;
                 var isSubscriptionClass = this.SubscriptionClasses.Contains(objRemove.Key);
 
                 if ((idMapCollection != null && idMapCollection.Count > 0) || isSubscriptionClass)
@@ -1260,7 +1260,7 @@ namespace ObvaTo.Services.TransportService
             /* обработка коллекции измененных объектов */
             foreach (var objUpdate in data.ObjectsToUpdate)
             {
-                var idMapCollection = DatabaseSession.GetMap(objUpdate.Key) as System.Collections.ICollection;
+                var idMapCollection = SessionIdentityMap.GetMap(DatabaseSession, objUpdate.Key) as System.Collections.ICollection;
                 var isSubscriptionClass = this.SubscriptionClasses.Contains(objUpdate.Key);
 
                 if ((idMapCollection != null && idMapCollection.Count > 0) || isSubscriptionClass)

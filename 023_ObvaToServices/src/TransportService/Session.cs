@@ -8,7 +8,6 @@ using GsmComm.PduConverter;
 using ObvaTo.Data;
 using ObvaTo.Data.Transport;
 using ObvaTo.Drivers;
-using ObvaTo.Transport.Properties;
 
 namespace ObvaTo.Services.TransportService
 {
@@ -71,7 +70,7 @@ namespace ObvaTo.Services.TransportService
                         }
                         
                         this.LetsBreakConnectionContinue(
-                            ResetError: this.ResetError
+                            error: this.ResetError
                         );
                         break;
                     }
@@ -146,7 +145,7 @@ namespace ObvaTo.Services.TransportService
 
                         // AuthState tracks the TELEOFIS handshake separately from the session
                         // state.
-                        this.AuthState = AuthStateEnum.Request;
+                        this.AuthState = AuthStateEnum.WAIT;
 
                         this.currentIdentficationState = IdentificationRegimeEnum.TELEOFIS;
                         break;
@@ -162,7 +161,7 @@ namespace ObvaTo.Services.TransportService
                         this.State = TsSessionStateEnum.WaitLogResponse;
                         if (this.GroupConnection.Type == ConnectionTypeEnum.Modem)
                         {
-                            if (!this.ModemSend(this.AssvSwLogRequest, false))
+                            if (!this.ModemSend(AssvSwLogRequest, false))
                             {
                                 this.Error = ErrorEnum.ErrorSendRequest;
                                 return;
@@ -170,7 +169,7 @@ namespace ObvaTo.Services.TransportService
                         }
                         else
                         {
-                            TcpSend_Socket(this.AssvSwLogRequest);
+                            TcpSend_Socket(AssvSwLogRequest);
                         }
                         break;
                     }
@@ -213,7 +212,7 @@ namespace ObvaTo.Services.TransportService
                         if (timeout > lastTTimeSpan.TotalMilliseconds && !okRecieved) break;//выходим если не прошел таймаут и первый байт не полуен
 
                         this.LetsBreakConnectionContinue(
-                            ResetError: this.ResetError
+                            error: this.ResetError
                         );
                         break;
                     }
@@ -224,12 +223,12 @@ namespace ObvaTo.Services.TransportService
                         //если к нам никто больше не присоединился - обрабатывем завершение
                         if (!this.HasSessionTasks)
                         {
-                            this.LetsBreakConnectionStart(ErrorEnum.Success);
+                            this.LetsBreakConnectionStart(ErrorEnum.Ok);
                             break;//нам больше нельзя ничего отсылать
                         }
 
                         //Для SIP это один из таймаутов
-                        if (VspData.ConnectionTypeHelper.IsModemCallingType(this.GroupConnection.Type))
+                        if (ConnectionTypeHelper.IsModemCallingType(this.GroupConnection.Type))
                         {
                             // For calling-type modems, the setup and SMS stages each get a fixed
                             // 10-second limit. After that the next modem on another serial port is
@@ -272,7 +271,7 @@ namespace ObvaTo.Services.TransportService
                                 break;
                             }
                         }
-                        else if (VspData.ConnectionTypeHelper.IsSipType(this.GroupConnection.Type))
+                        else if (ConnectionTypeHelper.IsSipType(this.GroupConnection.Type))
                         {
                             // SIP calls are not checked at all until ModemDialTime has passed.
                             // After that, Wait and Calling states get the longer MaxModemDialTime,
@@ -366,18 +365,18 @@ namespace ObvaTo.Services.TransportService
                             #region AT
                             case ModemStateEnum.AT:
                                 {
-                                    Program.Log.Write(VspLogMessageType.Debug, $"Session {this.Id}. Посылаем запрос: {this.ModemAT}");
+                                    Program.Log.Write(VspLogMessageType.Debug, $"Session {this.Id}. Посылаем запрос: {ModemAT}");
 
                                     // On any send failure in this switch, the serial port is
                                     // closed and Error is set, but State is left as ModemRequest.
-                                    if (!this.ModemSend(this.ModemAT, true))
+                                    if (!this.ModemSend(ModemAT, true))
                                     {
                                         this.CloseSerial();
                                         this.Error = ErrorEnum.ErrorSendRequest;
                                         break;
                                     }
 
-                                    Program.Log.Write(VspLogMessageType.Debug, $"Session {this.Id}. Запрос успешно отослан: {this.ModemAT}");
+                                    Program.Log.Write(VspLogMessageType.Debug, $"Session {this.Id}. Запрос успешно отослан: {ModemAT}");
                                     this.State = TsSessionStateEnum.ModemResponse;
                                     break;
                                 }
@@ -386,16 +385,16 @@ namespace ObvaTo.Services.TransportService
                             #region Инициализационная строка АТ
                             case ModemStateEnum.SystemInitString:
                                 {
-                                    Program.Log.Write(VspLogMessageType.Debug, $"Session {this.Id}. Посылаем запрос: {this.ModemSystemInit}");
+                                    Program.Log.Write(VspLogMessageType.Debug, $"Session {this.Id}. Посылаем запрос: {ModemSystemInit}");
 
-                                    if (!this.ModemSend(this.ModemSystemInit, true))
+                                    if (!this.ModemSend(ModemSystemInit, true))
                                     {
                                         this.CloseSerial();
                                         this.Error = ErrorEnum.ErrorSendRequest;
                                         break;
                                     }
 
-                                    Program.Log.Write(VspLogMessageType.Debug, $"Session {this.Id}. Запрос успешно отослан: {this.ModemSystemInit}");
+                                    Program.Log.Write(VspLogMessageType.Debug, $"Session {this.Id}. Запрос успешно отослан: {ModemSystemInit}");
                                     this.State = TsSessionStateEnum.ModemResponse;
                                     break;
                                 }
@@ -425,7 +424,7 @@ namespace ObvaTo.Services.TransportService
                                 {
                                     // The dial command is the configured call prefix followed
                                     // directly by the current phone number.
-                                    var str = this.ModemCall + this.ActivePhoneNumber;
+                                    var str = ModemCall + this.ActivePhoneNumber;
 
                                     Program.Log.Write(VspLogMessageType.Debug, $"Session {this.Id}. Посылаем запрос: {str}");
 
@@ -445,16 +444,16 @@ namespace ObvaTo.Services.TransportService
                             #region SendSmsRegime
                             case ModemStateEnum.SendSmsRegime:
                                 {
-                                    Program.Log.Write(VspLogMessageType.Debug, $"Session {this.Id}. Посылаем запрос: {this.SendSmsRegime}");
+                                    Program.Log.Write(VspLogMessageType.Debug, $"Session {this.Id}. Посылаем запрос: {SendSmsRegime}");
 
-                                    if (!this.ModemSend(this.SendSmsRegime, true))
+                                    if (!this.ModemSend(SendSmsRegime, true))
                                     {
                                         this.CloseSerial();
                                         this.Error = ErrorEnum.ErrorSendRequest;
                                         break;
                                     }
 
-                                    Program.Log.Write(VspLogMessageType.Debug, $"Session {this.Id}. Запрос успешно отослан: {this.SendSmsRegime}");
+                                    Program.Log.Write(VspLogMessageType.Debug, $"Session {this.Id}. Запрос успешно отослан: {SendSmsRegime}");
                                     this.State = TsSessionStateEnum.ModemResponse;
                                     break;
                                 }
@@ -477,7 +476,7 @@ namespace ObvaTo.Services.TransportService
                                     // length comes from the same text and number as in
                                     // SendSmsText, so the two steps stay consistent as long as the
                                     // call text does not change between them.
-                                    var msg = $"{this.SendSms}{((SmsPdu)smsPdu[0]).ActualLength}\r\n";
+                                    var msg = $"{SendSms}{((SmsPdu)smsPdu[0]).ActualLength}\r\n";
 
                                     Program.Log.Write(VspLogMessageType.Debug, $"Session {this.Id}. Посылаем запрос: {msg}");
 
@@ -561,7 +560,7 @@ namespace ObvaTo.Services.TransportService
                     {
                         if (!this.HasSessionTasks)
                         {
-                            this.LetsBreakConnectionStart(ErrorEnum.Success);
+                            this.LetsBreakConnectionStart(ErrorEnum.Ok);
                             break;
                         }
 
@@ -575,7 +574,7 @@ namespace ObvaTo.Services.TransportService
                         if (lastTTimeSpan.TotalSeconds > Properties.MaxSessionSilence && !this.GroupConnection.IsAlwaysOnlineConnectionType)
                         {
                             this.LetsBreakConnectionStart(ErrorEnum.SessionTimeout);
-                            ObvaTo.Program.Log.Write(VspLogMessageType.Debug, $"Session {this.Id}. Время жизни сессии истекло.");
+                            Program.Log.Write(VspLogMessageType.Debug, $"Session {this.Id}. Время жизни сессии истекло.");
                             break;
                         }
 
@@ -630,7 +629,7 @@ namespace ObvaTo.Services.TransportService
                                 if (rep != null && lastTTimeSpan.TotalSeconds > Properties.TimeOutSilenceProxying)
                                 {
                                     this.StartProxying(rep);//начинаем проксирование
-                                    ObvaTo.Program.Log.Write(VspLogMessageType.Debug, $"Session {this.Id}. АССВ id={this.GroupConnection.AdapterId}. " +
+                                    Program.Log.Write(VspLogMessageType.Debug, $"Session {this.Id}. АССВ id={this.GroupConnection.AdapterId}. " +
                                         $"Proxy: Перенаправляем запросы на сервер СП:{RedirectEndpoint.Host}:{RedirectEndpoint.Port}");
                                     break;
                                 }
@@ -654,8 +653,8 @@ namespace ObvaTo.Services.TransportService
                             // LastTransaction, so they do not extend this window.
                             if (ticks.TotalMilliseconds >= keepAliveTime)
                             {
-                                ObvaTo.Program.Log.Write(VspLogMessageType.Debug, $"Session {this.Id}. Превышено время жизни канала.");
-                                this.LetsBreakConnectionStart(ErrorEnum.Success);
+                                Program.Log.Write(VspLogMessageType.Debug, $"Session {this.Id}. Превышено время жизни канала.");
+                                this.LetsBreakConnectionStart(ErrorEnum.Ok);
                                 break;
                             }
 
@@ -670,7 +669,7 @@ namespace ObvaTo.Services.TransportService
                                     var request = this.MakeInitRequest(false);
                                     IEnumerable<byte> requestBytes = request;
 
-                                    ObvaTo.Program.Log.Write(VspLogMessageType.Debug, $"Session {this.Id}. Посылаем запрос KeepAlive: {HexString.FromBytes(ref requestBytes)}");
+                                    Program.Log.Write(VspLogMessageType.Debug, $"Session {this.Id}. Посылаем запрос KeepAlive: {HexString.FromBytes(ref requestBytes)}");
 
                                     this.InputStream.SetLength(0);
 
@@ -712,7 +711,7 @@ namespace ObvaTo.Services.TransportService
                             // NoResponse delay in milliseconds.
                             if (lastTTimeSpan.TotalMilliseconds < this.CurrentEquipRequest.NoResponse.Value) break;
 
-                            ObvaTo.Program.Log.Write(VspLogMessageType.Debug, $"Session {this.Id}. Завершился не требующий ответа запрос");
+                            Program.Log.Write(VspLogMessageType.Debug, $"Session {this.Id}. Завершился не требующий ответа запрос");
 
                             // The state goes back to WaitRequest before the driver runs, so an
                             // exception in the driver cannot leave the session stuck in
@@ -745,13 +744,13 @@ namespace ObvaTo.Services.TransportService
                                 // propagating.
                                 isComplete = true;
                                 completeError = ErrorEnum.ErrorPoll;
-                                ObvaTo.Program.Log.Write(VspLogMessageType.Error, $"Session {this.Id}. Ошибка обработки завершения не требующего ответа запроса", ex, true);
+                                Program.Log.Write(VspLogMessageType.Error, $"Session {this.Id}. Ошибка обработки завершения не требующего ответа запроса", ex, true);
                             }
 
                             if (!isComplete) break;//выходим видимо запрос не закончен
 
                             if (completeError != null)//Если выполнен null картинка не появляется
-                                ObvaTo.Program.Log.Write(VspLogMessageType.Debug, $"Session {this.Id}. Задача завершена удачно.");
+                                Program.Log.Write(VspLogMessageType.Debug, $"Session {this.Id}. Задача завершена удачно.");
 
                             if (this.CurrentEquipRequest != null)
                             {
@@ -762,7 +761,7 @@ namespace ObvaTo.Services.TransportService
 
                             // Signals the transport loop that a request has finished, so it can
                             // dispatch more work.
-                            this.ServiceCore.TransportEvent.Set();
+                            ServiceCore.TransportEvent.Set();
                         }
                         else//если обрабатываем запрос,который требует ответа
                         {
@@ -804,13 +803,13 @@ namespace ObvaTo.Services.TransportService
                             //время ожидания ответа на запрос вышло
                             if (ticks > requestTimeout)
                             {
-                                ObvaTo.Program.Log.Write(VspLogMessageType.Debug, $"Session {this.Id}. Закончился тайм-аут ожидания ответа прибора");
+                                Program.Log.Write(VspLogMessageType.Debug, $"Session {this.Id}. Закончился тайм-аут ожидания ответа прибора");
                                 bool goToNext = true;
 
                                 // The driver decides whether a timed-out request is final. If it
                                 // is not, the request stays current and can be resent from
                                 // WaitRequest.
-                                if (this.CurrentEquipRequest != null && this.CurrentEquipRequest.Status == EquipRequestStatusEnum.Send)
+                                if (this.CurrentEquipRequest != null && this.CurrentEquipRequest.Status == EquipRequestStatusEnum.InProcess)
                                 {
                                     this.CurrentEquipRequest.Status = EquipRequestStatusEnum.None;
                                     goToNext = this.CurrentEquipRequest.Equip.Driver.StopRequestOnError(this.CurrentEquipRequest, ErrorEnum.ErrorByTimeout, true);
@@ -834,12 +833,12 @@ namespace ObvaTo.Services.TransportService
 
                             // The forced-break check only applies to a request that is still
                             // waiting for its reply.
-                            if (this.CurrentEquipRequest?.Status != EquipRequestStatusEnum.Send) break;
+                            if (this.CurrentEquipRequest?.Status != EquipRequestStatusEnum.InProcess) break;
 
                             //проверяем необходимость разрыва соединения
                             if (this.CurrentEquipRequest.Task?.BreakConnectionTimeout != null && this.CurrentEquipRequest.Task.BreakConnectionTimeout <= lastTTimeSpan)
                             {
-                                this.CurrentEquipRequest.Complete(ErrorEnum.Success);
+                                this.CurrentEquipRequest.Complete(ErrorEnum.Ok);
                                 this.CurrentEquipRequest = null;
 
                                 Program.Log.Write(VspLogMessageType.Debug, $"Session {this.Id}. Принудительный разрыв соединения.");
@@ -858,7 +857,7 @@ namespace ObvaTo.Services.TransportService
                         if (lastTTimeSpan.TotalSeconds <= Properties.TimeOutConnectionToRedirectEndPoint) break;
 
                         LetsBreakConnectionStart(ErrorEnum.SessionTimeout);
-                        ObvaTo.Program.Log.Write(VspLogMessageType.Debug, $"Session {Id}. АССВ id={GroupConnection.AdapterId}. Proxy: Тайм-аут установления соединения с дополнительным сервером СП");
+                        Program.Log.Write(VspLogMessageType.Debug, $"Session {Id}. АССВ id={GroupConnection.AdapterId}. Proxy: Тайм-аут установления соединения с дополнительным сервером СП");
 
                         break;
                     }
@@ -868,7 +867,7 @@ namespace ObvaTo.Services.TransportService
                         if (lastTTimeSpan.TotalSeconds <= Properties.MaxSessionSilence) break;
 
                         LetsBreakConnectionStart(ErrorEnum.SessionTimeout);
-                        ObvaTo.Program.Log.Write(VspLogMessageType.Debug, $"Session {Id}. АССВ id={GroupConnection.AdapterId}. Proxy: Время жизни сессии проксирования истекло");
+                        Program.Log.Write(VspLogMessageType.Debug, $"Session {Id}. АССВ id={GroupConnection.AdapterId}. Proxy: Время жизни сессии проксирования истекло");
 
                         break;
                     }
@@ -892,7 +891,7 @@ namespace ObvaTo.Services.TransportService
                         //проверка на закрытие соединения
                         if (lastTTimeSpan.TotalSeconds > Properties.MaxSessionSilence)
                         {
-                            ObvaTo.Program.Log.Write(VspLogMessageType.Debug, $"Session {this.Id}. Время жизни сессии истекло");
+                            Program.Log.Write(VspLogMessageType.Debug, $"Session {this.Id}. Время жизни сессии истекло");
                             this.LetsBreakConnectionStart(ErrorEnum.SessionTimeout);
                         }
                         break;

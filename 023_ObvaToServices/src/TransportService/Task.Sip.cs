@@ -54,7 +54,7 @@ namespace ObvaTo.Services.TransportService
                                                 session.Error = ErrorEnum.NotAcceptable;
                                         }
                                     }
-                                    else if (session.Error == ErrorEnum.OK || (int)session.Error == -1)
+                                    else if (session.Error == ErrorEnum.Ok || (int)session.Error == -1)
                                     {
                                         if (!session.TryStartCallNextPhoneNumber())
                                         {

@@ -139,12 +139,12 @@ namespace ObvaTo.Services.TransportService
 
                     // сообщаем об успешной обработке
                     response = new VspContentResponse();
-                    response.Error = ErrorEnum.NoError;
+                    response.Error = ErrorEnum.Ok;
                 }
                 else if (newRequest.Ident.Id == VspContentPingRequest.ContentIdent.Id && !message.AllowCallback)
                 {
                     response = new VspContentPingResponse();
-                    response.Error = ErrorEnum.NoError;
+                    response.Error = ErrorEnum.Ok;
                 }
 
                 // запрос уникального id компьютера модуля
@@ -158,7 +158,7 @@ namespace ObvaTo.Services.TransportService
                             // A null machine id gives a success response with no XMachineId set.
                             content.XMachineId = ((VspContent)tb.Object).ToXml();
                         }
-                        content.Error = ErrorEnum.NoError;
+                        content.Error = ErrorEnum.Ok;
                         response = content;
                     }
                 }
@@ -183,7 +183,7 @@ namespace ObvaTo.Services.TransportService
                                 {
                                     content.XLicense = ((VspContent)tb.Object.License).ToXml();
                                 }
-                                content.Error = ErrorEnum.NoError;
+                                content.Error = ErrorEnum.Ok;
                                 response = content;
                             }
                         }
@@ -263,7 +263,7 @@ namespace ObvaTo.Services.TransportService
                             {
                                 // сообщаем об успешной обработке
                                 response = new VspContentResponse();
-                                response.Error = ErrorEnum.NoError;
+                                response.Error = ErrorEnum.Ok;
                                 // The client gets back the task id, which it can use later to
                                 // match the result or to cancel.
                                 response.RequestId = clientContent.Id;
@@ -278,7 +278,7 @@ namespace ObvaTo.Services.TransportService
                     else
                     {
                         ErrorEnum err = Program.ServiceCore.TransportTask.AcceptClientContent(clientContent, cancellationToken);
-                        if (err == ErrorEnum.NoError)
+                        if (err == ErrorEnum.Ok)
                         {
                             // Signals the transport loop to pick up the queued task now instead of
                             // at its next pass.
@@ -338,7 +338,7 @@ namespace ObvaTo.Services.TransportService
             {
                 // кладем запрос в очередь
                 var err = Program.ServiceCore.TransportTask.AcceptClientContent(clientContent, cancellationToken);
-                if (err == ErrorEnum.NoError)
+                if (err == ErrorEnum.Ok)
                 {
                     ServiceCore.TransportEvent.Set();
                 }

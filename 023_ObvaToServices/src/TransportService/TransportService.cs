@@ -6,7 +6,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using ObvaTo.Data;
 using System.IO.Ports;
-using ObvaTo.Data.Enums;
 using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
 using System.Net.NetworkInformation;

@@ -8,12 +8,10 @@ using System.Timers;
 using ObvaTo;
 using ObvaTo.Data;
 using ObvaTo.Data.Transport;
-using ObvaTo.Data.MessageProtocols;
 using ObvaTo.Drivers;
 using ObvaTo.Guardant;
 using LumiSoft.Net.SIP.Stack;
 using LumiSoft.Net.SIP;
-using ObvaTo.SecurityProtocol;
 
 namespace ObvaTo.Services.TransportService
 {
@@ -196,7 +194,7 @@ namespace ObvaTo.Services.TransportService
                         // task is queued.
                         if ((equipTaskNew.MeasureUnit = MeasureUnitHelper.FindMeasureUnit(requestDef.MeasureUnitType.Value, false)) == null)
                         {
-                            return ErrorEnum.MeasureUnitNotFound;
+                            return ErrorEnum.MEASURE_UNIT_NOT_FOUND;
                         }
                     }
 
@@ -484,7 +482,7 @@ namespace ObvaTo.Services.TransportService
                         {
                             // Any exception fails only this request; the remaining requests still
                             // get processed.
-                            requestDef.SetError(ErrorEnum.Error_6);
+                            requestDef.SetError(ErrorEnum.Err6);
                             Program.Log.Write(VspLogMessageType.Error, $"Ошибка создания и поиска сесcий", exc, false);
                         }
                     }
@@ -758,7 +756,7 @@ namespace ObvaTo.Services.TransportService
                             }
                             break;
                         }
-                    case ConnectionTypeEnum.TCP_Client:
+                    case ConnectionTypeEnum.TcpClient:
                     case ConnectionTypeEnum.TCP_Listener:
                     case ConnectionTypeEnum.AssvRadioModem:
                     case ConnectionTypeEnum.WebSocketClient_TP302:

@@ -5,14 +5,9 @@ using System.Threading;
 using ObvaTo.Drivers;
 using ObvaTo.Data.Transport;
 using ObvaTo.Data;
-using ObvaTo.Data.Transport.Tasks;
-using ObvaTo.Logs;
-using ObvaTo.WebService;
-using ObvaTo.WebService.ProfileService;
 using System.Xml.Serialization;
 using System.Threading.Channels;
 using System.IO;
-using Logger = ObvaTo.WebService.Logger;
 using DevExpress.Xpo;
 using ObvaTo.Services;
 
@@ -31,7 +26,7 @@ namespace ObvaTo.Services.TransportService
             {
                 // The lock is only tried with a zero timeout; a session busy elsewhere is skipped
                 // on this pass rather than blocking the whole bag under its write lock.
-                using var pool_locker = LockTicket.Create(sess.Locker, LockTypeEnum.TryEnterWriteLock, TimeSpan.Zero, e.CancellationToken, true, false);
+                using var pool_locker = LockTicket.Create(sess.Locker, LockTypeEnum.Write, TimeSpan.Zero, e.CancellationToken, true, false);
 
                 if (pool_locker == null)
                     continue;
@@ -266,7 +261,7 @@ namespace ObvaTo.Services.TransportService
 
                                                         lstr.CommSessionId = sess.Id;
 
-                                                        if (sess.Error != ErrorEnum.NoError)
+                                                        if (sess.Error != ErrorEnum.Ok)
                                                             lstr.Error = sess.Error;
 
                                                         if (groupConnectionType != null)
@@ -306,16 +301,16 @@ namespace ObvaTo.Services.TransportService
                                                             else if (groupConnectionType.AdapterGroup == ConnectionAdapterGroupEnum.Ebyte)
                                                                 lstr.EbyteGPRSSysInfo = sess.EbyteGPRSSysInfo;
 
-                                                            else if (groupConnectionType.AdapterGroup == ConnectionAdapterGroupEnum.LersLite)
+                                                            else if (groupConnectionType.AdapterGroup == ConnectionAdapterGroupEnum.Lers_Lite)
                                                                 lstr.LersLiteSysInfo = sess.LersLiteSysInfo;
 
-                                                            else if (groupConnectionType.AdapterGroup == ConnectionAdapterGroupEnum.LersPlus)
+                                                            else if (groupConnectionType.AdapterGroup == ConnectionAdapterGroupEnum.Lers_Plus)
                                                                 lstr.LersPlusSysInfo = sess.LersPlusSysInfo;
 
                                                             else if (groupConnectionType.AdapterGroup == ConnectionAdapterGroupEnum.Karat902)
                                                                 lstr.Karat902SysInfo = sess.Karat902SysInfo;
 
-                                                            else if (groupConnectionType.AdapterGroup == ConnectionAdapterGroupEnum.GPRS)
+                                                            else if (groupConnectionType.AdapterGroup == ConnectionAdapterGroupEnum.Gprs)
                                                                 lstr.GPRSSysInfo = sess.GPRSSysInfo;
 
                                                             else if (groupConnectionType.AdapterGroup == ConnectionAdapterGroupEnum.Eldis1203GPRS)
@@ -562,8 +557,8 @@ namespace ObvaTo.Services.TransportService
                         }
                         break;
 
-                    case ConnectionTypeEnum.USB:
-                        if (Conn2.Type == ConnectionTypeEnum.USB)
+                    case ConnectionTypeEnum.Usb:
+                        if (Conn2.Type == ConnectionTypeEnum.Usb)
                         {
                             // A USB connection with no device set never matches, not even another
                             // empty one.
@@ -574,8 +569,8 @@ namespace ObvaTo.Services.TransportService
 
 
 
-                    case ConnectionTypeEnum.TCP:
-                    case ConnectionTypeEnum.UDP:
+                    case ConnectionTypeEnum.Tcp:
+                    case ConnectionTypeEnum.Udp:
                         // TCP and UDP match only the same protocol with equal address and port.
                         if (Conn2.Type == Conn1.Type)
                         {

@@ -17,9 +17,9 @@ namespace ObvaTo.Services.TransportService
             // here and fall through to the per-type field checks below.
             if ((Conn1.Id != 0) && (Conn1.Id == Conn2.Id)) return true;
 
-            if (((Conn1.Type == ConnectionTypeEnum.Com)||
+            if (((Conn1.Type == ConnectionTypeEnum.COM)||
                  (Conn1.Type == ConnectionTypeEnum.GsmCom))&&
-                ((Conn2.Type == ConnectionTypeEnum.Com) ||
+                ((Conn2.Type == ConnectionTypeEnum.COM) ||
                  (Conn2.Type == ConnectionTypeEnum.GsmCom)))
             {
                 // A serial port matches only when the port name and the speed both agree, so the

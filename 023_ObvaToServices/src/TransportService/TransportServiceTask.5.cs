@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using ProtocolType = System.Net.Sockets.ProtocolType;
 using System.Threading;
 using ObvaTo.Data;
 using ObvaTo.Data.Transport;
@@ -99,7 +100,7 @@ namespace ObvaTo.Services.TransportService
                                             case ConnectionTypeEnum.IRZ:
                                                 Program.Log.Write(VspLogMessageType.Debug, "Удаляем интерес к сессии iRZ ATM: " + session.GroupConnection.AdapterId + " " + session.ActivePhoneNumber);
                                                 break;
-                                            case ConnectionTypeEnum.EscoGprs:
+                                            case ConnectionTypeEnum.Esco_GPRS:
                                                 Program.Log.Write(VspLogMessageType.Debug, "Удаляем интерес к сессии EscoGPRS: " + session.GroupConnection.AdapterId);
                                                 break;
                                             case ConnectionTypeEnum.EldisEl210X:
@@ -110,7 +111,7 @@ namespace ObvaTo.Services.TransportService
                                                 // LoRaServer must be set on such sessions.
                                                 Program.Log.Write(VspLogMessageType.Debug, "Удаляем подключение к серверу LoRa Vega: " + session.LoRaServer.NetworkAddress + ":" + session.LoRaServer.NetworkPort);
                                                 break;
-                                            case ConnectionTypeEnum.Bars02_GPRS:
+                                            case ConnectionTypeEnum.Bars02GPRS:
                                             case ConnectionTypeEnum.Bars02_GPRS_Distributor_KorrZero:
                                             case ConnectionTypeEnum.Bars02_GPRS_Distributor:
                                                 Program.Log.Write(VspLogMessageType.Debug, "Удаляем интерес к сессии Bars02_GPRS: " + session.GroupConnection.AdapterId);
@@ -423,7 +424,7 @@ namespace ObvaTo.Services.TransportService
                                     if (clientTask.ContentRequest.Requests.Count > 0)
                                     {
                                         rde = clientTask.ContentRequest.Requests[0];
-                                        rde.Result = ErrorEnum.None;
+                                        rde.Result = ErrorEnum.Ok;
                                         rde.Value = "Galleza Transport Service. Version 1.0.0.1";
                                     }
                                 }
@@ -443,13 +444,13 @@ namespace ObvaTo.Services.TransportService
 
                             case TransportServiceCommandEnum.GetExportAdapterConfig:
                                 Command_GetDevices(clientTask);
-                                clientTask.Error = ErrorEnum.None;
+                                clientTask.Error = ErrorEnum.Ok;
                                 response = clientTask.GetResponse();
                                 break;
 
                             case TransportServiceCommandEnum.TcpPortFree:
                                 Command_CheckTcpPort(clientTask);
-                                clientTask.Error = ErrorEnum.None;
+                                clientTask.Error = ErrorEnum.Ok;
                                 response = clientTask.GetResponse();
                                 break;
 
@@ -514,7 +515,7 @@ namespace ObvaTo.Services.TransportService
                                     else
                                     {
                                         if (clientTask.Error == ErrorEnum.LinkCanceled_SystemNotWork)
-                                            clientTask.Error = ErrorEnum.None;
+                                            clientTask.Error = ErrorEnum.Ok;
                                         response.Error = clientTask.Error;
                                     }
 
@@ -618,7 +619,7 @@ namespace ObvaTo.Services.TransportService
                             // The break may change the state. A session that moved on to anything
                             // other than WaitingForDelete or SessionOpen is kept, and is checked
                             // again next pass.
-                            session.LetsBreakConnectionStart(ErrorEnum.None);
+                            session.LetsBreakConnectionStart(ErrorEnum.Ok);
                             if (session.State != TsSessionStateEnum.WaitingForDelete && session.State != TsSessionStateEnum.SessionOpen)
                             {
                                 continue;

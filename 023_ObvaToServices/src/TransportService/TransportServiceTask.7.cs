@@ -10,8 +10,6 @@ using ObvaTo.Drivers;
 
 namespace ObvaTo.Services.TransportService
 {
-  using ObvaTo.Data.Supervision;
-  using ObvaTo.Drivers.MqttService;
 
   internal partial class TransportServiceTask
   {
@@ -147,7 +145,7 @@ namespace ObvaTo.Services.TransportService
                                     // Переварим, если в адаптере сделали перезагрузку, и он теперь на другой симке, запишем в базу, какая симка активна
                                     if (checkSession.GroupConnection.Id != 0 && checkSession.ActiveSim != Program.ServiceCore.GetSimNumberByGroupConnection(checkSession.GroupConnection.Id))
                                     {
-                                      using (var db = new VspDatabase(VspDataHelper.GetConnectionProvider(), DataLayerTypeEnum.ReadWrite))
+                                      using (var db = new VspDatabase(VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(VspGlobal.ServerConfiguration.DataSource)), DataLayerTypeEnum.ReadWrite))
                                       {
                                         Program.ServiceCore.UpdateGroupConnectionTsProperty(db, checkSession.GroupConnection.Id, checkSession.ActiveSim);
                                       }
@@ -244,7 +242,7 @@ namespace ObvaTo.Services.TransportService
 
         foreach (TsSession session in needSessions)
         {
-          session.LetsBreakConnectionStart(ErrorEnum.None);
+          session.LetsBreakConnectionStart(ErrorEnum.Ok);
           sessionIsFoundAndClosingStarted = true;
         }
       }

@@ -42,9 +42,9 @@ namespace ObvaTo.Services.TransportService
                 {
                 // Both GetSpgdataList and GetSpgdataList2 requests are taken here; each one is
                 // later switched to GetSpgdataList2.
-                spgdataTasks = op.Object.ClientTasks.Where(c => c.State != TaskStateEnum.COMPLETED && (c.ContentRequest.CommandType == TransportServiceCommandEnum.GetSpgdataList || c.ContentRequest.CommandType == TransportServiceCommandEnum.GetSpgdataList2)).ToList();
-                SpdEventSubscribeTasks = op.Object.ClientTasks.Where(c => c.State != TaskStateEnum.COMPLETED && c.ContentRequest.CommandType == TransportServiceCommandEnum.SubscribeEvent).ToList();
-                SpdEventUnsubcribeTasks = op.Object.ClientTasks.Where(c => c.State != TaskStateEnum.COMPLETED && c.ContentRequest.CommandType == TransportServiceCommandEnum.UnsubscribeEvent).ToList();
+                spgdataTasks = op.Object.ClientTasks.Where(c => c.State != TaskStateEnum.Completed && (c.ContentRequest.CommandType == TransportServiceCommandEnum.GetSpgdataList || c.ContentRequest.CommandType == TransportServiceCommandEnum.GetSpgdataList2)).ToList();
+                SpdEventSubscribeTasks = op.Object.ClientTasks.Where(c => c.State != TaskStateEnum.Completed && c.ContentRequest.CommandType == TransportServiceCommandEnum.SubscribeEvent).ToList();
+                SpdEventUnsubcribeTasks = op.Object.ClientTasks.Where(c => c.State != TaskStateEnum.Completed && c.ContentRequest.CommandType == TransportServiceCommandEnum.UnsubscribeEvent).ToList();
                 }
 
             // Without a pending list, subscribe or unsubscribe request, nothing is built and no
@@ -61,7 +61,7 @@ namespace ObvaTo.Services.TransportService
                     {
                     // Only opened channels count as alive; a session in any other state is
                     // reported as removed to clients that knew it.
-                    if (session.ChannelState == TsChannelStateEnum.OPENED)
+                    if (session.ChannelState == TsChannelStateEnum.Opened)
                         {
                         // The opened sessions are kept only when some client asked for the list,
                         // but pending equipment tasks are finished in every case.
@@ -76,7 +76,7 @@ namespace ObvaTo.Services.TransportService
                                 // no error.
                                 if (task.RequestType == RequestTypeEnum.SpdGetEvent)
                                     {
-                                    task.Complete(ErrorEnum.NONE);
+                                    task.Complete(ErrorEnum.Ok);
                                     }
                                 else if (task.RequestType == RequestTypeEnum.CONN_PING)
                                     {
@@ -85,7 +85,7 @@ namespace ObvaTo.Services.TransportService
                                     // before completing it, so the session is counted as active.
                                     session.UpdateLastTransaction();
                                     session.ClearLastKeepAlive();
-                                    task.Complete(ErrorEnum.NONE);
+                                    task.Complete(ErrorEnum.Ok);
                                     }
                                 }
                             }
@@ -150,14 +150,14 @@ namespace ObvaTo.Services.TransportService
                                 {
                                 clData.KnownCommSessionIds.Remove(item.Key);
                                 ListRow lr = new ListRow() { CommSessionId = item.Key, IsAlive = false };
-                                if (item.Value.Error != ErrorEnum.NONE) lr.Error = item.Value.Error;
+                                if (item.Value.Error != ErrorEnum.Ok) lr.Error = item.Value.Error;
                                 rd.ListRows.Add(lr);
                                 }
 
                             foreach (var item in chAdded)
                                 {
                                 ListRow lr = new ListRow() { CommSessionId = item.Key, IsAlive = true };
-                                if (item.Value.Error != ErrorEnum.NONE) lr.Error = item.Value.Error;
+                                if (item.Value.Error != ErrorEnum.Ok) lr.Error = item.Value.Error;
 
                                 // Only one kind of system info is attached per row, picked by the
                                 // connection type of the session's group; the checks run in order
@@ -186,7 +186,7 @@ namespace ObvaTo.Services.TransportService
                                     {
                                     lr.iRZSysInfo = item.Value.iRZSysInfo;
                                     }
-                                else if (item.Value.GroupConnection.Type == ConnectionTypeEnum.EscoGprs)
+                                else if (item.Value.GroupConnection.Type == ConnectionTypeEnum.Esco_GPRS)
                                     {
                                     lr.EscoGPRSSysInfo = item.Value.EscoGPRSSysInfo;
                                     }
@@ -194,13 +194,13 @@ namespace ObvaTo.Services.TransportService
                                     {
                                     lr.UsrGprs730SysInfo = item.Value.UsrGprs730SysInfo;
                                     }
-                                else if ((item.Value.GroupConnection.Type == ConnectionTypeEnum.Bars02MultiportGPRS) ||
+                                else if ((item.Value.GroupConnection.Type == ConnectionTypeEnum.Bars02Multiport_GPRS) ||
                                               (item.Value.GroupConnection.Type == ConnectionTypeEnum.Bars02ModemNative) ||
                                                 (item.Value.GroupConnection.Type == ConnectionTypeEnum.Bars02GPRS))
                                     {
                                     lr.Bars02MultiportGPRSSysInfo = item.Value.Bars02MultiportGPRSSysInfo;
                                     }
-                                else if ((item.Value.GroupConnection.Type == ConnectionTypeEnum.Eldis_Gprs) || (item.Value.GroupConnection.Type == ConnectionTypeEnum.Eldis_Modem))
+                                else if ((item.Value.GroupConnection.Type == ConnectionTypeEnum.ELDIS_GPRS) || (item.Value.GroupConnection.Type == ConnectionTypeEnum.Eldis_Modem))
                                     {
                                     lr.EldisGPRSSysInfo = item.Value.EldisGPRSSysInfo;
                                     }
@@ -238,7 +238,7 @@ namespace ObvaTo.Services.TransportService
                                     {
                                     lr.GPRSSysInfo = item.Value.GPRSSysInfo;
                                     }
-                                else if (item.Value.GroupConnection.Type == ConnectionTypeEnum.Eldis1203_Gprs)
+                                else if (item.Value.GroupConnection.Type == ConnectionTypeEnum.Eldis1203_GPRS)
                                     {
                                     lr.Eldis1203GPRSSysInfo = item.Value.Eldis1203GPRSSysInfo;
                                     }
@@ -251,7 +251,7 @@ namespace ObvaTo.Services.TransportService
                                 rd.ListRows.Add(lr);
                                 }
                             // The request ends with no error and an empty value.
-                            rd.Result = ErrorEnum.NONE;
+                            rd.Result = ErrorEnum.Ok;
                             rd.Value = string.Empty;
                             clData.ContentRequest.Requests.Add(rd);
                             }
@@ -281,7 +281,7 @@ namespace ObvaTo.Services.TransportService
                 {
                 foreach (TsClientContent task in ticket.Object.ClientTasks)
                     {
-                    if (task.State == TaskStateEnum.COMPLETED || task.ContentRequest.CommandType != TransportServiceCommandEnum.GetMonitorValue)
+                    if (task.State == TaskStateEnum.Completed || task.ContentRequest.CommandType != TransportServiceCommandEnum.GetMonitorValue)
                         continue;
 
                     // When the request has no UpdatePeriod,
@@ -317,7 +317,7 @@ namespace ObvaTo.Services.TransportService
                         {
                         // Each session's own lock is held while its state is read, so the values
                         // in one row come from one moment.
-                        using (var ct = LockTicket.Create(session.Locker,e.CancellationToken))
+                        using (var ct = LockTicket.Create(session.Locker, LockTypeEnum.Read, e.CancellationToken))
                         {
                         SessionDef sd = new SessionDef();
                         sd.SessionType = SessionType.Communication;
@@ -328,20 +328,20 @@ namespace ObvaTo.Services.TransportService
                         // A channel that is not opened is described only by its channel state; a
                         // state not handled below is left null and falls to the text for an
                         // unknown state.
-                        if (session.ChannelState != TsChannelStateEnum.OPENED)
+                        if (session.ChannelState != TsChannelStateEnum.Opened)
                             {
                             switch (session.ChannelState)
                                 {
                                 case TsChannelStateEnum.IDLE:
                                     SessionState = "Ожидание";
                                     break;
-                                case TsChannelStateEnum.OPENING:
+                                case TsChannelStateEnum.Opening:
                                     SessionState = "Выполняется открытие канала связи";
                                     break;
-                                case TsChannelStateEnum.CLOSING:
+                                case TsChannelStateEnum.Closing:
                                     SessionState = "Выполняется закрытие канала связи";
                                     break;
-                                case TsChannelStateEnum.CLOSED:
+                                case TsChannelStateEnum.Closed:
                                     SessionState = "Канал закрыт";
                                     break;
                                 case TsChannelStateEnum.ERROR:
@@ -397,7 +397,7 @@ namespace ObvaTo.Services.TransportService
                                     // wait.
                                     if (session.State == TsSessionStateEnum.CONNECTION || session.State == TsSessionStateEnum.WAIT_CONNECTION)
                                         SessionState = "Ожидание";
-                                    else if (session.State == TsSessionStateEnum.REQUEST)
+                                    else if (session.State == TsSessionStateEnum.Request)
                                         SessionState = "Запрос";
                                     else
                                         SessionState = session.State.GetDescription();
@@ -427,7 +427,7 @@ namespace ObvaTo.Services.TransportService
                                     port = string.Format("АССВ-030 2.0, идентификатор:{0}", session.AssvSysInfo.Id);
                                 else if (session.AssvSysInfo.DeviceType.HasFlag(AssvDeviceTypeEnum.ASEW_040))
                                     port = string.Format("АСЕВ-040, идентификатор:{0}", session.AssvSysInfo.Id);
-                                else if (session.AssvSysInfo.DeviceType.HasFlag(AssvDeviceTypeEnum.ASPD_050))
+                                else if (session.AssvSysInfo.DeviceType.HasFlag(AssvDeviceTypeEnum.Aspd050))
                                     port = string.Format("АСПД-050, идентификатор:{0}", session.AssvSysInfo.Id);
                                 else port = string.Format("АССВ-030/АСЕВ-040, идентификатор:{0}", session.AssvSysInfo.Id);
                                 }
@@ -518,7 +518,7 @@ namespace ObvaTo.Services.TransportService
                         }
                     RequestDef end = new RequestDef();
                     end.RequestType = RequestTypeEnum.Read;
-                    end.Result = ErrorEnum.NONE;
+                    end.Result = ErrorEnum.Ok;
                     end.Value = string.Empty;
                     clData.ContentRequest.Requests.Add(end);
                     }

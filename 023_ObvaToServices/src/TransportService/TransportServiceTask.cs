@@ -19,6 +19,10 @@ namespace ObvaTo.Services.TransportService
         internal LockObject<TransportServiceTaskBag> Bag { get; private set; }
         internal VspTaskInvoker SipEventInvoker { get; private set; }
         /// <summary>
+        /// The service is stopping: SIP event handlers stop at it.
+        /// </summary>
+        internal CancellationToken Break => VspGlobal.StoppingToken;
+        /// <summary>
         /// Идентификаторы групп соединений для которых необходимо обновить
         /// </summary>
         internal LockObject<HashSet<int>> GroupConnectionToCancel = new LockObject<HashSet<int>>(nameof(GroupConnectionToCancel), new HashSet<int>());
@@ -53,7 +57,7 @@ namespace ObvaTo.Services.TransportService
                 {
                     using (LockTicket.Create(commSession.Locker, LockTypeEnum.Read, TimeSpan.Zero))
                     {
-                        commSession.LetsBreakConnectionStart(ErrorEnum.NoError);
+                        commSession.LetsBreakConnectionStart(ErrorEnum.Ok);
                     }
                 }
 
@@ -193,7 +197,7 @@ namespace ObvaTo.Services.TransportService
             {
                 case ConnectionTypeEnum.COM:
                 case ConnectionTypeEnum.TcpClient:
-                case ConnectionTypeEnum.TcpServer:
+                case ConnectionTypeEnum.TCPServer:
                 case ConnectionTypeEnum.TcpSocketCollection:
                 case ConnectionTypeEnum.Udp:
                 case ConnectionTypeEnum.Usb:
@@ -240,7 +244,7 @@ namespace ObvaTo.Services.TransportService
                 case ConnectionTypeEnum.Metran_BRS30:
                 case ConnectionTypeEnum.Galleza_FW_View:
 
-                case ConnectionTypeEnum.LoRa_Server:
+                case ConnectionTypeEnum.LoRaServer:
 
                 case ConnectionTypeEnum.Packets_Server:
 
@@ -562,7 +566,12 @@ namespace ObvaTo.Services.TransportService
                 bagTicket.Object.ClientTasks.Add(clientContent);
             }
 
-            return ErrorEnum.NoError;
+            return ErrorEnum.Ok;
         }
+    }
+
+    internal static class TransportServiceBreakExtensions
+    {
+        internal static void ThrowIf(this CancellationToken token) => token.ThrowIfCancellationRequested();
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using ObvaTo.Data;
 using ObvaTo.Data.Transport;
@@ -46,6 +47,10 @@ namespace ObvaTo.Services.TransportService
         /// </summary>
         internal TsRequestContentBase ContentRequest { get; private set; }
         /// <summary>
+        /// Ids of the equipment the task works with.
+        /// </summary>
+        internal IEnumerable<int> EquipTaskIds => ContentRequest.Equips.Select(c => c.Id);
+        /// <summary>
         /// Ответ.
         /// </summary>
         internal TsResponseContentBase ContentResponse { get; set; }
@@ -78,7 +83,7 @@ namespace ObvaTo.Services.TransportService
             ContentRequest = contentRequest;
             // Starts as None with Undefined error until the transport layer updates it.
             State = TaskStateEnum.None;
-            Error = ErrorEnum.Undefined;
+            Error = ErrorEnum.Unknown;
 
             // Not signalled at creation, so a waiter blocks until the transport layer sets it.
             CompleteEvent = new ManualResetEventSlim();

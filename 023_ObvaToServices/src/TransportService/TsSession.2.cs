@@ -3,12 +3,12 @@ using LumiSoft.Net;
 using System;
 using System.Linq;
 using System.Net.Sockets;
+using ProtocolType = System.Net.Sockets.ProtocolType;
 using System.IO;
 using ObvaTo.Drivers;
 using ObvaTo.Data;
 using System.Net;
 using ObvaTo.Data.Transport;
-using IEEE = ObvaTo.Data.IEEE;
 
 namespace ObvaTo.Services.TransportService
 {
@@ -202,11 +202,11 @@ namespace ObvaTo.Services.TransportService
             // journal, anything else is passed on to the adapter.
             var byteToSendInfo = SpDataProtocol.Unpack(response);
 
-            if (byteToSendInfo.Function == (byte)SpDataFunctionEnum.FI_REQUEST_READ)
+            if (byteToSendInfo.Function == SpDataProtocol.FuncInitRequest)
             {
                 stateProxy = StateProxyRequestEnum.Identification;
             }
-            else if (byteToSendInfo.Function == (byte)SpDataFunctionEnum.FS_READ_MEMORY)
+            else if (byteToSendInfo.Function == SpDataProtocol.FuncSwLogRequest)
             {
                 stateProxy = StateProxyRequestEnum.ReadJournal;
             }
@@ -471,7 +471,7 @@ namespace ObvaTo.Services.TransportService
 
         private byte[] MakeInitRequest(bool allowExtentions)
         {
-            AssvFuncInitParamEnum FuncInitParam = AssvFuncInitParamEnum.ParamNone;
+            AssvFuncInitParamEnum FuncInitParam = AssvFuncInitParamEnum.None;
             byte[] FunctionData = null;
 
             if (allowExtentions)
@@ -500,7 +500,7 @@ namespace ObvaTo.Services.TransportService
             }
             
             SpDataPackageInfo data = new SpDataPackageInfo();
-            data.Function = (byte)SpDataFunctionEnum.I2_REQUEST_READ;
+            data.Function = SpDataProtocol.FuncInitRequest;
             // The parameter byte stays ParamNone when extensions are off, and FunctionData stays
             // null.
             data.FunctionParams = new byte[] { (byte)FuncInitParam };
@@ -577,6 +577,40 @@ namespace ObvaTo.Services.TransportService
             return ErrorEnum.INFORM_CommOperatorReady;
         }
 
+        /// <summary>
+        /// The session's SIP account, when it may place a call now (the SIP counterpart of GetReadySerialPortToConnect).
+        /// </summary>
+        internal static ErrorEnum GetReadySipPortToConnect(TransportServiceTaskBag bag, TsSession tsSession, out SipAccountDef freeAccount)
+        {
+            freeAccount = null;
+
+            if (tsSession.SipAccount == null)
+                return ErrorEnum.SipAccount_NotFound;
+
+            var ex = CheckReadyPortToConnect(bag, tsSession, tsSession.SipAccount);
+
+            if (ex == ErrorEnum.INFORM_CommOperatorReady)
+            {
+                freeAccount = tsSession.SipAccount;
+            }
+
+            return ex;
+        }
+
+        private static ErrorEnum CheckReadyPortToConnect(TransportServiceTaskBag bag, TsSession tsSession, SipAccountDef sipAccount)
+        {
+            var sipAccountUsing = bag.GetSipAccountUsing(sipAccount.Id);
+
+            // As for modem ports: an account already tried by this session, or blocked within the
+            // last 30000 ms, is not used.
+            if (tsSession.CalledSipAccounts.Contains(sipAccount.Id) || (sipAccountUsing.BlockTime != null && VspCommonHelper.GetTickCountDiff(sipAccountUsing.BlockTime.Value) < 30000))
+            {
+                return ErrorEnum.Err65_NoWorkingSipCaller;
+            }
+
+            return ErrorEnum.INFORM_CommOperatorReady;
+        }
+
         internal bool GetReadyUsbDeviceToConnect(TransportServiceTaskBag bag)
         {
             foreach (var session in bag.CommSessions.Where(c => c != this))
@@ -628,7 +662,7 @@ namespace ObvaTo.Services.TransportService
                                 {
                                     // A modem with an empty speed list accepts any speed;
                                     // otherwise the group speed must be in its list.
-                                    return c.ComSpeeds.Count == 0 || c.ComSpeeds.Contains(tsSession.GroupConnection.ComSpeed.Value);
+                                    return c.ComSpeeds.Count == 0 || c.ComSpeeds.Contains((ComPortSpeedEnum)tsSession.GroupConnection.ComSpeed.Value);
                                 }
                             }
 
@@ -637,11 +671,11 @@ namespace ObvaTo.Services.TransportService
                     }
                     else if (tsSession.Modem != null)
                     {
-                        modemList = bag.Modems.Values.Where(c => c.Id == tsSession.Modem.Id && !c.ComPortName.IsNullOrWhiteSpace() && (c.ComSpeeds.Count == 0 || c.ComSpeeds.Contains(tsSession.GroupConnection.ComSpeed.Value))).ToArray();
+                        modemList = bag.Modems.Values.Where(c => c.Id == tsSession.Modem.Id && !c.ComPortName.IsNullOrWhiteSpace() && (c.ComSpeeds.Count == 0 || c.ComSpeeds.Contains((ComPortSpeedEnum)tsSession.GroupConnection.ComSpeed.Value))).ToArray();
                     }
                     else
                     {
-                        modemList = bag.Modems.Values.Where(c => !c.ComPortName.IsNullOrWhiteSpace() && (c.ComSpeeds.Count == 0 || c.ComSpeeds.Contains(tsSession.GroupConnection.ComSpeed.Value))).ToArray();
+                        modemList = bag.Modems.Values.Where(c => !c.ComPortName.IsNullOrWhiteSpace() && (c.ComSpeeds.Count == 0 || c.ComSpeeds.Contains((ComPortSpeedEnum)tsSession.GroupConnection.ComSpeed.Value))).ToArray();
                     }
 
                     if (modemList.Length == 0)

@@ -2,6 +2,7 @@ using System;
 using System.IO.Ports;
 using System.Linq;
 using System.Net.Sockets;
+using ProtocolType = System.Net.Sockets.ProtocolType;
 using System.Text;
 using DevExpress.Xpo;
 using LibUsbDotNet.Main;
@@ -21,7 +22,7 @@ namespace ObvaTo.Services.TransportService {
 	/// </summary>
 	partial class TsSession:IDisposable {
 		private void LetsProcessConnection(TransportServiceTaskBag bag) {
-			ResetError = ErrorEnum.E0_NoError;
+			ResetError = ErrorEnum.Ok;
 			ModemBreakState = ModemBreakStateEnum.Unknown;
 			switch (GroupConnection.Type) {
 				case ConnectionTypeEnum.IKTS1_TCP_Server:
@@ -29,11 +30,11 @@ namespace ObvaTo.Services.TransportService {
 					// do-not-use-UDP property is not set; either missing condition ends with the
 					// no-network-params error.
 					if (!GroupConnection.NetworkPort.HasValue || ((DbGroupConnectionPropertyEnum)GroupConnection.Properties).HasFlag(DbGroupConnectionPropertyEnum.IKTS_DoNotUseUDP)) {
-						Error = ErrorEnum.E113_Transport_NoNetworkParams;
+						Error = ErrorEnum.Err113_NoNetworkPort;
 						break;
 					} else {
 						if (!Program.ServiceCore.TransportTask!.OpenListenSocket(GroupConnection.NetworkPort.Value, this)) {
-							Error = ErrorEnum.E137_NetworkStream_CantListening;
+							Error = ErrorEnum.Err137;
 							break;
 						}
 						State = TsSessionStateEnum.ConnectSendRequest;
@@ -71,19 +72,19 @@ namespace ObvaTo.Services.TransportService {
 					// dialling.
 					if (GroupConnection.Type == ConnectionTypeEnum.IKTS1_SMS_SIP_Client) {
 						if (!GroupConnection.NetworkPort.HasValue || ((DbGroupConnectionPropertyEnum)GroupConnection.Properties).HasFlag(DbGroupConnectionPropertyEnum.IKTS_DoNotUseUDP)) {
-							Error = ErrorEnum.E113_Transport_NoNetworkParams;
+							Error = ErrorEnum.Err113_NoNetworkPort;
 							break;
 						}
 
 						if (!Program.ServiceCore.TransportTask!.OpenListenSocket(GroupConnection.NetworkPort.Value, this)) {
-							Error = ErrorEnum.E137_NetworkStream_CantListening;
+							Error = ErrorEnum.Err137;
 							break;
 						}
 					}
 
 					if (StringHelper.IsNullOrWhiteSpace(ActivePhoneNumber)) {
 						Program.Log.Write(VspLogMessageType.Debug, "Ошибка 56");
-						Error = ErrorEnum.E56_SMS_SIP_EmptyPhone;
+						Error = ErrorEnum.Err56;
 						break;
 					}
 					
@@ -92,12 +93,12 @@ namespace ObvaTo.Services.TransportService {
 						var res = GetReadySipPortToConnect(bag, this, out var sip);
 						// A blocked port is not an error: the last transaction time is refreshed
 						// so the session waits and retries later instead of failing.
-						if (res == ErrorEnum.E63_Transport_PortIsBlocked) {
+						if (res == ErrorEnum.INFORM_CommOperatorConnectCall) {
 							UpdateLastTransaction();
 							break;
 						}
 
-						if (res != ErrorEnum.E0_NoError) {
+						if (res != ErrorEnum.INFORM_CommOperatorReady) {
 							Error = res;
 							break;
 						}
@@ -153,7 +154,7 @@ namespace ObvaTo.Services.TransportService {
 						// After an account setup failure, the port is checked again because its
 						// state may have changed meanwhile; if it is now blocked, the session
 						// simply waits.
-						if (CheckReadyPortToConnect(bag, this, UsedSipAccount) == ErrorEnum.E63_Transport_PortIsBlocked) {
+						if (CheckReadyPortToConnect(bag, this, UsedSipAccount) == ErrorEnum.INFORM_CommOperatorConnectCall) {
 							UpdateLastTransaction();
 						}
 						else
@@ -161,9 +162,9 @@ namespace ObvaTo.Services.TransportService {
 							// For pure SIP types the next account is tried before the
 							// account-blocked error is reported.
 							if (TryStartCallNextSipAccount(bag, UsedSipAccount, true)) break;
-							Error = ErrorEnum.E65_Transport_SipAccountIsBlocked;
+							Error = ErrorEnum.Err65_NoWorkingSipCaller;
 						}
-						else Error = ErrorEnum.E69_Transport_SipAutoDial_NoFreeChanel;
+						else Error = ErrorEnum.Err69_InvalidSIP;
 						break;
 					}
 
@@ -181,7 +182,7 @@ namespace ObvaTo.Services.TransportService {
 							if (!phoneNumber.Any(c => char.IsDigit(c))) {
 								//нет номера
 								if (TryStartCallNextPhoneNumber()) break;
-								Error = ErrorEnum.E56_SMS_SIP_EmptyPhone;
+								Error = ErrorEnum.Err56;
 								break;
 							}
 
@@ -217,20 +218,20 @@ namespace ObvaTo.Services.TransportService {
 				case ConnectionTypeEnum.Modem_9600_8_N_1:
 				case ConnectionTypeEnum.Sigur_SerialPort:
 					if (!GroupConnection.ComSpeed.HasValue) {
-						Error = ErrorEnum.E322_GroupConection_NoComSpeed;
+						Error = ErrorEnum.Err322_UnknownSerialPortSpeed;
 					}
 					else {
 						var comSpeed = SerialPortHelper.FindSpeed(GroupConnection.ComSpeed);
 						if (!comSpeed.HasValue) {
-							Error = ErrorEnum.E323_GroupConection_InvalidComSpeedValue;
+							Error = ErrorEnum.Err323_BadSerialPortSpeed;
 						}
 						else {
 							var res = GetReadySerialPortToConnect(bag, this, out var spf);
 							switch (res) {
-								case ErrorEnum.E63_Transport_PortIsBlocked: //время последней попытки использовать СОМ-порт ещё не истекло
+								case ErrorEnum.INFORM_CommOperatorConnectCall: //время последней попытки использовать СОМ-порт ещё не истекло
 									UpdateLastTransaction();
 									break;
-								case ErrorEnum.E0_NoError:
+								case ErrorEnum.INFORM_CommOperatorReady:
 									// The port is created only once per session; on a later pass
 									// the existing SerialPort is reused and the session goes
 									// straight on to modem initialisation.
@@ -260,7 +261,7 @@ namespace ObvaTo.Services.TransportService {
 											// If the port became blocked while the open was being
 											// tried, the session waits rather than reporting an
 											// error.
-											if (CheckReadyPortToConnect(bag, this, spf.Name) == ErrorEnum.E63_Transport_PortIsBlocked) //за это время уже значто-то изменилось
+											if (CheckReadyPortToConnect(bag, this, spf.Name) == ErrorEnum.INFORM_CommOperatorConnectCall) //за это время уже значто-то изменилось
 											{
 												UpdateLastTransaction();
 											}
@@ -270,13 +271,13 @@ namespace ObvaTo.Services.TransportService {
 													// reporting an input-output error; for other ports
 													// the port is marked blocked from now, so it is not
 													// chosen again at once.
-													if (TryStartCallNextModem(bag, spf.Name, ErrorEnum.E11_General_InputOutput_Error, true))
+													if (TryStartCallNextModem(bag, spf.Name, ErrorEnum.Err11, true))
 														break;
-													Error = ErrorEnum.E11_General_InputOutput_Error;
+													Error = ErrorEnum.Err11;
 												}
 												else {
 													bag.GetSerialPortUsing(spf.Name).BlockTime = VspCommonHelper.GetTickCount();
-													Error = ErrorEnum.E11_General_InputOutput_Error;
+													Error = ErrorEnum.Err11;
 												}
 											}
 
@@ -326,23 +327,23 @@ namespace ObvaTo.Services.TransportService {
 					// rules as the network server type.
 					if (GroupConnection.Type == ConnectionTypeEnum.IKTS3_SerialPort_Client) {
 						if (!GroupConnection.NetworkPort.HasValue || ((DbGroupConnectionPropertyEnum)GroupConnection.Properties).HasFlag(DbGroupConnectionPropertyEnum.IKTS_DoNotUseUDP)) {
-							Error = ErrorEnum.E113_Transport_NoNetworkParams;
+							Error = ErrorEnum.Err113_NoNetworkPort;
 							break;
 						}
 
 						if (!Program.ServiceCore.TransportTask!.OpenListenSocket(GroupConnection.NetworkPort.Value, this)) {
-							Error = ErrorEnum.E137_NetworkStream_CantListening;
+							Error = ErrorEnum.Err137;
 							break;
 						}
 					}
 
 					if (!GroupConnection.ComSpeed.HasValue) {
-						Error = ErrorEnum.E322_GroupConection_NoComSpeed;
+						Error = ErrorEnum.Err322_UnknownSerialPortSpeed;
 						break;
 					}
 
 					if (!SerialPortHelper.FindSpeed(GroupConnection.ComSpeed).HasValue) {
-						Error = ErrorEnum.E323_GroupConection_InvalidComSpeedValue;
+						Error = ErrorEnum.Err323_BadSerialPortSpeed;
 						break;
 					}
 
@@ -358,12 +359,12 @@ namespace ObvaTo.Services.TransportService {
 
 					//Проверка свободен ли кака-нибудь порт
 					var res1 = GetReadySerialPortToConnect(bag, this, out var spf1);
-					if (res1 == ErrorEnum.E63_Transport_PortIsBlocked) {
+					if (res1 == ErrorEnum.INFORM_CommOperatorConnectCall) {
 						UpdateLastTransaction();
 						break;
 					}
 
-					if (res1 != ErrorEnum.E0_NoError) {
+					if (res1 != ErrorEnum.INFORM_CommOperatorReady) {
 						Error = res1;
 						break;
 					}
@@ -391,18 +392,18 @@ namespace ObvaTo.Services.TransportService {
 						}
 						catch {
 							Program.Log.Write(VspLogMessageType.Debug, $"Session {Id}. {spf1.Name} - не удалось открыть порт.");
-							if (CheckReadyPortToConnect(bag, this, spf1.Name) == ErrorEnum.E63_Transport_PortIsBlocked) {
+							if (CheckReadyPortToConnect(bag, this, spf1.Name) == ErrorEnum.INFORM_CommOperatorConnectCall) {
 								UpdateLastTransaction();
 							}
 							else {
 								if (ConnectionTypeHelper.IsModemType(GroupConnection.Type)) {
-									if (TryStartCallNextModem(bag, spf1.Name, ErrorEnum.E11_General_InputOutput_Error, true))
+									if (TryStartCallNextModem(bag, spf1.Name, ErrorEnum.Err11, true))
 										break;
-									Error = ErrorEnum.E11_General_InputOutput_Error;
+									Error = ErrorEnum.Err11;
 								}
 								else {
 									bag.GetSerialPortUsing(spf1.Name).BlockTime = VspCommonHelper.GetTickCount();
-									Error = ErrorEnum.E11_General_InputOutput_Error;
+									Error = ErrorEnum.Err11;
 								}
 							}
 
@@ -440,7 +441,7 @@ namespace ObvaTo.Services.TransportService {
 					}
 
 					if (GroupConnection.VspUsbDevice is null) {
-						Error = ErrorEnum.E900_UsbDevice_IvalidDevice;
+						Error = ErrorEnum.Err900_UsbNotSet;
 						break;
 					}
 
@@ -456,7 +457,7 @@ namespace ObvaTo.Services.TransportService {
 						(usbDevice, usbReader, usbWriter) = VspUsbDeviceHelper.OpenUsbDevice(GroupConnection.VspUsbDevice);
 						if (usbDevice is null) {
 							Program.Log.Write(VspLogMessageType.Debug, $"Session {Id}. {GroupConnection.VspUsbDevice}. Не удалось открыть USB-устройство.");
-							Error = ErrorEnum.E901_UsbDevice_CantOpen;
+							Error = ErrorEnum.Err901_UsbNoOpen;
 							break;
 						}
 
@@ -485,7 +486,7 @@ namespace ObvaTo.Services.TransportService {
 				case ConnectionTypeEnum.VEGA2_TCP_ServerClient:
 				case ConnectionTypeEnum.VEGA2_UDP_Server:
 					if (!GroupConnection.NetworkPort.HasValue) {
-						Error = ErrorEnum.E113_Transport_NoNetworkParams;
+						Error = ErrorEnum.Err113_NoNetworkPort;
 						break;
 					}
 
@@ -499,7 +500,7 @@ namespace ObvaTo.Services.TransportService {
 							prot = ProtocolType.Udp;
 						}
 						else if (GroupConnection.NetworkProtocol.HasValue) {
-							if (GroupConnection.NetworkProtocol.Value == (int)TInternetProtocolEnum.UDP) {
+							if (GroupConnection.NetworkProtocol.Value == (int)NetworkProtocolEnum.Udp) {
 								prot = ProtocolType.Udp;
 							}
 							else {
@@ -529,7 +530,7 @@ namespace ObvaTo.Services.TransportService {
 
 						Program.Log.Write(VspLogMessageType.Debug, $"Session {Id}. Network: Невозможно выполнить подключение.", ex);
 						TcpClose_Socket();
-						Error = ErrorEnum.E114_NetworkStream_CantOpen;
+						Error = ErrorEnum.Err114;
 					}
 
 					break;
@@ -590,7 +591,7 @@ namespace ObvaTo.Services.TransportService {
 				webSocket = null;
 			}
 
-			Error = ErrorEnum.E124_NetworkStream_Exception;
+			Error = ErrorEnum.Err124;
 		}
 
 		private void WebSocketData_Recived(object? sender, DataReceivedEventArgs e) {
@@ -625,7 +626,7 @@ namespace ObvaTo.Services.TransportService {
 
 				Program.Log.Write(VspLogMessageType.Debug, $"Session {ltr.Object.Id}. Network: Не удалось выполнить подключение (Callback).", ex);
 				ltr.Object.TcpClose_Socket();
-				ltr.Object.Error = ErrorEnum.E124_NetworkStream_Exception;
+				ltr.Object.Error = ErrorEnum.Err124;
 			}
 		}
 
@@ -651,7 +652,7 @@ namespace ObvaTo.Services.TransportService {
 
 				Program.Log.Write(VspLogMessageType.Debug, $"Session {Id}. Network: Не удалось запустить чтение.", ex);
 				TcpClose_Socket();
-				Error = ErrorEnum.E125_NetworkStream_CantStartReadOperation;
+				Error = ErrorEnum.Err125;
 			}
 		}
 

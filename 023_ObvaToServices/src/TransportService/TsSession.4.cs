@@ -12,12 +12,12 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Xml.Serialization;
 using DevExpress.Xpo;
+using DevExpress.Xpo.DB;
 using LibUsbDotNet;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
 using ObvaTo.Drivers;
 using ObvaTo.Data.Transport;
-using ObvaTo.Drivers.Proxy;
 using ObvaTo.Guardant;
 using ObvaTo.Services;
 
@@ -113,7 +113,7 @@ namespace ObvaTo.Services.TransportService
 			if (State == TsSessionStateEnum.Socket_Connected)
 			{
 				if (HasSessionTasks)
-					Error = ErrorEnum.Error_122;
+					Error = ErrorEnum.Err122;
 				else
 					State = TsSessionStateEnum.Unused;
 				
@@ -131,10 +131,10 @@ namespace ObvaTo.Services.TransportService
 			else
 			{
 				Program.Log.Write(VspLogMessageType.Debug, $"Session {Id}. Network: Ошибка 122, текущее состояние: {State.ToString()}");
-				Error = ErrorEnum.Error_122;
+				Error = ErrorEnum.Err122;
 			}
 			
-			AuthState = AuthStateEnum.None;
+			AuthState = AuthStateEnum.UNAUTH;
 		}
 
 		internal void ProcessCheck()
@@ -229,7 +229,7 @@ namespace ObvaTo.Services.TransportService
 						throw;
 
 					Program.Log.Write(VspLogMessageType.Debug, $"Session {Id}. SerialPort: Не удалось выполнить чтение данных.", ex);
-					Error = ErrorEnum.Error_24;
+					Error = ErrorEnum.Err24_SerialReadError;
 					return;
 				}
 
@@ -338,59 +338,59 @@ namespace ObvaTo.Services.TransportService
 						else if (SPD_Protocol.IsSpdProtocol(stream))
 						{
 							GroupConnection.Type = ConnectionTypeEnum.SPD;
-							AuthState = AuthStateEnum.SendResponse;
+							AuthState = AuthStateEnum.WAIT;
 							foundProtocol = true;
 						}
 						// Поиск протокола ESCO GPRS
 						else if (EscoGPRSAuthProtocol.isEscoGPRSAuthProtocol(stream))
 						{
-							GroupConnection.Type = ConnectionTypeEnum.ESCO_GPRS;
-							AuthState = AuthStateEnum.SendResponse;
+							GroupConnection.Type = ConnectionTypeEnum.Esco_GPRS;
+							AuthState = AuthStateEnum.WAIT;
 							foundProtocol = true;
 						}
 						// Поиск протокола Eldis GPRS
 						else if (EldisGPRSAuthProtocol.isEldisGPRSAuthProtocol(stream))
 						{
 							GroupConnection.Type = ConnectionTypeEnum.ELDIS_GPRS;
-							AuthState = AuthStateEnum.SendResponse;
+							AuthState = AuthStateEnum.WAIT;
 							foundProtocol = true;
 						}
 						// Поиск протокола iRZ_ATM
 						else if (iRZ_ATMProtocol.isiRZ_ATM_AuthProtocol(stream))
 						{
-							GroupConnection.Type = ConnectionTypeEnum.iRZ_ATM;
-							AuthState = AuthStateEnum.SendResponse;
+							GroupConnection.Type = ConnectionTypeEnum.IRZ_ATM;
+							AuthState = AuthStateEnum.WAIT;
 							foundProtocol = true;
 						}
 						// Поиск протокола BitCordWL
 						else if (BitCordAuthProtocol.isBitCordAuthProtocol(stream))
 						{
 							GroupConnection.Type = ConnectionTypeEnum.BC_WL;
-							AuthState = AuthStateEnum.SendResponse;
+							AuthState = AuthStateEnum.WAIT;
 							foundProtocol = true;
 						}
 						else if (LersLiteProtocol.isLersProtocol(stream))
 						{
 							GroupConnection.Type = ConnectionTypeEnum.Lers;
-							AuthState = AuthStateEnum.SendResponse;
+							AuthState = AuthStateEnum.WAIT;
 							foundProtocol = true;
 						}
 						else if (LersPlusProtocol.isLersProtocol(stream))
 						{
 							GroupConnection.Type = ConnectionTypeEnum.LersPlus;
-							AuthState = AuthStateEnum.SendResponse;
+							AuthState = AuthStateEnum.WAIT;
 							foundProtocol = true;
 						}
 						else if (Karat902Protocol.isKarat902Protocol(stream))
 						{
 							GroupConnection.Type = ConnectionTypeEnum.Karat902;
-							AuthState = AuthStateEnum.SendResponse;
+							AuthState = AuthStateEnum.WAIT;
 							foundProtocol = true;
 						}
 						else if (Eldis1203GPRSAuthProtocol.isEldis1203GPRSAuthProtocol(stream))
 						{
-							GroupConnection.Type = ConnectionTypeEnum.Eldis1203GPRS;
-							AuthState = AuthStateEnum.SendResponse;
+							GroupConnection.Type = ConnectionTypeEnum.Eldis1203_GPRS;
+							AuthState = AuthStateEnum.WAIT;
 							foundProtocol = true;
 						}
 						
@@ -449,7 +449,7 @@ namespace ObvaTo.Services.TransportService
 										if (adapter != null)
 										{
 											GroupConnection.Type = (ConnectionTypeEnum) adapter.Type;
-											AuthState = AuthStateEnum.SendResponse;
+											AuthState = AuthStateEnum.WAIT;
 										}
 									}
 								}

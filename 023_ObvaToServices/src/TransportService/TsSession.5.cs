@@ -11,7 +11,6 @@ using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
 using ObvaTo.Data.Transport;
 using ObvaTo.Drivers;
-using ObvaTo.Log;
 
 #endregion // Using directives
 
@@ -49,102 +48,102 @@ namespace ObvaTo.Services.TransportService
                     // node is taken; duplicates in the database are not reported.
                     if (this.AssvSysInfo != null)
                         gc = ConnectionTypeHelper.FindAdapterConnections(uow,
-                            ConnectionAdapterGroupEnum.ASSV,
+                            ConnectionAdapterGroupEnum.Assv,
                             Program.ServiceCore.SystemNode.Id,
-                            idConnectionType: null,
-                            this.AssvSysInfo.Id).FirstOrDefault();
+                            skipGroupConnectionId: null,
+                            this.AssvSysInfo.Id, null).FirstOrDefault();
                     else if (this.TeleofisSysInfo != null)
                         gc = ConnectionTypeHelper.FindAdapterConnections(uow,
                             ConnectionAdapterGroupEnum.Teleofis,
                             Program.ServiceCore.SystemNode.Id,
-                            idConnectionType: null,
-                            this.TeleofisSysInfo.imei).FirstOrDefault();
+                            skipGroupConnectionId: null,
+                            this.TeleofisSysInfo.imei, null).FirstOrDefault();
                     else if (this.EscoGPRSSysInfo != null)
                         gc = ConnectionTypeHelper.FindAdapterConnections(uow,
-                            ConnectionAdapterGroupEnum.ESCO_GPRS,
+                            ConnectionAdapterGroupEnum.EscoGPRS,
                             Program.ServiceCore.SystemNode.Id,
-                            idConnectionType: null,
-                            this.EscoGPRSSysInfo.AdapterId).FirstOrDefault();
+                            skipGroupConnectionId: null,
+                            this.EscoGPRSSysInfo.AdapterId, null).FirstOrDefault();
                     else if (this.EldisGPRSSysInfo != null)
                         gc = ConnectionTypeHelper.FindAdapterConnections(uow,
-                            ConnectionAdapterGroupEnum.Eldis_GPRS,
+                            ConnectionAdapterGroupEnum.EldisGPRS,
                             Program.ServiceCore.SystemNode.Id,
-                            idConnectionType: null,
-                            this.EldisGPRSSysInfo.IMEI).FirstOrDefault();
+                            skipGroupConnectionId: null,
+                            this.EldisGPRSSysInfo.IMEI, null).FirstOrDefault();
                     else if (this.GPRSSysInfo != null)
                         gc = ConnectionTypeHelper.FindAdapterConnections(uow,
-                            ConnectionAdapterGroupEnum.GPRS,
+                            ConnectionAdapterGroupEnum.Gprs,
                             Program.ServiceCore.SystemNode.Id,
-                            idConnectionType: null,
+                            skipGroupConnectionId: null,
                             null,
                             this.GPRSSysInfo.Port).FirstOrDefault();
                     else if (this.Bars02MultiportGPRSSysInfo != null)
                         gc = ConnectionTypeHelper.FindAdapterConnections(uow,
                             ConnectionAdapterGroupEnum.GPRS_BARS02_MULTIPORT,
                             Program.ServiceCore.SystemNode.Id,
-                            idConnectionType: null,
-                            this.Bars02MultiportGPRSSysInfo.AdapterId).FirstOrDefault();
+                            skipGroupConnectionId: null,
+                            this.Bars02MultiportGPRSSysInfo.AdapterId, null).FirstOrDefault();
                     else if (this.UsrGprs730SysInfo != null)
                         gc = ConnectionTypeHelper.FindAdapterConnections(uow,
                             ConnectionAdapterGroupEnum.GPRS_USR_730S5,
                             Program.ServiceCore.SystemNode.Id,
-                            idConnectionType: null,
-                            this.UsrGprs730SysInfo.AdapterId).FirstOrDefault();
+                            skipGroupConnectionId: null,
+                            this.UsrGprs730SysInfo.AdapterId, null).FirstOrDefault();
 
                     else if (this.iRZSysInfo != null)
                         gc = ConnectionTypeHelper.FindAdapterConnections(uow,
                             ConnectionAdapterGroupEnum.GPRS_IRZ,
                             Program.ServiceCore.SystemNode.Id,
-                            idConnectionType: null,
-                            this.iRZSysInfo.imei).FirstOrDefault();
+                            skipGroupConnectionId: null,
+                            this.iRZSysInfo.imei, null).FirstOrDefault();
                     else if (this.BitCordSprutNetGPRSSysInfo != null)
                         gc = ConnectionTypeHelper.FindAdapterConnections(uow,
                             ConnectionAdapterGroupEnum.GPRS_BITCORD_SPRUTNET,
                             Program.ServiceCore.SystemNode.Id,
-                            idConnectionType: null,
-                            this.BitCordSprutNetGPRSSysInfo.imei).FirstOrDefault();
+                            skipGroupConnectionId: null,
+                            this.BitCordSprutNetGPRSSysInfo.imei, null).FirstOrDefault();
                     else if (this.PulsarGPRSSysInfo != null)
                         gc = ConnectionTypeHelper.FindAdapterConnections(uow,
                             ConnectionAdapterGroupEnum.GPRS_PULSAR,
                             Program.ServiceCore.SystemNode.Id,
-                            idConnectionType: null,
-                            this.PulsarGPRSSysInfo.AdapterId).FirstOrDefault();
+                            skipGroupConnectionId: null,
+                            this.PulsarGPRSSysInfo.AdapterId, null).FirstOrDefault();
                     else if (this.RobustelGPRSSysInfo != null)
                         gc = ConnectionTypeHelper.FindAdapterConnections(uow,
                             ConnectionAdapterGroupEnum.GPRS_ROBUSTEL,
                             Program.ServiceCore.SystemNode.Id,
-                            idConnectionType: null,
-                            this.RobustelGPRSSysInfo.AdapterId).FirstOrDefault();
+                            skipGroupConnectionId: null,
+                            this.RobustelGPRSSysInfo.AdapterId, null).FirstOrDefault();
                     else if (this.EbyteGPRSSysInfo != null)
                         gc = ConnectionTypeHelper.FindAdapterConnections(uow,
                             ConnectionAdapterGroupEnum.GPRS_EBYTE,
                             Program.ServiceCore.SystemNode.Id,
-                            idConnectionType: null,
-                            this.EbyteGPRSSysInfo.AdapterId).FirstOrDefault();
+                            skipGroupConnectionId: null,
+                            this.EbyteGPRSSysInfo.AdapterId, null).FirstOrDefault();
                     else if (this.LersLiteSysInfo != null)
                         gc = ConnectionTypeHelper.FindAdapterConnections(uow,
-                            ConnectionAdapterGroupEnum.LERS_LITE,
+                            ConnectionAdapterGroupEnum.Lers_Lite,
                             Program.ServiceCore.SystemNode.Id,
-                            idConnectionType: null,
-                            this.LersLiteSysInfo.serial).FirstOrDefault();
+                            skipGroupConnectionId: null,
+                            this.LersLiteSysInfo.serial, null).FirstOrDefault();
                     else if (this.LersPlusSysInfo != null)
                         gc = ConnectionTypeHelper.FindAdapterConnections(uow,
-                            ConnectionAdapterGroupEnum.LERS_PLUS,
+                            ConnectionAdapterGroupEnum.Lers_Plus,
                             Program.ServiceCore.SystemNode.Id,
-                            idConnectionType: null,
-                            this.LersPlusSysInfo.serial).FirstOrDefault();
+                            skipGroupConnectionId: null,
+                            this.LersPlusSysInfo.serial, null).FirstOrDefault();
                     else if (this.Karat902SysInfo != null)
                         gc = ConnectionTypeHelper.FindAdapterConnections(uow,
                             ConnectionAdapterGroupEnum.GPRS_KARAT_9_02,
                             Program.ServiceCore.SystemNode.Id,
-                            idConnectionType: null,
-                            this.Karat902SysInfo.AdapterId).FirstOrDefault();
+                            skipGroupConnectionId: null,
+                            this.Karat902SysInfo.AdapterId, null).FirstOrDefault();
                     else if (this.Eldis1203GPRSSysInfo != null)
                         gc = ConnectionTypeHelper.FindAdapterConnections(uow,
                             ConnectionAdapterGroupEnum.ELDIS_1203,
                             Program.ServiceCore.SystemNode.Id,
-                            idConnectionType: null,
-                            this.Eldis1203GPRSSysInfo.IMEI).FirstOrDefault();
+                            skipGroupConnectionId: null,
+                            this.Eldis1203GPRSSysInfo.IMEI, null).FirstOrDefault();
 
                     // No match leaves gdef null, so nothing is updated for an unknown modem.
                     if (gc != null)

@@ -262,7 +262,7 @@ namespace ObvaTo.Services.TransportService
                     }
 
                     this.UniqueNumber = 0x00; // так как используется модем передатчика, то уникальный номер всегда равен 0 (ноль)
-                    this.AuthState = AuthStateEnum.Complete; // при подключении используется модем передатчика, аутентификация не используется, сразу устанавливаем в значение "завершено"
+                    this.AuthState = AuthStateEnum.AUTH; // при подключении используется модем передатчика, аутентификация не используется, сразу устанавливаем в значение "завершено"
 
                     if (this.IsIncomingConnection)
                     {
@@ -300,10 +300,10 @@ namespace ObvaTo.Services.TransportService
             else if (GroupConnection.Type == Data.ConnectionTypeEnum.WebSocketTts || GroupConnection.Type == Data.ConnectionTypeEnum.TcpTts ||
                 GroupConnection.Type == Data.ConnectionTypeEnum.WebSocketTtsWioter)
             {
-                if (this.AuthState == AuthStateEnum.RequestAuthData)
+                if (this.AuthState == AuthStateEnum.WAIT)
                 {
                     Data.TeleofisSysInfo TeleofisSysInfo = TeleofisAuthProtocol.decode(stream);
-                    this.AuthState = AuthStateEnum.Complete;
+                    this.AuthState = AuthStateEnum.AUTH;
 
                     bool firstTime = this.TeleofisSysInfo == null;
                     if (firstTime) this.TeleofisSysInfo = TeleofisSysInfo;
@@ -337,7 +337,7 @@ namespace ObvaTo.Services.TransportService
                     DoPresentConnection();
                     return firstTime;
                 }
-                else if (this.AuthState == AuthStateEnum.Complete)
+                else if (this.AuthState == AuthStateEnum.AUTH)
                 {
                     responseData = CurrentEquipRequest?.Equip?.Driver?.GetResponse(stream, CurrentEquipRequest);
                     if (responseData == null) return false;
@@ -359,10 +359,10 @@ namespace ObvaTo.Services.TransportService
                     }
                 }
 
-                if (this.AuthState == AuthStateEnum.RequestAuthData)
+                if (this.AuthState == AuthStateEnum.WAIT)
                 {
                     Data.iRZSysInfo iRZSysInfo = iRZ_ATMProtocol.decodeStartLog(stream);
-                    this.AuthState = AuthStateEnum.Complete;
+                    this.AuthState = AuthStateEnum.AUTH;
 
                     Boolean firstTime = this.iRZSysInfo == null;
                     if (firstTime) this.iRZSysInfo = iRZSysInfo;
@@ -396,7 +396,7 @@ namespace ObvaTo.Services.TransportService
                     DoPresentConnection();
                     return firstTime;
                 }
-                else if (this.AuthState == AuthStateEnum.Complete || this.AuthState == AuthStateEnum.Undefined)
+                else if (this.AuthState == AuthStateEnum.AUTH || this.AuthState == AuthStateEnum.UNAUTH)
                 {
                     if (this.iRZSysInfo.encapsulation)
                     {
@@ -434,7 +434,7 @@ namespace ObvaTo.Services.TransportService
             }
             else if (GroupConnection.Type == Data.ConnectionTypeEnum.ModemEsco)
             {
-                if (this.AuthState == AuthStateEnum.RequestAuthData)
+                if (this.AuthState == AuthStateEnum.WAIT)
                 {
                     Data.EscoGPRSSysInfo escoGPRSSysInfo = EscoGPRSAuthProtocol.decode(stream);
                     if (escoGPRSSysInfo == null)
@@ -442,7 +442,7 @@ namespace ObvaTo.Services.TransportService
                         this.Error = Data.ErrorEnum.SI_MSG_FRAME_LEN;
                         return false;
                     }
-                    this.AuthState = AuthStateEnum.Complete;
+                    this.AuthState = AuthStateEnum.AUTH;
 
                     bool firstTime = this.EscoGPRSSysInfo == null;
                     if (firstTime) this.EscoGPRSSysInfo = escoGPRSSysInfo;
@@ -474,7 +474,7 @@ namespace ObvaTo.Services.TransportService
                     DoPresentConnection();
                     return firstTime;
                 }
-                else if (this.AuthState == AuthStateEnum.Complete)
+                else if (this.AuthState == AuthStateEnum.AUTH)
                 {
                     responseData = CurrentEquipRequest?.Equip?.Driver?.GetResponse(stream, CurrentEquipRequest);
                     if (responseData == null) return false;
@@ -482,7 +482,7 @@ namespace ObvaTo.Services.TransportService
             }
             else if (GroupConnection.Type == Data.ConnectionTypeEnum.ModemEldis || GroupConnection.Type == Data.ConnectionTypeEnum.ModemEldisIpSwitch)
             {
-                if (this.AuthState == AuthStateEnum.RequestAuthData)
+                if (this.AuthState == AuthStateEnum.WAIT)
                 {
                     Data.EldisGPRSSysInfo eldisGPRSSysInfo = EldisGPRSAuthProtocol.decode(stream);
                     if (eldisGPRSSysInfo == null)
@@ -490,7 +490,7 @@ namespace ObvaTo.Services.TransportService
                         this.Error = Data.ErrorEnum.SI_MSG_FRAME_LEN;
                         return false;
                     }
-                    this.AuthState = AuthStateEnum.Complete;
+                    this.AuthState = AuthStateEnum.AUTH;
 
                     bool firstTime = this.EldisGPRSSysInfo == null;
                     if (firstTime) this.EldisGPRSSysInfo = eldisGPRSSysInfo;
@@ -522,7 +522,7 @@ namespace ObvaTo.Services.TransportService
                     DoPresentConnection();
                     return firstTime;
                 }
-                else if (this.AuthState == AuthStateEnum.Complete)
+                else if (this.AuthState == AuthStateEnum.AUTH)
                 {
                     responseData = CurrentEquipRequest?.Equip?.Driver?.GetResponse(stream, CurrentEquipRequest);
                     if (responseData == null) return false;
@@ -530,7 +530,7 @@ namespace ObvaTo.Services.TransportService
             }
             else if (this.GroupConnection.Type == Data.ConnectionTypeEnum.LoRaServer)
             {
-                if (this.AuthState == AuthStateEnum.RequestAuthData)
+                if (this.AuthState == AuthStateEnum.WAIT)
                 {
                     Program.Log.Write(VspLogMessageType.Debug, "Session {0}. Сервер Вега: {1}:{2}", this.Id, this.LoRaServer.NetworkAddress, this.LoRaServer.NetworkPort);
                     UserAuthResp response = UserAuthResp.fromJSON(System.Text.Encoding.UTF8.GetString(stream.GetBuffer()));
@@ -543,12 +543,12 @@ namespace ObvaTo.Services.TransportService
                     }
 
                     //Отправка первого запроса
-                    this.AuthState = AuthStateEnum.Complete;
+                    this.AuthState = AuthStateEnum.AUTH;
                     this.webSocket.Send(new ReturnSavedDataReq(CurrentEquipRequest).toJson());
                     this.UpdateLastTransaction();
                     return false;
                 }
-                else if (this.AuthState == AuthStateEnum.Complete)
+                else if (this.AuthState == AuthStateEnum.AUTH)
                 {
                     ReturnSavedDataResp response = ReturnSavedDataResp.fromJSON(System.Text.Encoding.UTF8.GetString(stream.GetBuffer()));
 
@@ -583,9 +583,9 @@ namespace ObvaTo.Services.TransportService
             else if (GroupConnection.Type == Data.ConnectionTypeEnum.ModemIridiumAtPort || GroupConnection.Type == Data.ConnectionTypeEnum.ModemIridiumDirectPort ||
             GroupConnection.Type == Data.ConnectionTypeEnum.ModemIridiumMaintenancePort)
             {
-                if (this.AuthState == AuthStateEnum.RequestAuthData)
+                if (this.AuthState == AuthStateEnum.WAIT)
                 {
-                    this.AuthState = AuthStateEnum.HardwareSelection;
+                    this.AuthState = AuthStateEnum.ACTIVATION;
                     Data.Bars02MultiportGPRSSysInfo Bars02MultiportGPRSSysInfoTemp = Bars02Protocol.decode(stream);
                     if (Bars02MultiportGPRSSysInfoTemp == null)
                     {
@@ -645,9 +645,9 @@ namespace ObvaTo.Services.TransportService
                     DoPresentConnection();
                     return firstTime;
                 }
-                else if (this.AuthState == AuthStateEnum.HardwareSelection)
+                else if (this.AuthState == AuthStateEnum.ACTIVATION)
                 {
-                    this.AuthState = AuthStateEnum.Complete;
+                    this.AuthState = AuthStateEnum.AUTH;
 
                     if (!Bars02MultiportProtocol.IsActivationAdapterError(stream))
                     {
@@ -664,10 +664,10 @@ namespace ObvaTo.Services.TransportService
                     }
                     return true;
                 }
-                else if (this.AuthState == AuthStateEnum.Complete)
+                else if (this.AuthState == AuthStateEnum.AUTH)
                 {
                     responseData = CurrentEquipRequest?.Equip?.Driver?.GetResponse(stream, CurrentEquipRequest);
-                    if (this.State != Data.Transport.TsSessionStateEnum.OutgoingConnect || this.CurrentEquipRequest == null || this.CurrentEquipRequest.Status != EquipRequestStatusEnum.RequestSending)
+                    if (this.State != Data.Transport.TsSessionStateEnum.OutgoingConnect || this.CurrentEquipRequest == null || this.CurrentEquipRequest.Status != EquipRequestStatusEnum.InProcess)
                     {
                         if (Bars02MultiportProtocol.IsNeedReconnect(stream))
                         {
@@ -682,9 +682,9 @@ namespace ObvaTo.Services.TransportService
 
             else if (GroupConnection.Type == Data.ConnectionTypeEnum.TcpTtsAT)
             {
-                if (this.AuthState == AuthStateEnum.RequestAuthData)
+                if (this.AuthState == AuthStateEnum.WAIT)
                 {
-                    this.AuthState = AuthStateEnum.Complete;
+                    this.AuthState = AuthStateEnum.AUTH;
                     Data.UsrGprs730SysInfo UsrGprs730SysInfoTemp = UsrGprs730Protocol.decode(stream);
                     if (UsrGprs730SysInfoTemp == null)
                     {
@@ -739,7 +739,7 @@ namespace ObvaTo.Services.TransportService
                     DoPresentConnection();
                     return firstTime;
                 }
-                else if (this.AuthState == AuthStateEnum.Complete)
+                else if (this.AuthState == AuthStateEnum.AUTH)
                 {
                     responseData = CurrentEquipRequest?.Equip?.Driver?.GetResponse(stream, CurrentEquipRequest);
                     if (responseData == null) return false;
@@ -748,7 +748,7 @@ namespace ObvaTo.Services.TransportService
 
             else if (GroupConnection.Type == Data.ConnectionTypeEnum.BitCord)
             {
-                if (this.AuthState == AuthStateEnum.RequestAuthData)
+                if (this.AuthState == AuthStateEnum.WAIT)
                 {
                     Data.BitCordSprutNetGPRSSysInfo bitCordSysInfo = BitCordAuthProtocol.decode(stream);
                     if (bitCordSysInfo == null)
@@ -756,7 +756,7 @@ namespace ObvaTo.Services.TransportService
                         this.Error = Data.ErrorEnum.SI_MSG_FRAME_LEN;
                         return false;
                     }
-                    this.AuthState = AuthStateEnum.Complete;
+                    this.AuthState = AuthStateEnum.AUTH;
 
                     bool firstTime = this.BitCordSprutNetGPRSSysInfo == null;
                     if (firstTime) this.BitCordSprutNetGPRSSysInfo = bitCordSysInfo;
@@ -788,10 +788,10 @@ namespace ObvaTo.Services.TransportService
                     DoPresentConnection();
                     return firstTime;
                 }
-                else if (this.AuthState == AuthStateEnum.Complete)
+                else if (this.AuthState == AuthStateEnum.AUTH)
                 {
                     responseData = CurrentEquipRequest?.Equip?.Driver?.GetResponse(stream, CurrentEquipRequest);
-                    if (this.State != Data.Transport.TsSessionStateEnum.OutgoingConnect || this.CurrentEquipRequest == null || this.CurrentEquipRequest.Status != EquipRequestStatusEnum.RequestSending)
+                    if (this.State != Data.Transport.TsSessionStateEnum.OutgoingConnect || this.CurrentEquipRequest == null || this.CurrentEquipRequest.Status != EquipRequestStatusEnum.InProcess)
                         Program.Log.Write(VspLogMessageType.Debug, "Session {0}. BitCord {1}: HeartBeat. Уровень сигнала {2}", this.Id, this.BitCordSprutNetGPRSSysInfo.imei, this.BitCordSprutNetGPRSSysInfo.rssi);
 
                     if (responseData == null) return false;
@@ -799,7 +799,7 @@ namespace ObvaTo.Services.TransportService
             }
             else if (GroupConnection.Type == Data.ConnectionTypeEnum.Pulsar)
             {
-                if (this.AuthState == AuthStateEnum.RequestAuthData)
+                if (this.AuthState == AuthStateEnum.WAIT)
                 {
                     Data.PulsarGPRSSysInfo pulsarGPRSSysInfo = PulsarGPRSProtocol.decode(stream);
                     if (pulsarGPRSSysInfo == null)
@@ -807,7 +807,7 @@ namespace ObvaTo.Services.TransportService
                         this.Error = Data.ErrorEnum.SI_MSG_FRAME_LEN;
                         return false;
                     }
-                    this.AuthState = AuthStateEnum.Complete;
+                    this.AuthState = AuthStateEnum.AUTH;
 
                     bool firstTime = this.PulsarGPRSSysInfo == null;
                     if (firstTime) this.PulsarGPRSSysInfo = pulsarGPRSSysInfo;
@@ -839,7 +839,7 @@ namespace ObvaTo.Services.TransportService
                     DoPresentConnection();
                     return firstTime;
                 }
-                else if (this.AuthState == AuthStateEnum.Complete)
+                else if (this.AuthState == AuthStateEnum.AUTH)
                 {
                     responseData = CurrentEquipRequest?.Equip?.Driver?.GetResponse(stream, CurrentEquipRequest);
                     if (responseData == null) return false;
@@ -847,10 +847,10 @@ namespace ObvaTo.Services.TransportService
             }
             else if (GroupConnection.Type == Data.ConnectionTypeEnum.ModemEbyte)
             {
-                if (this.AuthState == AuthStateEnum.RequestAuthData)
+                if (this.AuthState == AuthStateEnum.WAIT)
                 {
                     Data.EbyteGPRSSysInfo ebyteGPRSSysInfo = EbyteGPRSProtocol.decode(stream);
-                    this.AuthState = AuthStateEnum.Complete;
+                    this.AuthState = AuthStateEnum.AUTH;
 
                     bool firstTime = this.EbyteGPRSSysInfo == null;
                     if (firstTime) this.EbyteGPRSSysInfo = ebyteGPRSSysInfo;
@@ -882,7 +882,7 @@ namespace ObvaTo.Services.TransportService
                     DoPresentConnection();
                     return firstTime;
                 }
-                else if (this.AuthState == AuthStateEnum.Complete)
+                else if (this.AuthState == AuthStateEnum.AUTH)
                 {
                     responseData = CurrentEquipRequest?.Equip?.Driver?.GetResponse(stream, CurrentEquipRequest);
                     if (responseData == null) return false;
@@ -893,7 +893,7 @@ namespace ObvaTo.Services.TransportService
                 GroupConnection.Type == Data.ConnectionTypeEnum.ModemLersLiteOld ||
                 GroupConnection.Type == Data.ConnectionTypeEnum.ModemLersLiteOldMaintenance)
             {
-                if (this.AuthState == AuthStateEnum.RequestAuthData)
+                if (this.AuthState == AuthStateEnum.WAIT)
                 {
                     Data.LersLiteSysInfo lersLiteSysInfo = LersLiteProtocol.decode(stream);
                     if (lersLiteSysInfo == null)
@@ -901,7 +901,7 @@ namespace ObvaTo.Services.TransportService
                         this.Error = Data.ErrorEnum.SI_MSG_FRAME_LEN;
                         return false;
                     }
-                    this.AuthState = AuthStateEnum.Complete;
+                    this.AuthState = AuthStateEnum.AUTH;
 
                     bool firstTime = this.LersLiteSysInfo == null;
                     if (firstTime) this.LersLiteSysInfo = lersLiteSysInfo;
@@ -933,7 +933,7 @@ namespace ObvaTo.Services.TransportService
                     DoPresentConnection();
                     return firstTime;
                 }
-                else if (this.AuthState == AuthStateEnum.Complete)
+                else if (this.AuthState == AuthStateEnum.AUTH)
                 {
                     responseData = CurrentEquipRequest?.Equip?.Driver?.GetResponse(stream, CurrentEquipRequest);
                     if (responseData == null) return false;
@@ -944,7 +944,7 @@ namespace ObvaTo.Services.TransportService
                 GroupConnection.Type == Data.ConnectionTypeEnum.ModemLersPlusOldMaintenance ||
                 GroupConnection.Type == Data.ConnectionTypeEnum.ModemLersPlusMaintenance)
             {
-                if (this.AuthState == AuthStateEnum.RequestAuthData)
+                if (this.AuthState == AuthStateEnum.WAIT)
                 {
                     Data.LersPlusSysInfo lersPlusSysInfo = LersPlusProtocol.decode(stream);
                     if (lersPlusSysInfo == null)
@@ -952,7 +952,7 @@ namespace ObvaTo.Services.TransportService
                         this.Error = Data.ErrorEnum.SI_MSG_FRAME_LEN;
                         return false;
                     }
-                    this.AuthState = AuthStateEnum.Complete;
+                    this.AuthState = AuthStateEnum.AUTH;
 
                     bool firstTime = this.LersPlusSysInfo == null;
                     if (firstTime) this.LersPlusSysInfo = lersPlusSysInfo;
@@ -984,7 +984,7 @@ namespace ObvaTo.Services.TransportService
                     DoPresentConnection();
                     return firstTime;
                 }
-                else if (this.AuthState == AuthStateEnum.Complete)
+                else if (this.AuthState == AuthStateEnum.AUTH)
                 {
                     responseData = CurrentEquipRequest?.Equip?.Driver?.GetResponse(stream, CurrentEquipRequest);
                     if (responseData == null) return false;
@@ -994,10 +994,10 @@ namespace ObvaTo.Services.TransportService
                 GroupConnection.Type == Data.ConnectionTypeEnum.P2pKarat902Gsm ||
                 GroupConnection.Type == Data.ConnectionTypeEnum.P2pKarat902AT)
             {
-                if (this.AuthState == AuthStateEnum.RequestAuthData)
+                if (this.AuthState == AuthStateEnum.WAIT)
                 {
                     Data.Karat902SysInfo karat902SysInfo = Karat902Protocol.decode(stream);
-                    this.AuthState = AuthStateEnum.Complete;
+                    this.AuthState = AuthStateEnum.AUTH;
 
                     bool firstTime = this.Karat902SysInfo == null;
                     if (firstTime) this.Karat902SysInfo = karat902SysInfo;
@@ -1029,7 +1029,7 @@ namespace ObvaTo.Services.TransportService
                     DoPresentConnection();
                     return firstTime;
                 }
-                else if (this.AuthState == AuthStateEnum.Complete)
+                else if (this.AuthState == AuthStateEnum.AUTH)
                 {
                     responseData = CurrentEquipRequest?.Equip?.Driver?.GetResponse(stream, CurrentEquipRequest);
                     if (responseData == null) return false;
@@ -1037,7 +1037,7 @@ namespace ObvaTo.Services.TransportService
             }
             else if (GroupConnection.Type == Data.ConnectionTypeEnum.ModemEldis1203)
             {
-				if (this.AuthState == AuthStateEnum.RequestAuthData)
+				if (this.AuthState == AuthStateEnum.WAIT)
 				{
 					Data.Eldis1203GPRSSysInfo eldisGPRSSysInfo = Eldis1203GPRSAuthProtocol.decode(stream);
                     if (eldisGPRSSysInfo == null)
@@ -1045,7 +1045,7 @@ namespace ObvaTo.Services.TransportService
                         this.Error = Data.ErrorEnum.SI_MSG_FRAME_LEN;
                         return false;
                     }
-					this.AuthState = AuthStateEnum.Complete;
+					this.AuthState = AuthStateEnum.AUTH;
 					
 					bool firstTime = this.Eldis1203GPRSSysInfo == null;
 					if (firstTime) this.Eldis1203GPRSSysInfo = eldisGPRSSysInfo;
@@ -1077,7 +1077,7 @@ namespace ObvaTo.Services.TransportService
                     DoPresentConnection();
 					return firstTime;
 				}
-				else if (this.AuthState == AuthStateEnum.Complete)
+				else if (this.AuthState == AuthStateEnum.AUTH)
 				{
 					responseData = CurrentEquipRequest?.Equip?.Driver?.GetResponse(stream, CurrentEquipRequest);
 					if (responseData == null) return false;
@@ -1087,10 +1087,10 @@ namespace ObvaTo.Services.TransportService
 					GroupConnection.Type == Data.ConnectionTypeEnum.ModemRobustelMaintenance ||
 					GroupConnection.Type == Data.ConnectionTypeEnum.ModemRobustel)
             {
-                if (this.AuthState == AuthStateEnum.RequestAuthData)
+                if (this.AuthState == AuthStateEnum.WAIT)
                 {
                     Data.RobustelGPRSSysInfo robustelGPRSSysInfo = RobustelGPRSProtocol.decode(stream);
-                    this.AuthState = AuthStateEnum.Complete;
+                    this.AuthState = AuthStateEnum.AUTH;
 
                     bool firstTime = this.RobustelGPRSSysInfo == null;
                     if (firstTime) this.RobustelGPRSSysInfo = robustelGPRSSysInfo;
@@ -1122,14 +1122,14 @@ namespace ObvaTo.Services.TransportService
                     DoPresentConnection();
                     return firstTime;
                 }
-                else if (this.AuthState == AuthStateEnum.Complete)
+                else if (this.AuthState == AuthStateEnum.AUTH)
                 {
                     responseData = CurrentEquipRequest?.Equip?.Driver?.GetResponse(stream, CurrentEquipRequest);
                     if (responseData == null) return false;
                 }
             }
 
-            if (this.State != Data.Transport.TsSessionStateEnum.OutgoingConnect || this.CurrentEquipRequest == null || this.CurrentEquipRequest.Status != EquipRequestStatusEnum.RequestSending)
+            if (this.State != Data.Transport.TsSessionStateEnum.OutgoingConnect || this.CurrentEquipRequest == null || this.CurrentEquipRequest.Status != EquipRequestStatusEnum.InProcess)
             {
                 stream.SetLength(0); //Очищаем входные данные
                 return false;
@@ -1163,7 +1163,7 @@ namespace ObvaTo.Services.TransportService
                         case 0x7F: //ошибка
                             switch (SpDataProtocol.GetSpDataError(SPDataPackage))
                             {
-                                case SpDataErrorEnum.Success:
+                                case SpDataErrorEnum.Ok:
                                     break;
                                 case SpDataErrorEnum.UnknownERA:
                                     currentError = Data.ErrorEnum.SP_AUTH_ERROR;

@@ -4,10 +4,8 @@ using ObvaTo.Data;
 using ObvaTo.Data.Transport;
 using ObvaTo.Drivers;
 using ObvaTo.Guardant;
-using TransportProto;
 using Google.Protobuf;
 using System.IO.Ports;
-using ObvaTo.Data.JetEntities;
 using System.Diagnostics;
 using System.Timers;
 
@@ -53,7 +51,7 @@ namespace ObvaTo.Services.TransportService
             ResetError = error;
             switch (GroupConnection.Type)
             {
-                case ConnectionTypeEnum.AssvCsd: // Tcp подключение и модемное подключение
+                case ConnectionTypeEnum.ASSV_CSD: // Tcp подключение и модемное подключение
                     // An AssvCsd session with an open serial port first sends the ASSV reset
                     // frame. On the next pass ModemBreakState is AssvReset, so control falls
                     // through to the modem hang-up steps.
@@ -100,10 +98,10 @@ namespace ObvaTo.Services.TransportService
                     // Either the error is set, or the session moves on to NewData when equipment
                     // tasks remain, otherwise to Finish. The state is not changed when an error is
                     // set. ResetError is cleared so that a later break does not report it again.
-                    if (ResetError != ErrorEnum.NO_ERROR)// Установить ошибку
+                    if (ResetError != ErrorEnum.Ok)// Установить ошибку
                     {
                         Error = ResetError;
-                        ResetError = ErrorEnum.NO_ERROR;
+                        ResetError = ErrorEnum.Ok;
                     }
                     else
                         State = HasEquipTasks ? TsSessionStateEnum.NewData : TsSessionStateEnum.Finish; // Продолжаем готовить запросы
@@ -114,10 +112,10 @@ namespace ObvaTo.Services.TransportService
                     CloseSerial();
                     // Unlike the modem branch, this uses the error argument directly, because the
                     // port is closed in a single call.
-                    if (error != ErrorEnum.NO_ERROR)// Установить ошибку
+                    if (error != ErrorEnum.Ok)// Установить ошибку
                     {
                         Error = error;
-                        ResetError = ErrorEnum.NO_ERROR;
+                        ResetError = ErrorEnum.Ok;
                         var str = string.Format("Session {0}. закрываем порт с ошибкой {1}", Id, error.ToString());
                         Program.Log.Write(VspLogMessageType.Debug, str);
                     }
@@ -129,10 +127,10 @@ namespace ObvaTo.Services.TransportService
                     break;
                 case ConnectionTypeEnum.EquipmentUSB: // Прямое подключение к вычислителю через USB
                     CloseUsbDevice();
-                    if (error != ErrorEnum.NO_ERROR)// Установить ошибку
+                    if (error != ErrorEnum.Ok)// Установить ошибку
                     {
                         Error = error;
-                        ResetError = ErrorEnum.NO_ERROR;
+                        ResetError = ErrorEnum.Ok;
                         var str = string.Format("Session {0}. Закрываем USB-устройство с ошибкой {1}", Id, error.ToString());
                         Program.Log.Write(VspLogMessageType.Debug, str);
                     }
@@ -190,10 +188,10 @@ namespace ObvaTo.Services.TransportService
                                 RedirectSocket.CloseSafely(); RedirectSocket = null;
                             }
                             // Установить ошибку
-                            if (ResetError != ErrorEnum.NO_ERROR)
+                            if (ResetError != ErrorEnum.Ok)
                             {
                                 Error = ResetError;
-                                ResetError = ErrorEnum.NO_ERROR;
+                                ResetError = ErrorEnum.Ok;
                             }
                             else
                                 State = HasEquipTasks ? TsSessionStateEnum.NewData : TsSessionStateEnum.Finish; // Продолжаем готовить запросы
@@ -205,10 +203,10 @@ namespace ObvaTo.Services.TransportService
                         // serial port, and it has to be released here.
                         if (GroupConnection.Type == ConnectionTypeEnum.TcpDalrevikKIU)
                             CloseSerial(); // порт заформирован только на УСПД, коннект АССВ идет в одну точку
-                        if (error != ErrorEnum.NO_ERROR)// Установить ошибку
+                        if (error != ErrorEnum.Ok)// Установить ошибку
                         {
                             Error = error;
-                            ResetError = ErrorEnum.NO_ERROR;
+                            ResetError = ErrorEnum.Ok;
                         }
                         else
                             State = HasEquipTasks ? TsSessionStateEnum.NewData : TsSessionStateEnum.Finish; // Продолжаем готовить запросы
@@ -228,10 +226,10 @@ namespace ObvaTo.Services.TransportService
                         webSocket = null;
                     }
                     // Установить ошибку
-                    if (ResetError != ErrorEnum.NO_ERROR)
+                    if (ResetError != ErrorEnum.Ok)
                     {
                         Error = ResetError;
-                        ResetError = ErrorEnum.NO_ERROR;
+                        ResetError = ErrorEnum.Ok;
                     }
                     else
                         State = HasEquipTasks ? TsSessionStateEnum.NewData : TsSessionStateEnum.Finish; // Продолжаем готовить запросы
@@ -269,10 +267,10 @@ namespace ObvaTo.Services.TransportService
                         || GroupConnection.Type == ConnectionTypeEnum.TcpClientAssvFreecalc || GroupConnection.Type == ConnectionTypeEnum.TcpClientAssvFreecalcIec
                         || GroupConnection.Type == ConnectionTypeEnum.EquipmentDirectIec)
                         CloseSerial();
-                    if (ResetError != ErrorEnum.NO_ERROR)// Установить ошибку
+                    if (ResetError != ErrorEnum.Ok)// Установить ошибку
                     {
                         Error = ResetError;
-                        ResetError = ErrorEnum.NO_ERROR;
+                        ResetError = ErrorEnum.Ok;
                     }
                     else
                         State = HasEquipTasks ? TsSessionStateEnum.NewData : TsSessionStateEnum.Finish; // Продолжаем готовить запросы
@@ -289,10 +287,10 @@ namespace ObvaTo.Services.TransportService
                     if (GroupConnection.NetworkPort.HasValue)
                         Program.ServiceCore.TransportTask.DetachFromListenSocket((int)GroupConnection.NetworkPort.Value, this);
                     // Установить ошибку
-                    if (ResetError != ErrorEnum.NO_ERROR)
+                    if (ResetError != ErrorEnum.Ok)
                     {
                         Error = ResetError;
-                        ResetError = ErrorEnum.NO_ERROR;
+                        ResetError = ErrorEnum.Ok;
                     }
                     else
                         State = HasEquipTasks ? TsSessionStateEnum.NewData : TsSessionStateEnum.Finish; // Продолжаем готовить запросы

@@ -7,6 +7,7 @@ using System.Linq;
 using System.Net;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
+using ProtocolType = System.Net.Sockets.ProtocolType;
 using System.Threading;
 using DevExpress.Xpo;
 using LibUsbDotNet;
@@ -207,7 +208,7 @@ namespace ObvaTo.Services.TransportService
                         case Data.ConnectionTypeEnum.GroupTcpGprsNikolaev2:
                             if (GPRSSysInfo != null) res = Data.Transport.TsChannelStateEnum.Session;
                             break;
-                        case Data.ConnectionTypeEnum.Bars02Gprs:
+                        case Data.ConnectionTypeEnum.Bars02GPRS:
                         case Data.ConnectionTypeEnum.BarsPanelGprs:
                         case Data.ConnectionTypeEnum.BarsTeleGprs:
                             if (Bars02MultiportGPRSSysInfo != null) res = Data.Transport.TsChannelStateEnum.Session;
@@ -218,7 +219,7 @@ namespace ObvaTo.Services.TransportService
                         case Data.ConnectionTypeEnum.BitCordSprutNEtGprs:
                             if (BitCordSprutNetGPRSSysInfo != null) res = Data.Transport.TsChannelStateEnum.Session;
                             break;
-                        case Data.ConnectionTypeEnum.PulsarGprs:
+                        case Data.ConnectionTypeEnum.PulsarGPRS:
                             if (PulsarGPRSSysInfo != null) res = Data.Transport.TsChannelStateEnum.Session;
                             break;
                         case Data.ConnectionTypeEnum.RobustelR2110Gprs:
@@ -230,7 +231,7 @@ namespace ObvaTo.Services.TransportService
                             if (EbyteGPRSSysInfo != null) res = Data.Transport.TsChannelStateEnum.Session;
                             break;
                         case Data.ConnectionTypeEnum.LersLite_Tcp:
-                        case Data.ConnectionTypeEnum.LersLite_Sms:
+                        case Data.ConnectionTypeEnum.LersLiteSms:
                         case Data.ConnectionTypeEnum.LersLite_Gsm:
                         case Data.ConnectionTypeEnum.LersLite_R2110_Gprs:
                             if (LersLiteSysInfo != null) res = Data.Transport.TsChannelStateEnum.Session;
@@ -339,6 +340,11 @@ namespace ObvaTo.Services.TransportService
         internal byte FirstEquipBusAddress;
         private Data.ErrorEnum ResetError;
         internal AuthStateEnum AuthState;
+        /// <summary>
+        /// The incoming connection already has its settings session (then it is not handed to another session).
+        /// </summary>
+        internal bool? HasSettingsSession { get; set; }
+        internal AssvSlaveSessionSpecTimings AssvSlaveSessionSpecTimings { get; set; }
         internal EquipRequest CurrentEquipRequest;
         internal Data.SimNumberEnum ActiveSim { get; set; }
         internal string ActivePhoneNumber { get; private set; }

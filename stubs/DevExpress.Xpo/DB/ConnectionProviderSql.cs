@@ -339,10 +339,8 @@ namespace DevExpress.Xpo.DB
                             missing.Add(table.Name + "." + column.Name);
                             work.Add(() => CreateColumn(table, column));
                         }
-                    foreach (var index in table.Indexes)
-                        if (!stored.Indexes.Any(i => string.Equals(i.Name, ComposeSafeConstraintName(index.Name), StringComparison.OrdinalIgnoreCase)
-                            || i.Columns.Cast<string>().SequenceEqual(index.Columns.Cast<string>(), StringComparer.OrdinalIgnoreCase)))
-                            work.Add(() => CreateIndex(table, index));
+                    // Indexes of a table that already exists are not added here: the database update (024 SyncBase)
+                    // drops and creates them itself after loading its data.
                 }
                 if (work.Count == 0) return UpdateSchemaResult.SchemaExists;
                 if (AutoCreateOption == AutoCreateOption.None)

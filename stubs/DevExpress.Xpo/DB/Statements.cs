@@ -103,6 +103,8 @@ namespace DevExpress.Xpo.DB
     public class QuerySortingCollection : List<SortingColumn> { }
 
     [Serializable]
+    [System.Xml.Serialization.XmlInclude(typeof(SelectStatement)), System.Xml.Serialization.XmlInclude(typeof(InsertStatement))]
+    [System.Xml.Serialization.XmlInclude(typeof(UpdateStatement)), System.Xml.Serialization.XmlInclude(typeof(DeleteStatement))]
     public class JoinNode
     {
         public DBTable Table { get; set; }

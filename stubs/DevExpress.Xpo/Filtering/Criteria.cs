@@ -57,7 +57,14 @@ namespace DevExpress.Data.Filtering
         bool IsValidOperandType(int operandIndex, int operandCount, Type type);
     }
 
+    /// <summary>Every kind of operator is listed for XmlSerializer: remote data stores carry statements as XML.</summary>
     [Serializable]
+    [System.Xml.Serialization.XmlInclude(typeof(OperandProperty)), System.Xml.Serialization.XmlInclude(typeof(OperandValue)), System.Xml.Serialization.XmlInclude(typeof(ConstantValue))]
+    [System.Xml.Serialization.XmlInclude(typeof(OperandParameter)), System.Xml.Serialization.XmlInclude(typeof(BinaryOperator)), System.Xml.Serialization.XmlInclude(typeof(UnaryOperator))]
+    [System.Xml.Serialization.XmlInclude(typeof(NotOperator)), System.Xml.Serialization.XmlInclude(typeof(NullOperator)), System.Xml.Serialization.XmlInclude(typeof(GroupOperator))]
+    [System.Xml.Serialization.XmlInclude(typeof(InOperator)), System.Xml.Serialization.XmlInclude(typeof(BetweenOperator)), System.Xml.Serialization.XmlInclude(typeof(FunctionOperator))]
+    [System.Xml.Serialization.XmlInclude(typeof(AggregateOperand)), System.Xml.Serialization.XmlInclude(typeof(Xpo.DB.QueryOperand)), System.Xml.Serialization.XmlInclude(typeof(Xpo.DB.QuerySubQueryContainer))]
+    [System.Xml.Serialization.XmlInclude(typeof(Xpo.DB.ParameterValue))]
     public abstract class CriteriaOperator
     {
         static readonly Dictionary<string, ICustomFunctionOperator> customFunctions = new Dictionary<string, ICustomFunctionOperator>(StringComparer.OrdinalIgnoreCase);
@@ -140,7 +147,15 @@ namespace DevExpress.Data.Filtering
     [Serializable]
     public class OperandValue : CriteriaOperator
     {
+        [System.Xml.Serialization.XmlIgnore]
         public virtual object Value { get; set; }
+        /// <summary>Value as XML carries it: an enum goes as its number (as the SQL generators write it).</summary>
+        [System.Xml.Serialization.XmlElement("Value")]
+        public object XmlValue
+        {
+            get => Value is Enum e ? Convert.ChangeType(e, Enum.GetUnderlyingType(e.GetType())) : Value;
+            set => Value = value;
+        }
         public OperandValue() { }
         public OperandValue(object value) { Value = value; }
         public override T Accept<T>(ICriteriaVisitor<T> visitor) => visitor.Visit(this);

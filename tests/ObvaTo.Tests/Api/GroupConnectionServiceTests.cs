@@ -1,9 +1,9 @@
 using System.Linq;
 using DevExpress.Xpo;
 using Newtonsoft.Json.Linq;
-using ObvaTo.Api.Enums;
 using ObvaTo.Api.Models.GroupConnection;
 using ObvaTo.Api.Services.GroupConnection;
+using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
 using ObvaTo.Tests.AppService;
 using Xunit;
@@ -39,22 +39,29 @@ namespace ObvaTo.Tests.Api
         }
 
         /// <summary>
-        /// Deleting a group that does not exist deletes nothing and reports no success text.
+        /// The check of an Eldis-1203 GPRS group finds a saved group with the same adapter id in the database
+        /// and refuses the second one.
         /// </summary>
         [Fact]
-        public void DeletingAMissingGroupChangesNothing()
+        public void ASecondGroupWithTheAdapterOfASavedOneIsRefused()
         {
             using var env = new ServiceTestEnvironment();
             env.StartService("ObvaTo.Services.AppService", env.AppServicePort);
             using var client = env.ConnectClient();
-            var service = new GroupConnectionService(client, null);
+            var groupType = new GroupConnectionTypeService(client, null, new GroupConnectionTypeServiceOptions { MustBeInGroup = true })
+                .ConnectionGroupTypes.Single(t => t.Type == ConnectionGroupTypeEnum.Eldis1203_GPRS);
+            var first = groupType.Create(env.SystemNodeId);
+            first.Name = "Элдис 1";
+            first.Adapter = "123456789012345";
+            new GroupConnectionService(client, null).Save(first).GetAwaiter().GetResult();
 
-            var result = service.Delete(int.MaxValue);
+            var second = groupType.Create(env.SystemNodeId);
+            second.Name = "Элдис 2";
+            second.Adapter = first.Adapter;
+            using var uow = client.CreateUnitOfWork();
+            var errors = groupType.Validate(uow, second);
 
-            Assert.Equal("Удаление группы:", result.Title);
-            Assert.Null(result.Text);
-            Assert.NotEqual(ResultType.Error, result.Type);
-            Assert.Empty(service.Edit(int.MaxValue).Properties());
+            Assert.Equal("Идентификатор адаптера должен быть уникальным.", (string)errors["adapter"]);
         }
     }
 }

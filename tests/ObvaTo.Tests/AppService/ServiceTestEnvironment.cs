@@ -36,7 +36,7 @@ namespace ObvaTo.Tests.AppService
         public ServiceTestEnvironment(bool licenceHolder = false)
         {
             InitHelperOfData.Init();
-            VspContentClasses.RegisterClasses();
+            RegisterContentClasses();
             Directory.CreateDirectory(VspGlobal.GetPath(VspPathEnum.DataPath, root));
             var syncBase = new SyncBase { WorkType = SetupWorkType.Install, progressInfo = new ProgressInfo(), DataSource = Database.DataSource, SqlIsSource = false };
             syncBase.Sync(new SyncTask { ProjectPath = VspGlobal.GetPath(VspPathEnum.DataPath, root), DBVersionOld = null, DBVersionNew = VspGlobal.DatabaseVersion });
@@ -47,6 +47,8 @@ namespace ObvaTo.Tests.AppService
             {
                 var node = new DbSystemNode(uow) { Name = "test", Guid = InstanceId.ToString("D"), InternalAddress = "127.0.0.1", ApplicationServicePort = AppServicePort, TransportServicePort = TransportServicePort };
                 uow.Query<DbUser>().Single(u => u.Name == "admin").Password = CryptHelper.GetHashFromString(AdminPassword);
+                // The setup program stores the product version after the update (025 MainForm.3); the services check it.
+                (uow.Query<DbSystemProperty>().FirstOrDefault(p => p.Name == "Product.Version") ?? new DbSystemProperty(uow) { Name = "Product.Version" }).Value = VspCommonHelper.GetVersionText(VspGlobal.ProductVersion, 2);
                 uow.CommitChanges();
                 SystemNodeId = node.Id;
                 if (licenceHolder)
@@ -63,15 +65,20 @@ namespace ObvaTo.Tests.AppService
         /// Starts a service program (its assembly is next to the tests) from a folder of its own that holds
         /// its settings files, as an installation has them beside the program.
         /// </summary>
-        public void StartService(string assemblyName, int waitPort)
+        public void StartService(string assemblyName, int waitPort, string arguments = null)
         {
             var bin = AppContext.BaseDirectory;
             var dir = Path.Combine(root, assemblyName);
             var installPath = Path.Combine(root, "install");
             Directory.CreateDirectory(dir);
             Directory.CreateDirectory(installPath);
+            // The program's own files are copied: the runtime takes the program's folder (where it
+            // reads its settings files) from the real path of its dll.
             foreach (var file in Directory.GetFiles(bin).Where(f => !f.EndsWith(".cfg")))
-                File.CreateSymbolicLink(Path.Combine(dir, Path.GetFileName(file)), file);
+                if (Path.GetFileName(file).StartsWith(assemblyName + "."))
+                    File.Copy(file, Path.Combine(dir, Path.GetFileName(file)));
+                else
+                    File.CreateSymbolicLink(Path.Combine(dir, Path.GetFileName(file)), file);
             foreach (var sub in Directory.GetDirectories(bin))
                 Directory.CreateSymbolicLink(Path.Combine(dir, Path.GetFileName(sub)), sub);
             var runtimeConfig = Path.Combine(dir, assemblyName + ".runtimeconfig.json");
@@ -89,7 +96,13 @@ namespace ObvaTo.Tests.AppService
                 $"<TransportServicePort>{TransportServicePort}</TransportServicePort><TransportServiceAssvPort>{FreePort()}</TransportServiceAssvPort><OpcServicePort>{FreePort()}</OpcServicePort>" +
                 $"<OpcServiceClientPort>{FreePort()}</OpcServiceClientPort><LoRaUplinkPort>{FreePort()}</LoRaUplinkPort></Network></VspServerConfiguration>");
 
-            var process = Process.Start(new ProcessStartInfo("dotnet", assemblyName + ".dll") { WorkingDirectory = dir, UseShellExecute = false });
+            var output = new System.Text.StringBuilder();
+            var process = new Process { StartInfo = new ProcessStartInfo("dotnet", assemblyName + ".dll" + (arguments == null ? "" : " " + arguments)) { WorkingDirectory = dir, UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true } };
+            process.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
+            process.ErrorDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
+            process.Start();
+            process.BeginOutputReadLine();
+            process.BeginErrorReadLine();
             processes.Add(process);
             var until = DateTime.UtcNow.AddSeconds(60);
             while (true)
@@ -103,6 +116,11 @@ namespace ObvaTo.Tests.AppService
                 catch (SocketException) when (DateTime.UtcNow < until && !process.HasExited)
                 {
                     Thread.Sleep(200);
+                }
+                catch (SocketException ex)
+                {
+                    lock (output)
+                        throw new InvalidOperationException(assemblyName + " did not start listening on " + waitPort + ":" + Environment.NewLine + output, ex);
                 }
             }
         }
@@ -124,7 +142,17 @@ namespace ObvaTo.Tests.AppService
             return client;
         }
 
-        private static int FreePort()
+        private static readonly object registerLock = new object();
+
+        /// <summary>The content classes are registered once per process (as a program does at start).</summary>
+        internal static void RegisterContentClasses()
+        {
+            lock (registerLock)
+                if (VspContent.TypedContents.Count == 0)
+                    VspContentClasses.RegisterClasses();
+        }
+
+        internal static int FreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();

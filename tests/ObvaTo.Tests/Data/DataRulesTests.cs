@@ -200,6 +200,57 @@ namespace ObvaTo.Tests.Data
         }
 
         [Fact]
+        public void PollSettingsAreStoredPerEquipAndAnEquipFollowsTheSystemUntilItHasItsOwn()
+        {
+            using var database = new PgTestDatabase();
+            using (var setupProvider = database.CreateProvider())
+                database.CreateSchemaWithTriggers(setupProvider);
+            using var db = new VspDatabase(database.CreateProvider(), DataLayerTypeEnum.Simple);
+
+            int equipId;
+            using (var uow = db.CreateUnitOfWork())
+            {
+                var system = PollDataProperties.FromDb(uow);
+                Assert.False(system.PollData.Enabled);
+                system.PollData.Enabled = true;
+                system.PollData.Properties.Data = PollDataTypeEnum.ArchiveHour | PollDataTypeEnum.TimeSync;
+                system.ToDb(uow, null);
+
+                var equipType = new DbEquipType(uow) { Name = "КАРАТ-307", Code = 1, Guid = Guid.NewGuid().ToString("D") };
+                var equip = new DbEquip(uow) { Name = "Тепловычислитель", SerialNumber = "1", EquipTypeId = equipType };
+                var own = PollDataProperties.FromDb(uow, equip);
+                Assert.True(own.PollData.Enabled);
+                Assert.Null(own.Control.Properties);
+                own.Control.Properties = new PollDataProperties.ControlProperties { RetryCount = 7, WaitingTime = TimeSpan.FromMinutes(90) };
+                own.Control.Properties.PeriodTimeSync.Period = new PollDataPeriod(PollDataPeriodTypeEnum.EveryHour, 6);
+                own.ToDb(uow, equip);
+                uow.CommitChanges();
+                equipId = equip.Id;
+            }
+
+            using (var uow = db.CreateUnitOfWork())
+            {
+                Assert.Equal(PollDataTypeEnum.ArchiveHour | PollDataTypeEnum.TimeSync, PollDataProperties.FromDb(uow).PollData.Properties.Data);
+                var equip = uow.GetObjectByKey<DbEquip>(equipId);
+                var read = PollDataProperties.FromDb(uow, new[] { equip })[equipId];
+                Assert.Null(read.PollData.Properties);
+                Assert.Equal(7, read.Control.Properties.RetryCount);
+                Assert.Equal(TimeSpan.FromMinutes(90), read.Control.Properties.WaitingTime);
+                Assert.Equal("EveryHour+6", read.Control.Properties[PollDataTypeEnum.TimeSync].Period.ToString());
+                read.Control.Properties = null;
+                read.ToDb(uow, equip);
+                uow.CommitChanges();
+            }
+
+            using (var uow = db.CreateUnitOfWork())
+            {
+                var equip = uow.GetObjectByKey<DbEquip>(equipId);
+                Assert.Null(PollDataProperties.FromDb(uow, equip).Control.Properties);
+                Assert.DoesNotContain(uow.Query<DbEquipProperty>().ToList(), p => p.Name.StartsWith("PollDataProperties.Control.Retry"));
+            }
+        }
+
+        [Fact]
         public void ADeletedObjectIsSeenAsARemoveDataEvent()
         {
             using var database = new PgTestDatabase();

@@ -14,7 +14,7 @@ namespace ObvaTo.Tests.Services
     {
         private static readonly Lazy<bool> Registered = new Lazy<bool>(() =>
         {
-            VspContentClasses.RegisterClasses();
+            ObvaTo.Tests.AppService.ServiceTestEnvironment.RegisterContentClasses();
             return true;
         });
 
@@ -31,6 +31,7 @@ namespace ObvaTo.Tests.Services
                 case AsDbSelectDataRequest c: c.Selects = new SelectStatement[0]; break;
                 case AsDbSelectDataResponse c: c.Result = new SelectedData(); break;
                 case AsDbWarpSelectDataRequest c: c.Selects = new SelectStatement[0]; break;
+                case AsDbWarpSelectDataResponse c: c.Result = new ArraySegment<byte>(new byte[] { 1, 2 }); break;
                 case AsDbUpdateSchemaRequest c: c.Tables = new DBTable[0]; break;
                 case AsDbGetStorageTablesResponse c: c.Result = new DBTable[0]; break;
                 case AsDbDoRequest c: c.Command = "Command"; break;

@@ -40,10 +40,10 @@ namespace ObvaTo.Api.Services.GroupConnection
                         _types.AddRange(_allTypes.Select(r => (r, t: ConnectionTypeHelper.FindConnectionGroupType(r.Type))).Where(r =>
                             r.t != null &&
                             r.t.ConnectionTypes.Count != 0 &&
-                            r.t.ConnectionTypes.Any(c => c.State == UsageStateEnum.ForRelease ||
-                                (c.State == UsageStateEnum.ForDebug && (VspGlobal.IsDebug || (cp != null && cp.AllowDebugEquips)))) &&
-                            (!Options.MustBeInGroup || r.t.ConnectionTypes.Any(c => (c.Capability & ConnectionTypeCapabilityEnum.ConnectionGroup) != 0)) &&
-                            (!Options.MustBeInSearch || r.t.ConnectionTypes.Any(c => (c.Capability & ConnectionTypeCapabilityEnum.Search) != 0)) &&
+                            r.t.ConnectionTypes.Any(c => c.State == UsageStateEnum.Release ||
+                                (c.State == UsageStateEnum.Debug && (VspGlobal.IsDebug || (cp != null && cp.AllowDebugEquips)))) &&
+                            (!Options.MustBeInGroup || r.t.ConnectionTypes.Any(c => (c.Capability & ConnectionTypeCapabilityEnum.UseInGroup) != 0)) &&
+                            (!Options.MustBeInSearch || r.t.ConnectionTypes.Any(c => (c.Capability & ConnectionTypeCapabilityEnum.UseInSearch) != 0)) &&
                             (!Options.MustBeInArchiveReader || r.t.ConnectionTypes.Any(c => ConnectionTypeHelper.IsArchiveReaderType(c.Type)))).Select(r => r.r));
                     }
                 }
@@ -136,8 +136,8 @@ namespace ObvaTo.Api.Services.GroupConnection
 
             // The options ask for the first port and for ports that do not exist, including the
             // selected one, so the list can still show a saved setting.
-            SerialPortContext portContext = SerialPortHelper.GetSerialPorts(Devices,
-                options: new SerialPortViewOptions
+            SerialPortContext portContext = SerialPortHelper.GetSerialPorts(Devices, null,
+                viewOptions: new SerialPortViewOptions
                 {
                     AllowSelectFirstPort = true,
                     AllowUseNotExistPort1 = true,

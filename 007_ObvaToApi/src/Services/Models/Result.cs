@@ -5,7 +5,7 @@ using ObvaTo.Api.Enums;
 namespace ObvaTo.Api.Services.Models
 {
     /// <summary>
-    /// Result of an operation for the user: title, text, kind and the error text.
+    /// Result of an operation for the user: title, text, kind, the error text, the user and the data of the answer.
     /// </summary>
     [JsonObject(NamingStrategyType = typeof(Newtonsoft.Json.Serialization.CamelCaseNamingStrategy))]
     public class Result
@@ -14,6 +14,8 @@ namespace ObvaTo.Api.Services.Models
         public string Text { get; set; }
         public ResultType Type { get; set; }
         public string Error { get; set; }
+        public string User { get; set; }
+        public JObject Data { get; set; }
     }
 
     /// <summary>

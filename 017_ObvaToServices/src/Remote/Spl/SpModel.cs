@@ -43,12 +43,12 @@ namespace ObvaTo.Services.Remote.Spl
         public AppTypeEnum AppType { get; set; }
         public PlatformTypeEnum ProductBit { get; set; }
         public string ProductVersion { get; set; }
-        public ProductComponentEnum InstanceComponents { get; set; }
-        public ProductComponentEnum? SystemComponents { get; set; }
+        public SetupComponent InstanceComponents { get; set; }
+        public SetupComponent? SystemComponents { get; set; }
         /// <summary>
         /// Json.NET writes the int keys as JSON property-name strings, e.g. { "3": ... }.
         /// </summary>
-        public Dictionary<int, ProductComponentEnum> SystemNodeComponents { get; set; }
+        public Dictionary<int, SetupComponent> SystemNodeComponents { get; set; }
         public LicenseStorageTypeEnum StorageType { get; set; }
         public DongleTypeEnum? DongleType { get; set; }
         public uint? DongleSerialNumber { get; set; }

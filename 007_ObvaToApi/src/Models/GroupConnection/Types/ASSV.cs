@@ -42,7 +42,7 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
                 result["adapter"] = "Идентификатор адаптера должен быть уникальным.";
 
             // At least one phone is required except for AssvTcp, which needs none.
-            if (StringHelper.IsNullOrWhiteSpace(props.Phone) && StringHelper.IsNullOrWhiteSpace(props.Phone2) && props.Type != ConnectionTypeEnum.AssvTcp)
+            if (StringHelper.IsNullOrWhiteSpace(props.Phone) && StringHelper.IsNullOrWhiteSpace(props.Phone2) && props.Type != ConnectionTypeEnum.AssvTCP)
             {
                 result["phone"] = "Требуется указать хотя бы один номер телефона.";
                 result["phone2"] = "Требуется указать хотя бы один номер телефона.";

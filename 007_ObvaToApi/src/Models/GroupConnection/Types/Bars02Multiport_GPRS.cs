@@ -30,7 +30,7 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
             {
                 error["adapter"] = "Неверное количество символов в идентификаторе адаптера.";
             }
-            else if (ValidateAdapter && ConnectionTypeHelper.ExistsAdapterConnection(session, ConnectionAdapterGroupEnum.tGortIRZ_M4_Multiport, null, props.Id, props.Adapter))
+            else if (ValidateAdapter && ConnectionTypeHelper.ExistsAdapterConnection(session, ConnectionAdapterGroupEnum.tGortIRZ_M4_Multiport, null, props.Id, props.Adapter, null))
             {
                 error["adapter"] = "Идентификатор адаптера должен быть уникальным.";
             }

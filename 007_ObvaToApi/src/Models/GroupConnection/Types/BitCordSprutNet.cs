@@ -35,7 +35,7 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
             {
                 error["adapter"] = "Неверно задан идентификатор адаптера.";
             }
-            else if (ValidateAdapter && ConnectionTypeHelper.ExistsAdapterConnection(session, ConnectionAdapterGroupEnum.BitCordSprutNet, null, props.Id, props.Adapter))
+            else if (ValidateAdapter && ConnectionTypeHelper.ExistsAdapterConnection(session, ConnectionAdapterGroupEnum.BitCordSprutNet, null, props.Id, props.Adapter, null))
             {
                 error["adapter"] = "Идентификатор адаптера должен быть уникальным.";
             }

@@ -71,7 +71,7 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
             result.ComPort = result.Ports.FirstOrDefault();
             result.ComSpeed = 9600;
             result.NetworkPort = 8080;
-            result.NetworkProtocol = (int)DbGroupConnectionNetworkProtocolEnum.TCP;
+            result.NetworkProtocol = (int)NetworkProtocolEnum.Tcp;
             // The default timeout is 3 here, where the other types use 30.
             result.TimeOut = 3;
 
@@ -104,7 +104,7 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
             result.NetworkAddress = group.NetworkAddress;
             result.NetworkPort = group.NetworkPort;
             // Groups with no stored protocol are shown as TCP.
-            result.NetworkProtocol = group.NetworkProtocol ?? (int)DbGroupConnectionNetworkProtocolEnum.TCP;
+            result.NetworkProtocol = group.NetworkProtocol ?? (int)NetworkProtocolEnum.Tcp;
 
             return result;
         }

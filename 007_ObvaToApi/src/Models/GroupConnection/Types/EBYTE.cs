@@ -34,7 +34,7 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
             {
                 error["adapter"] = "Неверно задан идентификатор адаптера.";
             }
-            else if (ValidateAdapter && ConnectionTypeHelper.ExistsAdapterConnection(session, ConnectionAdapterGroupEnum.Ebyte, null, props.Id, props.Adapter))
+            else if (ValidateAdapter && ConnectionTypeHelper.ExistsAdapterConnection(session, ConnectionAdapterGroupEnum.Ebyte, null, props.Id, props.Adapter, null))
             {
                 error["adapter"] = "Идентификатор адаптера должен быть уникальным.";
             }

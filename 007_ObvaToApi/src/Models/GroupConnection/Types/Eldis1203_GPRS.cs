@@ -31,7 +31,7 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
                 result["adapter"] = "Неверное количество символов в идентификаторе адаптера.";
             else if (!Regex.Match(props.Adapter, "^\\d+$").Success)
                 result["adapter"] = "Неверно задан идентификатор адаптера.";
-            else if (ValidateAdapter && ConnectionTypeHelper.ExistsAdapterConnection(session, ConnectionAdapterGroupEnum.Eldis1203_GPRS, null, props.Id, props.Adapter, null))
+            else if (ValidateAdapter && ConnectionTypeHelper.ExistsAdapterConnection(session, ConnectionAdapterGroupEnum.Eldis1203GPRS, null, props.Id, props.Adapter, null))
                 result["adapter"] = "Идентификатор адаптера должен быть уникальным.";
 
             // The phone is optional but must match the shared mask when given.

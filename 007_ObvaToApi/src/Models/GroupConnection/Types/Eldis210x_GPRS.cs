@@ -14,7 +14,7 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
     public class Eldis210x_GPRS : GroupConnectionType
     {
         internal Eldis210x_GPRS(VspClient vspClient)
-            : base(ConnectionGroupTypeEnum.Eldis210X_GPRS, vspClient)
+            : base(ConnectionGroupTypeEnum.Eldis210x_GPRS, vspClient)
         {
         }
 
@@ -59,7 +59,7 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
         public override GroupConnectionProps Create(int systemNodeId)
         {
             var props = base.Create(systemNodeId);
-            props.Type = ConnectionTypeEnum.Eldis210X_GPRS;
+            props.Type = ConnectionTypeEnum.Eldis210x_GPRS;
             props.TimeOut = 30;
             return props;
         }

@@ -40,7 +40,7 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
             {
                 // Uniqueness is checked by adapter identifier within the Esco group, excluding
                 // this group's own Id so that editing does not clash with itself.
-                if (ConnectionTypeHelper.ExistsAdapterConnection(session, ConnectionAdapterGroupEnum.GPRS_Esco, null, props.Id, props.Adapter, null))
+                if (ConnectionTypeHelper.ExistsAdapterConnection(session, ConnectionAdapterGroupEnum.EscoGPRS, null, props.Id, props.Adapter, null))
                     errors["adapter"] = "Идентификатор адаптера должен быть уникальным.";
             }
 

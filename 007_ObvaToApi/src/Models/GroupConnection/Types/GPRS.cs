@@ -31,7 +31,7 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
             if (res == null || res.Count == 0) errors["networkPort"] = "Не удалось проверить доступность портов на сервере.";
             else if (res[0].DeviceState == CommunicationDeviceStateEnum.Busy) errors["networkPort"] = $"Порт с номером {props.NetworkPort.Value} занят другим приложением.";
             else if (props.NetworkPort == 0) errors["networkPort"] = "Порт выхода на связь адаптера не может быть нулевым.";
-            else if (ValidateAdapter && ConnectionTypeHelper.ExistsAdapterConnection(session, ConnectionAdapterGroupEnum.GPRS_Modem, null, props.Id, null, props.NetworkPort.Value))
+            else if (ValidateAdapter && ConnectionTypeHelper.ExistsAdapterConnection(session, ConnectionAdapterGroupEnum.Gprs, null, props.Id, null, props.NetworkPort.Value))
                  errors["networkPort"] = "Порт выхода на связь адаптера должен быть уникальным.";
 
 

@@ -53,7 +53,7 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
 
             var props = base.Create(systemNodeId);
             props.LoraServers = servers;
-            props.Type = ConnectionTypeEnum.IOT_VegaServer;
+            props.Type = ConnectionTypeEnum.IOT_Vega_Server;
             props.ServerLoRa = servers.Any() ? servers.First().Id : 0;
             props.TimeOut = 3;
             return props;

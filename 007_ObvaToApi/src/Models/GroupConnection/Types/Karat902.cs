@@ -30,7 +30,7 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
             
             // Not chained to the blank check above: with ValidateAdapter set, the uniqueness query
             // also runs for a blank adapter, and its message overwrites "not set" on a match.
-            if (ValidateAdapter && ConnectionTypeHelper.ExistsAdapterConnection(session, ConnectionAdapterGroupEnum.Karat902_GPRS, null, props.Id, props.Adapter, null))
+            if (ValidateAdapter && ConnectionTypeHelper.ExistsAdapterConnection(session, ConnectionAdapterGroupEnum.Karat902, null, props.Id, props.Adapter, null))
                 result["adapter"] = "Идентификатор адаптера должен быть уникальным.";
 
             // Phones may both be empty only for KaratGprs.

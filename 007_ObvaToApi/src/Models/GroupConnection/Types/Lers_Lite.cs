@@ -18,7 +18,7 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
     public class Lers_Lite : GroupConnectionType
     {
         internal Lers_Lite(VspClient vspClient) :
-            base(ConnectionGroupTypeEnum.LersLite, vspClient)
+            base(ConnectionGroupTypeEnum.Lers_Lite, vspClient)
         {
 
         }

@@ -56,7 +56,7 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
                 return error;
             }
 
-            if (ValidateAdapter && ConnectionTypeHelper.ExistsAdapterConnection(session, ConnectionAdapterGroupEnum.LoRa, null, props.Id, text))
+            if (ValidateAdapter && ConnectionTypeHelper.ExistsAdapterConnection(session, ConnectionAdapterGroupEnum.LoRa, null, props.Id, text, null))
             {
                 error["adapter"] = "Идентификатор DevEUI должен быть уникальным.";
                 return error;

@@ -36,7 +36,7 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
             // Only COM ports are offered, and the first one is preselected, or null when there are
             // none.
             port.Ports = Ports.Where(r => r.Type == Services.Enums.PortType.Com);
-            port.Type = Optoport;
+            port.Type = OptoPort;
             port.ComPort = port.Ports.FirstOrDefault();
             port.TimeOut = 3;
 

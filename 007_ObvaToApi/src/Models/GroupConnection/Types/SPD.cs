@@ -40,7 +40,7 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
             {
                 // Uniqueness is limited to the SPD adapter group and leaves out this group's own
                 // Id.
-                if (ConnectionTypeHelper.ExistsAdapterConnection(session, ConnectionAdapterGroupEnum.SPD, null, props.Id, props.Adapter, null))
+                if (ConnectionTypeHelper.ExistsAdapterConnection(session, ConnectionAdapterGroupEnum.Spd, null, props.Id, props.Adapter, null))
                     errors["adapter"] = "Идентификатор адаптера должен быть уникальным.";
             }
 

@@ -39,7 +39,7 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
             {
                 // Uniqueness is checked by IMEI within the WRX adapter group, excluding this
                 // group's own Id.
-                if (ConnectionTypeHelper.ExistsAdapterConnection(session, ConnectionAdapterGroupEnum.TELEOFIS_WRX, null, props.Id, props.Adapter, null))
+                if (ConnectionTypeHelper.ExistsAdapterConnection(session, ConnectionAdapterGroupEnum.TeleofisWrx, null, props.Id, props.Adapter, null))
                     errors["adapter"] = "IMEI адаптера должен быть уникальным.";
             }
 

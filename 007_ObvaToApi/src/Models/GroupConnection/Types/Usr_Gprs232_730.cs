@@ -14,7 +14,7 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
     public class Usr_Gprs232_730 : GroupConnectionType
     {
         internal Usr_Gprs232_730(VspClient vspClient)
-            : base(ConnectionGroupTypeEnum.USR_GPRS232_730, vspClient)
+            : base(ConnectionGroupTypeEnum.Usr_Gprs232_730, vspClient)
         {
         }
 
@@ -68,7 +68,7 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
         public override GroupConnectionProps Create(int systemNodeId)
         {
             var props = base.Create(systemNodeId);
-            props.Type = ConnectionTypeEnum.USR_GPRS232_730;
+            props.Type = ConnectionTypeEnum.Usr_Gprs232_730;
             // The defaults of 9600, parity 0 and 1 stop bit meet every serial rule in Validate.
             props.InternalComSpeed = 9600;
             props.InternalParity = 0;

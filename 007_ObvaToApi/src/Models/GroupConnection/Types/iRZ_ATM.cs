@@ -38,7 +38,7 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
             // Unlike the other types, this check is outside the else-if chain, so it also runs
             // when the IMEI is empty or malformed and can replace that message.
             if (ValidateAdapter 
-                && ConnectionTypeHelper.ExistsAdapterConnection(session, pIRZ_ATM, null, props.Id, props.Adapter))
+                && ConnectionTypeHelper.ExistsAdapterConnection(session, pIRZ_ATM, null, props.Id, props.Adapter, null))
             {
                 error["adapter"] = "IMEI адаптера должен быть уникальным.";
             }
