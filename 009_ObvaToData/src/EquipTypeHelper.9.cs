@@ -47,6 +47,25 @@ namespace ObvaTo.Data
         }
 
         /// <summary>
+        /// May equipment be added under the host (system node, group connection or parent equipment)? No rule exists: yes.
+        /// </summary>
+        public static bool AllowAddEquip(object host)
+        {
+            return true;
+        }
+
+        /// <summary>
+        /// Serial number of a type from the catalogue: none for UnavailableSerialNumberEquipTypes (no rule for other
+        /// connections exists), otherwise the type's own kind, shown and editable.
+        /// </summary>
+        public static SerialNumberAvailability GetSerialNumberAvailability(ConnectionTypeEnum connectionType, EquipTypeCodeEnum code)
+        {
+            if (UnavailableSerialNumberEquipTypes.Contains(code))
+                return new SerialNumberAvailability(EquipSerialNumberTypeEnum.NotAvailable, false);
+            return new SerialNumberAvailability(EquipTypeMakers.TryGetValue(code, out var maker) ? maker.SerialNumberType : EquipSerialNumberTypeEnum.Unknown, true);
+        }
+
+        /// <summary>
         /// Table TableField: one row per stored field of the Present table of every registered type's table
         /// (TableId = present table name, Name = field name, MeasureUnit = the field's unit), missing rows added,
         /// units updated, rows no longer described deleted.

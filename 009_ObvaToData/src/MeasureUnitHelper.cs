@@ -286,6 +286,15 @@ namespace ObvaTo.Data
         }
 
         /// <summary>
+        /// Значение в единице вне групп (коды, текст, "разные") показывают текстом прибора
+        /// (EquipTypeInfo.ConvertEquipTypeParamValue); величины групп - числом.
+        /// </summary>
+        public static bool IsForDisplayText(this MeasureUnitTypeEnum type)
+        {
+            return FindMeasureUnit(type, false)?.Group == null;
+        }
+
+        /// <summary>
         /// Единица группы для показа по умолчанию - базовая единица группы.
         /// </summary>
         public static MeasureUnitInfo GetDefaultMeasureUnitForView(this MeasureUnitGroupInfo group)

@@ -22,6 +22,11 @@ namespace ObvaTo.Data
 
         public string Name { get; private set; }
 
+        /// <summary>
+        /// Идентификатор объекта базы данных (0 - список или объект без Id).
+        /// </summary>
+        public int Id => (Object as IIdProvider)?.Id ?? 0;
+
         private ReportObject(ReportObjectTypeEnum type, object obj, string name)
         {
             Type = type;

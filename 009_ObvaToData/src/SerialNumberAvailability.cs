@@ -8,7 +8,7 @@ namespace ObvaTo.Data
     /// <summary>
     /// A single flag sets both visibility and editability together.
     /// </summary>
-    public SerialNumberAvailability(EquipSerialNumberTypeEnum type, bool availability)
+    public SerialNumberAvailability(EquipSerialNumberTypeEnum type, bool availability = false)
     {
       Type = type;
       Visible = Enabled = availability;

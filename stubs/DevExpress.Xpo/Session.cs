@@ -674,7 +674,14 @@ namespace DevExpress.Xpo
                     delete.Condition = CriteriaOperator.And(delete.Condition, new BinaryOperator(new QueryOperand(lockField.MappingField, "N0"), new OperandValue(Convert.ToInt32(lockField.GetValue(obj) ?? 0)), BinaryOperatorType.Equal));
                 statements.Add(delete);
             }
-            if (statements.Count > 0) DataLayer.ModifyData(statements.ToArray());
+            if (statements.Count > 0)
+            {
+                var result = DataLayer.ModifyData(statements.ToArray());
+                // A remote data layer answers with copies of the identity parameters: their values go back by tag.
+                var returned = (result?.Identities ?? new ParameterValue[0]).Where(p => p != null).GroupBy(p => p.Tag).ToDictionary(g => g.Key, g => g.Last().Value);
+                foreach (var identity in holder.Identities.Values)
+                    if (returned.TryGetValue(identity.Tag, out var value)) identity.Value = value;
+            }
             foreach (var obj in toSave)
             {
                 obj.isLoading = true;

@@ -252,10 +252,16 @@ namespace DevExpress.Xpo.DB
                 try
                 {
                     var identities = new List<ParameterValue>();
+                    // Statements that came as XML (remote data layer) hold copies of the identity parameters of
+                    // earlier inserts: a copy takes the identity's value by its tag.
+                    var identityValues = new Dictionary<int, object>();
                     foreach (var statement in dmlStatements)
                     {
+                        if (identityValues.Count > 0)
+                            foreach (var parameter in statement.Parameters.OfType<ParameterValue>().Concat(ParameterValuesIn(statement.Condition)))
+                                if (identityValues.TryGetValue(parameter.Tag, out var value)) parameter.Value = value;
                         var identity = ProcessModifyStatement(statement);
-                        if (identity != null) identities.Add(identity);
+                        if (identity != null) { identities.Add(identity); identityValues[identity.Tag] = identity.Value; }
                     }
                     if (own) { Transaction.Commit(); Transaction = null; }
                     return new ModificationResult(identities);
@@ -294,6 +300,23 @@ namespace DevExpress.Xpo.DB
                     return null;
             }
             throw new NotSupportedException(statement.GetType().Name);
+        }
+
+        static IEnumerable<ParameterValue> ParameterValuesIn(CriteriaOperator criteria)
+        {
+            IEnumerable<CriteriaOperator> children;
+            switch (criteria)
+            {
+                case ParameterValue parameter: return new[] { parameter };
+                case BinaryOperator binary: children = new[] { binary.LeftOperand, binary.RightOperand }; break;
+                case UnaryOperator unary: children = new[] { unary.Operand }; break;
+                case GroupOperator group: children = group.Operands; break;
+                case InOperator inOperator: children = new[] { inOperator.LeftOperand }.Concat(inOperator.Operands); break;
+                case BetweenOperator between: children = new[] { between.TestExpression, between.BeginExpression, between.EndExpression }; break;
+                case FunctionOperator function: children = function.Operands; break;
+                default: return Enumerable.Empty<ParameterValue>();
+            }
+            return children.SelectMany(ParameterValuesIn).ToList();
         }
 
         static object ConvertIdentity(object id, DBColumnType type) => type == DBColumnType.Int64 ? Convert.ToInt64(id) : type == DBColumnType.Int32 || type == DBColumnType.Unknown ? (object)Convert.ToInt32(id) : id;

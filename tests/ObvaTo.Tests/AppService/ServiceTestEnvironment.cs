@@ -35,29 +35,40 @@ namespace ObvaTo.Tests.AppService
 
         public ServiceTestEnvironment(bool licenceHolder = false)
         {
-            InitHelperOfData.Init();
-            RegisterContentClasses();
-            Directory.CreateDirectory(VspGlobal.GetPath(VspPathEnum.DataPath, root));
-            var syncBase = new SyncBase { WorkType = SetupWorkType.Install, progressInfo = new ProgressInfo(), DataSource = Database.DataSource, SqlIsSource = false };
-            syncBase.Sync(new SyncTask { ProjectPath = VspGlobal.GetPath(VspPathEnum.DataPath, root), DBVersionOld = null, DBVersionNew = VspGlobal.DatabaseVersion });
-
-            using (var provider = (IVspProvider)VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(Database.DataSource), AutoCreateOption.SchemaAlreadyExists, true))
-            using (var dataLayer = VspSimpleDataLayer.Create(VspDataHelper.XpoDictionary, provider))
-            using (var uow = new UnitOfWork(dataLayer))
+            try
             {
-                var node = new DbSystemNode(uow) { Name = "test", Guid = InstanceId.ToString("D"), InternalAddress = "127.0.0.1", ApplicationServicePort = AppServicePort, TransportServicePort = TransportServicePort };
-                uow.Query<DbUser>().Single(u => u.Name == "admin").Password = CryptHelper.GetHashFromString(AdminPassword);
-                // The setup program stores the product version after the update (025 MainForm.3); the services check it.
-                (uow.Query<DbSystemProperty>().FirstOrDefault(p => p.Name == "Product.Version") ?? new DbSystemProperty(uow) { Name = "Product.Version" }).Value = VspCommonHelper.GetVersionText(VspGlobal.ProductVersion, 2);
-                uow.CommitChanges();
-                SystemNodeId = node.Id;
-                if (licenceHolder)
+                InitHelperOfData.Init();
+                RegisterContentClasses();
+                Directory.CreateDirectory(VspGlobal.GetPath(VspPathEnum.DataPath, root));
+                var syncBase = new SyncBase { WorkType = SetupWorkType.Install, progressInfo = new ProgressInfo(), DataSource = Database.DataSource, SqlIsSource = false };
+                syncBase.Sync(new SyncTask { ProjectPath = VspGlobal.GetPath(VspPathEnum.DataPath, root), DBVersionOld = null, DBVersionNew = VspGlobal.DatabaseVersion });
+
+                using (var provider = (IVspProvider)VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(Database.DataSource), AutoCreateOption.SchemaAlreadyExists, true))
+                using (var dataLayer = VspSimpleDataLayer.Create(VspDataHelper.XpoDictionary, provider))
+                using (var uow = new UnitOfWork(dataLayer))
                 {
-                    var commonProperties = CommonProperties.FromDb(uow);
-                    commonProperties.LicenseSystemNode = node.Id;
-                    commonProperties.ToDb(uow);
+                    var node = new DbSystemNode(uow) { Name = "test", Guid = InstanceId.ToString("D"), InternalAddress = "127.0.0.1", ApplicationServicePort = AppServicePort, TransportServicePort = TransportServicePort };
+                    uow.Query<DbUser>().Single(u => u.Name == "admin").Password = CryptHelper.GetHashFromString(AdminPassword);
+                    // The setup program stores the product version after the update (025 MainForm.3); the services check it.
+                    (uow.Query<DbSystemProperty>().FirstOrDefault(p => p.Name == "Product.Version") ?? new DbSystemProperty(uow) { Name = "Product.Version" }).Value = VspCommonHelper.GetVersionText(VspGlobal.ProductVersion, 2);
                     uow.CommitChanges();
+                    SystemNodeId = node.Id;
+                    if (licenceHolder)
+                    {
+                        var commonProperties = CommonProperties.FromDb(uow);
+                        commonProperties.LicenseSystemNode = node.Id;
+                        commonProperties.ToDb(uow);
+                        uow.CommitChanges();
+                    }
                 }
+            }
+            catch
+            {
+                // A failed setup leaves no database or folder behind.
+                Database.Dispose();
+                if (Directory.Exists(root))
+                    Directory.Delete(root, true);
+                throw;
             }
         }
 
