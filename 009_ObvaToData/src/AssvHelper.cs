@@ -35,6 +35,13 @@ namespace ObvaTo.Data
         /// </summary>
         public static ReadOnlyCollection<string> SwValues2 { get; } = new ReadOnlyCollection<string>(swValues2);
 
+        /// <summary>
+        /// Бит запроса каждого параметра в запросе инициализации АССВ: 1 &lt;&lt; номер типа (по решению ведущего).
+        /// Номера Param_* - порядок перечисления (ответ разбирается по тем же номерам блоков); кодом прибора не подтверждены.
+        /// </summary>
+        public static IReadOnlyDictionary<AssvParamTypeEnum, int> AssvParams { get; } = new ReadOnlyDictionary<AssvParamTypeEnum, int>(
+            Enum.GetValues(typeof(AssvParamTypeEnum)).Cast<AssvParamTypeEnum>().Where(it => it >= 0).ToDictionary(it => it, it => 1 << (int)it));
+
         internal static void AddDriver(AssvDriverInfo driverInfo)
         {
             drivers[driverInfo.AssvEquipTypeId] = driverInfo;

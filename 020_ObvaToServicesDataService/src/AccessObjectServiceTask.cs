@@ -114,7 +114,7 @@ namespace ObvaTo.Services.DataService
               continue;
             }
 
-            AccessObjectsData accessObjectsData = AccessObjectsData.FromDb(uow);
+            AccessObjectsData accessObjectsData = AccessObjectsData.FromDb(uow, null);
             // Cancellation is checked after loading and before each user so a long pass stops
             // without committing.
             e.CancellationToken.ThrowIfCancellationRequested();

@@ -76,7 +76,7 @@ namespace ObvaTo.Services.DataService
             this.Id = id;
             this.ContentRequest = contentRequest;
             this.State = TaskStateEnum.inQueue;
-            this.Error = ErrorEnum.unknownError;
+            this.Error = ErrorEnum.UnknownError;
             this.CompleteEvent = new ManualResetEventSlim(false);
             this.Tasks = new List<DsClientTask>();
             this.ServiceTasks = new List<IServiceTask>();

@@ -44,23 +44,23 @@ namespace ObvaTo.Services.DataService
         {
             // A recipient node id of zero counts as "any node"; any other id must equal this
             // server's node.
-            if (!(message.RecipientType is VspMessageEndPointTypeEnum.DEFAULT or VspMessageEndPointTypeEnum.DataS) ||
+            if (!(message.RecipientType is VspMessageEndPointTypeEnum.Unknown or VspMessageEndPointTypeEnum.DataService) ||
                 message.RecipientSystemNodeId != 0 && message.RecipientSystemNodeId != VspGlobal.ServerConfiguration.SystemNode.Id)
             {
-                return message.MakeErrorResponse("В запросе указан неверный получатель", VspMessageEndPointTypeEnum.DataS, Program.ServiceCore.SystemNode.Id);
+                return message.MakeErrorResponse("В запросе указан неверный получатель", VspMessageEndPointTypeEnum.DataService, Program.ServiceCore.SystemNode.Id);
             }
 
             try
             {
                 if (message.DataIdent.IsEmpty || message.DataIdent.ToStringUtf8().IsNullOrEmpty())
-                    return message.MakeErrorResponse("No content ident id.", VspMessageEndPointTypeEnum.DataS, Program.ServiceCore.SystemNode.Id);
+                    return message.MakeErrorResponse("No content ident id.", VspMessageEndPointTypeEnum.DataService, Program.ServiceCore.SystemNode.Id);
 
                 var requestIdent = message.GetData();
 
                 // Only content requests are accepted; other payloads get an error marked as coming
                 // from the general service.
                 if (!(requestIdent is VspContentRequest))
-                    return message.MakeErrorResponse("Unknown ident id.", VspMessageEndPointTypeEnum.Service, Program.ServiceCore.SystemNode.Id);
+                    return message.MakeErrorResponse("Unknown ident id.", VspMessageEndPointTypeEnum.DataService, Program.ServiceCore.SystemNode.Id);
 
                 if (Program.Log.IsEnabled(LogLevel.Debug))
                     Program.Log.Write(VspLogMessageType.Debug, "SERVICE : Новая клиентская задача \"" + requestIdent.Ident.Id + "\"", requestIdent.ToString());
@@ -116,7 +116,7 @@ namespace ObvaTo.Services.DataService
 
                 var response = new VspGrpcResponse
                 {
-                    SenderType = VspMessageEndPointTypeEnum.DataS,
+                    SenderType = VspMessageEndPointTypeEnum.DataService,
                     SenderSystemNodeId = VspGlobal.ServerConfiguration.SystemNode.Id,
 
                     RecipientType = message.SenderType,
@@ -127,7 +127,7 @@ namespace ObvaTo.Services.DataService
             }
             catch
             {
-                return message.MakeErrorResponse("При выполнении запроса произошла непредвиденная ошибка", VspMessageEndPointTypeEnum.DataS, Program.ServiceCore.SystemNode.Id);
+                return message.MakeErrorResponse("При выполнении запроса произошла непредвиденная ошибка", VspMessageEndPointTypeEnum.DataService, Program.ServiceCore.SystemNode.Id);
             }
         }
     }

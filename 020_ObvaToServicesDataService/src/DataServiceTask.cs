@@ -74,7 +74,7 @@ namespace ObvaTo.Services.DataService
 
             // Only poll requests are split into one client task per device here. Other request
             // kinds get service tasks later, in Process_ClientsToTasks.
-            if (clientContent.ContentRequest.Ident.Id == VspContentNames.DsPollDataRequest)
+            if (clientContent.ContentRequest.Ident.Id == VspContentClasses.DsPollDataRequest)
             {
                 foreach (var equip in ((DsPollDataRequestContent)clientContent.ContentRequest).Equips)
                 {
@@ -181,12 +181,12 @@ namespace ObvaTo.Services.DataService
 
                     switch (clientContent.ContentRequest.Ident.Id)
                     {
-                        case VspContentNames.CommonCancelRequest: //Команда Cancel
+                        case VspContentClasses.CancelRequest: //Команда Cancel
                             // A cancel request does no work here. It takes effect in
                             // Process_ResponsesToClients, where it completes the target request.
                             clientContent.State = TaskStateEnum.Started;
                             continue;
-                        case VspContentNames.DsPollDataRequest: //Команда опроса прибора
+                        case VspContentClasses.DsPollDataRequest: //Команда опроса прибора
                             #region Команда опроса приборов
                             var pdc = (DsPollDataRequestContent)clientContent.ContentRequest;
 
@@ -316,7 +316,7 @@ namespace ObvaTo.Services.DataService
                             clientContent.State = TaskStateEnum.Started;
                             #endregion
                             continue;
-                        case VspContentNames.DsSaveDataRequest: //Команда записи данных опроса
+                        case VspContentClasses.DsSaveDataRequest: //Команда записи данных опроса
                             #region Команда записи данных опроса
                             var taskSd = new SaveDataTask(clientContent);
                             clientContent.ServiceTasks.Add(taskSd);
@@ -326,7 +326,7 @@ namespace ObvaTo.Services.DataService
                             taskSd.Start();
                             #endregion
                             continue;
-                        case VspContentNames.DsSaveDataMsRequest: //Команда записи данных опроса по схемме измерений
+                        case VspContentClasses.DsSaveDataMsRequest: //Команда записи данных опроса по схемме измерений
                             #region Команда записи данных опроса по схемме измерений
                             var taskSdMs = new SaveDataMsTask(clientContent);
                             clientContent.ServiceTasks.Add(taskSdMs);
@@ -334,7 +334,7 @@ namespace ObvaTo.Services.DataService
                             taskSdMs.Start();
                             #endregion
                             continue;
-                        case VspContentNames.DsUpdateMessageRequest: //Команда обновления сообщения
+                        case VspContentClasses.DsUpdateMessageRequest: //Команда обновления сообщения
                             #region Команда обновления сообщения
                             var taskUm = new UpdateMessageTask(clientContent);
                             clientContent.ServiceTasks.Add(taskUm);
@@ -342,7 +342,7 @@ namespace ObvaTo.Services.DataService
                             taskUm.Start();
                             #endregion
                             continue;
-                        case VspContentNames.DsSendEmailRequest: //Отправка почтового сообщения
+                        case VspContentClasses.DsSendEmailRequest: //Отправка почтового сообщения
                             #region Отправка почтового сообщения
                             var taskEm = new SendEmailTask(clientContent);
                             clientContent.ServiceTasks.Add(taskEm);
@@ -373,7 +373,7 @@ namespace ObvaTo.Services.DataService
                     if (clientContent.State == TaskStateEnum.NotStarted)
                         continue;
 
-                    if (clientContent.ContentRequest.Ident.Id != VspContentNames.DsPollDataRequest)
+                    if (clientContent.ContentRequest.Ident.Id != VspContentClasses.DsPollDataRequest)
                         continue;
 
                     foreach (var clientTask in clientContent.Tasks)
@@ -456,7 +456,7 @@ namespace ObvaTo.Services.DataService
 
                             switch (clientContent.ContentRequest.Ident.Id)
                             {
-                                case VspContentNames.CommonCancelRequest: //Команда Cancel
+                                case VspContentClasses.CancelRequest: //Команда Cancel
                                     var cancelRequest = (VspContentCancelRequest)clientContent.ContentRequest;
                                     // A cancel aimed at an unknown or already removed Id still
                                     // answers Success to the caller who sent the cancel.
@@ -483,7 +483,7 @@ namespace ObvaTo.Services.DataService
                                     responseContent = new VspContentResponse();
                                     responseContent.RequestId = clientContent.Id;
                                     break;
-                                case VspContentNames.DsPollDataRequest: //Команда опроса прибора 
+                                case VspContentClasses.DsPollDataRequest: //Команда опроса прибора 
                                     #region Команда опроса прибора 
 
                                     var pdReq = (DsPollDataRequestContent)clientContent.ContentRequest;
@@ -538,16 +538,16 @@ namespace ObvaTo.Services.DataService
                                     responseContent = pdResp;
                                     #endregion
                                     break;
-                                case VspContentNames.DsSaveDataRequest: //Команда записи данных опроса
+                                case VspContentClasses.DsSaveDataRequest: //Команда записи данных опроса
                                     if (clientContent.State == TaskStateEnum.Completed)
                                         responseContent = new DsSaveDataResponseContent { RequestId = clientContent.Id, EquipId = ((DsSaveDataRequestContent)clientContent.ContentRequest).Equip.Id };
                                     break;
-                                case VspContentNames.DsSaveDataMsRequest: //Команда записи данных опроса по схемме измерений
+                                case VspContentClasses.DsSaveDataMsRequest: //Команда записи данных опроса по схемме измерений
                                     if (clientContent.State == TaskStateEnum.Completed)
                                         responseContent = new DsSaveDataMsResponseContent { RequestId = clientContent.Id, MeasureSchemeId = ((DsSaveDataMsRequestContent)clientContent.ContentRequest).MeasureScheme.Id };
                                     break;
-                                case VspContentNames.DsUpdateMessageRequest: //Команда обновления сообщения
-                                case VspContentNames.DsSendEmailRequest: //Отправка почтового сообщения
+                                case VspContentClasses.DsUpdateMessageRequest: //Команда обновления сообщения
+                                case VspContentClasses.DsSendEmailRequest: //Отправка почтового сообщения
                                     if (clientContent.State == TaskStateEnum.Completed)
                                         responseContent = new VspContentResponse { RequestId = clientContent.Id };
                                     break;
@@ -569,7 +569,7 @@ namespace ObvaTo.Services.DataService
                                 {
                                     try
                                     {
-                                        var responseMessage = new VspGrpcResponse { SenderType = VspMessageEndPointTypeEnum.ServiceData, SenderSystemNodeId = Program.ServiceCore.SystemNode.Id };
+                                        var responseMessage = new VspGrpcResponse { SenderType = VspMessageEndPointTypeEnum.DataService, SenderSystemNodeId = Program.ServiceCore.SystemNode.Id };
                                         responseMessage.SetData(responseContent);
 
                                         ResponseToInvoker(responseContent, clientContent, responseMessage, e.CancellationToken, true, true);

@@ -38,7 +38,7 @@ namespace ObvaTo.Services.DataService
         /// <summary>
         /// Ошибка чтения (unknownError поумолчанию)
         /// </summary>
-        public ErrorEnum Error { get; set; } = ErrorEnum.unknownError;
+        public ErrorEnum Error { get; set; } = ErrorEnum.UnknownError;
         /// <summary>
         /// Конструктор
         /// </summary>

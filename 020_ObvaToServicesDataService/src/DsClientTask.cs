@@ -13,7 +13,7 @@ namespace ObvaTo.Services.DataService
         internal TaskStateEnum State { get; set; }
         internal ErrorEnum Error { get; private set; }
 
-        internal VspContentRequest Request { get; private set; }
+        internal DsPollDataRequestEquip Request { get; private set; }
 
         internal VspContentResponse Response { get; set; }
 
@@ -22,7 +22,7 @@ namespace ObvaTo.Services.DataService
 
         public List<DsEquipTask> EquipTasks { get; private set; }
 
-        internal DsClientTask(DsClientContent clientContent, VspContentRequest request)
+        internal DsClientTask(DsClientContent clientContent, DsPollDataRequestEquip request)
         {
             EquipTasks = new List<DsEquipTask>();
             ClientContent = clientContent;

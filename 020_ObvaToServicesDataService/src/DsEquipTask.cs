@@ -193,7 +193,7 @@ namespace ObvaTo.Services.DataService
 				.OrderBy(c => c.ReadOrder.Value)
 				.ToList())
 			{
-				EquipSettingBags.Add(new EquipSettingBag(param));
+				EquipSettingBags.Add(new EquipSettingBag { ParamInfo = param, ReadOrder = param.ReadOrder.Value });
 				if (param.Purpose.HasFlag(EquipSettingParamPurposeEnum.Modem))
 					EquipSettingAdapterCount++;
 			}
@@ -827,7 +827,7 @@ namespace ObvaTo.Services.DataService
 					DataFileWriter.WriteLine($"[TableRows]");
 				}
 
-				TsTableResponse tableResponse = response.Responses[0];
+				RequestDef tableResponse = response.Responses[0];
 
 				// Если ошибок нет, записываем все подряд
 				if (response.Error == ErrorEnum.Ok || response.Error == ErrorEnum.Ok)

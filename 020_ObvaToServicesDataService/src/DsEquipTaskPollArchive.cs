@@ -100,7 +100,7 @@ namespace ObvaTo.Services.DataService
                 case DsEquipTaskPollArchiveStageEnum.ReadSettings when stage != oldStage:
                     if (!GetNeedPollDataInfo().IsNeed)
                     {
-                        Complete();
+                        Complete(ErrorEnum.Ok);
                         return;
                     }
 
@@ -124,13 +124,13 @@ namespace ObvaTo.Services.DataService
         {
             if (TableInfo == null)
             {
-                Complete();
+                Complete(ErrorEnum.Ok);
                 return;
             }
 
             if (!GetNeedPollDataInfo().IsNeed)
             {
-                Complete();
+                Complete(ErrorEnum.Ok);
                 return;
             }
 
@@ -148,7 +148,7 @@ namespace ObvaTo.Services.DataService
                 DsEquipTaskPollArchiveNeedInfo needInfo = GetNeedPollDataInfo();
                 if (!needInfo.IsNeed)
                 {
-                    Complete();
+                    Complete(ErrorEnum.Ok);
                     return;
                 }
 
@@ -210,9 +210,9 @@ namespace ObvaTo.Services.DataService
             DsEquipTaskPollArchivePart part = (DsEquipTaskPollArchivePart)childTask;
             if (CurrentPart == part)
             {
-                // The next part is the first one still Ready; when none remain, CurrentPart
+                // The next part is the first one still New; when none remain, CurrentPart
                 // becomes null and the ReadArchive request returns null.
-                CurrentPart = Childs.Cast<DsEquipTaskPollArchivePart>().FirstOrDefault(c => c.State == TaskStateEnum.Ready);
+                CurrentPart = Childs.Cast<DsEquipTaskPollArchivePart>().FirstOrDefault(c => c.State == TaskStateEnum.New);
                 Stage = DsEquipTaskPollArchiveStageEnum.ReadArchive;
             }
         }
@@ -237,7 +237,7 @@ namespace ObvaTo.Services.DataService
                 PollDataProperties.DataProperties equipPollDataProperties = Program.ServiceCore.GetEquipPollDataProperties(Equip.EquipDef.Id);
                 if (equipPollDataProperties != null)
                 {
-                    if (equipPollDataProperties.Data.GetArchiveTypes()
+                    if (PollDataCommonHelper.GetArchiveTypes(equipPollDataProperties.Data)
                         .Where(c => TableInfo.EquipTypeInfo.AllowPollDataArchive(c))
                         .Select(c => TableInfo.EquipTypeInfo.FindArchiveTable(c)).ToHashSet().Contains(TableInfo))
                     {
@@ -249,7 +249,7 @@ namespace ObvaTo.Services.DataService
             if (result.Depth == null)
                 return result;
 
-            result.TableStatistic = Program.ServiceCore.GetEquipTableStatistic(Equip.EquipDef.Id, TableInfo, ArchiveTableTypeEnum.Fact);
+            result.TableStatistic = Program.ServiceCore.GetEquipTableStatistic(Equip.EquipDef.Id, TableInfo, ArchiveTableTypeEnum.Natural);
             result.NeedPollRange = Program.ServiceCore.GetNeedPollRange(
                 Equip.EquipDef,
                 TableInfo,
@@ -943,7 +943,7 @@ namespace ObvaTo.Services.DataService
                             // Settings are saved first; if they then fail the pre-archive check,
                             // the poll ends with an error asking for another request.
                             if (equip.Driver.EquipTypeInfo.CheckEquipSettings(equip.EquipDef.Settings,
-                                EquipSettingsCheckReasonEnum.BeforeArchivePoll) != EquipSettingsCheckResultEnum.Success)
+                                EquipSettingsCheckReasonEnum.BeforeArchivePoll) != EquipSettingsCheckResultEnum.Ok)
                             {
                                 return ErrorEnum.AfterChangingSettingsAnotherRequestRequired;
                             }

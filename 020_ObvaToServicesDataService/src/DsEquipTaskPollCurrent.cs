@@ -190,8 +190,8 @@ namespace ObvaTo.Services.DataService
                         request.ParamEvents = ResponseEventTypeEnum.OnlyStatusWordAndParamValue;
 
                         RequestDef paramCalc;
-                        if (PollDataType.HasFlag(PollDataTypeEnum.CURRENT_EQUIP_SET) ||
-                            PollDataType.HasFlag(PollDataTypeEnum.CURRENT_EQUIP_CUSTOMIZING))
+                        if (PollDataType.HasFlag(PollDataTypeEnum.SetParams) ||
+                            PollDataType.HasFlag(PollDataTypeEnum.EquipCustomizing))
                         {
                             // Both set-based kinds share one list of sets. A set that is both
                             // poll-allowed and customizing can be added twice, and AddItem then
@@ -202,11 +202,11 @@ namespace ObvaTo.Services.DataService
                             var selectedSets = new List<WrapEquipSet>();
 
                             //нужны наборы параметров с опрашиваемыми параметрами
-                            if (PollDataType.HasFlag(PollDataTypeEnum.CURRENT_EQUIP_SET))
+                            if (PollDataType.HasFlag(PollDataTypeEnum.SetParams))
                                 selectedSets.AddRange(sets.Where(c => c.Set.IsPollAllowed));
 
                             //нужны настраиваемые параметры
-                            if (PollDataType.HasFlag(PollDataTypeEnum.CURRENT_EQUIP_CUSTOMIZING))
+                            if (PollDataType.HasFlag(PollDataTypeEnum.EquipCustomizing))
                             {
                                 // Null or empty means no customizing sets are polled, even though
                                 // the flag was requested.
@@ -256,7 +256,7 @@ namespace ObvaTo.Services.DataService
 
                                         // Records only the set-based flags that were actually
                                         // requested, so later rows carry either kind or both.
-                                        AddItem(paramCalc, PollDataType & (PollDataTypeEnum.CURRENT_EQUIP_SET | PollDataTypeEnum.CURRENT_EQUIP_CUSTOMIZING));
+                                        AddItem(paramCalc, PollDataType & (PollDataTypeEnum.SetParams | PollDataTypeEnum.EquipCustomizing));
                                     }
                                     
                                 }
@@ -268,7 +268,7 @@ namespace ObvaTo.Services.DataService
                         List<int> equipTypeParamIds = null;
 
                         //нужны нормированные параметры защиты
-                        if (PollDataType.HasFlag(PollDataTypeEnum.CURRENT_EQUIP_PROTECT))
+                        if (PollDataType.HasFlag(PollDataTypeEnum.EquipEvents))
                         {
                             equipTypeParamIds = Equip.Driver.EquipTypeInfo.GetStatusWordCurrentParams();
                             if (equipTypeParamIds.Count > 0)
@@ -292,13 +292,13 @@ namespace ObvaTo.Services.DataService
 
                                     // Tagged as protection data. If the same parameter is already
                                     // in Items, this flag is ORed into that entry.
-                                    AddItem(paramCalc, PollDataTypeEnum.CURRENT_EQUIP_PROTECT);
+                                    AddItem(paramCalc, PollDataTypeEnum.EquipEvents);
                                 }
                             }
                         }
 
                         //нужны исходные параметры защиты
-                        if (PollDataType.HasFlag(PollDataTypeEnum.CURRENT_WATER_COUNTER_PROTECT))
+                        if (PollDataType.HasFlag(PollDataTypeEnum.ColdWater))
                         {
                             equipTypeParamIds = Equip.Driver.EquipTypeInfo.GetColdWaterCurrentParams();
                             if (equipTypeParamIds.Count > 0)
@@ -318,13 +318,13 @@ namespace ObvaTo.Services.DataService
                                         Properties = RequestPropertiesEnum.ParamValue
                                     };
 
-                                    AddItem(paramCalc, PollDataTypeEnum.CURRENT_WATER_COUNTER_PROTECT);
+                                    AddItem(paramCalc, PollDataTypeEnum.ColdWater);
                                 }
                             }
                         }
 
                         //нужны параметры базы данных
-                        if (PollDataType.HasFlag(PollDataTypeEnum.CURRENT_EQUIP_DATABASE))
+                        if (PollDataType.HasFlag(PollDataTypeEnum.EquipDatabaseParams))
                         {
                             // Several database entries may point to the same parameter, so the ids
                             // are made distinct before the query.
@@ -346,7 +346,7 @@ namespace ObvaTo.Services.DataService
                                         Properties = RequestPropertiesEnum.ParamValue
                                     };
 
-                                    AddItem(paramCalc, PollDataTypeEnum.CURRENT_EQUIP_DATABASE);
+                                    AddItem(paramCalc, PollDataTypeEnum.EquipDatabaseParams);
                                 }
                             }
                         }
@@ -545,9 +545,9 @@ namespace ObvaTo.Services.DataService
                         // kinds before any rows are created.
                         db.CreateArchiveTableIfNotExists("{VSpDb:spbase}", xpClassSpData, SystemMessageObjectTypeEnum.Equip,
                             PollDataTypeEnum.CURRENT_CHANNEL_OWEN | PollDataTypeEnum.CURRENT_CHANNEL_MODBUS |
-                            PollDataTypeEnum.CURRENT_EQUIP_SET | PollDataTypeEnum.CURRENT_EQUIP_PROTECT |
-                            PollDataTypeEnum.CURRENT_EQUIP_CUSTOMIZING | PollDataTypeEnum.CURRENT_WATER_COUNTER_PROTECT |
-                            PollDataTypeEnum.CURRENT_EQUIP_DATABASE);
+                            PollDataTypeEnum.SetParams | PollDataTypeEnum.EquipEvents |
+                            PollDataTypeEnum.EquipCustomizing | PollDataTypeEnum.ColdWater |
+                            PollDataTypeEnum.EquipDatabaseParams);
 
                         // Every row in this poll gets one shared poll time: the latest response
                         // time, or the server's current time if no response has one.
@@ -623,10 +623,10 @@ namespace ObvaTo.Services.DataService
                                 : null;
 
                             //поиск настроек для записи событий с настраиваемыми параметрами
-                            var dbRowsToCustomizing = Program.ServiceCore.HasActiveSubscription && allPollDataType.HasFlag(PollDataTypeEnum.CURRENT_EQUIP_CUSTOMIZING)
+                            var dbRowsToCustomizing = Program.ServiceCore.HasActiveSubscription && allPollDataType.HasFlag(PollDataTypeEnum.EquipCustomizing)
                                 ? newObjects.OfType<DbTable_CurVal_ParamsBase>().Where(c =>
                                         ((Session)session.SessionSpData).IsNewObject(c) && c.PollDataType.HasValue &&
-                                        ((PollDataTypeEnum) c.PollDataType.Value).HasFlag(PollDataTypeEnum.CURRENT_EQUIP_CUSTOMIZING))
+                                        ((PollDataTypeEnum) c.PollDataType.Value).HasFlag(PollDataTypeEnum.EquipCustomizing))
                                     .ToArray()
                                 : null;
 

@@ -79,13 +79,13 @@ namespace ObvaTo.Services.DataService
 
 		private MeasureValue GetSetDataSourceItemValue(VspDataSession<UnitOfWork, UnitOfWork> session, DbSetDataSourceItem dbSetDataSourceItem)
 		{
-			if (dbSetDataSourceItem.Type == (byte)SetDataSourceValueTypeEnum.Fixed) {
+			if (dbSetDataSourceItem.Type == (byte)SetDataSourceItemTypeEnum.Const) {
 				// A Fixed item without a stored value contributes nothing. A missing measure unit
 				// is looked up as 0.
 				if (dbSetDataSourceItem.Value != null)
 					return MeasureValue.Parse(dbSetDataSourceItem.Value, MeasureUnitHelper.FindMeasureUnit(dbSetDataSourceItem.MeasureUnit ?? 0, false), null);
 			}
-			else if (dbSetDataSourceItem.Type == (byte)SetDataSourceValueTypeEnum.Parameter) {
+			else if (dbSetDataSourceItem.Type == (byte)SetDataSourceItemTypeEnum.Equip) {
 				if (dbSetDataSourceItem.EquipId != null && dbSetDataSourceItem.EquipTypeParamId != null) {
 					var spDataTableClass = VspDataHelper.CreateSpDataCurrentClass(session.SessionSpData.Dictionary);
 					if (!VspDataHelper.StorageTableExists(session.SessionSpData, spDataTableClass))
@@ -117,7 +117,7 @@ namespace ObvaTo.Services.DataService
 			using (var db = new VspDatabase(VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(VspGlobal.ServerConfiguration.DataSource), AutoCreateOption.SchemaAlreadyExists)))
 			using (var sessionBag = db.CreateSessionBag<UnitOfWork, UnitOfWork>())
 			{
-				if (this.PollDataType.HasFlag(PollDataTypeEnum.Current) && this.Equip.Driver.EquipTypeInfo.AllowSetDataColdWater() && Program.ServiceCore.EnableEquipSetDataColdWater(this.Equip.EquipDef.Id, out var props)) {
+				if (this.PollDataType.HasFlag(PollDataTypeEnum.SetDataColdWater) && this.Equip.Driver.EquipTypeInfo.AllowSetDataColdWater() && Program.ServiceCore.EnableEquipSetDataColdWater(this.Equip.EquipDef.Id, out var props)) {
 					var commonParams = SetDataHelper.GetCommonParams(props).ToHashSet();
 					// Configured params are mapped to their source params, and only those source
 					// values are loaded. An item is created only when its source has a value.
@@ -130,7 +130,7 @@ namespace ObvaTo.Services.DataService
 						if (commonParams.Contains(commonParam)) {
 							var setDataSourceCommonParam = SetDataHelper.GetSourceCommonParam(commonParam);
 							if (setDataSourceValues.TryGetValue(setDataSourceCommonParam, out var setDataSourceValue)) {
-								setDataItems.Add(new DsEquipTaskSetDataItem(ParamDef.FromDb(sessionBag.SessionSpDef, (int)measureParam.EquipTypeParamId), setDataSourceValue, PollDataTypeEnum.Current));
+								setDataItems.Add(new DsEquipTaskSetDataItem(ParamDef.FromDb(sessionBag.SessionSpDef, (int)measureParam.EquipTypeParamId), setDataSourceValue, PollDataTypeEnum.SetDataColdWater));
 							}
 						}
 					}
@@ -234,7 +234,7 @@ namespace ObvaTo.Services.DataService
 								dataRequest.CommandType = TransportServiceCommandEnum.Write;
 
 								foreach (var setDataItem in this.SetDataItems) {
-									if (setDataItem.Error == ErrorEnum.Incomplete) {
+									if (setDataItem.Error == ErrorEnum.UnknownError) {
 										dataRequest.Params.Add(setDataItem.ParamDef);
 										var requestDef = new RequestDef();
 										requestDef.EquipId = equip.EquipDef.Id;
@@ -310,10 +310,10 @@ namespace ObvaTo.Services.DataService
 						// Any per-request Result whose numeric value is above Completed counts as
 						// a failure and overrides the overall response code. Only the first such
 						// result is reported.
-						var result = response.Responses.FirstOrDefault(c => (int)c.Result > (int)ErrorEnum.Completed);
+						var result = response.Responses.FirstOrDefault(c => (int)c.Result > (int)ErrorEnum.Ok);
 						if (result != null)
 							errorCode = result.Result;
-						if (errorCode != ErrorEnum.Completed) {
+						if (errorCode != ErrorEnum.Ok) {
 							this.Complete(errorCode);
 							return;
 						}
@@ -352,7 +352,7 @@ namespace ObvaTo.Services.DataService
 							uow.CommitChanges();
 
 							Program.ServiceCore.UpdateLastPollDataEquipSettings(equip.EquipDef.Id, Program.ServiceCore.SystemTimeOffset, db);
-							Program.ServiceCore.UpdateMessage(uow, SystemMessageObject.FromEquip(equip.EquipDef.Id), SystemMessageCode.FromEnum(PollDataMessageEnum.ReadEquipSettingsSucc));
+							Program.ServiceCore.UpdateMessage(uow, SystemMessageObject.FromEquip(equip.EquipDef.Id), SystemMessageCode.FromEnum(PollDataMessageEnum.ReadEquipSettingsSucc), ErrorEnum.Ok);
 						}
 
 						this.SetStage(DsEquipTaskSetDataStageEnum.ReadParams);
@@ -367,7 +367,7 @@ namespace ObvaTo.Services.DataService
 							this.UpdateLastTransaction();
 							return;
 						}
-						if (errorCode == ErrorEnum.Completed) {
+						if (errorCode == ErrorEnum.Ok) {
 							// With an overall Completed, an empty response list is an error. If no
 							// response has a savable result, all-identical results become the task
 							// error (for example, three responses with the same failure code), and
@@ -381,7 +381,7 @@ namespace ObvaTo.Services.DataService
 									errorCode = ErrorEnum.DataRequestResultsIsEmpty;
 							}
 						}
-						if (errorCode != ErrorEnum.Completed) {
+						if (errorCode != ErrorEnum.Ok) {
 							this.Complete(errorCode);
 							return;
 						}
@@ -394,7 +394,7 @@ namespace ObvaTo.Services.DataService
 							if (requestDef == null) {
 								setDataItem.Error = ErrorEnum.ResponseByParamIdNotFound;
 							}
-							else if (requestDef.Result == ErrorEnum.Completed) {
+							else if (requestDef.Result == ErrorEnum.Ok) {
 								var responseData = ResponseData.Parse(requestDef);
 								MeasureUnitInfo measureUnit = null;
 								if (responseData.Values.Length > 1 && !StringHelper.IsNullOrWhiteSpace(responseData.Values[1])) {
@@ -416,7 +416,7 @@ namespace ObvaTo.Services.DataService
 						break;
 					}
 					case DsEquipTaskSetDataStageEnum.WriteParams: {
-						if (errorCode == ErrorEnum.Completed) {
+						if (errorCode == ErrorEnum.Ok) {
 							if (typedResponseContent.Responses.Count == 0)
 								errorCode = ErrorEnum.DataRequestResultsIsEmpty;
 							else if (!typedResponseContent.Responses.Any(c => DsEquipTaskPollCurrent.CurrentResultsForSave.Contains(c.Result))) {
@@ -426,8 +426,8 @@ namespace ObvaTo.Services.DataService
 									errorCode = ErrorEnum.DataRequestResultsIsEmpty;
 							}
 						}
-						if (errorCode == ErrorEnum.Completed) {
-							using (var db = new VspDatabase(VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(VspGlobal.ServerConfiguration.DataSource), AutoCreateOption.SchemaOnly), enableLogging: false)) {
+						if (errorCode == ErrorEnum.Ok) {
+							using (var db = new VspDatabase(VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(VspGlobal.ServerConfiguration.DataSource), AutoCreateOption.SchemaOnly))) {
 								var lastPollStartTime = equip.LastPollDataStartTime;
 								// The poll start time is set only the first time data is stored
 								// for this equip.
@@ -440,7 +440,7 @@ namespace ObvaTo.Services.DataService
 									var spDataCurrentValParamsClass = VspDataHelper.CreateSpDataCurrentClass(sessionBag.SessionSpData.Dictionary);
 									// The current-values table is created on first use, because
 									// this connection uses SchemaOnly.
-									db.CreateArchiveTableIfNotExists("{VSpDb:spbase}", spDataCurrentValParamsClass, SystemMessageObjectTypeEnum.Equip, PollDataTypeEnum.Currents);
+									db.CreateArchiveTableIfNotExists("{VSpDb:spbase}", spDataCurrentValParamsClass, SystemMessageObjectTypeEnum.Equip, PollDataTypeEnum.SetDataColdWater);
 
 									var requests = typedResponseContent.Responses.Where(c => c.ResponseTime != null).ToArray();
 									// All rows of one write share a key time, which is the latest
@@ -453,7 +453,7 @@ namespace ObvaTo.Services.DataService
 									var pollType = PollDataTypeEnum.None;
 									foreach (var setDataItem in this.SetDataItems) {
 										RequestDef requestDef = null;
-										if (setDataItem.Error == ErrorEnum.Incomplete) {
+										if (setDataItem.Error == ErrorEnum.UnknownError) {
 											requestDef = typedResponseContent.Responses.FirstOrDefault(it => it.ParamId == setDataItem.ParamDef.Id);
 											// Items that were not written (read errors) keep their
 											// error and have no requestDef. They are still stored
@@ -478,7 +478,7 @@ namespace ObvaTo.Services.DataService
 
 										// The stored value is the one echoed in the write
 										// response, not the configured target value.
-										if (setDataItem.Error == ErrorEnum.Completed) {
+										if (setDataItem.Error == ErrorEnum.Ok) {
 											var responseData = ResponseData.Parse(requestDef);
 											MeasureUnitInfo measureUnit = null;
 											if (responseData.Values.Length > 1 && !StringHelper.IsNullOrWhiteSpace(responseData.Values[1])) {

@@ -109,7 +109,7 @@ namespace ObvaTo.Services.DataService
             var equip = this.Equip; var session = this.Equip.Session;
             // The first response item with an error overrides the overall error, so a per-request
             // failure is reported even when the envelope says noError.
-            var requestDef = dataResponse1.Responses.FirstOrDefault(c => c.Result != ErrorEnum.noError);
+            var requestDef = dataResponse1.Responses.FirstOrDefault(c => c.Result != ErrorEnum.Ok);
             if (requestDef != null) errorCode = requestDef.Result;
             // Completion and the timestamp update happen under the session write lock, so they
             // never interleave with other work on the same session.
@@ -118,15 +118,15 @@ namespace ObvaTo.Services.DataService
                 switch (errorCode)
                 {
                     // обмениваемся дальше
-                    case ErrorEnum.noResponse:
+                    case ErrorEnum.NoResponse:
                         // noResponse does not end the task; it only refreshes the timestamp so the
                         // exchange can continue until the timeout.
                         this.UpdateLastTransaction();
                         return;
 
                     // успех
-                    case ErrorEnum.noError:
-                        this.Complete(ErrorEnum.noError);
+                    case ErrorEnum.Ok:
+                        this.Complete(ErrorEnum.Ok);
                         return;
 
 
@@ -136,7 +136,7 @@ namespace ObvaTo.Services.DataService
                         {
                             // Code 153 is replaced by the first failing per-request result, when
                             // one exists.
-                            var pdRequest = dataResponse1.Responses.FirstOrDefault(c => c.Result != ErrorEnum.noError);
+                            var pdRequest = dataResponse1.Responses.FirstOrDefault(c => c.Result != ErrorEnum.Ok);
                             if (pdRequest != null) errorCode = pdRequest.Result;
                         }
                         this.Complete(errorCode);

@@ -60,7 +60,7 @@ namespace ObvaTo.Services.DataService
                                 // SyncTime, the driver allows setting the clock and the service
                                 // enables it for this equip. Otherwise nothing is sent, and only a
                                 // driver that cannot set time ends the task with an error.
-                                bool isSyncTime = (PollDataType & PollDataTypeEnum.SyncTime) == PollDataTypeEnum.SyncTime;
+                                bool isSyncTime = (PollDataType & PollDataTypeEnum.TimeSync) == PollDataTypeEnum.TimeSync;
                                 bool allowSetDateTime = this.Equip.Driver.EquipTypeInfo.AllowSetDateTime();
                                 if (isSyncTime && allowSetDateTime &&
                                     Program.ServiceCore.EnableEquipSetDateTime(Equip.EquipDef.Id, out EquipPropertiesTimeZone timeZoneProperties))
@@ -205,7 +205,7 @@ namespace ObvaTo.Services.DataService
                                 XPClassInfo tableXpClassInfo = VspDataHelper.CreateSpDataCurrentClass(unitOfWork.SessionSpData.Dictionary);
                                 // The current-value table is created on demand before the first
                                 // row is written to it.
-                                db.CreateArchiveTableIfNotExists("{VSpDb:spbase}", tableXpClassInfo, SystemMessageObjectTypeEnum.Current, PollDataTypeEnum.AllCurrent);
+                                db.CreateArchiveTableIfNotExists("{VSpDb:spbase}", tableXpClassInfo, SystemMessageObjectTypeEnum.Current, PollDataTypeEnum.All_Currents);
                                 var time = typedResponseContent.Responses.Where(c => c.ResponseTime.HasValue).ToArray();
                                 DateTimeOffset responseTime;
                                 if (time.Length > 0)
@@ -225,7 +225,7 @@ namespace ObvaTo.Services.DataService
                                 // Channel -1 marks the row as not tied to a channel.
                                 newData_0.Key.ChannelNumber = -1;
                                 newData_0.TimeUtc = responseTime.UtcDateTime;
-                                newData_0.PollDataType = (int)PollDataTypeEnum.SyncTime;
+                                newData_0.PollDataType = (int)PollDataTypeEnum.TimeSync;
                                 newData_0.Error = (int)taskResult;
                                 newData_0.MeasureUnit = (int)this.LastRequest.MeasureUnitType;
                                 newData_0.Value = this.LastRequest.Value;
@@ -235,7 +235,7 @@ namespace ObvaTo.Services.DataService
                                 // rebuild from the table sees the new row.
                                 unitOfWork.SessionSpData.CommitChanges();
 
-                                var current = Program.ServiceCore.GetCurrentStatistic(equip.EquipDef.Id, PollDataTypeEnum.SyncTime);
+                                var current = Program.ServiceCore.GetCurrentStatistic(equip.EquipDef.Id, PollDataTypeEnum.TimeSync);
                                 // A cached statistic is extended with the new row only when it
                                 // reports an actual append. Without a cache, the statistic is
                                 // rebuilt from the table.
@@ -248,7 +248,7 @@ namespace ObvaTo.Services.DataService
                                 }
                                 else
                                 {
-                                    var fromDb = PollDataCurrentStatistic.CollectFromDbTable(unitOfWork, equip.EquipDef.Id, PollDataTypeEnum.SyncTime);
+                                    var fromDb = PollDataCurrentStatistic.CollectFromDbTable(unitOfWork, equip.EquipDef.Id, PollDataTypeEnum.TimeSync);
                                     Program.ServiceCore.UpdateCurrentStatistic(equip.EquipDef.Id, fromDb);
                                 }
                             }

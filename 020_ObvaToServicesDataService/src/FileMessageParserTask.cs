@@ -259,7 +259,7 @@ namespace ObvaTo.Services.DataService {
 								status = SystemMessageStatusEnum.Set;
 							}
 							if (status != SystemMessageStatusEnum.Reset) {
-								listEquipData.Add(new UpdateMessageData(SystemMessageObject.FromEquip(dbEquip.Id), SystemMessageCode.FromEquipEvent(SpdHelper.SwValues[j].SpdName, j), status) {
+								listEquipData.Add(new UpdateMessageData(SystemMessageObject.FromEquip(dbEquip.Id), SystemMessageCode.FromSpd(j), status) {
 									TimeReceivedUtc = logfile.TimeReceivedUtc,
 									TimeEvent = row.SysDateTime,
 									SourceType = SystemMessageSourceTypeEnum.FileAsp

@@ -115,18 +115,18 @@ namespace ObvaTo.Services.DataService
 
                     if (allowUpdateTableStatistic)
                     {
-                        var oldStatistic = Program.ServiceCore.GetEquipTableStatistic(equipDef.Id, archiveTable.TableInfoBag.TableInfo, ArchiveTableTypeEnum.Base);
+                        var oldStatistic = Program.ServiceCore.GetEquipTableStatistic(equipDef.Id, archiveTable.TableInfoBag.TableInfo, ArchiveTableTypeEnum.Natural);
                         // When the statistic update fails, the error is logged but the variable
                         // error still holds NoError. The caller therefore still sees success and
                         // goes on to processing.
-                        if (CollectAndUpdateTableStatistic(database, equipDef.Id, archiveTable.TableInfoBag, ArchiveTableTypeEnum.Base, oldStatistic, out lookTime) == null)
+                        if (CollectAndUpdateTableStatistic(database, equipDef.Id, archiveTable.TableInfoBag, ArchiveTableTypeEnum.Natural, oldStatistic, out lookTime) == null)
                         {
                             Program.Log.Write(VspLogMessageType.Error, ErrorEnum.ServerInternalError.GetDescription());
                             return error;
                         }
                     }
 
-                    if (pollDataSource != PollDataSourceEnum.None)
+                    if (pollDataSource != PollDataSourceEnum.Unknown)
                     {
                         Program.ServiceCore.UpdateLastEquipPollDataSource(database, equipDef.Id, pollDataSource);
                     }
@@ -179,7 +179,7 @@ namespace ObvaTo.Services.DataService
                         }
                     }
 
-                    if (pollDataSource != PollDataSourceEnum.None)
+                    if (pollDataSource != PollDataSourceEnum.Unknown)
                     {
                         Program.ServiceCore.UpdateLastEquipPollDataSource(database, equipDef.Id, pollDataSource);
                     }
@@ -208,8 +208,8 @@ namespace ObvaTo.Services.DataService
                 // exception is caught below and returned as ArchiveMakePresentError.
                 EquipTypeInfo equipType = EquipTypeHelper.EquipTypeMakers[equipDef.EquipTypeCode].EquipTypeInfo;
 
-                var baseArchiveDbTableStatistic = Program.ServiceCore.GetEquipTableStatistic(equipDef.Id, archiveTable.TableInfoBag.TableInfo, ArchiveTableTypeEnum.Base);
-                var stabilDbTableStatistic = Program.ServiceCore.GetEquipTableStatistic(equipDef.Id, archiveTable.TableInfoBag.TableInfo, ArchiveTableTypeEnum.Stabil);
+                var baseArchiveDbTableStatistic = Program.ServiceCore.GetEquipTableStatistic(equipDef.Id, archiveTable.TableInfoBag.TableInfo, ArchiveTableTypeEnum.Natural);
+                var stabilDbTableStatistic = Program.ServiceCore.GetEquipTableStatistic(equipDef.Id, archiveTable.TableInfoBag.TableInfo, ArchiveTableTypeEnum.Present);
                 bool isMakePresentError;
                 DateTime? lookTime = makePresentLookTimeStart;
 
@@ -235,7 +235,7 @@ namespace ObvaTo.Services.DataService
                     if (isMakePresentError && allowUpdateTableStatistic)
                     {
                         DateTime? statLookTime;
-                        var updatedStatistic = CollectAndUpdateTableStatistic(database, equipDef.Id, archiveTable.TableInfoBag, ArchiveTableTypeEnum.Stabil, stabilDbTableStatistic, out statLookTime);
+                        var updatedStatistic = CollectAndUpdateTableStatistic(database, equipDef.Id, archiveTable.TableInfoBag, ArchiveTableTypeEnum.Present, stabilDbTableStatistic, out statLookTime);
                         if (updatedStatistic == null)
                         {
                             Program.Log.Write(VspLogMessageType.Error, ErrorEnum.ServerInternalError.GetDescription());
@@ -337,7 +337,7 @@ namespace ObvaTo.Services.DataService
                             foreach (var currArchiveType in intergalArchiveTypesOrder)
                             {
                                 var equiCurrTable = equipType.FindArchiveTable(currArchiveType);
-                                var currEquipTableStatistic = Program.ServiceCore.GetEquipTableStatistic(equipDef.Id, equiCurrTable, ArchiveTableTypeEnum.Stabil);
+                                var currEquipTableStatistic = Program.ServiceCore.GetEquipTableStatistic(equipDef.Id, equiCurrTable, ArchiveTableTypeEnum.Present);
                                 var currMeasureSchemeTableStatistic = Program.ServiceCore.GetMeasureSchemeTableStatistic(measureScheme.Id, currArchiveType);
 
                                 bool currIsError;
@@ -618,7 +618,7 @@ namespace ObvaTo.Services.DataService
                                             //если тип и серийный номер совпадают с указанными, то связываем данные загружаемого файла с прибором
                                             EquipTypeInfo equipType = EquipTypeHelper.FindEquipType((EquipTypeCodeEnum)equip.EquipTypeId.Code);
                                             if (equipType != null && EquipTypeInfo.CheckEqualTypeAndSerialNumber(equipType,
-                                                    EquipDef.FromDb(equip), adapterFile.Equips[0].EquipDef.Settings) ==
+                                                    EquipDef.FromDb(equip, false), adapterFile.Equips[0].EquipDef.Settings) ==
                                                 ErrorEnum.Ok)
                                                 adapterFile.Equips[0].EquipDef.Id = equipId;
                                         }
@@ -648,7 +648,7 @@ namespace ObvaTo.Services.DataService
                                                 // on a span.
                                                 if (table.TableInfoBag.UsedSpan == ArchiveTimeSpan.Empty)
                                                 {
-                                                    table.TableInfoBag = new TableInfoBag(table.TableInfoBag.TableInfo, table.TableInfoBag.TableInfo.EquipTypeInfo.GetTableSpan(equip.EquipDef.Settings, table.TableInfoBag.TableInfo, null));
+                                                    table.TableInfoBag = new TableInfoBag(table.TableInfoBag.TableInfo, table.TableInfoBag.TableInfo.EquipTypeInfo.GetTableSpan(equip.EquipDef.Settings, table.TableInfoBag.TableInfo));
                                                 }
 
                                                 //1. архивные данные

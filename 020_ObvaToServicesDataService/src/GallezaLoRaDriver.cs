@@ -44,6 +44,7 @@ namespace ObvaTo.Services.DataService
             var contentType = (LoRaContentTypeEnum)data[4];
             switch (contentType)
             {
+#if LORA_PROCESSING
                 case LoRaContentTypeEnum.Archive:
                 {
                     // Archive, event and oscillogram content is rejected with TargetNotExist
@@ -61,7 +62,7 @@ namespace ObvaTo.Services.DataService
                 {
                     var pollDataProperties = Program.ServiceCore.GetEquipPollDataProperties(equip.Id);
                     if (pollDataProperties == null ||
-                        !pollDataProperties.Data.HasFlag(PollDataTypeEnum.Events))
+                        !pollDataProperties.Data.HasFlag(PollDataTypeEnum.Event))
                     {
                         result = null;
                         return ErrorEnum.TargetNotExist;
@@ -79,6 +80,7 @@ namespace ObvaTo.Services.DataService
                     }
                     break;
                 }
+#endif
             }
             int? devAddress;
             // The device address sits in the payload only for a single-part message; its offset
@@ -236,11 +238,11 @@ namespace ObvaTo.Services.DataService
         {
             switch (archiveType)
             {
-                case ArchiveTypeEnum.Hourly:
+                case ArchiveTypeEnum.Hour:
                     return LoRaArchiveTypeEnum.Hour;
-                case ArchiveTypeEnum.Daily:
+                case ArchiveTypeEnum.Day:
                     return LoRaArchiveTypeEnum.Day;
-                case ArchiveTypeEnum.Monthly:
+                case ArchiveTypeEnum.Month:
                     return LoRaArchiveTypeEnum.Month;
                 // Archive types with no LoRa counterpart map to Unknown.
                 default:

@@ -70,7 +70,7 @@ namespace ObvaTo.Services.DataService
                         string message = String.Empty;
                         try
                         {
-                            if (VspDataHelper.XpoClasses.DbSystemNode.FindMember(nameof(Data.SpData.DbUserConnection.GroupConnections)) == null)
+                            if (VspDataHelper.XpoClasses.DbSystemNode.FindMember(nameof(Data.SpDef.DbSystemNode.GroupConnections)) == null)
                             {
                                 message += "Members:";
                                 foreach (var it in VspDataHelper.XpoClasses.DbSystemNode.Members)
@@ -94,7 +94,7 @@ namespace ObvaTo.Services.DataService
                             using (LockTicket.Create(Locker, LockTypeEnum.Write))
                             {
                                 // Из БД загружаем список автономных объектов - это LoRaServer.
-                                var dblorasrvs = work.Query<Data.SpDef.DbLoRaServer>().Where(it => it.SystemNodeId.Id == Program.ServiceCore.SystemNode.Id && it.Type == LoRaServerTypeEnum.IOTVega && !it.IsDisabled).ToArray().ToDictionary(it => it.Id);
+                                var dblorasrvs = work.Query<Data.SpDef.DbLoRaServer>().Where(it => it.SystemNodeId.Id == Program.ServiceCore.SystemNode.Id && it.Type == (int)LoRaTypeEnum.Vega && !it.IsDisabled).ToArray().ToDictionary(it => it.Id);
                                 foreach (var dblorasrv in dblorasrvs.Values)
                                 {
                                     // A task is rebuilt when its server row has changed since the

@@ -196,11 +196,11 @@ namespace ObvaTo.Services.DataService
                                     // The archive table is created on demand, which is why this
                                     // connection uses SchemaOnly while the supervisor uses
                                     // SchemaAlreadyExists.
-                                    vdatabase.CreateArchiveTableIfNotExists("{VSpDb:spbase}", xpclassLocal, SystemMessageObjectTypeEnum.None, PollDataTypeEnum.No);
+                                    vdatabase.CreateArchiveTableIfNotExists("{VSpDb:spbase}", xpclassLocal, SystemMessageObjectTypeEnum.None, PollDataTypeEnum.None);
                                     var msg = (DbTable_LoRa_MessageBase)xpclassLocal.CreateNewObject(work.SessionSpData);
                                     msg.DevEUI = loraframe.DevEUI;
                                     msg.DevAddress = loraframe.DevAddress;
-                                    msg.Key.Type = SystemMessageObjectTypeEnum.LoRa;
+                                    msg.Key.Type = (int)LoRaMessageTypeEnum.Response;
                                     msg.Key.TimeUtc = loraframe.TimeUtc;
                                     msg.Key.EquipId = loraframe.Equip.Id;
                                     // The row is stored as not done. Setting the uplink task's

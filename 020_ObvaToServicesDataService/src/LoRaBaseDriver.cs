@@ -118,7 +118,7 @@ namespace ObvaTo.Services.DataService
 
                     foreach (DbEquip dbEquip in session.SessionSpDef.Query<DbEquip>().Where(c => c.GroupConnectionId == dbGroupConnection).ToArray())
                     {
-                        EquipTypeMakerInfo equipTypeMaker = EquipTypeHelper.FindEquipTypeMaker((EquipTypeCodeEnum)dbEquip.EquipTypeId.Code);
+                        EquipTypeInfoMaker equipTypeMaker = EquipTypeHelper.FindEquipTypeMaker((EquipTypeCodeEnum)dbEquip.EquipTypeId.Code);
                         // Equipment whose type has no maker entry is left out of the result.
                         if (equipTypeMaker == null)
                             continue;
@@ -148,7 +148,7 @@ namespace ObvaTo.Services.DataService
 
             DevExpress.Data.Filtering.CriteriaOperator criteria = DevExpress.Data.Filtering.CriteriaOperator.And(
                 new DevExpress.Data.Filtering.BinaryOperator(DbTable_LoRa_MessageBase.Fields.EquipId, new DevExpress.Data.Filtering.ConstantValue(dbEquip.Id)),
-                new DevExpress.Data.Filtering.BinaryOperator(DbTable_LoRa_MessageBase.Fields.Type, new DevExpress.Data.Filtering.ConstantValue((int)LoRaMessageTypeEnum.Downlink)),
+                new DevExpress.Data.Filtering.BinaryOperator(DbTable_LoRa_MessageBase.Fields.Type, new DevExpress.Data.Filtering.ConstantValue((int)LoRaMessageTypeEnum.Request)),
                 new DevExpress.Data.Filtering.BinaryOperator(DbTable_LoRa_MessageBase.Fields.IsDone, new DevExpress.Data.Filtering.ConstantValue(false)),
                 new DevExpress.Data.Filtering.BinaryOperator(DbTable_LoRa_MessageBase.Fields.ContentType, new DevExpress.Data.Filtering.ConstantValue(contentType)),
                 new DevExpress.Data.Filtering.BinaryOperator(DbTable_LoRa_MessageBase.Fields.TimeUtc, new DevExpress.Data.Filtering.ConstantValue(dateTimeUtcNow.AddSeconds(-timeOut.TotalSeconds * PollRetryCount)), DevExpress.Data.Filtering.BinaryOperatorType.GreaterOrEqual),
@@ -205,7 +205,7 @@ namespace ObvaTo.Services.DataService
                 // check.
                 dbTable.DevEUI = LoRaHelper.GetDevEUI(ref adapterId).Value;
                 dbTable.DevAddress = dbEquip.BusAddress;
-                dbTable.Key.Type = (int)LoRaMessageTypeEnum.Downlink;
+                dbTable.Key.Type = (int)LoRaMessageTypeEnum.Request;
                 dbTable.Key.TimeUtc = dateTimeUtcNow;
                 dbTable.Key.EquipId = dbEquip.Id;
                 dbTable.IsDone = false;
@@ -247,7 +247,7 @@ namespace ObvaTo.Services.DataService
 
                 // Galleza servers take a JSON "tx" command through the IOT Vega service task
                 // instead of HTTP.
-                if (dbEquip.GroupConnectionId.LoRaServerId.Type == (int)LoRaServerTypeEnum.Galleza)
+                if (dbEquip.GroupConnectionId.LoRaServerId.Type == (int)LoRaTypeEnum.Galleza)
                 {
                     string payLoad = string.Empty;
                     using (MemoryStream mstream = new MemoryStream())
@@ -281,7 +281,7 @@ namespace ObvaTo.Services.DataService
                 
                     // ChirpStack uses its queue path; other HTTP servers take the flush flag as a
                     // query parameter instead.
-                    if(dbEquip.GroupConnectionId.LoRaServerId.Type == (int)LoRaServerTypeEnum.ChirpStack)
+                    if(dbEquip.GroupConnectionId.LoRaServerId.Type == (int)LoRaTypeEnum.ChirpStack)
                         uri = uri + "devices/" + ((ulong)LoRaHelper.GetDevEUI(ref adapterId).Value).ToString("X", CultureInfo.InvariantCulture) + "/queue/actilitystyle";
                     else
                         uri = uri + "devices/" + ((ulong)LoRaHelper.GetDevEUI(ref adapterId).Value).ToString("X", CultureInfo.InvariantCulture) + "/downlinkMessages?flushDownlinkQueue=" + flushDownlinkQueue.ToString().ToLowerInvariant();
@@ -299,7 +299,7 @@ namespace ObvaTo.Services.DataService
                             jsonWriter.WriteString("payloadHex", HexString.FromBytes(ref dataBytes));
                             jsonWriter.WriteString("targetPorts", "1");
 
-                            if(dbEquip.GroupConnectionId.LoRaServerId.Type == (int)LoRaServerTypeEnum.ChirpStack)
+                            if(dbEquip.GroupConnectionId.LoRaServerId.Type == (int)LoRaTypeEnum.ChirpStack)
                             {
                                 //https://www.chirpstack.io/application-server/api/#
                                 jsonWriter.WriteBoolean("confirmDownlink", true);
@@ -356,6 +356,8 @@ namespace ObvaTo.Services.DataService
         }
 
         abstract internal ErrorEnum OnTryParsePayload(long devEui, DateTime dateTimeUtc, string payLoadString, EquipDef equip, int port, out LoRaMessage result);
+#if LORA_PROCESSING // ProcessLoRaResponse of the LoRa drivers and the LoRa content codes Archive/Event/Oscill exist nowhere: uplink processing (flag AllowErLoRa) is out of the build
         internal abstract void ProcessLoRaResponse(DbEquip dbEquip, VspDataSession<DevExpress.Xpo.UnitOfWork, DevExpress.Xpo.UnitOfWork> session, VspLicense vspLicense, VspDatabase database, VspThreadWorkEventArgs e);
+#endif
     }
 }

@@ -161,7 +161,9 @@ namespace ObvaTo.Services.DataService
                             LoRaBaseDriver driver = LoRaBaseDriver.GetLoRaDriver((EquipTypeCodeEnum)equip.EquipTypeId.Code);
                             if (driver == null)
                                 continue;
+#if LORA_PROCESSING
                             driver.ProcessLoRaResponse(equip, sessionBag, license, database, e);
+#endif
                         }
                     }
                 }
@@ -212,11 +214,11 @@ namespace ObvaTo.Services.DataService
         {
             switch (archiveType)
             {
-                case ArchiveTypeEnum.Hourly:
+                case ArchiveTypeEnum.Hour:
                     return LoRaArchiveTypeEnum.Hour;
-                case ArchiveTypeEnum.Daily:
+                case ArchiveTypeEnum.Day:
                     return LoRaArchiveTypeEnum.Day;
-                case ArchiveTypeEnum.Monthly:
+                case ArchiveTypeEnum.Month:
                     return LoRaArchiveTypeEnum.Month;
                 default:
                     return LoRaArchiveTypeEnum.Unknown;

@@ -203,7 +203,7 @@ namespace ObvaTo.Services.DataService
             
             // Only map items that have a settings parameter take part; if the map has none of
             // them, nothing can be parsed.
-            var eqMap = equip.Driver.EquipTypeInfo.GetEquipSettingsMap(0);
+            var eqMap = LoRaHelper.GetEquipSettingsMap(equip.Driver.EquipTypeInfo, 0);
             if (eqMap is null || !eqMap.Items.Any(c => !(c.EquipSettingParam is null))) return false;
 
             var eqParams = session.GetObjectsByKeys<DbEquipTypeParam>
@@ -227,7 +227,7 @@ namespace ObvaTo.Services.DataService
                     var response = equip.Driver.ProcessResponse(request);
                     if (response.IsComplete && task.Error == ErrorEnum.Ok && !(task.Value is null))
                     {
-                        var r1 = new RequestDef() { RequestType = RequestTypeEnum.Settings, EquipId = equip.EquipDef.Id, ParamId = eqParam.Id, Result = ErrorEnum.Ok, Value = task.Value };
+                        var r1 = new RequestDef() { RequestType = RequestTypeEnum.Setting, EquipId = equip.EquipDef.Id, ParamId = eqParam.Id, Result = ErrorEnum.Ok, Value = task.Value };
                         requests.Add(r1);
                     }
                 }

@@ -110,12 +110,12 @@ namespace ObvaTo.Services.DataService {
 						// Messages that were sent less than retryInterval ago are skipped until
 						// that interval has passed.
 						mailingMessages = session.Query<DbMailingMessage>().Where(c =>
-							c.Type == (int)MailingEmailMessageTypeEnum.Mailing &&
-							c.SenderType == (int)MailingSenderTypeEnum.System && c.SenderId == 0 && 
-							c.RecipientType == (int)MailingRecipientTypeEnum.User && 
+							c.Type == (int)MailingMessageTypeEnum.Email &&
+							c.SenderType == (int)MailingEndpointTypeEnum.System && c.SenderId == 0 && 
+							c.RecipientType == (int)MailingEndpointTypeEnum.User && 
 							c.IsDone == false && 
 							(c.SentTime == null || c.SentTime.Value + retryInterval < utcNow) && 
-							c.ContentType == (int)MailingContentTypeEnum.Report).OrderBy(c => c.CreateTime).Take(partCount).ToArray();
+							c.ContentType == (int)MailingMessageContentTypeEnum.ReportFile).OrderBy(c => c.CreateTime).Take(partCount).ToArray();
 						if (mailingMessages.Length > 0) {
 							int[] usersToLoad = mailingMessages.Select(c => c.RecipientId).Distinct().Where(c => !dictUserMailingProps.ContainsKey(c)).ToArray();
 							if (usersToLoad.Length > 0) {
@@ -169,11 +169,11 @@ namespace ObvaTo.Services.DataService {
 										// query below fills the remaining slots with merge
 										// partners beyond the current batch of partCount.
 										DbMailingMessage[] mailingMessages1 = mailingMessages.Where(c => !c.IsDone && !selectedToSend.Keys.Contains(c.Id) && !candidatesToSend.Keys.Contains(c.Id) &&
-											c.Type == (int)MailingEmailMessageTypeEnum.Mailing &&
-											c.SenderType == (int)MailingSenderTypeEnum.System && c.SenderId == 0 &&
-											c.RecipientType == (int)MailingRecipientTypeEnum.User && c.RecipientId == message.RecipientId &&
+											c.Type == (int)MailingMessageTypeEnum.Email &&
+											c.SenderType == (int)MailingEndpointTypeEnum.System && c.SenderId == 0 &&
+											c.RecipientType == (int)MailingEndpointTypeEnum.User && c.RecipientId == message.RecipientId &&
 											(c.SentTime == null || c.SentTime < utcNow - retryInterval) &&
-											c.ContentType == (int)MailingContentTypeEnum.Report &&
+											c.ContentType == (int)MailingMessageContentTypeEnum.ReportFile &&
 											c.IsAllowMerge == true && c.MergeGroupId == message.MergeGroupId).Take(userMaxFilesCount - selectedToSend.Count - candidatesToSend.Count).ToArray();
 										mailingMessages1.ForEach(c => candidatesToSend.Add(c.Id, c));
 										// This is compared after the new candidates have already
@@ -186,11 +186,11 @@ namespace ObvaTo.Services.DataService {
 
 										if (selectedToSend.Count + candidatesToSend.Count < userMaxFilesCount) {
 											DbMailingMessage[] mailingMessages2 = session.Query<DbMailingMessage>().Where(c => !c.IsDone && !selectedToSend.Keys.Contains(c.Id) && !candidatesToSend.Keys.Contains(c.Id) &&
-												c.Type == (int)MailingEmailMessageTypeEnum.Mailing &&
-												c.SenderType == (int)MailingSenderTypeEnum.System && c.SenderId == 0 &&
-												c.RecipientType == (int)MailingRecipientTypeEnum.User && c.RecipientId == message.RecipientId &&
+												c.Type == (int)MailingMessageTypeEnum.Email &&
+												c.SenderType == (int)MailingEndpointTypeEnum.System && c.SenderId == 0 &&
+												c.RecipientType == (int)MailingEndpointTypeEnum.User && c.RecipientId == message.RecipientId &&
 												(c.SentTime == null || c.SentTime < utcNow - retryInterval) &&
-												c.ContentType == (int)MailingContentTypeEnum.Report &&
+												c.ContentType == (int)MailingMessageContentTypeEnum.ReportFile &&
 												c.IsAllowMerge == true && c.MergeGroupId == message.MergeGroupId).OrderBy(c => c.CreateTime).Take(userMaxFilesCount - selectedToSend.Count - candidatesToSend.Count).ToArray();
 											mailingMessages2.ForEach(c => candidatesToSend.Add(c.Id, c));
 											if (mailingMessages2.Length == (userMaxFilesCount - selectedToSend.Count - candidatesToSend.Count)) {

@@ -102,13 +102,13 @@ namespace ObvaTo.Services.DataService
 					// tasks are queued for each device. The archive types come last, in the
 					// helper's poll order.
 					var pollDataTypes = new List<PollDataTypeEnum>();
-					pollDataTypes.Add(PollDataTypeEnum.Current);
-					pollDataTypes.Add(PollDataTypeEnum.EventsLog);
-					pollDataTypes.Add(PollDataTypeEnum.Customizing);
+					pollDataTypes.Add(PollDataTypeEnum.SetParams);
+					pollDataTypes.Add(PollDataTypeEnum.EquipEvents);
+					pollDataTypes.Add(PollDataTypeEnum.EquipCustomizing);
 					pollDataTypes.Add(PollDataTypeEnum.SetDataColdWater);
-					pollDataTypes.Add(PollDataTypeEnum.Params);
+					pollDataTypes.Add(PollDataTypeEnum.ColdWater);
 					pollDataTypes.Add(PollDataTypeEnum.EquipDatabaseParams);
-					pollDataTypes.Add(PollDataTypeEnum.SetDateTime);
+					pollDataTypes.Add(PollDataTypeEnum.TimeSync);
 					foreach (var archiveType in PollDataCommonHelper.ArchiveTypesAtPollOrder)
 						pollDataTypes.Add(PollDataCommonHelper.GetPollDataType(archiveType));
 
@@ -182,8 +182,8 @@ namespace ObvaTo.Services.DataService
 								}
 							}
 
-							Program.ServiceCore.UpdateMessages(uow, new UpdateMessageData(equipSystemMessageObject, SystemMessageCode.FromEnum(CheckingMessageEnum.Required), SystemMessageHelper.GetMessageStatus(needCheckingNow)),
-								new UpdateMessageData(equipSystemMessageObject, SystemMessageCode.FromEnum(CheckingMessageEnum.Expired), SystemMessageHelper.GetMessageStatus(needChecking)));
+							Program.ServiceCore.UpdateMessages(uow, new[] { new UpdateMessageData(equipSystemMessageObject, SystemMessageCode.FromEnum(CheckingMessageEnum.Required), SystemMessageHelper.GetMessageStatus(needCheckingNow)),
+								new UpdateMessageData(equipSystemMessageObject, SystemMessageCode.FromEnum(CheckingMessageEnum.Expired), SystemMessageHelper.GetMessageStatus(needChecking)) });
 
 							if ((equip = Program.ServiceCore.GetEquip(dbEquip.Id)) != null)
 							{
@@ -290,7 +290,7 @@ namespace ObvaTo.Services.DataService
 											}
 
 											PreTasksInfo preTasksInfo = null;
-											if (systemPollDataProperties.PollData.Enabled && equipPollDataProps.PollData.Enabled) preTasksInfo = Program.ServiceCore.GetEquipTasks(equip.Id);
+											if (systemPollDataProperties.PollData.Enabled && equipPollDataProps.PollData.Enabled) preTasksInfo = Program.ServiceCore.GetEquipTasks(equip.Id, null);
 
 											var systemMessageStatus1 = default(SystemMessageStatusEnum);
 
@@ -337,9 +337,9 @@ namespace ObvaTo.Services.DataService
 												PollDataControlMessageEnum systemMessageCode;
 												switch (pollDataType)
 												{
-													case PollDataTypeEnum.Archive60:
-													case PollDataTypeEnum.Archive1H:
-													case PollDataTypeEnum.Archive1D:
+													case PollDataTypeEnum.ArchiveHour:
+													case PollDataTypeEnum.ArchiveDay:
+													case PollDataTypeEnum.ArchiveMonth:
 														var archiveType = PollDataCommonHelper.GetArchiveType(pollDataType);
 														tableInfo = equipTypeInfo.FindArchiveTable(archiveType);
 														if (tableInfo == null) continue;
@@ -352,17 +352,17 @@ namespace ObvaTo.Services.DataService
 														systemMessageCode = SystemMessageHelper.GetPollDataControlMessage(archiveType);
 														enabledInSystem = systemPollDataDataProperties.Data.HasFlag(pollDataType) && systemPollDataProperties.PollData.Enabled && equipPollDataProps.PollData.Enabled && systemPollDataProperties.Control.Enabled && equipPollDataProps.Control.Enabled && equipTypeInfo.AllowPollDataArchive(archiveType);
 														break;
-													case PollDataTypeEnum.Current:
+													case PollDataTypeEnum.SetParams:
 														controlTask = controlTasks.Tasks.FirstOrDefault(it => it.EquipTask is DsEquipTaskPollCurrent equipTaskPollCurrent && equipTaskPollCurrent.PollDataType.HasFlag(pollDataType));
 														systemMessageCode = PollDataControlMessageEnum.CurrentControl;
 														enabledInSystem = systemPollDataDataProperties.Data.HasFlag(pollDataType) && systemPollDataProperties.PollData.Enabled && equipPollDataProps.PollData.Enabled && systemPollDataProperties.Control.Enabled && equipPollDataProps.Control.Enabled && equipTypeInfo.Capability.HasFlag(EquipTypeCapabilityEnum.PollDataCurrent) && Program.ServiceCore.HasEquipPollSets(equip);
 														break;
-													case PollDataTypeEnum.Customizing:
+													case PollDataTypeEnum.EquipCustomizing:
 														controlTask = controlTasks.Tasks.FirstOrDefault(it => it.EquipTask is DsEquipTaskPollCurrent equipTaskPollCurrent && equipTaskPollCurrent.PollDataType.HasFlag(pollDataType));
 														systemMessageCode = PollDataControlMessageEnum.CurrentReadingsCustomizingControl;
 														enabledInSystem = systemPollDataDataProperties.Data.HasFlag(pollDataType) && systemPollDataProperties.PollData.Enabled && equipPollDataProps.PollData.Enabled && systemPollDataProperties.Control.Enabled && equipPollDataProps.Control.Enabled && equipTypeInfo.Capability.HasFlag(EquipTypeCapabilityEnum.PollDataCurrent) && Program.ServiceCore.HasEquipCustomizingSets(equip);
 														break;
-													case PollDataTypeEnum.EventsLog:
+													case PollDataTypeEnum.EquipEvents:
 														controlTask = controlTasks.Tasks.FirstOrDefault(it => it.EquipTask is DsEquipTaskPollCurrent equipTaskPollCurrent && equipTaskPollCurrent.PollDataType.HasFlag(pollDataType));
 														systemMessageCode = PollDataControlMessageEnum.PollDataEventsLogControl;
 														enabledInSystem = systemPollDataDataProperties.Data.HasFlag(pollDataType) && systemPollDataProperties.PollData.Enabled && equipPollDataProps.PollData.Enabled && systemPollDataProperties.Control.Enabled && equipPollDataProps.Control.Enabled && equipTypeInfo.Capability.HasFlag(EquipTypeCapabilityEnum.PollDataCurrent) && equipTypeInfo.AllowPollDataEquipEvents();
@@ -372,7 +372,7 @@ namespace ObvaTo.Services.DataService
 														systemMessageCode = PollDataControlMessageEnum.WorkSetDataColdWaterControl;
 														enabledInSystem = systemPollDataDataProperties.Data.HasFlag(pollDataType) && systemPollDataProperties.PollData.Enabled && equipPollDataProps.PollData.Enabled && systemPollDataProperties.Control.Enabled && equipPollDataProps.Control.Enabled && equipTypeInfo.Capability.HasFlag(EquipTypeCapabilityEnum.PollDataCurrent) && equipTypeInfo.AllowSetDataColdWater() && Program.ServiceCore.EnableEquipSetDataColdWater(equip.Id, out _);
 														break;
-													case PollDataTypeEnum.Params:
+													case PollDataTypeEnum.ColdWater:
 														controlTask = controlTasks.Tasks.FirstOrDefault(it => it.EquipTask is DsEquipTaskPollCurrent equipTaskPollCurrent && equipTaskPollCurrent.PollDataType.HasFlag(pollDataType));
 														systemMessageCode = PollDataControlMessageEnum.ParamsControl;
 														enabledInSystem = systemPollDataDataProperties.Data.HasFlag(pollDataType) && systemPollDataProperties.PollData.Enabled && equipPollDataProps.PollData.Enabled && systemPollDataProperties.Control.Enabled && equipPollDataProps.Control.Enabled && equipTypeInfo.Capability.HasFlag(EquipTypeCapabilityEnum.PollDataCurrent) && equipTypeInfo.AllowColdWater();
@@ -382,7 +382,7 @@ namespace ObvaTo.Services.DataService
 														systemMessageCode = PollDataControlMessageEnum.EquipDatabaseParamsControl;
 														enabledInSystem = systemPollDataDataProperties.Data.HasFlag(pollDataType) && systemPollDataProperties.PollData.Enabled && equipPollDataProps.PollData.Enabled && systemPollDataProperties.Control.Enabled && equipPollDataProps.Control.Enabled && equipTypeInfo.Capability.HasFlag(EquipTypeCapabilityEnum.PollDataCurrent) && equipTypeInfo.AllowEquipDatabaseParams();
 														break;
-													case PollDataTypeEnum.SetDateTime:
+													case PollDataTypeEnum.TimeSync:
 														controlTask = controlTasks.Tasks.FirstOrDefault(it => it.EquipTask is DsEquipTaskTimeSync equipTaskTimeSync && equipTaskTimeSync.PollDataType.HasFlag(pollDataType));
 														systemMessageCode = PollDataControlMessageEnum.SetDateTimeControl;
 														enabledInSystem = systemPollDataDataProperties.Data.HasFlag(pollDataType) && systemPollDataProperties.PollData.Enabled && equipPollDataProps.PollData.Enabled && systemPollDataProperties.Control.Enabled && equipPollDataProps.Control.Enabled && equipTypeInfo.Capability.HasFlag(EquipTypeCapabilityEnum.PollDataCurrent) && equipTypeInfo.AllowSetDateTime();
@@ -410,10 +410,10 @@ namespace ObvaTo.Services.DataService
 
 												switch (pollDataType)
 												{
-													case PollDataTypeEnum.Archive60:
-													case PollDataTypeEnum.Archive1H:
-													case PollDataTypeEnum.Archive1D:
-														var tableStatistic = Program.ServiceCore.GetEquipTableStatistic(equip.Id, tableInfo, ArchiveTableTypeEnum.Archive);
+													case PollDataTypeEnum.ArchiveHour:
+													case PollDataTypeEnum.ArchiveDay:
+													case PollDataTypeEnum.ArchiveMonth:
+														var tableStatistic = Program.ServiceCore.GetEquipTableStatistic(equip.Id, tableInfo, ArchiveTableTypeEnum.Natural);
 														if (tableStatistic == null) continue;
 														if (tableStatistic.Id == null) continue;
 
@@ -444,13 +444,13 @@ namespace ObvaTo.Services.DataService
 														}
 
 														break;
-													case PollDataTypeEnum.Current:
-													case PollDataTypeEnum.Customizing:
-													case PollDataTypeEnum.EventsLog:
+													case PollDataTypeEnum.SetParams:
+													case PollDataTypeEnum.EquipCustomizing:
+													case PollDataTypeEnum.EquipEvents:
 													case PollDataTypeEnum.SetDataColdWater:
-													case PollDataTypeEnum.Params:
+													case PollDataTypeEnum.ColdWater:
 													case PollDataTypeEnum.EquipDatabaseParams:
-													case PollDataTypeEnum.SetDateTime:
+													case PollDataTypeEnum.TimeSync:
 														// For current-type data, a task that finished
 														// without error suppresses a re-check until the
 														// completed tasks are cleared. Otherwise, data is
@@ -521,22 +521,22 @@ namespace ObvaTo.Services.DataService
 														PreTaskBase newPreTask = null;
 														switch (pollDataType)
 														{
-															case PollDataTypeEnum.Archive60:
-															case PollDataTypeEnum.Archive1H:
-															case PollDataTypeEnum.Archive1D:
+															case PollDataTypeEnum.ArchiveHour:
+															case PollDataTypeEnum.ArchiveDay:
+															case PollDataTypeEnum.ArchiveMonth:
 																newPreTask = preTasksInfo.Tasks.OfType<PreTaskPollArchive>().FirstOrDefault(c => c.TableInfo == tableInfo);
 																break;
-															case PollDataTypeEnum.Current:
-															case PollDataTypeEnum.Customizing:
-															case PollDataTypeEnum.EventsLog:
-															case PollDataTypeEnum.Params:
+															case PollDataTypeEnum.SetParams:
+															case PollDataTypeEnum.EquipCustomizing:
+															case PollDataTypeEnum.EquipEvents:
+															case PollDataTypeEnum.ColdWater:
 															case PollDataTypeEnum.EquipDatabaseParams:
 																newPreTask = preTasksInfo.Tasks.OfType<PreTaskPollCurrent>().FirstOrDefault(c => c.PollDataType.HasFlag(pollDataType));
 																break;
 															case PollDataTypeEnum.SetDataColdWater:
 																newPreTask = preTasksInfo.Tasks.OfType<PreTaskSetData>().FirstOrDefault(c => c.PollDataType.HasFlag(pollDataType));
 																break;
-															case PollDataTypeEnum.SetDateTime:
+															case PollDataTypeEnum.TimeSync:
 																newPreTask = preTasksInfo.Tasks.OfType<PreTaskTimeSync>().FirstOrDefault(c => c.PollDataType.HasFlag(pollDataType));
 																break;
 														}
@@ -587,7 +587,7 @@ namespace ObvaTo.Services.DataService
 												}
 
 												var currentControlMessage = new SpDef.DbSystemMessage(uow);
-												currentControlMessage.ObjectType = (Byte)VspObjectTypeEnum.Equip;
+												currentControlMessage.ObjectType = (Byte)SystemMessageObjectTypeEnum.Equip;
 												currentControlMessage.ObjectId = equip.Id;
 												currentControlMessage.Type = (Byte)SystemMessageTypeEnum.CheckData;
 												currentControlMessage.TimeReceivedUtc = systemTimeOffset.UtcDateTime;
@@ -637,7 +637,7 @@ namespace ObvaTo.Services.DataService
 												{
 													newCurrentControlMessageData = true;
 													var dataMessage = new SpDef.DbSystemMessage(uow);
-													dataMessage.ObjectType = (Byte)VspObjectTypeEnum.Equip;
+													dataMessage.ObjectType = (Byte)SystemMessageObjectTypeEnum.Equip;
 													dataMessage.ObjectId = equip.Id;
 													dataMessage.Type = (Byte)SystemMessageTypeEnum.CheckData;
 													dataMessage.TimeReceivedUtc = systemTimeOffset.UtcDateTime;
@@ -649,7 +649,7 @@ namespace ObvaTo.Services.DataService
 												if (!newCurrentControlMessageData)
 												{
 													var currentDataMessageData = new SpDef.DbSystemMessage(uow);
-													currentDataMessageData.ObjectType = (Byte)VspObjectTypeEnum.Equip;
+													currentDataMessageData.ObjectType = (Byte)SystemMessageObjectTypeEnum.Equip;
 													currentDataMessageData.ObjectId = equip.Id;
 													currentDataMessageData.Type = (Byte)SystemMessageTypeEnum.CheckData;
 													currentDataMessageData.TimeReceivedUtc = systemTimeOffset.UtcDateTime;
@@ -735,11 +735,11 @@ namespace ObvaTo.Services.DataService
 				var equip = uow.GetObjectByKey<SpDef.DbEquip>(EquipId, true);
 				if (equip == null) throw new Exception("Не найден прибор.");
 
-				var equipProperty = uow.Query<SpDef.DbEquipProperty>().FirstOrDefault(it => it.EquipId == equip && it.Name == $"{nameof(Data.EquipProperties.PollDataProperties)}.{nameof(Data.PollDataProperties.Control)}.Enabled");
+				var equipProperty = uow.Query<SpDef.DbEquipProperty>().FirstOrDefault(it => it.EquipId == equip && it.Name == $"{nameof(Data.PollDataProperties)}.{nameof(Data.PollDataProperties.Control)}.Enabled");
 				if (equipProperty == null)
 				{
 					equipProperty = new SpDef.DbEquipProperty(uow);
-					equipProperty.Name = $"{nameof(Data.EquipProperties.PollDataProperties)}.{nameof(Data.PollDataProperties.Control)}.Enabled";
+					equipProperty.Name = $"{nameof(Data.PollDataProperties)}.{nameof(Data.PollDataProperties.Control)}.Enabled";
 					equipProperty.EquipId = equip;
 				}
 				// The value is assigned only when it differs, so an unchanged flag leaves nothing

@@ -108,7 +108,7 @@ namespace ObvaTo.Services.DataService
                     tempRecord.SourceRowVersion = null;
                     // Rows written here are always marked Main. The total-integrator lookup in the
                     // rebuild methods looks for rows whose Property has the Main bit clear.
-                    tempRecord.Property = (int)ArchivePropertyEnum.Main;
+                    tempRecord.Property = (int)DbBaseArchivePropertyEnum.Main;
 
                     // Only columns that exist both in the scheme fields (with a member) and in the
                     // table are copied. Other columns are ignored.
@@ -126,6 +126,62 @@ namespace ObvaTo.Services.DataService
 
         #endregion
 
+        #region SaveArchive
+
+        /// <summary>
+        /// Сохранение архивной таблицы прибора в его таблицу исходных (Natural) данных: строка с той же меткой
+        /// времени перезаписывается, значения берутся по заголовкам архива (имена полей таблицы).
+        /// </summary>
+        internal static ErrorEnum SaveArchive(VspDatabase database, EquipDef equipDef, ArchiveTable archiveTable)
+        {
+            if (archiveTable.Rows.Count == 0)
+                return ErrorEnum.Ok;
+            var tableInfo = archiveTable.TableInfoBag.TableInfo;
+            using (VspDataSession<UnitOfWork, UnitOfWork> session = database.CreateSessionBag<UnitOfWork, UnitOfWork>())
+            {
+                XPClassInfo classInfo = tableInfo.GetXPClassInfo(session, ArchiveTableTypeEnum.Natural);
+                if (classInfo == null)
+                    return ErrorEnum.EquipTypeTableEmpty;
+                var members = archiveTable.ArchiveHeaders.Select(c => classInfo.FindMember(c)).ToArray();
+                var rows = new Dictionary<int, DbBaseArchive>();
+                if (!database.CreateArchiveTableIfNotExists("{VSpDb:spbase}", classInfo, SystemMessageObjectTypeEnum.Equip, PollDataCommonHelper.GetPollDataType(tableInfo.GetArchiveType())))
+                {
+                    CriteriaOperator filter = CriteriaOperator.And(
+                        new BinaryOperator(DbBaseArchive.Fields.EquipId, new ConstantValue(equipDef.Id), BinaryOperatorType.Equal),
+                        new BinaryOperator(DbBaseArchive.Fields.TimeStamp, new ConstantValue(archiveTable.Rows.Min(c => c.TimeStamp).ToInt()), BinaryOperatorType.GreaterOrEqual),
+                        new BinaryOperator(DbBaseArchive.Fields.TimeStamp, new ConstantValue(archiveTable.Rows.Max(c => c.TimeStamp).ToInt()), BinaryOperatorType.LessOrEqual));
+                    foreach (DbBaseArchive row in session.SessionSpData.GetObjects(classInfo, filter, null, 0, false, true))
+                        rows[row.Key.TimeStamp] = row;
+                }
+                foreach (var tableRow in archiveTable.Rows)
+                {
+                    if (!rows.TryGetValue(tableRow.TimeStamp.ToInt(), out var record))
+                    {
+                        record = (DbBaseArchive)classInfo.CreateNewObject(session.SessionSpData);
+                        record.Key.EquipId = equipDef.Id;
+                        record.Key.TimeStamp = tableRow.TimeStamp.ToInt();
+                        rows[record.Key.TimeStamp] = record;
+                    }
+                    classInfo.GetMember(DbBaseArchive.StoreFields.Time).SetValue(record, tableRow.TimeStamp.Time);
+                    for (int i = 0; i < members.Length && i < tableRow.Values.Length; i++)
+                    {
+                        if (members[i] == null || members[i].IsKey || !members[i].IsPersistent)
+                            continue;
+                        string value = tableRow.Values[i];
+                        Type type = Nullable.GetUnderlyingType(members[i].MemberType) ?? members[i].MemberType;
+                        VspDataHelper.SetValue(record, members[i], StringHelper.IsNullOrWhiteSpace(value) ? null
+                            : type == typeof(DateTime) ? DateTime.ParseExact(value, "dd.MM.yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture)
+                            : type == typeof(string) ? value
+                            : Convert.ChangeType(value.Replace(',', '.'), type, System.Globalization.CultureInfo.InvariantCulture));
+                    }
+                }
+                session.SessionSpData.CommitChanges();
+                return ErrorEnum.Ok;
+            }
+        }
+
+        #endregion
+
         #region SaveCurrent
 
         /// <summary>
@@ -135,7 +191,7 @@ namespace ObvaTo.Services.DataService
         {
             // The result stays Empty when the table has no rows. Otherwise it is the OR of every
             // row's PollDataType.
-            resultPollDataType = PollDataTypeEnum.Empty;
+            resultPollDataType = PollDataTypeEnum.None;
 
             try
             {
@@ -183,7 +239,7 @@ namespace ObvaTo.Services.DataService
 
                     // When the table was just created, no stored row can match, and every row is
                     // inserted.
-                    if (!database.CreateArchiveTableIfNotExists("{VSpDb:spbase}", dbTable_CurVal_ParamsBaseClassInfo, SystemMessageObjectTypeEnum.CurValParams, PollDataTypeEnum.CurrentAll))
+                    if (!database.CreateArchiveTableIfNotExists("{VSpDb:spbase}", dbTable_CurVal_ParamsBaseClassInfo, SystemMessageObjectTypeEnum.CurValParams, PollDataTypeEnum.All_Currents))
                     {
                         CriteriaOperator filter = CriteriaOperator.And(
                             new BinaryOperator(DbTable_CurVal_ParamsBase.Fields.EquipId, new ConstantValue(equipDef.Id), BinaryOperatorType.Equal),
@@ -345,7 +401,7 @@ namespace ObvaTo.Services.DataService
             {
                 // Rows with a poll error, an empty value or a parameter that is not a status word
                 // produce no event.
-                if (newRow.Error == (int)ErrorType.OK && !newRow.Value.IsNullOrWhiteSpace() && equipParams.TryGetValue(newRow.Key.EquipTypeParamId, out var dbEquipTypeParam))
+                if (newRow.Error == (int)ErrorEnum.Ok && !newRow.Value.IsNullOrWhiteSpace() && equipParams.TryGetValue(newRow.Key.EquipTypeParamId, out var dbEquipTypeParam))
                 {
                     MeasureParam equipTypeInfoParam = equipTypeInfo.FindMeasureParam(newRow.Key.EquipTypeParamId);
                     if (equipTypeInfoParam != null && equipTypeInfoParam.EventGroup != null && equipTypeInfoParam.StatusWordFormatCurrent != StatusWordFormatEnum.Absent)
@@ -479,7 +535,7 @@ namespace ObvaTo.Services.DataService
                                 // A set that passed is reported Inactive, and a set that failed is
                                 // reported Active. The time is the current local time, not the
                                 // poll time.
-                                additionalData.Add(new UpdateMessageData(SystemMessageObject.FromEquip(equipDef.Id), SystemMessageCode.FromEnum(code == EquipCustomizingSetEnum.Standart ? EquipCustomizingMessageEnum.StanderdSetUsed : EquipCustomizingMessageEnum.ProjectSetUsed), completeSuccess ? SystemMessageStatusEnum.Inactive : SystemMessageStatusEnum.Active) { TimeEvent = DateTime.Now, SourceType = SystemMessageSourceTypeEnum.LogicEquip });
+                                additionalData.Add(new UpdateMessageData(SystemMessageObject.FromEquip(equipDef.Id), SystemMessageCode.FromEnum(code == EquipCustomizingSetEnum.Standart ? EquipCustomizingMessageEnum.StanderdSetUsed : EquipCustomizingMessageEnum.ProjectSetUsed), completeSuccess ? SystemMessageStatusEnum.InActive : SystemMessageStatusEnum.Active) { TimeEvent = DateTime.Now, SourceType = SystemMessageSourceTypeEnum.LogicEquip });
                             }
                         }
                     }
@@ -611,7 +667,7 @@ namespace ObvaTo.Services.DataService
                     if (tableStatisticNatural != null && tableStatisticNatural.ExistIntervals.Count > 0)
                     {
                         EquipSettingsInfo item = equipSettingsList.Count > 0 ? equipSettingsList[equipSettingsList.Count - 1] : new EquipSettingsInfo();
-                        if (equipTypeInfo.CheckEquipSettings(item, EquipSettingsCheckReasonEnum.TableType, false) != EquipSettingsCheckResultEnum.IsOK)
+                        if (equipTypeInfo.CheckEquipSettings(item, EquipSettingsCheckReasonEnum.TableType, false) != EquipSettingsCheckResultEnum.Ok)
                         {
                             // The message is raised as dispatcher-only when the settings ask to
                             // skip checks. Otherwise it is fully active.
@@ -626,7 +682,7 @@ namespace ObvaTo.Services.DataService
                     }
 
                     // A passed check clears the settings message.
-                    Program.ServiceCore.UpdateMessage(session.SessionSpDef, SystemMessageObject.FromEquip(equipId), SystemMessageCode.FromEnum(ErrorMessageEnum.NoErrors), SystemMessageStatusEnum.Inactive);
+                    Program.ServiceCore.UpdateMessage(session.SessionSpDef, SystemMessageObject.FromEquip(equipId), SystemMessageCode.FromEnum(ErrorMessageEnum.NoErrors), SystemMessageStatusEnum.InActive);
 
                     ArchiveTimeStamp? minTimeStampForDelete = null;
 
@@ -787,7 +843,7 @@ namespace ObvaTo.Services.DataService
                             CriteriaOperator firstRowFilter = CriteriaOperator.And(
                                 new BinaryOperator(DbBaseArchive.Fields.EquipId, new ConstantValue(equipId), BinaryOperatorType.Equal),
                                 new BinaryOperator(DbBaseArchive.Fields.TimeStamp, new ConstantValue(minTimeStampForDelete.Value.ToInt()), BinaryOperatorType.Less),
-                                new BinaryOperator(new BinaryOperator(DbBaseArchive.Fields.Property, new ConstantValue((int)ArchivePropertyEnum.Main), BinaryOperatorType.BitwiseAnd), new ConstantValue(0), BinaryOperatorType.Equal));
+                                new BinaryOperator(new BinaryOperator(DbBaseArchive.Fields.Property, new ConstantValue((int)DbBaseArchivePropertyEnum.Main), BinaryOperatorType.BitwiseAnd), new ConstantValue(0), BinaryOperatorType.Equal));
 
                             SortingCollection firstRowSorting = new SortingCollection(new SortProperty(DbBaseArchive.Fields.TimeStamp, SortingDirection.Descending));
 
@@ -1379,7 +1435,7 @@ namespace ObvaTo.Services.DataService
                         // The last settings are checked only when source data exists. If there are
                         // no settings, an empty default is checked.
                         EquipSettingsInfo lastEquipSettings = equipSettings.Count > 0 ? equipSettings[equipSettings.Count - 1] : new EquipSettingsInfo();
-                        if (equipTypeInfo.CheckEquipSettings(lastEquipSettings, EquipSettingsCheckReasonEnum.TableType, false) != EquipSettingsCheckResultEnum.IsOK)
+                        if (equipTypeInfo.CheckEquipSettings(lastEquipSettings, EquipSettingsCheckReasonEnum.TableType, false) != EquipSettingsCheckResultEnum.Ok)
                         {
                             Program.ServiceCore.UpdateMessage(workSession.SessionSpDef, SystemMessageObject.FromEquip(equipId), SystemMessageCode.FromEnum(ErrorMessageEnum.NoErrors), lastEquipSettings.SkipCheck ? SystemMessageStatusEnum.ActiveDispatcher : SystemMessageStatusEnum.Active);
 
@@ -1392,7 +1448,7 @@ namespace ObvaTo.Services.DataService
                         }
                     }
 
-                    Program.ServiceCore.UpdateMessage(workSession.SessionSpDef, SystemMessageObject.FromEquip(equipId), SystemMessageCode.FromEnum(ErrorMessageEnum.NoErrors), SystemMessageStatusEnum.Inactive);
+                    Program.ServiceCore.UpdateMessage(workSession.SessionSpDef, SystemMessageObject.FromEquip(equipId), SystemMessageCode.FromEnum(ErrorMessageEnum.NoErrors), SystemMessageStatusEnum.InActive);
 
                     DbEquip dbEqip = workSession.SessionSpDef.GetObjectByKey<DbEquip>(equipId);
                     const int rowsPerStep = 750;
@@ -1481,7 +1537,7 @@ namespace ObvaTo.Services.DataService
                             CriteriaOperator firstRowFilter = CriteriaOperator.And(
                                     new BinaryOperator(DbBaseArchivePresent.Fields.EquipId, new ConstantValue(equipId), BinaryOperatorType.Equal),
                                     new BinaryOperator(DbBaseArchivePresent.Fields.TimeStamp, new ConstantValue(minTimeStampForDelete.Value.ToInt()), BinaryOperatorType.Less),
-                                    new BinaryOperator(new BinaryOperator(DbBaseArchive.Fields.Property, new ConstantValue((int)ArchivePropertyEnum.Main), BinaryOperatorType.BitwiseAnd), new ConstantValue(0), BinaryOperatorType.Equal)
+                                    new BinaryOperator(new BinaryOperator(DbBaseArchive.Fields.Property, new ConstantValue((int)DbBaseArchivePropertyEnum.Main), BinaryOperatorType.BitwiseAnd), new ConstantValue(0), BinaryOperatorType.Equal)
                                     );
 
                             SortingCollection firstRowSorting = new SortingCollection(new SortProperty(DbBaseArchivePresent.Fields.TimeStamp, SortingDirection.Descending));

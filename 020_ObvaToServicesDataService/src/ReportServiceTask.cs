@@ -207,12 +207,12 @@ namespace ObvaTo.Services.DataService
 								HashSet<DbEquip> dbEquips = new HashSet<DbEquip>();
 								// Equipment is gathered from all equipment or from lists plus
 								// direct links. Any other source setting leaves the set empty.
-								if (dbReportTask.SourceEquip == (int)ReportTaskSourceEquip.EquipsOrLists || dbReportTask.SourceEquip == (int)ReportTaskSourceEquip.AllEquips)
+								if (dbReportTask.SourceEquip == (int)ReportTaskSourceEquip.EquipsOrLists || dbReportTask.SourceEquip == (int)ReportTaskSourceEquip.All)
 								{
 									HashSet<DbEquip> tempEquips = new HashSet<DbEquip>();
 									switch ((ReportTaskSourceEquip)dbReportTask.SourceEquip)
 									{
-										case ReportTaskSourceEquip.AllEquips:
+										case ReportTaskSourceEquip.All:
 											tempEquips.AddRange(dbSession.SessionSpDef.Query<DbEquip>().ToArray());
 											break;
 										case ReportTaskSourceEquip.EquipsOrLists:
@@ -272,7 +272,7 @@ namespace ObvaTo.Services.DataService
 													continue;
 											}
 
-											ReportBag reportBag = new ReportBag(dbReportId: dbEquipReport.ReportId, reportTable: reportTableInfo, landscape: dbEquipReport.Landscape);
+											ReportBag reportBag = new ReportBag(dbEquipReport.ReportId, reportTableInfo, dbEquipReport.Landscape);
 											ReportObject ReportObject = ReportObject.FromDb(dbEquipReport.EquipId);
 											ReportObjectBag reportObjectBag = new ReportObjectBag(reportBag, ReportObject);
 											// Upsert keeps one entry per report/object pair, even
@@ -315,7 +315,7 @@ namespace ObvaTo.Services.DataService
 														// Schemes without seasons always pass.
 														if (!SchemeHelper.IsHaveSeasons((SchemeSystemTypeEnum)dbMeasureSchemeReport.MeasureSchemeId.SchemeId.SystemType) || ((dbMeasureSchemeReport.IsWorkInWinter && seasons.HasFlag(SeasonTypeEnum.Winter)) || (dbMeasureSchemeReport.IsWorkInSummer && seasons.HasFlag(SeasonTypeEnum.Summer))))
 														{
-															ReportBag reportBag = new ReportBag(dbReportId: dbMeasureSchemeReport.ReportId, reportTable: reportTableInfo, landscape: dbMeasureSchemeReport.Landscape);
+															ReportBag reportBag = new ReportBag(dbMeasureSchemeReport.ReportId, reportTableInfo, dbMeasureSchemeReport.Landscape);
 															ReportObject ReportObject = ReportObject.FromDb(dbMeasureSchemeReport.MeasureSchemeId);
 															ReportObjectBag reportObjectBag = new ReportObjectBag(reportBag, ReportObject);
 															reportObjectBags.Upsert(reportObjectBag);
@@ -376,7 +376,7 @@ namespace ObvaTo.Services.DataService
 											}
 											else
 											{
-												var equipTableStatistic = Program.ServiceCore.GetEquipTableStatistic(((DbEquip)reportObjectBag.ReportObject.Object).Id, tableInfoBag.TableInfo, ArchiveTableTypeEnum.Def);
+												var equipTableStatistic = Program.ServiceCore.GetEquipTableStatistic(((DbEquip)reportObjectBag.ReportObject.Object).Id, tableInfoBag.TableInfo, ArchiveTableTypeEnum.Present);
 												if (equipTableStatistic != null)
 													existIntervals = equipTableStatistic.ExistIntervals;
 											}
@@ -436,7 +436,7 @@ namespace ObvaTo.Services.DataService
 													}
 												}
 
-												checkInfo = ReportViewHelper.CheckOfViewInfo(dbSession.SessionSpDef, reportObjectBag.ReportObject, archiveType, ArchiveTableTypeEnum.Def, reportPeriodData.TimeStart, reportPeriodData.TimeEnd);
+												checkInfo = ReportViewHelper.CheckOfViewInfo(dbSession.SessionSpDef, reportObjectBag.ReportObject, archiveType, ArchiveTableTypeEnum.Present, reportPeriodData.TimeStart, reportPeriodData.TimeEnd);
 												if (checkInfo.Error != ErrorEnum.Ok)
 												{
 													periodStart += 1;
@@ -718,7 +718,7 @@ namespace ObvaTo.Services.DataService
 											{
 												if (dbMailingItems.Any(c => c.UserId != null && c.UserId.Email.IsCorrectEmail()))
 												{
-													var accessObjectsData = AccessObjectsData.FromDb(dbSessionEx);
+													var accessObjectsData = AccessObjectsData.FromDb(dbSessionEx, null);
 
 													foreach (DbReportTaskMailingItem mailingItem in dbMailingItems)
 													{
@@ -738,20 +738,20 @@ namespace ObvaTo.Services.DataService
 																// files are loaded once, so a file is queued at most
 																// once per user even when a pass repeats after a
 																// partial commit.
-																DbMailingMessage[] mailingMessagesForUser = dbSessionEx.Query<DbMailingMessage>().Where(c => c.Type == (int)MailingMessageTypeEnum.Content && c.SenderType == (int)AccessItemTypeEnum.User && c.SenderId == 0 && c.RecipientType == (int)AccessItemTypeEnum.User && c.RecipientId == mailingItem.UserId.Id && c.ContentType == (int)MailingContentTypeEnum.ReportFile && userReportFileIds.Contains(c.ContentId)).ToArray();
+																DbMailingMessage[] mailingMessagesForUser = dbSessionEx.Query<DbMailingMessage>().Where(c => c.Type == (int)MailingMessageTypeEnum.Email && c.SenderType == (int)MailingEndpointTypeEnum.System && c.SenderId == 0 && c.RecipientType == (int)MailingEndpointTypeEnum.User && c.RecipientId == mailingItem.UserId.Id && c.ContentType == (int)MailingMessageContentTypeEnum.ReportFile && userReportFileIds.Contains(c.ContentId)).ToArray();
 
 																foreach (DbReportFile userReportFile in accessReportFiles)
 																{
 																	if (!mailingMessagesForUser.Any(c => c.ContentId == userReportFile.Id))
 																	{
 																		var mailingMessage = new DbMailingMessage(dbSessionEx);
-																		mailingMessage.SenderType = (int)AccessItemTypeEnum.User;
+																		mailingMessage.SenderType = (int)MailingEndpointTypeEnum.System;
 																		mailingMessage.SenderId = 0;
-																		mailingMessage.RecipientType = (int)AccessItemTypeEnum.User;
+																		mailingMessage.RecipientType = (int)MailingEndpointTypeEnum.User;
 																		mailingMessage.RecipientId = mailingItem.UserId.Id;
 																		mailingMessage.CreateTime = DateTime.UtcNow;
-																		mailingMessage.Type = (int)MailingMessageTypeEnum.Content;
-																		mailingMessage.ContentType = (int)MailingContentTypeEnum.ReportFile;
+																		mailingMessage.Type = (int)MailingMessageTypeEnum.Email;
+																		mailingMessage.ContentType = (int)MailingMessageContentTypeEnum.ReportFile;
 																		mailingMessage.ContentId = userReportFile.Id;
 																		mailingMessage.IsAllowMerge = true;
 																		mailingMessage.MergeGroupId = userReportFile.ReportTaskId.Id;

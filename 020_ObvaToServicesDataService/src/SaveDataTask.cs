@@ -60,35 +60,35 @@ namespace ObvaTo.Services.DataService
         // задача
         private void Worker_Work(object sender, VspThreadWorkEventArgs e)
         {
-            ErrorEnum globalError = ErrorEnum.unknownError;
+            ErrorEnum globalError = ErrorEnum.UnknownError;
             try
             {
                 using var globalDb = new VspDatabase(VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(VspGlobal.ServerConfiguration.DataSource), AutoCreateOption.SchemaOnly), DataLayerTypeEnum.Concurrent, CachedTableCollection.Default);
                 // Settings are always saved first; archive or current data is written only if that
                 // save succeeds.
-                globalError = FileParserTask.SaveEquipSettings(globalDb, ClientRequest.Equip, useClear: true, ClientRequest.GroupConnection, ClientRequest.UserId);
-                if (globalError == ErrorEnum.noError)
+                globalError = FileParserTask.SaveEquipSettings(globalDb, ClientRequest.Equip, autoCreateEquips: true, ClientRequest.GroupConnection, ClientRequest.UserId);
+                if (globalError == ErrorEnum.Ok)
                 {
                     DateTime? makePresentLookTimeStart = null;
                     // Archive data takes precedence: current data is saved only when there is no
                     // archive work with a table.
                     if (PollDataCommonHelper.HasAnyArchive(ClientRequest.PollDataType) && ClientRequest.Table != null)
                     {
-                        globalError = FileParserTask.SaveEquipArchive(globalDb, ClientRequest.Equip, ClientRequest.Table, useStatistic: !ClientRequest.DontMakeStatistic, pollDataSource: ClientRequest.PollDataSource, out makePresentLookTimeStart);
-                        if (globalError == ErrorEnum.noError && !ClientRequest.DontMakePresent)
+                        globalError = FileParserTask.SaveEquipArchive(globalDb, ClientRequest.Equip, ClientRequest.Table, allowUpdateTableStatistic: !ClientRequest.DontMakeStatistic, pollDataSource: ClientRequest.PollDataSource, out makePresentLookTimeStart);
+                        if (globalError == ErrorEnum.Ok && !ClientRequest.DontMakePresent)
                         {
                             // The present-value rebuild starts from the earlier of the archive's
                             // reported start and the client's requested start, ignoring whichever
                             // is null.
                             makePresentLookTimeStart = VspCommonHelper.MinFromExists(makePresentLookTimeStart, ClientRequest.MakePresentLookTimeStart);
-                            FileParserTask.MakeEquipPresent(globalDb, ClientRequest.Equip, ClientRequest.Table, useStatistic: !ClientRequest.DontMakeStatistic, makePresentLookTimeStart);
+                            FileParserTask.MakeEquipPresent(globalDb, ClientRequest.Equip, ClientRequest.Table, allowUpdateTableStatistic: !ClientRequest.DontMakeStatistic, makePresentLookTimeStart);
                         }
                     }
                     else if (PollDataCommonHelper.HasAnyCurrent(ClientRequest.PollDataType) && ClientRequest.DataTable != null)
                     {
-                        globalError = FileParserTask.SaveEquipCurrent(globalDb, ClientRequest.Equip, ClientRequest.DataTable, useStatistic: !ClientRequest.DontMakeStatistic, pollDataSource: ClientRequest.PollDataSource);
+                        globalError = FileParserTask.SaveEquipCurrent(globalDb, ClientRequest.Equip, ClientRequest.DataTable, allowUpdateTableStatistic: !ClientRequest.DontMakeStatistic, pollDataSource: ClientRequest.PollDataSource);
                     }
-                    else globalError = ErrorEnum.serverInternalError;
+                    else globalError = ErrorEnum.ServerInternalError;
                 }
             }
             catch (Exception exc)

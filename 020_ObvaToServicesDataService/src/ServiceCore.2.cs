@@ -358,7 +358,7 @@ namespace ObvaTo.Services.DataService
       SystemMessageCode code,
       ErrorEnum error)
     {
-      UpdateMessages(session, new[] { new UpdateMessageData(messageObject, code) { Error = error } });
+      UpdateMessages(session, new[] { new UpdateMessageData(messageObject, code, SystemMessageStatusEnum.Error) { Error = error } });
     }
 
     private LockObject<SystemMessageStatusData> SystemMessageStatusData { get; set; }

@@ -127,11 +127,11 @@ namespace ObvaTo.Services.DataService
             if (!isSubscriptionClass)
                 return;
 
-            if (xpClassInfo == XpoClasses.DbEquip)
+            if (xpClassInfo == VspDataHelper.XpoClasses.DbEquip)
                 Program.Log.Write(VspLogMessageType.Debug, $"DB UPDATE. RemoveEquip Id: {objId}");
-            else if (xpClassInfo == XpoClasses.DbGroupConnection)
+            else if (xpClassInfo == VspDataHelper.XpoClasses.DbGroupConnection)
                 Program.Log.Write(VspLogMessageType.Debug, $"DB UPDATE. RemoveGroupConnection Id: {objId}");
-            else if (xpClassInfo == XpoClasses.DbSystemNode)
+            else if (xpClassInfo == VspDataHelper.XpoClasses.DbSystemNode)
             {
                 // Removing the record for this server's own system node is fatal; the exception
                 // stops processing because the running configuration has nothing left to describe
@@ -140,7 +140,7 @@ namespace ObvaTo.Services.DataService
                     throw new VspServiceException(
                         $"Не найдено описание экземпляра сервера Id = {VspGlobal.ServerConfiguration.SystemNode.Id}.");
             }
-            else if (xpClassInfo == XpoClasses.DbSystemProperty)
+            else if (xpClassInfo == VspDataHelper.XpoClasses.DbSystemProperty)
             {
                 // Any change to system properties, removal included, reloads the whole server
                 // configuration from the database rather than patching a single value.
@@ -153,23 +153,23 @@ namespace ObvaTo.Services.DataService
             if (!isSubscriptionClass)
                 return;
 
-            if (xpClassInfo == XpoClasses.DbEquip)
+            if (xpClassInfo == VspDataHelper.XpoClasses.DbEquip)
                 Program.Log.Write(VspLogMessageType.Debug, $"DB UPDATE. UpdateEquip Id: {objId}");
-            else if (xpClassInfo == XpoClasses.DbGroupConnection)
+            else if (xpClassInfo == VspDataHelper.XpoClasses.DbGroupConnection)
                 Program.Log.Write(VspLogMessageType.Debug, $"DB UPDATE. UpdateGroupConnection Id: {objId}");
-            else if (xpClassInfo == XpoClasses.DbSystemNode)
+            else if (xpClassInfo == VspDataHelper.XpoClasses.DbSystemNode)
             {
                 // Only changes to this server's own node trigger a reload; updates to other nodes'
                 // records are ignored.
                 if (objId == VspGlobal.ServerConfiguration.SystemNode.Id)
                     SystemNode = ServiceHelper.CheckDb(DatabaseSession, true);
             }
-            else if (xpClassInfo == XpoClasses.DbSystemProperty)
+            else if (xpClassInfo == VspDataHelper.XpoClasses.DbSystemProperty)
             {
                 SystemNode = ServiceHelper.CheckDb(DatabaseSession, true);
             }
 
-            else if (xpClassInfo == XpoClasses.DbReportTask)
+            else if (xpClassInfo == VspDataHelper.XpoClasses.DbReportTask)
             {
                 // Signals the report scheduler to wake and re-read its tasks instead of waiting
                 // for its next cycle.

@@ -155,10 +155,10 @@ namespace ObvaTo.Services.DataService
                                      .Select(it => it.Id));
             // Добавляем статус системы сбора, чтобы была возможность получить статусы собственных сообщений
             var systemMessageStatuses = session.Query<DbSystemMessageStatus>().Where(it =>
-                (it.ObjectType == (int)ObjectTypeEnum.SystemNode && it.ObjectId == SystemNode.Id) ||
-                (it.ObjectType == (int)ObjectTypeEnum.Equip && equipIds.Contains(it.ObjectId)) ||
-                (it.ObjectType == (int)ObjectTypeEnum.GroupConnection && groupConnectionIds.Contains(it.ObjectId)) ||
-                (it.ObjectType == (int)ObjectTypeEnum.MeasureScheme && measureSchemeIds.Contains(it.ObjectId)))
+                (it.ObjectType == (int)SystemMessageObjectTypeEnum.SystemNode && it.ObjectId == SystemNode.Id) ||
+                (it.ObjectType == (int)SystemMessageObjectTypeEnum.Equip && equipIds.Contains(it.ObjectId)) ||
+                (it.ObjectType == (int)SystemMessageObjectTypeEnum.GroupConnection && groupConnectionIds.Contains(it.ObjectId)) ||
+                (it.ObjectType == (int)SystemMessageObjectTypeEnum.MeasureScheme && measureSchemeIds.Contains(it.ObjectId)))
                                                          .ToArray();
             UpdateSystemMessageStatus(SystemMessageStatusDef.FromDb(systemMessageStatuses));
             using (var equipCustomizingPropertiesRef = EquipCustomizingProperties.Write())
@@ -193,7 +193,7 @@ namespace ObvaTo.Services.DataService
                 return lastEquipTimeUtcOffsetRef.Object.TryGetValue(equipId, out var lastEquipTimeUtcOffset) ? lastEquipTimeUtcOffset : default(TimeSpan?);
         }
 
-        internal void UpdateLastPollDataStartTime(int equipId, DateTimeOffset lastPollDataStartTime, VspDatabase database)
+        internal void UpdateLastPollDataStartTime(int equipId, DateTimeOffset lastPollDataStartTime, VspDatabase database = null)
         {
             using (var lastPollDataStartTimeRef = LastPollDataStartTimes.Write())
                 lastPollDataStartTimeRef.Object[equipId] = lastPollDataStartTime;
@@ -202,7 +202,7 @@ namespace ObvaTo.Services.DataService
                 UpdateEquipProperty(database, equipId, "LastPollDataStartTime", lastPollDataStartTime.ToString("dd.MM.yyyy HH:mm:ss \"UTC\"zzz", CultureInfo.InvariantCulture));
         }
 
-        internal void UpdateLastPollDataEquipSettings(int equipId, DateTimeOffset lastPollDataEquipSettings, VspDatabase database)
+        internal void UpdateLastPollDataEquipSettings(int equipId, DateTimeOffset lastPollDataEquipSettings, VspDatabase database = null)
         {
             using (var lastPollDataStartTimeRef = LastPollDataEquipSettings.Write())
                 lastPollDataStartTimeRef.Object[equipId] = lastPollDataEquipSettings;
@@ -210,7 +210,7 @@ namespace ObvaTo.Services.DataService
                 UpdateEquipProperty(database, equipId, "LastPollDataEquipSettings", lastPollDataEquipSettings.ToString("dd.MM.yyyy HH:mm:ss \"UTC\"zzz", CultureInfo.InvariantCulture));
         }
 
-        internal void UpdateLastEquipTimeUtcOffset(int equipId, TimeSpan lastEquipTimeUtcOffset, VspDatabase database)
+        internal void UpdateLastEquipTimeUtcOffset(int equipId, TimeSpan lastEquipTimeUtcOffset, VspDatabase database = null)
         {
             using (var lastEquipTimeUtcOffsetRef = LastEquipTimeUtcOffsets.Write())
                 lastEquipTimeUtcOffsetRef.Object[equipId] = lastEquipTimeUtcOffset;

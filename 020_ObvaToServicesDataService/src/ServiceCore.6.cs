@@ -60,7 +60,7 @@ namespace ObvaTo.Services.DataService
         {
             var span = tableInfo.Span;
             if (span == ArchiveTimeSpan.Empty)
-                span = tableInfo.EquipTypeInfo.GetTableSpan(equipDef.Settings, tableInfo, null);
+                span = tableInfo.EquipTypeInfo.GetTableSpan(equipDef.Settings, tableInfo);
             if (span == ArchiveTimeSpan.Empty)
                 span = ArchiveTimeSpan.ArchiveSpans[tableInfo.GetArchiveType()];
             var tableContractTime = tableInfo.EquipTypeInfo.GetTableContractTime(equipDef.Settings, new TableInfoBag(tableInfo, span));
@@ -178,10 +178,10 @@ namespace ObvaTo.Services.DataService
         /// <param name="needReWriteMissing">Перезаписать данные в архиве только в отсутствующих ранее записях.</param>
         private ArchiveTimeStamp GetArchiveTimeStampStart(PollDataTableStatistic tableStatistic, PollDataTimeBase depth, ArchiveTimeSpan tableSpan, DateTime archiveTimeEnd, bool allowFillDataFar, bool needReWrite, bool needReWriteMissing)
         {
-            var archiveTimeStampStart = new ArchiveTimeStamp(tableSpan, (depth.Type == PollDataTimeTypeEnum.Depth ? archiveTimeEnd - ((PollDataTimeDepth)depth).Depth : ((PollDataTimeInterval)depth).TimeStart));
+            var archiveTimeStampStart = new ArchiveTimeStamp(tableSpan, (depth.Type == PollDataTimeTypeEnum.OnDepth ? archiveTimeEnd - ((PollDataTimeDepth)depth).Depth : ((PollDataTimeInterval)depth).TimeStart));
             if (tableStatistic == null || tableStatistic.ExistRowCount == 0)
             {
-                var beginOfFullCheckInterval = ArchiveTimeSpan.Move(tableSpan, archiveTimeStampStart.Time, -1);//при пустой или не созданной таблице полностью независимо от настроек проверяется базовое тформата первой строки со сдвигом влево (коррекция разницы между фиксированным временем архива и сроком хранения)
+                var beginOfFullCheckInterval = ArchiveTimeStamp.Move(tableSpan, archiveTimeStampStart.Time, -1);//при пустой или не созданной таблице полностью независимо от настроек проверяется базовое тформата первой строки со сдвигом влево (коррекция разницы между фиксированным временем архива и сроком хранения)
                 if (ArchiveTimeStamp.MinTimeValue <= beginOfFullCheckInterval)
                     archiveTimeStampStart--;
             }
@@ -219,7 +219,7 @@ namespace ObvaTo.Services.DataService
                 var (tableSpan, tableContractTime) = GetTimeSpanAndTimeInfoForPollRange(equipDef, tableInfo);
 
                 if (tableStatistic == null || tableSpan != tableStatistic.TableSpan)
-                    tableStatistic = new PollDataTableStatistic(new PollDataTableStatistic.Key(equipDef.Id, tableInfo), tableSpan, DateTimeOffset.Now); // если статистика пустая или не соответствует ожиданиям - статистика будет подгружаться непосредственным способом
+                    tableStatistic = new PollDataTableStatistic(new PollDataTableStatistic.Key(equipDef.Id, tableInfo, ArchiveTableTypeEnum.Natural), tableSpan, DateTimeOffset.Now); // если статистика пустая или не соответствует ожиданиям - статистика будет подгружаться непосредственным способом
 
                 var systemTimeNow = SystemTimeOffset;
                 var timeSpanOnCreateArchive = tableInfo.EquipTypeInfo.GetTableCreatingRowTime(tableInfo, equipDef);

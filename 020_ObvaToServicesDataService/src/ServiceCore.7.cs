@@ -75,7 +75,7 @@ namespace ObvaTo.Services.DataService
             {
                 // Only archive types the device type supports are kept. If none are left, only the
                 // info text is set.
-                var archiveTypes = dsPollDataRequestTask.Data.GetArchiveTypes().Where(c => equipTypeInfo.AllowPollDataArchive(c)).ToList();
+                var archiveTypes = PollDataCommonHelper.GetArchiveTypes(dsPollDataRequestTask.Data).Where(c => equipTypeInfo.AllowPollDataArchive(c)).ToList();
                 if (archiveTypes.Count == 0)
                 {
                     preTasksInfo.InfoText = "Нет архивов для сбора.";
@@ -89,7 +89,7 @@ namespace ObvaTo.Services.DataService
                         // info text.
                         if (tableInfo != null)
                         {
-                            var tableStatistic = GetEquipTableStatistic(equipId, tableInfo);
+                            var tableStatistic = GetEquipTableStatistic(equipId, tableInfo, ArchiveTableTypeEnum.Natural);
                             // A scheduler run with no table statistic never polls this archive. A
                             // user request always polls unless range checking below clears it.
                             var isPoll = isUserTask || tableStatistic != null;
@@ -128,7 +128,7 @@ namespace ObvaTo.Services.DataService
                                             // no poll properties, isPoll keeps its value from
                                             // above, which is true here.
                                             var nextTime = needPollRangeInfo.NeedRanges.OrderBy(it => it.TimeStart).First().TimeStart.Time;
-                                            nextTime = properties[archiveType.GetPollDataType()].Period.AddToTime(nextTime);
+                                            nextTime = properties[PollDataCommonHelper.GetPollDataType(archiveType)].Period.AddToTime(nextTime);
                                             var next = (needPollRangeInfo.LookingRange.TimeEnd + 1).Time;
                                             if (nextTime <= next)
                                             {
@@ -193,19 +193,19 @@ namespace ObvaTo.Services.DataService
                 {
                     switch (localPollDataType)
                     {
-                        case PollDataTypeEnum.ControlCurrent:
+                        case PollDataTypeEnum.EquipEvents:
                             if (!equipTypeInfo.AllowPollDataEquipEvents())
                             {
                                 continue;
                             }
                             break;
-                        case PollDataTypeEnum.Settings:
+                        case PollDataTypeEnum.SetParams:
                             if (!HasEquipPollSets(equipDef))
                             {
                                 continue;
                             }
                             break;
-                        case PollDataTypeEnum.Customizing:
+                        case PollDataTypeEnum.EquipCustomizing:
                             if (!HasEquipCustomizingSets(equipDef))
                             {
                                 continue;
@@ -229,7 +229,7 @@ namespace ObvaTo.Services.DataService
                                 continue;
                             }
                             break;
-                        case PollDataTypeEnum.DatabaseParams:
+                        case PollDataTypeEnum.EquipDatabaseParams:
                             if (!equipTypeInfo.AllowEquipDatabaseParams())
                             {
                                 continue;
@@ -289,11 +289,11 @@ namespace ObvaTo.Services.DataService
                             case PollDataTypeEnum.TimeSync:
                             case PollDataTypeEnum.Cyclic:
                                 continue;
-                            case PollDataTypeEnum.ControlCurrent:
-                            case PollDataTypeEnum.Settings:
-                            case PollDataTypeEnum.Customizing:
+                            case PollDataTypeEnum.EquipEvents:
+                            case PollDataTypeEnum.SetParams:
+                            case PollDataTypeEnum.EquipCustomizing:
                             case PollDataTypeEnum.ColdWater:
-                            case PollDataTypeEnum.DatabaseParams:
+                            case PollDataTypeEnum.EquipDatabaseParams:
                                 {
                                     var preTask = new PreTaskPollCurrent();
                                     preTask.PollDataType = localPollDataType;
@@ -568,7 +568,7 @@ namespace ObvaTo.Services.DataService
         /// <param name="equipId"></param>
         /// <param name="pollDataEquipProperties"></param>
         /// <param name="database"></param>
-        internal void UpdatePollDataEquipProperty(int equipId, PollDataProperties pollDataEquipProperties, VspDatabase database)
+        internal void UpdatePollDataEquipProperty(int equipId, PollDataProperties pollDataEquipProperties, VspDatabase database = null)
         {
             // The write lock is held across the database commit, so readers never see a cached
             // value that is ahead of the database. If the commit throws, the cache is left
@@ -693,7 +693,7 @@ namespace ObvaTo.Services.DataService
                     // The last stored settings version is checked. With none stored, default
                     // settings are used.
                     var equipSettings = dbEquipSettings.Count > 0 ? dbEquipSettings[dbEquipSettings.Count - 1] : new EquipSettingsInfo();
-                    if (equipTypeInfo.CheckEquipSettings(equipSettings, EquipSettingsCheckReasonEnum.SingleVersionHaveArchivesData, false) != EquipSettingsCheckResultEnum.Normal)
+                    if (equipTypeInfo.CheckEquipSettings(equipSettings, EquipSettingsCheckReasonEnum.SingleVersionHaveArchivesData, false) != EquipSettingsCheckResultEnum.Ok)
                     {
                         // SkipCheck downgrades a failed check to Skip instead of Bad.
                         statusCode = equipSettings.SkipCheck ? SystemMessageStatusEnum.Skip : SystemMessageStatusEnum.Bad;

@@ -443,7 +443,7 @@ namespace ObvaTo.Services.DataService
                 if (allowUpdateDatabase)
                 {
                     using VspDatabase database = new VspDatabase(VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(VspGlobal.ServerConfiguration.DataSource), AutoCreateOption.SchemaAlreadyExists, true), DataLayerTypeEnum.ThreadSafe, CachedTableCollection.Default, false);
-                    using (UnitOfWork unitOfWork = database.CreateUnitOfWork(getDataLayerOnly: false))
+                    using (UnitOfWork unitOfWork = database.CreateUnitOfWork())
                     {
                         // Equipment already deleted from the database: nothing is saved and the
                         // cache is not touched, so no statistic outlives its equipment.
@@ -502,7 +502,7 @@ namespace ObvaTo.Services.DataService
             return ticket.Object.TryGetValue(equipId, out Dictionary<PollDataTypeEnum, PollDataCurrentStatistic> equipStatistic) && equipStatistic.TryGetValue(pollDataType, out PollDataCurrentStatistic pollDataCurrentStatistic) ? pollDataCurrentStatistic : null;
         }
 
-        internal bool UpdateCurrentStatistic(int equipId, PollDataCurrentStatistic equipStatisticNew, bool allowUpdateDatabase)
+        internal bool UpdateCurrentStatistic(int equipId, PollDataCurrentStatistic equipStatisticNew, bool allowUpdateDatabase = true)
         {
             using LockTicket<Dictionary<int, Dictionary<PollDataTypeEnum, PollDataCurrentStatistic>>> ticket = CurrentStatisticData.Write();
             return UpdateCurrentStatistic(ticket, equipId, equipStatisticNew, allowUpdateDatabase);

@@ -26,7 +26,7 @@ namespace ObvaTo.Services.DataService
 				MessageSmsPartCount = smsProps.MessageSmsPartCount
 			};
 			GroupConnectionDef tsConn = new GroupConnectionDef();
-			tsConn.Type = ConnectionTypeEnum.SMS;
+			tsConn.Type = ConnectionTypeEnum.Sms;
 			tsConn.ComPortName = smsProps.PortName;
 			tsConn.ModemId = smsProps.ModemId;
 			tsConn.ModemPoolId = smsProps.ModemPoolId;
@@ -43,9 +43,9 @@ namespace ObvaTo.Services.DataService
 			tsReq.ChannelNumber = rnd.Next(0, int.MaxValue);
 			reqContent.Requests.Add(tsReq);
 			VspGrpcRequest rqSendSMS = new VspGrpcRequest();
-			rqSendSMS.SenderType = VspMessageEndPointTypeEnum.ServiceEP;
+			rqSendSMS.SenderType = VspMessageEndPointTypeEnum.DataService;
 			rqSendSMS.SenderSystemNodeId = SystemNodeId;
-			rqSendSMS.RecipientType = VspMessageEndPointTypeEnum.TransportEP;
+			rqSendSMS.RecipientType = VspMessageEndPointTypeEnum.TransportService;
 			// Sender and recipient are the same system node: the request goes from this service to
 			// that node's transport service.
 			rqSendSMS.RecipientSystemNodeId = SystemNodeId;
@@ -73,7 +73,7 @@ namespace ObvaTo.Services.DataService
 				ParamEvents = ResponseEventTypeEnum.Connections
 			};
 			GroupConnectionDef tsConn = new GroupConnectionDef();
-			tsConn.Type = ConnectionTypeEnum.SMS;
+			tsConn.Type = ConnectionTypeEnum.Sms;
 			// Reading uses only port name and speed; modem and pool ids are not set, unlike in
 			// SendSms.
 			tsConn.ComPortName = smsProps.PortName;
@@ -85,9 +85,9 @@ namespace ObvaTo.Services.DataService
 			tsReq.ChannelNumber = rnd.Next(0, int.MaxValue);
 			reqContent.Requests.Add(tsReq);
 			VspGrpcRequest rqSendSMS = new VspGrpcRequest();
-			rqSendSMS.SenderType = VspMessageEndPointTypeEnum.ServiceEP;
+			rqSendSMS.SenderType = VspMessageEndPointTypeEnum.DataService;
 			rqSendSMS.SenderSystemNodeId = SystemNodeId;
-			rqSendSMS.RecipientType = VspMessageEndPointTypeEnum.TransportEP;
+			rqSendSMS.RecipientType = VspMessageEndPointTypeEnum.TransportService;
 			rqSendSMS.RecipientSystemNodeId = SystemNodeId;
 			rqSendSMS.AllowCallback = true;
 			rqSendSMS.SetData(reqContent);

@@ -239,11 +239,11 @@ namespace ObvaTo.Services.DataService
                                                     // A table with an empty span takes its span from the
                                                     // device's latest settings; otherwise the table's
                                                     // own span is used.
-                                                    var tableInfoBag = tableInfo.Span == ArchiveTimeSpan.Empty ? new TableInfoBag(tableInfo, equipTypeInfo.GetTableSpan(EquipSettingsInfo.LoadEquipSettingsLast(dbEquip), tableInfo, null)) : new TableInfoBag(tableInfo, null);
+                                                    var tableInfoBag = tableInfo.Span == ArchiveTimeSpan.Empty ? new TableInfoBag(tableInfo, equipTypeInfo.GetTableSpan(EquipSettingsInfo.LoadEquipSettingsLast(dbEquip), tableInfo)) : new TableInfoBag(tableInfo, null);
 
-                                                    var statDay = Program.ServiceCore.GetEquipTableStatistic(dbEquip.Id, tableInfo, ArchiveTableTypeEnum.Day);
-                                                    var tableDataType = VspDataHelper.CreateSpDataTableInfoClass(session.SessionSpData.Dictionary, tableInfo, ArchiveTableTypeEnum.Day);
-                                                    var tableDayStatistic = PollDataTableStatistic.CollectFromDbTable(session, tableInfoBag, ArchiveTableTypeEnum.Day, dbEquip.Id, statDay, out var dayLastArchiveDate);
+                                                    var statDay = Program.ServiceCore.GetEquipTableStatistic(dbEquip.Id, tableInfo, ArchiveTableTypeEnum.Natural);
+                                                    var tableDataType = VspDataHelper.CreateSpDataTableInfoClass(session.SessionSpData.Dictionary, tableInfo, ArchiveTableTypeEnum.Natural);
+                                                    var tableDayStatistic = PollDataTableStatistic.CollectFromDbTable(session, tableInfoBag, ArchiveTableTypeEnum.Natural, dbEquip.Id, statDay, out var dayLastArchiveDate);
                                                     // The Max table is looked at only after the Day
                                                     // table statistic was collected; without a Day
                                                     // statistic the derived data is neither rebuilt nor
@@ -252,9 +252,9 @@ namespace ObvaTo.Services.DataService
                                                     {
                                                         Program.ServiceCore.UpdateEquipTableStatistic(dbEquip.Id, tableDayStatistic, true);
 
-                                                        var statMax = Program.ServiceCore.GetEquipTableStatistic(dbEquip.Id, tableInfo, ArchiveTableTypeEnum.Max);
-                                                        var tableDataMaxType = VspDataHelper.CreateSpDataTableInfoClass(session.SessionSpData.Dictionary, tableInfo, ArchiveTableTypeEnum.Max);
-                                                        var tableMaxStatistic = PollDataTableStatistic.CollectFromDbTable(session, tableInfoBag, ArchiveTableTypeEnum.Max, dbEquip.Id, statMax, out var maxLastArchiveDate);
+                                                        var statMax = Program.ServiceCore.GetEquipTableStatistic(dbEquip.Id, tableInfo, ArchiveTableTypeEnum.Present);
+                                                        var tableDataMaxType = VspDataHelper.CreateSpDataTableInfoClass(session.SessionSpData.Dictionary, tableInfo, ArchiveTableTypeEnum.Present);
+                                                        var tableMaxStatistic = PollDataTableStatistic.CollectFromDbTable(session, tableInfoBag, ArchiveTableTypeEnum.Present, dbEquip.Id, statMax, out var maxLastArchiveDate);
 
                                                         if (tableMaxStatistic != null)
                                                         {
@@ -302,7 +302,7 @@ namespace ObvaTo.Services.DataService
                                                                 // regeneration.
                                                                 if (reread)
                                                                 {
-                                                                    var tableMaxStatisticRereaded = PollDataTableStatistic.CollectFromDbTable(session, tableInfoBag, ArchiveTableTypeEnum.Max, dbEquip.Id, statMax, out var maxLastArchiveDateRereaded);
+                                                                    var tableMaxStatisticRereaded = PollDataTableStatistic.CollectFromDbTable(session, tableInfoBag, ArchiveTableTypeEnum.Present, dbEquip.Id, statMax, out var maxLastArchiveDateRereaded);
 #pragma warning disable CA1508 // Избегайте заведомо мертвого условия
                                                                     if (tableMaxStatisticRereaded != null)
                                                                         tableMaxStatistic = tableMaxStatisticRereaded;
@@ -390,7 +390,7 @@ namespace ObvaTo.Services.DataService
 
                                             // Event statistics are refreshed last, after the
                                             // current and archive types.
-                                            var eventStatistic = PollDataCurrentStatistic.CollectFromDbTable(session, dbEquip.Id, PollDataTypeEnum.Event);
+                                            var eventStatistic = PollDataCurrentStatistic.CollectFromDbTable(session, dbEquip.Id, PollDataTypeEnum.EquipEvents);
                                             Program.ServiceCore.UpdateCurrentStatistic(dbEquip.Id, eventStatistic, true);
                                         }
                                     }

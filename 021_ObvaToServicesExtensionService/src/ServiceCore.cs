@@ -228,6 +228,7 @@ namespace ObvaTo.Services.ExtensionService
 
         private void ItbWorker_Work(object sender, VspThreadWorkEventArgs e)
         {
+#if ITB_LOADER // ItbAllSettings.cs is out of the build (see the csproj): without it the worker ends at once, as without the AllowLoadExternalData flag
             var settings = new ItbAllSettings();
             if (!settings.LoadExternalData)
             {
@@ -258,6 +259,7 @@ namespace ObvaTo.Services.ExtensionService
                 lastCheck = DateTime.Now;
                 e.Thread.Sleep(3600_000);
             }
+#endif
         }
 
         /// <summary>

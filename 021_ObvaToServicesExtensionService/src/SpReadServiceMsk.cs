@@ -122,7 +122,7 @@ namespace ObvaTo.Services.ExtensionService
                     timeBegin = ArchiveTimeStamp.Move(workItemData.ArchiveTimeSpan, timeBegin, -1);
 
                     var schemeSystemType = ExtensionHelper.GetSimlpeSystemType((SchemeSystemTypeEnum)workItemData.DbMeasureScheme.SchemeId.SystemType);
-                    var resource = schemeSystemType.GetResourceCode();
+                    var resource = ExtensionHelper.GetResourceCode(schemeSystemType);
 
                     var request = new MeteringPointDataListRequest<MeteringPointMsk>
                     {

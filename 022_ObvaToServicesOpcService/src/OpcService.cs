@@ -65,18 +65,18 @@ namespace ObvaTo.Services.OpcService
     /// </summary>
     public override VspGrpcResponse Request(VspGrpcRequest message, CancellationToken cancellationToken)
     {
-      // A request is accepted only if the recipient type is Unknown or WebService and the node id
+      // A request is accepted only if the recipient type is Unknown or OpcService and the node id
       // is 0 or this server's node; anything else is rejected.
       if ((message.RecipientType != VspMessageEndPointTypeEnum.Unknown
-        && message.RecipientType != VspMessageEndPointTypeEnum.WebService) ||
+        && message.RecipientType != VspMessageEndPointTypeEnum.OpcService) ||
         message.RecipientSystemNodeId != 0 && message.RecipientSystemNodeId != VspGlobal.ServerConfiguration.SystemNode.Id)
       {
-        return message.MakeErrorResponse("В запросе указан неверный получатель", VspMessageEndPointTypeEnum.WebService, Program.ServiceCore.SystemNode.Id);
+        return message.MakeErrorResponse("В запросе указан неверный получатель", VspMessageEndPointTypeEnum.OpcService, Program.ServiceCore.SystemNode.Id);
       }
       
       // Even a correctly addressed request gets an error reply, since no request kind is handled
       // here.
-      return message.MakeErrorResponse("Unknown ident id.", VspMessageEndPointTypeEnum.WebService, Program.ServiceCore.SystemNode.Id);
+      return message.MakeErrorResponse("Unknown ident id.", VspMessageEndPointTypeEnum.OpcService, Program.ServiceCore.SystemNode.Id);
     }
   }
 }

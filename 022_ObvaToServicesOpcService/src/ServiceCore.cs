@@ -518,10 +518,10 @@ namespace ObvaTo.Services.OpcService
             {
                 foreach (var item in dbSystemNodes)
                 {
-                    // A transport service is started only for nodes that have the TR component,
+                    // A transport service is started only for nodes that have the Server component,
                     // and it is keyed by node id. Add throws on a duplicate id, but the dictionary
                     // is cleared on every close.
-                    if (item.HasComponents(SetupComponent.TR))
+                    if (item.HasComponents(SetupComponent.Server))
                     {
                         var tsServer = new TransportService(SystemNodeDef.FromDb(item));
                         objTsServers.Object.Add(item.Id, tsServer);

@@ -379,12 +379,12 @@ namespace ObvaTo.Services.ExtensionService.Itb
                             lst.Add($"{it.Time:d} Tиз={it.Tmeas:00.00} Tош={it.Terr:00.00}" +
                             $" Qп={it.Qp:F3} Qиз={it.Qmeas:F3} Qк={it.Qcorr:F3}" +
                             $" Mп={it.Mp:F3} Mиз={it.Mmeas:F3} Mк={it.Mcorr:F3} Vп={it.Vp:F3} Vк={it.Vcorr:F3}" +
-                            $" НД={it.InvalidData.ToBitNumberGroup(),-5} Off={(it.OnOffKind == OnOffKindEnum.Off ? "да": ""),-2}" +
+                            $" НД={it.InvalidData.ToBitNumberGroup(),-5} Off={(it.OnOffKind == OnOffKindEnum.Full ? "да": ""),-2}" +
                             $" Tts={it.Tts:F2} Tso={it.Tso:F2} Tgvs={it.Tgvs:F2}" +
                              $" Qts={it.Qts:F3} Qso={it.Qso:F3} Qgvs={it.Qgvs:F3}" +
                              $" Mts={it.Mts:F3} Mso={it.Mso:F3} Mgvs={it.Mgvs:F3}" +
                              $" M1={it.M1:F3} M2={it.M2:F3} M3={it.M3:F3} M4={it.M4:F3}" +
-                             $" S={(it.SeasonType.HasFlag(SeasonTypeEnum.Heating) ? "от": "меж"),-3}" +
+                             $" S={(it.SeasonType.HasFlag(SeasonTypeEnum.Winter) ? "от": "меж"),-3}" +
                              $" tнв={it.tnv:F2}");
                         }
                         lst.Add("-------------------------------------------------------------");

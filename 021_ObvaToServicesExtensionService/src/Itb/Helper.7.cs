@@ -159,7 +159,7 @@ namespace ObvaTo.Services.ExtensionService.Itb
                 equipProperties = session.SessionSpDef.Query<DbEquipProperty>().Where(it => equipsArr.Contains(it.EquipId) && it.Name == "LastEquipTimeUtcOffset").ToArray().GroupBy(it => it.EquipId).ToDictionary(it => it.Key, it => it.ToDictionary(it2 => it2.Name));
 
                 // свойства
-                measureSchemeProperties = session.SessionSpDef.Query<DbMeasureSchemeProperty>().Where(it => measureSchemes.Values.Contains(it.MeasureSchemeId) && it.Name.StartsWith(string.Format("{0}.", nameof(MeasureSchemePropertyNameEnum.PollDataTableStatistic)))).ToArray().GroupBy(it => it.MeasureSchemeId).ToDictionary(it => it.Key, it => it.ToDictionary(it2 => it2.Name));
+                measureSchemeProperties = session.SessionSpDef.Query<DbMeasureSchemeProperty>().Where(it => measureSchemes.Values.Contains(it.MeasureSchemeId) && it.Name.StartsWith(string.Format("{0}.", MeasureSchemeTableStatistic.Prefix))).ToArray().GroupBy(it => it.MeasureSchemeId).ToDictionary(it => it.Key, it => it.ToDictionary(it2 => it2.Name));
 
                 DbCustomProperty heatProperty = null;
                 // The thresholds, temperature schedules and outside temperatures are used only for
@@ -419,7 +419,7 @@ namespace ObvaTo.Services.ExtensionService.Itb
                             continue;
                         }
                         var xpArchiveClassInfo = measureSchemeInfo.GetXPClassInfo(session, archiveType.ArchiveType);
-                        var xpArchivePeriodMemberInfo = xpArchiveClassInfo.GetMember(nameof(DbArchiveMeasureScheme.ArchivePeriod));
+                        var xpArchivePeriodMemberInfo = xpArchiveClassInfo.GetMember("ArchivePeriod");
                         // загрузим параметры схемы измерений
                         var measureSchemeParamInfos = SchemeHelper.LoadMeasureSchemeParams(measureScheme, measureSchemeInfo);
                         var allFieldPairs = measureSchemeInfo.GetFieldPairs(xpClassInfo: xpArchiveClassInfo).ToDictionary(c => c.SchemeParam, c => c);

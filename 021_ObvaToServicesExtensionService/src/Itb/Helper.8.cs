@@ -248,7 +248,7 @@ namespace ObvaTo.Services.ExtensionService.Itb
 					// Tables without a fixed span take their span from the current equipment
 					// settings.
 					if (tableInfo.Span == ArchiveTimeSpan.Empty)
-						bag = new TableInfoBag(tableInfo, (ArchiveTimeSpan?)tableInfo.EquipTypeInfo.GetTableSpan(equipSettings, tableInfo, null));
+						bag = new TableInfoBag(tableInfo, (ArchiveTimeSpan?)tableInfo.EquipTypeInfo.GetTableSpan(equipSettings, tableInfo));
 					else
 						bag = new TableInfoBag(tableInfo);
 

@@ -146,7 +146,7 @@ namespace ObvaTo.Services.ExtensionService.Itb
                     // the archive word anywhere. When several match, the first one returned is
                     // used and no order is applied.
                     var measurePointProperty = session.SessionSpDef.Query<SpDef.DbMeasureSchemeProperty>().Where(
-                            c => c.MeasureSchemeId.Id == meteringPointRequest.Key.MeteringPointCode && c.Name.StartsWith(string.Format("{0}.", MeasureSchemeTableStatistic.TableName)) && c.Name.Contains(archiveType))
+                            c => c.MeasureSchemeId.Id == meteringPointRequest.Key.MeteringPointCode && c.Name.StartsWith(string.Format("{0}.", MeasureSchemeTableStatistic.Prefix)) && c.Name.Contains(archiveType))
                         .FirstOrDefault();
 
                     if (measurePointProperty == null)

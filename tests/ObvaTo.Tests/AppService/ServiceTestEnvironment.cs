@@ -29,6 +29,8 @@ namespace ObvaTo.Tests.AppService
         public int SystemNodeId { get; }
         public int AppServicePort { get; } = FreePort();
         public int TransportServicePort { get; } = FreePort();
+        public int DataServicePort { get; } = FreePort();
+        public int OpcServicePort { get; } = FreePort();
 
         private readonly string root = Path.Combine(Path.GetTempPath(), "obvato-services-" + Guid.NewGuid().ToString("N"));
         private readonly System.Collections.Generic.List<Process> processes = new System.Collections.Generic.List<Process>();
@@ -76,7 +78,7 @@ namespace ObvaTo.Tests.AppService
         /// Starts a service program (its assembly is next to the tests) from a folder of its own that holds
         /// its settings files, as an installation has them beside the program.
         /// </summary>
-        public void StartService(string assemblyName, int waitPort, string arguments = null)
+        public void StartService(string assemblyName, int waitPort, string arguments = null, int logLevel = 3)
         {
             var bin = AppContext.BaseDirectory;
             var dir = Path.Combine(root, assemblyName);
@@ -97,14 +99,14 @@ namespace ObvaTo.Tests.AppService
                 File.WriteAllText(runtimeConfig, "{\"runtimeOptions\":{\"tfm\":\"net10.0\",\"frameworks\":[{\"name\":\"Microsoft.NETCore.App\",\"version\":\"10.0.0\"},{\"name\":\"Microsoft.AspNetCore.App\",\"version\":\"10.0.0\"}]}}");
 
             File.WriteAllText(Path.Combine(dir, "RegistrySettings.cfg"),
-                $"<?xml version=\"1.0\" encoding=\"utf-8\"?><RegistrySettings><ProductVersion>1.0.0.0</ProductVersion><LogLevel>3</LogLevel><InstanceId>{InstanceId:D}</InstanceId>" +
+                $"<?xml version=\"1.0\" encoding=\"utf-8\"?><RegistrySettings><ProductVersion>1.0.0.0</ProductVersion><LogLevel>{logLevel}</LogLevel><InstanceId>{InstanceId:D}</InstanceId>" +
                 $"<InternalFlags></InternalFlags><InstallPath>{installPath}</InstallPath><InstallComponents>4305</InstallComponents></RegistrySettings>");
             var ds = Database.DataSource;
             File.WriteAllText(Path.Combine(dir, "VspServerConfiguration.cfg"),
                 $"<?xml version=\"1.0\" encoding=\"utf-8\"?><VspServerConfiguration Version=\"1.0\"><DataSource><Provider>Postgres</Provider><Server>{ds.Server}</Server><Port>{ds.Port}</Port>" +
                 $"<UseSSL>false</UseSSL><Database>{ds.Database}</Database><User>{ds.User}</User><PasswordNoCrypt>{ds.Password}</PasswordNoCrypt></DataSource>" +
-                $"<SystemNode><Id>{SystemNodeId}</Id></SystemNode><Network><ApplicationServicePort>{AppServicePort}</ApplicationServicePort><DataServicePort>{FreePort()}</DataServicePort>" +
-                $"<TransportServicePort>{TransportServicePort}</TransportServicePort><TransportServiceAssvPort>{FreePort()}</TransportServiceAssvPort><OpcServicePort>{FreePort()}</OpcServicePort>" +
+                $"<SystemNode><Id>{SystemNodeId}</Id></SystemNode><Network><ApplicationServicePort>{AppServicePort}</ApplicationServicePort><DataServicePort>{DataServicePort}</DataServicePort>" +
+                $"<TransportServicePort>{TransportServicePort}</TransportServicePort><TransportServiceAssvPort>{FreePort()}</TransportServiceAssvPort><OpcServicePort>{OpcServicePort}</OpcServicePort>" +
                 $"<OpcServiceClientPort>{FreePort()}</OpcServiceClientPort><LoRaUplinkPort>{FreePort()}</LoRaUplinkPort></Network></VspServerConfiguration>");
 
             var output = new System.Text.StringBuilder();
@@ -114,7 +116,7 @@ namespace ObvaTo.Tests.AppService
             process.Start();
             process.BeginOutputReadLine();
             process.BeginErrorReadLine();
-            processes.Add(process);
+            processes.Add(process); outputs.Add((assemblyName, output));
             var until = DateTime.UtcNow.AddSeconds(60);
             while (true)
             {
@@ -162,6 +164,18 @@ namespace ObvaTo.Tests.AppService
                 if (VspContent.TypedContents.Count == 0)
                     VspContentClasses.RegisterClasses();
         }
+
+        /// <summary>What a started service wrote to its console so far.</summary>
+        public string Output(string assemblyName)
+        {
+            foreach (var (name, output) in outputs)
+                if (name == assemblyName)
+                    lock (output)
+                        return output.ToString();
+            return "";
+        }
+
+        private readonly System.Collections.Generic.List<(string, System.Text.StringBuilder)> outputs = new();
 
         internal static int FreePort()
         {
