@@ -26,7 +26,9 @@ namespace ObvaTo.Data
                 {
                     using (var sw = new StreamWriter(stream))
                     {
-                        serializer.Serialize(sw, o);
+                        // Characters XML 1.0 does not allow (e.g. '\f' between data event fields) are written as
+                        // character references; Deserialize reads them back.
+                        serializer.Serialize(System.Xml.XmlWriter.Create(sw, new System.Xml.XmlWriterSettings { CheckCharacters = false }), o);
                         s = Encoding.UTF8.GetString(stream.ToArray());
                         sw.Close();
                         stream.Close();
@@ -54,7 +56,7 @@ namespace ObvaTo.Data
                 using (var stream = new MemoryStream(Encoding.UTF8.GetBytes(str)))
                 {
                     XmlSerializer serializer = new XmlSerializer(typeof(T));
-                    T t = (T)serializer.Deserialize(stream);
+                    T t = (T)serializer.Deserialize(System.Xml.XmlReader.Create(stream, new System.Xml.XmlReaderSettings { CheckCharacters = false }));
                     stream.Close();
                     return t;
                 }

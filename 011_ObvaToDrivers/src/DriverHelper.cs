@@ -686,13 +686,13 @@ namespace ObvaTo.Drivers
                                     // Asynch485 connection gets the 485 variant, and everything
                                     // else, including no connection, gets 232.
                                     if (protocol == 0)
-                                        result = null; // BitBus232: protocol file not built (ObvaTo.Drivers.csproj)
+                                        result = new DriverSp3(eti, Protocols.BitBus232);
                                     else if (protocol == 1)
                                         result = new DriverSp3(eti, Protocols.BitBus485);
                                     else if (groupConnection != null && groupConnection.Type == ConnectionTypeEnum.Asynch485)
                                         result = new DriverSp3(eti, Protocols.BitBus485);
                                     else
-                                        result = null; // BitBus232: protocol file not built (ObvaTo.Drivers.csproj)
+                                        result = new DriverSp3(eti, Protocols.BitBus232);
 
                                     break;
                                 case EquipTypeCategoryEnum.Mirt:

@@ -15,7 +15,7 @@ namespace ObvaTo.Drivers
         public static ModBusTCPProtocol ModBusTCP { get; private set; }
         public static M4DataProtocol M4Data { get; private set; }
         public static M4ExtendedProtocol M4Extended { get; private set; }
-        // public static BitBus232Protocol BitBus232 { get; private set; } (protocol file not built, see ObvaTo.Drivers.csproj)
+        public static BitBus232Protocol BitBus232 { get; private set; }
         public static BitBus485Protocol BitBus485 { get; private set; }
         public static MirtProtocol Mirt { get; private set; }
         public static SPD_Protocol SPD { get; private set; }
@@ -79,7 +79,7 @@ namespace ObvaTo.Drivers
             ModBusTCP = new ModBusTCPProtocol();
             M4Data = new M4DataProtocol();
             M4Extended = new M4ExtendedProtocol();
-            // BitBus232 = new BitBus232Protocol(); (protocol file not built, see ObvaTo.Drivers.csproj)
+            BitBus232 = new BitBus232Protocol();
             BitBus485 = new BitBus485Protocol();
             Mirt = new MirtProtocol();
             SPD = new SPD_Protocol();

@@ -8,5 +8,8 @@ public enum SpDataErrorEnum {
     Ok=0,
     Error=1,
     Busy=2,
-    ErrorCrc=3
+    ErrorCrc=3,
+    // Members used by 023 (the adapter's authorisation errors); SpDataProtocol has no reply block for them
+    UnknownERA,
+    InvalidLogPass
 }

@@ -1171,7 +1171,7 @@ namespace ObvaTo.Services.TransportService
                                 case SpDataErrorEnum.InvalidLogPass:
                                     currentError = Data.ErrorEnum.SP_INVALID_ERA;
                                     break;
-                                case SpDataErrorEnum.UnknowError:
+                                case SpDataErrorEnum.Error:
                                     currentError = Data.ErrorEnum.SP_REQUEST_ERROR;
                                     break;
                             }
