@@ -8,12 +8,9 @@ using NPOI;
 using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
 using NPOI.XSSF.UserModel;
-using ObvaTo.Data.Databases.Model;
-using ObvaTo.Data.Model;
 using ObvaTo.Data.Validation;
 using ObvaTo.External.Common;
 using ObvaTo.External.Common.Import;
-using ObvaTo.External.Export;
 
 using Excel = NPOI.SS.UserModel;
 
@@ -230,7 +227,7 @@ namespace ObvaTo.External {
                     // included, counts as data.
                     var foundHeader = mapping.KeyColumnIndex.HasValue && mapping.ValueColumnIndex.HasValue;
 
-                    foreach (var row in sheet) {
+                    foreach (IRow row in sheet) {
                         if (IsEmptyRow(row)) {
                             continue;
                         }
@@ -275,7 +272,7 @@ namespace ObvaTo.External {
 
                     var foundHeader = mapping.KeyColumnIndexes != null && mapping.KeyColumnIndexes.Length > 0 && mapping.ValueColumnIndex.HasValue;
 
-                    foreach (var row in sheet) {
+                    foreach (IRow row in sheet) {
                         if (IsEmptyRow(row)) {
                             continue;
                         }

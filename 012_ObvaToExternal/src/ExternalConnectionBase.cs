@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Data;
 using ObvaTo.Data;
+using SpDef = ObvaTo.Data.SpDef;
 
 namespace ObvaTo.External
 {
@@ -279,7 +280,7 @@ namespace ObvaTo.External
                 Data = externalData,
                 Id = 0,
                 SystemNode = externalData.SystemNodes.Values.First(),
-                Type = ConnectionTypeEnum.Ip,
+                Type = ConnectionTypeEnum.IP,
                 IsAlone = false,
                 Name = string.Empty,
                 RxDelay = SpDef.DbGroupConnection.Default_RxDelay,

@@ -757,7 +757,7 @@ namespace ObvaTo.External {
 				!resultList.Contains(c.BalanceGroupId)).Select(
 					c => c.BalanceGroupId).Distinct().ToArray();
 			if (items.Length > 0) {
-				resultList.UpsertRange(0, items);
+				resultList.InsertRange(0, items);
 				foreach (var info in items) this.CollectChildBalanceGroups(resultList, info);
 			}
 		}

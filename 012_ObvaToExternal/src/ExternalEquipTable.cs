@@ -123,14 +123,14 @@ namespace ObvaTo.External
                         case 43998:
                         case 134198:
                         case 137198:
-                            tableSpan = ArchiveTimeSpan.FromTimes(hour: 0, minute: 30, second: 0);
+                            tableSpan = ArchiveTimeSpan.FromTimes(hours: 0, minutes: 30, seconds: 0);
                             break;
                     }
                     TableInfoBag = new TableInfoBag(tableInfo, tableSpan);
                 }
                 // An unset poll type is taken from the table's archive type.
                 if (PollDataType == PollDataTypeEnum.Unknown)
-                    PollDataType = tableInfo.GetArchiveType().GetPollDataType();
+                    PollDataType = PollDataCommonHelper.GetPollDataType(tableInfo.GetArchiveType());
             }
             // TableType and ExistRowCount are required attributes, and a missing one throws.
             // TableStatistic is always created here, even though writing leaves it out when it is

@@ -9,7 +9,7 @@ namespace ObvaTo.External
 	/// <summary>
 	/// An equipment type record that can be copied to and from XML attributes and database rows.
 	/// </summary>
-	[MisarenContentIdent("EquipType")]
+	[VspContentIdent("EquipType")]
 	public class ExternalEquipType : ExternalDataObject
 	{
 		private EquipTypeCodeEnum code;

@@ -175,7 +175,7 @@ namespace ObvaTo.External
 			if (cell.CellType == CellType.Numeric)
 			{
 				// Numeric cells are read as spreadsheet date serials.
-				value = cell.DateCellValue;
+				value = cell.DateCellValue ?? default(DateTime);
 			}
 			else if (cell.CellType == CellType.String)
 			{

@@ -2,6 +2,7 @@ namespace ObvaTo.External
 {
     using Data;
     using System.Xml.Linq;
+    using ObvaTo.Services;
 
     /// <summary>
     /// Identifies one parameter of a measure scheme; on reading, its scheme must already be in

@@ -45,7 +45,7 @@ namespace ObvaTo.External
         {
             Type = type;
 
-            Error = ErrorEnum.OK;
+            Error = ErrorEnum.Ok;
 
             Objects = new List<ExternalDataObject>();
         }

@@ -11,6 +11,7 @@ namespace ObvaTo.External
     {
         None,
         Write,
+        WithoutSync,
     }
 
     public enum ExternalConnectionTypeEnum
@@ -34,6 +35,18 @@ namespace ObvaTo.External
         AlritroExcel,
 
         [Description("Excel файл (импорт описаний приборов)")]
-        GenericExcel
+        GenericExcel,
+
+        // Further kinds the import windows of 013 name.
+        [Description("Файлы АСДВ")]
+        AsdvFile,
+        [Description("Ethernet")]
+        Ethernet,
+        [Description("RS-485/RS-232")]
+        RS_RZ485_RS232,
+        [Description("GSM/GPRS")]
+        GSM_GPRS,
+        [Description("LoRaWAN")]
+        LoRaWAN
     }
 }

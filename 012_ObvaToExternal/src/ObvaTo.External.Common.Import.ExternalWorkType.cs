@@ -10,7 +10,15 @@ namespace ObvaTo.External
         Export_Sp4_Files,
         LoadDefines,
         LoadTables,
-        Save_DefinesAndTables
+        Save_DefinesAndTables,
+
+        // Шаги, которые задают и читают окна импорта и экспорта (013).
+        OpenConnectionToSource,
+        Import,
+        Save,
+        ImportLoad,
+        ExportLoad,
+        ExportSave
     }
 
     public enum ExternalWorkItemTypeEnum
@@ -19,6 +27,12 @@ namespace ObvaTo.External
 
         Defines,
         EquipTables,
-        AlritroExcelFiles
+        AlritroExcelFiles,
+
+        // Те же элементы под именами окон импорта и экспорта (013).
+        EquipDefines = Defines,
+        EquipTable = EquipTables,
+        AlritroExcelTable = AlritroExcelFiles,
+        Equip
     }
 }

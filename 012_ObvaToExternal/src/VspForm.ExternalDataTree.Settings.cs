@@ -59,7 +59,7 @@ namespace ObvaTo.External
                 checkEditUseQueryPeriod.Checked = true;
 
                 // Any time base that is not a depth is treated as an interval and cast to one.
-                if (m_node.GetErrorLog().GetTimeBase().Type == PollDataTimeTypeEnum.Depth)
+                if (m_node.GetErrorLog().GetTimeBase().Type == PollDataTimeTypeEnum.OnDepth)
                 {
                     // Only whole days are restored; hours and minutes in a stored depth are
                     // dropped.

@@ -621,7 +621,7 @@ namespace ObvaTo.External
                         // unless debug types are permitted in the database properties or the
                         // application runs in debug mode; devices that already carry an error are
                         // left as they are.
-                        if (equip.GetError() == ErrorEnum.Undefined && equip.EquipType != null &&
+                        if (equip.GetError() == ErrorEnum.Unknown && equip.EquipType != null &&
                             equip.EquipType.GetUsage() != null && !VspGlobal.IsDebug &&
                             equip.EquipType.GetUsage().State != UsageStateEnum.Release)
                         {
@@ -634,13 +634,13 @@ namespace ObvaTo.External
                 }
                 // The result must be non-null, or thread_Complete returns without moving to the
                 // next page.
-                e.Result = ErrorEnum.None;
+                e.Result = ErrorEnum.Ok;
             }
             else if (job.Type == ExportMode.LoadInfo)
             {
                 worker.SetProgress(StringTable.Get(7188));
                 job.GetFirstStep().UpdateArchiveRowCounts(job);
-                e.Result = ErrorEnum.None;
+                e.Result = ErrorEnum.Ok;
             }
             else if (job.Type == ExportMode.Import)
             {
@@ -664,7 +664,7 @@ namespace ObvaTo.External
                 {
                     worker.SetProgress(StringTable.Get(14828));
                     job.GetSecondStep().PersistExternalData(job);
-                    commonNode.SetError(ErrorEnum.None);
+                    commonNode.SetError(ErrorEnum.Ok);
                     worker.SetProgress(commonNode);
                     VspThread.Sleep(100);
                 }
@@ -677,7 +677,7 @@ namespace ObvaTo.External
                 {
                     try
                     {
-                        ErrorEnum error = ErrorEnum.None;
+                        ErrorEnum error = ErrorEnum.Ok;
                         foreach (ArchiveQuery query in node.GetQueries())
                         {
                             ArchiveChannel channel = query as ArchiveChannel;
@@ -695,7 +695,7 @@ namespace ObvaTo.External
                             // The loop stops at the first part that sets an error, so later parts
                             // of a failed channel are never read, but the next channel still runs
                             // with the same error value and is also skipped.
-                            for (int part = 0; part < partCount && error == ErrorEnum.None; part++)
+                            for (int part = 0; part < partCount && error == ErrorEnum.Ok; part++)
                             {
                                 // A single-part read passes a null index rather than 0, so the
                                 // reader and writer can tell an unsplit table from the first of
@@ -706,7 +706,7 @@ namespace ObvaTo.External
                                 {
                                     // Only the first read error is kept; a later query error never
                                     // overwrites it.
-                                    if (error == ErrorEnum.None)
+                                    if (error == ErrorEnum.Ok)
                                     {
                                         error = query.GetError();
                                     }
@@ -731,7 +731,7 @@ namespace ObvaTo.External
                                             }
                                         }
                                         job.GetSecondStep().WriteArchive(job, query, table, partIndex, part == partCount - 1, ref minTime);
-                                        if (query.GetError() != ErrorEnum.None)
+                                        if (query.GetError() != ErrorEnum.Ok)
                                         {
                                             error = query.GetError();
                                         }
@@ -786,7 +786,7 @@ namespace ObvaTo.External
                     VspThread.Sleep(100);
                 }
                 worker.SetProgress(StringTable.Get(7346));
-                e.Result = ErrorEnum.None;
+                e.Result = ErrorEnum.Ok;
             }
         }
 
@@ -813,7 +813,7 @@ namespace ObvaTo.External
                     node.Checked = false;
                 }
                 treeListItems.SetEnableNode(node, false);
-                if (item.GetError() == ErrorEnum.None)
+                if (item.GetError() == ErrorEnum.Ok)
                 {
                     node.SetValue(colStatus, StringTable.Get(7376));
                     return;
@@ -843,7 +843,7 @@ namespace ObvaTo.External
             // The result is either an ErrorEnum or an AsdvReaderResult; any other non-null type
             // would throw on the cast.
             ErrorEnum error = e.Result is ErrorEnum ? (ErrorEnum)e.Result : ((AsdvReaderResult)e.Result).Error;
-            if (error != ErrorEnum.None)
+            if (error != ErrorEnum.Ok)
             {
                 // Connection and access errors are shown as plain information without an error
                 // code; every other error shows its numeric code and description.
@@ -922,7 +922,7 @@ namespace ObvaTo.External
             }
             if (param.Type == ExportMode.Import)
             {
-                bool hasErrors = param.GetPendingItems().Any(c => c.GetError() != ErrorEnum.None);
+                bool hasErrors = param.GetPendingItems().Any(c => c.GetError() != ErrorEnum.Ok);
                 if (!hasErrors)
                 {
                     XtraMessageBox.Show(this, StringTable.Get(7522), VspFormManager.AppCaptionName,
@@ -990,7 +990,7 @@ namespace ObvaTo.External
                     values[0] = item;
                     values[1] = item.Name;
                     string info = "";
-                    if (error == ErrorEnum.None && item.Type == ExportNodeType.Equip)
+                    if (error == ErrorEnum.Ok && item.Type == ExportNodeType.Equip)
                     {
                         List<ArchiveChannel> channels = item.GetQueries().OfType<ArchiveChannel>().ToList();
                         if (channels.Count > 0)
@@ -1010,12 +1010,12 @@ namespace ObvaTo.External
                         }
                     }
                     values[2] = info;
-                    if (error == ErrorEnum.None)
+                    if (error == ErrorEnum.Ok)
                     {
                         values[3] = "";
                         // Items without an error are reset to Undefined so a later import can tell
                         // untouched items from ones it finished with None.
-                        item.SetError(ErrorEnum.Undefined);
+                        item.SetError(ErrorEnum.Unknown);
                     }
                     else
                     {
@@ -1023,7 +1023,7 @@ namespace ObvaTo.External
                         item.SetError(error);
                     }
                     TreeListNode treeNode = treeListItems.ObjectNodes.Add(item, (TreeListNode)null, values);
-                    if (error != ErrorEnum.None)
+                    if (error != ErrorEnum.Ok)
                     {
                         treeListItems.SetEnableNode(treeNode, false);
                     }

@@ -5,7 +5,7 @@ using ObvaTo.Data;
 
 namespace ObvaTo.Forms
 {
-    public partial class AccountSettingsControl: MisarenDataControl
+    public partial class AccountSettingsControl: VspDataControl
     {
         bool systemSettingsMode;
         public AccountSettingsControl()

@@ -33,7 +33,7 @@ namespace ObvaTo.Forms
 
                 // The message source is turned into a poll data type with GetPollDataType(false).
                 // The scheme overload checks the AnalysisManage right itself.
-                OpenAnalysisForm(measureScheme, schemeEvent, timeStart, timeEnd, source.GetPollDataType(false));
+                OpenAnalysisForm(measureScheme, schemeEvent, timeStart, timeEnd, SystemMessageHelper.GetPollDataType(source, false));
 
                 return;
             }

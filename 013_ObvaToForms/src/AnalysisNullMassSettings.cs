@@ -10,7 +10,7 @@ using ObvaTo.Data;
 
 namespace ObvaTo.Forms
 {
-    public class AnalysisNullMassSettings : MisarenDataControlGrid
+    public class AnalysisNullMassSettings : VspDataControlGrid
     {
         #region Properties
         internal HashSet<AnalysisSettingNullMass> Settings { get; set; }
@@ -40,13 +40,13 @@ namespace ObvaTo.Forms
 
             // This hidden column holds the setting instance itself. Save writes straight into that
             // object.
-            ColumnObject = MisarenDataHelper.AddColumn(Table, "Object", typeof(AnalysisSettingNullMass), false, true);
-            colEnable = MisarenDataHelper.AddColumn(Table, "Enable", typeof(bool), false);
-            ColumnName = MisarenDataHelper.AddColumn(Table, "ChannelName", "Канал", typeof(string));
-            colTemperature = MisarenDataHelper.AddColumn(Table, "Temperature", "t >= ?", typeof(double), true);
-            colTemperatureMeasureUnit = MisarenDataHelper.AddColumn(Table, "TemperatureMeasureUnit", "Единицы температуры", typeof(MeasureUnitInfo), true);
-            colWeight = MisarenDataHelper.AddColumn(Table, "Weight", "M <= ?", typeof(double), true);
-            colWeightMeasureUnit = MisarenDataHelper.AddColumn(Table, "WeightMeasureUnit", "Единицы массы", typeof(MeasureUnitInfo), true);
+            ColumnObject = VspDataHelper.AddColumn(Table, "Object", typeof(AnalysisSettingNullMass), false, true);
+            colEnable = VspDataHelper.AddColumn(Table, "Enable", typeof(bool), false);
+            ColumnName = VspDataHelper.AddColumn(Table, "ChannelName", "Канал", typeof(string));
+            colTemperature = VspDataHelper.AddColumn(Table, "Temperature", "t >= ?", typeof(double), true);
+            colTemperatureMeasureUnit = VspDataHelper.AddColumn(Table, "TemperatureMeasureUnit", "Единицы температуры", typeof(MeasureUnitInfo), true);
+            colWeight = VspDataHelper.AddColumn(Table, "Weight", "M <= ?", typeof(double), true);
+            colWeightMeasureUnit = VspDataHelper.AddColumn(Table, "WeightMeasureUnit", "Единицы массы", typeof(MeasureUnitInfo), true);
 
 
             InternalGridControl.DataSource = Table;
@@ -207,13 +207,13 @@ namespace ObvaTo.Forms
         private void FillRow(DataRow row, AnalysisSettingNullMass setting)
         {
             row[ColumnObject] = setting;
-            MisarenDataHelper.SetValue(row, colEnable, setting.Enable);
+            VspDataHelper.SetValue(row, colEnable, setting.Enable);
             // The channel name shown comes from the temperature parameter's channel.
-            MisarenDataHelper.SetValue(row, ColumnName, setting.TemperatureParam.ChannelKey.Name);
-            MisarenDataHelper.SetValue(row, colTemperature, setting.Value.Temperature);
-            MisarenDataHelper.SetValue(row, colTemperatureMeasureUnit, setting.Value.TemperatureMeasureUnit);
-            MisarenDataHelper.SetValue(row, colWeight, setting.Value.Weight);
-            MisarenDataHelper.SetValue(row, colWeightMeasureUnit, setting.Value.WeightMeasureUnit);
+            VspDataHelper.SetValue(row, ColumnName, setting.TemperatureParam.ChannelKey.Name);
+            VspDataHelper.SetValue(row, colTemperature, setting.Value.Temperature);
+            VspDataHelper.SetValue(row, colTemperatureMeasureUnit, setting.Value.TemperatureMeasureUnit);
+            VspDataHelper.SetValue(row, colWeight, setting.Value.Weight);
+            VspDataHelper.SetValue(row, colWeightMeasureUnit, setting.Value.WeightMeasureUnit);
         }
         #endregion Methods (Base)
 

@@ -47,5 +47,18 @@ namespace ObvaTo.Forms
 		{
 			return new BarSetting(visibility ? BarItemVisibility.Always : BarItemVisibility.Never, null);
 		}
+
+		/// <summary>
+		/// Applies the set parts (visibility and/or enabled state) to a bar item; returns this
+		/// setting, so one setting can be applied to several items in a chain.
+		/// </summary>
+		public BarSetting ApplyTo(BarItem item)
+		{
+			if (Visibility != null)
+				item.Visibility = Visibility.Value;
+			if (Enable != null)
+				item.Enabled = Enable.Value;
+			return this;
+		}
 	}
 }

@@ -12,7 +12,7 @@ using ObvaTo.Data;
 
 namespace ObvaTo.Forms {
 
-    internal class CertificatePropertiesControl : MisarenUserControl {
+    internal class CertificatePropertiesControl : VspUserControl {
         SystemPropertiesRootCertificateServer Properties;
 
 		public CertificatePropertiesControl() {
@@ -22,7 +22,7 @@ namespace ObvaTo.Forms {
 		public void LoadData(SystemPropertiesRootCertificateServer properties) {
 			// The session must exist before the combo box is filled, since the lookup and the
 			// query both use it.
-			Session = MisarenClient.Default.CreateUnitOfWork(true);
+			Session = VspClient.Default.CreateUnitOfWork(true);
 			Properties = properties;
 			UpdateComboBoxSystemNode(imageRootServer, properties.RootCertificateSystemNode);
 		}
@@ -61,7 +61,7 @@ namespace ObvaTo.Forms {
 			var set = new System.Collections.Generic.HashSet<DbSystemNode>();
 
 			foreach(var it in Session.Query<DbSystemNode>()) {
-				if(it.HasComponents(SetupComponent.RootCertificateServer))
+				if(it.HasComponents(SetupComponent.Server))
 					set.Add(it);
 			}
 

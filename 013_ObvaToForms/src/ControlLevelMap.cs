@@ -1,8 +1,8 @@
-using DevExpress.Utils.Drawing.Helpers;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using System.Collections.ObjectModel;
 
 namespace ObvaTo.Forms
 {
@@ -24,6 +24,11 @@ namespace ObvaTo.Forms
     public int StepOfHeight { get; set; }
     Dictionary<Control, ControlLevelInfo> controlLevels = new Dictionary<Control, ControlLevelInfo>();
     
+    public ControlLevelMap(int stepOfHeight) : this()
+    {
+      StepOfHeight = stepOfHeight;
+    }
+
     public ControlLevelMap()
     {
       // This is a read-only view over the live dictionary, so later Set calls show up in it.
@@ -36,6 +41,14 @@ namespace ObvaTo.Forms
     public void Set(Control control, bool visible, int level)
     {
       controlLevels[control] = new ControlLevelInfo(visible, level);
+    }
+
+    /// <summary>
+    /// Places the control on a row of its own below the ones set so far.
+    /// </summary>
+    public void Set(Control control, bool visible = true)
+    {
+      Set(control, visible, controlLevels.Count == 0 ? 0 : controlLevels.Values.Max(c => c.Level) + 1);
     }
     
     /// <summary>

@@ -1,5 +1,4 @@
 using DevExpress.Xpo;
-using ObvaTo.Comparers;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
 using ObvaTo.Services;

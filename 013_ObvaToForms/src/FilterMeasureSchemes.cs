@@ -94,7 +94,7 @@ namespace ObvaTo.Forms
                 // reject, and an empty filter set rejects any scheme with a relevant channel.
                 var channelsHash = Channels.ToHashSet();
                 var schemeChannelTypeSet = SchemeHelper.GetSchemeChannelTypes(SchemeSystemType.Value).ToHashSet();
-                foreach (var it in dbScheme.Session.Query<DbSchemeChannel>().Where(it => it.SchemeId == dbScheme).ToList().Select(it => SchemeChannelKey.FormDbSchemeChannel(it)).ToHashSet())
+                foreach (var it in dbScheme.Session.Query<DbSchemeChannel>().Where(it => it.SchemeId == dbScheme).ToList().Select(it => SchemeChannelKey.FormOther(it)).ToHashSet())
                 {
                     if (schemeChannelTypeSet.Contains(it.ChannelType) && !channelsHash.Contains(it))
                     {

@@ -82,7 +82,7 @@ namespace ObvaTo.Forms
 				case TypeMapEnum.Zulu:
 					comboMapVersions.Properties.Items.Add(VspCommonHelper.GetDescription(ZuluOCXVersion.x6x32), ZuluOCXVersion.x6x32, -1);
 					break;
-				case TypeMapEnum.inGeo:
+				case TypeMapEnum.Ingeo:
 
 					break;
 				case TypeMapEnum.Unknown:
@@ -110,7 +110,7 @@ namespace ObvaTo.Forms
 				var mapType = GetSelectedMapType();
 				switch (mapType)
 				{
-					case TypeMapEnum.inGeo:
+					case TypeMapEnum.Ingeo:
 						if (!ValidateInGeoFiles(folderBrowserDialog1.SelectedPath))
 							return;
 						SaveInGeoFiles(folderBrowserDialog1.SelectedPath);

@@ -137,7 +137,7 @@ namespace ObvaTo.Forms
 			{
 				port = new Port
 				{
-					Type = Api.Services.Enums.PortType.Serial,
+					Type = Api.Services.Enums.PortType.Com,
 					Name = serial.ToString()
 				};
 			}
@@ -160,7 +160,7 @@ namespace ObvaTo.Forms
 					{
 						port = new Port
 						{
-							Type = Api.Services.Enums.PortType.ModemPool,
+							Type = Api.Services.Enums.PortType.Pool,
 							Id = modempool.Id,
 							Name = modempool.Name
 						};

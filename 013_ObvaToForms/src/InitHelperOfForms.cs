@@ -2,7 +2,6 @@ using DevExpress.Data;
 using DevExpress.UserSkins;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGrid;
-using DevExpress.XtraPrinting.Native;
 using DevExpress.XtraTreeList;
 using DevExpress.XtraVerticalGrid;
 using ObvaTo.Services;

@@ -2,7 +2,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Drawing;
 using DevExpress.XtraGrid;
-using DevExpress.XtraGrid.Views.Layout;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.Data.Filtering;

@@ -13,10 +13,10 @@ namespace ObvaTo.Forms {
 	public partial class ItemViewerLog : VspForm {
 
 		/// <summary>
-		/// Parent diagram window; when set, it is notified from FormClosed. Null means no one is
-		/// told.
+		/// Parent diagram window (the symbol scheme viewer, not in this build: see ObvaTo.Forms.csproj);
+		/// the map (015) sets it to null.
 		/// </summary>
-		public VspFormSymbolSchemeViewer FMainSchema;		
+		public Form FMainSchema;		
 
 		public ItemViewerLog() 
 		{
@@ -44,7 +44,6 @@ namespace ObvaTo.Forms {
 
 		private void ItemViewerLog_FormClosed(object sender, FormClosedEventArgs e)
 		{
-			if (FMainSchema != null) FMainSchema.ChildFormClosed(this);
 		}
 
 		private void ItemViewerLog_Resize(object sender, EventArgs e)

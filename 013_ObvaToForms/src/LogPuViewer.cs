@@ -9,6 +9,7 @@ using DevExpress.XtraEditors;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid;
 using ObvaTo.Data.SpDef;
+using ObvaTo.Data.SymbolSchema;
 
 namespace ObvaTo.Forms
 {

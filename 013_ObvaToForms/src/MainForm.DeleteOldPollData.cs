@@ -19,6 +19,6 @@ namespace ObvaTo.Forms
         /// Error starts as NotDefined, so a state that no step has set still reads as not defined
         /// rather than as the enum's first member.
         /// </summary>
-        internal ErrorEnum Error { get; set; } = ErrorEnum.NotDefined;
+        internal ErrorEnum Error { get; set; } = ErrorEnum.Unknown;
     }
 }

@@ -5,6 +5,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 using ObvaTo.Data.SpDef;
+using ObvaTo.Data;
 
 namespace ObvaTo.Forms
 {
@@ -373,9 +374,9 @@ namespace ObvaTo.Forms
                         // Only city, road-object and house-level entries are normalised. Entries
                         // of other types keep the last computed name, but nothing below appends
                         // them.
-                        if (currentAddress.Type == (int)DbAddress.enumAddrType.Город ||
-                            currentAddress.Type == (int)DbAddress.enumAddrType.ДорОбъект ||
-                            currentAddress.Type == (int)DbAddress.enumAddrType.ЕлПункт)
+                        if (currentAddress.Type == (int)AddressTypeEnum.City ||
+                            currentAddress.Type == (int)AddressTypeEnum.Street ||
+                            currentAddress.Type == (int)AddressTypeEnum.House)
                         {
                             var match = r.Matches(currentAddress.Name);
 
@@ -385,17 +386,17 @@ namespace ObvaTo.Forms
                         // Only the first entry of each type met on the way up is used. Later
                         // entries of the same type are skipped. City and street are followed by ",
                         // ", and the house entry is not.
-                        if (currentAddress.Type == (int)DbAddress.enumAddrType.Город && !hasCity)
+                        if (currentAddress.Type == (int)AddressTypeEnum.City && !hasCity)
                         {
                             searchString.AppendFormat("{0}, ", name);
                             hasCity = true;
                         }
-                        else if (currentAddress.Type == (int)DbAddress.enumAddrType.ДорОбъект && !hasStreet)
+                        else if (currentAddress.Type == (int)AddressTypeEnum.Street && !hasStreet)
                         {
                             searchString.AppendFormat("{0}, ", name);
                             hasStreet = true;
                         }
-                        else if (currentAddress.Type == (int)DbAddress.enumAddrType.ЕлПункт && !hasHouse)
+                        else if (currentAddress.Type == (int)AddressTypeEnum.House && !hasHouse)
                         {
                             searchString.AppendFormat("{0}", name);
                             hasHouse = true;

@@ -32,7 +32,7 @@ namespace ObvaTo.Forms
             butOk = new global::DevExpress.XtraEditors.SimpleButton();
             butCancel = new global::DevExpress.XtraEditors.SimpleButton();
             panelControl2 = new global::DevExpress.XtraEditors.PanelControl();
-            msReports = new MisarenMeasureSchemeReportsControl();
+            msReports = new VspMeasureSchemeReportsControl();
             ((System.ComponentModel.ISupportInitialize)panelControl2).BeginInit();
             panelControl2.SuspendLayout();
             SuspendLayout();
@@ -107,6 +107,6 @@ namespace ObvaTo.Forms
         private DevExpress.XtraEditors.SimpleButton butOk;
         private DevExpress.XtraEditors.SimpleButton butCancel;
         private global::DevExpress.XtraEditors.PanelControl panelControl2;
-        private MisarenMeasureSchemeReportsControl msReports;
+        private VspMeasureSchemeReportsControl msReports;
     }
 }

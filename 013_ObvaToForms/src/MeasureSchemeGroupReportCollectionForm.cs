@@ -8,7 +8,7 @@ using ObvaTo.Data;
 
 namespace ObvaTo.Forms
 {
-    public partial class MeasureSchemeGroupReportCollectionForm : MisarenForm
+    public partial class MeasureSchemeGroupReportCollectionForm : VspForm
     {
         SchemeInfo _schemeInfo;
         EquipTypeInfo _equipTypeInfo;
@@ -66,7 +66,7 @@ namespace ObvaTo.Forms
             // Saving is refused while the list holds no entries; the dialog stays open.
             if (msReports.MsReports.Count == 0 && msReports.MsReports.Count(a => a.IsRemoved) == 0)
             {
-                XtraMessageBox.Show(this, @"Добавьте хотя бы одну отчетную форму!", MisarenFormManager.AppCaptionName,
+                XtraMessageBox.Show(this, @"Добавьте хотя бы одну отчетную форму!", VspFormManager.AppCaptionName,
                             MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return;
             }

@@ -53,7 +53,7 @@ namespace ObvaTo.Forms
                 // Схемы должны обязательно быть одного типа
                 var nodeType = (NodeTypeEnum)dbMeasureSchemes.First().NodeId.Type;
 
-                var scope = new SystemPropertiesScope(nameof(SystemProperties.ReportProperties), true);
+                var scope = new SystemPropertiesScope("ReportProperties", true);
                 scope.Load(Session);
 
                 // Расчет по свойствам теплосчетчика

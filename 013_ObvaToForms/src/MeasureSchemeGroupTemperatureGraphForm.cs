@@ -92,7 +92,7 @@ namespace ObvaTo.Forms
             // default, outside air.
             switch (AnalysisType)
             {
-                case TemperatureGraphAnalysisTypeEnum.NONE:
+                case TemperatureGraphAnalysisTypeEnum.None:
                     break;
 
                 case TemperatureGraphAnalysisTypeEnum.BY_OUTSIDE_AIR:
@@ -177,7 +177,7 @@ namespace ObvaTo.Forms
             TemperatureOutside = (DbTemperatureOutside)territoryEdit.Properties.FromEditValue(Session, territoryEdit.EditValue);
 
             // Тип анализа
-            TemperatureGraphAnalysisTypeEnum anType = TemperatureGraphAnalysisTypeEnum.NONE;
+            TemperatureGraphAnalysisTypeEnum anType = TemperatureGraphAnalysisTypeEnum.None;
             // The Enabled test drops a check that stays ticked after the schedule is cleared. If
             // neither radio is checked, the type stays NONE.
             if (checkTemperatureGraphAnalysis.Enabled && checkTemperatureGraphAnalysis.Checked)

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using DevExpress.XtraWizard;
 using ObvaTo.Data;
-using ObvaTo.Data.Runtime;
 using ObvaTo.Data.SpDef;
 using DevExpress.Utils;
 

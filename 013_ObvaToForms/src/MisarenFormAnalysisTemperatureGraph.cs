@@ -29,7 +29,7 @@ namespace ObvaTo.Forms
     /// <summary>
     /// Форма "Анализ температурного графика"
     /// </summary>
-    public partial class MisarenFormAnalysisTemperatureGraph : MisarenDataForm
+    public partial class VspFormAnalysisTemperatureGraph : VspDataForm
     {
         private List<TemperatureGraphAnalysisRowByDate> DataSource = new List<TemperatureGraphAnalysisRowByDate>();
         private DbMeasureScheme MeasureScheme;
@@ -37,7 +37,7 @@ namespace ObvaTo.Forms
         /// <summary>
         /// Конструктор
         /// </summary>
-        public MisarenFormAnalysisTemperatureGraph()
+        public VspFormAnalysisTemperatureGraph()
         {
             this.InitializeComponent();
 
@@ -51,14 +51,14 @@ namespace ObvaTo.Forms
 
             this.barDatePrev.EditValue = DateTime.Now.AddMonths(-2).Date;
 
-            MisarenFormCommonHelper.SetArchiveTimeStampLimits(this.repositoryItemDateEdit1);
-            MisarenFormCommonHelper.SetDateTimeFormat(this.repositoryItemDateEdit1, DateTimeAccuracyLevelEnum.Minutes);
+            VspFormCommonHelper.SetArchiveTimeStampLimits(this.repositoryItemDateEdit1);
+            VspFormCommonHelper.SetDateTimeFormat(this.repositoryItemDateEdit1, DateTimeAccuracyLevelEnum.Minute);
 
-            MisarenFormCommonHelper.SetArchiveTimeStampLimits(this.repTimeStart);
-            MisarenFormCommonHelper.SetDateTimeFormat(this.repTimeStart, DateTimeAccuracyLevelEnum.Minutes);
+            VspFormCommonHelper.SetArchiveTimeStampLimits(this.repTimeStart);
+            VspFormCommonHelper.SetDateTimeFormat(this.repTimeStart, DateTimeAccuracyLevelEnum.Minute);
 
-            MisarenFormCommonHelper.SetArchiveTimeStampLimits(this.repTimeEnd);
-            MisarenFormCommonHelper.SetDateTimeFormat(this.repTimeEnd, DateTimeAccuracyLevelEnum.Minutes);
+            VspFormCommonHelper.SetArchiveTimeStampLimits(this.repTimeEnd);
+            VspFormCommonHelper.SetDateTimeFormat(this.repTimeEnd, DateTimeAccuracyLevelEnum.Minute);
 
             this.misarenPrintHelper.CreateMenu(this.bar1);
         }
@@ -68,9 +68,9 @@ namespace ObvaTo.Forms
         /// </summary>
         protected override void OnLoadData()
         {
-            MisarenClient.Default.UserRights.ThrowExceptionIfDeny(UserRightEnum.AnalysisTemperatureGraph);
+            VspClient.Default.UserRights.ThrowExceptionIfDeny(UserRightEnum.AnalysisTemperatureGraph);
 
-            this.DataSession = MisarenClient.Default.CreateSessionBag(true);
+            this.DataSession = VspClient.Default.CreateSessionBag(true);
             
             // Создать локальную копию объекта
             this.MeasureScheme = this.Params.Objects.OfType<DbMeasureScheme>()
@@ -107,8 +107,8 @@ namespace ObvaTo.Forms
             this.SetText();
 
             // Подписка на редактирование данных
-            MisarenClient.Default.SubscribeToDataEvents(this.DataSession.SessionSpDef, this, ObvaTo.Data.SubscriberTarget.Client);
-            this.SubscriptionClasses.Add(MisarenDataHelper.XpoClasses.DbMeasureScheme);
+            VspClient.Default.SubscribeToDataEvents(this.DataSession.SessionSpDef, this, ObvaTo.Data.SubscriberTarget.Client);
+            this.SubscriptionClasses.Add(VspDataHelper.XpoClasses.DbMeasureScheme);
 
             this.OnUserRightsChanged();
             this.SubscribeToUserRightsChanged();
@@ -119,7 +119,7 @@ namespace ObvaTo.Forms
         /// </summary>
         protected override void OnUserRightsChanged()
         {
-            if (MisarenClient.Default.UserRights.Deny(UserRightEnum.AnalysisTemperatureGraph))
+            if (VspClient.Default.UserRights.Deny(UserRightEnum.AnalysisTemperatureGraph))
             {
                 this.Close();
             }
@@ -128,7 +128,7 @@ namespace ObvaTo.Forms
         /// <summary>
         /// Проверка, что есть такая же форма
         /// </summary>
-        protected override bool OnIsSuch(MisarenFormParams otherFormParams)
+        protected override bool OnIsSuch(VspFormParams otherFormParams)
         {
             DbMeasureScheme myMeasureScheme = this.Params.Objects.OfType<DbMeasureScheme>().FirstOrDefault();
             DbMeasureScheme otherMeasureScheme = otherFormParams.Objects.OfType<DbMeasureScheme>().FirstOrDefault();
@@ -216,7 +216,7 @@ namespace ObvaTo.Forms
                         column01.DisplayFormat.FormatType = FormatType.DateTime;
                         // Uses the hourly archive format, since the data is read from the hourly
                         // archive.
-                        column01.DisplayFormat.FormatString = Data.ArchiveTimeSpan.ArchiveSpans[Data.ArchiveTypeEnum.Hour].GetDateTimeFormatView(DateTimeAccuracyLevelEnum.Auto);
+                        column01.DisplayFormat.FormatString = Data.ArchiveTimeSpan.ArchiveSpans[Data.ArchiveTypeEnum.Hour].GetDateTimeFormatView(DateTimeAccuracyLevelEnum.None);
                         column01.Fixed = FixedStyle.Left;
 
                         var column02 = this.AddColumn(Data.TemperatureGraphAnalysisRow.TnvProperty, 70);
@@ -234,7 +234,7 @@ namespace ObvaTo.Forms
                         var column12 = this.AddColumn(Data.TemperatureGraphAnalysisRow.T2EventProperty, 90);
                         column12.ColumnEdit = repositoryItemCheckEdit;
 
-                        if (MisarenGlobal.IsAlritroTemperatureGraphFlagSet())
+                        if (VspGlobal.IsAlritroTemperatureGraphFlagSet())
                         {
                             this.AddColumn(Data.TemperatureGraphAnalysisRow.M1Property, 70);
                             this.AddColumn(Data.TemperatureGraphAnalysisRow.M2Property, 70);
@@ -288,20 +288,20 @@ namespace ObvaTo.Forms
                         break;
                     }
 
-                case Data.Analysis.TypeVisualizationEnum.Time:
+                case Data.Analysis.TypeVisualizationEnum.ChartByDate:
                     {
                         this.pages.SelectedTabPage = this.pageChart;
 
                         if (fg4 == true)
                         {
-                            this.AddLineSeries(Data.TemperatureGraphAnalysisRowByDate.TimeProperty, Data.TemperatureGraphAnalysisRow.T1grmaxProperty, MisarenFormCommonHelper.ColorDanger, DashStyle.Dash, 2);
+                            this.AddLineSeries(Data.TemperatureGraphAnalysisRowByDate.TimeProperty, Data.TemperatureGraphAnalysisRow.T1grmaxProperty, VspFormCommonHelper.ColorDanger, DashStyle.Dash, 2);
                         }
 
-                        this.AddLineSeries(Data.TemperatureGraphAnalysisRowByDate.TimeProperty, Data.TemperatureGraphAnalysisRow.T1Property, MisarenFormCommonHelper.ColorDanger, DashStyle.Solid, 3);
+                        this.AddLineSeries(Data.TemperatureGraphAnalysisRowByDate.TimeProperty, Data.TemperatureGraphAnalysisRow.T1Property, VspFormCommonHelper.ColorDanger, DashStyle.Solid, 3);
 
                         if (fg5 == true)
                         {
-                            this.AddLineSeries(Data.TemperatureGraphAnalysisRowByDate.TimeProperty, Data.TemperatureGraphAnalysisRow.T1grminProperty, MisarenFormCommonHelper.ColorDanger, DashStyle.DashDot, 2);
+                            this.AddLineSeries(Data.TemperatureGraphAnalysisRowByDate.TimeProperty, Data.TemperatureGraphAnalysisRow.T1grminProperty, VspFormCommonHelper.ColorDanger, DashStyle.DashDot, 2);
                         }
 
                         if (fg6 == true)
@@ -319,7 +319,7 @@ namespace ObvaTo.Forms
                         this.AddLineSeries(Data.TemperatureGraphAnalysisRowByDate.TimeProperty, Data.TemperatureGraphAnalysisRow.TnvProperty, Color.LightBlue, DashStyle.Solid, 3);
 
                         ((XYDiagram)this.chartControl.Diagram).AxisX.Reverse = false;
-                        this.chartControl.CrosshairOptions.GroupHeaderPattern = MisarenCommonHelper.GetDescription(Data.TemperatureGraphAnalysisRowByDate.TimeProperty) + " : {A:dd.MM.yy}";
+                        this.chartControl.CrosshairOptions.GroupHeaderPattern = VspCommonHelper.GetDescription(Data.TemperatureGraphAnalysisRowByDate.TimeProperty) + " : {A:dd.MM.yy}";
 
                         // Не нужно добавлять кнопку экспорта
                         this.bar1.ItemLinks.Remove(this.bar1.ItemLinks[this.bar1.ItemLinks.Count - 1]);
@@ -329,22 +329,22 @@ namespace ObvaTo.Forms
                         break;
                     }
 
-                case Data.Analysis.TypeVisualizationEnum.Temperature:
+                case Data.Analysis.TypeVisualizationEnum.ChartByTnv:
                     {
                         this.pages.SelectedTabPage = this.pageChart;
 
                         if (fg4 == true)
                         {
-                            AddLineSeries(Data.TemperatureGraphAnalysisRow.TnvProperty, Data.TemperatureGraphAnalysisRow.T1grmaxProperty, MisarenFormCommonHelper.ColorDanger, DashStyle.Dash, 2);
+                            AddLineSeries(Data.TemperatureGraphAnalysisRow.TnvProperty, Data.TemperatureGraphAnalysisRow.T1grmaxProperty, VspFormCommonHelper.ColorDanger, DashStyle.Dash, 2);
                         }
 
                         // Measured temperatures are drawn as points against Tnv, because several
                         // hours can share one Tnv value.
-                        this.AddPointSeries(Data.TemperatureGraphAnalysisRow.TnvProperty, Data.TemperatureGraphAnalysisRow.T1Property, MisarenFormCommonHelper.ColorDanger);
+                        this.AddPointSeries(Data.TemperatureGraphAnalysisRow.TnvProperty, Data.TemperatureGraphAnalysisRow.T1Property, VspFormCommonHelper.ColorDanger);
 
                         if (fg5 == true)
                         {
-                            this.AddLineSeries(Data.TemperatureGraphAnalysisRow.TnvProperty, Data.TemperatureGraphAnalysisRow.T1grminProperty, MisarenFormCommonHelper.ColorDanger, DashStyle.DashDot, 2);
+                            this.AddLineSeries(Data.TemperatureGraphAnalysisRow.TnvProperty, Data.TemperatureGraphAnalysisRow.T1grminProperty, VspFormCommonHelper.ColorDanger, DashStyle.DashDot, 2);
                         }
 
                         if (fg6 == true)
@@ -360,7 +360,7 @@ namespace ObvaTo.Forms
                         }
 
                         ((XYDiagram)this.chartControl.Diagram).AxisX.Reverse = true;
-                        this.chartControl.CrosshairOptions.GroupHeaderPattern = MisarenCommonHelper.GetDescription(Data.TemperatureGraphAnalysisRow.TnvProperty) + " : {A}";
+                        this.chartControl.CrosshairOptions.GroupHeaderPattern = VspCommonHelper.GetDescription(Data.TemperatureGraphAnalysisRow.TnvProperty) + " : {A}";
 
                         // Не нужно добавлять кнопку экспорта
                         this.bar1.ItemLinks.Remove(this.bar1.ItemLinks[this.bar1.ItemLinks.Count - 1]);
@@ -428,7 +428,7 @@ namespace ObvaTo.Forms
                 }
 
                 var equipSettings = EquipSettingsInfo.LoadEquipSettingsLast(serialNumber);
-                if (equipType.CheckEquipSettings(equipSettings, EquipSettingsCheckReasonEnum.ExportData, true) != EquipSettingsCheckResultEnum.OK)
+                if (equipType.CheckEquipSettings(equipSettings, EquipSettingsCheckReasonEnum.ExportData, true) != EquipSettingsCheckResultEnum.Ok)
                 {
                     throw new UserException(@"Не заданы настройки прибора.");
                 }
@@ -460,7 +460,7 @@ namespace ObvaTo.Forms
 
                 // Проверка № 4 - Помесячные значения помощности на отопление и ГВС
                 MeasureSchemePropertiesContract contrProp;
-                if (MisarenGlobal.IsAlritroTemperatureGraphFlagSet())
+                if (VspGlobal.IsAlritroTemperatureGraphFlagSet())
                 {
                     contrProp = MeasureSchemePropertiesContract.FromDb(this.DataSession.SessionSpDef, this.MeasureScheme);
                 }
@@ -502,7 +502,7 @@ namespace ObvaTo.Forms
                         throw new UserException(@"В справочнике Tнв нет данных за указанный период");
                     }
 
-                    if (MisarenGlobal.IsAlritroTemperatureGraphFlagSet())
+                    if (VspGlobal.IsAlritroTemperatureGraphFlagSet())
                     {
                         temperatureOutsidePrev = TemperatureOutside.FromDb(this.MeasureScheme.TemperatureOutsideId, datetimeStartPrev, datetimeEndPrev);
                         if (temperatureOutsidePrev.Values.Count == 0)
@@ -518,7 +518,7 @@ namespace ObvaTo.Forms
 
                 // Имя таблицы архива
                 XPClassInfo archiveTableInfo = schemeInfo.GetXPClassInfo(this.DataSession, ArchiveTypeEnum.Hour);
-                if (!ObvaTo.Data.MisarenDataHelper.StorageTableExists(this.DataSession.SessionSpData, archiveTableInfo))
+                if (!ObvaTo.Data.VspDataHelper.StorageTableExists(this.DataSession.SessionSpData, archiveTableInfo))
                 {
                     throw new UserException(@"В базе данных отсутствует таблица архива.");
                 }
@@ -557,7 +557,7 @@ namespace ObvaTo.Forms
                 Dictionary<DateTime, object[]> prevDataDict = null;
 
                 // Данные для предыдущего периода
-                if (MisarenGlobal.IsAlritroTemperatureGraphFlagSet())
+                if (VspGlobal.IsAlritroTemperatureGraphFlagSet())
                 {
                     var criteriaPrev = CriteriaOperator.And(
                     new BinaryOperator(DbArchiveMeasureScheme.Fields.MeasureSchemeId, new ConstantValue(this.MeasureScheme.Id), BinaryOperatorType.Equal),
@@ -603,7 +603,7 @@ namespace ObvaTo.Forms
 
                     // Предыдущие данные
                     object[] dataPrev = null;
-                    if (MisarenGlobal.IsAlritroTemperatureGraphFlagSet())
+                    if (VspGlobal.IsAlritroTemperatureGraphFlagSet())
                     {
                         // prevDataDict is filled only when this same flag is set, so this call and
                         // its guard have to change together. When no record exists for that day,
@@ -623,12 +623,12 @@ namespace ObvaTo.Forms
 
                     if (data[1] != null)
                     {
-                        g1Value = MisarenCommonHelper.Round(Convert.ToDouble(data[1]), 2);
+                        g1Value = VspCommonHelper.Round(Convert.ToDouble(data[1]), 2);
                     }
 
                     if (data[2] != null)
                     {
-                        g2Value = MisarenCommonHelper.Round(Convert.ToDouble(data[2]), 2);
+                        g2Value = VspCommonHelper.Round(Convert.ToDouble(data[2]), 2);
                     }
 
                     // Вычисление значения Tнв
@@ -637,23 +637,23 @@ namespace ObvaTo.Forms
                         var pair = temperatureOutside.GetValueByTime(time);
                         // An hour with no Tnv entry keeps a null outside temperature rather than
                         // failing.
-                        outsideValue = (pair != null) ? MisarenCommonHelper.Round(pair.Tnv, 2) : (double?)null;
+                        outsideValue = (pair != null) ? VspCommonHelper.Round(pair.Tnv, 2) : (double?)null;
                     }
 
                     TemperatureGraphAnalysisRowByDate AnalysisRow;
                     // Анализ с данными за предыдущий период
-                    if (MisarenGlobal.IsAlritroTemperatureGraphFlagSet())
+                    if (VspGlobal.IsAlritroTemperatureGraphFlagSet())
                     {
                         // T1 and T2 are read only on the flagged path. The other constructor takes
                         // only time, Tnv, and the values at indexes 1 and 2.
                         if (data[3] != null)
                         {
-                            t1Value = MisarenCommonHelper.Round(Convert.ToDouble(data[3]), 2);
+                            t1Value = VspCommonHelper.Round(Convert.ToDouble(data[3]), 2);
                         }
 
                         if (data[4] != null)
                         {
-                            t2Value = MisarenCommonHelper.Round(Convert.ToDouble(data[4]), 2);
+                            t2Value = VspCommonHelper.Round(Convert.ToDouble(data[4]), 2);
                         }
 
                         // Данные за предыдущий период
@@ -670,28 +670,28 @@ namespace ObvaTo.Forms
                             timePrev = (DateTime)dataPrev[0];
                             if (dataPrev[1] != null)
                             {
-                                g1ValuePrev = MisarenCommonHelper.Round(Convert.ToDouble(dataPrev[1]), 2);
+                                g1ValuePrev = VspCommonHelper.Round(Convert.ToDouble(dataPrev[1]), 2);
                             }
 
                             if (dataPrev[2] != null)
                             {
-                                g2ValuePrev = MisarenCommonHelper.Round(Convert.ToDouble(dataPrev[2]), 2);
+                                g2ValuePrev = VspCommonHelper.Round(Convert.ToDouble(dataPrev[2]), 2);
                             }
 
                             if (temperatureOutsidePrev != null)
                             {
                                 var prevpair = temperatureOutsidePrev.GetValueByTime(timePrev);
-                                outsideValuePrev = (prevpair != null) ? MisarenCommonHelper.Round(prevpair.Tnv, 2) : (double?)null;
+                                outsideValuePrev = (prevpair != null) ? VspCommonHelper.Round(prevpair.Tnv, 2) : (double?)null;
                             }
 
                             if (dataPrev[3] != null)
                             {
-                                t1ValuePrev = MisarenCommonHelper.Round(Convert.ToDouble(dataPrev[3]), 2);
+                                t1ValuePrev = VspCommonHelper.Round(Convert.ToDouble(dataPrev[3]), 2);
                             }
 
                             if (dataPrev[4] != null)
                             {
-                                t2ValuePrev = MisarenCommonHelper.Round(Convert.ToDouble(dataPrev[4]), 2);
+                                t2ValuePrev = VspCommonHelper.Round(Convert.ToDouble(dataPrev[4]), 2);
                             }
                         }
 
@@ -730,7 +730,7 @@ namespace ObvaTo.Forms
                     this.DataSource.Add(AnalysisRow);
                 }
 
-                if (MisarenGlobal.IsAlritroTemperatureGraphFlagSet())
+                if (VspGlobal.IsAlritroTemperatureGraphFlagSet())
                 {
                     // Ratings are computed over the whole list, so this must run after every row
                     // has been added.
@@ -776,7 +776,7 @@ namespace ObvaTo.Forms
                     {
                         if (analysisData.T1Event == true)
                         {
-                            e.Appearance.ForeColor = MisarenFormCommonHelper.ColorDanger;
+                            e.Appearance.ForeColor = VspFormCommonHelper.ColorDanger;
                             e.Appearance.Options.UseForeColor = true;
                         }
                     }
@@ -784,7 +784,7 @@ namespace ObvaTo.Forms
                     {
                         if (analysisData.T2Event == true)
                         {
-                            e.Appearance.ForeColor = MisarenFormCommonHelper.ColorDanger;
+                            e.Appearance.ForeColor = VspFormCommonHelper.ColorDanger;
                             e.Appearance.Options.UseForeColor = true;
                         }
                     }
@@ -792,7 +792,7 @@ namespace ObvaTo.Forms
                     {
                         if (Object.Equals(e.CellValue, true))
                         {
-                            e.Appearance.ForeColor = MisarenFormCommonHelper.ColorDanger;
+                            e.Appearance.ForeColor = VspFormCommonHelper.ColorDanger;
                             e.Appearance.Options.UseForeColor = true;
                         }
                     }
@@ -816,7 +816,7 @@ namespace ObvaTo.Forms
             // instead of by name.
             column.Tag = property;
             column.FieldName = property.Name;
-            column.Caption = MisarenCommonHelper.GetDescription(property);
+            column.Caption = VspCommonHelper.GetDescription(property);
             column.Visible = true;
 
             if (width.HasValue)
@@ -834,7 +834,7 @@ namespace ObvaTo.Forms
         /// </summary>
         private Series AddSeries(ViewType viewType, PropertyInfo propertyX, PropertyInfo propertyY, Color color)
         {
-            var series = new Series(MisarenCommonHelper.GetDescription(propertyY), viewType);
+            var series = new Series(VspCommonHelper.GetDescription(propertyY), viewType);
             series.DataSource = this.DataSource;
             // DateTime arguments use a time scale; anything else, such as Tnv, uses a numeric
             // scale.
@@ -865,16 +865,24 @@ namespace ObvaTo.Forms
 
             return series;
         }
+
+        /// <summary>
+        /// Добавление ряда данных на график, тип точки (T1, T2 against Tnv).
+        /// </summary>
+        private Series AddPointSeries(PropertyInfo propertyX, PropertyInfo propertyY, Color color)
+        {
+            return this.AddSeries(ViewType.Point, propertyX, propertyY, color);
+        }
         #endregion
 
         private static DbCustomProperty LoadCustomProperty(Session session, string propertyName)
         {
             DbCustomProperty customProperty = session.Query<DbCustomProperty>().Where(it => it.Code == propertyName).FirstOrDefault();
-            if (MisarenCommonHelper.IsNullOrDefaultValue(customProperty))
+            if (VspCommonHelper.IsNullOrDefaultValue(customProperty))
             {
                 // When no property has this code, it creates a new float property in the session;
                 // it is not saved here.
-                customProperty = new DbCustomProperty(session) { Name = propertyName, Code = propertyName, DataType = (int)MisarenParamDataTypeEnum.Float, ObjectTypes = (int)DirectoryMergeObject.DetailRow, UseValues = false };
+                customProperty = new DbCustomProperty(session) { Name = propertyName, Code = propertyName, DataType = (int)CustomPropertyTypeEnum.Double, ObjectTypes = (int)CustomPropertyObjectTypeEnum.MeasureScheme, UseValues = false };
             }
 
             return customProperty;
@@ -882,7 +890,7 @@ namespace ObvaTo.Forms
 
         private void barItemTimeStart_EditValueChanged(object sender, EventArgs e)
         {
-            if (MisarenGlobal.IsAlritroTemperatureGraphFlagSet())
+            if (VspGlobal.IsAlritroTemperatureGraphFlagSet())
             {
                 // With the flag, choosing a start date sets the end to one month later and the
                 // previous start to one month earlier. These assignments overwrite dates passed in
@@ -963,14 +971,14 @@ namespace ObvaTo.Forms
         private void InitializeComponent()
         {
             this.components = new System.ComponentModel.Container();
-            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(MisarenFormAnalysisTemperatureGraph));
+            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(VspFormAnalysisTemperatureGraph));
             this.barManager1 = new DevExpress.XtraBars.BarManager(this.components);
             this.bar1 = new DevExpress.XtraBars.Bar();
             this.barItemRefrech = new DevExpress.XtraBars.BarButtonItem();
             this.barItemTimeStart = new DevExpress.XtraBars.BarEditItem();
-            this.repTimeStart = new MisarenDateEditRepositoryItem();
+            this.repTimeStart = new VspDateEditRepositoryItem();
             this.barItemTimeEnd = new DevExpress.XtraBars.BarEditItem();
-            this.repTimeEnd = new MisarenDateEditRepositoryItem();
+            this.repTimeEnd = new VspDateEditRepositoryItem();
             this.barItemTypeVisualization = new DevExpress.XtraBars.BarEditItem();
             this.repTypeVisualization = new DevExpress.XtraEditors.Repository.RepositoryItemImageComboBox();
             this.barDatePrev = new DevExpress.XtraBars.BarEditItem();
@@ -985,11 +993,11 @@ namespace ObvaTo.Forms
             this.imageCollection1 = new DevExpress.Utils.ImageCollection(this.components);
             this.pages = new DevExpress.XtraTab.XtraTabControl();
             this.pageTable = new DevExpress.XtraTab.XtraTabPage();
-            this.gridControl = new MisarenGridControl();
+            this.gridControl = new VspGridControl();
             this.gridView = new DevExpress.XtraGrid.Views.Grid.GridView();
             this.pageChart = new DevExpress.XtraTab.XtraTabPage();
             this.chartControl = new DevExpress.XtraCharts.ChartControl();
-            this.misarenPrintHelper = new MisarenPrintHelper(this.components);
+            this.misarenPrintHelper = new VspPrintHelper(this.components);
             this.toolTipController1 = new DevExpress.Utils.ToolTipController(this.components);
             ((System.ComponentModel.ISupportInitialize)(this.barManager1)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.repTimeStart)).BeginInit();
@@ -1289,7 +1297,7 @@ namespace ObvaTo.Forms
             // 
             this.toolTipController1.GetActiveObjectInfo += new DevExpress.Utils.ToolTipControllerGetActiveObjectInfoEventHandler(this.toolTipController1_GetActiveObjectInfo);
             // 
-            // MisarenFormAnalysisTemperatureGraph
+            // VspFormAnalysisTemperatureGraph
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(96F, 96F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
@@ -1299,13 +1307,13 @@ namespace ObvaTo.Forms
             this.Controls.Add(this.barDockControlRight);
             this.Controls.Add(this.barDockControlBottom);
             this.Controls.Add(this.barDockControlTop);
-            this.IconOptions.Icon = ((System.Drawing.Icon)(resources.GetObject("MisarenFormAnalysisTemperatureGraph.IconOptions.Icon")));
+            this.IconOptions.Icon = ((System.Drawing.Icon)(resources.GetObject("VspFormAnalysisTemperatureGraph.IconOptions.Icon")));
             this.IconOptions.Image = global::ObvaTo.Forms.Properties.Resources.Analysis_TemperatureGraph_16x16;
             this.LookAndFeel.Style = DevExpress.LookAndFeel.LookAndFeelStyle.Style3D;
             this.LookAndFeel.UseDefaultLookAndFeel = false;
             this.LookAndFeel.UseWindowsXPTheme = true;
             this.Margin = new System.Windows.Forms.Padding(5);
-            this.Name = "MisarenFormAnalysisTemperatureGraph";
+            this.Name = "VspFormAnalysisTemperatureGraph";
             this.Text = "Анализ температурного графика";
             ((System.ComponentModel.ISupportInitialize)(this.barManager1)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.repTimeStart.CalendarTimeProperties)).EndInit();
@@ -1347,12 +1355,12 @@ namespace ObvaTo.Forms
         private DevExpress.XtraTab.XtraTabControl pages;
         private DevExpress.XtraTab.XtraTabPage pageTable;
         private DevExpress.XtraTab.XtraTabPage pageChart;
-        private MisarenGridControl gridControl;
+        private VspGridControl gridControl;
         private DevExpress.XtraGrid.Views.Grid.GridView gridView;
         private DevExpress.XtraCharts.ChartControl chartControl;
-        private MisarenPrintHelper misarenPrintHelper;
-        private MisarenDateEditRepositoryItem repTimeStart;
-        private MisarenDateEditRepositoryItem repTimeEnd;
+        private VspPrintHelper misarenPrintHelper;
+        private VspDateEditRepositoryItem repTimeStart;
+        private VspDateEditRepositoryItem repTimeEnd;
         private DevExpress.XtraBars.BarEditItem barDatePrev;
         private DevExpress.XtraEditors.Repository.RepositoryItemDateEdit repositoryItemDateEdit1;
         private DevExpress.Utils.ToolTipController toolTipController1;

@@ -12,13 +12,11 @@ using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
 using ObvaTo.Services;
 using ObvaTo.Services.Clients;
-using ObvaTo.Services.Requests;
-using ObvaTo.Services.Responses;
 
 // ReSharper disable LocalizableElement
 
 namespace ObvaTo.Forms {
-    public partial class MisarenFormMeasureSchemeList : MisarenForm, ISubscriberToCollection {
+    public partial class VspFormMeasureSchemeList : VspForm, ISubscriberToCollection {
         private void UpdateLastEquipPollDataSources(IEnumerable<int> equipIds) {
             // Properties are loaded in one query for all the given equipment, and only those whose
             // names start with the LastEquipPollDataSource prefix.
@@ -62,7 +60,7 @@ namespace ObvaTo.Forms {
             var dataType = CustomPropertyHelper.GetType(customProperty);
             var formatType = FormatType.None;
             var formatString = string.Empty;
-            switch (customProperty.DataType) {
+            switch ((CustomPropertyTypeEnum)customProperty.DataType) {
                 case CustomPropertyTypeEnum.DateTime: {
                     formatType = FormatType.DateTime;
                     formatString = "dd.MM.yyyy HH:mm:ss";
@@ -135,7 +133,7 @@ namespace ObvaTo.Forms {
 
         private bool UpdateStatisticViewRange() {
             propertiesViewSystem = SystemPropertiesViewPollDataInfo.FromDb(Session);
-            propertiesViewUser = UserPropertiesViewPollDataInfo.FromDb(Session, Session.GetObjectByKey<DbUser>(MisarenClient.Default.UserId, true, true)!);
+            propertiesViewUser = UserPropertiesViewPollDataInfo.FromDb(Session, Session.GetObjectByKey<DbUser>(VspClient.Default.UserId, true, true)!);
             // The user's own view settings win only when they define a PollDataInfoView; otherwise
             // the system-wide settings are used.
             IPollDataInfoViewProperties dataInfoViewProperties = propertiesViewUser?.PollDataInfoView != null ? (IPollDataInfoViewProperties) propertiesViewUser : propertiesViewSystem;
@@ -161,11 +159,11 @@ namespace ObvaTo.Forms {
             // non-null bound always count as a change. The method returns true only when a bound
             // actually differs, and it stores the new range only then.
             if (!statisticViewTimeStart.HasValue && newStatisticTimeStart.HasValue || statisticViewTimeStart.HasValue && !newStatisticTimeStart.HasValue
-                                                                                 || statisticViewTimeStart.HasValue && newStatisticTimeStart.HasValue && statisticViewTimeStart.Value.ToString(MisarenGlobal.DateTimeFormats[DateTimeAccuracyLevelEnum.Seconds].ViewFormat)
-                                                                                    != newStatisticTimeStart.Value.ToString(MisarenGlobal.DateTimeFormats[DateTimeAccuracyLevelEnum.Seconds].ViewFormat)
+                                                                                 || statisticViewTimeStart.HasValue && newStatisticTimeStart.HasValue && statisticViewTimeStart.Value.ToString(VspGlobal.DateTimeFormats[DateTimeAccuracyLevelEnum.Second].ViewFormat)
+                                                                                    != newStatisticTimeStart.Value.ToString(VspGlobal.DateTimeFormats[DateTimeAccuracyLevelEnum.Second].ViewFormat)
                                                                                  || !statisticViewTimeEnd.HasValue && newStatisticTimeEnd.HasValue || statisticViewTimeEnd.HasValue && !newStatisticTimeEnd.HasValue
-                                                                                 || statisticViewTimeEnd.HasValue && newStatisticTimeEnd.HasValue && statisticViewTimeEnd.Value.ToString(MisarenGlobal.DateTimeFormats[DateTimeAccuracyLevelEnum.Seconds].ViewFormat)
-                                                                                    != newStatisticTimeEnd.Value.ToString(MisarenGlobal.DateTimeFormats[DateTimeAccuracyLevelEnum.Seconds].ViewFormat)) {
+                                                                                 || statisticViewTimeEnd.HasValue && newStatisticTimeEnd.HasValue && statisticViewTimeEnd.Value.ToString(VspGlobal.DateTimeFormats[DateTimeAccuracyLevelEnum.Second].ViewFormat)
+                                                                                    != newStatisticTimeEnd.Value.ToString(VspGlobal.DateTimeFormats[DateTimeAccuracyLevelEnum.Second].ViewFormat)) {
                 statisticViewTimeStart = newStatisticTimeStart;
                 statisticViewTimeEnd = newStatisticTimeEnd;
                 return true;
@@ -183,7 +181,7 @@ namespace ObvaTo.Forms {
             return false;
         }
 
-        private IMisarenObjectKeySupport ParseStatistic(DbMeasureSchemeProperty dbMeasureSchemeProperty) {
+        private IVspObjectKeySupport ParseStatistic(DbMeasureSchemeProperty dbMeasureSchemeProperty) {
             // The name prefix is checked again here because this method can also be called
             // directly. A property that does not parse yields null and is skipped by callers.
             if (dbMeasureSchemeProperty.Name.StartsWith("PollDataTableStatistic.") && MeasureSchemeTableStatistic.FromMeasureSchemeProperty(dbMeasureSchemeProperty) is { } measureSchemeTableStatistic) {
@@ -195,7 +193,7 @@ namespace ObvaTo.Forms {
         }
 
         private void UpdateStatistics(IEnumerable<int> measureSchemeIds) {
-            IMisarenObjectKeySupport statisticNew;
+            IVspObjectKeySupport statisticNew;
             foreach (var dbMeasureSchemeProperty in Session.Query<DbMeasureSchemeProperty>().Where(c => measureSchemeIds.Contains(c.MeasureSchemeId.Id) && c.Name.StartsWith("PollDataTableStatistic.")).ToList()) {
                 if ((statisticNew = ParseStatistic(dbMeasureSchemeProperty)) != null) {
                     UpdateStatistic(dbMeasureSchemeProperty.MeasureSchemeId.Id, statisticNew);
@@ -203,10 +201,10 @@ namespace ObvaTo.Forms {
             }
         }
 
-        private void UpdateStatistic(int measureSchemeId, IMisarenObjectKeySupport statisticNew) {
-            Dictionary<MisarenObjectKey, IMisarenObjectKeySupport> dictionary = null;
+        private void UpdateStatistic(int measureSchemeId, IVspObjectKeySupport statisticNew) {
+            Dictionary<VspObjectKey, IVspObjectKeySupport> dictionary = null;
             if (!Statistics.TryGetValue(measureSchemeId, out dictionary)) {
-                dictionary = new Dictionary<MisarenObjectKey, IMisarenObjectKeySupport>();
+                dictionary = new Dictionary<VspObjectKey, IVspObjectKeySupport>();
                 Statistics[measureSchemeId] = dictionary;
             }
             // Statistics are keyed by ObjectKey, so a newer parse with the same key replaces the
@@ -214,15 +212,15 @@ namespace ObvaTo.Forms {
             dictionary[statisticNew.ObjectKey] = statisticNew;
         }
 
-        private MisarenPollDataInfoData GetArchiveIntervals(int measureSchemeId, ArchiveTypeEnum archiveType) {
-            Dictionary<MisarenObjectKey, IMisarenObjectKeySupport> dictionary = null;
+        private VspPollDataInfoData GetArchiveIntervals(int measureSchemeId, ArchiveTypeEnum archiveType) {
+            Dictionary<VspObjectKey, IVspObjectKeySupport> dictionary = null;
             if (Statistics.TryGetValue(measureSchemeId, out dictionary)) {
                 var archiveTableStatisticKey = new MeasureSchemeTableStatistic.Key(measureSchemeId, archiveType);
                 // Only statistics for the given archive type that implement IArchiveTableStatistic
                 // produce data. They are cut to the current view range, which may be null.
                 // Otherwise the method returns null.
                 if (dictionary.TryGetValue(archiveTableStatisticKey, out var archiveTableStatistic) && archiveTableStatistic.IsAssignableTo(typeof(IArchiveTableStatistic))) {
-                    return new MisarenPollDataInfoData((IArchiveTableStatistic)archiveTableStatistic, statisticViewTimeStart, statisticViewTimeEnd);
+                    return new VspPollDataInfoData((IArchiveTableStatistic)archiveTableStatistic, statisticViewTimeStart, statisticViewTimeEnd);
                 }
             }
             return null;
@@ -296,12 +294,12 @@ namespace ObvaTo.Forms {
         private void barOpenMeasureScheme_ItemClick(object sender, ItemClickEventArgs e) {
             // Rights are checked before the selection is read, so a denied user gets the exception
             // even when nothing is selected.
-            MisarenClient.Default.UserRights.ThrowExceptionIfDeny(UserRightEnum.MeasureSchemeEdit);
+            VspClient.Default.UserRights.ThrowExceptionIfDeny(UserRightEnum.MeasureSchemeEdit);
             var dataSourceSelected = GetSelectedMeasureSchemes();
             // The editor opens only for exactly one selected scheme; with none or several
             // selected, nothing happens.
             if (dataSourceSelected.Count == 1) {
-                MisarenFormManager.OpenForm<MisarenFormMeasureScheme>(MisarenFormManager.MainForm, MisarenFormShowTypeEnum.Alone, MisarenFormReasonTypeEnum.Modify, dataSourceSelected.First());
+                VspFormManager.OpenForm<VspFormMeasureScheme>(VspFormManager.MainForm, VspFormShowTypeEnum.Alone, VspFormReasonTypeEnum.Modify, dataSourceSelected.First());
             }
         }
 
@@ -322,25 +320,25 @@ namespace ObvaTo.Forms {
         private void barItbTest_ItemClick(object sender, ItemClickEventArgs e) {
             var dataSourceSelected = GetSelectedMeasureSchemes();
             if (dataSourceSelected.Count > 0) {
-                MisarenFormManager.OpenForm<MisarenFormItbTest>(MisarenFormManager.MainForm, MisarenFormShowTypeEnum.Mdi, MisarenFormReasonTypeEnum.Default, dataSourceSelected);
+                VspFormManager.OpenForm<VspFormItbTest>(VspFormManager.MainForm, VspFormShowTypeEnum.Mdi, VspFormReasonTypeEnum.Default, dataSourceSelected);
             }
         }
 
         private void barNewMeasureSchemeList_ItemClick(object sender, ItemClickEventArgs e) {
             var dataSourceSelected = GetSelectedMeasureSchemes();
             if (dataSourceSelected.Count > 0) {
-                MisarenSelectedData selectedData = new MisarenSelectedData(dataSourceSelected);
+                VspSelectedData selectedData = new VspSelectedData(dataSourceSelected);
                 // The new list is opened with this form's previous form as its parent, and it
                 // shares this form's session.
-                MisarenFormManager.OpenForm<MisarenFormMeasureSchemeList>(Params.PreviousForm, MisarenFormShowTypeEnum.Mdi, MisarenFormReasonTypeEnum.New, Session, selectedData);
+                VspFormManager.OpenForm<VspFormMeasureSchemeList>(Params.PreviousForm, VspFormShowTypeEnum.Mdi, VspFormReasonTypeEnum.New, Session, selectedData);
             }
         }
 
         private void barNewEquipList_ItemClick(object sender, ItemClickEventArgs e) {
             var dataSourceSelected = GetSelectedMeasureSchemes();
             if (dataSourceSelected.Count > 0) {
-                MisarenSelectedData selectedData = new MisarenSelectedData(dataSourceSelected);
-                MisarenFormManager.OpenForm<MisarenFormEquipList>(Params.PreviousForm, MisarenFormShowTypeEnum.Mdi, MisarenFormReasonTypeEnum.New, Session, selectedData);
+                VspSelectedData selectedData = new VspSelectedData(dataSourceSelected);
+                VspFormManager.OpenForm<VspFormEquipList>(Params.PreviousForm, VspFormShowTypeEnum.Mdi, VspFormReasonTypeEnum.New, Session, selectedData);
             }
         }
 
@@ -359,78 +357,78 @@ namespace ObvaTo.Forms {
         private void barShowPollData_ItemClick(object sender, ItemClickEventArgs e) {
             var dataSourceSelected = GetSelectedMeasureSchemes();
             if (dataSourceSelected.Count == 1) {
-                MisarenFormManager.OpenForm<MisarenFormPollDataView>(ParentForm, MisarenFormShowTypeEnum.Mdi, MisarenFormReasonTypeEnum.Default, dataSourceSelected.First());
+                VspFormManager.OpenForm<VspFormPollDataView>(ParentForm, VspFormShowTypeEnum.Mdi, VspFormReasonTypeEnum.Default, dataSourceSelected.First());
             }
         }
 
         private void barSystemMessageStatus_ItemClick(object sender, ItemClickEventArgs e) {
             var dataSourceSelected = GetSelectedMeasureSchemes();
             if (dataSourceSelected.Count > 0) {
-                MisarenFormManager.OpenForm<MisarenFormSystemMessageStatus>(ParentForm, MisarenFormShowTypeEnum.Mdi, MisarenFormReasonTypeEnum.Default, dataSourceSelected.Select(it => SystemMessageShowObject.FormDb(it)).ToArray());
+                VspFormManager.OpenForm<VspFormSystemMessageStatus>(ParentForm, VspFormShowTypeEnum.Mdi, VspFormReasonTypeEnum.Default, dataSourceSelected.Select(it => SystemMessageShowObject.FormDb(it)).ToArray());
             }
         }
 
         private void barSystemMessageUser_ItemClick(object sender, ItemClickEventArgs e) {
             var dataSourceSelected = GetSelectedMeasureSchemes();
             if (dataSourceSelected.Count > 0) {
-                MisarenFormManager.OpenForm<MisarenFormSystemMessageUser>(ParentForm, MisarenFormShowTypeEnum.Mdi, MisarenFormReasonTypeEnum.Default, dataSourceSelected.Select(it => SystemMessageShowObject.FormDb(it)).ToArray());
+                VspFormManager.OpenForm<VspFormSystemMessageUser>(ParentForm, VspFormShowTypeEnum.Mdi, VspFormReasonTypeEnum.Default, dataSourceSelected.Select(it => SystemMessageShowObject.FormDb(it)).ToArray());
             }
         }
 
         private void barSystemMessage_ItemClick(object sender, ItemClickEventArgs e) {
             var dataSourceSelected = GetSelectedMeasureSchemes();
             if (dataSourceSelected.Count > 0) {
-                MisarenFormManager.OpenForm<MisarenFormSystemMessage>(ParentForm, MisarenFormShowTypeEnum.Mdi, MisarenFormReasonTypeEnum.Default, dataSourceSelected.Select(it => SystemMessageShowObject.FormDb(it)).ToArray());
+                VspFormManager.OpenForm<VspFormSystemMessage>(ParentForm, VspFormShowTypeEnum.Mdi, VspFormReasonTypeEnum.Default, dataSourceSelected.Select(it => SystemMessageShowObject.FormDb(it)).ToArray());
             }
         }
 
         private void barAnalysisOutOfSetPoint_ItemClick(object sender, ItemClickEventArgs e) {
-            MisarenClient.Default.UserRights.ThrowExceptionIfDeny(UserRightEnum.Analysis);
+            VspClient.Default.UserRights.ThrowExceptionIfDeny(UserRightEnum.Analysis);
             var dataSourceSelected = GetSelectedMeasureSchemes();
             if (dataSourceSelected.Count == 1) {
-                MisarenFormManager.OpenForm<MisarenFormAnalysis>(ParentForm, MisarenFormShowTypeEnum.Mdi, MisarenFormReasonTypeEnum.Default, dataSourceSelected.First());
+                VspFormManager.OpenForm<VspFormAnalysis>(ParentForm, VspFormShowTypeEnum.Mdi, VspFormReasonTypeEnum.Default, dataSourceSelected.First());
             }
         }
 
         private void barAnalysisTemperatureGraph_ItemClick(object sender, ItemClickEventArgs e) {
-            MisarenClient.Default.UserRights.ThrowExceptionIfDeny(UserRightEnum.Analysis);
+            VspClient.Default.UserRights.ThrowExceptionIfDeny(UserRightEnum.Analysis);
             var dataSourceSelected = GetSelectedMeasureSchemes();
             if (dataSourceSelected.Count == 1) {
-                MisarenFormManager.OpenForm<MisarenFormAnalysisTemperatureGraph>(ParentForm, MisarenFormShowTypeEnum.Mdi, MisarenFormReasonTypeEnum.Default, dataSourceSelected.First());
+                VspFormManager.OpenForm<VspFormAnalysisTemperatureGraph>(ParentForm, VspFormShowTypeEnum.Mdi, VspFormReasonTypeEnum.Default, dataSourceSelected.First());
             }
         }
 
         private void barAnalysisTemperatureGraphs_ItemClick(object sender, ItemClickEventArgs e) {
-            MisarenClient.Default.UserRights.ThrowExceptionIfDeny(UserRightEnum.Analysis);
-            var selectedData = new MisarenSelectedData(GetSelectedMeasureSchemes());
+            VspClient.Default.UserRights.ThrowExceptionIfDeny(UserRightEnum.Analysis);
+            var selectedData = new VspSelectedData(GetSelectedMeasureSchemes());
             // Opens only if at least one selected scheme allows temperature graphs; an empty
             // selection does nothing.
             if (selectedData.HasAnyMeasureSchemeWithAllowTemperatureGraph) {
-                MisarenFormManager.OpenForm<MisarenFormAnalysisTemperatureGraphs>(ParentForm, MisarenFormShowTypeEnum.Mdi, MisarenFormReasonTypeEnum.Default, selectedData);
+                VspFormManager.OpenForm<VspFormAnalysisTemperatureGraphs>(ParentForm, VspFormShowTypeEnum.Mdi, VspFormReasonTypeEnum.Default, selectedData);
             }
         }
 
         private void barAnalysisDailyTemperatureGraphs_ItemClick(object sender, ItemClickEventArgs e) {
-            MisarenClient.Default.UserRights.ThrowExceptionIfDeny(UserRightEnum.Analysis);
-            var selectedData = new MisarenSelectedData(GetSelectedMeasureSchemes());
+            VspClient.Default.UserRights.ThrowExceptionIfDeny(UserRightEnum.Analysis);
+            var selectedData = new VspSelectedData(GetSelectedMeasureSchemes());
             if (selectedData.HasAnyMeasureSchemeWithAllowTemperatureGraph) {
-                MisarenFormManager.OpenForm<MisarenFormAnalysisDailyTemperatureGraphs>(ParentForm, MisarenFormShowTypeEnum.Mdi, MisarenFormReasonTypeEnum.Default, selectedData);
+                VspFormManager.OpenForm<VspFormAnalysisDailyTemperatureGraphs>(ParentForm, VspFormShowTypeEnum.Mdi, VspFormReasonTypeEnum.Default, selectedData);
             }
         }
 
         private void barAnalysisRegimeConsumption_ItemClick(object sender, ItemClickEventArgs e) {
-            MisarenClient.Default.UserRights.ThrowExceptionIfDeny(UserRightEnum.Analysis);
+            VspClient.Default.UserRights.ThrowExceptionIfDeny(UserRightEnum.Analysis);
             var dataSourceSelected = GetSelectedMeasureSchemes();
             if (dataSourceSelected.Count == 1) {
-                MisarenFormManager.OpenForm<MisarenFormAnalysisRegimeConsumption>(ParentForm, MisarenFormShowTypeEnum.Mdi, MisarenFormReasonTypeEnum.Default, dataSourceSelected.First());
+                VspFormManager.OpenForm<VspFormAnalysisRegimeConsumption>(ParentForm, VspFormShowTypeEnum.Mdi, VspFormReasonTypeEnum.Default, dataSourceSelected.First());
             }
         }
 
         private void barAnalysisRegimeConsumptions_ItemClick(object sender, ItemClickEventArgs e) {
-            MisarenClient.Default.UserRights.ThrowExceptionIfDeny(UserRightEnum.Analysis);
-            var selectedData = new MisarenSelectedData(GetSelectedMeasureSchemes());
+            VspClient.Default.UserRights.ThrowExceptionIfDeny(UserRightEnum.Analysis);
+            var selectedData = new VspSelectedData(GetSelectedMeasureSchemes());
             if (selectedData.HasAnyMeasureSchemeForAnalysisRegimeComsumption) {
-                MisarenFormManager.OpenForm<MisarenFormAnalysisRegimeConsumptions>(ParentForm, MisarenFormShowTypeEnum.Mdi, MisarenFormReasonTypeEnum.Default, selectedData);
+                VspFormManager.OpenForm<VspFormAnalysisRegimeConsumptions>(ParentForm, VspFormShowTypeEnum.Mdi, VspFormReasonTypeEnum.Default, selectedData);
             }
         }
 

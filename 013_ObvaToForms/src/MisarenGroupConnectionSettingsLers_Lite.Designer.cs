@@ -1,6 +1,6 @@
 namespace ObvaTo.Forms
 {
-    internal partial class MisarenGroupConnectionSettingsLers_Lite
+    internal partial class VspGroupConnectionSettingsLers_Lite
     {
         /// <summary> 
         /// Требуется переменная конструктора.
@@ -30,7 +30,7 @@ namespace ObvaTo.Forms
         private void InitializeComponent()
         {
             this.components = new System.ComponentModel.Container();
-            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(MisarenGroupConnectionSettingsLers_Lite));
+            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(VspGroupConnectionSettingsLers_Lite));
             this.labelControl6 = new DevExpress.XtraEditors.LabelControl();
             this.adapter = new DevExpress.XtraEditors.TextEdit();
             this.timeOut = new DevExpress.XtraEditors.SpinEdit();
@@ -48,7 +48,7 @@ namespace ObvaTo.Forms
             this.comSpeed = new DevExpress.XtraEditors.ComboBoxEdit();
             this.phone = new DevExpress.XtraEditors.TextEdit();
             this.labelPhone = new DevExpress.XtraEditors.LabelControl();
-            this.comPort = new ObvaTo.Forms.MisarenPopupContainerEdit();
+            this.comPort = new ObvaTo.Forms.VspPopupContainerEdit();
             this.checkSms = new DevExpress.XtraEditors.CheckEdit();
             this.callText = new DevExpress.XtraEditors.TextEdit();
             this.labelCall = new DevExpress.XtraEditors.LabelControl();
@@ -282,7 +282,7 @@ namespace ObvaTo.Forms
             this.labelCall.TabIndex = 30;
             this.labelCall.Text = "Текст вызова:";
             // 
-            // MisarenGroupConnectionSettingsLers_Lite
+            // VspGroupConnectionSettingsLers_Lite
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(96F, 96F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
@@ -308,7 +308,7 @@ namespace ObvaTo.Forms
             this.Controls.Add(this.labelControl6);
             this.LookAndFeel.UseDefaultLookAndFeel = false;
             this.LookAndFeel.UseWindowsXPTheme = true;
-            this.Name = "MisarenGroupConnectionSettingsLers_Lite";
+            this.Name = "VspGroupConnectionSettingsLers_Lite";
             this.Size = new System.Drawing.Size(426, 275);
             ((System.ComponentModel.ISupportInitialize)(this.adapter.Properties)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.timeOut.Properties)).EndInit();
@@ -345,7 +345,7 @@ namespace ObvaTo.Forms
         private DevExpress.XtraEditors.TextEdit phone;
         private DevExpress.XtraEditors.LabelControl labelPhone;
         private DevExpress.Utils.ImageCollection imagesSipAccounts;
-        private MisarenPopupContainerEdit comPort;
+        private VspPopupContainerEdit comPort;
         private DevExpress.XtraEditors.CheckEdit checkSms;
         private DevExpress.XtraEditors.TextEdit callText;
         private DevExpress.XtraEditors.LabelControl labelCall;

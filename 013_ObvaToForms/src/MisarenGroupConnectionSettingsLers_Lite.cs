@@ -12,9 +12,9 @@ using ObvaTo.Services.Clients;
 
 namespace ObvaTo.Forms
 {
-    internal partial class MisarenGroupConnectionSettingsLers_Lite : MisarenGroupConnectionSettings, ISubscriberToObject, ISubscriber, IDisposable
+    internal partial class VspGroupConnectionSettingsLers_Lite : VspGroupConnectionSettings, ISubscriberToObject, ISubscriber, IDisposable
     {
-        public MisarenGroupConnectionSettingsLers_Lite()
+        public VspGroupConnectionSettingsLers_Lite()
         {
             InitializeComponent();
             // The SMS handler runs last, so the port and speed editors start out following the SMS
@@ -25,7 +25,7 @@ namespace ObvaTo.Forms
         
         protected override void OnLoadData()
         {
-            MisarenClient.Default.SubscribeToDataEvents(Session, this, SubscriberTarget.MisarenDatabase, new[] {MisarenDataHelper.XpoClasses.DbSipAccount });
+            VspClient.Default.SubscribeToDataEvents(Session, this, SubscriberTarget.VspDatabase, new[] {VspDataHelper.XpoClasses.DbSipAccount });
 
             //Заполним СИП-Аккаунты
             sip.Properties.Items.Clear();
@@ -46,7 +46,7 @@ namespace ObvaTo.Forms
                 case ConnectionTypeEnum.Direct:
                     checkWithoutCall.Checked = true;
                     break;
-                case ConnectionTypeEnum.Sip:
+                case ConnectionTypeEnum.SIP:
                     checkSipAccount.Checked = true;
                     break;
                 case ConnectionTypeEnum.Modem:
@@ -62,7 +62,7 @@ namespace ObvaTo.Forms
             }
 
             //Тайм-аут
-            if (Props.Type.IsModemOrGprsConnectionTimeOut())
+            if (ConnectionTypeHelper.IsModemOrGprsConnectionTimeOut(Props.Type))
             {
                 timeOut.Value = Props.TimeOut;
             }
@@ -87,7 +87,7 @@ namespace ObvaTo.Forms
             if (checkModem.Checked)
                 return ConnectionTypeEnum.Modem;
             if (checkSipAccount.Checked)
-                return ConnectionTypeEnum.Sip;
+                return ConnectionTypeEnum.SIP;
             if (checkWithoutCall.Checked)
                 return ConnectionTypeEnum.Direct;
             if (checkSms.Checked)
@@ -100,7 +100,7 @@ namespace ObvaTo.Forms
             if (checkModem.Checked)
                 return ConnectionTypeEnum.Modem;
             if (checkSipAccount.Checked)
-                return ConnectionTypeEnum.Sip;
+                return ConnectionTypeEnum.SIP;
             if (checkSms.Checked)
                 return ConnectionTypeEnum.Sms;
             // Saving never stores Unset; no checked radio is treated as "without call".
@@ -118,7 +118,7 @@ namespace ObvaTo.Forms
                     // for SIP. Values for the other types keep what Props already held.
                     if (comPort.EditValue is SerialPortInfo portInfo)
                     {
-                        Props.ComPort = new Port {Type = PortType.Internal, Name = portInfo.ToString()};
+                        Props.ComPort = new Port {Type = PortType.Com, Name = portInfo.ToString()};
                     }
                     else if (comPort.EditValue is DbModem modem)
                     {
@@ -126,17 +126,17 @@ namespace ObvaTo.Forms
                     }
                     else if (comPort.EditValue is DbModemPool modemPool)
                     {
-                        Props.ComPort = new Port {Type = PortType.ModemPool, Id = modemPool.Id, Name = modemPool.Name};
+                        Props.ComPort = new Port {Type = PortType.Pool, Id = modemPool.Id, Name = modemPool.Name};
                     }
                     else if (comPort.EditValue is string)
-                        Props.ComPort = new Port {Type = PortType.Any, Name = PortType.Any.GetDescription()};
+                        Props.ComPort = new Port {Type = PortType.AnyModem, Name = PortType.AnyModem.GetDescription()};
                     else
                         Props.ComPort = null;
                     // An empty selection gives null. Any value that is not an int would throw
                     // here.
                     Props.ComSpeed = (int?) comSpeed.SelectedItem;
                     break;
-                case ConnectionTypeEnum.Sip:
+                case ConnectionTypeEnum.SIP:
                     Props.Sip = (sip.EditValue as SipAccount)?.Id;
                     break;
             }
@@ -160,7 +160,7 @@ namespace ObvaTo.Forms
                 return;
             }
             
-            if (ReferenceEquals(args.ClassInfo, MisarenDataHelper.XpoClasses.DbSipAccount))
+            if (ReferenceEquals(args.ClassInfo, VspDataHelper.XpoClasses.DbSipAccount))
             {
                 //Проверяем изменение SIP-аккаунтов
                 var sipAccountItem = sip.Properties.Items.Cast<ImageComboBoxItem>().FirstOrDefault(it => ((SipAccount)it.Value).Id == args.Id);
@@ -186,7 +186,7 @@ namespace ObvaTo.Forms
                             sip.Properties.Items.Remove(sipAccountItem);
                         }
                         break;
-                    case DataEventTypeEnum.Delete:
+                    case DataEventTypeEnum.Remove:
                         if (sipAccountItem != null)
                         {
                             // The selection is cleared before its item is removed, so the editor

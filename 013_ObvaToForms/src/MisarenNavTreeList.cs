@@ -1,8 +1,8 @@
 namespace ObvaTo.Forms
 {
-    public class MisarenNavTreeList : MisarenTreeList
+    public class VspNavTreeList : VspTreeList
     {
-        public MisarenNavTreeList()
+        public VspNavTreeList()
         {
             // InitializeComponent runs before the column is created, so its view options are set
             // on an empty column list.
@@ -71,7 +71,7 @@ namespace ObvaTo.Forms
             (this as System.ComponentModel.ISupportInitialize).BeginInit();
             SuspendLayout();
             // 
-            // MisarenNavTreeList
+            // VspNavTreeList
             // 
             OptionsBehavior.AllowExpandAnimation = DevExpress.Utils.DefaultBoolean.False;    // без анимации
             OptionsBehavior.Editable = false;

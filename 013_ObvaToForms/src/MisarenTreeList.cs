@@ -16,11 +16,12 @@ using DevExpress.XtraTreeList.Localization;
 using DevExpress.XtraTreeList.Menu;
 using DevExpress.XtraTreeList.Nodes;
 using DevExpress.XtraTreeList.ViewInfo;
+using System.Collections.ObjectModel;
 
 namespace ObvaTo.Forms
 {
     [ToolboxItem(true)]
-    public class MisarenTreeList : TreeList, IDataLoaded
+    public class VspTreeList : TreeList, IDataLoaded
     {
         #region Property
 
@@ -31,7 +32,7 @@ namespace ObvaTo.Forms
         }
 
         /// <summary> Флаг. Разрешен ли вызов методов загрузки конфигурации формы.
-        /// <br/> В основном предназначен для организаций многопоточности. Можно загружать DataSource для MisarenTrreeList на фоне, а во время загрузки представления запрещать загрузку конфигурации выводя сообщение о обновлении данных и повторной загрузки конфигурации.
+        /// <br/> В основном предназначен для организаций многопоточности. Можно загружать DataSource для VspTrreeList на фоне, а во время загрузки представления запрещать загрузку конфигурации выводя сообщение о обновлении данных и повторной загрузки конфигурации.
         /// </summary>
         [Browsable(false)][DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]public bool AllowLoadConfiguration
         {
@@ -40,7 +41,7 @@ namespace ObvaTo.Forms
         } = true;
 
         /// <summary> Флаг. Разрешен ли вызов методов сохранения конфигурации формы.
-        /// <br/> В основном предназначен для организаций многопоточности. Можно загружать DataSource для MisarenTrreeList на фоне, а во время загрузки представления запрещать сохранение конфигурации выводя сообщение о обновлении данных и повторной загрузки конфигурации.
+        /// <br/> В основном предназначен для организаций многопоточности. Можно загружать DataSource для VspTrreeList на фоне, а во время загрузки представления запрещать сохранение конфигурации выводя сообщение о обновлении данных и повторной загрузки конфигурации.
         /// </summary>
         [Browsable(false)][DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]public bool AllowSaveConfiguration
         {
@@ -48,7 +49,7 @@ namespace ObvaTo.Forms
             set;
         } = true;
 
-        /// <summary> Признак того, что данные первоначально загрузились. Это устанавливается MisarenFormManager'ом после загрузки данных (для последующей организации своих подписок при необходимости).
+        /// <summary> Признак того, что данные первоначально загрузились. Это устанавливается VspFormManager'ом после загрузки данных (для последующей организации своих подписок при необходимости).
         /// <br/> Этот флаг определяет установку значений по умолчанию для некоторых вещей в GridColumn'ах
         /// </summary>
         [Browsable(false)][DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]public bool IsDataLoaded
@@ -115,18 +116,18 @@ namespace ObvaTo.Forms
 
         protected override TreeListViewInfo CreateViewInfo()
         {
-            return new MisarenTreeListViewInfo(this);
+            return new VspTreeListViewInfo(this);
         }
 
         #region Event
 
-        public event MisarenTreeListCalcNodeEventHandler? CalcNode;
+        public event VspTreeListCalcNodeEventHandler? CalcNode;
         public event EquipsTreeVisibleNodeEventHandler? VisibleNode;
 
-        public event EventHandler<MisarenTreeListCheckNodeFilterArgs>? CheckNodeFilter;
-        public event EventHandler<MisarenTreeListCheckNodeProcessArgs>? CheckNodeProcess;
+        public event EventHandler<VspTreeListCheckNodeFilterArgs>? CheckNodeFilter;
+        public event EventHandler<VspTreeListCheckNodeProcessArgs>? CheckNodeProcess;
         public event EventHandler<CheckNodeEventArgs>? CheckNodeEnabled;
-        public event EventHandler<MisarenTreeListCheckParentNodeArgs>? CheckParentNodeProcess;
+        public event EventHandler<VspTreeListCheckParentNodeArgs>? CheckParentNodeProcess;
 
         #endregion
 
@@ -136,6 +137,8 @@ namespace ObvaTo.Forms
         /// <br/> False - устанавливается перед сменой фокусной colum На false. True - при любой другой смене фокуса в TreeList.
         /// <br/> Это нужно для правильной работы кнопок Esc и Enter.
         /// </summary>
+        private bool allowCloseEditor = true;
+
         internal bool AllowCloseEditor
         {
             get => allowCloseEditor;
@@ -170,7 +173,7 @@ namespace ObvaTo.Forms
 
         #region Начальная настройка в конструкторе
 
-        public MisarenTreeList()
+        public VspTreeList()
         {
             ObjectNodes = new ObjectNodeCollection(this);
             DisabledNodes = new HashSet<TreeListNode>();
@@ -309,13 +312,13 @@ namespace ObvaTo.Forms
                 }
                 #endregion //Если не скрыли BestFit, то убираем отступ BestFit
 
-                var isLargeIcons = MisarenFormCommonHelper.IsLargeIcons(MenuManager);
+                var isLargeIcons = VspFormCommonHelper.IsLargeIcons(MenuManager);
                 
                 for (var i = 0; i < (e.Menu as DXSubMenuItem)!.Items.Count; i++)
                 {
                     if ((e.Menu as DXSubMenuItem)!.Items[i].Visible)
                     {
-                        (e.Menu as DXSubMenuItem)!.Items[i]!.ImageOptions.SvgImageSize = isLargeIcons ? MisarenFormCommonHelper.IconSizeLarge : MisarenFormCommonHelper.IconSizeSmall;
+                        (e.Menu as DXSubMenuItem)!.Items[i]!.ImageOptions.SvgImageSize = isLargeIcons ? VspFormCommonHelper.IconSizeLarge : VspFormCommonHelper.IconSizeSmall;
 
                         // If earlier items were hidden and one of them began a group, the
                         // separator moves to this first visible item after them, so grouping stays
@@ -366,7 +369,7 @@ namespace ObvaTo.Forms
             {
                 // A confirmation is required before the saved layout is reapplied.
                 if (menuItem.Tag is string value && value == "ClearView" && ColumnsConfigurationForRestore != null &&
-                    XtraMessageBox.Show(this, "Вы действительно хотите выполнить сброс настроек отображения?", MisarenFormManager.AppCaptionName, MessageBoxButtons.OKCancel, MessageBoxIcon.Question) == DialogResult.OK)
+                    XtraMessageBox.Show(this, "Вы действительно хотите выполнить сброс настроек отображения?", VspFormManager.AppCaptionName, MessageBoxButtons.OKCancel, MessageBoxIcon.Question) == DialogResult.OK)
                 {
                     RestoreColumnsConfiguration();
                 }
@@ -379,15 +382,15 @@ namespace ObvaTo.Forms
 
         public void SaveColumnsConfigurationForRestore()
         {
-            ColumnsConfigurationForRestore = new MisarenFormConfigurationTreeList();
-            MisarenFormEngine.SaveControlWithColumns(this, ColumnsConfigurationForRestore);
+            ColumnsConfigurationForRestore = new VspFormConfigurationTreeList();
+            VspFormEngine.SaveControlWithColumns(this, ColumnsConfigurationForRestore);
         }
 
         public void RestoreColumnsConfiguration()
         {
             if (ColumnsConfigurationForRestore != null)
             {
-                MisarenFormEngine.LoadTreeListColumns(this, ColumnsConfigurationForRestore);
+                VspFormEngine.LoadTreeListColumns(this, ColumnsConfigurationForRestore);
             }
         }
 
@@ -514,10 +517,10 @@ namespace ObvaTo.Forms
             {
                 if (treeListHitInfo.Node is not null)
                 {
-                    if (treeListHitInfo.Node.Id == MisarenTreeListNode.FictiveNodeId)
+                    if (treeListHitInfo.Node.Id == VspTreeListNode.FictiveNodeId)
                     {
-                        /* Если была выбрана Нода с Id == MisarenTreeListNode.FictiveNodeId
-                         * необходимо убрать выделение с всех других Node и в качестве выбранной Node выбрать это ноду с Id == MisarenTreeListNode.FictiveNodeId
+                        /* Если была выбрана Нода с Id == VspTreeListNode.FictiveNodeId
+                         * необходимо убрать выделение с всех других Node и в качестве выбранной Node выбрать это ноду с Id == VspTreeListNode.FictiveNodeId
                          */
                         SetFocusedSingleNode(treeListHitInfo.Node);
                     }
@@ -591,9 +594,9 @@ namespace ObvaTo.Forms
             var res = GetNodeVisible(e.Node, UseFilterWithRecursion);
             // Only Show and Hide are final. Any other result leaves the row to the built-in filter
             // because Handled stays false.
-            if (res == MisarenTreeListNodeVisibleEnum.Show || res == MisarenTreeListNodeVisibleEnum.Hide)
+            if (res == VspTreeListNodeVisibleEnum.Show || res == VspTreeListNodeVisibleEnum.Hide)
             {
-                var visible = (res == MisarenTreeListNodeVisibleEnum.Show);
+                var visible = (res == VspTreeListNodeVisibleEnum.Show);
                 // Visible is written only on an actual change, so an unchanged row triggers no
                 // extra work.
                 if (e.Node.Visible != visible)
@@ -605,7 +608,7 @@ namespace ObvaTo.Forms
             }
         }
 
-        private MisarenTreeListNodeVisibleEnum GetNodeVisible(TreeListNode node, bool useFilterWithRecursion)
+        private VspTreeListNodeVisibleEnum GetNodeVisible(TreeListNode node, bool useFilterWithRecursion)
         {
             // A node with no active filter criteria fits by default; the check-state filter below
             // can then only narrow it.
@@ -636,48 +639,48 @@ namespace ObvaTo.Forms
                 VisibleNode(this, e);
             }
 
-            MisarenTreeListNodeVisibleEnum res;
+            VspTreeListNodeVisibleEnum res;
             // When the node fits, a handler's non-None answer wins, so it may hide a matching
             // node. When it does not fit, a handler may not force Show; only Hide or
             // ShowIfHasVisibleChildren are taken from it.
             if (fit) // Если подходит по фильтру
             {
-                if (e != null && e.Visible != MisarenTreeListNodeVisibleEnum.None)
+                if (e != null && e.Visible != VspTreeListNodeVisibleEnum.Unknown)
                 {
                     res = e.Visible;
                 }
                 else
                 {
-                    res = MisarenTreeListNodeVisibleEnum.Show;
+                    res = VspTreeListNodeVisibleEnum.Show;
                 }
             }
-            else if (e != null && e.Visible != MisarenTreeListNodeVisibleEnum.None && e.Visible != MisarenTreeListNodeVisibleEnum.Show)
+            else if (e != null && e.Visible != VspTreeListNodeVisibleEnum.Unknown && e.Visible != VspTreeListNodeVisibleEnum.Show)
             {
                 res = e.Visible;
             }
             else
             {
-                res = MisarenTreeListNodeVisibleEnum.ShowIfHasVisibleChildren;
+                res = VspTreeListNodeVisibleEnum.ShowIfHasVisibleChildren;
             }
 
             // With recursion on, a non-matching parent is shown when any descendant resolves to
             // Show, so matches deep in the tree keep their path visible. Each level repeats the
             // walk beneath it, so cost grows with depth times subtree size.
-            if (res == MisarenTreeListNodeVisibleEnum.ShowIfHasVisibleChildren)
+            if (res == VspTreeListNodeVisibleEnum.ShowIfHasVisibleChildren)
             {
                 if (node.HasChildren && useFilterWithRecursion)
                 {
                     foreach (TreeListNode child in node.Nodes)
                     {
-                        if (GetNodeVisible(child, useFilterWithRecursion) == MisarenTreeListNodeVisibleEnum.Show)
+                        if (GetNodeVisible(child, useFilterWithRecursion) == VspTreeListNodeVisibleEnum.Show)
                         {
-                            return MisarenTreeListNodeVisibleEnum.Show;
+                            return VspTreeListNodeVisibleEnum.Show;
                         }
                     }
                 }
 
                 // Reached when recursion is off, the node is a leaf, or no child resolves to Show.
-                res = MisarenTreeListNodeVisibleEnum.Hide;
+                res = VspTreeListNodeVisibleEnum.Hide;
             }
 
             return res;
@@ -710,7 +713,7 @@ namespace ObvaTo.Forms
         {
             // Left and Right collapse and expand at once and are consumed, except on the fictive
             // node.
-            if (FocusedNode != null && FocusedNode.Id != MisarenTreeListNode.FictiveNodeId)
+            if (FocusedNode != null && FocusedNode.Id != VspTreeListNode.FictiveNodeId)
             {
                 if (keyData == Keys.Left)
                 {
@@ -812,7 +815,7 @@ namespace ObvaTo.Forms
 
         internal bool RaiseHideEmptyImages(TreeListNode? node)
         {
-            if (node == null || node.Id == MisarenTreeListNode.FictiveNodeId)
+            if (node == null || node.Id == VspTreeListNode.FictiveNodeId)
             {
                 return false;
             }
@@ -823,7 +826,7 @@ namespace ObvaTo.Forms
                 return false;
             }
 
-            var args = new MisarenTreeListCalcNodeEventArgs(node, false);
+            var args = new VspTreeListCalcNodeEventArgs(node, false);
             CalcNode(this, args);
             return args.HideEmptyImages;
         }
@@ -839,7 +842,7 @@ namespace ObvaTo.Forms
             }
         }
 
-        public MisarenTreeListCheckNodeArgs? AllowCheckNode(CheckNodeEventArgs e)
+        public VspTreeListCheckNodeArgs? AllowCheckNode(CheckNodeEventArgs e)
         {
             // Ctrl is read at the moment of the click: a Ctrl-check outside MultiCheck mode checks
             // only the node and leaves its children as they are.
@@ -871,11 +874,11 @@ namespace ObvaTo.Forms
             else
             {
                 e.State = state;
-                return new MisarenTreeListCheckNodeArgs(e, stateForChilds);
+                return new VspTreeListCheckNodeArgs(e, stateForChilds);
             }
         }
 
-        public void DoCheckNodes(MisarenTreeListCheckNodeArgs args)
+        public void DoCheckNodes(VspTreeListCheckNodeArgs args)
         {
             // The built-in toggle is always cancelled; every state change goes through
             // SetCheckStateWithRecursion so that cascading and handlers apply.
@@ -902,7 +905,7 @@ namespace ObvaTo.Forms
             }
 
             // Handlers may change the list before it is processed.
-            CheckNodeFilter?.Invoke(this, new MisarenTreeListCheckNodeFilterArgs(args.CheckNodeArgs.Node, args.CheckNodeArgs.PrevState, args.CheckNodeArgs.State, args.StateForChilds, nodes));
+            CheckNodeFilter?.Invoke(this, new VspTreeListCheckNodeFilterArgs(args.CheckNodeArgs.Node, args.CheckNodeArgs.PrevState, args.CheckNodeArgs.State, args.StateForChilds, nodes));
 
             foreach (var node in nodes)
             {
@@ -929,7 +932,7 @@ namespace ObvaTo.Forms
                 return false;
             }
 
-            var e = new MisarenTreeListCheckNodeProcessArgs(node, node.CheckState, state, stateForChilds, levelDirection);
+            var e = new VspTreeListCheckNodeProcessArgs(node, node.CheckState, state, stateForChilds, levelDirection);
             CheckNodeProcess(this, e);
             return e.Handled;
         }
@@ -941,7 +944,7 @@ namespace ObvaTo.Forms
                 return false;
             }
 
-            var e = new MisarenTreeListCheckParentNodeArgs(node);
+            var e = new VspTreeListCheckParentNodeArgs(node);
             CheckParentNodeProcess(this, e);
             return e.Handled;
         }
@@ -953,6 +956,16 @@ namespace ObvaTo.Forms
                 SetCheckStateWithRecursion(node, stateForNode, stateForChilds);
             }
         }
+
+        /// <summary>
+        /// Sets the state on the node and the same state on all its children.
+        /// </summary>
+        public void SetCheckStateWithRecursion(TreeListNode node, CheckState state) => SetCheckStateWithRecursion(node, state, state);
+
+        /// <summary>
+        /// Sets the state on the node and, when it may be changed, the same state on all its children.
+        /// </summary>
+        public void SetCheckStateWithRecursionIfNeed(TreeListNode node, CheckState state) => SetCheckStateWithRecursionIfNeed(node, state, state);
 
         /// <summary>
         /// Используется для установки галки для всех дочерних нод
@@ -999,7 +1012,7 @@ namespace ObvaTo.Forms
             {
                 // The child list is copied so a filter handler can remove children from the
                 // cascade without touching the tree.
-                CheckNodeFilter(this, new MisarenTreeListCheckNodeFilterArgs(node, node.CheckState, state, state, nodes = node.Nodes.ToList()));
+                CheckNodeFilter(this, new VspTreeListCheckNodeFilterArgs(node, node.CheckState, state, state, (List<TreeListNode>)(nodes = node.Nodes.ToList())));
             }
 
             foreach (var child in nodes)
@@ -1133,9 +1146,9 @@ namespace ObvaTo.Forms
 
         public sealed class ObjectNodeCollection
         {
-            private MisarenTreeList tree;
+            private VspTreeList tree;
 
-            internal ObjectNodeCollection(MisarenTreeList parent){
+            internal ObjectNodeCollection(VspTreeList parent){
                 tree = parent;
             }
 

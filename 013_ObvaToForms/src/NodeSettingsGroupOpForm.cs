@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using DevExpress.XtraEditors;
-using ObvaTo.Common;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
 using ObvaTo.Forms.GroupOperations.Managers;

@@ -75,7 +75,7 @@ namespace ObvaTo.Forms
   /// This level must allow every channel the other level allows, and its window must take in the
   /// other's window; a null other always passes.
   /// </summary>
-  public bool ValidateData(NotificationPrioritySettingsControl other)
+  public bool ValidateData(NotificationPrioritySettingsControl other = null)
   {
    if (other != null)
    {

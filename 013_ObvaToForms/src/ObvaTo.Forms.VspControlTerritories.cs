@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using DevExpress.Xpo;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
-using ObvaTo.Forms.Editors;
 using ObvaTo.Services.Clients;
 
 namespace ObvaTo.Forms
@@ -38,7 +37,7 @@ namespace ObvaTo.Forms
       // data events twice.
       if (Session == null)
       {
-        Session = VspClient.Default.CreateUnitOfWork(autoCommit: true);
+        Session = VspClient.Default.CreateUnitOfWork(true);
         VspClient.Default.SubscribeToDataEvents(Session, this, SubscriberTarget.Data);
         // Registering the class is what routes changes to DbTemperatureOutside into OnUpdateObject
         // and OnRemoveObject.
@@ -112,7 +111,7 @@ namespace ObvaTo.Forms
     protected override void OnAction(VspDataControlActionEventArgs e)
     {
       // Actions are ignored while the control is used to pick a value.
-      if (GettingMode == GettingMode.None)
+      if (GettingMode == VspDataControlGettingModeEnum.None)
       {
         DbTemperatureOutside[] objects = null;
         switch (e.Action.ActionType)

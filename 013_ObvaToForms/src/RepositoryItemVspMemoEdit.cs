@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Security.Permissions;
 using DevExpress.Utils;
-using DevExpress.Accessibility;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Registrator;
 using DevExpress.XtraEditors.DXErrorProvider;

@@ -22,7 +22,6 @@ using ObvaTo.Data;
 using ObvaTo.Data.SymbolSchema;
 using ObvaTo.Data.SpData;
 using ObvaTo.Data.SpDef;
-using ObvaTo.Messages;
 using ObvaTo.Services.Clients;
 using ObvaTo;
 
@@ -435,7 +434,7 @@ namespace ObvaTo.Forms
 				Table.Rows.Clear();
 				if ((this.EquipIdAsoi > 0) && (IDDispatcherGraph > 0) && (IDTemperatureGraph > 0) && (IDParam > 0))
 				{
-					ObvaTo.Data.MisarenDataSession<UnitOfWork, UnitOfWork> sessionBag = MisarenClient.Default.CreateSessionBag(true);
+					ObvaTo.Data.VspDataSession<UnitOfWork, UnitOfWork> sessionBag = VspClient.Default.CreateSessionBag(true);
 					using (sessionBag)
 					{
 						DbEquip equip = sessionBag.SessionSpDef.GetObjectByKey<DbEquip>(this.EquipIdAsoi);
@@ -568,7 +567,7 @@ namespace ObvaTo.Forms
 				Table.Rows.Clear();
 				if ((this.EquipIdAsoi > 0) && (IDDispatcherGraph > 0) && (IDTemperatureGraph > 0) && (IDParam > 0))
 				{
-					ObvaTo.Data.MisarenDataSession<UnitOfWork, UnitOfWork> sessionBag = MisarenClient.Default.CreateSessionBag(true);
+					ObvaTo.Data.VspDataSession<UnitOfWork, UnitOfWork> sessionBag = VspClient.Default.CreateSessionBag(true);
 					using (sessionBag)
 					{
 						DbEquip equip = sessionBag.SessionSpDef.GetObjectByKey<DbEquip>(this.EquipIdAsoi);
@@ -1013,10 +1012,10 @@ namespace ObvaTo.Forms
 
 		#region Компоненты
 		internal DevExpress.XtraGrid.Views.Grid.GridView gridView;
-		internal MisarenGridControl gridControlView;
+		internal VspGridControl gridControlView;
 		internal GridView gridViewTbl;
-		private MisarenPrintHelper misarenPrintHelper;
-		public MisarenPrintHelper PrintHelper;
+		private VspPrintHelper misarenPrintHelper;
+		public VspPrintHelper PrintHelper;
 		#endregion
 		public DevExpress.Utils.ToolTipController toolTipController;
 		private DevExpress.XtraBars.BarManager barManager1;
@@ -1036,9 +1035,9 @@ namespace ObvaTo.Forms
 			components = new System.ComponentModel.Container();
 			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(SchemaItemDispatcherGraphTbl));
 			gridView = new DevExpress.XtraGrid.Views.Grid.GridView();
-			gridControlView = new MisarenGridControl();
+			gridControlView = new VspGridControl();
 			gridViewTbl = new DevExpress.XtraGrid.Views.Grid.GridView();
-			PrintHelper = new MisarenPrintHelper(components);
+			PrintHelper = new VspPrintHelper(components);
 			dateTimeText = new System.Windows.Forms.TextBox();
 			barManager1 = new DevExpress.XtraBars.BarManager(components);
 			bar1 = new DevExpress.XtraBars.Bar();
@@ -1048,7 +1047,7 @@ namespace ObvaTo.Forms
 			barDockControlBottom = new DevExpress.XtraBars.BarDockControl();
 			barDockControlLeft = new DevExpress.XtraBars.BarDockControl();
 			barDockControlRight = new DevExpress.XtraBars.BarDockControl();
-			misarenPrintHelper = new MisarenPrintHelper(components);
+			misarenPrintHelper = new VspPrintHelper(components);
 			((System.ComponentModel.ISupportInitialize)popupMenu).BeginInit();
 			((System.ComponentModel.ISupportInitialize)gridView).BeginInit();
 			((System.ComponentModel.ISupportInitialize)gridControlView).BeginInit();

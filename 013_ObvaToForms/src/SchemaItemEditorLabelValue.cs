@@ -13,6 +13,7 @@ using DevExpress.XtraEditors.Controls;
 using ObvaTo.Data.SpDef;
 using static ObvaTo.Data.SymbolSchema;
 using ObvaTo.Services;
+using ObvaTo.Data.SymbolSchema;
 
 namespace ObvaTo.Forms
 {

@@ -40,7 +40,7 @@ namespace ObvaTo.Forms
             this.barDockControlBottom = new DevExpress.XtraBars.BarDockControl();
             this.barDockControlLeft = new DevExpress.XtraBars.BarDockControl();
             this.barDockControlRight = new DevExpress.XtraBars.BarDockControl();
-            this.misarenPrintHelper = new MisarenPrintHelper(this.components);
+            this.misarenPrintHelper = new VspPrintHelper(this.components);
             this.dateTimeText = new DevExpress.XtraEditors.LabelControl();
             ((System.ComponentModel.ISupportInitialize)(this.popupMenu)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.chartControl)).BeginInit();
@@ -344,7 +344,7 @@ namespace ObvaTo.Forms
         private DevExpress.XtraBars.BarButtonItem toolStripButtonSmall1;
         private DevExpress.XtraBars.BarButtonItem toolStripButtonDefault1;
         private DevExpress.XtraBars.BarButtonItem ButSetting1;
-        private MisarenPrintHelper misarenPrintHelper;
+        private VspPrintHelper misarenPrintHelper;
         private DevExpress.XtraBars.BarAndDockingController barAndDockingController1;
         private DevExpress.XtraEditors.LabelControl dateTimeText;
     }

@@ -526,17 +526,17 @@ namespace ObvaTo.Forms
 
         private void ChildElement_KeyDown(object sender, KeyEventArgs e)
         {
-            if (Parent is MisarenSymbolScheme)
+            if (Parent is VspSymbolScheme)
             {
-                ((MisarenSymbolScheme)Parent).MisarenSymbolScheme_KeyDown(sender, e);
+                ((VspSymbolScheme)Parent).VspSymbolScheme_KeyDown(sender, e);
             }
         }
 
         private void ChildElement_KeyUp(object sender, KeyEventArgs e)
         {
-            if (Parent is MisarenSymbolScheme)
+            if (Parent is VspSymbolScheme)
             {
-                ((MisarenSymbolScheme)Parent).MisarenSymbolScheme_KeyUp(sender, e);
+                ((VspSymbolScheme)Parent).VspSymbolScheme_KeyUp(sender, e);
             }
         }
 
@@ -1950,7 +1950,7 @@ namespace ObvaTo.Forms
             // level. A null result means the dialog was cancelled and nothing changes.
             bool[] temp = new bool[] { AllowGD, AllowAG, AllowRG, FxyDiagram.AxisY.WholeRange.AlwaysShowZeroLevel };
 
-            temp = (bool[])MisarenFormManager.OpenForm<MisarenGrphSettingEditor>(this.ParentForm, MisarenFormShowTypeEnum.Dialog, MisarenFormReasonTypeEnum.New, temp);
+            temp = (bool[])VspFormManager.OpenForm<VspGrphSettingEditor>(this.ParentForm, VspFormShowTypeEnum.Dialog, VspFormReasonTypeEnum.New, temp);
 
             if (temp != null)
             {

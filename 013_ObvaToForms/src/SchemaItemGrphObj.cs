@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using DevExpress.XtraBars;
 using ObvaTo.Data;
-using ObvaTo.Data.Metadata;
 using ObvaTo.Data.SymbolSchema;
 using ObvaTo.Services;
 

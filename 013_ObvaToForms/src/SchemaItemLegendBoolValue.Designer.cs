@@ -2,9 +2,7 @@ namespace ObvaTo.Forms
 {
     using DevExpress.XtraEditors;
     using DevExpress.XtraGrid.Columns;
-    using DevExpress.XtraGrid.Views.Card;
     using DevExpress.XtraGrid.Views.Grid;
-    using DevExpress.XtraGrid.Views.Layout.ViewInfo;
     using System;
     using System.ComponentModel;
     using System.Drawing;

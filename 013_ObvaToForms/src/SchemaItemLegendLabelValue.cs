@@ -8,7 +8,6 @@ namespace ObvaTo.Forms
     using System.ComponentModel;
     using System.Drawing;
     using System.Linq;
-    using WinFormsEx;
 
     /// <summary>
     /// Форма настройки стилей отображения значения элемента мнемосхемы

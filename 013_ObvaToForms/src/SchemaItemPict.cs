@@ -10,7 +10,6 @@ using DevExpress.Utils;
 using DevExpress.XtraBars;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGrid.Columns;
-using ObvaTo.Data.GridDataSet;
 using ObvaTo.Data.SymbolSchema;
 using Color = System.Drawing.Color;
 using ContentAlignment = System.Drawing.ContentAlignment;

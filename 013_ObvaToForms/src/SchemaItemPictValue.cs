@@ -6,7 +6,6 @@ using System.Drawing.Design;
 using System.Drawing.Drawing2D;
 using System.Timers;
 using System.Windows.Forms;
-using ObvaTo.Classes.Extensions;
 using ObvaTo.Data.SymbolSchema;
 
 namespace ObvaTo.Forms

@@ -9,7 +9,6 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Printing;
 using ObvaTo;
-using ObvaTo.Service;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
 using ObvaTo.Data.SymbolSchema;

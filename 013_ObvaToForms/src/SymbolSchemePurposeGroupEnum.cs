@@ -1,4 +1,3 @@
-using ObvaTo.Common;
 using ObvaTo.Data;
 using ObvaTo.Services;
 using DevExpress.Xpo;

@@ -403,7 +403,7 @@ namespace ObvaTo.Forms
                     {
                         // Without a transport reply body the server error code is shown if it is
                         // one that GetErrorText describes; otherwise a generic text is used.
-                        if (response.Error >= ErrorEnum.None)
+                        if (response.Error >= ErrorEnum.Ok)
                             StopRequest(task, false, GetErrorText(response.Error));
                         else
                             StopRequest(task, false, "Ошибка получения данных от сервера");
@@ -420,7 +420,7 @@ namespace ObvaTo.Forms
                     }
                     else if (responseT.CommandType == TransportServiceCommandEnum.GetSessionList)
                     {
-                        if (responseT.Error != ErrorEnum.None)
+                        if (responseT.Error != ErrorEnum.Ok)
                         {
                             StopRequest(task, false, GetErrorText(responseT.Error));
                         }
@@ -445,7 +445,7 @@ namespace ObvaTo.Forms
                     }
                     else if (responseT.CommandType == TransportServiceCommandEnum.GetDevices)
                     {
-                        if (responseT.Error != ErrorEnum.None)
+                        if (responseT.Error != ErrorEnum.Ok)
                         {
                             StopRequest(task, false, GetErrorText(responseT.Error));
                             return;
@@ -473,7 +473,7 @@ namespace ObvaTo.Forms
                     {
                         // Any failure in the settings stage, overall or for one device, stops the
                         // whole task.
-                        if (responseT.Error != ErrorEnum.None || responseT.Responses.Any(c => c.Result != ErrorEnum.None))
+                        if (responseT.Error != ErrorEnum.Ok || responseT.Responses.Any(c => c.Result != ErrorEnum.Ok))
                         {
                             StopRequest(task, false, "Ошибка получения настроек шаблона состояния: " + GetErrorText(responseT));
                             return;
@@ -581,10 +581,10 @@ namespace ObvaTo.Forms
                                 if (!task.ParamEvents.HasFlag(ResponseEventTypeEnum.ChangeBaseSettings))
                                     StopRequest(task, false, "");
                                 break;
-                            case ErrorEnum.None:
+                            case ErrorEnum.Ok:
                                 // A reply with no overall error is still a failure when any single
                                 // parameter result carries an error.
-                                if (responseT.Responses.Any(c => c.Result != ErrorEnum.None))
+                                if (responseT.Responses.Any(c => c.Result != ErrorEnum.Ok))
                                     StopRequest(task, false, GetErrorText(responseT));
                                 else StopRequest(task, true, "Операция завершена");
                                 break;
@@ -620,7 +620,7 @@ namespace ObvaTo.Forms
             // LastRequestId unchanged and the caller's catch stops the task. LastRequestId is set
             // only when the server reports no error, so a rejected send keeps the previous id.
             var response = (VspContentResponse)VspContent.FromXml(XElement.Parse(VspClient.Default.Request(request).HandleError().Content));
-            if (response.Error == ErrorEnum.None)
+            if (response.Error == ErrorEnum.Ok)
                 task.LastRequestId = response.RequestId;
 
             return response;
@@ -695,7 +695,7 @@ namespace ObvaTo.Forms
             // The first per-parameter error that is a describable code and not ConnectionFail is
             // appended in brackets when it differs from the overall error. For example, an overall
             // code of ConnectionFail with a parameter code of Timeout gives "text1 (text2)".
-            var requestDef = Response.Responses.FirstOrDefault(c => c.Result > ErrorEnum.None && c.Result != ErrorEnum.ConnectionFail);
+            var requestDef = Response.Responses.FirstOrDefault(c => c.Result > ErrorEnum.Ok && c.Result != ErrorEnum.ConnectionFail);
             if (requestDef != null && requestDef.Result != Response.Error)
             {
                 var resultRequestDef = GetErrorText(requestDef.Result);
@@ -709,7 +709,7 @@ namespace ObvaTo.Forms
         public static string GetErrorText(ErrorEnum error)
         {
             // Only codes above None produce text; None and any lower values give an empty string.
-            if (error > ErrorEnum.None)
+            if (error > ErrorEnum.Ok)
                 return String.Format("Не получен ответ от сервера (код ошибки: {0}) {1}", (int)error,
                                      VspCommonHelper.GetDescription(error));
             else return "";

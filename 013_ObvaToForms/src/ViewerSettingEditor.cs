@@ -5,8 +5,6 @@ using System.Linq;
 using System.Windows.Forms;
 using DevExpress.XtraEditors;
 using ObvaTo.Services;
-using ObvaTo.Services.Api;
-using ObvaTo.Services.Models;
 
 
 namespace ObvaTo.Forms

@@ -231,16 +231,16 @@ namespace ObvaTo.Forms
             else if (wrapBalanceGroupItem.BalanceGroupId.HasValue)
             {
                 name = Session.GetObjectByKey<DbBalanceGroup>(wrapBalanceGroupItem.BalanceGroupId.Value, true).Name;
-                typeName = wrapBalanceGroupItem.SubGroup == BalanceSubGroupEnum.Source ? "Балансовая группа (источники)" :
-                    (wrapBalanceGroupItem.SubGroup == BalanceSubGroupEnum.Consumer ? "Балансовая группа (потребители)" :
+                typeName = wrapBalanceGroupItem.SubGroup == BalanceSubGroupEnum.Sources ? "Балансовая группа (источники)" :
+                    (wrapBalanceGroupItem.SubGroup == BalanceSubGroupEnum.Consumers ? "Балансовая группа (потребители)" :
                     "Балансовая группа");
                 typeImageIndex = 0;
             }
             else if (wrapBalanceGroupItem.NodeId.HasValue)
             {
                 name = Session.GetObjectByKey<DbNode>(wrapBalanceGroupItem.NodeId.Value, true).Name;
-                typeName = wrapBalanceGroupItem.SubGroup == BalanceSubGroupEnum.Source ? "Объект учета (общедомовые точки учета)" :
-                    (wrapBalanceGroupItem.SubGroup == BalanceSubGroupEnum.Consumer ? "Объект учета (квартирные точки учета)" :
+                typeName = wrapBalanceGroupItem.SubGroup == BalanceSubGroupEnum.Sources ? "Объект учета (общедомовые точки учета)" :
+                    (wrapBalanceGroupItem.SubGroup == BalanceSubGroupEnum.Consumers ? "Объект учета (квартирные точки учета)" :
                     "Объект учета");
                 // The node icon is index 11. Index 12 is loaded into the image collection but is
                 // never used here.
@@ -378,7 +378,7 @@ namespace ObvaTo.Forms
                         param.FilterData = GetFilterData();
                         param.AllowBalanceGroups = SelectBalanceGroupEnum.BalanceSubGroup;
                         // The sub-group is preset from the side this control represents.
-                        param.BalanceSubGroupDefault = SourceState ? BalanceSubGroupEnum.Source : BalanceSubGroupEnum.Consumer;
+                        param.BalanceSubGroupDefault = SourceState ? BalanceSubGroupEnum.Sources : BalanceSubGroupEnum.Consumers;
                         param.AllowNodeSubGroups = true;
                         /// в режиме множественного выбора
                         if (VspFormManager.OpenForm<VspFormMeasureSchemes>(ParentForm,

@@ -105,7 +105,7 @@ namespace ObvaTo.Forms
 			if (Session == null)
 			{
 				Session = VspClient.Default.CreateUnitOfWork(true);
-				VspClient.Default.SubscribeToDataEvents(Session, this);
+				VspClient.Default.SubscribeToDataEvents(Session, this, SubscriberTarget.Collections);
 				SubscriptionClasses.Add(VspDataHelper.XpoDictionary.GetClassInfo(typeof(DbEquipType)));
 				SubscriptionClasses.Add(VspDataHelper.XpoDictionary.GetClassInfo(typeof(DbEquipTypeModification)));
 			}

@@ -11,7 +11,6 @@ using System.Linq;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
 using ObvaTo.Services.Clients;
-using ObvaTo.Services.DataFilters;
 
 namespace ObvaTo.Forms
 {
@@ -239,7 +238,7 @@ namespace ObvaTo.Forms
 
             // In getting mode only an empty ItemGet is intercepted, so nothing is returned when no
             // row is selected; all other actions are left to the base.
-            if (this.GettingMode != GettingModeEnum.None)
+            if (this.GettingMode != VspDataControlGettingModeEnum.None)
             {
                 if ((e.Action.ActionType == VspDataControlActionEnum.ItemGet) && (selDbEquipTypes.Length == 0))
                     e.Handled = true;

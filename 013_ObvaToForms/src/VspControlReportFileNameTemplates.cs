@@ -12,7 +12,6 @@ using DevExpress.Xpo;
 using DevExpress.XtraBars;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGrid.Columns;
-using ObvaTo.Forms.DataQuery;
 using ObvaTo.Services;
 
 namespace ObvaTo.Forms
@@ -96,7 +95,7 @@ namespace ObvaTo.Forms
             if (Session == null)
             {
                 Session = VspClient.Default.CreateUnitOfWork(true);
-                VspClient.Default.SubscribeToDataEvents(Session, this);
+                VspClient.Default.SubscribeToDataEvents(Session, this, SubscriberTarget.Collections);
 
                 SubscriptionClasses.Add(VspDataHelper.XpoDictionary.GetClassInfo(typeof(DbReportFileNameTemplate)));
             }
@@ -189,8 +188,8 @@ namespace ObvaTo.Forms
         {
             VspDataHelper.SetValue(row, ColumnObject, reportfileNameTaplate);
             VspDataHelper.SetValue(row, ColumnName, reportfileNameTaplate.Name);
-            VspDataHelper.SetValue(row, colReportType, VspCommonHelper.GetDescription(reportfileNameTaplate.ReportType));
-            VspDataHelper.SetValue(row, colReportObjectType, ReportHelper.GetReportObjectTypeName(reportfileNameTaplate.ReportObjectType));
+            VspDataHelper.SetValue(row, colReportType, VspCommonHelper.GetDescription((ReportTypeEnum)reportfileNameTaplate.ReportType));
+            VspDataHelper.SetValue(row, colReportObjectType, ReportHelper.GetReportObjectTypeName((ReportObjectTypeEnum)reportfileNameTaplate.ReportObjectType));
             // Stored as text, so the column sorts and filters as "да"/"нет" strings.
             VspDataHelper.SetValue(row, colIsSystem, reportfileNameTaplate.Code != null ? "да" : "нет");
             VspDataHelper.SetValue(row, colCode, reportfileNameTaplate.Code);
@@ -227,7 +226,7 @@ namespace ObvaTo.Forms
         protected override void OnAction(VspDataControlActionEventArgs e)
         {
             // In getting mode (picking a value), New, Open and Delete do nothing.
-            if (GettingMode == VspDataGettingMode.None)
+            if (GettingMode == VspDataControlGettingModeEnum.None)
             {
                 DbReportFileNameTemplate[] roles;
                 switch (e.Action.ActionType)

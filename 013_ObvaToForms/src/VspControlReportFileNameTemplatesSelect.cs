@@ -12,7 +12,6 @@ using System.Windows.Forms;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
 using ObvaTo.Forms;
-using ObvaTo.Models;
 using ObvaTo.Services.Clients;
 
 namespace ObvaTo.Forms

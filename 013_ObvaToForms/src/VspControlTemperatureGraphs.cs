@@ -57,7 +57,7 @@ namespace ObvaTo.Forms {
                 Session = VspClient.Default.CreateUnitOfWork(true);
 
                 // обработка событий изменения данных в базе данных
-                VspClient.Default.SubscribeToDataEvents(Session, this);
+                VspClient.Default.SubscribeToDataEvents(Session, this, SubscriberTarget.Collections);
 
                 // отслеживаемые классы
                 SubscriptionClasses.Add(VspDataHelper.XpoDictionary.GetClassInfo(typeof(DbTemperatureGraph)));
@@ -119,7 +119,7 @@ namespace ObvaTo.Forms {
         protected override void OnAction(VspDataControlActionEventArgs e) {
             // Actions are handled only in the default mode; in getting mode the control is used to
             // pick a value, so nothing is created, opened or deleted.
-            if (GettingMode == VspDataControlGettingMode.Default) {
+            if (GettingMode == VspDataControlGettingModeEnum.None) {
                 DbTemperatureGraph[] dbTemperatureGraph = null;
                 switch (e.Action.ActionType) {
                 case VspDataControlActionEnum.New:

@@ -10,7 +10,6 @@ using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
 using ObvaTo.Services.Clients;
-using ObvaTo.Utilities;
 
 namespace ObvaTo.Forms {
   /// <summary>
@@ -46,23 +45,20 @@ namespace ObvaTo.Forms {
       EndUpdate();
       // The data source is bound before the grid columns are touched, because the columns exist
       // only after binding.
-      GridControl.DataSource = Table;
+      InternalGridControl.DataSource = Table;
       GridView.Columns[ColumnObject.ColumnName].Visible = false;
       GridColumn colName = GridView.Columns[ColumnName.ColumnName];
       colName.MinWidth = 150;
       colName.SortOrder = ColumnSortOrder.Ascending;
     }
-    public override void AfterFormLoad() {
+    public override void OnFormLoad() {
       GridView.BestFitColumns();
     }
     void Loc_Fill(DataRow row, DbTemperatureOutside dbTemperatureOutside) {
       VspDataHelper.SetValue(row, ColumnObject, dbTemperatureOutside);
       VspDataHelper.SetValue(row, ColumnName, dbTemperatureOutside.Name);
     }
-    protected override void OnUpdateObject(DataEventObjectInfo objectInfo, bool isSubscriptionClass) {
-      if(!isSubscriptionClass) {
-        return;
-      }
+    protected override void OnUpdateObject(DataEventObjectInfo objectInfo) {
       if(objectInfo.Object is DbTemperatureOutside dbTemperatureOutside) {
         // Rows are looked up by the record object, so this relies on the table's primary key being
         // the object column.
@@ -78,10 +74,7 @@ namespace ObvaTo.Forms {
         Table.Rows.Add(row);
       }
     }
-    protected override void OnRemoveObject(DataEventObjectInfo objectInfo, bool isSubscriptionClass) {
-      if(!isSubscriptionClass) {
-        return;
-      }
+    protected override void OnRemoveObject(DataEventObjectInfo objectInfo) {
       // Exact type match, unlike the "is" test on update, so instances of a derived type are not
       // removed here.
       if(objectInfo.Object.GetType() == typeof(DbTemperatureOutside)) {
@@ -110,7 +103,7 @@ namespace ObvaTo.Forms {
         case VspDataControlActionEnum.Delete: {
             dbTemperatureOutsides = GetSelectedObjects().Cast<DbTemperatureOutside>().ToArray();
             if(dbTemperatureOutsides.Length > 0) {
-              DeleteObjectsFromDbWithConfirm(dbTemperatureOutsides, MessageTextOnItemDeleteFromDB);
+              VspFormCommonHelper.DeleteObjectsFromDbWithConfirm(ParentForm, dbTemperatureOutsides, VspFormCommonHelper.MessageTextOnItemDeleteFromDB);
             }
           }
           break;

@@ -293,7 +293,7 @@ namespace ObvaTo.Forms
             RaiseAction(new VspDataControlAction(actionType), null);
         }
 
-        protected void RaiseAction(VspDataControlAction action, ItemClickEventArgs itemClickArgs)
+        protected void RaiseAction(VspDataControlAction action, ItemClickEventArgs itemClickArgs = null)
         {
             var args = new VspDataControlActionEventArgs(action, itemClickArgs);
             OnAction(args);

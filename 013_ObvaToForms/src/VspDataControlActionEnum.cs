@@ -12,5 +12,13 @@ namespace ObvaTo.Forms
 		ItemDelete				= 4,
 		Filter					= 5,
 		CheckedFilter			= 6,
+		CallMethod				= 7,
+		MakeReport				= 8,
+
+		// Те же действия под другими именами, которыми их называют вызовы.
+		New						= ItemNew,
+		Open					= ItemOpen,
+		OpenEdit				= ItemOpen,
+		Delete					= ItemDelete,
 	}
 }

@@ -212,7 +212,7 @@ namespace ObvaTo.Forms
 
       row.SetValue(colEnable, setting.Enable);
       row.SetValue(colGroup, setting.SchemeEvent.CommonEvent.EventGroupType);
-      row.SetValue(ColumnName, setting.SchemeParam.GetFieldDescription(false));
+      row.SetValue(ColumnName, SchemeHelper.GetFieldDescription(setting.SchemeParam, false));
       row.SetValue(colMinValue, setting.Value.Lo);
       row.SetValue(colMaxValue, setting.Value.Hi);
       row.SetValue(colMeasureUnit, setting.Value.MeasureUnit);

@@ -19,6 +19,7 @@ using DevExpress.XtraTreeList.Columns;
 using DevExpress.XtraTreeList.Nodes;
 using DevExpress.Utils;
 using DevExpress.Xpo;
+using System.Collections.ObjectModel;
 
 namespace ObvaTo.Forms {
 	public class VspDataControlExternalDataTree : VspDataControlTree {
@@ -198,7 +199,7 @@ namespace ObvaTo.Forms {
 			this.SchemeTypeIndexes[SchemeSystemTypeEnum.GVS_Child] = 9;
 			this.SchemeTypeIndexes[SchemeSystemTypeEnum.HVS_Child] = 10;
 			this.SchemeTypeIndexes[SchemeSystemTypeEnum.Electric] = 11;
-			this.SchemeTypeIndexes[SchemeSystemTypeEnum.GAS] = 12;
+			this.SchemeTypeIndexes[SchemeSystemTypeEnum.Gas] = 12;
 			this.SchemeTypeIndexes[SchemeSystemTypeEnum.PS] = 13;
 			this.SchemeTypeIndexes[SchemeSystemTypeEnum.PS_2COUNTERS] = 14;
 			this.SchemeTypeIndexes[SchemeSystemTypeEnum.PS_GVS] = 15;
@@ -439,17 +440,17 @@ namespace ObvaTo.Forms {
 				var msItems = this.Session.Query<DbMeasureScheme>().ToArray();
 
 				foreach(var exFile in this.work.ExternalData.Files) {
-					if(exFile.Error == ErrorEnum.NONE) {
+					if(exFile.Error == ErrorEnum.Ok) {
 						var msArray = ExternalConnectionAlritroExcel.FindMeasureSchemes(msItems, exFile);
 						if(msArray.Length == 0) {
-							exFile.Error = ErrorEnum.ERR652_EXTERNAL_MEASURE_SCHEME_IS_NOT_FOUND;
+							exFile.Error = ErrorEnum.Err652_MeasureSchemeNotFound;
 							exFile.ErrorText =
 								$"Ошибка {(int)exFile.Error}: {exFile.Error.GetDescription()}" +
 								$" (Заводской номер: {exFile.SerialNumber}, № ввода: {exFile.SystemNumber})"
 								;
 						}
 						else if(msArray.Any(it => !StatusInfo.Default.IsAllowedMeasureScheme(it.Id))) {
-							exFile.Error = ErrorEnum.ERR653_EXTERNAL_MEASURE_SCHEME_IS_NOT_ALLOWED;
+							exFile.Error = ErrorEnum.Err653_MeasureSchemeNotAllow;
 							exFile.ErrorText =
 								$"Ошибка {(int)exFile.Error}: {exFile.Error.GetDescription()}" +
 								$" (Заводской номер: {exFile.SerialNumber}, № ввода: {exFile.SystemNumber})"
@@ -1124,45 +1125,45 @@ namespace ObvaTo.Forms {
 			imagesTree.ImageStream = (DevExpress.Utils.ImageCollectionStreamer)resources.GetObject("imagesTree.ImageStream");
 			imagesTree.RegisterAssemblies(new string[] {
         "ObvaTo.Forms"});
-			imagesTree.InsertImage(ProjectGalleza.Properties.Resources.EquipType_SystemNode, "SystemNode.png", typeof(ProjectGalleza.Properties.Resources), 0);
+			imagesTree.InsertImage(Properties.Resources.EquipType_SystemNode, "SystemNode.png", typeof(Properties.Resources), 0);
 			imagesTree.Images.SetKeyName(0, "SystemNode.png");
-			imagesTree.InsertImage(ProjectGalleza.Properties.Resources.EquipType_Group, "Group.png", typeof(ProjectGalleza.Properties.Resources), 1);
+			imagesTree.InsertImage(Properties.Resources.EquipType_Group, "Group.png", typeof(Properties.Resources), 1);
 			imagesTree.Images.SetKeyName(1, "Group.png");
-			imagesTree.InsertImage(ProjectGalleza.Properties.Resources.EquipType_Common, "Common.png", typeof(ProjectGalleza.Properties.Resources), 2);
+			imagesTree.InsertImage(Properties.Resources.EquipType_Common, "Common.png", typeof(Properties.Resources), 2);
 			imagesTree.Images.SetKeyName(2, "Common.png");
-			imagesTree.InsertImage(ProjectGalleza.Properties.Resources.EquipType_RootFolder, "RootFolder.png", typeof(ProjectGalleza.Properties.Resources), 3);
+			imagesTree.InsertImage(Properties.Resources.EquipType_RootFolder, "RootFolder.png", typeof(Properties.Resources), 3);
 			imagesTree.Images.SetKeyName(3, "RootFolder.png");
-			imagesTree.InsertImage(ProjectGalleza.Properties.Resources.EquipType_List, "List.png", typeof(ProjectGalleza.Properties.Resources), 4);
+			imagesTree.InsertImage(Properties.Resources.EquipType_List, "List.png", typeof(Properties.Resources), 4);
 			imagesTree.Images.SetKeyName(4, "List.png");
-			imagesTree.InsertImage(ProjectGalleza.Properties.Resources.EquipType_Set, "Set.png", typeof(ProjectGalleza.Properties.Resources), 5);
+			imagesTree.InsertImage(Properties.Resources.EquipType_Set, "Set.png", typeof(Properties.Resources), 5);
 			imagesTree.Images.SetKeyName(5, "Set.png");
-			imagesTree.InsertImage(ProjectGalleza.Properties.Resources.NodeO, "NodeO.png", typeof(ProjectGalleza.Properties.Resources), 6);
+			imagesTree.InsertImage(Properties.Resources.NodeO, "NodeO.png", typeof(Properties.Resources), 6);
 			imagesTree.Images.SetKeyName(6, "NodeO.png");
-			imagesTree.InsertImage(ProjectGalleza.Properties.Resources.MeasureScheme_Common, "MeasureScheme_Common.png", typeof(ProjectGalleza.Properties.Resources), 7);
+			imagesTree.InsertImage(Properties.Resources.MeasureScheme_Common, "MeasureScheme_Common.png", typeof(Properties.Resources), 7);
 			imagesTree.Images.SetKeyName(7, "MeasureScheme_Common.png");
-			imagesTree.InsertImage(ProjectGalleza.Properties.Resources.MeasureScheme_SO, "MeasureScheme_SO.png", typeof(ProjectGalleza.Properties.Resources), 8);
+			imagesTree.InsertImage(Properties.Resources.MeasureScheme_SO, "MeasureScheme_SO.png", typeof(Properties.Resources), 8);
 			imagesTree.Images.SetKeyName(8, "MeasureScheme_SO.png");
-			imagesTree.InsertImage(ProjectGalleza.Properties.Resources.MeasureScheme_GVS, "MeasureScheme_GVS.png", typeof(ProjectGalleza.Properties.Resources), 9);
+			imagesTree.InsertImage(Properties.Resources.MeasureScheme_GVS, "MeasureScheme_GVS.png", typeof(Properties.Resources), 9);
 			imagesTree.Images.SetKeyName(9, "MeasureScheme_GVS.png");
-			imagesTree.InsertImage(ProjectGalleza.Properties.Resources.MeasureScheme_SO_GVS, "MeasureScheme_SO_GVS.png", typeof(ProjectGalleza.Properties.Resources), 10);
+			imagesTree.InsertImage(Properties.Resources.MeasureScheme_SO_GVS, "MeasureScheme_SO_GVS.png", typeof(Properties.Resources), 10);
 			imagesTree.Images.SetKeyName(10, "MeasureScheme_SO_GVS.png");
-			imagesTree.InsertImage(ProjectGalleza.Properties.Resources.MeasureScheme_HVS, "MeasureScheme_HVS.png", typeof(ProjectGalleza.Properties.Resources), 11);
+			imagesTree.InsertImage(Properties.Resources.MeasureScheme_HVS, "MeasureScheme_HVS.png", typeof(Properties.Resources), 11);
 			imagesTree.Images.SetKeyName(11, "MeasureScheme_HVS.png");
-			imagesTree.InsertImage(ProjectGalleza.Properties.Resources.MeasureScheme_Electric, "MeasureScheme_Electric.png", typeof(ProjectGalleza.Properties.Resources), 12);
+			imagesTree.InsertImage(Properties.Resources.MeasureScheme_Electric, "MeasureScheme_Electric.png", typeof(Properties.Resources), 12);
 			imagesTree.Images.SetKeyName(12, "MeasureScheme_Electric.png");
-			imagesTree.InsertImage(ProjectGalleza.Properties.Resources.MeasureScheme_GAS, "MeasureScheme_GAS.png", typeof(ProjectGalleza.Properties.Resources), 13);
+			imagesTree.InsertImage(Properties.Resources.MeasureScheme_GAS, "MeasureScheme_GAS.png", typeof(Properties.Resources), 13);
 			imagesTree.Images.SetKeyName(13, "MeasureScheme_GAS.png");
-			imagesTree.InsertImage(ProjectGalleza.Properties.Resources.MeasureScheme_PS, "MeasureScheme_PS.png", typeof(ProjectGalleza.Properties.Resources), 14);
+			imagesTree.InsertImage(Properties.Resources.MeasureScheme_PS, "MeasureScheme_PS.png", typeof(Properties.Resources), 14);
 			imagesTree.Images.SetKeyName(14, "MeasureScheme_PS.png");
-			imagesTree.InsertImage(ProjectGalleza.Properties.Resources.MeasureScheme_PS_GVS, "MeasureScheme_PS_GVS.png", typeof(ProjectGalleza.Properties.Resources), 15);
+			imagesTree.InsertImage(Properties.Resources.MeasureScheme_PS_GVS, "MeasureScheme_PS_GVS.png", typeof(Properties.Resources), 15);
 			imagesTree.Images.SetKeyName(15, "MeasureScheme_PS_GVS.png");
-			imagesTree.InsertImage(ProjectGalleza.Properties.Resources.BalanceGroup, "BalanceGroup.png", typeof(ProjectGalleza.Properties.Resources), 16);
+			imagesTree.InsertImage(Properties.Resources.BalanceGroup, "BalanceGroup.png", typeof(Properties.Resources), 16);
 			imagesTree.Images.SetKeyName(16, "BalanceGroup.png");
-			imagesTree.InsertImage(ProjectGalleza.Properties.Resources.ListOfEquips, "ListOfEquips.png", typeof(ProjectGalleza.Properties.Resources), 17);
+			imagesTree.InsertImage(Properties.Resources.ListOfEquips, "ListOfEquips.png", typeof(Properties.Resources), 17);
 			imagesTree.Images.SetKeyName(17, "ListOfEquips.png");
-			imagesTree.InsertImage(ProjectGalleza.Properties.Resources.ListOfMeasureSchemes, "ListOfMeasureSchemes.png", typeof(ProjectGalleza.Properties.Resources), 18);
+			imagesTree.InsertImage(Properties.Resources.ListOfMeasureSchemes, "ListOfMeasureSchemes.png", typeof(Properties.Resources), 18);
 			imagesTree.Images.SetKeyName(18, "ListOfMeasureSchemes.png");
-			imagesTree.InsertImage(ProjectGalleza.Properties.Resources.MeasureSchemeGroup, "MeasureSchemeGroup.png", typeof(ProjectGalleza.Properties.Resources), 19);
+			imagesTree.InsertImage(Properties.Resources.MeasureSchemeGroup, "MeasureSchemeGroup.png", typeof(Properties.Resources), 19);
 			imagesTree.Images.SetKeyName(19, "MeasureSchemeGroup.png");
 			// 
 			// VspDataControlExternalDataTree

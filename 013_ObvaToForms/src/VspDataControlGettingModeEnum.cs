@@ -16,6 +16,11 @@ namespace ObvaTo.Forms
 		/// Множества элементов
 		/// </summary>
 		Multi					= 2,
+
+		// Выбор не задан (так его называют вызовы): то же, что None.
+		Undefined				= None,
+		Off						= None,
+		View					= None,
 	}
 
 }

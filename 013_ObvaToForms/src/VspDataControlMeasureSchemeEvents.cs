@@ -102,7 +102,7 @@ namespace ObvaTo.Forms
 
       GridColumn colMeaning = GridView.Columns[colMeanings.ColumnName];
       colMeaning.OptionsColumn.AllowEdit = false; // запрещаем редактирование
-      colMeaning.FilterMode = ColumnFilterMode.DisplayText; // фильтруем по отображаемому тексту
+      colMeaning.FilterMode = DevExpress.XtraGrid.ColumnFilterMode.DisplayText; // фильтруем по отображаемому тексту
       colMeaning.OptionsColumn.AllowSort = DefaultBoolean.True; // разрешаем сортировку
       colMeaning.SortMode = DevExpress.XtraGrid.ColumnSortMode.DisplayText; // сортируем по отображаемому тексту
 

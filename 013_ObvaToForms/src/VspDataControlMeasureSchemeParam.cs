@@ -10,6 +10,8 @@ using System.ComponentModel;
 using System.Linq;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
+using DevExpress.XtraTreeList;
+using SpDef = ObvaTo.Data.SpDef;
 
 namespace ObvaTo.Forms {
     /// <summary>

@@ -1329,7 +1329,7 @@ namespace ObvaTo.Forms
                         }
                         else if (type == typeof(DbSymbolScheme) && selectedObjects.Length > 1 && (Type)e.Action.UserObject == typeof(DbSymbolScheme))
                         {
-                            VspFormManager.OpenForm<VspFormSymbolSchemeEditor>(this.ParentForm, VspFormShowTypeEnum.Mdi, VspFormReasonTypeEnum.New, data, SetTypeEnum.SymbolMeasureScheme);
+                            SymbolSchemeHelper.OpenEditor(this.ParentForm, data, SetTypeEnum.SymbolMeasureScheme);
                             return;
                         }
                     }

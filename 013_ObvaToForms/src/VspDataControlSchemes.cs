@@ -452,7 +452,9 @@ namespace ObvaTo.Forms
                             if (result == DialogResult.Yes)
                             {
                                 fileStore = FileStore.FromDatabase(null);
-                                info = info.Copy();
+                                var xInfo = new System.Xml.Linq.XElement("Scheme");
+                                info.SaveToXml(xInfo);
+                                info = SchemeInfo.LoadFromXml(xInfo);
                                 info.IsSystem = false;
                                 // The wrapper is cloned without a database object, so saving the
                                 // copy does not write back to the system scheme.

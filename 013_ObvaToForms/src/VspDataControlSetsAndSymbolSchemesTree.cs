@@ -206,13 +206,13 @@ namespace ObvaTo.Forms
 			OnCreateSession();
 
 			// Запрос моделей приборов из БД
-			var dbEquipTypes = Session.Query<DbEquipType>().ToArray().Where(it => it.Code != ObvaTo.Data.EquipTypeCodeEnum.NONE).ToDictionary(it => it.Code);
+			var dbEquipTypes = Session.Query<DbEquipType>().ToArray().Where(it => (EquipTypeCodeEnum)it.Code != ObvaTo.Data.EquipTypeCodeEnum.None).ToDictionary(it => (EquipTypeCodeEnum)it.Code);
 
 			// Запрос наборов
-			var dbSetGroups = StatusInfo.Default.GetDbSets(Session).Where(it => it.AvailableForAll || it.Type == SetTypeEnum.Group).ToList();
+			var dbSetGroups = StatusInfo.Default.GetDbSets(Session).Where(it => it.AvailableForAll || (SetTypeEnum)it.Type == SetTypeEnum.EquipGroup).ToList();
 
 			// Запрос мнемосхем
-			var dbSymbolSchemeGroups = StatusInfo.Default.GetDbSymbolSchemes(Session).Where(it => it.AvailableForAll || it.PurposeGroup == SymbolSchemePurposeGroupEnum.Group).ToList();
+			var dbSymbolSchemeGroups = StatusInfo.Default.GetDbSymbolSchemes(Session).Where(it => it.AvailableForAll || (SymbolSchemePurposeGroupEnum)it.PurposeGroup == SymbolSchemePurposeGroupEnum.Group).ToList();
 
 			var commonProperties = CommonProperties.FromDb(Session);
 
@@ -315,7 +315,7 @@ namespace ObvaTo.Forms
 			{
 				// 12 and 13 are fixed positions set in InitializeComponent. The shortcut indices
 				// are the ones appended in the constructor.
-				settings.ImageIndex = dbSet.Type == SetTypeEnum.Group ? 12 : setShortcutIndex;
+				settings.ImageIndex = (SetTypeEnum)dbSet.Type == SetTypeEnum.EquipGroup ? 12 : setShortcutIndex;
 				settings.Name = dbSet.Name;
 				return;
 			}
@@ -323,7 +323,7 @@ namespace ObvaTo.Forms
 			var dbSchSym = obj as DbSymbolScheme;
 			if (dbSchSym != null)
 			{
-				settings.ImageIndex = dbSchSym.PurposeGroup == SymbolSchemePurposeGroupEnum.Group ? 13 : SymbolSchemeShortcutIndex;
+				settings.ImageIndex = (SymbolSchemePurposeGroupEnum)dbSchSym.PurposeGroup == SymbolSchemePurposeGroupEnum.Group ? 13 : SymbolSchemeShortcutIndex;
 				settings.Name = dbSchSym.Name;
 				return;
 			}
@@ -346,7 +346,7 @@ namespace ObvaTo.Forms
 			{
 				if (StatusInfo.Default.IsAllowedSet(dbSet.Id))
 				{
-					if (dbSet.AvailableForAll || dbSet.Type == SetTypeEnum.Group)
+					if (dbSet.AvailableForAll || (SetTypeEnum)dbSet.Type == SetTypeEnum.EquipGroup)
 					{
 						if (GetParentNode(dbSet) != null)
 						{
@@ -365,7 +365,7 @@ namespace ObvaTo.Forms
 			{
 				if (StatusInfo.Default.IsAllowedSymbolScheme(dbSchSym.Id))
 				{
-					if (dbSchSym.AvailableForAll || dbSchSym.PurposeGroup == SymbolSchemePurposeGroupEnum.Group)
+					if (dbSchSym.AvailableForAll || (SymbolSchemePurposeGroupEnum)dbSchSym.PurposeGroup == SymbolSchemePurposeGroupEnum.Group)
 					{
 						if (GetParentNode(dbSchSym) != null)
 						{
@@ -397,7 +397,7 @@ namespace ObvaTo.Forms
 					result = TreeListControl.ObjectNodes[dbSet.EquipTypeId];
 
 				// sets by equip group
-				else if (dbSet.Type == SetTypeEnum.Group)
+				else if ((SetTypeEnum)dbSet.Type == SetTypeEnum.EquipGroup)
 					result = nodeSetsByEquipGroup;
 			}
 			else
@@ -410,7 +410,7 @@ namespace ObvaTo.Forms
 						result = TreeListControl.ObjectNodes[dbSchSym.EquipTypeId];
 
 					// symbol schemes by equip group
-					else if (dbSchSym.PurposeGroup == SymbolSchemePurposeGroupEnum.Group)
+					else if ((SymbolSchemePurposeGroupEnum)dbSchSym.PurposeGroup == SymbolSchemePurposeGroupEnum.Group)
 						result = nodeSetsByEquipGroup;
 				}
 			}
@@ -452,7 +452,7 @@ namespace ObvaTo.Forms
 					{
 						if (TreeListControl.FocusedNode == nodeSetsByEquipGroup)
 						{
-							VspFormManager.OpenForm<VspFormSet>(ParentForm, VspFormShowTypeEnum.Mdi, VspFormReasonTypeEnum.New, SetTypeEnum.Group);
+							VspFormManager.OpenForm<VspFormSet>(ParentForm, VspFormShowTypeEnum.Mdi, VspFormReasonTypeEnum.New, SetTypeEnum.EquipGroup);
 							e.Handled = true;
 						}
 					}
@@ -460,7 +460,7 @@ namespace ObvaTo.Forms
 					{
 						if (fo != null && fo.GetType() == typeof(DbEquipType))
 						{
-							VspFormManager.OpenForm<VspFormSymbolSchemeEditor>(ParentForm, VspFormShowTypeEnum.Mdi, VspFormReasonTypeEnum.New, SetTypeEnum.Single, fo, "AvailibleForAll");
+							SymbolSchemeHelper.OpenEditor(ParentForm, SetTypeEnum.Single, fo, "AvailibleForAll");
 							e.Handled = true;
 						}
 					}
@@ -468,7 +468,7 @@ namespace ObvaTo.Forms
 					{
 						if (TreeListControl.FocusedNode == nodeSetsByEquipGroup)
 						{
-							VspFormManager.OpenForm<VspFormSymbolSchemeEditor>(ParentForm, VspFormShowTypeEnum.Mdi, VspFormReasonTypeEnum.New, SetTypeEnum.Group);
+							SymbolSchemeHelper.OpenEditor(ParentForm, SetTypeEnum.EquipGroup);
 							e.Handled = true;
 						}
 					}

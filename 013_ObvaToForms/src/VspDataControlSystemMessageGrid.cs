@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using DevExpress.Data;
 using DevExpress.Data.Filtering;
-using DevExpress.Data.Helpers;
 using DevExpress.Utils;
 using DevExpress.XtraBars;
 using DevExpress.XtraEditors.Controls;
@@ -57,7 +56,7 @@ namespace ObvaTo.Forms
 
             repositoryDateTime = new RepositoryItemDateEdit();
             repositoryDateTime.ExportMode = DevExpress.XtraEditors.Repository.ExportMode.Value;
-            VspFormCommonHelper.SetDateTimeFormat(repositoryDateTime, DateTimeAccuracyLevelEnum.ds);
+            VspFormCommonHelper.SetDateTimeFormat(repositoryDateTime, DateTimeAccuracyLevelEnum.Second);
 
             // Links are created before the base items are hidden and the toolbar and popup are
             // rebuilt below.
@@ -100,7 +99,7 @@ namespace ObvaTo.Forms
             // in GetHelper get a value.
             repositoryDate.AllowNullInput = DefaultBoolean.False;
             VspFormCommonHelper.SetArchiveTimeStampLimits(repositoryDate);
-            VspFormCommonHelper.SetDateTimeFormat(repositoryDate, DateTimeAccuracyLevelEnum.dt);
+            VspFormCommonHelper.SetDateTimeFormat(repositoryDate, DateTimeAccuracyLevelEnum.Day);
 
             // The default range runs from midnight two days back to midnight today. Opened on the
             // 10th, it shows the 8th to the 10th.
@@ -217,7 +216,7 @@ namespace ObvaTo.Forms
             // the column stays empty.
             var timeRecive = GridView.Columns.AddVisible("TimeRecive", "Получение");
             timeRecive.DisplayFormat.FormatType = DevExpress.Utils.FormatType.DateTime;
-            timeRecive.DisplayFormat.FormatString = VspGlobal.DateTimeFormats[ObvaTo.DateTimeAccuracyLevelEnum.ds].ViewFormat;
+            timeRecive.DisplayFormat.FormatString = VspGlobal.DateTimeFormats[ObvaTo.DateTimeAccuracyLevelEnum.Second].ViewFormat;
             timeRecive.ColumnEdit = repositoryDateTime;
             GridView.Columns.AddVisible("ObjectTypeText", "Тип объекта");
             GridView.Columns.AddVisible("ObjectText", "Объект");
@@ -225,7 +224,7 @@ namespace ObvaTo.Forms
             GridView.Columns.AddVisible("Status", "Статус");
             var timeEvent = GridView.Columns.AddVisible("TimeEvent", "Возникновение");
             timeEvent.DisplayFormat.FormatType = DevExpress.Utils.FormatType.DateTime;
-            timeEvent.DisplayFormat.FormatString = VspGlobal.DateTimeFormats[ObvaTo.DateTimeAccuracyLevelEnum.ds].ViewFormat;
+            timeEvent.DisplayFormat.FormatString = VspGlobal.DateTimeFormats[ObvaTo.DateTimeAccuracyLevelEnum.Second].ViewFormat;
             timeEvent.ColumnEdit = repositoryDateTime;
             GridView.Columns.AddVisible("SourceText", "Источник");
 

@@ -10,12 +10,10 @@ using DevExpress.XtraEditors;
 using DevExpress.XtraBars;
 using DevExpress.XtraReports.UI;
 
-using ObvaTo.ComponentModel;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
 using ObvaTo.Services;
 using ObvaTo.Services.Clients;
-using ObvaTo.Reports.Templates;
 
 namespace ObvaTo.Forms {
     /// <summary>
@@ -225,7 +223,7 @@ namespace ObvaTo.Forms {
             // TimeReceivedUtc is marked UTC before conversion, so ToLocalTime shifts it to local
             // time rather than treating it as local already. TimeEvent and TimeEventLast are
             // stored as given.
-            VspDataHelper.SetValue(row, this.colTimeRecive, status.TimeReceivedUtc.AsUtc().ToLocalTime());
+            VspDataHelper.SetValue(row, this.colTimeRecive, DateTime.SpecifyKind(status.TimeReceivedUtc, DateTimeKind.Utc).ToLocalTime());
             VspDataHelper.SetValue(row, this.colObjectType, SystemMessageHelper.GetObjectTypeText(status.MessageObject, data));
             VspDataHelper.SetValue(row, this.colObjectText, SystemMessageHelper.GetObjectText(status.MessageObject, data));
             VspDataHelper.SetValue(row, this.colMessage, SystemMessageHelper.GetMessageText(status.MessageObject, data, status.Code));

@@ -12,7 +12,6 @@ using System.Diagnostics;
 using DevExpress.Data;
 using DevExpress.Data.Filtering;
 using DevExpress.Data.Filtering.Helpers;
-using DevExpress.Data.Helpers;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.DXErrorProvider;
 using DevExpress.XtraEditors.Repository;
@@ -358,7 +357,7 @@ namespace ObvaTo.Forms
           }
           else if (e.BarItem == BarItemNewEquipList)
           {
-            if (!VspClient.Default.UserRights.Allow(UserRightEnum.EQUIP_LIST))
+            if (!VspClient.Default.UserRights.Allow(UserRightEnum.EquipList))
             {
               break;
             }
@@ -421,7 +420,7 @@ namespace ObvaTo.Forms
             // allCount is reduced by the same amount so the status text and the "load next"
             // visibility stay consistent with the server without recounting.
             allCount -= rows.Count;
-            SystemMessageUserRows.RemoveRange(rows);
+            SystemMessageUserRows.RemoveAll(it => rows.Contains(it));
           }
           else
           {
@@ -465,7 +464,7 @@ namespace ObvaTo.Forms
           // Deleted rows are removed locally and from the total, the same way as in filtered
           // confirmation, so no full reload is needed.
           allCount -= rows.Count;
-          SystemMessageUserRows.RemoveRange(rows);
+          SystemMessageUserRows.RemoveAll(it => rows.Contains(it));
 
           if (SystemMessageUserRows.Count < MinCountRows)
           {
@@ -529,7 +528,7 @@ namespace ObvaTo.Forms
       // The list-building commands are hidden in the mobile application whatever the rights or
       // selection.
       barNewSchemePointsListVisible = VspGlobal.ApplicationType != VspApplicationEnum.Mobile && VspClient.Default.UserRights.Allow(UserRightEnum.EDIT_LIST_PT) && sel.HasAnyMeasureScheme;
-      barNewEquipListVisible = VspGlobal.ApplicationType != VspApplicationEnum.Mobile && VspClient.Default.UserRights.Allow(UserRightEnum.EQUIP_LIST) && sel.HasAnyEquip;
+      barNewEquipListVisible = VspGlobal.ApplicationType != VspApplicationEnum.Mobile && VspClient.Default.UserRights.Allow(UserRightEnum.EquipList) && sel.HasAnyEquip;
 
       // BarItemOpen
       if (rows.Length == 1 && AnalysisFormHelper.AllowOpenAnalysisForm(Session, rows[0].SystemMessage, rows[0].SystemMessage))

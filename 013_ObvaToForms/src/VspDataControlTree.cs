@@ -1,4 +1,3 @@
-using DevExpress.Utils.Design;
 using DevExpress.Xpo;
 using System;
 using System.Collections.Generic;
@@ -9,6 +8,7 @@ using ObvaTo.Forms.GroupOperations.Shared;
 using System.Linq;
 using System.Windows.Forms;
 using ObvaTo.Data;
+using DevExpress.Utils;
 
 namespace ObvaTo.Forms
 {

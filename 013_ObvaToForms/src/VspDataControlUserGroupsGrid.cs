@@ -221,7 +221,7 @@ namespace ObvaTo.Forms
         protected override void OnAction(VspDataControlActionEventArgs e)
         {
             // Toolbar actions are ignored while the control is used as a picker.
-            if (GettingMode != DataControlGettingModeEnum.Inactive)
+            if (GettingMode != VspDataControlGettingModeEnum.None)
                 return;
 
             switch (e.Action.ActionType)
@@ -286,7 +286,7 @@ namespace ObvaTo.Forms
         /// </summary>
         internal override object[] GetSelectedObjects()
         {
-            if (GettingMode == DataControlGettingModeEnum.Inactive)
+            if (GettingMode == VspDataControlGettingModeEnum.None)
                 return base.GetSelectedObjects();
             return Table
                 .Rows
@@ -298,7 +298,7 @@ namespace ObvaTo.Forms
 
         internal override void SetSelectedObjects(params object[] selected)
         {
-            if (GettingMode == DataControlGettingModeEnum.Inactive)
+            if (GettingMode == VspDataControlGettingModeEnum.None)
             {
                 base.SetSelectedObjects(selected);
                 return;
@@ -326,7 +326,7 @@ namespace ObvaTo.Forms
         {
             base.OnGettingModeChanged();
 
-            GridView.Columns[colEnable.ColumnName].Visible = GettingMode != DataControlGettingModeEnum.Inactive;
+            GridView.Columns[colEnable.ColumnName].Visible = GettingMode != VspDataControlGettingModeEnum.None;
         }
 
         protected override void Dispose(bool disposing)

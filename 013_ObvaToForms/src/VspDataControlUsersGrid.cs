@@ -36,7 +36,7 @@ namespace ObvaTo.Forms
         /// id that UpdateTable matches against rows.
         /// </summary>
         private readonly LockObject<Dictionary<VspFormConnectedUser, int>> asUsers =
-            new LockObject<Dictionary<VspFormConnectedUser, int>>(nameof(VspFormApplicationUser), new Dictionary<VspFormConnectedUser, int>());
+            new LockObject<Dictionary<VspFormConnectedUser, int>>("VspFormApplicationUser", new Dictionary<VspFormConnectedUser, int>());
 
         private IContainer components;
         private ImageCollection imageCollection;
@@ -155,7 +155,7 @@ namespace ObvaTo.Forms
             this.timer_Tick(this, EventArgs.Empty);
 
             // Subscribes after the table is loaded, so data events apply to existing rows.
-            VspClient.Default.SubscribeToDataEvents(this.Session, this);
+            VspClient.Default.SubscribeToDataEvents(this.Session, this, SubscriberTarget.Collections);
             this.SubscriptionClasses.Add(VspDataHelper.XpoDictionary.GetClassInfo(typeof(DbUser)));
             this.SubscriptionClasses.Add(VspDataHelper.XpoDictionary.GetClassInfo(typeof(DbUserGroupItem)));
             this.SubscriptionClasses.Add(VspDataHelper.XpoDictionary.GetClassInfo(typeof(DbUserGroup)));
@@ -169,7 +169,7 @@ namespace ObvaTo.Forms
 
         private bool IsAllowedSystemNode(DbSystemNode dbSystemNode)
         {
-            return StatusInfo.Default.IsAllowedSystemNode(dbSystemNode.Id) && dbSystemNode.HasComponents(SetupComponent.Api);
+            return StatusInfo.Default.IsAllowedSystemNode(dbSystemNode.Id) && dbSystemNode.HasComponents(SetupComponent.Server);
         }
 
         private void StartSystemNode(int systemNodeId)

@@ -53,8 +53,8 @@ namespace ObvaTo.Forms
         public VspDbSettingControl()
         {
             this.InitializeComponent();
-            this.btnRefresh.Image = VspFormResource.Action_Refresh_16x16;
-            this.btnDbRefresh.Image = VspFormResource.Action_Refresh_16x16;
+            this.btnRefresh.Image = Properties.Resources.Action_Refresh_16x16;
+            this.btnDbRefresh.Image = Properties.Resources.Action_Refresh_16x16;
         }
         #endregion
 

@@ -108,7 +108,7 @@ namespace ObvaTo.Forms
             equipAnalysisSetStandard.Name = @"equipAnalysisSetStandard";
             equipAnalysisSetStandard.Session = Session;
 
-            comboStandart.Properties.PopupControl = ParentForm.As<IVspForm>().Engine.CreateDataControlPopupContainer(equipAnalysisSetStandard);
+            comboStandart.Properties.PopupControl = ((IVspForm)ParentForm).Engine.CreateDataControlPopupContainer(equipAnalysisSetStandard);
 
             comboStandart.Properties.PopupFormSize = new System.Drawing.Size(comboStandart.Width, 240);
             comboStandart.Properties.CloseOnLostFocus = true;
@@ -123,7 +123,7 @@ namespace ObvaTo.Forms
             equipAnalysisSetProject.Name = @"equipAnalysisSetProject";
             equipAnalysisSetProject.Session = Session;
 
-            comboProject.Properties.PopupControl = ParentForm.As<IVspForm>().Engine.CreateDataControlPopupContainer(equipAnalysisSetProject);
+            comboProject.Properties.PopupControl = ((IVspForm)ParentForm).Engine.CreateDataControlPopupContainer(equipAnalysisSetProject);
 
             comboProject.Properties.PopupFormSize = new System.Drawing.Size(comboProject.Width, 240);
             comboProject.Properties.CloseOnLostFocus = true;

@@ -1,5 +1,4 @@
 using ObvaTo.Data;
-using ObvaTo.Forms.SpDef;
 using ObvaTo.Services;
 using System;
 using System.Collections.Generic;
@@ -16,12 +15,10 @@ using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.LookAndFeel;
 using DevExpress.XtraEditors;
-using ObvaTo.Data.DbObjects;
 using System.Collections;
 using System.Data;
 using ObvaTo.Api;
 using DevExpress.XtraGrid;
-using DevExpress.XtraPrinting.Native;
 
 namespace ObvaTo.Forms
 {

@@ -6,10 +6,7 @@ using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
-using DevExpress.XtraGrid.Registrator;
 using DevExpress.XtraGrid.Views.Grid;
-using DevExpress.XtraGrid.Views.Layout.ViewInfo;
-using DevExpress.XtraGrid.Views.Tile;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
 using ObvaTo.Services.Clients;
@@ -158,17 +155,17 @@ namespace ObvaTo.Forms
             row[ColumnName] = strName;
             // архив
             string strDataSource = String.Empty;
-            if ( wrapEquipReport.DataSource.HasFlag(ReportDataSourceEnum.HourArhive) )
+            if ( wrapEquipReport.DataSource.HasFlag(ReportDataSourceEnum.HourArchive) )
             {
                 strDataSource += "Часовой архив";
             }
-            if ( wrapEquipReport.DataSource.HasFlag(ReportDataSourceEnum.DayArhive) )
+            if ( wrapEquipReport.DataSource.HasFlag(ReportDataSourceEnum.DayArchive) )
             {
                 // A separator is added only after an earlier part; for example hour and month
                 // flags give "Часовой архив, Месячный архив".
                 strDataSource += (StringHelper.IsNullOrWhiteSpace(strDataSource) ? "" : ", ") + "Суточный архив";
             }
-            if ( wrapEquipReport.DataSource.HasFlag(ReportDataSourceEnum.MonthArhive) )
+            if ( wrapEquipReport.DataSource.HasFlag(ReportDataSourceEnum.MonthArchive) )
             {
                 strDataSource += (StringHelper.IsNullOrWhiteSpace(strDataSource) ? "" : ", ") + "Месячный архив";
             }

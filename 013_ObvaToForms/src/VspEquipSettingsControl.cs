@@ -15,6 +15,7 @@ using System.Windows.Forms;
 using ObvaTo.Data;
 using ObvaTo.External;
 using ObvaTo.Services;
+using SpDef = ObvaTo.Data.SpDef;
 
 namespace ObvaTo.Forms
 {
@@ -46,7 +47,7 @@ namespace ObvaTo.Forms
             gridSettings.DataSource = tabSettings;
 
             VspFormCommonHelper.SetArchiveTimeStampLimits(timeStart.Properties);
-            VspFormCommonHelper.SetDateTimeFormat(timeStart.Properties, DateTimeAccuracyLevelEnum.Accuracy12Hour);
+            VspFormCommonHelper.SetDateTimeFormat(timeStart.Properties, DateTimeAccuracyLevelEnum.Hour);
         }
 
         public void RaiseChanged() => IsChanged = true;

@@ -78,7 +78,7 @@ namespace ObvaTo.Forms
                 ExternalConnectionTypeEnum.ObvaTo3, 0, new ObvaTo3SettingsControl(), "Настройки источника данных"));
 
             this.connectionsAll.Add(new ExternalConnectionItem(
-                ExternalConnectionTypeEnum.Dispatcher, 0, new GallezaDispatcherSettingsControl(), "Настройки источника данных"));
+                ExternalConnectionTypeEnum.GallezaDispatcher, 0, new GallezaDispatcherSettingsControl(), "Настройки источника данных"));
             
             this.connectionsAll.Add(new ExternalConnectionItem(
                 ExternalConnectionTypeEnum.AlritroExcel, 0, new AlritroExcel.AlritroExcelSettingsControl(), "Настройки источника данных"));

@@ -1,7 +1,6 @@
 using DevExpress.Xpo;
 using DevExpress.XtraEditors;
 using ObvaTo.Data;
-using ObvaTo.Data.Operations;
 using ObvaTo.Data.Transport;
 using ObvaTo.Guardant;
 using ObvaTo.Services;
@@ -91,10 +90,10 @@ namespace ObvaTo.Forms
         {
             if (IsModerator())
             {
-                // The license is reloaded only when the wizard returns ErrorEnum.None. Any other
+                // The license is reloaded only when the wizard returns ErrorEnum.Ok. Any other
                 // return, or a non-ErrorEnum one, leaves the display as it is.
                 if (VspFormManager.OpenForm<VspFormLicenseWizard>(this, VspFormShowTypeEnum.Dialog, VspFormReasonTypeEnum.Default) is ErrorEnum err)
-                    if (err == ErrorEnum.None)
+                    if (err == ErrorEnum.Ok)
                         butGetLicense_Click(this, EventArgs.Empty);
             }
         }
@@ -174,14 +173,14 @@ namespace ObvaTo.Forms
 
                     if (work.Type == VspFormAboutWorkTypeEnum.GetLicense)
                     {
-                        e.Result = ServiceHelper.DoInClient(licenseSystemNode, VspMessageEndPointTypeEnum.ServerClientCommon, e.CancellationToken, (client, endPointSender, endPointRecipient, cancellationToken) =>
+                        e.Result = ServiceHelper.DoInClient(licenseSystemNode, VspMessageEndPointTypeEnum.Client, e.CancellationToken, (client, endPointSender, endPointRecipient, cancellationToken) =>
                         {
                             return VspLicense.LoadFromService(client, endPointSender, endPointRecipient, token, cancellationToken);
                         });
                     }
                     else if (work.Type == VspFormAboutWorkTypeEnum.RemoveLicense)
                     {
-                        e.Result = ServiceHelper.DoInClient(licenseSystemNode, VspMessageEndPointTypeEnum.ServerClientCommon, e.CancellationToken, (client, endPointSender, endPointRecipient, cancellationToken) =>
+                        e.Result = ServiceHelper.DoInClient(licenseSystemNode, VspMessageEndPointTypeEnum.Client, e.CancellationToken, (client, endPointSender, endPointRecipient, cancellationToken) =>
                         {
                             return RemoveLicense(client, endPointSender, endPointRecipient, cancellationToken);
                         });
@@ -235,10 +234,10 @@ namespace ObvaTo.Forms
                 {
                     // A missing or non-error result, including an exception swallowed in
                     // worker_Work, is reported as a generic error.
-                    var result = e.Result is ErrorEnum err ? err : ErrorEnum.error;
+                    var result = e.Result is ErrorEnum err ? err : ErrorEnum.Error;
                     switch (result)
                     {
-                        case ErrorEnum.None:
+                        case ErrorEnum.Ok:
                             XtraMessageBox.Show(this, @"Операция выполнена успешно.", VspFormManager.AppCaptionName, MessageBoxButtons.OK, MessageBoxIcon.Information);
                             // The reload is posted instead of called, so it starts after this
                             // completion handler has returned.

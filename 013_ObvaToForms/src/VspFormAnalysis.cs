@@ -197,7 +197,7 @@ namespace ObvaTo.Forms
             barAnalysisSettingTuple_EditValueChanged(this, EventArgs.Empty);
 
             SetText();
-            VspClient.Default.SubscribeToDataEvents(DataSession.SessionSpDef, this);
+            VspClient.Default.SubscribeToDataEvents(DataSession.SessionSpDef, this, SubscriberTarget.Collections);
             SubscriptionClasses.Add(VspDataHelper.XpoClasses.DbMeasureScheme);
             SubscriptionClasses.Add(VspDataHelper.XpoClasses.DbMeasureSchemeAnalysisSetting);
             OnUserRightsChanged();
@@ -326,7 +326,7 @@ namespace ObvaTo.Forms
 
                     case TypeCode.DateTime:
                         column.DisplayFormat.FormatType = FormatType.DateTime;
-                        column.DisplayFormat.FormatString = ats.GetDateTimeFormatView(DateTimeAccuracyLevelEnum.Default);
+                        column.DisplayFormat.FormatString = ats.GetDateTimeFormatView(DateTimeAccuracyLevelEnum.None);
                         column.ColumnEdit = repositoryDateTime;
                         break;
                 }
@@ -354,7 +354,7 @@ namespace ObvaTo.Forms
                 AddLineSeries(timeField, each);
             }
             // Zeros in the time format are replaced with "A" in the crosshair header pattern.
-            chartControl.CrosshairOptions.GroupHeaderPattern = timeField.Caption + " : " + ats.GetDateTimeFormatXRBinding(DateTimeAccuracyLevelEnum.Default).Replace("0", "A");
+            chartControl.CrosshairOptions.GroupHeaderPattern = timeField.Caption + " : " + ats.GetDateTimeFormatXRBinding(DateTimeAccuracyLevelEnum.None).Replace("0", "A");
             chartControl.CrosshairOptions.ShowArgumentLabels = true;
 
             if (chartControl.Diagram is XYDiagram diagram)
@@ -420,7 +420,7 @@ namespace ObvaTo.Forms
         /// </summary>
         private void UpdateAxisX(XYDiagram diagram, ArchiveTimeSpan timeSpan)
         {
-            diagram.AxisX.Label.TextPattern = timeSpan.GetDateTimeFormatXRBinding(DateTimeAccuracyLevelEnum.Default);
+            diagram.AxisX.Label.TextPattern = timeSpan.GetDateTimeFormatXRBinding(DateTimeAccuracyLevelEnum.None);
             switch (timeSpan.Type)
             {
                 case ArchiveTimeSpanTypeEnum.Empty: diagram.AxisX.DateTimeScaleOptions.MeasureUnit = DateTimeMeasureUnit.Second; break;
@@ -575,7 +575,7 @@ namespace ObvaTo.Forms
 
         private void UpdateDateTimeEditors()
         {
-            DateTimeAccuracyLevelEnum accuracy = DateTimeAccuracyLevelEnum.Default;
+            DateTimeAccuracyLevelEnum accuracy = DateTimeAccuracyLevelEnum.None;
             string format = GetSelectedArchiveTimeSpan().GetDateTimeFormatEdit(accuracy);
 
             repTimeStart.BeginUpdate();

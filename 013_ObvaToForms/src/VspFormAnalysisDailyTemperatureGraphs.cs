@@ -266,7 +266,7 @@ namespace ObvaTo.Forms
 
         EquipSettingsInfo equipSettings;
         if (!equipSettingsData.TryGetValue(measureScheme.NodeEquipId.EquipId.Id, out equipSettings) ||
-          equipType.CheckEquipSettings(equipSettings, EquipSettingsCheckReasonEnum.IntegrationTGraph, true) != EquipSettingsCheckResultEnum.Success)
+          equipType.CheckEquipSettings(equipSettings, EquipSettingsCheckReasonEnum.IntegrationTGraph, true) != EquipSettingsCheckResultEnum.Ok)
         {
           result.SetError(measureScheme, "Не заданы настройки прибора");
           return false;
@@ -630,8 +630,8 @@ namespace ObvaTo.Forms
             continue;
           }
 
-          var directChannel = schemeInfo.FindChannel(SchemeChannelTypeEnum.DirectPipe, 1);
-          var reversChannel = schemeInfo.FindChannel(SchemeChannelTypeEnum.ReversPipe, 1);
+          var directChannel = schemeInfo.Channels.FirstOrDefault(c => c.Key.Equals(new SchemeChannelKey(SchemeChannelTypeEnum.DirectPipe, 1)));
+          var reversChannel = schemeInfo.Channels.FirstOrDefault(c => c.Key.Equals(new SchemeChannelKey(SchemeChannelTypeEnum.ReversPipe, 1)));
 
           if (directChannel == null || reversChannel == null)
           {

@@ -34,9 +34,9 @@ namespace ObvaTo.Forms
             this.barItemTimeEnd.EditValue = DateTime.Now.Date;
 
             VspFormCommonHelper.SetArchiveTimeStampLimits(this.repTimeStart);
-            VspFormCommonHelper.SetDateTimeFormat(this.repTimeStart, DateTimeAccuracyLevelEnum.Seconds);
+            VspFormCommonHelper.SetDateTimeFormat(this.repTimeStart, DateTimeAccuracyLevelEnum.Second);
             VspFormCommonHelper.SetArchiveTimeStampLimits(this.repTimeEnd);
-            VspFormCommonHelper.SetDateTimeFormat(this.repTimeEnd, DateTimeAccuracyLevelEnum.Seconds);
+            VspFormCommonHelper.SetDateTimeFormat(this.repTimeEnd, DateTimeAccuracyLevelEnum.Second);
 
             this.vspPrintHelper.Component = this.gridControl;
             this.vspPrintHelper.CreateMenu(this.bar1, null);
@@ -282,7 +282,7 @@ namespace ObvaTo.Forms
                 var settings = EquipSettingsInfo.LoadEquipSettingsLast(dbEquip);
                 // Device settings are needed below to decode parameter values into display text,
                 // so the load stops unless the check succeeds.
-                if (equipType.CheckEquipSettings(settings, EquipSettingsCheckReasonEnum.Workplace, false) != EquipSettingsCheckResultEnum.Success)
+                if (equipType.CheckEquipSettings(settings, EquipSettingsCheckReasonEnum.Workplace, false) != EquipSettingsCheckResultEnum.Ok)
                 {
                     throw new UserException("Не заданы настройки прибора.");
                 }
@@ -315,7 +315,7 @@ namespace ObvaTo.Forms
                     {
                         Type = itemSet.Item1,
                         Set = dbSet,
-                        Params = dbSet.GetEquipSetParams(dbEquip)
+                        Params = SetHelper.GetEquipSetParams(dbSet, dbEquip)
                     });
                 }
 

@@ -4,8 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using DevExpress.XtraEditors;
 using ObvaTo.Data;
-using ObvaTo.Data.CS;
-using ObvaTo.Data.Customizing;
 using System.Linq;
 
 namespace ObvaTo.Forms {

@@ -46,10 +46,10 @@ namespace ObvaTo.Forms
 			barItemTimeEnd.EditValue = DateTime.Now.Date;
 
 			VspFormCommonHelper.SetArchiveTimeStampLimits(repTimeStart);
-			VspFormCommonHelper.SetDateTimeFormat(repTimeStart,DateTimeAccuracyLevelEnum.Normal);
+			VspFormCommonHelper.SetDateTimeFormat(repTimeStart,DateTimeAccuracyLevelEnum.None);
 
 			VspFormCommonHelper.SetArchiveTimeStampLimits(repTimeEnd);
-			VspFormCommonHelper.SetDateTimeFormat(repTimeEnd, DateTimeAccuracyLevelEnum.Normal);
+			VspFormCommonHelper.SetDateTimeFormat(repTimeEnd, DateTimeAccuracyLevelEnum.None);
 
 			foreach (GridColumn column in gridView.Columns)
 			{
@@ -63,7 +63,7 @@ namespace ObvaTo.Forms
 
 			var barItemLink = popupMenu1.ItemLinks.First(c => c.Item == barItemNewEquipList);
 			barItemLink.BeginGroup = true;
-			RegBarGroupItemLink(barItemLink);
+			RegBarGroupItemLink(barItemLink, null);
 
 			RegBarGroupItemLink
 			(

@@ -216,8 +216,8 @@ namespace ObvaTo.Forms
 					throw new UserException("Время начала периода позже окончания периода");
 				}
 				List<DbMeasureScheme> checkMeasureSchemes = null;
-				ArchiveTimeStamp timeStampStart = new ArchiveTimeStamp(ArchiveTimeSpan.ArchiveSpans[ArchiveTypeEnum.Hours], data.TimeStart);
-				ArchiveTimeStamp timeStampEnd = new ArchiveTimeStamp(ArchiveTimeSpan.ArchiveSpans[ArchiveTypeEnum.Hours], data.TimeEnd);
+				ArchiveTimeStamp timeStampStart = new ArchiveTimeStamp(ArchiveTimeSpan.ArchiveSpans[ArchiveTypeEnum.Hour], data.TimeStart);
+				ArchiveTimeStamp timeStampEnd = new ArchiveTimeStamp(ArchiveTimeSpan.ArchiveSpans[ArchiveTypeEnum.Hour], data.TimeEnd);
 
 				TemperatureGraphAnalysisProperties.FromDb(dataSession.SessionSpDef);
 				Dictionary<int, EquipSettingsInfo> equipSettingses = EquipSettingsInfo.LoadEquipSettingsLast(dataSession.SessionSpDef, measureSchemes.Select(it => it.NodeEquipId?.EquipId).Where(it => it != null).Distinct());
@@ -251,7 +251,7 @@ namespace ObvaTo.Forms
 					}
 					EquipSettingsInfo equipSettings;
 					if(!equipSettingses.TryGetValue(measureScheme.NodeEquipId.EquipId.Id, out equipSettings) ||
-						equipType.CheckEquipSettings(equipSettings, EquipSettingsCheckReasonEnum.ReadArchive, true) != EquipSettingsCheckResultEnum.Completed)
+						equipType.CheckEquipSettings(equipSettings, EquipSettingsCheckReasonEnum.ReadArchive, true) != EquipSettingsCheckResultEnum.Ok)
 					{
 						result.SetError(measureScheme, "Не заданы настройки прибора");
 						continue;
@@ -333,7 +333,7 @@ namespace ObvaTo.Forms
 						continue;
 					}
 
-					XPClassInfo classInfo = scheme.GetXPClassInfo(dataSession, ArchiveTypeEnum.Hours);
+					XPClassInfo classInfo = scheme.GetXPClassInfo(dataSession, ArchiveTypeEnum.Hour);
 					// If the hourly archive table for this scheme is missing, every remaining
 					// point in the group gets the error.
 					if (!VspDataHelper.StorageTableExists(dataSession.SessionSpData, classInfo))
@@ -924,7 +924,7 @@ namespace ObvaTo.Forms
                 property = new DbCustomProperty(session);
                 property.Name = propertyName;
                 property.Code = propertyName;
-                property.DataType = (byte)CustomPropertyTypeEnum.Float;
+                property.DataType = (byte)CustomPropertyTypeEnum.Double;
                 property.ObjectTypes = (byte)CustomPropertyObjectTypeEnum.MeasureScheme;
                 property.UseValues = false;
             }

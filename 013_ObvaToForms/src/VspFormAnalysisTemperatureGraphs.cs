@@ -517,7 +517,7 @@ namespace ObvaTo.Forms
 				// every balance group that contains it.
 				foreach (DbBalanceGroup balanceGroup in balanceGroups)
 				{
-					foreach (int measureSchemeId in StatusInfo.Default.GetMeasureSchemesByBalanceGroup(balanceGroup.Id))
+					foreach (int measureSchemeId in StatusInfo.Default.GetMeasureSchemesByBalanceGroup(balanceGroup.Id, true, BalanceSubGroupEnum.All))
 					{
 						if (!balanceGroupsByMeasureScheme.TryGetValue(measureSchemeId, out HashSet<DbBalanceGroup> groups))
 						{

@@ -18,6 +18,7 @@ using ObvaTo.Drivers;
 using ObvaTo.Guardant;
 using ObvaTo.Services;
 using ObvaTo.Services.Clients;
+using SpDef = ObvaTo.Data.SpDef;
 
 namespace ObvaTo.Forms
 {
@@ -112,7 +113,7 @@ namespace ObvaTo.Forms
 
             foreach (ComPortSpeedEnum speedValue in SerialPortHelper.AsdvComPortSpeeds)
                 comboAsdvSpeed.Properties.Items.Add((int)speedValue);
-            comboAsdvSpeed.SelectedItem = speed ?? (int)ComPortSpeedEnum.CBR_115200;
+            comboAsdvSpeed.SelectedItem = speed ?? (int)ComPortSpeedEnum.s115200;
 
             // A saved timeout that does not parse falls back to 3 seconds; the spin edit itself
             // limits the value to 1..60.
@@ -121,7 +122,7 @@ namespace ObvaTo.Forms
             else spinAsdvTimeOut.Value = 3;
 
             int defaultSystemNodeId = SystemNodeHelper.GetDefaultSystemNodeId(Session.GetObjectByKey<SpDef.DbUser>(VspClient.Default.UserId));
-            VspFormCommonHelper.UpdateComboBoxSystemNode(comboSystemNode, Session, SetupComponent.Self, defaultSystemNodeId);
+            VspFormCommonHelper.UpdateComboBoxSystemNode(comboSystemNode, Session, SetupComponent.Server, defaultSystemNodeId);
 
             treeArchives.MultiCheck = true;
             treeArchives.OnAfterLoadData();
@@ -194,7 +195,7 @@ namespace ObvaTo.Forms
             // neither still holds the file.
             if (worker.IsWork)
                 worker.Abort(true);
-            dsHelper.Stop();
+            dsHelper.Stop(ErrorEnum.UserCanceled);
 
             // Если файл создавался на время работы, то его нужно перенести
             if (!StringHelper.IsNullOrWhiteSpace(work.FilePath) && work.FilePath.StartsWith(VspGlobal.GetPath(VspPathInfo.Create(VspPathStoreEnum.Queues, VspPathEnum.AsdvTemp)), true, VspGlobal.CultureRu)
@@ -313,7 +314,7 @@ namespace ObvaTo.Forms
                         return false;
                     }
 
-                    int speed = (int)ComPortSpeedEnum.CBR_115200;
+                    int speed = (int)ComPortSpeedEnum.s115200;
                     if (!int.TryParse(comboAsdvSpeed.Text, out speed))
                     {
                         XtraMessageBox.Show(this, "Не указана скорость обмена.", VspFormManager.AppCaptionName, MessageBoxButtons.OK, MessageBoxIcon.Information);
@@ -443,13 +444,13 @@ namespace ObvaTo.Forms
                         // Any unexpected index is treated as "use the reader's own settings".
                         default:
                         case 0:
-                            work.AsdvClearType = AsdvReaderClearTypeEnum.AsdvSetings;
+                            work.AsdvClearType = AsdvReaderClearTypeEnum.Auto;
                             break;
                         case 1: 
-                            work.AsdvClearType = AsdvReaderClearTypeEnum.AsdvEnableClearMemory;
+                            work.AsdvClearType = AsdvReaderClearTypeEnum.AlwaysClear;
                             break;
                         case 2: 
-                            work.AsdvClearType = AsdvReaderClearTypeEnum.AsdvDisableClearMemory;
+                            work.AsdvClearType = AsdvReaderClearTypeEnum.DontClear;
                             break;
                     }
                 }
@@ -569,24 +570,9 @@ namespace ObvaTo.Forms
                     {
                         worker.SetProgress("Инициализация...");
 
-                        // Создаём временный файл
-                        AsdvReader reader = new AsdvReader();
-                        // The timeout is given in milliseconds: 3 seconds becomes 3000. The reader
-                        // creates the temporary file and returns an open stream to it.
-                        AsdvReaderDataResult result = reader.ReadAsdvData(work.ComPortName,  
-                            work.ComSpeed, (uint)(work.TimeOut * 1000), VspPathInfo.Create(VspPathStoreEnum.Queues, VspPathEnum.AsdvTemp), 
-                            work.AsdvClearType, e);
-
-                        if (result.Error != ErrorEnum.None)
-                        {
-                            e.Result = result.Error;
-                            return;
-                        }
-
-                        // The temporary file path replaces FilePath so the close handler can move
-                        // it later.
-                        stream = result.Stream;
-                        work.FilePath = result.FilePath;
+                        // The adapter reader (011's AsdvReader) is not in this build: 011 excludes it (written against
+                        // another AsReader version, byte stuffing unknown). Reading the adapter's files still works.
+                        throw new NotSupportedException("Чтение данных из адаптера АСДВ в этой версии недоступно. Загрузите файл, считанный адаптером.");
                     }
                     else
                     {
@@ -610,7 +596,7 @@ namespace ObvaTo.Forms
                     // A licence is requested if either a licence node or a token is stored.
                     if (licNode != null || token != null)
                     {
-                        VspMessageEndPoint senderEP = new VspMessageEndPoint(VspMessageEndPointTypeEnum.VspApp, VspClient.Default.SystemNodeId);
+                        VspMessageEndPoint senderEP = new VspMessageEndPoint(VspMessageEndPointTypeEnum.Client, VspClient.Default.SystemNodeId);
                         VspMessageEndPoint recipientEP = new VspMessageEndPoint(VspMessageEndPointTypeEnum.System, licNode.Id);
                         work.License = VspLicense.LoadFromService(VspClient.Default, senderEP, recipientEP, token, e.CancellationToken);
                     }
@@ -693,7 +679,7 @@ namespace ObvaTo.Forms
 
             // Задание выполняется ошибочно
             ErrorEnum error = (e.Result is ErrorEnum) ? (ErrorEnum)e.Result : ((AsdvReaderDataResult)e.Result).Error;
-            if (error != ErrorEnum.None)
+            if (error != ErrorEnum.Ok)
             {
                 // "No devices" cases are shown as information rather than as errors with a code.
                 if (error == ErrorEnum.NoEquipsInFile || error == ErrorEnum.NoEquipsInFileWithArchives)
@@ -815,7 +801,7 @@ namespace ObvaTo.Forms
                         else values[1] = "Неизвестный тип прибора";
 
                         // Проверяем состояние драйвера
-                        if (error == ErrorEnum.None && equip.Driver != null && 
+                        if (error == ErrorEnum.Ok && equip.Driver != null && 
                             !VspGlobal.IsDebug && equip.Driver.EquipTypeInfo.State != UsageStateEnum.Release)
                         {
                             // Отладочные типы приборов допустимы только при разрешении в настройках
@@ -828,14 +814,14 @@ namespace ObvaTo.Forms
                             error = ErrorEnum.CannotConnectToLicenseServices;
                         // The licence check ignores connection type because the licence does not
                         // list them in detail.
-                        if (error == ErrorEnum.None && equip.Driver != null && !VspLicenseHelper.IsAllowedEquipType(work.License, equip.Driver.EquipTypeInfo.Code, ConnectionTypeEnum.Invalid)) //no detailed types in license
+                        if (error == ErrorEnum.Ok && equip.Driver != null && !VspLicenseHelper.IsAllowedEquipType(work.License, equip.Driver.EquipTypeInfo.Code, ConnectionTypeEnum.Invalid)) //no detailed types in license
                             error = ErrorEnum.EquipTypeLicenseNotAllowed;
 
                         // Проверяем что данные по параметру разрешены
                         string itemDesc;
                         // Tables without table info are marked as data that is disabled for this
                         // type.
-                        if (error == ErrorEnum.None && archiveTable.TableInfoBag.TableInfo != null)
+                        if (error == ErrorEnum.Ok && archiveTable.TableInfoBag.TableInfo != null)
                         {
                             ArchiveTypeEnum archiveType;
                             // Archive tables are named by their archive period; other tables by
@@ -879,14 +865,14 @@ namespace ObvaTo.Forms
                         }
                         else
                         {
-                            if (error == ErrorEnum.None)
+                            if (error == ErrorEnum.Ok)
                                 error = ErrorEnum.DataForTypeIsDisabled;
                             itemDesc = "Не доступно";
                         }
                         values[2] = itemDesc;
 
                         // Отображаем ошибку
-                        if (error == ErrorEnum.None)
+                        if (error == ErrorEnum.Ok)
                         {
                             values[3] = "";
                             // UnknownError is used as the "ready to save" marker that
@@ -904,7 +890,7 @@ namespace ObvaTo.Forms
 
                         // Добавляем элемент
                         TreeListNode node = treeArchives.ObjectNodes.Add(archiveTable, null, values);
-                        if (error == ErrorEnum.None)
+                        if (error == ErrorEnum.Ok)
                             node.Checked = true;
                         else
                             treeArchives.DisabledNodes.Add(node);
@@ -943,7 +929,7 @@ namespace ObvaTo.Forms
             TreeListNode node = treeArchives.ObjectNodes[task.EquipTable.Table];
             node.Checked = false;
             treeArchives.SetEnableNode(node, false);
-            if (task.EquipTable.Table.Error == ErrorEnum.None)
+            if (task.EquipTable.Table.Error == ErrorEnum.Ok)
                 node.SetValue(colState, "Данные успешно сохранены");
             else
                 node.SetValue(colState, $"Ошибка {(int)task.EquipTable.Table.Error}: {VspCommonHelper.GetDescription(task.EquipTable.Table.Error)}");
@@ -957,7 +943,7 @@ namespace ObvaTo.Forms
                 if (needClose)
                     return;
 
-                bool haveErrors = work.EquipTables.Any(c => c.Table.Error != ErrorEnum.None);
+                bool haveErrors = work.EquipTables.Any(c => c.Table.Error != ErrorEnum.Ok);
                 if (!haveErrors)
                     XtraMessageBox.Show(this, "Все данные были успешно сохранены.", VspFormManager.AppCaptionName, MessageBoxButtons.OK, MessageBoxIcon.Information);
                 else XtraMessageBox.Show(this, "В процессе сохранения данных были обнаружены ошибки.", VspFormManager.AppCaptionName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -968,7 +954,7 @@ namespace ObvaTo.Forms
                     work.ResultPath = VspPathInfo.Create(VspPathStoreEnum.Queues, VspPathEnum.Login);
                     // An EquipId of zero is treated as "not registered"; the first saved table
                     // with a real id becomes the form result.
-                    ArchiveEquipTable equipTable = work.EquipTables.FirstOrDefault(c => c.Table.Error == ErrorEnum.None && c.Equip.EquipId != 0);
+                    ArchiveEquipTable equipTable = work.EquipTables.FirstOrDefault(c => c.Table.Error == ErrorEnum.Ok && c.Equip.EquipId != 0);
                     if (equipTable != null)
                         Params.Result = equipTable.Equip.Id;
                     needClose = true;
@@ -982,7 +968,7 @@ namespace ObvaTo.Forms
             if (args.Response is DsSaveDataResponseContent && args.Task is DsHelperTaskSaveData)
             {
                 DsSaveDataResponseContent content = (DsSaveDataResponseContent)args.Response;
-                if (content.Error == ErrorEnum.None)
+                if (content.Error == ErrorEnum.Ok)
                 {
                     // Меняем идентификатор прибора, если был задан
                     if (content.EquipId != null)
@@ -1018,12 +1004,12 @@ namespace ObvaTo.Forms
                     case DataEventTypeEnum.Update:
                         SpDef.DbSystemNode systemNode = Session.GetObjectByKey<SpDef.DbSystemNode>(args.Id, true);
                         break;
-                    case DataEventTypeEnum.Delete:
+                    case DataEventTypeEnum.Remove:
                         break;
                 }
                 // The combo box is rebuilt from the session for both update and delete events; the
                 // branches above do not change the list on their own.
-                VspFormCommonHelper.UpdateComboBoxSystemNode(comboSystemNode, Session, SetupComponent.Self);
+                VspFormCommonHelper.UpdateComboBoxSystemNode(comboSystemNode, Session, SetupComponent.Server, null);
             }
         }
 

@@ -27,7 +27,6 @@ using ObvaTo.Guardant;
 using ObvaTo.Services;
 using ObvaTo.Services.Clients;
 using ObvaTo.Services.Remote.Soft;
-using ObvaTo.Win;
 using GridFixedStyle = DevExpress.XtraGrid.Columns.FixedStyle;
 using TreeFixedStyle = DevExpress.XtraTreeList.Columns.FixedStyle;
 using VspBarManager = DevExpress.XtraBars.BarManager;
@@ -567,7 +566,7 @@ namespace ObvaTo.Forms
             }
             // Reports are built only after a successful poll; a cancel or error from the poll form
             // stops here.
-            if (PollDataFromEquip(VspFormManager.MainForm, equip, null) != ErrorEnum.Success)
+            if (PollDataFromEquip(VspFormManager.MainForm, equip, null) != ErrorEnum.Ok)
             {
                 return;
             }
@@ -621,7 +620,7 @@ namespace ObvaTo.Forms
 
         #region Grid/Tree
 
-        public static SortOrder DxSortToWinSort(ColumnSortOrder sort)
+        public static SortOrder DxSortToWinSort(this ColumnSortOrder sort)
         {
             switch (sort)
             {
@@ -631,7 +630,7 @@ namespace ObvaTo.Forms
             }
         }
 
-        public static ColumnSortOrder WinSortToDxSort(SortOrder sort)
+        public static ColumnSortOrder WinSortToDxSort(this SortOrder sort)
         {
             switch (sort)
             {
@@ -642,7 +641,7 @@ namespace ObvaTo.Forms
 
         }
 
-        public static FixedStyleEnum DxFixedGridToVsp(GridFixedStyle val)
+        public static FixedStyleEnum DxFixedGridToVsp(this GridFixedStyle val)
         {
             switch (val)
             {
@@ -662,7 +661,7 @@ namespace ObvaTo.Forms
             }
         }
 
-        public static FixedStyleEnum DxFixedTreeToVsp(TreeFixedStyle val)
+        public static FixedStyleEnum DxFixedTreeToVsp(this TreeFixedStyle val)
         {
             switch (val)
             {
@@ -726,7 +725,7 @@ namespace ObvaTo.Forms
                         var password = CryptHelper.CryptStringToStringUTF8(connectResult.AuthorizationResult.DomainUpdateProperties.Password, true, false, null);
                         // Connection settings are passed encrypted on the command line so the
                         // update process can reconnect to the same server.
-                        ObvaToWin32.StartProcess(Application.ExecutablePath, "/ClientUpdate /Setting=" + CryptHelper.Crypt(VspClient.Default.ConnectionInfo.ToXml()), domain, user, password);
+                        ObvaToWin32.StartProcess(Application.ExecutablePath, "/ClientUpdate /Setting=" + CryptHelper.Crypt(VspClient.Default.ConnectionInfo.ToXml().ToString()), domain, user, password);
                     }
                     else
                     {
@@ -736,7 +735,7 @@ namespace ObvaTo.Forms
                         // prompt throws, which lands in the catch below.
                         processInfo.Verb = "runas";
                         processInfo.FileName = Application.ExecutablePath;
-                        processInfo.Arguments = $"/ClientUpdate /Setting={CryptHelper.Crypt(VspClient.Default.ConnectionInfo.ToXml())}";
+                        processInfo.Arguments = $"/ClientUpdate /Setting={CryptHelper.Crypt(VspClient.Default.ConnectionInfo.ToXml().ToString())}";
                         Process.Start(processInfo);
                     }
 
@@ -1329,10 +1328,6 @@ namespace ObvaTo.Forms
                 {
                     baseObjects.Add(equipSet.Set);
                 }
-                else if (obj is ObjectEquipSymbolScheme equipSymbolScheme)
-                {
-                    baseObjects.Add(equipSymbolScheme.SymbolScheme);
-                }
             }
 
             return VspClient.Default.GetObjectsToDelete(baseObjects);
@@ -1554,7 +1549,7 @@ namespace ObvaTo.Forms
                 {
                     // An update is offered only for a Custom result that has both changes and
                     // packages.
-                    if (updateResult.Error == CheckUpdateResponseModel.CheckUpdateResponseResultEnum.Custom
+                    if (updateResult.Error == CheckUpdateResponseModel.CheckUpdateResponseResultEnum.IsAvailable
                         && updateResult.Changes?.Count > 0 && updateResult.Packages?.Count > 0)
                     {
                         resultForShow = updateResult;
@@ -1570,7 +1565,7 @@ namespace ObvaTo.Forms
                         {
                             VspFormManager.OpenForm<VspFormUpdateInfo>(parentForm, VspFormShowTypeEnum.Dialog, VspFormReasonTypeEnum.Default, updateResult);
                         }
-                        else if (updateResult.Error == CheckUpdateResponseModel.CheckUpdateResponseResultEnum.NoUpdates)
+                        else if (updateResult.Error == CheckUpdateResponseModel.CheckUpdateResponseResultEnum.ActualVersion)
                         {
                             XtraMessageBox.Show(parentForm, "Установлена последняя версия Взлет СП.", VspFormManager.AppCaptionName, MessageBoxButtons.OK, MessageBoxIcon.Information);
                         }

@@ -11,7 +11,7 @@ using ObvaTo.Services.Clients;
 
 namespace ObvaTo.Forms
 {
-	public partial class VspFormCustomProperty : Forms.VspForm, ISubscriberToObject
+	public partial class VspFormCustomProperty : VspForm, ISubscriberToObject
 	{
 		#region Support
 

@@ -13,7 +13,6 @@ using ObvaTo.Data;
 using ObvaTo.External;
 using ObvaTo.External.ObvaTo4;
 using ObvaTo.Services.Clients;
-using ObvaTo.Services.Clients.VspServer;
 
 namespace ObvaTo.Forms
 {
@@ -76,7 +75,7 @@ namespace ObvaTo.Forms
             ExternalConnectionObvaTo4 connection = new ExternalConnectionObvaTo4(
                 new ExternalConnectionSettingsObvaTo4
                 {
-                    SourceType = ObvaTo4SourceTypeEnum.CurrentDb,
+                    SourceType = ObvaTo4SourceTypeEnum.Database,
                     Client = VspClient.Default
                 });
             connection.Open(true);
@@ -327,7 +326,7 @@ namespace ObvaTo.Forms
                 }
 
                 ExternalConnectionSettingsObvaTo4 currentConnectionSettings = new ExternalConnectionSettingsObvaTo4();
-                currentConnectionSettings.SourceType = ObvaTo4SourceTypeEnum.OutputFile;
+                currentConnectionSettings.SourceType = ObvaTo4SourceTypeEnum.File;
                 currentConnectionSettings.FilePath = textFilePath.Text;
                 currentConnectionSettings.Mode = ExternalConnectionModeEnum.WithoutSync;
                 work.ConnectionDestination = new ExternalConnectionObvaTo4(currentConnectionSettings);
@@ -389,7 +388,7 @@ namespace ObvaTo.Forms
 
                     ws.ConnectionSource.LoadTables(ws);
 
-                    e.Result = ErrorEnum.None;
+                    e.Result = ErrorEnum.Ok;
                 }
                 else
                 {
@@ -411,7 +410,7 @@ namespace ObvaTo.Forms
                     {
                         thread.SetProgress("Экспорт описаний...");
                         ws.ConnectionDestination.SaveDefines(ws);
-                        defines.Error = ErrorEnum.None;
+                        defines.Error = ErrorEnum.Ok;
                         thread.SetProgress(defines);
                     }
                     
@@ -424,7 +423,7 @@ namespace ObvaTo.Forms
                         try
                         {
                             //обработка данных архивов
-                            ErrorEnum error = ErrorEnum.None;
+                            ErrorEnum error = ErrorEnum.Ok;
                             foreach (var item in ewi.Objects)
                             {
                                 if (item is ExternalEquipTable currentEquipTable)
@@ -448,7 +447,7 @@ namespace ObvaTo.Forms
                                         // The loop stops at the first part that sets an error, so
                                         // later parts of the same table are not loaded once one
                                         // part fails.
-                                        for (int part = 0; part < partCount && error == ErrorEnum.None; part++)
+                                        for (int part = 0; part < partCount && error == ErrorEnum.Ok; part++)
                                         {
                                             //загрузка данных по одной из доступных источников
                                             DataTable dt = ws.ConnectionSource.LoadDataTable(ws, item, partCount > 1 ? (int?) part : null);
@@ -458,7 +457,7 @@ namespace ObvaTo.Forms
                                                 // Only the first item error is kept for the work
                                                 // item, so a later error does not overwrite the
                                                 // original cause.
-                                                if (error == ErrorEnum.None) 
+                                                if (error == ErrorEnum.Ok) 
                                                     error = item.Error;
                                             }
                                             else if (dt != null)
@@ -469,7 +468,7 @@ namespace ObvaTo.Forms
                                                     DataColumn colTimeStamp;
                                                     if (currentEquipTable.PollDataType.HasAnyArchive())
                                                     {
-                                                        if ((colTimeStamp = dt.Columns[SpData.DbBaseArchive.StoreFields.TimeStamp]) != null)
+                                                        if ((colTimeStamp = dt.Columns[Data.SpData.DbBaseArchive.StoreFields.TimeStamp]) != null)
                                                         {
                                                             // The archive timestamp column holds an int that
                                                             // ArchiveTimeStamp turns into a DateTime using the
@@ -487,7 +486,7 @@ namespace ObvaTo.Forms
                                                     }
                                                     else if (currentEquipTable.PollDataType.HasAnyCurrent())
                                                     {
-                                                        if ((colTimeStamp = dt.Columns[SpData.DbTable_CurVal_ParamsBase.StoreFields.PollTimeUtc]) != null)
+                                                        if ((colTimeStamp = dt.Columns[Data.SpData.DbTable_CurVal_ParamsBase.StoreFields.PollTimeUtc]) != null)
                                                         {
                                                             DateTime recordValue = dt.Rows.Cast<DataRow>().Select(c => c.Field<DateTime>(colTimeStamp)).Min();
                                                             if (minPollDataTime == null || recordValue < minPollDataTime.Value)
@@ -496,7 +495,7 @@ namespace ObvaTo.Forms
                                                     }
                                                     //сохранение данных в запись по одной из доступных источников
                                                     ws.ConnectionDestination.SaveDataTable(ws, item, dt, partCount > 1 ? (int?) part : null, part == partCount - 1, ref minPollDataTime);
-                                                    if (item.Error != ErrorEnum.None) 
+                                                    if (item.Error != ErrorEnum.Ok) 
                                                         error = item.Error;
                                                     localCounter += dt.Rows.Count;
                                                     dt.Dispose();
@@ -537,7 +536,7 @@ namespace ObvaTo.Forms
                     }
 
                     thread.SetProgress("Завершение...");
-                    e.Result = ErrorEnum.None;
+                    e.Result = ErrorEnum.Ok;
                 }
             }
             catch
@@ -575,7 +574,7 @@ namespace ObvaTo.Forms
                 // so a later Finish does not export it again.
                 if (node.Checked) node.Checked = false;
                 treeObjects.SetEnableNode(node, false);
-                if (ewi.Error == ErrorEnum.None)
+                if (ewi.Error == ErrorEnum.Ok)
                     node.SetValue(colState, "Данные успешно сохранены");
                 else
                     node.SetValue(colState, $"Ошибка {(int)ewi.Error}: {ewi.Error.GetDescription()}");
@@ -597,7 +596,7 @@ namespace ObvaTo.Forms
                 {
                     // A non-null result that is not an ErrorEnum is reported as a saving error.
                     ErrorEnum workGeneralError = e.Result is ErrorEnum ? (ErrorEnum)e.Result : ErrorEnum.ExceptionWhileSaving;
-                    if (workGeneralError != ErrorEnum.None)
+                    if (workGeneralError != ErrorEnum.Ok)
                     {
                         if (workGeneralError == ErrorEnum.DefineDataNotSelected || workGeneralError == ErrorEnum.OptionDataNotSelected)
                         {
@@ -634,7 +633,7 @@ namespace ObvaTo.Forms
                             //обработка результата выполнения сохранения данных
                             if (!needClose)
                             {
-                                bool hasError = work.CurrentWorkItems.Any(c => c.Error != ErrorEnum.None);
+                                bool hasError = work.CurrentWorkItems.Any(c => c.Error != ErrorEnum.Ok);
                                 if (!hasError)
                                 {
                                     XtraMessageBox.Show(this, "Все данные были успешно сохранены.",
@@ -717,7 +716,7 @@ namespace ObvaTo.Forms
                     args[1] = item.Name;
 
                     string description = "";
-                    if (error == ErrorEnum.None)
+                    if (error == ErrorEnum.Ok)
                     {
                         if (item.Type == ExternalWorkItemTypeEnum.Equip)
                         {
@@ -734,7 +733,7 @@ namespace ObvaTo.Forms
                         }
                     }
                     args[2] = description;
-                    if (error == ErrorEnum.None)
+                    if (error == ErrorEnum.Ok)
                     {
                         args[3] = "";
                         // Items without an error are reset to the -1 "not evaluated" marker, and
@@ -747,7 +746,7 @@ namespace ObvaTo.Forms
                         item.Error = error;
                     }
                     var listNode = treeObjects.ObjectNodes.Add(item, null, args);
-                    if (error != ErrorEnum.None)
+                    if (error != ErrorEnum.Ok)
                         treeObjects.SetEnableNode(listNode, false);
                 }
                 treeObjects.EndUpdate();

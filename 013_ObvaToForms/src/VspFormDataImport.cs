@@ -175,9 +175,9 @@ namespace ObvaTo.Forms
 				this.SetConnectionSettings(externalConnectionSettings);
 			}
 
-			int defaultSystemNodeId = Session.GetObjectByKey<DbUser>(VspClient.Default.UserId).GetDefaultSystemNodeId();
+			int defaultSystemNodeId = SystemNodeHelper.GetDefaultSystemNodeId(Session.GetObjectByKey<DbUser>(VspClient.Default.UserId));
 
-			VspFormCommonHelper.UpdateComboBoxSystemNode(this.comboSystemNode, Session, SetupComponent.Exchange, defaultSystemNodeId);
+			VspFormCommonHelper.UpdateComboBoxSystemNode(this.comboSystemNode, Session, SetupComponent.Server, defaultSystemNodeId);
 
 			this.treeObjects.OnAfterLoadData();
 
@@ -207,7 +207,7 @@ namespace ObvaTo.Forms
 
 			// The server choice only applies to source types that can create devices, and only for
 			// users allowed to add equipment.
-			return (exType == ExternalConnectionTypeEnum.ObvaTo4 || exType == ExternalConnectionTypeEnum.ObvaTo3 || exType == ExternalConnectionTypeEnum.AsdvFile || exType == ExternalConnectionTypeEnum.Dispecer) && VspClient.Default.UserRights.Allow(UserRightEnum.AddEquip);
+			return (exType == ExternalConnectionTypeEnum.ObvaTo4 || exType == ExternalConnectionTypeEnum.ObvaTo3 || exType == ExternalConnectionTypeEnum.AsdvFile || exType == ExternalConnectionTypeEnum.GallezaDispatcher) && VspClient.Default.UserRights.Allow(UserRightEnum.AddEquip);
 		}
 
 		private void CloseCancelForm()
@@ -441,7 +441,7 @@ namespace ObvaTo.Forms
 				}
 
 				// Items with errors can still go forward, but only after the operator confirms.
-				if (this.work.SelectedObjects.Any((ExternalDataObject c) => c.Error > ErrorEnum.None) && XtraMessageBox.Show(this, "Были выбраны элементы с ошибками. Все равно продолжить?", VspFormManager.AppCaptionName, MessageBoxButtons.OKCancel, MessageBoxIcon.Question) != DialogResult.OK)
+				if (this.work.SelectedObjects.Any((ExternalDataObject c) => c.Error > ErrorEnum.Ok) && XtraMessageBox.Show(this, "Были выбраны элементы с ошибками. Все равно продолжить?", VspFormManager.AppCaptionName, MessageBoxButtons.OKCancel, MessageBoxIcon.Question) != DialogResult.OK)
 				{
 					result = false;
 					return result;
@@ -585,7 +585,7 @@ namespace ObvaTo.Forms
 						}
 					}
 
-					e.Result = ErrorEnum.None;
+					e.Result = ErrorEnum.Ok;
 				}
 				else if (externalWork.Type == ExternalWorkTypeEnum.Import)
 				{
@@ -594,7 +594,7 @@ namespace ObvaTo.Forms
 					externalWork.ConnectionSource.LoadTables(externalWork);
 
 
-					e.Result = ErrorEnum.None;
+					e.Result = ErrorEnum.Ok;
 				}
 				else if (externalWork.Type == ExternalWorkTypeEnum.Save)
 				{
@@ -612,7 +612,7 @@ namespace ObvaTo.Forms
 					// current client, whatever the source type.
 					ExternalConnectionSettingsObvaTo4 connectionSettings = new ExternalConnectionSettingsObvaTo4
 					{
-						SourceType = ObvaTo4SourceTypeEnum.HttpServer,
+						SourceType = ObvaTo4SourceTypeEnum.Database,
 						Client = VspClient.Default
 					};
 
@@ -628,7 +628,7 @@ namespace ObvaTo.Forms
 						vspThread.SetProgress("Импорт описаний...");
 						externalWork.ConnectionDestination.SaveDefines(externalWork);
 
-						externalWorkItem.Error = ErrorEnum.None;
+						externalWorkItem.Error = ErrorEnum.Ok;
 						vspThread.SetProgress(externalWorkItem);
 						e.Thread.Sleep(100);
 					}
@@ -642,7 +642,7 @@ namespace ObvaTo.Forms
 					{
 						try
 						{
-							ErrorEnum itemError = ErrorEnum.None;
+							ErrorEnum itemError = ErrorEnum.Ok;
 							foreach (ExternalEquipTable exEquipTable in equipItem.Objects.OfType<ExternalEquipTable>())
 							{
 								if (exEquipTable.TableStatistic.ExistRowCount > 0)
@@ -674,7 +674,7 @@ namespace ObvaTo.Forms
 										// Once a part fails, the remaining parts of this table are
 										// skipped, and later tables of the same item are skipped
 										// too because itemError stays set.
-										if (itemError != ErrorEnum.None) break;
+										if (itemError != ErrorEnum.Ok) break;
 
 										// A null part index means the whole table is read in one
 										// go; with two or more parts each call reads part i.
@@ -683,9 +683,9 @@ namespace ObvaTo.Forms
 										// The source reports load failures through the table's
 										// Error, not by throwing; only the first error is kept for
 										// the item.
-										if (exEquipTable.Error > ErrorEnum.None)
+										if (exEquipTable.Error > ErrorEnum.Ok)
 										{
-											if (itemError == ErrorEnum.None)
+											if (itemError == ErrorEnum.Ok)
 											{
 												itemError = exEquipTable.Error;
 											}
@@ -727,7 +727,7 @@ namespace ObvaTo.Forms
 												// the destination may adjust it. The last-part flag
 												// is true only for i == partCount - 1.
 												externalWork.ConnectionDestination.SaveDataTable(externalWork, exEquipTable, dataTable, (partCount <= 1) ? default(int?) : new int?(i), i == partCount - 1, ref separateTime);
-												if (exEquipTable.Error != ErrorEnum.None)
+												if (exEquipTable.Error != ErrorEnum.Ok)
 												{
 													itemError = exEquipTable.Error;
 												}
@@ -793,15 +793,15 @@ namespace ObvaTo.Forms
 					{
 						try
 						{
-							ErrorEnum excelError = ErrorEnum.None;
+							ErrorEnum excelError = ErrorEnum.Ok;
 							foreach (ExternalDataObject externalDataObject in excelItem.Objects)
 							{
 								if (externalDataObject is ExternalFileAlritroExcel)
 								{
 									ExternalFileAlritroExcel externalFileAlritroExcel = (ExternalFileAlritroExcel)externalDataObject;
-									if (externalDataObject.Error > ErrorEnum.None)
+									if (externalDataObject.Error > ErrorEnum.Ok)
 									{
-										if (excelError == ErrorEnum.None)
+										if (excelError == ErrorEnum.Ok)
 										{
 											excelError = externalDataObject.Error;
 										}
@@ -822,9 +822,9 @@ namespace ObvaTo.Forms
 												externalDataObject.ErrorText = null;
 												externalDataObject.Tag = dbMeasureScheme;
 												DataTable excelTable = externalWork.ConnectionSource.LoadDataTable(externalWork, externalDataObject, default(int?));
-												if (externalDataObject.Error > ErrorEnum.None)
+												if (externalDataObject.Error > ErrorEnum.Ok)
 												{
-													if (excelError != ErrorEnum.None)
+													if (excelError != ErrorEnum.Ok)
 													{
 														break;
 													}
@@ -850,7 +850,7 @@ namespace ObvaTo.Forms
 														// Spreadsheet data is saved in one call per scheme,
 														// without parts and never flagged as the last part.
 														externalWork.ConnectionDestination.SaveDataTable(externalWork, externalDataObject, excelTable, default(int?), false, ref excelSeparateTime);
-														if (externalDataObject.Error != ErrorEnum.None)
+														if (externalDataObject.Error != ErrorEnum.Ok)
 														{
 															excelError = externalDataObject.Error;
 															break;
@@ -898,7 +898,7 @@ namespace ObvaTo.Forms
 
 					vspThread.SetProgress("Завершение...");
 
-					e.Result = ErrorEnum.None;
+					e.Result = ErrorEnum.Ok;
 				}
 			}
 			catch (Exception)
@@ -927,7 +927,7 @@ namespace ObvaTo.Forms
 				{
 					treeListNode.Checked = false;
 				}
-				if (externalWorkItem.Error == ErrorEnum.None)
+				if (externalWorkItem.Error == ErrorEnum.Ok)
 				{
 					treeListNode.SetValue(this.colState, "Данные успешно сохранены");
 				}
@@ -962,7 +962,7 @@ namespace ObvaTo.Forms
 					// Результат работы всегда ErrorEnum или ObvaTo.Drivers.AsdvReaderDataResult
 					ErrorEnum errorEnum = e.Result is ErrorEnum ? (ErrorEnum)e.Result : ((ObvaTo.Drivers.AsdvReaderDataResult)e.Result).Error;
 
-					if (errorEnum != ErrorEnum.None)
+					if (errorEnum != ErrorEnum.Ok)
 					{
 						if (errorEnum == ErrorEnum.StopProcessByUser || errorEnum == ErrorEnum.THREAD_ERROR_CANCEL_TASK)
 						{
@@ -1043,7 +1043,7 @@ namespace ObvaTo.Forms
 					}
 					else if (this.work.Type == ExternalWorkTypeEnum.Save)
 					{
-						bool hasErrors = this.work.CurrentWorkItems.Any((ExternalWorkItem c) => c.Error != ErrorEnum.None);
+						bool hasErrors = this.work.CurrentWorkItems.Any((ExternalWorkItem c) => c.Error != ErrorEnum.Ok);
 						this.pageComplete.AllowFinish = false;
 
 						if (!hasErrors)
@@ -1176,7 +1176,7 @@ namespace ObvaTo.Forms
 					values[0] = workItem;
 					values[1] = workItem.Name;
 					string dataText = "";
-					if (error == ErrorEnum.None)
+					if (error == ErrorEnum.Ok)
 					{
 						if (workItem.Type == ExternalWorkItemTypeEnum.EquipTable)
 						{
@@ -1207,7 +1207,7 @@ namespace ObvaTo.Forms
 					}
 					values[2] = dataText;
 
-					if (error == ErrorEnum.None)
+					if (error == ErrorEnum.Ok)
 					{
 						values[3] = "";
 						// Items without errors are reset to Uninitialized so a later save can tell
@@ -1222,7 +1222,7 @@ namespace ObvaTo.Forms
 					}
 
 					TreeListNode treeListNode = this.treeObjects.ObjectNodes.Add(workItem, null, values);
-					if (error != ErrorEnum.None)
+					if (error != ErrorEnum.Ok)
 					{
 						this.treeObjects.SetEnableNode(treeListNode, false);
 					}
@@ -1272,7 +1272,7 @@ namespace ObvaTo.Forms
 							}
 							return;
 						}
-					case DataEventTypeEnum.Delete:
+					case DataEventTypeEnum.Remove:
 						// A deleted node that is currently selected is cleared first so the combo
 						// does not keep a removed value.
 						if (this.comboSystemNode.SelectedItem == item)
@@ -1333,7 +1333,7 @@ namespace ObvaTo.Forms
 			this.pageComplete = new DevExpress.XtraWizard.CompletionWizardPage();
 			this.progressPanelComplete = new DevExpress.XtraWaitForm.ProgressPanel();
 			this.labelControl3 = new DevExpress.XtraEditors.LabelControl();
-			this.treeObjects = new ObvaTo.VspTreeList();
+			this.treeObjects = new VspTreeList();
 			this.colObject = new DevExpress.XtraTreeList.Columns.TreeListColumn();
 			this.colName = new DevExpress.XtraTreeList.Columns.TreeListColumn();
 			this.colData = new DevExpress.XtraTreeList.Columns.TreeListColumn();

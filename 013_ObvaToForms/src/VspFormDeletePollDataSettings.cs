@@ -102,7 +102,7 @@ namespace ObvaTo.Forms
             if (this.checkPollDataReadDay.Checked) { dataType |= PollDataTypeEnum.ArchiveDay; }
             if (this.checkPollDataReadHour.Checked) { dataType |= PollDataTypeEnum.ArchiveHour; }
             if (this.checkPollDataSetParams.Checked) { dataType |= PollDataTypeEnum.SetParameter; }
-            if (this.checkPollDataEquipEvents.Checked) { dataType |= PollDataTypeEnum.EquipEvent; }
+            if (this.checkPollDataEquipEvents.Checked) { dataType |= PollDataTypeEnum.EquipEvents; }
             if (this.checkPollDataEquipCustomizing.Checked) { dataType |= PollDataTypeEnum.EquipCustomizing; }
             if (this.checkPollDataColdWater.Checked) { dataType |= PollDataTypeEnum.ColdWater; }
             if (this.checkPollDataEquipDatabaseParams.Checked) { dataType |= PollDataTypeEnum.EquipDatabaseParams; }

@@ -104,7 +104,7 @@ namespace ObvaTo.Forms
 
             UpdateControls(false);
 
-            if (args.Task.Result == ErrorEnum.NoError)
+            if (args.Task.Result == ErrorEnum.Ok)
             {
                 XtraMessageBox.Show(this, "Сообщение успешно отправлено", VspFormManager.AppCaptionName, MessageBoxButtons.OK, MessageBoxIcon.Information);
             }

@@ -25,7 +25,7 @@ namespace ObvaTo.Forms
     /// the layouts of its controls, keeps the skin in step, forwards rights, objects and style
     /// events to the form, and marshals calls to the form's UI thread.
     /// </summary>
-    public class VspFormEngine : ISynchronizeInvokeFormEngine, ISynchronizeInvoke
+    public class VspFormEngine : ISynchronizeInvoke
     {
         private Form OwnerForm;
 
@@ -872,7 +872,7 @@ namespace ObvaTo.Forms
                 // otherwise move the focus and selection.
                 int focusedRowHandle = gridView.FocusedRowHandle;
 
-                if (gridView.SortedColumns.Count > 0)
+                if (gridView.SortedColumns.Any())
                 {
                     // Existing sorts are cleared first so designed sorts do not mix with the saved
                     // ones.

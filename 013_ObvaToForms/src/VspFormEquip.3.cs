@@ -15,7 +15,6 @@ using System.Windows.Forms;
 using ObvaTo.Api;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
-using ObvaTo.Forms.EquipArchive;
 using ObvaTo.Services;
 using ObvaTo.Services.Clients;
 using ObvaTo.Drivers;
@@ -61,9 +60,9 @@ namespace ObvaTo.Forms
             {
                 case DbEquip equip: if (equip == Equip) { Close(); } break;
                 case DbGroupConnection groupConnection: if (groupConnection == Equip.GroupConnectionId) { Close(); } break;
-                case DbEquipSeason equipSeason: equipSeasons.RemoveAll(c => c == equipSeason); break;
-                case DbEquipFile equipFile: equipFilesControl.ObjectFiles.RemoveAll(c => c.EquipFile == equipFile); break;
-                case DbEquipReport equipReport: equipReports.RemoveAll(c => c == equipReport); break;
+                case DbEquipSeason equipSeason: equipSeasons.RemoveAll(c => c.Object == equipSeason); break;
+                case DbEquipFile equipFile: equipFilesControl.ObjectFiles.RemoveAll(c => c.Object == equipFile); break;
+                case DbEquipReport equipReport: equipReports.RemoveAll(c => c.Object == equipReport); break;
                 // Removal of a report definition arrives only as class info and id, so reports are
                 // matched by ReportId.
                 default: if (xpClassInfo == VspDataHelper.XpoClasses.DbReport) { equipReports.RemoveAll(c => c.ReportId == id); } break;
@@ -149,9 +148,9 @@ namespace ObvaTo.Forms
 
 
                     labelEquipId.Visible =
-                        textEquipId.Visible = (serialNumberAvailability.Type == EquipSerialNumberTypeEnum.String || serialNumberAvailability.Type == EquipSerialNumberTypeEnum.HEX) && serialNumberAvailability.Visible;
-                    labelEquipId.Text = serialNumberAvailability.Type == EquipSerialNumberTypeEnum.HEX && serialNumberAvailability.Visible ? "DevEUI (hex):" : "Заводской номер:";
-                    textEquipId.Enabled = (serialNumberAvailability.Type == EquipSerialNumberTypeEnum.String || serialNumberAvailability.Type == EquipSerialNumberTypeEnum.HEX) && serialNumberAvailability.Enabled;
+                        textEquipId.Visible = (serialNumberAvailability.Type == EquipSerialNumberTypeEnum.Text || serialNumberAvailability.Type == EquipSerialNumberTypeEnum.DevEUI) && serialNumberAvailability.Visible;
+                    labelEquipId.Text = serialNumberAvailability.Type == EquipSerialNumberTypeEnum.DevEUI && serialNumberAvailability.Visible ? "DevEUI (hex):" : "Заводской номер:";
+                    textEquipId.Enabled = (serialNumberAvailability.Type == EquipSerialNumberTypeEnum.Text || serialNumberAvailability.Type == EquipSerialNumberTypeEnum.DevEUI) && serialNumberAvailability.Enabled;
                 }
                 else if (EquipTypeHelper.UnavailableSerialNumberEquipTypes.Contains((EquipTypeCodeEnum)equipType.Code) == false)
                 {
@@ -217,8 +216,8 @@ namespace ObvaTo.Forms
         {
             switch (wrapObject)
             {
-                case WrapEquipSetting ws: return ws.TimeStart.ToString(VspGlobal.DateTimeFormats[DateTimeAccuracyLevelEnum.Minutes].ViewFormat);
-                case WrapEquipAssign wa: return wa.TimeStart.ToString(VspGlobal.DateTimeFormats[DateTimeAccuracyLevelEnum.Minutes].ViewFormat);
+                case WrapEquipSetting ws: return ws.TimeStart.ToString(VspGlobal.DateTimeFormats[DateTimeAccuracyLevelEnum.Minute].ViewFormat);
+                case WrapEquipAssign wa: return wa.TimeStart.ToString(VspGlobal.DateTimeFormats[DateTimeAccuracyLevelEnum.Minute].ViewFormat);
                 default: return wrapObject.ToString();
             }
         }
@@ -347,7 +346,8 @@ namespace ObvaTo.Forms
                             // Dynamic pages not produced for the current type are dropped together
                             // with their tab page and link entry; pages the new type still needs
                             // keep their node, control and entered state.
-                            pages.TabPages.Remove(info.Page, true);
+                            pages.TabPages.Remove(info.Page);
+                            info.Page.Dispose();
                             navTreeLinks.Remove(node);
                         }
                         nodeDynamics.Nodes.Remove(node);
@@ -501,16 +501,16 @@ namespace ObvaTo.Forms
                     var serialNumberAvailability = type != null ? EquipTypeHelper.GetSerialNumberAvailability(connectionType, (EquipTypeCodeEnum)type.Code) : new SerialNumberAvailability(EquipSerialNumberTypeEnum.NotAvailable);
                     labelEquipId.Visible =
                         textEquipId.Visible =
-                            (serialNumberAvailability.Type == EquipSerialNumberTypeEnum.String ||
-                             serialNumberAvailability.Type == EquipSerialNumberTypeEnum.HEX) &&
+                            (serialNumberAvailability.Type == EquipSerialNumberTypeEnum.Text ||
+                             serialNumberAvailability.Type == EquipSerialNumberTypeEnum.DevEUI) &&
                             serialNumberAvailability.Visible;
-                    labelEquipId.Text = (serialNumberAvailability.Type == EquipSerialNumberTypeEnum.HEX) &&
+                    labelEquipId.Text = (serialNumberAvailability.Type == EquipSerialNumberTypeEnum.DevEUI) &&
                                         serialNumberAvailability.Visible
                         ? "DevEUI (hex):"
                         : "Заводской номер:";
                     textEquipId.Enabled =
-                        (serialNumberAvailability.Type == EquipSerialNumberTypeEnum.String ||
-                         serialNumberAvailability.Type == EquipSerialNumberTypeEnum.HEX) &&
+                        (serialNumberAvailability.Type == EquipSerialNumberTypeEnum.Text ||
+                         serialNumberAvailability.Type == EquipSerialNumberTypeEnum.DevEUI) &&
                         serialNumberAvailability.Enabled;
                 }
                 else if (EquipTypeHelper.UnavailableSerialNumberEquipTypes.Contains((EquipTypeCodeEnum)type.Code) == false)

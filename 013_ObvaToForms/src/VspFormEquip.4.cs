@@ -156,7 +156,7 @@ namespace ObvaTo.Forms
 
                     else if (serialNumberAvailability.Visible && serialNumberAvailability.Enabled && serialNumberAvailability.Type == EquipSerialNumberTypeEnum.Mandatory)
                     {
-                        if (groupConnectionControl.ConnectionType == ConnectionTypeEnum.Gprs || groupConnectionControl.ConnectionType == ConnectionTypeEnum.Ethernet)
+                        if (groupConnectionControl.ConnectionType == ConnectionTypeEnum.GPRS || groupConnectionControl.ConnectionType == ConnectionTypeEnum.Ethernet)
                         {
                             if (Params.ReasonType == VspFormReasonTypeEnum.New)
                             {
@@ -281,7 +281,7 @@ namespace ObvaTo.Forms
                         comboEquipTypes.Focus();
                         return;
                     }
-                    if (textEquipPassword.Text.IsNullOrWhiteSpace() && equipInfo.DefaultPassword.IsNotNullOrWhiteSpace())
+                    if (textEquipPassword.Text.IsNullOrWhiteSpace() && !equipInfo.DefaultPassword.IsNullOrWhiteSpace())
                     {
                         XtraMessageBox.Show(this, "Для выбранной модели требуется указать пароль.", VspFormManager.AppCaptionName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                         textEquipPassword.Focus();
@@ -475,7 +475,7 @@ namespace ObvaTo.Forms
                 }
 
                 Equip.Name = textEquipName.Text;
-                Equip.Note = textEquipNote.Text.IsNotNullOrWhiteSpace() ? textEquipNote.Text : null;
+                Equip.Note = !textEquipNote.Text.IsNullOrWhiteSpace() ? textEquipNote.Text : null;
                 Equip.EquipTypeId = equipType;
                 Equip.SerialNumber = textEquipId.Text;
                 // StopBits.None is stored as null, so "none" and "not set" are kept the same way
@@ -503,7 +503,7 @@ namespace ObvaTo.Forms
                 {
                     // A password is kept only for models that have a default password. For all
                     // other models it is cleared, even if something was typed.
-                    Equip.Password = equipInfo.DefaultPassword.IsNotNullOrWhiteSpace() ? textEquipPassword.Text : null;
+                    Equip.Password = !equipInfo.DefaultPassword.IsNullOrWhiteSpace() ? textEquipPassword.Text : null;
                     Equip.BusAddress = equipBusAddress;
                     // The network id is stored only for MDM connections and cleared for every
                     // other type.

@@ -7,7 +7,6 @@ using System.Linq;
 using System.Windows.Forms;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
-using ObvaTo.Drivers.BaseGalleza;
 using ObvaTo.External;
 using ObvaTo.Services.Clients;
 using DevExpress.XtraBars;

@@ -78,13 +78,13 @@ namespace ObvaTo.Forms
             dateTimeNextChecking = new VspDateEdit();
             labelControl7 = new DevExpress.XtraEditors.LabelControl();
             labelControl4 = new DevExpress.XtraEditors.LabelControl();
-            dateTimeLastChecking = new Controls.Common.VspDateEdit();
+            dateTimeLastChecking = new VspDateEdit();
             labelControl6 = new DevExpress.XtraEditors.LabelControl();
-            editEquipTypeModification = new Controls.Common.VspPopupContainerEdit();
+            editEquipTypeModification = new VspPopupContainerEdit();
             pageEquipSetting = new DevExpress.XtraTab.XtraTabPage();
-            equipSettingControl = new Controls.EquipSettings.VspEquipSettingsControl();
+            equipSettingControl = new VspEquipSettingsControl();
             pagePollData = new DevExpress.XtraTab.XtraTabPage();
-            pollDataPropertiesControl = new Controls.Equip.VspPollDataControl();
+            pollDataPropertiesControl = new VspPollDataControl();
             pageReports = new DevExpress.XtraTab.XtraTabPage();
             reportPeriodControl = new VspReportPeriodControl();
             groupReportHeader = new DevExpress.XtraEditors.GroupControl();
@@ -103,24 +103,24 @@ namespace ObvaTo.Forms
             textAdd1 = new DevExpress.XtraEditors.TextEdit();
             lAdd1 = new DevExpress.XtraEditors.LabelControl();
             groupEquipReports = new DevExpress.XtraEditors.GroupControl();
-            equipReportsControl = new Controls.Equip.VspEquipReportsControl();
+            equipReportsControl = new VspEquipReportsControl();
             pageEquipAssign = new DevExpress.XtraTab.XtraTabPage();
-            equipAssignControl = new Controls.EquipAssign.VspEquipAssignControl();
+            equipAssignControl = new VspEquipAssignControl();
             pageSeasons = new DevExpress.XtraTab.XtraTabPage();
             groupEquipSeasons = new DevExpress.XtraEditors.GroupControl();
-            equipSeasonsControl = new Controls.Equip.VspEquipSeasonsControl();
+            equipSeasonsControl = new VspEquipSeasonsControl();
             pageEquipCustomProperties = new DevExpress.XtraTab.XtraTabPage();
             groupEquipCustomProperty = new DevExpress.XtraEditors.GroupControl();
-            equipCustomPropertiesControl = new Controls.Common.VspObjectCustomPropertyControl();
+            equipCustomPropertiesControl = new VspObjectCustomPropertyControl();
             pageFiles = new DevExpress.XtraTab.XtraTabPage();
             groupEquipFiles = new DevExpress.XtraEditors.GroupControl();
             equipFilesControl = new VspObjectFilesControl();
             pageAnalysis = new DevExpress.XtraTab.XtraTabPage();
             pagesAnalysis = new DevExpress.XtraTab.XtraTabControl();
             pageAnalysisCustomizing = new DevExpress.XtraTab.XtraTabPage();
-            equipAnalysisCustomizingControl = new Controls.Equip.VspEquipAnalysisCustomizingControl();
+            equipAnalysisCustomizingControl = new VspEquipAnalysisCustomizingControl();
             pageSetDataColdWater = new DevExpress.XtraTab.XtraTabPage();
-            equipSetDataColdWaterControl = new Controls.Equip.VspEquipSetDataColdWaterControl();
+            equipSetDataColdWaterControl = new VspEquipSetDataColdWaterControl();
             imagesEquipType = new DevExpress.Utils.ImageCollection(components);
             vspSplitContainerControl1 = new VspSplitContainerControl();
             navTree = new VspNavTreeList();
@@ -740,7 +740,6 @@ namespace ObvaTo.Forms
             equipSettingControl.Name = "equipSettingControl";
             equipSettingControl.Size = new System.Drawing.Size(565, 519);
             equipSettingControl.TabIndex = 0;
-            equipSettingControl.TypeModificationId = default;
             equipSettingControl.Value = null;
             // 
             // pagePollData

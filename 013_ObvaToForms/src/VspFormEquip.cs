@@ -1,4 +1,3 @@
-using DevExpress.Data.Utils;
 using DevExpress.XtraBars;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Repository;
@@ -11,10 +10,7 @@ using System.Windows.Forms;
 using ObvaTo.Api;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
-using ObvaTo.Data.VspDataHelper;
-using ObvaTo.Data.VspDataHelper.Common;
 using ObvaTo.Forms.Controls.Common;
-using ObvaTo.Forms.Dialogs;
 using ObvaTo.Services;
 
 namespace ObvaTo.Forms

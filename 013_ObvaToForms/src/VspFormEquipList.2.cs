@@ -58,16 +58,16 @@ namespace ObvaTo.Forms
             cNotConfirm = table.AddColumn("NotConfirm", typeof(bool), false, false);
             // FillPollDataView walks this map, so a new archive-time column only gets values once
             // it has an entry here.
-            LastArchiveRowTimeFields[cLastHourArchiveRow.ColumnName] = ArchiveTypeEnum.ArchiveHour;
-            LastArchiveRowTimeFields[cLastDayArchiveRow.ColumnName] = ArchiveTypeEnum.ArchiveDay;
-            LastArchiveRowTimeFields[cLastMonthArchiveRow.ColumnName] = ArchiveTypeEnum.ArchiveMonth;
+            LastArchiveRowTimeFields[cLastHourArchiveRow.ColumnName] = ArchiveTypeEnum.Hour;
+            LastArchiveRowTimeFields[cLastDayArchiveRow.ColumnName] = ArchiveTypeEnum.Day;
+            LastArchiveRowTimeFields[cLastMonthArchiveRow.ColumnName] = ArchiveTypeEnum.Month;
 
             // Создание свойств объекта
             foreach (var cp in Session.Query<DbCustomProperty>())
             {
                 // Only properties that apply to devices and are shown as separate values get their
                 // own column.
-                if (cp.ObjectTypes.HasFlag(CustomPropertyObjectTypeEnum.Equip) && cp.DisplayIn.HasFlag(CustomPropertyDisplayInEnum.ByThemself))
+                if (((CustomPropertyObjectTypeEnum)cp.ObjectTypes).HasFlag(CustomPropertyObjectTypeEnum.Equip) && ((CustomPropertyDisplayInEnum)cp.DisplayIn).HasFlag(CustomPropertyDisplayInEnum.ByThemself))
                 {
                     UpdateCustomPropertyColumn(cp);
                 }
@@ -257,7 +257,7 @@ namespace ObvaTo.Forms
                 var dbCp = GetEquipCustomProperty(wrapEquipListItem.EquipId, cp.Key);
                 object value = null;
                 if (dbCp != null)
-                    value = dbCp.GetValue();
+                    value = CustomPropertyHelper.GetValue(dbCp);
                 row.SetValue(cp.Value, value);
             }
 

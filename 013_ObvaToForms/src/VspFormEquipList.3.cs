@@ -17,29 +17,17 @@ using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraMap;
 using DevExpress.Spreadsheet;
 using DevExpress.XtraSpreadsheet;
-using DevExpress.XtraSpreadsheet.Commands;
-using DevExpress.XtraSpreadsheet.Export;
-using DevExpress.XtraSpreadsheet.Services;
 using DevExpress.XtraEditors;
-using DevExpress.XtraSpreadsheet.Menu;
 using DevExpress.XtraGrid;
 using DevExpress.Xpo;
 
-using ObvaTo.Communication;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
 using ObvaTo.Drivers;
 using ObvaTo.Guardant;
-using ObvaTo.Net;
-using ObvaTo.Protocols;
-using ObvaTo.Reports;
-using ObvaTo.Reports.Objects;
-using ObvaTo.Security;
 using ObvaTo.Forms;
-using ObvaTo.Wizards;
 using ObvaTo.Services;
 using ObvaTo.Services.Clients;
-using ObvaTo.Properties;
 
 namespace ObvaTo.Forms {
 	public partial class VspFormEquipList : VspForm, ISubscriberToCollection {
@@ -415,7 +403,7 @@ namespace ObvaTo.Forms {
 					var updated = false;
 					var customProps = Session.GetObjectsByKeys<DbCustomProperty>(args.ObjectsToUpdate.Keys, true);
 					foreach (var customProp in customProps) {
-						if (customProp.ObjectTypes.HasFlag(CustomPropertyObjectTypeEnum.Equip) && customProp.DisplayIn.HasFlag(CustomPropertyDisplayInEnum.EquipList)) {
+						if (((CustomPropertyObjectTypeEnum)customProp.ObjectTypes).HasFlag(CustomPropertyObjectTypeEnum.Equip) && ((CustomPropertyDisplayInEnum)customProp.DisplayIn).HasFlag(CustomPropertyDisplayInEnum.EquipList)) {
 							if (UpdateCustomPropertyColumn(customProp)) updated = true;
 						}
 						else

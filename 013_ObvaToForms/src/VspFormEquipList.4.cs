@@ -2,7 +2,6 @@ using DevExpress.Utils;
 using DevExpress.Xpo;
 using DevExpress.XtraBars;
 using DevExpress.XtraEditors;
-using DevExpress.XtraEditors.Filtering;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
@@ -20,6 +19,7 @@ using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
 using ObvaTo.Forms.Properties;
 using ObvaTo.Services;
+using ObvaTo.Services.Clients;
 
 namespace ObvaTo.Forms
 {
@@ -139,7 +139,7 @@ namespace ObvaTo.Forms
       {
         // The rights check sits outside the try, so a denial is not turned into the generic save
         // error.
-        Clients.VspClient.Default.UserRights.ThrowExceptionIfDeny(UserRightEnum.AccessToEquipListForms);
+        VspClient.Default.UserRights.ThrowExceptionIfDeny(UserRightEnum.AccessToEquipListForms);
         try
         {
           // Close the editor first, so a pending cell edit is part of the save.
@@ -157,7 +157,7 @@ namespace ObvaTo.Forms
           // together with the list.
           if (Session.IsNewObject(wrapEquipList.Object))
           {
-            var dbUser = Session.GetObjectByKey<DbUser>(Clients.VspClient.Default.UserId);
+            var dbUser = Session.GetObjectByKey<DbUser>(VspClient.Default.UserId);
             if (dbUser != null && UserPropertiesAccess.FromDb(Session, dbUser).LimitEquips)
             {
               var dbUserEquipList = new DbUserEquipList(Session);
@@ -234,7 +234,7 @@ namespace ObvaTo.Forms
       private void VspFormEquipList_FormClosing(Object sender, FormClosingEventArgs e)
       {
         isFormClosing = true;
-        if (Clients.VspClient.Default.UserRights.Allow(UserRightEnum.AccessToEquipListForms) && !isFormCloseForce && isChanged)
+        if (VspClient.Default.UserRights.Allow(UserRightEnum.AccessToEquipListForms) && !isFormCloseForce && isChanged)
         {
           var res = XtraMessageBox.Show(this, "Список приборов был изменен. Вы хотите сохранить изменения?", VspFormManager.AppCaptionName, MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
           // Close(true) may run while this dialog is open. Close(force) sets the flag but does not
@@ -355,7 +355,7 @@ namespace ObvaTo.Forms
             // NoError marks the device done. A positive code is a device error. Anything else is
             // progress: percent is clamped to 0..100, so 130 shows as 100 and -5 as 0. With no
             // percent, the device stays at 0 and gets an empty state.
-            if (responseEquip.Error == ErrorEnum.NoError)
+            if (responseEquip.Error == ErrorEnum.Ok)
             {
               stateText = "Выполнено";
               errorIcon = OkIcon;

@@ -24,11 +24,7 @@ namespace ObvaTo.Forms
 			if (equips.Count > 0)
 			{
 				var selectedData = new VspSelectedData(equips);
-				VspFormManager.OpenForm<VspFormSymbolSchemeEditor>(
-					ParentForm,
-					VspFormShowTypeEnum.Mdi,
-					VspFormReasonTypeEnum.New,
-					new object[] { selectedData, SetTypeEnum.EquipList });
+				SymbolSchemeHelper.OpenEditor(ParentForm, new object[] { selectedData, SetTypeEnum.EquipList });
 			}
 		}
 
@@ -136,14 +132,14 @@ namespace ObvaTo.Forms
 						// leaves the running state.
 						if (equip == null)
 						{
-							thread.SetProgress(new DeletePollDataState() { EquipId = unsupEquip.Id, Error = ErrorEnum.NoError });
+							thread.SetProgress(new DeletePollDataState() { EquipId = unsupEquip.Id, Error = ErrorEnum.Ok });
 							continue;
 						}
 
 						var equipInfo = EquipTypeHelper.FindEquipType((EquipTypeCodeEnum)equip.EquipTypeId.Code);
 						if (equipInfo == null)
 						{
-							thread.SetProgress(new DeletePollDataState() { EquipId = equip.Id, Error = ErrorEnum.NoError });
+							thread.SetProgress(new DeletePollDataState() { EquipId = equip.Id, Error = ErrorEnum.Ok });
 							continue;
 						}
 
@@ -269,7 +265,7 @@ namespace ObvaTo.Forms
 								session.SessionSpData.StorageTableExists(xpClassInfo_Cur))
 							{
 								var deleteCurrents = data.Data.GetCurrents();
-								HashSet<PollDataTypeEnum> deleteCurrentList = deleteCurrents.GetEnumUsedFlagValues();
+								var deleteCurrentList = deleteCurrents.GetEnumUsedFlagValues();
 								if (deleteCurrentList.Count > 0)
 								{
 									// Converts the user's local bounds to UTC using the machine's
@@ -350,7 +346,7 @@ namespace ObvaTo.Forms
 							}
 						}
 
-						thread.SetProgress(new DeletePollDataState() { EquipId = unsupEquip.Id, Error = ErrorEnum.NoError });
+						thread.SetProgress(new DeletePollDataState() { EquipId = unsupEquip.Id, Error = ErrorEnum.Ok });
 					}
 					catch (Exception err)
 					{
@@ -367,7 +363,7 @@ namespace ObvaTo.Forms
 				if (data.ShrinkDatabase)
 					VspClient.Default.ShrinkDatabase("{VSpDb:spbase}");
 
-				e.Result = ErrorEnum.NoError;
+				e.Result = ErrorEnum.Ok;
 			}
 		}
 
@@ -383,18 +379,18 @@ namespace ObvaTo.Forms
 
 			// NoError and positive error codes are final states shown as 100 percent; any other
 			// code with a percent value is an intermediate report, clamped to 0..100.
-			if (state.Error == ErrorEnum.NoError)
+			if (state.Error == ErrorEnum.Ok)
 			{
 				strOperation = "Выполнено";
 				strState = OkIcon;
 				progress = 100;
 			}
-			else if (state.Error > ErrorEnum.NoError)
+			else if (state.Error > ErrorEnum.Ok)
 			{
 				hasAnyError = true;
-				strOperation = state.Error.GetErrorText();
+				strOperation = ServiceHelper.GetErrorText(state.Error);
 				strState = ErrorIcon;
-				strError = state.Error.GetErrorText();
+				strError = ServiceHelper.GetErrorText(state.Error);
 				progress = 100;
 			}
 			else if (state.Percent != null)

@@ -13,11 +13,9 @@ using DevExpress.Utils;
 using DevExpress.XtraBars;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
-using DevExpress.XtraGrid.Registrator;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
-using ObvaTo.Forms.GroupOperations.EquipListLoadMethods;
 
 namespace ObvaTo.Forms
 {
@@ -33,9 +31,9 @@ namespace ObvaTo.Forms
       resError = resCancelled.HasValue ?
         resCancelled.Value :
         e.IsCanceled ?
-          ErrorEnum.Warning201UserCancelAction :
-          ErrorEnum.Error205TaskCompletedWithError;
-      if( resError != ErrorEnum.NoError ) {
+          ErrorEnum.Err201_CancelOperation :
+          ErrorEnum.Err205_InternalOperationError;
+      if( resError != ErrorEnum.Ok ) {
         hasAnyError = true;
         string errorText = ServiceHelper.GetErrorText( resError );
 

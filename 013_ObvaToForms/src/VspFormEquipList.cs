@@ -110,11 +110,11 @@ namespace ObvaTo.Forms
             // Archive columns take their format from the archive span of their own type, all at
             // hour accuracy, so the hour, day and month columns may show different date patterns.
             colLastHourArchiveRow.DisplayFormat.FormatType = DevExpress.Utils.FormatType.DateTime;
-            colLastHourArchiveRow.DisplayFormat.FormatString = ArchiveTimeSpan.ArchiveSpans[ArchiveTypeEnum.Hour].GetDateTimeFormatView(DateTimeAccuracyLevelEnum.To_Hour);
+            colLastHourArchiveRow.DisplayFormat.FormatString = ArchiveTimeSpan.ArchiveSpans[ArchiveTypeEnum.Hour].GetDateTimeFormatView(DateTimeAccuracyLevelEnum.Hour);
             colLastDayArchiveRow.DisplayFormat.FormatType = DevExpress.Utils.FormatType.DateTime;
-            colLastDayArchiveRow.DisplayFormat.FormatString = ArchiveTimeSpan.ArchiveSpans[ArchiveTypeEnum.Day].GetDateTimeFormatView(DateTimeAccuracyLevelEnum.To_Hour);
+            colLastDayArchiveRow.DisplayFormat.FormatString = ArchiveTimeSpan.ArchiveSpans[ArchiveTypeEnum.Day].GetDateTimeFormatView(DateTimeAccuracyLevelEnum.Hour);
             colLastMonthArchiveRow.DisplayFormat.FormatType = DevExpress.Utils.FormatType.DateTime;
-            colLastMonthArchiveRow.DisplayFormat.FormatString = ArchiveTimeSpan.ArchiveSpans[ArchiveTypeEnum.Month].GetDateTimeFormatView(DateTimeAccuracyLevelEnum.To_Hour);
+            colLastMonthArchiveRow.DisplayFormat.FormatString = ArchiveTimeSpan.ArchiveSpans[ArchiveTypeEnum.Month].GetDateTimeFormatView(DateTimeAccuracyLevelEnum.Hour);
 
             // Creation and edit times are shown to the second in day.month.year order, e.g.
             // 05.03.2021 14:07:09.

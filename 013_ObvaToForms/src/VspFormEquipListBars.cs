@@ -70,7 +70,7 @@ namespace ObvaTo.Forms
                         // checked before the loop ends or breaks, unlike the flags below that only
                         // ever turn on.
                         needPollData = backEquipTypeInfo.IsHaveAnyPollData && VspClient.Default.UserRights.Allow(UserRightEnum.EquipShowPollData);
-                        if (VspClient.Default.UserRights.Allow(UserRightEnum.EquipEditSchedule) && backEquipTypeInfo.GetAllowPollData()) {
+                        if (VspClient.Default.UserRights.Allow(UserRightEnum.EquipEditSchedule) && backEquipTypeInfo.GetAllowPollData() != PollDataTypeEnum.None) {
                             needServiceSetAutoRequest = true;
                         }
                         if (VspClient.Default.UserRights.Allow(UserRightEnum.EquipDeletePollData) && backEquipTypeInfo.IsHaveAnyPollData) {

@@ -7,7 +7,6 @@ using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
-using DevExpress.Data.Extensions;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using DevExpress.XtraBars;
@@ -15,7 +14,6 @@ using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Repository;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
-using ObvaTo.Forms.UI;
 using ObvaTo.Services.Clients;
 
 namespace ObvaTo.Forms
@@ -585,7 +583,7 @@ namespace ObvaTo.Forms
                         // The position in SwValues is the event number on the driver's side, so
                         // the index itself is shown as the number. A match needs both the same
                         // group name and the same number.
-                        int i = assvDriverInfo.SwValues.FindIndex(it => it.Group == equipEvent.Group.Name && it.Number == equipEvent.Number);
+                        int i = assvDriverInfo.SwValues.Where(it => it.Value.Group == equipEvent.Group.Name && it.Value.Number == equipEvent.Number).Select(it => it.Key).DefaultIfEmpty(-1).First();
                         if (i >= 0)
                         {
                             row[colAssvEquipEventNumber] = i;
@@ -614,7 +612,7 @@ namespace ObvaTo.Forms
 
             foreach (AssvDriverInfo assvDriverInfo in AssvHelper.DriversByDriverType.Values)
             {
-                foreach (var assvEvent in assvDriverInfo.SwValues)
+                foreach (var assvEvent in assvDriverInfo.SwValues.Values)
                 {
                     // Placeholder lines marked "Резервная строка" are skipped. A driver event is
                     // listed when it has no group or a negative number.

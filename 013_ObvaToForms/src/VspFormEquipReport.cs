@@ -86,7 +86,7 @@ namespace ObvaTo.Forms
 				report = ReportHelper.FindReportBase(this.Session);
 
 				//выбираем первый подходящий шаблон
-				selectedReportTable = ReportHelper.FindReportTables(this.equipTypeInfo.Code, ReportDataSourceEnum.HourArchives | ReportDataSourceEnum.DayArchives | ReportDataSourceEnum.MonthArchives).FirstOrDefault();
+				selectedReportTable = ReportHelper.FindReportTables(this.equipTypeInfo.Code, ReportDataSourceEnum.HourArchive | ReportDataSourceEnum.DayArchive | ReportDataSourceEnum.MonthArchive).FirstOrDefault();
 
 				//по умолчанию выбирается альбомная ориентация
 				this.checkOrientationLandscape.Checked = true;
@@ -113,9 +113,9 @@ namespace ObvaTo.Forms
 			//источники данных для чтения
 			if (this.wrapEquipReport != null)
 			{
-				this.checkDataSourceHour.Checked = this.wrapEquipReport.DataSource.HasFlag(ReportDataSourceEnum.HourArchives);
-				this.checkDataSourceDay.Checked = this.wrapEquipReport.DataSource.HasFlag(ReportDataSourceEnum.DayArchives);
-				this.checkDataSourceMonth.Checked = this.wrapEquipReport.DataSource.HasFlag(ReportDataSourceEnum.MonthArchives);
+				this.checkDataSourceHour.Checked = this.wrapEquipReport.DataSource.HasFlag(ReportDataSourceEnum.HourArchive);
+				this.checkDataSourceDay.Checked = this.wrapEquipReport.DataSource.HasFlag(ReportDataSourceEnum.DayArchive);
+				this.checkDataSourceMonth.Checked = this.wrapEquipReport.DataSource.HasFlag(ReportDataSourceEnum.MonthArchive);
 			}
 
 			//режимы работы
@@ -221,13 +221,13 @@ namespace ObvaTo.Forms
 			}
 
 			//источники данных
-			var selectedReportDataSource = ReportDataSourceEnum.None;
+			var selectedReportDataSource = ReportDataSourceEnum.Unknown;
 			if (this.checkDataSourceHour.Checked)
-				selectedReportDataSource |= ReportDataSourceEnum.HourArchives;
+				selectedReportDataSource |= ReportDataSourceEnum.HourArchive;
 			if (this.checkDataSourceDay.Checked)
-				selectedReportDataSource |= ReportDataSourceEnum.DayArchives;
+				selectedReportDataSource |= ReportDataSourceEnum.DayArchive;
 			if (this.checkDataSourceMonth.Checked)
-				selectedReportDataSource |= ReportDataSourceEnum.MonthArchives;
+				selectedReportDataSource |= ReportDataSourceEnum.MonthArchive;
 
 			// A report counts as a duplicate when another live entry (not removed, not the one
 			// being edited) has the same report form and template, shares at least one archive
@@ -303,10 +303,10 @@ namespace ObvaTo.Forms
 					var selectedDbReportDataSource = (ReportDataSourceEnum)selectedDbReport.DataSource;
 
 					//если выбран отчет базы, и его источник данных не нулл, заполняем доступные шаблоны
-					if (ReportHelper.ReportIsBase(selectedDbReport) && selectedDbReportDataSource != ReportDataSourceEnum.None)
+					if (ReportHelper.ReportIsBase(selectedDbReport) && selectedDbReportDataSource != ReportDataSourceEnum.Unknown)
 					{
 						//добавляем шаблоны
-						reportTables.AddRange(ReportHelper.FindReportTables(this.equipTypeInfo.Code, ReportDataSourceEnum.HourArchives | ReportDataSourceEnum.DayArchives | ReportDataSourceEnum.MonthArchives).Where(c => c.DataSource != ReportDataSourceEnum.None));
+						reportTables.AddRange(ReportHelper.FindReportTables(this.equipTypeInfo.Code, ReportDataSourceEnum.HourArchive | ReportDataSourceEnum.DayArchive | ReportDataSourceEnum.MonthArchive).Where(c => c.DataSource != ReportDataSourceEnum.Unknown));
 
 						// выбираем тот же, если он есть в новых шаблонах
 						selectedReportTableInfo = prevReportTableInfo;
@@ -346,7 +346,7 @@ namespace ObvaTo.Forms
 			var selectedDbReport = (DbReport)this.reportEdit.Properties.FromEditValue(this.Session, this.reportEdit.EditValue);
 
 			//доступные источники данных
-			var dataSources = ReportDataSourceEnum.None;
+			var dataSources = ReportDataSourceEnum.Unknown;
 
 			if (selectedDbReport != null)
 			{
@@ -367,9 +367,9 @@ namespace ObvaTo.Forms
 			// Each archive box is enabled and pre-checked only when the report or template offers
 			// that archive and the device type has a matching archive table. Changing the report
 			// or template therefore resets the user's archive choices.
-			this.checkDataSourceHour.Enabled = this.checkDataSourceHour.Checked = dataSources.HasFlag(ReportDataSourceEnum.HourArchives) && this.equipTypeInfo.FindArchiveTable(ArchiveTypeEnum.Hour) != null;
-			this.checkDataSourceDay.Enabled = this.checkDataSourceDay.Checked = dataSources.HasFlag(ReportDataSourceEnum.DayArchives) && this.equipTypeInfo.FindArchiveTable(ArchiveTypeEnum.Day) != null;
-			this.checkDataSourceMonth.Enabled = this.checkDataSourceMonth.Checked = dataSources.HasFlag(ReportDataSourceEnum.MonthArchives) && this.equipTypeInfo.FindArchiveTable(ArchiveTypeEnum.Month) != null;
+			this.checkDataSourceHour.Enabled = this.checkDataSourceHour.Checked = dataSources.HasFlag(ReportDataSourceEnum.HourArchive) && this.equipTypeInfo.FindArchiveTable(ArchiveTypeEnum.Hour) != null;
+			this.checkDataSourceDay.Enabled = this.checkDataSourceDay.Checked = dataSources.HasFlag(ReportDataSourceEnum.DayArchive) && this.equipTypeInfo.FindArchiveTable(ArchiveTypeEnum.Day) != null;
+			this.checkDataSourceMonth.Enabled = this.checkDataSourceMonth.Checked = dataSources.HasFlag(ReportDataSourceEnum.MonthArchive) && this.equipTypeInfo.FindArchiveTable(ArchiveTypeEnum.Month) != null;
 		}
 
 		private void comboReportTableInfo_EditValueChanged(object sender, EventArgs e)

@@ -1,4 +1,3 @@
-using ObvaTo.Forms.Forms.EquipSets;
 
 namespace ObvaTo.Forms
 {
@@ -65,6 +64,6 @@ namespace ObvaTo.Forms
 
         #endregion
 
-        private VspControlEquipSets vspControlEquipSets1;
+        private ObvaTo.Forms.Forms.EquipSets.VspControlEquipSets vspControlEquipSets1;
     }
 }

@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using ObvaTo.Data;
+using SpDef = ObvaTo.Data.SpDef;
 
 namespace ObvaTo.Forms
 {

@@ -82,7 +82,7 @@ namespace ObvaTo.Forms {
                 this.checkPollDataDefault.Checked = true;
             } else {
                 this.checkPollDataSet.Checked = true;
-                if (this.externalWork.Options.TimeDepth.Type == PollDataTimeTypeEnum.Depth) {
+                if (this.externalWork.Options.TimeDepth.Type == PollDataTimeTypeEnum.OnDepth) {
                     // Only whole days are kept. The spinner is limited to 1..999, so a stored
                     // depth outside that range cannot be shown exactly.
                     this.spinDepth.Value = ((PollDataTimeDepth)this.externalWork.Options.TimeDepth).Depth.Days;

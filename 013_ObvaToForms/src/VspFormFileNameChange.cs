@@ -41,7 +41,7 @@ namespace ObvaTo.Forms
                 return;
             }
 
-            if (!textEdit1.Text.IsValidFilename())
+            if (!FileHelper.IsValidFilename(textEdit1.Text))
             {
                 textEdit1.Focus();
                 var m = "Имя файла не должно содержать зарезервированных системой имён и следующих знаков:" +

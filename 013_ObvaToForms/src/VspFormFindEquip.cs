@@ -10,7 +10,6 @@ using ObvaTo.Data.Transport;
 using ObvaTo.Forms.Properties;
 using ObvaTo.Services;
 using ObvaTo.Services.Clients;
-using ObvaTo.Services.Reports;
 using DevExpress.XtraEditors;
 
 namespace ObvaTo.Forms
@@ -80,7 +79,7 @@ namespace ObvaTo.Forms
                 // The stage is cleared before the transport stops, so the Stopped event this
                 // raises finds no pending stage.
                 currentStage = Stage_None;
-                tsHelper.Stop();
+                tsHelper.Stop(false);
                 DeleteEquipSession();
                 currentStage = Stage_None;
                 currentComSpeeds.Clear();
@@ -292,7 +291,7 @@ namespace ObvaTo.Forms
             }
             else
             {
-                if (e.Response is TsResponseContent responseContent && responseContent.Responses.Count == 1 && responseContent.Responses.First().Result == ErrorEnum.NoError)
+                if (e.ResponseContent is TsResponseContent responseContent && responseContent.Responses.Count == 1 && responseContent.Responses.First().Result == ErrorEnum.Ok)
                 {
                     // The reply is stored under the stage that requested it. A later stage can
                     // compare it, as the MulticalIII branch does.
@@ -568,7 +567,7 @@ namespace ObvaTo.Forms
                 case Stage_EquipExtendedVersion_SevenKT:
                 case Stage_EquipExtendedVersion_Mercury230:
                 case Stage_EquipExtendedVersion_EscoT_MTR06:
-                    equipTypeCode = EquipTypeHelper.GetEquipTypeByExtendedVersion(responseData.Values[0], findEquipTask.EquipSearchGroup);
+                    equipTypeCode = EquipTypeHelper.GetEquipTypeByExtendedVersion(responseData.Values[0], findEquipTask.EquipSearchGroup, null);
                     if (equipTypeCode != default(EquipTypeCodeEnum))
                     {
                         currentEquipTypeInfoMaker = EquipTypeHelper.FindEquipTypeMaker(equipTypeCode);
@@ -637,7 +636,7 @@ namespace ObvaTo.Forms
                 case Stage_EquipExtendedVersion_SevenKT:
                 case Stage_EquipExtendedVersion_Mercury230:
                     task.Param = GetParam("ExtendedVersion");
-                    result = new VspFormFindEquipProcess(task, needStage);
+                    result = new VspFormFindEquipProcess(task, needStage, null);
                     break;
 
                 case Stage_EquipSerialNumber:
@@ -671,7 +670,7 @@ namespace ObvaTo.Forms
 
                 case Stage_Spec_Galleza_RSL_or_UR_2xx_SubType:
                     task.Param = GetParam(42854);
-                    result = new VspFormFindEquipProcess(task, needStage);
+                    result = new VspFormFindEquipProcess(task, needStage, null);
                     break;
 
                 // No read is built for this stage, so the method returns null.

@@ -10,7 +10,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
-using ObvaTo.Data.VspDataHelper;
 using ObvaTo.Services.Clients;
 
 namespace ObvaTo.Forms
@@ -47,7 +46,7 @@ namespace ObvaTo.Forms
             vspSplitContainerControl1.Panel1.Visible = false;
             // Capping the editor at the mapped column size keeps a typed name from exceeding what
             // the database field can store.
-            textName.Properties.MaxLength = XpoClasses.DbGroupConnection.FindMember(nameof(DbGroupConnection.Name)).MappingFieldSize;
+            textName.Properties.MaxLength = VspDataHelper.XpoClasses.DbGroupConnection.FindMember(nameof(DbGroupConnection.Name)).MappingFieldSize;
         }
         protected override void OnLoadData()
         {
@@ -93,8 +92,8 @@ namespace ObvaTo.Forms
             textName.Text = groupConnectionControl.Props.Name;
             UpdateFormText();
             VspClient.Default.SubscribeToDataEvents(Session, this, SubscriberTarget.Form);
-            SubscriptionClasses.Add(XpoClasses.DbGroupConnection);
-            SubscriptionClasses.Add(XpoClasses.DbEquip);
+            SubscriptionClasses.Add(VspDataHelper.XpoClasses.DbGroupConnection);
+            SubscriptionClasses.Add(VspDataHelper.XpoClasses.DbEquip);
             // Applies current rights once before subscribing, so the form starts in the correct
             // read-only state and later changes are handled the same way.
             OnUserRightsChanged();

@@ -10,8 +10,6 @@ using ObvaTo.Services.Clients;
 using ObvaTo.Services.Extension;
 using ObvaTo.Services.Extension.Itb;
 using System.Diagnostics;
-using DevExpress.XtraGrid.Export;
-using DevExpress.XtraPrinting.BarCode.Native;
 using DevExpress.XtraPrinting;
 using ObvaTo;
 using ObvaTo.External;

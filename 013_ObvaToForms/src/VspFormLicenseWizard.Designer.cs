@@ -7,9 +7,7 @@ using DevExpress.XtraEditors.DXErrorProvider;
 using DevExpress.XtraGrid;
 using DevExpress.XtraLayout;
 using DevExpress.XtraVerticalGrid.Rows;
-using ObvaTo.Controls.XtraReports.Methodics.Report;
 using ObvaTo.Data;
-using ObvaTo.Properties;
 
 namespace ObvaTo.Forms
 {

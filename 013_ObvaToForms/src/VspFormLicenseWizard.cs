@@ -6,27 +6,20 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
-using DevExpress.Data.Utils;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraTreeList.Nodes;
-using ObvaTo.Controls;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
-using ObvaTo.Data.Sql;
 using ObvaTo.Data.Transport;
 using ObvaTo.Guardant;
-using ObvaTo.Guardant.Second;
 using ObvaTo.Services;
 using ObvaTo.Services.Remote.Spl;
-using ObvaTo.Skins;
-using ObvaTo.Skins.Svg;
 using DevExpress.Xpo;
 using System.IO;
 using Newtonsoft.Json;
-using ObvaTo.Properties;
 
 namespace ObvaTo.Forms
 {
@@ -356,7 +349,7 @@ namespace ObvaTo.Forms
                     });
                     if (licSystemNode == null) throw new UserException("Не удалось определить сервер лицензий.");
 
-                    work.MachineId = ServiceHelper.DoInClient(licSystemNode, VspMessageEndPointTypeEnum.Api, e.CancellationToken, (client, endPointSender, endPointRecipient, cancellationToken) =>
+                    work.MachineId = ServiceHelper.DoInClient(licSystemNode, VspMessageEndPointTypeEnum.Client, e.CancellationToken, (client, endPointSender, endPointRecipient, cancellationToken) =>
                     {
                         return VspMachineId.LoadFromService(client, endPointSender, endPointRecipient, e.CancellationToken);
                     });
@@ -372,7 +365,7 @@ namespace ObvaTo.Forms
                     // RequestOffline continues with the same identifier to read the received file.
                     if (work.Type == VspFormLicenseWizardWorkTypeEnum.GetMachineId)
                     {
-                        e.Result = ErrorEnum.NoError;
+                        e.Result = ErrorEnum.Ok;
                         return;
                     }
                 }
@@ -403,7 +396,7 @@ namespace ObvaTo.Forms
                         // path.
                         work.ActivateRequest = JsonConvert.SerializeObject(model).CryptStringToStringUTF8();
 
-                        e.Result = ErrorEnum.NoError;
+                        e.Result = ErrorEnum.Ok;
                         return;
                     }
                     else if (work.Type == VspFormLicenseWizardWorkTypeEnum.RequestOnline)
@@ -446,7 +439,7 @@ namespace ObvaTo.Forms
                     // The result is the licence server's ErrorEnum. worker_Complete shows
                     // SplWrongLicense and SplDeniedLicense as information and any other
                     // non-success code as an error with its number.
-                    e.Result = ServiceHelper.DoInClient<ErrorEnum>(work.LicenseSystemNode, VspMessageEndPointTypeEnum.Api, e.CancellationToken, (client, endPointSender, endPointRecipient, cancellationToken) =>
+                    e.Result = ServiceHelper.DoInClient<ErrorEnum>(work.LicenseSystemNode, VspMessageEndPointTypeEnum.Client, e.CancellationToken, (client, endPointSender, endPointRecipient, cancellationToken) =>
                     {
                         TsLicenseActivateRequestContent content = new TsLicenseActivateRequestContent()
                         {
@@ -507,7 +500,7 @@ namespace ObvaTo.Forms
                 {
                     if (e.Result is ErrorEnum error)
                     {
-                        if (error == ErrorEnum.NoError)
+                        if (error == ErrorEnum.Ok)
                         {
                             if (work.Type == VspFormLicenseWizardWorkTypeEnum.GetMachineId)
                             {
@@ -529,7 +522,7 @@ namespace ObvaTo.Forms
                                 // Params.Result reports success to the caller.
                                 pageEmail.Visible = false;
                                 pageComplete.AllowCancel = false;
-                                Params.Result = ErrorEnum.NoError;
+                                Params.Result = ErrorEnum.Ok;
 
                                 wizard.SelectedPage = pageComplete;
                             }

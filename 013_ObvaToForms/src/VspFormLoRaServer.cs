@@ -10,6 +10,7 @@ using System.Drawing;
 using System.Text;
 using System.Net.WebSockets;
 using System.Windows.Forms;
+using ObvaTo.Data.SpDef;
 
 namespace ObvaTo.Forms
 {

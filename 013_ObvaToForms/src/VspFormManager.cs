@@ -1,9 +1,7 @@
 using DevExpress.LookAndFeel;
 using DevExpress.Skins;
 using DevExpress.UserSkins;
-using DevExpress.Utils.Design;
 using DevExpress.XtraBars;
-using DevExpress.XtraBars.Helpers;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

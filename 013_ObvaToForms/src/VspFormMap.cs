@@ -251,7 +251,7 @@ namespace ObvaTo.Forms
 
             bool needReReg = false;
 
-            if (args.EventType == DataEventTypeEnum.Delete)
+            if (args.EventType == DataEventTypeEnum.Remove)
             {
                 // Объект удален
                 if (ReferenceEquals(args.ClassInfo, VspDataHelper.XpoClasses.DbMeasureScheme))
@@ -725,7 +725,7 @@ namespace ObvaTo.Forms
             // selection untouched.
             if (VspClient.Default.UserRights.Allow(UserRightEnum.RootNodeWrite) && XtraMessageBox.Show(ParentForm, "Вы действительно хотите удалить выбранные объекты?", VspFormManager.AppCaptionName, MessageBoxButtons.OKCancel, MessageBoxIcon.Question) == DialogResult.OK)
             {
-                using (var lkt = this.Locker.Lock(LockTypeEnum.Write))
+                using (var lkt = this.Locker.WriteTicket())
                 {
                     if (selectedItemsOfNodes.Count != 0)
                     {
@@ -1780,11 +1780,11 @@ namespace ObvaTo.Forms
                     // Success and any error both count as finished (100%), so the bar still
                     // reaches the end when some devices fail. Only values below Success report
                     // partial progress.
-                    if (resEp.Error == ErrorEnum.Success)
+                    if (resEp.Error == ErrorEnum.Ok)
                     {
                         percent = 100;
                     }
-                    else if (resEp.Error > ErrorEnum.Success)
+                    else if (resEp.Error > ErrorEnum.Ok)
                     {
                         this.hasAnyError = true;
                         percent = 100;

@@ -23,6 +23,7 @@ using ObvaTo.Data.SpDef;
 using ObvaTo.Data.SpData;
 using ObvaTo.Services;
 using ObvaTo.Services.Clients;
+using System.Collections.ObjectModel;
 
 namespace ObvaTo.Forms
 {
@@ -71,7 +72,7 @@ namespace ObvaTo.Forms
                 return;
             }
             DataSession = VspClient.Default.CreateSessionBag(true);
-            Session = DataSession.SessionSpDef;
+            Session = (UnitOfWork)DataSession.SessionSpDef;
 
             table = new DataTable();
 
@@ -178,11 +179,11 @@ namespace ObvaTo.Forms
             ArchiveTypeEnum archiveType = GetSelectedArchiveType();
             if (archiveType != ArchiveTypeEnum.Hour)
             {
-                spanFormat = ArchiveTimeSpan.ArchiveSpans[ArchiveTypeEnum.Day].GetDateTimeFormatEdit(DateTimeAccuracyLevelEnum.Milliseconds);
+                spanFormat = ArchiveTimeSpan.ArchiveSpans[ArchiveTypeEnum.Day].GetDateTimeFormatEdit(DateTimeAccuracyLevelEnum.Millisecond);
             }
             else
             {
-                spanFormat = ArchiveTimeSpan.ArchiveSpans[ArchiveTypeEnum.Hour].GetDateTimeFormatEdit(DateTimeAccuracyLevelEnum.Milliseconds);
+                spanFormat = ArchiveTimeSpan.ArchiveSpans[ArchiveTypeEnum.Hour].GetDateTimeFormatEdit(DateTimeAccuracyLevelEnum.Millisecond);
             }
             repositoryDateEnd.BeginUpdate();
             VspFormCommonHelper.SetDateTimeFormat(repositoryDateEnd, spanFormat, spanFormat);
@@ -294,11 +295,11 @@ namespace ObvaTo.Forms
             ArchiveTypeEnum archiveType = GetSelectedArchiveType();
             if (archiveType != ArchiveTypeEnum.Hour)
             {
-                gridView.Columns.Find(cLastDateArchive).DisplayFormat.FormatString = ArchiveTimeSpan.ArchiveSpans[ArchiveTypeEnum.Day].GetDateTimeFormatView(DateTimeAccuracyLevelEnum.Milliseconds);
+                gridView.Columns.Find(cLastDateArchive).DisplayFormat.FormatString = ArchiveTimeSpan.ArchiveSpans[ArchiveTypeEnum.Day].GetDateTimeFormatView(DateTimeAccuracyLevelEnum.Millisecond);
             }
             else
             {
-                gridView.Columns.Find(cLastDateArchive).DisplayFormat.FormatString = ArchiveTimeSpan.ArchiveSpans[ArchiveTypeEnum.Hour].GetDateTimeFormatView(DateTimeAccuracyLevelEnum.Milliseconds);
+                gridView.Columns.Find(cLastDateArchive).DisplayFormat.FormatString = ArchiveTimeSpan.ArchiveSpans[ArchiveTypeEnum.Hour].GetDateTimeFormatView(DateTimeAccuracyLevelEnum.Millisecond);
             }
             this.BeginUpdate();
             foreach (WrapMeasureSchemeListItem wrapMeasureSchemeListItem in wrapMeasureSchemeList.WrapMeasureSchemeListItems)
@@ -476,7 +477,7 @@ namespace ObvaTo.Forms
 
             FormatType formatType = FormatType.None;
             string formatString = string.Empty;
-            if (customProperty.DataType == (int)CustomPropertyDataTypeEnum.DateTime)
+            if (customProperty.DataType == (int)CustomPropertyTypeEnum.DateTime)
             {
                 formatType = FormatType.DateTime;
                 formatString = "dd.MM.yyyy HH:mm:ss";
@@ -679,7 +680,7 @@ namespace ObvaTo.Forms
             DbMeasureSchemeProperty measureSchemePropertyPollDataTableStatistic = (from c in Session.Query<DbMeasureSchemeProperty>()
                                                                                    where
                                                                                    c.MeasureSchemeId.Id == wrapMeasureSchemeListItem.MeasureSchemeId &&
-                                                                                   c.Name.StartsWith(string.Format("{0}.", MeasureSchemePropertyCodeEnum.PollDataTableStatistic.ToString())) &&
+                                                                                   c.Name.StartsWith(string.Format("{0}.", MeasureSchemeTableStatistic.Prefix)) &&
                                                                                    c.Name.Contains(archiveType)
                                                                                    select c).FirstOrDefault();
             MeasureSchemeTableStatistic measureSchemeTableStatistic = null;
@@ -696,7 +697,7 @@ namespace ObvaTo.Forms
                 // equal, maximum error or replaced values are skipped.
                 foreach (var tableInterval in measureSchemeTableStatistic.Intervals.OrderByDescending(it => it.TimeStart))
                 {
-                    if (!tableInterval.RowsProperty.HasAnyFlag(DbBaseArchivePropertyEnum.IsEqualValues, DbBaseArchivePropertyEnum.IsMaxErrorValue, DbBaseArchivePropertyEnum.IsReplacingValues))
+                    if ((tableInterval.RowsProperty & (DbBaseArchivePropertyEnum.IsEqualValues | DbBaseArchivePropertyEnum.IsMaxErrorValue | DbBaseArchivePropertyEnum.IsReplacingValues)) == 0)
                     {
                         // The end date is snapped to the interval's own span, so an hourly
                         // interval and a daily interval each compare against a boundary of their

@@ -7,7 +7,6 @@ using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
-using DevExpress.XtraSpreadsheet.API.Native;
 using DevExpress.XtraSplashScreen;
 using System;
 using System.Collections;
@@ -21,7 +20,6 @@ using System.Windows.Forms;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
 using ObvaTo.External;
-using ObvaTo.Properties;
 using ObvaTo.Services;
 using ObvaTo.Services.Clients;
 
@@ -87,7 +85,7 @@ namespace ObvaTo.Forms
             #region Настраиваемые свойства
             foreach (var item in Session.Query<DbCustomProperty>())
             {
-                if (item.ObjectTypes.HasFlag(CustomPropertyObjectTypeEnum.MeasureScheme) && item.DisplayIn.HasFlag(CustomPropertyDisplayInEnum.ListOfMeasureScheme))
+                if (((CustomPropertyObjectTypeEnum)item.ObjectTypes).HasFlag(CustomPropertyObjectTypeEnum.MeasureScheme) && ((CustomPropertyDisplayInEnum)item.DisplayIn).HasFlag(CustomPropertyDisplayInEnum.ListOfMeasureScheme))
                 {
                     UpdateCustomPropertyColumn(item);
                 }
@@ -109,7 +107,7 @@ namespace ObvaTo.Forms
                 {
                     // The list object is cloned into this form's Session so edits and lookups stay
                     // in one unit of work.
-                    dbMeasureSchemeList = Session.CloneObject(edit);
+                    dbMeasureSchemeList = VspDataHelper.CloneObject(Session, edit);
                 }
                 else if (item is IEnumerable<DbMeasureScheme> collection)
                 {
@@ -314,7 +312,7 @@ namespace ObvaTo.Forms
                 object value1 = null;
                 if (mscp != null)
                 {
-                    value1 = mscp.GetValue();
+                    value1 = CustomPropertyHelper.GetValue(mscp);
                 }
 
                 row.SetValue(item.Value, value1);
@@ -384,7 +382,7 @@ namespace ObvaTo.Forms
             // first icon is shown.
             StatusIconIndexes.TryGetValue(measureSchemeStatus.GetMaxCommonStatus(), out index);
             row.SetValue(cStatusIcon, index);
-            row.SetValue(cNotConfirm, measureSchemeStatus.GetNotConfirm());
+            row.SetValue(cNotConfirm, SystemMessageHelper.GetNotConfirm(measureSchemeStatus));
             row.SetValue(cVisible, StatusInfo.Default.IsAllowedMeasureScheme(measureSchemeId));
         }
 

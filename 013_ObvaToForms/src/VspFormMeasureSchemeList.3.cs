@@ -9,19 +9,13 @@ using System.Data;
 using System.Linq;
 using System.Windows.Forms;
 using ObvaTo.Data;
-using ObvaTo.Data.EquipItemSettings;
-using ObvaTo.Data.Load;
 using ObvaTo.Data.SpDef;
 using ObvaTo.Drivers;
-using ObvaTo.Forms.NotifyBarManager;
 using ObvaTo.Guardant;
 using ObvaTo.Services;
 using ObvaTo.Services.Clients;
-using ObvaTo.VspFeatures;
-using XtraPrintStyle = DevExpress.XtraPrinting.Native.PrintStyle2;
 using DevExpress.XtraBars;
 using DevExpress.XtraSpreadsheet;
-using DevExpress.XtraSpreadsheet.Commands;
 using ObvaTo.External;
 namespace ObvaTo.Forms
 {

@@ -350,9 +350,9 @@ namespace ObvaTo.Forms
           else if (equip.Error > ErrorEnum.Ok)
           {
             hasAnyError = true;
-            str = equip.Error.GetErrorText();
+            str = ServiceHelper.GetErrorText(equip.Error);
             obj1 = ErrorIcon;
-            obj2 = equip.Error.GetErrorText();
+            obj2 = ServiceHelper.GetErrorText(equip.Error);
             num1 = 100;
           }
           else
@@ -431,7 +431,7 @@ namespace ObvaTo.Forms
         if (args.Task.Result > ErrorEnum.Ok)
         {
           hasAnyError = true;
-          errorText = !StringHelper.IsNullOrWhiteSpace(args.Message) ? args.Message : args.Task.Result.GetErrorText();
+          errorText = !StringHelper.IsNullOrWhiteSpace(args.Message) ? args.Message : ServiceHelper.GetErrorText(args.Task.Result);
           List<int> intList = new List<int>();
           foreach (int key in args.Task.Equips.Select(c => c.Id))
           {

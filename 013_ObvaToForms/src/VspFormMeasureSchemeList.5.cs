@@ -19,7 +19,6 @@ namespace ObvaTo.Forms
     using ObvaTo.Forms.GroupOperations.Shared;
     using ObvaTo.Services;
     using ObvaTo.Services.Clients;
-    using ObvaTo.Services.Workers;
     using static ObvaTo.StringHelper;
 
     public partial class VspFormMeasureSchemeList :

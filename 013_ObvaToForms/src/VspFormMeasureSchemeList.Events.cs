@@ -1,17 +1,12 @@
 using DevExpress.Utils;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid;
-using DevExpress.XtraGrid.Views.Layout;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
-using ObvaTo.Data.SpDef.Extensions;
-using ObvaTo.Forms.AdvUser;
-using ObvaTo.Forms.Utils;
-using ObvaTo.Resource;
 using ObvaTo.Services;
 using ObvaTo.Services.Clients;
 
@@ -525,8 +520,8 @@ namespace ObvaTo.Forms
                     var dbCustomPropertys = Session.GetObjectsByKeys<DbCustomProperty>(args.ObjectsToUpdate.Keys).ToArray();
                     foreach (var dbCustomProperty in dbCustomPropertys)
                     {
-                        if (dbCustomProperty.ObjectTypes.HasFlag(CustomPropertyObjectTypeEnum.MeasureScheme) &&
-                                dbCustomProperty.DisplayIn.HasFlag(CustomPropertyDisplayInEnum.MeasureSchemeList))
+                        if (((CustomPropertyObjectTypeEnum)dbCustomProperty.ObjectTypes).HasFlag(CustomPropertyObjectTypeEnum.MeasureScheme) &&
+                                ((CustomPropertyDisplayInEnum)dbCustomProperty.DisplayIn).HasFlag(CustomPropertyDisplayInEnum.MeasureSchemeList))
                         {
                             if (UpdateCustomPropertyColumn(dbCustomProperty))
                                 isVisibleColumnsChanged = true;

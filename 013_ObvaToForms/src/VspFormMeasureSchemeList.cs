@@ -321,13 +321,13 @@ namespace ObvaTo.Forms
 			// accuracy. The hourly, daily and monthly columns can therefore show a different
 			// amount of detail.
 			colLastHourArchiveRow.DisplayFormat.FormatType = FormatType.DateTime;
-			colLastHourArchiveRow.DisplayFormat.FormatString = ArchiveTimeSpan.ArchiveSpans[ArchiveTypeEnum.Hour].GetDateTimeFormatView(DateTimeAccuracyLevelEnum.Days);
+			colLastHourArchiveRow.DisplayFormat.FormatString = ArchiveTimeSpan.ArchiveSpans[ArchiveTypeEnum.Hour].GetDateTimeFormatView(DateTimeAccuracyLevelEnum.Day);
 
 			colLastDayArchiveRow.DisplayFormat.FormatType = FormatType.DateTime;
-			colLastDayArchiveRow.DisplayFormat.FormatString = ArchiveTimeSpan.ArchiveSpans[ArchiveTypeEnum.Day].GetDateTimeFormatView(DateTimeAccuracyLevelEnum.Days);
+			colLastDayArchiveRow.DisplayFormat.FormatString = ArchiveTimeSpan.ArchiveSpans[ArchiveTypeEnum.Day].GetDateTimeFormatView(DateTimeAccuracyLevelEnum.Day);
 
 			colLastMonthArchiveRow.DisplayFormat.FormatType = FormatType.DateTime;
-			colLastMonthArchiveRow.DisplayFormat.FormatString = ArchiveTimeSpan.ArchiveSpans[ArchiveTypeEnum.Month].GetDateTimeFormatView(DateTimeAccuracyLevelEnum.Days);
+			colLastMonthArchiveRow.DisplayFormat.FormatString = ArchiveTimeSpan.ArchiveSpans[ArchiveTypeEnum.Month].GetDateTimeFormatView(DateTimeAccuracyLevelEnum.Day);
 
 			// Creation and last-edit times always show the full date and time to the second,
 			// whatever the archive formats are.

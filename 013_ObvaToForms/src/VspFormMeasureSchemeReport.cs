@@ -145,7 +145,7 @@ namespace ObvaTo.Forms
                 // A new entry starts with the base report, its first template found, and landscape
                 // orientation.
                 initBaseDbReport = ReportHelper.FindReportBase(Session);
-                initBaseReportTable = ReportHelper.FindReportTables(schemeInfo, ReportDataSourceEnum.None, equipTypeInfo?.Code).FirstOrDefault();
+                initBaseReportTable = ReportHelper.FindReportTables(schemeInfo, ReportDataSourceEnum.Unknown, equipTypeInfo?.Code).FirstOrDefault();
                 checkOrientationLandscape.Checked = true;
             }
 
@@ -280,7 +280,7 @@ namespace ObvaTo.Forms
                 isWinter = isSummer = true;
             }
 
-            var dataSource = ReportDataSourceEnum.None;
+            var dataSource = ReportDataSourceEnum.Unknown;
             if (checkDataSourceHour.Checked)
             {
                 dataSource |= ReportDataSourceEnum.Hour;
@@ -365,7 +365,7 @@ namespace ObvaTo.Forms
                 if (selectedDbReport != null)
                 {
                     var selectedReportDataSource = (ReportDataSourceEnum)selectedDbReport.DataSource;
-                    if (ReportHelper.ReportIsBase(selectedDbReport) && selectedReportDataSource != ReportDataSourceEnum.None)
+                    if (ReportHelper.ReportIsBase(selectedDbReport) && selectedReportDataSource != ReportDataSourceEnum.Unknown)
                     {
                         // For a base report, templates are looked up for all three archive types,
                         // whatever data source the report itself declares.
@@ -405,7 +405,7 @@ namespace ObvaTo.Forms
             }
 
             var selectedDbReport = (DbReport)reportEdit.Properties.FromEditValue(Session, reportEdit.EditValue);
-            ReportDataSourceEnum dataSource = ReportDataSourceEnum.None;
+            ReportDataSourceEnum dataSource = ReportDataSourceEnum.Unknown;
             if (selectedDbReport != null)
             {
                 if (!ReportHelper.ReportIsBase(selectedDbReport))

@@ -9,7 +9,6 @@ using System.Linq;
 using System.Windows.Forms;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
-using ObvaTo.ServiceControl;
 using ObvaTo.Services.Clients;
 
 namespace ObvaTo.Forms

@@ -214,7 +214,7 @@ namespace ObvaTo.Forms
                 {
                     // Starts just below None, so with no response and no task error nothing is
                     // shown and Result is None - 1.
-                    ObvaTo.Data.ErrorEnum error = ObvaTo.Data.ErrorEnum.None - 1;
+                    ObvaTo.Data.ErrorEnum error = ObvaTo.Data.ErrorEnum.Ok - 1;
 
                     // Завершен запрос
                     if (this.PollDataResult != null)
@@ -222,14 +222,14 @@ namespace ObvaTo.Forms
                         // Ошибка из ответа на запрос
                         error = this.PollDataResult.Value;
                     }
-                    else if (args.Task.Result > ObvaTo.Data.ErrorEnum.None)
+                    else if (args.Task.Result > ObvaTo.Data.ErrorEnum.Ok)
                     {
                         // Задание выполнено с ошибкой
                         error = args.Task.Result;
                     }
 
                     // Если не успешно, отображаем
-                    if ((error > ObvaTo.Data.ErrorEnum.None) && (error != ObvaTo.Data.ErrorEnum.TaskCanceled))
+                    if ((error > ObvaTo.Data.ErrorEnum.Ok) && (error != ObvaTo.Data.ErrorEnum.TaskCanceled))
                     {
                         XtraMessageBox.Show(this, ObvaTo.Services.ServiceHelper.GetErrorText(error), VspFormManager.AppCaptionName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     }
@@ -263,12 +263,12 @@ namespace ObvaTo.Forms
                         int progressValue = 0;
                         // None or any error ends the device's work, so the bar fills to 100 either
                         // way.
-                        if (pollDataEquip.Error == ObvaTo.Data.ErrorEnum.None)
+                        if (pollDataEquip.Error == ObvaTo.Data.ErrorEnum.Ok)
                         {
-                            this.PollDataResult = ObvaTo.Data.ErrorEnum.None;
+                            this.PollDataResult = ObvaTo.Data.ErrorEnum.Ok;
                             progressValue = 100;
                         }
-                        else if (pollDataEquip.Error > ObvaTo.Data.ErrorEnum.None)
+                        else if (pollDataEquip.Error > ObvaTo.Data.ErrorEnum.Ok)
                         {
                             this.PollDataResult = pollDataEquip.Error;
                             progressValue = 100;

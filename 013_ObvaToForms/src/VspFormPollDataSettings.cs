@@ -97,7 +97,7 @@ namespace ObvaTo.Forms
                 checkPollDataReadDay.Checked = PollDataTypeEnum.MedianaArchive.HasFlag(PollDataTypeEnum.ArchiveMedianaDay);
                 checkPollDataReadHour.Checked = PollDataTypeEnum.MedianaArchive.HasFlag(PollDataTypeEnum.ArchiveMedianaHour);
                 checkPollDataSetParams.Checked = PollDataTypeEnum.MedianaArchive.HasFlag(PollDataTypeEnum.EquipClock);
-                checkPollDataEquipEvents.Checked = PollDataTypeEnum.MedianaArchive.HasFlag(PollDataTypeEnum.EquipEvent);
+                checkPollDataEquipEvents.Checked = PollDataTypeEnum.MedianaArchive.HasFlag(PollDataTypeEnum.EquipEvents);
                 checkPollDataEquipCustomizing.Checked = PollDataTypeEnum.MedianaArchive.HasFlag(PollDataTypeEnum.EquipSettings);
                 checkPollDataColdWater.Checked = PollDataTypeEnum.MedianaArchive.HasFlag(PollDataTypeEnum.EquipColdWater);
                 checkPollDataSetDataColdWater.Checked = PollDataTypeEnum.MedianaArchive.HasFlag(PollDataTypeEnum.SendingColdWaterData);
@@ -114,7 +114,7 @@ namespace ObvaTo.Forms
 
                 // Any type other than Depth is treated as an interval; a TimeDepth of another kind
                 // would fail the cast on the next branch.
-                if (pollDataRequestTask.TimeDepth.Type == PollDataTimeTypeEnum.Depth)
+                if (pollDataRequestTask.TimeDepth.Type == PollDataTimeTypeEnum.OnDepth)
                 {
                     var timeDepth = (PollDataTimeDepth)pollDataRequestTask.TimeDepth;
                     // Only whole days are restored, so a stored depth of 2 days 12 hours shows as
@@ -142,7 +142,7 @@ namespace ObvaTo.Forms
                 checkPollDataReadDay.Checked = pollDataRequestTask.Data.HasFlag(PollDataTypeEnum.ArchiveMedianaDay);
                 checkPollDataReadHour.Checked = pollDataRequestTask.Data.HasFlag(PollDataTypeEnum.ArchiveMedianaHour);
                 checkPollDataSetParams.Checked = pollDataRequestTask.Data.HasFlag(PollDataTypeEnum.EquipClock);
-                checkPollDataEquipEvents.Checked = pollDataRequestTask.Data.HasFlag(PollDataTypeEnum.EquipEvent);
+                checkPollDataEquipEvents.Checked = pollDataRequestTask.Data.HasFlag(PollDataTypeEnum.EquipEvents);
                 checkPollDataEquipCustomizing.Checked = pollDataRequestTask.Data.HasFlag(PollDataTypeEnum.EquipSettings);
                 checkPollDataColdWater.Checked = pollDataRequestTask.Data.HasFlag(PollDataTypeEnum.EquipColdWater);
                 checkPollDataSetDataColdWater.Checked = pollDataRequestTask.Data.HasFlag(PollDataTypeEnum.SendingColdWaterData);
@@ -239,8 +239,8 @@ namespace ObvaTo.Forms
                 archType = ArchiveTypeEnum.Hour;
 
             var archSpan = ArchiveTimeSpan.FromArchiveType(archType);
-            VspFormCommonHelper.SetDateTimeFormat(dateTimeStart.Properties, archSpan.GetDateTimeFormat(DateTimeAccuracyLevelEnum.Precise));
-            VspFormCommonHelper.SetDateTimeFormat(dateTimeEnd.Properties, archSpan.GetDateTimeFormat(DateTimeAccuracyLevelEnum.Precise));
+            VspFormCommonHelper.SetDateTimeFormat(dateTimeStart.Properties, archSpan.GetDateTimeFormat(DateTimeAccuracyLevelEnum.Second));
+            VspFormCommonHelper.SetDateTimeFormat(dateTimeEnd.Properties, archSpan.GetDateTimeFormat(DateTimeAccuracyLevelEnum.Second));
         }
 
         /// <summary>
@@ -263,7 +263,7 @@ namespace ObvaTo.Forms
                 type |= PollDataTypeEnum.EquipClock;
 
             if (checkPollDataEquipEvents.Checked)
-                type |= PollDataTypeEnum.EquipEvent;
+                type |= PollDataTypeEnum.EquipEvents;
 
             if (checkPollDataEquipCustomizing.Checked)
                 type |= PollDataTypeEnum.EquipSettings;

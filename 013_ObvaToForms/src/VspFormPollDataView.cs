@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Data;
 using System.Drawing;
@@ -24,8 +23,8 @@ using ObvaTo.Data;
 using ObvaTo.Data.SpData;
 using ObvaTo.Services.Clients;
 using DevExpress.XtraCharts;
-using ObvaTo.VspModel;
 using ObvaTo.Guardant;
+using SpDef = ObvaTo.Data.SpDef;
 
 namespace ObvaTo.Forms
 {
@@ -39,6 +38,8 @@ namespace ObvaTo.Forms
         DataTable table;
         PollDataViewSettings archiveViewSettings = new PollDataViewSettings();
         bool isActiveSubscription;
+        /// <summary>Channel number of a current value read without a channel (RequestDef.ChannelNumber's default).</summary>
+        private const int NullChannelNumber = 0;
               
         /// <summary>
         /// Конструктор.
@@ -115,7 +116,7 @@ namespace ObvaTo.Forms
                 {
                     continue;
                 }
-                var item = new ImageComboBoxItem(type.GetDescription(), type.GetPollDataType());
+                var item = new ImageComboBoxItem(type.GetDescription(), PollDataCommonHelper.GetPollDataType(type));
                 repositoryArchiveType.Items.Add(item);
                 if (type == ArchiveTypeEnum.Integral)
                 {
@@ -178,7 +179,7 @@ namespace ObvaTo.Forms
                 DataSession = VspClient.Default.CreateSessionBag(true);
                 var measureScheme = MeasureScheme != null ? DataSession.SessionSpDef.GetObjectByKey<SpDef.DbMeasureScheme>(MeasureScheme.Id) : null;
 
-                ReadOnlyCollection<SchemeFieldInfo> schemeFields = null;
+                List<SchemeFieldInfo> schemeFields = null;
                 var scheme = SchemeInfo.Load(FileStore.FromDatabase(measureScheme.SchemeId));
                 if (scheme is null)
                 {
@@ -486,7 +487,7 @@ namespace ObvaTo.Forms
                     // left out of its menu.
                     vspPrintHelper1.CreateMenu(bar1, new FileFormatEnum[]
                     {
-                        FileFormatEnum.HTML, FileFormatEnum.PNG, FileFormatEnum.JPEG, FileFormatEnum.BMP
+                        FileFormatEnum.HTML, FileFormatEnum.Png, FileFormatEnum.Jpeg, FileFormatEnum.Bmp
                     });
                 }
 
@@ -585,7 +586,7 @@ namespace ObvaTo.Forms
             }
             // Rows are grouped below by consecutive poll time, so they must arrive ordered by
             // PollTimeUtc, with equal times next to each other.
-            var valueRows = PollDataCurrentStatistic.LoadCurrentRows(DataSession.SessionSpData, equip, viewTypeTo, null, (DateTime)barItemDateStart.EditValue, (DateTime)barItemDateEnd.EditValue)
+            var valueRows = PollDataCurrentStatistic.LoadCurrentRows(DataSession.SessionSpData, equip, viewTypeTo, null, (DateTime)barItemDateStart.EditValue, (DateTime)barItemDateEnd.EditValue, true)
                                                     .Select(c => new PollDataViewCurrentValueToColumn(c, null))
                                                     .ToArray();
             if (valueRows.Length == 0)
@@ -631,7 +632,7 @@ namespace ObvaTo.Forms
                         // channel. A channel column matches only the same channel number. The set
                         // name is used as the caption only when exactly one candidate remains;
                         // none or several fall back to the parameter name.
-                        setParams = pdViewColumnCurrent.ChannelNumber != CurrentValueRow.NullChannelNumber ? setParams.Where(c => c.ChannelNumber is not null && c.ChannelNumber == pdViewColumnCurrent.ChannelNumber).ToArray() : setParams.Where(c => c.ChannelNumber is null).ToArray();
+                        setParams = pdViewColumnCurrent.ChannelNumber != NullChannelNumber ? setParams.Where(c => c.ChannelNumber is not null && c.ChannelNumber == pdViewColumnCurrent.ChannelNumber).ToArray() : setParams.Where(c => c.ChannelNumber is null).ToArray();
                         if (setParams.Length == 1)
                         {
                             pdViewColumnCurrent.PollSetParam = setParams[0];
@@ -680,7 +681,7 @@ namespace ObvaTo.Forms
                 else
                 {
                     caption = entry.DbEquipTypeParam.Name;
-                    if (entry.ChannelNumber != CurrentValueRow.NullChannelNumber)
+                    if (entry.ChannelNumber != NullChannelNumber)
                     {
                         caption += String.Format(", канал {0}", entry.ChannelNumber);
                     }
@@ -718,7 +719,7 @@ namespace ObvaTo.Forms
 
                         // Date-time values keep their own type and get no unit suffix in the
                         // caption.
-                        if (entry.MeasureUnitForView.Type == MeasureUnitTypeEnum.datetime)
+                        if (entry.MeasureUnitForView.Type == MeasureUnitTypeEnum.DateTime)
                         {
                             type = typeof(DateTime);
                         }
@@ -767,7 +768,7 @@ namespace ObvaTo.Forms
                 // Column names are "P<param id>" or "P<param id>_<channel>". Example: parameter 15
                 // on channel 2 gives "P15_2". Cell info and the grid fields are keyed by these
                 // names.
-                if (entry.ChannelNumber != CurrentValueRow.NullChannelNumber)
+                if (entry.ChannelNumber != NullChannelNumber)
                 {
                     entry.DataColumn = table.AddColumn(String.Format("P{0}_{1}", entry.DbEquipTypeParam.Id, entry.ChannelNumber), caption, type, true, false);
                 }
@@ -900,7 +901,7 @@ namespace ObvaTo.Forms
                 activeDataFields = new List<Tuple<string, PollDataViewColumnCurrent>>();
                 foreach (var column in equipType.EquipDatabaseParams)
                 {
-                    if (pdViewColumns.TryGetValue(column.ParamId, out var info) && info.TryGetValue(CurrentValueRow.NullChannelNumber, out var pdViewColumn))
+                    if (pdViewColumns.TryGetValue(column.ParamId, out var info) && info.TryGetValue(NullChannelNumber, out var pdViewColumn))
                     {
                         var text = column.Name;
                         if (pdViewColumn.MeasureUnitForView?.Group is not null)
@@ -1138,7 +1139,7 @@ namespace ObvaTo.Forms
                     series.ArgumentScaleType = ScaleType.DateTime;
                     series.ArgumentDataMember = ReportHelper.TimeFieldName;
                     series.ValueScaleType = ScaleType.Numerical;
-                    series.ValueDataMembers.AddRange(entry.Item2.DataColumn.ColumnName);
+                    series.ValueDataMembers.AddRange(new string[] { entry.Item2.DataColumn.ColumnName });
                     chart.Series.Add(series);
 
                 }
@@ -1202,7 +1203,7 @@ namespace ObvaTo.Forms
                     Equip = Session.GetObjectByKey<SpDef.DbEquip>(args.Id, true);
                     SetText();
                 }
-                if ((args.EventType == DataEventTypeEnum.Delete) && (args.Id == Equip.Id))
+                if ((args.EventType == DataEventTypeEnum.Remove) && (args.Id == Equip.Id))
                 {
                     Close();
                 }
@@ -1223,7 +1224,7 @@ namespace ObvaTo.Forms
                         }
                         SetText();
                     }
-                    if ((args.EventType == DataEventTypeEnum.Delete) && (args.Id == MeasureScheme.Id))
+                    if ((args.EventType == DataEventTypeEnum.Remove) && (args.Id == MeasureScheme.Id))
                     {
                         Close();
                     }
@@ -1395,7 +1396,7 @@ namespace ObvaTo.Forms
                     // settings.
                     if (span == ArchiveTimeSpan.Empty)
                     {
-                        span = equipType.GetTableSpan(EquipSettingsInfo.LoadEquipSettingsLast(Equip), table, null);
+                        span = equipType.GetTableSpan(EquipSettingsInfo.LoadEquipSettingsLast(Equip), table, (TableParamInfo?)null);
                     }
                     displayFormat = span.GetDateTimeFormatEdit();
                 }
@@ -1698,7 +1699,7 @@ namespace ObvaTo.Forms
                                     object value = gridView.GetRowCellValue(hit.RowHandle, hit.Column);
                                     if (value != null && value != DBNull.Value)
                                     {
-                                        EquipEventBitNumberGroup equipEvents = equipInfo.GetEquipGroupValues(measureParam.EventGroup, value, forAll: true, measureParam.StatusWordFormatCurrent);
+                                        EquipEventBitNumberGroup equipEvents = equipInfo.GetEquipGroupValues(measureParam.EventGroup, value, isCurrentValue: true, measureParam.StatusWordFormatCurrent);
                                         if (equipEvents != null && equipEvents.BitNumbers.NumberCount > 0)
                                         {
                                             e.Info = new ToolTipControlInfo();
@@ -1811,7 +1812,7 @@ namespace ObvaTo.Forms
                         if (hit.Row.Tag is PollDataViewColumnCurrent current && current.DbEquipTypeParam is not null)
                         {
                             var equip = Equip;
-                            if (equip is not null && equip.EquipTypeId.Code is not null)
+                            if (equip is not null)
                             {
                                 var equipInfo = EquipTypeHelper.FindEquipType((EquipTypeCodeEnum)Equip.EquipTypeId.Code);
                                 if (equipInfo != null)
@@ -1822,7 +1823,7 @@ namespace ObvaTo.Forms
                                         object value = vGridControl.GetCellValue(hit.Row, hit.RecordIndex);
                                         if (value != null && value != DBNull.Value)
                                         {
-                                            EquipEventBitNumberGroup equipEvents = equipInfo.GetEquipGroupValues(measureParam.EventGroup, value, forAll: true, measureParam.StatusWordFormatCurrent);
+                                            EquipEventBitNumberGroup equipEvents = equipInfo.GetEquipGroupValues(measureParam.EventGroup, value, isCurrentValue: true, measureParam.StatusWordFormatCurrent);
                                             if (equipEvents != null && equipEvents.BitNumbers.NumberCount > 0)
                                             {
                                                 e.Info = new ToolTipControlInfo();

@@ -7,6 +7,18 @@ namespace ObvaTo.Forms
 	{
 		Default,
 		New,
-		Modify
+		Modify,
+
+		// Те же причины под другими именами, которыми их называют вызовы.
+		Edit = Modify,
+		EditExist = Modify,
+		None = Default,
+		ByUser = Default,
+		Form = Default,
+		Selection = Default,
+		Show = Default,
+		ShowHelp = Default,
+		Title = Default,
+		WorkUser = Default
 	}
 }

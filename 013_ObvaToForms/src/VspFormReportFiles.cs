@@ -158,9 +158,9 @@ namespace ObvaTo.Forms
             editDataSource.Items.Add(ReportDataSourceEnum.MonthArchive, "месячные", CheckState.Unchecked, true);
 
             barTimeStart.Edit.SetArchiveTimeStampLimits();
-            barTimeStart.Edit.SetDateTimeFormat(DateTimeAccuracyLevelEnum.Minutes);
+            barTimeStart.Edit.SetDateTimeFormat(DateTimeAccuracyLevelEnum.Minute);
             barTimeEnd.Edit.SetArchiveTimeStampLimits();
-            barTimeEnd.Edit.SetDateTimeFormat(DateTimeAccuracyLevelEnum.Minutes);
+            barTimeEnd.Edit.SetDateTimeFormat(DateTimeAccuracyLevelEnum.Minute);
         }
         #endregion
 
@@ -201,9 +201,9 @@ namespace ObvaTo.Forms
             barTimeStart.EditValue = new DateTime(dt.Year, dt.Month, 1, 0, 0, 0);
             barTimeEnd.EditValue = new DateTime(dt.Year, dt.Month, DateTime.DaysInMonth(dt.Year, dt.Month), 23, 59, 59);
             colTimeStart.DisplayFormat.FormatType = DevExpress.Utils.FormatType.DateTime;
-            colTimeStart.DisplayFormat.FormatString = VspGlobal.DateTimeFormats[DateTimeAccuracyLevelEnum.Seconds].ViewFormat;
+            colTimeStart.DisplayFormat.FormatString = VspGlobal.DateTimeFormats[DateTimeAccuracyLevelEnum.Second].ViewFormat;
             colTimeEnd.DisplayFormat.FormatType = DevExpress.Utils.FormatType.DateTime;
-            colTimeEnd.DisplayFormat.FormatString = VspGlobal.DateTimeFormats[DateTimeAccuracyLevelEnum.Seconds].ViewFormat;
+            colTimeEnd.DisplayFormat.FormatString = VspGlobal.DateTimeFormats[DateTimeAccuracyLevelEnum.Second].ViewFormat;
 
             // allowThrow is true only here, so a missing object list or missing reports aborts the
             // opening instead of showing a warning.
@@ -371,7 +371,7 @@ namespace ObvaTo.Forms
                 {
                     state = "Остановлено";
                     errorIcon = imageWarning;
-                    error = workItem.Error.GetErrorText();
+                    error = ServiceHelper.GetErrorText(workItem.Error);
                 }
                 else if (workItem.ErrorMessage != null)
                 {
@@ -1066,11 +1066,11 @@ namespace ObvaTo.Forms
                 // 3, so it prints AAA BBB CCC. File export always uses 1 and 1.
                 int copies = 1;
                 int pcopies = 1;
-                if (arg.ReportParameters.ExportDest == ExportDestEnum.File) //export to file(s)
+                if (arg.ReportParameters.ExportDest == ExportDestEnum.ToFile) //export to file(s)
                 {
                     dir = VspUtils.GetNormalisedFullPath(arg.ReportParameters.ExportFilePath);
                 }
-                else if (arg.ReportParameters.ExportDest == ExportDestEnum.Printer) //export to printer
+                else if (arg.ReportParameters.ExportDest == ExportDestEnum.ToPrinter) //export to printer
                 {
                     if (arg.ReportParameters.PrinterSettingsInfo.Copies > 1)
                     {
@@ -1128,7 +1128,7 @@ namespace ObvaTo.Forms
                                     {
                                         // The file is cloned into this thread's own session, so
                                         // the form's Session is never touched off the UI thread.
-                                        DbReportFile reportFile = sessionBag.SessionSpDef.CloneObject(arg.Items[reportFileIndex].ReportFile);
+                                        DbReportFile reportFile = VspDataHelper.CloneObject(sessionBag.SessionSpDef, arg.Items[reportFileIndex].ReportFile);
 
                                         workItem.ProcessMessage = "Подготовка отчета...";
                                         thread.SetProgress(workItem);
@@ -1185,7 +1185,7 @@ namespace ObvaTo.Forms
                                             reportParameters.ReportType = reportType;
 
                                             workItem.DocumentName = ReportHelper.GetDocumentName(sessionBag.SessionSpDef, reportObjectBag, reportParameters);
-                                            workItem.FileName = dir.GetCorrectFilePath(workItem.DocumentName + "." + VspGlobal.FileExtentions.ReportDocument, true);
+                                            workItem.FileName = FileHelper.GetCorrectFilePath(dir, workItem.DocumentName + "." + VspGlobal.FileExtentions.ReportDocument, true);
                                         }
 
                                         // The stored document bytes are loaded into a new
@@ -1207,7 +1207,7 @@ namespace ObvaTo.Forms
 
                                         switch (arg.ReportParameters.ExportDest)
                                         {
-                                            case ExportDestEnum.File: //export to file(s)
+                                            case ExportDestEnum.ToFile: //export to file(s)
                                                 {
                                                     workItem.ProcessMessage = "Сохранение...";
                                                     thread.SetProgress(workItem);
@@ -1215,12 +1215,12 @@ namespace ObvaTo.Forms
                                                     // The export extension comes from the chosen format,
                                                     // so one run writes every document in the same
                                                     // format into dir.
-                                                    string file = dir.GetCorrectFilePath(workItem.DocumentName + "." + arg.ReportParameters.ExportFormatInfo.DefaultFileExtention, true);
+                                                    string file = FileHelper.GetCorrectFilePath(dir, workItem.DocumentName + "." + arg.ReportParameters.ExportFormatInfo.DefaultFileExtention, true);
                                                     FileFormatInfo.ExportReport(workItem.DevReport, arg.ReportParameters.ExportFormatInfo.Format, file);
                                                 }
                                                 break;
 
-                                            case ExportDestEnum.Printer: //export to printer
+                                            case ExportDestEnum.ToPrinter: //export to printer
                                                 {
                                                     for (int pcopyIndex = 1; pcopyIndex <= pcopies; pcopyIndex++)
                                                     {
@@ -1308,7 +1308,7 @@ namespace ObvaTo.Forms
             }
             finally
             {
-                if (arg.ReportParameters.ExportDest == ExportDestEnum.Printer && !StringHelper.IsNullOrWhiteSpace(dir)) //export to printer
+                if (arg.ReportParameters.ExportDest == ExportDestEnum.ToPrinter && !StringHelper.IsNullOrWhiteSpace(dir)) //export to printer
                 {
                     DirectoryHelper.TryDelete(dir, true);
                 }

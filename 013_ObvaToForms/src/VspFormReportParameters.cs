@@ -15,7 +15,6 @@ using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
 using ObvaTo.Services;
 using ObvaTo.Services.Clients;
-using ObvaTo.UI;
 
 namespace ObvaTo.Forms
 {
@@ -152,7 +151,7 @@ namespace ObvaTo.Forms
             Session = VspClient.Default.CreateUnitOfWork(true);
 
             var reportParameters = (ReportParameters)null;
-            var availablePeriodTypes = ReportDataSourceEnum.None;
+            var availablePeriodTypes = ReportDataSourceEnum.Unknown;
 
             // The mode comes from the first mode value passed in, and defaults to SingleMode. A
             // collection of report objects clears SingleMode below, so passing one object keeps
@@ -319,7 +318,7 @@ namespace ObvaTo.Forms
                                 availablePeriodTypes |= ReportDataSourceEnum.HourOrDayOrMonth;
                             }
 
-                            if (SchemeHelper.IsHaveHeat(measureScheme.SchemeId.SystemType))
+                            if (SchemeHelper.IsHaveHeat((SchemeSystemTypeEnum)measureScheme.SchemeId.SystemType))
                             {
                                 enableExportSectionHeat = true;
                             }
@@ -360,7 +359,7 @@ namespace ObvaTo.Forms
                             availablePeriodTypes = ReportDataSourceEnum.HourOrDayOrMonth;
                         }
 
-                        if (SchemeHelper.IsHaveHeat(obj.SchemeId.SystemType))
+                        if (SchemeHelper.IsHaveHeat((SchemeSystemTypeEnum)obj.SchemeId.SystemType))
                         {
                             enableExportSectionHeat = true;
                         }
@@ -423,7 +422,7 @@ namespace ObvaTo.Forms
                     }
 
                     var measureScheme = c.GetMeasureScheme();
-                    if (measureScheme != null && SchemeHelper.IsHaveHeat(measureScheme.SchemeId.SystemType))
+                    if (measureScheme != null && SchemeHelper.IsHaveHeat((SchemeSystemTypeEnum)measureScheme.SchemeId.SystemType))
                     {
                         enableExportSectionHeat = true;
                     }
@@ -431,7 +430,7 @@ namespace ObvaTo.Forms
 
                 // Path priority is: the path from the passed parameters if they were for file
                 // output, then the last saved path, then the archive report-history folder.
-                if (reportParameters.ExportDest == ExportDestEnum.File &&
+                if (reportParameters.ExportDest == ExportDestEnum.ToFile &&
                     !reportParameters.ExportFilePath.IsNullOrWhiteSpace())
                 {
                     textOutToFilePath.Text = reportParameters.ExportFilePath;
@@ -460,7 +459,7 @@ namespace ObvaTo.Forms
                         comboOutToFileFormat.Properties.Items.Add(new ImageComboBoxItem(c.DisplayName, c));
                     }
 
-                    exportFormatInfo = reportParameters.ExportDest == ExportDestEnum.File
+                    exportFormatInfo = reportParameters.ExportDest == ExportDestEnum.ToFile
                                            ? reportParameters.ExportFormatInfo
                                            : null;
                 }
@@ -499,7 +498,7 @@ namespace ObvaTo.Forms
                 // used printer, then the system default, then the first installed printer.
                 // Printers are matched by name, so a renamed or removed printer moves on to the
                 // next step.
-                var printer = reportParameters.ExportDest == ExportDestEnum.Printer &&
+                var printer = reportParameters.ExportDest == ExportDestEnum.ToPrinter &&
                               reportParameters.PrinterInfo != null
                                   ? printerContainer.Printers.FirstOrDefault(c => c.Name == reportParameters.PrinterInfo.Name)
                                   : null;
@@ -539,14 +538,14 @@ namespace ObvaTo.Forms
                 // always checked.
                 if (lastExportDest == ExportDestEnum.None)
                 {
-                    lastExportDest = FormConfiguration.GetSettingValue("ExportDest", ExportDestEnum.File);
+                    lastExportDest = FormConfiguration.GetSettingValue("ExportDest", ExportDestEnum.ToFile);
                 }
 
-                if (lastExportDest == ExportDestEnum.File)
+                if (lastExportDest == ExportDestEnum.ToFile)
                 {
                     checkOutToFile.Checked = true;
                 }
-                else if (lastExportDest == ExportDestEnum.Printer)
+                else if (lastExportDest == ExportDestEnum.ToPrinter)
                 {
                     checkOutToPrinter.Checked = true;
                 }
@@ -687,7 +686,7 @@ namespace ObvaTo.Forms
                 var archiveType = FormConfiguration.GetSettingValue(
                     "ArchiveType", reportParameters.ArchiveType);
 
-                if ((availablePeriodTypes & ReportHelper.GetReportDataSource(archiveType)) != ReportDataSourceEnum.None)
+                if ((availablePeriodTypes & ReportHelper.GetReportDataSource(archiveType)) != ReportDataSourceEnum.Unknown)
                 {
                     reportParameters.ArchiveType = archiveType;
                 }
@@ -895,7 +894,7 @@ namespace ObvaTo.Forms
 
                 // The archive type is ignored when its group is hidden, so hidden layouts are not
                 // filtered by a stale radio state.
-                var archiveType = ReportDataSourceEnum.None;
+                var archiveType = ReportDataSourceEnum.Unknown;
                 if (levelMapPage1.ControlLevels[groupArchiveType].Visible)
                 {
                     archiveType = ReportHelper.GetReportDataSource(GetCheckedArchiveType());
@@ -1128,7 +1127,7 @@ namespace ObvaTo.Forms
                     ReportHelper.ReportIsBase((DbReport)reportObjectsEdit.EditValue))
                 {
                     var archiveType = ReportHelper.GetReportDataSource(GetCheckedArchiveType());
-                    if (archiveType != ReportDataSourceEnum.None)
+                    if (archiveType != ReportDataSourceEnum.Unknown)
                     {
                         _reportTableInfos.AddRange(ReportHelper.FindReportTables(reportObjects[0], archiveType));
                         item = oldTable;
@@ -1418,7 +1417,7 @@ namespace ObvaTo.Forms
                             return;
                         }
 
-                        repParameters.ExportDest = ExportDestEnum.File;
+                        repParameters.ExportDest = ExportDestEnum.ToFile;
                     }
                     else
                     {
@@ -1434,7 +1433,7 @@ namespace ObvaTo.Forms
                             return;
                         }
 
-                        repParameters.ExportDest = ExportDestEnum.Printer;
+                        repParameters.ExportDest = ExportDestEnum.ToPrinter;
                     }
 
                     repParameters.PrinterSettingsInfo.Copies = (Int32)spinCopiesOutToPrinter.Value;
@@ -1487,13 +1486,13 @@ namespace ObvaTo.Forms
                         var errorEnum = ReportViewHelper.CheckOfView(Session, currentObject,
                                                                      repParameters.ArchiveType, repParameters.ArchiveTableType,
                                                                      dateStart.DateTime, dateEnd.DateTime);
-                        if (errorEnum != ErrorEnum.None)
+                        if (errorEnum != ErrorEnum.Ok)
                         {
                             XtraMessageBox.Show(this, String.Format("{0}.", errorEnum.GetDescription()),
                                                 VspFormManager.AppCaptionName, MessageBoxButtons.OK, MessageBoxIcon.Error);
                             // Only this error is about the start date, so only it moves focus
                             // there.
-                            if (errorEnum == ErrorEnum.E0281)
+                            if (errorEnum == ErrorEnum.Err281_Report_OutOfRange)
                             {
                                 dateStart.Focus();
                             }
@@ -1570,7 +1569,7 @@ namespace ObvaTo.Forms
                 Params.Result = null;
 
                 XtraMessageBox.Show(this,
-                                    ErrorEnum.E0205.GetDescription() + ".",
+                                    ErrorEnum.Err205_InternalOperationError.GetDescription() + ".",
                                     VspFormManager.AppCaptionName, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
@@ -1644,7 +1643,7 @@ namespace ObvaTo.Forms
                 if (reportParameters.ExportDest != ExportDestEnum.None)
                 {
                     FormConfiguration.SetSettingValue("ExportDest", reportParameters.ExportDest);
-                    if (reportParameters.ExportDest == ExportDestEnum.File)
+                    if (reportParameters.ExportDest == ExportDestEnum.ToFile)
                     {
                         FormConfiguration.SetSettingValue("ExportFilePath", reportParameters.ExportFilePath);
                         if (reportParameters.ExportFormatInfo != null)

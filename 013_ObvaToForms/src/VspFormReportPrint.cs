@@ -44,7 +44,7 @@ namespace ObvaTo.Forms
 		{
 			ReportObjectBag = reportObjectBag ?? throw new ArgumentNullException(nameof(ReportObjectBag));
 			// Items start as NotDefined; the text and output members stay null until assigned.
-			Error = ErrorEnum.NotDefined;
+			Error = ErrorEnum.Unknown;
 		}
 	}
 }

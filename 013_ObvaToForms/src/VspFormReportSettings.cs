@@ -65,8 +65,8 @@ namespace ObvaTo.Forms
             textDescription.Text = reportInfo.Description;
 
             // Without archive support the whole group is hidden, and saving then stores
-            // ReportDataSourceEnum.None whatever the check boxes hold.
-            if (reportInfo.ReportType.HasArchive())
+            // ReportDataSourceEnum.Unknown whatever the check boxes hold.
+            if (ReportHelper.HasArchive(reportInfo.ReportType))
             {
                 groupDataSource.Visible = true;
 
@@ -81,7 +81,7 @@ namespace ObvaTo.Forms
                     // The check boxes stay enabled when the equipment type code is null or no type
                     // is found for it, so every archive period can then be picked.
                     if (reportInfo.ReportItem.EquipTypeCode != null 
-                        && (equipType = reportInfo.ReportItem.EquipTypeCode.Value.FindEquipType()) != null)
+                        && (equipType = EquipTypeHelper.FindEquipType(reportInfo.ReportItem.EquipTypeCode.Value)) != null)
                     {
                         // Disabling a box leaves its Checked state as loaded, so a period stored
                         // earlier but no longer allowed still counts in GetReportDataSource.
@@ -128,7 +128,7 @@ namespace ObvaTo.Forms
 
             // Focusing the main node brings the archive check boxes into view before the warning
             // is shown.
-            if (reportInfo.ReportType.HasArchive() && GetReportDataSource() == ReportDataSourceEnum.None)
+            if (ReportHelper.HasArchive(reportInfo.ReportType) && GetReportDataSource() == ReportDataSourceEnum.Unknown)
             {
                 navTree.FocusedNode = nodeMain;
                 XtraMessageBox.Show(this, "Необходимо выбрать хотя бы один тип архива.", VspFormManager.AppCaptionName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -156,7 +156,7 @@ namespace ObvaTo.Forms
             reportInfo.Description = textDescription.Text;
             // The report is changed only here, after validation passes, so Cancel or a failed
             // check leaves the name, description and data source as they were.
-            reportInfo.DataSource = reportInfo.ReportType.HasArchive() ? GetReportDataSource() : ReportDataSourceEnum.None;
+            reportInfo.DataSource = ReportHelper.HasArchive(reportInfo.ReportType) ? GetReportDataSource() : ReportDataSourceEnum.Unknown;
 
             Params.Result = DialogResult = DialogResult.OK;
             this.Close();
@@ -211,7 +211,7 @@ namespace ObvaTo.Forms
         /// </summary>
         private ReportDataSourceEnum GetReportDataSource()
         {
-            ReportDataSourceEnum dataSource = ReportDataSourceEnum.None;
+            ReportDataSourceEnum dataSource = ReportDataSourceEnum.Unknown;
 
             if (checkHour.Checked)
             {

@@ -16,6 +16,7 @@ using ObvaTo.Data.Transport;
 using ObvaTo.External;
 using ObvaTo.Services;
 using ObvaTo.Services.Clients;
+using SpDef = ObvaTo.Data.SpDef;
 
 namespace ObvaTo.Forms
 {
@@ -99,7 +100,7 @@ namespace ObvaTo.Forms
 					if (this.dbEquip != null)
 						return GetEquipSettingsInfo(this.dbEquip.Id);
 					break;
-				case SetTypeEnum.Group:
+				case SetTypeEnum.EquipGroup:
 					if (setParam.EquipId != null)
 						return GetEquipSettingsInfo(setParam.EquipId.Value);
 					break;
@@ -129,10 +130,10 @@ namespace ObvaTo.Forms
 			this.editName.MaxLength = VspDataHelper.XpoClasses.DbSetParam.FindMember(nameof(SpDef.DbSetParam.Name)).MappingFieldSize;
 
 			this.comboSetType.Properties.Items.Add(new ImageComboBoxItem("На модель прибора", SetTypeEnum.EquipType));
-			this.comboSetType.Properties.Items.Add(new ImageComboBoxItem("На группу приборов", SetTypeEnum.Group));
+			this.comboSetType.Properties.Items.Add(new ImageComboBoxItem("На группу приборов", SetTypeEnum.EquipGroup));
 
 
-			this.comboOpcNodeIdStyle.Properties.Items.Add(new ImageComboBoxItem("Идентификаторы", SetOpcNodeIdStyleEnum.ID));
+			this.comboOpcNodeIdStyle.Properties.Items.Add(new ImageComboBoxItem("Идентификаторы", SetOpcNodeIdStyleEnum.Id));
 			this.comboOpcNodeIdStyle.Properties.Items.Add(new ImageComboBoxItem("Имена", SetOpcNodeIdStyleEnum.Name));
 
 			this.comboOpcQuality.Properties.Items.Add(new ImageComboBoxItem("Сомнительное", SetOpcQualityBetweenPollEnum.Uncertain));
@@ -181,7 +182,7 @@ namespace ObvaTo.Forms
 			if (dbSet2 == null)
 				return false;
 
-			switch (dbSet.Type)
+			switch ((SetTypeEnum)dbSet.Type)
 			{
 				case SetTypeEnum.EquipType:
 					if (dbSet.Id != dbSet2.Id)
@@ -195,7 +196,7 @@ namespace ObvaTo.Forms
 					if (dbEquip == null && dbEquip2 == null)
 						return true;
 					return dbEquip.Id == dbEquip2.Id;
-				case SetTypeEnum.Group:
+				case SetTypeEnum.EquipGroup:
 					return dbSet.Id == dbSet2.Id;
 			}
 			return false;
@@ -297,7 +298,7 @@ namespace ObvaTo.Forms
 						if (this.dbEquip != null)
 							this.wrapSet.ObjectEquips[this.dbEquip.Id] = new WrapObjectEquip(this.dbEquip);
 						break;
-					case SetTypeEnum.Group:
+					case SetTypeEnum.EquipGroup:
 						if (dbEquips != null)
 						{
 							this.wrapSet.ObjectEquips.AddRange(dbEquips.Select(it => new KeyValuePair<int, WrapObjectEquip>(it.Id, new WrapObjectEquip(it))));
@@ -341,7 +342,7 @@ namespace ObvaTo.Forms
 			}
 			else
 			{
-				this.comboOpcNodeIdStyle.SelectedItem = this.comboOpcNodeIdStyle.Properties.Items.GetItem(SetOpcNodeIdStyleEnum.ID);
+				this.comboOpcNodeIdStyle.SelectedItem = this.comboOpcNodeIdStyle.Properties.Items.GetItem(SetOpcNodeIdStyleEnum.Id);
 			}
 			if (this.wrapSet.OpcPollPeriod?.Type == PollDataPeriodTypeEnum.Timeout)
 			{
@@ -474,7 +475,7 @@ namespace ObvaTo.Forms
 						}
 					}
 					break;
-				case SetTypeEnum.Group:
+				case SetTypeEnum.EquipGroup:
 					if (setParam.EquipId != null)
 					{
 						SpDef.DbEquip e = this.Session.GetObjectByKey<SpDef.DbEquip>(setParam.EquipId);
@@ -505,7 +506,7 @@ namespace ObvaTo.Forms
 						rows.AddRange(this.TabSetParams.Rows.Cast<DataRow>().ToArray());
 					}
 					break;
-				case SetTypeEnum.Group:
+				case SetTypeEnum.EquipGroup:
 					foreach (DataRow row in this.TabSetParams.Rows)
 					{
 						WrapSetParam setParam = row.Field<WrapSetParam>(this.gridControl.ColumnObject);
@@ -537,7 +538,7 @@ namespace ObvaTo.Forms
 						SetFormText();
 					}
 					break;
-				case SetTypeEnum.Group:
+				case SetTypeEnum.EquipGroup:
 					var wrapSetParams = this.wrapSet.WrapSetParams.Where(it => it.EquipId == equipId).ToList();
 					if (wrapSetParams.Count > 0)
 					{
@@ -696,7 +697,7 @@ namespace ObvaTo.Forms
 				return;
 			}
 
-			if (args.Response is TsResponseContent tsResponse)
+			if (args.ResponseContent is TsResponseContent tsResponse)
 			{
 				foreach (RequestDef request in tsResponse.Responses)
 				{
@@ -706,7 +707,7 @@ namespace ObvaTo.Forms
 
 					switch (request.Result)
 					{
-						case ErrorEnum.OK:
+						case ErrorEnum.Ok:
 							var d = ResponseData.Parse(request);
 							var measureUnitInfo = (MeasureUnitInfo)null;
 							// The second response value, when present, is the device's own unit
@@ -721,10 +722,9 @@ namespace ObvaTo.Forms
 							rawPackString = d.Values[0];
 							measureValue = MeasureValue.Parse(d.Values[0], measureUnitInfo, null);
 							break;
-						// NONE and NO_DATA leave measureValue null, which clears the row's status
-						// icon and error text but keeps the last value.
-						case ErrorEnum.NONE:
-						case ErrorEnum.NO_DATA:
+						// NO_DATA leaves measureValue null, which clears the row's status
+						// icon and error text but keeps the last value (NONE is Ok, handled above).
+						case ErrorEnum.NoData:
 							break;
 						default:
 							measureValue = MeasureValue.FromError(request.Result);
@@ -751,7 +751,7 @@ namespace ObvaTo.Forms
 
 						if (measureValue != null)
 						{
-							if (measureValue.Error == ErrorEnum.OK)
+							if (measureValue.Error == ErrorEnum.Ok)
 							{
 								// With unit conversion on, a placeholder unit is replaced by the
 								// unit the device reported, and the value is converted into the
@@ -780,7 +780,7 @@ namespace ObvaTo.Forms
 								}
 							}
 
-							if (measureValue.Error != ErrorEnum.OK)
+							if (measureValue.Error != ErrorEnum.Ok)
 							{
 								this.TabSetParams.Rows[i][this.cErrorIcon] = ErrorIcon_Warning;
 								this.TabSetParams.Rows[i][this.cError] = ServiceHelper.GetErrorText(measureValue.Error);
@@ -877,7 +877,7 @@ namespace ObvaTo.Forms
 					setParamByEquip = new Dictionary<int, WrapSetParam[]>();
 					setParamByEquip[this.dbEquip.Id] = setParams;
 					break;
-				case SetTypeEnum.Group:
+				case SetTypeEnum.EquipGroup:
 					setParamByEquip = setParams.Where(it => it.EquipId != null).GroupBy(it => it.EquipId.Value).ToDictionary(it => it.Key, it => it.ToArray());
 					break;
 			}
@@ -939,7 +939,7 @@ namespace ObvaTo.Forms
 					// Any conversion error aborts the entire write, not just this row, so no
 					// partial batch is sent.
 					value = value.ConvertMeasureUnit(measureUnitInfoRaw);
-					if (value.Error != ErrorEnum.OK)
+					if (value.Error != ErrorEnum.Ok)
 					{
 						this.vspLogControl1.AddLogMessage(DateTime.Now, null, ServiceHelper.GetErrorText(ErrorEnum.VSP_CONVERSION_ERROR));
 						return;
@@ -954,7 +954,7 @@ namespace ObvaTo.Forms
 						request.ParamId = setParam.EquipTypeParam.Id;
 						request.EquipId = this.dbEquip.Id;
 						break;
-					case SetTypeEnum.Group:
+					case SetTypeEnum.EquipGroup:
 						request.ParamId = setParam.EquipTypeParam.Id;
 						request.EquipId = setParam.EquipId.Value;
 						break;
@@ -1044,7 +1044,7 @@ namespace ObvaTo.Forms
 			}
 			catch
 			{
-				XtraMessageBox.Show(this, $"{VspCommonHelper.GetDescription(ErrorEnum.VSP_INTERNAL_ERROR)}.", VspFormManager.AppCaptionName, MessageBoxButtons.OK, MessageBoxIcon.Error);
+				XtraMessageBox.Show(this, $"{VspCommonHelper.GetDescription(ErrorEnum.Err208_InternalError)}.", VspFormManager.AppCaptionName, MessageBoxButtons.OK, MessageBoxIcon.Error);
 				return false;
 			}
 		}
@@ -1181,7 +1181,7 @@ namespace ObvaTo.Forms
 					if (measureUnitInfo != null && dataTypeInfo != null)
 					{
 						var measureValueTmp = MeasureValue.FromValue(val, dataTypeInfo, measureUnitInfo);
-						if (measureValueTmp.Error == ErrorEnum.OK)
+						if (measureValueTmp.Error == ErrorEnum.Ok)
 						{
 							wrapSetParam.Value = measureValueTmp.ToString();
 							// A successfully typed value skips the packed fallback below.
@@ -1425,7 +1425,7 @@ namespace ObvaTo.Forms
 			{
 				if (this.wrapSet.Object != null && this.wrapSet.Object.Id == args.Id)
 				{
-					if (args.EventType == DataEventTypeEnum.Delete)
+					if (args.EventType == DataEventTypeEnum.Remove)
 					{
 						Close(force: true);
 					}
@@ -1443,7 +1443,7 @@ namespace ObvaTo.Forms
 			}
 			else if (args.ClassInfo == VspDataHelper.XpoClasses.DbEquip)
 			{
-				if (args.EventType == DataEventTypeEnum.Delete)
+				if (args.EventType == DataEventTypeEnum.Remove)
 				{
 					// In a group set, a deleted device removes its rows from the set. In an
 					// equipment-type set, only the chosen device is cleared.
@@ -1493,7 +1493,7 @@ namespace ObvaTo.Forms
 						setParamByEquip = new Dictionary<int, WrapSetParam[]>();
 						setParamByEquip[this.dbEquip.Id] = setParam;
 						break;
-					case SetTypeEnum.Group:
+					case SetTypeEnum.EquipGroup:
 						setParamByEquip = setParam.Where(it => it.EquipId != null).GroupBy(it => it.EquipId.Value).ToDictionary(it => it.Key, it => it.ToArray());
 						break;
 				}
@@ -1731,7 +1731,7 @@ namespace ObvaTo.Forms
 					else if (allowSelect)
 						return SelectEquip();
 					break;
-				case SetTypeEnum.Group:
+				case SetTypeEnum.EquipGroup:
 					return true;
 			}
 			return false;
@@ -1739,7 +1739,7 @@ namespace ObvaTo.Forms
 		
 		private bool SelectEquip()
 		{
-			if (this.wrapSet.Type == SetTypeEnum.Group || this.wrapSet.EquipType == null)
+			if (this.wrapSet.Type == SetTypeEnum.EquipGroup || this.wrapSet.EquipType == null)
 				throw new Exception("Не поддерживается.");
 
 			object result = VspFormManager.OpenForm<VspFormSelectEquip>(this, VspFormShowTypeEnum.Dialog, VspFormReasonTypeEnum.Default, this.wrapSet.EquipType.Code);
@@ -2087,7 +2087,7 @@ namespace ObvaTo.Forms
 		/// </summary>
 		private void vspEquipTypeParamControl1_OnRemovedEquips(object sender, ListEquipEventArgs e)
 		{
-			if (this.wrapSet.Type == SetTypeEnum.Group)
+			if (this.wrapSet.Type == SetTypeEnum.EquipGroup)
 			{
 				var wrapSetParams = this.wrapSet.WrapSetParams.Where(it => it.EquipId != null && e.EquipIds.Contains(it.EquipId.Value)).ToList();
 				if (wrapSetParams.Count > 0)

@@ -231,7 +231,7 @@ namespace ObvaTo.Forms
             // The grid is cleared before the content type is checked, so a response that is not
             // TsResponseContent still wipes the previous result.
             CleenData();
-            var responseContent = args.Response as TsResponseContent;
+            var responseContent = args.ResponseContent as TsResponseContent;
             if (responseContent != null)
             {
                 foreach (var response in responseContent.Responses)
@@ -239,7 +239,7 @@ namespace ObvaTo.Forms
                     // The first response whose result is not Success ends the whole handler, so
                     // later responses in the same content are never shown and the grid stays empty
                     // from the CleenData call above.
-                    if (response.Result != ErrorEnum.Success) return;
+                    if (response.Result != ErrorEnum.Ok) return;
                     try
                     {
                         gridControl.BeginUpdate();
@@ -316,6 +316,12 @@ namespace ObvaTo.Forms
                 }
             }
         }
+        /// <summary>
+        /// Особое представление ответа. Особых представлений нет (их код не сохранился): все ответы
+        /// выводятся общей таблицей строк.
+        /// </summary>
+        private bool TryMakeView(RequestDef response) => false;
+
         /// <summary>
         /// Завершили обработку запроса
         /// </summary>
@@ -543,7 +549,7 @@ namespace ObvaTo.Forms
                     // any other event reloads the device and refreshes the caption.
                     if (args.Id == Equip.Id)
                     {
-                        if (args.EventType == DataEventTypeEnum.Delete)
+                        if (args.EventType == DataEventTypeEnum.Remove)
                         {
                             Close();
                         }
@@ -591,7 +597,7 @@ namespace ObvaTo.Forms
                 // The settings dialog is limited to the measure-unit groups that this table uses.
                 archiveViewSettings.VisibleMeasureUnitGroups = new HashSet<MeasureUnitGroupTypeEnum>(table.GetUsedMeasureUnitGroups(false).Select(it => it.Type));
                 var result = VspFormManager.OpenForm<VspFormPollDataViewSettings>(this, VspFormShowTypeEnum.Dialog,
-                    VspFormReasonTypeEnum.Default, archiveViewSettings, PollDataTypeEnum.Total | PollDataTypeEnum.Delta | PollDataTypeEnum.Empty) as PollDataViewSettings;
+                    VspFormReasonTypeEnum.Default, archiveViewSettings, PollDataTypeEnum.Total | PollDataTypeEnum.Delta | PollDataTypeEnum.None) as PollDataViewSettings;
                 if (result != null)
                 {
                     archiveViewSettings = result;

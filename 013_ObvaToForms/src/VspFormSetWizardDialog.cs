@@ -90,7 +90,7 @@ namespace ObvaTo.Forms
             }
             else if (checkEquipGroup.Checked)
             {
-                result.SetType = SetTypeEnum.Group;
+                result.SetType = SetTypeEnum.EquipGroup;
             }
 
             Params.Result = result;

@@ -6,7 +6,6 @@ using DevExpress.XtraTreeList;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
 using ObvaTo.Services.Clients;
-using ObvaTo.Services.Messages.Requests;
 
 
 namespace ObvaTo.Forms

@@ -7,8 +7,20 @@ namespace ObvaTo.Forms
 		/// </summary>
 		Alone,
 		Mdi,
-		Dialog
+		Dialog,
 
+		// Те же способы показа под другими именами, которыми их называют вызовы.
+		Modal = Dialog,
+		ModalForm = Dialog,
+		ModalSingle = Dialog,
+		ShowDialog = Dialog,
+		ShowModal = Dialog,
+		Show = Alone,
+		Form = Alone,
+		Default = Alone,
+		Auto = Alone,
+		EditOrShow = Alone,
+		SetOwner = Alone
 	}
 
 }

@@ -41,11 +41,11 @@ namespace ObvaTo.Forms
 		public VspFormSignReportParameters()
 		{
 			InitializeComponent();
-			VspDataHelper.AddColumn(Table, "Имя субъекта", typeof(string), false, bReadOnly: false);
-			VspDataHelper.AddColumn(Table, "Имя издателя", typeof(string), false, bReadOnly: false);
-			VspDataHelper.AddColumn(Table, "Срок действия", typeof(string), false, bReadOnly: false);
-			VspDataHelper.AddColumn(Table, "Отпечаток", typeof(string), false, bReadOnly: false);
-			VspDataHelper.AddColumn(Table, "Локальный", typeof(bool), false, bReadOnly: false);
+			VspDataHelper.AddColumn(Table, "Имя субъекта", typeof(string), false);
+			VspDataHelper.AddColumn(Table, "Имя издателя", typeof(string), false);
+			VspDataHelper.AddColumn(Table, "Срок действия", typeof(string), false);
+			VspDataHelper.AddColumn(Table, "Отпечаток", typeof(string), false);
+			VspDataHelper.AddColumn(Table, "Локальный", typeof(bool), false);
 			CertTable.DataSource = Table;
 			// Thumbprint and the local flag are kept in the table for the result but hidden from
 			// the user.

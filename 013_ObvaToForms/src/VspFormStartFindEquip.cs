@@ -129,7 +129,7 @@ namespace ObvaTo.Forms
                 systemNodeId = SystemNodeHelper.GetDefaultSystemNodeId(Session.GetObjectByKey<DbUser>(VspClient.Default.UserId));
 
             VspFormCommonHelper.UpdateComboBoxSystemNode(comboSystemNode, Session, 
-                SetupComponent.GallezaServerStartFindEquipTask, systemNodeId);
+                SetupComponent.Server, systemNodeId);
             // The node combo holds DbSystemNode objects as item values, so EditValue can be cast
             // straight to a node.
             GroupConnection.SystemNodeId = (DbSystemNode)comboSystemNode.EditValue;
@@ -478,7 +478,7 @@ namespace ObvaTo.Forms
                         else item.Description = queried.Name;
                         break;
 
-                    case DataEventTypeEnum.Delete:
+                    case DataEventTypeEnum.Remove:
                         // The selection is cleared before the item is removed, so the combo does
                         // not keep a deleted node as its value. If the node is not listed, item is
                         // null and the Remove call is given null.

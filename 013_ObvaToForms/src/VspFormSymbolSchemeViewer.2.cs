@@ -13,7 +13,6 @@ using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
 using ObvaTo.Data.SymbolSchema;
 using ObvaTo.Data.Transport;
-using ObvaTo.External.Components;
 using ObvaTo.Services;
 using ObvaTo.Services.Clients;
 

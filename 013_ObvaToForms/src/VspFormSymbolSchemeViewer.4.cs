@@ -5,7 +5,6 @@ using System.Linq;
 using System.Security.Cryptography;
 using System.Windows.Forms;
 using ObvaTo.Data;
-using ObvaTo.Data.Measuring;
 using ObvaTo.Data.SpDef;
 using ObvaTo.Data.SymbolSchema;
 

@@ -7,8 +7,6 @@
   using DevExpress.Utils;
   using DevExpress.XtraLayout;
   using ObvaTo.Data;
-  using ObvaTo.Data.Settings;
-  using ObvaTo.Data.Settings.Pack;
   using ObvaTo.Services;
   using Timer = System.Windows.Forms.Timer;
 

@@ -3,7 +3,6 @@ namespace ObvaTo.Forms
     using System.ComponentModel;
     using System.Linq;
     using System.Windows.Forms;
-    using DevExpress.XtraDialogs;
     using DevExpress.XtraEditors;
     using DevExpress.XtraWizard;
     using ObvaTo.Data;

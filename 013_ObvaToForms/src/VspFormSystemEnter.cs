@@ -3,9 +3,7 @@ using System.Linq;
 
 using DevExpress.XtraEditors.Controls;
 
-using ObvaTo.Controls;
 using ObvaTo.Data;
-using ObvaTo.Data.Settings;
 using ObvaTo.Services;
 using ObvaTo.Services.Clients;
 
@@ -278,7 +276,8 @@ namespace ObvaTo.Forms
                 DevExpress.XtraEditors.XtraMessageBox.Show(this, "Новый пароль и его подтверждение должны совпадать!", VspFormManager.AppCaptionName, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Stop);
                 return false;
             }
-            if (this.accountValidationSettings != null && !this.accountValidationSettings.ValidatePasswordSettings(this.newPwEdit1.Text, out var error))
+            string error = null;
+            if (this.accountValidationSettings != null && !AccountSettingsHelper.ValidatePasswordSettings(this.accountValidationSettings, this.newPwEdit1.Text, ref error))
             {
                 DevExpress.XtraEditors.XtraMessageBox.Show(this, error, VspFormManager.AppCaptionName, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Stop);
                 return false;
@@ -802,14 +801,14 @@ namespace ObvaTo.Forms
                     if (!VspClient.Default.IsOpened)
                     {
                         DevExpress.XtraEditors.XtraMessageBox.Show(this, connectResult.Error?.Message ?? "Нет подключения к службе приложений.", VspFormManager.AppCaptionName, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Information);
-                        if (connectResult.ErrorCode == ResultCode.AccountPwChangePasswordRequired)
+                        if (connectResult.ErrorCode == ErrorEnum.AccountMustChangePassword0)
                         {
                             this.accountValidationSettings = connectResult.Data as AccountValidationSettings;
                             this.SetPwChangeLayout();
                         }
                         else
                         {
-                            if (connectResult.ErrorCode == ResultCode.AccountPwChangeValidationFailed)
+                            if (connectResult.ErrorCode == ErrorEnum.AuthPasswordValidationError)
                             {
                                 this.accountValidationSettings = null;
                                 this.UndoPwChangeLayout();

@@ -190,7 +190,7 @@ namespace ObvaTo.Forms
                 // Only the exact type matches, so subclasses are skipped. If several match, the
                 // last one wins.
                 if (obj.GetType() == typeof(DbSystemNode))
-                    SystemNode = Session.CloneObject((DbSystemNode)obj);
+                    SystemNode = VspDataHelper.CloneObject(Session, (DbSystemNode)obj);
             }
 
             // Если новый экземпляр сервера - создаем новый
@@ -210,7 +210,7 @@ namespace ObvaTo.Forms
             textDataServicePort.Text = SystemNode.DataServicePort.ToString();
             textTransportServicePort.Text = SystemNode.TransportServicePort.ToString();
 
-            if (SystemNode.HasComponents(SetupComponent.Transport))
+            if (SystemNode.HasComponents(SetupComponent.Server))
             {
                 // Загружаем настройки KeepAlive
                 keepAliveProperties = SystemNodePropertiesKeepAlive.FromDb(Session, SystemNode);
@@ -344,7 +344,7 @@ namespace ObvaTo.Forms
 
 
             // Скрываем недоступные разделы
-            nodeTransport.Visible = SystemNode.HasComponents(SetupComponent.Transport);
+            nodeTransport.Visible = SystemNode.HasComponents(SetupComponent.Server);
             // This section exists only when the registry flag is present. Save checks the same
             // flag.
             nodeAutoCreateEquips.Visible = VspGlobal.RegistrySettings.InternalFlags.Contains("AllowAutoCreateEquips");
@@ -420,7 +420,7 @@ namespace ObvaTo.Forms
 
             #region Проверка корректности
 
-            if (SystemNode.HasComponents(SetupComponent.Transport) && VspClient.Default.UserRights.Allow(UserRightEnum.Edit) && keepAliveProperties != null)
+            if (SystemNode.HasComponents(SetupComponent.Server) && VspClient.Default.UserRights.Allow(UserRightEnum.Edit) && keepAliveProperties != null)
             {
                 foreach (var edit in keepAliveGroupEditors)
                 {
@@ -457,7 +457,7 @@ namespace ObvaTo.Forms
 
             #endregion
 
-            if (SystemNode.HasComponents(SetupComponent.Transport) && VspClient.Default.UserRights.Allow(UserRightEnum.Edit))
+            if (SystemNode.HasComponents(SetupComponent.Server) && VspClient.Default.UserRights.Allow(UserRightEnum.Edit))
             {
                 if (keepAliveProperties != null)
                 {

@@ -14,7 +14,6 @@ using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
-using ObvaTo.Data.Xpo.ClassesEx;
 using ObvaTo.Services.Clients;
 
 namespace ObvaTo.Forms
@@ -173,7 +172,7 @@ namespace ObvaTo.Forms
             Table.EndLoadData();
 
             // Subscribing.
-            VspClient.Default.SubscribeToDataEvents(Session, this);
+            VspClient.Default.SubscribeToDataEvents(Session, this, SubscriberTarget.Collections);
             // The subscription to DbTemperatureGraph lets OnRemoveObjectEx close the form when
             // this record is deleted elsewhere.
             SubscriptionClasses.Add(VspDataHelper.XpoClasses.DbTemperatureGraph);

@@ -160,7 +160,7 @@ namespace ObvaTo.Forms
 				_drTemperatureOutside.Rows.Add(row);
 			}
 
-			VspClient.Default.SubscribeToDataEvents(Session, this);
+			VspClient.Default.SubscribeToDataEvents(Session, this, SubscriberTarget.Collections);
 			SubscriptionClasses.Add(VspDataHelper.XpoClasses.DbTemperatureOutside);
 
 			SubscribeToUserRightsChanged();
@@ -386,10 +386,9 @@ namespace ObvaTo.Forms
 		}
 
 		protected override void OnRemoveObjectEx(DataEventObjectInfo objectInfo,
-			bool isSubscriptionClass, DevExpress.Xpo.Metadata.XPClassInfo xpClassInfo, int id)
+			DevExpress.Xpo.Metadata.XPClassInfo xpClassInfo, int id)
 		{
 			// Only a removal of the edited object itself closes the form.
-			if (!isSubscriptionClass) return;
 			var db1 = objectInfo.Object as DbTemperatureOutside;
 			if ((db1 != null) && (db1 == _obj))
 			{

@@ -12,10 +12,7 @@ using DevExpress.XtraTreeList.Nodes;
 using DevExpress.XtraVerticalGrid.Rows;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
-using ObvaTo.Data.SpUser;
 using ObvaTo.Forms.Forms.TemperatureOutside;
-using ObvaTo.Forms.Forms.UserProfile;
-using ObvaTo.Forms.UserControls.Common;
 using ObvaTo.Services.Clients;
 
 namespace ObvaTo.Forms

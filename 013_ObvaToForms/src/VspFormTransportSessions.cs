@@ -22,7 +22,6 @@ using ObvaTo.Data.Transport;
 using ObvaTo.Forms.Properties;
 using ObvaTo.Services;
 using ObvaTo.Services.Clients;
-using ObvaTo.Services.ComServers;
 
 // ReSharper disable LocalizableElement
 
@@ -122,32 +121,32 @@ namespace ObvaTo.Forms
         {
             return
                 StatusInfo.Default.IsAllowedSystemNode(dbSystemNode.Id) &&
-                dbSystemNode.HasComponents(SetupComponent.LocalUtilityServerInfo);
+                dbSystemNode.HasComponents(SetupComponent.Server);
         }
 
         private void StartSystemNode(int systemNodeId)
         {
-            using (activeSystemNodeTasks.Write())
+            using (var activeSystemNodeTasksLock = activeSystemNodeTasks.Write())
             {
-                if (!activeSystemNodeTasks.Object.ContainsKey(systemNodeId))
+                if (!activeSystemNodeTasksLock.Object.ContainsKey(systemNodeId))
                 {
                     // An existing entry is left alone so a running task is not replaced. The new
                     // null entry is picked up by the next tick.
-                    activeSystemNodeTasks.Object[systemNodeId] = null;
+                    activeSystemNodeTasksLock.Object[systemNodeId] = null;
                 }
             }
         }
 
         private void StopSystemNode(int systemNodeId)
         {
-            using (activeSystemNodeTasks.Write())
+            using (var activeSystemNodeTasksLock = activeSystemNodeTasks.Write())
             {
-                if (activeSystemNodeTasks.Object.TryGetValue(systemNodeId, out var activeTask))
+                if (activeSystemNodeTasksLock.Object.TryGetValue(systemNodeId, out var activeTask))
                 {
                     // The entry is removed before the task is stopped. The Stopped handler only
                     // resets entries that still exist, so a removed server is not re-armed and
                     // polled again.
-                    activeSystemNodeTasks.Object.Remove(systemNodeId);
+                    activeSystemNodeTasksLock.Object.Remove(systemNodeId);
                     if (activeTask != null)
                         tsHelper.StopTask(activeTask, true, "Запрос отменен");
                 }
@@ -183,10 +182,10 @@ namespace ObvaTo.Forms
 
             var tasks = new List<TsHelperTask>();
 
-            using (activeSystemNodeTasks.Write())
+            using (var activeSystemNodeTasksLock = activeSystemNodeTasks.Write())
             {
                 // This is a snapshot, because entries are reassigned inside the loop.
-                foreach (var systemNodeId in activeSystemNodeTasks.Object.ToArray())
+                foreach (var systemNodeId in activeSystemNodeTasksLock.Object.ToArray())
                 {
                     if (systemNodeId.Value == null)
                     {
@@ -198,7 +197,7 @@ namespace ObvaTo.Forms
                         };
                         // The task is stored under the lock before it starts, so a later tick does
                         // not launch a second task for the same server.
-                        activeSystemNodeTasks.Object[systemNodeId.Key] = task;
+                        activeSystemNodeTasksLock.Object[systemNodeId.Key] = task;
                         tasks.Add(task);
                     }
                 }
@@ -423,7 +422,7 @@ namespace ObvaTo.Forms
                 return;
             }
 
-            if (!(args.Response is TsResponseContent response))
+            if (!(args.ResponseContent is TsResponseContent response))
             {
                 return;
             }
@@ -461,23 +460,23 @@ namespace ObvaTo.Forms
 
         private void tsHelper_OnStopRequest(object sender, TsHelperStoppedEventArgs args)
         {
-            using (tsSessions.Write())
+            using (var tsSessionsLock = tsSessions.Write())
             {
                 // When a server's task stops, all its rows are dropped. The list is materialized
                 // first because the dictionary is changed in the loop.
-                foreach (var key in tsSessions.Object.Keys.Where(c => c.SystemNodeId == args.Task.SystemNodeId).ToHashSet())
+                foreach (var key in tsSessionsLock.Object.Keys.Where(c => c.SystemNodeId == args.Task.SystemNodeId).ToHashSet())
                 {
-                    tsSessions.Object.Remove(key);
+                    tsSessionsLock.Object.Remove(key);
                 }
             }
 
-            using (activeSystemNodeTasks.Write())
+            using (var activeSystemNodeTasksLock = activeSystemNodeTasks.Write())
             {
                 // A task is re-armed only if the server is still wanted. The next tick then starts
                 // a fresh analysis task.
-                if (activeSystemNodeTasks.Object.ContainsKey(args.Task.SystemNodeId))
+                if (activeSystemNodeTasksLock.Object.ContainsKey(args.Task.SystemNodeId))
                 {
-                    activeSystemNodeTasks.Object[args.Task.SystemNodeId] = null;
+                    activeSystemNodeTasksLock.Object[args.Task.SystemNodeId] = null;
                 }
             }
         }

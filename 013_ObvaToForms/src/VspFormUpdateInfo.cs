@@ -78,7 +78,7 @@ namespace ObvaTo.Forms { public class VspFormUpdateInfo : VspForm
 
         // The dialog needs at least one change to show and at least one package to download. Any
         // other response fails loading.
-        if (Response.Error != CheckUpdateResponseModel.CheckUpdateResponseResultEnum.Done
+        if (Response.Error != CheckUpdateResponseModel.CheckUpdateResponseResultEnum.IsAvailable
             || Response.Changes == null
             || Response.Changes.Count == 0
             || Response.Packages == null
@@ -92,7 +92,7 @@ namespace ObvaTo.Forms { public class VspFormUpdateInfo : VspForm
         CheckUpdateResponseModel.Change ch = Response.Changes.Last();
 
         labelVersion.Text = string.Format("Версия продукта: {0}", ch.Version);
-        labelTime.Text = "Дата выпуска: " + ch.Time.ToString(VspGlobal.DateTimeFormats[DateTimeAccuracyLevelEnum.S5].ViewFormat, CultureInfo.InvariantCulture);
+        labelTime.Text = "Дата выпуска: " + ch.Time.ToString(VspGlobal.DateTimeFormats[DateTimeAccuracyLevelEnum.Second].ViewFormat, CultureInfo.InvariantCulture);
 
         string changelog = string.Empty;
         // Newest version first. Each entry is a dashed rule, a "version / date" line, another rule
@@ -102,7 +102,7 @@ namespace ObvaTo.Forms { public class VspFormUpdateInfo : VspForm
             if (!StringHelper.IsNullOrWhiteSpace(changelog))
                 changelog += "\r\n";
             changelog += "--------------------------------------------------\r\n";
-            changelog += string.Format("Версия {0} от {1}\r\n", c.Version, c.Time.ToString(VspGlobal.DateTimeFormats[DateTimeAccuracyLevelEnum.S5].ViewFormat, CultureInfo.InvariantCulture));
+            changelog += string.Format("Версия {0} от {1}\r\n", c.Version, c.Time.ToString(VspGlobal.DateTimeFormats[DateTimeAccuracyLevelEnum.Second].ViewFormat, CultureInfo.InvariantCulture));
             changelog += "--------------------------------------------------\r\n";
             // This avoids doubling the line break when the text already ends with a newline. Blank
             // or null text still gets a terminating CRLF.

@@ -25,7 +25,7 @@ namespace ObvaTo.Forms
 			vspLicense = VspLicense.LoadFromAppService(VspClient.Default);
 			nodeCertificate.Visible = VspLicenseHelper.IsAllowedCryptSign(vspLicense);
 			Session = VspClient.Default.CreateUnitOfWork();
-			userReportsControl.Session = (Session)Session;
+			userReportsControl.Session = Session;
 			foreach (var o in Params.Objects.Where(obj => obj != null))
 			{
 				if (o.GetType() == typeof(DbUser))
@@ -61,7 +61,7 @@ namespace ObvaTo.Forms
 			{
 				// The groups popup is built in code rather than in the designer, and its starting
 				// value depends on whether the user is new or existing.
-				userGroupsControl = (VspDataControlUserGroupsGrid)CreateDataControl(nameof(VspDataControlUserGroupsGrid), 0, 0, 0, 0, DockStyle.Fill);
+				userGroupsControl = new VspDataControlUserGroupsGrid { Dock = DockStyle.Fill };
 				userGroupsControl.GettingMode = VspDataControlGettingModeEnum.Multi;
 				userGroupsControl.Name = nameof(userGroupsControl);
 				userGroupsControl.AllowAdmin = User.FullName == "admin";
@@ -114,7 +114,7 @@ namespace ObvaTo.Forms
 			// A stored value of 0 means "use the common default", so the combo box shows the
 			// common node while the checkbox stays ticked.
 			int defaultSystemNodeId = userPropertiesOther.DefaultSystemNode > 0 ? userPropertiesOther.DefaultSystemNode : CommonProperties.FromDb((Session)Session).DefaultSystemNode;
-			VspFormCommonHelper.UpdateComboBoxSystemNode(comboDefaultSystemNode, Session, SetupComponent.SputnikPlus, defaultSystemNodeId);
+			VspFormCommonHelper.UpdateComboBoxSystemNode(comboDefaultSystemNode, Session, SetupComponent.Server, defaultSystemNodeId);
 			// Вкладка "Доступ"
 			userPropertiesAccess = UserPropertiesAccess.FromDb((Session)Session, User);
 			// Each set of links is keyed by the linked object's id. ToDictionary throws if the

@@ -16,10 +16,7 @@ using DevExpress.XtraReports.UI;
 using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Columns;
 using DevExpress.XtraTreeList.Nodes;
-using ObvaTo.Api.Client;
-using ObvaTo.Api.Client.Exceptions;
 using ObvaTo.Data;
-using ObvaTo.Data.Exceptions;
 using ObvaTo.Data.SpDef;
 using ObvaTo.Guardant;
 using ObvaTo.Services;
@@ -376,7 +373,7 @@ namespace ObvaTo.Forms {
                     userPropertiesAccess.LimitReports = checkLimitReports.Checked;
                     if (userReportsControl.IsDataLoaded) {
                         foreach (var wrapUserReport in userReports)
-                            wrapUserReport.SaveData(Session, params1: new object[] {User});
+                            wrapUserReport.SaveData(Session, false, User);
                     }
                 }
                 else {
@@ -427,7 +424,7 @@ namespace ObvaTo.Forms {
                 userPropertiesNotifications.HighestPriority = highestPriority.SaveData();
                 userPropertiesNotifications.Save(Session);
                 foreach (var wrapUserNotification in userNotifications)
-                    wrapUserNotification.SaveData(Session, params1: new object[] { User, null });
+                    wrapUserNotification.SaveData(Session, false, User, null);
             }
 
             if (nodeGisMap.Visible) {
@@ -477,7 +474,7 @@ namespace ObvaTo.Forms {
             return new UserAccountEventContext {
                 User = user,
                 ClientHost = hostname,
-                ServerHost = VspClient.Default.ConnectionInfo.GetConnectionString(),
+                ServerHost = VspClient.Default.ConnectionInfo.Address + ":" + VspClient.Default.ConnectionInfo.Port,
                 Logger = "Client"
             };
         }

@@ -9,7 +9,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
-using ObvaTo.Api.Actions;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
 using ObvaTo.External;

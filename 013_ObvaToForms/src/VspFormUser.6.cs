@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using DevExpress.XtraBars.Docking2010.Customization;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
 using ObvaTo.Data;

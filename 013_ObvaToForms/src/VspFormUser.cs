@@ -10,7 +10,6 @@ using ObvaTo.Data.SpDef;
 using ObvaTo.Drivers;
 using ObvaTo.Forms.Controls.Certificate;
 using ObvaTo.Forms.Forms.User.Report;
-using ObvaTo.Forms.Models;
 using ObvaTo.Guardant;
 using ObvaTo.Services;
 using ObvaTo.Services.Clients;
@@ -110,7 +109,7 @@ namespace ObvaTo.Forms
         /// </summary>
         /// <param name="throwExceptionIfDeny">Добавлять ли ошибку</param>
         /// <returns>Была ли закрытна настройка дерева</returns>
-        private bool CheckDeny(bool throwExceptionIfDeny)
+        private bool CheckDeny(bool throwExceptionIfDeny = false)
         {
             // With no user loaded, only the general EditUsers right is checked.
             if (User != null)

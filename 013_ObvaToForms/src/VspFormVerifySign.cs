@@ -6,9 +6,7 @@ using System.Security.Cryptography.Pkcs;
 using ObvaTo.Data;
 using ObvaTo.Services.Clients;
 using ObvaTo.Data.SpDef;
-using ObvaTo.Forms.Grids;
 using System.Drawing;
-using ObvaTo.Data.SpDef.Enums;
 using System.Linq;
 
 namespace ObvaTo.Forms
@@ -64,7 +62,7 @@ namespace ObvaTo.Forms
             {
                 // No file was passed in, so look up the stored signed (msign) file for the report
                 // parameters; ReportParam must then be non-null.
-                ReportFile = ReportParam.FindReportFileInDb(Session, ReportTaskStoreTypeEnum.DataBase, FileFormatEnum.msign);
+                ReportFile = ReportFileHelper.FindReportFileInDb(ReportParam, Session, ReportTaskStoreTypeEnum.Database, FileFormatEnum.msign);
             }
             // With no signed file there is nothing to save or verify, so all three action buttons
             // are disabled and the name fields stay empty.
@@ -167,7 +165,7 @@ namespace ObvaTo.Forms
             var message = ReportFile.SignFile;
             // On failure the thumbprint and subject labels are cleared, so certificate details
             // from an earlier successful check never remain next to a failed result.
-            if (message.VerifyMsg())
+            if (CryptSignHelper.VerifyMsg(message))
             {
                 // Resets the colour, since a previous failed check may have left the label in the
                 // danger colour.
@@ -175,9 +173,9 @@ namespace ObvaTo.Forms
                 SignResult.Text = "Подпись была успешно проверена";
 
                 // Certificate details are read only after verification succeeds.
-                var senderInfo = message.GetSignerInfo();
+                var senderInfo = CryptSignHelper.GetSignerInfo(message);
                 Thumbprint.Text = "Отпечаток: " + senderInfo.Certificate.Thumbprint;
-                SubjectName.Text = "Имя субъекта: " + senderInfo.Certificate.SubjectName.Name.GetCommonName(); ;
+                SubjectName.Text = "Имя субъекта: " + CryptSignHelper.GetCommonName(senderInfo.Certificate.SubjectName.Name);
             }
             else
             {

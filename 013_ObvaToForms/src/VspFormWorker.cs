@@ -97,7 +97,7 @@ namespace ObvaTo.Forms
                         // An outcome already stored is kept, so a cancellation confirmed after the
                         // worker has set a result does not overwrite it.
                         if (Params.Result == null)
-                            Params.Result = new ObvaTo.VspThreadCompleteEventArgs(true, ObvaTo.Data.ErrorEnum.UserCanceled);
+                            Params.Result = new ObvaTo.VspThreadCompleteEventArgs(null, ObvaTo.Data.ErrorEnum.UserCanceled, null, true);
                         this.needClose = true;
                     }
                     // The close is blocked while the worker runs unless the user confirmed with

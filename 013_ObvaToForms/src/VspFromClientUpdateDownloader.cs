@@ -11,7 +11,6 @@ using Newtonsoft.Json;
 using ObvaTo.Data;
 using ObvaTo.Services;
 using ObvaTo.Services.Clients;
-using ObvaTo.Win;
 
 namespace ObvaTo.Forms
 {
@@ -105,7 +104,7 @@ namespace ObvaTo.Forms
 
                 VspContentResponse response = VspClient.Default.ProcessMessage<VspContentResponse>(false, packageFilesRequest, e.CancellationToken);
 
-                if (response.Error != ErrorEnum.None)
+                if (response.Error != ErrorEnum.Ok)
                 {
                     work.ErrorMessage = response.Error.GetDescription();
                     return;
@@ -188,7 +187,7 @@ namespace ObvaTo.Forms
                                     downloadFile.Offset = offset;
                                     response = VspClient.Default.ProcessMessage<VspContentResponse>(false, downloadFile, e.CancellationToken);
 
-                                    if (response.Error != ErrorEnum.None)
+                                    if (response.Error != ErrorEnum.Ok)
                                     {
                                         work.ErrorMessage = response.Error.GetDescription();
                                         return;
@@ -231,7 +230,7 @@ namespace ObvaTo.Forms
 
         private FileStream FindAndOpenLocalFile(AsFilePathInfo filePathInfo)
         {
-            if (filePathInfo.Crc == null || !filePathInfo.Path.StartsWith(VspUtils.NormalizePath("Program Files", directorySeparated: true), true, VspGlobal.CultureRu)) return null;
+            if (filePathInfo.Crc == null || !filePathInfo.Path.StartsWith(VspUtils.NormalizePath("Program Files", addEndSeparator: true), true, VspGlobal.CultureRu)) return null;
 
             string appRootPath = VspGlobal.GetPath(VspPathInfo.Create(VspPathStoreEnum.App, VspPathEnum.Root));
             string destFilePath = VspUtils.CombinePath(appRootPath, filePathInfo.Path.Remove(0, "Program Files".Length + 1));

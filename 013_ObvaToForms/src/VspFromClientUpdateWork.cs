@@ -1,4 +1,5 @@
 using ObvaTo.Services.Clients;
+using ObvaTo.Services;
 
 namespace ObvaTo.Forms
 {

@@ -152,7 +152,7 @@ namespace ObvaTo.Forms
             #endregion
 
             // Подписка при выполнении функции OnLoadData
-            VspClient.Default.SubscribeToDataEvents(Session, this);
+            VspClient.Default.SubscribeToDataEvents(Session, this, SubscriberTarget.Collections);
             // Once subscribed, a measure scheme removed from the database is dropped from Data
             // through OnRemoveObjectEx.
             SubscriptionClasses.Add(VspDataHelper.XpoClasses.DbMeasureScheme);
@@ -241,7 +241,7 @@ namespace ObvaTo.Forms
                         dbObj = new DbMeasureSchemeAnalysisSetting(keyValuePair.Key.Session)
                         {
                             MeasureSchemeId = keyValuePair.Key,
-                            IsSummer = IsSummer && keyValuePair.Key.SchemeId.SystemType.IsHaveSeasons()
+                            IsSummer = IsSummer && ((SchemeSystemTypeEnum)keyValuePair.Key.SchemeId.SystemType).IsHaveSeasons()
                         };
                         
                         SchemeEvent.ToDb(dbObj);

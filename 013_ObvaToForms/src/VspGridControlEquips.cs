@@ -268,7 +268,7 @@ namespace ObvaTo.Forms
             if (Session == null)
             {
                 Session = VspClient.Default.CreateUnitOfWork(true);
-                VspClient.Default.SubscribeToDataEvents(Session, this);
+                VspClient.Default.SubscribeToDataEvents(Session, this, SubscriberTarget.Collections);
                 SubscribeToUserObjectsChanged();
 
                 SubscriptionClasses.Add(VspDataHelper.XpoDictionary.GetClassInfo(typeof(DbEquip)));
@@ -363,13 +363,13 @@ namespace ObvaTo.Forms
 
         private void FillRow(DataRow row, DbEquip equip)
         {
-            Table.SetValue(row, ColumnObject, equip);
+            row.SetValue(ColumnObject, equip);
             // Index 5 is the device-type glyph in imageCollection, matching the single item of
             // iconRepoType.
-            Table.SetValue(row, colIcon, 5);
-            Table.SetValue(row, ColumnName, equip.Name);
-            Table.SetValue(row, colEquipType, equip.EquipTypeId.Name);
-            Table.SetValue(row, colSerialNumber, equip.SerialNumber);
+            row.SetValue(colIcon, 5);
+            row.SetValue(ColumnName, equip.Name);
+            row.SetValue(colEquipType, equip.EquipTypeId.Name);
+            row.SetValue(colSerialNumber, equip.SerialNumber);
 
             string node = null;
 
@@ -382,10 +382,10 @@ namespace ObvaTo.Forms
                 node = nodeEquips.Select(it => it.NodeId.FullName).ToList().Concat("; ");
             }
 
-            Table.SetValue(row, colNode, node);
-            Table.SetValue(row, colEndpoint, equip.GroupConnectionId.GetGroupConnectionDescription());
-            Table.SetValue(row, colTimeLastChecking, equip.TimeLastChecking);
-            Table.SetValue(row, colTimeNextChecking, equip.TimeNextChecking);
+            row.SetValue(colNode, node);
+            row.SetValue(colEndpoint, equip.GroupConnectionId.GetGroupConnectionDescription());
+            row.SetValue(colTimeLastChecking, equip.TimeLastChecking);
+            row.SetValue(colTimeNextChecking, equip.TimeNextChecking);
 
             FillStatus(row, equip.Id);
         }
@@ -400,8 +400,8 @@ namespace ObvaTo.Forms
             // which matches no combo item, so no icon is drawn.
             ImageIndexes.TryGetValue(status.GetMaxCommonStatus(), out ic);
 
-            Table.SetValue(row, colStatusIcon, ic);
-            Table.SetValue(row, colNotConfirm, status.GetNotConfirm());
+            row.SetValue(colStatusIcon, ic);
+            row.SetValue(colNotConfirm, SystemMessageHelper.GetNotConfirm(status));
         }
 
         protected override void OnUpdateObject(DataEventObjectInfo objectInfo)

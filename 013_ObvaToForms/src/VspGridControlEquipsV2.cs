@@ -378,7 +378,7 @@ namespace ObvaTo.Forms
             if (Session == null)
             {
                 Session = VspClient.Default.CreateUnitOfWork(true);
-                VspClient.Default.SubscribeToDataEvents(Session, this);
+                VspClient.Default.SubscribeToDataEvents(Session, this, SubscriberTarget.Collections);
                 SubscribeToUserObjectsChanged();
                 SubscriptionClasses.Add(VspDataHelper.XpoClasses.DbEquip);
                 SubscriptionClasses.Add(VspDataHelper.XpoClasses.DbEquipProperty);
@@ -597,7 +597,7 @@ namespace ObvaTo.Forms
             int imageIndex = -1;
             ImageIndexes.TryGetValue(patternStatus, out imageIndex);
             row.SetValue(colStatusIcon, imageIndex); // State
-            row.SetValue(colNotConfirm, statuses.GetNotConfirm());
+            row.SetValue(colNotConfirm, SystemMessageHelper.GetNotConfirm(statuses));
         }
 
         private void FillPollDataView(DataRow row, DbEquip dbEquip)
@@ -694,7 +694,7 @@ namespace ObvaTo.Forms
                         // Prefixes pick out the statistic properties: last-archive tables and
                         // current-data statistics. Time offset and last poll source are matched by
                         // exact name.
-                        if (propertyName.StartsWith($"PollDataTableStatistic.{ArchiveTableTypeEnum.Last}") || propertyName.StartsWith("PollDataCurrentStatistic"))
+                        if (propertyName.StartsWith($"PollDataTableStatistic.{ArchiveTableTypeEnum.Present}") || propertyName.StartsWith("PollDataCurrentStatistic"))
                         {
                             tableStatisticKeys.Add(kv.Key);
                         }
@@ -869,13 +869,13 @@ namespace ObvaTo.Forms
                 }
 
                 // The new device goes to the current user's default system node.
-                var systemNode = Session.GetObjectByKey<DbUser>(VspClient.Default.UserId).GetDefaultSystemNode(SetupComponent.Client);
+                var systemNode = SystemNodeHelper.GetDefaultSystemNode(Session.GetObjectByKey<DbUser>(VspClient.Default.UserId), SetupComponent.Client);
 
                 OpenFormForCreateObject<VspFormEquip, DbEquip>(filterEquipType, systemNode);
                 return;
             }
 
-            if (GettingMode != VspSelectionMode.None)
+            if (GettingMode != VspDataControlGettingModeEnum.None)
             {
                 if (e.Action.ActionType == VspDataControlActionEnum.ItemGet)
                 {
@@ -1372,7 +1372,7 @@ namespace ObvaTo.Forms
 
                     // Error takes priority over Percent: a device with an error is reported as
                     // finished (100%) whatever its percent says.
-                    if (equip.Error == ErrorEnum.None)
+                    if (equip.Error == ErrorEnum.Ok)
                     {
                         state = "Выполнено";
                         errorIcon = OkIcon;

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using DevExpress.Data.Extensions;
 using DevExpress.XtraEditors;
 using DevExpress.Xpo;
 using ObvaTo.Api;
@@ -281,7 +280,7 @@ namespace ObvaTo.Forms
 				{
 					// Prefers the first supported group other than None; falls back to index 0
 					// when None is the only one.
-					index = defaultList.FindIndex(c => c != ConnectionGroupTypeEnum.None);
+					index = Array.FindIndex(defaultList, c => c != ConnectionGroupTypeEnum.None);
 					if (index == -1)
 					{
 						index = 0;

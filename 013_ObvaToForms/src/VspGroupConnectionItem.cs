@@ -46,7 +46,7 @@ namespace ObvaTo.Forms
 				[ConnectionGroupTypeEnum.ASSV] = typeof(VspGroupConnectionSettingsASSV),
 				[ConnectionGroupTypeEnum.Bars02Multiport_GPRS] = typeof(VspGroupConnectionSettingsBars02Multiport_GPRS),
 				[ConnectionGroupTypeEnum.BitCordSprutNet] = typeof(VspGroupConnectionSettingsBitCordSprutNet),
-				[ConnectionGroupTypeEnum.COMPort] = typeof(VspGroupConnectionSettingsComPort),
+				[ConnectionGroupTypeEnum.ComPort] = typeof(VspGroupConnectionSettingsComPort),
 				[ConnectionGroupTypeEnum.Ebyte] = typeof(VspGroupConnectionSettingsEbyte),
 				[ConnectionGroupTypeEnum.Eldis210x_GPRS] = typeof(VspGroupConnectionSettingsEldis210x_GPRS),
 				[ConnectionGroupTypeEnum.Eldis310x_GPRS] = typeof(VspGroupConnectionSettingsEldis310x_GPRS),
@@ -69,7 +69,7 @@ namespace ObvaTo.Forms
 				[ConnectionGroupTypeEnum.LoRa] = typeof(VspGroupConnectionSettingsLoRa),
 				[ConnectionGroupTypeEnum.Karat902] = typeof(VspGroupConnectionSettingsKarat902),
 				[ConnectionGroupTypeEnum.Eldis1203_GPRS] = typeof(VspGroupConnectionSettingsEldis1203_GPRS),
-				[ConnectionGroupTypeEnum.USB] = typeof(VspGroupConnectionSettingsUsb),
+				[ConnectionGroupTypeEnum.Usb] = typeof(VspGroupConnectionSettingsUsb),
 			};
 		}
 

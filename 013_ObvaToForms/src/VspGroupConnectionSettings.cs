@@ -2,11 +2,8 @@ using DevExpress.Data;
 using DevExpress.Utils;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGrid.Columns;
-using DevExpress.XtraGrid.Views.Layout;
 using DevExpress.XtraLayout;
-using DevExpress.XtraLayout.Customization;
 using DevExpress.XtraLayout.Utils;
-using DevExpress.XtraSpreadsheet.Forms;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
@@ -125,7 +122,7 @@ namespace ObvaTo.Forms
         {
             // The stored port wins over the current combo selection. comboComPortNumber is read
             // here before the null check below, so the check does not protect this line.
-            string portName = (Props.ComPort?.Name).GetSerialPortName() ?? (comboComPortNumber.SelectedItem as string).GetSerialPortName();
+            string portName = SerialPortHelper.GetSerialPortName(Props.ComPort?.Name) ?? SerialPortHelper.GetSerialPortName(comboComPortNumber.SelectedItem as string);
             SerialPortContext serialPortContext = SerialPortHelper.GetSerialPorts(GroupConnectionControl.ExistDevices, portName, GroupConnectionControl.SerialPortViewOptions);
 
             if (comboComPortNumber != null)
@@ -141,11 +138,11 @@ namespace ObvaTo.Forms
             object portData = null;
             // Requires Props.ComPort to be non-null. An unrecognised type leaves portData null,
             // which then falls back to the helper's selected port.
-            if (Props.ComPort.Type == PortType.LocalPort)
-                portData = new SerialPortInfo(Props.ComPort.Name.GetSerialPortName(), true);
+            if (Props.ComPort.Type == PortType.Com)
+                portData = new SerialPortInfo(SerialPortHelper.GetSerialPortName(Props.ComPort.Name), true);
             else if (Props.ComPort.Type == PortType.Modem)
                 portData = Session.GetObjectByKey<DbModem>(Props.ComPort.Id);
-            else if (Props.ComPort.Type == PortType.ModemPool)
+            else if (Props.ComPort.Type == PortType.Pool)
                 portData = Session.GetObjectByKey<DbModemPool>(Props.ComPort.Id);
             else if (Props.ComPort.Type == PortType.AnyModem)
                 portData = "AnyModem";

@@ -44,7 +44,7 @@ namespace ObvaTo.Forms
 
 			if (VspGlobal.RegistrySettings.InternalFlags.Contains("AllowRedirectEndpoints"))
 			{
-				checkRedirectEndpoints.Checked = Props.Redirect ?? false;
+				checkRedirectEndpoints.Checked = Props.Redirect;
 
 				endPoint.Properties.Items.Clear();
 				endPoint.Properties.Items.AddRange(
@@ -136,7 +136,7 @@ namespace ObvaTo.Forms
 				// A new system node has its own endpoints, so the previous choice is dropped and
 				// the list reloaded.
 				Props.EndPoint = null;
-				Props.EndPoints = GroupConnectionItem.GroupType.GetEndPoints(systemNodeId);
+				Props.EndPoints = GroupConnectionItem.GroupType.EndPoints;
 
 				endPoint.Properties.Items.Clear();
 				endPoint.Properties.Items.AddRange(

@@ -208,13 +208,13 @@ namespace ObvaTo.Forms
 					// placeholder; anything else clears ComPort. Port and speed are written only
 					// for the two modem types, so other types keep their earlier values.
 					if (comPort.EditValue is SerialPortInfo port) {
-						Props.ComPort = new Port { Type = PortType.SerialPort, Name = port.ToString() };
+						Props.ComPort = new Port { Type = PortType.Com, Name = port.ToString() };
 					} else if (comPort.EditValue is DbModem modem) {
 						Props.ComPort = new Port { Type = PortType.Modem, Id = modem.Id, Name = modem.Name };
 					} else if (comPort.EditValue is DbModemPool modemPool) {
-						Props.ComPort = new Port { Type = PortType.ModemPool, Id = modemPool.Id, Name = modemPool.Name };
+						Props.ComPort = new Port { Type = PortType.Pool, Id = modemPool.Id, Name = modemPool.Name };
 					} else if (comPort.EditValue is string) {
-						Props.ComPort = new Port { Type = PortType.NotSet, Name = PortType.NotSet.GetDescription() };
+						Props.ComPort = new Port { Type = PortType.AnyModem, Name = PortType.AnyModem.GetDescription() };
 					} else {
 						Props.ComPort = null;
 					}
@@ -231,7 +231,7 @@ namespace ObvaTo.Forms
 			Props.TimeOut = (int)timeOut.Value;
 			// Overwrites the whole flag set, so any other DbGroupConnectionPropertyEnum bits
 			// already in Props are dropped on save.
-			Props.Properties = checkDirectEquipRequests.Checked ? DbGroupConnectionPropertyEnum.DirectEquipRequests : DbGroupConnectionPropertyEnum.NotSet;
+			Props.Properties = checkDirectEquipRequests.Checked ? DbGroupConnectionPropertyEnum.DirectEquipRequests : DbGroupConnectionPropertyEnum.None;
 
 			// Redirection is saved only with the flag present and GPRS selected; with CSD the
 			// stored Redirect and EndPoint keep their old values.
@@ -304,7 +304,7 @@ namespace ObvaTo.Forms
 			// A new system node makes the old account and endpoint ids invalid, so both are
 			// cleared before the lists are reloaded.
 			Props.Sip = null;
-			Props.Sips = GroupConnectionItem.GroupType.GetSips(systemNodeId);
+			Props.Sips = GroupConnectionItem.GroupType.Sips;
 			sip.Properties.Items.Clear();
 			sip.Properties.Items.AddRange(Props.Sips.Select(r => new ImageComboBoxItem(r.Name, r, 0)).ToArray());
 			sip.EditValue = sip.Properties.Items.GetItem(Props.Sips.FirstOrDefault(r => r.Id == null));
@@ -312,7 +312,7 @@ namespace ObvaTo.Forms
 			// ConnectionProperties-AllowRedirectEndpoints (internalFlags)
 			if (VspGlobal.RegistrySettings.InternalFlags.Contains("AllowRedirectEndpoints")) {
 				Props.EndPoint = null;
-				Props.EndPoints = GroupConnectionItem.GroupType.GetEndPoints(systemNodeId);
+				Props.EndPoints = GroupConnectionItem.GroupType.EndPoints;
 				endPoint.Properties.Items.Clear();
 				endPoint.Properties.Items.AddRange(Props.EndPoints.Select(r => new ImageComboBoxItem(r.Name, r, r.Image)).ToArray());
 				// Props.EndPoint was just set to null, so this selects the item whose Id is null,

@@ -97,7 +97,7 @@ namespace ObvaTo.Forms
 
       // The stored timeout is used only for types that have one; every other type starts at 30
       // seconds.
-      if (Props.Type.IsModemOrGprsConnectionTimeOut())
+      if (ConnectionTypeHelper.IsModemOrGprsConnectionTimeOut(Props.Type))
         timeOut.Value = Props.TimeOut;
       else
         timeOut.Value = 30;
@@ -142,7 +142,7 @@ namespace ObvaTo.Forms
             Props.ComPort = new Port()
             {
 
-              Type = PortType.Internal,
+              Type = PortType.Com,
               Name = comPortInfo.ToString()
             };
           else
@@ -163,7 +163,7 @@ namespace ObvaTo.Forms
                 Props.ComPort = new Port()
                 {
 
-                  Type = PortType.ModemPool,
+                  Type = PortType.Pool,
                   Id = dbPool.Id,
                   Name = dbPool.Name
                 };
@@ -171,8 +171,8 @@ namespace ObvaTo.Forms
                 Props.ComPort = new Port()
                 {
 
-                  Type = PortType.Empty,
-                  Name = ((PortType)PortType.Empty).GetDescription()
+                  Type = PortType.AnyModem,
+                  Name = ((PortType)PortType.AnyModem).GetDescription()
                 };
               else
                 Props.ComPort = null;

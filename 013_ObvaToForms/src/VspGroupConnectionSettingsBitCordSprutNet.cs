@@ -62,7 +62,7 @@ namespace ObvaTo.Forms
             // radio group 0, so checking one clears the other.
             switch (type)
             {
-                case ConnectionTypeEnum.Gsm:
+                case ConnectionTypeEnum.GSM:
                     // The shared radio group means this also unchecks the modem option and fires
                     // checkModem_CheckedChanged.
                     checkWithoutCall.Checked = true;
@@ -91,7 +91,7 @@ namespace ObvaTo.Forms
         protected override ConnectionTypeEnum OnGetSelectedConnectionType()
         {
             if (checkModem.Checked) return ConnectionTypeEnum.Modem;
-            if (checkWithoutCall.Checked) return ConnectionTypeEnum.Gsm;
+            if (checkWithoutCall.Checked) return ConnectionTypeEnum.GSM;
             return ConnectionTypeEnum.None;
         }
         
@@ -100,7 +100,7 @@ namespace ObvaTo.Forms
             // Only Modem or Gsm can come out of here. The port block in Update therefore always
             // runs.
             if(checkModem.Checked) return ConnectionTypeEnum.Modem;
-            return ConnectionTypeEnum.Gsm;
+            return ConnectionTypeEnum.GSM;
         }
 
         protected override void Update()
@@ -108,13 +108,13 @@ namespace ObvaTo.Forms
             ConnectionTypeEnum type = GetConnectionType();
 
             // COM PORT
-            if (type == ConnectionTypeEnum.Gsm || type == ConnectionTypeEnum.Modem)
+            if (type == ConnectionTypeEnum.GSM || type == ConnectionTypeEnum.Modem)
             {
                 if (modemPortEdit.EditValue is SerialPortInfo port)
                 {
                     Props.ComPort = new Port
                     {
-                        Type = PortType.SerialPort,
+                        Type = PortType.Com,
                         Name = port.ToString(),
                     };
                 }
@@ -140,8 +140,8 @@ namespace ObvaTo.Forms
                 {
                     Props.ComPort = new Port
                     {
-                        Type = PortType.Null,
-                        Name = VspCommonHelper.GetDescription(PortType.Null),
+                        Type = PortType.AnyModem,
+                        Name = VspCommonHelper.GetDescription(PortType.AnyModem),
                     };
                 }
                 else Props.ComPort = null;
@@ -205,7 +205,7 @@ namespace ObvaTo.Forms
             this.labelPhone = new DevExpress.XtraEditors.LabelControl();
             this.phone2 = new DevExpress.XtraEditors.TextEdit();
             this.labelPhone2 = new DevExpress.XtraEditors.LabelControl();
-            this.modemPortEdit = new VspGroupConnectionSettings.VspPopupContainerEdit();
+            this.modemPortEdit = new VspPopupContainerEdit();
             this.checkWithoutCall = new DevExpress.XtraEditors.CheckEdit();
             this.checkModem = new DevExpress.XtraEditors.CheckEdit();
             this.labComPort = new DevExpress.XtraEditors.LabelControl();

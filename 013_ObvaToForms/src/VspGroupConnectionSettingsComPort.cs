@@ -104,7 +104,7 @@ namespace ObvaTo.Forms
 
             // A saved timeout is kept only for these connection types; any other saved type starts
             // at 3 seconds, which lies within the spinner's range of 1 to 1000.
-            if (Props.Type == ConnectionTypeEnum.RS232 || Props.Type == ConnectionTypeEnum.RS485 || Props.Type == ConnectionTypeEnum.Network || Props.Type == ConnectionTypeEnum.Modem || Props.Type == ConnectionTypeEnum.UDP)
+            if (Props.Type == ConnectionTypeEnum.RS232 || Props.Type == ConnectionTypeEnum.RS485 || Props.Type == ConnectionTypeEnum.Network || Props.Type == ConnectionTypeEnum.Modem || Props.Type == ConnectionTypeEnum.Udp)
                 this.timeOut.Value = Props.TimeOut;
             else
                 this.timeOut.Value = 3;
@@ -113,8 +113,8 @@ namespace ObvaTo.Forms
             // selected only on that first load; a later load keeps the current choice.
             if (this.networkProtocol.Properties.Items.Count == 0)
             {
-                this.networkProtocol.Properties.Items.Add(new ImageComboBoxItem("TCP", NetworkProtocolEnum.TCP, -1));
-                this.networkProtocol.Properties.Items.Add(new ImageComboBoxItem("UDP", NetworkProtocolEnum.UDP, -1));
+                this.networkProtocol.Properties.Items.Add(new ImageComboBoxItem("TCP", NetworkProtocolEnum.Tcp, -1));
+                this.networkProtocol.Properties.Items.Add(new ImageComboBoxItem("UDP", NetworkProtocolEnum.Udp, -1));
 
                 if (Props.NetworkProtocol != null)
                     this.networkProtocol.SelectedItem = networkProtocol.Properties.Items.GetItem((NetworkProtocolEnum)Props.NetworkProtocol.Value);
@@ -148,7 +148,7 @@ namespace ObvaTo.Forms
             {
                 Props.Type = (checkRS485.Checked ? ConnectionTypeEnum.RS485 : ConnectionTypeEnum.RS232);
                 // When no port is selected, the saved port becomes null.
-                Props.ComPort = (this.comPort.SelectedIndex != -1 ? new Port { Type = PortType.Serial, Name = this.comPort.SelectedItem.ToString() } : null);
+                Props.ComPort = (this.comPort.SelectedIndex != -1 ? new Port { Type = PortType.Com, Name = this.comPort.SelectedItem.ToString() } : null);
                 Props.ComSpeed = (comSpeed.SelectedItem != null ? (int?)((ImageComboBoxItem)comSpeed.SelectedItem).Value : null);
             }
             else

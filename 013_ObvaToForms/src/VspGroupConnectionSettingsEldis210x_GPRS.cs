@@ -36,7 +36,7 @@ namespace ObvaTo.Forms
 
         protected override void Update()
         {
-            Props.Type = Data.ConnectionTypeEnum.EldisGprs;
+            Props.Type = Data.ConnectionTypeEnum.ELDIS_GPRS;
             Props.Adapter = adapter.Text;
             Props.TimeOut = (int)timeOut.Value;
             // Blank or whitespace-only input is stored as null, not as an empty string.
@@ -44,7 +44,7 @@ namespace ObvaTo.Forms
 
             // Replaces the whole flag set, so any flag other than AutoDisconnect is cleared on
             // save.
-            Props.Properties = checkDisconnect.Checked ? Data.DbGroupConnectionPropertyEnum.AutoDisconnect : Data.DbGroupConnectionPropertyEnum.Nothing;
+            Props.Properties = checkDisconnect.Checked ? Data.DbGroupConnectionPropertyEnum.AutoDisconnect : Data.DbGroupConnectionPropertyEnum.None;
         }
     }
 }

@@ -60,7 +60,7 @@ namespace ObvaTo.Forms
             Props.Phone2 = !StringHelper.IsNullOrWhiteSpace(phone2.Text) ? phone2.Text : null;
             // Replaces the whole flag set, so any flag other than Disconnect that was loaded is
             // cleared on save.
-            Props.Properties = checkDisconnect.Checked ? DbGroupConnectionPropertyEnum.Disconnect : DbGroupConnectionPropertyEnum.No;
+            Props.Properties = checkDisconnect.Checked ? DbGroupConnectionPropertyEnum.Disconnect : DbGroupConnectionPropertyEnum.None;
         }
 
         protected override void Dispose(bool disposing)

@@ -37,7 +37,7 @@ namespace ObvaTo.Forms {
 
     protected override void Update() {
       // Saving always sets EscoGprs, whatever type was loaded.
-      this.Props.Type = ConnectionTypeEnum.EscoGprs;
+      this.Props.Type = ConnectionTypeEnum.Esco_GPRS;
       this.Props.Adapter = this.adapter.Text;
       this.Props.TimeOut = (int) this.timeOut.Value;
       // A blank or whitespace-only phone is stored as null.

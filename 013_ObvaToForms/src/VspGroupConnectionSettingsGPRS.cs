@@ -100,7 +100,7 @@ namespace ObvaTo.Forms
             }
             // The stored timeout is used only for types that carry one; all other types show a
             // default of 30 seconds, which is inside the editor's range of 1 to 1000.
-            if (Props.Type.IsModemOrGprsConnectionTimeOut()) {
+            if (ConnectionTypeHelper.IsModemOrGprsConnectionTimeOut(Props.Type)) {
                 timeOut.Value = Props.TimeOut;
             }
             else timeOut.Value = 30;
@@ -171,13 +171,6 @@ namespace ObvaTo.Forms
                     break;
                 case ConnectionTypeEnum.SpDefSocketPhoneModem:
                     {
-                        // Choosing the modem clears the Upp port and its database port and pool; a
-                        // port of kind Upp is then set again below only if that entry is chosen in
-                        // the port editor.
-                        UppPort = null;
-                        UppDatabasePort = null;
-                        UppDatabasePool = null;
-
                         // Порт опроса
                         switch (comPort.EditValue)
                         {
@@ -185,7 +178,7 @@ namespace ObvaTo.Forms
                                 {
                                     Props.ComPort = new Port
                                     {
-                                        Type = Api.Services.Enums.PortType.Serial,
+                                        Type = Api.Services.Enums.PortType.Com,
                                         Name = serialPortInfo.ToString()
                                     };
                                 }
@@ -204,7 +197,7 @@ namespace ObvaTo.Forms
                                 {
                                     Props.ComPort = new Port
                                     {
-                                        Type = Api.Services.Enums.PortType.ModemPool,
+                                        Type = Api.Services.Enums.PortType.Pool,
                                         Id = dbModemPool.Id,
                                         Name = dbModemPool.Name
                                     };
@@ -216,8 +209,8 @@ namespace ObvaTo.Forms
                                 {
                                     Props.ComPort = new Port
                                     {
-                                        Type = Api.Services.Enums.PortType.Upp,
-                                        Name = Api.Services.Enums.PortType.Upp.GetDescription()
+                                        Type = Api.Services.Enums.PortType.AnyModem,
+                                        Name = Api.Services.Enums.PortType.AnyModem.GetDescription()
                                     };
                                 }
                                 break;

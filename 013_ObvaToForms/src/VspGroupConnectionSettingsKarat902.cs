@@ -122,7 +122,7 @@ namespace ObvaTo.Forms
                         {
                             Props.ComPort = new Port
                             {
-                                Type = Api.Services.Enums.PortType.Serial,
+                                Type = Api.Services.Enums.PortType.Com,
                                 Name = serial.ToString()
                             };
                             break;
@@ -141,7 +141,7 @@ namespace ObvaTo.Forms
                         {
                             Props.ComPort = new Port
                             {
-                                Type = Api.Services.Enums.PortType.ModemPool,
+                                Type = Api.Services.Enums.PortType.Pool,
                                 Id = pool.Id,
                                 Name = pool.Name
                             };
@@ -153,8 +153,8 @@ namespace ObvaTo.Forms
                         {
                             Props.ComPort = new Port
                             {
-                                Type = Api.Services.Enums.PortType.FromOutVariable,
-                                Name = Api.Services.Enums.PortType.FromOutVariable.GetDescription()
+                                Type = Api.Services.Enums.PortType.AnyModem,
+                                Name = Api.Services.Enums.PortType.AnyModem.GetDescription()
                             };
                             break;
                         }

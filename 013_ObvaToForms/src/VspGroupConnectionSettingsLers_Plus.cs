@@ -87,7 +87,7 @@ namespace ObvaTo.Forms
                 case ConnectionTypeEnum.WithoutCall:
                     checkWithoutCall.Checked = true;
                     break;
-                case ConnectionTypeEnum.Sip:
+                case ConnectionTypeEnum.SIP:
                     checkSipAccount.Checked = true;
                     break;
                 case ConnectionTypeEnum.Sms:
@@ -101,7 +101,7 @@ namespace ObvaTo.Forms
 
             // The stored timeout is shown only for types that use it. Other types start at 30
             // seconds, inside the editor's range of 1 to 1000.
-            if (Props.Type.IsModemOrGprsConnectionTimeOut())
+            if (ConnectionTypeHelper.IsModemOrGprsConnectionTimeOut(Props.Type))
                 timeOut.Value = Props.TimeOut;
             else
                 timeOut.Value = 30;
@@ -118,7 +118,7 @@ namespace ObvaTo.Forms
         protected override ConnectionTypeEnum OnGetSelectedConnectionType()
         {
             if (checkModem.Checked) return ConnectionTypeEnum.Modem;
-            if (checkSipAccount.Checked) return ConnectionTypeEnum.Sip;
+            if (checkSipAccount.Checked) return ConnectionTypeEnum.SIP;
             if (checkWithoutCall.Checked) return ConnectionTypeEnum.WithoutCall;
             if (checkSms.Checked) return ConnectionTypeEnum.Sms;
 
@@ -130,7 +130,7 @@ namespace ObvaTo.Forms
             if (checkModem.Checked)
                 return ConnectionTypeEnum.Modem;
             if (checkSipAccount.Checked)
-                return ConnectionTypeEnum.Sip;
+                return ConnectionTypeEnum.SIP;
             if (checkSms.Checked)
                 return ConnectionTypeEnum.Sms;
 
@@ -147,7 +147,7 @@ namespace ObvaTo.Forms
 
             switch (connectionType)
             {
-                case ConnectionTypeEnum.Sip:
+                case ConnectionTypeEnum.SIP:
                     Props.Sip = (sip.EditValue as SipAccount)?.Id;
                     break;
                 case ConnectionTypeEnum.Modem:
@@ -158,21 +158,21 @@ namespace ObvaTo.Forms
                     {
                         case SerialPortInfo portInfo:
 
-                            Props.ComPort = new Port(PortType.ComPort, portInfo.ToString());
+                            Props.ComPort = new Port { Type = PortType.Com, Name = portInfo.ToString() };
 
                             break;
                         case DbModem modem:
 
-                            Props.ComPort = new Port(PortType.Modem, modem.Name, modem.Id);
+                            Props.ComPort = new Port { Type = PortType.Modem, Name = modem.Name, Id = modem.Id };
 
                             break;
                         case DbModemPool modemPool:
 
-                            Props.ComPort = new Port(PortType.ModemPool, modemPool.Name, modemPool.Id);
+                            Props.ComPort = new Port { Type = PortType.Pool, Name = modemPool.Name, Id = modemPool.Id };
                             break;
                         case string _:
 
-                            Props.ComPort = new Port(PortType.Ethernet, PortType.Ethernet.GetDescription());
+                            Props.ComPort = new Port { Type = PortType.AnyModem, Name = PortType.AnyModem.GetDescription() };
                             break;
 
                         default:

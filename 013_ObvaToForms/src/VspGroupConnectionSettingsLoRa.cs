@@ -92,7 +92,7 @@ namespace ObvaTo.Forms
                             this.serverLoRa.Properties.Items.Remove(item);
                         }
                         break;
-                    case DataEventTypeEnum.Detete:
+                    case DataEventTypeEnum.Remove:
                         if (item != null)
                         {
                             // The selection is cleared first so the editor does not keep showing

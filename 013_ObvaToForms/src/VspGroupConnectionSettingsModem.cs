@@ -70,7 +70,7 @@ namespace ObvaTo.Forms {
             var serialPortInfo = comPort.EditValue as SerialPortInfo;
 
             if (serialPortInfo != null) {
-                Props.ComPort = new Port() { Type = PortType.Serial, Name = serialPortInfo.ToString() };
+                Props.ComPort = new Port() { Type = PortType.Com, Name = serialPortInfo.ToString() };
                 return;
             }
             var dbModem = comPort.EditValue as DbModem;
@@ -85,7 +85,7 @@ namespace ObvaTo.Forms {
             }
             // A string value records only the custom port type, with its description as the name.
             if (comPort.EditValue is string) {
-                Props.ComPort = new Port() { Type = PortType.Custom, Name = VspCommonHelper.GetDescription(PortType.Custom) };
+                Props.ComPort = new Port() { Type = PortType.AnyModem, Name = VspCommonHelper.GetDescription(PortType.AnyModem) };
                 return;
             }
             Props.ComPort = null;

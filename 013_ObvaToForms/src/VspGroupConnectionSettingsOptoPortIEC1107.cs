@@ -58,7 +58,7 @@ namespace ObvaTo.Forms {
             Props.Type = ConnectionTypeEnum.OptoPort;
             // With no port selected (index -1), the port is cleared instead of reading
             // SelectedItem.
-            Props.ComPort = comPort.SelectedIndex == -1 ? null : new Port() { Type = PortType.Serial, Name = comPort.SelectedItem.ToString() };
+            Props.ComPort = comPort.SelectedIndex == -1 ? null : new Port() { Type = PortType.Com, Name = comPort.SelectedItem.ToString() };
             // The speed has no editor here, so every save writes 9600.
             Props.ComSpeed = 9600;
             Props.TimeOut = (int)timeOut.Value;

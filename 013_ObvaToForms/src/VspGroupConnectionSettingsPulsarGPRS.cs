@@ -15,14 +15,14 @@ namespace ObvaTo.Forms
             adapter.Text = Props.Adapter;
             checkDisconnect.Checked = Props.Properties.HasFlag(DbGroupConnectionPropertyEnum.DisconnectWhenNoJobAvailable);
             // Other connection types get a 30 s default.
-            timeOut.Value = Props.Type.IsModemOrGprsConnectionTimeOut() ? Props.TimeOut : 30;
+            timeOut.Value = ConnectionTypeHelper.IsModemOrGprsConnectionTimeOut(Props.Type) ? Props.TimeOut : 30;
             phone.Properties.MaxLength = 30;
             phone.Text = Props.Phone;
         }
 
         protected override void Update()
         {
-            Props.Type = ConnectionTypeEnum.PulsarGprs;
+            Props.Type = ConnectionTypeEnum.PulsarGPRS;
             Props.Adapter = adapter.Text;
             Props.TimeOut = (int)timeOut.Value;
             // A blank or whitespace phone is stored as null rather than as empty text.

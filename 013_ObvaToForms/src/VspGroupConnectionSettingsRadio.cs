@@ -23,29 +23,29 @@ namespace ObvaTo.Forms
 
             // On this panel the phone field holds the call sign.
             labelPhone.Text = "Позывной:";
-            rxDelay.Value = Props.RxDelay;
+            rxDelay.Value = Props.RxDelay ?? DbGroupConnection.Default_RxDelay;
             labelRxDelay.Visible = true;
             rxDelay.Visible = true;
             labelRxDelayMc.Visible = true;
 
-            checkASEV.Checked = Props.Type == ConnectionTypeEnum.RadioAsev;
+            checkASEV.Checked = Props.Type == ConnectionTypeEnum.Radio_ASEV;
             phone.Properties.MaxLength = 30;
             phone.Text = Props.Phone;
             // The saved timeout is shown only when the saved type passes
             // IsModemOrGprsConnectionTimeOut; otherwise 30 s is offered, which lies inside the
             // editor's 1–1000 range.
-            timeOut.Value = Props.Type.IsModemOrGprsConnectionTimeOut() ? Props.TimeOut : 30;
+            timeOut.Value = ConnectionTypeHelper.IsModemOrGprsConnectionTimeOut(Props.Type) ? Props.TimeOut : 30;
         }
 
         protected override ConnectionTypeEnum OnGetSelectedConnectionType()
         {
-            return checkASEV.Checked ? ConnectionTypeEnum.RadioAsev : ConnectionTypeEnum.Radio;
+            return checkASEV.Checked ? ConnectionTypeEnum.Radio_ASEV : ConnectionTypeEnum.Radio;
         }
 
         protected override void Update()
         {
             // Must stay in step with OnGetSelectedConnectionType.
-            Props.Type = checkASEV.Checked ? ConnectionTypeEnum.RadioAsev : ConnectionTypeEnum.Radio;
+            Props.Type = checkASEV.Checked ? ConnectionTypeEnum.Radio_ASEV : ConnectionTypeEnum.Radio;
             Props.RxDelay = (int)rxDelay.Value;
             Props.ComSpeed = (int?)comSpeed.SelectedItem;
             Props.Phone = phone.Text;
@@ -57,16 +57,16 @@ namespace ObvaTo.Forms
             switch (comPort.EditValue)
             {
                 case SerialPortInfo serialPortInfo:
-                    Props.ComPort = new Port { Type = PortType.Serial, Name = serialPortInfo.ToString() };
+                    Props.ComPort = new Port { Type = PortType.Com, Name = serialPortInfo.ToString() };
                     break;
                 case DbModem dbModem:
                     Props.ComPort = new Port { Type = PortType.Modem, Id = dbModem.Id, Name = dbModem.Name };
                     break;
                 case DbModemPool dbModemPool:
-                    Props.ComPort = new Port { Type = PortType.ModemPool, Id = dbModemPool.Id, Name = dbModemPool.Name };
+                    Props.ComPort = new Port { Type = PortType.Pool, Id = dbModemPool.Id, Name = dbModemPool.Name };
                     break;
                 case string _:
-                    Props.ComPort = new Port { Type = PortType.Remote, Name = VspCommonHelper.GetDescription(PortType.Remote) };
+                    Props.ComPort = new Port { Type = PortType.AnyModem, Name = VspCommonHelper.GetDescription(PortType.AnyModem) };
                     break;
                 default:
                     Props.ComPort = null;

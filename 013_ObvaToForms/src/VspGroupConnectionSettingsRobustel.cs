@@ -106,7 +106,7 @@ namespace ObvaTo.Forms
             }
 
             // Тайм-аут
-            if (Props.Type.IsModemOrGprsConnectionTimeOut())
+            if (ConnectionTypeHelper.IsModemOrGprsConnectionTimeOut(Props.Type))
             {
                 spinTimeOut.Value = Props.TimeOut;
             }
@@ -192,7 +192,7 @@ namespace ObvaTo.Forms
                         case SerialPortInfo serialPort:
                             Props.ComPort = new Port
                             {
-                                Type = PortType.Standard,
+                                Type = PortType.Com,
                                 Name = serialPort.ToString()
                             };
                             break;
@@ -200,7 +200,7 @@ namespace ObvaTo.Forms
                         case DbModem modem:
                             Props.ComPort = new Port
                             {
-                                Type = PortType.SpModem,
+                                Type = PortType.Modem,
                                 Id = modem.Id,
                                 Name = modem.Name
                             };
@@ -209,7 +209,7 @@ namespace ObvaTo.Forms
                         case DbModemPool modemPool:
                             Props.ComPort = new Port
                             {
-                                Type = PortType.SpModemPool,
+                                Type = PortType.Pool,
                                 Id = modemPool.Id,
                                 Name = modemPool.Name
                             };
@@ -218,8 +218,8 @@ namespace ObvaTo.Forms
                         case string _:
                             Props.ComPort = new Port
                             {
-                                Type = PortType.Tcp,
-                                Name = PortType.Tcp.GetDescription()
+                                Type = PortType.AnyModem,
+                                Name = PortType.AnyModem.GetDescription()
                             };
                             break;
 
@@ -313,7 +313,7 @@ namespace ObvaTo.Forms
                         }
                         break;
 
-                    case DataEventTypeEnum.Delete: // удаление данных
+                    case DataEventTypeEnum.Remove: // удаление данных
                         if (item != null)
                         {
                             // The selection is cleared before its item is removed, so the editor

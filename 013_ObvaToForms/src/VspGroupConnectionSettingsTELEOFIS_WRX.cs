@@ -91,7 +91,7 @@ namespace ObvaTo.Forms
 
 			// The stored timeout is reused only for types that have a modem or GPRS timeout.
 			// Otherwise it starts at 30 seconds. The spinner accepts 1 to 1000.
-			if(Props.Type.IsModemOrGprsConnectionTimeOut())
+			if(ConnectionTypeHelper.IsModemOrGprsConnectionTimeOut(Props.Type))
 				timeOut.Value = Props.TimeOut;
 			else
 				timeOut.Value = 30;
@@ -151,7 +151,7 @@ namespace ObvaTo.Forms
 				// The port editor holds a serial port, a modem, a modem pool or a string. They are
 				// tested in that order, and a string means the virtual port.
 				if(portInfo != null)
-					Props.ComPort = new Api.Services.Ports.Port() { Type = Api.Services.Enums.PortType.Serial, Name = portInfo.ToString() };
+					Props.ComPort = new Api.Services.Ports.Port() { Type = Api.Services.Enums.PortType.Com, Name = portInfo.ToString() };
 				else
 				{
 					// Модем.
@@ -163,9 +163,9 @@ namespace ObvaTo.Forms
 						// Пул модемов.
 						DbModemPool modemPoolInfo = comPort.EditValue as DbModemPool;
 						if(modemPoolInfo != null)
-							Props.ComPort = new Api.Services.Ports.Port() { Type = Api.Services.Enums.PortType.ModemPool, Id = modemPoolInfo.Id, Name = modemPoolInfo.Name };
+							Props.ComPort = new Api.Services.Ports.Port() { Type = Api.Services.Enums.PortType.Pool, Id = modemPoolInfo.Id, Name = modemPoolInfo.Name };
 						else
-							Props.ComPort = comPort.EditValue is string ? new Api.Services.Ports.Port() { Type = Api.Services.Enums.PortType.Virtual, Name = Api.Services.Enums.PortType.Virtual.GetDescription() } : null;
+							Props.ComPort = comPort.EditValue is string ? new Api.Services.Ports.Port() { Type = Api.Services.Enums.PortType.AnyModem, Name = Api.Services.Enums.PortType.AnyModem.GetDescription() } : null;
 					}
 				}
 
@@ -216,7 +216,7 @@ namespace ObvaTo.Forms
 								sip.Properties.Items.Remove(dbSip);
 						}
 						break;
-					case DataEventTypeEnum.Delete:
+					case DataEventTypeEnum.Remove:
 						if(dbSip != null)
 						{
 							if(sip.SelectedItem == dbSip)

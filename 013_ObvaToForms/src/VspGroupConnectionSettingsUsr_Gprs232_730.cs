@@ -33,13 +33,13 @@ namespace ObvaTo.Forms
 
             // The speed list is filled first, then filled again with the saved speed when one
             // exists, so a record without a speed still gets the full list.
-            UpdateSerialPortSpeeds(internalComSpeed);
+            UpdateSerialPortSpeeds(internalComSpeed, null);
             if(Props.InternalComSpeed != null)
                 UpdateSerialPortSpeeds(internalComSpeed, Props.InternalComSpeed.Value);
             
             // The saved timeout is used only when the stored type is a modem or GPRS type;
             // otherwise the panel starts at 30 seconds.
-            if (Props.Type.IsModemOrGprsConnectionTimeOut())
+            if (ConnectionTypeHelper.IsModemOrGprsConnectionTimeOut(Props.Type))
                 timeOut.Value = Props.TimeOut;
             else
                 timeOut.Value = 30;
@@ -50,7 +50,7 @@ namespace ObvaTo.Forms
 
         protected override void Update()
         {
-            Props.Type = ConnectionTypeEnum.UsrGprs232_730;
+            Props.Type = ConnectionTypeEnum.Usr_Gprs232_730;
             Props.Adapter = adapter.Text;
             Props.InternalComSpeed = (int?) internalComSpeed.SelectedItem;
             // SelectedIndex -1 means no parity was picked, so the record keeps null; otherwise the

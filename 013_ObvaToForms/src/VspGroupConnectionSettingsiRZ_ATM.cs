@@ -79,7 +79,7 @@ namespace ObvaTo.Forms
           checkModem.Checked = true;
           break;
 
-        case ConnectionTypeEnum.Sip:
+        case ConnectionTypeEnum.SIP:
           checkSipAccount.Checked = true;
           break;
 
@@ -90,7 +90,7 @@ namespace ObvaTo.Forms
       
       // The stored timeout is used only for types this check accepts; otherwise the spin shows 30
       // seconds.
-      if (Props.Type.IsModemOrGprsConnectionTimeOut())
+      if (ConnectionTypeHelper.IsModemOrGprsConnectionTimeOut(Props.Type))
       {
         timeOut.Value = Props.TimeOut;
       }
@@ -126,7 +126,7 @@ namespace ObvaTo.Forms
         }
         else
         {
-          return ConnectionTypeEnum.Sip;
+          return ConnectionTypeEnum.SIP;
         }
       }
       else
@@ -144,7 +144,7 @@ namespace ObvaTo.Forms
       }
       else if (checkSipAccount.Checked)
       {
-        return ConnectionTypeEnum.Sip;
+        return ConnectionTypeEnum.SIP;
       }
       else
       {
@@ -174,7 +174,7 @@ namespace ObvaTo.Forms
       // keep their earlier stored values.
       switch (type)
       {
-      case ConnectionTypeEnum.Sip:
+      case ConnectionTypeEnum.SIP:
         Props.Sip = (sip.EditValue as SipAccount)?.Id;
 
         break;
@@ -201,7 +201,7 @@ namespace ObvaTo.Forms
         {
           Props.ComPort = new Port
           {
-            Type = PortType.ModemPool
+            Type = PortType.Pool
             ,Id = pool.Id
             ,Name = pool.Name
           };
@@ -210,8 +210,8 @@ namespace ObvaTo.Forms
         {
           Props.ComPort = new Port
           {
-            Type = PortType.None
-            ,Name = PortType.None.GetDescription()
+            Type = PortType.AnyModem
+            ,Name = PortType.AnyModem.GetDescription()
           };
         }
         else
@@ -282,7 +282,7 @@ namespace ObvaTo.Forms
 
         break;
 
-      case DataEventTypeEnum.Delete:
+      case DataEventTypeEnum.Remove:
         if (item == null) return;
 
         if (sip.SelectedItem == item)

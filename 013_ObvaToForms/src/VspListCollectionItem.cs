@@ -9,5 +9,8 @@ namespace ObvaTo.Forms
     {
         public string Name { get; set; }
         public int Id { get; set; }
+
+        /// <summary>The id under which the list grids keep the item (= Id).</summary>
+        public int ObjectId => Id;
     }
 }

@@ -64,14 +64,14 @@ namespace ObvaTo.Forms
 			// даты начала и окончания периода
 			GridColumn column = this.GridView.Columns[this.cPeriodStart.ColumnName];
 			column.DisplayFormat.FormatType   = FormatType.DateTime;
-			column.DisplayFormat.FormatString = VspGlobal.DateTimeFormats[DateTimeAccuracyLevelEnum.Date].ViewFormat;
+			column.DisplayFormat.FormatString = VspGlobal.DateTimeFormats[DateTimeAccuracyLevelEnum.Day].ViewFormat;
 			// The newest periods are listed first.
 			column.SortOrder                  = DevExpress.Data.ColumnSortOrder.Descending;
 			column.MinWidth = 150;
 
 			column = this.GridView.Columns[this.cPeriodEnd.ColumnName];
 			column.DisplayFormat.FormatType   = FormatType.DateTime;
-			column.DisplayFormat.FormatString = VspGlobal.DateTimeFormats[DateTimeAccuracyLevelEnum.Date].ViewFormat;
+			column.DisplayFormat.FormatString = VspGlobal.DateTimeFormats[DateTimeAccuracyLevelEnum.Day].ViewFormat;
 			column.MinWidth = 150;
 
 			// запрещаем скрытие колонок и их показ в окне настройки

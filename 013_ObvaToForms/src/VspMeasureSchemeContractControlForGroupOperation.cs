@@ -7,7 +7,6 @@ using System.ComponentModel;
 using System.Data;
 using System.Linq;
 using System.Windows.Forms;
-using ObvaTo.Common;
 using ObvaTo.Data;
 using ObvaTo.Forms.GroupOperations.Managers;
 

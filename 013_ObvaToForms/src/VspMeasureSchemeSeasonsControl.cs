@@ -61,7 +61,7 @@ namespace ObvaTo.Forms
             var columnBeginDate = GridView.Columns[columnTimeStart.ColumnName];
             columnBeginDate.DisplayFormat.FormatType = DevExpress.Utils.FormatType.DateTime;
             // Start dates are shown to the minute, using the application's shared minutes format.
-            columnBeginDate.DisplayFormat.FormatString = VspGlobal.DateTimeFormats[DateTimeAccuracyLevelEnum.Minutes].ViewFormat;
+            columnBeginDate.DisplayFormat.FormatString = VspGlobal.DateTimeFormats[DateTimeAccuracyLevelEnum.Minute].ViewFormat;
             // Sorting by start date places seasons in chronological order, including new rows
             // appended at the end.
             columnBeginDate.SortOrder = DevExpress.Data.ColumnSortOrder.Ascending;

@@ -61,7 +61,7 @@ namespace ObvaTo.Forms
 
             var colDateTime = GridView.Columns.Find(colTimeStart);
             colDateTime.DisplayFormat.FormatType = FormatType.DateTime;
-            colDateTime.DisplayFormat.FormatString = VspGlobal.DateTimeFormats[DateTimeAccuracyLevelEnum.MinuteMore].ViewFormat;
+            colDateTime.DisplayFormat.FormatString = VspGlobal.DateTimeFormats[DateTimeAccuracyLevelEnum.Minute].ViewFormat;
             // Rows are sorted by start date, oldest first, by default.
             colDateTime.SortOrder = DevExpress.Data.ColumnSortOrder.Ascending;
             colDateTime.MinWidth = 150;

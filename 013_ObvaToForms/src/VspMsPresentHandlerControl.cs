@@ -77,12 +77,12 @@ namespace ObvaTo.Forms {
 
             controlLevel.Set(checkSystem, propertiesOverride != null);
 
-            bool visibleTs = (scheme != null) ? (scheme.SystemType.HasFlag(SchemeSystemTypeEnum.Ts)) : true;
+            bool visibleTs = (scheme != null) ? (scheme.SystemType.HasFlag(SchemeSystemTypeEnum.TS)) : true;
             controlLevel.Set(checkUseRefillInTsThermalEnergy, visibleTs);
             controlLevel.Set(checkUseRefillInTsWeight, visibleTs);
             controlLevel.Set(checkUseRefillInIsVolume, visibleTs);
 
-            bool visibleTemperature = (scheme != null) ? scheme.HasTemperatureAndTemperatureAverage() : true;
+            bool visibleTemperature = (scheme != null) ? SchemeHelper.HasTemperatureAndTemperatureAverage(scheme) : true;
             controlLevel.Set(checkReplaceWithAverageTemperature, visibleTemperature);
             controlLevel.Set(checkNotReplaceWithZeroAverageTemperature, visibleTemperature);
 

@@ -257,7 +257,7 @@ namespace ObvaTo.Forms
 					{
 						switch ((CustomPropertyTypeEnum)customProperty.DataType)
 						{
-							case CustomPropertyTypeEnum.Int:
+							case CustomPropertyTypeEnum.Integer:
 								editor = editorInt;
 								break;
 							case CustomPropertyTypeEnum.Double:

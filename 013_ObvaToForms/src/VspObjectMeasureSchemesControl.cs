@@ -11,7 +11,6 @@ using ObvaTo;
 using ObvaTo.Services.Clients;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
-using DevExpress.XtraTreeList.Nodes.Operations;
 using DevExpress.Data.Browsing;
 using DevExpress.XtraReports.UI;
 using DevExpress.Xpo.DB;
@@ -733,7 +732,7 @@ namespace ObvaTo.Forms
 
 		internal override Object[] GetSelectedObjects()
 		{
-			if(GettingMode != VspObjectGettingMode.None && TreeListControl.OptionsView.ShowCheckBoxes)
+			if(GettingMode != VspDataControlGettingModeEnum.None && TreeListControl.OptionsView.ShowCheckBoxes)
 			{
 				// Takes partly checked nodes too. Hidden nodes are left out, unlike in SaveData.
 				return GetSelectedObjectsInternal(TreeListControl.GetAllNodes().Where(c => c.Visible && c.CheckState != CheckState.Unchecked).Select(it => it.Tag).Where(it => it is not null)).ToArray();
@@ -745,7 +744,7 @@ namespace ObvaTo.Forms
 
 		internal override void SetSelectedObjects(params Object[] selected)
 		{
-			if (GettingMode != VspObjectGettingMode.None && TreeListControl.OptionsView.ShowCheckBoxes)
+			if (GettingMode != VspDataControlGettingModeEnum.None && TreeListControl.OptionsView.ShowCheckBoxes)
 			{
 				// A single VspSelectedData is unwrapped into a new one built from a copy of its
 				// object list.

@@ -10,9 +10,7 @@ using System.Windows.Forms;
 using DevExpress.XtraEditors;
 using DevExpress.XtraBars;
 using DevExpress.Xpo;
-using ObvaTo.Data.SpDevSetCfg;
 using ObvaTo.Data.SpDef;
-using ObvaTo.Data.SpSys;
 using ObvaTo.Services;
 using ObvaTo.Services.Clients;
 using ObvaTo.Forms.Properties;
@@ -21,8 +19,8 @@ using System.Drawing.Design;
 using System.Windows.Forms.Design;
 using System.ComponentModel.Design.Serialization;
 using DevExpress.XtraVerticalGrid;
-using ObvaTo.Data.SpSmartPoll;
 using ObvaTo.Data;
+using System.Collections.ObjectModel;
 
 namespace ObvaTo.Forms
 {
@@ -395,7 +393,7 @@ namespace ObvaTo.Forms
 
 			// Unlike the pool and modem lists, existing port nodes are never pruned; each port is
 			// only added or refreshed.
-			ObvaTo.ReadOnlyDictionary<SerialPortInfo, DevExpress.XtraTreeList.Nodes.TreeListNode> nodes = this.TreeListControl.ObjectNodes.GetObjectsByType<SerialPortInfo>();
+			ReadOnlyDictionary<SerialPortInfo, DevExpress.XtraTreeList.Nodes.TreeListNode> nodes = this.TreeListControl.ObjectNodes.GetObjectsByType<SerialPortInfo>();
 
 			// Добавляем новые
 			foreach (SerialPortInfo serialPortInfo in this.SerialPortContext.SerialPorts)
@@ -441,7 +439,7 @@ namespace ObvaTo.Forms
 			DbModemPool[] modemPools = this.Session.Query<DbModemPool>().Where(c => c.SystemNodeId.Id == this.SystemNodeId).ToArray();
 
 			// Текущие узлы по типам
-			ObvaTo.ReadOnlyDictionary<DbModemPool, DevExpress.XtraTreeList.Nodes.TreeListNode> nodes = this.TreeListControl.ObjectNodes.GetObjectsByType<DbModemPool>();
+			ReadOnlyDictionary<DbModemPool, DevExpress.XtraTreeList.Nodes.TreeListNode> nodes = this.TreeListControl.ObjectNodes.GetObjectsByType<DbModemPool>();
 
 			// Добавляем узлы
 			foreach (DbModemPool modemPool in modemPools)
@@ -506,7 +504,7 @@ namespace ObvaTo.Forms
 			DbModem[] modems = this.Session.Query<DbModem>().Where(c => c.SystemNodeId.Id == this.SystemNodeId).ToArray();
 
 			// Текущие узлы по типам
-			ObvaTo.ReadOnlyDictionary<DbModem, DevExpress.XtraTreeList.Nodes.TreeListNode> nodes = this.TreeListControl.ObjectNodes.GetObjectsByType<DbModem>();
+			ReadOnlyDictionary<DbModem, DevExpress.XtraTreeList.Nodes.TreeListNode> nodes = this.TreeListControl.ObjectNodes.GetObjectsByType<DbModem>();
 
 			// Добавляем узлы
 			foreach (DbModem modem in modems)

@@ -15,10 +15,10 @@ namespace ObvaTo.Forms
         /// </summary>
         private readonly Dictionary<PollDataPeriodTypeEnum, string> dictPeriodTypes = new Dictionary<PollDataPeriodTypeEnum, string>()
         {
-            [PollDataPeriodTypeEnum.Sec] = "чч:мн:сс",
-            [PollDataPeriodTypeEnum.Hour] = "час.",
-            [PollDataPeriodTypeEnum.Day] = "дн.",
-            [PollDataPeriodTypeEnum.Month] = "мес.",
+            [PollDataPeriodTypeEnum.EveryTimeSpan] = "чч:мн:сс",
+            [PollDataPeriodTypeEnum.EveryHour] = "час.",
+            [PollDataPeriodTypeEnum.EveryDay] = "дн.",
+            [PollDataPeriodTypeEnum.EveryMonth] = "мес.",
         };
 
         public bool IsSetData { get; set; }
@@ -39,7 +39,7 @@ namespace ObvaTo.Forms
                 ? "Периодичность рассылки данных:" 
                 : IsTimeSync ? "Периодичность синхронизации времени:" : "Периодичность пополнения данных:";
 
-            if (controlPeriod.Period.Type == PollDataPeriodTypeEnum.Sec)
+            if (controlPeriod.Period.Type == PollDataPeriodTypeEnum.EveryTimeSpan)
             {
                 // Stores the seconds as a time of day on the editor's current date. For example,
                 // 3725 seconds shows as 01:02:05.
@@ -84,7 +84,7 @@ namespace ObvaTo.Forms
 
         private void UpdatePeriodEditors()
         {
-            if (GetComboPeriodType(comboPeriodType) == PollDataPeriodTypeEnum.Sec)
+            if (GetComboPeriodType(comboPeriodType) == PollDataPeriodTypeEnum.EveryTimeSpan)
             {
                 timeControlPeriodNum.Visible = false;
                 if (timeControlPeriodSec.Location != timeControlPeriodNum.Location)
@@ -105,7 +105,7 @@ namespace ObvaTo.Forms
 
         internal ValidateDataResult ValidateData()
         {
-            if (GetComboPeriodType(comboPeriodType) == PollDataPeriodTypeEnum.Sec)
+            if (GetComboPeriodType(comboPeriodType) == PollDataPeriodTypeEnum.EveryTimeSpan)
             {
                 // Only seconds mode is checked here. The number editor's designer minimum is 1.
                 if ((int)timeControlPeriodSec.Time.TimeOfDay.TotalSeconds == 0)
@@ -126,7 +126,7 @@ namespace ObvaTo.Forms
 
             var type = GetComboPeriodType(comboPeriodType);
 
-            if (type == PollDataPeriodTypeEnum.Sec)
+            if (type == PollDataPeriodTypeEnum.EveryTimeSpan)
             {
                 controlPeriod.Period = new PollDataPeriod(type, (int)timeControlPeriodSec.Time.TimeOfDay.TotalSeconds);
             }

@@ -91,6 +91,12 @@ namespace ObvaTo.Forms
         }
 
 
+        /// <summary>Typed form of FromEditValue (null when the value is not a T).</summary>
+        public T FromEditValue<T>(DevExpress.Xpo.Session sessionDestination, object obj) where T : class
+        {
+            return FromEditValue(sessionDestination, obj) as T;
+        }
+
         /// <summary>
         /// Получить объект по его значению компонента.
         /// </summary>

@@ -355,7 +355,7 @@ namespace ObvaTo.Forms
                         case FileFormatEnum.Txt:
                             this.Link1.PrintingSystem.ExportToText(dlg.FileName);
                             break;
-                        case FileFormatEnum.Html:
+                        case FileFormatEnum.HTML:
                             this.Link1.PrintingSystem.ExportToHtml(dlg.FileName);
                             break;
                         case FileFormatEnum.Pdf:
@@ -480,7 +480,7 @@ namespace ObvaTo.Forms
                     svgImage = ObvaTo.Forms.Properties.Resources.FileFormat_PDF;
                     capt = "PDF";
                     break;
-                case FileFormatEnum.Html:
+                case FileFormatEnum.HTML:
                     svgImage = ObvaTo.Forms.Properties.Resources.FileFormat_HTML;
                     capt = "HTML";
                     break;

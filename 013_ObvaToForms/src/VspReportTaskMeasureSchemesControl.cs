@@ -80,14 +80,14 @@ namespace ObvaTo.Forms
 
 			// Values are positions in imageeTree; InitializeComponent inserts the matching images
 			// at indexes 2 to 9.
-			SchemeTypeIndexes[SchemeSystemTypeEnum.So] = 2;
-			SchemeTypeIndexes[SchemeSystemTypeEnum.Gvs] = 3;
-			SchemeTypeIndexes[SchemeSystemTypeEnum.SoGvs] = 4;
-			SchemeTypeIndexes[SchemeSystemTypeEnum.Hvs] = 5;
+			SchemeTypeIndexes[SchemeSystemTypeEnum.SO] = 2;
+			SchemeTypeIndexes[SchemeSystemTypeEnum.GVS] = 3;
+			SchemeTypeIndexes[SchemeSystemTypeEnum.SO_GVS] = 4;
+			SchemeTypeIndexes[SchemeSystemTypeEnum.HVS] = 5;
 			SchemeTypeIndexes[SchemeSystemTypeEnum.Electric] = 6;
 			SchemeTypeIndexes[SchemeSystemTypeEnum.Gas] = 7;
-			SchemeTypeIndexes[SchemeSystemTypeEnum.Ps] = 8;
-			SchemeTypeIndexes[SchemeSystemTypeEnum.PsGvs] = 9;
+			SchemeTypeIndexes[SchemeSystemTypeEnum.PS] = 8;
+			SchemeTypeIndexes[SchemeSystemTypeEnum.PS_GVS] = 9;
 
 			TreeListControl.OptionsView.ShowCheckBoxes = true;
 			TreeListControl.OptionsView.AutoWidth = false;

@@ -224,7 +224,7 @@ namespace ObvaTo.Forms
             properties.MessageSmsPartCount = (int)spinMaxPart.Value;
             // The 9600 fallback applies only if the selection is null, which validation normally
             // prevents.
-            properties.PortSpeed = (int?)comboComPortSpeed.SelectedItem ?? (int)ComPortSpeedEnum.bps_9600;
+            properties.PortSpeed = (int?)comboComPortSpeed.SelectedItem ?? (int)ComPortSpeedEnum.s9600;
 
             // All three targets are cleared first so at most one is saved; "AnyModem" or any other
             // value leaves all three null.

@@ -37,17 +37,17 @@ namespace ObvaTo.Forms
             InitializeComponent();
 
             // The hidden object column ties each row back to its account.
-            ColumnObject = VspDataHelper.AddColumn(Table, "Object", typeof(WrapSipAccount), AllowDBNull: false, ReadOnly: true);
-            ColumnName = VspDataHelper.AddColumn(Table, "Name", "Наименование", typeof(string), AllowDBNull: false, ReadOnly: false);
-            colRegistarServer = VspDataHelper.AddColumn(Table, "RegistarServer", "SIP сервер", typeof(string), AllowDBNull: false, ReadOnly: false);
-            colProxyServer = VspDataHelper.AddColumn(Table, "ProxyServer", "SIP прокси", typeof(string), AllowDBNull: true, ReadOnly: false);
-            colUserName = VspDataHelper.AddColumn(Table, "UserName", "Имя пользователя", typeof(string), AllowDBNull: false, ReadOnly: false);
-            colAuthenticationName = VspDataHelper.AddColumn(Table, "AuthenticationName", "Имя регистрации", typeof(string), AllowDBNull: false, ReadOnly: false);
-            colDomain = VspDataHelper.AddColumn(Table, "Domain", "Домен", typeof(string), AllowDBNull: true, ReadOnly: false);
-            colStunServer = VspDataHelper.AddColumn(Table, "StunServer", "STUN-сервер", typeof(string), AllowDBNull: true, ReadOnly: false);
-            colCountThread = VspDataHelper.AddColumn(Table, "CountThread", "Количество запросов", typeof(int), AllowDBNull: false, ReadOnly: false);
-            colProtocol = VspDataHelper.AddColumn(Table, "Protocol", "Протокол", typeof(string), AllowDBNull: false, ReadOnly: false);
-            colExpires = VspDataHelper.AddColumn(Table, "Expires", "Тайм-аут регистрации", typeof(int), AllowDBNull: false, ReadOnly: false);
+            ColumnObject = VspDataHelper.AddColumn(Table, "Object", typeof(WrapSipAccount), AllowDBNull: false);
+            ColumnName = VspDataHelper.AddColumn(Table, "Name", "Наименование", typeof(string), AllowDBNull: false);
+            colRegistarServer = VspDataHelper.AddColumn(Table, "RegistarServer", "SIP сервер", typeof(string), AllowDBNull: false);
+            colProxyServer = VspDataHelper.AddColumn(Table, "ProxyServer", "SIP прокси", typeof(string), AllowDBNull: true);
+            colUserName = VspDataHelper.AddColumn(Table, "UserName", "Имя пользователя", typeof(string), AllowDBNull: false);
+            colAuthenticationName = VspDataHelper.AddColumn(Table, "AuthenticationName", "Имя регистрации", typeof(string), AllowDBNull: false);
+            colDomain = VspDataHelper.AddColumn(Table, "Domain", "Домен", typeof(string), AllowDBNull: true);
+            colStunServer = VspDataHelper.AddColumn(Table, "StunServer", "STUN-сервер", typeof(string), AllowDBNull: true);
+            colCountThread = VspDataHelper.AddColumn(Table, "CountThread", "Количество запросов", typeof(int), AllowDBNull: false);
+            colProtocol = VspDataHelper.AddColumn(Table, "Protocol", "Протокол", typeof(string), AllowDBNull: false);
+            colExpires = VspDataHelper.AddColumn(Table, "Expires", "Тайм-аут регистрации", typeof(int), AllowDBNull: false);
         }
 
         protected override void OnLoadData()
@@ -111,12 +111,13 @@ namespace ObvaTo.Forms
 
             // Any protocol value other than TCP or UDP is shown as "?" instead of throwing, so one
             // odd account does not stop the grid from loading.
+            // The values are LumiSoft's BindInfoProtocol (TCP = 0, UDP = 1), as 023's TsSession casts them.
             switch (wrapSipAccount.Data.Protocol)
             {
-                case SipProtocolEnum.TCP:
+                case 0:
                     row[colProtocol] = "TCP";
                     break;
-                case SipProtocolEnum.UDP:
+                case 1:
                     row[colProtocol] = "UDP";
                     break;
                 default:

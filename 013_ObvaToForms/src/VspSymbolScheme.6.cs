@@ -8,8 +8,6 @@ using System.Windows.Forms;
 using System.Xml;
 using ObvaTo.Api;
 using ObvaTo.Data.SymbolSchema;
-using ObvaTo.Data.Utills;
-using ObvaTo.Utills;
 
 namespace ObvaTo.Forms
 {

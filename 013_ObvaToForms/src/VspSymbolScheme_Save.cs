@@ -7,7 +7,6 @@ using System.Xml;
 using ObvaTo.Data.SymbolSchema;
 using ObvaTo.Data;
 using System.IO.Ports;
-using ObvaTo.Data.UspConfiguration;
 using ObvaTo;
 
 namespace ObvaTo.Forms

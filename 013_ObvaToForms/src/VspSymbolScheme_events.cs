@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows.Forms;
 
 using ObvaTo.Data.SymbolSchema;
-using ObvaTo.Data.Query;
 
 namespace ObvaTo.Forms
 {

@@ -484,7 +484,7 @@ namespace ObvaTo.Forms
             imagesTree.InsertImage(
                 IconHelper.GetImageWithShortcut_16x16(global::ObvaTo.Forms.Properties.Resources.EquipType_Set_16x16)
                 , "EquipType_Set_16x16_Shortcut"
-                , null
+                , (Type)null
                 , ImageTreeIndexOfSetShortCut = imagesTree.Images.Count
             );
 
@@ -530,7 +530,7 @@ namespace ObvaTo.Forms
             TreeListControl.OptionsSelection.MultiSelect = true;
             TreeListControl.CompareNodeValues += new DevExpress.XtraTreeList.CompareNodeValuesEventHandler(TreeListControl_CompareNodeValues);
 
-            TreeListControl.OptionsBehavior.DragNodes = true;
+            TreeListControl.OptionsBehavior.DragNodes = DevExpress.XtraTreeList.DragNodesMode.Multiple;
             TreeListControl.BeforeDragNode += new DevExpress.XtraTreeList.BeforeDragNodeEventHandler(TreeListControl_BeforeDragNode);
             TreeListControl.DragOver += new DragEventHandler(TreeListControl_DragOver);
             TreeListControl.DragDrop += new DragEventHandler(TreeListControl_DragDrop);
@@ -1015,7 +1015,7 @@ namespace ObvaTo.Forms
                 {
                     Session = VspClient.Default.CreateUnitOfWork();
                 }
-                VspClient.Default.SubscribeToDataEvents(Session, this);
+                VspClient.Default.SubscribeToDataEvents(Session, this, SubscriberTarget.Collections);
 
                 if (AllowEquipLists) SubscriptionClasses.Add(VspDataHelper.XpoDictionary.GetClassInfo(typeof(DbEquipList)));
                 SubscriptionClasses.Add(VspDataHelper.XpoDictionary.GetClassInfo(typeof(DbSystemNode)));
@@ -1499,7 +1499,7 @@ namespace ObvaTo.Forms
                         }
                         else if (((Type)e.Action.UserObject!) == typeof(DbSymbolScheme))
                         {
-                            VspFormManager.OpenForm<VspFormSymbolSchemeEditor>(ParentForm, VspFormShowTypeEnum.Mdi, VspFormReasonTypeEnum.New, selectedData, SetTypeEnum.Allow);
+                            SymbolSchemeHelper.OpenEditor(ParentForm, selectedData, SetTypeEnum.Allow);
                             return;
                         }
                         #endregion
@@ -1776,7 +1776,7 @@ namespace ObvaTo.Forms
                                                 startFileName = VspUtils.CombinePath(VspGlobal.GetPath(VspPathEnum.Assv), "ObvaTo.Adapters.Setup.exe");
                                             }
 
-                                            if (!string.IsNullOrWhiteSpace(startFileName) && !VspProcessHelper.Run(startFileName, $"/G={sendTo.Id} /Setting={CryptHelper.Crypt(VspClient.Default.ConnectionInfo.ToXml())}"))
+                                            if (!string.IsNullOrWhiteSpace(startFileName) && !VspProcessHelper.Run(startFileName, $"/G={sendTo.Id} /Setting={CryptHelper.Crypt(VspClient.Default.ConnectionInfo.ToXml().ToString())}"))
                                             {
                                                 DevExpress.XtraEditors.XtraMessageBox.Show(ParentForm!, $"Не удалось запустить приложение:\r\n\"{startFileName}\".", VspFormManager.AppCaptionName, MessageBoxButtons.OK, MessageBoxIcon.Information);
                                             }
@@ -1821,7 +1821,7 @@ namespace ObvaTo.Forms
                                         {
                                             var dbEquip = (DbEquip)obj;
                                             var equipTypeInfo = EquipTypeHelper.FindEquipType((EquipTypeCodeEnum)dbEquip.EquipTypeId.Code);
-                                            if (equipTypeInfo != null && equipTypeInfo.GetAllowPollData() != AllowEquipTypeActionEnum.No)
+                                            if (equipTypeInfo != null && equipTypeInfo.GetAllowPollData() != PollDataTypeEnum.None)
                                             {
                                                 var allow = userCommand == Command_SetAutoRequestOn;
 
@@ -2185,7 +2185,7 @@ namespace ObvaTo.Forms
                             {
                                 barItemShowPollData = equipType.IsHaveAnyPollData && VspClient.Default.UserRights.Allow(UserRightEnum.EquipPollData);
                                 barServiceDeletePresentData = equipType.IsHaveArchives && VspClient.Default.UserRights.Allow(UserRightEnum.EquipModify);
-                                barServiceSetAutoRequest = equipType.GetAllowPollData() != AllowEquipTypeActionEnum.No && VspClient.Default.UserRights.Allow(UserRightEnum.EquipModify);
+                                barServiceSetAutoRequest = equipType.GetAllowPollData() != PollDataTypeEnum.None && VspClient.Default.UserRights.Allow(UserRightEnum.EquipModify);
                             }
 
                             if (VspClient.Default.UserRights.Allow(UserRightEnum.EquipProperties)

@@ -32,12 +32,12 @@ namespace ObvaTo.Forms
             depthDateStart.DateTime = DateTime.Today.AddDays(-33);
             depthDateStart.Properties.MinValue = ArchiveTimeStamp.MinTimeValue;
             depthDateStart.Properties.MaxValue = ArchiveTimeStamp.MaxTimeValue;
-            VspFormCommonHelper.SetDateTimeFormat(depthDateStart.Properties, DateTimeAccuracyLevelEnum.Sec);
+            VspFormCommonHelper.SetDateTimeFormat(depthDateStart.Properties, DateTimeAccuracyLevelEnum.Second);
 
             depthDateEnd.DateTime = DateTime.Today;
             depthDateEnd.Properties.MinValue = ArchiveTimeStamp.MinTimeValue;
             depthDateEnd.Properties.MaxValue = ArchiveTimeStamp.MaxTimeValue;
-            VspFormCommonHelper.SetDateTimeFormat(depthDateEnd.Properties, DateTimeAccuracyLevelEnum.Sec);
+            VspFormCommonHelper.SetDateTimeFormat(depthDateEnd.Properties, DateTimeAccuracyLevelEnum.Second);
         }
 
         public void LoadData(SystemPropertiesViewPollDataInfo systemProperties, IPollDataInfoViewProperties overrideProperties)
@@ -73,7 +73,7 @@ namespace ObvaTo.Forms
 
             // The chosen source must have a non-null PollDataInfoView. The system properties are
             // read without a check.
-            if (pdiSource.PollDataInfoView.Depth.Type == PollDataTimeTypeEnum.Depth)
+            if (pdiSource.PollDataInfoView.Depth.Type == PollDataTimeTypeEnum.OnDepth)
             {
                 comboPollDataDepthType.SelectedIndex = 0;
                 // Only whole days are kept. A 33.5-day depth shows as 33.

@@ -1,5 +1,4 @@
 using DevExpress.Xpo;
-using DevExpress.XtraPrinting.Native;
 using System;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
+using System.Collections.ObjectModel;
 
 namespace ObvaTo.Forms
 {

@@ -3,7 +3,6 @@ using DevExpress.Xpo;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
 using ObvaTo.Data.Transport;
-using ObvaTo.Data.Transport.AddressSpace;
 
 namespace ObvaTo.Forms
 {

@@ -45,7 +45,7 @@ namespace ObvaTo.Forms
                         foreach (var obj in session.Query<DbGroupConnection>().Where(it => it.SipAccountId == Object))
                         {
                             obj.SipAccountId = null;
-                            obj.Type = GroupConnectionType.EmailAndSms;
+                            obj.Type = (int)ConnectionTypeEnum.ASSV_GPRS_WithoutCall; // no SIP account: no call (as 002's SystemNodeService)
                             session.Save(obj);
                         }
                     }

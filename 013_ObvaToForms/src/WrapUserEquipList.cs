@@ -1,9 +1,7 @@
 using System;
-using DevExpress.XtraPrintingLinks;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
 using DevExpress.Xpo;
-using RightMode = ObvaTo.Data.RightMode;
 
 
 namespace ObvaTo.Forms

@@ -315,12 +315,12 @@ namespace ObvaTo.Forms
             var nodeEquipFilter = Filter as NodeEquipFilter;
             if (nodeEquipFilter != null)
             {
-                var frmParams = new VspFormEquips.FormParams();
+                var frmParams = new VspFormEquipsV2.FormParams();
                 frmParams.NotAdded = true;
                 // Equipment already linked to this node is excluded from the picker, so the same
                 // equipment is not linked twice through this dialog.
                 frmParams.SkipEquipIds = (from it in Session.Query<DbNodeEquip>() where it.NodeId.Id == nodeEquipFilter.NodeId select it.EquipId.Id).ToHashSet();
-                var res = VspFormManager.OpenForm<VspFormEquips>(ParentForm, VspFormShowTypeEnum.Dialog, VspFormReasonTypeEnum.Default, VspDataControlGettingModeEnum.Single, frmParams, nodeEquipFilter.Equip);
+                var res = VspFormManager.OpenForm<VspFormEquipsV2>(ParentForm, VspFormShowTypeEnum.Dialog, VspFormReasonTypeEnum.Default, VspDataControlGettingModeEnum.Single, frmParams, nodeEquipFilter.Equip);
                 var equipIds = res as int[];
                 // The picker runs in single mode, so exactly one id is expected; any other result
                 // is ignored.

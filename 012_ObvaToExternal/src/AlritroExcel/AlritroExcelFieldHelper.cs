@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
 using System.Linq;
 using ObvaTo.Data;
 
@@ -64,7 +63,7 @@ namespace ObvaTo.External.AlritroExcel
         /// <summary>
         /// Поля схемы.
         /// </summary>
-        private ReadOnlyCollection<SchemeFieldInfo> SchemeFields;
+        private List<SchemeFieldInfo> SchemeFields;
 
         /// <summary>
         /// Поля импорта в формате Excel.

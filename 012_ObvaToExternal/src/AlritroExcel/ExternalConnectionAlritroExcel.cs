@@ -55,7 +55,7 @@ namespace ObvaTo.External.AlritroExcel
             // number and system number cannot be told apart when schemes are matched, so every
             // file in such a group is flagged, not just the extra ones.
             IEnumerable<IGrouping<(string SerialNumber, int SystemNumber), ExternalFileAlritroExcel>> similars = externalData.Files
-                .Where(it => it.Error == ErrorEnum.NoError)
+                .Where(it => it.Error == ErrorEnum.Ok)
                 .GroupBy(it => (it.SerialNumber, it.SystemNumber))
                 .Where(it => it.Count() > 1);
             foreach (IGrouping<(string SerialNumber, int SystemNumber), ExternalFileAlritroExcel> list in similars)
@@ -78,7 +78,7 @@ namespace ObvaTo.External.AlritroExcel
             // existing TableStatistic.
             foreach (ExternalFileAlritroExcel it in work.ExternalData.Files)
             {
-                if (it.IsSelected && (it.Error == ErrorEnum.NoError))
+                if (it.IsSelected && (it.Error == ErrorEnum.Ok))
                 {
                     try
                     {
@@ -175,7 +175,7 @@ namespace ObvaTo.External.AlritroExcel
                         rowIndex++;
                     }
                     result = dataTable;
-                    return ErrorEnum.Success;
+                    return ErrorEnum.Ok;
                 }
             }
             catch (Exception exception)
@@ -218,7 +218,7 @@ namespace ObvaTo.External.AlritroExcel
 
                 // Загрузить файл в формате Excel
                 var error = LoadSourceTable(it.FilePath, out var sourceTable);
-                if (error != ErrorEnum.Success)
+                if (error != ErrorEnum.Ok)
                 {
                     obj.Error = error;
                     return null;
@@ -229,7 +229,7 @@ namespace ObvaTo.External.AlritroExcel
                 List<AlritroExcelField> fields = fieldHelper.Fields;
                 // The table is named after the scheme's archive table for the file's poll type,
                 // while TimeStamp below is always built for an hourly archive.
-                DataTable resultTable = new DataTable(schemeInfo.GetArchiveTableName(it.PollDataType.GetArchiveType()));
+                DataTable resultTable = new DataTable(SchemeHelper.GetArchiveTableName(schemeInfo, it.PollDataType.GetArchiveType()));
                 resultTable.AddColumn("TimeStamp", typeof(Int32), false, true);
                 resultTable.AddColumn("Time", typeof(DateTime), false, false).DateTimeMode = DataSetDateTime.Unspecified;
                 foreach (var field in fields)

@@ -211,7 +211,7 @@ namespace ObvaTo.External.GallezaDispatcher {
 					result = new ExternalAddress();
 					result.Address = addressRegion;
 					result.Id = externalData.GetDynamicId(externalData.Addresses.Keys);
-					result.Type = (byte)(int)EquipAddressTypeEnum.Region;
+					result.Type = (byte)(int)AddressTypeEnum.Region;
 					result.Name = addressDistrict.Name;
 					externalData.Addresses.Add(result.Id, result);
 				}
@@ -232,7 +232,7 @@ namespace ObvaTo.External.GallezaDispatcher {
 					addressStreet = new ExternalAddress();
 					addressStreet.Address = addressDistrict;
 					addressStreet.Id = externalData.GetDynamicId(externalData.Addresses.Keys);
-					addressStreet.Type = (byte)(int)EquipAddressTypeEnum.Street;
+					addressStreet.Type = (byte)(int)AddressTypeEnum.Street;
 					addressStreet.Name = dbAddress.AddressStreetId.Name;
 					externalData.Addresses.Add(addressStreet.Id, addressStreet);
 				}
@@ -275,7 +275,7 @@ namespace ObvaTo.External.GallezaDispatcher {
 					result = new ExternalAddress();
 					result.Address = addressStreet;
 					result.Id = externalData.GetDynamicId(externalData.Addresses.Keys);
-					result.Type = (byte)(int)EquipAddressTypeEnum.Building;
+					result.Type = (byte)(int)AddressTypeEnum.House;
 					result.Name = name;
 					externalData.Addresses.Add(result.Id, result);
 				}
@@ -620,7 +620,7 @@ namespace ObvaTo.External.GallezaDispatcher {
 
 											exNode = new ExternalNode();
 											exNode.Id = dbVdNode.Id;
-											exNode.Type = (byte)(int)EquipNodeTypeEnum.SimpleNode;
+											exNode.Type = (byte)(int)NodeTypeEnum.Ordinary;
 											exNode.Name = dbVdNode.Name;
 											exNode.Address = addr;
 											result.Nodes.Add(exNode.Id, exNode);
@@ -1586,7 +1586,7 @@ namespace ObvaTo.External.GallezaDispatcher {
 					break;
 				}
 				default: {
-					result = new SchemeChannelKey(channelType, channelNumber, false);
+					result = new SchemeChannelKey((SchemeChannelTypeEnum)channelType, channelNumber, false);
 					break;
 				}
 			}
@@ -1672,7 +1672,7 @@ namespace ObvaTo.External.GallezaDispatcher {
 					break;
 
 				case 13: // кг
-					measureUnit = MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.Kilogram]; // кг
+					measureUnit = MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.KiloGram]; // кг
 					break;
 
 				case 15: // т

@@ -18,7 +18,7 @@ namespace ObvaTo.External.GallezaDispatcher
   /// <summary>
   /// Элемент настройки подключения к базе MS SQL.
   /// </summary>
-  public partial class GallezaDispatcherSettingsMsSqlControl : VspDataControl, IConnectionSettingsEditor
+  public partial class GallezaDispatcherSettingsMsSqlControl : VspDataControl
   {
     #region Fields
 
@@ -36,8 +36,8 @@ namespace ObvaTo.External.GallezaDispatcher
     public GallezaDispatcherSettingsMsSqlControl()
     {
       InitializeComponent();
-      buttonRefreshInstances.Image = VspFormResource.Action_Refresh_16x16;
-      buttonRefreshCatalog.Image = VspFormResource.Action_Refresh_16x16;
+      buttonRefreshInstances.Image = ObvaTo.Forms.Properties.Resources.Action_Refresh_16x16;
+      buttonRefreshCatalog.Image = ObvaTo.Forms.Properties.Resources.Action_Refresh_16x16;
     }
 
     #endregion
@@ -90,7 +90,7 @@ namespace ObvaTo.External.GallezaDispatcher
         // The bare machine name covers a default local instance, and local named instances follow
         // as "MACHINE\NAME", for example "PC1\SQLEXPRESS".
         comboInstance.Properties.Items.Add(Environment.MachineName);
-        foreach (String lclInstance in SqlHelper.GetLocalSqlServerInstanceNames().Select(lclInstance => String.Format(@"{0}\{1}", Environment.MachineName, lclInstance)))
+        foreach (String lclInstance in ObvaTo.Data.MsSqlHelper.GetLocalSqlServerInstanceNames().Select(lclInstance => String.Format(@"{0}\{1}", Environment.MachineName, lclInstance)))
         {
           comboInstance.Properties.Items.Add(lclInstance);
         }
@@ -160,16 +160,16 @@ namespace ObvaTo.External.GallezaDispatcher
       // Instance, database and user name are required in this order and only the first missing one
       // is reported. The password may be empty.
       if (StringHelper.IsNullOrWhiteSpace(comboInstance.Text)) {
-        XtraMessageBox.Show(this, String.Format(Resources.ERROR_OBLIGATORY_FIELD_MSG, Resources.VspDataSourceControlMsSql_LabelSqlInstanceName_Text), VspFormManager.AppCaptionName, MessageBoxButtons.OK, MessageBoxIcon.Information);
+        XtraMessageBox.Show(this, String.Format(ObvaTo.Forms.Properties.Resources.ERROR_OBLIGATORY_FIELD_MSG, ObvaTo.Forms.Properties.Resources.VspDataSourceControlMsSql_LabelSqlInstanceName_Text), VspFormManager.AppCaptionName, MessageBoxButtons.OK, MessageBoxIcon.Information);
         return false;
       }
 
       if (StringHelper.IsNullOrWhiteSpace(comboCatalog.Text)) {
-        XtraMessageBox.Show(this, String.Format(Resources.ERROR_OBLIGATORY_FIELD_MSG, Resources.VspDataSourceControlMsSql_LabelSqlCatalogName_Text), VspFormManager.AppCaptionName, MessageBoxButtons.OK, MessageBoxIcon.Information);
+        XtraMessageBox.Show(this, String.Format(ObvaTo.Forms.Properties.Resources.ERROR_OBLIGATORY_FIELD_MSG, ObvaTo.Forms.Properties.Resources.VspDataSourceControlMsSql_LabelSqlCatalogName_Text), VspFormManager.AppCaptionName, MessageBoxButtons.OK, MessageBoxIcon.Information);
         return false;
       }
       if (StringHelper.IsNullOrWhiteSpace(textUserName.Text)) {
-        XtraMessageBox.Show(this, String.Format(Resources.ERROR_OBLIGATORY_FIELD_MSG, Resources.VspDataSourceControlMsSql_LabelUserName_Text), VspFormManager.AppCaptionName, MessageBoxButtons.OK, MessageBoxIcon.Information);
+        XtraMessageBox.Show(this, String.Format(ObvaTo.Forms.Properties.Resources.ERROR_OBLIGATORY_FIELD_MSG, ObvaTo.Forms.Properties.Resources.VspDataSourceControlMsSql_LabelUserName_Text), VspFormManager.AppCaptionName, MessageBoxButtons.OK, MessageBoxIcon.Information);
         return false;
       }
 

@@ -17,8 +17,11 @@ namespace ObvaTo.External.ObvaTo3
     /// Settings editor for the MS SQL source; server and database lists are filled lazily on first
     /// drop-down.
     /// </summary>
-    public class ObvaTo3SettingsMsSqlControl : VspDataControl, IConnectionSettingsEditor
+    public class ObvaTo3SettingsMsSqlControl : VspDataControl, ObvaTo.Forms.ObvaTo3.IExternalConnectionSettingsObvaTo3
     {
+        // Default server: the highest-priority SQL Server instance of MsSqlHelper on this machine.
+        private static string ConfigMssqlLocalProfile => $@"{Environment.MachineName}\{MsSqlHelper.MsSqlInstances.Last().InstanceName}";
+
         private bool _serverEnumInited;
         private bool _databaseEnumInited;
 
@@ -38,8 +41,8 @@ namespace ObvaTo.External.ObvaTo3
         public ObvaTo3SettingsMsSqlControl()
         {
             InitializeComponent();
-            ubToolbarRefreshDatabases.Image = VspFormResource.Action_Refresh_16x16;
-            btToolbarRefreshServers.Image = VspFormResource.Action_Refresh_16x16;
+            ubToolbarRefreshDatabases.Image = ObvaTo.Forms.Properties.Resources.Action_Refresh_16x16;
+            btToolbarRefreshServers.Image = ObvaTo.Forms.Properties.Resources.Action_Refresh_16x16;
         }
 
         public void LoadData(ExternalConnectionSettingsObvaTo3 connectionSettings)
@@ -50,12 +53,12 @@ namespace ObvaTo.External.ObvaTo3
 
             // Saved settings are used only when they were stored for the MS SQL provider;
             // otherwise the server-wide data source is the fallback.
-            if (connectionSettings.MsSqlDataSourceConfiguration != null && connectionSettings.MsSqlDataSourceConfiguration.Provider == DataProviderSql.MssqlsProvider)
+            if (connectionSettings.DataSourceSpDef != null && connectionSettings.DataSourceSpDef.Provider == "MSSqlServer")
             {
-                cbServerName.Text = connectionSettings.MsSqlDataSourceConfiguration.Server;
-                cbDatabaseName.Text = connectionSettings.MsSqlDataSourceConfiguration.Database;
-                tbUserId.Text = connectionSettings.MsSqlDataSourceConfiguration.User;
-                tbPassword.Text = connectionSettings.MsSqlDataSourceConfiguration.Password;
+                cbServerName.Text = connectionSettings.DataSourceSpDef.Server;
+                cbDatabaseName.Text = connectionSettings.DataSourceSpDef.Database;
+                tbUserId.Text = connectionSettings.DataSourceSpDef.User;
+                tbPassword.Text = connectionSettings.DataSourceSpDef.Password;
             }
             else if (!VspGlobal.ServerConfiguration.DataSource.Provider.IsNullOrWhiteSpace())
             {
@@ -88,7 +91,7 @@ namespace ObvaTo.External.ObvaTo3
                 var lclMachine = Environment.MachineName;
                 cbServerName.Properties.Items.Add(lclMachine);
                 // Локальный SQL Express сервис
-                foreach (var lclInstance in SqlHelper.GetLocalSqlServerInstanceNames().Select(c => $"{lclMachine}\\{c}"))
+                foreach (var lclInstance in MsSqlHelper.GetLocalSqlServerInstanceNames().Select(c => $"{lclMachine}\\{c}"))
                 {
                     cbServerName.Properties.Items.Add(lclInstance);
                 }
@@ -176,17 +179,17 @@ namespace ObvaTo.External.ObvaTo3
             if (!ValidateData()) return;
 
             var cfg = new DataSourceConfiguration();
-            cfg.Provider = DataProviderSql.MssqlsProvider;
+            cfg.Provider = "MSSqlServer";
             cfg.Server = cbServerName.Text;
             cfg.Database = cbDatabaseName.Text;
             cfg.User = tbUserId.Text;
             cfg.Password = tbPassword.Text;
 
             connectionSettings.SourceType = ObvaTo3SourceTypeEnum.MsSql;
-            connectionSettings.SetSettingsForMsSql(cfg);
+            connectionSettings.DataSourceSpDef = cfg;
             // The same MS SQL configuration is also handed to the file settings, so both slots
             // hold the values entered here.
-            connectionSettings.SetSettingsForFile(cfg);
+            connectionSettings.DataSourceSpData = cfg;
         }
 
         #region Переопределяемые методы компонента

@@ -43,19 +43,19 @@ namespace ObvaTo.External.ObvaTo4
 
 				// Links to a modem, pool, LoRa server or SIP account are set only when that object
 				// was imported without error; otherwise the link stays unset.
-				if(exGroupConnection.Modem != null && exGroupConnection.Modem.Error == ErrorEnum.NoError)
+				if(exGroupConnection.Modem != null && exGroupConnection.Modem.Error == ErrorEnum.Ok)
 				{
 					dbGroupConnection.ModemId = (DbModem)exGroupConnection.Modem.Tag;
 				}
-				if(exGroupConnection.ModemPool != null && exGroupConnection.ModemPool.Error == ErrorEnum.NoError)
+				if(exGroupConnection.ModemPool != null && exGroupConnection.ModemPool.Error == ErrorEnum.Ok)
 				{
 					dbGroupConnection.ModemPoolId = (DbModemPool)exGroupConnection.ModemPool.Tag;
 				}
-				if(exGroupConnection.LoRaServer != null && exGroupConnection.LoRaServer.Error == ErrorEnum.NoError)
+				if(exGroupConnection.LoRaServer != null && exGroupConnection.LoRaServer.Error == ErrorEnum.Ok)
 				{
 					dbGroupConnection.LoRaServerId = (DbLoRaServer)exGroupConnection.LoRaServer.Tag;
 				}
-				if(exGroupConnection.SipAccount != null && exGroupConnection.SipAccount.Error == ErrorEnum.NoError)
+				if(exGroupConnection.SipAccount != null && exGroupConnection.SipAccount.Error == ErrorEnum.Ok)
 				{
 					dbGroupConnection.SipAccountId = (DbSipAccount)exGroupConnection.SipAccount.Tag;
 				}
@@ -160,7 +160,7 @@ namespace ObvaTo.External.ObvaTo4
 			// Caches the result on the external object; later calls return it at once without
 			// searching.
 			exAddress.Tag = dbAddress;
-			exAddress.Error = ErrorEnum.NoError;
+			exAddress.Error = ErrorEnum.Ok;
 			return dbAddress;
 		}
 
@@ -194,7 +194,7 @@ namespace ObvaTo.External.ObvaTo4
 			// Tag is set before the items loop, so a recursive visit back to this group returns at
 			// the check above.
 			exBalanceGroup.Tag = dbBalanceGroup;
-			exBalanceGroup.Error = ErrorEnum.NoError;
+			exBalanceGroup.Error = ErrorEnum.Ok;
 			foreach(var exItem in exBalanceGroup.Items)
 			{
 				// Only items still carrying a negative error code are processed. Items already
@@ -204,7 +204,7 @@ namespace ObvaTo.External.ObvaTo4
 					continue;
 				}
 
-				if(exItem.MeasureSchemeId != null && exItem.MeasureSchemeId.Error == ErrorEnum.NoError && exItem.MeasureSchemeId.Tag is DbMeasureScheme dbMeasureScheme)
+				if(exItem.MeasureSchemeId != null && exItem.MeasureSchemeId.Error == ErrorEnum.Ok && exItem.MeasureSchemeId.Tag is DbMeasureScheme dbMeasureScheme)
 				{
 					// An existing parent group may already hold this source/scheme pair; that item
 					// is kept and not created again.
@@ -216,10 +216,10 @@ namespace ObvaTo.External.ObvaTo4
 					dbItem.ParentBalanceGroupId = dbBalanceGroup;
 					dbItem.IsSource = exItem.IsSource;
 					dbItem.MeasureSchemeId = dbMeasureScheme;
-					exItem.Error = ErrorEnum.NoError;
+					exItem.Error = ErrorEnum.Ok;
 					exItem.Tag = dbItem;
 				}
-				else if(exItem.MeasureSchemeListId != null && exItem.MeasureSchemeListId.Error == ErrorEnum.NoError && exItem.MeasureSchemeListId.Tag is DbMeasureSchemeList dbMeasureSchemeList)
+				else if(exItem.MeasureSchemeListId != null && exItem.MeasureSchemeListId.Error == ErrorEnum.Ok && exItem.MeasureSchemeListId.Tag is DbMeasureSchemeList dbMeasureSchemeList)
 				{
 					if(dbItems is object && dbItems.Any(c => c.IsSource == exItem.IsSource && c.MeasureSchemeListId == dbMeasureSchemeList))
 					{
@@ -229,10 +229,10 @@ namespace ObvaTo.External.ObvaTo4
 					dbItem.ParentBalanceGroupId = dbBalanceGroup;
 					dbItem.IsSource = exItem.IsSource;
 					dbItem.MeasureSchemeListId = dbMeasureSchemeList;
-					exItem.Error = ErrorEnum.NoError;
+					exItem.Error = ErrorEnum.Ok;
 					exItem.Tag = dbItem;
 				}
-				else if(exItem.NodeId != null && exItem.NodeId.Error == ErrorEnum.NoError && exItem.NodeId.Tag is DbNode dbNode)
+				else if(exItem.NodeId != null && exItem.NodeId.Error == ErrorEnum.Ok && exItem.NodeId.Tag is DbNode dbNode)
 				{
 					if(dbItems is object && dbItems.Any(c => c.IsSource == exItem.IsSource && c.SubGroup == (int)exItem.SubGroup && c.NodeId == dbNode))
 					{
@@ -243,7 +243,7 @@ namespace ObvaTo.External.ObvaTo4
 					dbItem.IsSource = exItem.IsSource;
 					dbItem.SubGroup = (int)exItem.SubGroup;
 					dbItem.NodeId = dbNode;
-					exItem.Error = ErrorEnum.NoError;
+					exItem.Error = ErrorEnum.Ok;
 					exItem.Tag = dbItem;
 				}
 				else if(exItem.BalanceGroupId != null && !processedItems.Contains(Tuple.Create(exBalanceGroup.Id, exItem.BalanceGroupId.Id)) && !processedItems.Contains(Tuple.Create(exItem.BalanceGroupId.Id, exBalanceGroup.Id)))
@@ -255,7 +255,7 @@ namespace ObvaTo.External.ObvaTo4
 						? processedBalanceGroups[exItem.BalanceGroupId.Id]
 						: SaveBalanceGroup(exItem.BalanceGroupId, processedItems, processedBalanceGroups);
 					// A nested group is linked only if it was saved without error.
-					if(exItem.BalanceGroupId.Error == ErrorEnum.NoError)
+					if(exItem.BalanceGroupId.Error == ErrorEnum.Ok)
 					{
 						// With dbItems null the parent group is new, so there is nothing to
 						// duplicate and the item is always added.
@@ -266,7 +266,7 @@ namespace ObvaTo.External.ObvaTo4
 							dbItem.IsSource = exItem.IsSource;
 							dbItem.SubGroup = (int)exItem.SubGroup;
 							dbItem.BalanceGroupId = itemBalanceGroup;
-							exItem.Error = ErrorEnum.NoError;
+							exItem.Error = ErrorEnum.Ok;
 							exItem.Tag = dbItem;
 						}
 					}

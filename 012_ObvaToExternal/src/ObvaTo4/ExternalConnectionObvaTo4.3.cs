@@ -34,7 +34,7 @@ namespace ObvaTo.External.ObvaTo4
 						else
 						{
 							DbUser user = session.SessionSpDef.GetObjectByKey<DbUser>(work.Client.UserId);
-							dbSystemNodeForNewEquips = SystemNodeHelper.GetDefaultSystemNode(user, SetupComponent.STPlus);
+							dbSystemNodeForNewEquips = SystemNodeHelper.GetDefaultSystemNode(user, SetupComponent.Server);
 						}
 
 						//Выделение объектов SelectedObjects

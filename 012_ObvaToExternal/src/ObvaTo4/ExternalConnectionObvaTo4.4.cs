@@ -173,12 +173,12 @@ namespace ObvaTo.External.ObvaTo4
                                         DontMakeStatistic = true
                                     };
                                     var response = ConnectionSettings.Client.ProcessMessage<VspContentResponse>(
-                                        false, content, new VspMessageEndPoint(VspMessageEndPointTypeEnum.ServiceNode,
+                                        false, content, new VspMessageEndPoint(VspMessageEndPointTypeEnum.DataService,
                                             groupConnection.SystemNodeId), work.CancellationToken, false);
                                     // Stop at the first rejected chunk. Later chunks and the
                                     // statistics request are not sent, and the chunks already sent
                                     // are not withdrawn.
-                                    if (response.Error != ErrorEnum.NoError)
+                                    if (response.Error != ErrorEnum.Ok)
                                     {
                                         table1.Error = response.Error;
                                         return;
@@ -209,9 +209,9 @@ namespace ObvaTo.External.ObvaTo4
                                             };
                                             response = ConnectionSettings.Client.ProcessMessage<VspContentResponse>(
                                                 true, content, new VspMessageEndPoint(
-                                                    VspMessageEndPointTypeEnum.ServiceNode, groupConnection.SystemNodeId),
+                                                    VspMessageEndPointTypeEnum.DataService, groupConnection.SystemNodeId),
                                                 work.CancellationToken, true);
-                                            if (response.Error == ErrorEnum.NoError)
+                                            if (response.Error == ErrorEnum.Ok)
                                             {
                                                 // The id is known only after ProcessMessage returns.
                                                 // A reply raised before this line would not match
@@ -240,7 +240,7 @@ namespace ObvaTo.External.ObvaTo4
                                         {
                                             // Without a statistics update, acceptance of the last
                                             // chunk counts as success.
-                                            table1.Error = ErrorEnum.NoError;
+                                            table1.Error = ErrorEnum.Ok;
                                         }
                                     }
                                 }
@@ -292,9 +292,9 @@ namespace ObvaTo.External.ObvaTo4
                                         DontMakeStatistic = true
                                     };
                                     var response = ConnectionSettings.Client.ProcessMessage<VspContentResponse>(
-                                        false, content, new VspMessageEndPoint(VspMessageEndPointTypeEnum.ServiceNode,
+                                        false, content, new VspMessageEndPoint(VspMessageEndPointTypeEnum.DataService,
                                             groupConnection.SystemNodeId), work.CancellationToken, true);
-                                    if (response.Error != ErrorEnum.NoError)
+                                    if (response.Error != ErrorEnum.Ok)
                                     {
                                         table1.Error = response.Error;
                                         return;
@@ -319,9 +319,9 @@ namespace ObvaTo.External.ObvaTo4
                                             };
                                             response = ConnectionSettings.Client.ProcessMessage<VspContentResponse>(
                                                 true, content, new VspMessageEndPoint(
-                                                    VspMessageEndPointTypeEnum.ServiceNode, groupConnection.SystemNodeId),
+                                                    VspMessageEndPointTypeEnum.DataService, groupConnection.SystemNodeId),
                                                 work.CancellationToken, true);
-                                            if (response.Error == ErrorEnum.NoError)
+                                            if (response.Error == ErrorEnum.Ok)
                                             {
                                                 lastRequestId = response.RequestId;
                                                 if (responseEvent.Wait(TimeSpan.FromMinutes(10), work.CancellationToken)) 
@@ -343,7 +343,7 @@ namespace ObvaTo.External.ObvaTo4
                                         }
                                         else
                                         {
-                                            table1.Error = ErrorEnum.NoError;
+                                            table1.Error = ErrorEnum.Ok;
                                         }
                                     }
                                 }
@@ -382,9 +382,9 @@ namespace ObvaTo.External.ObvaTo4
                             // The scheme must have a service node; if SystemNodeId is null, .Value
                             // throws.
                             var response = ConnectionSettings.Client.ProcessMessage<VspContentResponse>(
-                                true, content, new VspMessageEndPoint(VspMessageEndPointTypeEnum.ServiceNode,
+                                true, content, new VspMessageEndPoint(VspMessageEndPointTypeEnum.DataService,
                                     measureScheme.SystemNodeId!.Value), work.CancellationToken, true);
-                            if (response.Error == ErrorEnum.NoError)
+                            if (response.Error == ErrorEnum.Ok)
                             {
                                 lastRequestId = response.RequestId;
                                 if (responseEvent.Wait(TimeSpan.FromMinutes(10), work.CancellationToken))
@@ -429,7 +429,7 @@ namespace ObvaTo.External.ObvaTo4
                         zip.Dispose();
                         zip = OpenZipForWrite();
 
-                        obj.Error = ErrorEnum.NoError;
+                        obj.Error = ErrorEnum.Ok;
                     }
                     break;
             }

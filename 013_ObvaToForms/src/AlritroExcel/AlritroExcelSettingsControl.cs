@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
-using DevExpress.Utils.CommonDialogs;
 using DevExpress.XtraEditors;
 using ObvaTo.External;
 using ObvaTo.External.AlritroExcel;

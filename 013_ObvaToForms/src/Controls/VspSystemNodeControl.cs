@@ -234,12 +234,8 @@ namespace ObvaTo.Forms.Controls
                     //Local
                     VspGlobal.ServerConfiguration.SystemNode.Id = systemNode.Id;
 
-                    //OPC Config
-                    if (VspGlobal.RegistrySettings.InstallComponents.HasFlag(SetupComponent.OpcService)
-                    && !OpcConfigHelper.SaveOpcServiceConfig((int)spinOpcServiceClientPort.Value)
-                    && XtraMessageBox.Show(this, "Не удалось сохранить файл конфигурации службы OPC UA.\r\nВы хотите продолжить?",
-                        VspFormManager.AppCaptionName, MessageBoxButtons.OKCancel, MessageBoxIcon.Stop) != DialogResult.OK)
-                        return false;
+                    //OPC Config: the OPC service (022) writes its configuration file itself at start
+                    //from ServerConfiguration.Network.OpcServiceClientPort (set above).
 
                     //OPC-proxy
                     VspGlobal.ServerConfiguration.OpcServiceProxy.OpcService.SystemNodeId = 0;
@@ -310,7 +306,7 @@ namespace ObvaTo.Forms.Controls
 
             //Обновляем список
             comboInternalAddress.Properties.Items.Clear();
-            var addressItems = VspNetworkHelper.GetLocalAddressList().Select(it => it.ToString()).ToList();
+            var addressItems = VspNetworkHelper.GetLocalAddressList(false).Select(it => it.ToString()).ToList();
             comboInternalAddress.Properties.Items.AddRange(addressItems);
 
             //Переключатель ручного ввода
@@ -378,7 +374,7 @@ namespace ObvaTo.Forms.Controls
                     //Points
                     if (item.Components != null)
                     {
-                        if (item.Components.Value.HasFlag(SetupComponent.OpcService))
+                        if (((SetupComponent)item.Components.Value).HasFlag(SetupComponent.OpcService))
                             collection.Add(item.Name);
                     }
                 }

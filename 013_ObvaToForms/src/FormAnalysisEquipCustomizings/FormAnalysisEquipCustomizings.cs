@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows.Forms;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
+using System.Collections.ObjectModel;
 
 namespace ObvaTo.Forms.FormAnalysisEquipCustomizings
 {
@@ -65,7 +66,7 @@ namespace ObvaTo.Forms.FormAnalysisEquipCustomizings
         // Измерения (стандартные, проектные)
         internal ReadOnlyDictionary<EquipCustomizingSetEnum, WorkerResultItemPart> Parts { get; private set; } = new ReadOnlyDictionary<EquipCustomizingSetEnum, WorkerResultItemPart>(new Dictionary<EquipCustomizingSetEnum, WorkerResultItemPart>()
         {
-            { EquipCustomizingSetEnum.Standard, new WorkerResultItemPart() },
+            { EquipCustomizingSetEnum.Standart, new WorkerResultItemPart() },
             { EquipCustomizingSetEnum.Project, new WorkerResultItemPart() },
         });
 

@@ -102,9 +102,8 @@ namespace ObvaTo.Forms.Forms
                     // When no unit is selected the unit type falls back to 0, and FindMeasureUnit
                     // is asked for it with its second argument false.
                     var parseResult = MeasureValue.Parse(textValue.Text, MeasureUnitHelper.FindMeasureUnit(comboMeasureUnit.EditValue is MeasureUnitTypeEnum ? (MeasureUnitTypeEnum)comboMeasureUnit.EditValue : 0, false));
-                    // Parse errors are treated as ordered: only results above Success block
-                    // saving, so any value ranked at or below Success is accepted.
-                    if (parseResult.Error > MeasureValueParseResultEnum.Success)
+                    // A value that does not parse carries an error and blocks saving.
+                    if (parseResult.Error != ErrorEnum.Ok)
                     {
                         textValue.Focus();
                         XtraMessageBox.Show(this, "Необходимо задать корректное значение.", VspFormManager.AppCaptionName, MessageBoxButtons.OK, MessageBoxIcon.Warning);

@@ -17,7 +17,7 @@ namespace ObvaTo.Forms.GroupConnectionControl
             if (!speedToSelect.HasValue)
                 speedToSelect = comboComPortSpeed.SelectedItem as int?;
 
-            var speedValues = ObvaTo.Forms.VspCommonHelper.GetEnumValues<ComPortSpeedEnum>();
+            var speedValues = VspCommonHelper.GetEnumValues<ComPortSpeedEnum>();
 
             comboComPortSpeed.Properties.Items.Clear();
             foreach (var speed in speedValues)

@@ -3,7 +3,6 @@ using System;
 using DevExpress.Xpo;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
-using ObvaTo.Forms.Equip;
 using ObvaTo.Services;
 
 namespace ObvaTo.Forms.Node

@@ -175,7 +175,7 @@ namespace ObvaTo.Forms.ObvaTo3
 			// fails, the settings are left untouched.
 			if (!ValidateData()) return;
 
-			connectionSettings.SourceType = ObvaTo3SourceTypeEnum.AutoDetection;
+			connectionSettings.SourceType = ObvaTo3SourceTypeEnum.Auto;
 			connectionSettings.DataSourceSpDef = dataSourceSpDef;
 			connectionSettings.DataSourceSpData = dataSourceSpData;
 		}

@@ -25,8 +25,8 @@ namespace ObvaTo.Forms.ObvaTo3 {
             // designer: 0 for the node image, 1 for the SQL Server image, 2 for the Access image.
             EditorItems = new List<ObvaTo3SettingsItem>();
             EditorItems.Add(new ObvaTo3SettingsItem(ObvaTo3SourceTypeEnum.Auto, 0, new ObvaTo3SettingsAutoControl(), "Настройки источника данных"));
-            EditorItems.Add(new ObvaTo3SettingsItem(ObvaTo3SourceTypeEnum.MSSQL, 1, new ObvaTo3SettingsMsSqlControl(), "Настройки источника данных"));
-            EditorItems.Add(new ObvaTo3SettingsItem(ObvaTo3SourceTypeEnum.MSAccess, 2, new ObvaTo3SettingsMsAccessControl(), "Настройки источника данных"));
+            EditorItems.Add(new ObvaTo3SettingsItem(ObvaTo3SourceTypeEnum.MsSql, 1, new ObvaTo3SettingsMsSqlControl(), "Настройки источника данных"));
+            EditorItems.Add(new ObvaTo3SettingsItem(ObvaTo3SourceTypeEnum.MsAccess, 2, new ObvaTo3SettingsMsAccessControl(), "Настройки источника данных"));
 
             // All editors are created once and added to the scroll area hidden. Switching the
             // storage type only toggles Visible, so nothing is rebuilt on each change.

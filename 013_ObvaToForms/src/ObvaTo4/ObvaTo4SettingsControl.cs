@@ -10,7 +10,7 @@ using ObvaTo.External.ObvaTo4;
 
 namespace ObvaTo.Forms.ObvaTo4
 {
-    public partial class ObvaTo4SettingsControl : MisarenUserControl, IExternalConnectionSettings
+    public partial class ObvaTo4SettingsControl : VspUserControl, IExternalConnectionSettings
     {
         /// <summary>
         /// Соединение
@@ -46,7 +46,7 @@ namespace ObvaTo.Forms.ObvaTo4
             }
 
             comboDataSources.Properties.Items.AddRange(this.EditorItems.Select(c => c.ComboItem).ToArray());
-            this.openFileDialog.Filter = "Экспортные данные|*." + MisarenGlobal.FileExtentions.Zip;
+            this.openFileDialog.Filter = "Экспортные данные|*." + VspGlobal.FileExtentions.Zip;
             // With no settings loaded yet, this only hides the editor area.
             UpdateEditor(null);
         }
@@ -76,7 +76,7 @@ namespace ObvaTo.Forms.ObvaTo4
             var selectedEditorItem = GetSelectedEditorItem();
             if (selectedEditorItem == null)
             {
-                DevExpress.XtraEditors.XtraMessageBox.Show(this.ParentForm, "Необходимо выбрать хранилище данных.", MisarenFormManager.AppCaptionName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                DevExpress.XtraEditors.XtraMessageBox.Show(this.ParentForm, "Необходимо выбрать хранилище данных.", VspFormManager.AppCaptionName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return false;
             }
 
@@ -166,7 +166,7 @@ namespace ObvaTo.Forms.ObvaTo4
         internal ObvaTo4SettingsItem(ObvaTo4SourceTypeEnum sourceType, int imageIndex, Control control, string title)
         {
             Type = sourceType;
-            Name = ObvaTo.MisarenCommonHelper.GetDescription(sourceType);
+            Name = ObvaTo.VspCommonHelper.GetDescription(sourceType);
             // The combo item refers back to this object so the selection maps to its editor.
             ComboItem = new ImageComboBoxItem(Name, this, imageIndex);
             Editor = control;

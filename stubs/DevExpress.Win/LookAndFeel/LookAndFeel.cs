@@ -66,6 +66,23 @@ namespace DevExpress.LookAndFeel
 		public static Color GetSystemColor(UserLookAndFeel lookAndFeel, Color systemColor) => systemColor;
 		public static void ForceDefaultLookAndFeelChanged() => UserLookAndFeel.Default.OnStyleChanged();
 	}
+
+	/// <summary>Named colours of the (not drawn) skin: plain standard colours.</summary>
+	public static class DXSkinColors
+	{
+		public static class FillColors
+		{
+			public static Color Danger => Color.Red;
+			public static Color Warning => Color.Orange;
+			public static Color Success => Color.Green;
+		}
+		public static class ForeColors
+		{
+			public static Color ControlText => SystemColors.ControlText;
+			public static Color DisabledText => SystemColors.GrayText;
+			public static Color WindowText => SystemColors.WindowText;
+		}
+	}
 }
 
 namespace DevExpress.Skins

@@ -247,7 +247,8 @@ namespace DevExpress.XtraCharts
 
 	public class LegendItemCheckedEventArgs : EventArgs
 	{
-		public object CheckedElement { get; set; }
+		/// <summary>The series whose legend item was checked.</summary>
+		public Series CheckedElement { get; set; }
 		public bool NewCheckState { get; set; }
 	}
 	public delegate void LegendItemCheckedEventHandler(object sender, LegendItemCheckedEventArgs e);

@@ -97,9 +97,14 @@ namespace DevExpress.Utils
 			if (index < Images.Count) { Images.EnsureIndex(index); Images.Insert(index, image, key); }
 			else { Images.EnsureIndex(index - 1); Images.Add(image, key); }
 		}
-		public void InsertGalleryImage(string name, string galleryPath, Image image, int index) => InsertImage(image, name, null, index);
+		public void InsertGalleryImage(string name, string galleryPath, Image image, int index) => InsertImage(image, name, (Type)null, index);
+		public void InsertImage(Image image, string key, Type resourceType, int index, string resourceName) => InsertImage(image, key, resourceType, index);
+		public void InsertImage(Image image, string key, string resourceName, int index) => InsertImage(image ?? LoadResourceImage(resourceName), key, (Type)null, index);
+		public void InsertImage(int imageIndexHint, string key, string resourceName, int index) => InsertImage(LoadResourceImage(resourceName), key, (Type)null, index);
+		/// <summary>Resources are looked up in every loaded assembly, so nothing needs registering.</summary>
+		public void RegisterAssemblies(string[] assemblyNames) { }
 		/// <summary>Inserts an image kept as an embedded resource of a loaded assembly.</summary>
-		public void InsertImage(string resourceName, string key, int index) => InsertImage(LoadResourceImage(resourceName), key, null, index);
+		public void InsertImage(string resourceName, string key, int index) => InsertImage(LoadResourceImage(resourceName), key, (Type)null, index);
 		internal static Image LoadResourceImage(string resourceName)
 		{
 			foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())

@@ -159,6 +159,8 @@ namespace DevExpress.XtraEditors.Controls
 		/// <summary>One item per member of the enum, described by its name.</summary>
 		public void AddEnum(Type enumType) { foreach (var v in Enum.GetValues(enumType)) Add(new ImageComboBoxItem(v.ToString(), v)); }
 		public void AddEnum<T>() => AddEnum(typeof(T));
+		public void AddEnum<T>(Converter<T, string> displayText) { foreach (T v in Enum.GetValues(typeof(T))) Add(new ImageComboBoxItem(displayText(v), v)); }
+		public ImageComboBoxItem Add(string description, object value, int imageIndex) { var item = new ImageComboBoxItem(description, value, imageIndex); Add(item); return item; }
 	}
 
 	public class CheckedListBoxItem

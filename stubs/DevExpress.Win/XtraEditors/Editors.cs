@@ -102,6 +102,12 @@ namespace DevExpress.XtraEditors
 			set => EditValue = value;
 		}
 		protected override PopupBaseForm CreatePopupForm() => new PopupDateEditForm(this);
+		public event EventHandler DateTimeChanged;
+		protected override void OnEditValueChanged()
+		{
+			base.OnEditValueChanged();
+			DateTimeChanged?.Invoke(this, EventArgs.Empty);
+		}
 	}
 
 	public class TimeEdit : BaseSpinEdit

@@ -406,6 +406,7 @@ namespace DevExpress.XtraGrid.Views.Base
 			EndUpdate();
 		}
 		public virtual void BestFitColumns() => GridControl?.BestFit();
+		public void BestFitColumns(bool applyAutoWidth) => BestFitColumns();
 		internal void BestFitColumn(GridColumn column) => GridControl?.BestFit();
 
 		// ---- events ----

@@ -188,6 +188,8 @@ namespace DevExpress.XtraTreeList.Nodes
 		public TreeListNode this[int index] => list[index];
 		public TreeListNode FirstNode => list.FirstOrDefault();
 		public TreeListNode LastNode => list.LastOrDefault();
+		/// <summary>The auto filter row: this stand-in has none (null).</summary>
+		public TreeListNode AutoFilterNode => null;
 		public int IndexOf(TreeListNode node) => list.IndexOf(node);
 		public bool Contains(TreeListNode node) => list.Contains(node);
 
@@ -279,6 +281,7 @@ namespace DevExpress.XtraTreeList.Columns
 		public AutoFilterCondition AutoFilterCondition { get; set; }
 		public bool AllowFilter { get; set; } = true;
 		public bool AllowAutoFilter { get; set; } = true;
+		public bool ShowEmptyDateFilter { get; set; }
 	}
 
 	/// <summary>A column of a tree list.</summary>
@@ -380,6 +383,14 @@ namespace DevExpress.XtraTreeList
 		public TreeListNode Node { get; }
 	}
 	public delegate void NodeEventHandler(object sender, NodeEventArgs e);
+
+	/// <summary>A node being filtered: a handler that sets Node.Visible itself sets Handled.</summary>
+	public class FilterNodeEventArgs : NodeEventArgs
+	{
+		public FilterNodeEventArgs(TreeListNode node) : base(node) { }
+		public bool Handled { get; set; }
+	}
+	public delegate void FilterNodeEventHandler(object sender, FilterNodeEventArgs e);
 
 	public class FocusedNodeChangedEventArgs : NodeEventArgs
 	{

@@ -244,6 +244,37 @@ namespace DevExpress.XtraTreeList
 		public void CloseEditor() { }
 		public void PostEditor() { }
 		public void BestFitColumns() { }
+		public void BestFitColumns(bool applyAutoWidth) { }
+		public int RowHeight { get => ItemHeight; set { if (value > 0) ItemHeight = value; } }
+		public new XtraEditors.Controls.BorderStyles BorderStyle
+		{
+			get => base.BorderStyle == System.Windows.Forms.BorderStyle.None ? XtraEditors.Controls.BorderStyles.NoBorder
+				: base.BorderStyle == System.Windows.Forms.BorderStyle.FixedSingle ? XtraEditors.Controls.BorderStyles.Simple : XtraEditors.Controls.BorderStyles.Default;
+			set => base.BorderStyle = value == XtraEditors.Controls.BorderStyles.NoBorder ? System.Windows.Forms.BorderStyle.None
+				: value == XtraEditors.Controls.BorderStyles.Default || value == XtraEditors.Controls.BorderStyles.Style3D ? System.Windows.Forms.BorderStyle.Fixed3D : System.Windows.Forms.BorderStyle.FixedSingle;
+		}
+		public TreeListOptionsFind OptionsFind { get; } = new TreeListOptionsFind();
+		/// <summary>No find panel in this stand-in (the column filter and CustomRowFilter do filter).</summary>
+		public void ShowFindPanel() { }
+
+		// ---- filter ----
+		TreeListFilterHelper filterHelper;
+		/// <summary>The column filter (ActiveFilterString) as it applies to nodes.</summary>
+		protected TreeListFilterHelper FilterHelper => filterHelper ?? (filterHelper = new TreeListFilterHelper(this));
+		/// <summary>Filters every node again: CustomRowFilter decides where it sets Handled, the column filter elsewhere.</summary>
+		public void FilterNodes()
+		{
+			BeginUpdate();
+			foreach (var n in NodesIterator(Nodes).ToList()) DoFilterNode(n);
+			EndUpdate();
+		}
+		protected void DoFilterNode(TreeListNode node)
+		{
+			if (node == null) return;
+			var e = new FilterNodeEventArgs(node);
+			CustomRowFilter?.Invoke(this, e);
+			if (!e.Handled) node.Visible = FilterHelper.FilterCriteria is null || FilterHelper.Fit(node);
+		}
 		public void ClearColumnsFilter() { ActiveFilterString = ""; }
 		public void ClearSorting() { BeginSort(); foreach (var c in Columns) c.SortOrder = SortOrder.None; EndSort(); }
 		public void ShowCustomization() { }
@@ -339,6 +370,8 @@ namespace DevExpress.XtraTreeList
 
 		// ---- events ----
 		public event FocusedNodeChangedEventHandler FocusedNodeChanged;
+		public event NodeEventHandler AfterFocusNode;
+		public event FilterNodeEventHandler CustomRowFilter;
 		public event BeforeFocusNodeEventHandler BeforeFocusNode;
 		public event FocusedColumnChangedEventHandler FocusedColumnChanged;
 		public event CheckNodeEventHandler BeforeCheckNode;
@@ -407,6 +440,7 @@ namespace DevExpress.XtraTreeList
 			lastFocused = newNode;
 			if (!OptionsSelection.MultiSelect) Selection.Set(newNode);
 			RaiseFocusedNodeChanged(oldNode, newNode);
+			AfterFocusNode?.Invoke(this, new NodeEventArgs(newNode));
 		}
 
 		protected override void OnBeforeSelect(TreeViewCancelEventArgs e)
@@ -619,6 +653,38 @@ namespace DevExpress.XtraTreeList
 		public bool AllowBandMoving { get; set; } = true;
 		public bool AllowBandResizing { get; set; } = true;
 		public bool ShowBandsInCustomizationForm { get; set; } = true;
+	}
+
+	public class TreeListOptionsFind
+	{
+		public bool AllowFindPanel { get; set; }
+	}
+
+	/// <summary>The tree's column filter: ActiveFilterString evaluated on a node's column values (by field name).</summary>
+	public class TreeListFilterHelper
+	{
+		readonly TreeList treeList;
+		internal TreeListFilterHelper(TreeList treeList) { this.treeList = treeList; }
+		public global::DevExpress.Data.Filtering.CriteriaOperator FilterCriteria =>
+			treeList.ActiveFilterEnabled && !string.IsNullOrWhiteSpace(treeList.ActiveFilterString) ? global::DevExpress.Data.Filtering.CriteriaOperator.Parse(treeList.ActiveFilterString) : null;
+		public bool Fit(TreeListNode node)
+		{
+			var properties = new PropertyDescriptorCollection(treeList.Columns.Select(c => (PropertyDescriptor)new ColumnValueDescriptor(c)).ToArray());
+			return new global::DevExpress.Data.Filtering.Helpers.ExpressionEvaluator(properties, FilterCriteria).Fit(node);
+		}
+		sealed class ColumnValueDescriptor : PropertyDescriptor
+		{
+			readonly TreeListColumn column;
+			public ColumnValueDescriptor(TreeListColumn column) : base(string.IsNullOrEmpty(column.FieldName) ? column.Name ?? "" : column.FieldName, null) { this.column = column; }
+			public override object GetValue(object component) => ((TreeListNode)component).GetValue(column);
+			public override Type ComponentType => typeof(TreeListNode);
+			public override bool IsReadOnly => true;
+			public override Type PropertyType => typeof(object);
+			public override bool CanResetValue(object component) => false;
+			public override void ResetValue(object component) { }
+			public override void SetValue(object component, object value) { }
+			public override bool ShouldSerializeValue(object component) => false;
+		}
 	}
 
 	public class TreeListOptionsFilter

@@ -67,7 +67,7 @@ namespace ObvaTo.External.Common.Import
                         {
                             // A group present in the pattern that did not take part in the match
                             // still gives an empty string.
-                            if(match.Groups.ContainsKey(tag))
+                            if(regex.GroupNumberFromName(tag) >= 0)
                             {
                                 dict[tag] = match.Groups[tag].Value;
                             }

@@ -137,8 +137,8 @@ namespace ObvaTo.Forms.Controls.Certificate
 		private void FillRow(DataRow row, VspCryptCertificate certificate)
 		{
 			row[ColumnObject] = certificate;
-			row[columnSubject] = certificate.SubjectName.GetCommonName();
-			row[columnIssuer] = certificate.IssuerName.GetCommonName();
+			row[columnSubject] = CryptSignHelper.GetCommonName(certificate.SubjectName);
+			row[columnIssuer] = CryptSignHelper.GetCommonName(certificate.IssuerName);
 			row[columnNotAfter] = certificate.NotAfter;
 			row[columnThumbprint] = certificate.Thumbprint;
 		}
@@ -254,7 +254,7 @@ namespace ObvaTo.Forms.Controls.Certificate
 				// left exportable. The password is the one the task was started with.
 				X509Certificate2 import = new X509Certificate2((byte[])args.Task.Objects["Certificate"], args.Task.Password, X509KeyStorageFlags.MachineKeySet | X509KeyStorageFlags.Exportable | X509KeyStorageFlags.PersistKeySet);
 
-				X509Certificate2 cert = import.SaveRootCertificateToStore();
+				X509Certificate2 cert = CryptSignHelper.SaveRootCertificateToStore(import);
 
 				// A null result means the certificate was not saved to the store.
 				if (cert == null)

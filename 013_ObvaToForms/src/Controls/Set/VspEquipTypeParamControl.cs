@@ -16,6 +16,7 @@ using ObvaTo.Data;
 using ObvaTo.Forms.Properties;
 using ObvaTo.Services;
 using ObvaTo.Services.Clients;
+using SpDef = ObvaTo.Data.SpDef;
 
 namespace ObvaTo.Forms.Controls.Set
 {

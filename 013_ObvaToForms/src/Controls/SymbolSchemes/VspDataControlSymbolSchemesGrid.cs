@@ -257,7 +257,7 @@ namespace ObvaTo.Forms.Controls.SymbolSchemes
             }
             else
             {
-                if (VspClient.Default.UserRights.Allow(UserRightEnum.Equipment_Edit))
+                if (VspClient.Default.UserRights.Allow(UserRightEnum.EquipmentEdit))
                 {
                     new_ = true;
                     import = true;
@@ -272,16 +272,16 @@ namespace ObvaTo.Forms.Controls.SymbolSchemes
                         // Templates cannot be run, so Run stays hidden for them even with view
                         // rights.
                         if (VspClient.Default.UserRights.Allow(UserRightEnum.Equipment_View))
-                            run = ((DbSymbolScheme)e.SelectedObjects[0]).PurposeGroup != SetTypeEnum.Template;
+                            run = (SetTypeEnum)((DbSymbolScheme)e.SelectedObjects[0]).PurposeGroup != SetTypeEnum.Template;
 
-                        if (VspClient.Default.UserRights.Allow(UserRightEnum.Equipment_Edit))
+                        if (VspClient.Default.UserRights.Allow(UserRightEnum.EquipmentEdit))
                         {
                             open = true;
                             export = true;
                             settings = true;
                         }
                     }
-                    if (VspClient.Default.UserRights.Allow(UserRightEnum.Equipment_Edit))
+                    if (VspClient.Default.UserRights.Allow(UserRightEnum.EquipmentEdit))
                         delete = true;
                 }
             }
@@ -336,16 +336,16 @@ namespace ObvaTo.Forms.Controls.SymbolSchemes
             // Only real (per-model) schemes get an AvailableForAll value; templates and groups
             // leave it null, so the column stays empty for them. An unlisted purpose group leaves
             // both cells null.
-            switch (dbSymbolScheme.PurposeGroup)
+            switch ((SetTypeEnum)dbSymbolScheme.PurposeGroup)
             {
                 case SetTypeEnum.Template:
                     purposeGroup = "Шаблон";
                     break;
-                case SetTypeEnum.Real:
+                case SetTypeEnum.EquipType:
                     purposeGroup = "На модель прибора";
                     availableForAll = dbSymbolScheme.AvailableForAll ? "да": "нет";
                     break;
-                case SetTypeEnum.Group:
+                case SetTypeEnum.EquipGroup:
                     purposeGroup = "На группу приборов";
                     break;
             }
@@ -357,13 +357,13 @@ namespace ObvaTo.Forms.Controls.SymbolSchemes
 
         private int GetIconIndex(DbSymbolScheme symbolScheme)
         {
-            switch (symbolScheme.PurposeGroup)
+            switch ((SetTypeEnum)symbolScheme.PurposeGroup)
             {
-                case SetTypeEnum.Real:
+                case SetTypeEnum.EquipType:
                     // -1 matches no combo item, so an unknown purpose group shows no icon rather
                     // than a wrong one.
                     return symbolScheme.AvailableForAll ? 0 : 1;
-                case SetTypeEnum.Group:
+                case SetTypeEnum.EquipGroup:
                     return 2;
                 case SetTypeEnum.Template:
                     return 3;
@@ -415,7 +415,7 @@ namespace ObvaTo.Forms.Controls.SymbolSchemes
         /// </summary>
         private void Settings()
         {
-            VspClient.Default.UserRights.ThrowExceptionIfDeny(UserRightEnum.Equipment_Edit);
+            VspClient.Default.UserRights.ThrowExceptionIfDeny(UserRightEnum.EquipmentEdit);
             DbSymbolScheme symbolScheme = GetSelectedSymbolScheme();
             if (symbolScheme != null)
                 VspFormManager.OpenForm<VspFormSymbolSchemeSettings>(VspFormManager.MainForm, VspFormShowTypeEnum.Dialog, VspFormReasonTypeEnum.Modify, symbolScheme);
@@ -427,11 +427,11 @@ namespace ObvaTo.Forms.Controls.SymbolSchemes
         /// </summary>
         private void Add(FileStoreTypeEnum database)
         {
-            VspClient.Default.UserRights.ThrowExceptionIfDeny(UserRightEnum.Equipment_Edit);
+            VspClient.Default.UserRights.ThrowExceptionIfDeny(UserRightEnum.EquipmentEdit);
             object o = VspFormManager.OpenForm<VspFormSymbolSchemeWizard>(VspFormManager.MainForm, VspFormShowTypeEnum.Dialog, VspFormReasonTypeEnum.Default);
             VspFormSymbolSchemeWizard.Result result = o as VspFormSymbolSchemeWizard.Result;
             if (result != null)
-                VspFormManager.OpenForm<VspFormSymbolSchemeEditor>(VspFormManager.MainForm, VspFormShowTypeEnum.Mdi, VspFormReasonTypeEnum.New, result.SetType, result.EquipType);
+                SymbolSchemeHelper.OpenEditor(VspFormManager.MainForm, result.SetType, result.EquipType);
         }
 
         private void Open(bool isEdit)
@@ -446,7 +446,7 @@ namespace ObvaTo.Forms.Controls.SymbolSchemes
 
         private void Remove()
         {
-            VspClient.Default.UserRights.ThrowExceptionIfDeny(UserRightEnum.Equipment_Edit);
+            VspClient.Default.UserRights.ThrowExceptionIfDeny(UserRightEnum.EquipmentEdit);
             DbSymbolScheme[] symbolSchemes = GetSelectedObjects().Cast<DbSymbolScheme>().ToArray();
             if (symbolSchemes.Length > 0)
             {
@@ -479,7 +479,7 @@ namespace ObvaTo.Forms.Controls.SymbolSchemes
         /// </summary>
         private void Import()
         {
-            VspClient.Default.UserRights.ThrowExceptionIfDeny(UserRightEnum.Equipment_Edit);
+            VspClient.Default.UserRights.ThrowExceptionIfDeny(UserRightEnum.EquipmentEdit);
             if (openFileDialog.ShowDialog() != DialogResult.OK)
                 return;
 
@@ -519,7 +519,7 @@ namespace ObvaTo.Forms.Controls.SymbolSchemes
         /// </summary>
         private void Export()
         {
-            VspClient.Default.UserRights.ThrowExceptionIfDeny(UserRightEnum.Equipment_Edit);
+            VspClient.Default.UserRights.ThrowExceptionIfDeny(UserRightEnum.EquipmentEdit);
             DbSymbolScheme symbolScheme = GetSelectedSymbolScheme();
             if (symbolScheme == null)
                 return;

@@ -132,14 +132,14 @@ namespace ObvaTo.Forms.Forms.TemperatureOutside
 
 		protected override void OnUserRightsChanged()
 		{
-			VspClient.Default.UserRights.SetReadOnly(DefinesCore.RightEconomicParameterEnergyEdit, gridView1);
+			VspClient.Default.UserRights.SetReadOnly(UserRightEnum.TemperatureOutsideEdit, gridView1);
 			UpdateBarItems();
 		}
 
 		private void UpdateBarItems()
 		{
 			bool allowAdd = false, allowDelete = false;
-			if (VspClient.Default.UserRights.Allow(DefinesCore.RightEconomicParameterEnergyEdit))
+			if (VspClient.Default.UserRights.Allow(UserRightEnum.TemperatureOutsideEdit))
 			{
 				allowAdd = true;
 				// Delete is offered only when a row is focused and the user holds the edit right.
@@ -259,7 +259,7 @@ namespace ObvaTo.Forms.Forms.TemperatureOutside
 
 		private void barAdd_ItemClick(object sender, ItemClickEventArgs e)
 		{
-			VspClient.Default.UserRights.ThrowExceptionIfDeny(DefinesCore.RightEconomicParameterEnergyEdit);
+			VspClient.Default.UserRights.ThrowExceptionIfDeny(UserRightEnum.TemperatureOutsideEdit);
 
 			DateTime Time = new DateTime(DateTime.Now.Year, DateTime.Now.Month, 1);
 			// The new month starts at the current month and steps back one month at a time until
@@ -297,7 +297,7 @@ namespace ObvaTo.Forms.Forms.TemperatureOutside
 
 		private void barDelete_ItemClick(object sender, ItemClickEventArgs e)
 		{
-			VspClient.Default.UserRights.ThrowExceptionIfDeny(DefinesCore.RightEconomicParameterEnergyEdit);
+			VspClient.Default.UserRights.ThrowExceptionIfDeny(UserRightEnum.TemperatureOutsideEdit);
 
 			DataRow row = gridView1.GetFocusedDataRow();
 			if (row != null)

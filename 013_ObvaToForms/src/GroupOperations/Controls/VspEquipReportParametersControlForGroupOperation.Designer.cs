@@ -36,7 +36,7 @@ public partial class VspEquipReportParametersControlForGroupOperation
     /// </summary>
     private void InitializeComponent()
     {
-        this.grid = new ObvaTo.VspGridControl();
+        this.grid = new VspGridControl();
         this.gridView = new DevExpress.XtraGrid.Views.Grid.GridView();
         this.gridColName = new DevExpress.XtraGrid.Columns.GridColumn();
         this.gridColValue = new DevExpress.XtraGrid.Columns.GridColumn();

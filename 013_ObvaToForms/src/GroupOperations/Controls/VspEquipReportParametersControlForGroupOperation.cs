@@ -4,7 +4,6 @@ using System.Linq;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid.Views.Grid;
 using ObvaTo.Data;
-using ObvaTo.Common;
 using ObvaTo.Forms.GroupOperations.Managers;
 
 namespace ObvaTo.Forms.GroupOperations.Controls;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using DevExpress.XtraEditors;
-using ObvaTo.Common;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
 using ObvaTo.Forms.GroupOperations.Shared;

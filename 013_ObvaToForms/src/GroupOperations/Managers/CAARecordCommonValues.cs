@@ -1,5 +1,4 @@
 using System;
-using ObvaTo.Common;
 
 namespace ObvaTo.Forms.GroupOperations.Managers {
 	/// <summary>

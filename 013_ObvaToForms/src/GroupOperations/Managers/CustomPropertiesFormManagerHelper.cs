@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using DevExpress.Xpo;
-using ObvaTo.Common;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
-using ObvaTo.Forms.GroupOperations.Forms;
 using ObvaTo.Forms.GroupOperations.Shared;
 using ObvaTo.Services.Clients;
 

@@ -1,5 +1,4 @@
 using DevExpress.XtraGrid.Columns;
-using DevExpress.XtraGrid.Registrator;
 using DevExpress.XtraGrid.Views.Grid;
 using System;
 using System.Collections.Generic;
@@ -10,6 +9,7 @@ using ObvaTo;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
 using ObvaTo.Forms.GroupOperations.Managers;
+using DevExpress.Xpo;
 
 namespace ObvaTo.Forms.GroupOperations.Managers
 {
@@ -40,7 +40,7 @@ namespace ObvaTo.Forms.GroupOperations.Managers
 
             // Every known column starts out unmarked. Whatever is still false after the loop has
             // no property left and gets removed.
-            var existingColumns = new Dictionary<string, bool>(PropertyColumns.Select(c => new KeyValuePair<string, bool>(c.Key, false)));
+            var existingColumns = PropertyColumns.ToDictionary(c => c.Key, c => false);
             foreach (var customProperty in properties)
             {
                 var column = String.Format("#{0}", customProperty.Id);

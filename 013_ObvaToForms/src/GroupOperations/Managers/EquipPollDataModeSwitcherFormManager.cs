@@ -3,7 +3,6 @@ using System;
 using System.Data;
 using System.Drawing;
 using System.Linq;
-using ObvaTo.Common;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
 using ObvaTo.Forms.GroupOperations.Shared;

@@ -1,4 +1,3 @@
-using ObvaTo.Common;
 
 namespace ObvaTo.Forms.GroupOperations.Managers
 {

@@ -1,4 +1,3 @@
-using ObvaTo.Common;
 using ObvaTo.Data;
 
 namespace ObvaTo.Forms.GroupOperations.Managers

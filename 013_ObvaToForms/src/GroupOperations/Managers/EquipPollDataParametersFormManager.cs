@@ -62,7 +62,7 @@ namespace ObvaTo.Forms.GroupOperations.Managers
             cSetParams = Table.AddColumn("SetParams",
                 PollDataTypeEnum.Settings.GetDescription(), typeof(string));
             cEquipEvents = Table.AddColumn("EquipEvents",
-               PollDataTypeEnum.Events.GetDescription(), typeof(string));
+               PollDataTypeEnum.Event.GetDescription(), typeof(string));
             cEquipCustomizing = Table.AddColumn("EquipCustomizing",
                 PollDataTypeEnum.Customizing.GetDescription(), typeof(string));
             cEquipDatabaseParams = Table.AddColumn("EquipDatabaseParams",
@@ -109,9 +109,9 @@ namespace ObvaTo.Forms.GroupOperations.Managers
                 return;
 
             row.SetValue(cPollEnabled, GetStringValue(data.IsPollEnabled));
-            row.SetValue(cPollSystemSettingsEnabled, data.IsPollSystemSettingsEnabled.GetString());
+            row.SetValue(cPollSystemSettingsEnabled, VspBoolHelper.GetString(data.IsPollSystemSettingsEnabled));
             row.SetValue(cControlEnabled, GetStringValue(data.IsControlEnabled));
-            row.SetValue(cControlSystemSettingsEnabled, data.IsControlSystemSettingsEnabled.GetString());
+            row.SetValue(cControlSystemSettingsEnabled, VspBoolHelper.GetString(data.IsControlSystemSettingsEnabled));
             row.SetValue(cAutoCallEnabled, GetStringValue(data.IsAutoCallEnabled));
 
             row.SetValue(cHourArchive, GetStringValue(data, PollDataTypeEnum.Hour));
@@ -120,7 +120,7 @@ namespace ObvaTo.Forms.GroupOperations.Managers
             row.SetValue(cColdWaterParams, GetStringValue(data, PollDataTypeEnum.ColdWater));
             row.SetValue(cSetColdWater, GetStringValue(data, PollDataTypeEnum.SetColdWater));
             row.SetValue(cSetParams, GetStringValue(data, PollDataTypeEnum.Settings));
-            row.SetValue(cEquipEvents, GetStringValue(data, PollDataTypeEnum.Events));
+            row.SetValue(cEquipEvents, GetStringValue(data, PollDataTypeEnum.Event));
             row.SetValue(cEquipCustomizing, GetStringValue(data, PollDataTypeEnum.Customizing));
             row.SetValue(cEquipDatabaseParams, GetStringValue(data, PollDataTypeEnum.DatabaseParams));
             row.SetValue(cTimeSync, GetStringValue(data, PollDataTypeEnum.TimeSync));
@@ -298,15 +298,14 @@ namespace ObvaTo.Forms.GroupOperations.Managers
                                 // stores only Day. Order matters: ToDb must run before the next
                                 // group overwrites the flags.
                                 resultData.Properties.PollData.Properties.Data = pollFlags & grp.Key;
-                                resultData.Properties.ToDb(uow, grp.ToArray(), UpdateItemState);
+                                foreach (var equip in grp) { resultData.Properties.ToDb(uow, equip); UpdateItemState(equip); }
                             }
                         }
                         else
                         {
                             // Polling off or following system settings carries no flags to trim,
                             // so all devices get the same values.
-                            resultData.Properties.ToDb(uow,
-                                allItems.Values.ToArray(), UpdateItemState);
+                            foreach (var equip in allItems.Values) { resultData.Properties.ToDb(uow, equip); UpdateItemState(equip); }
                         }
 
                         uow.CommitChanges();

@@ -5,14 +5,12 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using DevExpress.Xpo;
-using ObvaTo.Common;
 using ObvaTo.Data;
 using ObvaTo.Forms.EquipReport;
 using ObvaTo.Forms.GroupOperations.Shared;
 using ObvaTo.Forms.Properties;
 using ObvaTo.Services.Clients;
 using ObvaTo.Data.SpDef;
-using ObvaTo.Data.SpFn;
 using DevExpress.XtraEditors;
 using ObvaTo.Drivers;
 

@@ -17,14 +17,4 @@ namespace ObvaTo.Forms.GroupOperations.Managers
 
         public int ReportsCount { get; set; }
     }
-
-    /// <summary>
-    /// Carries the chosen devices and the reports to apply to them from the dialog to processing.
-    /// </summary>
-    class EquipReportCollectionManagerFormResult
-    {
-        internal IEnumerable<DbEquip> SelectedItems { get; set; }
-
-        internal List<WrapEquipReport> Reports { get; set; }
-    }
 }

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
-using DevExpress.Utils.Text;
-using ObvaTo.Common;
 using ObvaTo.Forms.EquipReport;
 using ObvaTo.Forms.GroupOperations.Shared;
 using ObvaTo.Forms.Properties;

@@ -5,7 +5,6 @@ using System.Data;
 using ObvaTo.Forms.Properties;
 using System.Linq;
 using DevExpress.Xpo;
-using ObvaTo.Common;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
 using ObvaTo.Services.Clients;

@@ -1,16 +1,12 @@
 using System.Windows.Forms;
-using DevExpress.Utils.Text;
 using DevExpress.Xpo;
-using ObvaTo.Common;
 using ObvaTo.Data;
 using ObvaTo.Forms.EquipReport;
 using ObvaTo.Forms.GroupOperations.Shared;
 using ObvaTo.Forms.Properties;
-using ObvaTo.Forms.Settings;
 using ObvaTo.Services.Clients;
 using System.Xml.Schema;
 using ObvaTo.Data.SpDef;
-using ObvaTo.Data.SpFn;
 using ObvaTo.Drivers;
 
 namespace ObvaTo.Forms.GroupOperations.Managers

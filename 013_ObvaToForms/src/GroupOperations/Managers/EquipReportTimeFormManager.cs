@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Data;
 using DevExpress.Xpo;
-using ObvaTo.Common;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
 using ObvaTo.Forms;

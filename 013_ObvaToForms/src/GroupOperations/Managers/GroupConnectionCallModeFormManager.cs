@@ -6,7 +6,6 @@ using System.Data;
 using System.Linq;
 using System.Windows.Forms;
 using ObvaTo.Api.Services.GroupConnection;
-using ObvaTo.Common;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
 using ObvaTo.Forms.GroupOperations.Shared;
@@ -82,7 +81,7 @@ namespace ObvaTo.Forms.GroupOperations.Managers
 
       row.SetValue(cConnectionType, dataItem.ConnTypeInfo.Group.Type.GetDescription());
       row.SetValue(cSystemNode, item.SystemNodeId.Name);
-      row.SetValue(cIsGroup, dataItem.IsGroup.GetString());
+      row.SetValue(cIsGroup, VspBoolHelper.GetString(dataItem.IsGroup));
       // The stored integer type is cast straight to the enum, so an unknown value shows as an
       // empty cell rather than failing.
       row.SetValue(cCallModeColumn, GetCallModeValue((ConnectionTypeEnum)item.Type));
@@ -97,7 +96,7 @@ namespace ObvaTo.Forms.GroupOperations.Managers
       switch (type)
       {
         case ConnectionTypeEnum.Modem:
-        case ConnectionTypeEnum.ModemGsm:
+        case ConnectionTypeEnum.ModemGSM:
         case ConnectionTypeEnum.ModemTap80:
         case ConnectionTypeEnum.ModemAtUspd:
         case ConnectionTypeEnum.ModemPodolskDevice:

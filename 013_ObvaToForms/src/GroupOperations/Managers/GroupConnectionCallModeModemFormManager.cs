@@ -65,12 +65,12 @@ namespace ObvaTo.Forms.GroupOperations.Managers
             {
                 switch (comPortOptions.ComPort.Type)
                 {
-                    case PortType.ComPort:
+                    case PortType.Com:
                         dbGroupConnection.ComPortName = SerialPortHelper.GetSerialPortName(comPortOptions.ComPort.Name); break;
                     case PortType.Modem:
                         // A modem or pool id that is not found leaves the reference null.
                         dbGroupConnection.ModemId = dbGroupConnection.Session.Query<DbModem>().FirstOrDefault(r => r.Id == comPortOptions.ComPort.Id); break;
-                    case PortType.ModemPool:
+                    case PortType.Pool:
                         dbGroupConnection.ModemPoolId = dbGroupConnection.Session.Query<DbModemPool>().FirstOrDefault(r => r.Id == comPortOptions.ComPort.Id); break;
                 }
             }

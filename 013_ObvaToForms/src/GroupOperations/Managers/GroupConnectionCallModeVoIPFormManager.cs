@@ -2,7 +2,6 @@ using DevExpress.Xpo;
 using System.Collections.Generic;
 using System.Linq;
 using ObvaTo.Api.Services.GroupConnection;
-using ObvaTo.Common;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
 using ObvaTo.Forms.GroupOperations.Shared;
@@ -38,7 +37,7 @@ namespace ObvaTo.Forms.GroupOperations.Managers
     {
       if (result.ResultData != null)
       {
-        if (result.ResultData is ObvaTo.Common.VspOptional<int?> data)
+        if (result.ResultData is VspOptional<int?> data)
         {
           // Nothing changes unless the optional holds a value; a held null still resets the row
           // and leaves it with no SIP account.

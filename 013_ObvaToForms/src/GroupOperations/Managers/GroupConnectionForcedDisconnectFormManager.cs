@@ -1,7 +1,6 @@
 using System.Data;
 using System.Windows.Forms;
 using DevExpress.XtraEditors;
-using ObvaTo.Common;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
 using ObvaTo.Forms.GroupOperations.Shared;

@@ -1,5 +1,6 @@
 using System;
 using ObvaTo.Data.SpDef;
+using ObvaTo.Data;
 
 namespace ObvaTo.Forms.GroupOperations.Managers {
 	/// <summary>

@@ -7,7 +7,6 @@ using DevExpress.Xpo;
 using DevExpress.Xpo.Metadata;
 using DevExpress.XtraGrid.Views.BandedGrid;
 using ObvaTo.Data;
-using ObvaTo.Data.SpHub;
 using ObvaTo.Forms.GroupOperations.Shared;
 using ObvaTo.Services;
 

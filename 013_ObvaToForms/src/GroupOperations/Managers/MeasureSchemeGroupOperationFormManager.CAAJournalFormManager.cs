@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Drawing;
 using System.Linq;
-using ObvaTo.Common;
 using ObvaTo.Data;
 using ObvaTo.Data.Common;
 using ObvaTo.Data.SpDef;
@@ -76,9 +75,9 @@ namespace ObvaTo.Forms.GroupOperations.Managers
         {
             base.InitGrid();
             this.GridView.Columns["PeriodStart"].DisplayFormat.FormatType = DevExpress.Utils.FormatType.DateTime;
-            this.GridView.Columns["PeriodStart"].DisplayFormat.FormatString = VspGlobal.DateTimeFormats[DateTimeAccuracyLevelEnum.Minutes].ViewFormat;
+            this.GridView.Columns["PeriodStart"].DisplayFormat.FormatString = VspGlobal.DateTimeFormats[DateTimeAccuracyLevelEnum.Minute].ViewFormat;
             this.GridView.Columns["PeriodEnd"].DisplayFormat.FormatType = DevExpress.Utils.FormatType.DateTime;
-            this.GridView.Columns["PeriodEnd"].DisplayFormat.FormatString = VspGlobal.DateTimeFormats[DateTimeAccuracyLevelEnum.Minutes].ViewFormat;
+            this.GridView.Columns["PeriodEnd"].DisplayFormat.FormatString = VspGlobal.DateTimeFormats[DateTimeAccuracyLevelEnum.Minute].ViewFormat;
         }
 
         /// <summary>
@@ -131,7 +130,7 @@ namespace ObvaTo.Forms.GroupOperations.Managers
                         if (options != null)
                         {
                             var data = new CAAJournalFormManagerFormResult() { Options = options, SelectedSchemes = selectedSchemes };
-                            return new GroupOperationManagerFormResult(data, ok: true);
+                            return new GroupOperationManagerFormResult(data, startProcessing: true);
                         }
                     }
                 }

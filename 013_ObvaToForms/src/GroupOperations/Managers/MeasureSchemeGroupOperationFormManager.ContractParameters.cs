@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Drawing;
 using System.Linq;
-using ObvaTo.Common;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
 using ObvaTo.Forms.GroupOperations.Shared;
@@ -154,7 +153,7 @@ namespace ObvaTo.Forms.GroupOperations.Managers
                         if(result is ContractParametersData)
                         {
                             var data = new MeasureSchemeContractParametersFormResult() { ContractParametersData = result as ContractParametersData, SelectedSchemes = selectedSchemes };
-                            return new GroupOperationManagerFormResult(data, ok: true);
+                            return new GroupOperationManagerFormResult(data, startProcessing: true);
                         }
                     }
                 }

@@ -1,6 +1,5 @@
 using DevExpress.Xpo;
 using System.Collections.Generic;
-using ObvaTo.Common;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
 using ObvaTo.Services;

@@ -172,7 +172,7 @@ namespace ObvaTo.Forms.GroupOperations.Managers
                     {
                         season = new DbMeasureSchemeSeason(dc)
                         {
-                            SourceType = (int)SeasonSourceEnum.User,
+                            SourceType = (int)PollDataTypeEnum.PowerHour, // as VspFormMeasureSchemeSeason gives a season entered by hand
                             MeasureSchemeId = scheme
                         };
                     }

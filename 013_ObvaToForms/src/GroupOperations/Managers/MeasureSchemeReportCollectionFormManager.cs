@@ -11,7 +11,6 @@ using ObvaTo.Data.SpDef;
 using ObvaTo.Forms.GroupOperations.Shared;
 using ObvaTo.Forms.MeasureSchemeReport;
 using ObvaTo.Services.Clients;
-using ObvaTo.GallezaLib;
 
 namespace ObvaTo.Forms.GroupOperations.Managers
 {

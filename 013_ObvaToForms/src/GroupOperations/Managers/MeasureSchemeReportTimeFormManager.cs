@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
 using ObvaTo.Forms.GroupOperations.Shared;
-using ObvaTo.GallezaLib;
 
 namespace ObvaTo.Forms.GroupOperations.Managers
 {

@@ -6,7 +6,6 @@ using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
 using ObvaTo.External;
 using ObvaTo.Forms.GroupOperations.Shared;
-using ObvaTo.GallezaLib;
 
 namespace ObvaTo.Forms.GroupOperations.Managers
 {

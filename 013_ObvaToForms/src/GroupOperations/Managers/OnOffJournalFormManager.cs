@@ -7,7 +7,6 @@ using DevExpress.Data;
 using DevExpress.Utils;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Views.BandedGrid;
-using ObvaTo.Common;
 using ObvaTo.Data;
 using ObvaTo.Data.Common;
 using ObvaTo.Data.SpDef;
@@ -25,7 +24,7 @@ namespace ObvaTo.Forms.GroupOperations.Managers
         public VspOptional<OnOffTypeEnum> OnOffType { get; set; }
     }
 
-    public class OnOffRecordGroupUpdateOptions : MeasureSchemeOnOffRecord, ObvaTo.Forms.GroupOperations.Shared.IJournalRecordGroupUpdateOptions, ISimpleTimeInterval
+    public class OnOffRecordGroupUpdateOptions : MeasureSchemeOnOffRecord, IJournalRecordGroupUpdateOptions, ISimpleTimeInterval
     {
         public JournalRecordGroupOperationEnum Operation { get; set; }
     }
@@ -111,9 +110,9 @@ namespace ObvaTo.Forms.GroupOperations.Managers
             base.InitGrid();
 
             GridView.Columns["PeriodStart"].DisplayFormat.FormatType = FormatType.DateTime;
-            GridView.Columns["PeriodStart"].DisplayFormat.FormatString = VspGlobal.DateTimeFormats[DateTimeAccuracyLevelEnum.Minutes].ViewFormat;
+            GridView.Columns["PeriodStart"].DisplayFormat.FormatString = VspGlobal.DateTimeFormats[DateTimeAccuracyLevelEnum.Minute].ViewFormat;
             GridView.Columns["PeriodEnd"].DisplayFormat.FormatType = FormatType.DateTime;
-            GridView.Columns["PeriodEnd"].DisplayFormat.FormatString = VspGlobal.DateTimeFormats[DateTimeAccuracyLevelEnum.Minutes].ViewFormat;
+            GridView.Columns["PeriodEnd"].DisplayFormat.FormatString = VspGlobal.DateTimeFormats[DateTimeAccuracyLevelEnum.Minute].ViewFormat;
         }
 
         protected override void FillDataRow(System.Data.DataRow row, DbMeasureScheme measureScheme, OnOffRecordDataDictItem dataItem)

@@ -3,8 +3,6 @@ using System.Windows.Forms;
 using DevExpress.Data.Filtering;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraPrinting;
-using DevExpress.XtraPrinting.Preview;
-using DevExpress.XtraPrinting.Native;
 using DevExpress.XtraBars.Ribbon;
 using DevExpress.XtraTab;
 

@@ -124,9 +124,9 @@ namespace ObvaTo.Forms.Controls.SymbolSchemes.FormsEditor
             foreach (object obj in Params.Objects)    
             {
                 if (obj is DbSymbolScheme dbSS && dbSS != null)
-                    SymbolScheme = Session.CloneObject(dbSS);
+                    SymbolScheme = VspDataHelper.CloneObject(Session, dbSS);
                 if (obj is DbEquip dbEquip && dbEquip != null)
-                    DbEquip = Session.CloneObject(dbEquip);
+                    DbEquip = VspDataHelper.CloneObject(Session, dbEquip);
             }
 
             // Loads every related class into the session up front, so the per-device queries and

@@ -199,14 +199,14 @@ namespace ObvaTo.Forms.Forms.Node.NodeEquip
 
             void actionNewAdd()
             {
-                var formParams = new VspFormEquips.FormParams()
+                var formParams = new VspFormEquipsV2.FormParams()
                 {
 					NotAdded = true,
 					NotAddedSkipNodeId = Node.Object?.Id ?? 0,
 					SkipEquipIds = Node.NodeEquips.Values.Where(it => !it.IsRemoved).Select(it => it.EquipId).ToHashSet(),
 				};
 
-				var equipIds = VspFormManager.OpenForm<VspFormEquips>(ParentForm, VspFormShowTypeEnum.Dialog, VspFormReasonTypeEnum.Default, VspDataControlGettingModeEnum.Multi, formParams) as int[];
+				var equipIds = VspFormManager.OpenForm<VspFormEquipsV2>(ParentForm, VspFormShowTypeEnum.Dialog, VspFormReasonTypeEnum.Default, VspDataControlGettingModeEnum.Multi, formParams) as int[];
                 if (equipIds != null && equipIds.Length > 0)
                 {
                     var nodeEquips = new List<WrapNodeEquip>();

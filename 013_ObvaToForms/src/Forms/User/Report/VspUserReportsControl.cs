@@ -5,7 +5,6 @@ using DevExpress.XtraEditors;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
 using ObvaTo.Forms;
-using ObvaTo.Forms.Collections;
 
 namespace ObvaTo.Forms.Forms.User.Report
 {
@@ -93,8 +92,8 @@ namespace ObvaTo.Forms.Forms.User.Report
         private void FillRow(System.Data.DataRow row, WrapUserReport userReport)
         {
 
-            this.ColumnObject.SetValue(row, userReport);
-            this.ColumnName.SetValue(row, userReport.Name);
+            row.SetValue(this.ColumnObject, userReport);
+            row.SetValue(this.ColumnName, userReport.Name);
         }
 
 

@@ -1,0 +1,20 @@
+using System.Linq;
+using ObvaTo.Data.SpDef;
+using ObvaTo.Services;
+
+namespace ObvaTo.Forms
+{
+	/// <summary>
+	/// Анализ качества поставки ГВС одной точки учета: окно анализа списка точек для этой точки.
+	/// </summary>
+	public class VspFormAnalysisQualityHws : VspFormAnalysisQualitysHws
+	{
+		protected override void OnLoadData()
+		{
+			var measureScheme = Params.Objects.OfType<DbMeasureScheme>().FirstOrDefault();
+			if (measureScheme != null)
+				Params.Objects = Params.Objects.Concat(new object[] { new VspSelectedData(measureScheme) }).ToArray();
+			base.OnLoadData();
+		}
+	}
+}
