@@ -11,7 +11,6 @@ using Newtonsoft.Json.Linq;
 using ObvaTo.Api.EventArguments;
 using ObvaTo.Api.Services.AsHelp;
 using ObvaTo.Api.Services.Models;
-using ObvaTo.External.Sources.AsHelper;
 using ObvaTo.Services.WebService.Controllers.Base;
 using ObvaTo.Services.WebService.Infrastructure;
 using ObvaTo.Services.WebService.Models.Certificate;

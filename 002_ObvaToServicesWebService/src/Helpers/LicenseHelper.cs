@@ -45,7 +45,7 @@ namespace ObvaTo.Services.WebService.Helpers
             // В клиенте запрашиваем информацию о лицензии...
             var license = ServiceHelper.DoInClient(
                 licenseSystemNode,
-                VspMessageEndPointTypeEnum.ServerModule,
+                VspMessageEndPointTypeEnum.TransportService,
                 cancellationToken,
                 (client, endPointSender, endPointRecipient, c) => VspLicense.LoadFromService(client, endPointSender, endPointRecipient, token, c));
 
@@ -62,7 +62,7 @@ namespace ObvaTo.Services.WebService.Helpers
             // В клиенте запрашиваем информацию о машине...
             machineId = ServiceHelper.DoInClient(
                 licenseSystemNode,
-                VspMessageEndPointTypeEnum.ServerModule,
+                VspMessageEndPointTypeEnum.TransportService,
                 cancellationToken,
                 (client, endPointSender, endPointRecipient, c) => VspMachineId.LoadFromService(client, endPointSender, endPointRecipient, c));
             if (machineId == null)
@@ -115,7 +115,7 @@ namespace ObvaTo.Services.WebService.Helpers
             // Активируем лицензию на сервере...
             var error = ServiceHelper.DoInClient(
                licenseSystemNode,
-               VspMessageEndPointTypeEnum.ServerModule,
+               VspMessageEndPointTypeEnum.TransportService,
                cancellationToken,
                (client, endPointSender, endPointRecipient, c) =>
                {
@@ -195,7 +195,7 @@ namespace ObvaTo.Services.WebService.Helpers
             // Деактивируем лицензию на сервере...
             var error = ServiceHelper.DoInClient(
                licenseSystemNode,
-               VspMessageEndPointTypeEnum.ServerModule,
+               VspMessageEndPointTypeEnum.TransportService,
                cancellationToken,
                (client, endPointSender, endPointRecipient, c) =>
                {

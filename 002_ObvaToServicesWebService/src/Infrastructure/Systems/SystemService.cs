@@ -226,7 +226,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Systems
 						else if (smsProperties.Sms.ModemPoolId.HasValue)
 							port = pair.Value.FirstOrDefault(r => r.Id == smsProperties.Sms.ModemPoolId && r.Type == Api.Services.Enums.PortType.Pool);
 						else
-							port = pair.Value.FirstOrDefault(r => r.Type == Api.Services.Enums.PortType.NotSet && r.Name == Api.Services.Enums.PortType.NotSet.GetDescription());
+							port = pair.Value.FirstOrDefault(r => r.Type == Api.Services.Enums.PortType.AnyModem && r.Name == Api.Services.Enums.PortType.AnyModem.GetDescription());
 					}
 
 					data["mailingData"] = new JObject

@@ -42,18 +42,16 @@ namespace ObvaTo.Services.WebService.Models.Systems
                     }
                     break;
                 case PollDataPeriodTypeEnum.schedule:
-                    // Checked before ValidateSchedule so an empty schedule gets its own message.
+                    // Checked first so an empty schedule gets its own message.
                     if (PeriodSchedule.IsNullOrWhiteSpace())
                     {
                         error = $"Необходимо задать расписание {(isSetData ? "рассылки" : "пополнения")} данных.";
                         return false;
                     }
-                    if (!ObvaTo.Data.PollDataPeriod.ValidateSchedule(PeriodSchedule))
-                    {
-                        error = $"Расписание {(isSetData ? "рассылки" : "пополнения")} данных задано некорректно.";
-                        return false;
-                    }
-                    break;
+                    // The data layer's period (type + count) has no schedule form and the schedule text
+                    // format exists nowhere in the system, so no schedule can be stored: it is refused.
+                    error = $"Расписание {(isSetData ? "рассылки" : "пополнения")} данных задано некорректно.";
+                    return false;
             }
 
             return true;
@@ -76,9 +74,6 @@ namespace ObvaTo.Services.WebService.Models.Systems
                     // Stored as total seconds; 1 h 30 min 15 s gives 5415.
                     pollDataPeriodBag.Period = new ObvaTo.Data.PollDataPeriod(PeriodType,
                         (int) new TimeSpan(PeriodHour, PeriodMin, PeriodSec).TotalSeconds);
-                    break;
-                case PollDataPeriodTypeEnum.schedule:
-                    pollDataPeriodBag.Period = new ObvaTo.Data.PollDataPeriod(PeriodType, PeriodSchedule);
                     break;
             }
         }
