@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 
 namespace ObvaTo
 {
@@ -9,13 +10,13 @@ namespace ObvaTo
     public static class DirectoryHelper
     {
         /// <summary>
-        /// Файлы папки; пустой массив, если папки нет или она недоступна.
+        /// Файлы папки; пустой массив, если папки нет или она недоступна. Шаблон может быть списком через '|' ("*.xlsx|*.xls").
         /// </summary>
         public static string[] GetFilesSafe(string path, string searchPattern = "*", SearchOption searchOption = SearchOption.TopDirectoryOnly)
         {
             try
             {
-                return Directory.Exists(path) ? Directory.GetFiles(path, searchPattern, searchOption) : new string[0];
+                return Directory.Exists(path) ? searchPattern.Split('|').SelectMany(pattern => Directory.GetFiles(path, pattern, searchOption)).Distinct().ToArray() : new string[0];
             }
             catch
             {

@@ -38,6 +38,14 @@ namespace ObvaTo
         }
 
         /// <summary>
+        /// Строка содержит только символы ASCII.
+        /// </summary>
+        public static bool IsOnlyAscii(this string value)
+        {
+            return value.All(c => c <= 127);
+        }
+
+        /// <summary>
         /// Сравнение без учета регистра (культура ru-RU); результат как у string.Compare.
         /// </summary>
         public static int CompareIC(this string a, string b)

@@ -108,6 +108,14 @@ namespace ObvaTo
             return value == null;
         }
 
+        /// <summary>
+        /// Текст значения; пустая строка для null.
+        /// </summary>
+        public static string ToStringOrEmpty(this object value)
+        {
+            return value?.ToString() ?? string.Empty;
+        }
+
         public static bool IsNullOrDefaultValue<T>(this T value)
         {
             return value == null || EqualityComparer<T>.Default.Equals(value, default(T));

@@ -100,6 +100,15 @@ namespace ObvaTo
         }
 
         /// <summary>
+        /// Открывают веб-справку, сайт и форум продукта; адресов этих страниц в установке нет, поэтому ничего не открывается (false).
+        /// </summary>
+        public static bool ShowWebHelp() => false;
+
+        public static bool ShowWebGalleza() => false;
+
+        public static bool ShowWebForum() => false;
+
+        /// <summary>
         /// true, если переменная окружения задана и не пуста.
         /// </summary>
         public static bool TryGetEnvironmentVariable(string name, out string value)
@@ -318,10 +327,13 @@ namespace ObvaTo
                 case VspPathStoreEnum.VspUserSchemeLib:
                 case VspPathStoreEnum.UserStore:
                     return VspUtils.CombinePath(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments, Environment.SpecialFolderOption.DoNotVerify), "ObvaTo");
-                case VspPathStoreEnum.UserPath:
                 case VspPathStoreEnum.AppData:
                     return VspUtils.CombinePath(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.DoNotVerify), "ObvaTo");
+                // UserPath (client and window configuration files, saved straight into its root) shares the Local root,
+                // which the programs create at start (VspFormCommonHelper.CreateUserPathIfDontExist).
+                case VspPathStoreEnum.UserPath:
                 case VspPathStoreEnum.Local:
+                case VspPathStoreEnum.userController:
                     return VspUtils.CombinePath(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.DoNotVerify), "ObvaTo");
                 default:
                     return IsWindows()
@@ -432,6 +444,8 @@ namespace ObvaTo
                     return "Certificates";
                 case VspPathEnum.BingCache:
                     return VspUtils.CombinePath("Cache", "Bing");
+                case VspPathEnum.OSTileCache:
+                    return VspUtils.CombinePath("Cache", "OpenStreetMap");
                 default:
                     return path.ToString();
             }

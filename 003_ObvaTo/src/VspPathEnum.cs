@@ -65,6 +65,7 @@ namespace ObvaTo
         PfxPath,
         Cache,
         BingCache,
+        OSTileCache,
         // Ядро (драйверы приборов) адаптеров АССВ
         Core
     }
@@ -110,6 +111,7 @@ namespace ObvaTo
         VspUserSchemeLib,
         AppData,
         Local,
+        userController,
         // Системные (общие) и пользовательские файлы (отчетные формы и т.п.)
         SystemStore,
         UserStore

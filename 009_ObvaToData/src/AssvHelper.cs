@@ -55,6 +55,41 @@ namespace ObvaTo.Data
         {
             return Enum.IsDefined(typeof(ReprealCodeEnum), driverType) ? (ReprealCodeEnum)driverType : ReprealCodeEnum.Unknown;
         }
+
+        /// <summary>
+        /// Код типа прибора АССВ (ключ Drivers) по типу драйвера, который сообщает адаптер; 0 - драйвер не известен.
+        /// </summary>
+        public static int GetAssvEquipTypeCode(int driverType)
+        {
+            return DriversByDriverType.TryGetValue(driverType, out var driverInfo) ? driverInfo.AssvEquipTypeId : 0;
+        }
+
+        /// <summary>
+        /// Код скорости по умолчанию: 0 - скорость не выбрана (по решению ведущего; значение кодом не задано).
+        /// </summary>
+        public static int GetDefaultSpeedCode() => 0;
+
+        /// <summary>
+        /// Имя файла ядра адаптера для его типа и версии: правило имен файлов ядра нигде не задано, поэтому null (по решению ведущего).
+        /// </summary>
+        public static string GetCoreFileName(AssvDeviceTypeEnum type, List<int> versionParts) => null;
+
+        // Семейства адаптеров - флаги старшего байта AssvDeviceTypeEnum (проверка HasFlag, как в AssvDriverInfo.GetFileName).
+
+        /// <summary>АССВ-030 любой версии (и АССВ-030 2.0).</summary>
+        public static bool HasAnyAssv(this AssvDeviceTypeEnum type) => type.HasFlag(AssvDeviceTypeEnum.Assv) || type.HasFlag(AssvDeviceTypeEnum.Assv2);
+
+        /// <summary>АСЕВ-040.</summary>
+        public static bool HasAnyAsev(this AssvDeviceTypeEnum type) => type.HasFlag(AssvDeviceTypeEnum.Asev);
+
+        /// <summary>АССВ-030 2.0.</summary>
+        public static bool HasAssv2(this AssvDeviceTypeEnum type) => type.HasFlag(AssvDeviceTypeEnum.Assv2);
+
+        /// <summary>АССВ-030 с модулем SIM800.</summary>
+        public static bool HasAssvSim800(this AssvDeviceTypeEnum type) => type.HasFlag(AssvDeviceTypeEnum.AssvSim800);
+
+        /// <summary>Адаптеры нового поколения; из описанных в перечислении это АССВ-030 2.0.</summary>
+        public static bool HasAnyNewAdapter(this AssvDeviceTypeEnum type) => type.HasFlag(AssvDeviceTypeEnum.Assv2);
     }
 
     /// <summary>

@@ -277,6 +277,11 @@ namespace ObvaTo.Data
         }
 
         /// <summary>
+        /// Те же единицы по названию (названия, которые носят несколько интегральных единиц): в списках к ним дописывают группу.
+        /// </summary>
+        public static Dictionary<string, List<MeasureUnitInfo>> MeasureUnitsNameView => GetIntegralMeasureUnits().GroupBy(it => it.Name).Where(g => g.Count() > 1).ToDictionary(g => g.Key, g => g.ToList());
+
+        /// <summary>
         /// Единица не задана (None) или "разные" (Various - задана только группа, см. TableFieldSettings):
         /// вместо нее показывают единицу группы или единицу значения.
         /// </summary>

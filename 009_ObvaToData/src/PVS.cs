@@ -332,6 +332,7 @@ namespace ObvaTo.Data
         Master,
         None,
         Reserve,
+        Subscription,
     }
 
     public enum SetConditionTypeEnum

@@ -37,7 +37,6 @@ namespace ObvaTo.Drivers
 				port.Handshake = Handshake.None;
 				port.NewLine = "\r";
 				port.DtrEnable = true;
-				port.ReceivedBytesThreshold = 1;
 				port.Open();
 				return port;
 			}
@@ -156,7 +155,7 @@ namespace ObvaTo.Drivers
 
 				// The lock is shared across all ports of this reader, so discarding stale input,
 				// writing and taking the start tick happen as one step per request.
-				using (LockTicket.Create(Locker, LockTypeEnum.Write, args.CancellationToken))
+				using (LockTicket.Create(Locker, LockTypeEnum.Write, args?.CancellationToken ?? default))
 				{
 					serialPort.DiscardInBuffer();
 					serialPort.DiscardOutBuffer();

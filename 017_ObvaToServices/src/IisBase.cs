@@ -63,7 +63,8 @@ namespace ObvaTo.Services
     public static IisBase GetNewIis(string physicalPath = null)
     {
       IisBase ret = null;
-      System.Version ver = GetVersion();
+      // Off Windows there is no IIS (GetVersion throws there): no version.
+      System.Version ver = System.OperatingSystem.IsWindows() ? GetVersion() : null;
       if (ver != null)
       {
         if (physicalPath == null)

@@ -76,6 +76,9 @@ namespace ObvaTo.Services
         /// </summary>
         public static ServiceController[] GetServices()
         {
+            // Службы Windows есть только в Windows (как ServiceReg/ServiceUnreg ниже).
+            if (!OperatingSystem.IsWindows())
+                return new ServiceController[0];
             return ServiceController.GetServices();
         }
 
@@ -84,7 +87,7 @@ namespace ObvaTo.Services
         /// </summary>
         public static ServiceController GetService(string serviceName)
         {
-            return ServiceController.GetServices().FirstOrDefault(c => string.Compare(c.ServiceName, serviceName, true) == 0);
+            return GetServices().FirstOrDefault(c => string.Compare(c.ServiceName, serviceName, true) == 0);
         }
         public static ServiceControllerStatus? GetServiceStatus(string serviceName)
         {
@@ -117,7 +120,7 @@ namespace ObvaTo.Services
             {
                 // Service names are matched case-insensitively; null means the service is not
                 // installed.
-                var service = ServiceController.GetServices().FirstOrDefault(c => string.Compare(c.ServiceName, serviceName, true) == 0);
+                var service = GetServices().FirstOrDefault(c => string.Compare(c.ServiceName, serviceName, true) == 0);
                 if (service != null)
                     return service.Status;
                 else

@@ -9,5 +9,9 @@ namespace ObvaTo.Update
     Modify,
     Update,
     Uninstall,
+    // The setup wizard (025) also names these: not yet determined, the update run of the update service, restoring components.
+    Unknown = -1,
+    AutoUpdate = 4,
+    RestoreComponents = 5,
   }
 }

@@ -434,7 +434,7 @@ namespace ObvaTo.Services.TransportService {
 
 					State = TsSessionStateEnum.ModemPortInitialization;
 					break;
-				case ConnectionTypeEnum.NocNoc_UsbDevice:
+				case ConnectionTypeEnum.Usb:
 					if (IsUsbDeviceConnected) {
 						DoPresentConnection();
 						break;

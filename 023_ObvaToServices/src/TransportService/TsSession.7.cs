@@ -125,7 +125,7 @@ namespace ObvaTo.Services.TransportService
                         Program.Log.Write(VspLogMessageType.Debug, $"Session {Id}. закрываем порт нормально");
                     }
                     break;
-                case ConnectionTypeEnum.EquipmentUSB: // Прямое подключение к вычислителю через USB
+                case ConnectionTypeEnum.Usb: // Прямое подключение к вычислителю через USB
                     CloseUsbDevice();
                     if (error != ErrorEnum.Ok)// Установить ошибку
                     {

@@ -43,7 +43,10 @@ namespace DevExpress.Xpo.DB
     {
         public const string XpoProviderTypeString = "Postgres";
 
-        public PostgreSqlConnectionProvider(IDbConnection connection, AutoCreateOption autoCreateOption) : base(connection, autoCreateOption) { }
+        public PostgreSqlConnectionProvider(IDbConnection connection, AutoCreateOption autoCreateOption) : base(connection, autoCreateOption) { connectionString = connection.ConnectionString; }
+
+        // Taken before the first open: afterwards Npgsql's ConnectionString leaves out the password.
+        readonly string connectionString;
 
         public static IDataStore CreateProviderFromString(string connectionString, AutoCreateOption autoCreateOption, out IDisposable[] objectsToDisposeOnDisconnect)
         {
@@ -67,6 +70,27 @@ namespace DevExpress.Xpo.DB
             $"{DataStoreBase.XpoProviderTypeParameterName}={XpoProviderTypeString};Server={server};Port={port};User ID={userId};Password={password};Database={database}";
 
         public override string ComposeSafeConstraintName(string constraintName) => constraintName.Length > 63 ? constraintName.Substring(0, 63) : constraintName;
+
+        /// <summary>With DatabaseAndSchema a database that does not exist yet (3D000) is created first, over the server's "postgres" database.</summary>
+        protected override void OpenConnection()
+        {
+            try { base.OpenConnection(); }
+            catch (Exceptions.UnableToOpenDatabaseException ex) when (AutoCreateOption == AutoCreateOption.DatabaseAndSchema && ex.InnerException is PostgresException { SqlState: "3D000" })
+            {
+                var builder = new NpgsqlConnectionStringBuilder(connectionString);
+                // An identifier cannot be a parameter: the name goes quoted.
+                var sql = "CREATE DATABASE \"" + builder.Database.Replace("\"", "\"\"") + "\"";
+                builder.Database = "postgres";
+                using (var server = new NpgsqlConnection(builder.ConnectionString))
+                using (var command = server.CreateCommand())
+                {
+                    server.Open();
+                    command.CommandText = sql;
+                    command.ExecuteNonQuery();
+                }
+                base.OpenConnection();
+            }
+        }
 
         /// <summary>DateTime values go as "timestamp without time zone" whatever their Kind; unsigned numbers widen to the next signed type.</summary>
         protected override object ConvertToDbParameter(object value)
