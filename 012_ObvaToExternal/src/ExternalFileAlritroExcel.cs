@@ -98,6 +98,7 @@ namespace ObvaTo.External
 					if (TryGetStringValue(sheet.GetRow(11)?.GetCell(1), out strValue))
 					{
 						result.SerialNumber = strValue;
+						result.Error = ErrorEnum.Ok;
 					}
 					else
 					{

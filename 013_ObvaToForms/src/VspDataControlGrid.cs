@@ -125,6 +125,7 @@ namespace ObvaTo.Forms
 			this.barManager.AllowCustomization = false;
 			this.barManager.AllowQuickCustomization = false;
 			this.barManager.AllowShowToolbarsPopup = false;
+			this.barManager.Controller = new DevExpress.XtraBars.BarAndDockingController(this.components);
 			this.barManager.Bars.AddRange(new DevExpress.XtraBars.Bar[] { this.bar1, this.bar3 });
 			this.barManager.DockControls.Add(this.barDockControlTop);
 			this.barManager.DockControls.Add(this.barDockControlBottom);

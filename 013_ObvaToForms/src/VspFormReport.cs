@@ -51,6 +51,17 @@ namespace ObvaTo.Forms
 
 		protected override void OnLoadData()
 		{
+			if (Params.Objects.FirstOrDefault() is string fileName)
+			{
+				// A saved document file (the report viewer, 016): shown without the application service.
+				var document = new XtraReport();
+				using (var fs = File.OpenRead(fileName))
+					document.PrintingSystem.LoadDocument(fs);
+				Reports.Add(document);
+				ShowDocuments();
+				IsDataLoaded = true;
+				return;
+			}
 			VspClient.Default.UserRights.ThrowExceptionIfDeny(UserRightEnum.Report);
 			DataSession = VspClient.Default.CreateSessionBag(true);
 			var parameters = Params.Objects.OfType<ReportParameters>().FirstOrDefault();

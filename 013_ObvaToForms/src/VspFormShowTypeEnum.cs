@@ -12,7 +12,7 @@ namespace ObvaTo.Forms
 		// Те же способы показа под другими именами, которыми их называют вызовы.
 		Modal = Dialog,
 		ModalForm = Dialog,
-		ModalSingle = Dialog,
+		ModalSingle = Mdi,
 		ShowDialog = Dialog,
 		ShowModal = Dialog,
 		Show = Alone,

@@ -1,15 +1,20 @@
 using System;
+using System.Drawing;
 using System.Windows.Forms;
 using ObvaTo.Data;
 using ObvaTo.Forms;
 using Xunit;
 
+// WinForms, VspClient.Default and the form manager's events are one per process: the test classes run one after another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace ObvaTo.Forms.Tests
 {
+    [Collection("Client")]
     public class FormManagerTests
     {
-        /// <summary>Creates the form through the manager as the program does, shows it and closes it.</summary>
-        private static void OpenAndClose<T>(params object[] objects) where T : Form, new()
+        /// <summary>Creates the form through the manager as the program does (its data loaded).</summary>
+        private static T Create<T>(params object[] objects) where T : Form, new()
         {
             Exception error = null;
             VspFormErrorEventHandler handler = (s, e) => error = e.Error;
@@ -19,17 +24,36 @@ namespace ObvaTo.Forms.Tests
                 var result = VspFormManager.CreateForm<T>(null, VspFormShowTypeEnum.Dialog, VspFormReasonTypeEnum.Default, objects);
                 Assert.Null(error);
                 Assert.NotNull(result);
-                using (var form = result.Form)
-                {
-                    form.Show();
-                    Application.DoEvents();
-                    form.Close();
-                }
+                return result.Form;
             }
             finally
             {
                 VspFormManager.CatchError -= handler;
             }
+        }
+
+        /// <summary>Creates the form through the manager as the program does, shows it and closes it.</summary>
+        private static void OpenAndClose<T>(params object[] objects) where T : Form, new()
+        {
+            using (var form = Create<T>(objects))
+            {
+                form.Show();
+                Application.DoEvents();
+                form.Close();
+            }
+        }
+
+        /// <summary>The archive view passes its settings with the default unit of each group (VspFormPollDataView.OnLoadData).</summary>
+        private static PollDataViewSettings ArchiveViewSettings()
+        {
+            var settings = new PollDataViewSettings();
+            foreach (var entry in MeasureUnitHelper.MeasureUnitGroups)
+            {
+                var unit = MeasureUnitHelper.GetDefaultMeasureUnitForView(entry.Value);
+                if (unit != null)
+                    settings.MeasureUnits[entry.Key] = unit;
+            }
+            return settings;
         }
 
         [Fact]
@@ -41,15 +65,32 @@ namespace ObvaTo.Forms.Tests
         [Fact]
         public void OpensPollDataViewSettings()
         {
-            // The archive view passes its settings with the default unit of each group (VspFormPollDataView.OnLoadData).
-            var settings = new PollDataViewSettings();
-            foreach (var entry in MeasureUnitHelper.MeasureUnitGroups)
+            OpenAndClose<VspFormPollDataViewSettings>(ArchiveViewSettings(), PollDataTypeEnum.Integral);
+        }
+
+        /// <summary>
+        /// A screen closed with another size opens the next time with that size: the form engine keeps the
+        /// window's bounds in the user's window configuration file (the program makes the user folder at start).
+        /// </summary>
+        [Fact]
+        public void ScreenReopensWithItsSavedSize()
+        {
+            VspFormCommonHelper.CreateUserPathIfDontExist();
+            Size size;
+            using (var form = Create<VspFormPollDataViewSettings>(ArchiveViewSettings(), PollDataTypeEnum.Integral))
             {
-                var unit = MeasureUnitHelper.GetDefaultMeasureUnitForView(entry.Value);
-                if (unit != null)
-                    settings.MeasureUnits[entry.Key] = unit;
+                form.Show();
+                Application.DoEvents();
+                form.Size = size = new Size(form.Width == 600 ? 620 : 600, 470);
+                form.Close();
             }
-            OpenAndClose<VspFormPollDataViewSettings>(settings, PollDataTypeEnum.Integral);
+            using (var form = Create<VspFormPollDataViewSettings>(ArchiveViewSettings(), PollDataTypeEnum.Integral))
+            {
+                form.Show();
+                Application.DoEvents();
+                Assert.Equal(size, form.Size);
+                form.Close();
+            }
         }
     }
 }

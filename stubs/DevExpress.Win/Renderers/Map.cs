@@ -162,8 +162,8 @@ namespace DevExpress.XtraMap
 
 	public class CapabilitiesRespondedEventArgs : EventArgs
 	{
-		public CapabilitiesRespondedEventArgs(IList<string> layers) { Layers = layers; }
-		public IList<string> Layers { get; }
+		public CapabilitiesRespondedEventArgs(IList<WmsLayer> layers) { Layers = layers; }
+		public IList<WmsLayer> Layers { get; }
 	}
 
 	public class WmsLayerInfo
@@ -256,6 +256,7 @@ namespace DevExpress.XtraMap
 		public string Name { get; set; }
 		public bool Visible { get; set; } = true;
 		public MapControl Map { get; internal set; }
+		public MapDataAdapterBase Data { get; set; }
 	}
 
 	public class ImageLayer : LayerBase
@@ -274,7 +275,6 @@ namespace DevExpress.XtraMap
 
 	public class VectorItemsLayer : MapItemsLayerBase
 	{
-		public MapDataAdapterBase Data { get; set; }
 		public DistanceBasedClusterer Clusterer { get; set; }
 	}
 

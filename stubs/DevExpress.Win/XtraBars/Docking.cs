@@ -288,7 +288,7 @@ namespace DevExpress.XtraBars.Ribbon
 		public DefaultBoolean ShowDisplayOptionsMenuButton { get; set; }
 		public event RibbonCustomizationMenuEventHandler ShowCustomizationMenu;
 		public DefaultBoolean ShowApplicationButton { get; set; }
-		public bool DrawGroupCaptions { get; set; }
+		public DefaultBoolean DrawGroupCaptions { get; set; }
 		public bool AllowMinimizeRibbon { get; set; }
 		public RibbonControlStyle RibbonStyle { get; set; }
 		public bool Minimized { get; set; }

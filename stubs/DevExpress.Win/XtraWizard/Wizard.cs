@@ -16,7 +16,10 @@ namespace DevExpress.XtraWizard
 	public class BaseWizardPage : Panel
 	{
 		bool allowNext = true, allowBack = true, allowFinish, allowCancel = true, pageVisible = true;
-		public BaseWizardPage() { Visible = false; }
+		public BaseWizardPage() { base.Visible = false; }
+		/// <summary>Whether the page takes part in the wizard (the wizard shows its current page itself).</summary>
+		public new bool Visible { get => PageVisible; set => PageVisible = value; }
+		internal void SetShown(bool shown) => base.Visible = shown;
 		public WizardControl Owner => Parent as WizardControl;
 		public bool AllowNext { get => allowNext; set { allowNext = value; Owner?.UpdateButtons(); } }
 		public bool AllowBack { get => allowBack; set { allowBack = value; Owner?.UpdateButtons(); } }
@@ -24,6 +27,14 @@ namespace DevExpress.XtraWizard
 		public bool AllowCancel { get => allowCancel; set { allowCancel = value; Owner?.UpdateButtons(); } }
 		public bool PageVisible { get => pageVisible; set { pageVisible = value; Owner?.UpdateButtons(); } }
 		public event WizardPageValidatingEventHandler PageValidating;
+		/// <summary>Raised when the page is about to be shown.</summary>
+		public event EventHandler PageInit;
+		/// <summary>Raised when the wizard moves forward off the page.</summary>
+		public event EventHandler PageCommit;
+		/// <summary>Raised when the wizard moves back off the page.</summary>
+		public event EventHandler PageRollback;
+		internal void RaisePageInit() => PageInit?.Invoke(this, EventArgs.Empty);
+		internal void RaiseLeave(Direction direction) => (direction == Direction.Forward ? PageCommit : PageRollback)?.Invoke(this, EventArgs.Empty);
 		internal bool Validate(Direction direction)
 		{
 			var e = new WizardPageValidatingEventArgs(direction);
@@ -95,7 +106,7 @@ namespace DevExpress.XtraWizard
 			Pages = new WizardPageCollection(this);
 			buttonBar.Controls.AddRange(new Control[] { back, next, cancel, help });
 			help.Text = "Справка";
-			help.Click += (s, e) => HelpClick?.Invoke(this, EventArgs.Empty);
+			help.Click += (s, e) => HelpClick?.Invoke(this, new WizardButtonClickEventArgs(selected));
 			buttonBar.Resize += (s, e) => LayoutButtons();
 			Controls.Add(host);
 			Controls.Add(title);
@@ -129,6 +140,7 @@ namespace DevExpress.XtraWizard
 				var changing = new WizardPageChangingEventArgs(prev, value, direction);
 				SelectedPageChanging?.Invoke(this, changing);
 				if (changing.Cancel) return;
+				prev?.RaiseLeave(direction);
 				ShowPage(changing.Page ?? value);
 				SelectedPageChanged?.Invoke(this, new WizardPageChangedEventArgs(prev, selected, direction));
 			}
@@ -138,7 +150,7 @@ namespace DevExpress.XtraWizard
 		public event WizardCommandButtonClickEventHandler PrevClick;
 		public event CancelEventHandler FinishClick;
 		public event CancelEventHandler CancelClick;
-		public event EventHandler HelpClick;
+		public event WizardButtonClickEventHandler HelpClick;
 		public event WizardPageChangedEventHandler SelectedPageChanged;
 		public event WizardPageChangingEventHandler SelectedPageChanging;
 		public event WizardCustomizeCommandButtonsEventHandler CustomizeCommandButtons;
@@ -159,7 +171,8 @@ namespace DevExpress.XtraWizard
 
 		void ShowPage(BaseWizardPage page)
 		{
-			foreach (var p in Pages) p.Visible = p == page;
+			page.RaisePageInit();
+			foreach (var p in Pages) p.SetShown(p == page);
 			selected = page;
 			title.Text = page.Text;
 			UpdateButtons();
@@ -258,6 +271,7 @@ namespace DevExpress.XtraWizard
 	}
 	public delegate void WizardCommandButtonClickEventHandler(object sender, WizardCommandButtonClickEventArgs e);
 	public class WizardButtonClickEventArgs : WizardCommandButtonClickEventArgs { public WizardButtonClickEventArgs(BaseWizardPage page) : base(page) { } }
+	public delegate void WizardButtonClickEventHandler(object sender, WizardButtonClickEventArgs e);
 
 	public class WizardPageChangedEventArgs : EventArgs
 	{

@@ -1,0 +1,170 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using DevExpress.Xpo;
+using DevExpress.Xpo.DB;
+using Npgsql;
+using ObvaTo.Data;
+using ObvaTo.Data.SpDef;
+using ObvaTo.External;
+using ObvaTo.Services;
+using ObvaTo.Services.Clients;
+using ObvaTo.Update;
+
+namespace ObvaTo.Forms.Tests
+{
+    /// <summary>
+    /// The desktop client's surroundings: a database made by the setup code (024 SyncBase) with this server's
+    /// node and a known admin password, the application service (018, built beside the tests) started as a
+    /// program on 127.0.0.1, and VspClient.Default signed in as the client program does after its sign-in form.
+    /// </summary>
+    public sealed class ClientEnvironment : IDisposable
+    {
+        public const string AdminPassword = "obvato";
+
+        private readonly string root = Path.Combine(Path.GetTempPath(), "obvato-client-" + Guid.NewGuid().ToString("N"));
+        private readonly string serverConnectionString;
+        private readonly DataSourceConfiguration dataSource;
+        private readonly StringBuilder output = new StringBuilder();
+        private Process service;
+        private static bool initialized;
+
+        public ClientEnvironment()
+        {
+            var builder = new NpgsqlConnectionStringBuilder(Environment.GetEnvironmentVariable("OBVATO_TEST_PG") ?? "Host=127.0.0.1;Port=5432;Username=postgres;Password=postgres");
+            dataSource = new DataSourceConfiguration { Provider = "Postgres", Server = builder.Host, Port = builder.Port, Database = "obvato_forms_" + Guid.NewGuid().ToString("N"), User = builder.Username, Password = builder.Password };
+            builder.Pooling = false;
+            builder.Database = "postgres";
+            serverConnectionString = builder.ConnectionString;
+            Run("CREATE DATABASE \"" + dataSource.Database + "\"");
+            try
+            {
+                Start();
+            }
+            catch
+            {
+                Dispose();
+                throw;
+            }
+        }
+
+        private void Start()
+        {
+            var instanceId = Guid.NewGuid();
+            int appServicePort = FreePort();
+            // The client program's start (008 Program), once per process.
+            lock (typeof(ClientEnvironment))
+                if (!initialized)
+                {
+                    InitHelperOfData.Init();
+                    InitHelperOfForms.Init(true);
+                    VspContentClasses.RegisterClasses();
+                    VspExternalGlobal.RegisterClasses();
+                    initialized = true;
+                }
+            Directory.CreateDirectory(VspGlobal.GetPath(VspPathEnum.DataPath, root));
+            var syncBase = new SyncBase { WorkType = SetupWorkType.Install, progressInfo = new ProgressInfo(), DataSource = dataSource, SqlIsSource = false };
+            syncBase.Sync(new SyncTask { ProjectPath = VspGlobal.GetPath(VspPathEnum.DataPath, root), DBVersionOld = null, DBVersionNew = VspGlobal.DatabaseVersion });
+            int systemNodeId;
+            using (var provider = (IVspProvider)VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(dataSource), AutoCreateOption.SchemaAlreadyExists, true))
+            using (var dataLayer = VspSimpleDataLayer.Create(VspDataHelper.XpoDictionary, provider))
+            using (var uow = new UnitOfWork(dataLayer))
+            {
+                var node = new DbSystemNode(uow) { Name = "test", Guid = instanceId.ToString("D"), InternalAddress = "127.0.0.1", ApplicationServicePort = appServicePort, TransportServicePort = FreePort() };
+                uow.Query<DbUser>().Single(u => u.Name == "admin").Password = CryptHelper.GetHashFromString(AdminPassword);
+                // The setup program stores the product version after the update (025 MainForm.3); the services check it.
+                (uow.Query<DbSystemProperty>().FirstOrDefault(p => p.Name == "Product.Version") ?? new DbSystemProperty(uow) { Name = "Product.Version" }).Value = VspCommonHelper.GetVersionText(VspGlobal.ProductVersion, 2);
+                uow.CommitChanges();
+                systemNodeId = node.Id;
+            }
+
+            // The service program runs from a folder of its own holding its settings files (its own files copied,
+            // the rest linked), as an installation has them beside the program.
+            var program = typeof(ClientEnvironment).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().Single(a => a.Key == "AppService").Value;
+            var bin = Path.GetDirectoryName(program);
+            var dir = Path.Combine(root, "AppService");
+            var installPath = Path.Combine(root, "install");
+            Directory.CreateDirectory(dir);
+            Directory.CreateDirectory(installPath);
+            foreach (var file in Directory.GetFiles(bin).Where(f => !f.EndsWith(".cfg")))
+            {
+                if (Path.GetFileName(file).StartsWith(Path.GetFileNameWithoutExtension(program) + "."))
+                    File.Copy(file, Path.Combine(dir, Path.GetFileName(file)));
+                else
+                    Process.Start("ln", "-s \"" + file + "\" \"" + Path.Combine(dir, Path.GetFileName(file)) + "\"").WaitForExit();
+            }
+            foreach (var sub in Directory.GetDirectories(bin))
+                Process.Start("ln", "-s \"" + sub + "\" \"" + Path.Combine(dir, Path.GetFileName(sub)) + "\"").WaitForExit();
+            File.WriteAllText(Path.Combine(dir, "RegistrySettings.cfg"),
+                "<?xml version=\"1.0\" encoding=\"utf-8\"?><RegistrySettings><ProductVersion>1.0.0.0</ProductVersion><LogLevel>3</LogLevel><InstanceId>" + instanceId.ToString("D") + "</InstanceId>" +
+                "<InternalFlags></InternalFlags><InstallPath>" + installPath + "</InstallPath><InstallComponents>4305</InstallComponents></RegistrySettings>");
+            File.WriteAllText(Path.Combine(dir, "VspServerConfiguration.cfg"),
+                "<?xml version=\"1.0\" encoding=\"utf-8\"?><VspServerConfiguration Version=\"1.0\"><DataSource><Provider>Postgres</Provider><Server>" + dataSource.Server + "</Server><Port>" + dataSource.Port + "</Port>" +
+                "<UseSSL>false</UseSSL><Database>" + dataSource.Database + "</Database><User>" + dataSource.User + "</User><PasswordNoCrypt>" + dataSource.Password + "</PasswordNoCrypt></DataSource>" +
+                "<SystemNode><Id>" + systemNodeId + "</Id></SystemNode><Network><ApplicationServicePort>" + appServicePort + "</ApplicationServicePort><DataServicePort>" + FreePort() + "</DataServicePort>" +
+                "<TransportServicePort>" + FreePort() + "</TransportServicePort><TransportServiceAssvPort>" + FreePort() + "</TransportServiceAssvPort><OpcServicePort>" + FreePort() + "</OpcServicePort>" +
+                "<OpcServiceClientPort>" + FreePort() + "</OpcServiceClientPort><LoRaUplinkPort>" + FreePort() + "</LoRaUplinkPort></Network></VspServerConfiguration>");
+
+            service = new Process { StartInfo = new ProcessStartInfo("dotnet", Path.GetFileName(program)) { WorkingDirectory = dir, UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true } };
+            service.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
+            service.ErrorDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
+            service.Start();
+            service.BeginOutputReadLine();
+            service.BeginErrorReadLine();
+
+            // The client signs in as its sign-in form does; the service opens its database in the background,
+            // so the sign-in is repeated until it answers.
+            var settings = new VspClientConnectionSettings { Address = "127.0.0.1", Port = appServicePort, ConnectTimeOut = 10, User = "admin", Password = CryptHelper.GetHashFromString(AdminPassword) };
+            var until = DateTime.UtcNow.AddSeconds(60);
+            VspClientConnectResult result;
+            while ((result = VspClient.Default.Connect(settings, CancellationToken.None, true)).Error != null && DateTime.UtcNow < until && !service.HasExited)
+                Thread.Sleep(500);
+            if (result.Error != null)
+                lock (output)
+                    throw new InvalidOperationException("The client did not sign in: " + result.Error.Message + Environment.NewLine + output, result.Error);
+            // The main window loads the user's objects and statuses when it starts (as 010's FormMain does).
+            StatusInfo.Default.Init(CancellationToken.None, true);
+        }
+
+        private void Run(string sql)
+        {
+            using (var connection = new NpgsqlConnection(serverConnectionString))
+            {
+                connection.Open();
+                using (var command = new NpgsqlCommand(sql, connection))
+                    command.ExecuteNonQuery();
+            }
+        }
+
+        private static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        public void Dispose()
+        {
+            StatusInfo.Default.Dispose();
+            VspClient.Default.Disconnect();
+            if (service != null && !service.HasExited)
+            {
+                service.Kill();
+                service.WaitForExit();
+            }
+            NpgsqlConnection.ClearAllPools();
+            Run("DROP DATABASE IF EXISTS \"" + dataSource.Database + "\" WITH (FORCE)");
+            // rm removes the links, not what they point to.
+            Process.Start("rm", "-rf \"" + root + "\"").WaitForExit();
+        }
+    }
+}

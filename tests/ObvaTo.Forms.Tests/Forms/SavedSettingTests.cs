@@ -1,0 +1,63 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using DevExpress.Xpo;
+using DevExpress.XtraEditors;
+using ObvaTo.Data;
+using ObvaTo.Data.SpDef;
+using ObvaTo.Services.Clients;
+using Xunit;
+
+namespace ObvaTo.Forms.Tests
+{
+    /// <summary>A setting entered in its screen over the signed-in client, saved, and shown again by the same screen.</summary>
+    [Collection("Client")]
+    public class SavedSettingTests : IClassFixture<ClientEnvironment>
+    {
+        private static T Control<T>(Form form, string name) => (T)form.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+
+        private static VspFormCustomProperty Open(VspFormReasonTypeEnum reason, params object[] objects)
+        {
+            Exception error = null;
+            VspFormErrorEventHandler handler = (s, e) => error = e.Error;
+            VspFormManager.CatchError += handler;
+            try
+            {
+                var result = VspFormManager.CreateForm<VspFormCustomProperty>(null, VspFormShowTypeEnum.Alone, reason, objects);
+                Assert.Null(error);
+                result.Form.Show();
+                Application.DoEvents();
+                return result.Form;
+            }
+            finally
+            {
+                VspFormManager.CatchError -= handler;
+            }
+        }
+
+        [Fact]
+        public void CustomPropertySavedInItsScreenOpensAgain()
+        {
+            using (var form = Open(VspFormReasonTypeEnum.New))
+            {
+                Control<TextEdit>(form, "textName").Text = "Номер договора";
+                Control<TextEdit>(form, "textCode").Text = "CONTRACT";
+                Control<ImageComboBoxEdit>(form, "comboDataType").EditValue = CustomPropertyTypeEnum.Integer;
+                Control<CheckEdit>(form, "checkEquip").Checked = true;
+                Control<SimpleButton>(form, "butOk").PerformClick();
+                Assert.False(form.Visible);
+            }
+
+            using (var session = VspClient.Default.CreateUnitOfWork(false))
+            using (var form = Open(VspFormReasonTypeEnum.Modify, session.Query<DbCustomProperty>().Single(p => p.Code == "CONTRACT")))
+            {
+                Assert.Equal("Номер договора", Control<TextEdit>(form, "textName").Text);
+                Assert.Equal(CustomPropertyTypeEnum.Integer, Control<ImageComboBoxEdit>(form, "comboDataType").EditValue);
+                Assert.True(Control<CheckEdit>(form, "checkEquip").Checked);
+                Assert.False(Control<CheckEdit>(form, "checkMeasureScheme").Checked);
+                form.Close();
+            }
+        }
+    }
+}
