@@ -652,7 +652,6 @@ namespace ObvaTo.Adapters.Modem
 						lockTicket.Object.NewLine = "\r";
 						lockTicket.Object.DtrEnable = true;
 						lockTicket.Object.RtsEnable = true;
-						lockTicket.Object.ReceivedBytesThreshold = 1;
 					}
 					lockTicket.Object.BaudRate = serialPortSpeed;
 
@@ -740,8 +739,8 @@ namespace ObvaTo.Adapters.Modem
 				return -1;
 			}
 
-			var result = this.asReader.ProcessRequestAck(serialPort, System.Text.Encoding.ASCII.GetBytes(retLine), timeout, null, AsReaderWaitAckEnum.ByTimeout, true);
-			if (result.Error != ErrorEnum.NoError)
+			var result = this.asReader.ProcessRequestAck(serialPort, System.Text.Encoding.ASCII.GetBytes(retLine), timeout, null, AsReaderWaitAckEnum.ModemResponse, true);
+			if (result.Error != ErrorEnum.Ok)
 			{
 				DevExpress.XtraEditors.XtraMessageBox.Show(this, "Ошибка обмена. Проверьте подключение модема.", VspFormManager.AppCaptionName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
 				responses = null;

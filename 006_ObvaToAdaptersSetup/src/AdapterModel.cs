@@ -200,7 +200,7 @@ namespace ObvaTo.Adapters.Setup
         /// <summary>
         /// Проверяет, что нет версии у модели.
         /// </summary>
-        internal bool IsNoVersion() => AdapterType == AssvDeviceTypeEnum.None ||
+        internal bool IsNoVersion() => AdapterType == AssvDeviceTypeEnum.Unknown ||
             VersionParts == null || VersionParts.Count < 4 || VersionParts.All(c => c == 0);
 
         /// <summary>

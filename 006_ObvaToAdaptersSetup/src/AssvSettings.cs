@@ -248,8 +248,8 @@ namespace ObvaTo.Adapters.Setup
 					settings.AdapterPassword = StringHelper.StringFromBytes(866, spSettings.sPassword.TakeWhile(c => c != 0).ToArray());
 					settings.Pin1 = StringHelper.StringFromBytes(866, spSettings.sPin.TakeWhile(c => c != 0).ToArray());
 
-					// Only zero maps to RTC. Every other value is treated as GPRS.
-					settings.CommunicationType = spSettings.iGSM == 0 ? AssvCommunicationTypeEnum.RTC : AssvCommunicationTypeEnum.GPRS;
+					// Only zero maps to CSD. Every other value is treated as GPRS.
+					settings.CommunicationType = spSettings.iGSM == 0 ? AssvCommunicationTypeEnum.CSD : AssvCommunicationTypeEnum.GPRS;
 
 					settings.IpAddress = new IPAddress(spSettings.IpAddress);
 

@@ -20,7 +20,7 @@ namespace ObvaTo.Adapters.Setup
         {
             string name = "SocketBag";
 
-            this.SocketBag = new LockObject<Socket>(name: ref name);
+            this.SocketBag = new LockObject<Socket>(name);
 
             // Replies arrive in chunks of at most InputBufferSize (2048) bytes; each chunk is
             // appended to InputStream, which keeps growing across replies.
@@ -302,6 +302,21 @@ namespace ObvaTo.Adapters.Setup
         internal ClientSocketResponseEventArgs(MemoryStream stream)
         {
             this.Stream = stream;
+        }
+    }
+
+    internal static class SocketExtensions
+    {
+        /// <summary>
+        /// TCP keep-alive, times in seconds.
+        /// </summary>
+        internal static void SetKeepAlive(this Socket socket, bool on, uint keepAliveTime, uint keepAliveInterval)
+        {
+            var values = new byte[12];
+            BitConverter.GetBytes(on ? 1u : 0u).CopyTo(values, 0);
+            BitConverter.GetBytes(keepAliveTime * 1000).CopyTo(values, 4);
+            BitConverter.GetBytes(keepAliveInterval * 1000).CopyTo(values, 8);
+            socket.IOControl(IOControlCode.KeepAliveValues, values, null);
         }
     }
 }

@@ -10,9 +10,7 @@ using System.Windows.Forms;
 using DevExpress.Utils;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
-using DevExpress.XtraEditors.Customization;
 using DevExpress.XtraEditors.Repository;
-using DevExpress.XtraFilterEditor;
 using DevExpress.XtraTab;
 using ObvaTo.Data;
 using ObvaTo.Forms;
@@ -21,7 +19,7 @@ namespace ObvaTo.Adapters.Setup
 {
     public partial class FormMain
     {
-        private void UpdateGridLog(AsSettings asSettings, DialCom dialCom)
+        private void UpdateGridLog(AsSettings asSettings = null, DialCom dialCom = null)
         {
             this.tabLog.BeginLoadData();
             this.tabLog.Clear();
@@ -393,7 +391,7 @@ namespace ObvaTo.Adapters.Setup
 
         private void simpleButton3_Click(object sender, EventArgs e)
         {
-            var fileName = this.GetFileNameFromDialog(this.InitPathOfLogs, true);
+            var fileName = this.GetFileNameFromDialog(InitPathOfLogs, true);
             if (StringHelper.IsNullOrEmpty(fileName)) return;
             try
             {

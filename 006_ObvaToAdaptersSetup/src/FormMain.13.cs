@@ -17,7 +17,6 @@ using ObvaTo.Data;
 using ObvaTo.Drivers;
 using ObvaTo.Forms;
 using ObvaTo.Services;
-using ObvaTo.Statistic;
 
 namespace ObvaTo.Adapters.Setup
 {
@@ -32,79 +31,6 @@ namespace ObvaTo.Adapters.Setup
         private void InitializeComponentPart4()
         {         
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(FormMain));
-            this.countersComboUnits2 = new DevExpress.XtraEditors.ComboBoxEdit();
-            this.countersTextStart2 = new DevExpress.XtraEditors.TextEdit();
-            this.countersTextWeight2 = new DevExpress.XtraEditors.TextEdit();
-            this.countersTextCurrent2 = new DevExpress.XtraEditors.TextEdit();
-            this.countersCheckEditReset2 = new DevExpress.XtraEditors.CheckEdit();
-            this.countersCheckEdit2 = new DevExpress.XtraEditors.CheckEdit();
-            this.labelControl57 = new DevExpress.XtraEditors.LabelControl();
-            this.labelControl58 = new DevExpress.XtraEditors.LabelControl();
-            this.labelControl59 = new DevExpress.XtraEditors.LabelControl();
-            this.labelControl60 = new DevExpress.XtraEditors.LabelControl();
-            this.groupControl17 = new DevExpress.XtraEditors.GroupControl();
-            this.countersComboUnits4 = new DevExpress.XtraEditors.ComboBoxEdit();
-            this.countersTextStart4 = new DevExpress.XtraEditors.TextEdit();
-            this.countersTextWeight4 = new DevExpress.XtraEditors.TextEdit();
-            this.countersTextCurrent4 = new DevExpress.XtraEditors.TextEdit();
-            this.countersCheckEditReset4 = new DevExpress.XtraEditors.CheckEdit();
-            this.countersCheckEdit4 = new DevExpress.XtraEditors.CheckEdit();
-            this.labelControl65 = new DevExpress.XtraEditors.LabelControl();
-            this.labelControl66 = new DevExpress.XtraEditors.LabelControl();
-            this.labelControl67 = new DevExpress.XtraEditors.LabelControl();
-            this.labelControl68 = new DevExpress.XtraEditors.LabelControl();
-            this.groupControl16 = new DevExpress.XtraEditors.GroupControl();
-            this.countersComboUnits3 = new DevExpress.XtraEditors.ComboBoxEdit();
-            this.countersTextStart3 = new DevExpress.XtraEditors.TextEdit();
-            this.countersTextWeight3 = new DevExpress.XtraEditors.TextEdit();
-            this.countersTextCurrent3 = new DevExpress.XtraEditors.TextEdit();
-            this.countersCheckEditReset3 = new DevExpress.XtraEditors.CheckEdit();
-            this.countersCheckEdit3 = new DevExpress.XtraEditors.CheckEdit();
-            this.labelControl61 = new DevExpress.XtraEditors.LabelControl();
-            this.labelControl62 = new DevExpress.XtraEditors.LabelControl();
-            this.labelControl63 = new DevExpress.XtraEditors.LabelControl();
-            this.labelControl64 = new DevExpress.XtraEditors.LabelControl();
-            this.groupControl14 = new DevExpress.XtraEditors.GroupControl();
-            this.countersComboUnits1 = new DevExpress.XtraEditors.ComboBoxEdit();
-            this.countersTextStart1 = new DevExpress.XtraEditors.TextEdit();
-            this.countersTextWeight1 = new DevExpress.XtraEditors.TextEdit();
-            this.countersTextCurrent1 = new DevExpress.XtraEditors.TextEdit();
-            this.countersCheckEditReset1 = new DevExpress.XtraEditors.CheckEdit();
-            this.countersCheckEdit1 = new DevExpress.XtraEditors.CheckEdit();
-            this.labelControl56 = new DevExpress.XtraEditors.LabelControl();
-            this.labelControl55 = new DevExpress.XtraEditors.LabelControl();
-            this.labelControl54 = new DevExpress.XtraEditors.LabelControl();
-            this.labelControl53 = new DevExpress.XtraEditors.LabelControl();
-            ((System.ComponentModel.ISupportInitialize)(this.countersComboUnits2.Properties)).BeginInit();
-            ((System.ComponentModel.ISupportInitialize)(this.countersTextStart2.Properties)).BeginInit();
-            ((System.ComponentModel.ISupportInitialize)(this.countersTextWeight2.Properties)).BeginInit();
-            ((System.ComponentModel.ISupportInitialize)(this.countersTextCurrent2.Properties)).BeginInit();
-            ((System.ComponentModel.ISupportInitialize)(this.countersCheckEditReset2.Properties)).BeginInit();
-            ((System.ComponentModel.ISupportInitialize)(this.countersCheckEdit2.Properties)).BeginInit();
-            ((System.ComponentModel.ISupportInitialize)(this.groupControl17)).BeginInit();
-            this.groupControl17.SuspendLayout();
-            ((System.ComponentModel.ISupportInitialize)(this.countersComboUnits4.Properties)).BeginInit();
-            ((System.ComponentModel.ISupportInitialize)(this.countersTextStart4.Properties)).BeginInit();
-            ((System.ComponentModel.ISupportInitialize)(this.countersTextWeight4.Properties)).BeginInit();
-            ((System.ComponentModel.ISupportInitialize)(this.countersTextCurrent4.Properties)).BeginInit();
-            ((System.ComponentModel.ISupportInitialize)(this.countersCheckEditReset4.Properties)).BeginInit();
-            ((System.ComponentModel.ISupportInitialize)(this.countersCheckEdit4.Properties)).BeginInit();
-            ((System.ComponentModel.ISupportInitialize)(this.groupControl16)).BeginInit();
-            this.groupControl16.SuspendLayout();
-            ((System.ComponentModel.ISupportInitialize)(this.countersComboUnits3.Properties)).BeginInit();
-            ((System.ComponentModel.ISupportInitialize)(this.countersTextStart3.Properties)).BeginInit();
-            ((System.ComponentModel.ISupportInitialize)(this.countersTextWeight3.Properties)).BeginInit();
-            ((System.ComponentModel.ISupportInitialize)(this.countersTextCurrent3.Properties)).BeginInit();
-            ((System.ComponentModel.ISupportInitialize)(this.countersCheckEditReset3.Properties)).BeginInit();
-            ((System.ComponentModel.ISupportInitialize)(this.countersCheckEdit3.Properties)).BeginInit();
-            ((System.ComponentModel.ISupportInitialize)(this.groupControl14)).BeginInit();
-            this.groupControl14.SuspendLayout();
-            ((System.ComponentModel.ISupportInitialize)(this.countersComboUnits1.Properties)).BeginInit();
-            ((System.ComponentModel.ISupportInitialize)(this.countersTextStart1.Properties)).BeginInit();
-            ((System.ComponentModel.ISupportInitialize)(this.countersTextWeight1.Properties)).BeginInit();
-            ((System.ComponentModel.ISupportInitialize)(this.countersTextCurrent1.Properties)).BeginInit();
-            ((System.ComponentModel.ISupportInitialize)(this.countersCheckEditReset1.Properties)).BeginInit();
-            ((System.ComponentModel.ISupportInitialize)(this.countersCheckEdit1.Properties)).BeginInit();
             // 
             // countersComboUnits2
             // 
@@ -808,8 +734,8 @@ namespace ObvaTo.Adapters.Setup
             // 
             this.workerSerialPorts.Priority = System.Threading.ThreadPriority.Normal;
             this.workerSerialPorts.ThreadName = null;
-            this.workerSerialPorts.Work += new ObvaTo.Forms.VspThread.VspThreadWorkHandler(this.workerSerialPorts_Work);
-            this.workerSerialPorts.ProgressChanged += new ObvaTo.Forms.VspThread.VspThreadProgressChangedHandler(this.workerSerialPorts_ProgressChanged);
+            this.workerSerialPorts.Work += new ObvaTo.VspThread.VspThreadWorkHandler(this.workerSerialPorts_Work);
+            this.workerSerialPorts.ProgressChanged += new ObvaTo.VspThread.VspThreadProgressChangedHandler(this.workerSerialPorts_ProgressChanged);
             // 
             // FormMain
             // 

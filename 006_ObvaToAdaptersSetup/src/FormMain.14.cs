@@ -9,7 +9,6 @@ using DevExpress.XtraEditors.DXErrorProvider;
 using DevExpress.XtraEditors.Mask;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid.Columns;
-using DevExpress.XtraGrid.Views.Layout.Events;
 using ObvaTo.Forms;
 using ObvaTo.Data;
 using System.Windows.Forms;
@@ -29,7 +28,7 @@ namespace ObvaTo.Adapters.Setup
 		/// Device types this form treats as configurable adapters; a type not listed here is not
 		/// covered by this check.
 		/// </summary>
-		static readonly AssvDeviceTypeEnum[] AllowAdapterTypes = new AssvDeviceTypeEnum[] { AssvDeviceTypeEnum.ASEV, AssvDeviceTypeEnum.KPDR_ASEV, AssvDeviceTypeEnum.ASSV2 };
+		static readonly AssvDeviceTypeEnum[] AllowAdapterTypes = new AssvDeviceTypeEnum[] { AssvDeviceTypeEnum.Asev, AssvDeviceTypeEnum.KPDR_ASEV, AssvDeviceTypeEnum.Assv2 };
 
 		/// <summary>
 		/// The text box is enabled only while the Ethernet callers group is enabled and the limit

@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using DevExpress.Data;
 using DevExpress.Data.Filtering;
 using DevExpress.XtraBars;
-using DevExpress.XtraBars.Docking2010.Customization;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid;

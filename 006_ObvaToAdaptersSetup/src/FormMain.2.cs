@@ -9,6 +9,7 @@ using DevExpress.Utils;
 using DevExpress.XtraBars;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
+using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Views.Grid;
 
@@ -52,7 +53,7 @@ namespace ObvaTo.Adapters.Setup
 
             tabAdapterEvents = new DataTable();
             // Number is the primary key, so every event number can appear only once per table.
-            tcAdapterNumber  = tabAdapterEvents.AddColumn("Number", typeof(int), pk: true);
+            tcAdapterNumber  = tabAdapterEvents.AddColumn("Number", typeof(int), PrimaryKey: true);
             tcAdapterV       = tabAdapterEvents.AddColumn("V", typeof(string));
             tcAdapterU       = tabAdapterEvents.AddColumn("U", typeof(string));
             tcAdapterS       = tabAdapterEvents.AddColumn("S", typeof(string));
@@ -64,7 +65,7 @@ namespace ObvaTo.Adapters.Setup
             tabAdapterEvents.RowChanged += tabEvents_RowChanged;
 
             tabEquipEvents = new DataTable();
-            tcEquipNumber  = tabEquipEvents.AddColumn("Number", typeof(int), pk: true);
+            tcEquipNumber  = tabEquipEvents.AddColumn("Number", typeof(int), PrimaryKey: true);
             tcEquipV       = tabEquipEvents.AddColumn("V", typeof(string));
             tcEquipU       = tabEquipEvents.AddColumn("U", typeof(string));
             tcEquipS       = tabEquipEvents.AddColumn("S", typeof(string));
@@ -73,7 +74,7 @@ namespace ObvaTo.Adapters.Setup
             tabEquipEvents.RowChanged += tabEvents_RowChanged;
 
             tabLog = new DataTable();
-            tcLogNumber    = tabLog.AddColumn("Number", typeof(int), pk: true);
+            tcLogNumber    = tabLog.AddColumn("Number", typeof(int), PrimaryKey: true);
             tcLogIndicator = tabLog.AddColumn("Indicator", typeof(string));
             tcLogText      = tabLog.AddColumn("Text", typeof(string));
             tcLogText2     = tabLog.AddColumn("Text2", typeof(string));
@@ -196,20 +197,20 @@ namespace ObvaTo.Adapters.Setup
                 for (int j = 0; j < AssvCountersCheckEditEditors.Count; j++)
                 {
                     if (MeasureUnitHelper.MeasureUnitsNameView.ContainsKey(integralMeasureUnits[i].Name) &&
-                        integralMeasureUnits[i].Group.Type == MeasureUnitGroupTypeEnum.Heat)
+                        integralMeasureUnits[i].Group.Type == MeasureUnitGroupTypeEnum.ThermalEnergy)
                     {
                         AssvCountersCheckEditEditors[j].Item5.Properties.Items.Add(
-                            $"{integralMeasureUnits[i].Name} (тепло)", integralMeasureUnits[i].Type);
+                            $"{integralMeasureUnits[i].Name} (тепло)", integralMeasureUnits[i].Type, -1);
                     }
                     else if (MeasureUnitHelper.MeasureUnitsNameView.ContainsKey(integralMeasureUnits[i].Name) &&
-                        integralMeasureUnits[i].Group.Type == MeasureUnitGroupTypeEnum.Electric)
+                        integralMeasureUnits[i].Group.Type == MeasureUnitGroupTypeEnum.ElectricEnergyActive)
                     {
                         AssvCountersCheckEditEditors[j].Item5.Properties.Items.Add(
-                            $"{integralMeasureUnits[i].Name} (электр.)", integralMeasureUnits[i].Type);
+                            $"{integralMeasureUnits[i].Name} (электр.)", integralMeasureUnits[i].Type, -1);
                     }
                     else
                     {
-                        AssvCountersCheckEditEditors[j].Item5.Properties.Items.Add(integralMeasureUnits[i].Name, integralMeasureUnits[i].Type);
+                        AssvCountersCheckEditEditors[j].Item5.Properties.Items.Add(integralMeasureUnits[i].Name, integralMeasureUnits[i].Type, -1);
                     }
                 }
             }
@@ -436,7 +437,7 @@ namespace ObvaTo.Adapters.Setup
         private AssvDeviceTypeEnum GetSelectedAdapterType()
         {
             // Returns UNKNOWN when nothing is selected or the value is not an adapter type.
-            return (barEditAdapterTypes.EditValue is AssvDeviceTypeEnum v) ? v : AssvDeviceTypeEnum.UNKNOWN;
+            return (barEditAdapterTypes.EditValue is AssvDeviceTypeEnum v) ? v : AssvDeviceTypeEnum.Unknown;
         }
 
         private bool SetSelectedAdapterType(AssvDeviceTypeEnum adapterType)

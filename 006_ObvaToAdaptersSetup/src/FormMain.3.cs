@@ -189,7 +189,7 @@ public partial class FormMain : VspForm
     /// Code 1 becomes "0" for low signals on Alarm/Normal and "X" otherwise. Any other code becomes
     /// "1" for low signals and "X" for the rest. With no array, every cell is "-".
     /// </summary>
-    private void UpdateAdapterEvents(AssvDeviceTypeEnum adapterType, int[,]? externSignals, AssvCommunicationTypeEnum? communicationType)
+    private void UpdateAdapterEvents(AssvDeviceTypeEnum adapterType, int[,]? externSignals = null, AssvCommunicationTypeEnum? communicationType = null)
     {
         try
         {
@@ -406,18 +406,18 @@ public partial class FormMain : VspForm
     {
         // The port name is normalised before it is stored. A null value is stored when no port is
         // selected.
-        FormConfiguration.SetSettingValue(nameof(SerialPortName),
+        FormConfiguration.SetSettingValue("SerialPortName",
             barEditSerialPorts.EditValue is string portName ? SerialPortHelper.GetSerialPortName(portName) : null);
 
         var adapterType = GetSelectedAdapterType();
         // An Unknown type removes the stored key rather than saving Unknown.
         if (adapterType != AssvDeviceTypeEnum.Unknown)
         {
-            FormConfiguration.SetSettingValue(nameof(AdapterType), (int) adapterType);
+            FormConfiguration.SetSettingValue("AdapterType", (int) adapterType);
         }
         else
         {
-            FormConfiguration.Settings.Remove(nameof(AdapterType));
+            FormConfiguration.Settings.Remove("AdapterType");
         }
 
         // Stored init paths that are no longer in InitPaths are dropped first, then the current
@@ -431,11 +431,11 @@ public partial class FormMain : VspForm
 
     private void barOpenUserPath_ItemClick(object sender, ItemClickEventArgs e)
     {
-        this.ShowFileExplorer(VspPathStoreEnum.User);
+        VspFormCommonHelper.ShowFileExplorer(this, VspPathStoreEnum.User);
     }
     private void barOpenCommonPath_ItemClick(object sender, ItemClickEventArgs e)
     {
-        this.ShowFileExplorer(VspPathStoreEnum.CommonData);
+        VspFormCommonHelper.ShowFileExplorer(this, VspPathStoreEnum.CommonData);
     }
 
     private void barEditSerialPorts_EditValueChanged(object sender, EventArgs e)
@@ -444,7 +444,7 @@ public partial class FormMain : VspForm
 
     private void barHelpInfo_ItemClick(object sender, ItemClickEventArgs e)
     {
-        this.OpenForm<VspFormAbout>(VspFormShowTypeEnum.ShowModal, VspFormReasonTypeEnum.ShowHelp, this);
+        VspFormManager.OpenForm<VspFormAbout>(this, VspFormShowTypeEnum.ShowModal, VspFormReasonTypeEnum.ShowHelp, this);
     }
     private void barHelpSp_ItemClick(object sender, ItemClickEventArgs e)
     {
@@ -454,19 +454,19 @@ public partial class FormMain : VspForm
     {
         string fileName = VspUtils.NormalizePath(VspGlobal.GetPath(VspPathEnum.Help, VspPathStoreEnum.Common), true) +
             "ObvaTo.Adapters.Assv.chm";
-        this.ShowChmHelp(fileName);
+        VspFormCommonHelper.ShowChmHelp(this, fileName);
     }
     private void barHelpAssvWithOutDB9_ItemClick(object sender, ItemClickEventArgs e)
     {
         string fileName = VspUtils.NormalizePath(VspGlobal.GetPath(VspPathEnum.Help, VspPathStoreEnum.Common), true) +
             "ObvaTo.Adapters.Assv.Old.chm";
-        this.ShowChmHelp(fileName);
+        VspFormCommonHelper.ShowChmHelp(this, fileName);
     }
     private void barHelpAsev_ItemClick(object sender, ItemClickEventArgs e)
     {
         string fileName = VspUtils.NormalizePath(VspGlobal.GetPath(VspPathEnum.Help, VspPathStoreEnum.Common), true) +
             "ObvaTo.Adapters.Asev.chm";
-        this.ShowChmHelp(fileName);
+        VspFormCommonHelper.ShowChmHelp(this, fileName);
     }
     private void barHelpWeb_ItemClick(object sender, ItemClickEventArgs e)
     {
@@ -697,7 +697,7 @@ public partial class FormMain : VspForm
         var errorCode = GetAdapterSettings(dialCom, out var asSettings);
         // The log is updated before the error check, so it also reflects reads that failed.
         UpdateGridLog(asSettings, dialCom);
-        if (errorCode != ErrorEnum.ES_Ok)
+        if (errorCode != ErrorEnum.Ok)
         {
             XtraMessageBox.Show(this, errorCode.GetDescriptionWithDot(), VspFormManager.AppCaptionName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
             return;

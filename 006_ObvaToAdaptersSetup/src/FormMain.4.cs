@@ -12,8 +12,7 @@ using System.Windows.Forms;
 using ObvaTo.Adapters.Setup.Properties;
 using ObvaTo.Data;
 using ObvaTo.Drivers;
-using ObvaTo.Drivers.PingServers;
-using ObvaTo.Drivers.Protocols;
+using static ObvaTo.Drivers.Protocols;
 using ObvaTo.Forms;
 using ObvaTo.Services;
 
@@ -333,7 +332,7 @@ namespace ObvaTo.Adapters.Setup
 
 			// The flag is true only when StartData is set and firmware is part of this write.
 			ErrorEnum setAdapterSettingsResult = SetAdapterSettings(dc, asSettings, Program.StartData != null && needWriteKernel, workInfoParts);
-			if (setAdapterSettingsResult != ErrorEnum.Success)
+			if (setAdapterSettingsResult != ErrorEnum.Ok)
 			{
 				XtraMessageBox.Show(this, VspCommonHelper.GetDescriptionWithDot(setAdapterSettingsResult), VspFormManager.AppCaptionName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
 				return;

@@ -15,13 +15,11 @@ using DevExpress.Utils;
 using DevExpress.Utils.Menu;
 using DevExpress.Utils.Svg;
 using DevExpress.XtraBars;
-using DevExpress.XtraBars.Commands;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
-using DevExpress.XtraGrid.Registrator;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 using DevExpress.XtraTab;
@@ -181,7 +179,7 @@ namespace ObvaTo.Adapters.Setup {
             // Settings are merged into the read buffers before WriteEepromGetParts copies the
             // SysPar slice out of them.
             ErrorEnum error = this.SetAdapterSettings(dialCom, asSettings, false, null);
-            if (error != ErrorEnum.E_00_OK) {
+            if (error != ErrorEnum.Ok) {
                 XtraMessageBox.Show(this, error.GetDescriptionWithDot(), VspFormManager.AppCaptionName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return;
             }
@@ -269,7 +267,7 @@ namespace ObvaTo.Adapters.Setup {
 
         /// <summary>
         /// Returns true when the caller must stop. Any result other than a completion event
-        /// carrying ErrorEnum.E_00_OK counts as a failure and is shown to the user.
+        /// carrying ErrorEnum.Ok counts as a failure and is shown to the user.
         /// </summary>
         private bool ProcessResult(object res) {
             if (res is VspThreadCompleteEventArgs) {
@@ -282,7 +280,7 @@ namespace ObvaTo.Adapters.Setup {
 
                 if (((VspThreadCompleteEventArgs) res).Result is ErrorEnum) {
                     var error = (ErrorEnum) ((VspThreadCompleteEventArgs) res).Result;
-                    if (error != ErrorEnum.E_00_OK) {
+                    if (error != ErrorEnum.Ok) {
                         XtraMessageBox.Show(this, error.GetDescriptionWithDot(), VspFormManager.AppCaptionName, MessageBoxButtons.OK, error == ErrorEnum.WorkCancelled ? MessageBoxIcon.Information : MessageBoxIcon.Warning);
                         return true;
                     }
@@ -343,7 +341,7 @@ namespace ObvaTo.Adapters.Setup {
 
                 // Link tests always open the port at 9600. Other work uses PortSpeed, or 38400
                 // when none is set.
-                var portSpeed = (wi.WorkType == WorkTypeEnum.TestRS232 || wi.WorkType == WorkTypeEnum.TestRS485) ? ComPortSpeedEnum.ri9600 : wi.PortSpeed ?? ComPortSpeedEnum.ri38400;
+                var portSpeed = (wi.WorkType == WorkTypeEnum.TestRS232 || wi.WorkType == WorkTypeEnum.TestRS485) ? ComPortSpeedEnum.s9600 : wi.PortSpeed ?? ComPortSpeedEnum.s38400;
 
                 // Up to three attempts to open the port, with 1000 ms waited after each failed
                 // attempt.
@@ -369,7 +367,7 @@ namespace ObvaTo.Adapters.Setup {
                 }
 
                 wi.AssvReader.ClosePort(sp);
-                wi.DialCom.SetError(e, ErrorEnum.E_00_OK);
+                wi.DialCom.SetError(e, ErrorEnum.Ok);
             } catch (Exception ex) {
                 if (VspCommonHelper.IsCancelException(ex))
                     wi.DialCom.SetError(e, ErrorEnum.WorkCancelled);

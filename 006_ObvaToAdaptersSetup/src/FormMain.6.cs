@@ -416,7 +416,7 @@ namespace ObvaTo.Adapters.Setup
                     }
                 }
 
-                return ErrorEnum.NONE;
+                return ErrorEnum.Ok;
             }
             else if (dialCom.model != null && dialCom.model.AdapterType.HasAnyAsev())
             {
@@ -537,7 +537,7 @@ namespace ObvaTo.Adapters.Setup
                 asevSettings.DopBlock = (sysPar.MaskSet & 0x10) > 0;
                 GetAdapterSettingsMask(dialCom, asSettings, sysPar.MaskInv, sysPar.MaskSet, 
                     sysPar.MaskClear, sysPar.MaskSms, eepromDrv.pBitMask);
-                return ErrorEnum.NONE;
+                return ErrorEnum.Ok;
             }
 
             // A null model, or a type in neither family, returns no settings.

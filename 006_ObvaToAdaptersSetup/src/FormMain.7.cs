@@ -14,11 +14,9 @@ using DevExpress.XtraEditors.Controls;
 using Microsoft.Extensions.Logging;
 using ObvaTo.Data;
 using ObvaTo.Drivers;
-using ObvaTo.Drivers.Transport;
 using ObvaTo.Drivers.ObvaTo3;
 using ObvaTo.Forms;
 using ObvaTo.Services;
-using ObvaTo.Speaker;
 
 namespace ObvaTo.Adapters.Setup
 {

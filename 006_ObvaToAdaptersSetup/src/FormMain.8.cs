@@ -7,19 +7,16 @@ using DevExpress.XtraGrid.Columns;
 using ObvaTo.Adapters;
 using ObvaTo.Adapters.Setup;
 using ObvaTo.Data;
-using ObvaTo.Data.AssvSettings;
-using ObvaTo.Data.EquipSettings;
 using ObvaTo.Drivers;
 using ObvaTo.Forms;
 using ObvaTo.Services;
-using Day = ObvaTo.Data.EquipSettings.Day;
 
 namespace ObvaTo.Adapters.Setup
 {
     public partial class FormMain : VspForm
     {
         // ReSharper disable once CognitiveComplexity
-        private void LoadAdapterSettings(AsSettings asSettings, DialCom dialCom, bool allowChangeAdapterType)
+        private void LoadAdapterSettings(AsSettings asSettings, DialCom dialCom, bool allowChangeAdapterType = false)
         {
             #region Составные настройки драйвера и диагностика
 

@@ -28,7 +28,7 @@ public partial class FormMain
     {
         var adapterType = GetSelectedAdapterType();
 
-        if (bNeedCheck && adapterType == AssvDeviceTypeEnum.None)
+        if (bNeedCheck && adapterType == AssvDeviceTypeEnum.Unknown)
         {
             asSettings = null;
             return new ValidateDataResult(textAdapterId, "Необходимо выбрать тип адаптера.", MessageBoxIcon.Exclamation);

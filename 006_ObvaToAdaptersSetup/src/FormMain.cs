@@ -17,7 +17,7 @@ using ObvaTo.Services;
 
 namespace ObvaTo.Adapters.Setup
 {
-    public partial class FormMain : MisarenForm
+    public partial class FormMain : VspForm
     {
         #region Private constants
         /// <summary>
@@ -249,10 +249,10 @@ namespace ObvaTo.Adapters.Setup
         private XtraTabPage pageControl;
         private GroupControl groupControl11;
         private CheckEdit checkControl;
-        private MisarenGridControl gridAdapterEvents;
+        private VspGridControl gridAdapterEvents;
         private GridView gridViewAdapterEvents;
         private CheckEdit checkDopBlock;
-        private MisarenGridControl gridEquipEvents;
+        private VspGridControl gridEquipEvents;
         private GridView gridViewEquipEvents;
         private LabelControl labelControl48;
         private LabelControl labelControl47;
@@ -283,7 +283,7 @@ namespace ObvaTo.Adapters.Setup
         private GroupControl groupControl13;
         private GroupControl groupControl12;
         private SimpleButton simpleButton3;
-        private MisarenGridControl gridLog;
+        private VspGridControl gridLog;
         private GridView gridViewLog;
         private GridColumn colLogNumber;
         private GridColumn colLogPosition;
@@ -397,7 +397,7 @@ namespace ObvaTo.Adapters.Setup
         private BarButtonItem barMenuTest485;
         private BarButtonItem barMenuTestTcp;
         private BarButtonItem barMenuTestPing;
-        private MisarenThread workerSerialPorts;
+        private VspThread workerSerialPorts;
         private PanelControl panelControl1;
 
         #endregion // Designer fields

@@ -19,7 +19,7 @@ namespace ObvaTo.Adapters.Setup
         {
             string name = "SocketBag";
 
-            this.SocketBag = new LockObject<Socket>(name: ref name);
+            this.SocketBag = new LockObject<Socket>(name);
         }
 
         /// <summary>
@@ -122,6 +122,16 @@ namespace ObvaTo.Adapters.Setup
                     }
                 }
             }
+        }
+    }
+
+    internal class ListenSocketAcceptEventArgs : EventArgs
+    {
+        internal Socket Socket { get; private set; }
+
+        internal ListenSocketAcceptEventArgs(Socket socket)
+        {
+            Socket = socket;
         }
     }
 }

@@ -329,4 +329,30 @@ namespace ObvaTo.Adapters.Setup
         [MarshalAs(UnmanagedType.ByValArray, SizeConst = 4)]
         internal double[] m_CurrentValue;
     }
+
+    /// <summary>
+    /// Столбцы таблицы событий адаптера: В (установка), У (сброс), С (SMS/GPRS), как их пишет GetAdapterSettingsMask.
+    /// </summary>
+    internal enum AssvEventNumEnum
+    {
+        AlarmBit  = 0,
+        NormalBit = 1,
+        NoAnsBit  = 2,
+    }
+
+    /// <summary>
+    /// Последний из входов 0..3, у которых маски инверсии (значения '0'/'1').
+    /// </summary>
+    internal enum AssvLowSignalNumEnum
+    {
+        Tr = 3,
+    }
+
+    /// <summary>
+    /// Резервный вход 4 (его маска пропускается, см. GetAdapterSettingsMask); номер взят по этому пропуску, код его не называет.
+    /// </summary>
+    internal enum AssvReserveSignalNumEnum
+    {
+        Cnt = 4,
+    }
 }

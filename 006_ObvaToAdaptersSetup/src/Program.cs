@@ -1,4 +1,3 @@
-using DevExpress.Utils.Controls;
 using DevExpress.XtraEditors;
 using System;
 using System.Configuration;
@@ -93,7 +92,7 @@ namespace ObvaTo.Adapters.Setup
 				// XML connection settings. Without that text, local defaults on port 5511 are
 				// used.
 				if (param != null && param.Length > 9)
-					connectionSettings = VspContent.FromXml<VspClientConnectionSettings>(CryptHelper.DeCrypt(param.Substring(9)));
+					connectionSettings = VspContent.FromXml<VspClientConnectionSettings>(System.Xml.Linq.XElement.Parse(CryptHelper.DeCrypt(param.Substring(9))));
 				else
 				{
 					connectionSettings = new VspClientConnectionSettings();
