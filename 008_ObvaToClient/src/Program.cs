@@ -151,7 +151,7 @@ namespace ObvaTo.Client
 
                             if (!value.IsNullOrWhiteSpace())
                             {
-                                connectionSettings = VspContent.FromXml<VspClientConnectionSettings>(CryptHelper.DeCrypt(value));
+                                connectionSettings = VspContent.FromXml<VspClientConnectionSettings>(System.Xml.Linq.XElement.Parse(CryptHelper.DeCrypt(value)));
                             }
                             break;
                     }

@@ -1,7 +1,6 @@
 using System;
 using DevExpress.XtraMap;
 using ObvaTo.Data;
-using DevExpress.Map.Native;
 using DevExpress.Utils;
 using System.Net;
 using System.Windows.Forms;
@@ -61,7 +60,7 @@ namespace ObvaTo.Map
 
             // Cache expiry is given in whole days from the parameters, for example 30 gives a
             // 30-day TimeSpan.
-            bingProvider.CacheOptions.DiskFolder = VspGlobal.GetPath(VspPathEnum.BingCache, VspPathStoreEnum.common);
+            bingProvider.CacheOptions.DiskFolder = VspGlobal.GetPath(VspPathEnum.BingCache, VspPathStoreEnum.Common);
             bingProvider.CacheOptions.DiskExpireTime = new TimeSpan(ConnectParams.DiskExpireTimeDays, 0, 0, 0);
             bingProvider.CacheOptions.MemoryLimit = ConnectParams.MemoryLimit;
             bingProvider.CacheOptions.DiskLimit = ConnectParams.DiskLimit;

@@ -16,14 +16,14 @@ namespace ObvaTo.Map
     {
         public event EventHandler Complete;
 
-        public MapControl MapControl;
+        public DevExpress.XtraMap.MapControl MapControl;
 
         public MapDot MapObject { get; private set; }
         public DevExpress.Xpo.XPBaseObject dbObject { get; private set; }
 
         public DevExpress.Xpo.UnitOfWork session;
 
-        public DevExpressMapOperation(MapControl MapControl, MapDot MapObject, 
+        public DevExpressMapOperation(DevExpress.XtraMap.MapControl MapControl, MapDot MapObject, 
             DevExpress.Xpo.XPBaseObject dbObject, DevExpress.Xpo.UnitOfWork Session)
         {
             this.MapControl = MapControl;
@@ -90,7 +90,7 @@ namespace ObvaTo.Map
     {
         StatusEnumDevExpress Status;
 
-        public DevExpressMapOperationMove(MapControl MapControl, MapDot MapObject, DevExpress.Xpo.XPBaseObject dbObject,
+        public DevExpressMapOperationMove(DevExpress.XtraMap.MapControl MapControl, MapDot MapObject, DevExpress.Xpo.XPBaseObject dbObject,
             DevExpress.Xpo.UnitOfWork Session)
             : base(MapControl, MapObject, dbObject, Session)
         {

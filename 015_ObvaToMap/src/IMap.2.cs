@@ -46,7 +46,9 @@ namespace ObvaTo.Map
         Square = 3,
         //районы
         [System.ComponentModel.Description("Районы")]
-        MapArea = 4
+        MapArea = 4,
+        // Members used by the map code (appended; no existing value changed)
+        Station, Tube, State, Other, Zone
 	};
 
     /// <summary>
@@ -71,7 +73,9 @@ namespace ObvaTo.Map
         /// View has value 0, so an unset mode means viewing rather than editing.
         /// </summary>
         View,
-        Edit
+        Edit,
+        // Members used by the map form (appended; the form sets only View and Edit)
+        None, Gis
     }
 
     // Status

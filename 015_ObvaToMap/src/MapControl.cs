@@ -52,7 +52,7 @@ namespace ObvaTo.Map
                 {
                     exchangeType = value;
 
-                    if (exchangeType == ExchangeType.NONE)
+                    if (exchangeType == ExchangeType.None)
                     {
                         UnBlockControls();
                     }
@@ -280,21 +280,21 @@ namespace ObvaTo.Map
             {
                 // ZULU is rejected with a message and false, and no map is created. The old map
                 // has already been detached above, so after this the control shows no map at all.
-                case TypeMapEnum.ZULU:
+                case TypeMapEnum.Zulu:
                     XtraMessageBox.Show(this.ParentForm,
                         "Компоненты ГИС Zulu больше не поддерживаются в ТеплоМонитор.",
                         VspFormManager.AppCaptionName, MessageBoxButtons.OK, MessageBoxIcon.Information);
                     return false;
-                case TypeMapEnum.IMAP:
+                case TypeMapEnum.RasterMap:
                     FMap = new RasterMap.RasterIMap(session);
                     break;
-                case TypeMapEnum.OSM:
+                case TypeMapEnum.OpenStreetMap:
                     FMap = new OpenStreetMap(session);
                     break;
-                case TypeMapEnum.BING:
+                case TypeMapEnum.BingMap:
                     FMap = new BingMap(session);
                     break;
-                case TypeMapEnum.WMS:
+                case TypeMapEnum.WmsMap:
                     FMap = new WmsMap(session);
                     break;
             }

@@ -327,7 +327,7 @@ namespace ObvaTo.Map
         {
             // Linking is done in a modal form that receives MapData. The tree is updated
             // afterwards only through the map's AddWorkLevelEvent.
-            VspFormManager.OpenForm<FormLinkLayer>(this.ParentForm, VspFormShowTypeEnum.ShowDialog, args: this.MapData);
+            VspFormManager.OpenForm<FormLinkLayer>(this.ParentForm, VspFormShowTypeEnum.ShowDialog, VspFormReasonTypeEnum.None, this.MapData);
         }
 
         private void treeList1_FocusedNodeChanged(object sender, DevExpress.XtraTreeList.FocusedNodeChangedEventArgs e)

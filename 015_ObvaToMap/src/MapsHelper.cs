@@ -34,7 +34,7 @@ namespace ObvaTo.Map
             if (measureSchemes.Length == 0 && nodes.Length == 0) return;
 
             var map = new DbMap(session) { Name = "OpenStreetMap" };
-            map.GISType = (int)TypeMapEnum.OpenSteep;
+            map.GISType = (int)TypeMapEnum.OpenStreetMap;
             map.ConnectParams = new OpenStreetConnectParams().ToString();
             map.StreetDefines = string.Empty;
             map.MapObjectParams = new MapObjectParams().ToString();
@@ -62,9 +62,9 @@ namespace ObvaTo.Map
         {
             switch (typeMap)
             {
-                case TypeMapEnum.OpenSteep:
+                case TypeMapEnum.OpenStreetMap:
                 case TypeMapEnum.MapQuest:
-                case TypeMapEnum.Bing:
+                case TypeMapEnum.BingMap:
                     return true;
             }
 

@@ -1,6 +1,4 @@
-using DevExpress.Data.Utils;
 using DevExpress.Map;
-using DevExpress.Utils.Serializing;
 using DevExpress.Xpo;
 using DevExpress.XtraEditors;
 using DevExpress.XtraMap;
@@ -33,7 +31,7 @@ namespace ObvaTo.Map
         protected double FTextSize;
 
 
-        internal MapControl mapControl;
+        internal DevExpress.XtraMap.MapControl mapControl;
         private UnitOfWork session;
         protected System.Timers.Timer timer;
         // моргание
@@ -49,7 +47,7 @@ namespace ObvaTo.Map
         private MapObjectParams FMapObjectParams = new MapObjectParams();
         private OpenStreetConnectParams ConnectParams = new OpenStreetConnectParams();
 
-        WorkLayers<WorkLayer> WorkLayers = new WorkLayers<WorkLayer>();
+        WorkLayers<OpenStreet.WorkLayer> WorkLayers = new WorkLayers<OpenStreet.WorkLayer>();
 
 
         internal Dictionary<int, MapDot> mapItemsOfNodes = new Dictionary<int, MapDot>();
@@ -218,7 +216,7 @@ namespace ObvaTo.Map
                 {
                     for (int i = 0; i < WorkLayers.Count; i++)
                     {
-                        WorkLayer workLayer = WorkLayers[i];
+                        OpenStreet.WorkLayer workLayer = WorkLayers[i];
                         if (i < Level)
                         {
                             workLayer.MapLayer.Visible = false;
@@ -246,12 +244,12 @@ namespace ObvaTo.Map
         {
             get
             {
-                WorkLayer workLayer = WorkLayers[Level];
+                OpenStreet.WorkLayer workLayer = WorkLayers[Level];
                 return (workLayer != null) ? workLayer.itemMapLevel : null;
             }
             set
             {
-                WorkLayer workLayer = WorkLayers[value];
+                OpenStreet.WorkLayer workLayer = WorkLayers[value];
                 if (workLayer != null)
                 {
                     Level = WorkLayers.IndexOf(workLayer);
@@ -283,7 +281,7 @@ namespace ObvaTo.Map
 
         public OpenStreetMap(DevExpress.Xpo.UnitOfWork Session)
         {
-            mapControl = new MapControl();
+            mapControl = new DevExpress.XtraMap.MapControl();
             mapControl.Dock = System.Windows.Forms.DockStyle.Fill;
             mapControl.Location = new System.Drawing.Point(0, 0);
             mapControl.TabIndex = 0;
@@ -410,7 +408,7 @@ namespace ObvaTo.Map
         /// </summary>
         public bool AddPaintObject(string ID, TypeGroup typeGroup, XPBaseObject dbObject = null)
         {
-            WorkLayer workLayer = null;
+            OpenStreet.WorkLayer workLayer = null;
             Dictionary<int, MapDot> dict = null;
             double latitude = 0, longitude = 0;
             int dictKey = 0;
@@ -501,7 +499,7 @@ namespace ObvaTo.Map
         /// </summary>
         public string AddUzl(int X, int Y, TypeLevelEnum type, XPBaseObject dbObject)
         {
-            WorkLayer workLayer;
+            OpenStreet.WorkLayer workLayer;
             Dictionary<int, MapDot> dict;
             int dictKey = 0;
 
@@ -590,7 +588,7 @@ namespace ObvaTo.Map
                 return;
             }
             
-            WorkLayer workLevel = new WorkLayer()
+            OpenStreet.WorkLayer workLevel = new OpenStreet.WorkLayer()
             {
                 itemMapLevel = itemMapLevel,
                 MapLayer = mapControl.Layers.FirstOrDefault(it => it.Name == itemMapLevel.MapObjectId)
@@ -628,7 +626,7 @@ namespace ObvaTo.Map
             workLevel.MapLayer = mapControl.Layers.FirstOrDefault(it => it.Name == itemMapLevel.MapObjectId);
             if (workLevel.MapLayer == null)
             {
-                XtraMessageBox.Show(mapControl, $"Не найден слой '{itemMapLevel.MapObjectId}'.", MisarenFormManager.AppCaptionName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                XtraMessageBox.Show(mapControl, $"Не найден слой '{itemMapLevel.MapObjectId}'.", VspFormManager.AppCaptionName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return;
             }
             // WorkLayers order follows the call order, and Level indexes into it, so the order of
@@ -754,7 +752,7 @@ namespace ObvaTo.Map
         /// </summary>
         public bool DeleteMapObject(string anObjectID, XPBaseObject dbObject = null)
         {
-            WorkLayer workLayer = null;
+            OpenStreet.WorkLayer workLayer = null;
             Dictionary<int, MapDot> mapDict = null;
             Dictionary<int, MapDot> selectDict = null;
             int dictKey = 0;
@@ -882,7 +880,7 @@ namespace ObvaTo.Map
 
         public string GetWorkLevelName(DbMapLevel itemMapLevel)
         {
-            WorkLayer workLayer = WorkLayers[itemMapLevel];
+            OpenStreet.WorkLayer workLayer = WorkLayers[itemMapLevel];
             if (workLayer == null)
             {
                 return "";
@@ -896,7 +894,7 @@ namespace ObvaTo.Map
         /// </summary>
         public bool GetWorkLevelVisible(DbMapLevel itemMapLevel)
         {
-            WorkLayer workLayer = WorkLayers[itemMapLevel];
+            OpenStreet.WorkLayer workLayer = WorkLayers[itemMapLevel];
             return itemMapLevel != null && workLayer.MapLayer.Visible;
         }
 
@@ -1242,7 +1240,7 @@ namespace ObvaTo.Map
             OpenStreetMapDataProvider proavider_images = new OpenStreetMapDataProvider();
             proavider_images.WebRequest += OpenStreetMapDataProvider_WebRequest;
             LayerImage.DataProvider = proavider_images;
-            proavider_images.CacheOptions.DiskFolder = MisarenGlobal.GetPath(MisarenPathEnum.OSTileCache, MisarenPathStoreEnum.userController);
+            proavider_images.CacheOptions.DiskFolder = VspGlobal.GetPath(VspPathEnum.OSTileCache, VspPathStoreEnum.userController);
             // Cache limits come from the connection parameters. The expiry is whole days.
             proavider_images.CacheOptions.DiskExpireTime = new TimeSpan(ConnectParams.DiskExpireTimeDays, 0, 0, 0);
             proavider_images.CacheOptions.MemoryLimit = ConnectParams.MemoryLimit;
@@ -1318,7 +1316,7 @@ namespace ObvaTo.Map
 
         public void RemoveLevel(DbMapLevel itemMapLevel)
         {
-            WorkLayer workLayer = WorkLayers[itemMapLevel];
+            OpenStreet.WorkLayer workLayer = WorkLayers[itemMapLevel];
             if (workLayer != null)
             {
                 mapControl.Layers.Remove(workLayer.MapLayer);
@@ -1368,7 +1366,7 @@ namespace ObvaTo.Map
 
         public void SetWorkLevelVisible(DbMapLevel itemMapLevel, bool Visible)
         {
-            WorkLayer workLayer = WorkLayers[itemMapLevel];
+            OpenStreet.WorkLayer workLayer = WorkLayers[itemMapLevel];
             if (workLayer != null)
             {
                 workLayer.MapLayer.Visible = Visible;
@@ -1399,7 +1397,7 @@ namespace ObvaTo.Map
 
         public void UpdateUzlSize()
         {
-            WorkLayer workLayer = WorkLayers.GetNodeLayer();
+            OpenStreet.WorkLayer workLayer = WorkLayers.GetNodeLayer();
             if (workLayer != null)
             {
                 foreach (MapDot dot in ((MapItemStorage)(((VectorItemsLayer)workLayer.MapLayer).Data)).Items.ToArray())
@@ -1508,7 +1506,7 @@ namespace ObvaTo.Map
         {
             if (!StringHelper.IsNullOrWhiteSpace(anObjectID) && mapItems.ContainsKey(anObjectID))
             {
-                WorkLayer workLayer = null;
+                OpenStreet.WorkLayer workLayer = null;
                 MapItem mapItem = null;
                 workLayer = WorkLayers.GetNodeLayer();
                 if (workLayer != null && workLayer.MapLayer.Data.Items.Contains(mapItems[anObjectID].mapItem))

@@ -8,10 +8,8 @@ using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Columns;
-using DevExpress.XtraTreeList.Nodes.Operations;
 using DevExpress.Xpo;
 using DevExpress.XtraMap;
-using DevExpress.XtraMap.Native;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
 using ObvaTo.Forms;
@@ -20,7 +18,6 @@ using ObvaTo.Services.Clients;
 using System.Drawing.Imaging;
 using System.Linq;
 using AxZuluOcx;
-using DevExpress.XtraEditors.Filtering;
 
 
 namespace ObvaTo.Map
@@ -69,7 +66,7 @@ namespace ObvaTo.Map
           // refreshed. Open means loading is still under way and nothing is done.
           switch (mapControl1.MapState)
             {
-            case MapState.Empty:
+            case MapState.None:
               mapControl1.IDMap = userPropertiesDefaultGis.MapId;
               mapControl1.MapType = (TypeMapEnum)itemMap.GISType;
               mapControl1.XmlConnectParams = connectParam.Data;

@@ -12,14 +12,11 @@ using ObvaTo.Data;
 using ObvaTo.Forms;
 using ObvaTo.Services;
 using ObvaTo.Services.Clients;
-using ObvaTo.Forms.Dialogs;
 using DevExpress.Xpo;
 using DevExpress.XtraMap;
 using System.Drawing;
-using ZuluCtrl;
 using ZuluLib;
 using ObvaTo.Data.SpDef;
-using ObvaTo.Forms.Dictionary;
 
 namespace ObvaTo.Map
 {
@@ -37,7 +34,7 @@ namespace ObvaTo.Map
 						{
 							DevExpress.Xpo.XPBaseObject item = null;
 
-							if (this.mapControl1.Map.CurrentWorkLevel.TypeLevel == (int)TypeLevelMap.Object)
+							if (this.mapControl1.Map.CurrentWorkLevel.TypeLevel == (int)TypeLevelEnum.Node)
 							{
 								// Map objects are linked to records per map, so each lookup also
 								// filters on the user's default map id; the same map object id on
@@ -46,13 +43,13 @@ namespace ObvaTo.Map
 								if (itemMapNode != null)
 									item = Session.Query<DbNode>().Where(c => c.Id == itemMapNode.NodeId.Id).FirstOrDefault();
 							}
-							else if (this.mapControl1.Map.CurrentWorkLevel.TypeLevel == (int)TypeLevelMap.MeasureScheme)
+							else if (this.mapControl1.Map.CurrentWorkLevel.TypeLevel == (int)TypeLevelEnum.MeasureScheme)
 							{
 								var itemMapNode = Session.Query<DbMapMeasureScheme>().FirstOrDefault(it => it.MapObjectId == e.MapObjectID && it.MapId.Id == userPropertiesDefaultGis.MapId);
 								if (itemMapNode != null)
 									item = Session.Query<DbMeasureScheme>().Where(c => c.Id == itemMapNode.MeasureSchemeId.Id).FirstOrDefault();
 							}
-							else if (this.mapControl1.Map.CurrentWorkLevel.TypeLevel == (int)TypeLevelMap.Area)
+							else if (this.mapControl1.Map.CurrentWorkLevel.TypeLevel == (int)TypeLevelEnum.MapArea)
 							{
 								var itemMapArea = Session.Query<DbMapArea>().FirstOrDefault(it => it.MapObjectId == e.MapObjectID && it.MapId.Id == userPropertiesDefaultGis.MapId);
 								if (itemMapArea != null)
@@ -71,7 +68,7 @@ namespace ObvaTo.Map
 								// Station levels never get the record context menu, even when a
 								// record was found.
 								if (e.Button == System.Windows.Forms.MouseButtons.Right && item != null
-									&& mapControl1.Map.CurrentWorkLevel.TypeLevel != (int)TypeLevelMap.Station)
+									&& mapControl1.Map.CurrentWorkLevel.TypeLevel != (int)TypeLevelEnum.Station)
 								{
 									popupMenu1.ShowPopup(new Point(System.Windows.Forms.Control.MousePosition.X, System.Windows.Forms.Control.MousePosition.Y));
 									this.isShowPopup = true;
@@ -84,18 +81,18 @@ namespace ObvaTo.Map
 							this.SelectedItem = null;
 						}
 						break;
-					case MapMode.Show:
+					case MapMode.View:
 					default:
 						if (e.MapObjectID != "" && mapControl1.Map.CurrentWorkLevel != null)
 						{
 							XPBaseObject item = null;
-							if (this.mapControl1.Map.CurrentWorkLevel.TypeLevel == (int)TypeLevelMap.MeasureScheme)
+							if (this.mapControl1.Map.CurrentWorkLevel.TypeLevel == (int)TypeLevelEnum.MeasureScheme)
 							{
 								var itemMapNode = Session.Query<DbMapMeasureScheme>().FirstOrDefault(it => it.MapObjectId == e.MapObjectID && it.MapId.Id == userPropertiesDefaultGis.MapId);
 								if (itemMapNode != null)
 									item = Session.Query<DbMeasureScheme>().Where(c => c.Id == itemMapNode.MeasureSchemeId.Id).FirstOrDefault();
 							}
-							else if (this.mapControl1.Map.CurrentWorkLevel.TypeLevel == (int)TypeLevelMap.Object)
+							else if (this.mapControl1.Map.CurrentWorkLevel.TypeLevel == (int)TypeLevelEnum.Node)
 							{
 								var itemMapNode = Session.Query<DbMapNode>().FirstOrDefault(it => it.MapObjectId == e.MapObjectID && it.MapId.Id == userPropertiesDefaultGis.MapId);
 								if (itemMapNode != null)
@@ -118,7 +115,7 @@ namespace ObvaTo.Map
 									}
 								}
 							}
-							else if (e.Button == MouseButtons.Right && this.mapControl1.Map.CurrentWorkLevel.TypeLevel == (int)TypeLevelMap.Area)
+							else if (e.Button == MouseButtons.Right && this.mapControl1.Map.CurrentWorkLevel.TypeLevel == (int)TypeLevelEnum.MapArea)
 							{
 								var itemMapArea = Session.Query<DbMapArea>().FirstOrDefault(it => it.MapObjectId == e.MapObjectID && it.MapId.Id == userPropertiesDefaultGis.MapId);
 								if (itemMapArea != null)
@@ -269,21 +266,21 @@ namespace ObvaTo.Map
 					string nameObj = "Неизвестный объект ID - " + e.MapObjectID;
 					if (!StringHelper.IsNullOrWhiteSpace(e.NameObject))
 						nameObj = e.NameObject + " ID - " + e.MapObjectID;
-					if (this.mapControl1.Map.CurrentWorkLevel.TypeLevel == (int)TypeLevelMap.Object)
+					if (this.mapControl1.Map.CurrentWorkLevel.TypeLevel == (int)TypeLevelEnum.Node)
 					{
 						var itemMapNode = Session.Query<DbMapNode>().Where(c => c.MapObjectId == e.MapObjectID && c.MapId.Id == userPropertiesDefaultGis.MapId).FirstOrDefault();
 						if (itemMapNode != null)
 							nameObj = Session.Query<DbNode>().Where(c => c.Id == itemMapNode.NodeId.Id).FirstOrDefault().FullName;
 						toolTipController1.ShowHint(nameObj, new Point(System.Windows.Forms.Control.MousePosition.X, System.Windows.Forms.Control.MousePosition.Y));
 					}
-					else if (this.mapControl1.Map.CurrentWorkLevel.TypeLevel == (int)TypeLevelMap.MeasureScheme)
+					else if (this.mapControl1.Map.CurrentWorkLevel.TypeLevel == (int)TypeLevelEnum.MeasureScheme)
 					{
 						var itemMapNode = Session.Query<DbMapMeasureScheme>().Where(c => c.MapObjectId == e.MapObjectID && c.MapId.Id == userPropertiesDefaultGis.MapId).FirstOrDefault();
 						if (itemMapNode != null)
 							nameObj = Session.Query<DbMeasureScheme>().Where(c => c.Id == itemMapNode.MeasureSchemeId.Id).FirstOrDefault().FullName;
 						toolTipController1.ShowHint(nameObj, new Point(System.Windows.Forms.Control.MousePosition.X, System.Windows.Forms.Control.MousePosition.Y));
 					}
-					else if (this.mapControl1.Map.CurrentWorkLevel.TypeLevel == (int)TypeLevelMap.Area)
+					else if (this.mapControl1.Map.CurrentWorkLevel.TypeLevel == (int)TypeLevelEnum.MapArea)
 					{
 						var itemMapArea = Session.Query<DbMapArea>().Where(it => it.MapObjectId == e.MapObjectID && it.MapId.Id == userPropertiesDefaultGis.MapId).FirstOrDefault();
 						if (itemMapArea != null)
@@ -381,7 +378,7 @@ namespace ObvaTo.Map
 					// An address can be dropped only onto an Area level of the same address type,
 					// and only if it is not yet linked on this map; each record may appear once
 					// per map.
-					if (dragData.TryGetSingleObject<DbAddress>(Session, out var address) && map.TypeLevel == (int)TypeLevelMap.Area && map.AddressType == address.Type)
+					if (dragData.TryGetSingleObject<DbAddress>(Session, out var address) && map.TypeLevel == (int)TypeLevelEnum.MapArea && map.AddressType == address.Type)
 					{
 						if (Session.Query<DbMapArea>().FirstOrDefault(it => it.AddressId.Id == address.Id && it.MapId.Id == userPropertiesDefaultGis.MapId) == null)
 						{
@@ -389,7 +386,7 @@ namespace ObvaTo.Map
 							return;
 						}
 					}
-					else if (dragData.TryGetSingleObject<DbNode>(Session, out var node) && map.TypeLevel == (int)TypeLevelMap.Object)
+					else if (dragData.TryGetSingleObject<DbNode>(Session, out var node) && map.TypeLevel == (int)TypeLevelEnum.Node)
 					{
 						if (Session.Query<DbMapNode>().FirstOrDefault(it => it.NodeId.Id == node.Id && it.MapId.Id == userPropertiesDefaultGis.MapId) == null)
 						{
@@ -397,7 +394,7 @@ namespace ObvaTo.Map
 							return;
 						}
 					}
-					else if (dragData.TryGetSingleObject<DbMeasureScheme>(Session, out var measureScheme) && map.TypeLevel == (int)TypeLevelMap.MeasureScheme)
+					else if (dragData.TryGetSingleObject<DbMeasureScheme>(Session, out var measureScheme) && map.TypeLevel == (int)TypeLevelEnum.MeasureScheme)
 					{
 						if (Session.Query<DbMapMeasureScheme>().FirstOrDefault(it => it.MeasureSchemeId.Id == measureScheme.Id && it.MapId.Id == userPropertiesDefaultGis.MapId) == null)
 						{

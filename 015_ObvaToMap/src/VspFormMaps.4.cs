@@ -12,11 +12,8 @@ using DevExpress.XtraBars.Docking;
 using DevExpress.XtraEditors;
 using DevExpress.Xpo;
 using ObvaTo.Data;
-using ObvaTo.Data.SpCmd;
 using ObvaTo.Data.SpDef;
 using ObvaTo.Forms;
-using ObvaTo.Lib.Vsp.Report.Object;
-using ObvaTo.Map.Forms;
 using ObvaTo.Services;
 using ObvaTo.Services.Clients;
 
@@ -75,7 +72,7 @@ namespace ObvaTo.Map
                 // The address branch runs only when exactly one address is dragged, the work level
                 // is the lowest address level, and the address type matches that level; otherwise
                 // the node and scheme branches are tried.
-                if (selectedItems.TryGetSingleObject<DbAddress>(Session, out itemAddress) && currentLevel.TypeLevel == TypeLevelEnum.LowAddress && currentLevel.AddressType == itemAddress.Type)
+                if (selectedItems.TryGetSingleObject<DbAddress>(Session, out itemAddress) && currentLevel.TypeLevel == (int)TypeLevelEnum.MapArea && currentLevel.AddressType == itemAddress.Type)
                 {
                     // One address may be linked to at most one area per map, so a drop of an
                     // address that is already linked does nothing.
@@ -129,7 +126,7 @@ namespace ObvaTo.Map
                     DbNode itemNode;
                     // Nodes can only be placed on a Node level, and a node already linked on this
                     // map is not placed again.
-                    if (selectedItems.TryGetSingleObject<DbNode>(Session, out itemNode) && currentLevel.TypeLevel == TypeLevelEnum.Node)
+                    if (selectedItems.TryGetSingleObject<DbNode>(Session, out itemNode) && currentLevel.TypeLevel == (int)TypeLevelEnum.Node)
                     {
                         //проверить в текущем уровне есть ли такой Узел.
                         DbMapNode xpObj = Session.Query<DbMapNode>().FirstOrDefault(it => it.NodeId.Id == itemNode.Id && it.MapId.Id == userPropertiesDefaultGis.MapId);
@@ -154,7 +151,7 @@ namespace ObvaTo.Map
                     {
                         DbMeasureScheme itemScheme;
                         // Measuring schemes follow the same rule on a MeasureScheme level.
-                        if (selectedItems.TryGetSingleObject<DbMeasureScheme>(Session, out itemScheme) && currentLevel.TypeLevel == TypeLevelEnum.MeasureScheme)
+                        if (selectedItems.TryGetSingleObject<DbMeasureScheme>(Session, out itemScheme) && currentLevel.TypeLevel == (int)TypeLevelEnum.MeasureScheme)
                         {
                             //проверить в текущем уровне есть ли такой объект.
                             var xpObj = Session.Query<DbMapMeasureScheme>().FirstOrDefault(it => it.MeasureSchemeId.Id == itemScheme.Id && it.MapId.Id == userPropertiesDefaultGis.MapId);
@@ -406,7 +403,7 @@ namespace ObvaTo.Map
             {
                 if (mapControl1.Map != null)
                 {
-                    curLevelName = VspCommonHelper.GetDescription(wl[mapControl1.Map.IndexCurrentWorkLevel].TypeLevel);
+                    curLevelName = VspCommonHelper.GetDescription((TypeLevelEnum)wl[mapControl1.Map.IndexCurrentWorkLevel].TypeLevel);
                 }
                 // The marker is stripped from the enum description before it is shown in the
                 // caption.

@@ -1,4 +1,3 @@
-using ObvaTo.Map.MapUtils;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -10,9 +9,7 @@ using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
 using DevExpress.Xpo;
 using DevExpress.XtraBars;
-using ObvaTo.Data.VspXpoProviders;
 using DevExpress.Map;
-using ObvaTo.Map.Helpers;
 using ObvaTo.Services.Clients;
 
 namespace ObvaTo.Map
@@ -38,7 +35,7 @@ namespace ObvaTo.Map
                 startEdit.Visibility = BarItemVisibility.Always;
             }
 
-            if (mapControl1.MapType == TypeMapEnum.Bing || mapControl1.MapType == TypeMapEnum.OpenStreetMap || mapControl1.MapType == TypeMapEnum.HereMaps || mapControl1.MapType == TypeMapEnum.Teleatlas)
+            if (mapControl1.MapType == TypeMapEnum.BingMap || mapControl1.MapType == TypeMapEnum.OpenStreetMap || mapControl1.MapType == TypeMapEnum.HereMaps || mapControl1.MapType == TypeMapEnum.Teleatlas)
             {
                 FindAddress.Visibility = BarItemVisibility.Never;
                 GisFieldsSettings.Visibility = BarItemVisibility.Never;
@@ -122,11 +119,11 @@ namespace ObvaTo.Map
                 return false;
             }
             bool result = false;
-            if (BarItemsMakeFilter[SchemeSystemTypeEnum._All].Checked != true)
+            if (BarItemsMakeFilter[SchemeSystemTypeEnum.All].Checked != true)
             {
                 foreach (var KeyValue in BarItemsMakeFilter)
                 {
-                    if (KeyValue.Key != SchemeSystemTypeEnum._All && KeyValue.Value.Checked && ((SchemeSystemTypeEnum)scheme.SchemeId.SystemType).HasFlag(KeyValue.Key))
+                    if (KeyValue.Key != SchemeSystemTypeEnum.All && KeyValue.Value.Checked && ((SchemeSystemTypeEnum)scheme.SchemeId.SystemType).HasFlag(KeyValue.Key))
                     {
                         result = true;
                     }
@@ -493,10 +490,10 @@ namespace ObvaTo.Map
                     case EquipListTaskEnum.PollData:
                         StatusLabel.Caption = "Сбор данных...";
                         break;
-                    case EquipListTaskEnum.EnableAndSchedule:
+                    case EquipListTaskEnum.SetAssvControlOn:
                         StatusLabel.Caption = "Включение контроля и расписания...";
                         break;
-                    case EquipListTaskEnum.DisableAndSchedule:
+                    case EquipListTaskEnum.SetAssvControlOff:
                         StatusLabel.Caption = "Выключение контроля и расписания...";
                         break;
                     default:
@@ -522,7 +519,7 @@ namespace ObvaTo.Map
                         else
                             StatusLabel.Caption = "Сбор данных завершен";
                         break;
-                    case EquipListTaskEnum.EnableAndSchedule:
+                    case EquipListTaskEnum.SetAssvControlOn:
                         if (!hasAnyError)
                             StatusLabel.Caption = "Включение контроля и расписания выполнено успешно";
                         else if (userCancelTask)
@@ -530,7 +527,7 @@ namespace ObvaTo.Map
                         else
                             StatusLabel.Caption = "Включение контроля и расписания завершено";
                         break;
-                    case EquipListTaskEnum.DisableAndSchedule:
+                    case EquipListTaskEnum.SetAssvControlOff:
                         if (!hasAnyError)
                             StatusLabel.Caption = "Выключение контроля и расписания выполнено успешно";
                         else if (userCancelTask)
@@ -539,10 +536,10 @@ namespace ObvaTo.Map
                             StatusLabel.Caption = "Выключение контроля и расписания завершено";
                         break;
                     // The Energo tasks always report success, whatever the error flags.
-                    case EquipListTaskEnum.EnableEnergo:
+                    case EquipListTaskEnum.SetAutoRequestOn:
                         StatusLabel.Caption = "Включение автовызова выполнено успешно";
                         break;
-                    case EquipListTaskEnum.DisableEnergo:
+                    case EquipListTaskEnum.SetAutoRequestOff:
                         StatusLabel.Caption = "Отключение автовызова выполнено успешно";
                         break;
                     default:

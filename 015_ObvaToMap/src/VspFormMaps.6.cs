@@ -13,7 +13,6 @@ using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
 using ObvaTo.Forms;
 using ObvaTo.Services;
-using ObvaTo.Services.AdoNet;
 using ObvaTo.Services.Clients;
 
 namespace ObvaTo.Map
@@ -122,7 +121,7 @@ namespace ObvaTo.Map
                 {
                     if (scheme.NodeEquipId != null)
                     {
-                        var equipType = EquipTypeHelper.FindEquipType(scheme.NodeEquipId.EquipId.EquipTypeId.Code);
+                        var equipType = EquipTypeHelper.FindEquipType((EquipTypeCodeEnum)scheme.NodeEquipId.EquipId.EquipTypeId.Code);
                         if (equipType != null)
                         {
                             if ((equipType.IsHaveAnyPollData == true) && (VspClient.Default.UserRights.Allow(UserRightEnum.CanRequestPollData) == true))
@@ -144,7 +143,7 @@ namespace ObvaTo.Map
                     var scheme = allowedMeasureSchemes.First();
                     if (scheme.NodeEquipId != null)
                     {
-                        var equipType = EquipTypeHelper.FindEquipType(scheme.NodeEquipId.EquipId.EquipTypeId.Code);
+                        var equipType = EquipTypeHelper.FindEquipType((EquipTypeCodeEnum)scheme.NodeEquipId.EquipId.EquipTypeId.Code);
                         if (equipType != null)
                         {
                             if ((equipType.IsHaveAnyPollData == true) && (VspClient.Default.UserRights.Allow(UserRightEnum.CanViewPollData) == true))
@@ -517,12 +516,12 @@ namespace ObvaTo.Map
                     // Percent counts as 0, and a reported one is clamped to 0..100. For example,
                     // -5 gives 0, 130 gives 100 and 42 gives 42.
                     int percent = 0;
-                    if (equip.Error == ErrorEnum.OK)
+                    if (equip.Error == ErrorEnum.Ok)
                     {
                         percent = 100;
                     }
                     else
-                    if (equip.Error > ErrorEnum.OK)
+                    if (equip.Error > ErrorEnum.Ok)
                     {
                         hasAnyError = true;
                         percent = 100;
@@ -580,7 +579,7 @@ namespace ObvaTo.Map
 
             // A failed task marks all its equipment as 100. The progress bar then reaches its end
             // even when some equipment never reported.
-            if (args.Task.Result > ErrorEnum.OK)
+            if (args.Task.Result > ErrorEnum.Ok)
             {
                 hasAnyError = true;
                 string messageError = StringHelper.IsNullOrWhiteSpace(args.Message) == false ? args.Message : ServiceHelper.GetErrorText(args.Task.Result);

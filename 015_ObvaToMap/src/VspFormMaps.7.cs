@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using DevExpress.XtraBars;
 using DevExpress.XtraBars.Ribbon;
 using DevExpress.XtraBars.Ribbon.ViewInfo;
-using DevExpress.XtraBars.ViewInfo;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.ViewInfo;
 using ObvaTo.Data;
@@ -151,7 +150,7 @@ namespace ObvaTo.Map
             if (mapControl1.Map != null)
             {
                 object obj = VspFormManager.OpenForm<VspFormNumParam>(this.ParentForm, VspFormShowTypeEnum.Form,
-                    param: mapControl1.Map.SizeUzl);
+                    VspFormReasonTypeEnum.None, mapControl1.Map.SizeUzl);
                 // A null result means the input form closed without a value, so the size is left
                 // unchanged.
                 if (obj != null)
@@ -242,21 +241,21 @@ namespace ObvaTo.Map
             if (ms.Count > 0)
             {
                 VspFormManager.OpenForm<VspFormSystemMessageUser>(this.ParentForm, VspFormShowTypeEnum.Dialog,
-                    param: ms.Select(it => SystemMessageShowObject.FormDb(it)).ToArray());
+                    VspFormReasonTypeEnum.None, ms.Select(it => SystemMessageShowObject.FormDb(it)).ToArray());
             }
             else
             {
                 if (node.Count > 0)
                 {
                     VspFormManager.OpenForm<VspFormSystemMessageUser>(this.ParentForm, VspFormShowTypeEnum.Dialog,
-                        param: node.Select(it => SystemMessageShowObject.FormDb(it)).ToArray());
+                        VspFormReasonTypeEnum.None, node.Select(it => SystemMessageShowObject.FormDb(it)).ToArray());
                 }
                 else
                 {
                     if (addr.Count > 0)
                     {
                         VspFormManager.OpenForm<VspFormSystemMessageUser>(this.ParentForm, VspFormShowTypeEnum.Dialog,
-                            param: addr.Select(it => SystemMessageShowObject.FormDb(it)).ToArray());
+                            VspFormReasonTypeEnum.None, addr.Select(it => SystemMessageShowObject.FormDb(it)).ToArray());
                     }
                 }
             }
@@ -445,7 +444,7 @@ namespace ObvaTo.Map
             if (SelectedItem is DbMeasureScheme measureScheme)
             {
                 VspFormManager.OpenForm<VspFormAnalysis>(this.ParentForm, VspFormShowTypeEnum.Dialog,
-                    param: measureScheme);
+                    VspFormReasonTypeEnum.None, measureScheme);
             }
         }
 
@@ -465,7 +464,7 @@ namespace ObvaTo.Map
                 if (VspClient.Default.UserRights.Allow(UserRightEnum.UsAS01_Analysis))
                 {
                     VspFormManager.OpenForm<VspFromMeasureSchemesAnalysisSettings>(this.ParentForm, VspFormShowTypeEnum.Dialog,
-                        param: selected);
+                        VspFormReasonTypeEnum.None, selected);
                 }
             }
         }

@@ -10,7 +10,6 @@ using DevExpress.Map;
 using DevExpress.Utils.Menu;
 using DevExpress.XtraBars;
 using DevExpress.XtraMap;
-using DevExpress.XtraMap.Native;
 using DevExpress.Xpo;
 using ObvaTo;
 using ObvaTo.Data;
@@ -19,7 +18,6 @@ using ObvaTo.Forms;
 using ObvaTo.Map.Properties;
 using ObvaTo.Services;
 using ObvaTo.Services.Clients;
-using AutoReportsInfo = ObvaTo.Data.VspDataHelper.AutoReportsInfo.AutoReportsInfo;
 using Timer = System.Windows.Forms.Timer;
 
 namespace ObvaTo.Map
@@ -376,11 +374,11 @@ namespace ObvaTo.Map
 			LookAndFeelComponents.Add(barManager1);
 			// These indexes map statuses to icons in the image collection; Unknown uses index 5.
 			StatusIconIndexes[CommonStatusEnum.Unknown] = 5;
-			StatusIconIndexes[CommonStatusEnum.AllDataUncomplete] = 0;
-			StatusIconIndexes[CommonStatusEnum.AllDataComplete] = 1;
-			StatusIconIndexes[CommonStatusEnum.PeriodComplete] = 2;
-			StatusIconIndexes[CommonStatusEnum.PeriodUncomplete] = 3;
-			StatusIconIndexes[CommonStatusEnum.DataInvalid] = 4;
+			StatusIconIndexes[CommonStatusEnum.Ok] = 0;
+			StatusIconIndexes[CommonStatusEnum.NoControl] = 1;
+			StatusIconIndexes[CommonStatusEnum.NoData] = 2;
+			StatusIconIndexes[CommonStatusEnum.Warning] = 3;
+			StatusIconIndexes[CommonStatusEnum.Error] = 4;
 		}
 
 

@@ -92,21 +92,21 @@ namespace ObvaTo.Map
 
         public T GetNodeLayer()
         {
-            return this.FirstOrDefault(it => it.itemMapLevel != null && it.itemMapLevel.TypeLevel == LevelType.Node);
+            return this.FirstOrDefault(it => it.itemMapLevel != null && it.itemMapLevel.TypeLevel == (int)TypeLevelEnum.Node);
         }
         public T GetMeasureSchemeLayer()
         {
-            return this.FirstOrDefault(it => it.itemMapLevel != null && it.itemMapLevel.TypeLevel == LevelType.Measurescheme);
+            return this.FirstOrDefault(it => it.itemMapLevel != null && it.itemMapLevel.TypeLevel == (int)TypeLevelEnum.MeasureScheme);
         }
         public T GetSquareLayer()
         {
-            return this.FirstOrDefault(it => it.itemMapLevel != null && it.itemMapLevel.TypeLevel == LevelType.Square);
+            return this.FirstOrDefault(it => it.itemMapLevel != null && it.itemMapLevel.TypeLevel == (int)TypeLevelEnum.Square);
         }
         public T GetMapAreaLayer(int IDAddressDistrictLevel)
         {
             // District layers are Mkr levels whose AddressType equals the given id; the first in
             // sorted order wins.
-            return this.FirstOrDefault(it => it.itemMapLevel != null && it.itemMapLevel.TypeLevel == LevelType.Mkr && it.itemMapLevel.AddressType == IDAddressDistrictLevel);
+            return this.FirstOrDefault(it => it.itemMapLevel != null && it.itemMapLevel.TypeLevel == (int)TypeLevelEnum.MapArea && it.itemMapLevel.AddressType == IDAddressDistrictLevel);
         }
         public bool Exist(int i)
         {

@@ -10,7 +10,6 @@ using AxZuluOcx;
 using ZuluLib;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
-using ObvaTo.Data.SpDef.Gen;
 
 namespace ObvaTo.Map
 {
@@ -265,7 +264,7 @@ namespace ObvaTo.Map
         /// <param name="ID">ID</param>
         /// <param name="AlarmLevel">Уровень тревоги</param>
         /// <param name="Blink">Признак мигания</param>
-        public MapPaintObject(int ID, int AlarmLevel, bool Blink)
+        public MapPaintObject(int ID, int AlarmLevel, bool Blink = false)
         {
             this.ID = ID;
             this.AlarmLevel = AlarmLevel;

@@ -78,6 +78,7 @@ namespace ObvaTo.Map
         protected bool blockUnselect;
 
         protected FormFindStreet formFindStreet;
+        protected AxZuluOcx.AxMapCtrl axZuluMap;
 
         protected System.Timers.Timer timer;
 
@@ -158,13 +159,13 @@ namespace ObvaTo.Map
                         WorkLayer.EditLayer.Visible = true;
                         WorkLayer.TempLayer.Visible = false;
                     }
-                    else if (FMapMode == MapMode.Main)
+                    else if (FMapMode == MapMode.View)
                     {
                         WorkLayer.Layer.Visible = false;
                         WorkLayer.EditLayer.Visible = false;
                     }
 
-                    if (WorkLayer.itemMapLevel.TypeLevel == (int)TypeLevelEnum.Square && FMapMode == MapMode.Main)
+                    if (WorkLayer.itemMapLevel.TypeLevel == (int)TypeLevelEnum.Square && FMapMode == MapMode.View)
                     {
                         if (FMapObjectParams.SquareHeight != 0)
                         {
@@ -228,7 +229,7 @@ namespace ObvaTo.Map
                 // In Main mode, layers below the chosen index have their temp layer hidden. The
                 // chosen one is drawn filled and made active. Layers above are drawn transparent,
                 // except node and measure-scheme layers, which are hidden.
-                if (FMapMode == MapMode.Main)
+                if (FMapMode == MapMode.View)
                 {
                     for (int i = 0; i < WorkLayers.Count; i++)
                     {
@@ -1199,7 +1200,7 @@ namespace ObvaTo.Map
                 return;
             }
 
-            if (FMapMode == MapMode.Main)
+            if (FMapMode == MapMode.View)
             {
                 WorkLayer.Layer.Visible = false;
             }
@@ -1252,7 +1253,7 @@ namespace ObvaTo.Map
             }
 
             WorkLayers.Add(WorkLayer);
-            if (itemMapLevel.TypeLevel == (int)TypeLevelEnum.Square && FMapMode == MapMode.Main)
+            if (itemMapLevel.TypeLevel == (int)TypeLevelEnum.Square && FMapMode == MapMode.View)
             {
                 if (FMapObjectParams.SquareHeight != 0)
                 {
@@ -1589,7 +1590,7 @@ namespace ObvaTo.Map
                     ZuluLib.Contour Contour = GetGontourForScale(El, Scale);
 
                     axZuluMap.DrawInContourExtents(Contour);
-                    if (FMapMode == MapMode.Main)
+                    if (FMapMode == MapMode.View)
                     {
                         if (WorkLayer.itemMapLevel.TypeLevel == (int)TypeLevelEnum.Node || WorkLayer.itemMapLevel.TypeLevel == (int)TypeLevelEnum.MeasureScheme)
                         {
@@ -2294,7 +2295,7 @@ namespace ObvaTo.Map
             L.Selection.Clear();
             try
             {
-                if (this.MapMode == MapMode.Main)
+                if (this.MapMode == MapMode.View)
                 {
                     Level = 0;
                 }
@@ -2442,7 +2443,7 @@ namespace ObvaTo.Map
             }
             finally
             {
-                if (FConnectParams.OCXVersion == ZuluOCXVersion.v8) { if (Db != null) { Db.Close(true); } }
+                if (FConnectParams.OCXVersion == ZuluOCXVersion.V8) { if (Db != null) { Db.Close(true); } }
             }
             return new string[0];
         }
@@ -2509,6 +2510,11 @@ namespace ObvaTo.Map
                 EnumElements.MoveNext();
             }
             return Result;
+        }
+
+        public bool AddSelectObject(string ID)
+        {
+            throw new NotImplementedException();
         }
 
         public void SelectObject(string ID)
@@ -2609,7 +2615,7 @@ namespace ObvaTo.Map
         public virtual string AddArea(int aX, int aY, int Lеvel)
         {
             WorkLayer WorkLayer = WorkLayers[Level];
-            if (WorkLayer == null || WorkLayer.itemMapLevel.TypeLevel != (int)TypeLevelEnum.Area)
+            if (WorkLayer == null || WorkLayer.itemMapLevel.TypeLevel != (int)TypeLevelEnum.MapArea)
                 return "";
 
             ZuluLib.ElemStyle Style = (ZuluLib.ElemStyle)Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("12507096-0B01-11D2-B55D-444553540000")));
@@ -3006,7 +3012,7 @@ namespace ObvaTo.Map
             }
             finally
             {
-                if (FConnectParams.OCXVersion == ZuluOCXVersion.v8) { if (Db != null) { Db.Close(true); } }
+                if (FConnectParams.OCXVersion == ZuluOCXVersion.V8) { if (Db != null) { Db.Close(true); } }
             }
             return false;
         }
@@ -3507,7 +3513,7 @@ namespace ObvaTo.Map
         public virtual string AddArea(int aX, int aY, DbMapLevel itemMapLevel)
         {
             WorkLayer WorkLayer = WorkLayers[itemMapLevel];
-            if (WorkLayer == null || WorkLayer.itemMapLevel.TypeLevel != (int)TypeLevelEnum.Area)
+            if (WorkLayer == null || WorkLayer.itemMapLevel.TypeLevel != (int)TypeLevelEnum.MapArea)
                 return "";
 
             ZuluLib.ElemStyle Style = (ZuluLib.ElemStyle)Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("12507096-0B01-11D2-B55D-444553540000")));

@@ -6,8 +6,6 @@ using System.Xml.Linq;
 using ObvaTo.Data.SpDef;
 using ZuluLib;
 using System.Windows.Forms;
-using ZuluOcx;
-using ObvaTo.Settings;
 using System.Drawing;
 using ObvaTo.Data;
 using DevExpress.Xpo;

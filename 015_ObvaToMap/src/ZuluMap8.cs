@@ -7,7 +7,6 @@ using ObvaTo.Data;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.Utils;
 using ObvaTo.Data.SpDef;
-using ObvaTo.Data.SpDef.Gen;
 
 namespace ObvaTo.Map
 {

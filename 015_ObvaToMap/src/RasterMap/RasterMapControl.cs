@@ -17,12 +17,11 @@ using DevExpress.XtraEditors;
 using DevExpress.Xpo;
 using System.Drawing.Imaging;
 using System.Runtime.CompilerServices;
-using ObvaTo.Map.RasterMap.MapOperation;
 using DevExpress.XtraMap;
 
 namespace ObvaTo.Map.RasterMap
 {
-    public partial class RasterMapControl : Forms.MisarenUserControl
+    public partial class RasterMapControl : Forms.VspUserControl
     {
         public const float MinScale = 0.01F;
         public const float MaxScale = 500F;

@@ -63,7 +63,7 @@ namespace ObvaTo.Map.RasterMap
                     // mismatch returns null just like a missing file or a read error.
                     if (HashMD5 != null)
                     {
-                        string Hash = ObvaTo.Data.CryptHelper.GetHashFromBytes(data);
+                        string Hash = CryptHelper.GetHashFromBytes(data);
                         if (HashMD5 != Hash)
                             return null;
                     }

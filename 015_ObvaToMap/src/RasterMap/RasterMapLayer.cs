@@ -6,8 +6,6 @@ using System.Linq;
 using System.Xml.Linq;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
-using ObvaTo.Services.ProgressDialog;
-using static ObvaTo.Services.Logger;
 
 namespace ObvaTo.Map.RasterMap
 {
@@ -366,7 +364,7 @@ namespace ObvaTo.Map.RasterMap
             }
         }
 
-        public void OnCollectionChanged(object sender, DevExpress.Xpo.CollectionChangedEventArgs e)
+        public void OnCollectionChanged(object sender, CollectionChangedEventArgs e)
         {
 
         }

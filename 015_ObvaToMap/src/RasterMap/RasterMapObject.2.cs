@@ -152,7 +152,7 @@ namespace ObvaTo.Map.RasterMap
             {
                 // Only the editor shows the stored colours; other modes use the default style,
                 // filled only for polygons and rectangles.
-                if (MapControl.MapMode == RasterMapControl.RasterMapMode.Editor)
+                if (MapControl.MapMode == MapMode.Edit)
                 {
                     Style.BorderColor = Color.FromArgb(itemRasterMapObject.BorderColor);
                     Style.BorderColorBlink = Color.FromArgb(itemRasterMapObject.BorderColorBlink);
@@ -181,7 +181,7 @@ namespace ObvaTo.Map.RasterMap
             }
             // In editor mode border width and scaling always follow the record, even after the
             // first load.
-            if (MapControl.MapMode == RasterMapControl.RasterMapMode.Editor)
+            if (MapControl.MapMode == MapMode.Edit)
             {
                 Style.BorderWidth = itemRasterMapObject.BorderWidth;
                 Style.ScaleBorder = itemRasterMapObject.ScaleBorder;

@@ -5,7 +5,9 @@ using System.Drawing;
 namespace ObvaTo.Map.RasterMap
 {
     // обработчик обновления данных объекта карты
+#if RASTER_MAP_OLD_ENUMS // repeat of UpdateRasterMapObjectEvent.cs
     public delegate void UpdateRasterMapObjectHandler(object sender, UpdateRasterMapObjectEventArgs e);
+#endif
 
     /// <summary>
     /// Numbering starts at 1, so default(RasterMapObjectTypeEnum) is 0, which is not a defined
@@ -19,6 +21,7 @@ namespace ObvaTo.Map.RasterMap
         Symbol = 4,
     }
 
+#if RASTER_MAP_OLD_ENUMS // repeat of StatusEnumDevExpress (IMap.2.cs) that nothing uses; it hid ObvaTo.Map.StatusEnum from RasterIMap
     /// <summary>
     /// Internal to this namespace. It has the same name as the public ObvaTo.Map.StatusEnum, so a
     /// file that imports both namespaces must qualify the name.
@@ -28,6 +31,7 @@ namespace ObvaTo.Map.RasterMap
         None = 0,
         Moved = 1,
     }
+#endif
 
     #region Enum
     /// <summary>

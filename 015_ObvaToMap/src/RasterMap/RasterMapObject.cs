@@ -3,11 +3,10 @@ using System.Drawing;
 using System.Xml.Linq;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
-using ObvaTo.Services.ProgressDialog;
-using static ObvaTo.Services.Logger;
 
 namespace ObvaTo.Map.RasterMap
 {
+#if RASTER_MAP_OLD_ENUMS // older numbering of RasterMapObjectTypeEnum and HitTestEnum; RasterMapObject.3.cs holds the ones the code uses
     /// <summary>
     /// Типы объектов в растровых картах
     /// </summary>
@@ -65,6 +64,7 @@ namespace ObvaTo.Map.RasterMap
         /// </summary>
         Vertex = 2,
     }
+#endif
 
     /// <summary>
     /// Событие попадания на границу карты
