@@ -240,7 +240,7 @@ namespace ObvaTo.DataReader
       // Если давно не было обращения(взаимодействия) с сервером, то вызываем пинг, чтобы прояснить ситуацию с подключением
       if (VspCommonHelper.GetTickCountDiff(VspClient.Default.LastActiveTime) >= 7000 &&
         VspCommonHelper.GetTickCountDiff(pingLast) >= 7000 &&
-        VspClient.Default.Ping())
+        VspClient.Default.Ping(CancellationToken.None))
       {
         pingLast = VspCommonHelper.GetTickCount();
 
@@ -587,7 +587,7 @@ namespace ObvaTo.DataReader
     private void barDoUpdate_ItemClick(object sender, ItemClickEventArgs e)
     {
       if(lastCheckUpdateResponse != null)
-        VspFormManager.OpenForm<VspFormUpdateInfo>(this, args: new[] { lastCheckUpdateResponse });
+        VspFormManager.OpenForm<VspFormUpdateInfo>(this, VspFormShowTypeEnum.Alone, VspFormReasonTypeEnum.Default, lastCheckUpdateResponse);
     }
 
     private void workerCheckUpdates_Work(object sender, VspThreadWorkEventArgs e)
@@ -603,7 +603,7 @@ namespace ObvaTo.DataReader
 
     private void barNotifications_ItemClick(object sender, ItemClickEventArgs e)
     {
-      VspFormManager.OpenForm<VspFormSystemMessageUser>(this, showType: VspFormShowTypeEnum.ModalSingle, args: new[] { SystemMessageShowObject.AllEquips });
+      VspFormManager.OpenForm<VspFormSystemMessageUser>(this, VspFormShowTypeEnum.ModalSingle, VspFormReasonTypeEnum.Default, SystemMessageShowObject.AllEquips);
     }
 
     private void barFindEquipCheck_CheckedChanged(object sender, ItemClickEventArgs e)
@@ -636,17 +636,17 @@ namespace ObvaTo.DataReader
 
     private void barSystemMessage_ItemClick(object sender, ItemClickEventArgs e)
     {
-      VspFormManager.OpenForm<VspFormSystemMessage>(this, showType: VspFormShowTypeEnum.ModalSingle, args: new[] { SystemMessageShowObject.AllEquips });
+      VspFormManager.OpenForm<VspFormSystemMessage>(this, VspFormShowTypeEnum.ModalSingle, VspFormReasonTypeEnum.Default, SystemMessageShowObject.AllEquips);
     }
 
     private void barSystemMessageStatus_ItemClick(object sender, ItemClickEventArgs e)
     {
-      VspFormManager.OpenForm<VspFormSystemMessageStatus>(this, showType: VspFormShowTypeEnum.ModalSingle, args: new[] { SystemMessageShowObject.AllEquips });
+      VspFormManager.OpenForm<VspFormSystemMessageStatus>(this, VspFormShowTypeEnum.ModalSingle, VspFormReasonTypeEnum.Default, SystemMessageShowObject.AllEquips);
     }
 
     private void barSystemMessageUser_ItemClick(object sender, ItemClickEventArgs e)
     {
-      VspFormManager.OpenForm<VspFormSystemMessageUser>(this, showType: VspFormShowTypeEnum.ModalSingle, args: new[] { SystemMessageShowObject.AllEquips });
+      VspFormManager.OpenForm<VspFormSystemMessageUser>(this, VspFormShowTypeEnum.ModalSingle, VspFormReasonTypeEnum.Default, SystemMessageShowObject.AllEquips);
     }
   }
 }

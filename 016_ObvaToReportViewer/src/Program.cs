@@ -26,9 +26,10 @@ namespace ObvaTo.ReportViewer
 			// a path with spaces works whether or not it was quoted.
 			var firstQuote = Environment.CommandLine.IndexOf("\" ");
 
-			if (firstQuote != -1)
+			// Mono does not quote the executable path in the command line: there the arguments are the file name.
+			if (firstQuote != -1 || arguments.Length > 0)
 			{
-				fileName = Environment.CommandLine.Substring(firstQuote + 2).Replace("\"", "");
+				fileName = firstQuote != -1 ? Environment.CommandLine.Substring(firstQuote + 2).Replace("\"", "") : string.Join(" ", arguments);
 
 				if (!StringHelper.IsNullOrWhiteSpace(fileName))
 				{
@@ -89,7 +90,7 @@ namespace ObvaTo.ReportViewer
 			}
 
 			InitHelperOfData.Init();
-			InitHelperOfForms.Init(isWithClientConfiguration: true);
+			InitHelperOfForms.Init(true);
 
 			VspGlobal.ClientConfiguration.Load();
 			VspFormCommonHelper.CreateUserPathIfDontExist();

@@ -1,0 +1,100 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using DevExpress.XtraBars;
+using ObvaTo.Data;
+using ObvaTo.DataReader;
+using ObvaTo.Services;
+using Xunit;
+
+namespace ObvaTo.Forms.Tests.DataReader
+{
+    /// <summary>The data reader's (010) main window over a signed-in client, created as its Program creates it.</summary>
+    [Collection("Client")]
+    public class DataReaderTests : IClassFixture<ClientEnvironment>
+    {
+        public DataReaderTests()
+        {
+            // Program.Main makes the user folders and the log before the main window, which writes to it on loading.
+            VspFormCommonHelper.CreateUserPathIfDontExist();
+            var log = typeof(FormMain).Assembly.GetType("ObvaTo.DataReader.Program").GetProperty("Log", BindingFlags.NonPublic | BindingFlags.Static);
+            if (log.GetValue(null) == null)
+                log.SetValue(null, new VspLog(new VspLogConfiguration()));
+        }
+
+        [Fact]
+        public void MainWindowOpensWithDevicesList()
+        {
+            Exception error = null;
+            VspFormErrorEventHandler handler = (s, e) => error = e.Error;
+            VspFormManager.CatchError += handler;
+            try
+            {
+                var result = VspFormManager.CreateForm<FormMain>();
+                Assert.NotNull(result?.Form);
+                VspFormManager.MainForm = result.Form;
+                using (var main = result.Form)
+                {
+                    main.Show();
+                    for (int i = 0; i < 10; i++)
+                        Application.DoEvents();
+                    Assert.Null(error);
+                    Assert.True(main.IsDataLoaded);
+                    var equips = VspFormManager.Forms.OfType<VspFormEquipsV2>().SingleOrDefault();
+                    Assert.NotNull(equips);
+                    Assert.True(equips.Visible);
+                    // A tab of the main window (its tabbed MDI manager), not a dialog that blocks the ribbon.
+                    Assert.Same(main, equips.MdiParent);
+                    main.Close();
+                }
+            }
+            finally
+            {
+                VspFormManager.CatchError -= handler;
+                VspFormManager.MainForm = null;
+            }
+        }
+
+        /// <summary>
+        /// The reader's own settings (find mode, poll settings of "find and poll") are written when the main window
+        /// closes and read back when it opens again after the program start has loaded the saved configuration.
+        /// </summary>
+        [Fact]
+        public void FindModeAndPollSettingsAreReadBack()
+        {
+            using (var main = OpenMain())
+            {
+                Field<BarCheckItem>(main, "barFindEquipCheck").Checked = true;
+                VspFormManager.Objects["Common.PollData.Settings"] = new DsPollDataRequestTask { Data = PollDataTypeEnum.ArchiveHour | PollDataTypeEnum.ArchiveDay, ReWrite = true };
+                main.Close();
+            }
+            VspFormManager.Objects.Remove("Common.PollData.Settings");
+            VspFormManager.LoadConfiguration();
+
+            using (var main = OpenMain())
+            {
+                Assert.True(Field<BarCheckItem>(main, "barFindEquipCheck").Checked);
+                Assert.False(Field<BarCheckItem>(main, "barFindEquipAndPollCheck").Checked);
+                Assert.Equal("Найти прибор", Field<BarButtonItem>(main, "barFindEquip").Caption);
+                var settings = Assert.IsType<DsPollDataRequestTask>(VspFormManager.Objects["Common.PollData.Settings"]);
+                Assert.Equal(PollDataTypeEnum.ArchiveHour | PollDataTypeEnum.ArchiveDay, settings.Data);
+                Assert.True(settings.ReWrite);
+                main.Close();
+            }
+        }
+
+        private static FormMain OpenMain()
+        {
+            var main = VspFormManager.CreateForm<FormMain>().Form;
+            VspFormManager.MainForm = main;
+            main.Show();
+            for (int i = 0; i < 10; i++)
+                Application.DoEvents();
+            Assert.True(main.IsDataLoaded);
+            return main;
+        }
+
+        private static T Field<T>(FormMain main, string name) => (T)typeof(FormMain).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main);
+    }
+}
