@@ -42,10 +42,10 @@ namespace ObvaTo.Services.Console
             this.databaseConnectionControl.LoadData(VspGlobal.ServerConfiguration.DataSource);
             this.vspSystemNodeControl1.LoadData(VspGlobal.ServerConfiguration.DataSource);
 
-            this.comboLogLevel.Properties.Items.Add(new DevExpress.XtraEditors.Controls.ImageComboBoxItem("Ошибки", VspLogMessageTypeEnum.Errors));
-            this.comboLogLevel.Properties.Items.Add(new DevExpress.XtraEditors.Controls.ImageComboBoxItem("Предупреждения", VspLogMessageTypeEnum.Warnings));
-            this.comboLogLevel.Properties.Items.Add(new DevExpress.XtraEditors.Controls.ImageComboBoxItem("Сообщения", VspLogMessageTypeEnum.Message));
-            this.comboLogLevel.Properties.Items.Add(new DevExpress.XtraEditors.Controls.ImageComboBoxItem("Отладочная информация", VspLogMessageTypeEnum.Info));
+            this.comboLogLevel.Properties.Items.Add(new DevExpress.XtraEditors.Controls.ImageComboBoxItem("Ошибки", VspLogMessageTypeEnum.Error));
+            this.comboLogLevel.Properties.Items.Add(new DevExpress.XtraEditors.Controls.ImageComboBoxItem("Предупреждения", VspLogMessageTypeEnum.Warning));
+            this.comboLogLevel.Properties.Items.Add(new DevExpress.XtraEditors.Controls.ImageComboBoxItem("Сообщения", VspLogMessageTypeEnum.Information));
+            this.comboLogLevel.Properties.Items.Add(new DevExpress.XtraEditors.Controls.ImageComboBoxItem("Отладочная информация", VspLogMessageTypeEnum.Debug));
             this.comboLogLevel.Properties.Items.Add(new DevExpress.XtraEditors.Controls.ImageComboBoxItem("Подробная отладочная информация", VspLogMessageTypeEnum.Trace));
             // The item is found by its Value, so the stored log level must be one of the five
             // values added above.
@@ -238,7 +238,7 @@ namespace ObvaTo.Services.Console
 
             // Проверяем параметры подключения
             CheckDatabaseConnectResult resultConnect = factory.CheckDatabaseConnect(ds);
-            if (resultConnect.CheckDatabaseConnect != CheckDatabaseConnectEnum.Success)
+            if (resultConnect.CheckDatabaseConnect != CheckDatabaseConnectEnum.IsOK)
             {
                 if (!StringHelper.IsNullOrWhiteSpace(resultConnect.ErrorText))
                 {
@@ -261,7 +261,7 @@ namespace ObvaTo.Services.Console
                 }
 
                 CheckDatabaseVersionResult resultVersion = CheckDatabaseVersion.Check(provider);
-                if (resultVersion.CheckBaseStatus != CheckBaseVersionEnum.Success)
+                if (resultVersion.CheckBaseStatus != CheckBaseVersionEnum.BaseIsOK)
                 {
                     if (!StringHelper.IsNullOrWhiteSpace(resultVersion.ErrorText))
                     {

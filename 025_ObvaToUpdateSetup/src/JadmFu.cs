@@ -35,7 +35,7 @@ namespace ObvaTo.Update.Setup {
             }
             // Font and colour are set on the selection before SelectedText is assigned, so only
             // the newly inserted text picks them up.
-            rich.SelectionFont = new Font(rich.SelectionFont.FontFamily, (float)e, GraphicsUnit.Point);
+            rich.SelectionFont = new Font(rich.SelectionFont.FontFamily, (float)e, textStyle == RichTextBoxHelperStyle.Bold ? FontStyle.Bold : textStyle == RichTextBoxHelperStyle.Underline ? FontStyle.Underline : FontStyle.Regular, GraphicsUnit.Point);
             // An explicit colour always overrides the style colour.
             if (textForeColor.HasValue)
                 rich.SelectionColor = textForeColor.Value;

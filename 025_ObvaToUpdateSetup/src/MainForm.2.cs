@@ -7,7 +7,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
-using System.Runtime.Loader;
 using System.Threading;
 using System.Windows.Forms;
 using ObvaTo.Data;
@@ -111,13 +110,13 @@ namespace ObvaTo.Update.Setup
                                     workerState.RichCompleteItems.Add(new RichTextItem()
                                     {
                                         Text = "Внимание",
-                                        Style = RichTextBoxHelperStyle.Header,
+                                        Style = RichTextBoxHelperStyle.Title,
                                         ForeColor = VspFormCommonHelper.ColorSuccess
                                     });
                                     workerState.RichCompleteItems.Add(new RichTextItem()
                                     {
                                         Text = $"Обнаружен установленный компонент Взлет СП, который отсутствует в текущем дистрибутиве ({(int)SetupInfo.Components}, {(int)SetupInfo.AvailableComponents}). Для обновления или изменения запустите полную версию дистрибутива.",
-                                        Style = RichTextBoxHelperStyle.Normal
+                                        Style = RichTextBoxHelperStyle.Text
                                     });
                                 }
                                 else
@@ -149,7 +148,7 @@ namespace ObvaTo.Update.Setup
                                     SetupInfo.WorkType = SetupWorkType.Update;
                                     break;
                                 case 0:
-                                    SetupInfo.WorkType = SetupWorkType.Verification;
+                                    SetupInfo.WorkType = SetupWorkType.Modify;
                                     break;
                                 case 1:
                                 default:
@@ -160,13 +159,13 @@ namespace ObvaTo.Update.Setup
                                             workerState.RichCompleteItems.Add(new RichTextItem()
                                             {
                                                 Text = "Внимание",
-                                                Style = RichTextBoxHelperStyle.Header,
+                                                Style = RichTextBoxHelperStyle.Title,
                                                 ForeColor = VspFormCommonHelper.ColorSuccess
                                             });
                                             workerState.RichCompleteItems.Add(new RichTextItem()
                                             {
                                                 Text = "На данном компьютере уже установлена более новая версия Взлет СП. Данная установка не применима.",
-                                                Style = RichTextBoxHelperStyle.Normal
+                                                Style = RichTextBoxHelperStyle.Text
                                             });
                                         }
                                         else
@@ -179,7 +178,7 @@ namespace ObvaTo.Update.Setup
                     }
                     else
                     {
-                        SetupInfo.WorkType = SetupWorkType.Installation;
+                        SetupInfo.WorkType = SetupWorkType.Install;
 
                         //настройки установки 
                         if (SetupInfo.Components == SetupComponent.None)
@@ -246,23 +245,23 @@ namespace ObvaTo.Update.Setup
                         workerState.RichCompleteItems.Add(new RichTextItem()
                         {
                             Text = "Ошибка",
-                            Style = RichTextBoxHelperStyle.Header,
+                            Style = RichTextBoxHelperStyle.Title,
                             ForeColor = VspFormCommonHelper.ColorDanger
                         });
                         workerState.RichCompleteItems.Add(new RichTextItem()
                         {
                             Text = "Сообщение:",
-                            Style = RichTextBoxHelperStyle.Normal
+                            Style = RichTextBoxHelperStyle.Text
                         });
                         workerState.RichCompleteItems.Add(new RichTextItem()
                         {
                             Text = "Продолжение обновления не возможно.",
-                            Style = RichTextBoxHelperStyle.Normal
+                            Style = RichTextBoxHelperStyle.Text
                         });
                         workerState.RichCompleteItems.Add(new RichTextItem()
                         {
                             Text = errMessage,
-                            Style = RichTextBoxHelperStyle.Normal
+                            Style = RichTextBoxHelperStyle.Text
                         });
 
                         workerState.PageToOpen = wpComplete;
@@ -308,7 +307,7 @@ namespace ObvaTo.Update.Setup
                             licUsing.CopyToModel(adminModel);
 
                             // A null database version is treated as subscription mode.
-                            if (SetupInfo.DataBaseVersion == null || CommonProperties.GetActiveServerMode(session, SetupInfo.DataBaseVersion) == VspLicenseServerMode.Subscription)
+                            if (SetupInfo.DataBaseVersion == null || CommonProperties.GetActiveServerMode(session, SetupInfo.DataBaseVersion) == ServerModeEnum.Subscription)
                             {
                                 SetupInfo.CheckLicense.NeedSubscription = true;
 
@@ -432,18 +431,18 @@ namespace ObvaTo.Update.Setup
                             workerState.RichCompleteItems.Add(new RichTextItem()
                             {
                                 Text = "Внимание",
-                                Style = RichTextBoxHelperStyle.Header,
+                                Style = RichTextBoxHelperStyle.Title,
                                 ForeColor = VspFormCommonHelper.ColorSuccess
                             });
                             workerState.RichCompleteItems.Add(new RichTextItem()
                             {
                                 Text = "Сообщение:",
-                                Style = RichTextBoxHelperStyle.Normal
+                                Style = RichTextBoxHelperStyle.Text
                             });
                             workerState.RichCompleteItems.Add(new RichTextItem()
                             {
                                 Text = "Для продолжения установки необходимо перезагрузить компьютер.",
-                                Style = RichTextBoxHelperStyle.Normal
+                                Style = RichTextBoxHelperStyle.Text
                             });
                         }
                     }
@@ -464,18 +463,18 @@ namespace ObvaTo.Update.Setup
                     workerState.RichCompleteItems.Add(new RichTextItem()
                     {
                         Text = "Внимание",
-                        Style = RichTextBoxHelperStyle.Header,
+                        Style = RichTextBoxHelperStyle.Title,
                         ForeColor = VspFormCommonHelper.ColorSuccess
                     });
                     workerState.RichCompleteItems.Add(new RichTextItem()
                     {
                         Text = "Сообщение:",
-                        Style = RichTextBoxHelperStyle.Normal
+                        Style = RichTextBoxHelperStyle.Text
                     });
                     workerState.RichCompleteItems.Add(new RichTextItem()
                     {
                         Text = exu.Message,
-                        Style = RichTextBoxHelperStyle.Normal
+                        Style = RichTextBoxHelperStyle.Text
                     });
                 }
             }
@@ -599,7 +598,7 @@ namespace ObvaTo.Update.Setup
                 {
                     workerState.PageToOpen = this.wpCheckBaseConnection;
                 }
-                else if (SetupInfo.WorkType == SetupWorkType.Verification)
+                else if (SetupInfo.WorkType == SetupWorkType.Modify)
                 {
                     // In verification, a check page is shown only if services were already
                     // installed. Otherwise the connection page is shown.
@@ -612,7 +611,7 @@ namespace ObvaTo.Update.Setup
                         workerState.PageToOpen = this.wpConnection;
                     }
                 }
-                else if (SetupInfo.WorkType == SetupWorkType.Installation)
+                else if (SetupInfo.WorkType == SetupWorkType.Install)
                 {
                     workerState.PageToOpen = this.wpConnection;
                 }
@@ -634,7 +633,7 @@ namespace ObvaTo.Update.Setup
                     workerState.RichCompleteItems.Add(new RichTextItem()
                     {
                         Text = "Ошибка",
-                        Style = RichTextBoxHelperStyle.Header,
+                        Style = RichTextBoxHelperStyle.Title,
                         ForeColor = VspFormCommonHelper.ColorDanger
                     });
 
@@ -652,33 +651,33 @@ namespace ObvaTo.Update.Setup
                         workerState.RichCompleteItems.Add(new RichTextItem()
                         {
                             Text = "Сообщение:",
-                            Style = RichTextBoxHelperStyle.Normal
+                            Style = RichTextBoxHelperStyle.Text
                         });
                         workerState.RichCompleteItems.Add(new RichTextItem()
                         {
                             Text = message,
-                            Style = RichTextBoxHelperStyle.Normal
+                            Style = RichTextBoxHelperStyle.Text
                         });
                         workerState.RichCompleteItems.Add(new RichTextItem()
                         {
                             Text = "",
-                            Style = RichTextBoxHelperStyle.Normal
+                            Style = RichTextBoxHelperStyle.Text
                         });
 
                         workerState.RichCompleteItems.Add(new RichTextItem()
                         {
                             Text = "Подробности:",
-                            Style = RichTextBoxHelperStyle.Normal
+                            Style = RichTextBoxHelperStyle.Text
                         });
                         workerState.RichCompleteItems.Add(new RichTextItem()
                         {
                             Text = text_,
-                            Style = RichTextBoxHelperStyle.Normal
+                            Style = RichTextBoxHelperStyle.Text
                         });
                         workerState.RichCompleteItems.Add(new RichTextItem()
                         {
                             Text = "",
-                            Style = RichTextBoxHelperStyle.Normal
+                            Style = RichTextBoxHelperStyle.Text
                         });
 
                         tmp = tmp.InnerException;

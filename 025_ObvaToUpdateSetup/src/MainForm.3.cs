@@ -429,7 +429,7 @@ namespace ObvaTo.Update.Setup
                 // The OPC proxy service is unregistered only when it is marked obsolete, is
                 // registered, and its executable is still present. Clearing the handle stops any
                 // later use of it.
-                if (SetupInfo.ObsoleteComponents.HasFlag(SetupComponent.OPCServiceProxy) && spsService != null && File.Exists(VspUtils.CombinePath(pathStores[VspPathStoreEnum.PathSetup].Path, "Bin", "ObvaTo.Services.OpcServiceProxy.exe")))
+                if (SetupInfo.ObsoleteComponents.HasFlag(SetupComponent.OpcServiceProxy) && spsService != null && File.Exists(VspUtils.CombinePath(pathStores[VspPathStoreEnum.PathSetup].Path, "Bin", "ObvaTo.Services.OpcServiceProxy.exe")))
                 {
                     progressInfo.SetProgress($"Снятие регистрации службы OPC COM Classic...", 0, VspProgressBarStyle.Marquee);
                     ServiceControl.ServiceUnreg(VspUtils.CombinePath(pathStores[VspPathStoreEnum.PathSetup].Path, "Bin", "ObvaTo.Services.OpcServiceProxy.exe"));
@@ -458,7 +458,7 @@ namespace ObvaTo.Update.Setup
                             {
                                 if (SetupInfo.Components.HasAnyService())
                                 {
-                                    using IVspProvider tmpProvider = (IVspProvider)VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(SetupInfo.DataSource), DevExpress.Xpo.DB.AutoCreateOption.SchemaAlreadyExists, isShared: true);
+                                    using IVspProvider tmpProvider = (IVspProvider)VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(SetupInfo.DataSource), DevExpress.Xpo.DB.AutoCreateOption.SchemaAlreadyExists, true);
                                     var select = new DevExpress.Xpo.DB.SelectStatement(VspDataHelper.XpoClasses.DbReport.Table, "N0");
                                     select.Operands.Add(new DevExpress.Xpo.DB.QueryOperand("ReportFileName", "N0"));
                                     select.Operands.Add(new DevExpress.Xpo.DB.QueryOperand("Name", "N0"));
@@ -757,7 +757,7 @@ namespace ObvaTo.Update.Setup
                                 }
 
                                 workerState.RichCompleteItems.Add(new RichTextItem() { Text = "Ошибка", Style = RichTextBoxHelperStyle.Bold, ForeColor = VspFormCommonHelper.ColorDanger });
-                                workerState.RichCompleteItems.Add(new RichTextItem() { Text = $"Операция отменена пользователем.", Style = RichTextBoxHelperStyle.Normal });
+                                workerState.RichCompleteItems.Add(new RichTextItem() { Text = $"Операция отменена пользователем.", Style = RichTextBoxHelperStyle.Text });
                                 workerState.PageToOpen = wpComplete;
                                 return;
                             }
@@ -814,7 +814,7 @@ namespace ObvaTo.Update.Setup
                                         }
 
                                         workerState.RichCompleteItems.Add(new RichTextItem() { Text = "Ошибка", Style = RichTextBoxHelperStyle.Bold, ForeColor = VspFormCommonHelper.ColorDanger });
-                                        workerState.RichCompleteItems.Add(new RichTextItem() { Text = $"Операция отменена пользователем.", Style = RichTextBoxHelperStyle.Normal });
+                                        workerState.RichCompleteItems.Add(new RichTextItem() { Text = $"Операция отменена пользователем.", Style = RichTextBoxHelperStyle.Text });
                                         workerState.PageToOpen = wpComplete;
                                         return;
                                     }
@@ -904,7 +904,7 @@ namespace ObvaTo.Update.Setup
                                     if (!isNext)
                                     {
                                         workerState.RichCompleteItems.Add(new RichTextItem() { Text = "Ошибка", Style = RichTextBoxHelperStyle.Bold, ForeColor = VspFormCommonHelper.ColorDanger });
-                                        workerState.RichCompleteItems.Add(new RichTextItem() { Text = $"Операция отменена пользователем.", Style = RichTextBoxHelperStyle.Normal });
+                                        workerState.RichCompleteItems.Add(new RichTextItem() { Text = $"Операция отменена пользователем.", Style = RichTextBoxHelperStyle.Text });
                                         workerState.PageToOpen = wpComplete;
                                         return;
                                     }
@@ -952,7 +952,7 @@ namespace ObvaTo.Update.Setup
                         ServiceControl.ServiceUnreg(VspUtils.CombinePath(pathStores[VspPathStoreEnum.PathSetup].Path, fileDsService.DestFileName));
                         dsService = null;
                     }
-                    if (dsService == null && SetupInfo.WorkType != SetupWorkType.Uninstall && SetupInfo.Components.HasFlag(SetupComponent.Services))
+                    if (dsService == null && SetupInfo.WorkType != SetupWorkType.Uninstall && SetupInfo.Components.HasFlag(SetupComponent.Server))
                     {
                         ServiceControl.ServiceReg(VspUtils.CombinePath(pathStores[VspPathStoreEnum.PathSetup].Path, fileDsService.DestFileName));
                         dsService = ServiceControl.GetService("ObvaTo.Services.DataService");
@@ -967,7 +967,7 @@ namespace ObvaTo.Update.Setup
                         ServiceControl.ServiceUnreg(VspUtils.CombinePath(pathStores[VspPathStoreEnum.PathSetup].Path, fileSpService.DestFileName));
                         spService = null;
                     }
-                    if (spService == null && SetupInfo.WorkType != SetupWorkType.Uninstall && SetupInfo.Components.HasFlag(SetupComponent.Services))
+                    if (spService == null && SetupInfo.WorkType != SetupWorkType.Uninstall && SetupInfo.Components.HasFlag(SetupComponent.Server))
                     {
                         ServiceControl.ServiceReg(VspUtils.CombinePath(pathStores[VspPathStoreEnum.PathSetup].Path, fileSpService.DestFileName));
                         spService = ServiceControl.GetService("ObvaTo.Services.AppService");
@@ -982,7 +982,7 @@ namespace ObvaTo.Update.Setup
                         ServiceControl.ServiceUnreg(VspUtils.CombinePath(pathStores[VspPathStoreEnum.PathSetup].Path, fileTsService.DestFileName));
                         tsService = null;
                     }
-                    if (tsService == null && SetupInfo.WorkType != SetupWorkType.Uninstall && SetupInfo.Components.HasFlag(SetupComponent.Services))
+                    if (tsService == null && SetupInfo.WorkType != SetupWorkType.Uninstall && SetupInfo.Components.HasFlag(SetupComponent.Server))
                     {
                         ServiceControl.ServiceReg(VspUtils.CombinePath(pathStores[VspPathStoreEnum.PathSetup].Path, fileTsService.DestFileName));
                         tsService = ServiceControl.GetService("ObvaTo.Services.TransportService");
@@ -997,7 +997,7 @@ namespace ObvaTo.Update.Setup
                         ServiceControl.ServiceUnreg(VspUtils.CombinePath(pathStores[VspPathStoreEnum.PathSetup].Path, fileOsService.DestFileName));
                         osService = null;
                     }
-                    if (osService == null && SetupInfo.WorkType != SetupWorkType.Uninstall && SetupInfo.Components.HasFlag(SetupComponent.OPCService))
+                    if (osService == null && SetupInfo.WorkType != SetupWorkType.Uninstall && SetupInfo.Components.HasFlag(SetupComponent.OpcService))
                     {
                         ServiceControl.ServiceReg(VspUtils.CombinePath(pathStores[VspPathStoreEnum.PathSetup].Path, fileOsService.DestFileName));
                         osService = ServiceControl.GetService("ObvaTo.Services.OpcService");
@@ -1101,7 +1101,7 @@ namespace ObvaTo.Update.Setup
                                     if (!isNext)
                                     {
                                         workerState.RichCompleteItems.Add(new RichTextItem() { Text = "Ошибка", Style = RichTextBoxHelperStyle.Bold, ForeColor = VspFormCommonHelper.ColorDanger });
-                                        workerState.RichCompleteItems.Add(new RichTextItem() { Text = $"Операция отменена пользователем.", Style = RichTextBoxHelperStyle.Normal });
+                                        workerState.RichCompleteItems.Add(new RichTextItem() { Text = $"Операция отменена пользователем.", Style = RichTextBoxHelperStyle.Text });
                                         workerState.PageToOpen = wpComplete;
                                         return;
                                     }
@@ -1156,7 +1156,7 @@ namespace ObvaTo.Update.Setup
                                     if (!isNext)
                                     {
                                         workerState.RichCompleteItems.Add(new RichTextItem() { Text = "Ошибка", Style = RichTextBoxHelperStyle.Bold, ForeColor = VspFormCommonHelper.ColorDanger });
-                                        workerState.RichCompleteItems.Add(new RichTextItem() { Text = $"Операция отменена пользователем.", Style = RichTextBoxHelperStyle.Normal });
+                                        workerState.RichCompleteItems.Add(new RichTextItem() { Text = $"Операция отменена пользователем.", Style = RichTextBoxHelperStyle.Text });
                                         workerState.PageToOpen = wpComplete;
                                         return;
                                     }
@@ -1561,14 +1561,14 @@ namespace ObvaTo.Update.Setup
                         }
                     }
 
-                    if (SetupInfo.Components.HasFlag(SetupComponent.Services))
+                    if (SetupInfo.Components.HasFlag(SetupComponent.Server))
                     {
                         progressInfo.SetProgress("Синхронизация данных...", 0, VspProgressBarStyle.Marquee);
                         if (SetupInfo.ProductVersion != null && VspCommonHelper.VspCompareTo(SetupInfo.ProductVersion, new Version(4, 0, 13)) < 0)
                         {
                             ReportHelper.UpdateReportFiles(false, true);
                         }
-                        using (IVspProvider dbProvider = (IVspProvider)VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(SetupInfo.DataSource), DevExpress.Xpo.DB.AutoCreateOption.SchemaAlreadyExists, isShared: true))
+                        using (IVspProvider dbProvider = (IVspProvider)VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(SetupInfo.DataSource), DevExpress.Xpo.DB.AutoCreateOption.SchemaAlreadyExists, true))
                         using (DevExpress.Xpo.IDataLayer dataLayer = VspSimpleDataLayer.Create(VspDataHelper.XpoDictionary, dbProvider))
                         using (DevExpress.Xpo.UnitOfWork uow = new DevExpress.Xpo.UnitOfWork(dataLayer))
                         {
@@ -1667,12 +1667,14 @@ namespace ObvaTo.Update.Setup
                 }
 
                 // Создаем установочный пакет программы
-                if (SetupInfo.WorkType != SetupWorkType.Uninstall && SetupInfo.Components.HasFlag(SetupComponent.Services) && setupFileListDisk != null)
+                if (SetupInfo.WorkType != SetupWorkType.Uninstall && SetupInfo.Components.HasFlag(SetupComponent.Server) && setupFileListDisk != null)
                 {
                     progressInfo.SetProgress("Создание пакета обновления...", 0, VspProgressBarStyle.Marquee);
                     string curFilePath = null;
                     string exeFile = VspUtils.CombinePath(VspGlobal.GetPath(VspPathEnum.UpdatePath, pathStores[VspPathStoreEnum.PathSetup].Path), "SetupPackage.zip");
                     string pSetupPath = VspUtils.NormalizePath(Program.SetupPath, true);
+                    // Nothing else creates the update folder of the installation.
+                    Directory.CreateDirectory(Path.GetDirectoryName(exeFile));
 
                     using (ZipFile zip = new ZipFile(exeFile, Encoding.UTF8))
                     {
@@ -1730,8 +1732,8 @@ namespace ObvaTo.Update.Setup
                 ObvaToWin32.SHChangeNotify();
 
                 workerState.RichCompleteItems.Add(new RichTextItem() { Text = "Успешно", Style = RichTextBoxHelperStyle.Bold, ForeColor = VspFormCommonHelper.ColorSuccess });
-                workerState.RichCompleteItems.Add(new RichTextItem() { Text = $"Программа установки успешно завершила свою работу.", Style = RichTextBoxHelperStyle.Normal });
-                workerState.RichCompleteItems.Add(new RichTextItem() { Text = $"\r\nНажмите кнопку \"Готово\", чтобы выйти из программы.", Style = RichTextBoxHelperStyle.Normal });
+                workerState.RichCompleteItems.Add(new RichTextItem() { Text = $"Программа установки успешно завершила свою работу.", Style = RichTextBoxHelperStyle.Text });
+                workerState.RichCompleteItems.Add(new RichTextItem() { Text = $"\r\nНажмите кнопку \"Готово\", чтобы выйти из программы.", Style = RichTextBoxHelperStyle.Text });
 
                 // Set only after every step has finished.
                 SetupInfo.SetupIsDone = true;

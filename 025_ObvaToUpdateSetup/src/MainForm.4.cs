@@ -45,7 +45,7 @@ namespace ObvaTo.Update.Setup {
 			if (SetupInfo.Components.HasFlag(SetupComponent.Guardant) && !CheckGuardant()) {
 				ComponentToInstall.Add(ComponentName_Guardant);
 			}
-			if (SetupInfo.Components.HasFlag(SetupComponent.ObvaTo)) {
+			if (SetupInfo.Components.HasFlag(SetupComponent.MainWeb)) {
 				if (!IisInstallComponents.Check()) {
 					ComponentToInstall.Add("Службы интернета IIS");
 				}

@@ -18,7 +18,6 @@ using ObvaTo.Update.Setup.Properties;
 
 
 using DevExpress.XtraEditors.Controls;
-using ObvaTo.Data.SpServerDef;
 
 namespace ObvaTo.Update.Setup
 {
@@ -177,13 +176,13 @@ namespace ObvaTo.Update.Setup
 						// default follows the bitness of the running setup process.
 						if (Environment.Is64BitOperatingSystem)
 						{
-							comboPlatformTypes.Properties.Items.Add("x86", PlatformTypeEnum.x32);
-							comboPlatformTypes.Properties.Items.Add("x64", PlatformTypeEnum.x64);
+							comboPlatformTypes.Properties.Items.Add("x86", PlatformTypeEnum.x32, -1);
+							comboPlatformTypes.Properties.Items.Add("x64", PlatformTypeEnum.x64, -1);
 							comboPlatformTypes.SelectedItem = SetupInfo.PrefferedPlatform == PlatformTypeEnum.Any ? comboPlatformTypes.Properties.Items.GetItem(Environment.Is64BitProcess ? PlatformTypeEnum.x64 : PlatformTypeEnum.x32) : comboPlatformTypes.Properties.Items.GetItem(SetupInfo.PrefferedPlatform);
 						}
 						else
 						{
-							comboPlatformTypes.Properties.Items.Add("x86", PlatformTypeEnum.x32);
+							comboPlatformTypes.Properties.Items.Add("x86", PlatformTypeEnum.x32, -1);
 							comboPlatformTypes.SelectedIndex = 0;
 						}
 						
@@ -211,10 +210,10 @@ namespace ObvaTo.Update.Setup
 						NodeDataReaderComponent.Visible = SetupInfo.AvailableComponents.HasFlag(SetupComponent.DataReader);
 						NodeServerComponents.Visible = SetupInfo.AvailableComponents.HasAnyService();
 						NodeServerComponent.Visible = SetupInfo.AvailableComponents.HasFlag(SetupComponent.Server);
-						NodeOpcServiceComponent.Visible = SetupInfo.AvailableComponents.HasFlag(SetupComponent.OpcServer);
+						NodeOpcServiceComponent.Visible = SetupInfo.AvailableComponents.HasFlag(SetupComponent.OpcService);
 						NodeOpcServiceProxyComponent.Visible = false;
 						NodeExtensionServiceComponent.Visible = SetupInfo.InternalFlags.Contains("AllowExtensionService") && SetupInfo.AvailableComponents.HasFlag(SetupComponent.ExtensionService);
-						NodeWebComponent.Visible = SetupInfo.AvailableComponents.HasFlag(SetupComponent.WebComponent);
+						NodeWebComponent.Visible = SetupInfo.AvailableComponents.HasFlag(SetupComponent.MainWeb);
 
 						NodeAdapters.Visible = SetupInfo.AvailableComponents.HasFlag(SetupComponent.Adapters);
 						
@@ -224,10 +223,10 @@ namespace ObvaTo.Update.Setup
 						NodeClientComponent.Checked = NodeClientComponent.Visible &&  SetupInfo.Components.HasFlag(SetupComponent.Client);
 						NodeDataReaderComponent.Checked = NodeDataReaderComponent.Visible && SetupInfo.Components.HasFlag(SetupComponent.DataReader);
 						NodeServerComponent.Checked = NodeServerComponent.Visible && SetupInfo.Components.HasFlag(SetupComponent.Server);
-						NodeOpcServiceComponent.Checked = NodeOpcServiceComponent.Visible && SetupInfo.Components.HasFlag(SetupComponent.OpcServer);
+						NodeOpcServiceComponent.Checked = NodeOpcServiceComponent.Visible && SetupInfo.Components.HasFlag(SetupComponent.OpcService);
 						NodeOpcServiceProxyComponent.Checked = false;
 						NodeExtensionServiceComponent.Checked = NodeExtensionServiceComponent.Visible && SetupInfo.Components.HasFlag(SetupComponent.ExtensionService);
-						NodeWebComponent.Checked = NodeWebComponent.Visible && SetupInfo.Components.HasFlag(SetupComponent.WebComponent);
+						NodeWebComponent.Checked = NodeWebComponent.Visible && SetupInfo.Components.HasFlag(SetupComponent.MainWeb);
 						NodeAdapters.Checked = NodeAdapters.Visible && SetupInfo.Components.HasFlag(SetupComponent.Adapters);
 						
 						

@@ -1,12 +1,8 @@
 using DevExpress.Utils;
-using DevExpress.Utils.Controls;
-using DevExpress.Utils.Extensions;
 using DevExpress.Utils.Menu;
-using DevExpress.Utils.Win;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraEditors.DXErrorProvider;
-using DevExpress.XtraEditors.Filtering;
 using DevExpress.XtraWizard;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
@@ -77,10 +73,10 @@ namespace ObvaTo.Update.Setup
                             }
                         }
 
-                        if (initWorkType == SetupWorkType.Repair)
+                        if (initWorkType == SetupWorkType.Modify)
                         {
                             // Восстановить.
-                            SetupInfo.WorkType = SetupWorkType.Repair;
+                            SetupInfo.WorkType = SetupWorkType.Modify;
 
                             // The licence page is shown again on repair only when the installed
                             // version is lower than at least one version in
@@ -118,7 +114,7 @@ namespace ObvaTo.Update.Setup
                 // instead of walking through the pages from the start.
                 if (RebootInfo != null)
                 {
-                    if (RebootInfo.RebootReason == SplRebootInfo.Reason.NeedInstallClient)
+                    if (RebootInfo.RebootReason == RebootReasonEnum.InstallComponent)
                     {
                         // If a component still has to be installed after the restart, that page
                         // comes first; otherwise the wizard continues where the chosen work type
@@ -133,7 +129,7 @@ namespace ObvaTo.Update.Setup
                             {
                                 page = wpPath;
                             }
-                            else if (SetupInfo.WorkType == SetupWorkType.Repair)
+                            else if (SetupInfo.WorkType == SetupWorkType.Modify)
                             {
                                 if (SetupInfo.Components.HasAnyService())
                                 {
@@ -206,7 +202,7 @@ namespace ObvaTo.Update.Setup
             }
             else if (sender == linkUninstall)
             {
-                SetupInfo.WorkType = SetupWorkType.UnInstall;
+                SetupInfo.WorkType = SetupWorkType.Uninstall;
 
                 // Uninstall skips every page between the setup type and the start page, so the
                 // back path is set up by hand.
@@ -241,7 +237,7 @@ namespace ObvaTo.Update.Setup
 
                             // Registration needs a working database connection, so uninstall and
                             // unconnected setups skip it.
-                            if (SetupInfo.WorkType != SetupWorkType.UnInstall && SetupInfo.SqlConnected)
+                            if (SetupInfo.WorkType != SetupWorkType.Uninstall && SetupInfo.SqlConnected)
                             {
                                 progressInfo.SetProgress("Обновление регистрации сервера...", 0, VspProgressBarStyle.Marquee);
 
@@ -321,7 +317,7 @@ namespace ObvaTo.Update.Setup
 
                             // Unregistration sends only machine and product data, because after
                             // removal there is no database left to read.
-                            if (SetupInfo.WorkType == SetupWorkType.UnInstall)
+                            if (SetupInfo.WorkType == SetupWorkType.Uninstall)
                             {
                                 progressInfo.SetProgress("Обновление регистрации сервера...", 0, VspProgressBarStyle.Marquee);
 
@@ -355,7 +351,7 @@ namespace ObvaTo.Update.Setup
 
                             // Services are started only after install, repair or update, and only
                             // when an install path is known.
-                            if (SetupInfo.WorkType != SetupWorkType.UnInstall && !SetupInfo.InstallPath.IsNullOrWhiteSpace())
+                            if (SetupInfo.WorkType != SetupWorkType.Uninstall && !SetupInfo.InstallPath.IsNullOrWhiteSpace())
                             {
                                 try
                                 {
@@ -425,7 +421,7 @@ namespace ObvaTo.Update.Setup
                                         }, service));
                                     }
 
-                                    if (SetupInfo.Components.HasFlag(SetupComponent.WebServer))
+                                    if (SetupInfo.Components.HasFlag(SetupComponent.MainWeb))
                                     {
                                         newProcessTasks.Add(Task.Factory.StartNew(() =>
                                         {
@@ -506,7 +502,7 @@ namespace ObvaTo.Update.Setup
             if (e.Direction == Direction.Forward)
             {
                 // обработать предупреждения
-                if (SetupInfo.WorkType == SetupWorkType.UnInstall && !SetupInfo.InstallPath.IsNullOrWhiteSpace())
+                if (SetupInfo.WorkType == SetupWorkType.Uninstall && !SetupInfo.InstallPath.IsNullOrWhiteSpace())
                 {
                     // The uninstall warning comes first; if the user cancels it, the subscription
                     // question is not shown.
@@ -760,7 +756,7 @@ namespace ObvaTo.Update.Setup
             // it as it is.
             if (!e.HelpButton.Visible || e.HelpButton.Location.X != 10)
             {
-                if (Program.SetupPath != null && initWorkType != null && initWorkType.Value != SetupWorkType.UnInstall)
+                if (Program.SetupPath != null && initWorkType != null && initWorkType.Value != SetupWorkType.Uninstall)
                 {
                     e.HelpButton.Visible = true;
                     e.HelpButton.Location = new Point(10, e.CancelButton.Location.Y);

@@ -12,7 +12,6 @@ using ObvaTo.Data;
 using ObvaTo.Services;
 using ObvaTo.Update.Setup.Properties;
 using ObvaTo.Win;
-using ObvaTo.Win.Log;
 using ObvaTo;
 using System.Linq;
 using DevExpress.XtraTreeList.Nodes;
@@ -298,7 +297,7 @@ namespace ObvaTo.Update.Setup
                 // checked.
                 if (VspCommonHelper.HasAnyService(SetupInfo.Components))
                 {
-                    if (SetupInfo.WorkType == SetupWorkType.Reinstall ||
+                    if (SetupInfo.WorkType == SetupWorkType.Install ||
                         !VspCommonHelper.HasAnyService(SetupInfo.OldComponents) ||  // если старая версия не содержит серверных компонент, но должна содержать, то придется ее не учитывать.
                         checkNeedUpdateDbSettings.Checked)
                     {
@@ -356,7 +355,7 @@ namespace ObvaTo.Update.Setup
                         return;
                     }
                 }
-                else if (!textEditBackupFileName.Text.IsFilePathValid())
+                else if (!VspPath.IsFilePathValid(textEditBackupFileName.Text))
                 {
                     XtraMessageBox.Show(this,
                                         "Имя файла указано некорректно.",

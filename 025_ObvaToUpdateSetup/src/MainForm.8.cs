@@ -11,8 +11,6 @@ using ObvaTo.Data.SpDef;
 using ObvaTo.Forms;
 using ObvaTo.Forms.Controls;
 using ObvaTo.Services;
-using ObvaTo.Update.Controls;
-using ObvaTo.Update.Objects;
 
 namespace ObvaTo.Update.Setup
 {
@@ -71,8 +69,8 @@ namespace ObvaTo.Update.Setup
 
                         // A first install defaults to Master, and other install types preselect
                         // the mode currently active in the database.
-                        ServerModeEnum serverMode = SetupInfo.WorkType == SetupWorkType.FirstInstall
-                            ? ServerModeEnum.Master
+                        ServerModeEnum serverMode = SetupInfo.WorkType == SetupWorkType.Install
+                            ? ServerModeEnum.Server
                             : CommonProperties.GetActiveServerMode(uow, SetupInfo.DataBaseVersion);
                         comboServerMode.EditValue = serverMode;
                     }

@@ -91,7 +91,7 @@ namespace ObvaTo.Update.Setup
             progressInfo.ProgressChanged += ProgressInfo_ProgressChanged;
 
             comboServerMode.Properties.Items.Add(new DevExpress.XtraEditors.Controls.ImageComboBoxItem("Сервер", ServerModeEnum.Server));
-            comboServerMode.Properties.Items.Add(new DevExpress.XtraEditors.Controls.ImageComboBoxItem("Архивный считыватель", ServerModeEnum.ArchiveDataReader));
+            comboServerMode.Properties.Items.Add(new DevExpress.XtraEditors.Controls.ImageComboBoxItem("Архивный считыватель", ServerModeEnum.ArchiveReader));
         }
 
         /// <summary>
@@ -108,7 +108,7 @@ namespace ObvaTo.Update.Setup
             if (e.Cancel)
             {
                 Program.Log.Write(VspLogMessageType.Error, "Непредвиденная остановка задачи WorkInit.");
-                Program.SetupResult = MsiErrorEnum.INSTALL_FAILED;
+                Program.SetupResult = MsiErrorEnum.ERROR_INSTALL_FAILURE;
                 return;
             }
 
@@ -116,25 +116,25 @@ namespace ObvaTo.Update.Setup
             if (workerState.PageToOpen != wpSetupType)
             {
                 Program.Log.Write(VspLogMessageType.Error, "Ошибка инициализации.");
-                Program.SetupResult = MsiErrorEnum.INSTALL_FAILED;
+                Program.SetupResult = MsiErrorEnum.ERROR_INSTALL_FAILURE;
                 return;
             }
             // что-то не то случилось в Init():
             if (Program.SetupRunType == SetupRunTypeEnum.Uninstall)
             {
-                if (SetupInfo.WorkType != SetupWorkType.UninstallAll)
+                if (SetupInfo.WorkType != SetupWorkType.Uninstall)
                 {
                     Program.Log.Write(VspLogMessageType.Error, "Ошибка инициализации Uninstall.");
-                    Program.SetupResult = MsiErrorEnum.INSTALL_FAILED;
+                    Program.SetupResult = MsiErrorEnum.ERROR_INSTALL_FAILURE;
                     return;
                 }
             }
             else
             {
-                if (SetupInfo.WorkType != SetupWorkType.InstallNew && SetupInfo.WorkType != SetupWorkType.InstallUpdateSync && SetupInfo.WorkType != SetupWorkType.InstallOtherPathSync)
+                if (SetupInfo.WorkType != SetupWorkType.Install && SetupInfo.WorkType != SetupWorkType.Update && SetupInfo.WorkType != SetupWorkType.Modify)
                 {
                     Program.Log.Write(VspLogMessageType.Error, "Ошибка инициализации Setup.");
-                    Program.SetupResult = MsiErrorEnum.INSTALL_FAILED;
+                    Program.SetupResult = MsiErrorEnum.ERROR_INSTALL_FAILURE;
                     return;
                 }
             }
@@ -151,16 +151,16 @@ namespace ObvaTo.Update.Setup
             if (nopsComponents != SetupComponent.None)
             {
                 Program.Log.Write(VspLogMessageType.Error, $"Обнаружены не поддерживаемые компоненты: {(int)SetupInfo.OldComponents}.");
-                Program.SetupResult = MsiErrorEnum.INSTALL_FAILED;
+                Program.SetupResult = MsiErrorEnum.ERROR_INSTALL_FAILURE;
                 return;
             }
             // Clears reboot state before a silent run so this install does not carry over state
             // from an earlier restart.
             Program.RebootInfo = null;
-            if (SetupInfo.WorkType != SetupWorkType.UninstallAll)
+            if (SetupInfo.WorkType != SetupWorkType.Uninstall)
             {
                 // параметры:
-                if (SetupInfo.WorkType == SetupWorkType.InstallNew)
+                if (SetupInfo.WorkType == SetupWorkType.Install)
                     SetupInfo.ProductVersion = Program.VersionNewProduct;
                 if (Program.ArgClientArch != PlatformTypeEnum.Any)
                     SetupInfo.PrefferedPlatform = Program.ArgClientArch;
@@ -184,7 +184,7 @@ namespace ObvaTo.Update.Setup
             if (e.Cancel)
             {
                 Program.Log.Write(VspLogMessageType.Error, "Непредвиденная остановка задачи WorkInstall.");
-                Program.SetupResult = MsiErrorEnum.INSTALL_FAILED;
+                Program.SetupResult = MsiErrorEnum.ERROR_INSTALL_FAILURE;
                 return;
             }
         }
@@ -524,7 +524,7 @@ namespace ObvaTo.Update.Setup
                 formCancel = new FormCancel();
                 if (formCancel.ShowDialog(this) == DialogResult.Yes)
                 {
-                    Program.SetupResult = MsiErrorEnum.USER_EXIT;
+                    Program.SetupResult = MsiErrorEnum.ERROR_INSTALL_USEREXIT;
                     Close();
                 }
             }

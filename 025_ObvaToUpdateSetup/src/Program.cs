@@ -350,8 +350,8 @@ internal static class Program
                 // otherwise a reboot request wins over success.
                 if (SetupResult == MsiErrorEnum.Undefined)
                 {
-                    if (NeedReboot) SetupResult = MsiErrorEnum.SuccessReboot;
-                    else if (SetupInfo?.SetupIsDone == true) SetupResult = MsiErrorEnum.Success;
+                    if (NeedReboot) SetupResult = MsiErrorEnum.ERROR_SUCCESS_REBOOT_REQUIRED;
+                    else if (SetupInfo?.SetupIsDone == true) SetupResult = MsiErrorEnum.ERROR_SUCCESS;
                     else
                     {
                         if (!SilentMode)
@@ -359,15 +359,15 @@ internal static class Program
                             // Only in UI mode does a completed but not done setup map to
                             // InvalidAtThisTime; silent mode always reports SetupError here.
                             if (SetupInfo?.SetupIsCompleted == true) SetupResult = MsiErrorEnum.InvalidAtThisTime;
-                            else SetupResult = MsiErrorEnum.SetupError;
+                            else SetupResult = MsiErrorEnum.ERROR_INSTALL_FAILURE;
                         }
-                        else SetupResult = MsiErrorEnum.SetupError;
+                        else SetupResult = MsiErrorEnum.ERROR_INSTALL_FAILURE;
                     }
                 }
             }
             catch
             {
-                SetupResult = MsiErrorEnum.SetupError;
+                SetupResult = MsiErrorEnum.ERROR_INSTALL_FAILURE;
             }
         }
         finally

@@ -9,6 +9,10 @@ namespace ObvaTo.Update.Setup
     {
         Title,
 
-        Text 
+        Text,
+
+        Bold,
+
+        Underline
     }
 }

@@ -58,7 +58,7 @@ namespace ObvaTo.Update.Setup
                                     // Names that fail to parse come back as null and are dropped,
                                     // so an unknown component name is ignored rather than aborting
                                     // the read.
-                                    var components = oo.ToString().Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries).Select(n => (object)n.TryParse<SetupComponent>(false)).Where(comp => comp != null);
+                                    var components = oo.ToString().Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries).Select(n => (object)VspCommonHelper.TryParse<SetupComponent>(n, false)).Where(comp => comp != null);
                                     foreach (var comp in components)
                                     {
                                         result.Components |= (SetupComponent)comp;
@@ -140,13 +140,13 @@ namespace ObvaTo.Update.Setup
                 if (VspDataHelper.GetVspProviderFactory(setupInfo.Provider) is IVspProviderFactory vspFactory)
                 {
                     setupInfo.DbConnectResult = vspFactory.CheckDatabaseConnect(setupInfo.DataSource);
-                    // Server and database both reachable counts as connected, with no version
-                    // check.
-                    if (setupInfo.DbConnectResult.CheckDatabaseConnect == CheckDatabaseConnectEnum.ServerAndDatabaseExist)
+                    // Server reachable without the database counts as connected, with no version
+                    // check (the update creates the database).
+                    if (setupInfo.DbConnectResult.CheckDatabaseConnect == CheckDatabaseConnectEnum.BaseNotExist)
                     {
                         setupInfo.SqlConnected = true;
                     }
-                    else if (setupInfo.DbConnectResult.CheckDatabaseConnect == CheckDatabaseConnectEnum.ServerConnectDatabaseNotExist)
+                    else if (setupInfo.DbConnectResult.CheckDatabaseConnect == CheckDatabaseConnectEnum.IsOK)
                     {
                         // пробуем подключиться к существующей базе
                         var connectionString = VspDataHelper.GetConnectionString(setupInfo.DataSource);
@@ -164,8 +164,8 @@ namespace ObvaTo.Update.Setup
                                 setupInfo.SqlIsSourse = setupInfo.DbVersionResult.IsSource;
                                 switch (setupInfo.DbVersionResult.CheckBaseStatus)
                                 {
-                                    case CheckBaseVersionEnum.UpdateVersion:
-                                    case CheckBaseVersionEnum.Normal:
+                                    case CheckBaseVersionEnum.BaseVersionLess:
+                                    case CheckBaseVersionEnum.BaseIsOK:
                                     // These statuses count as usable databases, and only these
                                     // fill the database version fields.
                                     case CheckBaseVersionEnum.EqualsOfBackup:
@@ -175,7 +175,7 @@ namespace ObvaTo.Update.Setup
 
                                         break;
 
-                                    case CheckBaseVersionEnum.BackupRestore:
+                                    case CheckBaseVersionEnum.BaseUpdate:
                                         // A restore is flagged only when a Backup table exists and
                                         // holds at least one record; errorText is still set.
                                         if (provider.GetDBTableFromBase("Backup") != null)
@@ -253,11 +253,11 @@ namespace ObvaTo.Update.Setup
             // there ends.
             if (Directory.Exists(InstallPath))
             {
-                var arrayProcess = InstallPath.GetFilesSafe("*.exe", SearchOption.AllDirectories);
+                var arrayProcess = DirectoryHelper.GetFilesSafe(InstallPath, "*.exe", SearchOption.AllDirectories);
                 if (arrayProcess.Length > 0)
                 {
                     progressInfo?.SetProgress("Остановка фоновых процессов...", 0, VspProgressBarStyle.Marquee);
-                    arrayProcess.StopProcess();
+                    Array.ForEach(arrayProcess, VspProcessHelper.StopProcess);
                     // The tray is refreshed so icons of killed processes do not linger.
                     ObvaToWin32.RefreshTrayArea();
                 }

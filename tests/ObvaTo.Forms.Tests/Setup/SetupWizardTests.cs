@@ -1,0 +1,197 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using DevExpress.Xpo.DB;
+using DevExpress.XtraWizard;
+using Npgsql;
+using ObvaTo.Data;
+using ObvaTo.Update;
+using ObvaTo.Update.Setup;
+using Xunit;
+
+namespace ObvaTo.Forms.Tests.Setup
+{
+    /// <summary>
+    /// The setup wizard (025) on a distribution folder of its own and a PostgreSQL database name of its own
+    /// (server from OBVATO_TEST_PG, else 127.0.0.1:5432 postgres/postgres); the database is dropped afterwards.
+    /// </summary>
+    [Collection("Client")]
+    public class SetupWizardTests : IDisposable
+    {
+        private readonly string dir = Path.Combine(Path.GetTempPath(), "obvato-setup-" + Guid.NewGuid().ToString("N"));
+        private readonly string serverConnectionString;
+        private readonly DataSourceConfiguration dataSource;
+        private readonly MainForm form;
+
+        public SetupWizardTests()
+        {
+            // The distribution as the setup finds it: <setup>/Program Files/Bin (the setup program, libraries, both platforms,
+            // the server's programs) and Data; the wizard runs from Program Files/Bin.
+            var root = Path.Combine(dir, "Program Files");
+            foreach (var file in new[] { "Bin/ObvaTo.Update.Setup.exe", "Bin/ObvaTo.dll", "Bin/appsettings.json", "Bin/x86/native.dll", "Bin/x64/native.dll",
+                         "Bin/ObvaTo.Services.Console.exe", "Bin/ObvaTo.Services.AppService.exe", "Bin/ObvaTo.Services.DataService.exe", "Bin/ObvaTo.Services.TransportService.exe", "Data/readme.txt" })
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(root, file)));
+                File.WriteAllText(Path.Combine(root, file), file);
+            }
+            // Beside Program Files: the setup and the outside installers the update package carries.
+            foreach (var file in new[] { "Setup.exe", "Install/aspnetcore-runtime-5.0.13-win-x64.exe", "Install/aspnetcore-runtime-5.0.13-win-x86.exe", "Install/VC_redist.x64.exe", "Install/VC_redist.x86.exe",
+                         "Install/Windows6.1-KB3063858-x64.msu", "Install/Windows6.1-KB3063858-x86.msu", "Install/windowsdesktop-runtime-5.0.13-win-x64.exe", "Install/windowsdesktop-runtime-5.0.13-win-x86.exe" }
+                         .Concat(new[] { "Win7/dpinst_amd64.exe", "Win7/dpinst_x86.exe", "Win7/stmcdc.cat", "Win7/stmcdc.inf", "Win7/w7_install.bat", "Win8/dpinst_amd64.exe", "Win8/dpinst_x86.exe", "Win8/stmcdc.cat", "Win8/stmcdc.inf", "Win8/w8_install.bat", "readme.txt", "version.txt" }
+                         .Select(c => "Install/Driver ASSV-030 v2.0/" + c)))
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(dir, file)));
+                File.WriteAllText(Path.Combine(dir, file), file);
+            }
+            var program = typeof(MainForm).Assembly.GetType("ObvaTo.Update.Setup.Program");
+            program.GetProperty("RootPath", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, root);
+            program.GetProperty("SetupPath", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, dir);
+            program.GetProperty("VersionNewProduct", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, VspGlobal.ProductVersion);
+
+            var builder = new NpgsqlConnectionStringBuilder(Environment.GetEnvironmentVariable("OBVATO_TEST_PG") ?? "Host=127.0.0.1;Port=5432;Username=postgres;Password=postgres");
+            dataSource = new DataSourceConfiguration { Provider = "Postgres", Server = builder.Host, Port = builder.Port, Database = "obvato_setup_" + Guid.NewGuid().ToString("N"), User = builder.Username, Password = builder.Password };
+            builder.Database = "postgres";
+            builder.Pooling = false;
+            serverConnectionString = builder.ConnectionString;
+
+            InitHelperOfData.Init();
+            form = new MainForm();
+        }
+
+        public void Dispose()
+        {
+            form.Dispose();
+            NpgsqlConnection.ClearAllPools();
+            using (var connection = new NpgsqlConnection(serverConnectionString))
+            {
+                connection.Open();
+                using (var command = new NpgsqlCommand($"DROP DATABASE IF EXISTS \"{dataSource.Database}\" WITH (FORCE)", connection))
+                    command.ExecuteNonQuery();
+            }
+            Directory.Delete(dir, true);
+        }
+
+        private T Get<T>(string name) => (T)typeof(MainForm).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+
+        private void Call(string name, params object[] args) => typeof(MainForm).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, args);
+
+        private static ObvaToSetupInfo SetupInfo => (ObvaToSetupInfo)typeof(MainForm).Assembly.GetType("ObvaTo.Update.Setup.Program").GetField("SetupInfo", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+
+        private BaseWizardPage PageToOpen => Get<WorkerState>("workerState").PageToOpen;
+
+        /// <summary>
+        /// What the wizard does up to its connection page for a new installation of the server: WorkInit on the distribution,
+        /// the components, the install folder (no shortcuts) and a database that does not exist yet.
+        /// </summary>
+        private void PrepareNewServerInstall()
+        {
+            form.WorkInit(new VspThreadWorkEventArgs(null));
+            Assert.Same(Get<WizardPage>("wpSetupType"), PageToOpen);
+            Assert.Equal(SetupWorkType.Install, SetupInfo.WorkType);
+            Assert.True(SetupInfo.AvailableComponents.HasFlag(SetupComponent.Server));
+
+            SetupInfo.Components = SetupComponent.Server;
+            SetupInfo.InstallPath = Path.Combine(dir, "Installed");
+            SetupInfo.CreateDesktopLinks = false;
+            SetupInfo.CreateStartPathLinks = false;
+            SetupInfo.DataSource = dataSource;
+            Assert.True(Work.TryDbConnected(SetupInfo, out var errorText), errorText);
+            Assert.Null(SetupInfo.DataBaseVersion);
+        }
+
+        [Fact]
+        public void WizardOpensOnTheSetupTypePage()
+        {
+            // As Program.Main opens it: the window runs WorkInit on its worker once shown, then shows the page it chose.
+            using (var wizardForm = VspFormManager.CreateForm<MainForm>().Form)
+            {
+                wizardForm.Show();
+                var wizard = (WizardControl)typeof(MainForm).GetField("wizard", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(wizardForm);
+                var wpSetupType = typeof(MainForm).GetField("wpSetupType", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(wizardForm);
+                var watch = System.Diagnostics.Stopwatch.StartNew();
+                while (wizard.SelectedPage != wpSetupType && watch.ElapsedMilliseconds < 20000)
+                    System.Windows.Forms.Application.DoEvents();
+                Assert.Same(wpSetupType, wizard.SelectedPage);
+                wizardForm.Close();
+            }
+        }
+
+        private void Install()
+        {
+            Call("WorkInstall", new VspThreadWorkEventArgs(new VspThread()));
+            Assert.True(SetupInfo.SetupIsDone, string.Join(Environment.NewLine, Get<WorkerState>("workerState").RichCompleteItems.Select(c => c.Text)));
+        }
+
+        [Fact]
+        public void InstallMakesTheDatabase()
+        {
+            PrepareNewServerInstall();
+
+            Install();
+
+            Assert.Same(Get<WizardPage>("pageSystemNode"), PageToOpen);
+            using (var provider = (IVspProvider)VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(dataSource), AutoCreateOption.SchemaAlreadyExists, true))
+                Assert.Equal(CheckBaseVersionEnum.BaseIsOK, CheckDatabaseVersion.Check(provider).CheckBaseStatus);
+            Assert.True(File.Exists(Path.Combine(SetupInfo.InstallPath, "Bin", "ObvaTo.Services.AppService.exe")));
+
+            // The wizard run again on the database it made finds it current.
+            Assert.True(Work.TryDbConnected(SetupInfo, out var errorText), errorText);
+            Assert.Equal(0, SetupInfo.DataBaseVersion.VspCompareTo(VspGlobal.DatabaseVersion));
+        }
+
+        [Fact]
+        public void StartPageWarnsWhenNoLicenceIsFound()
+        {
+            PrepareNewServerInstall();
+            Install();
+            // A server in subscription mode: the wizard reads the licence before it updates (no dongle, no licence in the database).
+            using (var provider = (IVspProvider)VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(dataSource), AutoCreateOption.SchemaAlreadyExists, true))
+            using (var dataLayer = VspSimpleDataLayer.Create(VspDataHelper.XpoDictionary, provider))
+            using (var uow = new DevExpress.Xpo.UnitOfWork(dataLayer))
+                CommonProperties.SaveActiveServerMode(uow, ServerModeEnum.Subscription);
+            SetupInfo.Components = SetupComponent.Server | SetupComponent.SpServices;
+            Assert.True(Work.TryDbConnected(SetupInfo, out var errorText), errorText);
+            Call("TryCheckLicense", System.Threading.CancellationToken.None);
+
+            // The install link sets the pages of an installation; then the wizard goes from the connection page to the start page.
+            Call("linkInstall_LinkClicked", Get<System.Windows.Forms.LinkLabel>("linkInstall"), null);
+            Call("wizard_SelectedPageChanging", form, new WizardPageChangingEventArgs(Get<WizardPage>("wpConnection"), Get<WizardPage>("wpStart"), Direction.Forward));
+
+            Assert.Contains("Дата окончания подписки: нет данных", Get<System.Windows.Forms.RichTextBox>("richStart").Text);
+            var checkLicense = typeof(ObvaToSetupInfo).GetProperty("CheckLicense", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(SetupInfo);
+            Assert.Contains("Не удалось прочитать сведения о лицензии", (string)checkLicense.GetType().GetProperty("ErrorMessage").GetValue(checkLicense));
+        }
+
+        [Fact]
+        public void DatabaseLeftInTheMiddleOfAnUpdateIsOfferedItsBackup()
+        {
+            PrepareNewServerInstall();
+            Install();
+            // An update that stopped half way (Db.State not 0) after it took its backup (SyncBase writes such a row).
+            using (var provider = (IVspProvider)VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(dataSource), AutoCreateOption.SchemaAlreadyExists, true))
+            using (var dataLayer = VspSimpleDataLayer.Create(VspDataHelper.XpoDictionary, provider))
+            using (var uow = new DevExpress.Xpo.UnitOfWork(dataLayer))
+            {
+                uow.Query<ObvaTo.Data.SpDef.DbSystemProperty>().First(c => c.Name == "Db.State").Value = "1";
+                new ObvaTo.Data.SpDef.DbBackup(uow) { FileName = "backup.backup", DbVersion = "1.50", Time = DateTime.Now };
+                uow.CommitChanges();
+            }
+
+            Assert.False(Work.TryDbConnected(SetupInfo, out var errorText));
+            Assert.Equal("Указанная база находится в процессе обновления.", errorText);
+            Assert.True(SetupInfo.SqlNeedRestore);
+        }
+
+        [Fact]
+        public void ServerThatCannotBeReachedIsNotConnected()
+        {
+            PrepareNewServerInstall();
+            SetupInfo.DataSource = new DataSourceConfiguration { Provider = "Postgres", Server = "127.0.0.1", Port = 1, Database = dataSource.Database, User = dataSource.User, Password = dataSource.Password };
+
+            Assert.False(Work.TryDbConnected(SetupInfo, out var errorText));
+            Assert.False(string.IsNullOrWhiteSpace(errorText));
+            Assert.False(SetupInfo.SqlConnected);
+        }
+    }
+}
