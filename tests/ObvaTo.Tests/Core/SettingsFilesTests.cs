@@ -100,8 +100,8 @@ namespace ObvaTo.Tests.Core
         public void ClientConfigurationIsLoadedFromItsFile()
         {
             var home = Path.Combine(Path.GetTempPath(), "obvato-home-" + Guid.NewGuid().ToString("N"));
-            var previous = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", home);
+            var previous = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", home);
             try
             {
                 var dir = VspGlobal.GetPath(VspPathEnum.Bin, VspPathStoreEnum.UserPath);
@@ -128,7 +128,7 @@ namespace ObvaTo.Tests.Core
             }
             finally
             {
-                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", previous);
+                Environment.SetEnvironmentVariable("XDG_DATA_HOME", previous);
                 if (Directory.Exists(home)) Directory.Delete(home, true);
             }
         }
