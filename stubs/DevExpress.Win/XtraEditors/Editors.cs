@@ -189,6 +189,8 @@ namespace DevExpress.XtraEditors
 			MaskBox.AcceptsReturn = Properties.AcceptsReturn;
 			MaskBox.AcceptsTab = Properties.AcceptsTab;
 			base.OnPropertiesChanged();
+			// Under Mono the docked box keeps the one-line height it had before it became multi-line.
+			MaskBox.Size = ClientSize;
 		}
 	}
 
