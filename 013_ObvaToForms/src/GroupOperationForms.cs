@@ -71,11 +71,7 @@ namespace ObvaTo.Forms
 		public EquipGroupPollDataParametersForm()
 		{
 			Text = "Параметры сбора данных";
-			pollDataControl = new VspPollDataControl { Dock = DockStyle.Fill, Name = "pollDataControl" };
-			Controls.Remove(FieldsPanel);
-			Controls.Add(pollDataControl);
-			pollDataControl.BringToFront();
-			ClientSize = new Size(460, 340);
+			pollDataControl = SetContent(new VspPollDataControl { Name = "pollDataControl" }, new Size(460, 340), false);
 		}
 
 		protected override void OnLoadData()
@@ -110,12 +106,7 @@ namespace ObvaTo.Forms
 		public EquipGroupReportParametersForm()
 		{
 			Text = "Параметры отчетов";
-			parametersControl = new VspEquipReportParametersControlForGroupOperation { Dock = DockStyle.Fill, Name = "parametersControl" };
-			Controls.Remove(FieldsPanel);
-			Controls.Add(parametersControl);
-			parametersControl.BringToFront();
-			FormBorderStyle = FormBorderStyle.Sizable;
-			ClientSize = new Size(520, 360);
+			parametersControl = SetContent(new VspEquipReportParametersControlForGroupOperation { Name = "parametersControl" }, new Size(520, 360), true);
 		}
 
 		protected override void OnLoadData()
@@ -144,12 +135,7 @@ namespace ObvaTo.Forms
 		public MeasureSchemeContractParametersForm()
 		{
 			Text = "Параметры договора";
-			contractControl = new VspMeasureSchemeContractControlForGroupOperation { Dock = DockStyle.Fill, Name = "contractControl" };
-			Controls.Remove(FieldsPanel);
-			Controls.Add(contractControl);
-			contractControl.BringToFront();
-			FormBorderStyle = FormBorderStyle.Sizable;
-			ClientSize = new Size(520, 360);
+			contractControl = SetContent(new VspMeasureSchemeContractControlForGroupOperation { Name = "contractControl" }, new Size(520, 360), true);
 		}
 
 		protected override void OnLoadData()
@@ -233,11 +219,7 @@ namespace ObvaTo.Forms
 		public VspEquipSetDataColdWaterForm()
 		{
 			Text = "Настройки рассылки параметров холодной воды";
-			coldWaterControl = new VspEquipSetDataColdWaterControl { Dock = DockStyle.Fill, Name = "coldWaterControl" };
-			Controls.Remove(FieldsPanel);
-			Controls.Add(coldWaterControl);
-			coldWaterControl.BringToFront();
-			ClientSize = new Size(440, 200);
+			coldWaterControl = SetContent(new VspEquipSetDataColdWaterControl { Name = "coldWaterControl" }, new Size(440, 200), false);
 		}
 
 		protected override void OnLoadData()
@@ -275,12 +257,7 @@ namespace ObvaTo.Forms
 		public CustomPropertiesGroupOperationForm()
 		{
 			Text = "Пользовательские параметры";
-			propertiesControl = new CustomPropertyGroupOperationControl { Dock = DockStyle.Fill, Name = "propertiesControl" };
-			Controls.Remove(FieldsPanel);
-			Controls.Add(propertiesControl);
-			propertiesControl.BringToFront();
-			FormBorderStyle = FormBorderStyle.Sizable;
-			ClientSize = new Size(560, 400);
+			propertiesControl = SetContent(new CustomPropertyGroupOperationControl { Name = "propertiesControl" }, new Size(560, 400), true);
 		}
 
 		protected override void OnLoadData()
@@ -317,12 +294,7 @@ namespace ObvaTo.Forms
 		public EquipGroupReportCollectionForm()
 		{
 			Text = "Список отчетных форм";
-			reportsControl = new VspEquipReportsControl { Dock = DockStyle.Fill, Name = "reportsControl" };
-			Controls.Remove(FieldsPanel);
-			Controls.Add(reportsControl);
-			reportsControl.BringToFront();
-			FormBorderStyle = FormBorderStyle.Sizable;
-			ClientSize = new Size(640, 400);
+			reportsControl = SetContent(new VspEquipReportsControl { Name = "reportsControl" }, new Size(640, 400), true);
 		}
 
 		protected override void OnLoadData()

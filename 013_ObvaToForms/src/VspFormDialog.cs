@@ -65,6 +65,19 @@ namespace ObvaTo.Forms
 			return editor;
 		}
 
+		/// <summary>Ставит на место полей формы один элемент во всю форму.</summary>
+		protected T SetContent<T>(T control, Size clientSize, bool sizable) where T : Control
+		{
+			control.Dock = DockStyle.Fill;
+			Controls.Remove(FieldsPanel);
+			Controls.Add(control);
+			control.BringToFront();
+			if (sizable)
+				FormBorderStyle = FormBorderStyle.Sizable;
+			ClientSize = clientSize;
+			return control;
+		}
+
 		/// <summary>Сообщение о неверном вводе и фокус на поле.</summary>
 		protected bool Warn(Control control, string message)
 		{
