@@ -173,6 +173,7 @@ namespace ObvaTo.Data
 								case EquipTypeCodeEnum.MAP110M_BOCSH_TIPSE_KEDR:
 								// 7КТ counters are floats and pass float.MaxValue (no rollover).
 								case EquipTypeCodeEnum.SevenKT_240:
+								case EquipTypeCodeEnum.SevenKT_442:
 								case EquipTypeCodeEnum.SevenKT_444:
 								case EquipTypeCodeEnum.SevenKT_442_old:
 									continue;
