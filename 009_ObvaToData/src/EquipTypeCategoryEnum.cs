@@ -52,7 +52,7 @@ namespace ObvaTo.Data
         SetModbus = 46,
 
         #region categories used by other parts that the catalogue does not register
-        CUG, GasCorrector, GasMeter, HeatMeter, M4_4, MB, OWEN, UniModbus
+        GasCorrector, GasMeter, HeatMeter, UniModbus
         #endregion
     }
 }

@@ -1774,10 +1774,10 @@ public enum EquipTypeCodeEnum
 	URSV31x, USPD52, US_01, UVR011ModBusRTU, Undefined, Unknown, Upsv, Ursv010m, Ursv020, Ursv021, Ursv022,
 	Ursv024, Ursv110, Ursv1xx, Ursv311, Ursv322, Ursv5xx, Ursv5xxC, Ursv_neznam4, Ursv_neznam5, Usio, Uspd,
 	UspdJ, UspdV, VEGA10_RG, VEGA20_RGL4, VIRTUAL, VIST_INVAR, VKT4_128, VKT4_192, VKT_11, VKT_7_2,
-	VKT_7_Special, VKT_7_VKT11, VPT_9_8, VTD_1_ECO, VTD_UV_M, VTE_1, VTP_1_3_ECO, VZLDT_TSRV_043_v2,
+	VKT_7_Special, VKT_7_VKT11, VPT_9_8, VTD_1_ECO, VTD_UV_M, VTE_1, VTP_1_3_ECO,
 	VZLDT_TSRV_044_v2, VZLDT_TSRV_044_v2_plat, VemEx, VikarDI_KM5_MOC7_Ex, Vite_200, Vite_201, Vite_210,
 	Vite_210_Rom_Pump_Board, Vite_211, Vite_220, Vite_221, Vite_222_3, Vkg, Vkg3, Vkt1, Vkt7_1350, Vkt7_545,
-	Vkt7_855, VktA2208, VktA2401, VktTmkN60, VktTmkN90, VktVram, Vng, VngA, VoStokModbus, VtKRT, Vtk, VtmVektor,
+	Vkt7_855, VktA2208, VktA2401, VktVram, Vng, VngA, VoStokModbus, VtKRT, Vtk, VtmVektor,
 	Vzpq2, WATER_TEST_RG, WB_240BIoT_6mmMotor_RJ_45, WB_245BIot, WEIListIteration3, WL_RV23, WL_RV23_10_16K,
 	WSN, Wake, Watcon, WaterMeterPlunger, ZM3, kSpA, kSpV, km_5_200, km_5_203, km_5_60, ВКГ, Лайт_1_ЭФ3ЭЭ7,
 	СПГ761, СПГ762, СПГ763, Соло, Старт, ТМТ110, Терем

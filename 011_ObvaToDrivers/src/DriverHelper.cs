@@ -13,6 +13,12 @@ namespace ObvaTo.Drivers
     /// </summary>
     public static class DriverHelper
     {
+        /// <summary>
+        /// Decimal number held as BCD digits: read as a BCD integer and written from decimal digits
+        /// (GallezaASPD051ADriver, format 200).
+        /// </summary>
+        public const int FORMAT_DEC = 200;
+
         public static Assembly ResolveAssembly(string lowerCaseName)
         {
             return null;
@@ -130,10 +136,12 @@ namespace ObvaTo.Drivers
                             break;
                         case EquipTypeCodeEnum.VKT4_128:
                         case EquipTypeCodeEnum.VKT4_192:
+                        case EquipTypeCodeEnum.VKT_4:
+                        case EquipTypeCodeEnum.VKT_4M:
                             result = new Vkt4Driver(eti);
                             break;
                         case EquipTypeCodeEnum.VKT_9:
-                            result = null; // Vkt9Driver: driver file not built (ObvaTo.Drivers.csproj)
+                            result = new Vkt9Driver(eti);
                             break;
                         case EquipTypeCodeEnum.GALLEZA_ER:
                         case EquipTypeCodeEnum.GALLEZA_ER_M:
@@ -188,10 +196,10 @@ namespace ObvaTo.Drivers
                             result = null; // TmkN30Driver: driver file not built (ObvaTo.Drivers.csproj)
                             break;
                         case EquipTypeCodeEnum.TMK_N60:
-                            result = null; // TmkN60Driver: driver file not built (ObvaTo.Drivers.csproj)
+                            result = new TmkN60Driver(eti);
                             break;
                         case EquipTypeCodeEnum.TMK_N90:
-                            result = null; // TmkN90Driver: driver file not built (ObvaTo.Drivers.csproj)
+                            result = new TmkN90Driver(eti);
                             break;
                         case EquipTypeCodeEnum.TMK_N120:
                             result = null; // TmkN120Driver: driver file not built (ObvaTo.Drivers.csproj)
@@ -219,6 +227,8 @@ namespace ObvaTo.Drivers
                             break;
                         case EquipTypeCodeEnum.TesmartTemK:
                         case EquipTypeCodeEnum.TesmartRTm7:
+                        case EquipTypeCodeEnum.TEM104_TESMART:
+                        case EquipTypeCodeEnum.TEM106_TESMART:
                             result = new TemTesmartDriver(eti);
                             break;
                         case EquipTypeCodeEnum.TEM104K:
@@ -310,6 +320,7 @@ namespace ObvaTo.Drivers
                             result = new Mercury2xx_Driver(eti, Protocols.Mercury);
                             break;
                         case EquipTypeCodeEnum.GALLEZA_ER_L:
+                        case EquipTypeCodeEnum.Galleza_ER_Lite_M:
                             result = new GallezaERLiteMDriver(eti, Protocols.ModBusRTU);
                             break;
                         case EquipTypeCodeEnum.GallezaTSRK:
@@ -340,6 +351,17 @@ namespace ObvaTo.Drivers
                         case EquipTypeCodeEnum.TERM_21_1_ModbusRTU:
                         case EquipTypeCodeEnum.SILKON_304_ModbusRTU:
                         case EquipTypeCodeEnum.EKARRD02_8dDI_5dDO_1aAI:
+                        // The Signur family of the catalogue, whose codes Signur_Driver tests.
+                        case EquipTypeCodeEnum.Akron_01:
+                        case EquipTypeCodeEnum.Akron_01M:
+                        case EquipTypeCodeEnum.Akron_02_1:
+                        case EquipTypeCodeEnum.Akron_02_2:
+                        case EquipTypeCodeEnum.Akron_02_3:
+                        case EquipTypeCodeEnum.Echo_R_02:
+                        case EquipTypeCodeEnum.Echo_R_03_1:
+                        case EquipTypeCodeEnum.Echo_R_03_2:
+                        case EquipTypeCodeEnum.Echo_R_03_3:
+                        case EquipTypeCodeEnum.Echo_As_01:
                             result = new Signur_Driver(eti, Protocols.SIGNUR);
                             break;
                         case EquipTypeCodeEnum.TSV_V2:
@@ -347,7 +369,7 @@ namespace ObvaTo.Drivers
                             result = null; // TSVDriver: driver file not built (ObvaTo.Drivers.csproj)
                             break;
                         case EquipTypeCodeEnum.Galleza_ASPD051A:
-                            result = null; // GallezaASPD051ADriver: driver file not built (ObvaTo.Drivers.csproj)
+                            result = new GallezaASPD051ADriver(eti, Protocols.ModBusRTU);
                             break;
                         case EquipTypeCodeEnum.HYDRALINK_TM1_4_5dDI_1AI:
                             result = new HydraLinkDriver(eti);
@@ -393,6 +415,7 @@ namespace ObvaTo.Drivers
                             result = new GallezaASVD010Driver(eti, Protocols.ModBusRTU);
                             break;
                         case EquipTypeCodeEnum.Teross_V_RS485:
+                        case EquipTypeCodeEnum.Teross_TM:
                             result = new TerossDriver(eti);
                             break;
                         case EquipTypeCodeEnum.IrvisRk20x:
@@ -489,10 +512,11 @@ namespace ObvaTo.Drivers
                                 result = null; // UVP280ModBusRTUDriver: driver file not built (ObvaTo.Drivers.csproj)
                             break;
                         case EquipTypeCodeEnum.MICON_R_500M:
-                            result = null; // MasterFlow_MF_Ix_Driver: driver file not built (ObvaTo.Drivers.csproj)
+                        case EquipTypeCodeEnum.MasterFlow_MF_Ix:
+                            result = new MasterFlow_MF_Ix_Driver(eti);
                             break;
                         case EquipTypeCodeEnum.TSSh_1M_02:
-                            result = null; // TSSh1M02Driver: driver file not built (ObvaTo.Drivers.csproj)
+                            result = new TSSh1M02Driver(eti, Protocols.TSSh_1M_02);
                             break;
                         case EquipTypeCodeEnum.TST_1M:
                             result = new TST_1MDriver(eti, Protocols.TST_1M);
@@ -520,6 +544,10 @@ namespace ObvaTo.Drivers
                         case EquipTypeCodeEnum.InsTEL_MM:
                         case EquipTypeCodeEnum.Mikromag_E:
                         case EquipTypeCodeEnum.Prisma_M:
+                        case EquipTypeCodeEnum.Piterflow_RS:
+                        case EquipTypeCodeEnum.Piterflow_K:
+                        case EquipTypeCodeEnum.Piterflow_T1:
+                        case EquipTypeCodeEnum.Piterflow_T3:
                             // Selector for these flow meters: 1 picks Modbus ASCII, 2 picks Modbus
                             // TCP, and anything else, including null, picks Modbus RTU.
                             if (protocol.HasValue && protocol.Value == 1)
@@ -534,6 +562,7 @@ namespace ObvaTo.Drivers
 
                             break;
                         case EquipTypeCodeEnum.Prisma_M_Sv:
+                        case EquipTypeCodeEnum.Piterflow_SV:
                             // Same selector mapping as the family above, using the SV driver
                             // classes.
                             if (protocol.HasValue && protocol.Value == 1)
@@ -567,10 +596,10 @@ namespace ObvaTo.Drivers
                             result = new UVR011ModbusDriver(eti, Protocols.UVR011ModBusRTU);
                             break;
                         case EquipTypeCodeEnum.TVK_01:
-                            result = null; // TVK_01_Driver: driver file not built (ObvaTo.Drivers.csproj)
+                            result = new TVK_01_Driver(eti);
                             break;
                         case EquipTypeCodeEnum.TVK_02:
-                            result = null; // TVK_02_Driver: driver file not built (ObvaTo.Drivers.csproj)
+                            result = new TVK_02_Driver(eti);
                             break;
                         case EquipTypeCodeEnum.MICONT_186:
                             // 1 picks the ASCII variant. Any other value, including null, picks
@@ -608,6 +637,8 @@ namespace ObvaTo.Drivers
                             break;
                         case EquipTypeCodeEnum.VZLDT_TSRV_044_v2:
                         case EquipTypeCodeEnum.VZLDT_TSRV_044_v2_plat:
+                        case EquipTypeCodeEnum.TSRV_044_PRO:
+                        case EquipTypeCodeEnum.TSRV_044_LITE:
                             // Here 2 is the only value that selects Modbus TCP. Null, 0, 1 and
                             // everything else fall back to Modbus RTU.
                             if (protocol.HasValue && protocol.Value == 2)
@@ -615,14 +646,14 @@ namespace ObvaTo.Drivers
                             else
                                 result = new GallezaTSRV044Driver(eti, Protocols.ModBusRTU);
                             break;
-                        case EquipTypeCodeEnum.VZLDT_TSRV_043_v2:
+                        case EquipTypeCodeEnum.TSRV_043_New:
                         case EquipTypeCodeEnum.TSV_1_hline:
                             // Same rule as the TSRV 044 case: 2 picks TCP, and anything else picks
                             // RTU.
                             if (protocol.HasValue && protocol.Value == 2)
-                                result = null; // GallezaTSRV043New_ModbusTCPDriver: driver file not built (ObvaTo.Drivers.csproj)
+                                result = new GallezaTSRV043New_ModbusTCPDriver(eti, Protocols.ModBusTCP);
                             else
-                                result = null; // GallezaTSRV043NewDriver: driver file not built (ObvaTo.Drivers.csproj)
+                                result = new GallezaTSRV043NewDriver(eti, Protocols.ModBusRTU);
                             break;
                         case EquipTypeCodeEnum.Galleza_MR_URSV_5XXN:
                             result = new GallezaMRURSV5XXNDriver(eti, Protocols.ModBusRTU);
@@ -670,16 +701,16 @@ namespace ObvaTo.Drivers
                                     else
                                         result = new DriverSp3(eti, Protocols.ModBusRTU);
                                     break;
-                                case EquipTypeCategoryEnum.CUG:
+                                case EquipTypeCategoryEnum.SpData3:
                                     result = new SpDataDriver(eti);
                                     break;
-                                case EquipTypeCategoryEnum.M4_4:
+                                case EquipTypeCategoryEnum.M4Data:
                                     result = new M4Driver(eti, Protocols.M4Data);
                                     break;
                                 case EquipTypeCategoryEnum.M4Extended:
                                     result = new M4ExtendedDriver(eti, Protocols.M4Extended);
                                     break;
-                                case EquipTypeCategoryEnum.MB:
+                                case EquipTypeCategoryEnum.BitBus:
                                     // With a nullable int, these comparisons are false when
                                     // protocol is null. So only an explicit 0 or 1 decides here.
                                     // Without one, the result falls back to the channel: an
@@ -698,7 +729,7 @@ namespace ObvaTo.Drivers
                                 case EquipTypeCategoryEnum.Mirt:
                                     result = new MirtDriver(eti);
                                     break;
-                                case EquipTypeCategoryEnum.OWEN:
+                                case EquipTypeCategoryEnum.GallezaModbus:
                                     // 1 picks Modbus ASCII, 2 picks Modbus TCP, and anything else,
                                     // including null, picks Modbus RTU.
                                     if (protocol.HasValue && protocol.Value == 1)
@@ -718,6 +749,14 @@ namespace ObvaTo.Drivers
 
 
             return result;
+        }
+
+        /// <summary>
+        /// Bytes of a text of hexadecimal digit pairs, e.g. "0123" gives 01 23 (HexString.ToBytes).
+        /// </summary>
+        public static byte[] ToBytes(this string hex)
+        {
+            return HexString.ToBytes(hex);
         }
 
         /// <summary>

@@ -92,7 +92,7 @@ namespace ObvaTo.Drivers
             {
                 //ot izveschennogo grafa vo vzljote prishla novaja versija firmi, v kotoroj tip dvojnogo slova zameschen na floating (kakogo 4yerta? ne ponyatno)
                 //no takaya podmana nam oblegchija zadachu, znachit vsegda 4 bayta bydut short float
-                val = GetFormattedLongFloat(resultData, fieldInfo.DataTypeRealDevice.Offset);
+                val = GetFormattedLongFloat(resultData, fieldInfo.DataTypeRealDevice.Offset, true, 4);
             }
             else if (fieldInfo.DataTypeRealDevice.Type == typeof(byte[]) || fieldInfo.StoreNatural.DataType.Type == typeof(byte[]))
             {

@@ -204,7 +204,7 @@ namespace ObvaTo.Drivers
                                 break;
                         }
 
-                        ret.Add(ConvertDataValueToStrValue(dataValue, roundFloats: true));
+                        ret.Add(ConvertDataValueToStrValue(dataValue, true));
                     }
                 }
             }
@@ -317,7 +317,7 @@ namespace ObvaTo.Drivers
             }
 
             // The value and the unit are separated by a tab.
-            return $"{ConvertDataValueToStrValue(dataValue, roundFloats: true)}\t{MeasureUnitHelper.MeasureUnitToString(measureUnit)}";
+            return $"{ConvertDataValueToStrValue(dataValue, true)}\t{MeasureUnitHelper.MeasureUnitToString(measureUnit)}";
         }
 
         protected override MeasureUnitInfo OnGetMeasureUnitInfo(ProcessResponseData data)

@@ -241,17 +241,18 @@ namespace ObvaTo.Drivers
                             _innerMapVKT_9.TryGetValue(archiveType, out result);
                             break;
                         }
-                    case EquipTypeCodeEnum.VktTmkN90:
+                    case EquipTypeCodeEnum.TMK_N90:
                         {
                             _innerMapTMK_N90.TryGetValue(archiveType, out result);
                             break;
                         }
-                    case EquipTypeCodeEnum.VktTmkN60:
+                    case EquipTypeCodeEnum.TMK_N60:
                         {
                             _innerMapTMK_N60.TryGetValue(archiveType, out result);
                             break;
                         }
                     case EquipTypeCodeEnum.TMK_Mass:
+                    case EquipTypeCodeEnum.MasterFlow_MF_Ix:
                         {
                             _innerMapTMK_MasterFlow_MF_Ix.TryGetValue(archiveType, out result);
                             break;

@@ -52,7 +52,6 @@ namespace ObvaTo.Drivers.ObvaTo3
     internal sealed class Sp3Driver_Ro2 : Sp3DriverWithoutFormats { }
     internal sealed class Sp3Driver_Rt : Sp3DriverWithoutFormats { }
     internal sealed class Sp3Driver_Tsrv024m_plus : Sp3DriverWithoutFormats { }
-    internal sealed class Sp3Driver_Tv7 : Sp3DriverWithoutFormats { }
     internal sealed class Sp3Driver_Ursv5xx : Sp3DriverWithoutFormats { }
     internal sealed class Sp3Driver_Ursv5xxC : Sp3DriverWithoutFormats { }
 }

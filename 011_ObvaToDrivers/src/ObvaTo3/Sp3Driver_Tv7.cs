@@ -14,6 +14,25 @@ namespace ObvaTo.Drivers.ObvaTo3
     /// </summary>
     internal class Sp3Driver_Tv7 : Sp3Driver
     {
+        /// <summary>
+        /// Status codes of the checks; Sp3Driver_Tv7M returns the same numbers from the same checks.
+        /// </summary>
+        private enum Errors
+        {
+            NoError = 0,
+            Format = 2,
+            Algoritm = 9,
+            BackError = 22,
+            BadConvert = 23,
+            NoMem = 39,
+            ReqFault = 50,
+            BadLen = 51,
+            BadControl = 52,
+            BadParam = 53,
+            BackLen = 54,
+            NoFunction = 60
+        }
+
         #region | ARRAYS |
         /// <summary>
         /// Field layouts of the three archive records: index 0 for format 15, 1 for format 17, 2

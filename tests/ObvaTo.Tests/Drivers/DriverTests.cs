@@ -23,21 +23,27 @@ namespace ObvaTo.Tests.Drivers
         }
 
         /// <summary>
-        /// A task reading one float (two holding registers from 0x0102) from bus address 17.
+        /// The task of one parameter of a device at bus address 17.
         /// </summary>
-        private static (TestEquip equip, EquipTask task) ReadFloatTask(Driver driver)
+        private static EquipTask TaskOf(Driver driver, ParamDef param)
         {
             var equip = new TestEquip(driver, new EquipDef { BusAddress = 17, EquipTypeCode = driver.EquipTypeInfo.Code });
-            var task = new EquipTask(equip, new ParamDef
-            {
-                FunctionNumber = ModBusRTUProtocol.MODBUS_FUNCTION_NUMBER_READ_HOLDING_REGISTER,
-                ReadCode = 0x0102,
-                DataType = (int)TypeCode.Single,
-                MeasureUnitCode = (int)MeasureUnitHelper.MeasureUnits.Keys.First(),
-            });
+            var task = new EquipTask(equip, param);
             equip.EquipTasks.Add(task);
-            return (equip, task);
+            return task;
         }
+
+        /// <summary>
+        /// A task reading two holding registers from 0x0102: a float, or the value of the given SP3 format.
+        /// </summary>
+        private static EquipTask ReadTwoRegistersTask(Driver driver, int format = 0) => TaskOf(driver, new ParamDef
+        {
+            Format = format,
+            FunctionNumber = ModBusRTUProtocol.MODBUS_FUNCTION_NUMBER_READ_HOLDING_REGISTER,
+            ReadCode = 0x0102,
+            DataType = (int)TypeCode.Single,
+            MeasureUnitCode = (int)MeasureUnitHelper.MeasureUnits.Keys.First(),
+        });
 
         [Fact]
         public void DriverHelperPicksTheDriverAndProtocolOfTheDeviceType()
@@ -49,12 +55,75 @@ namespace ObvaTo.Tests.Drivers
             Assert.IsType<VtdUvDriver>(DriverHelper.GetDriver(EquipTypeCodeEnum.VTD_UV, null, null));
         }
 
+        /// <summary>
+        /// Every free type (both licence lists) gets a driver; the Pulsar IoT receiver is left out
+        /// because the Pulsar drivers are not in the build (README, "Not built yet").
+        /// </summary>
+        [Fact]
+        public void DriverHelperReturnsADriverForEveryFreeTypeWithADriverInTheBuild()
+        {
+            var free = EquipTypeHelper.FreeEquipTypesV1.Union(EquipTypeHelper.FreeEquipTypesV2)
+                .Where(code => code != EquipTypeCodeEnum.PulsarIoTReceiver);
+
+            Assert.All(free, code => Assert.NotNull(DriverHelper.GetDriver(code, null, null)));
+        }
+
+        [Fact]
+        public void Aspd051aWritesADecimalValueAsBcdDigits()
+        {
+            var driver = DriverHelper.GetDriver(EquipTypeCodeEnum.Galleza_ASPD051A, null, null);
+            // format 200: the BCD number the driver also reads
+            var task = TaskOf(driver, new ParamDef { Format = 200, ReadCode = 0x0010, DataType = (int)TypeCode.UInt32 });
+            task.RequestType = RequestTypeEnum.Write;
+            task.ValueWrite = "123";
+
+            var request = driver.ProcessRequest(false);
+
+            // function 16, register 0x0010, 2 registers, 4 bytes: "123" right-aligned as BCD 00 00 01 23
+            Assert.Equal(WithCrc(17, 16, 0x00, 0x10, 0x00, 0x02, 4, 0x00, 0x00, 0x01, 0x23), request.RequestData);
+        }
+
+        [Fact]
+        public void Vkt9ReadsAnArchiveRecordByIndexAndItsHeaderWithDc1()
+        {
+            byte[] Request(TableKey rowKey)
+            {
+                var driver = DriverHelper.GetDriver(EquipTypeCodeEnum.VKT_9, null, null);
+                TaskOf(driver, new ParamDef { FunctionNumber = 65, Format = 165, ReadCode = 3 }).RowKey = rowKey;
+                return driver.ProcessRequest(false).RequestData;
+            }
+
+            var record = Request(new TableKey(0x0102));
+            var header = Request(null);
+
+            // address, function, archive code, 0, index (low byte first), 1, checksum
+            Assert.Equal(new byte[] { 17, 65, 3, 0, 0x02, 0x01, 1 }, record.Take(7));
+            Assert.Equal(new byte[] { 17, 0x11 }, header.Take(2));
+            Assert.Equal(4, header.Length);
+        }
+
+        [Fact]
+        public void Tv7ReadsADoubleWordWithTheLowWordFirst()
+        {
+            var driver = DriverHelper.GetDriver(EquipTypeCodeEnum.TV7, null, null);
+            var task = ReadTwoRegistersTask(driver, format: 1);
+
+            var request = driver.ProcessRequest(false);
+            Assert.Equal(WithCrc(17, 3, 0x01, 0x02, 0x00, 0x02), request.RequestData);
+
+            request.ResponseData = WithCrc(17, 3, 4, 0x00, 0x01, 0x00, 0x02);
+            driver.ProcessResponse(request);
+
+            Assert.Equal(ErrorEnum.Ok, task.Error);
+            Assert.StartsWith("\t131073\t", task.Value);
+        }
+
         [Fact]
         public void ModbusRtuDriverBuildsTheReadFrameAndParsesTheReply()
         {
             var driver = DriverHelper.GetDriver(EquipTypeCodeEnum.Galleza_ASVD_010, null, null);
             Assert.IsAssignableFrom<GallezaModBusRTUDriver>(driver);
-            var (_, task) = ReadFloatTask(driver);
+            var task = ReadTwoRegistersTask(driver);
 
             var request = driver.ProcessRequest(false);
 
@@ -73,7 +142,7 @@ namespace ObvaTo.Tests.Drivers
         public void ModbusRtuReplyWithABadChecksumIsNotTaken()
         {
             var driver = DriverHelper.GetDriver(EquipTypeCodeEnum.Galleza_ASVD_010, null, null);
-            var (_, task) = ReadFloatTask(driver);
+            var task = ReadTwoRegistersTask(driver);
             var request = driver.ProcessRequest(false);
 
             var reply = WithCrc(17, 3, 4, 0x41, 0x48, 0x00, 0x00);
@@ -87,15 +156,13 @@ namespace ObvaTo.Tests.Drivers
             Assert.Null(task.Value);
         }
 
-        /// <summary>
-        /// No registered device type reaches a Modbus TCP driver while the UVP-280 driver is out of the
-        /// build (see ObvaTo.Drivers.csproj), so the generic one is built here as DriverHelper builds it.
-        /// </summary>
         [Fact]
         public void ModbusTcpDriverWrapsTheFrameInAnMbapHeaderAndReadsTheReply()
         {
-            var driver = new GallezaModBusTCPDriver(EquipTypeHelper.FindEquipType(EquipTypeCodeEnum.Galleza_ASVD_010), Protocols.ModBusTCP);
-            var (_, task) = ReadFloatTask(driver);
+            // TSRV-024M New (a Galleza Modbus type) defines protocol 2 as Modbus TCP
+            var driver = DriverHelper.GetDriver(EquipTypeCodeEnum.TSRV_024M_New, 2, null);
+            Assert.IsType<GallezaModBusTCPDriver>(driver);
+            var task = ReadTwoRegistersTask(driver);
 
             var request = driver.ProcessRequest(false);
 
