@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using ObvaTo.Data;
 
 namespace ObvaTo.Adapters.Modem
@@ -49,14 +50,26 @@ namespace ObvaTo.Adapters.Modem
 	}
 
 	/// <summary>
-	/// Таблицы описания приборов, модемов, интерфейсов и скоростей. Их содержимое нигде не задано,
-	/// поэтому списки пусты.
+	/// Таблицы описания приборов, модемов, интерфейсов и скоростей в простейшем виде, из того, что называет форма:
+	/// приборы - ModemEquipInfo.Equips; по модему каждого типа, который различает форма (GSM - PIN-код и поиск
+	/// скорости, YU3320Fr - свой возврат заводских настроек); для каждой пары интерфейса прибора и типа модема -
+	/// интерфейс со всеми скоростями таблицы формы (биты 0-6: 300-19200). Команд идентификации, общих настроек,
+	/// интерфейса, скорости и фиксации и предупреждений код не задаёт: их нет, и форма эти шаги пропускает.
 	/// </summary>
 	public static class ModemHelper
 	{
-		public static List<ModemEquipInfo> Equips { get; } = new List<ModemEquipInfo>();
-		public static List<ModemInfo> Modems { get; } = new List<ModemInfo>();
-		public static List<ModemInterface> Interfaces { get; } = new List<ModemInterface>();
-		public static List<ModemSpeedInfo> Speeds { get; } = new List<ModemSpeedInfo>();
+		public static List<ModemEquipInfo> Equips { get; } = new List<ModemEquipInfo>(ModemEquipInfo.Equips);
+
+		public static List<ModemInfo> Modems { get; } = new List<ModemInfo>
+		{
+			new ModemInfo { Name = "GSM-модем", ModemType = ModemTypeEnum.Gsm },
+			new ModemInfo { Name = "YU3320Fr", ModemType = ModemTypeEnum.ModemYU3320Fr },
+		};
+
+		public static List<ModemInterface> Interfaces { get; } = Equips.Select(c => c.InterfaceType).Distinct()
+			.SelectMany(t => Modems.Select(m => new ModemInterface { InterfaceType = t, ModemType = m.ModemType }))
+			.Select((c, i) => { c.Id = i + 1; return c; }).ToList();
+
+		public static List<ModemSpeedInfo> Speeds { get; } = Interfaces.Select(c => new ModemSpeedInfo { InterfaceId = c.Id, SpeedMask = 0x7F }).ToList();
 	}
 }

@@ -61,9 +61,9 @@ namespace ObvaTo.Adapters.Setup
         internal int iEquip { get; set; }
 
         /// <summary>
-        /// Скорость обмена - AEI_Speed.
+        /// Скорость обмена - AEI_Speed. Скорости по умолчанию код не задаёт.
         /// </summary>
-        internal int iSpeed { get; set; } = AssvHelper.GetDefaultSpeedCode();
+        internal int iSpeed { get; set; }
 
         /// <summary>
         /// Количество повторных попыток соединения - AEI_RetryCount.

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Runtime.InteropServices;
+using System.Xml.Linq;
 using ObvaTo.Data;
 
 namespace ObvaTo.Adapters.Setup
@@ -99,6 +100,65 @@ namespace ObvaTo.Adapters.Setup
 					throw;
 				return null;
 			}
+		}
+
+		/// <inheritdoc/>
+		protected override void OnToXml(XElement xObject)
+		{
+			var adapter = xObject.Element("Adapter");
+			adapter.Add(new XAttribute("Options", (int)this.Options));
+			adapter.Add(new XAttribute("TcpLog", this.TcpLog));
+
+			var connection = xObject.Element("Connection");
+			connection.Add(new XAttribute("Type", (int)this.CommunicationType));
+			connection.Add(new XAttribute("SelfIPAddress", this.SelfIP.ToStringOrEmpty()));
+			connection.Add(new XAttribute("SelfMask", this.SelfMask.ToStringOrEmpty()));
+			connection.Add(new XAttribute("GateIPAddress", this.GateIP.ToStringOrEmpty()));
+			connection.Add(new XAttribute("SelfPort", this.SelfPort));
+			connection.Add(new XAttribute("ClientsLimit", this.AbonentLimit));
+			var xAbonents = new XElement("Clients");
+			for (int i = 0; i < this.Abonents.Count; i++)
+				xAbonents.Add(new XElement("Item", new XAttribute("Number", i + 1), new XAttribute("IPAddress", this.Abonents[i].IPAddress.ToStringOrEmpty())));
+			connection.Add(xAbonents);
+
+			xObject.Add(new XElement("Modem",
+				new XAttribute("Type", (int)this.ModemType),
+				new XAttribute("Speed", this.ModemSpeed),
+				new XAttribute("TransmitDelay", this.TransmitDelay),
+				new XAttribute("AutoAnswer", this.AutoAnswer)));
+		}
+
+		/// <inheritdoc/>
+		protected override void OnFromXml(XElement xObject)
+		{
+			// As in AssvSettings, a missing or blank attribute keeps the default.
+			string Value(XElement x, string name) => StringHelper.IsNullOrWhiteSpace(x?.Attribute(name)?.Value) ? null : x.Attribute(name).Value;
+
+			var adapter = xObject.Element("Adapter");
+			if (Value(adapter, "Options") != null) this.Options = (AsevOptionsEnum)int.Parse(Value(adapter, "Options"));
+			if (Value(adapter, "TcpLog") != null) this.TcpLog = bool.Parse(Value(adapter, "TcpLog"));
+
+			var connection = xObject.Element("Connection");
+			if (Value(connection, "Type") != null) this.CommunicationType = (AsevCommunicationTypeEnum)int.Parse(Value(connection, "Type"));
+			if (Value(connection, "SelfIPAddress") != null) this.SelfIP = IPAddress.Parse(Value(connection, "SelfIPAddress"));
+			if (Value(connection, "SelfMask") != null) this.SelfMask = IPAddress.Parse(Value(connection, "SelfMask"));
+			if (Value(connection, "GateIPAddress") != null) this.GateIP = IPAddress.Parse(Value(connection, "GateIPAddress"));
+			if (Value(connection, "SelfPort") != null) this.SelfPort = int.Parse(Value(connection, "SelfPort"));
+			if (Value(connection, "ClientsLimit") != null) this.AbonentLimit = bool.Parse(Value(connection, "ClientsLimit"));
+			var xAbonents = connection?.Element("Clients");
+			if (xAbonents != null)
+			{
+				// The clients are kept in file order; a client without an address keeps a null one.
+				this.Abonents.Clear();
+				foreach (var xAbonent in xAbonents.Elements("Item"))
+					this.Abonents.Add(new AsevAbonent { IPAddress = Value(xAbonent, "IPAddress") != null ? IPAddress.Parse(Value(xAbonent, "IPAddress")) : null });
+			}
+
+			var modem = xObject.Element("Modem");
+			if (Value(modem, "Type") != null) this.ModemType = (AsevModemTypeEnum)int.Parse(Value(modem, "Type"));
+			if (Value(modem, "Speed") != null) this.ModemSpeed = int.Parse(Value(modem, "Speed"));
+			if (Value(modem, "TransmitDelay") != null) this.TransmitDelay = int.Parse(Value(modem, "TransmitDelay"));
+			if (Value(modem, "AutoAnswer") != null) this.AutoAnswer = int.Parse(Value(modem, "AutoAnswer"));
 		}
 	}
 

@@ -24,8 +24,8 @@ namespace ObvaTo.Adapters.Setup
 public partial class FormMain : VspForm
 {
     /// <summary>
-    /// Refills the speed list from the driver and selects its default speed. A null driver leaves
-    /// the list empty.
+    /// Refills the speed list from the driver. A null driver leaves the list empty. No speed is
+    /// preselected: the driver catalogue holds no default speed of a driver.
     /// </summary>
     private void UpdateSpeeds(AssvDriverInfo? assvDriverInfo)
     {
@@ -35,8 +35,6 @@ public partial class FormMain : VspForm
         {
             foreach (var speed in assvDriverInfo.Speeds)
                 comboSpeeds.Properties.Items.Add(new ImageComboBoxItem(speed.ToString(), speed));
-
-            SetSpeed(assvDriverInfo.GetDefaultSpeedCodeForDriver());
         }
         comboSpeeds.Properties.EndUpdate();
     }

@@ -94,7 +94,15 @@ namespace ObvaTo.Adapters.Setup
 				&& dc.model.AdapterType != AssvDeviceTypeEnum.Unknown)
 			{
 				adapterModel = dc.model;
+#if ASSV_KERNEL_FILE_NAMES
 				fileName = VspUtils.CombinePath(VspGlobal.GetPath(VspPathEnum.Firmware, VspPathStoreEnum.AppData), AssvHelper.GetCoreFileName(dc.model.AdapterType, dc.model.VersionParts));
+#else
+				// No rule in the code names the kernel file of an adapter's type and version (the kernel
+				// open dialog names only the families vzljotgp*.hex and vzljotet*.hex), so the write
+				// stops here as it does for an adapter version that cannot be set up.
+				XtraMessageBox.Show(this, $"Невозможно выполнить настройку адаптера данной версии ({adapterModel}).", VspFormManager.AppCaptionName, MessageBoxButtons.OK, MessageBoxIcon.Information);
+				return;
+#endif
 			}
 			else
 			{

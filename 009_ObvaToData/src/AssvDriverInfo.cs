@@ -64,12 +64,6 @@ namespace ObvaTo.Data
         }
 
         /// <summary>
-        /// Код скорости драйвера по умолчанию: первый из Speeds (в порядке списка), 0 - скоростей нет
-        /// (по решению ведущего; какая скорость драйвера основная, кодом не задано).
-        /// </summary>
-        public int GetDefaultSpeedCodeForDriver() => Speeds?.FirstOrDefault()?.Code ?? 0;
-
-        /// <summary>
         /// Checks flags in priority order Assv2, Aspd050, then Assv/Asev; a combined value returns
         /// the first match. Returns an empty string when no flag matches.
         /// </summary>

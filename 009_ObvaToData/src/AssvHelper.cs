@@ -5,7 +5,6 @@ namespace ObvaTo.Data
 {
     /// <summary>
     /// Справочник драйверов приборов адаптеров АССВ/АСЕВ и тексты событий адаптеров.
-    /// Описания драйверов заполняются при регистрации (AddDriver); в поставке их нет.
     /// </summary>
     public static class AssvHelper
     {
@@ -36,11 +35,17 @@ namespace ObvaTo.Data
         public static ReadOnlyCollection<string> SwValues2 { get; } = new ReadOnlyCollection<string>(swValues2);
 
         /// <summary>
-        /// Бит запроса каждого параметра в запросе инициализации АССВ: 1 &lt;&lt; номер типа (по решению ведущего).
-        /// Номера Param_* - порядок перечисления (ответ разбирается по тем же номерам блоков); кодом прибора не подтверждены.
+        /// В справочнике - драйверы, которые называет код: 0 - прибор не задан (GetAssvEquipTypeCode даёт 0 для
+        /// драйвера, которого нет в справочнике) и 95 - коммуникатор (EquipTypeCodeEnum.Communicator; адаптер
+        /// сообщает для него тип драйвера ReprealCodeEnum.Communicator). Оба всегда открывают список драйверов
+        /// (AdaptersHelper.GetDriversOnViewOrder), у обоих нет событий прибора. Имена файлов драйверов, скорости
+        /// обмена с прибором и тексты событий адаптера код не задаёт: их в справочнике нет.
         /// </summary>
-        public static IReadOnlyDictionary<AssvParamTypeEnum, int> AssvParams { get; } = new ReadOnlyDictionary<AssvParamTypeEnum, int>(
-            Enum.GetValues(typeof(AssvParamTypeEnum)).Cast<AssvParamTypeEnum>().Where(it => it >= 0).ToDictionary(it => it, it => 1 << (int)it));
+        static AssvHelper()
+        {
+            AddDriver(new AssvDriverInfo { AssvEquipTypeId = (int)EquipTypeCodeEnum.None, iDriverID = (int)ReprealCodeEnum.Any, sEqName = "Не задан", Speeds = new ReadOnlyCollection<AssvEquipSpeed>(new AssvEquipSpeed[0]) });
+            AddDriver(new AssvDriverInfo { AssvEquipTypeId = (int)EquipTypeCodeEnum.Communicator, iDriverID = (int)ReprealCodeEnum.Communicator, sEqName = "Коммуникатор", Speeds = new ReadOnlyCollection<AssvEquipSpeed>(new AssvEquipSpeed[0]) });
+        }
 
         internal static void AddDriver(AssvDriverInfo driverInfo)
         {
@@ -63,16 +68,6 @@ namespace ObvaTo.Data
         {
             return DriversByDriverType.TryGetValue(driverType, out var driverInfo) ? driverInfo.AssvEquipTypeId : 0;
         }
-
-        /// <summary>
-        /// Код скорости по умолчанию: 0 - скорость не выбрана (по решению ведущего; значение кодом не задано).
-        /// </summary>
-        public static int GetDefaultSpeedCode() => 0;
-
-        /// <summary>
-        /// Имя файла ядра адаптера для его типа и версии: правило имен файлов ядра нигде не задано, поэтому null (по решению ведущего).
-        /// </summary>
-        public static string GetCoreFileName(AssvDeviceTypeEnum type, List<int> versionParts) => null;
 
         // Семейства адаптеров - флаги старшего байта AssvDeviceTypeEnum (проверка HasFlag, как в AssvDriverInfo.GetFileName).
 

@@ -474,6 +474,10 @@ namespace ObvaTo.Services.TransportService
             AssvFuncInitParamEnum FuncInitParam = AssvFuncInitParamEnum.None;
             byte[] FunctionData = null;
 
+            // The extensions of the init request (the exchange-via-LAN flag, the bits that ask for each
+            // parameter of AssvHelper.AssvParams, the extended-response flag) have no bit values in the
+            // code, so the request goes without them.
+#if ASSV_INIT_EXTENSIONS
             if (allowExtentions)
             {
                 var groupProp = GroupConnection.Properties;
@@ -498,6 +502,7 @@ namespace ObvaTo.Services.TransportService
 
                 FuncInitParam |= AssvFuncInitParamEnum.Param_ExtendedInitResponse;
             }
+#endif
             
             SpDataPackageInfo data = new SpDataPackageInfo();
             data.Function = SpDataProtocol.FuncInitRequest;

@@ -66,26 +66,92 @@ namespace ObvaTo.Forms.Tests.Adapters
 		}
 
 		/// <summary>
-		/// The program starts its main form as Program.Main does; its load stops where it lists the adapter drivers,
-		/// because no driver catalogue ships (AssvHelper.Drivers lacks the first entries 0 and 95).
+		/// The program starts its main window as Program.Main does (its load lists the adapter drivers, which always
+		/// begin with the catalogue's drivers 0 and 95), and settings naming the communicator driver show it as the
+		/// device type.
 		/// </summary>
 		[Fact]
-		public void MainFormLoadReachesTheDriverCatalogue()
+		public void MainWindowOpensWithItsDrivers()
 		{
 			Exception error = null;
 			VspFormErrorEventHandler handler = (s, e) => error = e.Error;
 			VspFormManager.CatchError += handler;
 			try
 			{
-				VspFormManager.CreateForm<ObvaTo.Adapters.Setup.FormMain>()?.Form?.Dispose();
+				using (var main = VspFormManager.CreateForm<ObvaTo.Adapters.Setup.FormMain>().Form)
+				{
+					Assert.Null(error);
+					Assert.True(main.IsDataLoaded);
+					var settings = Activator.CreateInstance(Setup.GetType("ObvaTo.Adapters.Setup.AssvSettings"), true);
+					Set(settings, "AdapterType", AssvDeviceTypeEnum.Assv2);
+					Set(settings, "iEquip", (int)EquipTypeCodeEnum.Communicator);
+					main.GetType().GetMethod("LoadAdapterSettings", Any).Invoke(main, new[] { settings, null, false });
+					Assert.Equal("Коммуникатор", ((AssvDriverInfo)Get<DevExpress.XtraEditors.LookUpEdit>(main, "comboEquips").EditValue).sEqName);
+				}
 			}
 			finally
 			{
 				VspFormManager.CatchError -= handler;
 			}
-			Assert.IsType<KeyNotFoundException>(error);
-			Assert.Contains("AdaptersHelper.GetDriversOnViewOrder", error.StackTrace);
-			Assert.Contains("FormMain.OnLoadData", error.StackTrace);
+			Assert.Null(error);
+		}
+
+		/// <summary>ASEV settings saved to a file keep their own fields (address, clients, modem) when read back.</summary>
+		[Fact]
+		public void AsevSettingsFileIsReadBack()
+		{
+			var path = Path.Combine(Path.GetTempPath(), "adapter-" + Guid.NewGuid().ToString("N") + ".xml");
+			try
+			{
+				var saved = Activator.CreateInstance(Setup.GetType("ObvaTo.Adapters.Setup.AsevSettings"), true);
+				Set(saved, "AdapterType", AssvDeviceTypeEnum.Asev);
+				Set(saved, "AdapterIdentification", "ID-40");
+				Set(saved, "iEquip", (int)EquipTypeCodeEnum.Communicator);
+				Set(saved, "CommunicationType", Enum.ToObject(Setup.GetType("ObvaTo.Adapters.Setup.AsevCommunicationTypeEnum"), 1));
+				Set(saved, "SelfIP", IPAddress.Parse("127.0.0.2"));
+				Set(saved, "SelfMask", IPAddress.Parse("255.0.0.0"));
+				Set(saved, "GateIP", IPAddress.Parse("127.0.0.1"));
+				Set(saved, "SelfPort", 6514);
+				Set(saved, "AbonentLimit", true);
+				foreach (var address in new[] { "127.0.0.3", null })
+				{
+					var abonent = Activator.CreateInstance(Setup.GetType("ObvaTo.Adapters.Setup.AsevAbonent"), true);
+					Set(abonent, "IPAddress", address == null ? null : IPAddress.Parse(address));
+					Get<System.Collections.IList>(saved, "Abonents").Add(abonent);
+				}
+				Set(saved, "ModemType", Enum.ToObject(Setup.GetType("ObvaTo.Adapters.Setup.AsevModemTypeEnum"), 1));
+				Set(saved, "ModemSpeed", 5);
+				Set(saved, "TransmitDelay", 3);
+				Set(saved, "AutoAnswer", 4);
+				Set(saved, "TcpLog", true);
+				Set(saved, "Options", Enum.ToObject(Setup.GetType("ObvaTo.Adapters.Setup.AsevOptionsEnum"), 0xA0));
+				Assert.True((bool)saved.GetType().GetMethod("Save", Any).Invoke(saved, new object[] { path, true }));
+
+				var read = Setup.GetType("ObvaTo.Adapters.Setup.AsSettings").GetMethod("Load", Any).Invoke(null, new object[] { path, true });
+				Assert.Equal(saved.GetType(), read.GetType());
+				Assert.Equal("ID-40", Get<string>(read, "AdapterIdentification"));
+				Assert.Equal((int)EquipTypeCodeEnum.Communicator, Get<int>(read, "iEquip"));
+				Assert.Equal(1, Convert.ToInt32(Get<object>(read, "CommunicationType")));
+				Assert.Equal(IPAddress.Parse("127.0.0.2"), Get<IPAddress>(read, "SelfIP"));
+				Assert.Equal(IPAddress.Parse("255.0.0.0"), Get<IPAddress>(read, "SelfMask"));
+				Assert.Equal(IPAddress.Parse("127.0.0.1"), Get<IPAddress>(read, "GateIP"));
+				Assert.Equal(6514, Get<int>(read, "SelfPort"));
+				Assert.True(Get<bool>(read, "AbonentLimit"));
+				var abonents = Get<System.Collections.IList>(read, "Abonents");
+				Assert.Equal(2, abonents.Count);
+				Assert.Equal(IPAddress.Parse("127.0.0.3"), Get<IPAddress>(abonents[0], "IPAddress"));
+				Assert.Null(Get<IPAddress>(abonents[1], "IPAddress"));
+				Assert.Equal(1, Convert.ToInt32(Get<object>(read, "ModemType")));
+				Assert.Equal(5, Get<int>(read, "ModemSpeed"));
+				Assert.Equal(3, Get<int>(read, "TransmitDelay"));
+				Assert.Equal(4, Get<int>(read, "AutoAnswer"));
+				Assert.True(Get<bool>(read, "TcpLog"));
+				Assert.Equal(0xA0, Convert.ToInt32(Get<object>(read, "Options")));
+			}
+			finally
+			{
+				File.Delete(path);
+			}
 		}
 
 		/// <summary>
