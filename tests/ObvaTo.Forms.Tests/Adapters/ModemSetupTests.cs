@@ -148,9 +148,8 @@ namespace ObvaTo.Forms.Tests.Adapters
 
 			static ModemLine()
 			{
-				foreach (var method in typeof(System.IO.Ports.SerialPort).Assembly.GetType("System.IO.Ports.SerialPortStream").GetMethods(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public))
-					if ((method.Attributes & MethodAttributes.PinvokeImpl) != 0)
-						mono_dllmap_insert(IntPtr.Zero, "MonoPosixHelper", method.Name, method.Name == "set_signal" ? "libc.so.6" : "libMonoPosixHelper.so", method.Name == "set_signal" ? "abs" : method.Name);
+				// set_signal (fd, signal, value) goes to a function of the same library that only returns a positive number.
+				mono_dllmap_insert(IntPtr.Zero, "MonoPosixHelper", "set_signal", "libMonoPosixHelper.so", "Mono_Posix_Stdlib_BUFSIZ");
 			}
 
 			public ModemLine()
