@@ -7,8 +7,8 @@ using System.Text;
 namespace ObvaTo
 {
     /// <summary>
-    /// Шифрование паролей в настройках (AES, ключ из внутреннего секрета, по желанию - имени
-    /// компьютера и дополнительного ключа) и хеши (MD5, 32 шестнадцатеричные цифры).
+    /// Шифрование паролей в настройках (AES, ключ из внутреннего секрета и дополнительного ключа)
+    /// и хеши (MD5, 32 шестнадцатеричные цифры).
     /// </summary>
     public static class CryptHelper
     {
@@ -18,10 +18,11 @@ namespace ObvaTo
         #region Шифрование
 
         /// <summary>
-        /// decrypt = false: шифрует текст (UTF-8) и возвращает Base64; decrypt = true - обратно.
-        /// useMachineKey привязывает ключ к компьютеру (имени машины), key добавляется к ключу.
+        /// decrypt = false (по умолчанию): шифрует текст (UTF-8) и возвращает Base64; decrypt = true - обратно.
+        /// ignoreErrors: текст, который не расшифровывается, дает null вместо исключения.
+        /// key добавляется к ключу.
         /// </summary>
-        public static string CryptStringToStringUTF8(this string value, bool decrypt = true, bool useMachineKey = false, string key = null)
+        public static string CryptStringToStringUTF8(this string value, bool decrypt = false, bool ignoreErrors = false, string key = null)
         {
             if (value == null)
             {
@@ -30,15 +31,23 @@ namespace ObvaTo
 
             if (decrypt)
             {
-                return Encoding.UTF8.GetString(CryptBytes(Convert.FromBase64String(value), true, useMachineKey, key));
+                try
+                {
+                    return Encoding.UTF8.GetString(CryptBytes(Convert.FromBase64String(value), true, false, key));
+                }
+                catch (Exception ex) when (ignoreErrors && (ex is FormatException || ex is CryptographicException || ex is ArgumentException))
+                {
+                    return null;
+                }
             }
-            return Convert.ToBase64String(CryptBytes(Encoding.UTF8.GetBytes(value), false, useMachineKey, key));
+            return Convert.ToBase64String(CryptBytes(Encoding.UTF8.GetBytes(value), false, false, key));
         }
 
         /// <summary>
         /// Зашифрованные данные - вектор инициализации (16 байт), затем шифротекст.
+        /// ignoreErrors: данные, которые не расшифровываются, дают null вместо исключения.
         /// </summary>
-        public static byte[] CryptBytes(byte[] data, bool decrypt, bool useMachineKey, string key)
+        public static byte[] CryptBytes(byte[] data, bool decrypt, bool ignoreErrors, string key)
         {
             if (data == null)
             {
@@ -47,15 +56,22 @@ namespace ObvaTo
 
             using (var aes = Aes.Create())
             {
-                aes.Key = DeriveKey(useMachineKey, key);
+                aes.Key = DeriveKey(key);
                 if (decrypt)
                 {
-                    var iv = new byte[16];
-                    Array.Copy(data, iv, iv.Length);
-                    aes.IV = iv;
-                    using (var decryptor = aes.CreateDecryptor())
+                    try
                     {
-                        return decryptor.TransformFinalBlock(data, iv.Length, data.Length - iv.Length);
+                        var iv = new byte[16];
+                        Array.Copy(data, iv, iv.Length);
+                        aes.IV = iv;
+                        using (var decryptor = aes.CreateDecryptor())
+                        {
+                            return decryptor.TransformFinalBlock(data, iv.Length, data.Length - iv.Length);
+                        }
+                    }
+                    catch (Exception ex) when (ignoreErrors && (ex is CryptographicException || ex is ArgumentException))
+                    {
+                        return null;
                     }
                 }
 
@@ -72,21 +88,21 @@ namespace ObvaTo
         }
 
         /// <summary>
-        /// Шифрование строки для передачи другой программе на этом же компьютере.
+        /// Шифрование строки для передачи другой программе (параметр командной строки).
         /// </summary>
         public static string Crypt(string value)
         {
-            return CryptStringToStringUTF8(value, false, true);
+            return CryptStringToStringUTF8(value, false);
         }
 
         public static string DeCrypt(string value)
         {
-            return CryptStringToStringUTF8(value, true, true);
+            return CryptStringToStringUTF8(value, true);
         }
 
-        private static byte[] DeriveKey(bool useMachineKey, string key)
+        private static byte[] DeriveKey(string key)
         {
-            var password = InternalSecret + "|" + (useMachineKey ? Environment.MachineName : string.Empty) + "|" + key;
+            var password = InternalSecret + "|" + key;
             using (var derive = new Rfc2898DeriveBytes(password, Salt, 1000, HashAlgorithmName.SHA256))
             {
                 return derive.GetBytes(32);

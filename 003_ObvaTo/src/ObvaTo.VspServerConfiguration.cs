@@ -140,9 +140,8 @@ public class VspServerConfiguration
             }
 
             // PasswordNoCrypt wins and is taken as plain text. Password goes through the same
-            // helper Save uses with the flag reversed, so the two calls must stay in step. Their
-            // third argument depends on VspGlobal.InContainer, so it only matches when the file is
-            // read in the same kind of environment it was written in.
+            // helper Save uses with the flag reversed. Outside a container a password that does
+            // not decrypt is read as null; in a container it fails the load.
             if ((x = xDataSource.Element("PasswordNoCrypt")) != null)
             {
                 DataSource.Password = x.Value;

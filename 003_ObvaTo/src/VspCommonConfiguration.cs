@@ -91,7 +91,7 @@ namespace ObvaTo
 
                     xElement = xSection.Attribute("UserPassword");
                     if (xElement != null)
-                        ProxySettings.UserPassword = CryptHelper.CryptStringToStringUTF8(xElement.Value);
+                        ProxySettings.UserPassword = CryptHelper.CryptStringToStringUTF8(xElement.Value, true);
                 }
 
                 return true;

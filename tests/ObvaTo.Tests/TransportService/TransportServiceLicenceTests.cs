@@ -15,8 +15,8 @@ namespace ObvaTo.Tests.TransportService
     {
         /// <summary>
         /// The transport service of the licence node starts, writes the machine id and the licence token,
-        /// and serves the licence to the other nodes: with no dongle and no licence file it is the
-        /// unlicensed state (only free device types).
+        /// and serves the licence to a node that sends the token read from the database: with no dongle
+        /// and no licence file it is the unlicensed state (only free device types).
         /// </summary>
         [Fact]
         public void WithoutDongleAndLicenceFileTheServiceRunsUnlicensed()
@@ -44,6 +44,9 @@ namespace ObvaTo.Tests.TransportService
                     new VspMessageEndPoint(VspMessageEndPointTypeEnum.TransportService, env.SystemNodeId), token, CancellationToken.None);
             }
 
+            // The holder took the token and sent its own licence: the state of a local read that found no
+            // licence, not the error of a refused request.
+            Assert.Equal(VspLicense.FailReadLocal, license.StateMessage);
             Assert.Equal(VspLicenseStateEnum.None, license.State);
             Assert.False(license.ExistAnyDongle);
             Assert.True(license.IsAllowedEquipType(EquipTypeCodeEnum.APS79, default(ConnectionTypeEnum)));
