@@ -49,6 +49,9 @@ namespace ObvaTo.Services.WebService
             InitHelperOfData.Init();
             
             Database = new LockObject<VspDatabase>(nameof(ServiceCore) + "." + nameof(Database));
+
+            // The database worker refreshes the shared status snapshot through this lock.
+            StatusInfoCommonData.LockDefault = new LockObject<StatusInfoCommonData>(nameof(StatusInfoCommonData) + "." + nameof(StatusInfoCommonData.LockDefault));
             
             SystemNode = new Data.Transport.SystemNodeDef();
 

@@ -7,7 +7,6 @@ namespace ObvaTo
     {
         Client,
         Server,
-        Service,
         WindowsService,
         AppService,
         DataService,
@@ -27,6 +26,8 @@ namespace ObvaTo
         VSPTSAdmin,
         VSP_Standalone,
         VspRnm,
-        GallezaServerStartFindEquipTask
+        GallezaServerStartFindEquipTask,
+        // Another name of Server: the web and application services set Server, ServiceHelper asks for Service.
+        Service = Server
     }
 }

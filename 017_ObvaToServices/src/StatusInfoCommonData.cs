@@ -37,8 +37,8 @@ namespace ObvaTo.Services
             using (var ticket = LockDefault.Write(ref cancellationToken))
             {
                 // The old snapshot is disposed while the write lock is still held, so no reader
-                // can get it once its collections are cleared and set to null. LockDefault must be
-                // assigned before this call, or this line throws.
+                // can get it once its collections are cleared and set to null. The program that
+                // refreshes the snapshot (the web service's ServiceCore) assigns LockDefault.
                 ticket.Object?.Dispose();
                 ticket.Object = tmpStatusInfoCommonData;
             }
