@@ -36,7 +36,8 @@ namespace ObvaTo.Services
 		{
 			TsHelper = tsHelper;
 			SystemNodeId = systemNodeId;
-			Locker = new VspLockerSlim(nameof(TsHelperSystemNode));
+			// Stop and StopTasks hold the write lock while StopTask takes it again.
+			Locker = new VspLockerSlim(nameof(TsHelperSystemNode), LockRecursionPolicy.SupportsRecursion);
 			Tasks = new LockObject<List<TsHelperTask>>(nameof(TsHelperSystemNode) + "." + nameof(Tasks), new List<TsHelperTask>());
 			Thread = new VspThread();
 			Thread.Work += Thread_Work;
