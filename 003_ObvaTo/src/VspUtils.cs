@@ -133,10 +133,31 @@ namespace ObvaTo
 
         /// <summary>
         /// Именованный мьютекс одного экземпляра программы; null, если он уже занят.
+        /// Вне Windows именованный мьютекс (Mono) виден только своему процессу, поэтому экземпляр
+        /// держит блокировку файла во временной папке до своего завершения.
         /// </summary>
         public static Mutex CreateSingleMutex(string name)
         {
-            var mutex = new Mutex(true, name.Replace('\\', '_').Replace('/', '_'), out bool createdNew);
+            name = name.Replace('\\', '_').Replace('/', '_');
+            if (!VspGlobal.IsWindows())
+            {
+                var lockFile = new FileStream(Path.Combine(Path.GetTempPath(), name + ".lock"), FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite);
+                try
+                {
+                    lockFile.Lock(0, 1);
+                }
+                catch (IOException)
+                {
+                    lockFile.Dispose();
+                    return null;
+                }
+                lock (SingleLocks)
+                {
+                    SingleLocks.Add(lockFile);
+                }
+                return new Mutex(true);
+            }
+            var mutex = new Mutex(true, name, out bool createdNew);
             if (!createdNew)
             {
                 mutex.Dispose();
@@ -144,6 +165,8 @@ namespace ObvaTo
             }
             return mutex;
         }
+
+        private static readonly List<FileStream> SingleLocks = new List<FileStream>();
 
         public static string GetMachineName()
         {
