@@ -7,7 +7,7 @@ using ObvaTo.Data.SpDef;
 namespace ObvaTo.Data
 {
     /// <summary>
-    /// Members other parts call (002, 013, 024) in their plainest reading; no device list or rule is invented.
+    /// Members other parts call (002, 013, 024), written from the catalogue's data and their callers.
     /// </summary>
     public static partial class EquipTypeHelper
     {
@@ -39,19 +39,51 @@ namespace ObvaTo.Data
         }
 
         /// <summary>
-        /// May the type sit under the host (system node, group connection or parent equipment)? No rule exists: yes.
+        /// May the type sit under the host? Under a group connection the type must list the connection's kind
+        /// (EquipTypeInfo.ConnectionTypes, a case other than None); under a system node the device gets a
+        /// connection of its own, so the type must list some connection kind; under a gateway equipment the type
+        /// must be one of the types that gateway carries (the ASPD-051A, Pulsar IoT or Logika gateway types, as
+        /// VspFormEquip picks the default child type).
         /// </summary>
         public static bool AllowEquipType(EquipTypeInfoMaker maker, object host)
         {
-            return maker != null;
+            if (maker == null)
+                return false;
+            var connectionTypes = maker.EquipTypeInfo.ConnectionTypes;
+            switch (host)
+            {
+                case DbGroupConnection groupConnection:
+                    return maker.EquipTypeInfo.GetConnectionTypeCase((ConnectionTypeEnum)groupConnection.Type) != ConnectionTypeCaseEnum.None;
+                case DbSystemNode _:
+                    return connectionTypes.Any(it => it.Key != ConnectionTypeEnum.None && it.Value != ConnectionTypeCaseEnum.None);
+                case DbEquip gateway when gateway.EquipTypeId != null:
+                    var gatewayCode = (EquipTypeCodeEnum)gateway.EquipTypeId.Code;
+                    if (gatewayCode == EquipTypeCodeEnum.Aspd0D51A)
+                        return Aspd051AEquipTypes.Contains(maker.Code);
+                    if (gatewayCode == EquipTypeCodeEnum.PulsarIoT || PulsarIoTEquipTypes.Contains(gatewayCode))
+                        return PulsarIoTEquipTypes.Contains(maker.Code);
+                    return LogikaGatewayEquipTypes.Contains(maker.Code);
+            }
+            return false;
         }
 
         /// <summary>
-        /// May equipment be added under the host (system node, group connection or parent equipment)? No rule exists: yes.
+        /// May equipment be added under the host? Under a system node and a group connection, and under the
+        /// gateway equipment for which the equipment tree opens the new-equipment form (ВКГ, the Logika gateway
+        /// types, the Pulsar IoT types).
         /// </summary>
         public static bool AllowAddEquip(object host)
         {
-            return true;
+            switch (host)
+            {
+                case DbSystemNode _:
+                case DbGroupConnection _:
+                    return true;
+                case DbEquip equip when equip.EquipTypeId != null:
+                    var code = (EquipTypeCodeEnum)equip.EquipTypeId.Code;
+                    return code == EquipTypeCodeEnum.ВКГ || LogikaGatewayEquipTypes.Contains(code) || PulsarIoTEquipTypes.Contains(code);
+            }
+            return false;
         }
 
         /// <summary>
