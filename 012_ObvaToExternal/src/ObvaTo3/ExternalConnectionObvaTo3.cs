@@ -8,9 +8,9 @@ namespace ObvaTo.External.ObvaTo3
     /// <summary>
     /// Connection to an SP3 ("ObvaTo3") database: its description database (SpDef) and its
     /// archive database (SpData, the same one when not given).
-    /// The SP3 reader itself (mapping of the SP3 tables to ExternalData) is not in the repository:
-    /// this connection opens both databases and loads no definitions (an empty ExternalData),
-    /// so an SP3 import finds nothing to import.
+    /// The SP3 reader itself (which SP3 equipment type is which SP4 type, and how the SP3 archive
+    /// tables map to SP4's) is not in the repository: this connection opens both databases, and
+    /// loading the definitions reports that reading an SP3 database is not supported.
     /// </summary>
     public class ExternalConnectionObvaTo3 : ExternalConnection<ExternalConnectionSettingsObvaTo3>
     {
@@ -56,7 +56,7 @@ namespace ObvaTo.External.ObvaTo3
 
         public override ExternalData LoadDefines(ExternalWork work)
         {
-            return new ExternalData(this);
+            throw new UserException("Чтение описаний базы данных СП3 не поддерживается.");
         }
 
         /// <summary>
