@@ -173,14 +173,14 @@ namespace ObvaTo.Forms
 
                     if (work.Type == VspFormAboutWorkTypeEnum.GetLicense)
                     {
-                        e.Result = ServiceHelper.DoInClient(licenseSystemNode, VspMessageEndPointTypeEnum.Client, e.CancellationToken, (client, endPointSender, endPointRecipient, cancellationToken) =>
+                        e.Result = ServiceHelper.DoInClient(licenseSystemNode, VspMessageEndPointTypeEnum.TransportService, e.CancellationToken, (client, endPointSender, endPointRecipient, cancellationToken) =>
                         {
                             return VspLicense.LoadFromService(client, endPointSender, endPointRecipient, token, cancellationToken);
                         });
                     }
                     else if (work.Type == VspFormAboutWorkTypeEnum.RemoveLicense)
                     {
-                        e.Result = ServiceHelper.DoInClient(licenseSystemNode, VspMessageEndPointTypeEnum.Client, e.CancellationToken, (client, endPointSender, endPointRecipient, cancellationToken) =>
+                        e.Result = ServiceHelper.DoInClient(licenseSystemNode, VspMessageEndPointTypeEnum.TransportService, e.CancellationToken, (client, endPointSender, endPointRecipient, cancellationToken) =>
                         {
                             return RemoveLicense(client, endPointSender, endPointRecipient, cancellationToken);
                         });

@@ -349,7 +349,7 @@ namespace ObvaTo.Forms
                     });
                     if (licSystemNode == null) throw new UserException("Не удалось определить сервер лицензий.");
 
-                    work.MachineId = ServiceHelper.DoInClient(licSystemNode, VspMessageEndPointTypeEnum.Client, e.CancellationToken, (client, endPointSender, endPointRecipient, cancellationToken) =>
+                    work.MachineId = ServiceHelper.DoInClient(licSystemNode, VspMessageEndPointTypeEnum.TransportService, e.CancellationToken, (client, endPointSender, endPointRecipient, cancellationToken) =>
                     {
                         return VspMachineId.LoadFromService(client, endPointSender, endPointRecipient, e.CancellationToken);
                     });

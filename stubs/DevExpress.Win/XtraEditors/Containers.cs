@@ -278,6 +278,9 @@ namespace DevExpress.XtraEditors
 	/// <summary>Shows an SVG picture (kept, drawn blank).</summary>
 	public class SvgImageBox : Control, ISupportInitialize
 	{
+		// The designers give the picture a transparent background.
+		public SvgImageBox() => SetStyle(ControlStyles.SupportsTransparentBackColor, true);
+
 		void ISupportInitialize.BeginInit() { }
 		void ISupportInitialize.EndInit() { }
 
