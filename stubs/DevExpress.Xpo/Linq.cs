@@ -253,7 +253,8 @@ namespace DevExpress.Xpo
             throw new NotSupportedException(e.ToString());
         }
 
-        static bool IsNull(Expression e) => Strip(e) is ConstantExpression c && c.Value == null;
+        /// <summary>A null constant or a captured value that is null (compared as IS NULL, as in SQL).</summary>
+        bool IsNull(Expression e) => !UsesParameter(e) && Evaluate(e) == null;
 
         CriteriaOperator TranslateBinary(BinaryExpression b)
         {

@@ -503,7 +503,7 @@ namespace DevExpress.Xpo
             CommitTransaction();
         }
 
-        /// <summary>Aggregated collections are deleted with their owner (others are unlinked when the deletion is written).</summary>
+        /// <summary>Aggregated collections are deleted with their owner (rows of the others are left to the database).</summary>
         void MarkDeleted(PersistentBase obj)
         {
             ((IXPObject)obj).OnDeleting();
@@ -614,22 +614,10 @@ namespace DevExpress.Xpo
 
         internal virtual void FlushCore(List<PersistentBase> toSave, List<PersistentBase> toDelete)
         {
-            // Objects that refer to a deleted one lose the reference (written as updates, before the deletes);
-            // deleted objects that refer to other deleted ones are deleted first.
+            // Deleted objects that refer to other deleted ones are deleted first. Rows that refer to a deleted
+            // object and are not deleted with it are left to the database's foreign key rules (immediate deletion).
             toDelete = OrderByDependencies(toDelete);
             toDelete.Reverse();
-            foreach (var obj in toDelete)
-                foreach (var collectionMember in obj.ClassInfo.CollectionProperties)
-                {
-                    var reference = collectionMember.GetAssociatedMember();
-                    if (reference == null) continue;
-                    foreach (PersistentBase child in ((XPBaseCollection)collectionMember.GetValue(obj)).Cast<PersistentBase>().ToList())
-                        if (!child.IsDeletedInSession && reference.GetValue(child) == obj)
-                        {
-                            reference.SetValue(child, null);
-                            if (!toSave.Contains(child)) toSave.Add(child);
-                        }
-                }
             // References to new objects that nobody saved are saved with their referrers.
             for (int i = 0; i < toSave.Count; i++)
                 foreach (var m in toSave[i].ClassInfo.ObjectProperties)
