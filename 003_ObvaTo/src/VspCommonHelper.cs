@@ -380,9 +380,18 @@ namespace ObvaTo
                 return null;
             }
 
-            var field = value.GetType().GetField(value.ToString());
+            var field = GetEnumField(value.GetType(), value);
             var attribute = field?.GetCustomAttribute<DescriptionAttribute>();
-            return attribute != null ? attribute.Description : returnName ? value.ToString() : null;
+            return attribute != null ? attribute.Description : returnName ? field?.Name ?? value.ToString() : null;
+        }
+
+        /// <summary>
+        /// The member of an enum value: the first one declared with it (members declared later with the same value
+        /// are its other names); null for a combination of flags.
+        /// </summary>
+        private static FieldInfo GetEnumField(Type type, object value)
+        {
+            return type.GetFields(BindingFlags.Public | BindingFlags.Static).FirstOrDefault(f => Equals(f.GetValue(null), value));
         }
 
         public static string GetDescription<T>(this T value) where T : struct, Enum
@@ -433,7 +442,7 @@ namespace ObvaTo
         /// </summary>
         public static TAttribute GetAttribute<TEnum, TAttribute>(this TEnum value) where TAttribute : Attribute
         {
-            return typeof(TEnum).GetField(value.ToString())?.GetCustomAttribute<TAttribute>();
+            return GetEnumField(typeof(TEnum), value)?.GetCustomAttribute<TAttribute>();
         }
 
         /// <summary>

@@ -17,7 +17,7 @@ namespace ObvaTo.Data
     /// </summary>
     [Description("С даты")]
     FromTime = 1,
-    // Members used by other parts
-    Depth = 2, Interval, Periodic,
+    // Other names of the members above, as the web service's files use them
+    Depth = OnDepth, Interval = FromTime, Periodic = FromTime,
   }
 }
