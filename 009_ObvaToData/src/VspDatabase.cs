@@ -632,9 +632,9 @@ namespace ObvaTo.Data
 				DataEventSession.DropIdentityMap();
 				SortingCollection sorting = new SortingCollection(new[] { new SortProperty("Time", DXT.Ascending) });
 				ICollection dataEvents = DataEventSession.GetObjects(dbClassInfo, criteria, sorting, 0, false, true);
-				// Only tables mapped by classes from the same assembly as DbUser are tracked.
-				// Events for any other table are ignored.
-				Dictionary<string, XPClassInfo> tablesSpData = XpoDefault.Dictionary.Classes
+				// Only tables mapped by classes from the same assembly as DbUser are tracked (the classes of the
+				// dictionary the databases are made with). Events for any other table are ignored.
+				Dictionary<string, XPClassInfo> tablesSpData = VspDataHelper.XpoDictionary.Classes
 					.Cast<XPClassInfo>()
 					.Where(c => c.TableName != null && c.ClassType.Assembly == typeof(SPD.DbUser).Assembly)
 					.ToDictionary(c => c.TableName);

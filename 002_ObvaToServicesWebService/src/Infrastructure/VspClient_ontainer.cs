@@ -386,6 +386,9 @@ namespace ObvaTo.Services.WebService.Infrastructure
                         {
                             dataEvent = newEvent;
                             Client.SyncDataEvents(newEvent);
+                            // The user's objects and their links follow the change; UserObjectsChanged
+                            // tells the browser what was added, changed or removed.
+                            StatusInfo.ForseUpdate();
                         }
 
                         isFali = !Client.IsOpened;
