@@ -143,6 +143,55 @@ namespace ObvaTo.Data
         /// </summary>
         public static double GetTemperatureInside(double temperatureOutside) => temperatureOutside >= -30D ? 18 : 20;
 
+        /// <summary>
+        /// The heating schedule from its design values: one row per degree from +10 °C down to the design outdoor
+        /// temperature tnv inclusive (tnv = -26 gives 37 rows), with the indoor temperature of tnv, the mixed water
+        /// temperature T3 = min(t1, 95) and the heater exponent N = 0.3. Supply temperatures outside t1min..t1max
+        /// are held at the limit. Values are rounded to one decimal; a NaN or infinite result is given as 0.
+        /// </summary>
+        public static IEnumerable<TemperatureGraphValue> CalculateTemperatureGraphValues(decimal tnv, decimal t1, decimal t2, decimal? t1max, decimal? t1min)
+        {
+            double designTnv = (double)tnv, designT1 = (double)t1, designT2 = (double)t2, n = 0.3;
+            double tv = GetTemperatureInside((int)tnv), t3Design = designT1 > 95 ? 95 : designT1;
+            var result = new List<TemperatureGraphValue>();
+            for (double outside = 10; outside >= designTnv; outside--)
+            {
+                var a = (tv - outside) / (tv - designTnv);
+                // b is the ratio of the supply excess over T3 to the T3 - T2 drop. For 130/70 with T3
+                // = 95, b = (130 - 95) / (95 - 70) = 1.4.
+                var b = (designT1 - t3Design) / (t3Design - designT2);
+                // The exponent 1/(1+N) makes t3 curve with a rather than fall linearly. With N = 0.3
+                // it is about 0.77.
+                var t3 = tv + 0.5 * (t3Design - designT2) * a + 0.5 * (t3Design + designT2 - 2.0 * tv) * Math.Pow(a, 1.0 / (1.0 + n));
+                var ret = t3 - (t3Design - designT2) * a;
+                var supply = (1.0 + b) * t3 - b * ret;
+
+                double t11, t22;
+                // T1min is checked before T1max, so if both applied the minimum would win.
+                if (t1min != null && supply < (double)t1min)
+                {
+                    t11 = (double)t1min;
+                    // The limit keeps the t1 - t2 drop in proportion to the distance from the outdoor
+                    // temperature. For t1 = 60, t2 = 45, tnv = 5 and T1min = 70: t22 = 70 - 65/55*15 ≈ 52.3.
+                    t22 = t11 - (t11 - outside) / (supply - outside) * (supply - ret);
+                }
+                else if (t1max != null && supply > (double)t1max)
+                {
+                    t11 = (double)t1max;
+                    t22 = t11 - (t11 - outside) / (supply - outside) * (supply - ret);
+                }
+                else
+                {
+                    t11 = supply;
+                    t22 = ret;
+                }
+
+                bool invalid = double.IsNaN(t11) || double.IsInfinity(t11);
+                result.Add(new TemperatureGraphValue(Math.Round(outside, 1), invalid ? 0 : Math.Round(t11, 1), invalid ? 0 : Math.Round(t22, 1)));
+            }
+            return result;
+        }
+
         private static TemperatureGraph FromDb(IEnumerable<DbTemperatureGraphValue> dbTemperatureGraphValues) => 
             new TemperatureGraph(dbTemperatureGraphValues.Select(it => TemperatureGraphValue.FromDb(it)));
 

@@ -290,55 +290,6 @@ namespace ObvaTo.Forms
             row.SetValue(cT2, temperatureGraphValue.T2);
         }
 
-        /// <summary>
-        /// Fills one row for outdoor temperature tnv. At tnv = settings.Tnv, a = 1 and t3 reduces
-        /// to T3 exactly, so t2 = T2 and t1 = T3 + b*(T3 - T2) = T1, whatever Tv is. At tnv = Tv, a
-        /// = 0 and t1 = t2 = t3 = Tv.
-        /// </summary>
-        private void CalculateRow(System.Data.DataRow row, double tnv, TemperatureGraphSettings settings)
-        {
-            var a = (settings.Tv - tnv) / (settings.Tv - settings.Tnv);
-            // b is the ratio of the supply excess over T3 to the T3 - T2 drop. For 130/70 with T3
-            // = 95, b = (130 - 95) / (95 - 70) = 1.4.
-            var b = (settings.T1 - settings.T3) / (settings.T3 - settings.T2);
-
-            double t2, t1;
-            // The exponent 1/(1+N) makes t3 curve with a rather than fall linearly. With N = 0.3
-            // it is about 0.77.
-            var t3 = settings.Tv + 0.5 * (settings.T3 - settings.T2) * a + 0.5 * (settings.T3 + settings.T2 - 2.0 * settings.Tv) * Math.Pow(a, 1.0 / (1.0 + settings.N));
-                t2 = t3 - (settings.T3 - settings.T2) * a;
-                t1 = (1.0 + b) * t3 - b * t2;
-            
-            double t11, t22;
-            // T1min is checked before T1max, so if both somehow applied the minimum would win.
-            // ValidateCalcParams requires max > min when both are set.
-            if (settings.T1min != null && t1 < settings.T1min)
-            {
-                t11 = (double)settings.T1min;
-                // The cap keeps the t1 - t2 drop in proportion to the distance from tnv. For t1 =
-                // 60, t2 = 45, tnv = 5 and T1min = 70: t22 = 70 - 65/55*15 ≈ 52.3. A division by
-                // zero is possible when t1 == tnv.
-                t22 = t11 - (t11-tnv)/(t1 - tnv) * (t1 - t2);
-            }
-            else
-                if (settings.T1max != null && t1 > settings.T1max)
-                {
-                    t11 = (double)settings.T1max;
-                    t22 = t11 - (t11 - tnv) / (t1 - tnv) * (t1 - t2);
-                }
-                else
-                {
-                    t11 = t1;
-                    t22 = t2;
-                }
-
-            // Values are rounded to one decimal. NaN or infinite results are stored as 0, which
-            // ValidateTable then rejects on save because 0 is below the T1 and T2 minimums.
-            row.SetValue(cTnv, Math.Round(tnv, 1));
-            row.SetValue(cT1, double.IsNaN(t11) || double.IsInfinity(t11) ? 0 : Math.Round(t11, 1));
-            row.SetValue(cT2, double.IsNaN(t11) || double.IsInfinity(t11) ? 0 : Math.Round(t22, 1));
-        }
-
         private void textName_EditValueChanged(object sender, EventArgs e)
         {
             Text = "Температурный график";
@@ -423,18 +374,6 @@ namespace ObvaTo.Forms
 
             if (!ValidateCalcParams()) return;
 
-            TemperatureGraphSettings settings = new TemperatureGraphSettings()
-            {
-                Tnv = (int)spinTnv.Value,
-                Tv = TemperatureGraph.GetTemperatureInside((int)spinTnv.Value),
-                T1 = (int)spinT1.Value,
-                T2 = (int)spinT2.Value,
-                T3 = (int)spinT1.Value > 95 ? 95 : (int)spinT1.Value,
-                N = 0.3,
-                T1max = checkUseT1max.Checked ? (int?)spinT1max.Value : null,
-                T1min = checkUseT1min.Checked ? (int?)spinT1min.Value : null,
-            };
-
             gridView.BeginDataUpdate();
             // Clearing inside BeginDataUpdate replaces the whole table, including hand-added rows,
             // with one grid refresh at EndDataUpdate.
@@ -442,12 +381,14 @@ namespace ObvaTo.Forms
 
             Table.BeginLoadData();
 
-            // Rows run from +10 down to the design outdoor temperature inclusive, one per degree.
-            // Tnv = -26 gives 37 rows. spinTnv never exceeds 10, so at least one row is produced.
-            for (double i = 10; i >= settings.Tnv; i--)
+            // The rows of the heating schedule, from +10 down to the design outdoor temperature.
+            foreach (var value in TemperatureGraph.CalculateTemperatureGraphValues((int)spinTnv.Value, (int)spinT1.Value, (int)spinT2.Value,
+                checkUseT1max.Checked ? (int?)spinT1max.Value : null, checkUseT1min.Checked ? (int?)spinT1min.Value : null))
             {
                 var row = Table.NewRow();
-                CalculateRow(row, i, settings);
+                row.SetValue(cTnv, value.Tnv);
+                row.SetValue(cT1, value.T1);
+                row.SetValue(cT2, value.T2);
                 Table.Rows.Add(row);
             }
 
