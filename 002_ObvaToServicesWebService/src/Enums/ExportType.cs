@@ -10,10 +10,6 @@ namespace ObvaTo.Services.WebService.Enums
         /// </summary>
         Doc,
 
-        /// <summary>
-        /// Only Csv, Pdf, Rtf, Xls and Xlsx have a MIME type in BaseItemController; other values
-        /// export with an empty content type.
-        /// </summary>
         Csv,
         Pdf,
         Rtf,

@@ -68,7 +68,7 @@ namespace ObvaTo.Services.WebService.Controllers.Base
 		}
 
 		/// <summary>
-		/// Doc, Jpeg, Png and Svg fall through to an empty string.
+		/// The content type of each export format (ExportType); no type gives an empty string.
 		/// </summary>
 		private string MimeType(ExportType? type)
 		{
@@ -92,6 +92,18 @@ namespace ObvaTo.Services.WebService.Controllers.Base
 						break;
 					case ExportType.Xlsx:
 						res = "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet";
+						break;
+					case ExportType.Doc:
+						res = "application/msword";
+						break;
+					case ExportType.Jpeg:
+						res = "image/jpeg";
+						break;
+					case ExportType.Png:
+						res = "image/png";
+						break;
+					case ExportType.Svg:
+						res = "image/svg+xml";
 						break;
 				}
 			}
