@@ -185,6 +185,12 @@ namespace ObvaTo.Services.WebService.Infrastructure.Users
 					: dbUser.UserGroupItems.Select(r => r.UserGroupId).ToArray();
 
 				var domain = allowSetUser ? (!user.Domain.IsNullOrWhiteSpace() ? user.Domain.Trim() : null) : dbUser.Domain;
+				// The name is checked as the desktop's user form checks it: not empty, unique with its domain.
+				if (allowSetUser && user.Name.IsNullOrWhiteSpace())
+					return Error(result, "Наименование не может быть пустым.");
+				if (allowSetUser && session.Query<DbUser>().ToArray().Any(it => it != dbUser && StringHelper.EqualCompareICTrim(it.Name, user.Name) &&
+					(domain == null ? it.Domain == null : StringHelper.EqualCompareICTrim(it.Domain, domain))))
+					return Error(result, "Наименование должно быть уникальным.");
 				if (user.SavePassword && domain == null &&
 					!AccountSettingsHelper.ValidatePasswordSettings(session, dbUser, AccountSettingsHelper.GetAccountSettings(dbUser, groups), user.Password ?? string.Empty, out var message))
 					return Error(result, message);
