@@ -72,7 +72,7 @@ namespace ObvaTo.Api.Models.GroupConnection
             if (props.RxDelay.HasValue) connection.RxDelay = props.RxDelay.Value;
             if (props.ComPort != null)
             {
-                connection.ComPortName = props.ComPort.Type == PortType.Com ? props.ComPort.Name : null;
+                connection.ComPortName = props.ComPort.Type == PortType.Com ? SerialPortHelper.GetSerialPortName(props.ComPort.Name) : null;
                 connection.ModemId = props.ComPort.Type == PortType.Modem && props.ComPort.Id.HasValue ? session.GetObjectByKey<DbModem>(props.ComPort.Id.Value) : null;
                 connection.ModemPoolId = props.ComPort.Type == PortType.Pool && props.ComPort.Id.HasValue ? session.GetObjectByKey<DbModemPool>(props.ComPort.Id.Value) : null;
             }
