@@ -6,12 +6,15 @@ using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
 using DevExpress.XtraPrinting;
+using DevExpress.XtraReports.UI;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 using Microsoft.AspNetCore.SignalR.Client;
 using Newtonsoft.Json.Linq;
 using ObvaTo.Data;
+using ObvaTo.Api.Services.Enums;
 using ObvaTo.Data.SpDef;
+using ObvaTo.Services.WebService.Enums;
 using ObvaTo.Tests.AppService;
 using Xunit;
 
@@ -137,6 +140,267 @@ namespace ObvaTo.Tests.WebService
             await using var operatorHub = await SignInAsync("operator", "Oper-2026x");
         }
 
+        /// <summary>
+        /// A node without an address or a consumer (the save looks the consumer up with a null id) is created, read
+        /// back, edited and deleted; a node without a name is refused.
+        /// </summary>
+        [Fact]
+        public async Task NodeIsCreatedEditedReadBackAndDeleted()
+        {
+            env.StartService("ObvaTo.Services.AppService", env.AppServicePort);
+            StartWebService();
+            await using var hub = await SignInAsync("admin", ServiceTestEnvironment.AdminPassword);
+
+            Assert.Equal(551, (int)(await PostAsync("Node/Node", new JObject { ["name"] = "", ["type"] = (int)NodeTypeEnum.Ordinary })).StatusCode);
+            await PostOkAsync("Node/Node", new JObject { ["name"] = "Котельная", ["type"] = (int)NodeTypeEnum.Ordinary });
+            var id = Read(uow => uow.Query<DbNode>().Single(n => n.Name == "Котельная").Id);
+            await PostOkAsync("Node/Node", new JObject { ["id"] = id, ["name"] = "Котельная №2", ["note"] = "ул. Ленина, 1", ["type"] = (int)NodeTypeEnum.ResidentialBuilding });
+
+            var node = JObject.Parse(await http.GetStringAsync($"Node/Node?id={id}"));
+            Assert.Equal("Котельная №2", (string)node["name"]);
+            Assert.Equal("ул. Ленина, 1", (string)node["note"]);
+            Assert.Equal((int)NodeTypeEnum.ResidentialBuilding, (int)node["type"]);
+            (await http.DeleteAsync($"Node/Delete?id={id}")).EnsureSuccessStatusCode();
+            Assert.False(Read(uow => uow.Query<DbNode>().Any(n => n.Id == id)));
+        }
+
+        /// <summary>
+        /// The connection groups offered for a new group (without connection, COM port) are saved as offered, read
+        /// back and deleted; a group without a name is refused.
+        /// </summary>
+        [Fact]
+        public async Task OfferedConnectionGroupsAreSavedReadBackAndDeleted()
+        {
+            env.StartService("ObvaTo.Services.AppService", env.AppServicePort);
+            StartWebService();
+            await using var hub = await SignInAsync("admin", ServiceTestEnvironment.AdminPassword);
+
+            var offered = JObject.Parse(await http.GetStringAsync($"GroupConnection/Create?systemNodeId={env.SystemNodeId}"))["connectionTypes"];
+            var comPort = (JObject)offered.Single(t => (string)t["component"] == "ComPort")["data"]["props"];
+            var none = (JObject)offered.Single(t => (string)t["component"] == "None")["data"]["props"];
+            comPort["name"] = "";
+            Assert.Equal(551, (int)(await PostAsync("GroupConnection/Save", comPort)).StatusCode);
+            comPort["name"] = "COM1, 9600";
+            none["name"] = "Без подключения";
+            await PostOkAsync("GroupConnection/Save", comPort);
+            await PostOkAsync("GroupConnection/Save", none);
+            var comPortId = Read(uow => uow.Query<DbGroupConnection>().Single(g => g.Name == "COM1, 9600").Id);
+
+            var saved = JObject.Parse(await http.GetStringAsync($"GroupConnection/Edit?id={comPortId}"))["connectionTypes"]
+                .Select(t => t["data"]["props"]).Single(p => (int?)p["id"] == comPortId);
+            Assert.Equal((int)ConnectionTypeEnum.ComPort_RS232, (int)saved["type"]);
+            Assert.Equal(9600, (int)saved["comSpeed"]);
+            Assert.Equal("COM1", Read(uow => uow.GetObjectByKey<DbGroupConnection>(comPortId).ComPortName));
+            Assert.Equal((int)ConnectionTypeEnum.None, Read(uow => uow.Query<DbGroupConnection>().Single(g => g.Name == "Без подключения").Type));
+            (await http.DeleteAsync($"GroupConnection/Delete?id={comPortId}")).EnsureSuccessStatusCode();
+            Assert.False(Read(uow => uow.Query<DbGroupConnection>().Any(g => g.Id == comPortId)));
+        }
+
+        /// <summary>
+        /// A device on a COM port group is created, read back with its poll settings (the archive depth), edited and
+        /// deleted; the system settings that hold the same depth are read too; a device without a name is refused.
+        /// </summary>
+        [Fact]
+        public async Task DeviceIsCreatedReadBackEditedAndDeleted()
+        {
+            int groupId = 0, typeId = 0;
+            Seed(uow =>
+            {
+                var type = new DbEquipType(uow) { Name = "ТСРВ-010", Guid = Guid.NewGuid().ToString("D"), Code = (int)EquipTypeCodeEnum.TSRV_010 };
+                var group = new DbGroupConnection(uow) { Name = "COM1", Type = (int)ConnectionTypeEnum.ComPort_RS232, ComPortName = "COM1", ComSpeed = 9600, SystemNodeId = uow.GetObjectByKey<DbSystemNode>(env.SystemNodeId) };
+                uow.CommitChanges();
+                (groupId, typeId) = (group.Id, type.Id);
+            });
+            env.StartService("ObvaTo.Services.AppService", env.AppServicePort);
+            StartWebService();
+            await using var hub = await SignInAsync("admin", ServiceTestEnvironment.AdminPassword);
+            JObject Device(string name, int busAddress) => new JObject
+            {
+                ["parentId"] = groupId, ["type"] = (int)ItemType.GroupConnection, ["name"] = name, ["equipTypeId"] = typeId,
+                ["equipTypeCode"] = (int)EquipTypeCodeEnum.TSRV_010, ["groupType"] = (int)ConnectionGroupTypeEnum.ComPort, ["serialNumber"] = "1001",
+                ["busAddress"] = busAddress, ["protocol"] = 1, ["analyze"] = new JObject { ["checked"] = false },
+                ["pollData"] = new JObject { ["enabled"] = true, ["useSystem"] = true, ["controlSystem"] = true, ["autoRequestSystem"] = true },
+            };
+
+            Assert.Equal(551, (int)(await PostAsync("Equip/Equip", Device("", 1))).StatusCode);
+            await PostOkAsync("Equip/Equip", Device("ТСРВ-010 №1001", 1));
+            var id = Read(uow => uow.Query<DbEquip>().Single().Id);
+            var edit = Device("ТСРВ-010 №1001 (котельная)", 2);
+            edit["id"] = id;
+            await PostOkAsync("Equip/Equip", edit);
+
+            var device = JObject.Parse(await http.GetStringAsync($"Equip/Equip?id={id}"));
+            Assert.Equal("ТСРВ-010 №1001 (котельная)", (string)device["name"]);
+            Assert.Equal(2, (int)device["busAddress"]);
+            Assert.Equal(33, (int)device["pollData"]["depth"]);
+            Assert.NotNull(JObject.Parse(await http.GetStringAsync("System/Props"))["pollData"]);
+            (await http.DeleteAsync($"Equip/Delete?id={id}")).EnsureSuccessStatusCode();
+            Assert.False(Read(uow => uow.Query<DbEquip>().Any(e => e.Id == id)));
+        }
+
+        /// <summary>
+        /// The reports of a device's type are listed for the device and one is exported as a document with the
+        /// content type of its format.
+        /// </summary>
+        [Fact]
+        public async Task DeviceReportsAreListedAndExported()
+        {
+            int equipId = 0, reportId = 0;
+            Seed(uow =>
+            {
+                var type = new DbEquipType(uow) { Name = "АПС-79", Guid = Guid.NewGuid().ToString("D"), Code = (int)EquipTypeCodeEnum.APS79 };
+                var group = new DbGroupConnection(uow) { Name = "Без подключения", Type = (int)ConnectionTypeEnum.None, SystemNodeId = uow.GetObjectByKey<DbSystemNode>(env.SystemNodeId) };
+                var equip = new DbEquip(uow) { Name = "АПС-79 №7", SerialNumber = "7", EquipTypeId = type, GroupConnectionId = group };
+                uow.CommitChanges();
+                var report = new DbReport(uow);
+                var layout = new XtraReport();
+                var header = new ReportHeaderBand();
+                header.Controls.Add(new XRLabel { Text = "Суточная ведомость" });
+                layout.Bands.Add(header);
+                var template = new MemoryStream();
+                layout.SaveLayoutToXml(template);
+                var info = ReportInfo.Create();
+                info.Name = "Суточная ведомость";
+                info.ReportType = ReportTypeEnum.ParametersSheet;
+                info.ReportObjectType = ReportObjectTypeEnum.Equip;
+                info.DataSource = ReportDataSourceEnum.Day;
+                info.ReportItems.Add(new ReportItemInfo(EquipTypeCodeEnum.APS79));
+                info.Template = template;
+                info.Save(FileStore.FromDatabase(report));
+                uow.CommitChanges();
+                (equipId, reportId) = (equip.Id, report.Id);
+            });
+            env.StartService("ObvaTo.Services.AppService", env.AppServicePort);
+            StartWebService();
+            await using var hub = await SignInAsync("admin", ServiceTestEnvironment.AdminPassword);
+
+            var forms = JObject.Parse(await http.GetStringAsync($"EquipReport/Reports?id={equipId}"))["forms"];
+            Assert.Equal("Суточная ведомость", (string)forms[reportId.ToString()]["name"]);
+            var export = await PostAsync("Report/Export", new JObject
+            {
+                ["items"] = new JArray(equipId), ["type"] = (int)ReportObjectTypeEnum.Equip, ["reportType"] = (int)ReportTypeEnum.ParametersSheet,
+                ["archiveType"] = (int)ArchiveTypeEnum.Day, ["report"] = reportId, ["periodStart"] = "2026-11-01T00:00:00", ["periodEnd"] = "2026-12-01T00:00:00",
+                ["measures"] = new JArray(), ["exportType"] = (int)ExportType.Doc,
+            });
+
+            Assert.Equal(HttpStatusCode.OK, export.StatusCode);
+            Assert.Equal("application/msword", export.Content.Headers.ContentType.MediaType);
+            Assert.Contains("Суточная ведомость", await export.Content.ReadAsStringAsync());
+        }
+
+        /// <summary>
+        /// The detail pages of a node, a device, a measure point and a symbol scheme (shown inside the desktop
+        /// program) render their object.
+        /// </summary>
+        [Fact]
+        public async Task DetailViewsRenderTheirObject()
+        {
+            var (nodeId, equipId, schemeId) = SeedNodeWithDevice();
+            int pointId = 0, schemaId = 0;
+            Seed(uow =>
+            {
+                var point = new DbMeasureScheme(uow) { Name = "Ввод 1", NodeId = uow.GetObjectByKey<DbNode>(nodeId), SchemeId = uow.GetObjectByKey<DbScheme>(schemeId), TimeStart = new DateTime(2026, 1, 1) };
+                var symbolScheme = new DbSymbolScheme(uow);
+                var symbolSchemeInfo = SymbolSchemeInfo.Creat();
+                symbolSchemeInfo.Name = "Мнемосхема котельной";
+                symbolSchemeInfo.PurposeGroup = SetTypeEnum.EquipType;
+                symbolSchemeInfo.Template = "<Schema />";
+                symbolSchemeInfo.Save(FileStore.FromDatabase(symbolScheme));
+                uow.CommitChanges();
+                (pointId, schemaId) = (point.Id, symbolScheme.Id);
+            });
+            env.StartService("ObvaTo.Services.AppService", env.AppServicePort);
+            StartWebService();
+            await using var hub = await SignInAsync("admin", ServiceTestEnvironment.AdminPassword);
+
+            Assert.Contains("<h1>Котельная</h1>", await http.GetStringAsync($"Node/NodeDetailAlone?id={nodeId}"));
+            Assert.Contains("<h1>ТСРВ-010 №1001", await http.GetStringAsync($"Equip/EquipDetailAlone?id={equipId}"));
+            Assert.Contains("<h1>Ввод 1", await http.GetStringAsync($"Point/PointDetailAlone?id={pointId}"));
+            Assert.Contains("<h1>Мнемосхема котельной</h1>", await http.GetStringAsync($"SymbolSchema/SchemaDetached?id={schemaId}&purposeGroup={(int)SetTypeEnum.EquipType}&equipId={equipId}"));
+        }
+
+        /// <summary>
+        /// A measure point on a node's device is created, read back, edited and deleted; a point without a name is
+        /// refused.
+        /// </summary>
+        [Fact]
+        public async Task MeasurePointIsCreatedReadBackEditedAndDeleted()
+        {
+            var (nodeId, equipId, schemeId) = SeedNodeWithDevice();
+            env.StartService("ObvaTo.Services.AppService", env.AppServicePort);
+            StartWebService();
+            await using var hub = await SignInAsync("admin", ServiceTestEnvironment.AdminPassword);
+            JObject Point(string name) => new JObject { ["nodeId"] = nodeId, ["name"] = name, ["timeStart"] = "2026-01-01T00:00:00", ["schemaId"] = schemeId, ["equipId"] = equipId, ["system"] = 1 };
+
+            Assert.Equal(551, (int)(await PostAsync("Point/Point", Point(""))).StatusCode);
+            await PostOkAsync("Point/Point", Point("Ввод 1"));
+            var id = Read(uow => uow.Query<DbMeasureScheme>().Single().Id);
+            var edit = Point("Ввод 2");
+            edit["id"] = id;
+            await PostOkAsync("Point/Point", edit);
+
+            var point = JObject.Parse(await http.GetStringAsync($"Point/Edit?id={id}"));
+            Assert.Equal("Ввод 2", (string)point["name"]);
+            Assert.Equal(equipId, (int)point["equipId"]);
+            (await http.DeleteAsync($"Point/Delete?id={id}")).EnsureSuccessStatusCode();
+            Assert.False(Read(uow => uow.Query<DbMeasureScheme>().Any()));
+        }
+
+        /// <summary>
+        /// An account with groups, devices and settings is edited and deleted with the rows that hold it; an
+        /// account without a name is refused.
+        /// </summary>
+        [Fact]
+        public async Task UserIsEditedAndDeleted()
+        {
+            env.StartService("ObvaTo.Services.AppService", env.AppServicePort);
+            StartWebService();
+            await using var hub = await SignInAsync("admin", ServiceTestEnvironment.AdminPassword);
+            var userGroup = (int)JArray.Parse(await http.GetStringAsync("User/Groups")).First(g => (string)g["code"] == "user")["id"];
+            JObject User(string name) => new JObject
+            {
+                ["name"] = name, ["enabled"] = true, ["userGroups"] = new JArray(userGroup), ["limitEquips"] = true, ["equips"] = new JArray(),
+                ["mailing"] = new JObject { ["email"] = "operator@example.org", ["useSystem"] = true }
+            };
+
+            Assert.Equal("Наименование не может быть пустым.", (string)JObject.Parse(await (await PostAsync("User/SaveUser", User(" "))).Content.ReadAsStringAsync())["text"]);
+            var id = (int)JObject.Parse(await (await PostAsync("User/SaveUser", User("operator"))).Content.ReadAsStringAsync())["data"]["id"];
+            var edit = User("operator");
+            edit["id"] = id;
+            edit["desc"] = "дежурный";
+            await PostOkAsync("User/SaveUser", edit);
+            Assert.Equal("дежурный", (string)JObject.Parse(await http.GetStringAsync($"User/GetUser?id={id}"))["desc"]);
+
+            var deleted = JObject.Parse(await (await http.DeleteAsync($"User/Users?ids={id}")).Content.ReadAsStringAsync());
+            Assert.True(deleted["error"].Type == JTokenType.Null, deleted.ToString());
+            Assert.False(Read(uow => uow.Query<DbUser>().Any(u => u.Id == id) || uow.Query<DbUserProperty>().Any(p => p.UserId.Id == id)));
+        }
+
+        /// <summary>
+        /// A heating schedule is calculated from its design values (one row per degree from +10 °C down to the
+        /// design outdoor temperature, ending at the design supply and return temperatures), saved and deleted with
+        /// its rows; a supply temperature below the return one is refused.
+        /// </summary>
+        [Fact]
+        public async Task TemperatureGraphIsCalculatedSavedAndDeleted()
+        {
+            env.StartService("ObvaTo.Services.AppService", env.AppServicePort);
+            StartWebService();
+            await using var hub = await SignInAsync("admin", ServiceTestEnvironment.AdminPassword);
+
+            Assert.Equal(551, (int)(await PostAsync("TemperatureGraph/Recalculate", new JObject { ["tnv"] = -26, ["t1"] = 70, ["t2"] = 90 })).StatusCode);
+            var rows = (JArray)JObject.Parse(await (await PostAsync("TemperatureGraph/Recalculate", new JObject { ["tnv"] = -26, ["t1"] = 95, ["t2"] = 70 })).Content.ReadAsStringAsync())["data"];
+            Assert.Equal(37, rows.Count);
+            Assert.Equal(10.0, (double)rows.First()["tnv"]);
+            Assert.Equal(new[] { -26.0, 95.0, 70.0 }, new[] { (double)rows.Last()["tnv"], (double)rows.Last()["t1"], (double)rows.Last()["t2"] });
+            Assert.True((double)rows[10]["t1"] > (double)rows[10]["t2"]);
+
+            await PostOkAsync("TemperatureGraph/TemperatureGraph", new JObject { ["name"] = "95 - 70 °C", ["tnv"] = -26, ["t1"] = 95, ["t2"] = 70, ["values"] = rows });
+            var id = (int)JArray.Parse(await http.GetStringAsync("TemperatureGraph/TemperatureGraphs")).Single()["id"];
+            (await http.DeleteAsync($"TemperatureGraph/TemperatureGraphs?ids={id}")).EnsureSuccessStatusCode();
+            Assert.False(Read(uow => uow.Query<DbTemperatureGraphValue>().Any()));
+        }
+
         [Fact]
         public async Task WrongPasswordIsRefused()
         {
@@ -165,6 +429,40 @@ namespace ObvaTo.Tests.WebService
             await hub.StartAsync();
             Assert.True(await authenticated.Task.WaitAsync(TimeSpan.FromSeconds(60)), await answer.Task.WaitAsync(TimeSpan.FromSeconds(60)));
             return hub;
+        }
+
+        private Task<HttpResponseMessage> PostAsync(string url, JToken body) => http.PostAsync(url, new StringContent(body.ToString(), Encoding.UTF8, "application/json"));
+
+        private async Task PostOkAsync(string url, JToken body)
+        {
+            var answer = await PostAsync(url, body);
+            Assert.True(answer.IsSuccessStatusCode, $"{url}: {(int)answer.StatusCode} {await answer.Content.ReadAsStringAsync()}");
+        }
+
+        private T Read<T>(Func<UnitOfWork, T> read)
+        {
+            T result = default;
+            Seed(uow => result = read(uow));
+            return result;
+        }
+
+        /// <summary>A node with a heat meter (ТСРВ-010 on a COM port group) and a measure scheme of a heating system.</summary>
+        private (int nodeId, int equipId, int schemeId) SeedNodeWithDevice()
+        {
+            (int, int, int) ids = default;
+            Seed(uow =>
+            {
+                var type = new DbEquipType(uow) { Name = "ТСРВ-010", Guid = Guid.NewGuid().ToString("D"), Code = (int)EquipTypeCodeEnum.TSRV_010 };
+                var group = new DbGroupConnection(uow) { Name = "COM1", Type = (int)ConnectionTypeEnum.ComPort_RS232, SystemNodeId = uow.GetObjectByKey<DbSystemNode>(env.SystemNodeId) };
+                var equip = new DbEquip(uow) { Name = "ТСРВ-010 №1001", SerialNumber = "1001", EquipTypeId = type, GroupConnectionId = group };
+                var node = new DbNode(uow) { Name = "Котельная", Type = (int)NodeTypeEnum.Ordinary };
+                new DbNodeEquip(uow) { NodeId = node, EquipId = equip };
+                var scheme = new DbScheme(uow);
+                new SchemeInfo(SchemeSystemTypeEnum.SO, null) { Name = "Отопление" }.Save(FileStore.FromDatabase(scheme));
+                uow.CommitChanges();
+                ids = (node.Id, equip.Id, scheme.Id);
+            });
+            return ids;
         }
 
         private void Seed(Action<UnitOfWork> fill)
