@@ -21,7 +21,9 @@ namespace ObvaTo.Update {
 
         /// <summary>
         /// Таблица правил: пути относительно папки установки ("Program Files" дистрибутива). Программы и
-        /// библиотеки лежат в Bin, сборки под платформу - в Bin/x86 и Bin/x64, данные для обновления БД - в Data.
+        /// библиотеки лежат в Bin, сборки под платформу - в Bin/x86 и Bin/x64, данные для обновления БД - в Data,
+        /// системные схемы подключения - в Schemes, системные отчетные формы - в Reports (оттуда их читают
+        /// SchemeHelper.Sync и ReportHelper.Sync).
         /// </summary>
         static SetupPathHelper() {
             Platforms_x86 = new PlatformTypeEnum[] { PlatformTypeEnum.x86 };
@@ -47,6 +49,8 @@ namespace ObvaTo.Update {
             DefinePath("Bin", "ObvaTo.Services.OpcService.exe", SetupComponent.OpcService, VspPathStoreEnum.PathSetup);
             DefinePath("Bin", "ObvaTo.Services.WebService.exe", SetupComponent.MainWeb, VspPathStoreEnum.PathSetup);
             DefinePath("Data", "*.*", SetupComponent.Server, VspPathStoreEnum.PathSetup);
+            DefinePath("Schemes", "*.*", SetupComponent.Server, VspPathStoreEnum.PathSetup);
+            DefinePath("Reports", "*.*", SetupComponent.Server, VspPathStoreEnum.PathSetup);
         }
 
         private static SetupPathInfo DefinePath(String sourceDirectoryName, String fileName, SetupComponent parentComponents, params VspPathStoreEnum[] pathStores) {

@@ -368,13 +368,14 @@ namespace ObvaTo.Update
 
                     DbUser user = session.Query<DbUser>().ToArray().FirstOrDefault(it => it.FullName.ToLower() == "admin");
                     // An existing admin account is left unchanged, including its password. Only a
-                    // missing account is created.
+                    // missing account is created, with the password "admin" (the sign-in form offers
+                    // admin/admin) stored as sign-in checks it: the hash of CryptHelper.GetHashFromString.
                     if (user == null)
                     {
                         user = new DbUser(session);
                         user.Enabled = true;
                         user.Name = "admin";
-                        user.Password = "ADMIN_PASSWORD_HASH_PLACEHOLDER";
+                        user.Password = CryptHelper.GetHashFromString("admin");
                     }
 
                     //Проверяем чтоID у "admin" есть в группе "Администраторы"

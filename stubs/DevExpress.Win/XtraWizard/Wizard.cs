@@ -20,7 +20,8 @@ namespace DevExpress.XtraWizard
 		/// <summary>Whether the page takes part in the wizard (the wizard shows its current page itself).</summary>
 		public new bool Visible { get => PageVisible; set => PageVisible = value; }
 		internal void SetShown(bool shown) => base.Visible = shown;
-		public WizardControl Owner => Parent as WizardControl;
+		/// <summary>The wizard that holds the page (the page itself sits in the wizard's page area).</summary>
+		public WizardControl Owner { get; internal set; }
 		public bool AllowNext { get => allowNext; set { allowNext = value; Owner?.UpdateButtons(); } }
 		public bool AllowBack { get => allowBack; set { allowBack = value; Owner?.UpdateButtons(); } }
 		public bool AllowFinish { get => allowFinish; set { allowFinish = value; Owner?.UpdateButtons(); } }
@@ -96,7 +97,7 @@ namespace DevExpress.XtraWizard
 	{
 		readonly Panel buttonBar = new Panel { Dock = DockStyle.Bottom, Height = 44 };
 		readonly Label title = new Label { Dock = DockStyle.Top, Height = 34, Font = new Font(Control.DefaultFont.FontFamily, 11f), TextAlign = ContentAlignment.MiddleLeft, Padding = new Padding(8, 0, 0, 0) };
-		readonly Button back = new Button { Width = 90, Height = 26 }, next = new Button { Width = 90, Height = 26 }, cancel = new Button { Width = 90, Height = 26 }, help = new Button { Width = 90, Height = 26, Location = new Point(8, 9) };
+		readonly Button back = new Button { Width = 90, Height = 26 }, next = new Button { Width = 90, Height = 26 }, finish = new Button { Width = 90, Height = 26 }, cancel = new Button { Width = 90, Height = 26 }, help = new Button { Width = 90, Height = 26, Location = new Point(8, 9) };
 		readonly Panel host = new Panel { Dock = DockStyle.Fill };
 		BaseWizardPage selected;
 		string nextText = "Далее >", finishText = "Готово";
@@ -104,7 +105,7 @@ namespace DevExpress.XtraWizard
 		public WizardControl()
 		{
 			Pages = new WizardPageCollection(this);
-			buttonBar.Controls.AddRange(new Control[] { back, next, cancel, help });
+			buttonBar.Controls.AddRange(new Control[] { back, next, finish, cancel, help });
 			help.Text = "Справка";
 			help.Click += (s, e) => HelpClick?.Invoke(this, new WizardButtonClickEventArgs(selected));
 			buttonBar.Resize += (s, e) => LayoutButtons();
@@ -113,9 +114,11 @@ namespace DevExpress.XtraWizard
 			Controls.Add(buttonBar);
 			back.Text = "< Назад";
 			next.Text = nextText;
+			finish.Text = finishText;
 			cancel.Text = "Отмена";
 			back.Click += (s, e) => GoBack();
-			next.Click += (s, e) => { if (IsLastStep) Finish(); else GoNext(); };
+			next.Click += (s, e) => GoNext();
+			finish.Click += (s, e) => Finish();
 			cancel.Click += (s, e) => Cancel();
 			LayoutButtons();
 		}
@@ -158,6 +161,7 @@ namespace DevExpress.XtraWizard
 		internal void OnPageAdded(BaseWizardPage page)
 		{
 			if (page.Parent != host) host.Controls.Add(page);
+			page.Owner = this;
 			page.Dock = DockStyle.Fill;
 			if (selected == null && !initializing) ShowPage(page);
 			UpdateButtons();
@@ -166,7 +170,7 @@ namespace DevExpress.XtraWizard
 		protected override void OnControlAdded(ControlEventArgs e)
 		{
 			base.OnControlAdded(e);
-			if (e.Control is BaseWizardPage page) { Controls.Remove(page); host.Controls.Add(page); page.Dock = DockStyle.Fill; }
+			if (e.Control is BaseWizardPage page) { Controls.Remove(page); host.Controls.Add(page); page.Owner = this; page.Dock = DockStyle.Fill; }
 		}
 
 		void ShowPage(BaseWizardPage page)
@@ -183,19 +187,26 @@ namespace DevExpress.XtraWizard
 		BaseWizardPage PrevPage => VisiblePages.TakeWhile(p => p != selected).LastOrDefault();
 		bool IsLastStep => selected != null && (NextPage == null || selected is CompletionWizardPage);
 
-		/// <summary>Shows the buttons the page allows (CustomizeCommandButtons may change them).</summary>
+		/// <summary>
+		/// Shows the buttons the page allows (CustomizeCommandButtons may change them): Next on the steps before
+		/// the last, Finish in its place on the last one.
+		/// </summary>
 		internal void UpdateButtons()
 		{
 			if (selected == null) return;
-			var nb = new WizardButton(next); var bb = new WizardButton(back); var cb = new WizardButton(cancel); var hb = new WizardButton(help);
-			nb.Reset(IsLastStep ? finishText : nextText);
+			var nb = new WizardButton(next); var fb = new WizardButton(finish); var bb = new WizardButton(back); var cb = new WizardButton(cancel); var hb = new WizardButton(help);
+			nb.Reset(nextText);
+			fb.Reset(finishText);
+			nb.Visible = !IsLastStep;
+			fb.Visible = IsLastStep;
 			bb.Reset(back.Text);
 			cb.Reset(cancel.Text);
 			hb.Reset(help.Text);
 			hb.Visible = false;
-			CustomizeCommandButtons?.Invoke(this, new CustomizeCommandButtonsEventArgs(selected, nb, bb, cb, hb));
+			CustomizeCommandButtons?.Invoke(this, new CustomizeCommandButtonsEventArgs(selected, nb, bb, cb, hb, fb));
 			hb.Apply(true);
-			nb.Apply(IsLastStep ? selected.AllowFinish || NextPage == null && selected.AllowNext : selected.AllowNext);
+			nb.Apply(selected.AllowNext);
+			fb.Apply(selected.AllowFinish || NextPage == null && selected.AllowNext);
 			bb.Apply(selected.AllowBack && PrevPage != null);
 			cb.Apply(selected.AllowCancel);
 		}
@@ -207,6 +218,7 @@ namespace DevExpress.XtraWizard
 			{
 				x -= b.Width;
 				b.Location = new Point(x, (buttonBar.Height - b.Height) / 2);
+				if (b == next) finish.Location = next.Location;
 				x -= b == next ? 2 : 8;
 			}
 		}
@@ -303,8 +315,8 @@ namespace DevExpress.XtraWizard
 
 	public class CustomizeCommandButtonsEventArgs : EventArgs
 	{
-		public CustomizeCommandButtonsEventArgs(BaseWizardPage page, WizardButton nextButton, WizardButton prevButton, WizardButton cancelButton, WizardButton helpButton)
-		{ Page = page; NextButton = nextButton; PrevButton = prevButton; CancelButton = cancelButton; FinishButton = nextButton; HelpButton = helpButton; }
+		public CustomizeCommandButtonsEventArgs(BaseWizardPage page, WizardButton nextButton, WizardButton prevButton, WizardButton cancelButton, WizardButton helpButton, WizardButton finishButton)
+		{ Page = page; NextButton = nextButton; PrevButton = prevButton; CancelButton = cancelButton; FinishButton = finishButton; HelpButton = helpButton; }
 		public WizardButton HelpButton { get; }
 		public BaseWizardPage Page { get; }
 		public WizardButton NextButton { get; }

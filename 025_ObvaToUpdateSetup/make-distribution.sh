@@ -1,0 +1,45 @@
+#!/usr/bin/env bash
+# Makes the distribution folder the setup wizard runs from, out of Release builds of this checkout:
+#   <dist>/Program Files/Bin          shared libraries of the wizard, the services console and the service programs
+#                                     under the names of the wizard's file table (SetupPathHelper)
+#   <dist>/Program Files/Bin/x64, x86 the wizard itself (it climbs one folder to Program Files; AssemblyResolver
+#                                     loads the shared libraries from Bin)
+#   <dist>/Program Files/Data         table rows SyncBase loads (024_ObvaToUpdate/install/Data)
+#   <dist>/Program Files/Schemes      system connection schemes, Reports: system report forms (024_ObvaToUpdate/install)
+#   <dist>/Setup.exe, <dist>/Install  the Windows installer and prerequisites the wizard packs into the update package
+#                                     (Update/SetupPackage.zip); on Linux they are empty files.
+# Usage: 025_ObvaToUpdateSetup/make-distribution.sh <dist>
+set -euo pipefail
+dist="$(realpath -m "${1:?usage: $0 <distribution folder>}")"
+cd "$(dirname "$0")/.."
+
+dotnet build 025_ObvaToUpdateSetup/ObvaTo.Update.Setup.csproj -c Release -m:2 -nr:false
+dotnet build 019_ObvaToServicesConsole/ObvaTo.Services.Console.csproj -c Release -m:2 -nr:false
+for p in 018_ObvaToServices/ObvaTo.Services.AppService 020_ObvaToServicesDataService/ObvaTo.Services.DataService 023_ObvaToServices/ObvaTo.Services.TransportService; do
+  dotnet build "$p.csproj" -c Release -m:2 -nr:false
+done
+
+bin="$dist/Program Files/Bin"
+mkdir -p "$bin/x64" "$bin/x86"
+cp -r 025_ObvaToUpdateSetup/bin/Release/net48/. "$bin/"
+# The wizard reads its settings files (RegistrySettings.cfg, VspServerConfiguration.cfg) from its own folder on Linux.
+mv -f "$bin"/ObvaTo.Update.Setup.exe* "$bin"/*.cfg "$bin/x64/"
+cp "$bin"/x64/* "$bin/x86/"
+cp 019_ObvaToServicesConsole/bin/Release/net48/ObvaTo.Services.Console.exe "$bin/"
+for s in 018_ObvaToServices/bin/Release/net10.0/ObvaTo.Services.AppService 020_ObvaToServicesDataService/bin/Release/net10.0/ObvaTo.Services.DataService \
+         023_ObvaToServices/bin/Release/net10.0/ObvaTo.Services.TransportService; do
+  cp "$s" "$bin/$(basename "$s").exe"
+  cp "$s.dll" "$s.runtimeconfig.json" "$bin/"
+done
+cp -r 024_ObvaToUpdate/install/. "$dist/Program Files/"
+
+mkdir -p "$dist/Install/Driver ASSV-030 v2.0/Win7" "$dist/Install/Driver ASSV-030 v2.0/Win8"
+cd "$dist"
+touch Setup.exe Install/aspnetcore-runtime-5.0.13-win-x64.exe Install/aspnetcore-runtime-5.0.13-win-x86.exe Install/VC_redist.x64.exe \
+  Install/VC_redist.x86.exe Install/Windows6.1-KB3063858-x64.msu Install/Windows6.1-KB3063858-x86.msu \
+  Install/windowsdesktop-runtime-5.0.13-win-x64.exe Install/windowsdesktop-runtime-5.0.13-win-x86.exe \
+  "Install/Driver ASSV-030 v2.0/readme.txt" "Install/Driver ASSV-030 v2.0/version.txt"
+for w in 7 8; do
+  touch "Install/Driver ASSV-030 v2.0/Win$w/"{dpinst_amd64.exe,dpinst_x86.exe,stmcdc.cat,stmcdc.inf,w${w}_install.bat}
+done
+echo "Distribution: $dist (start the wizard from \"$bin/x64\")"
