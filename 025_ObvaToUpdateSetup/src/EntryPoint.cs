@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.CompilerServices;
 
 namespace ObvaTo.Update.Setup;
 
@@ -21,8 +22,9 @@ internal static class EntryPoint
 
     /// <summary>
     /// Kept as a separate method so Program's assemblies load only after the resolver is
-    /// subscribed.
+    /// subscribed; it must not be inlined into Main, or they load when Main is compiled.
     /// </summary>
+    [MethodImpl(MethodImplOptions.NoInlining)]
     private static int ExceuteEntryPoint(string[] args)
     {
         return Program.Main(args);

@@ -203,7 +203,12 @@ namespace DevExpress.Xpo
 
         static object Evaluate(Expression e)
         {
-            e = Strip(e);
+            var stripped = Strip(e);
+            // A conversion to another type (an enum member compared as int, e.g. (int)maker.Code) is applied by
+            // compiling the whole expression; boxing and nullable lifts keep the value as it is.
+            if (!(Nullable.GetUnderlyingType(e.Type) ?? e.Type).IsAssignableFrom(stripped.Type))
+                return Expression.Lambda<Func<object>>(Expression.Convert(e, typeof(object))).Compile()();
+            e = stripped;
             if (e is ConstantExpression c) return c.Value;
             if (e is MemberExpression m && (m.Expression == null || m.Expression is ConstantExpression))
             {
@@ -231,8 +236,8 @@ namespace DevExpress.Xpo
 
         CriteriaOperator Translate(Expression e)
         {
-            e = Strip(e);
             if (!UsesParameter(e)) return new OperandValue(Evaluate(e));
+            e = Strip(e);
             switch (e)
             {
                 case MemberExpression m:
