@@ -1532,6 +1532,13 @@ namespace ObvaTo.Update.Setup
                     }
                     catch { }
                 }
+                else if (SetupInfo.WorkType != SetupWorkType.Uninstall)
+                {
+                    // Off Windows the settings file beside the program stands for the registry: the install folder is
+                    // recorded there (as InstallLocation above), so the later steps read the folder just installed.
+                    VspGlobal.RegistrySettings.InstallPath = pathStores[VspPathStoreEnum.PathSetup].Path;
+                    VspGlobal.RegistrySettings.Save();
+                }
 
                 if (SetupInfo.WorkType != SetupWorkType.Uninstall && SetupInfo.Components.HasAnyService() && SetupInfo.SqlConnected)
                 {

@@ -258,8 +258,6 @@ namespace DevExpress.Xpo
             throw new NotSupportedException(e.ToString());
         }
 
-        static bool IsNull(Expression e) => Strip(e) is ConstantExpression c && c.Value == null;
-
         CriteriaOperator TranslateBinary(BinaryExpression b)
         {
             switch (b.NodeType)
@@ -269,10 +267,11 @@ namespace DevExpress.Xpo
                 case ExpressionType.Equal:
                 case ExpressionType.NotEqual:
                     {
-                        CriteriaOperator result;
-                        if (IsNull(b.Right)) result = new UnaryOperator(UnaryOperatorType.IsNull, Translate(b.Left));
-                        else if (IsNull(b.Left)) result = new UnaryOperator(UnaryOperatorType.IsNull, Translate(b.Right));
-                        else result = new BinaryOperator(Translate(b.Left), Translate(b.Right), BinaryOperatorType.Equal);
+                        // A comparison with null (a constant or a value that is null, e.g. an empty int? field) is Is Null.
+                        CriteriaOperator result, left = Translate(b.Left), right = Translate(b.Right);
+                        if (right is OperandValue rv && rv.Value == null) result = new UnaryOperator(UnaryOperatorType.IsNull, left);
+                        else if (left is OperandValue lv && lv.Value == null) result = new UnaryOperator(UnaryOperatorType.IsNull, right);
+                        else result = new BinaryOperator(left, right, BinaryOperatorType.Equal);
                         if (b.NodeType == ExpressionType.Equal) return result;
                         return result is BinaryOperator eq ? new BinaryOperator(eq.LeftOperand, eq.RightOperand, BinaryOperatorType.NotEqual) : new UnaryOperator(UnaryOperatorType.Not, result);
                     }

@@ -215,11 +215,25 @@ namespace DevExpress.Xpo
     }
 
     [NonPersistent]
-    public abstract class XPBaseObject : PersistentBase
+    public abstract class XPBaseObject : PersistentBase, IComparable
     {
         protected XPBaseObject() { }
         protected XPBaseObject(Session session) : base(session) { }
         protected XPBaseObject(Session session, XPClassInfo classInfo) : base(session, classInfo) { }
+
+        /// <summary>
+        /// Objects order by class, then by key, then (two copies of a key) by instance, so a data table keyed by
+        /// persistent objects tells its rows apart.
+        /// </summary>
+        int IComparable.CompareTo(object value)
+        {
+            if (ReferenceEquals(this, value)) return 0;
+            if (!(value is XPBaseObject other)) return 1;
+            int result = string.CompareOrdinal(GetType().FullName, other.GetType().FullName);
+            if (result == 0 && ClassInfo.GetId(this) is IComparable key && ClassInfo.GetId(other) is object otherKey && key.GetType() == otherKey.GetType())
+                result = key.CompareTo(otherKey);
+            return result != 0 ? result : System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this).CompareTo(System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(other));
+        }
 
         public bool Fit(CriteriaOperator condition) => new CriteriaEvaluator().Fit(condition, this);
         public object Evaluate(CriteriaOperator expression) => new CriteriaEvaluator().Evaluate(expression, this);

@@ -265,6 +265,16 @@ namespace DevExpress.XtraWizard
 			if (form != null) { form.DialogResult = DialogResult.Cancel; if (!form.Modal) form.Close(); }
 		}
 
+		/// <summary>
+		/// The bars and the page area are docked again when the wizard is shown: a designer sets the wizard's size
+		/// while its layout is suspended, so they would keep the size they had when the wizard was created.
+		/// </summary>
+		protected override void OnCreateControl()
+		{
+			base.OnCreateControl();
+			PerformLayout();
+		}
+
 		bool initializing;
 		public void BeginInit() => initializing = true;
 		public void EndInit()

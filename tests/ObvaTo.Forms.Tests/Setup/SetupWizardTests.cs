@@ -27,13 +27,20 @@ namespace ObvaTo.Forms.Tests.Setup
         public SetupWizardTests()
         {
             // The distribution as the setup finds it: <setup>/Program Files/Bin (the setup program, libraries, both platforms,
-            // the server's programs) and Data; the wizard runs from Program Files/Bin.
+            // the server's programs) and the data the install ships (Data, Schemes, Reports); the wizard runs from Program Files/Bin.
             var root = Path.Combine(dir, "Program Files");
             foreach (var file in new[] { "Bin/ObvaTo.Update.Setup.exe", "Bin/ObvaTo.dll", "Bin/appsettings.json", "Bin/x86/native.dll", "Bin/x64/native.dll",
-                         "Bin/ObvaTo.Services.Console.exe", "Bin/ObvaTo.Services.AppService.exe", "Bin/ObvaTo.Services.DataService.exe", "Bin/ObvaTo.Services.TransportService.exe", "Data/readme.txt" })
+                         "Bin/ObvaTo.Services.Console.exe", "Bin/ObvaTo.Services.AppService.exe", "Bin/ObvaTo.Services.DataService.exe", "Bin/ObvaTo.Services.TransportService.exe" })
             {
                 Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(root, file)));
                 File.WriteAllText(Path.Combine(root, file), file);
+            }
+            var install = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "install");
+            foreach (var file in Directory.GetFiles(install, "*", SearchOption.AllDirectories))
+            {
+                var target = Path.Combine(root, file.Substring(install.Length + 1));
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(file, target);
             }
             // Beside Program Files: the setup and the outside installers the update package carries.
             foreach (var file in new[] { "Setup.exe", "Install/aspnetcore-runtime-5.0.13-win-x64.exe", "Install/aspnetcore-runtime-5.0.13-win-x86.exe", "Install/VC_redist.x64.exe", "Install/VC_redist.x86.exe",
@@ -59,8 +66,17 @@ namespace ObvaTo.Forms.Tests.Setup
             form = new MainForm();
         }
 
+        // The install records its folder in the settings file beside the program (the test host's); it is put back afterwards.
+        private static readonly string RegistrySettingsFile = VspUtils.CombinePath(VspGlobal.GetPath(VspPathEnum.Bin, VspPathStoreEnum.RegistrySettings), "RegistrySettings.cfg");
+        private readonly string registrySettings = File.Exists(RegistrySettingsFile) ? File.ReadAllText(RegistrySettingsFile) : null;
+
         public void Dispose()
         {
+            if (registrySettings != null)
+                File.WriteAllText(RegistrySettingsFile, registrySettings);
+            else if (File.Exists(RegistrySettingsFile))
+                File.Delete(RegistrySettingsFile);
+            VspGlobal.RegistrySettings.Load();
             form.Dispose();
             NpgsqlConnection.ClearAllPools();
             using (var connection = new NpgsqlConnection(serverConnectionString))
@@ -117,6 +133,39 @@ namespace ObvaTo.Forms.Tests.Setup
             }
         }
 
+        /// <summary>
+        /// The user's steps through the wizard's buttons: the licence page lets the user go on only once the licence
+        /// is accepted, and the last page ends the wizard with its Finish button.
+        /// </summary>
+        [Fact]
+        public void LicencePageEnablesNextWhenAcceptedAndTheLastPageClosesWithFinish()
+        {
+            using (var wizardForm = VspFormManager.CreateForm<MainForm>().Form)
+            {
+                wizardForm.Show();
+                T Field<T>(string name) => (T)typeof(MainForm).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(wizardForm);
+                var wizard = Field<WizardControl>("wizard");
+                System.Windows.Forms.Button Button(string text) => Descendants(wizard).OfType<System.Windows.Forms.Button>().Single(b => b.Visible && b.Text == text);
+                var watch = System.Diagnostics.Stopwatch.StartNew();
+                while (wizard.SelectedPage != Field<WizardPage>("wpSetupType") && watch.ElapsedMilliseconds < 20000)
+                    System.Windows.Forms.Application.DoEvents();
+
+                typeof(MainForm).GetMethod("linkInstall_LinkClicked", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(wizardForm, new object[] { Field<System.Windows.Forms.LinkLabel>("linkInstall"), null });
+                Assert.Same(Field<WizardPage>("wpLicense"), wizard.SelectedPage);
+                Assert.False(Button(wizard.NextText).Enabled);
+                Field<DevExpress.XtraEditors.CheckEdit>("checkAcceptLicense").Checked = true;
+                Assert.True(Button(wizard.NextText).Enabled);
+
+                typeof(MainForm).GetMethod("ShowPage", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(wizardForm, new object[] { Field<CompletionWizardPage>("wpComplete") });
+                Button(wizard.FinishText).PerformClick();
+
+                Assert.False(wizardForm.Visible);
+            }
+        }
+
+        private static System.Collections.Generic.IEnumerable<System.Windows.Forms.Control> Descendants(System.Windows.Forms.Control control) =>
+            control.Controls.Cast<System.Windows.Forms.Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
+
         private void Install()
         {
             Call("WorkInstall", new VspThreadWorkEventArgs(new VspThread()));
@@ -132,7 +181,18 @@ namespace ObvaTo.Forms.Tests.Setup
 
             Assert.Same(Get<WizardPage>("pageSystemNode"), PageToOpen);
             using (var provider = (IVspProvider)VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(dataSource), AutoCreateOption.SchemaAlreadyExists, true))
+            {
                 Assert.Equal(CheckBaseVersionEnum.BaseIsOK, CheckDatabaseVersion.Check(provider).CheckBaseStatus);
+                // The shipped data is in the new database: the device types, the system scheme and report forms.
+                using (var dataLayer = VspSimpleDataLayer.Create(VspDataHelper.XpoDictionary, provider))
+                using (var uow = new DevExpress.Xpo.UnitOfWork(dataLayer))
+                {
+                    Assert.Equal(EquipTypeHelper.EquipTypeMakers.Count, uow.Query<ObvaTo.Data.SpDef.DbEquipType>().Count());
+                    Assert.Equal(Directory.GetFiles(Path.Combine(dir, "Program Files", "Schemes")).Length, uow.Query<ObvaTo.Data.SpDef.DbScheme>().Count(it => it.IsSystem));
+                    Assert.Contains(uow.Query<ObvaTo.Data.SpDef.DbReport>().ToArray(), it => it.ReportIsBase());
+                    Assert.Equal(Directory.GetFiles(Path.Combine(dir, "Program Files", "Reports")).Length, uow.Query<ObvaTo.Data.SpDef.DbReport>().Count(it => it.IsSystem));
+                }
+            }
             Assert.True(File.Exists(Path.Combine(SetupInfo.InstallPath, "Bin", "ObvaTo.Services.AppService.exe")));
 
             // The wizard run again on the database it made finds it current.

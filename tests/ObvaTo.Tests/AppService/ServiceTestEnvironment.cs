@@ -17,12 +17,13 @@ using ObvaTo.Update;
 namespace ObvaTo.Tests.AppService
 {
     /// <summary>
-    /// A database made by the setup code (024 SyncBase, as in SyncBaseTests) with this server's node and
-    /// a known admin password, and the services started as programs on 127.0.0.1 against it.
+    /// A database made by the setup code (024 SyncBase on the data the install ships, as in SyncBaseTests)
+    /// with this server's node, and the services started as programs on 127.0.0.1 against it.
     /// </summary>
     internal sealed class ServiceTestEnvironment : IDisposable
     {
-        public const string AdminPassword = "obvato";
+        /// <summary>The password of the account admin that the install makes.</summary>
+        public const string AdminPassword = "admin";
 
         public TestDatabase Database { get; } = new TestDatabase();
         public Guid InstanceId { get; } = Guid.NewGuid();
@@ -41,16 +42,15 @@ namespace ObvaTo.Tests.AppService
             {
                 InitHelperOfData.Init();
                 RegisterContentClasses();
-                Directory.CreateDirectory(VspGlobal.GetPath(VspPathEnum.DataPath, root));
+                Directory.CreateDirectory(root);
                 var syncBase = new SyncBase { WorkType = SetupWorkType.Install, progressInfo = new ProgressInfo(), DataSource = Database.DataSource, SqlIsSource = false };
-                syncBase.Sync(new SyncTask { ProjectPath = VspGlobal.GetPath(VspPathEnum.DataPath, root), DBVersionOld = null, DBVersionNew = VspGlobal.DatabaseVersion });
+                syncBase.Sync(new SyncTask { ProjectPath = SyncBaseTests.InstallDataPath, DBVersionOld = null, DBVersionNew = VspGlobal.DatabaseVersion });
 
                 using (var provider = (IVspProvider)VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(Database.DataSource), AutoCreateOption.SchemaAlreadyExists, true))
                 using (var dataLayer = VspSimpleDataLayer.Create(VspDataHelper.XpoDictionary, provider))
                 using (var uow = new UnitOfWork(dataLayer))
                 {
                     var node = new DbSystemNode(uow) { Name = "test", Guid = InstanceId.ToString("D"), InternalAddress = "127.0.0.1", ApplicationServicePort = AppServicePort, TransportServicePort = TransportServicePort };
-                    uow.Query<DbUser>().Single(u => u.Name == "admin").Password = CryptHelper.GetHashFromString(AdminPassword);
                     // The setup program stores the product version after the update (025 MainForm.3); the services check it.
                     (uow.Query<DbSystemProperty>().FirstOrDefault(p => p.Name == "Product.Version") ?? new DbSystemProperty(uow) { Name = "Product.Version" }).Value = VspCommonHelper.GetVersionText(VspGlobal.ProductVersion, 2);
                     uow.CommitChanges();

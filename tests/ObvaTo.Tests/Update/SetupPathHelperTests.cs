@@ -22,7 +22,7 @@ namespace ObvaTo.Tests.Update
             "Bin/ObvaTo.Client.exe", "Bin/ObvaTo.ReportViewer.exe", "Bin/ObvaTo.Services.AppService.exe", "Bin/ObvaTo.Services.DataService.exe",
             "Bin/ObvaTo.Services.TransportService.exe", "Bin/ObvaTo.Services.Console.exe",
             "Bin/x86/ObvaTo.Update.Setup.exe", "Bin/x64/ObvaTo.Update.Setup.exe",
-            "Data/Error.dbtd",
+            "Data/Error.dbtd", "Schemes/SO.sch", "Reports/Base.vspr",
         };
 
         public SetupPathHelperTests()

@@ -18,20 +18,20 @@ namespace ObvaTo.Tests.Update
     /// </summary>
     public class SyncBaseTests : IDisposable
     {
+        /// <summary>The Data folder of the distribution: the table rows the install ships (024_ObvaToUpdate/install/Data).</summary>
+        internal static string InstallDataPath => Path.Combine(AppContext.BaseDirectory, "install", "Data");
+
         private readonly TestDatabase db = new TestDatabase();
-        private readonly string setupRoot = Path.Combine(Path.GetTempPath(), "obvato-setup-" + Guid.NewGuid().ToString("N"));
         private readonly List<int?> progress = new List<int?>();
 
         public SyncBaseTests()
         {
             InitHelperOfData.Init();
-            Directory.CreateDirectory(VspGlobal.GetPath(VspPathEnum.DataPath, setupRoot));
         }
 
         public void Dispose()
         {
             db.Dispose();
-            Directory.Delete(setupRoot, true);
         }
 
         /// <summary>The calls of the setup program: SyncBase with its settings, then Product.Version.</summary>
@@ -49,7 +49,7 @@ namespace ObvaTo.Tests.Update
                 sb.MakeBackup = false;
             }
             SyncTask st = new SyncTask();
-            st.ProjectPath = VspGlobal.GetPath(VspPathEnum.DataPath, setupRoot);
+            st.ProjectPath = InstallDataPath;
             st.DBVersionOld = dataBaseVersion;
             st.DBVersionNew = VspGlobal.DatabaseVersion;
             sb.Sync(st);
@@ -95,6 +95,17 @@ namespace ObvaTo.Tests.Update
             Assert.Equal(0, VspCommonHelper.VspCompareTo(VspGlobal.DatabaseVersion, result.DatabaseVersion));
             Assert.Equal(100, progress.Max());
             Assert.Equal(1L, db.Scalar("SELECT COUNT(*) FROM \"User\" WHERE \"Name\" = 'admin'"));
+            // The device-type catalogue: one system row per type of EquipTypeHelper's catalogue, under its code and Guid.
+            using (IVspProvider provider = OpenProvider())
+            using (IDataLayer dataLayer = VspSimpleDataLayer.Create(VspDataHelper.XpoDictionary, provider))
+            using (UnitOfWork uow = new UnitOfWork(dataLayer))
+            {
+                var stored = uow.Query<DbEquipType>().ToArray();
+                Assert.All(stored, it => Assert.True(it.IsSystem));
+                Assert.Equal(
+                    EquipTypeHelper.EquipTypeMakers.Values.Select(it => ((int)it.Code, EquipTypeHelper.GetGuid(it.Code).ToString("D"), it.Name)).OrderBy(it => it.Item1),
+                    stored.Select(it => (it.Code, it.Guid, it.Name)).OrderBy(it => it.Item1));
+            }
         }
 
         [Fact]
