@@ -206,7 +206,7 @@ namespace DevExpress.Xpo
             var stripped = Strip(e);
             // A conversion to another type (an enum member compared as int, e.g. (int)maker.Code) is applied by
             // compiling the whole expression; boxing and nullable lifts keep the value as it is.
-            if (!(Nullable.GetUnderlyingType(e.Type) ?? e.Type).IsAssignableFrom(stripped.Type))
+            if ((e.NodeType == ExpressionType.Convert || e.NodeType == ExpressionType.ConvertChecked) && !(Nullable.GetUnderlyingType(e.Type) ?? e.Type).IsAssignableFrom(stripped.Type))
                 return Expression.Lambda<Func<object>>(Expression.Convert(e, typeof(object))).Compile()();
             e = stripped;
             if (e is ConstantExpression c) return c.Value;
