@@ -203,7 +203,12 @@ namespace DevExpress.Xpo
 
         static object Evaluate(Expression e)
         {
-            e = Strip(e);
+            var stripped = Strip(e);
+            // A conversion to another type (an enum member compared as int, e.g. (int)maker.Code) is applied by
+            // compiling the whole expression; boxing and nullable lifts keep the value as it is.
+            if ((e.NodeType == ExpressionType.Convert || e.NodeType == ExpressionType.ConvertChecked) && !(Nullable.GetUnderlyingType(e.Type) ?? e.Type).IsAssignableFrom(stripped.Type))
+                return Expression.Lambda<Func<object>>(Expression.Convert(e, typeof(object))).Compile()();
+            e = stripped;
             if (e is ConstantExpression c) return c.Value;
             if (e is MemberExpression m && (m.Expression == null || m.Expression is ConstantExpression))
             {
@@ -231,8 +236,8 @@ namespace DevExpress.Xpo
 
         CriteriaOperator Translate(Expression e)
         {
-            e = Strip(e);
             if (!UsesParameter(e)) return new OperandValue(Evaluate(e));
+            e = Strip(e);
             switch (e)
             {
                 case MemberExpression m:
@@ -253,9 +258,6 @@ namespace DevExpress.Xpo
             throw new NotSupportedException(e.ToString());
         }
 
-        /// <summary>A null constant or a captured value that is null (compared as IS NULL, as in SQL).</summary>
-        bool IsNull(Expression e) => !UsesParameter(e) && Evaluate(e) == null;
-
         CriteriaOperator TranslateBinary(BinaryExpression b)
         {
             switch (b.NodeType)
@@ -265,10 +267,11 @@ namespace DevExpress.Xpo
                 case ExpressionType.Equal:
                 case ExpressionType.NotEqual:
                     {
-                        CriteriaOperator result;
-                        if (IsNull(b.Right)) result = new UnaryOperator(UnaryOperatorType.IsNull, Translate(b.Left));
-                        else if (IsNull(b.Left)) result = new UnaryOperator(UnaryOperatorType.IsNull, Translate(b.Right));
-                        else result = new BinaryOperator(Translate(b.Left), Translate(b.Right), BinaryOperatorType.Equal);
+                        // A comparison with null (a constant or a value that is null, e.g. an empty int? field) is Is Null.
+                        CriteriaOperator result, left = Translate(b.Left), right = Translate(b.Right);
+                        if (right is OperandValue rv && rv.Value == null) result = new UnaryOperator(UnaryOperatorType.IsNull, left);
+                        else if (left is OperandValue lv && lv.Value == null) result = new UnaryOperator(UnaryOperatorType.IsNull, right);
+                        else result = new BinaryOperator(left, right, BinaryOperatorType.Equal);
                         if (b.NodeType == ExpressionType.Equal) return result;
                         return result is BinaryOperator eq ? new BinaryOperator(eq.LeftOperand, eq.RightOperand, BinaryOperatorType.NotEqual) : new UnaryOperator(UnaryOperatorType.Not, result);
                     }
