@@ -13,6 +13,15 @@ namespace ObvaTo.Drivers
     /// </summary>
     public static class DriverHelper
     {
+        /// <summary>
+        /// Decimal value: the digits as BCD bytes (ASPD-051A reads format 200 as one BCD integer and writes
+        /// this format as decimal digits).
+        /// </summary>
+        public const int FORMAT_DEC = 200;
+
+        /// <summary>Bytes of a hex text, two digits a byte ("0123" is 01 23).</summary>
+        public static byte[] ToBytes(this string text) => HexString.ToBytes(text);
+
         public static Assembly ResolveAssembly(string lowerCaseName)
         {
             return null;
@@ -347,7 +356,7 @@ namespace ObvaTo.Drivers
                             result = null; // TSVDriver: driver file not built (ObvaTo.Drivers.csproj)
                             break;
                         case EquipTypeCodeEnum.Galleza_ASPD051A:
-                            result = null; // GallezaASPD051ADriver: driver file not built (ObvaTo.Drivers.csproj)
+                            result = new GallezaASPD051ADriver(eti, Protocols.ModBusRTU);
                             break;
                         case EquipTypeCodeEnum.HYDRALINK_TM1_4_5dDI_1AI:
                             result = new HydraLinkDriver(eti);
