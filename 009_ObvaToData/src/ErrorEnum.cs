@@ -776,7 +776,8 @@ namespace ObvaTo.Data {
         /// </summary>
         [Description("Не задано USB-устройство")]                                                                            Err900_UsbNotSet = 900,
         [Description("Не удалось открыть USB-устройство")]                                                                   Err901_UsbNoOpen = 901,
-        // Members used by other parts
+        // Members used by other parts. The transport service's names of a result not known yet (a request not served
+        // yet, a request or row without its answer, no error detected yet) stand for Unknown: a negative result is pending.
         APP_DATA_DB = 902, ARCHIVE_INVALID, ARCHIVE_SEARCH, AR_MeasureScheme, ASDV_FORMAT_ERROR, ASDV_NO_DATA,
         ASSB_ConnectionError, AT_NO_DATA, AT_UNIQ_NUM, AccessFailed, AccessRightsViolation, AccountLocked0,
         AccountMustChangePassword0, AccountPasswordExpired0, AccountUnlocked0, AdvFileEmpty, AdvServerInternalError,
@@ -899,8 +900,9 @@ namespace ObvaTo.Data {
         NoEmailConfigured, NoEquipsInFile, NoEquipsInFileWithArchives, NoGroupConnection, NoLRVInfo,
         NoMeasureSchemeInTable, NoParsed, NoResponse, NoValueWrite, NotAcceptable, NotAnswerRequest, NotConnected,
         NotDefinedMeasureTypeInDictionary, NotEstablishedConnectionForSending, NotFileXml, NotFound, NotFoundEquip,
-        NotFoundEquipment, NotFoundGroupConnection, NotFoundMU, NotImplement, NotImplemented, NotInitialized,
-        NotOccured, NotResponse, NotServedClientTask, NotSet, NotSetReqParamMeasureUnit, NotSetReqParamWriteMessage,
+        NotFoundEquipment, NotFoundGroupConnection, NotFoundMU, NotImplement, NotImplemented, NotInitialized = Unknown,
+        NotOccured = NotImplemented + 2, NotResponse, NotServedClientTask = Unknown, NotSet = NotResponse + 2,
+        NotSetReqParamMeasureUnit, NotSetReqParamWriteMessage,
         NotSetReqParam_RawDataSize, NotSetReqParam_RawDataType, NotSpecified, NotStartedFromService, NotSupported,
         NotSupportedFunction, NotSupportedHighDetalizationArchive, NotUsed, OEE_EquipNotFound, OEE_GroupConnNotFound,
         OPERATION_NOT_SUPPORTED_FOR_EQUIP, ObjectDoesNotExist, OldestEquipSettingMoreThanCurrent, OnProcessResponse,
@@ -943,8 +945,8 @@ namespace ObvaTo.Data {
         TS_ModemBusy_NoCarrier, TS_ModemPoolIsEmpty, TableFormatError, TableNotPartOfDay, TagInfoError, TagNotReady,
         Talking, TargetNotExist, TaskCancel, TaskCanceled, TaskStoppedByUser, TemTesmart_ArchiveTypeDoesNotFile,
         TemTesmart_NotAddressToRequest, TemTesmart_UnexpectedStage, TimeoutExpired, TooManyClientTasks,
-        TransportNotConnected, TransportService, TransportTypeNotEqualsWaited, UART_OPEN_ERROR, UNDEFINED,
-        UROVEN_SBORKI_TABLITS, UnableToOpenFile, Unauthorized, UnavalibleDataType, Uninitialized,
+        TransportNotConnected, TransportService, TransportTypeNotEqualsWaited, UART_OPEN_ERROR, UNDEFINED = Unknown,
+        UROVEN_SBORKI_TABLITS = UART_OPEN_ERROR + 2, UnableToOpenFile, Unauthorized, UnavalibleDataType, Uninitialized,
         UnitOfMeasurementIsNotDefined, UnitedRequest, UnknonwEquipType, UnknownAnswer, UnknownArchiveSearchMethod,
         UnknownCode, UnknownEquipDefId, UnknownEquipParameter, UnknownError, UnknownFormatData, UnknownInputUnits,
         UnknownLogin, UnknownMeasureUnit, UnknownMeasureUnitCodeOfProgramResponse, UnknownNameParametr,

@@ -127,8 +127,12 @@ namespace ObvaTo.Services
             }
             else
             {
-                // The XML is written without indentation to keep the payload small.
-                message.Data = ByteString.CopyFromUtf8(content.ToXml().ToString(SaveOptions.DisableFormatting));
+                // The XML is written without indentation to keep the payload small. Characters XML 1.0 does
+                // not allow (the '\f' that ends each value of a response) are written as character references.
+                var xml = new System.Text.StringBuilder();
+                using (var writer = System.Xml.XmlWriter.Create(xml, new System.Xml.XmlWriterSettings { OmitXmlDeclaration = true, CheckCharacters = false }))
+                    content.ToXml().Save(writer);
+                message.Data = ByteString.CopyFromUtf8(xml.ToString());
                 message.DataCodec = VspGrpcHeaderDataCodec.Xml;
             }
         }
@@ -263,7 +267,8 @@ namespace ObvaTo.Services
             {
                 // Every codec other than Bytes and Proto ends up here, Xml included. The ident is
                 // not looked up on this path; FromXml builds the object from the element alone.
-                result = VspContent.FromXml(XElement.Parse(message.Data.ToStringUtf8()));
+                using (var reader = System.Xml.XmlReader.Create(new StringReader(message.Data.ToStringUtf8()), new System.Xml.XmlReaderSettings { CheckCharacters = false }))
+                    result = VspContent.FromXml(XElement.Load(reader));
             }
 
             if (result is VspContentResponse contentResult)

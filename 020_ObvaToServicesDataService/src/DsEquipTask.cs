@@ -830,7 +830,7 @@ namespace ObvaTo.Services.DataService
 				RequestDef tableResponse = response.Responses[0];
 
 				// Если ошибок нет, записываем все подряд
-				if (response.Error == ErrorEnum.Ok || response.Error == ErrorEnum.Ok)
+				if (response.Error == ErrorEnum.Ok || response.Error == ErrorEnum.LinkCanceled_SystemNotWork)
 					foreach (Row row in tableResponse.Rows)
 						DataFileWriter.WriteLine(row.Value);
 

@@ -496,9 +496,10 @@ namespace ObvaTo.Services.DataService
                     }
 
                     //общий результат чтения
-                    if (error == ErrorEnum.Ok)
+                    if (error == ErrorEnum.LinkCanceled_SystemNotWork)
                     {
-                        // A result of None means the reply was not final. Responses are kept,
+                        // The transport service marks a partial answer (requests still pending)
+                        // with LinkCanceled_SystemNotWork: the reply is not final. Responses are kept,
                         // activity is noted and the task waits for more.
                         UpdateLastTransaction();
                         return;

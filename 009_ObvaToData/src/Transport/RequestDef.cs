@@ -15,7 +15,8 @@ namespace ObvaTo.Data.Transport
         public int ChannelNumber;
         /// <summary>Значение (для записи - записываемое, в ответе - прочитанное)</summary>
         public string Value;
-        public ErrorEnum Result;
+        /// <summary>Результат (новый запрос еще не обслужен: отрицательный результат - ответа нет)</summary>
+        public ErrorEnum Result = ErrorEnum.NotServedClientTask;
         /// <summary>Диапазон строк (для чтения архивов и настроечных параметров)</summary>
         public RangeDef Range;
         /// <summary>Строки ответа (архивные записи)</summary>

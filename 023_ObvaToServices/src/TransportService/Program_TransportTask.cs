@@ -160,6 +160,7 @@ namespace ObvaTo.Services.TransportService
                     }
                     return;
                 case ConnectionTypeEnum.NetSocketTcp:
+                case ConnectionTypeEnum.ComPort_RSEthernet:
                     Program.Log.Write(VspLogMessageType.Debug, string.Format("Session {0}. Посылаем запрос: {1}", this.Id, HexString.FromBytes(request.RequestData)));
                     this.TcpSend_Socket(request.RequestData);
                     return;

@@ -506,15 +506,16 @@ namespace ObvaTo.Services.TransportService
                                 {
                                     // Requests still pending mean this is a partial answer, and
                                     // LinkCanceled_SystemNotWork tells the client so. A final
-                                    // answer clears that code, so a previous partial answer's code
-                                    // is not reported as the task's error.
+                                    // answer carries Ok unless the task ended with an error: neither
+                                    // a partial answer's code nor the pending result the task starts
+                                    // with is reported as the task's error.
                                     if (clientTask.ContentRequest.Requests.Count > 0)
                                     {
                                         response.Error = ErrorEnum.LinkCanceled_SystemNotWork;
                                     }
                                     else
                                     {
-                                        if (clientTask.Error == ErrorEnum.LinkCanceled_SystemNotWork)
+                                        if (clientTask.Error == ErrorEnum.LinkCanceled_SystemNotWork || (int)clientTask.Error < 0)
                                             clientTask.Error = ErrorEnum.Ok;
                                         response.Error = clientTask.Error;
                                     }

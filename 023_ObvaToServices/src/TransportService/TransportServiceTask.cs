@@ -202,6 +202,7 @@ namespace ObvaTo.Services.TransportService
                 case ConnectionTypeEnum.Udp:
                 case ConnectionTypeEnum.Usb:
                 case ConnectionTypeEnum.UsbCollection:
+                case ConnectionTypeEnum.ComPort_RSEthernet:
 
                 case ConnectionTypeEnum.ModemGSM:
                 case ConnectionTypeEnum.ModemUSR3:

@@ -484,6 +484,7 @@ namespace ObvaTo.Services.TransportService {
 					break;
 				case ConnectionTypeEnum.VEGA2_UDP_ServerClient:
 				case ConnectionTypeEnum.VEGA2_TCP_ServerClient:
+				case ConnectionTypeEnum.ComPort_RSEthernet:
 				case ConnectionTypeEnum.VEGA2_UDP_Server:
 					if (!GroupConnection.NetworkPort.HasValue) {
 						Error = ErrorEnum.Err113_NoNetworkPort;
