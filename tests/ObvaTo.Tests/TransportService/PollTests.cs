@@ -1,0 +1,267 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using DevExpress.Xpo;
+using DevExpress.Xpo.DB;
+using ObvaTo.Data;
+using ObvaTo.Data.SpDef;
+using ObvaTo.Data.Transport;
+using ObvaTo.Services;
+using ObvaTo.Tests.AppService;
+using Xunit;
+
+namespace ObvaTo.Tests.TransportService
+{
+    /// <summary>
+    /// The data service polls a meter through the transport service, both started as programs; the meter is a
+    /// Modbus RTU simulator on 127.0.0.1 behind a serial-to-Ethernet group connection (ComPort_RSEthernet).
+    /// </summary>
+    public class PollTests
+    {
+        const int StatusRegister = 0x0200, VolumeRegister = 0x0400;
+
+        /// <summary>Parameters of the poll set: id, name, register, type and unit (read with function 4).</summary>
+        static readonly Dictionary<EquipTypeCodeEnum, (int Id, string Name, int Register, TypeCode Type, MeasureUnitTypeEnum Unit)[]> SetParams = new()
+        {
+            [EquipTypeCodeEnum.Galleza_ASPD051A] = new[] { (148606, "НС", StatusRegister, TypeCode.UInt32, MeasureUnitTypeEnum.None), (148607, "V", VolumeRegister, TypeCode.Single, MeasureUnitTypeEnum.MeterCubic) },
+            [EquipTypeCodeEnum.GallezaTSRK] = new[] { (105254, "НС", StatusRegister, TypeCode.UInt32, MeasureUnitTypeEnum.None), (105302, "V", VolumeRegister, TypeCode.Single, MeasureUnitTypeEnum.MeterCubic) },
+        };
+
+        static Dictionary<int, byte[]> Registers() => new()
+        {
+            [StatusRegister] = BitConverter.GetBytes(5u).Reverse().ToArray(),
+            [VolumeRegister] = BitConverter.GetBytes(1234.5f).Reverse().ToArray(),
+        };
+
+        /// <summary>
+        /// An ASPD-051A (a free type) is polled by the scheduler of the data service: the current values of its
+        /// poll set land in the current-values table with the values the meter answered.
+        /// </summary>
+        [Fact]
+        public void PolledValuesAreStored()
+        {
+            using var env = new ServiceTestEnvironment(licenceHolder: true);
+            using var meter = new ModbusMeter(Registers());
+            var equipId = CreateMeter(env, EquipTypeCodeEnum.Galleza_ASPD051A, meter.Port);
+            StartServices(env);
+
+            var values = WaitForRows(env, equipId, 2);
+            Assert.Equal("5", values[148606].Value);
+            Assert.Equal(1234.5, Parse(values[148607].Value), 1);
+            Assert.All(values.Values, c => Assert.Equal((int)ErrorEnum.Ok, c.Error));
+        }
+
+        /// <summary>
+        /// A reply with a bad checksum is stored as the checksum error of its parameter, and the poll goes on:
+        /// the other parameter is read and stored with its value.
+        /// </summary>
+        [Fact]
+        public void ReplyWithBadChecksumIsRecordedAndPollingGoesOn()
+        {
+            using var env = new ServiceTestEnvironment(licenceHolder: true);
+            using var meter = new ModbusMeter(Registers(), badChecksumRegister: StatusRegister);
+            var equipId = CreateMeter(env, EquipTypeCodeEnum.Galleza_ASPD051A, meter.Port);
+            StartServices(env);
+
+            var values = WaitForRows(env, equipId, 2);
+            Assert.Equal((int)ErrorEnum.ChecksumError, values[148606].Error);
+            Assert.Equal(1234.5, Parse(values[148607].Value), 1);
+        }
+
+        /// <summary>
+        /// Without a licence (no dongle, no licence file) a type that is not free, TSRK, is refused: the
+        /// transport service answers the data service's request with the licence error and never calls the meter.
+        /// </summary>
+        [Fact]
+        public void UnlicensedInstallRefusesNonFreeType()
+        {
+            using var env = new ServiceTestEnvironment(licenceHolder: true);
+            using var meter = new ModbusMeter(Registers());
+            var equipId = CreateMeter(env, EquipTypeCodeEnum.GallezaTSRK, meter.Port);
+            env.StartService("ObvaTo.Services.TransportService", env.TransportServicePort);
+
+            var request = new TsRequestContent { CommandType = TransportServiceCommandEnum.EquipData, ParamEvents = ResponseEventTypeEnum.OnlyStatusWordAndParamValue };
+            using (var provider = (IVspProvider)VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(env.Database.DataSource), AutoCreateOption.SchemaAlreadyExists, true))
+            using (var dataLayer = VspSimpleDataLayer.Create(VspDataHelper.XpoDictionary, provider))
+            using (var uow = new UnitOfWork(dataLayer))
+            {
+                var dbEquip = uow.GetObjectByKey<DbEquip>(equipId);
+                request.GroupConnections.Add(GroupConnectionDef.FromDb(dbEquip.GroupConnectionId));
+                request.Equips.Add(EquipDef.FromDb(dbEquip, false));
+                foreach (var param in SetParams[EquipTypeCodeEnum.GallezaTSRK])
+                {
+                    request.Params.Add(ParamDef.FromDb(uow.GetObjectByKey<DbEquipTypeParam>(param.Id)));
+                    request.Requests.Add(new RequestDef { EquipId = equipId, ParamId = param.Id, RequestType = RequestTypeEnum.Current, Properties = RequestPropertiesEnum.ParamValue });
+                }
+            }
+            var responses = new System.Collections.Concurrent.BlockingCollection<TsResponseContentBase>();
+            using var client = new VspServiceClientCallback();
+            client.ReceivedResponse += (s, e) => { if (e.Message.TryGetData<VspContentResponse>(false, out var content) && content is TsResponseContentBase r) responses.Add(r); };
+            client.Open(new Uri($"http://127.0.0.1:{env.TransportServicePort}"), CancellationToken.None, TimeSpan.FromSeconds(10));
+            var message = new VspGrpcRequest { SenderType = VspMessageEndPointTypeEnum.DataService, SenderSystemNodeId = env.SystemNodeId, RecipientType = VspMessageEndPointTypeEnum.TransportService, RecipientSystemNodeId = env.SystemNodeId, AllowCallback = true };
+            message.SetData(request);
+            // The licence is read in the background after the start; until then the request waits unserved.
+            var accepted = client.Request(message, CancellationToken.None).GetData<VspContentResponse>();
+            Assert.Equal(ErrorEnum.Ok, accepted.Error);
+
+            Assert.True(responses.TryTake(out var response, TimeSpan.FromSeconds(60)), env.Output("ObvaTo.Services.TransportService"));
+            Assert.Equal(accepted.RequestId, response.RequestId);
+            Assert.All(response.Responses, c => Assert.Equal(ErrorEnum.LicenseRestrictions_Code, c.Result));
+            Assert.Equal(0, meter.Requests);
+        }
+
+        static double Parse(string value) => double.Parse(value, CultureInfo.InvariantCulture);
+
+        static void StartServices(ServiceTestEnvironment env)
+        {
+            env.StartService("ObvaTo.Services.TransportService", env.TransportServicePort);
+            env.StartService("ObvaTo.Services.DataService", env.DataServicePort);
+        }
+
+        /// <summary>
+        /// The equipment type (the catalogue's row, if the database has it) with the parameters of its poll set,
+        /// a group connection to the simulator, the meter, and polling of poll sets switched on.
+        /// </summary>
+        static int CreateMeter(ServiceTestEnvironment env, EquipTypeCodeEnum code, int port)
+        {
+            using var provider = (IVspProvider)VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(env.Database.DataSource), AutoCreateOption.SchemaAlreadyExists, true);
+            using var dataLayer = VspSimpleDataLayer.Create(VspDataHelper.XpoDictionary, provider);
+            using var uow = new UnitOfWork(dataLayer);
+            var type = uow.Query<DbEquipType>().FirstOrDefault(c => c.Code == (int)code) ?? new DbEquipType(uow) { Name = code.ToString(), Code = (int)code, Guid = Guid.NewGuid().ToString("D") };
+            var set = new DbSet(uow) { Name = "Текущие", EquipTypeId = type, IsPollAllowed = true, AvailableForAll = true };
+            foreach (var (id, name, register, dataType, unit) in SetParams[code])
+            {
+                var param = uow.GetObjectByKey<DbEquipTypeParam>(id) ?? new DbEquipTypeParam(uow) { Id = id, EquipTypeId = type, Name = name };
+                param.FunctionNumber = 4;
+                param.ReadCode = register;
+                param.DataType = (int)dataType;
+                param.MeasureUnitCode = (int)unit;
+                new DbSetParam(uow) { SetId = set, EquipTypeParamId = param, Name = name };
+            }
+            var group = new DbGroupConnection(uow) { Name = "Счетчик", SystemNodeId = uow.GetObjectByKey<DbSystemNode>(env.SystemNodeId), Type = (int)ConnectionTypeEnum.ComPort_RSEthernet, NetworkAddress = "127.0.0.1", NetworkPort = port, TimeOut = 2 };
+            var equip = new DbEquip(uow) { Name = "Теплосчетчик", SerialNumber = "1", BusAddress = 1, EquipTypeId = type, GroupConnectionId = group };
+            var pollData = PollDataProperties.FromDb(uow);
+            pollData.PollData.Enabled = true;
+            pollData.PollData.Properties = new PollDataProperties.DataProperties { Data = PollDataTypeEnum.SetParams };
+            pollData.ToDb(uow, null);
+            uow.CommitChanges();
+            return equip.Id;
+        }
+
+        /// <summary>The rows of the last poll of the meter in the current-values table, by parameter.</summary>
+        static Dictionary<int, (string Value, int Error)> WaitForRows(ServiceTestEnvironment env, int equipId, int count)
+        {
+            var until = DateTime.UtcNow.AddSeconds(120);
+            while (true)
+            {
+                var rows = new Dictionary<int, (string, int)>();
+                try
+                {
+                    using var connection = new Npgsql.NpgsqlConnection(env.Database.ConnectionString);
+                    connection.Open();
+                    using var command = new Npgsql.NpgsqlCommand("select \"EquipTypeParamId\", \"Value\", \"Error\" from \"Table_CurVal_Params\" where \"EquipId\" = @equipId order by \"PollTimeUtc\"", connection);
+                    command.Parameters.AddWithValue("equipId", equipId);
+                    using var reader = command.ExecuteReader();
+                    while (reader.Read())
+                        rows[reader.GetInt32(0)] = (reader.IsDBNull(1) ? null : reader.GetString(1), reader.GetInt32(2));
+                }
+                catch (Npgsql.PostgresException) { } // the table is made by the first poll
+                if (rows.Count >= count)
+                    return rows;
+                if (DateTime.UtcNow > until)
+                    throw new TimeoutException("No poll stored:" + Environment.NewLine + env.Output("ObvaTo.Services.TransportService") + env.Output("ObvaTo.Services.DataService"));
+                Thread.Sleep(500);
+            }
+        }
+
+        /// <summary>
+        /// A Modbus RTU meter on 127.0.0.1: answers a read (function 3 or 4) with the bytes that start at the
+        /// requested register; a reply from badChecksumRegister carries a wrong CRC.
+        /// </summary>
+        sealed class ModbusMeter : IDisposable
+        {
+            readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            readonly Dictionary<int, byte[]> registers;
+            readonly int? badChecksumRegister;
+
+            public int Port => ((IPEndPoint)listener.LocalEndpoint).Port;
+
+            public int Requests;
+
+            public ModbusMeter(Dictionary<int, byte[]> registers, int? badChecksumRegister = null)
+            {
+                this.registers = registers;
+                this.badChecksumRegister = badChecksumRegister;
+                listener.Start();
+                new Thread(Accept) { IsBackground = true }.Start();
+            }
+
+            void Accept()
+            {
+                try
+                {
+                    while (true)
+                    {
+                        var client = listener.AcceptTcpClient();
+                        new Thread(() => Serve(client)) { IsBackground = true }.Start();
+                    }
+                }
+                catch (SocketException) { }
+                catch (ObjectDisposedException) { }
+            }
+
+            void Serve(TcpClient client)
+            {
+                using (client)
+                {
+                    var stream = client.GetStream();
+                    var request = new byte[8];
+                    try
+                    {
+                        while (ReadFull(stream, request))
+                        {
+                            Interlocked.Increment(ref Requests);
+                            int register = (request[2] << 8) | request[3];
+                            var data = registers.TryGetValue(register, out var value) ? value : new byte[request[5] * 2];
+                            var reply = new List<byte> { request[0], request[1], (byte)data.Length };
+                            reply.AddRange(data);
+                            var crc = Crc(reply);
+                            if (register == badChecksumRegister)
+                                crc ^= 0xFFFF;
+                            reply.Add((byte)crc);
+                            reply.Add((byte)(crc >> 8));
+                            stream.Write(reply.ToArray(), 0, reply.Count);
+                        }
+                    }
+                    catch (System.IO.IOException) { }
+                }
+            }
+
+            static bool ReadFull(NetworkStream stream, byte[] buffer)
+            {
+                for (int read = 0, n; read < buffer.Length; read += n)
+                    if ((n = stream.Read(buffer, read, buffer.Length - read)) == 0)
+                        return false;
+                return true;
+            }
+
+            static int Crc(IEnumerable<byte> bytes)
+            {
+                int crc = 0xFFFF;
+                foreach (var b in bytes)
+                {
+                    crc ^= b;
+                    for (int i = 0; i < 8; i++)
+                        crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xA001 : crc >> 1;
+                }
+                return crc;
+            }
+
+            public void Dispose() => listener.Stop();
+        }
+    }
+}
