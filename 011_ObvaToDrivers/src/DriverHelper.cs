@@ -160,11 +160,11 @@ namespace ObvaTo.Drivers
 
                             break;
                         case EquipTypeCodeEnum.VTD:
-                            result = new VtdDriver(eti);
+                            result = null; // VtdDriver: driver file not built (ObvaTo.Drivers.csproj)
                             break;
                         case EquipTypeCodeEnum.VTD_UV_M:
                         case EquipTypeCodeEnum.VTD_UV:
-                            result = new VtdUvDriver(eti);
+                            result = null; // VtdUvDriver: driver file not built (ObvaTo.Drivers.csproj)
                             break;
                         case EquipTypeCodeEnum.Karat_RS:
                         case EquipTypeCodeEnum.Karat_M:
@@ -695,13 +695,13 @@ namespace ObvaTo.Drivers
                                     // Asynch485 connection gets the 485 variant, and everything
                                     // else, including no connection, gets 232.
                                     if (protocol == 0)
-                                        result = new DriverSp3(eti, Protocols.BitBus232);
+                                        result = null; // BitBus232: protocol file not built (ObvaTo.Drivers.csproj)
                                     else if (protocol == 1)
                                         result = new DriverSp3(eti, Protocols.BitBus485);
                                     else if (groupConnection != null && groupConnection.Type == ConnectionTypeEnum.Asynch485)
                                         result = new DriverSp3(eti, Protocols.BitBus485);
                                     else
-                                        result = new DriverSp3(eti, Protocols.BitBus232);
+                                        result = null; // BitBus232: protocol file not built (ObvaTo.Drivers.csproj)
 
                                     break;
                                 case EquipTypeCategoryEnum.Mirt:

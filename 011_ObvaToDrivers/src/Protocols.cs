@@ -15,7 +15,7 @@ namespace ObvaTo.Drivers
         public static ModBusTCPProtocol ModBusTCP { get; private set; }
         public static M4DataProtocol M4Data { get; private set; }
         public static M4ExtendedProtocol M4Extended { get; private set; }
-        public static BitBus232Protocol BitBus232 { get; private set; }
+        // public static BitBus232Protocol BitBus232 { get; private set; } (protocol file not built, see ObvaTo.Drivers.csproj)
         public static BitBus485Protocol BitBus485 { get; private set; }
         public static MirtProtocol Mirt { get; private set; }
         public static SPD_Protocol SPD { get; private set; }
@@ -29,7 +29,7 @@ namespace ObvaTo.Drivers
         public static KM5Protocol Km5 { get; private set; }
         public static Eu20MProtocol Eu20M { get; private set; }
         public static EscoTProtocol EscoT { get; private set; }
-        public static VTDProtocol Vtd { get; private set; }
+        // public static VTDProtocol Vtd { get; private set; } (the protocol exists nowhere, see ObvaTo.Drivers.csproj)
         public static MayakProtocol Mayak { get; private set; }
         public static TMKProtocol TMK { get; private set; }
         public static VKTProtocol VKT { get; private set; }
@@ -79,7 +79,7 @@ namespace ObvaTo.Drivers
             ModBusTCP = new ModBusTCPProtocol();
             M4Data = new M4DataProtocol();
             M4Extended = new M4ExtendedProtocol();
-            BitBus232 = new BitBus232Protocol();
+            // BitBus232 = new BitBus232Protocol(); (protocol file not built, see ObvaTo.Drivers.csproj)
             BitBus485 = new BitBus485Protocol();
             Mirt = new MirtProtocol();
             SPD = new SPD_Protocol();
@@ -93,7 +93,7 @@ namespace ObvaTo.Drivers
             Km5 = new KM5Protocol();
             Eu20M = new Eu20MProtocol();
             EscoT = new EscoTProtocol();
-            Vtd = new VTDProtocol();
+            // Vtd = new VTDProtocol(); (the protocol exists nowhere, see ObvaTo.Drivers.csproj)
             Mayak = new MayakProtocol();
             GallezaUS01 = new GallezaUS01_Protocol();
             TMK = new TMKProtocol();

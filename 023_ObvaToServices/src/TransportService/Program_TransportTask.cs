@@ -312,7 +312,11 @@ namespace ObvaTo.Services.TransportService
                         default:
                             if (request.Equip.Driver.Protocol is SpDataProtocol)
                                 fnc = 0;
+#if BITBUS232_PROTOCOL
                             else if (request.Equip.Driver.Protocol is BitBus232Protocol || request.Equip.Driver.Protocol is BitBus485Protocol)
+#else
+                            else if (request.Equip.Driver.Protocol is BitBus485Protocol)
+#endif
                                 fnc = 0x2b; //SP_BITBUS_PASSDOWN   
                             else
                                 fnc = 0x28; //SP_DATA

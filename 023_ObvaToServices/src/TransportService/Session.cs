@@ -129,6 +129,7 @@ namespace ObvaTo.Services.TransportService
                             break;
                         }
 
+#if TELEOFIS_CRC
                         var request = TeleofisAuthProtocol.authRequest();
                         IEnumerable<byte> requestBytes = request;
                         
@@ -149,6 +150,11 @@ namespace ObvaTo.Services.TransportService
 
                         this.currentIdentficationState = IdentificationRegimeEnum.TELEOFIS;
                         break;
+#else
+                        // The TELEOFIS identification is not in the build (ObvaTo.Drivers.csproj): exchange not supported.
+                        this.LetsBreakConnectionStart(ErrorEnum.Err42);
+                        break;
+#endif
                     }
 
                 case TsSessionStateEnum.SendLogRequest:// нада отослать запрос на журнал запросов шлюза

@@ -397,6 +397,7 @@ namespace ObvaTo.Services.TransportService
 						// The Teleofis check runs even when an earlier check already matched, so a
 						// match here overrides GroupConnection.Type. A failure in it is logged and
 						// does not stop protocol detection.
+#if TELEOFIS_CRC
 						try
 						{
 							// Телеофис
@@ -410,6 +411,7 @@ namespace ObvaTo.Services.TransportService
 						{
 							Program.Log.Write(VspLogMessageType.Error, "ERROR: Ошибка определения протокола TELEOFIS.", ex);
 						}
+#endif
 
 						if (!foundProtocol)
 						{

@@ -302,6 +302,11 @@ namespace ObvaTo.Services.TransportService
             {
                 if (this.AuthState == AuthStateEnum.WAIT)
                 {
+#if !TELEOFIS_CRC
+                    // The TELEOFIS identification is not in the build (ObvaTo.Drivers.csproj): exchange not supported.
+                    this.Error = Data.ErrorEnum.Err42;
+                    return true;
+#else
                     Data.TeleofisSysInfo TeleofisSysInfo = TeleofisAuthProtocol.decode(stream);
                     this.AuthState = AuthStateEnum.AUTH;
 
@@ -336,6 +341,7 @@ namespace ObvaTo.Services.TransportService
                     this.State = Data.Transport.TsSessionStateEnum.HeartBeatRequest;
                     DoPresentConnection();
                     return firstTime;
+#endif
                 }
                 else if (this.AuthState == AuthStateEnum.AUTH)
                 {

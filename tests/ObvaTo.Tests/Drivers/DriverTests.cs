@@ -45,8 +45,6 @@ namespace ObvaTo.Tests.Drivers
             var escoR = DriverHelper.GetDriver(EquipTypeCodeEnum.Esco_R, null, null);
             Assert.IsType<Esco_R_Driver>(escoR);
             Assert.Same(Protocols.ModBusRTU, escoR.Protocol);
-
-            Assert.IsType<VtdUvDriver>(DriverHelper.GetDriver(EquipTypeCodeEnum.VTD_UV, null, null));
         }
 
         [Fact]
