@@ -58,7 +58,8 @@ namespace ObvaTo.Data.Transport
         ProxyIncomingConnectionPresent = 20,
         // Members used by other parts (appended after the existing values; no existing value changed). The transport
         // service's names of a session not connected yet or closed, of a TCP connection being set up, of an established
-        // connection ready for the next request and of a request waiting for the device's answer stand for those members.
+        // connection ready for the next request, of a request waiting for the device's answer and of a session ended by an
+        // error (whose tasks take that error) stand for those members.
         AfterSocketClose = 21,
         AutoCallWaitingSipConnect,
         Break,
@@ -68,8 +69,8 @@ namespace ObvaTo.Data.Transport
         BreakStopError,
         CONNECTION,
         Calling,
-        Closed,
-        Closing_ConfirmSuccess,
+        Closed = Error,
+        Closing_ConfirmSuccess = Calling + 2,
         Closing_ConfirmSuccess_Failed,
         Closing_Failed,
         Closing_Failed_SubTask_Closed,

@@ -82,8 +82,33 @@ namespace ObvaTo.Tests.TransportService
             using var env = new ServiceTestEnvironment(licenceHolder: true);
             using var meter = new ModbusMeter(Registers());
             var equipId = CreateMeter(env, EquipTypeCodeEnum.GallezaTSRK, meter.Port);
-            env.StartService("ObvaTo.Services.TransportService", env.TransportServicePort);
 
+            var response = AskTransport(env, equipId, EquipTypeCodeEnum.GallezaTSRK);
+            Assert.All(response.Responses, c => Assert.Equal(ErrorEnum.LicenseRestrictions_Code, c.Result));
+            Assert.Equal(0, meter.Requests);
+        }
+
+        /// <summary>
+        /// A meter that cannot be reached ends its session with the connection error, and the requests waiting in
+        /// that session are answered with it.
+        /// </summary>
+        [Fact]
+        public void UnreachableMeterIsAnsweredWithTheConnectionError()
+        {
+            using var env = new ServiceTestEnvironment(licenceHolder: true);
+            var equipId = CreateMeter(env, EquipTypeCodeEnum.Galleza_ASPD051A, ServiceTestEnvironment.FreePort());
+
+            var response = AskTransport(env, equipId, EquipTypeCodeEnum.Galleza_ASPD051A);
+            Assert.All(response.Responses, c => Assert.Equal(ErrorEnum.Err124, c.Result));
+        }
+
+        /// <summary>
+        /// The transport service (started as a program) asked for the current values of the poll set the way the data
+        /// service asks, with a callback; the answer to that request.
+        /// </summary>
+        static TsResponseContentBase AskTransport(ServiceTestEnvironment env, int equipId, EquipTypeCodeEnum code)
+        {
+            env.StartService("ObvaTo.Services.TransportService", env.TransportServicePort);
             var request = new TsRequestContent { CommandType = TransportServiceCommandEnum.EquipData, ParamEvents = ResponseEventTypeEnum.OnlyStatusWordAndParamValue };
             using (var provider = (IVspProvider)VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(env.Database.DataSource), AutoCreateOption.SchemaAlreadyExists, true))
             using (var dataLayer = VspSimpleDataLayer.Create(VspDataHelper.XpoDictionary, provider))
@@ -92,7 +117,7 @@ namespace ObvaTo.Tests.TransportService
                 var dbEquip = uow.GetObjectByKey<DbEquip>(equipId);
                 request.GroupConnections.Add(GroupConnectionDef.FromDb(dbEquip.GroupConnectionId));
                 request.Equips.Add(EquipDef.FromDb(dbEquip, false));
-                foreach (var param in SetParams[EquipTypeCodeEnum.GallezaTSRK])
+                foreach (var param in SetParams[code])
                 {
                     request.Params.Add(ParamDef.FromDb(uow.GetObjectByKey<DbEquipTypeParam>(param.Id)));
                     request.Requests.Add(new RequestDef { EquipId = equipId, ParamId = param.Id, RequestType = RequestTypeEnum.Current, Properties = RequestPropertiesEnum.ParamValue });
@@ -104,14 +129,12 @@ namespace ObvaTo.Tests.TransportService
             client.Open(new Uri($"http://127.0.0.1:{env.TransportServicePort}"), CancellationToken.None, TimeSpan.FromSeconds(10));
             var message = new VspGrpcRequest { SenderType = VspMessageEndPointTypeEnum.DataService, SenderSystemNodeId = env.SystemNodeId, RecipientType = VspMessageEndPointTypeEnum.TransportService, RecipientSystemNodeId = env.SystemNodeId, AllowCallback = true };
             message.SetData(request);
-            // The licence is read in the background after the start; until then the request waits unserved.
             var accepted = client.Request(message, CancellationToken.None).GetData<VspContentResponse>();
             Assert.Equal(ErrorEnum.Ok, accepted.Error);
-
+            // The licence is read in the background after the start; until then the request waits unserved.
             Assert.True(responses.TryTake(out var response, TimeSpan.FromSeconds(60)), env.Output("ObvaTo.Services.TransportService"));
             Assert.Equal(accepted.RequestId, response.RequestId);
-            Assert.All(response.Responses, c => Assert.Equal(ErrorEnum.LicenseRestrictions_Code, c.Result));
-            Assert.Equal(0, meter.Requests);
+            return response;
         }
 
         static double Parse(string value) => double.Parse(value, CultureInfo.InvariantCulture);
