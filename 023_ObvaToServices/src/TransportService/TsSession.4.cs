@@ -494,12 +494,15 @@ namespace ObvaTo.Services.TransportService
 					}
 
 					// The request is completed here only on error. On success it is just detached,
-					// and its completion is left to ProcessResponseInternal.
+					// and its completion is left to ProcessResponseInternal. A session that waited for
+					// this answer is ready for the next request.
 					if (CurrentEquipRequest != null)
 					{
 						if (requestError != null)
 							CurrentEquipRequest.Complete((ErrorEnum) requestError);
 						CurrentEquipRequest = null;
+						if (State == TsSessionStateEnum.WaitResponse)
+							State = TsSessionStateEnum.WaitRequest;
 					}
 					
 					// This wakes the service loop so it can pick up the next request or state
