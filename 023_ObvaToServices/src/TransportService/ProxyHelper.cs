@@ -10,7 +10,7 @@ namespace ObvaTo.Services.TransportService
     {
         /// <summary>
         /// Типы соединений которые поддерживают проксирование TransportService.
-        /// The repository names no such type, so the list is empty and no session proxies.
+        /// No connection type is listed, so no session proxies.
         /// </summary>
         public static ReadOnlyCollection<ConnectionTypeEnum> ProxingConnectionTypes { get; private set; } = new ReadOnlyCollection<ConnectionTypeEnum>(new ConnectionTypeEnum[0]);
     }

@@ -394,10 +394,10 @@ namespace ObvaTo.Services.TransportService
 							foundProtocol = true;
 						}
 						
+#if TELEOFIS_CRC
 						// The Teleofis check runs even when an earlier check already matched, so a
 						// match here overrides GroupConnection.Type. A failure in it is logged and
 						// does not stop protocol detection.
-#if TELEOFIS_CRC
 						try
 						{
 							// Телеофис
