@@ -10,7 +10,8 @@ namespace ObvaTo.Services.TransportService
     {
         /// <summary>
         /// Типы соединений которые поддерживают проксирование TransportService.
+        /// No connection type is listed, so no session proxies.
         /// </summary>
-        public static ReadOnlyCollection<ConnectionTypeEnum> ProxingConnectionTypes { get; private set; }
+        public static ReadOnlyCollection<ConnectionTypeEnum> ProxingConnectionTypes { get; private set; } = new ReadOnlyCollection<ConnectionTypeEnum>(new ConnectionTypeEnum[0]);
     }
 }

@@ -394,6 +394,7 @@ namespace ObvaTo.Services.TransportService
 							foundProtocol = true;
 						}
 						
+#if TELEOFIS_CRC
 						// The Teleofis check runs even when an earlier check already matched, so a
 						// match here overrides GroupConnection.Type. A failure in it is logged and
 						// does not stop protocol detection.
@@ -410,6 +411,7 @@ namespace ObvaTo.Services.TransportService
 						{
 							Program.Log.Write(VspLogMessageType.Error, "ERROR: Ошибка определения протокола TELEOFIS.", ex);
 						}
+#endif
 
 						if (!foundProtocol)
 						{
@@ -492,12 +494,15 @@ namespace ObvaTo.Services.TransportService
 					}
 
 					// The request is completed here only on error. On success it is just detached,
-					// and its completion is left to ProcessResponseInternal.
+					// and its completion is left to ProcessResponseInternal. A session that waited for
+					// this answer is ready for the next request.
 					if (CurrentEquipRequest != null)
 					{
 						if (requestError != null)
 							CurrentEquipRequest.Complete((ErrorEnum) requestError);
 						CurrentEquipRequest = null;
+						if (State == TsSessionStateEnum.WaitResponse)
+							State = TsSessionStateEnum.WaitRequest;
 					}
 					
 					// This wakes the service loop so it can pick up the next request or state
