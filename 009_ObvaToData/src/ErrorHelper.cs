@@ -14,7 +14,7 @@ namespace ObvaTo.Data
         public static void Sync(Session session)
         {
             Dictionary<int, DbError> dbErrors = session.Query<DbError>().ToDictionary(it => it.Id);
-            Dictionary<int, string> errorEnums = ((ErrorEnum[])Enum.GetValues(typeof(ErrorEnum))).Where(it => !it.GetDescription(false).IsNullOrWhiteSpace()).ToDictionary(it => (int)it, it => it.GetDescription(false));
+            Dictionary<int, string> errorEnums = ((ErrorEnum[])Enum.GetValues(typeof(ErrorEnum))).Distinct().Where(it => !it.GetDescription(false).IsNullOrWhiteSpace()).ToDictionary(it => (int)it, it => it.GetDescription(false));
             foreach (KeyValuePair<int, string> errorEnum in errorEnums)
             {
                 if (!dbErrors.TryGetValue(errorEnum.Key, out DbError dbError))

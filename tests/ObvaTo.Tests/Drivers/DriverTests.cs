@@ -55,7 +55,8 @@ namespace ObvaTo.Tests.Drivers
 
         /// <summary>
         /// Every free type (both licence lists) gets a driver; the Pulsar IoT receiver is left out
-        /// because the Pulsar drivers are not in the build (README, "Not built yet").
+        /// because the Pulsar drivers are not in the build, and the BitBus types are asked for their
+        /// 485 protocol because the 232 one is not built (README, "Not built yet").
         /// </summary>
         [Fact]
         public void DriverHelperReturnsADriverForEveryFreeTypeWithADriverInTheBuild()
@@ -63,7 +64,8 @@ namespace ObvaTo.Tests.Drivers
             var free = EquipTypeHelper.FreeEquipTypesV1.Union(EquipTypeHelper.FreeEquipTypesV2)
                 .Where(code => code != EquipTypeCodeEnum.PulsarIoTReceiver);
 
-            Assert.All(free, code => Assert.NotNull(DriverHelper.GetDriver(code, null, null)));
+            Assert.All(free, code => Assert.NotNull(DriverHelper.GetDriver(code,
+                EquipTypeHelper.FindEquipType(code).Category == EquipTypeCategoryEnum.BitBus ? 1 : null, null)));
         }
 
         [Fact]
