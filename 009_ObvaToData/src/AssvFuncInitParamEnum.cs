@@ -11,9 +11,7 @@ namespace ObvaTo.Data
 		None				= 0b_00000000,
 		ReadParams			= 0b_00000001,
 		DisableEquipControl = 0b_10000000,
-		// Members used by other parts ([Flags]: the next free powers of two)
-		ExchangeViaLan = 0x2,
-		Param_ExtendedInitResponse = 0x4,
-		S = 0x8,
+		// Another name of ReadParams: the answer holds the parameter blocks (011 SpDataProtocol).
+		S = ReadParams,
 	}
 }

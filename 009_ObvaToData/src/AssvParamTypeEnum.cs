@@ -17,8 +17,7 @@ namespace ObvaTo.Data
 		RealEquipAddress,
 		RealTypeEquip,
 		Measuremets,
-		// Members used by other parts
-		DriverTypeCode = 10, Param_ASR010, Param_ASR165, Param_ASR192, Param_DPOINTCONFIGVERSION, Param_FIRMWAREVERSION,
-		Param_LASR010, Param_NETWORKADDRID, Reserv,
+		// A reserved block is no parameter of the list above (011 SpDataProtocol skips it).
+		Reserv = None,
 	}
 }

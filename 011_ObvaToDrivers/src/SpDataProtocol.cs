@@ -848,6 +848,8 @@ namespace ObvaTo.Drivers
                                     }
                                     break;
 
+#if ASSV_DRIVER_TYPE_CODE
+                                // The type number of the driver type block is stated nowhere.
                                 case AssvParamTypeEnum.DriverTypeCode:
                                     {
                                         // Applies only when the header driver type byte was 250.
@@ -860,6 +862,7 @@ namespace ObvaTo.Drivers
                                         }
                                     }
                                     break;
+#endif
                             }
                         }
                     }
