@@ -63,5 +63,69 @@ namespace ObvaTo.Tests.Api
 
             Assert.Equal("Идентификатор адаптера должен быть уникальным.", (string)errors["adapter"]);
         }
+
+        /// <summary>
+        /// Every kind of group the form offers starts a new group as a connection type of the registry that belongs
+        /// to that kind (the save looks the type up there), the GPRS modem and optical port groups among them.
+        /// </summary>
+        [Fact]
+        public void EveryOfferedGroupStartsWithARegisteredTypeOfItsOwnKind()
+        {
+            using var env = new ServiceTestEnvironment();
+            env.StartService("ObvaTo.Services.AppService", env.AppServicePort);
+            using var client = env.ConnectClient();
+            var offered = new GroupConnectionTypeService(client, null, new GroupConnectionTypeServiceOptions { MustBeInGroup = true }).ConnectionGroupTypes;
+
+            foreach (var groupType in offered)
+            {
+                var type = groupType.Create(env.SystemNodeId).Type;
+                Assert.True(ConnectionTypeHelper.ConnectionTypes.TryGetValue(type, out var info), $"{groupType.Type}: {type}");
+                Assert.Equal(groupType.Type, info.Group.Type);
+            }
+            Assert.Contains(offered, t => t.Type == ConnectionGroupTypeEnum.GPRS);
+            Assert.Contains(offered, t => t.Type == ConnectionGroupTypeEnum.OptoPortIEC1107);
+        }
+
+        /// <summary>
+        /// An ASSV adapter group saved as offered (GPRS, called through a modem) and then in the CSD mode keeps the
+        /// registry's types and is read back in its mode, as the web form and the desktop's panel show it.
+        /// </summary>
+        [Fact]
+        public void AssvGroupIsSavedAsOfferedAndInTheCsdMode()
+        {
+            using var env = new ServiceTestEnvironment();
+            env.StartService("ObvaTo.Services.AppService", env.AppServicePort);
+            using var client = env.ConnectClient();
+            var service = new GroupConnectionService(client, null);
+            var groupType = new GroupConnectionTypeService(client, null, new GroupConnectionTypeServiceOptions { MustBeInGroup = true })
+                .ConnectionGroupTypes.Single(t => t.Type == ConnectionGroupTypeEnum.ASSV);
+            var props = groupType.Create(env.SystemNodeId);
+            props.Name = "АССВ 1";
+            props.Adapter = "12345678";
+            props.Phone = "+79001234567";
+            props.ComPort = new ObvaTo.Api.Services.Ports.Port { Type = ObvaTo.Api.Services.Enums.PortType.AnyModem };
+            using (var uow = client.CreateUnitOfWork())
+                Assert.False(groupType.Validate(uow, props).HasValues);
+            service.Save(props).GetAwaiter().GetResult();
+
+            int id;
+            using (var uow = client.CreateUnitOfWork())
+            {
+                var group = uow.Query<DbGroupConnection>().Single(g => g.Name == "АССВ 1");
+                Assert.Equal((int)ConnectionTypeEnum.ASSV_GPRS, group.Type);
+                id = group.Id;
+            }
+            var edit = service.Edit(id);
+            Assert.Equal((int)ConnectionGroupTypeEnum.ASSV, (int)edit["groupType"]);
+
+            props.Id = id;
+            props.Mode = ConnectionTypeEnum.ASSV_CSD;
+            service.Save(props).GetAwaiter().GetResult();
+            using (var uow = client.CreateUnitOfWork())
+                Assert.Equal((int)ConnectionTypeEnum.ASSV_CSD, uow.GetObjectByKey<DbGroupConnection>(id).Type);
+            var csd = ((JArray)service.Edit(id)["connectionTypes"]).Single(t => (int)t["type"] == (int)ConnectionGroupTypeEnum.ASSV)["data"]["props"];
+            Assert.Equal((int)ConnectionTypeEnum.ASSV_CSD, (int)csd["mode"]);
+            Assert.Equal((int)ConnectionTypeEnum.ASSV_GPRS, (int)csd["type"]);
+        }
     }
 }

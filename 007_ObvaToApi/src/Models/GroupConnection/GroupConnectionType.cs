@@ -66,7 +66,7 @@ namespace ObvaTo.Api.Models.GroupConnection
             if (connection == null) return null;
             Session session = connection.Session;
 
-            connection.Type = (int)(props.Mode == ConnectionTypeEnum.AssvTcpNoConf ? ConnectionTypeEnum.AssvTcpNoConf : props.Type);
+            connection.Type = (int)(props.Mode == ConnectionTypeEnum.ASSV_CSD ? ConnectionTypeEnum.ASSV_CSD : props.Type);
             connection.TimeOut = props.TimeOut;
             connection.Properties = (int)props.Properties;
             if (props.RxDelay.HasValue) connection.RxDelay = props.RxDelay.Value;

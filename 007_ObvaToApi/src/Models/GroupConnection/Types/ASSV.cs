@@ -11,8 +11,8 @@ using ObvaTo.Services.Clients;
 namespace ObvaTo.Api.Models.GroupConnection.Types
 {
     /// <summary>
-    /// Connection group for ASSV adapters, reached either over a serial port or over TCP depending
-    /// on Type.
+    /// Connection group for ASSV adapters, called through a modem (CSD or GPRS), over SIP or
+    /// without a call, depending on Type and Mode.
     /// </summary>
     public class ASSV : GroupConnectionType
     {
@@ -38,11 +38,11 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
                 result["adapter"] = "Неверное количество символов в идентификаторе адаптера.";
             else if (!Regex.Match(props.Adapter, "^\\d+$").Success)
                 result["adapter"] = "Неверно задан идентификатор адаптера.";
-            else if (ValidateAdapter && ConnectionTypeHelper.ExistsAdapterConnection(session, ConnectionAdapterGroupEnum.Ethernet, null, props.Id, props.Adapter, null))
+            else if (ValidateAdapter && ConnectionTypeHelper.ExistsAdapterConnection(session, ConnectionAdapterGroupEnum.AssvAsev, null, props.Id, props.Adapter, null))
                 result["adapter"] = "Идентификатор адаптера должен быть уникальным.";
 
-            // At least one phone is required except for AssvTcp, which needs none.
-            if (StringHelper.IsNullOrWhiteSpace(props.Phone) && StringHelper.IsNullOrWhiteSpace(props.Phone2) && props.Type != ConnectionTypeEnum.AssvTCP)
+            // At least one phone is required except for ASSV_GPRS_WithoutCall, which needs none.
+            if (StringHelper.IsNullOrWhiteSpace(props.Phone) && StringHelper.IsNullOrWhiteSpace(props.Phone2) && props.Type != ConnectionTypeEnum.ASSV_GPRS_WithoutCall)
             {
                 result["phone"] = "Требуется указать хотя бы один номер телефона.";
                 result["phone2"] = "Требуется указать хотя бы один номер телефона.";
@@ -60,8 +60,8 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
             if (!StringHelper.IsNullOrWhiteSpace(props.Password) && props.Password.Length != 6)
                 result["password"] = "Неверно задан пароль.";
 
-            // Port and speed are only required for the serial variant.
-            if (props.Type == ConnectionTypeEnum.AssvRs)
+            // Port and speed are only required for the GPRS modem variant (CSD shows it as its Type too).
+            if (props.Type == ConnectionTypeEnum.ASSV_GPRS)
             {
                 if (props.ComPort == null)
                     result["comPort"] = "Не задан порт опроса.";
@@ -74,7 +74,7 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
         }
 
         /// <summary>
-        /// New entries default to the serial variant at 9600 with the first available port; ComPort
+        /// New entries default to the GPRS modem variant at 9600 with the first available port; ComPort
         /// is null when there are no ports.
         /// </summary>
         public override GroupConnectionProps Create(int systemNodeId)
@@ -83,8 +83,8 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
             result.Ports = Ports;
             result.ComPort = Ports.FirstOrDefault();
             result.Sips = GetSips(systemNodeId);
-            result.Type = ConnectionTypeEnum.AssvRs;
-            result.Mode = ConnectionTypeEnum.AssvRs;
+            result.Type = ConnectionTypeEnum.ASSV_GPRS;
+            result.Mode = ConnectionTypeEnum.ASSV_GPRS;
             result.ComSpeed = 9600;
             result.Sip = null;
             result.TimeOut = 30;
@@ -104,10 +104,10 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
         public override GroupConnectionProps Get(Data.SpDef.DbGroupConnection group)
         {
             GroupConnectionProps result = base.Get(group);
-            // A stored AssvTcpNoConf is shown as AssvRs in Type, while Mode keeps AssvTcpNoConf,
-            // so the no-config distinction survives only in Mode.
-            result.Type = (ConnectionTypeEnum)(group.Type == (int)ConnectionTypeEnum.AssvTcpNoConf ? (int)ConnectionTypeEnum.AssvRs : group.Type);
-            result.Mode = group.Type == (int)ConnectionTypeEnum.AssvTcpNoConf ? ConnectionTypeEnum.AssvTcpNoConf : ConnectionTypeEnum.AssvRs;
+            // A stored ASSV_CSD is shown as ASSV_GPRS (the modem) in Type, while Mode keeps
+            // ASSV_CSD, so the CSD mode survives only in Mode.
+            result.Type = (ConnectionTypeEnum)(group.Type == (int)ConnectionTypeEnum.ASSV_CSD ? (int)ConnectionTypeEnum.ASSV_GPRS : group.Type);
+            result.Mode = group.Type == (int)ConnectionTypeEnum.ASSV_CSD ? ConnectionTypeEnum.ASSV_CSD : ConnectionTypeEnum.ASSV_GPRS;
             result.Ports = GetPorts(group);
             result.ComPort = GetPort(group);
             result.Sips = GetSips(group.SystemNodeId.Id);

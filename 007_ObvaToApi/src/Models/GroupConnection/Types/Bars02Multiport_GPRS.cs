@@ -11,7 +11,7 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
 {
     /// <summary>
     /// Multiport GPRS router with internal serial settings that are always required, plus COM
-    /// settings that are required only in the tGortIRZ_M4_Multiport mode.
+    /// settings that are required only in the Bars02Multiport_GPRS (modem) mode.
     /// </summary>
     public class Bars02Multiport_GPRS : GroupConnectionType
     {
@@ -30,7 +30,7 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
             {
                 error["adapter"] = "Неверное количество символов в идентификаторе адаптера.";
             }
-            else if (ValidateAdapter && ConnectionTypeHelper.ExistsAdapterConnection(session, ConnectionAdapterGroupEnum.tGortIRZ_M4_Multiport, null, props.Id, props.Adapter, null))
+            else if (ValidateAdapter && ConnectionTypeHelper.ExistsAdapterConnection(session, ConnectionAdapterGroupEnum.Bars02MultiportGPRS, null, props.Id, props.Adapter, null))
             {
                 error["adapter"] = "Идентификатор адаптера должен быть уникальным.";
             }
@@ -54,11 +54,11 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
                 error["internalStopBits"] = "Значение должно быть 1 или 2.";
             }
 
-            // Only the WiFi mode may leave the phone empty; a filled phone is checked against the
+            // Only the type without a call may leave the phone empty; a filled phone is checked against the
             // mask in every mode.
             if (StringHelper.IsNullOrWhiteSpace(props.Phone))
             {
-                if (props.Type != pGortIRZ_M4_Multiport_WiFi)
+                if (props.Type != Bars02Multiport_GPRS_WithoutCall)
                 {
                     error["phone"] = "Требуется указать номер телефона.";
                 }
@@ -68,7 +68,7 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
                 error["phone"] = "Неверно задан телефон.";
             }
 
-            if (props.Type == ConnectionTypeEnum.tGortIRZ_M4_Multiport)
+            if (props.Type == ConnectionTypeEnum.Bars02Multiport_GPRS)
             {
                 if (props.ComPort == null)
                 {
@@ -96,7 +96,7 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
             port.Sips = GetSips(systemNodeId);
             // New groups default to WiFi mode, which needs no phone, with internal settings of
             // port 0, 9600, parity 0 and 1 stop bit, and these pass validation.
-            port.Type = pGortIRZ_M4_Multiport_WiFi;
+            port.Type = Bars02Multiport_GPRS_WithoutCall;
             port.InternalComPort = 0;
             port.InternalComSpeed = 9600;
             port.InternalParity = 0;

@@ -11,8 +11,8 @@ using static ObvaTo.Data.ConnectionTypeEnum;
 namespace ObvaTo.Api.Models.GroupConnection.Types
 {
     /// <summary>
-    /// Adapter ID of up to 15 digits; phones are required except in USB stream mode, and the COM
-    /// settings are required only for an active channel.
+    /// Adapter ID of up to 15 digits; phones are required except without a call, and the COM
+    /// settings are required only for the modem type.
     /// </summary>
     public class BitCordSprutNet : GroupConnectionType
     {
@@ -40,10 +40,10 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
                 error["adapter"] = "Идентификатор адаптера должен быть уникальным.";
             }
 
-            // Either phone number is enough. When both are blank, USB stream mode needs none.
+            // Either phone number is enough. When both are blank, the type without a call needs none.
             if (StringHelper.IsNullOrWhiteSpace(props.Phone) && StringHelper.IsNullOrWhiteSpace(props.Phone2))
             {
-                if (props.Type != UsbStream)
+                if (props.Type != BitCordSprutNet_GPRS_WithoutCall)
                 {
                     error["phone"] = "Требуется указать номер телефона.";
                 }
@@ -65,7 +65,7 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
                 }
             }
 
-            if (props.Type == ActiveChannel)
+            if (props.Type == BitCordSprutNet_Modem)
             {
                 if (props.ComPort == null)
                 {
@@ -86,7 +86,7 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
         }
 
         /// <summary>
-        /// New groups start in USB stream mode at 9600 with the first available port.
+        /// New groups start without a call, at 9600 with the first available port.
         /// </summary>
         public override GroupConnectionProps Create(int systemNodeId)
         {
@@ -95,7 +95,7 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
             port.Ports = Ports;
             port.ComPort = Ports.FirstOrDefault();
             port.ComSpeed = 9600;
-            port.Type = UsbStream;
+            port.Type = BitCordSprutNet_GPRS_WithoutCall;
             port.TimeOut = 30;
 
             return port;

@@ -41,7 +41,7 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
             {
                 // Uniqueness is limited to the ELDIS adapter group and leaves out this group's own
                 // Id.
-                if (ConnectionTypeHelper.ExistsAdapterConnection(session, ConnectionAdapterGroupEnum.Eldis210X_GPRS, null, props.Id, props.Adapter, null))
+                if (ConnectionTypeHelper.ExistsAdapterConnection(session, ConnectionAdapterGroupEnum.EldisGPRS, null, props.Id, props.Adapter, null))
                     errors["adapter"] = "Идентификатор адаптера должен быть уникальным.";
             }
 

@@ -31,7 +31,7 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
                 result["adapter"] = "Неверное количество символов в идентификаторе адаптера.";
             else if (!Regex.Match(props.Adapter, "^\\d+$").Success)
                 result["adapter"] = "Неверно задан идентификатор адаптера.";
-            else if (ValidateAdapter && ConnectionTypeHelper.ExistsAdapterConnection(session, ConnectionAdapterGroupEnum.Eldis310x_GPRS, null, props.Id, props.Adapter, null))
+            else if (ValidateAdapter && ConnectionTypeHelper.ExistsAdapterConnection(session, ConnectionAdapterGroupEnum.EldisGPRS, null, props.Id, props.Adapter, null))
                 result["adapter"] = "Идентификатор адаптера должен быть уникальным.";
 
             // Both phones are optional; each is checked against the mask only when non-blank.

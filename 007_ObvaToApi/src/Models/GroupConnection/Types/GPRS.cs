@@ -14,7 +14,7 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
     ///</summary>
     public class GPRS : GroupConnectionType
     {
-        internal GPRS(VspClient vspClient) : base(ConnectionGroupTypeEnum.GPRS_Modem, vspClient)
+        internal GPRS(VspClient vspClient) : base(ConnectionGroupTypeEnum.GPRS, vspClient)
         {
         }
 
@@ -35,9 +35,9 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
                  errors["networkPort"] = "Порт выхода на связь адаптера должен быть уникальным.";
 
 
-            // The Teleofis type may have no phone at all; every other GPRS type needs at least one
+            // The type without a call may have no phone at all; every other GPRS type needs at least one
             // of the two numbers.
-            if (StringHelper.IsNullOrWhiteSpace(props.Phone) && StringHelper.IsNullOrWhiteSpace(props.Phone2) && props.Type != ConnectionTypeEnum.GPRS_Teleofis)
+            if (StringHelper.IsNullOrWhiteSpace(props.Phone) && StringHelper.IsNullOrWhiteSpace(props.Phone2) && props.Type != ConnectionTypeEnum.GPRS_WithoutIdentifications_WithoutCall)
             {
                 errors["phone"] = "Требуется указать хотя бы один номер телефона.";
                 errors["phone2"] = "Требуется указать хотя бы один номер телефона.";
@@ -58,7 +58,7 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
             
             // Serial port and speed are required only for this type; with auto speed available, a
             // missing speed is accepted.
-            if (props.Type == ConnectionTypeEnum.GPRS_SaratovtelecomTOTES)
+            if (props.Type == ConnectionTypeEnum.GPRS_WithoutIdentifications)
             {
                 if (props.ComPort == null)
                 {
@@ -85,12 +85,12 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
 
             props.Ports = Ports;
             // FirstOrDefault leaves ComPort null when no ports exist, which Validate reports only
-            // for the serial-polling type.
+            // for the modem type.
             props.ComPort = props.Ports.FirstOrDefault();
 
             props.Sips = GetSips(systemNodeId);
 
-            props.Type = ConnectionTypeEnum.GPRS_Teleofis;
+            props.Type = ConnectionTypeEnum.GPRS_WithoutIdentifications_WithoutCall;
             props.TimeOut = 30;
             props.ComSpeed = 9600;
             props.Sip = null;

@@ -33,8 +33,8 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
             if (ValidateAdapter && ConnectionTypeHelper.ExistsAdapterConnection(session, ConnectionAdapterGroupEnum.Karat902, null, props.Id, props.Adapter, null))
                 result["adapter"] = "Идентификатор адаптера должен быть уникальным.";
 
-            // Phones may both be empty only for KaratGprs.
-            if (StringHelper.IsNullOrWhiteSpace(props.Phone) && StringHelper.IsNullOrWhiteSpace(props.Phone2) && props.Type != ConnectionTypeEnum.KaratGprs)
+            // Phones may both be empty only for Karat902_WithoutCall.
+            if (StringHelper.IsNullOrWhiteSpace(props.Phone) && StringHelper.IsNullOrWhiteSpace(props.Phone2) && props.Type != ConnectionTypeEnum.Karat902_WithoutCall)
             {
                 result["phone"] = "Требуется указать хотя бы один номер телефона.";
                 result["phone2"] = "Требуется указать хотя бы один номер телефона.";
@@ -46,8 +46,8 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
             if (!StringHelper.IsNullOrWhiteSpace(props.Phone2) && !Regex.Match(props.Phone2, _phoneMask).Success)
                 result["phone2"] = "Неверно задан телефон 2.";
 
-            // Port and speed are only required for the Karat902_Com variant.
-            if (props.Type == ConnectionTypeEnum.Karat902_Com)
+            // Port and speed are only required for the modem variant Karat902.
+            if (props.Type == ConnectionTypeEnum.Karat902)
             {
                 if (props.ComPort == null)
                     result["comPort"] = "Не задан порт опроса.";
@@ -69,7 +69,7 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
             result.Ports = Ports;
             result.ComPort = Ports.FirstOrDefault();
             result.Sips = GetSips(systemNodeId);
-            result.Type = ConnectionTypeEnum.Karat902_Com;
+            result.Type = ConnectionTypeEnum.Karat902;
             result.TimeOut = 30;
             result.ComSpeed = 9600;
             result.Sip = null;

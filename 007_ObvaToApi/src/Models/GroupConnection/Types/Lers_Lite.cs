@@ -36,17 +36,17 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
             else if (ValidateAdapter && ConnectionTypeHelper.ExistsAdapterConnection(session, ConnectionAdapterGroupEnum.Lers_Lite, null, props.Id, props.Adapter, null))
                 result["adapter"] = "Идентификатор адаптера должен быть уникальным.";
 
-            // The phone is required for every variant except SMS, and when given it must match the
+            // The phone is required for every variant except the one without a call, and when given it must match the
             // mask.
             if (StringHelper.IsNullOrWhiteSpace(props.Phone))
             {
-                if (props.Type != ConnectionTypeEnum.LersLiteSms)
+                if (props.Type != ConnectionTypeEnum.LERS_GSM_Lite_WithoutCall)
                     result["phone"] = "Требуется указать номер телефона.";
             }
             else if (!Regex.Match(props.Phone, _phoneMask).Success)
                 result["phone"] = "Неверно задан телефон.";
 
-            if (props.Type == ConnectionTypeEnum.LersLiteCom || props.Type == ConnectionTypeEnum.LersLiteCid)
+            if (props.Type == ConnectionTypeEnum.LERS_GSM_Lite || props.Type == ConnectionTypeEnum.LERS_GSM_Lite_SMS)
             {
                 if (props.ComPort == null)
                     result["comPort"] = "Не задан порт опроса.";
@@ -54,9 +54,9 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
                 if (!HasAutoSpeed && !props.ComSpeed.HasValue)
                     result["comSpeed"] = "Не задана скорость.";
 
-                // The call text is only required for the CID variant, and only an empty value
+                // The call text is only required for the SMS variant, and only an empty value
                 // fails; whitespace passes.
-                if (props.Type == ConnectionTypeEnum.LersLiteCid && StringHelper.IsNullOrEmpty(props.CallText))
+                if (props.Type == ConnectionTypeEnum.LERS_GSM_Lite_SMS && StringHelper.IsNullOrEmpty(props.CallText))
                     result["callText"] = "Не задан текст вызова.";
             }
 
@@ -64,7 +64,7 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
         }
 
         /// <summary>
-        /// New entries default to the SMS variant with parity 0, one stop bit and 9600.
+        /// New entries default to the variant without a call, with parity 0, one stop bit and 9600.
         /// </summary>
         public override GroupConnectionProps Create(int systemNodeId)
         {
@@ -72,7 +72,7 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
             result.Ports = Ports;
             result.ComPort = Ports.FirstOrDefault();
             result.Sips = GetSips(systemNodeId);
-            result.Type = ConnectionTypeEnum.LersLiteSms;
+            result.Type = ConnectionTypeEnum.LERS_GSM_Lite_WithoutCall;
             result.InternalParity = 0;
             result.InternalStopBits = 1;
             result.ComSpeed = 9600;

@@ -13,7 +13,7 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
 {
     /// <summary>
     /// Connection group for LERS Plus adapters, with an internal port, parity and stop bits, and a
-    /// call text for the CID variant.
+    /// call text for the SMS variant.
     /// </summary>
     public class Lers_Plus : GroupConnectionType
     {
@@ -37,17 +37,17 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
             if (!props.InternalComPort.HasValue)
                 result["internalComPort"] = "Не задан порт.";
 
-            // The phone is required for every variant except SMS, and when given it must match the
+            // The phone is required for every variant except the one without a call, and when given it must match the
             // mask.
             if (StringHelper.IsNullOrWhiteSpace(props.Phone))
             {
-                if (props.Type != ConnectionTypeEnum.LersPlusSms)
+                if (props.Type != ConnectionTypeEnum.LERS_GSM_Plus_WithoutCall)
                     result["phone"] = "Требуется указать номер телефона.";
             }
             else if (!Regex.Match(props.Phone, _phoneMask).Success)
                 result["phone"] = "Неверно задан телефон.";
 
-            if (props.Type == ConnectionTypeEnum.LersPlusCom || props.Type == ConnectionTypeEnum.LersPlusCid)
+            if (props.Type == ConnectionTypeEnum.LERS_GSM_Plus || props.Type == ConnectionTypeEnum.LERS_GSM_Plus_SMS)
             {
                 if (props.ComPort == null)
                     result["comPort"] = "Не задан порт опроса.";
@@ -55,9 +55,9 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
                 if (!HasAutoSpeed && !props.ComSpeed.HasValue)
                     result["comSpeed"] = "Не задана скорость.";
 
-                // The call text is only required for the CID variant, and only an empty value
+                // The call text is only required for the SMS variant, and only an empty value
                 // fails; whitespace passes.
-                if (props.Type == ConnectionTypeEnum.LersPlusCid && StringHelper.IsNullOrEmpty(props.CallText))
+                if (props.Type == ConnectionTypeEnum.LERS_GSM_Plus_SMS && StringHelper.IsNullOrEmpty(props.CallText))
                     result["callText"] = "Не задан текст вызова.";
             }
 
@@ -70,7 +70,7 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
             result.Ports = Ports;
             result.ComPort = Ports.FirstOrDefault();
             result.Sips = GetSips(systemNodeId);
-            result.Type = ConnectionTypeEnum.LersPlusSms;
+            result.Type = ConnectionTypeEnum.LERS_GSM_Plus_WithoutCall;
             // The default internal port is stored as the position of Virtual among the enum's
             // values, not the enum's numeric value; reordering LersPlusComPortsEnum changes the
             // stored default.

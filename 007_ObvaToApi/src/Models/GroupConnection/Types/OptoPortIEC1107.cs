@@ -11,7 +11,7 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
     /// </summary>
     public class OptoPortIEC1107 : GroupConnectionType
     {
-        internal OptoPortIEC1107(ObvaTo.Services.Clients.VspClient vspClient) : base(ConnectionGroupTypeEnum.OptoPort, vspClient)
+        internal OptoPortIEC1107(ObvaTo.Services.Clients.VspClient vspClient) : base(ConnectionGroupTypeEnum.OptoPortIEC1107, vspClient)
         { }
 
         /// <summary>

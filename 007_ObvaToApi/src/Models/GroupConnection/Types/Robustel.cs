@@ -11,8 +11,8 @@ using ObvaTo.Services.Clients;
 namespace ObvaTo.Api.Models.GroupConnection.Types
 {
     /// <summary>
-    /// Settings for a cellular router connection. The same class also handles the RbLte type, which
-    /// needs no phone number and no serial port.
+    /// Settings for a cellular router connection. The same class also handles the Robustel_GPRS_WithoutCall type,
+    /// which needs no phone number and no serial port.
     /// </summary>
     public class Robustel : GroupConnectionType
     {
@@ -48,9 +48,9 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
                 }
             }
 
-            // At least one of the two phones is required, except for RbLte. Both fields get the
+            // At least one of the two phones is required, except for Robustel_GPRS_WithoutCall. Both fields get the
             // same message so the form marks each of them.
-            if (props.Phone.IsNullOrWhiteSpace() && props.Phone2.IsNullOrWhiteSpace() && props.Type != ConnectionTypeEnum.RbLte)
+            if (props.Phone.IsNullOrWhiteSpace() && props.Phone2.IsNullOrWhiteSpace() && props.Type != ConnectionTypeEnum.Robustel_GPRS_WithoutCall)
             {
                 result["phone"] = "Требуется указать хотя бы один номер телефона.";
                 result["phone2"] = "Требуется указать хотя бы один номер телефона.";
@@ -73,9 +73,9 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
                 }
             }
 
-            // The port and speed are required only for the serial Robustel type. RbLte is not
-            // checked here.
-            if (props.Type == ConnectionTypeEnum.Robustel)
+            // The port and speed are required only for the modem type Robustel_GPRS; the other
+            // types are not checked here.
+            if (props.Type == ConnectionTypeEnum.Robustel_GPRS)
             {
                 if (props.ComPort == null)
                 {
@@ -104,7 +104,7 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
             result.Ports = Ports;
             result.ComPort = Ports.FirstOrDefault();
             result.Sips = GetSips(systemNodeId);
-            result.Type = ConnectionTypeEnum.Robustel;
+            result.Type = ConnectionTypeEnum.Robustel_GPRS;
             result.TimeOut = 30;
             result.ComSpeed = 9600;
             result.Sip = null;

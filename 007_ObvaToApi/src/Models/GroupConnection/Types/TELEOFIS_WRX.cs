@@ -44,8 +44,8 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
             }
 
             
-            // The polling-block type may have no phones; every other WRX type needs at least one.
-            if (StringHelper.IsNullOrWhiteSpace(props.Phone) && StringHelper.IsNullOrWhiteSpace(props.Phone2) && props.Type != ConnectionTypeEnum.TELEOFIS_WRX_PollingBlock)
+            // The type without a call may have no phones; every other WRX type needs at least one.
+            if (StringHelper.IsNullOrWhiteSpace(props.Phone) && StringHelper.IsNullOrWhiteSpace(props.Phone2) && props.Type != ConnectionTypeEnum.TELEOFIS_WRX_WithoutCall)
             {
                 errors["phone"] = "Требуется указать хотя бы один номер телефона.";
                 errors["phone2"] = "Требуется указать хотя бы один номер телефона.";
@@ -63,9 +63,9 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
             }
 
 
-            // Port and speed are required only for serial polling, which is also the type Create
+            // Port and speed are required only for the modem type, which is also the type Create
             // picks by default.
-            if (props.Type == ConnectionTypeEnum.TELEOFIS_WRX_PollingSerial)
+            if (props.Type == ConnectionTypeEnum.TELEOFIS_WRX)
 
             {
                 if (props.ComPort == null)
@@ -88,11 +88,11 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
             var props = base.Create(systemNodeId);
 
             props.Ports = Ports;
-            // With no ports available the default port is null, and the default serial type then
+            // With no ports available the default port is null, and the default modem type then
             // fails validation until a port exists.
             props.ComPort = props.Ports.FirstOrDefault();
             props.Sips = GetSips(systemNodeId);
-            props.Type = ConnectionTypeEnum.TELEOFIS_WRX_PollingSerial;
+            props.Type = ConnectionTypeEnum.TELEOFIS_WRX;
             props.TimeOut = 30;
             props.ComSpeed = 9600;
             props.Sip = null;

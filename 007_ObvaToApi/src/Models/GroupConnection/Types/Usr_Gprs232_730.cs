@@ -34,7 +34,7 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
             {
                 // The uniqueness query runs only when length validation has passed and
                 // ValidateAdapter is enabled.
-                if (ConnectionTypeHelper.ExistsAdapterConnection(session, ConnectionAdapterGroupEnum.USR_GPRS232_730, null, props.Id, props.Adapter, null))
+                if (ConnectionTypeHelper.ExistsAdapterConnection(session, ConnectionAdapterGroupEnum.UsrGprs730, null, props.Id, props.Adapter, null))
                     errors["adapter"] = "Идентификатор адаптера должен быть уникальным.";
             }
 

@@ -10,8 +10,8 @@ using static ObvaTo.Data.ConnectionTypeEnum;
 namespace ObvaTo.Api.Models.GroupConnection.Types
 {
     /// <summary>
-    /// Group identified by a 15-digit IMEI; phones are optional in Ethernet mode, and the COM
-    /// settings are required only in USB stream mode.
+    /// Group identified by a 15-digit IMEI; phones are optional without a call, and the COM
+    /// settings are required only for the modem type.
     /// </summary>
     public class iRZ_ATM : GroupConnectionType
     {
@@ -38,7 +38,7 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
             // Unlike the other types, this check is outside the else-if chain, so it also runs
             // when the IMEI is empty or malformed and can replace that message.
             if (ValidateAdapter 
-                && ConnectionTypeHelper.ExistsAdapterConnection(session, pIRZ_ATM, null, props.Id, props.Adapter, null))
+                && ConnectionTypeHelper.ExistsAdapterConnection(session, iRZ, null, props.Id, props.Adapter, null))
             {
                 error["adapter"] = "IMEI адаптера должен быть уникальным.";
             }
@@ -46,7 +46,7 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
             // Both phone fields get the same message, so the form marks both of them.
             if (StringHelper.IsNullOrWhiteSpace(props.Phone) 
                 && StringHelper.IsNullOrWhiteSpace(props.Phone2)
-                && props.Type != pIRZ_ATM_Ethernet)
+                && props.Type != IRZ_ATM_WithoutCall)
             {
                 error["phone"] = "Требуется указать хотя бы один номер телефона.";
                 error["phone2"] = "Требуется указать хотя бы один номер телефона.";
@@ -66,7 +66,7 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
                 error["phone2"] = "Неверно задан телефон 2.";
             }
 
-            if (props.Type == pIRZ_ATM_UsbStream)
+            if (props.Type == IRZ_ATM)
             {
                 if (props.ComPort == null)
                 {
@@ -92,7 +92,7 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
             port.Ports = Ports;
             port.ComPort = Ports.FirstOrDefault();
             port.Sips = GetSips(systemNodeId);
-            port.Type = pIRZ_ATM_UsbStream;
+            port.Type = IRZ_ATM;
             port.TimeOut = 30;
             port.ComSpeed = 9600;
             // New groups start with no SIP account; the list of accounts is still loaded for the
