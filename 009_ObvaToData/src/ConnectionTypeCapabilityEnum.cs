@@ -30,18 +30,16 @@ namespace ObvaTo.Data
         // Members used by other parts ([Flags]: the next free powers of two)
         CanPollEvents = 0x8,
         ConnectionGroup = 0x10,
-        Data = 0x20,
-        DataPoll = 0x40,
-        GroupConnection = 0x80,
         HaveSchedule = 0x100,
         Point = 0x200,
-        PollByEquip = 0x400,
-        PollData = 0x800,
-        ReadData = 0x1000,
         Search = 0x2000,
-        Separated = 0x4000,
-        TsReadData = 0x8000,
         UseJavaServer = 0x10000,
         ZuluLink = 0x20000,
+        // Other names of the capabilities above: a connection shared by a group (the tree's lone/group switch, the
+        // device list's split), and one that reads data (polls of the data service, the web service's device and
+        // point polls, the selection's and the sets' read checks)
+        GroupConnection = UseInGroup, Separated = UseInGroup,
+        Data = UseInRead, DataPoll = UseInRead, PollByEquip = UseInRead, PollData = UseInRead, ReadData = UseInRead,
+        TsReadData = UseInRead,
     }
 }

@@ -24,5 +24,24 @@ namespace ObvaTo.Tests.Data
             Assert.True(EquipTypeHelper.AllowEquipType(maker, new DbGroupConnection(uow) { Type = (int)listed }));
             Assert.False(EquipTypeHelper.AllowEquipType(maker, new DbGroupConnection(uow) { Type = (int)notListed }));
         }
+
+        /// <summary>
+        /// The desktop's connection editor offers a type the groups of the kinds its catalogue entry lists for the
+        /// case it asks (ConnectionTypeCaseEnum.GroupConnection, IsAlone): TSRV-024 lists the ASDV adapter for both
+        /// cases and TFTP only on its own.
+        /// </summary>
+        [Fact]
+        public void ConnectionEditorOffersTheGroupsOfTheKindsATypeListsForTheCase()
+        {
+            InitHelperOfData.Init();
+            var info = EquipTypeHelper.FindEquipType(EquipTypeCodeEnum.TSRV_024);
+
+            var inGroup = ConnectionTypeHelper.GetConnectionTypes(info, ConnectionTypeCaseEnum.GroupConnection);
+            var alone = ConnectionTypeHelper.GetConnectionTypes(info, ConnectionTypeCaseEnum.IsAlone);
+
+            Assert.Contains(ConnectionGroupTypeEnum.ASDV, inGroup);
+            Assert.DoesNotContain(ConnectionGroupTypeEnum.Internet_TFTP, inGroup);
+            Assert.Contains(ConnectionGroupTypeEnum.Internet_TFTP, alone);
+        }
     }
 }
