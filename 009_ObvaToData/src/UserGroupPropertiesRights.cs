@@ -23,9 +23,9 @@ namespace ObvaTo.Data {
         }
 
         protected override void OnLoad(Dictionary<string, string> properties) {
-            // Walks every enum value; values without a UserRightAttribute or with a blank Name
-            // have no stored key and are skipped.
-            foreach (var kv in VspCommonHelper.GetEnumValues<UserRightEnum>().ToDictionary(c => c, c => VspCommonHelper.GetAttribute<UserRightEnum, UserRightAttribute>(c))) {
+            // Walks every enum value once (other names of a right give the same value); values
+            // without a UserRightAttribute or with a blank Name have no stored key and are skipped.
+            foreach (var kv in VspCommonHelper.GetEnumValues<UserRightEnum>().Distinct().ToDictionary(c => c, c => VspCommonHelper.GetAttribute<UserRightEnum, UserRightAttribute>(c))) {
                 var userRight = kv.Key;
                 var userRightAttribute = kv.Value;
                 if (userRightAttribute == null || StringHelper.IsNullOrWhiteSpace(userRightAttribute.Name)) {

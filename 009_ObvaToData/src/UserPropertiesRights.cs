@@ -27,7 +27,7 @@ namespace ObvaTo.Data
 
             // Rights lacking the attribute or a name are never loaded; unparsable values are
             // skipped, not thrown.
-            foreach (var rightsItem in VspCommonHelper.GetEnumValues<UserRightEnum>().ToDictionary(c => c, c => VspCommonHelper.GetAttribute<UserRightEnum, UserRightAttribute>(c)))
+            foreach (var rightsItem in VspCommonHelper.GetEnumValues<UserRightEnum>().Distinct().ToDictionary(c => c, c => VspCommonHelper.GetAttribute<UserRightEnum, UserRightAttribute>(c)))
             {
                 bool isAllowed;
                 if (rightsItem.Value != null && !StringHelper.IsNullOrWhiteSpace(rightsItem.Value.Name)

@@ -29,18 +29,19 @@ namespace ObvaTo.Forms {
                 });
                 userRightsControl.ParentRights = parentRights;
                 var limits = new Dictionary<UserRightEnum, bool>();
-                // AccessEquip is switched off by both the equipment limit and the measure scheme
-                // limit. Clearing only one of the two limits leaves it off.
+                // The rights the limits switch off, as UserRightsInfo.GetUserRightsInfo switches them
+                // off: DataImportDefines by both the equipment limit and the measure scheme limit.
+                // Clearing only one of the two limits leaves it off.
                 if (checkLimitEquips.Enabled && checkLimitEquips.Checked != false) {
-                    UserRightHelper.AddRight(limits, UserRightEnum.EquipRead, false);
-                    UserRightHelper.AddRight(limits, UserRightEnum.AccessEquip, false);
+                    UserRightHelper.AddRight(limits, UserRightEnum.EquipEditFull, false);
+                    UserRightHelper.AddRight(limits, UserRightEnum.DataImportDefines, false);
                 }
                 if (checkLimitMeasureSchemes.Enabled && checkLimitMeasureSchemes.Checked != false) {
-                    UserRightHelper.AddRight(limits, UserRightEnum.MeasureSchemeRead, false);
-                    UserRightHelper.AddRight(limits, UserRightEnum.AccessEquip, false);
+                    UserRightHelper.AddRight(limits, UserRightEnum.MeasureSchemeEditFull, false);
+                    UserRightHelper.AddRight(limits, UserRightEnum.DataImportDefines, false);
                 }
                 if (checkLimitReports.Enabled && checkLimitReports.Checked != false) {
-                    UserRightHelper.AddRight(limits, UserRightEnum.ExportReportAccess, false);
+                    UserRightHelper.AddRight(limits, UserRightEnum.ReportEdit, false);
                 }
                 userRightsControl.ObjectRights = limits;
                 userRightsControl.LoadData();

@@ -1431,7 +1431,7 @@ namespace ObvaTo.Services
         public HashSet<ReportTypeEnum> GetReportTypesForViewReport()
         {
             var result = new HashSet<ReportTypeEnum>();
-            if (StatusInfo.IsExistAllowedReports() && (StatusInfo.MainClient.UserRights.Allow(UserRightEnum.Reports | UserRightEnum.ReportsView_MeasureSchemeScatter | UserRightEnum.ReportsView_EquipCustomizing)))
+            if (StatusInfo.IsExistAllowedReports() && (StatusInfo.MainClient.UserRights.Allow(UserRightEnum.Report)))
             {
                 if (HasAnyEquipWithArchives && Objects.Count == 1 && EquipIds.Count == 1)
                 {
@@ -1485,7 +1485,7 @@ namespace ObvaTo.Services
         public HashSet<ReportTypeEnum> GetReportTypesForMakeReports()
         {
             var result = new HashSet<ReportTypeEnum>();
-            if (StatusInfo.IsExistAllowedReports() && (StatusInfo.MainClient.UserRights.Allow(UserRightEnum.Reports | UserRightEnum.ReportsView_MeasureSchemeScatter | UserRightEnum.ReportsView_EquipCustomizing)))
+            if (StatusInfo.IsExistAllowedReports() && (StatusInfo.MainClient.UserRights.Allow(UserRightEnum.Report)))
             {
                 if (HasAnyEquipWithArchives)
                 {
@@ -1505,7 +1505,7 @@ namespace ObvaTo.Services
 
         public bool GetAllowReportFiles()
         {
-            return StatusInfo.IsExistAllowedReports() && StatusInfo.MainClient.UserRights.Allow(UserRightEnum.Reports | UserRightEnum.ReportsView_Files) && (HasAnyEquipWithArchives || HasAnyMeasureSchemeWithArchives);
+            return StatusInfo.IsExistAllowedReports() && StatusInfo.MainClient.UserRights.Allow(UserRightEnum.ReportFile) && (HasAnyEquipWithArchives || HasAnyMeasureSchemeWithArchives);
         }
 
         /// <summary>

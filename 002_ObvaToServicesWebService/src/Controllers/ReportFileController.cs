@@ -41,7 +41,7 @@ namespace ObvaTo.Services.WebService.Controllers
             return File(res, "text/html");
         }
 
-        [HttpDelete, Authorize, WebServiceAuthorize(UserRight = UserRightEnum.ReportFileRead | UserRightEnum.ReportFileDelete)]
+        [HttpDelete, Authorize, WebServiceAuthorize(UserRight = UserRightEnum.ReportFileEdit)]
         public async Task ReportFiles(int[] ids)
         {
             await new ReportFileService(Client, StatusInfo).Delete(ids);

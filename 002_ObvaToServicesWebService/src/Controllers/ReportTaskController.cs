@@ -33,13 +33,13 @@ namespace ObvaTo.Services.WebService.Controllers
         }
 
 
-        [HttpGet, Authorize, WebServiceAuthorize(UserRight = UserRightEnum.ReportTaskRead | UserRightEnum.ReportTaskFull)]
+        [HttpGet, Authorize, WebServiceAuthorize(UserRight = UserRightEnum.ReportTaskEdit)]
         public ContentResult Tasks()
         {
             return GetContent(new ReportTaskService(Client, StatusInfo).Tasks());
         }
 
-        [HttpDelete, Authorize, WebServiceAuthorize(UserRight = UserRightEnum.ReportTaskRead | UserRightEnum.ReportTaskFull)]
+        [HttpDelete, Authorize, WebServiceAuthorize(UserRight = UserRightEnum.ReportTaskEdit)]
         public ContentResult Tasks(int[] ids)
         {
             return GetContent(new ReportTaskService(Client, StatusInfo).Delete(ids));
@@ -63,7 +63,7 @@ namespace ObvaTo.Services.WebService.Controllers
             return GetContent(new ReportTaskService(Client, StatusInfo).Points());
         }
 
-        [HttpGet, Authorize, WebServiceAuthorize(UserRight = UserRightEnum.ReportTaskRead | UserRightEnum.ReportTaskFull)]
+        [HttpGet, Authorize, WebServiceAuthorize(UserRight = UserRightEnum.ReportTaskEdit)]
         public ContentResult Users()
         {
             return GetContent(new ReportTaskService(Client, StatusInfo).Users());
@@ -75,19 +75,19 @@ namespace ObvaTo.Services.WebService.Controllers
             return GetContent(new ReportTaskService(Client, StatusInfo).PointLists());
         }
 
-        [HttpGet, Authorize, WebServiceAuthorize(UserRight = UserRightEnum.ReportTaskRead | UserRightEnum.ReportTaskFull)]
+        [HttpGet, Authorize, WebServiceAuthorize(UserRight = UserRightEnum.ReportTaskEdit)]
         public ContentResult Task(int id)
         {
             return GetContent(new ReportTaskService(Client, StatusInfo).Task(id));
         }
 
-        [HttpPost, Authorize, WebServiceAuthorize(UserRight = UserRightEnum.ReportTaskRead | UserRightEnum.ReportTaskFull), ReportTask]
+        [HttpPost, Authorize, WebServiceAuthorize(UserRight = UserRightEnum.ReportTaskEdit), ReportTask]
         public async Task Task([FromBody]Models.ReportTask.ReportTask task)
         {
             await new ReportTaskService(Client, StatusInfo).Save(task);
         }
 
-        [HttpGet, Authorize, WebServiceAuthorize(UserRight = UserRightEnum.ReportTaskRead | UserRightEnum.ReportTaskFull)]
+        [HttpGet, Authorize, WebServiceAuthorize(UserRight = UserRightEnum.ReportTaskEdit)]
         public ContentResult Measures(int[] points, int[] pointLists, int[] equips, int[] equipLists,
             ArchiveTypeEnum archiveType, ReportTaskSourceEquip sourceEquip, ReportTaskSourceMeasureScheme sourcePoint)
         {

@@ -37,11 +37,11 @@ namespace ObvaTo.Services.WebService.Controllers
         // POST: api/System/Props
         [HttpPost]
         [Authorize]
-        [WebServiceAuthorize(UserRight = UserRightEnum.Update| UserRightEnum.Insert | UserRightEnum.List)]
+        [WebServiceAuthorize(UserRight = UserRightEnum.SystemPropertyEdit)]
         [Filters.System.System]
         public async Task Props([FromBody] SystemData systemData)
         {
-            // Saving needs Update, Insert and List rights together, and the System filter runs on
+            // Saving needs the right to edit system parameters, and the System filter runs on
             // the body before this call.
             await new SystemService(Client, StatusInfo).Save(systemData);
         }

@@ -89,7 +89,7 @@ namespace ObvaTo.Services.WebService.Controllers
 
         [HttpDelete]
         [Authorize]
-        [WebServiceAuthorize(UserRight = UserRightEnum.Display | UserRightEnum.DeviceControl)]
+        [WebServiceAuthorize(UserRight = UserRightEnum.SystemMessageStatusReset)]
         public async Task<ContentResult> States(int[] ids)
         {
             // Deleting states returns the service result to the caller, while deleting messages

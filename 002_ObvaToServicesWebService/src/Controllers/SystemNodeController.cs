@@ -32,7 +32,7 @@ namespace ObvaTo.Services.WebService.Controllers
 
         [HttpPost]
         [Authorize]
-        [WebServiceAuthorize(UserRight = UserRightEnum.Update)]
+        [WebServiceAuthorize(UserRight = UserRightEnum.SystemNodeEdit)]
         [Filters.SystemNode.SystemNode]
         public async Task SystemNode([FromBody] Models.SystemNode.SystemNode systemNode)
         {

@@ -25,7 +25,7 @@ namespace ObvaTo.Services.WebService.Controllers
 
         [HttpGet]
         [Authorize]
-        [UserRight(UserRight = UserRightEnum.List | UserRightEnum.ConfigureSystem)]
+        [UserRight(UserRight = UserRightEnum.TemperatureGraph)]
         public async Task<ContentResult> TemperatureGraph(int id)
         {
             var result = await new TemperatureGraphService(Client, StatusInfo).Edit(id);
@@ -35,7 +35,7 @@ namespace ObvaTo.Services.WebService.Controllers
 
         [HttpPost]
         [Authorize]
-        [UserRight(UserRight = UserRightEnum.Update)]
+        [UserRight(UserRight = UserRightEnum.TemperatureGraphEdit)]
         public async Task<ContentResult> TemperatureGraph([FromBody]TemperatureGraphModel tg)
         {
             // Model binding errors are returned grouped by GetErrors, with the same shape that
@@ -54,7 +54,7 @@ namespace ObvaTo.Services.WebService.Controllers
 
         [HttpDelete]
         [Authorize]
-        [UserRight(UserRight = UserRightEnum.Update)]
+        [UserRight(UserRight = UserRightEnum.TemperatureGraphEdit)]
         public async Task Delete(int id)
         {
             // A single delete reuses the batch delete with a one-element array.
@@ -63,7 +63,7 @@ namespace ObvaTo.Services.WebService.Controllers
 
         [HttpGet]
         [Authorize]
-        [UserRight(UserRight = UserRightEnum.List | UserRightEnum.ConfigureSystem)]
+        [UserRight(UserRight = UserRightEnum.TemperatureGraph)]
         public async Task<ContentResult> TemperatureGraphs()
         {
             var temperatureGraphs = await new TemperatureGraphService(Client, StatusInfo).TemperatureGraphs();
@@ -73,7 +73,7 @@ namespace ObvaTo.Services.WebService.Controllers
 
         [HttpDelete]
         [Authorize]
-        [UserRight(UserRight = UserRightEnum.Update)]
+        [UserRight(UserRight = UserRightEnum.TemperatureGraphEdit)]
         public async Task TemperatureGraphs(int[] ids)
         {
             await new TemperatureGraphService(Client, StatusInfo).Delete(ids);
@@ -81,7 +81,7 @@ namespace ObvaTo.Services.WebService.Controllers
 
         [HttpPost]
         [Authorize]
-        [UserRight(UserRight = UserRightEnum.Update)]
+        [UserRight(UserRight = UserRightEnum.TemperatureGraphEdit)]
         public async Task<ContentResult> Recalculate([FromBody] TemperatureGraphModelBase tg)
         {
             if (!ModelState.IsValid)

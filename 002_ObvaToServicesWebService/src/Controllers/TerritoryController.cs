@@ -19,7 +19,7 @@ namespace ObvaTo.Services.WebService.Controllers
 
         [HttpGet]
         [Authorize]
-        [UserRight(UserRight = UserRightEnum.List | UserRightEnum.ConfigureSystem)]
+        [UserRight(UserRight = UserRightEnum.TemperatureOutside)]
         public async Task<ContentResult> Territory(int id)
         {
             // Loading and listing need List and ConfigureSystem rights; changes need Update.
@@ -31,7 +31,7 @@ namespace ObvaTo.Services.WebService.Controllers
         [HttpPost]
         [Authorize]
         [Filters.Territory.Territory]
-        [UserRight(UserRight = UserRightEnum.Update)]
+        [UserRight(UserRight = UserRightEnum.TemperatureOutsideEdit)]
         public async Task Territory([FromBody] Models.Territory.Territory territory)
         {
             await new TerritoryService(Client, StatusInfo).Save(territory);
@@ -39,7 +39,7 @@ namespace ObvaTo.Services.WebService.Controllers
 
         [HttpDelete]
         [Authorize]
-        [UserRight(UserRight = UserRightEnum.Update)]
+        [UserRight(UserRight = UserRightEnum.TemperatureOutsideEdit)]
         public async Task Delete(int id)
         {
             await new TerritoryService(Client, StatusInfo).Delete(id);
@@ -47,7 +47,7 @@ namespace ObvaTo.Services.WebService.Controllers
 
         [HttpGet]
         [Authorize]
-        [UserRight(UserRight = UserRightEnum.List | UserRightEnum.ConfigureSystem)]
+        [UserRight(UserRight = UserRightEnum.TemperatureOutside)]
         public async Task<ContentResult> Territories(int id)
         {
             var response = await new TerritoryService(Client, StatusInfo).Territories();
@@ -57,7 +57,7 @@ namespace ObvaTo.Services.WebService.Controllers
 
         [HttpDelete]
         [Authorize]
-        [UserRight(UserRight = UserRightEnum.Update)]
+        [UserRight(UserRight = UserRightEnum.TemperatureOutsideEdit)]
         public async Task Territories(int[] ids)
         {
             // The batch delete calls a Delete overload taking the array, while the single delete

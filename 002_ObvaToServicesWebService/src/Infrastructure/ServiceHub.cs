@@ -170,9 +170,10 @@ namespace ObvaTo.Services.WebService.Infrastructure
                 {
                     ["isModerator"] = vspClientHost.Client.UserRights.IsModerator()
                 };
-                foreach (var right in ((UserRightEnum[])Enum.GetValues(typeof(UserRightEnum))).ToHashSet())
+                // Every name of a right, also the other names of a stored right, which share its value.
+                foreach (var name in Enum.GetNames(typeof(UserRightEnum)))
                 {
-                    result["userRights"][$"{right.ToString().ToCamelCase()}"] = vspClientHost.Client.UserRights.Allow(right);
+                    result["userRights"][name.ToCamelCase()] = vspClientHost.Client.UserRights.Allow(Enum.Parse<UserRightEnum>(name));
                 }
                 if (VspLicenseHelper.IsAllowedCryptSign(VspLicense.LoadFromAppService(vspClientHost.Client)))
                 {

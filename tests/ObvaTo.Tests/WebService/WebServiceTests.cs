@@ -401,6 +401,43 @@ namespace ObvaTo.Tests.WebService
             Assert.False(Read(uow => uow.Query<DbTemperatureGraphValue>().Any()));
         }
 
+        /// <summary>
+        /// A user of the "user" group granted the stored rights to view and edit equipment and groups (Equip,
+        /// Equip.Edit) on the users page opens and saves a connection group (guarded by the group rights of the
+        /// connection group controller); deleting it needs Equip.Edit.Full, which the user lacks.
+        /// </summary>
+        [Fact]
+        public async Task UserGrantedTheEquipmentRightsEditsAGroup()
+        {
+            int groupId = 0;
+            Seed(uow =>
+            {
+                var group = new DbGroupConnection(uow) { Name = "COM1", Type = (int)ConnectionTypeEnum.ComPort_RS232, ComPortName = "COM1", ComSpeed = 9600, SystemNodeId = uow.GetObjectByKey<DbSystemNode>(env.SystemNodeId) };
+                uow.CommitChanges();
+                groupId = group.Id;
+            });
+            env.StartService("ObvaTo.Services.AppService", env.AppServicePort);
+            StartWebService();
+            await using (var hub = await SignInAsync("admin", ServiceTestEnvironment.AdminPassword))
+            {
+                var userGroup = (int)JArray.Parse(await http.GetStringAsync("User/Groups")).First(g => (string)g["code"] == "user")["id"];
+                var rights = new JArray(new JObject { ["key"] = (int)UserRightEnum.Equip, ["value"] = true }, new JObject { ["key"] = (int)UserRightEnum.EquipEdit, ["value"] = true });
+                var user = new JObject { ["name"] = "operator", ["enabled"] = true, ["savePassword"] = true, ["password"] = "Oper-2026x", ["userGroups"] = new JArray(userGroup), ["userRights"] = rights };
+                await PostOkAsync("User/SaveUser", user);
+                Assert.Equal(HttpStatusCode.OK, (await http.PostAsync("Account/Logout", null)).StatusCode);
+            }
+            await using var operatorHub = await SignInAsync("operator", "Oper-2026x");
+
+            var edit = await http.GetAsync($"GroupConnection/Edit?id={groupId}");
+            Assert.Equal(HttpStatusCode.OK, edit.StatusCode);
+            var props = (JObject)JObject.Parse(await edit.Content.ReadAsStringAsync())["connectionTypes"]
+                .Select(t => t["data"]["props"]).Single(p => (int?)p["id"] == groupId);
+            props["name"] = "COM1, опрос";
+            await PostOkAsync("GroupConnection/Save", props);
+            Assert.Equal("COM1, опрос", Read(uow => uow.GetObjectByKey<DbGroupConnection>(groupId).Name));
+            Assert.Equal(552, (int)(await http.DeleteAsync($"GroupConnection/Delete?id={groupId}")).StatusCode);
+        }
+
         [Fact]
         public async Task WrongPasswordIsRefused()
         {
