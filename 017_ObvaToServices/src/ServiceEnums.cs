@@ -19,9 +19,12 @@ namespace ObvaTo.Services
         GetData, SetData, Read, Write, Connect, KeepAlive, ControlModem, COMMAND_CONTROL_MODEM = ControlModem, ControlModemRequest,
         GetDevices, CheckTcpPort, GetStatus, ClearTransportData, DeleteSessions, DeleteSession, FreeSession, GetSessionList, GetSessions,
         AnalysisTransportSessions, ClassB, EquipData, setOscDownloadSettings, ClientTaskAdd, ClientTaskDeleteBySenderId, Common, Convert,
-        Device_AddParams, Device_Bind, Device_CallSelect, Device_Disconnect, Device_RemoveAllParams, GetComDevices, GetExportAdapterConfig,
+        Device_AddParams, Device_Bind, Device_CallSelect, Device_Disconnect, Device_RemoveAllParams, GetComDevices,
         GetLsSessionComDeviceStatuses, GetMonitorValue, GetSessionComDeviceStatuses, GetSessionDescriptions, GetSpgdataList, GetSpgdataList2,
-        Ping, Registration, RequestOneResponseLast, RequestWrite, SessionExchange, SubscribeEvent, UnsubscribeEvent, TcpPortFree, TestLink,
+        Ping, Registration, RequestOneResponseLast, RequestWrite, SessionExchange, SubscribeEvent, UnsubscribeEvent, TestLink,
+        // The transport service's names of the commands the client sends (its handlers are Command_GetDevices and
+        // Command_CheckTcpPort)
+        GetExportAdapterConfig = GetDevices, TcpPortFree = CheckTcpPort,
     }
 
     /// <summary>

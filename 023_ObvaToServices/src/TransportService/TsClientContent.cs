@@ -125,9 +125,9 @@ namespace ObvaTo.Services.TransportService
         {
             TsResponseContentBase response = new TsResponseContent();
             response.CommandType = this.ContentRequest.CommandType;
-            // Every branch sets RequestId; the status and description commands also carry
-            // ComDevices or Sessions, and any other command echoes back the request's own Requests
-            // list.
+            // Every branch sets RequestId; the status and description commands, the device list and
+            // the TCP port check also carry ComDevices or Sessions, and any other command echoes back
+            // the request's own Requests list.
             switch (response.CommandType)
             {
                 case TransportServiceCommandEnum.GetComDevices:
@@ -141,6 +141,8 @@ namespace ObvaTo.Services.TransportService
                     response.ComDevices = this.ComDevices;
                     break;
                 case TransportServiceCommandEnum.GetLsSessionComDeviceStatuses:
+                case TransportServiceCommandEnum.GetExportAdapterConfig:
+                case TransportServiceCommandEnum.TcpPortFree:
                     response.RequestId = this.Id;
                     response.ComDevices = this.ComDevices;
                     break;

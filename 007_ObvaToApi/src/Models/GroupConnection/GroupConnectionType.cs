@@ -114,13 +114,14 @@ namespace ObvaTo.Api.Models.GroupConnection
         }
 
         /// <summary>
-        /// The port of the group: its modem, modem pool or COM port; any modem when none is set.
+        /// The port of the group: its modem, modem pool or COM port (stored by its name, listed with the list's marks);
+        /// any modem when none is set.
         /// </summary>
         protected Port GetPort(DbGroupConnection group)
         {
             if (group.ModemId != null) return Ports.FirstOrDefault(r => r.Type == PortType.Modem && r.Id == group.ModemId.Id);
             if (group.ModemPoolId != null) return Ports.FirstOrDefault(r => r.Type == PortType.Pool && r.Id == group.ModemPoolId.Id);
-            if (!StringHelper.IsNullOrWhiteSpace(group.ComPortName)) return Ports.FirstOrDefault(r => r.Type == PortType.Com && r.Name == group.ComPortName);
+            if (!StringHelper.IsNullOrWhiteSpace(group.ComPortName)) return Ports.FirstOrDefault(r => r.Type == PortType.Com && SerialPortHelper.GetSerialPortName(r.Name) == group.ComPortName);
             return Ports.FirstOrDefault(r => r.Type == PortType.AnyModem);
         }
 
