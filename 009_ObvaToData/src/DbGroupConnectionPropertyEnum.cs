@@ -22,27 +22,19 @@ namespace ObvaTo.Data
         /// </summary>
         DontListenSocket = 4,
         // Members used by other parts ([Flags]: the next free powers of two)
-        AutoDisconnect = 16,
         CloseEmptySocket = 32,
         DirectEquipRequests = 64,
         DirectEquipRequestsOnly = 128,
-        Disconnect = 8,
-        DisconnectAfter = 256,
-        DisconnectAfterCompleteTasks = 512,
-        DisconnectAlways = 1024,
-        DisconnectForced = 2048,
-        DisconnectIfNoTasks = 4096,
-        DisconnectModemIfNoTask = 8192,
-        DisconnectOnNoTask = 16384,
-        DisconnectWhenNoJobAvailable = 32768,
-        DisconnectWhenNoTasks = 65536,
         ExchangeViaLan = 131072,
-        ForceDisconnect = 262144,
-        ForceDisconnectWhenNoTasks = 524288,
         IKTS_DoNotUseUDP = 1048576,
         IsPrivateDedicatedLine = 2097152,
         NonWorking = 4194304,
-        SessionDisconnect = 8388608,
-        Unknown = 16777216,
+        // Other names of the members above: the settings panels' "force disconnect when there are no tasks" box and
+        // the group operation's forced disconnect are ForcedDisconnect; the LERS panel's empty set is None
+        AutoDisconnect = ForcedDisconnect, Disconnect = ForcedDisconnect, DisconnectAfter = ForcedDisconnect,
+        DisconnectAfterCompleteTasks = ForcedDisconnect, DisconnectAlways = ForcedDisconnect, DisconnectForced = ForcedDisconnect,
+        DisconnectIfNoTasks = ForcedDisconnect, DisconnectModemIfNoTask = ForcedDisconnect, DisconnectOnNoTask = ForcedDisconnect,
+        DisconnectWhenNoJobAvailable = ForcedDisconnect, DisconnectWhenNoTasks = ForcedDisconnect, ForceDisconnect = ForcedDisconnect,
+        ForceDisconnectWhenNoTasks = ForcedDisconnect, SessionDisconnect = ForcedDisconnect, Unknown = None,
     }
 }

@@ -43,16 +43,16 @@ namespace ObvaTo.Forms
             checkDisconnect.Checked = Props.Properties.HasFlag(DbGroupConnectionPropertyEnum.DisconnectAfter);
             switch (Props.Type)
             {
-                case ConnectionTypeEnum.Direct:
+                case ConnectionTypeEnum.LERS_GSM_Lite_WithoutCall:
                     checkWithoutCall.Checked = true;
                     break;
-                case ConnectionTypeEnum.SIP:
+                case ConnectionTypeEnum.LERS_GSM_Lite_SIP:
                     checkSipAccount.Checked = true;
                     break;
-                case ConnectionTypeEnum.Modem:
+                case ConnectionTypeEnum.LERS_GSM_Lite:
                     checkModem.Checked = true;
                     break;
-                case ConnectionTypeEnum.Sms:
+                case ConnectionTypeEnum.LERS_GSM_Lite_SMS:
                     checkSms.Checked = true;
                     break;
                 // An unknown or unset type falls back to modem calling.
@@ -80,31 +80,31 @@ namespace ObvaTo.Forms
 
         /// <summary>
         /// This reports Unset when no radio is checked. GetConnectionType below treats the same
-        /// case as Direct.
+        /// case as LERS_GSM_Lite_WithoutCall.
         /// </summary>
         protected override ConnectionTypeEnum OnGetSelectedConnectionType()
         {
             if (checkModem.Checked)
-                return ConnectionTypeEnum.Modem;
+                return ConnectionTypeEnum.LERS_GSM_Lite;
             if (checkSipAccount.Checked)
-                return ConnectionTypeEnum.SIP;
+                return ConnectionTypeEnum.LERS_GSM_Lite_SIP;
             if (checkWithoutCall.Checked)
-                return ConnectionTypeEnum.Direct;
+                return ConnectionTypeEnum.LERS_GSM_Lite_WithoutCall;
             if (checkSms.Checked)
-                return ConnectionTypeEnum.Sms;
+                return ConnectionTypeEnum.LERS_GSM_Lite_SMS;
             return ConnectionTypeEnum.Unset;
         }
 
         private ConnectionTypeEnum GetConnectionType()
         {
             if (checkModem.Checked)
-                return ConnectionTypeEnum.Modem;
+                return ConnectionTypeEnum.LERS_GSM_Lite;
             if (checkSipAccount.Checked)
-                return ConnectionTypeEnum.SIP;
+                return ConnectionTypeEnum.LERS_GSM_Lite_SIP;
             if (checkSms.Checked)
-                return ConnectionTypeEnum.Sms;
+                return ConnectionTypeEnum.LERS_GSM_Lite_SMS;
             // Saving never stores Unset; no checked radio is treated as "without call".
-            return ConnectionTypeEnum.Direct;
+            return ConnectionTypeEnum.LERS_GSM_Lite_WithoutCall;
         }
         
         protected override void Update()
@@ -112,8 +112,8 @@ namespace ObvaTo.Forms
             var type = GetConnectionType();
             switch (type)
             {
-                case ConnectionTypeEnum.Sms:
-                case ConnectionTypeEnum.Modem:
+                case ConnectionTypeEnum.LERS_GSM_Lite_SMS:
+                case ConnectionTypeEnum.LERS_GSM_Lite:
                     // Port and speed are written only for SMS and modem, and the SIP account only
                     // for SIP. Values for the other types keep what Props already held.
                     if (comPort.EditValue is SerialPortInfo portInfo)
@@ -136,7 +136,7 @@ namespace ObvaTo.Forms
                     // here.
                     Props.ComSpeed = (int?) comSpeed.SelectedItem;
                     break;
-                case ConnectionTypeEnum.SIP:
+                case ConnectionTypeEnum.LERS_GSM_Lite_SIP:
                     Props.Sip = (sip.EditValue as SipAccount)?.Id;
                     break;
             }

@@ -29,7 +29,7 @@ namespace ObvaTo.Forms
 
 			int top;
 
-			if (Props.Type == ConnectionTypeEnum.ConnectionAseV)
+			if (Props.Type == ConnectionTypeEnum.ASEV)
 			{
 				timeOut.Value = Props.TimeOut;
 				networkPort.Text = Props.NetworkPort.ToString();
@@ -104,7 +104,7 @@ namespace ObvaTo.Forms
 		/// </summary>
 		protected override void Update()
 		{
-			Props.Type = ConnectionTypeEnum.ConnectionAseV;
+			Props.Type = ConnectionTypeEnum.ASEV;
 			Props.Adapter = adapter.Text;
 			Props.NetworkAddress = networkAddress.Text;
 			Props.NetworkPort = ObvaTo.StringHelper.IsNullOrWhiteSpace(networkPort.Text)

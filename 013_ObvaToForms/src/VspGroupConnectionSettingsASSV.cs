@@ -118,24 +118,24 @@ namespace ObvaTo.Forms
 				}
 			}
 
-			// ASSV, ModemOrGprsAsGalleza and any unknown type all start with the modem radio.
+			// ASSV_CSD, ASSV_GPRS and any unknown type all start with the modem radio.
 			switch (Props.Type) {
-				case ConnectionTypeEnum.ASSV:
-				case ConnectionTypeEnum.ModemOrGprsAsGalleza:
+				case ConnectionTypeEnum.ASSV_CSD:
+				case ConnectionTypeEnum.ASSV_GPRS:
 				default:
 					checkModem.Checked = true;
 					break;
-				case ConnectionTypeEnum.SipAccount:
+				case ConnectionTypeEnum.ASSV_GPRS_SIP:
 					checkSipAccount.Checked = true;
 					break;
-				case ConnectionTypeEnum.WithoutCall:
+				case ConnectionTypeEnum.ASSV_GPRS_WithoutCall:
 					checkWithoutCall.Checked = true;
 					break;
 			}
 
 			// Set after the radio, because switching to CSD forces the modem radio and disables
 			// the others.
-			mode.SelectedIndex = Props.Mode == ConnectionTypeEnum.ASSV ? 1 : 0;
+			mode.SelectedIndex = Props.Mode == ConnectionTypeEnum.ASSV_CSD ? 1 : 0;
 
 			int height;
 
@@ -180,13 +180,13 @@ namespace ObvaTo.Forms
 		protected override ConnectionTypeEnum OnGetSelectedConnectionType()
 		{
 			if (checkModem.Checked && mode.SelectedIndex == 1) {
-				return ConnectionTypeEnum.ASSV;
+				return ConnectionTypeEnum.ASSV_CSD;
 			} else if (checkModem.Checked && mode.SelectedIndex == 0) {
-				return ConnectionTypeEnum.ModemOrGprsAsGalleza;
+				return ConnectionTypeEnum.ASSV_GPRS;
 			} else if (checkSipAccount.Checked) {
-				return ConnectionTypeEnum.SipAccount;
+				return ConnectionTypeEnum.ASSV_GPRS_SIP;
 			} else if (checkWithoutCall.Checked) {
-				return ConnectionTypeEnum.WithoutCall;
+				return ConnectionTypeEnum.ASSV_GPRS_WithoutCall;
 			} else {
 				return ConnectionTypeEnum.Unknown;
 			}
@@ -195,15 +195,17 @@ namespace ObvaTo.Forms
 		/// <summary>
 		/// Writes the panel back into Props. Type comes from GetConnectionType, not
 		/// OnGetSelectedConnectionType: CSD (mode index 1) always saves as ASSV, whichever radio is
-		/// checked, and no radio checked saves as WithoutCall, never Unknown.
+		/// checked, and no radio checked saves as ASSV_GPRS_WithoutCall, never Unknown.
 		/// </summary>
 		protected override void Update()
 		{
 			var type = GetConnectionType();
 			Props.Type = type;
+			// The mode the group is stored in (GroupConnectionType.Save keeps CSD by it).
+			Props.Mode = mode.SelectedIndex == 1 ? ConnectionTypeEnum.ASSV_CSD : ConnectionTypeEnum.ASSV_GPRS;
 			switch (type) {
-				case ConnectionTypeEnum.ASSV:
-				case ConnectionTypeEnum.ModemOrGprsAsGalleza:
+				case ConnectionTypeEnum.ASSV_CSD:
+				case ConnectionTypeEnum.ASSV_GPRS:
 					// The port editor can hold a serial port, a modem, a modem pool or a string
 					// placeholder; anything else clears ComPort. Port and speed are written only
 					// for the two modem types, so other types keep their earlier values.
@@ -220,7 +222,7 @@ namespace ObvaTo.Forms
 					}
 					Props.ComSpeed = (int?)comSpeed.SelectedItem;
 					break;
-				case ConnectionTypeEnum.SipAccount:
+				case ConnectionTypeEnum.ASSV_GPRS_SIP:
 					Props.Sip = (sip.EditValue as SipAccount)?.Id;
 					break;
 			}
@@ -246,13 +248,13 @@ namespace ObvaTo.Forms
 		private ConnectionTypeEnum GetConnectionType()
 		{
 			if (mode.SelectedIndex == 1) {
-				return ConnectionTypeEnum.ASSV;
+				return ConnectionTypeEnum.ASSV_CSD;
 			} else if (checkModem.Checked) {
-				return ConnectionTypeEnum.ModemOrGprsAsGalleza;
+				return ConnectionTypeEnum.ASSV_GPRS;
 			} else if (checkSipAccount.Checked) {
-				return ConnectionTypeEnum.SipAccount;
+				return ConnectionTypeEnum.ASSV_GPRS_SIP;
 			} else {
-				return ConnectionTypeEnum.WithoutCall;
+				return ConnectionTypeEnum.ASSV_GPRS_WithoutCall;
 			}
 		}
 

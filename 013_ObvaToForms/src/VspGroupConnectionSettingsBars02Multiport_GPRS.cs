@@ -78,11 +78,11 @@ namespace ObvaTo.Forms
 
       switch (Props.Type)
       {
-        case ConnectionTypeEnum.SimWithoutCall:
+        case ConnectionTypeEnum.Bars02Multiport_GPRS_WithoutCall:
           checkWithoutCall.Checked = true;
           break;
 
-        case ConnectionTypeEnum.SimSipAccount:
+        case ConnectionTypeEnum.Bars02Multiport_GPRS_SIP:
           checkSipAccount.Checked = true;
           break;
 
@@ -111,16 +111,16 @@ namespace ObvaTo.Forms
     protected override ConnectionTypeEnum OnGetSelectedConnectionType()
     {
       // Returns None when no radio is checked, whereas GetConnectionType falls back to
-      // SimWithoutCall.
-      return checkModem.Checked ? ConnectionTypeEnum.QmodemWithCall : checkSipAccount.Checked ?
-          ConnectionTypeEnum.SimSipAccount : checkWithoutCall.Checked ?
-            ConnectionTypeEnum.SimWithoutCall : ConnectionTypeEnum.None;
+      // Bars02Multiport_GPRS_WithoutCall.
+      return checkModem.Checked ? ConnectionTypeEnum.Bars02Multiport_GPRS : checkSipAccount.Checked ?
+          ConnectionTypeEnum.Bars02Multiport_GPRS_SIP : checkWithoutCall.Checked ?
+            ConnectionTypeEnum.Bars02Multiport_GPRS_WithoutCall : ConnectionTypeEnum.None;
     }
 
     private ConnectionTypeEnum GetConnectionType()
     {
-      return checkModem.Checked ? ConnectionTypeEnum.QmodemWithCall : 
-            checkSipAccount.Checked ? ConnectionTypeEnum.SimSipAccount : ConnectionTypeEnum.SimWithoutCall;
+      return checkModem.Checked ? ConnectionTypeEnum.Bars02Multiport_GPRS : 
+            checkSipAccount.Checked ? ConnectionTypeEnum.Bars02Multiport_GPRS_SIP : ConnectionTypeEnum.Bars02Multiport_GPRS_WithoutCall;
     }
 
     protected override void Update()
@@ -130,11 +130,11 @@ namespace ObvaTo.Forms
       var type = GetConnectionType();
       switch (type)
       {
-        case ConnectionTypeEnum.SimSipAccount:
+        case ConnectionTypeEnum.Bars02Multiport_GPRS_SIP:
           Props.Sip = (sip.EditValue as SipAccount)?.Id;
           break;
 
-        case ConnectionTypeEnum.QmodemWithCall:
+        case ConnectionTypeEnum.Bars02Multiport_GPRS:
           // The port editor may hold a serial port, a modem, a modem pool or a plain string; a
           // string is saved as an empty port.
           var comPortInfo = comPort.EditValue as SerialPortInfo;

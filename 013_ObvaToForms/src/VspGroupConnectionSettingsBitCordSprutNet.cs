@@ -58,11 +58,11 @@ namespace ObvaTo.Forms
 
             // TYPE
             ConnectionTypeEnum type = Props.Type;
-            // Every type except Gsm is shown as a modem call, including None. Both checks share
+            // Every type except the one without a call is shown as a modem call, including None. Both checks share
             // radio group 0, so checking one clears the other.
             switch (type)
             {
-                case ConnectionTypeEnum.GSM:
+                case ConnectionTypeEnum.BitCordSprutNet_GPRS_WithoutCall:
                     // The shared radio group means this also unchecks the modem option and fires
                     // checkModem_CheckedChanged.
                     checkWithoutCall.Checked = true;
@@ -85,22 +85,22 @@ namespace ObvaTo.Forms
         }
 
         /// <summary>
-        /// This returns None when neither option is checked. GetConnectionType falls back to Gsm in
+        /// This returns None when neither option is checked. GetConnectionType falls back to the type without a call in
         /// that case, so the reported type and the saved type can differ.
         /// </summary>
         protected override ConnectionTypeEnum OnGetSelectedConnectionType()
         {
-            if (checkModem.Checked) return ConnectionTypeEnum.Modem;
-            if (checkWithoutCall.Checked) return ConnectionTypeEnum.GSM;
+            if (checkModem.Checked) return ConnectionTypeEnum.BitCordSprutNet_Modem;
+            if (checkWithoutCall.Checked) return ConnectionTypeEnum.BitCordSprutNet_GPRS_WithoutCall;
             return ConnectionTypeEnum.None;
         }
         
         private ConnectionTypeEnum GetConnectionType()
         {
-            // Only Modem or Gsm can come out of here. The port block in Update therefore always
+            // Only the modem type or the one without a call can come out of here. The port block in Update therefore always
             // runs.
-            if(checkModem.Checked) return ConnectionTypeEnum.Modem;
-            return ConnectionTypeEnum.GSM;
+            if(checkModem.Checked) return ConnectionTypeEnum.BitCordSprutNet_Modem;
+            return ConnectionTypeEnum.BitCordSprutNet_GPRS_WithoutCall;
         }
 
         protected override void Update()
@@ -108,7 +108,7 @@ namespace ObvaTo.Forms
             ConnectionTypeEnum type = GetConnectionType();
 
             // COM PORT
-            if (type == ConnectionTypeEnum.GSM || type == ConnectionTypeEnum.Modem)
+            if (type == ConnectionTypeEnum.BitCordSprutNet_GPRS_WithoutCall || type == ConnectionTypeEnum.BitCordSprutNet_Modem)
             {
                 if (modemPortEdit.EditValue is SerialPortInfo port)
                 {

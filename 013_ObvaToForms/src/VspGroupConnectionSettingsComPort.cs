@@ -52,7 +52,7 @@ namespace ObvaTo.Forms
             this.checkRS485.Enabled = this.checkRS.Checked;
             // The Ethernet option stays enabled unless the archive-reader option is on and the
             // network type is not an archive-reader type.
-            this.checkRSNet.Enabled = !GroupConnectionControl.GroupConnectionTypeService.Options.MustBeInArchiveReader || ConnectionTypeHelper.IsArchiveReaderType(ConnectionTypeEnum.Network);
+            this.checkRSNet.Enabled = !GroupConnectionControl.GroupConnectionTypeService.Options.MustBeInArchiveReader || ConnectionTypeHelper.IsArchiveReaderType(ConnectionTypeEnum.ComPort_RSEthernet);
             this.networkAddress.Enabled = this.checkRSNet.Enabled && checkRSNet.Checked;
             this.networkPort.Enabled = this.checkRSNet.Enabled && checkRSNet.Checked;
             this.networkProtocol.Enabled = this.checkRSNet.Enabled && checkRSNet.Checked;
@@ -68,12 +68,12 @@ namespace ObvaTo.Forms
             if (!this.checkRSNet.Checked)
             {
                 if (!this.checkRS485.Checked)
-                    return ConnectionTypeEnum.RS232;
+                    return ConnectionTypeEnum.ComPort_RS232;
                 else
-                    return ConnectionTypeEnum.RS485;
+                    return ConnectionTypeEnum.ComPort_RS485;
             }
             else
-                return ConnectionTypeEnum.Network;
+                return ConnectionTypeEnum.ComPort_RSEthernet;
         }
 
         protected override void OnLoadData()
@@ -83,7 +83,7 @@ namespace ObvaTo.Forms
             this.UpdateSerialPorts(this.comPort);
             base.UpdateSerialPortSpeeds2(this.comSpeed, GroupConnectionControl.GroupConnectionTypeService.Options.HasAutoSpeed, null);
 
-            if (Props.Type == ConnectionTypeEnum.Network)
+            if (Props.Type == ConnectionTypeEnum.ComPort_RSEthernet)
             {
                 this.checkRSNet.Checked = true;
                 this.networkAddress.Text = Props.NetworkAddress;
@@ -92,7 +92,7 @@ namespace ObvaTo.Forms
             else
             {
                 this.checkRS.Checked = true;
-                if (Props.Type == ConnectionTypeEnum.RS485)
+                if (Props.Type == ConnectionTypeEnum.ComPort_RS485)
                     this.checkRS485.Checked = true;
                 if (Props.ComSpeed != null)
                 {
@@ -104,7 +104,7 @@ namespace ObvaTo.Forms
 
             // A saved timeout is kept only for these connection types; any other saved type starts
             // at 3 seconds, which lies within the spinner's range of 1 to 1000.
-            if (Props.Type == ConnectionTypeEnum.RS232 || Props.Type == ConnectionTypeEnum.RS485 || Props.Type == ConnectionTypeEnum.Network || Props.Type == ConnectionTypeEnum.Modem || Props.Type == ConnectionTypeEnum.Udp)
+            if (Props.Type == ConnectionTypeEnum.ComPort_RS232 || Props.Type == ConnectionTypeEnum.ComPort_RS485 || Props.Type == ConnectionTypeEnum.ComPort_RSEthernet || Props.Type == ConnectionTypeEnum.Modem || Props.Type == ConnectionTypeEnum.Udp)
                 this.timeOut.Value = Props.TimeOut;
             else
                 this.timeOut.Value = 3;
@@ -146,14 +146,14 @@ namespace ObvaTo.Forms
         {
             if (checkRS.Checked)
             {
-                Props.Type = (checkRS485.Checked ? ConnectionTypeEnum.RS485 : ConnectionTypeEnum.RS232);
+                Props.Type = (checkRS485.Checked ? ConnectionTypeEnum.ComPort_RS485 : ConnectionTypeEnum.ComPort_RS232);
                 // When no port is selected, the saved port becomes null.
                 Props.ComPort = (this.comPort.SelectedIndex != -1 ? new Port { Type = PortType.Com, Name = this.comPort.SelectedItem.ToString() } : null);
                 Props.ComSpeed = (comSpeed.SelectedItem != null ? (int?)((ImageComboBoxItem)comSpeed.SelectedItem).Value : null);
             }
             else
             {               
-                Props.Type = ConnectionTypeEnum.Network;
+                Props.Type = ConnectionTypeEnum.ComPort_RSEthernet;
                 Props.NetworkAddress = this.networkAddress.Text;
                 // An empty or blank port box saves null. The mask limits typed text to 1 through
                 // 65535, so the parse does not overflow.

@@ -35,7 +35,7 @@ namespace ObvaTo.Forms
 
         protected override void Update()
         {
-            Props.Type = ConnectionTypeEnum.Ebyte;
+            Props.Type = ConnectionTypeEnum.Ebyte_GPRS_WithoutCall;
             Props.Adapter = adapter.Text;
             Props.TimeOut = (int)timeOut.Value;
             // Blank or whitespace input is stored as null, not as an empty string.

@@ -36,7 +36,7 @@ namespace ObvaTo.Forms
 
         protected override void Update()
         {
-            Props.Type = Data.ConnectionTypeEnum.ELDIS_GPRS;
+            Props.Type = Data.ConnectionTypeEnum.Eldis210x_GPRS;
             Props.Adapter = adapter.Text;
             Props.TimeOut = (int)timeOut.Value;
             // Blank or whitespace-only input is stored as null, not as an empty string.

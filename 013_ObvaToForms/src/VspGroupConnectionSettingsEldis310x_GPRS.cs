@@ -51,7 +51,7 @@ namespace ObvaTo.Forms
         protected override void Update()
         {
             // Saving always sets the type to GPRS, whatever type was loaded.
-            Props.Type = ConnectionTypeEnum.GPRS;
+            Props.Type = ConnectionTypeEnum.Eldis310x_GPRS;
             Props.Adapter = adapter.Text;
 
             Props.TimeOut = (int)timeOut.Value;

@@ -87,14 +87,14 @@ namespace ObvaTo.Forms
             switch (Props.Type) {
                 // An unknown or missing type falls back to the modem option, the same default as
                 // in the designer.
-                case ConnectionTypeEnum.SpDefSocketPhoneModem:
+                case ConnectionTypeEnum.GPRS_WithoutIdentifications:
                 default:
                     checkModem.Checked = true;
                     break;
-                case ConnectionTypeEnum.SpDefSocketPhoneSip: 
+                case ConnectionTypeEnum.GPRS_WithoutIdentifications_SIP: 
                     checkSipAccount.Checked = true;
                     break;
-                case ConnectionTypeEnum.SpDefSocketPhoneVoid: 
+                case ConnectionTypeEnum.GPRS_WithoutIdentifications_WithoutCall: 
                     checkWithoutCall.Checked = true;
                     break;
             }
@@ -119,9 +119,9 @@ namespace ObvaTo.Forms
         /// </summary>
         protected override ConnectionTypeEnum OnGetSelectedConnectionType()
         {
-            if (checkModem.Checked) return ConnectionTypeEnum.SpDefSocketPhoneModem;
-            else if (checkSipAccount.Checked) return ConnectionTypeEnum.SpDefSocketPhoneSip;
-            else if (checkWithoutCall.Checked) return ConnectionTypeEnum.SpDefSocketPhoneVoid;
+            if (checkModem.Checked) return ConnectionTypeEnum.GPRS_WithoutIdentifications;
+            else if (checkSipAccount.Checked) return ConnectionTypeEnum.GPRS_WithoutIdentifications_SIP;
+            else if (checkWithoutCall.Checked) return ConnectionTypeEnum.GPRS_WithoutIdentifications_WithoutCall;
             else return ConnectionTypeEnum.None;
         }
 
@@ -130,9 +130,9 @@ namespace ObvaTo.Forms
         /// </summary>
         private ConnectionTypeEnum GetConnectionType()
         {
-            if (checkModem.Checked) return ConnectionTypeEnum.SpDefSocketPhoneModem;
-            else if (checkSipAccount.Checked) return ConnectionTypeEnum.SpDefSocketPhoneSip;
-            else return ConnectionTypeEnum.SpDefSocketPhoneVoid;
+            if (checkModem.Checked) return ConnectionTypeEnum.GPRS_WithoutIdentifications;
+            else if (checkSipAccount.Checked) return ConnectionTypeEnum.GPRS_WithoutIdentifications_SIP;
+            else return ConnectionTypeEnum.GPRS_WithoutIdentifications_WithoutCall;
         }
 
         /// <summary>
@@ -163,13 +163,13 @@ namespace ObvaTo.Forms
             {
                 // For VoIP only the account Id is stored; the modem port and speed keep their old
                 // values.
-                case ConnectionTypeEnum.SpDefSocketPhoneSip:
+                case ConnectionTypeEnum.GPRS_WithoutIdentifications_SIP:
                     {
                         // SIP-аккаунт
                         Props.Sip = (sip.EditValue as SipAccount)?.Id;
                     }
                     break;
-                case ConnectionTypeEnum.SpDefSocketPhoneModem:
+                case ConnectionTypeEnum.GPRS_WithoutIdentifications:
                     {
                         // Порт опроса
                         switch (comPort.EditValue)

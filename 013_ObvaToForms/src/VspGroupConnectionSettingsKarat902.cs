@@ -58,11 +58,11 @@ namespace ObvaTo.Forms
 
             switch (Props.Type)
             {
-                case ConnectionTypeEnum.Direct:
+                case ConnectionTypeEnum.Karat902_WithoutCall:
                     checkWithoutCall.Checked = true;
                     break;
 
-                case ConnectionTypeEnum.SipAccount:
+                case ConnectionTypeEnum.Karat902_SIP:
                     checkSipAccount.Checked = true;
                     break;
 
@@ -84,14 +84,14 @@ namespace ObvaTo.Forms
 
         /// <summary>
         /// Returns the enum default when no radio is checked, whereas GetConnectionType below falls
-        /// back to Direct.
+        /// back to Karat902_WithoutCall.
         /// </summary>
         protected override ConnectionTypeEnum OnGetSelectedConnectionType() =>
-            checkModem.Checked ? ConnectionTypeEnum.Modem : checkSipAccount.Checked ? ConnectionTypeEnum.SipAccount :
-            checkWithoutCall.Checked ? ConnectionTypeEnum.Direct : default(ConnectionTypeEnum);
+            checkModem.Checked ? ConnectionTypeEnum.Karat902 : checkSipAccount.Checked ? ConnectionTypeEnum.Karat902_SIP :
+            checkWithoutCall.Checked ? ConnectionTypeEnum.Karat902_WithoutCall : default(ConnectionTypeEnum);
 
-        private ConnectionTypeEnum GetConnectionType() => checkModem.Checked ? ConnectionTypeEnum.Modem :
-            checkSipAccount.Checked ? ConnectionTypeEnum.SipAccount : ConnectionTypeEnum.Direct;
+        private ConnectionTypeEnum GetConnectionType() => checkModem.Checked ? ConnectionTypeEnum.Karat902 :
+            checkSipAccount.Checked ? ConnectionTypeEnum.Karat902_SIP : ConnectionTypeEnum.Karat902_WithoutCall;
 
         private void check_CheckedChanged(object sender, EventArgs e)
         {
@@ -110,11 +110,11 @@ namespace ObvaTo.Forms
             var connectionType = GetConnectionType();
             switch (connectionType)
             {
-                case ConnectionTypeEnum.SipAccount:
+                case ConnectionTypeEnum.Karat902_SIP:
                     Props.Sip = (sip.EditValue as SipAccount)?.Id;
                     break;
 
-                case ConnectionTypeEnum.Modem:
+                case ConnectionTypeEnum.Karat902:
                 {
                     switch (comPort.EditValue)
                     {

@@ -84,16 +84,16 @@ namespace ObvaTo.Forms
 
             switch (Props.Type)
             {
-                case ConnectionTypeEnum.WithoutCall:
+                case ConnectionTypeEnum.LERS_GSM_Plus_WithoutCall:
                     checkWithoutCall.Checked = true;
                     break;
-                case ConnectionTypeEnum.SIP:
+                case ConnectionTypeEnum.LERS_GSM_Plus_SIP:
                     checkSipAccount.Checked = true;
                     break;
-                case ConnectionTypeEnum.Sms:
+                case ConnectionTypeEnum.LERS_GSM_Plus_SMS:
                     checkSms.Checked = true;
                     break;
-                case ConnectionTypeEnum.Modem:
+                case ConnectionTypeEnum.LERS_GSM_Plus:
                 default:
                     checkModem.Checked = true;
                     break;
@@ -113,14 +113,14 @@ namespace ObvaTo.Forms
 
         /// <summary>
         /// When no option is checked, this returns Unknown. GetConnectionType below falls back to
-        /// WithoutCall instead.
+        /// LERS_GSM_Plus_WithoutCall instead.
         /// </summary>
         protected override ConnectionTypeEnum OnGetSelectedConnectionType()
         {
-            if (checkModem.Checked) return ConnectionTypeEnum.Modem;
-            if (checkSipAccount.Checked) return ConnectionTypeEnum.SIP;
-            if (checkWithoutCall.Checked) return ConnectionTypeEnum.WithoutCall;
-            if (checkSms.Checked) return ConnectionTypeEnum.Sms;
+            if (checkModem.Checked) return ConnectionTypeEnum.LERS_GSM_Plus;
+            if (checkSipAccount.Checked) return ConnectionTypeEnum.LERS_GSM_Plus_SIP;
+            if (checkWithoutCall.Checked) return ConnectionTypeEnum.LERS_GSM_Plus_WithoutCall;
+            if (checkSms.Checked) return ConnectionTypeEnum.LERS_GSM_Plus_SMS;
 
             return ConnectionTypeEnum.Unknown;
         }
@@ -128,13 +128,13 @@ namespace ObvaTo.Forms
         private ConnectionTypeEnum GetConnectionType()
         {
             if (checkModem.Checked)
-                return ConnectionTypeEnum.Modem;
+                return ConnectionTypeEnum.LERS_GSM_Plus;
             if (checkSipAccount.Checked)
-                return ConnectionTypeEnum.SIP;
+                return ConnectionTypeEnum.LERS_GSM_Plus_SIP;
             if (checkSms.Checked)
-                return ConnectionTypeEnum.Sms;
+                return ConnectionTypeEnum.LERS_GSM_Plus_SMS;
 
-            return ConnectionTypeEnum.WithoutCall;
+            return ConnectionTypeEnum.LERS_GSM_Plus_WithoutCall;
         }
 
         /// <summary>
@@ -147,11 +147,11 @@ namespace ObvaTo.Forms
 
             switch (connectionType)
             {
-                case ConnectionTypeEnum.SIP:
+                case ConnectionTypeEnum.LERS_GSM_Plus_SIP:
                     Props.Sip = (sip.EditValue as SipAccount)?.Id;
                     break;
-                case ConnectionTypeEnum.Modem:
-                case ConnectionTypeEnum.Sms:
+                case ConnectionTypeEnum.LERS_GSM_Plus:
+                case ConnectionTypeEnum.LERS_GSM_Plus_SMS:
                     // The editor value's runtime type decides the port kind. A plain string means
                     // an Ethernet port, and any other value clears the port.
                     switch (comPort.EditValue)

@@ -34,7 +34,7 @@ namespace ObvaTo.Forms {
             CreateModemPortsControl(comPort);
             UpdateSerialPorts(comPort);
             UpdateSerialPortSpeeds(comSpeed, Props.ComSpeed);
-            checkASEV.Checked = Props.Type == ConnectionTypeEnum.ASEV;
+            checkASEV.Checked = Props.Type == ConnectionTypeEnum.Modem_ASEV;
 
             // Set before Text so the loaded phone number is held to the 30-character limit.
             phone.Properties.MaxLength = 30;
@@ -51,15 +51,15 @@ namespace ObvaTo.Forms {
         }
 
         protected override ConnectionTypeEnum OnGetSelectedConnectionType() {
-            return checkASEV.Checked ? ConnectionTypeEnum.ASEV : ConnectionTypeEnum.ModemModbus;
+            return checkASEV.Checked ? ConnectionTypeEnum.Modem_ASEV : ConnectionTypeEnum.Modem;
         }
 
         /// <summary>
         /// Writes the editors back to Props; the adapter checkbox alone decides between ASEV and
-        /// ModemModbus.
+        /// Modem.
         /// </summary>
         protected override void Update() {
-            Props.Type = checkASEV.Checked ? ConnectionTypeEnum.ASEV : ConnectionTypeEnum.ModemModbus;
+            Props.Type = checkASEV.Checked ? ConnectionTypeEnum.Modem_ASEV : ConnectionTypeEnum.Modem;
             Props.RxDelay = DbGroupConnection.Default_RxDelay;
             // The speed is saved as null when no speed item is selected.
             Props.ComSpeed = (int?)comSpeed.SelectedItem;
@@ -98,7 +98,7 @@ namespace ObvaTo.Forms {
         }
 
         private void checkASEV_CheckedChanged(object sender, EventArgs e) {
-            // Lets the base class react to the switch between ASEV and ModemModbus.
+            // Lets the base class react to the switch between Modem_ASEV and Modem.
             UpdateSelectedConnectionType();
         }
 

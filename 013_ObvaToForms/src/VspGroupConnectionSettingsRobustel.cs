@@ -92,11 +92,11 @@ namespace ObvaTo.Forms
             // Тип соединения
             switch (Props.Type)
             {
-                case ConnectionTypeEnum.RobustelSpectrRtuWithoutCall:
+                case ConnectionTypeEnum.Robustel_GPRS_WithoutCall:
                     checkWithoutCall.Checked = true;
                     break;
 
-                case ConnectionTypeEnum.RobustelSpectrRtuSip:
+                case ConnectionTypeEnum.Robustel_GPRS_SIP:
                     checkSipAccount.Checked = true;
                     break;
 
@@ -131,18 +131,18 @@ namespace ObvaTo.Forms
         {
             if (checkModem.Checked)
             {
-                return ConnectionTypeEnum.RobustelSpectrRtuModem;
+                return ConnectionTypeEnum.Robustel_GPRS;
             }
 
             if (checkSipAccount.Checked)
             {
-                return ConnectionTypeEnum.RobustelSpectrRtuSip;
+                return ConnectionTypeEnum.Robustel_GPRS_SIP;
             }
 
             // With none of the three radio buttons checked, the enum's default value is returned,
             // not one of the three Robustel types.
             return checkWithoutCall.Checked
-                ? ConnectionTypeEnum.RobustelSpectrRtuWithoutCall
+                ? ConnectionTypeEnum.Robustel_GPRS_WithoutCall
                 : default(ConnectionTypeEnum);
         }
 
@@ -153,14 +153,14 @@ namespace ObvaTo.Forms
         {
             if (checkModem.Checked)
             {
-                return ConnectionTypeEnum.RobustelSpectrRtuModem;
+                return ConnectionTypeEnum.Robustel_GPRS;
             }
 
-            // Unlike OnGetSelectedConnectionType, this falls back to WithoutCall when neither
+            // Unlike OnGetSelectedConnectionType, this falls back to Robustel_GPRS_WithoutCall when neither
             // modem nor SIP is checked, so Update always stores one of the three Robustel types.
             return checkSipAccount.Checked
-                ? ConnectionTypeEnum.RobustelSpectrRtuSip
-                : ConnectionTypeEnum.RobustelSpectrRtuWithoutCall;
+                ? ConnectionTypeEnum.Robustel_GPRS_SIP
+                : ConnectionTypeEnum.Robustel_GPRS_WithoutCall;
         }
 
         /// <summary>
@@ -183,7 +183,7 @@ namespace ObvaTo.Forms
             // inactive types keep their previous values in Props.
             switch (GetConnectionType())
             {
-                case ConnectionTypeEnum.RobustelSpectrRtuModem:
+                case ConnectionTypeEnum.Robustel_GPRS:
                     // The value's runtime type decides the port type. A plain string stands for
                     // TCP, and its text is not used; the name comes from the enum description. Any
                     // other value, including null, clears the port.
@@ -232,7 +232,7 @@ namespace ObvaTo.Forms
                     Props.ComSpeed = (int?) comSpeed.SelectedItem;
                     break;
 
-                case ConnectionTypeEnum.RobustelSpectrRtuSip:
+                case ConnectionTypeEnum.Robustel_GPRS_SIP:
                     // A missing or non-SipAccount selection stores null as the SIP id.
                     Props.Sip = (sip.EditValue as SipAccount)?.Id;
                     break;

@@ -81,10 +81,10 @@ namespace ObvaTo.Forms
 			default:
 				checkModem.Checked = true;
 				break;
-			case ObvaTo.Data.ConnectionTypeEnum.TS_Voip:
+			case ObvaTo.Data.ConnectionTypeEnum.TELEOFIS_WRX_SIP:
 				checkSipAccount.Checked = true;
 				break;
-			case ObvaTo.Data.ConnectionTypeEnum.TS_WithoutCall:
+			case ObvaTo.Data.ConnectionTypeEnum.TELEOFIS_WRX_WithoutCall:
 				checkWithoutCall.Checked = true;
 				break;
 			}
@@ -105,11 +105,11 @@ namespace ObvaTo.Forms
 		protected override ConnectionTypeEnum OnGetSelectedConnectionType()
 		{
 			if(checkModem.Checked)
-				return ConnectionTypeEnum.TS_Modem;
+				return ConnectionTypeEnum.TELEOFIS_WRX;
 			if(checkSipAccount.Checked)
-				return ConnectionTypeEnum.TS_Voip;
+				return ConnectionTypeEnum.TELEOFIS_WRX_SIP;
 			if(checkWithoutCall.Checked)
-				return ConnectionTypeEnum.TS_WithoutCall;
+				return ConnectionTypeEnum.TELEOFIS_WRX_WithoutCall;
 			return ConnectionTypeEnum.Undefined;
 		}
 
@@ -119,9 +119,9 @@ namespace ObvaTo.Forms
 		/// <returns>Тип соединения.</returns>
 		private ConnectionTypeEnum GetConnectionType()
 		{
-			if(checkModem.Checked) return ConnectionTypeEnum.TS_Modem;
-			if(checkSipAccount.Checked) return ConnectionTypeEnum.TS_Voip;
-			return ConnectionTypeEnum.TS_WithoutCall;
+			if(checkModem.Checked) return ConnectionTypeEnum.TELEOFIS_WRX;
+			if(checkSipAccount.Checked) return ConnectionTypeEnum.TELEOFIS_WRX_SIP;
+			return ConnectionTypeEnum.TELEOFIS_WRX_WithoutCall;
 		}
 
 		private void check_CheckedChanged(object sender, EventArgs e)
@@ -142,10 +142,10 @@ namespace ObvaTo.Forms
 			ConnectionTypeEnum connectionType = GetConnectionType();
 			switch(connectionType)
 			{
-			case ConnectionTypeEnum.TS_Voip:
+			case ConnectionTypeEnum.TELEOFIS_WRX_SIP:
 				Props.Sip = (sip.EditValue as SipAccount)?.Id;
 				break;
-			case ConnectionTypeEnum.TS_Modem:
+			case ConnectionTypeEnum.TELEOFIS_WRX:
 				// Последовательный порт.
 				SerialPortInfo portInfo = comPort.EditValue as SerialPortInfo;
 				// The port editor holds a serial port, a modem, a modem pool or a string. They are

@@ -74,16 +74,16 @@ namespace ObvaTo.Forms
 
       switch (Props.Type)
       {
-        case ConnectionTypeEnum.Modem:
+        case ConnectionTypeEnum.IRZ_ATM:
         default:
           checkModem.Checked = true;
           break;
 
-        case ConnectionTypeEnum.SIP:
+        case ConnectionTypeEnum.IRZ_ATM_SIP:
           checkSipAccount.Checked = true;
           break;
 
-        case ConnectionTypeEnum.WithoutCall:
+        case ConnectionTypeEnum.IRZ_ATM_WithoutCall:
           checkWithoutCall.Checked = true;
           break;
       }
@@ -110,7 +110,7 @@ namespace ObvaTo.Forms
     protected override ConnectionTypeEnum OnGetSelectedConnectionType()
     {
       // Returns None when no radio is checked, unlike GetConnectionType, which falls back to
-      // WithoutCall.
+      // IRZ_ATM_WithoutCall.
       if (!checkModem.Checked)
       {
         if (!checkSipAccount.Checked)
@@ -121,17 +121,17 @@ namespace ObvaTo.Forms
           }
           else
           {
-            return ConnectionTypeEnum.WithoutCall;
+            return ConnectionTypeEnum.IRZ_ATM_WithoutCall;
           }
         }
         else
         {
-          return ConnectionTypeEnum.SIP;
+          return ConnectionTypeEnum.IRZ_ATM_SIP;
         }
       }
       else
       {
-        return ConnectionTypeEnum.Modem;
+        return ConnectionTypeEnum.IRZ_ATM;
       }
     }
 
@@ -140,15 +140,15 @@ namespace ObvaTo.Forms
     {
       if (checkModem.Checked)
       {
-        return ConnectionTypeEnum.Modem;
+        return ConnectionTypeEnum.IRZ_ATM;
       }
       else if (checkSipAccount.Checked)
       {
-        return ConnectionTypeEnum.SIP;
+        return ConnectionTypeEnum.IRZ_ATM_SIP;
       }
       else
       {
-        return ConnectionTypeEnum.WithoutCall;
+        return ConnectionTypeEnum.IRZ_ATM_WithoutCall;
       }
     }
 
@@ -174,12 +174,12 @@ namespace ObvaTo.Forms
       // keep their earlier stored values.
       switch (type)
       {
-      case ConnectionTypeEnum.SIP:
+      case ConnectionTypeEnum.IRZ_ATM_SIP:
         Props.Sip = (sip.EditValue as SipAccount)?.Id;
 
         break;
         
-      case ConnectionTypeEnum.Modem:
+      case ConnectionTypeEnum.IRZ_ATM:
         if (comPort.EditValue is SerialPortInfo)
         {
           Props.ComPort = new Port
