@@ -250,7 +250,7 @@ namespace ObvaTo.Forms
                 {
                     throw new UserException("Не удалось определить модель прибора.");
                 }
-                if (!equipType.GetAllowPollData().HasFlag(PollDataTypeEnum.Customizing))
+                if (!equipType.GetAllowPollData().HasFlag(PollDataTypeEnum.EquipCustomizing))
                 {
                     throw new UserException("Модель прибора не поддерживает сбор настроечных параметров.");
                 }
@@ -320,7 +320,7 @@ namespace ObvaTo.Forms
                 }
 
                 var rows = ObvaTo.Data.PollDataCurrentStatistic.LoadCurrentRows(
-                        sessionData.SessionSpData, dbEquip, PollDataTypeEnum.Customizing, null, timeStart, timeEnd, true);
+                        sessionData.SessionSpData, dbEquip, PollDataTypeEnum.EquipCustomizing, null, timeStart, timeEnd, true);
                 if (rows.Length == 0) throw new UserException("Нет данных за указанный период");
                 // Readings are grouped by the timestamp limited by LimitAsCurrentTS, so each
                 // master row stands for one reading time and holds every parameter read at it.

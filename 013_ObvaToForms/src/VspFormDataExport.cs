@@ -31,7 +31,7 @@ namespace ObvaTo.Forms
             work.Client = VspClient.Default;
             work.Options.Data = 
                 PollDataTypeEnum.Profile | PollDataTypeEnum.MTU | 
-                PollDataTypeEnum.Event | PollDataTypeEnum.PQF | PollDataTypeEnum.PWRQ;
+                PollDataTypeEnum.EquipEvents | PollDataTypeEnum.PQF | PollDataTypeEnum.PWRQ;
         }
 
         protected override void Dispose(bool disposing)

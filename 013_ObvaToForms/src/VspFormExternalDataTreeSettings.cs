@@ -66,15 +66,15 @@ namespace ObvaTo.Forms {
 
             // Each box is set from its own flag; a flag with no checkbox is lost when OK rebuilds
             // Data.
-            this.checkPollDataHour.Checked = this.externalWork.Options.Data.HasFlag(PollDataTypeEnum.Hour);
-            this.checkPollDataDay.Checked = this.externalWork.Options.Data.HasFlag(PollDataTypeEnum.Day);
-            this.checkPollDataMonth.Checked = this.externalWork.Options.Data.HasFlag(PollDataTypeEnum.Month);
+            this.checkPollDataHour.Checked = this.externalWork.Options.Data.HasFlag(PollDataTypeEnum.ArchiveHour);
+            this.checkPollDataDay.Checked = this.externalWork.Options.Data.HasFlag(PollDataTypeEnum.ArchiveDay);
+            this.checkPollDataMonth.Checked = this.externalWork.Options.Data.HasFlag(PollDataTypeEnum.ArchiveMonth);
             this.checkPollDataSetParams.Checked = this.externalWork.Options.Data.HasFlag(PollDataTypeEnum.DeviceSetParamsLogged);
             this.checkPollDataEquipEvents.Checked = this.externalWork.Options.Data.HasFlag(PollDataTypeEnum.DeviceEvents);
             this.checkPollDataEquipCustomizing.Checked = this.externalWork.Options.Data.HasFlag(PollDataTypeEnum.DeviceCustomParams);
             this.checkPollDataSetDataColdWater.Checked = this.externalWork.Options.Data.HasFlag(PollDataTypeEnum.DeviceSetParamsChCurrent);
             this.checkPollDataColdWater.Checked = this.externalWork.Options.Data.HasFlag(PollDataTypeEnum.DeviceSetChCurrent);
-            this.checkPollDataEquipDatabaseParams.Checked = this.externalWork.Options.Data.HasFlag(PollDataTypeEnum.DatabaseParams);
+            this.checkPollDataEquipDatabaseParams.Checked = this.externalWork.Options.Data.HasFlag(PollDataTypeEnum.EquipDatabaseParams);
 
             // A null TimeDepth stands for "all time". Any other value selects the custom period,
             // either as a depth in days or as a start/end interval.
@@ -255,13 +255,13 @@ namespace ObvaTo.Forms {
         private PollDataTypeEnum GetSelectedPollDataType() {
             PollDataTypeEnum dataSelection = PollDataTypeEnum.None;
             if (this.checkPollDataMonth.Enabled && this.checkPollDataMonth.Checked) {
-                dataSelection |= PollDataTypeEnum.Month;
+                dataSelection |= PollDataTypeEnum.ArchiveMonth;
             }
             if (this.checkPollDataDay.Enabled && this.checkPollDataDay.Checked) {
-                dataSelection |= PollDataTypeEnum.Day;
+                dataSelection |= PollDataTypeEnum.ArchiveDay;
             }
             if (this.checkPollDataHour.Enabled && this.checkPollDataHour.Checked) {
-                dataSelection |= PollDataTypeEnum.Hour;
+                dataSelection |= PollDataTypeEnum.ArchiveHour;
             }
 
             if (this.checkPollDataSetParams.Enabled && this.checkPollDataSetParams.Checked) {
@@ -280,7 +280,7 @@ namespace ObvaTo.Forms {
                 dataSelection |= PollDataTypeEnum.DeviceSetChCurrent;
             }
             if (this.checkPollDataEquipDatabaseParams.Enabled && this.checkPollDataEquipDatabaseParams.Checked) {
-                dataSelection |= PollDataTypeEnum.DatabaseParams;
+                dataSelection |= PollDataTypeEnum.EquipDatabaseParams;
             }
             return dataSelection;
         }

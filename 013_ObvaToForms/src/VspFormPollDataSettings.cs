@@ -93,19 +93,19 @@ namespace ObvaTo.Forms
 
                 // Defaults mirror the flags contained in MedianaArchive, so changing that combined
                 // value changes which boxes start checked here.
-                checkPollDataReadMonth.Checked = PollDataTypeEnum.MedianaArchive.HasFlag(PollDataTypeEnum.ArchiveMedianaMonth);
-                checkPollDataReadDay.Checked = PollDataTypeEnum.MedianaArchive.HasFlag(PollDataTypeEnum.ArchiveMedianaDay);
-                checkPollDataReadHour.Checked = PollDataTypeEnum.MedianaArchive.HasFlag(PollDataTypeEnum.ArchiveMedianaHour);
-                checkPollDataSetParams.Checked = PollDataTypeEnum.MedianaArchive.HasFlag(PollDataTypeEnum.EquipClock);
+                checkPollDataReadMonth.Checked = PollDataTypeEnum.MedianaArchive.HasFlag(PollDataTypeEnum.ArchiveMonth);
+                checkPollDataReadDay.Checked = PollDataTypeEnum.MedianaArchive.HasFlag(PollDataTypeEnum.ArchiveDay);
+                checkPollDataReadHour.Checked = PollDataTypeEnum.MedianaArchive.HasFlag(PollDataTypeEnum.ArchiveHour);
+                checkPollDataSetParams.Checked = PollDataTypeEnum.MedianaArchive.HasFlag(PollDataTypeEnum.SetParams);
                 checkPollDataEquipEvents.Checked = PollDataTypeEnum.MedianaArchive.HasFlag(PollDataTypeEnum.EquipEvents);
-                checkPollDataEquipCustomizing.Checked = PollDataTypeEnum.MedianaArchive.HasFlag(PollDataTypeEnum.EquipSettings);
-                checkPollDataColdWater.Checked = PollDataTypeEnum.MedianaArchive.HasFlag(PollDataTypeEnum.EquipColdWater);
-                checkPollDataSetDataColdWater.Checked = PollDataTypeEnum.MedianaArchive.HasFlag(PollDataTypeEnum.SendingColdWaterData);
-                checkPollDataEquipDatabaseParams.Checked = PollDataTypeEnum.MedianaArchive.HasFlag(PollDataTypeEnum.EquipDbParams);
+                checkPollDataEquipCustomizing.Checked = PollDataTypeEnum.MedianaArchive.HasFlag(PollDataTypeEnum.EquipCustomizing);
+                checkPollDataColdWater.Checked = PollDataTypeEnum.MedianaArchive.HasFlag(PollDataTypeEnum.ColdWater);
+                checkPollDataSetDataColdWater.Checked = PollDataTypeEnum.MedianaArchive.HasFlag(PollDataTypeEnum.SetDataColdWater);
+                checkPollDataEquipDatabaseParams.Checked = PollDataTypeEnum.MedianaArchive.HasFlag(PollDataTypeEnum.EquipDatabaseParams);
 
                 if(timeSyncOptionEnabled)
                 {
-                    checkEnableTimeSync.Checked = PollDataTypeEnum.MedianaArchive.HasFlag(PollDataTypeEnum.ClockSynchronization);
+                    checkEnableTimeSync.Checked = PollDataTypeEnum.MedianaArchive.HasFlag(PollDataTypeEnum.TimeSync);
                 }
             }
             else
@@ -138,19 +138,19 @@ namespace ObvaTo.Forms
                     comboPollDataDepthType.SelectedIndex = 1;
                 }
 
-                checkPollDataReadMonth.Checked = pollDataRequestTask.Data.HasFlag(PollDataTypeEnum.ArchiveMedianaMonth);
-                checkPollDataReadDay.Checked = pollDataRequestTask.Data.HasFlag(PollDataTypeEnum.ArchiveMedianaDay);
-                checkPollDataReadHour.Checked = pollDataRequestTask.Data.HasFlag(PollDataTypeEnum.ArchiveMedianaHour);
-                checkPollDataSetParams.Checked = pollDataRequestTask.Data.HasFlag(PollDataTypeEnum.EquipClock);
+                checkPollDataReadMonth.Checked = pollDataRequestTask.Data.HasFlag(PollDataTypeEnum.ArchiveMonth);
+                checkPollDataReadDay.Checked = pollDataRequestTask.Data.HasFlag(PollDataTypeEnum.ArchiveDay);
+                checkPollDataReadHour.Checked = pollDataRequestTask.Data.HasFlag(PollDataTypeEnum.ArchiveHour);
+                checkPollDataSetParams.Checked = pollDataRequestTask.Data.HasFlag(PollDataTypeEnum.SetParams);
                 checkPollDataEquipEvents.Checked = pollDataRequestTask.Data.HasFlag(PollDataTypeEnum.EquipEvents);
-                checkPollDataEquipCustomizing.Checked = pollDataRequestTask.Data.HasFlag(PollDataTypeEnum.EquipSettings);
-                checkPollDataColdWater.Checked = pollDataRequestTask.Data.HasFlag(PollDataTypeEnum.EquipColdWater);
-                checkPollDataSetDataColdWater.Checked = pollDataRequestTask.Data.HasFlag(PollDataTypeEnum.SendingColdWaterData);
-                checkPollDataEquipDatabaseParams.Checked = pollDataRequestTask.Data.HasFlag(PollDataTypeEnum.EquipDbParams);
+                checkPollDataEquipCustomizing.Checked = pollDataRequestTask.Data.HasFlag(PollDataTypeEnum.EquipCustomizing);
+                checkPollDataColdWater.Checked = pollDataRequestTask.Data.HasFlag(PollDataTypeEnum.ColdWater);
+                checkPollDataSetDataColdWater.Checked = pollDataRequestTask.Data.HasFlag(PollDataTypeEnum.SetDataColdWater);
+                checkPollDataEquipDatabaseParams.Checked = pollDataRequestTask.Data.HasFlag(PollDataTypeEnum.EquipDatabaseParams);
 
                 if (timeSyncOptionEnabled)
                 {
-                    checkEnableTimeSync.Checked = pollDataRequestTask.Data.HasFlag(PollDataTypeEnum.ClockSynchronization);
+                    checkEnableTimeSync.Checked = pollDataRequestTask.Data.HasFlag(PollDataTypeEnum.TimeSync);
                 }
 
                 checkForcePollEquipSettings.Checked = pollDataRequestTask.ForcePollEquipSettings;
@@ -251,36 +251,36 @@ namespace ObvaTo.Forms
             var type = PollDataTypeEnum.None;
 
             if (checkPollDataReadMonth.Checked)
-                type |= PollDataTypeEnum.ArchiveMedianaMonth;
+                type |= PollDataTypeEnum.ArchiveMonth;
 
             if (checkPollDataReadDay.Checked)
-                type |= PollDataTypeEnum.ArchiveMedianaDay;
+                type |= PollDataTypeEnum.ArchiveDay;
 
             if (checkPollDataReadHour.Checked)
-                type |= PollDataTypeEnum.ArchiveMedianaHour;
+                type |= PollDataTypeEnum.ArchiveHour;
 
             if (checkPollDataSetParams.Checked)
-                type |= PollDataTypeEnum.EquipClock;
+                type |= PollDataTypeEnum.SetParams;
 
             if (checkPollDataEquipEvents.Checked)
                 type |= PollDataTypeEnum.EquipEvents;
 
             if (checkPollDataEquipCustomizing.Checked)
-                type |= PollDataTypeEnum.EquipSettings;
+                type |= PollDataTypeEnum.EquipCustomizing;
 
             if (checkPollDataColdWater.Checked)
-                type |= PollDataTypeEnum.EquipColdWater;
+                type |= PollDataTypeEnum.ColdWater;
 
             if (checkPollDataSetDataColdWater.Checked)
-                type |= PollDataTypeEnum.SendingColdWaterData;
+                type |= PollDataTypeEnum.SetDataColdWater;
 
             if (checkPollDataEquipDatabaseParams.Checked)
-                type |= PollDataTypeEnum.EquipDbParams;
+                type |= PollDataTypeEnum.EquipDatabaseParams;
 
             // The sync flag counts only when the option is offered, so a stale checked state of a
             // hidden box never reaches the request.
             if (timeSyncOptionEnabled && checkEnableTimeSync.Checked)
-                type |= PollDataTypeEnum.ClockSynchronization;
+                type |= PollDataTypeEnum.TimeSync;
 
             return type;
         }

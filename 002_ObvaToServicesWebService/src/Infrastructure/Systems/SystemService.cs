@@ -103,9 +103,9 @@ namespace ObvaTo.Services.WebService.Infrastructure.Systems
 					data["pollData"] = new JObject
 					{
 						["enabled"] = pollDataProperties.PollData.Enabled,
-						["archiveMonth"] = pollDataProperties.PollData.Properties.Data.HasFlag(PollDataTypeEnum.Month),
-						["archiveDay"] = pollDataProperties.PollData.Properties.Data.HasFlag(PollDataTypeEnum.Day),
-						["archiveHour"] = pollDataProperties.PollData.Properties.Data.HasFlag(PollDataTypeEnum.Hour),
+						["archiveMonth"] = pollDataProperties.PollData.Properties.Data.HasFlag(PollDataTypeEnum.ArchiveMonth),
+						["archiveDay"] = pollDataProperties.PollData.Properties.Data.HasFlag(PollDataTypeEnum.ArchiveDay),
+						["archiveHour"] = pollDataProperties.PollData.Properties.Data.HasFlag(PollDataTypeEnum.ArchiveHour),
 						["setParams"] = pollDataProperties.PollData.Properties.Data.HasFlag(PollDataTypeEnum.SetParams),
 						["equipEvents"] = pollDataProperties.PollData.Properties.Data.HasFlag(PollDataTypeEnum.EquipEvents),
 						["equipCustomizing"] = pollDataProperties.PollData.Properties.Data.HasFlag(PollDataTypeEnum.EquipCustomizing),
@@ -348,19 +348,19 @@ namespace ObvaTo.Services.WebService.Infrastructure.Systems
 						if (systemData.PollData.ArchiveMonth.HasValue)
 						{
 							if (systemData.PollData.ArchiveMonth.Value)
-								data |= PollDataTypeEnum.Month;
+								data |= PollDataTypeEnum.ArchiveMonth;
 						}
 
 						if (systemData.PollData.ArchiveDay.HasValue)
 						{
 							if (systemData.PollData.ArchiveDay.Value)
-								data |= PollDataTypeEnum.Day;
+								data |= PollDataTypeEnum.ArchiveDay;
 						}
 
 						if (systemData.PollData.ArchiveHour.HasValue)
 						{
 							if (systemData.PollData.ArchiveHour.Value)
-								data |= PollDataTypeEnum.Hour;
+								data |= PollDataTypeEnum.ArchiveHour;
 						}
 
 						if (systemData.PollData.SetParams.HasValue)

@@ -62,11 +62,11 @@ namespace ObvaTo.Forms.GroupOperations.Managers
             cSetParams = Table.AddColumn("SetParams",
                 PollDataTypeEnum.Settings.GetDescription(), typeof(string));
             cEquipEvents = Table.AddColumn("EquipEvents",
-               PollDataTypeEnum.Event.GetDescription(), typeof(string));
+               PollDataTypeEnum.EquipEvents.GetDescription(), typeof(string));
             cEquipCustomizing = Table.AddColumn("EquipCustomizing",
-                PollDataTypeEnum.Customizing.GetDescription(), typeof(string));
+                PollDataTypeEnum.EquipCustomizing.GetDescription(), typeof(string));
             cEquipDatabaseParams = Table.AddColumn("EquipDatabaseParams",
-                PollDataTypeEnum.DatabaseParams.GetDescription(), typeof(string));
+                PollDataTypeEnum.EquipDatabaseParams.GetDescription(), typeof(string));
             cTimeSync = Table.AddColumn("TimeSync",
                 PollDataTypeEnum.TimeSync.GetDescription(), typeof(string));
 
@@ -114,15 +114,15 @@ namespace ObvaTo.Forms.GroupOperations.Managers
             row.SetValue(cControlSystemSettingsEnabled, VspBoolHelper.GetString(data.IsControlSystemSettingsEnabled));
             row.SetValue(cAutoCallEnabled, GetStringValue(data.IsAutoCallEnabled));
 
-            row.SetValue(cHourArchive, GetStringValue(data, PollDataTypeEnum.Hour));
-            row.SetValue(cDayArchive, GetStringValue(data, PollDataTypeEnum.Day));
-            row.SetValue(cMonthArchive, GetStringValue(data, PollDataTypeEnum.Month));
+            row.SetValue(cHourArchive, GetStringValue(data, PollDataTypeEnum.ArchiveHour));
+            row.SetValue(cDayArchive, GetStringValue(data, PollDataTypeEnum.ArchiveDay));
+            row.SetValue(cMonthArchive, GetStringValue(data, PollDataTypeEnum.ArchiveMonth));
             row.SetValue(cColdWaterParams, GetStringValue(data, PollDataTypeEnum.ColdWater));
             row.SetValue(cSetColdWater, GetStringValue(data, PollDataTypeEnum.SetColdWater));
             row.SetValue(cSetParams, GetStringValue(data, PollDataTypeEnum.Settings));
-            row.SetValue(cEquipEvents, GetStringValue(data, PollDataTypeEnum.Event));
-            row.SetValue(cEquipCustomizing, GetStringValue(data, PollDataTypeEnum.Customizing));
-            row.SetValue(cEquipDatabaseParams, GetStringValue(data, PollDataTypeEnum.DatabaseParams));
+            row.SetValue(cEquipEvents, GetStringValue(data, PollDataTypeEnum.EquipEvents));
+            row.SetValue(cEquipCustomizing, GetStringValue(data, PollDataTypeEnum.EquipCustomizing));
+            row.SetValue(cEquipDatabaseParams, GetStringValue(data, PollDataTypeEnum.EquipDatabaseParams));
             row.SetValue(cTimeSync, GetStringValue(data, PollDataTypeEnum.TimeSync));
         }
 
