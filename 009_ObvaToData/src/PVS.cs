@@ -403,9 +403,7 @@ namespace ObvaTo.Data
         Equip,
         EquipList,
         EquipProperty,
-        EquipTypeCode,
-        EquipVisual,
-        Equipment,
+        Equipment = 16,
         EquipmentSchema,
         Group,
         GroupType,
@@ -416,10 +414,14 @@ namespace ObvaTo.Data
         Single,
         SymbolMeasureScheme,
         TablGrph,
-        Template,
-        Training,
+        Training = 28,
         Type,
-        Unknown,
+        // Names the symbol scheme screens give the purposes above: a scheme of a device model
+        // (also one that is opened for a device of the model) and a template.
+        EquipTypeCode = EquipType,
+        EquipVisual = EquipType,
+        Template = None,
+        Unknown = None,
     }
 
     public enum SimNumberEnum
@@ -891,14 +893,15 @@ namespace ObvaTo.Data
     {
         CurrentValue,
         // Members used by other parts (appended after the existing values; no existing value changed)
-        Current = 1,
-        DpzTime,
+        DpzTime = 2,
         Measuring,
         Normal,
-        Operational,
-        Param,
+        Param = 6,
         ParameterValue,
         Real,
+        // Names the symbol scheme screens give the current values.
+        Current = CurrentValue,
+        Operational = CurrentValue,
     }
 
     /// <summary>

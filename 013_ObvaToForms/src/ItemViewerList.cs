@@ -6,7 +6,6 @@ using ObvaTo.Data;
 using DevExpress.XtraEditors;
 using DevExpress.Xpo;
 using ObvaTo.Data.SymbolSchema;
-using static ObvaTo.Data.XpoMelvizaObject;
 
 namespace ObvaTo.Forms
 {

@@ -205,10 +205,38 @@ namespace ObvaTo.Forms
 			}
 		}
 
+		private static int FPointerCount;
+
+		/// <summary>
+		/// Order in which the elements were created (elements read from a scheme text are created
+		/// in its order).
+		/// </summary>
+		public int Pointer { get; } = ++FPointerCount;
+
 		public int IDItemDop
 		{
 			get { return FIDItemDop; }
 			set { FIDItemDop = value; }
+		}
+
+		/// <summary>
+		/// Id of the parent as read from the scheme text (a pasted or loaded container gets a new
+		/// id, its elements still name the old one).
+		/// </summary>
+		public int IDParentItemDop
+		{
+			get { return FIDParentItem; }
+		}
+
+		/// <summary>
+		/// Id the element is found by: for 1, the id its children name (the id read from the
+		/// scheme text while it is loaded, else its id); any other value is itself a candidate id.
+		/// </summary>
+		public int GetIndex(int index)
+		{
+			if (index == 1)
+				return FIDItemDop >= 0 ? FIDItemDop : FIDItem;
+			return index;
 		}
 
 		public int EquipID

@@ -280,7 +280,7 @@ namespace ObvaTo.Forms
 				this.ForeColor = ElemTextBox.ForeColor;
 				if (FUzelSchema != null)
 				{
-					if (FUzelSchema.SymbolSchema.TypeArch == Archive.Real)
+					if (FUzelSchema.SymbolSchema.TypeArch == TypeParam.Real)
 					{
 						dateTimeText.Visible = true;
 						gridControlView.Top = dateTimeText.Bottom;
@@ -428,7 +428,7 @@ namespace ObvaTo.Forms
 				ElemTextBox.Left = 0;
 				ElemTextBox.Top = dateTimeText.Bottom + 1;
 				ElemTextBox.Width = this.Width;
-				ItemType = SchemaItemType.Complex;
+				ItemType = SchemaItemType.ParamDispatcherGraphTbl;
 				StyleNormal.ForeColor = Color.Black;
 				Table.BeginLoadData();
 				Table.Rows.Clear();
@@ -560,7 +560,7 @@ namespace ObvaTo.Forms
 				ElemTextBox.Left = 0;
 				ElemTextBox.Top = dateTimeText.Bottom + 1;
 				ElemTextBox.Width = this.Width;
-				ItemType = SchemaItemType.Complex;
+				ItemType = SchemaItemType.ParamDispatcherGraphTbl;
 				StyleNormal.ForeColor = Color.Black;
 				int nonEmptyHours = 0;
 				Table.BeginLoadData();
@@ -707,7 +707,7 @@ namespace ObvaTo.Forms
 			gridControlView.Left = 0;
 			if (FUzelSchema != null)
 			{
-				if (FUzelSchema.SymbolSchema.TypeArch == Archive.Real)
+				if (FUzelSchema.SymbolSchema.TypeArch == TypeParam.Real)
 				{
 					gridControlView.Top = dateTimeText.Bottom + 1;
 					gridControlView.Height = Height - gridControlView.Top;

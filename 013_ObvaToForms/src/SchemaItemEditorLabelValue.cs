@@ -11,7 +11,7 @@ using System.Media;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
 using ObvaTo.Data.SpDef;
-using static ObvaTo.Data.SymbolSchema;
+using static ObvaTo.Data.SymbolSchema.SymbolSchema;
 using ObvaTo.Services;
 using ObvaTo.Data.SymbolSchema;
 
@@ -231,7 +231,7 @@ namespace ObvaTo.Forms
       {
         LinkParamName.Text = FSchemaItem.FullEquipName + ". ID = " + FSchemaItem.IDParam;
         bool EnableChanel;
-        using (var uow = Clients.VspClient.Default.CreateUnitOfWork(true))
+        using (var uow = Services.Clients.VspClient.Default.CreateUnitOfWork(true))
         {
           // GetObjectByKey gives null when no parameter has this ID, and the next line would then
           // throw. The unit of work is opened only to read the channel requirement.

@@ -1812,7 +1812,7 @@ namespace ObvaTo.Forms
 
             if (FUzelSchema != null)
             {
-                ItemType = SchemaItemType.GRPH;
+                ItemType = SchemaItemType.ParamGrph;
                 
                 if (FUzelSchema.TypeParemeter == TypeParameterViewSymbolSchemeEnum.Real)
                 {

@@ -99,7 +99,7 @@ namespace ObvaTo.Forms {
     public SchemaItemGrphObj () : base () {
       InitializeComponent();
 
-      this.ItemType = SchemaItemType.GrphObj;
+      this.ItemType = SchemaItemType.SimpleGrphObj;
       this.SetStyle (ControlStyles.OptimizedDoubleBuffer, true);
       this.SetStyle (ControlStyles.AllPaintingInWmPaint, true);
       this.SetStyle (ControlStyles.UserPaint, true);

@@ -110,7 +110,7 @@ namespace ObvaTo.Forms
 			// Required for Windows Form Designer support
 			InitializeComponent();
 
-			ItemType = SchemaItemType.ItemTypeLabelValue;
+			ItemType = SchemaItemType.ParamLabel;
 
 			StyleShowValue = new SchemaItemStyle("StyleShowValue", this, Color.FromArgb(0xFF, 0x00, 0x00, 0xC0), Color.FromArgb(0xFF, 0xC0, 0xC0, 0xC0), new Font(Font, FontStyle.Bold));
 			StyleDisabled = new SchemaItemStyle("StyleDisabled", this, Color.FromArgb(0xFF, 0x80, 0x80, 0x80), Color.FromArgb(0xFF, 0xC0, 0xC0, 0xC0), new Font(Font, FontStyle.Bold));

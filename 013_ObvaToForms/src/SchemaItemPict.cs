@@ -116,7 +116,7 @@ namespace ObvaTo.Forms
         public SchemaItemPict()
         {
             InitializeComponent();
-            ItemType = SchemaItemType.PictureObject;
+            ItemType = SchemaItemType.SimplePict;
         }
 
         #endregion

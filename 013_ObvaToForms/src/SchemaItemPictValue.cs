@@ -119,7 +119,7 @@ namespace ObvaTo.Forms
         {
             InitializeComponent();
 
-            ItemType = SchemaItemType.PictureValue;
+            ItemType = SchemaItemType.ParamPict;
             StyleDisabled = new SchemaItemStyle("StyleDisabled", this,
                                                 Color.FromArgb(255, 192, 192, 192),
                                                 Color.FromArgb(255, 128, 128, 128),

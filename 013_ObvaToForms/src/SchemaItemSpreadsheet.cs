@@ -207,7 +207,7 @@ namespace ObvaTo.Forms
         {
             try
             {
-                ItemType = SchemaItemType.Spreadsheet;
+                ItemType = SchemaItemType.ParamSpreadsheet;
                 if (EditMode)
                 {
                     vspPrintHelper.Enabled = false;

@@ -17,7 +17,7 @@ namespace ObvaTo.Forms
         public SchemaItemTempGraphLabelValue()
         {
             InitializeComponent();
-            ItemType = SchemaItemType.TemperatureGraph;
+            ItemType = SchemaItemType.TemperatureGraphParamLabel;
             // InitializeComponent must run before these styles are built, because each one derives
             // its bold font from the control Font that InitializeComponent sets.
             StyleShowValue = new SchemaItemStyle("StyleShowValue", this, Color.FromArgb(255, 0, 0, 192), Color.FromArgb(255, 192, 192, 192), new Font(Font, FontStyle.Bold));

@@ -517,7 +517,7 @@ namespace ObvaTo.Forms
         {
             InitializeComponent();
 
-            ItemType = SchemaItemType.ТемператураЗначениеМетки;
+            ItemType = SchemaItemType.TemperatureParamLabel;
 
             // All status styles share the same grey background and differ only in text colour.
             this.StyleShowValue = new SchemaItemStyle("StyleShowValue", this, Color.FromArgb(0xff, 0x00, 0x00, 0xc0), Color.FromArgb(0xff, 0xc0, 0xc0, 0xc0), new Font(this.Font, FontStyle.Bold));

@@ -7,32 +7,15 @@ using ObvaTo.Services.Clients;
 
 namespace ObvaTo.Forms
 {
-	/// <summary>
-	/// Entry points of the symbol schemes (mnemonic diagrams). The WinForms viewer and editor are not
-	/// in this build (see ObvaTo.Forms.csproj): opening or editing a scheme says so.
-	/// </summary>
-	public static class SymbolSchemeHelper
+	public static partial class SymbolSchemeHelper
 	{
-		internal const string NotAvailableMessage = "Просмотр и редактор мнемосхем в этой версии программы недоступны.";
-
-		/// <summary>Открытие мнемосхемы (просмотр или редактирование).</summary>
-		public static bool OpenSymbolScheme(DbSymbolScheme symbolScheme, DbEquip equip = null, bool isEdit = false)
-		{
-			VspClient.Default.UserRights.ThrowExceptionIfDeny(isEdit ? UserRightEnum.EquipmentEdit : UserRightEnum.Equipment_View);
-			return ShowNotAvailable(VspFormManager.MainForm);
-		}
-
-		/// <summary>Создание мнемосхемы в редакторе.</summary>
+		/// <summary>Создание мнемосхемы в редакторе: назначение (SetTypeEnum) с моделью прибора (DbEquipType),
+		/// прибором (DbEquip) или выбранными приборами (VspSelectedData).</summary>
 		public static bool OpenEditor(Form parent, params object[] objects)
 		{
 			VspClient.Default.UserRights.ThrowExceptionIfDeny(UserRightEnum.EquipmentEdit);
-			return ShowNotAvailable(parent);
-		}
-
-		private static bool ShowNotAvailable(Form parent)
-		{
-			XtraMessageBox.Show(parent, NotAvailableMessage, VspFormManager.AppCaptionName, MessageBoxButtons.OK, MessageBoxIcon.Information);
-			return false;
+			VspFormManager.OpenForm<VspFormSymbolSchemeEditor>(VspFormManager.MainForm, VspFormShowTypeEnum.Mdi, VspFormReasonTypeEnum.New, objects);
+			return true;
 		}
 	}
 

@@ -16,7 +16,7 @@ using ObvaTo.Services.Clients;
 
 namespace ObvaTo.Forms
 {
-    public static class SymbolSchemeHelper
+    public static partial class SymbolSchemeHelper
     {
         /// <summary>
         /// Осуществляет поиск объектов узлов вложенного дерева, соответствующий объекту.
@@ -381,6 +381,7 @@ namespace ObvaTo.Forms
                 {
                     var gc = session.GetObjectByKey<DbGroupConnection>(itemEquip.GroupConnectionId.Id);
 
+#if ADAPTER_MESSAGE_PROTOCOLS
                     // Only these Modbus and IEC 104 protocol types get an adapter messages group,
                     // placed first in the list.
                     if (gc.Type == (int)protocolTypeEnum.MODBUS_RTU_AC
@@ -398,21 +399,21 @@ namespace ObvaTo.Forms
                         // equals that numeric value.
                         ListPropertyType.Add((int)TypeParam.msgAdapter);
                     }
+#endif
                 }
 
                 PAMelvizaParam paParamUser = new PAMelvizaParam();
                 paParamUser.Name = @"Пользовательские";
                 paParamUser.TypeParam = TypeParam.msgDynamic;
                 Listres.Add(paParamUser);
-                ListPropertyType.Add((int)DbEquipTypeParam.PropertyEnum.User);
+                ListPropertyType.Add((int)EquipTypeParamPropertyEnum.None);
 
                 PAMelvizaParam paParamSer = new PAMelvizaParam();
                 paParamSer.Name = @"Служебные";
                 paParamSer.TypeParam = TypeParam.msgDynamic;
                 Listres.Add(paParamSer);
-                // The "Служебные" group collects parameters whose Property equals
-                // PropertyEnum.All, not every parameter.
-                ListPropertyType.Add((int)DbEquipTypeParam.PropertyEnum.All);
+                // The "Служебные" group collects the service parameters (Property equal to IsService).
+                ListPropertyType.Add((int)EquipTypeParamPropertyEnum.IsService);
 
                 List<DbEquipTypeParam> ListParam = session.Query<DbEquipTypeParam>().Where(c => c.EquipTypeId.Id == itemEquipType.Id).ToList();
 
@@ -474,6 +475,7 @@ namespace ObvaTo.Forms
             {
                 var gc = session.GetObjectByKey<DbGroupConnection>(itemEquip.GroupConnectionId.Id);
 
+#if ADAPTER_MESSAGE_PROTOCOLS
                 if (gc.Type == (int)protocolTypeEnum.MODBUS_RTU_AC
                    || gc.Type == (int)protocolTypeEnum.MODBUS_TCP_CLIENT
                    || gc.Type == (int)protocolTypeEnum.MODBUS_TCP_SERVER
@@ -486,6 +488,7 @@ namespace ObvaTo.Forms
                     Listres.Add(paParamAdapterMessage);
                     ListPropertyType.Add((int)TypeParam.msgAdapter);
                 }
+#endif
             }
 
             // The meter type id is cast directly to EquipTypeCodeEnum, so ids and enum codes must
@@ -708,7 +711,7 @@ namespace ObvaTo.Forms
         /// <param name="equip">ПУ.</param>
         /// <param name="isEdit"></param>
         /// <returns></returns>
-        public static bool OpenSymbolScheme(DbSymbolScheme symbolScheme, DbEquip equip, bool isEdit = false)
+        public static bool OpenSymbolScheme(DbSymbolScheme symbolScheme, DbEquip equip = null, bool isEdit = false)
         {
             if (isEdit)
             {

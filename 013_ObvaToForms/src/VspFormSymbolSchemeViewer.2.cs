@@ -76,7 +76,7 @@ namespace ObvaTo.Forms
                 return;
             }
             // Responses that are not TsResponseContent are ignored.
-            TsResponseContent content = args.Response as TsResponseContent;
+            TsResponseContent content = args.ResponseContent as TsResponseContent;
             if (content != null)
             {
                 foreach (RequestDef response in content.Responses)

@@ -77,7 +77,10 @@ namespace ObvaTo.Forms
 											if (
 											  (version != null
 											  && version <= 1.2)
-											  || VspSymbolScheme.SymbolSchema.TypeArch == ParamArchTypesEnum.TypeU95)
+#if PARAM_ARCH_TYPES
+											  || VspSymbolScheme.SymbolSchema.TypeArch == ParamArchTypesEnum.TypeU95
+#endif
+											  )
 											{
 												prmArch = ListEquipSchemes[k].Itemlist.FirstOrDefault(
 												it => it.TypeParam == VspSymbolScheme.SymbolSchema.TypeArch).Params.Where(p => p.ParamID == items[j].IDParam).ToArray();

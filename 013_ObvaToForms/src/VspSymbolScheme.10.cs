@@ -14,7 +14,6 @@ using ObvaTo.Services;
 
 namespace ObvaTo.Forms
 {
-    [ToolboxBitmap(typeof(VspSymbolScheme), "ToolboxImages.SymbolSchema.png")]
     public partial class VspSymbolScheme : XtraScrollableControl
     {
         public struct FUndoRedoUzelSchemaEditor

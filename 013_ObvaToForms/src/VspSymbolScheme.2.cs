@@ -175,7 +175,7 @@ namespace ObvaTo.Forms
             else
             {
                 item = new SchemaItemGroup();
-                item.ItemType = SchemaItemType.Group;
+                item.ItemType = SchemaItemType.ParamGroupBox;
                 ((SchemaItemGroup)item).FVspSymbolScheme = this;
                 if(oldItem == null)
                 {

@@ -14,6 +14,7 @@ using System.Xml;
 
 using ObvaTo.Data;
 using ObvaTo.Data.SymbolSchema;
+using ObvaTo.External;
 using ObvaTo.Services;
 
 namespace ObvaTo.Forms
@@ -325,6 +326,11 @@ namespace ObvaTo.Forms
                                 break;
                             case "BitOnOffEn":
                                 format = ParamFormat.BitOnOffEn;
+                                break;
+                            default:
+                                // The writer stores the format's name (Format.ToString()), which
+                                // may be any name of the format.
+                                Enum.TryParse(node.Attributes[i].Value, out format);
                                 break;
                         }
                     }

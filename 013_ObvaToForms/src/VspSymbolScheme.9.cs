@@ -211,7 +211,7 @@ namespace ObvaTo.Forms
             xmlAttribute.Value = item.ItemType.ToString();
             xmlRoot.Attributes.Append(xmlAttribute);
 
-            GetPropertiesFromItem(doc, xmlNode, xmlRoot, item);
+            GetPropertiesFromItem(doc, xmlNode, xmlRoot, item, TypeXml.Vzbase);
 
             if (item is SchemaItemLabel)
                 GetPropertiesFromItemLabel(doc, xmlNode, xmlRoot, (SchemaItemLabel)item);
@@ -236,15 +236,15 @@ namespace ObvaTo.Forms
                 GetPropertiesFromItemGrphObjValue(doc, xmlNode, xmlRoot, (SchemaItemGrphObjValue)item);
 
             if (item is SchemaItemGroup)
-                GetPropertiesFromGroupBox(doc, xmlNode, xmlRoot, (SchemaItemGroup)item);
+                GetPropertiesFromGroupBox(doc, xmlNode, xmlRoot, (SchemaItemGroup)item, TypeXml.Vzbase);
             if (item is SchemaItemGrph)
-                GetPropertiesFromGrph(doc, xmlNode, xmlRoot, (SchemaItemGrph)item);
+                GetPropertiesFromGrph(doc, xmlNode, xmlRoot, (SchemaItemGrph)item, TypeXml.Vzbase);
             if (item is SchemaItemTbl)
-                GetPropertiesFromTbl(doc, xmlNode, xmlRoot, (SchemaItemTbl)item);
+                GetPropertiesFromTbl(doc, xmlNode, xmlRoot, (SchemaItemTbl)item, TypeXml.Vzbase);
             if (item is SchemaItemDispatcherGraphTbl)
-                GetPropertiesFromDispatcherGraphTbl(doc, xmlNode, xmlRoot, (SchemaItemDispatcherGraphTbl)item);
+                GetPropertiesFromDispatcherGraphTbl(doc, xmlNode, xmlRoot, (SchemaItemDispatcherGraphTbl)item, TypeXml.Vzbase);
             if (item is SchemaItemSpreadsheet)
-                GetPropertiesFromSpreadsheet(doc, xmlNode, xmlRoot, (SchemaItemSpreadsheet)item);
+                GetPropertiesFromSpreadsheet(doc, xmlNode, xmlRoot, (SchemaItemSpreadsheet)item, TypeXml.Vzbase);
 
             whitespace = doc.CreateWhitespace("\r\n\t");
             xmlNode.AppendChild(whitespace);

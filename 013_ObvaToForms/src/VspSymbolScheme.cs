@@ -42,6 +42,7 @@ namespace ObvaTo.Forms
         /// One undo/redo snapshot: the schema as an object and as XML, the equipment ids it
         /// belonged to, and the time it was taken.
         /// </summary>
+#if UNUSED_UNDO_CLASS
         public class FUndoRedoUzelSchemaEditor
         {
             public FUndoRedoUzelSchemaEditor()
@@ -76,6 +77,7 @@ namespace ObvaTo.Forms
                 get; set;
             }
         }
+#endif
         /// <summary>
         /// Undo/redo history. FUndoRedoCount tracks the position inside it, and
         /// UndoRedoCountChanged reports changes to it.
@@ -330,7 +332,7 @@ namespace ObvaTo.Forms
 
                 // The formatting below applies only when the exact type is LabelValue. Other label
                 // kinds keep only the tooltip and default text.
-                if (item.ItemType == SchemaItemType.LabelValue)
+                if (item.ItemType == SchemaItemType.ParamLabel)
                 {
                     int i = 0;
                     // Holding Alt replaces any existing start text with the parameter name.
@@ -431,14 +433,14 @@ namespace ObvaTo.Forms
             if (targetItem == null)
             {
                 item.DoAutoSizeChilds();
-                AddItemFinish(item, location, force: true);
+                AddItemFinish(item, location);
                 Controls.Add(item);
             }
             else
             {
                 item.DoAutoSizeChilds();
                 targetItem.Controls.Add(item);
-                AddItemFinish(item, location, force: true);
+                AddItemFinish(item, location);
             }
             return item;
         }
@@ -466,14 +468,14 @@ namespace ObvaTo.Forms
             if (targetItem == null)
             {
                 item.DoAutoSizeChilds();
-                AddItemFinish(item, location, force: true);
+                AddItemFinish(item, location);
                 Controls.Add(item);
             }
             else
             {
                 item.DoAutoSizeChilds();
                 targetItem.Controls.Add(item);
-                AddItemFinish(item, location, force: true);
+                AddItemFinish(item, location);
             }
             return item;
         }
@@ -501,14 +503,14 @@ namespace ObvaTo.Forms
             if (targetItem == null)
             {
                 item.DoAutoSizeChilds();
-                AddItemFinish(item, location, force: true);
+                AddItemFinish(item, location);
                 Controls.Add(item);
             }
             else
             {
                 item.DoAutoSizeChilds();
                 targetItem.Controls.Add(item);
-                AddItemFinish(item, location, force: true);
+                AddItemFinish(item, location);
             }
             return item;
         }
@@ -536,14 +538,14 @@ namespace ObvaTo.Forms
             if (targetItem == null)
             {
                 item.DoAutoSizeChilds();
-                AddItemFinish(item, location, force: true);
+                AddItemFinish(item, location);
                 Controls.Add(item);
             }
             else
             {
                 item.DoAutoSizeChilds();
                 targetItem.Controls.Add(item);
-                AddItemFinish(item, location, force: true);
+                AddItemFinish(item, location);
             }
 
             return item;
@@ -608,7 +610,7 @@ namespace ObvaTo.Forms
             if (targetItem == null)
             {
                 item.DoAutoSizeChilds();
-                AddItemFinish(item, location, force: true);
+                AddItemFinish(item, location);
                 Controls.Add(item);
             }
             else
@@ -633,7 +635,7 @@ namespace ObvaTo.Forms
                     item.EquipIdAsoi = EquipIdAsoi;
 
                 targetItem.Controls.Add(item);
-                AddItemFinish(item, location, force: true);
+                AddItemFinish(item, location);
             }
 
             return item;
@@ -696,7 +698,7 @@ namespace ObvaTo.Forms
             if (targetItem == null)
             {
                 item.DoAutoSizeChilds();
-                AddItemFinish(item, location, force: true);
+                AddItemFinish(item, location);
                 Controls.Add(item);
             }
             else
@@ -717,7 +719,7 @@ namespace ObvaTo.Forms
                     item.EquipIdAsoi = EquipIdAsoi;
 
                 targetItem.Controls.Add(item);
-                AddItemFinish(item, location, force: true);
+                AddItemFinish(item, location);
             }
 
             return item;
@@ -780,7 +782,7 @@ namespace ObvaTo.Forms
             if (targetItem == null)
             {
                 item.DoAutoSizeChilds();
-                AddItemFinish(item, location, force: true);
+                AddItemFinish(item, location);
                 Controls.Add(item);
             }
             else
@@ -801,7 +803,7 @@ namespace ObvaTo.Forms
                     item.EquipIdAsoi = EquipIdAsoi;
 
                 targetItem.Controls.Add(item);
-                AddItemFinish(item, location, force: true);
+                AddItemFinish(item, location);
             }
 
             return item;
@@ -850,7 +852,7 @@ namespace ObvaTo.Forms
             if (targetItem == null)
             {
                 item.DoAutoSizeChilds();
-                AddItemFinish(item, location, force: true);
+                AddItemFinish(item, location);
                 Controls.Add(item);
             }
             else
@@ -871,7 +873,7 @@ namespace ObvaTo.Forms
                     item.EquipIdAsoi = EquipIdAsoi;
 
                 targetItem.Controls.Add(item);
-                AddItemFinish(item, location, force: true);
+                AddItemFinish(item, location);
 
             }
             // GetText runs after placement so the picture shows its text for the final binding.
@@ -918,7 +920,7 @@ namespace ObvaTo.Forms
             if (targetItem == null)
             {
                 item.DoAutoSizeChilds();
-                AddItemFinish(item, location, force: true);
+                AddItemFinish(item, location);
                 Controls.Add(item);
             }
             else
@@ -939,7 +941,7 @@ namespace ObvaTo.Forms
                     item.EquipIdAsoi = EquipIdAsoi;
 
                 targetItem.Controls.Add(item);
-                AddItemFinish(item, location, force: true);
+                AddItemFinish(item, location);
             }
             // GetText runs after placement so the button text reflects the final binding.
             item.GetText();

@@ -203,7 +203,8 @@ namespace DevExpress.Xpo
 
         static object Evaluate(Expression e)
         {
-            e = Strip(e);
+            // A conversion (e.g. of an enum to its number) is part of the value, so only a bare
+            // constant or member is read directly.
             if (e is ConstantExpression c) return c.Value;
             if (e is MemberExpression m && (m.Expression == null || m.Expression is ConstantExpression))
             {
@@ -231,8 +232,8 @@ namespace DevExpress.Xpo
 
         CriteriaOperator Translate(Expression e)
         {
-            e = Strip(e);
             if (!UsesParameter(e)) return new OperandValue(Evaluate(e));
+            e = Strip(e);
             switch (e)
             {
                 case MemberExpression m:

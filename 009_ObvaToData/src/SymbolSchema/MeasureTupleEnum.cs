@@ -36,7 +36,44 @@ namespace ObvaTo.Data.SymbolSchema
         [Description("Числовой в виде xxxxx")]
         Decimal = 11,
         [Description("Бинарный список вида FF-80-02")]
-        BinaryText_Hex2 = 12
+        BinaryText_Hex2 = 12,
+        // Names of another generation of the symbol scheme screens for the 13 members above.
+        ptText = Text,
+        ptBinaryInt = BinaryInt,
+        ptBinaryText01 = BinaryText01,
+        ptBinaryTextX = BinaryText_X,
+        ptList = ListValue,
+        ptBinaryText_Codes = BinaryText_Code,
+        ptBinaryText_Hex = BinaryText_Hex,
+        ptBinInt_Bit_ONOFF = BitOnOff,
+        ptBinInt_Bit_ONOFFRu = BitOnOffRu,
+        ptBinInt_Bit_ONOFFEn = BitOnOffEn,
+        ptDecimalText_Codes09 = DecText_Code09,
+        ptDecimal = Decimal,
+        ptBinaryText_Hex2 = BinaryText_Hex2,
+        // Names the value labels of the symbol scheme screens format by, for the same 13 members.
+        FormatUnknown = Text,
+        FormatBinary1 = BinaryInt,
+        FormatBinary2 = BinaryText01,
+        FormatBinary3 = BinaryText_X,
+        FormatListNumber = ListValue,
+        FormatBinary4 = BinaryText_Code,
+        FormatBinary8 = BinaryText_Hex,
+        FormatBitNumber = BitOnOff,
+        FormatDiscretRusEN = BitOnOffRu,
+        FormatDiscretEngRus = BitOnOffEn,
+        FormatBinary5 = DecText_Code09,
+        FormatFloat = Decimal,
+        FormatBinaryReverse = BinaryText_Hex2,
+        // Formats the symbol scheme screens write and read by name in their own scheme files
+        // (appended after the existing values; no existing value changed).
+        Analog = 13, AnalogFV, AnalogG, AnalogGFV, AnalogIn, AnalogOut, Binaru, BinaruL, BinaruLS, BinaruR,
+        BinaryOut, BinaryOut2, BinaryOut3, Bitset, Byte, Crc32, DateTime, DigitalRelayConfigProtection, DiscretIn,
+        DiscretOut, DiscreteC, DiscreteCD, DiscreteCDG, DiscreteEx, DiscreteExD, DiscreteExDG, DiscreteExU, Double,
+        EditPortStatus, Encoding_String_SN, EnumAuto, FlicCount, Float, FloatWithDisc, Float_F2, Float_F3,
+        FormatD1Digital, FormatFm, FormatFmDigital, FormatOtherDigital, FormatR1, FormatS1, FormatS2, Int16, Int32,
+        Int64, LengthHexByte, LengthHexWord, MyString64, None, On_Off, OscConfig, RealPointList, SaveReg, String,
+        SymbolScale, Time, TwoNumber, UnDefine, Unknown, ValueColor, Да_Нет, Десятичноеby1000, Число,
     }
 
     /// <summary>
@@ -67,7 +104,11 @@ namespace ObvaTo.Data.SymbolSchema
 
         Arch,
 
-        Adapter
+        Adapter,
+        // Parameter kinds the symbol scheme screens write and read in their own scheme files
+        // (appended after the existing values; no existing value changed).
+        Ctt = 6, MelvizaEnum, MelvizaUserEnum, PAArray, PAParam, PAParamArh, Ttt, TypeCalc,
+        Глубинный_абонентский_параметр, Часовой_глубинный_абонентской_параметр,
     }
 
     /// <summary>
@@ -91,7 +132,10 @@ namespace ObvaTo.Data.SymbolSchema
         [Description("Количество записей")]
         Count,
         [Description("Разность")]
-        Div
+        Div,
+        // Summing kinds the symbol scheme screens write and read in their own scheme files
+        // (appended after the existing values; no existing value changed).
+        AndValue = 7, IR, IS, IT, No, NotSelect, OrValue, TypeSummaryValueUnknown, UR, US, UT,
     }
 
     /// <summary>
@@ -115,6 +159,16 @@ namespace ObvaTo.Data.SymbolSchema
         [Description("Часовой архив")]
         ArchHour = 1,
         [Description("Месячный архив")]
-        ArchMonth = 2
+        ArchMonth = 2,
+        // Names of another generation of the symbol scheme screens: current values, the day and
+        // hour archives, and the adapter and journal groups of the parameter tree.
+        NotArch = Real,
+        Day = ArchDay,
+        Hour = ArchHour,
+        msgAdapter = Adapter,
+        msgEvent = Jornal,
+        // Parameter groups of the symbol scheme screens' parameter tree (appended after the
+        // existing values; no existing value changed).
+        msgArray = 3, msgAveraged, msgDynamic,
     }
 }

@@ -283,21 +283,24 @@ namespace ObvaTo.Data.SymbolSchema
         EquipDiagnostic,
         EquipNormal,
         EquipNotDiagnostic,
-        Error,
-        IdValue,
-        Normal,
-        NotResponseForRequest,
-        NotSet,
         TypeAlarm,
-        TypeNoData,
-        TypeNoDataCritical,
-        TypeNoDataNotCritical,
-        TypeValue,
         Валидно,
         КритичОшибка,
         Любое,
         Отсутствует,
         Ошибка,
+        // Names the value labels of the symbol scheme screens (Type*) and their viewer (the others)
+        // give the operations above: show a value (also an archived one), show a critical or a
+        // non-critical error, clear the shown value.
+        TypeValue = SetValue,
+        Normal = SetValue,
+        IdValue = SetValue,
+        TypeNoDataCritical = SetCriticalError,
+        Error = SetCriticalError,
+        TypeNoDataNotCritical = SetNotCriticalError,
+        NotResponseForRequest = SetNotCriticalError,
+        TypeNoData = SetDisabled,
+        NotSet = SetDisabled,
     }
 
     /// <summary>

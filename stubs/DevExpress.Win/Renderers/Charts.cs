@@ -59,11 +59,22 @@ namespace DevExpress.XtraCharts
 	public class SeriesPoint
 	{
 		public SeriesPoint() { }
-		public SeriesPoint(object argument, params double[] values) { Argument = argument; Values = values; }
-		public object Argument { get; set; }
+		/// <summary>A point with an argument and no value (empty).</summary>
+		public SeriesPoint(object argument) { argument_ = argument; IsEmpty = true; }
+		public SeriesPoint(object argument, params double[] values) { argument_ = argument; Values = values; }
+		/// <summary>Values given as objects (numbers, numeric text or null); a missing number makes the point empty.</summary>
+		public SeriesPoint(object argument, params object[] values)
+		{
+			argument_ = argument;
+			Values = Array.ConvertAll(values ?? new object[0], v => v is IConvertible c && double.TryParse(Convert.ToString(c, System.Globalization.CultureInfo.InvariantCulture), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double d) ? d : double.NaN);
+			IsEmpty = Array.Exists(Values, double.IsNaN);
+		}
+		private object argument_;
+		/// <summary>The argument as text (a date argument in the current culture's form).</summary>
+		public string Argument { get => argument_?.ToString(); set => argument_ = value; }
 		public double[] Values { get; set; } = new double[0];
 		public bool IsEmpty { get; set; }
-		public DateTime DateTimeArgument => Argument is DateTime d ? d : DateTime.MinValue;
+		public DateTime DateTimeArgument => argument_ is DateTime d ? d : DateTime.TryParse(argument_ as string, out d) ? d : DateTime.MinValue;
 		public object Tag { get; set; }
 		public Color Color { get; set; }
 	}

@@ -112,7 +112,7 @@ namespace DevExpress.XtraSpreadsheet
 	public delegate void SpreadsheetCellEventHandler(object sender, SpreadsheetCellEventArgs e);
 
 	/// <summary>The spreadsheet control: keeps its sheet and document; nothing is drawn, so no cell is under a point.</summary>
-	public class SpreadsheetControl : Control, IWorkbook
+	public class SpreadsheetControl : Control, IWorkbook, XtraPrinting.IPrintable
 	{
 		byte[] document;
 		public Worksheet ActiveWorksheet { get; } = new Worksheet();
@@ -120,6 +120,8 @@ namespace DevExpress.XtraSpreadsheet
 		public Cell ActiveCell => ActiveWorksheet.Cells[0, 0];
 		public CellRange Selection => new CellRange(new[] { ActiveCell });
 		public event SpreadsheetCellEventHandler CellValueChanged;
+		/// <summary>The selection is the active cell alone; it never changes.</summary>
+		public event EventHandler SelectionChanged;
 		public void BeginUpdate() => SuspendLayout();
 		public void EndUpdate() => ResumeLayout();
 		public Cell GetCellFromPoint(Point point) => null;

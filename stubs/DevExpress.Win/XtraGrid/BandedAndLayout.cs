@@ -93,8 +93,11 @@ namespace DevExpress.XtraLayout
 {
 	public class OptionsItemText { public int TextToControlDistance { get; set; } }
 
-	public class BaseLayoutItem
+	public class BaseLayoutItem : ISupportInitialize
 	{
+		/// <summary>The item's settings take effect as they are set; nothing waits for EndInit.</summary>
+		public void BeginInit() { }
+		public void EndInit() { }
 		public string Name { get; set; }
 		public string Text { get; set; }
 		public string CustomizationFormText { get; set; }
@@ -122,7 +125,7 @@ namespace DevExpress.XtraLayout
 	}
 
 	/// <summary>Places the controls of its items at the items' bounds (caption room at the left unless the text is hidden).</summary>
-	public class LayoutControl : Panel, ISupportInitialize
+	public class LayoutControl : Panel, ISupportInitialize, XtraPrinting.IPrintable
 	{
 		public LayoutControlGroup Root { get; set; } = new LayoutControlGroup();
 		public LookAndFeel.UserLookAndFeel LookAndFeel { get; } = new LookAndFeel.UserLookAndFeel();

@@ -849,8 +849,9 @@ namespace DevExpress.XtraGrid.Views.Grid
 	{
 		public ColumnHeaderCustomDrawEventArgs(Graphics graphics, Rectangle bounds, AppearanceObject appearance, Columns.GridColumn column) : base(graphics, bounds, appearance) { Column = column; }
 		public Columns.GridColumn Column { get; }
-		public object Painter => null;
-		public object Info => null;
+		/// <summary>The grid draws its headers itself; the header painter draws nothing more.</summary>
+		public DevExpress.Utils.Drawing.ObjectPainter Painter { get; } = new DevExpress.Utils.Drawing.ObjectPainter();
+		public DevExpress.Utils.Drawing.ObjectInfoArgs Info { get; } = new DevExpress.Utils.Drawing.ObjectInfoArgs();
 	}
 	public delegate void ColumnHeaderCustomDrawEventHandler(object sender, ColumnHeaderCustomDrawEventArgs e);
 

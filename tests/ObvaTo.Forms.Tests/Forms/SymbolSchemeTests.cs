@@ -1,0 +1,156 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using DevExpress.XtraEditors;
+using ObvaTo.Data;
+using ObvaTo.Data.SpDef;
+using ObvaTo.Data.SymbolSchema;
+using ObvaTo.Data.Transport;
+using ObvaTo.Services;
+using ObvaTo.Services.Clients;
+using Xunit;
+
+namespace ObvaTo.Forms.Tests
+{
+    /// <summary>
+    /// Symbol schemes of a device model: made in the editor, stored in the database, opened in the viewer over
+    /// the signed-in client.
+    /// </summary>
+    [Collection("Client")]
+    public class SymbolSchemeTests : IClassFixture<ClientEnvironment>
+    {
+        /// <summary>
+        /// A label and a value of a current parameter placed in the editor and saved: the viewer opened for a
+        /// device of the model shows both, the value bound to its parameter and device.
+        /// </summary>
+        [Fact]
+        public void SchemeSavedByEditorOpensInViewerWithItems()
+        {
+            var (equipId, paramId) = SeedDevice();
+            WithMainForm(main =>
+            {
+                var editor = OpenScheme<VspFormSymbolSchemeEditor>(main, SetTypeEnum.EquipTypeCode, Equip(equipId).EquipTypeId);
+                var label = (SchemaItemLabel)editor.VspSymbolScheme.AddSimpleLabel(new System.Drawing.Point(10, 30), "Котельная", null);
+                var param = (PAMelvizaParamItem)FindParamNode(editor, paramId);
+                editor.VspSymbolScheme.AddParamLabel(new System.Drawing.Point(10, 60), param, null);
+                Assert.True(editor.SaveSymbolScheme(false));
+                int schemeId = editor.SymbolSchemeId;
+                editor.Close();
+
+                var viewer = OpenScheme<VspFormSymbolSchemeViewer>(main, Scheme(schemeId), Equip(equipId));
+                var items = viewer.VspSymbolScheme.ItemsSchema;
+                Assert.Contains(items, it => it.GetType() == typeof(SchemaItemLabel) && ((SchemaItemLabel)it).ElemTextBox.Text == "Котельная");
+                var value = Assert.Single(items.OfType<SchemaItemLabelValue>());
+                Assert.Equal(paramId, value.IDParam);
+                Assert.Equal(equipId, value.EquipIdAsoi);
+                viewer.Close();
+            });
+        }
+
+        /// <summary>
+        /// A reading of the bound parameter answered by the transport service is shown by the value element.
+        /// </summary>
+        [Fact]
+        public void ValueItemShowsValueDeliveredToIt()
+        {
+            var (equipId, paramId) = SeedDevice();
+            WithMainForm(main =>
+            {
+                var editor = OpenScheme<VspFormSymbolSchemeEditor>(main, SetTypeEnum.EquipTypeCode, Equip(equipId).EquipTypeId);
+                editor.VspSymbolScheme.AddParamLabel(new System.Drawing.Point(10, 60), (PAMelvizaParamItem)FindParamNode(editor, paramId), null);
+                Assert.True(editor.SaveSymbolScheme(false));
+                int schemeId = editor.SymbolSchemeId;
+                editor.Close();
+
+                var viewer = OpenScheme<VspFormSymbolSchemeViewer>(main, Scheme(schemeId), Equip(equipId));
+                var response = new TsResponseContent();
+                response.Responses.Add(new RequestDef { EquipId = equipId, ParamId = paramId, Result = ErrorEnum.Ok, Value = "\t12.5\f" });
+                typeof(VspFormSymbolSchemeViewer).GetMethod("tsHelper_OnAnalysisResponse", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(viewer, new object[] { null, new TsHelperResponseEventArgs(new TsHelperTask(), response) });
+                var value = viewer.VspSymbolScheme.ItemsSchema.OfType<SchemaItemLabelValue>().Single();
+                Assert.Contains("12.5", value.ElemTextBox.Text);
+                viewer.Close();
+            });
+        }
+
+        private static (int equipId, int paramId) SeedDevice()
+        {
+            using (var uow = VspClient.Default.CreateUnitOfWork(false))
+            {
+                var node = uow.Query<DbSystemNode>().First();
+                var equipType = uow.Query<DbEquipType>().FirstOrDefault(it => it.Code == (int)EquipTypeCodeEnum.APS79)
+                    ?? new DbEquipType(uow) { Name = "АПС-79", Guid = Guid.NewGuid().ToString("D"), Code = (int)EquipTypeCodeEnum.APS79 };
+                int paramId = 1000000 + Environment.TickCount % 1000000;
+                new DbEquipTypeParam(uow) { Id = paramId, EquipTypeId = equipType, Name = "Температура" };
+                var group = new DbGroupConnection(uow) { Name = "Группа", SystemNodeId = node, Type = (int)ConnectionTypeEnum.ComPort_RS232 };
+                var equip = new DbEquip(uow) { Name = "Прибор", SerialNumber = Guid.NewGuid().ToString("N").Substring(0, 8), EquipTypeId = equipType, GroupConnectionId = group };
+                uow.CommitChanges();
+                // The client's cache of the catalogue learns of the new parameter from the service's data event.
+                var until = DateTime.UtcNow.AddSeconds(20);
+                while (DateTime.UtcNow < until)
+                {
+                    using (var check = VspClient.Default.CreateUnitOfWork(true))
+                        if (check.Query<DbEquipTypeParam>().Any(it => it.Id == paramId) && check.Query<DbEquipType>().Any(it => it.Code == (int)EquipTypeCodeEnum.APS79))
+                            break;
+                    Application.DoEvents();
+                    System.Threading.Thread.Sleep(200);
+                }
+                return (equip.Id, paramId);
+            }
+        }
+
+        private static object FindParamNode(VspFormSymbolSchemeEditor editor, int paramId)
+        {
+            var tree = (TreeView)typeof(VspFormSymbolSchemeEditor).GetField("treeParams", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(editor);
+            return tree.Nodes.Cast<TreeNode>().SelectMany(it => it.Nodes.Cast<TreeNode>()).Select(it => it.Tag).OfType<PAMelvizaParamItem>().Single(it => it.ParamID == paramId);
+        }
+
+        private static DbEquip Equip(int id)
+        {
+            using (var uow = VspClient.Default.CreateUnitOfWork(true))
+                return uow.GetObjectByKey<DbEquip>(id);
+        }
+
+        private static DbSymbolScheme Scheme(int id)
+        {
+            using (var uow = VspClient.Default.CreateUnitOfWork(true))
+                return uow.GetObjectByKey<DbSymbolScheme>(id);
+        }
+
+        private static T OpenScheme<T>(Form main, params object[] objects) where T : Form, new()
+        {
+            Exception error = null;
+            VspFormErrorEventHandler handler = (s, e) => error = e.Error;
+            VspFormManager.CatchError += handler;
+            VspFormManager.OpenForm<T>(main, VspFormShowTypeEnum.Mdi, VspFormReasonTypeEnum.Default, out CreateFormResult<T> result, objects);
+            VspFormManager.CatchError -= handler;
+            Application.DoEvents();
+            Assert.Null(error);
+            Assert.NotNull(result?.Form);
+            return result.Form;
+        }
+
+        private static void WithMainForm(Action<Form> test)
+        {
+            Exception error = null;
+            VspFormErrorEventHandler handler = (s, e) => error = e.Error;
+            VspFormManager.CatchError += handler;
+            using (var main = new XtraForm { IsMdiContainer = true })
+            {
+                main.Show();
+                VspFormManager.MainForm = main;
+                try
+                {
+                    test(main);
+                    Assert.Null(error);
+                }
+                finally
+                {
+                    VspFormManager.CatchError -= handler;
+                    VspFormManager.MainForm = null;
+                }
+            }
+        }
+    }
+}
