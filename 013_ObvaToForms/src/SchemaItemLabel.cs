@@ -372,6 +372,16 @@ namespace ObvaTo.Forms
 			DoAutoSizeChilds();
 		}
 
+		/// <summary>
+		/// An element loaded at its designed size gets no resize: its text is laid out when it
+		/// is shown.
+		/// </summary>
+		protected override void OnHandleCreated(EventArgs e)
+		{
+			base.OnHandleCreated(e);
+			DoAutoSizeChilds();
+		}
+
 		#endregion
 
 		#region Resize handles

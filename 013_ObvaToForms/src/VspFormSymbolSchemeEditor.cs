@@ -56,6 +56,7 @@ namespace ObvaTo.Forms
 		private int FUndoRedoCount, FMaxUndoRedoCount = -1;
 		private bool FChanged;
 		private Control FItemEditor;
+		private bool FShowingItem;
 
 		public VspFormSymbolSchemeEditor()
 		{
@@ -420,6 +421,11 @@ namespace ObvaTo.Forms
 				itemsEditor.FillData(true);
 				return;
 			}
+			// An element's editor that writes into it makes the element report itself selected
+			// again (SchemaItem.OnChanged), also while the editor fills: the editor already
+			// showing it stays.
+			if (FShowingItem || selected.Length == 1 && FItemEditor is ISchemaItemEditor shown && shown.SchemaItem == selected[0])
+				return;
 			Control editor = null;
 			if (selected.Length > 1)
 			{
@@ -440,7 +446,17 @@ namespace ObvaTo.Forms
 			if (editor is SchemaItemsEditor items)
 				items.FillData(moveOn);
 			else
-				((ISchemaItemEditor)editor).SchemaItem = selected[0];
+			{
+				FShowingItem = true;
+				try
+				{
+					((ISchemaItemEditor)editor).SchemaItem = selected[0];
+				}
+				finally
+				{
+					FShowingItem = false;
+				}
+			}
 		}
 
 		/// <summary>
@@ -786,8 +802,15 @@ namespace ObvaTo.Forms
 			Text = "Редактор мнемосхемы";
 			FormClosing += VspFormSymbolSchemeEditor_FormClosing;
 			((ISupportInitialize)barManager).EndInit();
+			// The splitters are placed at the form's size; the parameters and the properties keep
+			// their widths when the form is resized, the scheme takes the rest.
+			splitLeft.Size = new Size(1280, 690);
 			splitLeft.SplitterDistance = 260;
-			splitRight.SplitterDistance = 680;
+			splitLeft.FixedPanel = FixedPanel.Panel1;
+			splitRight.Size = new Size(1016, 690);
+			splitRight.SplitterDistance = 716;
+			splitRight.FixedPanel = FixedPanel.Panel2;
+			splitParams.Size = new Size(260, 690);
 			splitParams.SplitterDistance = 420;
 			ResumeLayout(false);
 		}

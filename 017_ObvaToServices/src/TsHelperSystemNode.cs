@@ -36,7 +36,8 @@ namespace ObvaTo.Services
 		{
 			TsHelper = tsHelper;
 			SystemNodeId = systemNodeId;
-			Locker = new VspLockerSlim(nameof(TsHelperSystemNode));
+			// The worker ends tasks (StopTask takes the lock again) while it holds the lock.
+			Locker = new VspLockerSlim(nameof(TsHelperSystemNode), LockRecursionPolicy.SupportsRecursion);
 			Tasks = new LockObject<List<TsHelperTask>>(nameof(TsHelperSystemNode) + "." + nameof(Tasks), new List<TsHelperTask>());
 			Thread = new VspThread();
 			Thread.Work += Thread_Work;

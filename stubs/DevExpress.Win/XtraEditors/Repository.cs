@@ -678,7 +678,13 @@ namespace DevExpress.XtraEditors.Repository
 	public class RepositoryItemPopupContainerEdit : RepositoryItemPopupBase
 	{
 		public override string EditorTypeName => "PopupContainerEdit";
-		public PopupContainerControl PopupControl { get; set; }
+		PopupContainerControl popupControl;
+		/// <summary>The panel this editor shows; the panel knows the editor's properties from then on.</summary>
+		public PopupContainerControl PopupControl
+		{
+			get => popupControl;
+			set { popupControl = value; if (value != null) value.AssignedProperties = this; }
+		}
 		public event QueryResultValueEventHandler QueryResultValue;
 		public event QueryDisplayTextEventHandler QueryDisplayText;
 		protected internal virtual void RaiseQueryResultValue(QueryResultValueEventArgs e) => QueryResultValue?.Invoke(EventSender, e);

@@ -21,8 +21,9 @@ namespace ObvaTo.Forms.Tests
     public class SymbolSchemeTests : IClassFixture<ClientEnvironment>
     {
         /// <summary>
-        /// A label and a value of a current parameter placed in the editor and saved: the viewer opened for a
-        /// device of the model shows both, the value bound to its parameter and device.
+        /// A label and a value of a current parameter placed with the editor's buttons and saved: the viewer opened
+        /// for a device of the model shows both, the value bound to its parameter and device and laid out over its
+        /// element.
         /// </summary>
         [Fact]
         public void SchemeSavedByEditorOpensInViewerWithItems()
@@ -31,19 +32,20 @@ namespace ObvaTo.Forms.Tests
             WithMainForm(main =>
             {
                 var editor = OpenScheme<VspFormSymbolSchemeEditor>(main, SetTypeEnum.EquipTypeCode, Equip(equipId).EquipTypeId);
-                var label = (SchemaItemLabel)editor.VspSymbolScheme.AddSimpleLabel(new System.Drawing.Point(10, 30), "Котельная", null);
-                var param = (PAMelvizaParamItem)FindParamNode(editor, paramId);
-                editor.VspSymbolScheme.AddParamLabel(new System.Drawing.Point(10, 60), param, null);
+                Click(editor.ButAddLabel1);
+                ((TreeView)Field(editor, "treeParams")).SelectedNode = FindParamNode(editor, paramId);
+                Click(editor.ButAddValue1);
                 Assert.True(editor.SaveSymbolScheme(false));
                 int schemeId = editor.SymbolSchemeId;
                 editor.Close();
 
                 var viewer = OpenScheme<VspFormSymbolSchemeViewer>(main, Scheme(schemeId), Equip(equipId));
                 var items = viewer.VspSymbolScheme.ItemsSchema;
-                Assert.Contains(items, it => it.GetType() == typeof(SchemaItemLabel) && ((SchemaItemLabel)it).ElemTextBox.Text == "Котельная");
+                Assert.Contains(items, it => it.GetType() == typeof(SchemaItemLabel) && ((SchemaItemLabel)it).ElemTextBox.Text == "Надпись");
                 var value = Assert.Single(items.OfType<SchemaItemLabelValue>());
                 Assert.Equal(paramId, value.IDParam);
                 Assert.Equal(equipId, value.EquipIdAsoi);
+                Assert.Equal(new System.Drawing.Rectangle(System.Drawing.Point.Empty, value.ClientSize), value.ElemTextBox.Bounds);
                 viewer.Close();
             });
         }
@@ -57,19 +59,36 @@ namespace ObvaTo.Forms.Tests
             var (equipId, paramId) = SeedDevice();
             WithMainForm(main =>
             {
-                var editor = OpenScheme<VspFormSymbolSchemeEditor>(main, SetTypeEnum.EquipTypeCode, Equip(equipId).EquipTypeId);
-                editor.VspSymbolScheme.AddParamLabel(new System.Drawing.Point(10, 60), (PAMelvizaParamItem)FindParamNode(editor, paramId), null);
-                Assert.True(editor.SaveSymbolScheme(false));
-                int schemeId = editor.SymbolSchemeId;
-                editor.Close();
-
-                var viewer = OpenScheme<VspFormSymbolSchemeViewer>(main, Scheme(schemeId), Equip(equipId));
+                var viewer = OpenValueScheme(main, equipId, paramId);
                 var response = new TsResponseContent();
                 response.Responses.Add(new RequestDef { EquipId = equipId, ParamId = paramId, Result = ErrorEnum.Ok, Value = "\t12.5\f" });
                 typeof(VspFormSymbolSchemeViewer).GetMethod("tsHelper_OnAnalysisResponse", BindingFlags.NonPublic | BindingFlags.Instance)
                     .Invoke(viewer, new object[] { null, new TsHelperResponseEventArgs(new TsHelperTask(), response) });
                 var value = viewer.VspSymbolScheme.ItemsSchema.OfType<SchemaItemLabelValue>().Single();
                 Assert.Contains("12.5", value.ElemTextBox.Text);
+                viewer.Close();
+            });
+        }
+
+        /// <summary>
+        /// The viewer reads its device by itself; a reading the transport service cannot serve ends, and the end is
+        /// written to the scheme's log under the device's name.
+        /// </summary>
+        [Fact]
+        public void ReadingThatCannotBeServedEndsInTheSchemeLog()
+        {
+            var (equipId, paramId) = SeedDevice();
+            WithMainForm(main =>
+            {
+                var viewer = OpenValueScheme(main, equipId, paramId);
+                string name = Equip(equipId).Name;
+                var until = DateTime.UtcNow.AddSeconds(30);
+                while (DateTime.UtcNow < until && !viewer.VspSymbolScheme.LogMessages.Any(it => it.Contains(name)))
+                {
+                    Application.DoEvents();
+                    System.Threading.Thread.Sleep(100);
+                }
+                Assert.Contains(viewer.VspSymbolScheme.LogMessages, it => it.Contains(name));
                 viewer.Close();
             });
         }
@@ -100,10 +119,34 @@ namespace ObvaTo.Forms.Tests
             }
         }
 
-        private static object FindParamNode(VspFormSymbolSchemeEditor editor, int paramId)
+        /// <summary>
+        /// A scheme of one value of the parameter, saved by the editor and opened in the viewer for the device.
+        /// </summary>
+        private static VspFormSymbolSchemeViewer OpenValueScheme(Form main, int equipId, int paramId)
         {
-            var tree = (TreeView)typeof(VspFormSymbolSchemeEditor).GetField("treeParams", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(editor);
-            return tree.Nodes.Cast<TreeNode>().SelectMany(it => it.Nodes.Cast<TreeNode>()).Select(it => it.Tag).OfType<PAMelvizaParamItem>().Single(it => it.ParamID == paramId);
+            var editor = OpenScheme<VspFormSymbolSchemeEditor>(main, SetTypeEnum.EquipTypeCode, Equip(equipId).EquipTypeId);
+            editor.VspSymbolScheme.AddParamLabel(new System.Drawing.Point(10, 60), (PAMelvizaParamItem)FindParamNode(editor, paramId).Tag, null);
+            Assert.True(editor.SaveSymbolScheme(false));
+            int schemeId = editor.SymbolSchemeId;
+            editor.Close();
+            return OpenScheme<VspFormSymbolSchemeViewer>(main, Scheme(schemeId), Equip(equipId));
+        }
+
+        private static object Field(VspFormSymbolSchemeEditor editor, string name)
+        {
+            return typeof(VspFormSymbolSchemeEditor).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(editor);
+        }
+
+        private static void Click(DevExpress.XtraBars.BarItem button)
+        {
+            button.PerformClick();
+            Application.DoEvents();
+        }
+
+        private static TreeNode FindParamNode(VspFormSymbolSchemeEditor editor, int paramId)
+        {
+            var tree = (TreeView)Field(editor, "treeParams");
+            return tree.Nodes.Cast<TreeNode>().SelectMany(it => it.Nodes.Cast<TreeNode>()).Single(it => (it.Tag as PAMelvizaParamItem)?.ParamID == paramId);
         }
 
         private static DbEquip Equip(int id)
