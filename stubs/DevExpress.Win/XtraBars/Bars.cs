@@ -56,11 +56,13 @@ namespace DevExpress.XtraBars
 		public Size SvgImageSize { get; set; }
 		public bool AllowGlyphSkinning { get; set; }
 		public object Images { get; set; }
-		/// <summary>The image to show: the set one, else the manager's image of the index.</summary>
-		internal Image GetImage()
+		/// <summary>The image to show: the set one, else the manager's image of the index (the large one when asked and set).</summary>
+		internal Image GetImage(bool large = false)
 		{
-			if (image != null) return image;
 			var m = owner.Manager;
+			if (large && largeImage != null) return largeImage;
+			if (large && largeImageIndex >= 0 && m != null) return ImageCollection.GetImage(m.LargeImages, largeImageIndex) ?? GetImage();
+			if (image != null) return image;
 			return imageIndex >= 0 && m != null ? ImageCollection.GetImage(m.Images, imageIndex) : null;
 		}
 	}
@@ -151,8 +153,11 @@ namespace DevExpress.XtraBars
 			var link = view.Tag as BarItemLink;
 			bool inMenu = view is ToolStripMenuItem;
 			var style = link != null && link.UserPaintStyle != BarItemPaintStyle.Standard ? link.UserPaintStyle : PaintStyle;
+			// A ribbon group shows its buttons with their captions and large images.
+			bool inRibbon = link?.LinkedObject is Ribbon.RibbonPageGroup;
+			if (inRibbon) style = BarItemPaintStyle.CaptionGlyph;
 			view.Text = caption;
-			view.Image = ImageOptions.GetImage();
+			view.Image = BlankImage.IsBlank(ImageOptions.GetImage(inRibbon)) ? null : ImageOptions.GetImage(inRibbon);
 			view.DisplayStyle = inMenu || view.Image == null || style == BarItemPaintStyle.CaptionGlyph ? ToolStripItemDisplayStyle.ImageAndText
 				: style == BarItemPaintStyle.Caption ? ToolStripItemDisplayStyle.Text : ToolStripItemDisplayStyle.Image;
 			if (style == BarItemPaintStyle.Caption && !inMenu) view.DisplayStyle = ToolStripItemDisplayStyle.Text;
@@ -173,6 +178,26 @@ namespace DevExpress.XtraBars
 		}
 	}
 
+
+	/// <summary>
+	/// An image with no visible pixel shows nothing: a bar item with such an image (the placeholders that stand for
+	/// pictures not shipped with the code) is shown by its caption, as one without an image.
+	/// </summary>
+	internal static class BlankImage
+	{
+		static readonly System.Runtime.CompilerServices.ConditionalWeakTable<Image, object> blank = new System.Runtime.CompilerServices.ConditionalWeakTable<Image, object>();
+		internal static bool IsBlank(Image image)
+		{
+			if (!(image is Bitmap bitmap)) return false;
+			return blank.GetValue(image, i =>
+			{
+				for (int y = 0; y < bitmap.Height; y++)
+					for (int x = 0; x < bitmap.Width; x++)
+						if (bitmap.GetPixel(x, y).A != 0) return null;
+				return bitmap;
+			}) != null;
+		}
+	}
 
 	public class BarManagerCategory
 	{
@@ -363,6 +388,13 @@ namespace DevExpress.XtraBars
 		internal override ToolStripItem CreateView(BarItemLink link, bool inMenu)
 		{
 			var editor = edit?.CreateEditor() ?? new TextEdit();
+			if (edit != null)
+			{
+				// The editor follows its repository item: items added to it later show in the editor.
+				EventHandler follow = (s, e) => editor.Properties.Assign(edit);
+				edit.PropertiesChanged += follow;
+				editor.Disposed += (s, e) => edit.PropertiesChanged -= follow;
+			}
 			editor.Width = EditWidth > 0 ? EditWidth : 100;
 			editor.EditValue = editValue;
 			editor.EditValueChanged += (s, e) => EditValue = editor.EditValue;
@@ -436,18 +468,22 @@ namespace DevExpress.XtraBars
 			{
 				case Bar bar: bar.OnLinksChanged(); break;
 				case BarLinkContainerItem item: item.OnLinksChanged(); break;
+				case Ribbon.RibbonPageGroup group: group.OnLinksChanged(); break;
 			}
 		}
 		public IEnumerator<BarItemLink> GetEnumerator() => links.GetEnumerator();
 		IEnumerator IEnumerable.GetEnumerator() => links.GetEnumerator();
 
-		/// <summary>Adds the standard items showing the links, with separators where a group begins.</summary>
+		/// <summary>Adds the standard items showing the links, with a separator where a group of shown links begins.</summary>
 		internal static void AddViews(ToolStripItemCollection target, IEnumerable<BarItemLink> links, bool inMenu)
 		{
+			bool shownBefore = false;
 			foreach (var link in links)
 			{
-				if (link.BeginGroup && target.Count > 0) target.Add(new ToolStripSeparator());
+				bool shown = link.Visible && link.Item.IsVisible;
+				if (link.BeginGroup && shown && shownBefore) target.Add(new ToolStripSeparator());
 				target.Add(link.Item.CreateView(link, inMenu));
+				shownBefore |= shown;
 			}
 		}
 	}

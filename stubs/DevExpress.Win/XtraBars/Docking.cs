@@ -6,6 +6,7 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using System.Xml.Linq;
 using DevExpress.LookAndFeel;
 using DevExpress.Utils;
 
@@ -63,7 +64,8 @@ namespace DevExpress.XtraBars.Docking
 		public Size FloatSize { get; set; }
 		public DockManager DockManager { get; internal set; }
 		public ControlContainer ControlContainer => Controls.OfType<ControlContainer>().FirstOrDefault();
-		public DockVisibility Visibility { get => Visible ? DockVisibility.Visible : DockVisibility.Hidden; set => Visible = value != DockVisibility.Hidden; }
+		public DockVisibility Visibility { get => visibility; set { visibility = value; Visible = value != DockVisibility.Hidden; } }
+		DockVisibility visibility = DockVisibility.Visible;
 		public int Index { get; set; }
 		public AppearanceObject Appearance { get; } = new AppearanceObject();
 		public Image Image { get; set; }
@@ -128,13 +130,13 @@ namespace DevExpress.XtraBars.Docking
 			ArrangeChildren();
 		}
 
-		public void Show() { Visible = true; }
-		public new void Hide() { Visible = false; }
+		public void Show() { Visibility = DockVisibility.Visible; }
+		public new void Hide() { Visibility = DockVisibility.Hidden; }
 		public void Close()
 		{
 			var e = new DockPanelCancelEventArgs(this);
 			DockManager?.RaiseClosingPanel(e);
-			if (!e.Cancel) Visible = false;
+			if (!e.Cancel) Visibility = DockVisibility.Hidden;
 		}
 	}
 
@@ -201,9 +203,26 @@ namespace DevExpress.XtraBars.Docking
 			foreach (var c in fill) c.BringToFront();
 		}
 
-		public void SaveLayoutToStream(Stream stream) { }
-		public void RestoreLayoutFromStream(Stream stream) { }
-		public void SaveLayoutToXml(string path) { }
+		/// <summary>The layout: for each panel its side, size and visibility, as XML.</summary>
+		XElement Layout() => new XElement("DockLayout", Panels.Select(p => new XElement("Panel",
+			new XAttribute("ID", p.ID), new XAttribute("Name", p.Name ?? ""), new XAttribute("Dock", p.Dock), new XAttribute("Visibility", p.Visibility),
+			new XAttribute("Width", p.Width), new XAttribute("Height", p.Height))));
+		public void SaveLayoutToStream(Stream stream) => Layout().Save(stream);
+		public void SaveLayoutToXml(string path) => Layout().Save(path);
+		/// <summary>Puts the panels (found by ID, else by name) back as a saved layout has them; panels it does not name stay.</summary>
+		public void RestoreLayoutFromStream(Stream stream)
+		{
+			foreach (var e in XElement.Load(stream).Elements("Panel"))
+			{
+				var id = (Guid?)e.Attribute("ID") ?? Guid.Empty;
+				var name = (string)e.Attribute("Name");
+				var panel = Panels.FirstOrDefault(p => id != Guid.Empty && p.ID == id) ?? Panels.FirstOrDefault(p => !string.IsNullOrEmpty(name) && p.Name == name);
+				if (panel == null) continue;
+				if (Enum.TryParse((string)e.Attribute("Dock"), out DockingStyle dock)) panel.Dock = dock;
+				if (Enum.TryParse((string)e.Attribute("Visibility"), out DockVisibility visibility)) panel.Visibility = visibility;
+				panel.Size = new Size((int?)e.Attribute("Width") ?? panel.Width, (int?)e.Attribute("Height") ?? panel.Height);
+			}
+		}
 	}
 }
 
@@ -214,28 +233,44 @@ namespace DevExpress.XtraBars.Ribbon
 
 	public class RibbonPageGroup
 	{
+		bool visible = true;
 		public RibbonPageGroup() { ItemLinks = new BarItemLinkCollection(this); }
 		public RibbonPageGroup(string text) : this() { Text = text; }
 		public string Name { get; set; }
 		public string Text { get; set; }
-		public bool Visible { get; set; } = true;
+		public bool Visible { get => visible; set { if (visible == value) return; visible = value; OnLinksChanged(); } }
 		public RibbonPageGroupAlignment Alignment { get; set; }
 		public BarItemLinkCollection ItemLinks { get; }
+		public RibbonPage Page { get; internal set; }
+		internal void OnLinksChanged() => Page?.Ribbon?.Rebuild();
+	}
+
+	public class RibbonPageGroupCollection : List<RibbonPageGroup>
+	{
+		readonly RibbonPage page;
+		internal RibbonPageGroupCollection(RibbonPage page) { this.page = page; }
+		public new void Add(RibbonPageGroup group) { base.Add(group); group.Page = page; page.Ribbon?.Rebuild(); }
+		public void AddRange(RibbonPageGroup[] groups) { foreach (var g in groups) Add(g); }
 	}
 
 	public class RibbonPage
 	{
-		public RibbonPage() { }
-		public RibbonPage(string text) { Text = text; }
+		bool visible = true;
+		public RibbonPage() { Groups = new RibbonPageGroupCollection(this); }
+		public RibbonPage(string text) : this() { Text = text; }
 		public string Name { get; set; }
 		public string Text { get; set; }
-		public bool Visible { get; set; } = true;
-		public List<RibbonPageGroup> Groups { get; } = new List<RibbonPageGroup>();
+		public bool Visible { get => visible; set { visible = value; Ribbon?.Rebuild(); } }
+		public RibbonPageGroupCollection Groups { get; }
+		public RibbonControl Ribbon { get; internal set; }
 	}
 
 	public class RibbonPageCollection : List<RibbonPage>
 	{
-		public void AddRange(RibbonPage[] pages) => base.AddRange(pages);
+		readonly RibbonControl ribbon;
+		internal RibbonPageCollection(RibbonControl ribbon) { this.ribbon = ribbon; }
+		public new void Add(RibbonPage page) { base.Add(page); page.Ribbon = ribbon; ribbon.Rebuild(); }
+		public void AddRange(RibbonPage[] pages) { foreach (var p in pages) Add(p); }
 	}
 
 	public class RibbonQuickAccessToolbar
@@ -260,17 +295,32 @@ namespace DevExpress.XtraBars.Ribbon
 
 	public enum RibbonControlStyle { Default, Office2007, Office2010, Office2013, Office2019, OfficeUniversal }
 
-	/// <summary>The ribbon shown as a menu strip: one menu per page, its groups' items in it.</summary>
-	public class RibbonControl : MenuStrip, ISupportInitialize
+	/// <summary>
+	/// The ribbon: a row of page tabs (with the page header and caption bar items on its right) above a tool strip
+	/// that shows the selected page's groups, each group's item links as buttons with their captions.
+	/// </summary>
+	public class RibbonControl : Panel, ISupportInitialize
 	{
 		readonly BarManager manager = new BarManager();
+		readonly ToolStrip pageStrip = new ToolStrip { GripStyle = ToolStripGripStyle.Hidden, Dock = DockStyle.Top };
+		readonly ToolStrip groupStrip = new ToolStrip { GripStyle = ToolStripGripStyle.Hidden, Dock = DockStyle.Top, LayoutStyle = ToolStripLayoutStyle.Flow };
+		RibbonPage selectedPage;
 		int initCount;
 
-		public RibbonControl() { Dock = DockStyle.Top; }
+		public RibbonControl()
+		{
+			Pages = new RibbonPageCollection(this);
+			Dock = DockStyle.Top;
+			Controls.Add(groupStrip);
+			Controls.Add(pageStrip);
+			pageStrip.SizeChanged += (s, e) => FitHeight();
+			groupStrip.SizeChanged += (s, e) => FitHeight();
+			FitHeight();
+		}
 		public BarManager Manager => manager;
-		public new BarItems Items => manager.Items;
-		public RibbonPageCollection Pages { get; } = new RibbonPageCollection();
-		public RibbonPage SelectedPage { get; set; }
+		public BarItems Items => manager.Items;
+		public RibbonPageCollection Pages { get; }
+		public RibbonPage SelectedPage { get => selectedPage; set { selectedPage = value; Rebuild(); } }
 		public RibbonStatusBar StatusBar { get; set; }
 		public RibbonQuickAccessToolbar Toolbar { get; } = new RibbonQuickAccessToolbar();
 		public RibbonOptionsTouch OptionsTouch { get; } = new RibbonOptionsTouch();
@@ -298,26 +348,42 @@ namespace DevExpress.XtraBars.Ribbon
 		public void EndInit() { if (--initCount <= 0) { initCount = 0; Rebuild(); } }
 		public void ForceInitialize() => Rebuild();
 
-		void Rebuild()
+		/// <summary>The ribbon is as high as its two strips.</summary>
+		void FitHeight() => Height = pageStrip.Height + groupStrip.Height;
+		protected override void SetBoundsCore(int x, int y, int width, int height, BoundsSpecified specified) => base.SetBoundsCore(x, y, width, pageStrip.Height + groupStrip.Height, specified);
+
+		/// <summary>Shows the visible pages as tabs and the selected page's visible groups, separated, as buttons.</summary>
+		internal void Rebuild()
 		{
-			base.Items.Clear();
-			foreach (var page in Pages.Where(p => p.Visible))
+			if (initCount > 0) return;
+			var pages = Pages.Where(p => p.Visible).ToList();
+			if (selectedPage == null || !pages.Contains(selectedPage)) selectedPage = pages.FirstOrDefault();
+			foreach (var strip in new[] { pageStrip, groupStrip })
 			{
-				var menu = new ToolStripMenuItem(page.Text);
-				foreach (var group in page.Groups.Where(g => g.Visible))
+				strip.SuspendLayout();
+				foreach (ToolStripItem old in strip.Items.Cast<ToolStripItem>().ToArray()) old.Dispose();
+				strip.Items.Clear();
+			}
+			foreach (var page in pages)
+			{
+				var tab = new ToolStripButton(page.Text) { Checked = page == selectedPage };
+				tab.Click += (s, e) => SelectedPage = page;
+				pageStrip.Items.Add(tab);
+			}
+			foreach (var link in CaptionBarItemLinks.Concat(PageHeaderItemLinks).Reverse())
+			{
+				var view = link.Item.CreateView(link, false);
+				view.Alignment = ToolStripItemAlignment.Right;
+				pageStrip.Items.Add(view);
+			}
+			if (selectedPage != null)
+				foreach (var group in selectedPage.Groups.Where(g => g.Visible))
 				{
-					if (menu.DropDownItems.Count > 0) menu.DropDownItems.Add(new ToolStripSeparator());
-					BarItemLinkCollection.AddViews(menu.DropDownItems, group.ItemLinks, true);
+					if (groupStrip.Items.Count > 0) groupStrip.Items.Add(new ToolStripSeparator());
+					BarItemLinkCollection.AddViews(groupStrip.Items, group.ItemLinks, false);
 				}
-				base.Items.Add(menu);
-			}
-			var header = new List<BarItemLink>(PageHeaderItemLinks);
-			foreach (var link in header)
-			{
-				var v = link.Item.CreateView(link, false);
-				v.Alignment = ToolStripItemAlignment.Right;
-				base.Items.Add(v);
-			}
+			pageStrip.ResumeLayout();
+			groupStrip.ResumeLayout();
 		}
 	}
 

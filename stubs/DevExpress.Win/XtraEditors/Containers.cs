@@ -25,8 +25,18 @@ namespace DevExpress.XtraEditors
 		public LabelAutoSizeMode AutoSizeMode
 		{
 			get => autoSizeMode;
-			set { autoSizeMode = value; AutoSize = value == LabelAutoSizeMode.Default || value == LabelAutoSizeMode.Horizontal; }
+			set { autoSizeMode = value; AutoSize = value == LabelAutoSizeMode.Default || value == LabelAutoSizeMode.Horizontal; FitHeight(); }
 		}
+		/// <summary>Vertical auto-size keeps the width and grows the height to the wrapped text.</summary>
+		void FitHeight()
+		{
+			if (autoSizeMode != LabelAutoSizeMode.Vertical || Width <= 0) return;
+			int height = TextRenderer.MeasureText(Text, Font, new Size(Width - Padding.Horizontal, int.MaxValue), TextFormatFlags.WordBreak).Height + Padding.Vertical;
+			if (Height != height) Height = height;
+		}
+		protected override void OnTextChanged(EventArgs e) { base.OnTextChanged(e); FitHeight(); }
+		protected override void OnFontChanged(EventArgs e) { base.OnFontChanged(e); FitHeight(); }
+		protected override void OnSizeChanged(EventArgs e) { base.OnSizeChanged(e); FitHeight(); }
 		public LabelImageOptions ImageOptions { get; } = new LabelImageOptions();
 		public string ToolTip { get; set; }
 		public new BorderStyles BorderStyle
@@ -278,6 +288,8 @@ namespace DevExpress.XtraEditors
 	/// <summary>Shows an SVG picture (kept, drawn blank).</summary>
 	public class SvgImageBox : Control, ISupportInitialize
 	{
+		// A picture box lets its container show through (a transparent background).
+		public SvgImageBox() { SetStyle(ControlStyles.SupportsTransparentBackColor, true); }
 		void ISupportInitialize.BeginInit() { }
 		void ISupportInitialize.EndInit() { }
 

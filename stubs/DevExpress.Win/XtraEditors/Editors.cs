@@ -489,7 +489,8 @@ namespace DevExpress.XtraEditors
 	public class PopupContainerControl : PanelControl
 	{
 		public PopupContainerEdit OwnerEdit { get; internal set; }
-		public RepositoryItemPopupContainerEdit PopupContainerProperties => OwnerEdit?.Properties;
+		internal RepositoryItemPopupContainerEdit properties;
+		public RepositoryItemPopupContainerEdit PopupContainerProperties => OwnerEdit?.Properties ?? properties;
 		public bool CloseOnOuterMouseClick { get; set; }
 		protected override void OnParentChanged(EventArgs e)
 		{

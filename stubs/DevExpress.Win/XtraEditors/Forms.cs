@@ -26,6 +26,22 @@ namespace DevExpress.XtraEditors
 		public AppearanceObject Appearance { get; } = new AppearanceObject();
 		public FormIconOptions IconOptions { get; }
 		public bool IgnoreChildren => false;
+
+		/// <summary>
+		/// Lays out the form's containers, parents before children, when it is first shown: designer code sets their
+		/// sizes with layout suspended and resumes it without a layout, which Mono does not do later by itself.
+		/// </summary>
+		protected override void OnShown(EventArgs e)
+		{
+			LayOut(this);
+			base.OnShown(e);
+		}
+		static void LayOut(Control control)
+		{
+			if (control.Controls.Count == 0) return;
+			control.PerformLayout();
+			foreach (Control child in control.Controls) LayOut(child);
+		}
 	}
 
 	public class XtraUserControl : UserControl, ISupportLookAndFeel

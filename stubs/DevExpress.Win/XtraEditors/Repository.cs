@@ -141,10 +141,15 @@ namespace DevExpress.XtraEditors.Repository
 		public virtual void BeginInit() => BeginUpdate();
 		public virtual void EndInit() => EndUpdate();
 
+		/// <summary>Raised when settings or items change; editors made from this item (in bars) take them over.</summary>
+		internal event EventHandler PropertiesChanged;
+
 		/// <summary>Tells the owning editor to show the changed settings.</summary>
 		protected internal void OnPropertiesChanged()
 		{
-			if (lockCount == 0) OwnerEdit?.OnPropertiesChanged();
+			if (lockCount != 0) return;
+			OwnerEdit?.OnPropertiesChanged();
+			PropertiesChanged?.Invoke(this, EventArgs.Empty);
 		}
 	}
 
@@ -678,7 +683,13 @@ namespace DevExpress.XtraEditors.Repository
 	public class RepositoryItemPopupContainerEdit : RepositoryItemPopupBase
 	{
 		public override string EditorTypeName => "PopupContainerEdit";
-		public PopupContainerControl PopupControl { get; set; }
+		PopupContainerControl popupControl;
+		/// <summary>The panel shown as the popup; it knows the settings it was first given to (its popup size).</summary>
+		public PopupContainerControl PopupControl
+		{
+			get => popupControl;
+			set { popupControl = value; if (value != null && value.properties == null) value.properties = this; }
+		}
 		public event QueryResultValueEventHandler QueryResultValue;
 		public event QueryDisplayTextEventHandler QueryDisplayText;
 		protected internal virtual void RaiseQueryResultValue(QueryResultValueEventArgs e) => QueryResultValue?.Invoke(EventSender, e);
@@ -730,7 +741,8 @@ namespace DevExpress.XtraEditors.Repository
 		}
 		public override string GetDisplayText(FormatInfo format, object editValue)
 		{
-			if (editValue is string) { SetCheckedFromValue(editValue); }
+			// The value names the checked items: joined by the separator, or as a list.
+			if (editValue is IEnumerable) { SetCheckedFromValue(editValue); }
 			var texts = Items.Where(i => i.Checked).Select(i => i.ToString()).ToArray();
 			return texts.Length == 0 ? base.GetDisplayText(format, editValue) : string.Join(SeparatorChar + " ", texts);
 		}

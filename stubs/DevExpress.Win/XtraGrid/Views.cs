@@ -400,9 +400,11 @@ namespace DevExpress.XtraGrid.Views.Base
 			BeginUpdate();
 			Columns.Clear();
 			var props = GridControl?.ItemProperties;
+			// The rows of a table show its columns' captions.
+			var table = (GridControl?.DataList as System.Data.DataView)?.Table;
 			if (props != null)
 				foreach (PropertyDescriptor pd in props)
-					if (pd.IsBrowsable) Columns.AddVisible(pd.Name, pd.DisplayName);
+					if (pd.IsBrowsable) Columns.AddVisible(pd.Name, table != null && table.Columns.Contains(pd.Name) ? table.Columns[pd.Name].Caption : pd.DisplayName);
 			EndUpdate();
 		}
 		public virtual void BestFitColumns() => GridControl?.BestFit();

@@ -396,8 +396,10 @@ namespace DevExpress.XtraTreeList
 		public event CustomDrawNodeCheckBoxEventHandler CustomDrawNodeCheckBox;
 
 		protected virtual void RaiseFocusedNodeChanged(TreeListNode oldNode, TreeListNode newNode) => FocusedNodeChanged?.Invoke(this, new FocusedNodeChangedEventArgs(oldNode, newNode));
+		/// <summary>Asks before the focus leaves a node; the first focus of the tree leaves none (the suite's tree has a focused node from its start).</summary>
 		protected virtual void RaiseBeforeFocusNode(TreeListNode oldNode, TreeListNode node, ref bool canFocus)
 		{
+			if (oldNode == null) return;
 			var e = new BeforeFocusNodeEventArgs(oldNode, node) { CanFocus = canFocus };
 			BeforeFocusNode?.Invoke(this, e);
 			canFocus = e.CanFocus;
