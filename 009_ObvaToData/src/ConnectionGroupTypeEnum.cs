@@ -163,7 +163,9 @@ namespace ObvaTo.Data
         ModbusNewRS485, ModbusPodolsk, ModbusRS232, ModbusRs8e, ModbusRs8n, ModbusSTK, ModbusSip, ModbusSipMleD4000,
         ModbusSipSetifikatorKg, ModbusSipSnr, ModbusTMPod, ModemGsmMegafon, ModemGsmMts, ModemSip, ModemTele2,
         MonitoringVeles, NIIPTdispatcher, Nart, Network, NetworkIEC60870, Nik2307, OptoPort, PPK01, RS232, RS232_485,
-        Rand, RetranClient, SITRANS, SPODESmodem, Serial, Sip, Sv, Tap80, Telecore, Tlpv, TransInstStand, UNPLmodem,
+        Rand, RetranClient, SITRANS, SPODESmodem, Sip, Sv, Tap80, Telecore, Tlpv, TransInstStand, UNPLmodem,
         USPD, UspdVibro, VKTZ, VZNPZmodem, emulator_pribor,
+        // Another name of the COM port group, as the desktop's connection control uses it for a new group
+        Serial = ComPort,
     }
 }

@@ -28,8 +28,8 @@ namespace ObvaTo.Data
         /// with All.
         /// </summary>
         All     = AsGroup | AsAlone,
-        // Members used by other parts ([Flags]: the next free powers of two)
-        GroupConnection = 4,
-        IsAlone = 8,
+        // Other names of the two cases, as the desktop's connection controls use them
+        GroupConnection = AsGroup,
+        IsAlone = AsAlone,
     }
 }

@@ -335,12 +335,12 @@ namespace ObvaTo.Data
         ModemRobustel, ModemRobustelAT, ModemRobustelMaintenance, ModemSTKDevice, ModemTMPod, ModemTap80, ModemTlpv,
         ModemUSR3, Modem_9600_8_N_1, MoxaM2101NportCom, MoxaNportCom, Mqtt, MqttBroker_TS_v1_1, Multical66CDE_MBus,
         Multical66CDE_Radio, Multical66CDE_Radio_MBusSlave, Multical66CDE_Radio_Modem, Multical66CDE_Virtual,
-        Multiplexer, Mvk8Ip, Nadis_Server, NativeClientServer, NetSocketTcp, NetSocketTcp485, Network, NetworkClient,
+        Multiplexer, Mvk8Ip, Nadis_Server, NativeClientServer, NetSocketTcp, NetSocketTcp485, NetworkClient,
         Neva_AM_8x2, Neva_M_SerialPort, NoTransport, NoTransport_SerialPort, NocNoc_UsbDevice, ObvaTod, OptoAny,
         OptoPort, OptoRS232, OptoUSB, OptoUSBOrRS232, P2pKarat902, P2pKarat902AT, P2pKarat902Gsm, PPK01, PRG150,
         PSTN_FTP, Packets_Server, PakBusGsm, PakBusIp, ProEmail, Pulsar, PulsarGPRSUdpClient, QmodemWithCall,
-        RADIO869_MODEM_ENC_GPRS, RADIO869_MODEM_GPRS, RC, RS232, RS232ClientAssvGsmSyn, RS232ClientAssvSyn,
-        RS232DalrevikMklIec104, RS485, RTU325_SMS_Modem, RTU325_SMS_SIP, RTU325_SerialPort_Slave, RTU325_TCP_Client,
+        RADIO869_MODEM_ENC_GPRS, RADIO869_MODEM_GPRS, RC, RS232ClientAssvGsmSyn, RS232ClientAssvSyn,
+        RS232DalrevikMklIec104, RTU325_SMS_Modem, RTU325_SMS_SIP, RTU325_SerialPort_Slave, RTU325_TCP_Client,
         RTU_325_SIP_Client, RTU_8, RadioAssv, RadioIRZ, RadioModem, RadioModemAdapterUsr, RadioModemFreewaveNrz,
         RadioModemGate, RadioModemMxLpp, RadioModemPrologix, RadioModemUhfLpp, RadioModemVhfPpp, RadioSpd,
         RadioTeleofis, RandNoModem, RbLte, RemoteComPort, RemoteObject_SerialPort_Client, RemoteObject_TCP_Client,
@@ -350,7 +350,7 @@ namespace ObvaTo.Data
         SatelliteModemGGate, SatelliteModemGate, SatelliteModemI, SatelliteModemIGate, SatelliteModemIr,
         SatelliteModemIrGate, SatelliteModemIt, SatelliteModemItGate, SatelliteModemL, SatelliteModemLGate,
         SatelliteModemS, SatelliteModemSGate, SecurityProModem, Serial, SerialPort, SerialPortReversed,
-        SerialRadioModem, Server, Sigur_SIP, Sigur_SerialPort, Sigur_TCP_Client, SimSipAccount, SimWithoutCall,
+        Server, Sigur_SIP, Sigur_SerialPort, Sigur_TCP_Client, SimSipAccount, SimWithoutCall,
         SipAccount, SipAtUspd, SipFreya, SipMleD4000, SipPodolskDevice, SipRand, SipSTKDevice, SipTMPod, SipTap80,
         SipTlpv, Siur_1_GPRS_TCP_CENTR, SkladUnit3_Server2, Slipstream, SlipstreamTethered, Sms, SmsModem, SmsRS_SIP,
         Socket, SpAnpi, SpAnpiKcsm, SpDataProtocol, SpDefSocketPhoneModem, SpDefSocketPhoneSip, SpDefSocketPhoneVoid,
@@ -370,5 +370,8 @@ namespace ObvaTo.Data
         Vsm2000p, WaveCom, WeatherStation, WebSocketClient_TP302, WebSocketTts, WebSocketTtsWioter,
         Web_Server_ModBus_TCP, Wialon_Server, WithoutCall, iRZGSM, iRZGSMGate, iRZModem, iRZ_HTTP, iRZ_NativeServer,
         iRZ_UDP, pGortIRZ_M4_Multiport_WiFi, pIRZ_ATM_Ethernet, pIRZ_ATM_UsbStream, tGortIRZ_M4_Multiport, vktzmodem,
+        // Other names of the COM port group's types, as the desktop's connection control and its COM port panel use them
+        // (a new group, RS-232, RS-485, the COM port over Ethernet)
+        SerialRadioModem = ComPort_RS232, RS232 = ComPort_RS232, RS485 = ComPort_RS485, Network = ComPort_RSEthernet,
     }
 }

@@ -17,15 +17,17 @@ namespace ObvaTo.Forms
 		{
 			var picture = new PictureBox { Image = (icon ?? SystemIcons.Error).ToBitmap(), Location = new Point(12, 12), Size = new Size(32, 32) };
 			var label = new LabelControl { Text = text ?? error?.Message ?? string.Empty, Location = new Point(56, 12), AutoSizeMode = LabelAutoSizeMode.Vertical, Width = 440 };
-			memoDetail = new MemoEdit { Location = new Point(12, 110), Size = new Size(484, 180), Visible = false, Text = error == null ? string.Empty : VspCommonHelper.GetDebugInformation(error) };
+			// The buttons go below the message, however many lines it takes.
+			int top = Math.Max(72, label.Bottom + 12);
+			memoDetail = new MemoEdit { Location = new Point(12, top + 38), Size = new Size(484, 180), Visible = false, Text = error == null ? string.Empty : VspCommonHelper.GetDebugInformation(error) };
 			memoDetail.Properties.ReadOnly = true;
-			var butOk = new SimpleButton { Text = "ОК", DialogResult = DialogResult.OK, Location = new Point(416, 72), Size = new Size(80, 23) };
-			var butDetail = new SimpleButton { Text = "Подробнее", Location = new Point(326, 72), Size = new Size(84, 23), Visible = !mode.HasFlag(VspFormErrorModeEnum.HideDetailButton) };
-			var butCloseApp = new SimpleButton { Text = "Закрыть программу", Location = new Point(12, 72), Size = new Size(130, 23), Visible = !mode.HasFlag(VspFormErrorModeEnum.HideCloseAppButton) };
+			var butOk = new SimpleButton { Text = "ОК", DialogResult = DialogResult.OK, Location = new Point(416, top), Size = new Size(80, 23) };
+			var butDetail = new SimpleButton { Text = "Подробнее", Location = new Point(326, top), Size = new Size(84, 23), Visible = !mode.HasFlag(VspFormErrorModeEnum.HideDetailButton) };
+			var butCloseApp = new SimpleButton { Text = "Закрыть программу", Location = new Point(12, top), Size = new Size(130, 23), Visible = !mode.HasFlag(VspFormErrorModeEnum.HideCloseAppButton) };
 			butDetail.Click += (s, e) =>
 			{
 				memoDetail.Visible = !memoDetail.Visible;
-				ClientSize = new Size(508, memoDetail.Visible ? 302 : 106);
+				ClientSize = new Size(508, top + (memoDetail.Visible ? 230 : 34));
 			};
 			butCloseApp.Click += (s, e) => Environment.Exit(1);
 			Controls.AddRange(new Control[] { picture, label, butCloseApp, butDetail, butOk, memoDetail });
@@ -36,7 +38,7 @@ namespace ObvaTo.Forms
 			MaximizeBox = false;
 			MinimizeBox = false;
 			StartPosition = FormStartPosition.CenterParent;
-			ClientSize = new Size(508, 106);
+			ClientSize = new Size(508, top + 34);
 		}
 
 		/// <summary>

@@ -90,7 +90,10 @@ namespace ObvaTo.Forms
                     new BinaryOperator(DbBaseArchive.Fields.TimeStamp, new ConstantValue(interval.TimeStart.ToInt()), BinaryOperatorType.GreaterOrEqual),
                     new BinaryOperator(DbBaseArchive.Fields.TimeStamp, new ConstantValue(interval.TimeEnd.ToInt()), BinaryOperatorType.LessOrEqual));
                 var sorting = new SortingCollection(new SortProperty(DbBaseArchive.Fields.TimeStamp, DevExpress.Xpo.DB.SortingDirection.Ascending));
-                var rows = ((System.Collections.IEnumerable)DataSession.SessionSpData.GetObjects(classInfo, criteria, sorting, 0, false, true)).Cast<DbBaseArchive>().ToList();
+                // A device not polled yet has no archive table: no rows.
+                var rows = VspDataHelper.StorageTableExists(DataSession.SessionSpData, classInfo)
+                    ? ((System.Collections.IEnumerable)DataSession.SessionSpData.GetObjects(classInfo, criteria, sorting, 0, false, true)).Cast<DbBaseArchive>().ToList()
+                    : new List<DbBaseArchive>();
 
                 // View: the present rows as the screens show them (totals rebuilt, units converted for view).
                 if (viewTypeFrom != PollDataViewTypeEnum.Natural && viewTypeResult == PollDataViewTypeEnum.View && rows.Count > 0)

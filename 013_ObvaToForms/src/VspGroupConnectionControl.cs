@@ -125,9 +125,10 @@ namespace ObvaTo.Forms
 				XtraMessageBox.Show(this, "Не удалось получить перечень устройств с сервера.", VspFormManager.AppCaptionName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
 			}
 
-			// A new record still at ConnectionTypeEnum.None gets serial-group defaults and is
-			// stamped as SerialRadioModem, so the save path always sees a concrete type.
-			if (group.Session.IsNewObject(group) && group.Type == (Int32)ConnectionTypeEnum.None)
+			// A new record still without a type (Unknown, as a new object has it, or None) gets
+			// serial-group defaults and is stamped as SerialRadioModem, so the save path always
+			// sees a concrete type.
+			if (group.Session.IsNewObject(group) && (group.Type == (Int32)ConnectionTypeEnum.Unknown || group.Type == (Int32)ConnectionTypeEnum.None))
 			{
 				this.Props = this.GroupConnectionTypeService.ConnectionGroupTypes.First(r => r.Type == ConnectionGroupTypeEnum.Serial).Create(group.SystemNodeId.Id);
 				group.Type = (Int32)ConnectionTypeEnum.SerialRadioModem;

@@ -203,7 +203,8 @@ namespace DevExpress.Xpo
 
         static object Evaluate(Expression e)
         {
-            e = Strip(e);
+            // A value converted in the query (e.g. (int) of an enum) is taken converted, as the column holds it.
+            if (e.NodeType == ExpressionType.Quote) e = ((UnaryExpression)e).Operand;
             if (e is ConstantExpression c) return c.Value;
             if (e is MemberExpression m && (m.Expression == null || m.Expression is ConstantExpression))
             {
@@ -231,8 +232,8 @@ namespace DevExpress.Xpo
 
         CriteriaOperator Translate(Expression e)
         {
-            e = Strip(e);
             if (!UsesParameter(e)) return new OperandValue(Evaluate(e));
+            e = Strip(e);
             switch (e)
             {
                 case MemberExpression m:

@@ -41,12 +41,11 @@ namespace ObvaTo.Services.WebService.Constants
 	    }
 
 	    /// <summary>
-	    /// Enum members that share one value would give distinct names with equal ints; distinct
-	    /// members under one name would throw on the duplicate key.
+	    /// Every member name with its int; members that share one value give distinct names with equal ints.
 	    /// </summary>
 	    public static Dictionary<string, int> ToDictionary<TEnum>() where TEnum : struct, Enum
 	    {
-		    return Enum.GetValues(typeof(TEnum)).Cast<TEnum>().ToDictionary(e => e.ToString(), e => Convert.ToInt32(e));
+		    return Enum.GetNames(typeof(TEnum)).ToDictionary(name => name, name => Convert.ToInt32(Enum.Parse<TEnum>(name)));
 	    }
 
 	    public Dictionary<string, Dictionary<string, int>> Enums { get; set; } = new Dictionary<string, Dictionary<string, int>>

@@ -66,6 +66,9 @@ namespace ObvaTo.Api.Models.GroupConnection
             if (connection == null) return null;
             Session session = connection.Session;
 
+            // A device's own group is named after the device (its card and the web service put the name in the
+            // props); a null or default name keeps the stored one, as the connection group service does.
+            if (!VspCommonHelper.IsNullOrDefaultValue(props.Name)) connection.Name = props.Name;
             connection.Type = (int)(props.Mode == ConnectionTypeEnum.AssvTcpNoConf ? ConnectionTypeEnum.AssvTcpNoConf : props.Type);
             connection.TimeOut = props.TimeOut;
             connection.Properties = (int)props.Properties;
