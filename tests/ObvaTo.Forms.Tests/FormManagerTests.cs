@@ -32,17 +32,6 @@ namespace ObvaTo.Forms.Tests
             }
         }
 
-        /// <summary>Creates the form through the manager as the program does, shows it and closes it.</summary>
-        private static void OpenAndClose<T>(params object[] objects) where T : Form, new()
-        {
-            using (var form = Create<T>(objects))
-            {
-                form.Show();
-                Application.DoEvents();
-                form.Close();
-            }
-        }
-
         /// <summary>The archive view passes its settings with the default unit of each group (VspFormPollDataView.OnLoadData).</summary>
         private static PollDataViewSettings ArchiveViewSettings()
         {
@@ -54,18 +43,6 @@ namespace ObvaTo.Forms.Tests
                     settings.MeasureUnits[entry.Key] = unit;
             }
             return settings;
-        }
-
-        [Fact]
-        public void OpensSystemEnter()
-        {
-            OpenAndClose<VspFormSystemEnter>();
-        }
-
-        [Fact]
-        public void OpensPollDataViewSettings()
-        {
-            OpenAndClose<VspFormPollDataViewSettings>(ArchiveViewSettings(), PollDataTypeEnum.Integral);
         }
 
         /// <summary>

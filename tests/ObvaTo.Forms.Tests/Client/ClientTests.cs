@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Windows.Forms;
 using DevExpress.Xpo;
+using DevExpress.XtraBars.Ribbon;
 using ObvaTo.Client;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
@@ -15,31 +16,119 @@ namespace ObvaTo.Forms.Tests.Client
     [Collection("Client")]
     public class ClientTests : IClassFixture<ClientEnvironment>
     {
-        /// <summary>Creates the main window as Program.Main does after the sign-in, shows it and clicks one of its menu items.</summary>
-        private static void OpenFromMainWindow<T>(string menuItem, Action<T> check) where T : Form
+        /// <summary>Creates the main window as Program.Main does after the sign-in and shows it.</summary>
+        private static FormMain ShowMain()
+        {
+            var main = VspFormManager.CreateForm<FormMain>().Form;
+            VspFormManager.MainForm = main;
+            main.Show();
+            Application.DoEvents();
+            return main;
+        }
+
+        /// <summary>The button of the main window's ribbon with this caption, as the ribbon shows it.</summary>
+        private static ToolStripItem RibbonButton(Form main, string caption)
+        {
+            return main.Controls.OfType<RibbonControl>().Single().Controls.OfType<ToolStrip>()
+                .SelectMany(s => s.Items.OfType<ToolStripItem>()).Single(i => i.Text == caption);
+        }
+
+        /// <summary>Clicks the ribbon button and returns the screen it opened inside the main window (no error raised).</summary>
+        private static T OpenFromRibbon<T>(Form main, string caption) where T : Form
         {
             Exception error = null;
             VspFormErrorEventHandler handler = (s, e) => error = e.Error;
             VspFormManager.CatchError += handler;
-            var main = VspFormManager.CreateForm<FormMain>();
-            VspFormManager.MainForm = main.Form;
             try
             {
-                main.Form.Show();
-                Application.DoEvents();
-                main.Form.MainMenuStrip.Items.OfType<ToolStripMenuItem>().SelectMany(m => m.DropDownItems.OfType<ToolStripMenuItem>())
-                    .Single(i => i.Text == menuItem).PerformClick();
+                RibbonButton(main, caption).PerformClick();
                 for (int i = 0; i < 20; i++)
                     Application.DoEvents();
                 Assert.Null(error);
-                var form = main.Form.MdiChildren.OfType<T>().Single();
+                var form = main.MdiChildren.OfType<T>().Single();
                 Assert.True(form.Visible);
-                check(form);
+                return form;
             }
             finally
             {
-                main.Form.Close();
                 VspFormManager.CatchError -= handler;
+            }
+        }
+
+        private static void OpenFromMainWindow<T>(string caption, Action<T> check) where T : Form
+        {
+            var main = ShowMain();
+            try
+            {
+                check(OpenFromRibbon<T>(main, caption));
+            }
+            finally
+            {
+                main.Close();
+                VspFormManager.MainForm = null;
+            }
+        }
+
+        /// <summary>
+        /// Each ribbon button that opens a screen opens it inside the main window: the screens that nothing else opens,
+        /// the message screens of all devices and the data exchange.
+        /// </summary>
+        [Fact]
+        public void MainWindowReachesEachTopLevelScreen()
+        {
+            var screens = new (string Caption, Type Screen)[]
+            {
+                ("Приборы", typeof(VspFormEquipsV2)), ("Режимы работы точек учета", typeof(VspFormMeasureSchemesSeasons)),
+                ("Схемы подключения", typeof(VspFormSchemes)), ("Наборы", typeof(VspFormSets)), ("Карта объектов", typeof(VspFormMap)),
+                ("Карты", typeof(VspFormMaps)), ("Отчеты", typeof(VspFormReports)), ("Сформированные отчеты", typeof(VspFormReportFiles)),
+                ("Шаблоны имен файлов отчетов", typeof(VspFormReportFileNameTemplates)), ("Территории", typeof(VspFormTerritories)),
+                ("Температурные графики", typeof(VspFormTemperatureGraphs)), ("Температура наружного воздуха", typeof(VspFormTemperatureOutsides)),
+                ("Пользовательские параметры", typeof(VspFormCustomProperties)), ("Измеряемые параметры приборов", typeof(VspFormEquipMeasureParams)),
+                ("Состояние", typeof(VspFormSystemMessageStatus)), ("Уведомления", typeof(VspFormSystemMessageUser)),
+                ("Журнал сообщений", typeof(VspFormSystemMessage)), ("Импорт данных", typeof(VspFormDataImport)),
+                ("Экспорт данных", typeof(VspFormDataExport)), ("Сеансы опроса", typeof(VspFormTransportSessions)),
+                ("Пользователи", typeof(VspFormUsers)), ("Группы пользователей", typeof(VspFormUserGroups)),
+            };
+            // An installation has report forms; the formed reports are looked up among theirs.
+            using (var uow = VspClient.Default.CreateUnitOfWork(true))
+            {
+                if (!uow.Query<DbReport>().Any())
+                    new DbReport(uow) { Name = "Отчет", Guid = Guid.NewGuid().ToString("D"), Template = new byte[0], ReportObjectType = (int)ReportObjectTypeEnum.SingleEquipReport };
+                uow.CommitChanges();
+            }
+            var open = typeof(ClientTests).GetMethod(nameof(OpenFromRibbon), System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            var main = ShowMain();
+            try
+            {
+                foreach (var (caption, screen) in screens)
+                {
+                    var form = (Form)open.MakeGenericMethod(screen).Invoke(null, new object[] { main, caption });
+                    form.Close();
+                    Application.DoEvents();
+                }
+            }
+            finally
+            {
+                main.Close();
+                VspFormManager.MainForm = null;
+            }
+        }
+
+        /// <summary>The main window's object tree lists the servers with their devices, whose screens open from it.</summary>
+        [Fact]
+        public void MainWindowHostsTheObjectTree()
+        {
+            var main = ShowMain();
+            try
+            {
+                var tree = FindControl<VspTreeListControlEquips>(main);
+                Assert.True(tree.IsDataLoaded);
+                var systemNode = tree.Session.Query<DbSystemNode>().Single();
+                Assert.NotNull(tree.TreeListControl.ObjectNodes[systemNode]);
+            }
+            finally
+            {
+                main.Close();
                 VspFormManager.MainForm = null;
             }
         }
@@ -48,23 +137,19 @@ namespace ObvaTo.Forms.Tests.Client
         [Fact]
         public void MainWindowChangeOfUserLeadsBackToSignIn()
         {
-            var main = VspFormManager.CreateForm<FormMain>();
-            VspFormManager.MainForm = main.Form;
+            var main = ShowMain();
             try
             {
-                main.Form.Show();
-                Application.DoEvents();
-                Assert.True(main.Form.IsMdiContainer);
-                main.Form.MainMenuStrip.Items.OfType<ToolStripMenuItem>().SelectMany(m => m.DropDownItems.OfType<ToolStripMenuItem>())
-                    .Single(i => i.Text == "Сменить пользователя").PerformClick();
+                Assert.True(main.IsMdiContainer);
+                RibbonButton(main, "Сменить пользователя").PerformClick();
                 Application.DoEvents();
                 Assert.True(VspFormManager.NeedNewSystemEnter);
-                Assert.False(main.Form.Visible);
+                Assert.False(main.Visible);
             }
             finally
             {
                 VspFormManager.NeedNewSystemEnter = false;
-                main.Form.Dispose();
+                main.Dispose();
                 VspFormManager.MainForm = null;
             }
         }
@@ -98,7 +183,7 @@ namespace ObvaTo.Forms.Tests.Client
                 uow.CommitChanges();
             }
 
-            OpenFromMainWindow<VspFormMaps>("Карта", form =>
+            OpenFromMainWindow<VspFormMaps>("Карты", form =>
             {
                 var map = FindControl<ObvaTo.Map.MapControl>(form).Map;
                 Assert.IsType<OpenStreetMap>(map);

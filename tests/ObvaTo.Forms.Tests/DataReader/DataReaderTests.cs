@@ -84,6 +84,33 @@ namespace ObvaTo.Forms.Tests.DataReader
             }
         }
 
+        /// <summary>The ribbon shows the buttons of its page's groups; clicking one runs its command (here the messages log of all devices).</summary>
+        [Fact]
+        public void RibbonButtonOpensItsScreen()
+        {
+            Exception error = null;
+            VspFormErrorEventHandler handler = (s, e) => error = e.Error;
+            VspFormManager.CatchError += handler;
+            try
+            {
+                using (var main = OpenMain())
+                {
+                    main.Controls.OfType<DevExpress.XtraBars.Ribbon.RibbonControl>().Single().Controls.OfType<ToolStrip>()
+                        .SelectMany(s => s.Items.OfType<ToolStripItem>()).Single(i => i.Text == "Журнал сообщений").PerformClick();
+                    for (int i = 0; i < 10; i++)
+                        Application.DoEvents();
+                    Assert.Null(error);
+                    Assert.True(main.MdiChildren.OfType<VspFormSystemMessage>().Single().Visible);
+                    main.Close();
+                }
+            }
+            finally
+            {
+                VspFormManager.CatchError -= handler;
+                VspFormManager.MainForm = null;
+            }
+        }
+
         private static FormMain OpenMain()
         {
             var main = VspFormManager.CreateForm<FormMain>().Form;

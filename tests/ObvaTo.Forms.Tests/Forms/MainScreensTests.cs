@@ -1,63 +1,76 @@
 using System;
+using System.Linq;
 using System.Windows.Forms;
 using DevExpress.XtraEditors;
+using ObvaTo.Data;
+using ObvaTo.Data.SpDef;
+using ObvaTo.Services.Clients;
 using Xunit;
 
 namespace ObvaTo.Forms.Tests
 {
-    /// <summary>The client's main screens, each opened over the signed-in client as a window of the main form.</summary>
+    /// <summary>Screens of a device, opened over the signed-in client as windows of the main form, as the object tree opens them.</summary>
     [Collection("Client")]
     public class MainScreensTests : IClassFixture<ClientEnvironment>
     {
+        /// <summary>
+        /// The device's sets and its sets' archive open, and open again after closing: closing keeps the layout of
+        /// their docked panels in the user's window configuration, and the next opening puts it back.
+        /// </summary>
         [Theory]
-        [InlineData(typeof(VspFormUsers))]
-        [InlineData(typeof(VspFormUserGroups))]
-        [InlineData(typeof(VspFormEquipsV2))]
-        [InlineData(typeof(VspFormMeasureSchemes))]
-        [InlineData(typeof(VspFormSchemes))]
-        [InlineData(typeof(VspFormSets))]
-        [InlineData(typeof(VspFormReports))]
-        [InlineData(typeof(VspFormReportFileNameTemplates))]
-        [InlineData(typeof(VspFormTemperatureGraphs))]
-        [InlineData(typeof(VspFormTemperatureOutsides))]
-        [InlineData(typeof(VspFormCustomProperties))]
-        [InlineData(typeof(VspFormTerritories))]
-        [InlineData(typeof(VspFormTransportSessions))]
-        [InlineData(typeof(VspFormSystemMessage))]
-        [InlineData(typeof(VspFormMeasureSchemesSeasons))]
-        [InlineData(typeof(VspFormDataImport))]
-        [InlineData(typeof(VspFormDataExport))]
-        public void MainScreenOpens(Type screen)
+        [InlineData(typeof(VspFormEquipSets))]
+        [InlineData(typeof(VspFormSetArchive))]
+        public void DeviceSetScreenOpensAgainWithItsLayout(Type screen)
         {
-            Exception error = null;
-            VspFormErrorEventHandler handler = (s, e) => error = e.Error;
-            VspFormManager.CatchError += handler;
+            VspFormCommonHelper.CreateUserPathIfDontExist();
+            int equipId;
+            using (var uow = VspClient.Default.CreateUnitOfWork(true))
+            {
+                var equipType = uow.Query<DbEquipType>().FirstOrDefault(t => t.Code == (int)EquipTypeCodeEnum.TSRV_043)
+                    ?? new DbEquipType(uow) { Code = (int)EquipTypeCodeEnum.TSRV_043, Name = "ТСРВ-043", Guid = Guid.NewGuid().ToString("D"), IsSystem = true };
+                var group = new DbGroupConnection(uow) { Name = "ТСРВ-043", SystemNodeId = uow.Query<DbSystemNode>().First(), IsAlone = true, Type = (int)ConnectionTypeEnum.ComPort_RS232 };
+                var equip = new DbEquip(uow) { Name = "ТСРВ-043", SerialNumber = "1", EquipTypeId = equipType, GroupConnectionId = group };
+                uow.CommitChanges();
+                equipId = equip.Id;
+            }
+
+            var open = typeof(MainScreensTests).GetMethod(nameof(Open), System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).MakeGenericMethod(screen);
             using (var main = new XtraForm { IsMdiContainer = true })
+            using (var uow = VspClient.Default.CreateUnitOfWork(true))
             {
                 main.Show();
                 VspFormManager.MainForm = main;
                 try
                 {
-                    var open = typeof(MainScreensTests).GetMethod(nameof(Open), System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).MakeGenericMethod(screen);
-                    var form = (Form)open.Invoke(null, new object[] { main });
-                    Application.DoEvents();
-                    Assert.Null(error);
-                    Assert.NotNull(form);
-                    Assert.True(form.Visible);
-                    form.Close();
+                    var equip = uow.GetObjectByKey<DbEquip>(equipId);
+                    for (int i = 0; i < 2; i++)
+                        ((Form)open.Invoke(null, new object[] { main, equip })).Close();
                 }
                 finally
                 {
-                    VspFormManager.CatchError -= handler;
                     VspFormManager.MainForm = null;
                 }
             }
         }
 
-        private static Form Open<T>(Form main) where T : Form, new()
+        private static Form Open<T>(Form main, DbEquip equip) where T : Form, new()
         {
-            VspFormManager.OpenForm<T>(main, VspFormShowTypeEnum.Mdi, VspFormReasonTypeEnum.Default, out CreateFormResult<T> result);
-            return result?.Form;
+            Exception error = null;
+            VspFormErrorEventHandler handler = (s, e) => error = e.Error;
+            VspFormManager.CatchError += handler;
+            try
+            {
+                VspFormManager.OpenForm<T>(main, VspFormShowTypeEnum.Mdi, VspFormReasonTypeEnum.Default, out CreateFormResult<T> result, equip);
+                Application.DoEvents();
+                Assert.Null(error);
+                Assert.NotNull(result?.Form);
+                Assert.True(result.Form.Visible);
+                return result.Form;
+            }
+            finally
+            {
+                VspFormManager.CatchError -= handler;
+            }
         }
     }
 }
