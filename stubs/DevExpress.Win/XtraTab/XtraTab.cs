@@ -98,7 +98,7 @@ namespace DevExpress.XtraTab
 		readonly List<XtraTabPage> allPages = new List<XtraTabPage>();
 		XtraTabPage previous;
 		DefaultBoolean showTabHeader;
-		bool reordering;
+		bool reordering, reselecting;
 
 		public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel();
 		public PageAppearance AppearancePage { get; } = new PageAppearance();
@@ -166,6 +166,7 @@ namespace DevExpress.XtraTab
 
 		internal void UpdatePageVisibility(XtraTabPage page)
 		{
+			var selected = SelectedTab;
 			reordering = true;
 			try
 			{
@@ -175,6 +176,17 @@ namespace DevExpress.XtraTab
 					int index = allPages.Where(p => p.PageVisible).ToList().IndexOf(page);
 					BasePages.Insert(Math.Max(0, Math.Min(index, BasePages.Count)), page);
 				}
+				// Mono keeps the selected index through an insertion or removal and does not show the page now at it:
+				// select again (through no selection, without the change events) the page selected before, or the one
+				// that took the place of a removed selected page.
+				var target = selected != null && BasePages.Contains(selected) ? selected : SelectedIndex >= 0 && SelectedIndex < BasePages.Count ? BasePages[SelectedIndex] : null;
+				if (target != null && IsHandleCreated)
+				{
+					reselecting = true;
+					try { SelectedIndex = -1; SelectedTab = target; }
+					finally { reselecting = false; }
+					previous = SelectedTabPage;
+				}
 			}
 			finally { reordering = false; }
 		}
@@ -182,13 +194,14 @@ namespace DevExpress.XtraTab
 		protected override void OnSelecting(TabControlCancelEventArgs e)
 		{
 			base.OnSelecting(e);
-			if (reordering) return;
+			if (reordering || reselecting) return;
 			var args = new TabPageChangingEventArgs(previous ?? SelectedTabPage, e.TabPage as XtraTabPage);
 			SelectedPageChanging?.Invoke(this, args);
 			if (args.Cancel) e.Cancel = true;
 		}
 		protected override void OnSelectedIndexChanged(EventArgs e)
 		{
+			if (reselecting) return;
 			base.OnSelectedIndexChanged(e);
 			var page = SelectedTabPage;
 			var prev = previous;
