@@ -59,6 +59,25 @@ namespace ObvaTo.External
         }
         #endregion ctor
 
+        /// <summary>
+        /// From the device's statistic property of one archive table (PollDataTableStatistic.*): the device (read
+        /// before its tables), the table with its span, its kind and the rows it holds.
+        /// </summary>
+        protected override void OnFromObject(object obj, params object[] caches)
+        {
+            var property = (Data.SpDef.DbEquipProperty)obj;
+            Id = property.Id;
+            Equip = Data.FindObject(property.EquipId) as ExternalEquip;
+            var statistic = PollDataTableStatistic.FromEquipProperty(property);
+            if (statistic == null)
+                return;
+            TableInfoBag = new TableInfoBag(statistic.ObjectKey.TableInfo, statistic.TableSpan);
+            ArchiveTableType = statistic.ObjectKey.ArchiveTableType;
+            PollDataType = PollDataCommonHelper.GetPollDataType(statistic.ObjectKey.TableInfo.GetArchiveType());
+            TableStatistic = new ExternalTableStatistic { ExistRowCount = statistic.ExistRowCount };
+            TableStatistic.ExistIntervals.AddRange(statistic.Intervals);
+        }
+
         protected override void OnToXml(XElement xObject)
         {
             xObject.Add(new XAttribute(nameof(Id), Id.ToString()));

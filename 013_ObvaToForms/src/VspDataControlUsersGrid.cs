@@ -52,9 +52,10 @@ namespace ObvaTo.Forms
             this.colUserGroups = VspDataHelper.AddColumn(this.Table, "UserGroups", typeof(object), false);
             this.colConnected = VspDataHelper.AddColumn(this.Table, "Connected", typeof(int));
             this.ColumnName = VspDataHelper.AddColumn(this.Table, "Name", typeof(string));
-            this.colUserGroupText = VspDataHelper.AddColumn(this.Table, "Group", typeof(string));
+            // A user without groups or note has them empty (null).
+            this.colUserGroupText = VspDataHelper.AddColumn(this.Table, "Group", typeof(string), true);
             this.colLoginEnabled = VspDataHelper.AddColumn(this.Table, "LoginEnabled", typeof(int));
-            this.colNote = VspDataHelper.AddColumn(this.Table, "Note", typeof(string));
+            this.colNote = VspDataHelper.AddColumn(this.Table, "Note", typeof(string), true);
 
             this.Disposed += this.VspDataControlUsersGrid_Disposed;
         }

@@ -105,7 +105,8 @@ namespace ObvaTo.Forms
 
             // OK / Cancel
             panelButtons.Dock = DockStyle.Bottom;
-            panelButtons.Height = 40;
+            // The panel has its width before the right-anchored buttons are put in it.
+            panelButtons.Size = new Size(724, 40);
             panelButtons.Name = nameof(panelButtons);
             panelButtons.Controls.Add(butOk);
             panelButtons.Controls.Add(butCancel);
