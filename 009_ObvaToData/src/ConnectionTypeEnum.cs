@@ -335,12 +335,12 @@ namespace ObvaTo.Data
         ModemRobustel, ModemRobustelAT, ModemRobustelMaintenance, ModemSTKDevice, ModemTMPod, ModemTap80, ModemTlpv,
         ModemUSR3, Modem_9600_8_N_1, MoxaM2101NportCom, MoxaNportCom, Mqtt, MqttBroker_TS_v1_1, Multical66CDE_MBus,
         Multical66CDE_Radio, Multical66CDE_Radio_MBusSlave, Multical66CDE_Radio_Modem, Multical66CDE_Virtual,
-        Multiplexer, Mvk8Ip, Nadis_Server, NativeClientServer, NetSocketTcp, NetSocketTcp485, Network,
+        Multiplexer, Mvk8Ip, Nadis_Server, NativeClientServer, NetSocketTcp, NetSocketTcp485,
         Neva_AM_8x2, Neva_M_SerialPort, NoTransport, NoTransport_SerialPort, NocNoc_UsbDevice, ObvaTod, OptoAny,
         OptoRS232, OptoUSB, OptoUSBOrRS232, P2pKarat902, P2pKarat902AT, P2pKarat902Gsm, PPK01, PRG150,
         PSTN_FTP, Packets_Server, PakBusGsm, PakBusIp, ProEmail, Pulsar, QmodemWithCall,
-        RADIO869_MODEM_ENC_GPRS, RADIO869_MODEM_GPRS, RS232, RS232ClientAssvGsmSyn, RS232ClientAssvSyn,
-        RS232DalrevikMklIec104, RS485, RTU325_SMS_Modem, RTU325_SMS_SIP, RTU325_SerialPort_Slave, RTU325_TCP_Client,
+        RADIO869_MODEM_ENC_GPRS, RADIO869_MODEM_GPRS, RS232ClientAssvGsmSyn, RS232ClientAssvSyn,
+        RS232DalrevikMklIec104, RTU325_SMS_Modem, RTU325_SMS_SIP, RTU325_SerialPort_Slave, RTU325_TCP_Client,
         RTU_325_SIP_Client, RTU_8, RadioAssv, RadioIRZ, RadioModem, RadioModemAdapterUsr, RadioModemFreewaveNrz,
         RadioModemGate, RadioModemMxLpp, RadioModemPrologix, RadioModemUhfLpp, RadioModemVhfPpp, RadioSpd,
         RadioTeleofis, RandNoModem, RbLte, RemoteComPort, RemoteObject_SerialPort_Client, RemoteObject_TCP_Client,
@@ -350,7 +350,7 @@ namespace ObvaTo.Data
         SatelliteModemGGate, SatelliteModemGate, SatelliteModemI, SatelliteModemIGate, SatelliteModemIr,
         SatelliteModemIrGate, SatelliteModemIt, SatelliteModemItGate, SatelliteModemL, SatelliteModemLGate,
         SatelliteModemS, SatelliteModemSGate, SecurityProModem, Serial, SerialPort, SerialPortReversed,
-        SerialRadioModem, Server, Sigur_SIP, Sigur_SerialPort, Sigur_TCP_Client, SimSipAccount, SimWithoutCall,
+        Server, Sigur_SIP, Sigur_SerialPort, Sigur_TCP_Client, SimSipAccount, SimWithoutCall,
         SipAccount, SipAtUspd, SipFreya, SipMleD4000, SipPodolskDevice, SipRand, SipSTKDevice, SipTMPod, SipTap80,
         SipTlpv, Siur_1_GPRS_TCP_CENTR, SkladUnit3_Server2, Slipstream, SlipstreamTethered, Sms, SmsModem, SmsRS_SIP,
         Socket, SpAnpi, SpAnpiKcsm, SpDataProtocol, SpDefSocketPhoneModem, SpDefSocketPhoneSip, SpDefSocketPhoneVoid,
@@ -377,5 +377,8 @@ namespace ObvaTo.Data
         OptoPort = OptoPort_IEC1107, Internet_TFTP = Ethernet_TFTP, AsdvRs = ASDV, GPRS_Esco = Esco_GPRS,
         PulsarGPRSUdpClient = PulsarGPRS, EbyteUdpClient = Ebyte_GPRS_WithoutCall, LersLiteSms = LERS_GSM_Lite_SMS,
         LersPlusSms = LERS_GSM_Plus_SMS,
+        // Other names of the COM port group's types, as the desktop's connection control and its COM port panel use them
+        // (a new group, RS-232, RS-485, the COM port over Ethernet)
+        SerialRadioModem = ComPort_RS232, RS232 = ComPort_RS232, RS485 = ComPort_RS485, Network = ComPort_RSEthernet,
     }
 }
