@@ -18,16 +18,18 @@ namespace ObvaTo.Data
         }
 
         /// <summary>
-        /// Each right is looked up in UserRights by its Description; a right with no
-        /// UserRightAttribute (e.g. None) throws KeyNotFoundException here.
+        /// Each right is named by its Description in UserRights; a right with no
+        /// UserRightAttribute (e.g. None, or a name that stands for no stored right) has no entry
+        /// there and is left out of the list.
         /// </summary>
         static string GetMessage(params UserRightEnum[] rights)
         {
             var message = new StringBuilder();
             message.Append("Отказано в доступе из-за недостаточности прав.");
-            if (rights.Length > 0)
+            var userRights = rights.Where(it => UserRightHelper.UserRights.ContainsKey(it)).ToArray();
+            if (userRights.Length > 0)
             {
-                var rightsDescriptions = string.Join("; ", rights.Select(it => $"\"{UserRightHelper.UserRights[it].Description}\""));
+                var rightsDescriptions = string.Join("; ", userRights.Select(it => $"\"{UserRightHelper.UserRights[it].Description}\""));
                 message.Append($"\r\nНет следующих прав: {rightsDescriptions}.");
             }
             return message.ToString();

@@ -34,29 +34,20 @@ namespace ObvaTo.Data
     /// </summary>
     [Description("(Все)")]
     All = Hour | Day | Month,
+    // Other parts' names of the archives: a report of a day reads the hour archive (DayA), of a month the day
+    // archive (MonthA), of a year the month archive (YearA)
+    ArchHour = Hour, HourArchive = Hour, DayA = Hour,
+    ArchDay = Day, DayArchive = Day, MonthA = Day,
+    ArchMonth = Month, MonthArchive = Month, YearA = Month,
+    HourOrDayOrMonth = All,
     // Members used by other parts ([Flags]: the next free powers of two)
     Any = 64,
-    ArchDay = 128,
-    ArchHour = 256,
-    ArchMonth = 512,
-    Archive = 1024,
-    ArchiveIntegrity = 2048,
     Array = 4096,
     Count = 8192,
-    Database = 16384,
-    DayA = 32768,
-    DayArchive = 8,
-    HourArchive = 16,
-    HourOrDayOrMonth = 65536,
     MeasureScheme = 131072,
-    MeasureSchemeProfile = 262144,
     Minutes = 524288,
-    MonthA = 1048576,
-    MonthArchive = 32,
     Operator = 2097152,
-    Realtime = 4194304,
     Undefined = 8388608,
-    YearA = 16777216,
     request = 33554432,
   }
 }

@@ -17,14 +17,17 @@ namespace ObvaTo.Services
     public enum TransportServiceCommandEnum
     {
         GetData, SetData, Read, Write, Connect, KeepAlive, ControlModem, COMMAND_CONTROL_MODEM = ControlModem, ControlModemRequest,
-        GetDevices, CheckTcpPort, GetStatus, ClearTransportData, DeleteSessions, DeleteSession, FreeSession, GetSessionList, GetSessions,
-        AnalysisTransportSessions, ClassB, EquipData, setOscDownloadSettings, ClientTaskAdd, ClientTaskDeleteBySenderId, Common, Convert,
+        GetDevices, CheckTcpPort, GetStatus, ClearTransportData, DeleteSession, FreeSession, GetSessionList, GetSessions,
+        ClassB, EquipData, setOscDownloadSettings, ClientTaskAdd, ClientTaskDeleteBySenderId, Common, Convert,
         Device_AddParams, Device_Bind, Device_CallSelect, Device_Disconnect, Device_RemoveAllParams, GetComDevices,
         GetLsSessionComDeviceStatuses, GetMonitorValue, GetSessionComDeviceStatuses, GetSessionDescriptions, GetSpgdataList, GetSpgdataList2,
         Ping, Registration, RequestOneResponseLast, RequestWrite, SessionExchange, SubscribeEvent, UnsubscribeEvent, TestLink,
         // The transport service's names of the commands the client sends (its handlers are Command_GetDevices and
         // Command_CheckTcpPort)
         GetExportAdapterConfig = GetDevices, TcpPortFree = CheckTcpPort,
+        // The poll sessions screen's name of the answer to GetSessionList (TsHelper hands that answer to its Response
+        // event), and the client's name of the deleting of the sessions of group connections (Command_DeleteSession)
+        AnalysisTransportSessions = GetSessionList, DeleteSessions = DeleteSession,
     }
 
     /// <summary>
@@ -78,7 +81,10 @@ namespace ObvaTo.Services
     public enum TsHelperTaskTypeEnum
     {
         Read, Write, ReadWithoutDb, GetStatus, ClearTransportData, GetDevices, DeleteSessions, FreeSession, SetAssvControl, GetSessionList,
-        AnalysisTransportSessions, ControlModem, ModemControl, DeleteIdent, EquipClose, ManualWriteData, Message, SmsMessage,
+        ControlModem, ModemControl, DeleteIdent, EquipClose, ManualWriteData, SmsMessage,
+        // The poll sessions screen's tasks: the session list, and the deleting of the sessions of the chosen group
+        // connections
+        AnalysisTransportSessions = GetSessionList, Message = DeleteSessions,
     }
 
     /// <summary>

@@ -125,7 +125,9 @@ namespace ObvaTo.Services.DataService
 									continue;
 
 								ReportDataSourceEnum dataSource = (ReportDataSourceEnum)dbReportTask.DataSource;
-								if (dataSource != ReportDataSourceEnum.Database && dataSource != ReportDataSourceEnum.ArchiveIntegrity && dataSource != ReportDataSourceEnum.MeasureSchemeProfile)
+								// A task is kept by its hour, day or month archive, the data sources a
+								// task stores (ReportHelper.GetReportDataSource) and the archive read below.
+								if (dataSource != ReportDataSourceEnum.Hour && dataSource != ReportDataSourceEnum.Day && dataSource != ReportDataSourceEnum.Month)
 									continue;
 
 								// Only the first archive type of the data source is used for

@@ -67,11 +67,13 @@ namespace ObvaTo.Forms.Tests
                     InitHelperOfForms.Init(true);
                     VspContentClasses.RegisterClasses();
                     VspExternalGlobal.RegisterClasses();
+                    VspFormManager.Log = new VspLog(new VspLogConfiguration());
                     initialized = true;
                 }
             Directory.CreateDirectory(VspGlobal.GetPath(VspPathEnum.DataPath, root));
             var syncBase = new SyncBase { WorkType = SetupWorkType.Install, progressInfo = new ProgressInfo(), DataSource = dataSource, SqlIsSource = false };
-            syncBase.Sync(new SyncTask { ProjectPath = VspGlobal.GetPath(VspPathEnum.DataPath, root), DBVersionOld = null, DBVersionNew = VspGlobal.DatabaseVersion });
+            // The data the install ships (the device-type catalogue), as the setup program loads it.
+            syncBase.Sync(new SyncTask { ProjectPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "install", "Data"), DBVersionOld = null, DBVersionNew = VspGlobal.DatabaseVersion });
             int systemNodeId;
             using (var provider = (IVspProvider)VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(dataSource), AutoCreateOption.SchemaAlreadyExists, true))
             using (var dataLayer = VspSimpleDataLayer.Create(VspDataHelper.XpoDictionary, provider))

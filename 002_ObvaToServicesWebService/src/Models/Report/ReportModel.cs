@@ -94,7 +94,7 @@ namespace ObvaTo.Services.WebService.Models.Report
             // null.
             if (Report != null && Report.ReportIsBase())
             {
-                patterns.AddRange(reportObject.FindReportTables(ReportDataSourceEnum.Realtime | ReportDataSourceEnum.Day | ReportDataSourceEnum.Archive));
+                patterns.AddRange(reportObject.FindReportTables(ReportDataSourceEnum.Hour | ReportDataSourceEnum.Day | ReportDataSourceEnum.Month));
             }
 
             // Lazy sequence. Any, ToArray and each later enumeration rerun GetReportDataSources
@@ -116,7 +116,7 @@ namespace ObvaTo.Services.WebService.Models.Report
         }
 
         /// <summary>
-        /// Sources keep the order Realtime, Day, Archive. Each needs its flag in the pattern and an
+        /// Sources keep the order Hour, Day, Month. Each needs its flag in the pattern and an
         /// archive table in the equipment type. The list is empty unless the object is equipment or
         /// a measure scheme.
         /// </summary>
@@ -137,9 +137,9 @@ namespace ObvaTo.Services.WebService.Models.Report
             if (equip != null)
             {
                 var equipType = FindEquipType((EquipTypeCodeEnum)equip.EquipTypeId.Code);
-                if (reportDataSource.HasFlag(ReportDataSourceEnum.Realtime) && equipType.FindArchiveTable(ArchiveTypeEnum.Realtime) != null)
+                if (reportDataSource.HasFlag(ReportDataSourceEnum.Hour) && equipType.FindArchiveTable(ArchiveTypeEnum.Hour) != null)
                 {
-                    result.Add(ReportDataSourceEnum.Realtime);
+                    result.Add(ReportDataSourceEnum.Hour);
                 }
 
                 if (reportDataSource.HasFlag(ReportDataSourceEnum.Day) && equipType.FindArchiveTable(ArchiveTypeEnum.Day) != null)
@@ -147,9 +147,9 @@ namespace ObvaTo.Services.WebService.Models.Report
                     result.Add(ReportDataSourceEnum.Day);
                 }
 
-                if (reportDataSource.HasFlag(ReportDataSourceEnum.Archive) && equipType.FindArchiveTable(ArchiveTypeEnum.Archive) != null)
+                if (reportDataSource.HasFlag(ReportDataSourceEnum.Month) && equipType.FindArchiveTable(ArchiveTypeEnum.Month) != null)
                 {
-                    result.Add(ReportDataSourceEnum.Archive);
+                    result.Add(ReportDataSourceEnum.Month);
                 }
             }
 
