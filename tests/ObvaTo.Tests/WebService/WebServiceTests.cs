@@ -198,7 +198,7 @@ namespace ObvaTo.Tests.WebService
 
         /// <summary>
         /// A device on a COM port group is created, read back with its poll settings (the archive depth), edited and
-        /// deleted; the system settings that hold the same depth are read too; a device without a name is refused.
+        /// deleted; the system settings that hold the same depth are read and saved back; a device without a name is refused.
         /// </summary>
         [Fact]
         public async Task DeviceIsCreatedReadBackEditedAndDeleted()
@@ -233,7 +233,7 @@ namespace ObvaTo.Tests.WebService
             Assert.Equal("ТСРВ-010 №1001 (котельная)", (string)device["name"]);
             Assert.Equal(2, (int)device["busAddress"]);
             Assert.Equal(33, (int)device["pollData"]["depth"]);
-            Assert.NotNull(JObject.Parse(await http.GetStringAsync("System/Props"))["pollData"]);
+            await PostOkAsync("System/Props", JObject.Parse(await http.GetStringAsync("System/Props")));
             (await http.DeleteAsync($"Equip/Delete?id={id}")).EnsureSuccessStatusCode();
             Assert.False(Read(uow => uow.Query<DbEquip>().Any(e => e.Id == id)));
         }

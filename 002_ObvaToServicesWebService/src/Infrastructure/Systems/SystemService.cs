@@ -117,7 +117,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Systems
 
 						["depthType"] = (int)pollDataProperties.PollData.Properties.ArchiveDepth.Type != 0 ? 1 : 0,
 						["depth"] = 33,
-						["dateStart"] = DateTime.Today.AddDays(-33),
+						["dateStart"] = (long)GetUnixDateTick(DateTime.Today.AddDays(-33)),
 						["allowStartHour"] = (DateTime.Today + pollDataProperties.PollData.Properties.AllowPollRange.Start).Hour,
 						["allowStartMin"] = (DateTime.Today + pollDataProperties.PollData.Properties.AllowPollRange.Start).Minute,
 						["allowEndHour"] = (DateTime.Today + pollDataProperties.PollData.Properties.AllowPollRange.End).Hour,
@@ -154,15 +154,15 @@ namespace ObvaTo.Services.WebService.Infrastructure.Systems
 					}
 					else
 					{
-						data["pollData"]["dateStart"] = ((PollDataTimeInterval)pollDataProperties.PollData.Properties.ArchiveDepth).TimeStart;
+						data["pollData"]["dateStart"] = (long)GetUnixDateTick(((PollDataTimeInterval)pollDataProperties.PollData.Properties.ArchiveDepth).TimeStart);
 					}
 
 					// Отчет
 					var reportProperties = new SystemPropertiesScope("ReportProperties");
 					reportProperties.Load(uow);
 					var reportPeriodPropertiesScope = SystemPropertiesReportPeriod.FromScope(reportProperties);
-					var reportCorrectsPropertiesScopeHeat = SystemPropertiesReportCalc.FromScope(reportProperties, NodeTypeEnum.Heat);
-					var reportCorrectsPropertiesScopeResident = SystemPropertiesReportCalc.FromScope(reportProperties, NodeTypeEnum.Resident);
+					var reportCorrectsPropertiesScopeHeat = SystemPropertiesReportCalc.FromScope(reportProperties, NodeTypeEnum.Ordinary);
+					var reportCorrectsPropertiesScopeResident = SystemPropertiesReportCalc.FromScope(reportProperties, NodeTypeEnum.ResidentialBuilding);
 
 					data["reportData"] = new JObject
 					{
@@ -170,7 +170,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Systems
 						["month"] = reportPeriodPropertiesScope.ContractTime.Month,
 						["hours"] = reportPeriodPropertiesScope.ContractTime.TimeSpan.Hours,
 						["minutes"] = reportPeriodPropertiesScope.ContractTime.TimeSpan.Minutes,
-						[NodeTypeEnum.Heat.ToString().ToCamelCase()] = new JObject
+						[nameof(ReportData.Ordinary).ToCamelCase()] = new JObject
 						{
 							["enableLosses"] = reportCorrectsPropertiesScopeHeat.ReportCalc.EnableLosses,
 							["enableCorrection"] = reportCorrectsPropertiesScopeHeat.ReportCalc.EnableCorrection,
@@ -180,7 +180,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Systems
 							["timeIdleForAvgToPeriod"] = (decimal)reportCorrectsPropertiesScopeHeat.ReportCalc.TimeIdleForAvgToPeriod,
 							["timeWork"] = (decimal)reportCorrectsPropertiesScopeHeat.ReportCalc.TimeWork,
 						},
-						[NodeTypeEnum.Resident.ToString().ToCamelCase()] = new JObject
+						[nameof(ReportData.ResidentialBuilding).ToCamelCase()] = new JObject
 						{
 							["enableLosses"] = reportCorrectsPropertiesScopeResident.ReportCalc.EnableLosses,
 							["enableCorrection"] = reportCorrectsPropertiesScopeResident.ReportCalc.EnableCorrection,
@@ -264,9 +264,9 @@ namespace ObvaTo.Services.WebService.Infrastructure.Systems
 					{
 						["timeType"] = (int)viewPollDataProperties.PollDataInfoView.Depth.Type,
 						["timeDepth"] = viewPollDataProperties.PollDataInfoView.Depth.Type == PollDataTimeTypeEnum.Depth ? ((PollDataTimeDepth)viewPollDataProperties.PollDataInfoView.Depth).Depth.Days : 33,
-						["timeFrom"] = viewPollDataProperties.PollDataInfoView.Depth.Type == PollDataTimeTypeEnum.Interval ? ((PollDataTimeInterval)viewPollDataProperties.PollDataInfoView.Depth).TimeStart : (DateTime?)DateTime.Today.AddDays(-33),
+						["timeFrom"] = GetUnixDateTick(viewPollDataProperties.PollDataInfoView.Depth.Type == PollDataTimeTypeEnum.Interval ? ((PollDataTimeInterval)viewPollDataProperties.PollDataInfoView.Depth).TimeStart : DateTime.Today.AddDays(-33)),
 						["isTimeTo"] = viewPollDataProperties.PollDataInfoView.Depth.Type == PollDataTimeTypeEnum.Interval ? ((PollDataTimeInterval)viewPollDataProperties.PollDataInfoView.Depth).TimeEnd.HasValue : false,
-						["timeTo"] = viewPollDataProperties.PollDataInfoView.Depth.Type == PollDataTimeTypeEnum.Interval ? ((PollDataTimeInterval)viewPollDataProperties.PollDataInfoView.Depth).TimeEnd.HasValue ? ((PollDataTimeInterval)viewPollDataProperties.PollDataInfoView.Depth).TimeEnd.Value : DateTime.Today : DateTime.Today,
+						["timeTo"] = GetUnixDateTick(viewPollDataProperties.PollDataInfoView.Depth.Type == PollDataTimeTypeEnum.Interval ? ((PollDataTimeInterval)viewPollDataProperties.PollDataInfoView.Depth).TimeEnd.HasValue ? ((PollDataTimeInterval)viewPollDataProperties.PollDataInfoView.Depth).TimeEnd.Value : DateTime.Today : DateTime.Today),
 						["hideNodeNameInAddress"] = commonViewProperties.Common.HideNodeNameInAddress,
 
 						["info"] = viewProperties.ViewWeb.Info,
@@ -490,8 +490,8 @@ namespace ObvaTo.Services.WebService.Infrastructure.Systems
 						var reportProperties = new SystemPropertiesScope("ReportProperties");
 						reportProperties.Load(uow);
 						var reportPeriodPropertiesScope = SystemPropertiesReportPeriod.FromScope(reportProperties);
-						var reportCorrectsPropertiesScopeHeat = SystemPropertiesReportCalc.FromScope(reportProperties, NodeTypeEnum.Heat);
-						var reportCorrectsPropertiesScopeResident = SystemPropertiesReportCalc.FromScope(reportProperties, NodeTypeEnum.Resident);
+						var reportCorrectsPropertiesScopeHeat = SystemPropertiesReportCalc.FromScope(reportProperties, NodeTypeEnum.Ordinary);
+						var reportCorrectsPropertiesScopeResident = SystemPropertiesReportCalc.FromScope(reportProperties, NodeTypeEnum.ResidentialBuilding);
 
 						reportPeriodPropertiesScope.ContractTime = new ContractTimeInfo(systemData.ReportData.Month, systemData.ReportData.Day, new TimeSpan(systemData.ReportData.Hours, systemData.ReportData.Minutes, 0));
 						reportPeriodPropertiesScope.Save(reportProperties);

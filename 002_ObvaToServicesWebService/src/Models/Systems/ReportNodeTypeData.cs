@@ -12,8 +12,8 @@ namespace ObvaTo.Services.WebService.Models.Systems
         public bool EnableCorrection { get; set; }
         public bool EnableAvgToPeriod { get; set; }
         public bool EnableContract { get; set; }
-        public int TimeIdleForCorrection { get; set; }
-        public int TimeIdleForAvgToPeriod { get; set; }
-        public int TimeWork { get; set; }
+        public decimal TimeIdleForCorrection { get; set; }
+        public decimal TimeIdleForAvgToPeriod { get; set; }
+        public decimal TimeWork { get; set; }
     }
 }
