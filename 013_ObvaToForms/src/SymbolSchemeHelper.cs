@@ -491,9 +491,9 @@ namespace ObvaTo.Forms
 #endif
             }
 
-            // The meter type id is cast directly to EquipTypeCodeEnum, so ids and enum codes must
-            // match; an unknown type yields only the adapter group, if any.
-            var equipType = EquipTypeHelper.FindEquipType((EquipTypeCodeEnum)itemEquipType.Id);
+            // The catalogue type is found by the meter type's code; an unknown type yields only the
+            // adapter group, if any.
+            var equipType = EquipTypeHelper.FindEquipType((EquipTypeCodeEnum)itemEquipType.Code);
             TableInfo itemTable = null;
             PAMelvizaParam paParam = null;
             if (equipType != null)
