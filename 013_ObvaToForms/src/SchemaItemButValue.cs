@@ -39,8 +39,8 @@ namespace ObvaTo.Forms
 			StyleCriticalError = new SchemaItemStyle("StyleCriticalError", styled, Color.FromArgb(255, 192, 192, 192), Color.FromArgb(255, 128, 0, 128), font);
 			StyleNotCriticalError = new SchemaItemStyle("StyleNotCriticalError", styled, Color.FromArgb(255, 192, 192, 192), Color.FromArgb(255, 255, 0, 255), font);
 			StyleBadFormat = new SchemaItemStyle("StyleBadFormat", styled, Color.FromArgb(255, 192, 192, 192), Color.FromArgb(255, 255, 128, 255), font);
-			StyleOnFormat = new SchemaItemStyle("StyleOnFormat", styled, Color.FromArgb(255, 192, 192, 192), Color.FromArgb(255, 0, 128, 0), font);
-			StyleOffFormat = new SchemaItemStyle("StyleOffFormat", styled, Color.FromArgb(255, 192, 192, 192), Color.FromArgb(255, 64, 64, 64), font);
+			StyleOnFormat = new SchemaItemStyle("FStyleOnFormat", styled, Color.FromArgb(255, 192, 192, 192), Color.FromArgb(255, 0, 128, 0), font);
+			StyleOffFormat = new SchemaItemStyle("FStyleOffFormat", styled, Color.FromArgb(255, 192, 192, 192), Color.FromArgb(255, 64, 64, 64), font);
 		}
 
 		/// <summary>

@@ -137,11 +137,11 @@ namespace ObvaTo.Forms
                                                  Color.FromArgb(255, 192, 192, 192),
                                                  Color.FromArgb(255, 255, 128, 255),
                                                  new Font(Font, FontStyle.Bold));
-            StyleOnFormat = new SchemaItemStyle("StyleOnFormat", this,
+            StyleOnFormat = new SchemaItemStyle("FStyleOnFormat", this,
                                                 Color.FromArgb(255, 192, 192, 192),
                                                 Color.FromArgb(255, 0, 128, 0),
                                                 new Font(Font, FontStyle.Bold));
-            StyleOffFormat = new SchemaItemStyle("StyleOffFormat", this,
+            StyleOffFormat = new SchemaItemStyle("FStyleOffFormat", this,
                                                  Color.FromArgb(255, 192, 192, 192),
                                                  Color.FromArgb(255, 64, 64, 64),
                                                  new Font(Font, FontStyle.Bold));
