@@ -11,6 +11,7 @@ using System.Reflection;
 using System.Text;
 using System.Threading.Tasks;
 using System.Xml;
+using System.Xml.Linq;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
 using ObvaTo.Data.SymbolSchema;
@@ -294,10 +295,16 @@ namespace ObvaTo.Services.WebService.Infrastructure.SymbolSchemas
                     }
                     else
                     {
+                        // A new scheme gets its Guid and an empty template of the desktop editor's new scheme
+                        // (850 x 950), stored as the editor stores it: UTF-16 text compressed with GZip.
                         item = new DbSymbolScheme(unitOfWork)
                         {
                             PurposeGroup = schema.Type,
-                            EquipTypeId = schema.EquipTypeId.HasValue ? unitOfWork.Query<DbEquipType>().FirstOrDefault(r => r.Id == schema.EquipTypeId.Value) : null
+                            EquipTypeId = schema.EquipTypeId.HasValue ? unitOfWork.Query<DbEquipType>().FirstOrDefault(r => r.Id == schema.EquipTypeId.Value) : null,
+                            Guid = System.Guid.NewGuid().ToString("D"),
+                            Template = Compress(Encoding.Unicode.GetBytes(new XElement("VspSymbolScheme", new XAttribute("Version", new SymbolSchema().SchemaVersion),
+                                new XElement("NameSchema", new XAttribute("Value", schema.Name)), new XElement("WidthSchema", new XAttribute("Value", 850)),
+                                new XElement("HeightSchema", new XAttribute("Value", 950))).ToString()))
                         };
                     }
                     item.Name = schema.Name;
