@@ -320,6 +320,27 @@ namespace ObvaTo.Tests.WebService
         }
 
         /// <summary>
+        /// A symbol scheme made on the web for a device is stored and read back: its settings with the device, and
+        /// its template through the scheme model the viewer page reads.
+        /// </summary>
+        [Fact]
+        public async Task SymbolSchemeMadeOnTheWebIsReadBack()
+        {
+            var (_, equipId, _) = SeedNodeWithDevice();
+            var equipTypeId = Read(uow => uow.GetObjectByKey<DbEquip>(equipId).EquipTypeId.Id);
+            env.StartService("ObvaTo.Services.AppService", env.AppServicePort);
+            StartWebService();
+            await using var hub = await SignInAsync("admin", ServiceTestEnvironment.AdminPassword);
+
+            await PostOkAsync("SymbolSchema/Schema", new JObject { ["type"] = (int)SetTypeEnum.EquipGroup, ["equipTypeId"] = equipTypeId, ["name"] = "Котельная", ["equips"] = new JArray(equipId) });
+            var id = Read(uow => uow.Query<DbSymbolScheme>().Single().Id);
+
+            Assert.Equal(equipId, (int)JObject.Parse(await http.GetStringAsync($"SymbolSchema/Schema?id={id}"))["equips"].Single()["id"]);
+            var schema = JObject.Parse(await http.GetStringAsync($"SymbolSchema/GetSchema?schemaId={id}&equipId={equipId}"));
+            Assert.Equal("Котельная", (string)JObject.Parse((string)schema["schema"])["NameSchema"]);
+        }
+
+        /// <summary>
         /// A measure point on a node's device is created, read back, edited and deleted; a point without a name is
         /// refused.
         /// </summary>
