@@ -137,11 +137,11 @@ namespace ObvaTo.Forms
                                                  Color.FromArgb(255, 192, 192, 192),
                                                  Color.FromArgb(255, 255, 128, 255),
                                                  new Font(Font, FontStyle.Bold));
-            StyleOnFormat = new SchemaItemStyle("FStyleOnFormat", this,
+            StyleOnFormat = new SchemaItemStyle("StyleOnFormat", this,
                                                 Color.FromArgb(255, 192, 192, 192),
                                                 Color.FromArgb(255, 0, 128, 0),
                                                 new Font(Font, FontStyle.Bold));
-            StyleOffFormat = new SchemaItemStyle("FStyleOffFormat", this,
+            StyleOffFormat = new SchemaItemStyle("StyleOffFormat", this,
                                                  Color.FromArgb(255, 192, 192, 192),
                                                  Color.FromArgb(255, 64, 64, 64),
                                                  new Font(Font, FontStyle.Bold));
