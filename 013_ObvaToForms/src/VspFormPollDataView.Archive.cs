@@ -106,7 +106,7 @@ namespace ObvaTo.Forms
                 {
                     var store = tableType == ArchiveTableTypeEnum.Natural ? field.StoreNatural : field.StorePresent;
                     var member = store != null && store.IsStored ? classInfo.FindMember(field.Name) : null;
-                    if (member == null || (archiveViewSettings.HideTotalFields && field.Name.EndsWith(EquipTypeInfo.TotalFieldPostfix)))
+                    if (member == null || field.Name == ReportHelper.TimeFieldName || (archiveViewSettings.HideTotalFields && field.Name.EndsWith(EquipTypeInfo.TotalFieldPostfix)))
                         continue;
                     var caption = field.MeasureParam?.Description ?? field.Name;
                     var unit = field.Settings?.MeasureUnit;
