@@ -62,9 +62,9 @@ namespace ObvaTo.Forms.Forms.Node.NodeEquip
             ColumnName = VspDataHelper.AddColumn(Table, "Name", "Наименование", typeof(string), false);
 			colEquipTypeName = VspDataHelper.AddColumn(Table, "EquipTypeName", "Модель", typeof(string), false);
             colSerialNumber = VspDataHelper.AddColumn(Table, "SerialNumber", "Заводской номер", typeof(string), false);
-			colEquipTypeModificationName = VspDataHelper.AddColumn(Table, "EquipTypeModification", "Исполнение", typeof(string));
-			colTimeLastChecking = VspDataHelper.AddColumn(Table, "TimeLastChecking", "Последняя поверка", typeof(System.DateTime));
-			colTimeNextChecking = VspDataHelper.AddColumn(Table, "TimeNextChecking", "Следующая поверка", typeof(System.DateTime));
+			colEquipTypeModificationName = VspDataHelper.AddColumn(Table, "EquipTypeModification", "Исполнение", typeof(string), true);
+			colTimeLastChecking = VspDataHelper.AddColumn(Table, "TimeLastChecking", "Последняя поверка", typeof(System.DateTime), true);
+			colTimeNextChecking = VspDataHelper.AddColumn(Table, "TimeNextChecking", "Следующая поверка", typeof(System.DateTime), true);
 
             InternalGridControl.DataSource = Table;
 
