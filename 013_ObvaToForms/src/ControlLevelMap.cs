@@ -44,11 +44,14 @@ namespace ObvaTo.Forms
     }
 
     /// <summary>
-    /// Places the control on a row of its own below the ones set so far.
+    /// Places the control beside the last one set when the layout puts it there (same top, to its right), otherwise
+    /// on a row of its own below the ones set so far.
     /// </summary>
     public void Set(Control control, bool visible = true)
     {
-      Set(control, visible, controlLevels.Count == 0 ? 0 : controlLevels.Values.Max(c => c.Level) + 1);
+      var last = controlLevels.LastOrDefault();
+      Set(control, visible, controlLevels.Count == 0 ? 0
+        : last.Key.Top == control.Top && control.Left > last.Key.Left ? last.Value.Level : controlLevels.Values.Max(c => c.Level) + 1);
     }
     
     /// <summary>
