@@ -189,7 +189,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Equip
                             ["equipCustomizing"] = null,
                             ["depthType"] = archiveProperties.ArchiveDepth.Type != PollDataTimeTypeEnum.Depth ? 1 : 0,
                             ["depth"] = 33,
-                            ["dateStart"] = DateTime.Today.AddDays(-33),
+                            ["dateStart"] = (long)GetUnixDateTick(DateTime.Today.AddDays(-33)),
                             ["allowStartHour"] = (DateTime.Today + archiveProperties.AllowPollRange.Start).Hour,
                             ["allowStartMin"] = (DateTime.Today + archiveProperties.AllowPollRange.Start).Minute,
                             ["allowEndHour"] = (DateTime.Today + archiveProperties.AllowPollRange.End).Hour,
@@ -281,7 +281,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Equip
                         }
                         else
                         {
-                            result["pollData"]["dateStart"] = ((PollDataTimeInterval)archiveProperties.ArchiveDepth).TimeStart;
+                            result["pollData"]["dateStart"] = (long)GetUnixDateTick(((PollDataTimeInterval)archiveProperties.ArchiveDepth).TimeStart);
                         }
 
                         var analyzeProperties = EquipPropertiesAnalysisCustomizing.FromDb(session, equip);
