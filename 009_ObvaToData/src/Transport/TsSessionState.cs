@@ -59,7 +59,7 @@ namespace ObvaTo.Data.Transport
         // Members used by other parts (appended after the existing values; no existing value changed). The transport
         // service's names of a session not connected yet or closed, of a TCP connection being set up, of an established
         // connection ready for the next request, of a request waiting for the device's answer and of a session ended by an
-        // error (whose tasks take that error) stand for those members.
+        // error (whose tasks take that error; the old-session pass ends it once no tasks are left) stand for those members.
         AfterSocketClose = 21,
         AutoCallWaitingSipConnect,
         Break,
@@ -139,9 +139,9 @@ namespace ObvaTo.Data.Transport
         SettingsSession,
         Socket_Close,
         Socket_Connected,
-        SomeTasksComplete,
+        SomeTasksComplete = Error,
         TcpConnecting = TCP_Conn,
-        TcpError = SomeTasksComplete + 2,
+        TcpError = Socket_Connected + 3,
         Timer,
         Unused,
         VariantTest1Do1,

@@ -73,6 +73,28 @@ namespace ObvaTo.Tests.TransportService
         }
 
         /// <summary>
+        /// A meter that could not be reached is connected again when it comes back: the data service (which stays
+        /// connected to the transport service) polls it again and its values are stored.
+        /// </summary>
+        [Fact]
+        public void MeterIsPolledAgainWhenBackAfterFailure()
+        {
+            using var env = new ServiceTestEnvironment(licenceHolder: true);
+            var port = ServiceTestEnvironment.FreePort();
+            var equipId = CreateMeter(env, EquipTypeCodeEnum.Galleza_ASPD051A, port);
+            env.StartService("ObvaTo.Services.TransportService", env.TransportServicePort, logLevel: 5);
+            env.StartService("ObvaTo.Services.DataService", env.DataServicePort);
+            var until = DateTime.UtcNow.AddSeconds(60);
+            while (!env.Output("ObvaTo.Services.TransportService").Contains("Result=\"124\"") && DateTime.UtcNow < until)
+                Thread.Sleep(500);
+            Assert.Contains("Result=\"124\"", env.Output("ObvaTo.Services.TransportService"));
+
+            using var meter = new ModbusMeter(Registers(), port: port);
+            var values = WaitForRows(env, equipId, 2);
+            Assert.Equal(1234.5, Parse(values[148607].Value), 1);
+        }
+
+        /// <summary>
         /// Without a licence (no dongle, no licence file) a type that is not free, TSRK, is refused: the
         /// transport service answers the data service's request with the licence error and never calls the meter.
         /// </summary>
@@ -207,7 +229,7 @@ namespace ObvaTo.Tests.TransportService
         /// </summary>
         sealed class ModbusMeter : IDisposable
         {
-            readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            readonly TcpListener listener;
             readonly Dictionary<int, byte[]> registers;
             readonly int? badChecksumRegister;
 
@@ -215,8 +237,9 @@ namespace ObvaTo.Tests.TransportService
 
             public int Requests;
 
-            public ModbusMeter(Dictionary<int, byte[]> registers, int? badChecksumRegister = null)
+            public ModbusMeter(Dictionary<int, byte[]> registers, int? badChecksumRegister = null, int port = 0)
             {
+                listener = new TcpListener(IPAddress.Loopback, port);
                 this.registers = registers;
                 this.badChecksumRegister = badChecksumRegister;
                 listener.Start();
