@@ -12,8 +12,9 @@ namespace ObvaTo
         Ready,
         Wait,
         Pending,
-        inQueue,
-        Start,
+        // A request waiting to be taken into work (the data service's client contents): the same state as NotStarted
+        inQueue = NotStarted,
+        Start = Pending + 2,
         Started,
         Run,
         Running,
@@ -23,8 +24,9 @@ namespace ObvaTo
         Complete,
         Completed,
         CompleteError,
-        Done,
-        Ended,
+        // A request answered in full (the data service's client contents): the same state as Completed
+        Done = Completed,
+        Ended = CompleteError + 2,
         Stop,
         Stopped,
         Timeout,

@@ -777,7 +777,8 @@ namespace ObvaTo.Data {
         [Description("Не задано USB-устройство")]                                                                            Err900_UsbNotSet = 900,
         [Description("Не удалось открыть USB-устройство")]                                                                   Err901_UsbNoOpen = 901,
         // Members used by other parts. The transport service's names of a result not known yet (a request not served
-        // yet, a request or row without its answer, no error detected yet) stand for Unknown: a negative result is pending.
+        // yet, a request or row without its answer, no error detected yet, the data service's request or set item not
+        // answered yet) stand for Unknown: a negative result is pending.
         APP_DATA_DB = 902, ARCHIVE_INVALID, ARCHIVE_SEARCH, AR_MeasureScheme, ASDV_FORMAT_ERROR, ASDV_NO_DATA,
         ASSB_ConnectionError, AT_NO_DATA, AT_UNIQ_NUM, AccessFailed, AccessRightsViolation, AccountLocked0,
         AccountMustChangePassword0, AccountPasswordExpired0, AccountUnlocked0, AdvFileEmpty, AdvServerInternalError,
@@ -948,7 +949,8 @@ namespace ObvaTo.Data {
         TransportNotConnected, TransportService, TransportTypeNotEqualsWaited, UART_OPEN_ERROR, UNDEFINED = Unknown,
         UROVEN_SBORKI_TABLITS = UART_OPEN_ERROR + 2, UnableToOpenFile, Unauthorized, UnavalibleDataType, Uninitialized,
         UnitOfMeasurementIsNotDefined, UnitedRequest, UnknonwEquipType, UnknownAnswer, UnknownArchiveSearchMethod,
-        UnknownCode, UnknownEquipDefId, UnknownEquipParameter, UnknownError, UnknownFormatData, UnknownInputUnits,
+        UnknownCode, UnknownEquipDefId, UnknownEquipParameter, UnknownError = Unknown,
+        UnknownFormatData = UnknownEquipParameter + 2, UnknownInputUnits,
         UnknownLogin, UnknownMeasureUnit, UnknownMeasureUnitCodeOfProgramResponse, UnknownNameParametr,
         UnknownNumberParametr, UnknownParametrDataType, UnknownPhone, UnknownPollData, UnknownSendingEmailError,
         UnkownSignal, UnsupportDataType, UnsupportedEquipType, UserCancel, UserCanceled, UserDisabled,

@@ -95,6 +95,37 @@ namespace ObvaTo.Tests.TransportService
         }
 
         /// <summary>
+        /// A poll the desktop asks the data service for (the device list's "collect data" with the user's poll
+        /// settings) reads the meter again though its values are fresh, and is answered once, with the device done.
+        /// </summary>
+        [Fact]
+        public void PollAskedByTheDesktopIsAnsweredOnce()
+        {
+            using var env = new ServiceTestEnvironment(licenceHolder: true);
+            using var meter = new ModbusMeter(Registers());
+            var equipId = CreateMeter(env, EquipTypeCodeEnum.Galleza_ASPD051A, meter.Port);
+            StartServices(env);
+            WaitForRows(env, equipId, 2);
+            var requests = meter.Requests;
+
+            var request = new DsPollDataRequestContent { ProcessStyle = RequestProcessStyleEnum.SingleRequest, Task = new DsPollDataRequestTask { Data = PollDataTypeEnum.SetParams } };
+            request.Equips.Add(new DsPollDataRequestEquip { Id = equipId });
+            var responses = new System.Collections.Concurrent.BlockingCollection<DsPollDataResponseContent>();
+            using var client = new VspServiceClientCallback();
+            client.ReceivedResponse += (s, e) => { if (e.Message.TryGetData<VspContentResponse>(false, out var content) && content is DsPollDataResponseContent r) responses.Add(r); };
+            client.Open(new Uri($"http://127.0.0.1:{env.DataServicePort}"), CancellationToken.None, TimeSpan.FromSeconds(10));
+            var message = new VspGrpcRequest { SenderType = VspMessageEndPointTypeEnum.Client, SenderSystemNodeId = env.SystemNodeId, RecipientType = VspMessageEndPointTypeEnum.DataService, RecipientSystemNodeId = env.SystemNodeId, AllowCallback = true };
+            message.SetData(request);
+            Assert.Equal(ErrorEnum.Ok, client.Request(message, CancellationToken.None).GetData<VspContentResponse>().Error);
+
+            Assert.True(responses.TryTake(out var response, TimeSpan.FromSeconds(60)), env.Output("ObvaTo.Services.DataService"));
+            Assert.Equal(ErrorEnum.Ok, response.Error);
+            Assert.Equal(ErrorEnum.Ok, Assert.Single(response.Equips).Error);
+            Assert.True(meter.Requests > requests);
+            Assert.False(responses.TryTake(out _, TimeSpan.FromSeconds(3)));
+        }
+
+        /// <summary>
         /// Without a licence (no dongle, no licence file) a type that is not free, TSRK, is refused: the
         /// transport service answers the data service's request with the licence error and never calls the meter.
         /// </summary>
