@@ -34,11 +34,10 @@ namespace ObvaTo.Data
         Point = 0x200,
         Search = 0x2000,
         UseJavaServer = 0x10000,
-        ZuluLink = 0x20000,
         // Other names of the capabilities above: a connection shared by a group (the tree's lone/group switch, the
-        // device list's split), and one that reads data (polls of the data service, the web service's device and
+        // device lists' split of the devices to poll), and one that reads data (polls of the data service, the web service's device and
         // point polls, the selection's and the sets' read checks)
-        GroupConnection = UseInGroup, Separated = UseInGroup,
+        GroupConnection = UseInGroup, Separated = UseInGroup, ZuluLink = UseInGroup,
         Data = UseInRead, DataPoll = UseInRead, PollByEquip = UseInRead, PollData = UseInRead, ReadData = UseInRead,
         TsReadData = UseInRead,
     }

@@ -322,9 +322,9 @@ namespace ObvaTo.Services
 
                             object o;
 
-                            // An optional network test task is passed to the server through the
-                            // task's Objects bag under this key.
-                            if (task.Objects.TryGetValue("NetworkTestResponse", out o))
+                            // The poll settings of the request (what to poll, archive depth) are passed
+                            // to the server through the task's Objects bag under the key "task".
+                            if (task.Objects.TryGetValue("task", out o))
                                 r0.Task = (DsPollDataRequestTask)o;
 
                             foreach (DbEquip i in task.Equips) {

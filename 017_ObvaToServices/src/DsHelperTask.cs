@@ -9,7 +9,9 @@ namespace ObvaTo.Services
     /// </summary>
     public enum DsHelperTaskTypeEnum
     {
-        PollData, SaveData, UpdateMessage, SendEmail, PollEventLog, PollTPData, ZuluLink,
+        PollData, SaveData, UpdateMessage, SendEmail, PollEventLog, PollTPData,
+        // The device list's poll of the selected devices: the data service's poll request
+        ZuluLink = PollData,
     }
 
     /// <summary>
