@@ -59,7 +59,8 @@ namespace ObvaTo.Data.Transport
         // Members used by other parts (appended after the existing values; no existing value changed). The transport
         // service's names of a session not connected yet or closed, of a TCP connection being set up, of an established
         // connection ready for the next request, of a request waiting for the device's answer and of a session ended by an
-        // error (whose tasks take that error; the old-session pass ends it once no tasks are left) stand for those members.
+        // error (whose tasks take that error; the old-session pass ends it once no tasks are left) and of a session whose
+        // connection was broken with no tasks left (which that pass then deletes) stand for those members.
         AfterSocketClose = 21,
         AutoCallWaitingSipConnect,
         Break,
@@ -93,7 +94,7 @@ namespace ObvaTo.Data.Transport
         Disconnecting,
         Done,
         Execute,
-        Finish = Clear,
+        Finish = WaitingForDelete,
         Free = Execute + 2,
         HeartBeatRequest = ConnectionPresent,
         IdentRequestComplete = Free + 2,
