@@ -297,7 +297,9 @@ namespace ObvaTo.Forms
 		public override string GetText()
 		{
 			string text = base.GetText();
-			gridViewTbl.ViewCaption = text;
+			// The base constructor sizes the item before this one makes its grid.
+			if (gridViewTbl != null)
+				gridViewTbl.ViewCaption = text;
 			return text;
 		}
 
