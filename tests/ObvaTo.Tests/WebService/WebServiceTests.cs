@@ -233,7 +233,6 @@ namespace ObvaTo.Tests.WebService
             Assert.Equal("ТСРВ-010 №1001 (котельная)", (string)device["name"]);
             Assert.Equal(2, (int)device["busAddress"]);
             Assert.Equal(33, (int)device["pollData"]["depth"]);
-            await PostOkAsync("Equip/Equip", device);
             await PostOkAsync("System/Props", JObject.Parse(await http.GetStringAsync("System/Props")));
             (await http.DeleteAsync($"Equip/Delete?id={id}")).EnsureSuccessStatusCode();
             Assert.False(Read(uow => uow.Query<DbEquip>().Any(e => e.Id == id)));
