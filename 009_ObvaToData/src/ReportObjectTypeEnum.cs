@@ -52,8 +52,12 @@ namespace ObvaTo.Data
     Проводник = 10,
     // Members used by other parts
     Any = 11, BalanceGroup, Daily, Device, Event, Group, LimitedByCustom, LimitedByDate, LimitedByString,
-    MeasureSchemeList, MeasureSchemeReport, MeasureSchemeReportGuard, Monthly, MultiPoint, MultipleMeasureSchemeReport,
-    Obj, ObjGroup, Point, PointReport, ReflectedWave, Scheme, ScmHarmonic, ScmMinMax, ScmSeconds, ScmSettings,
-    SingleEquipReport, Station, Undefined, Yearly,
+    MeasureSchemeList, Monthly, MultiPoint,
+    Obj, ObjGroup, Point, ReflectedWave, Scheme, ScmHarmonic, ScmMinMax, ScmSeconds, ScmSettings,
+    Station, Undefined, Yearly,
+    // The report parameters screen's names of the objects above (its object pickers: "Прибор:", "Точка учета:",
+    // "Точки учета:", "Балансовая группа:", "Группа точек учета:")
+    SingleEquipReport = Equip, MeasureSchemeReport = MeasureScheme, MultipleMeasureSchemeReport = ListOfMeasureSchemes,
+    PointReport = BalanceObject, MeasureSchemeReportGuard = MeasureSchemeGroup,
   }
 }
