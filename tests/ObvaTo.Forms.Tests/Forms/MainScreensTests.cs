@@ -44,7 +44,7 @@ namespace ObvaTo.Forms.Tests
                 {
                     var equip = uow.GetObjectByKey<DbEquip>(equipId);
                     for (int i = 0; i < 2; i++)
-                        ((Form)open.Invoke(null, new object[] { main, equip })).Close();
+                        ((Form)open.Invoke(null, new object[] { main, new object[] { equip } })).Close();
                 }
                 finally
                 {
@@ -53,14 +53,39 @@ namespace ObvaTo.Forms.Tests
             }
         }
 
-        private static Form Open<T>(Form main, DbEquip equip) where T : Form, new()
+        /// <summary>
+        /// The report parameters screen opened for a device (its "Сформировать отчет" menu) checks and makes the report
+        /// for that device: the object it was opened on is the one it takes.
+        /// </summary>
+        [Fact]
+        public void DeviceReportParametersTakeTheDevice()
+        {
+            using (var main = new XtraForm { IsMdiContainer = true })
+            using (var uow = VspClient.Default.CreateUnitOfWork(true))
+            {
+                var equipType = uow.Query<DbEquipType>().Single(t => t.Code == (int)EquipTypeCodeEnum.TSRV_024M);
+                var group = new DbGroupConnection(uow) { Name = "ТСРВ-024М", SystemNodeId = uow.Query<DbSystemNode>().First(), IsAlone = true, Type = (int)ConnectionTypeEnum.ComPort_RS232 };
+                var equip = new DbEquip(uow) { Name = "ТСРВ-024М", SerialNumber = "1", EquipTypeId = equipType, GroupConnectionId = group };
+                uow.CommitChanges();
+                main.Show();
+                VspFormManager.MainForm = main;
+                var reportObject = ReportObject.FromDb(equip);
+                var form = (VspFormReportParameters)Open<VspFormReportParameters>(main, reportObject, ReportTypeEnum.ParametersSheet);
+                var selected = (ReportObject)typeof(VspFormReportParameters).GetMethod("GetSelectedReportObject", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(form, null);
+                form.Close();
+                VspFormManager.MainForm = null;
+                Assert.Equal((ReportObjectTypeEnum.Equip, equip.Id), (selected?.Type, selected?.Id));
+            }
+        }
+
+        private static Form Open<T>(Form main, params object[] args) where T : Form, new()
         {
             Exception error = null;
             VspFormErrorEventHandler handler = (s, e) => error = e.Error;
             VspFormManager.CatchError += handler;
             try
             {
-                VspFormManager.OpenForm<T>(main, VspFormShowTypeEnum.Mdi, VspFormReasonTypeEnum.Default, out CreateFormResult<T> result, equip);
+                VspFormManager.OpenForm<T>(main, VspFormShowTypeEnum.Mdi, VspFormReasonTypeEnum.Default, out CreateFormResult<T> result, args);
                 Application.DoEvents();
                 Assert.Null(error);
                 Assert.NotNull(result?.Form);
