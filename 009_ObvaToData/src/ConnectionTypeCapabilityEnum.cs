@@ -30,15 +30,14 @@ namespace ObvaTo.Data
         // Members used by other parts ([Flags]: the next free powers of two)
         CanPollEvents = 0x8,
         ConnectionGroup = 0x10,
-        HaveSchedule = 0x100,
-        Point = 0x200,
         Search = 0x2000,
         UseJavaServer = 0x10000,
         // Other names of the capabilities above: a connection shared by a group (the tree's lone/group switch, the
         // device lists' split of the devices to poll), and one that reads data (polls of the data service, the web service's device and
-        // point polls, the selection's and the sets' read checks)
+        // point polls, the selection's and the sets' read checks, and the device menus' sets, archive read and symbol
+        // schemes of a device whose connection the data service reads on its schedule)
         GroupConnection = UseInGroup, Separated = UseInGroup, ZuluLink = UseInGroup,
         Data = UseInRead, DataPoll = UseInRead, PollByEquip = UseInRead, PollData = UseInRead, ReadData = UseInRead,
-        TsReadData = UseInRead,
+        TsReadData = UseInRead, HaveSchedule = UseInRead, Point = UseInRead,
     }
 }

@@ -133,6 +133,47 @@ namespace ObvaTo.Forms.Tests.Client
             }
         }
 
+        /// <summary>The object tree's menu of a device on a connection that reads data offers its symbol schemes, which open in their grid.</summary>
+        [Fact]
+        public void ObjectTreeOpensTheSymbolSchemesOfADevice()
+        {
+            int equipId;
+            using (var uow = VspClient.Default.CreateUnitOfWork(false))
+            {
+                var equipType = uow.Query<DbEquipType>().FirstOrDefault(t => t.Code == (int)EquipTypeCodeEnum.Galleza_ASPD051A)
+                    ?? new DbEquipType(uow) { Code = (int)EquipTypeCodeEnum.Galleza_ASPD051A, Name = "АСПД-051А", Guid = Guid.NewGuid().ToString("D") };
+                var group = new DbGroupConnection(uow) { Name = "Насосная", SystemNodeId = uow.Query<DbSystemNode>().First(), Type = (int)ConnectionTypeEnum.ComPort_RSEthernet };
+                var equip = new DbEquip(uow) { Name = "АСПД", SerialNumber = Guid.NewGuid().ToString("N").Substring(0, 8), EquipTypeId = equipType, GroupConnectionId = group };
+                uow.CommitChanges();
+                equipId = equip.Id;
+            }
+            var main = ShowMain();
+            try
+            {
+                var tree = FindControl<VspTreeListControlEquips>(main);
+                // The tree adds the new device when the service's data event reaches it.
+                var node = tree.TreeListControl.ObjectNodes[tree.Session.GetObjectByKey<DbEquip>(equipId)];
+                for (var until = DateTime.UtcNow.AddSeconds(20); node == null && DateTime.UtcNow < until; node = tree.TreeListControl.ObjectNodes[tree.Session.GetObjectByKey<DbEquip>(equipId)])
+                {
+                    Application.DoEvents();
+                    System.Threading.Thread.Sleep(200);
+                }
+                tree.TreeListControl.SelectNode(node);
+                Application.DoEvents();
+                var item = (DevExpress.XtraBars.BarItem)typeof(VspTreeListControlEquips).GetProperty("BarItemSymbolScheme", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(tree);
+                Assert.True(item.IsVisible);
+                item.PerformClick();
+                for (int i = 0; i < 20; i++)
+                    Application.DoEvents();
+                Assert.True(main.MdiChildren.OfType<VspFormEquipSymbolSchemes>().Single().Visible);
+            }
+            finally
+            {
+                main.Close();
+                VspFormManager.MainForm = null;
+            }
+        }
+
         /// <summary>Program.Main repeats the sign-in while the main window closes with NeedNewSystemEnter set.</summary>
         [Fact]
         public void MainWindowChangeOfUserLeadsBackToSignIn()
