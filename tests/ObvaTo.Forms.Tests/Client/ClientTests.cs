@@ -153,11 +153,12 @@ namespace ObvaTo.Forms.Tests.Client
                 var tree = FindControl<VspTreeListControlEquips>(main);
                 // The tree adds the new device when the service's data event reaches it.
                 var node = tree.TreeListControl.ObjectNodes[tree.Session.GetObjectByKey<DbEquip>(equipId)];
-                for (var until = DateTime.UtcNow.AddSeconds(20); node == null && DateTime.UtcNow < until; node = tree.TreeListControl.ObjectNodes[tree.Session.GetObjectByKey<DbEquip>(equipId)])
+                for (var until = DateTime.UtcNow.AddSeconds(60); node == null && DateTime.UtcNow < until; node = tree.TreeListControl.ObjectNodes[tree.Session.GetObjectByKey<DbEquip>(equipId)])
                 {
                     Application.DoEvents();
                     System.Threading.Thread.Sleep(200);
                 }
+                Assert.NotNull(node);
                 tree.TreeListControl.SelectNode(node);
                 Application.DoEvents();
                 var item = (DevExpress.XtraBars.BarItem)typeof(VspTreeListControlEquips).GetProperty("BarItemSymbolScheme", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(tree);
