@@ -170,7 +170,8 @@ namespace ObvaTo
 
         public static bool AllowSendSMS => HasFlag(nameof(AllowSendSMS));
 
-        public static bool AllowCryptSign => HasFlag(nameof(AllowCryptSign));
+        // Not a setting: signing is allowed only by the licence's active subscription.
+        public static bool AllowCryptSign => false;
 
         public static bool AllowDpi => HasFlag(nameof(AllowDpi));
 
