@@ -21,6 +21,8 @@ namespace ObvaTo.Forms.Tests.DataReader
             var log = typeof(FormMain).Assembly.GetType("ObvaTo.DataReader.Program").GetProperty("Log", BindingFlags.NonPublic | BindingFlags.Static);
             if (log.GetValue(null) == null)
                 log.SetValue(null, new VspLog(new VspLogConfiguration()));
+            // Update checks off (the common configuration's Update Enabled="false"): the window's check calls the vendor's address.
+            VspGlobal.CommonConfiguration.UpdateSettings.Enabled = false;
         }
 
         [Fact]

@@ -35,6 +35,8 @@ namespace ObvaTo.Tests.AppService
 
         private readonly string root = Path.Combine(Path.GetTempPath(), "obvato-services-" + Guid.NewGuid().ToString("N"));
         private readonly System.Collections.Generic.List<Process> processes = new System.Collections.Generic.List<Process>();
+        // The licence server's stand-in (the services' OBVATO_SPLURL): it takes each connection and closes it, so it always refuses.
+        private readonly TcpListener licenceServer = new TcpListener(IPAddress.Loopback, 0);
 
         public ServiceTestEnvironment(bool licenceHolder = false)
         {
@@ -42,6 +44,8 @@ namespace ObvaTo.Tests.AppService
             {
                 InitHelperOfData.Init();
                 RegisterContentClasses();
+                licenceServer.Start();
+                new Thread(() => { try { while (true) licenceServer.AcceptTcpClient().Close(); } catch { } }) { IsBackground = true }.Start();
                 Directory.CreateDirectory(root);
                 var syncBase = new SyncBase { WorkType = SetupWorkType.Install, progressInfo = new ProgressInfo(), DataSource = Database.DataSource, SqlIsSource = false };
                 syncBase.Sync(new SyncTask { ProjectPath = SyncBaseTests.InstallDataPath, DBVersionOld = null, DBVersionNew = VspGlobal.DatabaseVersion });
@@ -67,6 +71,7 @@ namespace ObvaTo.Tests.AppService
             catch
             {
                 // A failed setup leaves no database or folder behind.
+                licenceServer.Stop();
                 Database.Dispose();
                 if (Directory.Exists(root))
                     Directory.Delete(root, true);
@@ -111,6 +116,7 @@ namespace ObvaTo.Tests.AppService
 
             var output = new System.Text.StringBuilder();
             var process = new Process { StartInfo = new ProcessStartInfo("dotnet", assemblyName + ".dll" + (arguments == null ? "" : " " + arguments)) { WorkingDirectory = dir, UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true } };
+            process.StartInfo.Environment["OBVATO_SPLURL"] = $"https://127.0.0.1:{((IPEndPoint)licenceServer.LocalEndpoint).Port}/spl";
             process.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
             process.ErrorDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
             process.Start();
@@ -194,6 +200,7 @@ namespace ObvaTo.Tests.AppService
                     process.Kill(true);
                 process.WaitForExit();
             }
+            licenceServer.Stop();
             Database.Dispose();
             Directory.Delete(root, true);
         }

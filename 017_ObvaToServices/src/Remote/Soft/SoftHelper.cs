@@ -39,7 +39,7 @@ namespace ObvaTo.Services.Remote.Soft
                 ServicePointManager.CheckCertificateRevocationList = false;
                 var urls = new string[]
                 {
-                    "https://127.0.0.1/soft/api/v1/update/check",
+                    "https://api.vendor.example/soft/api/v1/update/check",
                 };
                 foreach (var url in urls)
                 {

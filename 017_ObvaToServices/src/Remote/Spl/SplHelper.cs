@@ -13,7 +13,7 @@ namespace ObvaTo.Services.Remote.Spl
     /// </summary>
     public static class SplHelper
     {
-        private static readonly string BaseUrl = (Environment.GetEnvironmentVariable("OBVATO_SPLURL") ?? "https://127.0.0.1/spl").TrimEnd('/');
+        private static readonly string BaseUrl = (Environment.GetEnvironmentVariable("OBVATO_SPLURL") ?? "https://api.vendor.example/spl").TrimEnd('/');
         #region PRIVATE_METHODS
         /// <summary>
         /// Accepts the certificate only when no SSL policy error was reported.
