@@ -35,6 +35,9 @@ namespace ObvaTo.Data
         /// </summary>
         internal TableIntegrator DefineMakeDelta(TableFieldInfo tableFieldInfoDelta, TableIntegratorMaxValue? maxValue) => DefineMakeDelta(tableFieldInfoDelta, maxValue.Value);
 
+        /// <summary>A delta field with no rollover limit (FloatValue, which the delta calculation takes as no real limit).</summary>
+        internal TableIntegrator DefineMakeDelta(TableFieldInfo tableFieldInfoDelta) => DefineMakeDelta(tableFieldInfoDelta, TableIntegratorMaxValue.FloatValue);
+
         internal TableIntegrator DefineMakeDelta(TableFieldInfo tableFieldInfoDelta, TableIntegratorMaxValue maxValue)
         {
             // Clone so that renaming and clearing StoreNatural do not change the caller's delta

@@ -211,8 +211,7 @@ namespace ObvaTo.Data
                     new(EquipTypeCodeEnum.TERM_02, ReprealCodeEnum.TERM_02, "ТЭРМ-02", UsageStateEnum.Release, EquipSearchGroupEnum.TERMModbus, EquipTypePurposeEnum.FlowMeter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_TERM_02(settings)),
                     new(EquipTypeCodeEnum.UVP_280, ReprealCodeEnum.UVP_280, "УВП-280", UsageStateEnum.Release, EquipSearchGroupEnum.UVP280Modbus, EquipTypePurposeEnum.Registrar, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_UVP_280(settings)),
                     new(EquipTypeCodeEnum.UVR_011, ReprealCodeEnum.UVR_011, "УВР-011", UsageStateEnum.Release, EquipSearchGroupEnum.UVR011Modbus, EquipTypePurposeEnum.FlowMeter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_UVR_011(settings)),
-                    // Not built: its counters call DefineMakeDelta without a rollover limit.
-                    // new(EquipTypeCodeEnum.MICONT_186, ReprealCodeEnum.MICONT_186, "МИКОНТ-186", UsageStateEnum.Release, EquipSearchGroupEnum.MICONT186Modbus, EquipTypePurposeEnum.HeatMeter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_MICONT_186(settings)),
+                    new(EquipTypeCodeEnum.MICONT_186, ReprealCodeEnum.MICONT_186, "МИКОНТ-186", UsageStateEnum.Release, EquipSearchGroupEnum.MICONT186Modbus, EquipTypePurposeEnum.HeatMeter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_MICONT_186(settings)),
                     new(EquipTypeCodeEnum.Teplo3, ReprealCodeEnum.Teplo3, "Тепло-3", UsageStateEnum.Release, EquipSearchGroupEnum.Teplo3VModbus, EquipTypePurposeEnum.HeatMeter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_Teplo3(settings)),
                     new(EquipTypeCodeEnum.Teplo3V, ReprealCodeEnum.Teplo3V, "Тепло-3В", UsageStateEnum.Release, EquipSearchGroupEnum.Teplo3VModbus, EquipTypePurposeEnum.HeatMeter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_Teplo3V(settings)),
                     new(EquipTypeCodeEnum.TMK_N1, ReprealCodeEnum.TMK_N1, "ТМК-Н1", UsageStateEnum.Release, EquipSearchGroupEnum.TMK, EquipTypePurposeEnum.HeatMeter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_TMK_N1(settings)),
@@ -230,8 +229,7 @@ namespace ObvaTo.Data
                     new(EquipTypeCodeEnum.Esco_R, ReprealCodeEnum.Esco_R, "ЭСКО-Р", UsageStateEnum.Release, EquipSearchGroupEnum.Esco_R, EquipTypePurposeEnum.FlowMeter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_Esco_R(settings)),
                     new(EquipTypeCodeEnum.KM_5, ReprealCodeEnum.KM_5, "КМ-5", UsageStateEnum.Release, EquipSearchGroupEnum.Km5, EquipTypePurposeEnum.HeatMeter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_KM_5(settings)),
                     new(EquipTypeCodeEnum.KM_9, ReprealCodeEnum.KM_9, "КМ-9", UsageStateEnum.Debug, EquipSearchGroupEnum.Km5, EquipTypePurposeEnum.HeatMeter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_KM9(settings)),
-                    // Not built: its counters call DefineMakeDelta without a rollover limit.
-                    // new(EquipTypeCodeEnum.KM_5_6_I, ReprealCodeEnum.KM_5_6_I, "КМ-5-6И", UsageStateEnum.Release, EquipSearchGroupEnum.Km5, EquipTypePurposeEnum.HeatMeter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_KM_5_6_I(settings)),
+                    new(EquipTypeCodeEnum.KM_5_6_I, ReprealCodeEnum.KM_5_6_I, "КМ-5-6И", UsageStateEnum.Release, EquipSearchGroupEnum.Km5, EquipTypePurposeEnum.HeatMeter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_KM_5_6_I(settings)),
                     new(EquipTypeCodeEnum.RM_5, ReprealCodeEnum.RM_5, "РМ-5", UsageStateEnum.Release, EquipSearchGroupEnum.Km5, EquipTypePurposeEnum.FlowMeter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_RM_5(settings)),
                     new(EquipTypeCodeEnum.Multical601, ReprealCodeEnum.Multical601, "Multical 601", UsageStateEnum.Release, EquipSearchGroupEnum.Multical60x, EquipTypePurposeEnum.HeatMeter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_Multical601(settings)),
                     new(EquipTypeCodeEnum.Multical602, ReprealCodeEnum.Multical602, "Multical 602", UsageStateEnum.Release, EquipSearchGroupEnum.Multical60x, EquipTypePurposeEnum.HeatMeter, EquipSerialNumberTypeEnum.Number, settings => new EquipTypeInfo_Multical602(settings)),
@@ -857,8 +855,7 @@ namespace ObvaTo.Data
             DefineSearchGroup("Питерфлоу", EquipSearchGroupEnum.Piterflow, EquipTypeCodeEnum.Piterflow_RS, oneChannelEquipType);
             DefineSearchGroup("СКМ-2 v2", EquipSearchGroupEnum.SKM_2_V2, EquipTypeCodeEnum.SKM_2_V2, oneChannelEquipType);
             DefineSearchGroup("ТВК-0X", EquipSearchGroupEnum.TVKModbus, EquipTypeCodeEnum.TVK_01, oneChannelEquipType);
-            // МИКОНТ-186 is not built (see the catalogue above), and its group has no other type.
-            // DefineSearchGroup("МИКОНТ-186", EquipSearchGroupEnum.MICONT186Modbus, EquipTypeCodeEnum.MICONT_186, oneChannelEquipType);
+            DefineSearchGroup("МИКОНТ-186", EquipSearchGroupEnum.MICONT186Modbus, EquipTypeCodeEnum.MICONT_186, oneChannelEquipType);
             DefineSearchGroup("RusFlow", EquipSearchGroupEnum.RusFlow, EquipTypeCodeEnum.RusFlow, oneChannelEquipType);
             DefineSearchGroup("STREAMLUX SLS-720", EquipSearchGroupEnum.STREAMLUX_SLS_720, EquipTypeCodeEnum.STREAMLUX_SLS_720F, oneChannelEquipType);
             DefineSearchGroup("STREAMLUX SLD-850", EquipSearchGroupEnum.STREAMLUX_SLD_850, EquipTypeCodeEnum.STREAMLUX_SLD_850, oneChannelEquipType);

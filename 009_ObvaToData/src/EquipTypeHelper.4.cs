@@ -164,6 +164,9 @@ namespace ObvaTo.Data
 								case EquipTypeCodeEnum.Piterflow_SV:
 								case EquipTypeCodeEnum.SKM_2_V2:
 								case EquipTypeCodeEnum.UVR_011:
+								// Their counters are defined without a rollover limit (float.MaxValue, no rollover).
+								case EquipTypeCodeEnum.KM_5_6_I:
+								case EquipTypeCodeEnum.MICONT_186:
 								case EquipTypeCodeEnum.MAP110_MAP110M_2_KEDR:
 								case EquipTypeCodeEnum.MAP110_MAP110M_KEDR:
 								case EquipTypeCodeEnum.STREAMLUX_SLS_720F:

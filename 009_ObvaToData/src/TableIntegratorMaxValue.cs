@@ -10,14 +10,12 @@ namespace ObvaTo.Data
     // Значения переполнения счетчиков (как EquipTypeInfo.ZeroValue_*); float.MaxValue - без переполнения
     public const double ZeroValue_Int32 = EquipTypeInfo.ZeroValue_Int32;
     public const double ZeroValue_UInt32 = EquipTypeInfo.ZeroValue_UInt32;
-    public const double ZeroValue_1_000 = EquipTypeInfo.ZeroValue_1_000;
     public const double ZeroValue_10_000 = EquipTypeInfo.ZeroValue_10_000;
     public const double ZeroValue_100_000 = EquipTypeInfo.ZeroValue_100_000;
     public const double ZeroValue_1_000_000 = EquipTypeInfo.ZeroValue_1_000_000;
     public const double ZeroValue_10_000_000 = EquipTypeInfo.ZeroValue_10_000_000;
     public const double ZeroValue_100_000_000 = EquipTypeInfo.ZeroValue_100_000_000;
     public const double ZeroValue_1_000_000_000 = EquipTypeInfo.ZeroValue_1_000_000_000;
-    public const double ZeroValue_10_000_000_000 = EquipTypeInfo.ZeroValue_10_000_000_000;
     public const double v900M = 900000000;
     public const double MaxSingle = float.MaxValue;
     public const double FloatValue = float.MaxValue;
