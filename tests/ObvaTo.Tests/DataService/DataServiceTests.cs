@@ -33,11 +33,11 @@ namespace ObvaTo.Tests.DataService
 
             env.StartService("ObvaTo.Services.DataService", env.DataServicePort);
 
-            var sql = $"select count(*) from \"EquipProperty\" where \"EquipId\" = {equipId} and \"Name\" like 'PollDataCurrentStatistic.%'";
+            var sql = "select count(*) from \"EquipProperty\" where \"EquipId\" = $1 and \"Name\" like 'PollDataCurrentStatistic.%'";
             var until = DateTime.UtcNow.AddSeconds(60);
-            while (Convert.ToInt32(env.Database.Scalar(sql)) == 0 && DateTime.UtcNow < until)
+            while (Convert.ToInt32(env.Database.Scalar(sql, equipId)) == 0 && DateTime.UtcNow < until)
                 Thread.Sleep(500);
-            Assert.True(Convert.ToInt32(env.Database.Scalar(sql)) > 0);
+            Assert.True(Convert.ToInt32(env.Database.Scalar(sql, equipId)) > 0);
         }
     }
 }

@@ -1,6 +1,6 @@
 using System;
 using System.IO;
-using System.Linq;
+using System.Threading;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 using DevExpress.XtraReports.UI;
@@ -14,51 +14,57 @@ namespace ObvaTo.Tests.DataService
     public class ReportTests
     {
         /// <summary>
-        /// The data service builds a report file the way its report task does (that loop runs only with an
-        /// active subscription licence): an equipment's parameter sheet report for a month of day archives is
-        /// loaded from the database, filled and saved through the reporting stand-in as a document named after the
-        /// equipment.
+        /// The data service program of the common tasks node runs its report task over the test's data: an active task
+        /// that stores the day reports of every device, and a device with its day report. The task makes reports only
+        /// under a licence with an active subscription; the service has no licence, so it makes no report file.
         /// </summary>
         [Fact]
-        public void EquipmentReportIsSavedAsFile()
+        public void ReportTaskMakesNoReportWithoutSubscription()
         {
             using var env = new ServiceTestEnvironment();
-            using var database = new VspDatabase(VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(env.Database.DataSource), AutoCreateOption.SchemaAlreadyExists), DataLayerTypeEnum.Simple);
-            using var session = database.CreateSessionBag<UnitOfWork, UnitOfWork>();
-            var equip = new DbEquip(session.SessionSpDef) { Name = "Тепловычислитель", SerialNumber = "1", EquipTypeId = new DbEquipType(session.SessionSpDef) { Name = "СПТ961", Code = (int)EquipTypeCodeEnum.SPT961, Guid = Guid.NewGuid().ToString("D") } };
-            var dbReport = new DbReport(session.SessionSpDef);
-            var template = new MemoryStream();
-            new XtraReport().SaveLayoutToXml(template);
-            var reportInfo = ReportInfo.Create();
-            reportInfo.Name = "Ведомость";
-            reportInfo.ReportType = ReportTypeEnum.ParametersSheet;
-            reportInfo.ReportObjectType = ReportObjectTypeEnum.Equip;
-            reportInfo.DataSource = ReportDataSourceEnum.Day;
-            reportInfo.ReportItems.Add(new ReportItemInfo(EquipTypeCodeEnum.SPT961));
-            reportInfo.Template = template;
-            reportInfo.Save(FileStore.FromDatabase(dbReport));
-            session.SessionSpDef.CommitChanges();
-
-            // as ReportServiceTask builds a file of an equipment's report
-            var reportObject = ReportObject.FromDb(equip);
-            var reportParameters = new ReportParameters
+            int equipId;
+            using (var provider = (IVspProvider)VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(env.Database.DataSource), AutoCreateOption.SchemaAlreadyExists, true))
+            using (var dataLayer = VspSimpleDataLayer.Create(VspDataHelper.XpoDictionary, provider))
+            using (var uow = new UnitOfWork(dataLayer))
             {
-                DbReportId = dbReport.Id,
-                ReportType = ReportTypeEnum.ParametersSheet,
-                ReportObject = reportObject,
-                ArchiveType = ArchiveTypeEnum.Day,
-                PeriodTimeStart = new DateTime(2026, 11, 1),
-                PeriodTimeEnd = new DateTime(2026, 12, 1),
-                AddEmptyRows = true,
-            };
-            var loadedInfo = ReportInfo.Load(FileStore.FromDatabase(dbReport));
-            var report = XtraReport.FromStream(loadedInfo.Template, true);
-            ReportHelper.PrepareReport(true, session, report, ReportHelper.CreateReportDataSet(loadedInfo, reportParameters), loadedInfo, reportParameters, false);
-            report.CreateDocument();
-            using var file = new MemoryStream();
-            report.PrintingSystem.SaveDocument(file);
+                var group = new DbGroupConnection(uow) { Name = "Группа", SystemNodeId = uow.GetObjectByKey<DbSystemNode>(env.SystemNodeId), Type = (int)ConnectionTypeEnum.ComPort_RS232 };
+                var equip = new DbEquip(uow) { Name = "Прибор", SerialNumber = "1", EquipTypeId = new DbEquipType(uow) { Name = "АПС-79", Code = (int)EquipTypeCodeEnum.APS79, Guid = Guid.NewGuid().ToString("D") }, GroupConnectionId = group };
+                var dbReport = new DbReport(uow);
+                var template = new MemoryStream();
+                new XtraReport().SaveLayoutToXml(template);
+                var reportInfo = ReportInfo.Create();
+                reportInfo.Name = "Ведомость";
+                reportInfo.ReportType = ReportTypeEnum.ParametersSheet;
+                reportInfo.ReportObjectType = ReportObjectTypeEnum.Equip;
+                reportInfo.DataSource = ReportDataSourceEnum.Day;
+                reportInfo.ReportItems.Add(new ReportItemInfo(EquipTypeCodeEnum.APS79));
+                reportInfo.Template = template;
+                reportInfo.Save(FileStore.FromDatabase(dbReport));
+                new DbEquipReport(uow) { EquipId = equip, ReportId = dbReport, DataSource = (int)ReportDataSourceEnum.Day };
+                new DbReportTask(uow)
+                {
+                    Name = "Суточные", Active = true, TimeStart = DateTime.Today.AddDays(-7), DataSource = (int)ReportDataSourceEnum.Day,
+                    PeriodType = (int)ReportPeriodTypeEnum.Default, SourceEquip = (int)ReportTaskSourceEquip.All,
+                    StoreType = (int)ReportTaskStoreTypeEnum.Database, RunType = (int)ReportTaskRunTypeEnum.OnCompleteParamsPeriod,
+                };
+                var commonProperties = CommonProperties.FromDb(uow);
+                commonProperties.CommonTasksSystemNode = env.SystemNodeId;
+                commonProperties.ToDb(uow);
+                uow.CommitChanges();
+                equipId = equip.Id;
+            }
 
-            Assert.Contains("Тепловычислитель", System.Xml.Linq.XDocument.Load(new MemoryStream(file.ToArray())).Root.Attribute("Name").Value);
+            env.StartService("ObvaTo.Services.DataService", env.DataServicePort, logLevel: (int)VspLogMessageTypeEnum.Debug);
+
+            // The service holds its licence once its task loop stores the device's statistic; the report task checks
+            // the licence at each pass (again 5 s after a pass that found none loaded yet).
+            var sql = "select count(*) from \"EquipProperty\" where \"EquipId\" = $1 and \"Name\" like 'PollDataCurrentStatistic.%'";
+            var until = DateTime.UtcNow.AddSeconds(60);
+            while (Convert.ToInt32(env.Database.Scalar(sql, equipId)) == 0 && DateTime.UtcNow < until)
+                Thread.Sleep(500);
+            Thread.Sleep(10_000);
+            Assert.Contains("Watch dog service: \"ReportServiceTask\"", env.Output("ObvaTo.Services.DataService"));
+            Assert.Equal(0L, env.Database.Scalar("select count(*) from \"ReportFile\""));
         }
     }
 }

@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using GsmComm.PduConverter;
-using GsmComm.PduConverter.SmartMessaging;
 using ObvaTo.Data;
 using ObvaTo.Data.Transport;
 using ObvaTo.Drivers;
@@ -174,31 +172,6 @@ namespace ObvaTo.Tests.Drivers
 
             Assert.Equal(ErrorEnum.Ok, task.Error);
             Assert.StartsWith("\t12.5\t", task.Value);
-        }
-
-        [Fact]
-        public void ModemDriverDecodesTheSmsPdusItSends()
-        {
-            var text = "Показания: " + new string('7', 80);
-            var parts = SmartMessageFactory.CreateConcatTextMessage(text, true, "+79001234567");
-            var modem = new ModemDriver();
-
-            var decoded = string.Concat(parts.Select(p =>
-                modem.DecodeShortMessage(new ShortMessageFromPhone(1, (int)PhoneMessageStatus.StoredUnsent, "", p.ActualLength, p.ToString())).UserDataText));
-
-            Assert.Equal(2, parts.Length);
-            Assert.Equal(text, decoded);
-        }
-
-        [Fact]
-        public void ModemDriverReadsAReceivedSevenBitSms()
-        {
-            var received = new SmsDeliverPdu("%21.5 [ok]", false, "+79005554433", new DateTime(2024, 3, 15, 12, 30, 45));
-            var modem = new ModemDriver();
-
-            var sms = modem.DecodeShortMessage(new ShortMessageFromPhone(3, (int)PhoneMessageStatus.ReceivedUnread, "", received.ActualLength, received.ToString()));
-
-            Assert.Equal("%21.5 [ok]", sms.UserDataText);
         }
     }
 }

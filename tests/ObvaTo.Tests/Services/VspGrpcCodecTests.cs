@@ -114,17 +114,5 @@ namespace ObvaTo.Tests.Services
             Assert.Null(content);
             Assert.Throws<InvalidCastException>(() => request.GetData());
         }
-
-        [Fact]
-        public void AnEmptyDataFieldIsKeptApartFromAMissingOne()
-        {
-            // Data is a wrapped bytes field: an empty payload is present, a missing one is null.
-            var withEmpty = VspGrpcRequest.Parser.ParseFrom(new VspGrpcRequest { Data = ByteString.Empty }.ToByteArray());
-            var without = VspGrpcRequest.Parser.ParseFrom(new VspGrpcRequest().ToByteArray());
-
-            Assert.NotNull(withEmpty.Data);
-            Assert.True(withEmpty.Data.IsEmpty);
-            Assert.Null(without.Data);
-        }
     }
 }

@@ -80,7 +80,7 @@ namespace ObvaTo.Tests.Update
 
         private string StoredProperty(string name)
         {
-            return (string)db.Scalar($"SELECT \"Value\" FROM \"SystemProperty\" WHERE \"Name\" = '{name}'");
+            return (string)db.Scalar("SELECT \"Value\" FROM \"SystemProperty\" WHERE \"Name\" = $1", name);
         }
 
         [Fact]

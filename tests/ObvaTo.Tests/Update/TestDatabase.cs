@@ -32,11 +32,14 @@ namespace ObvaTo.Tests.Update
         /// <summary>Runs SQL in the test database.</summary>
         public void Execute(string sql) => Run(ConnectionString, sql);
 
-        public object Scalar(string sql)
+        /// <summary>A value from the test database; values are passed as the positional parameters $1, $2...</summary>
+        public object Scalar(string sql, params object[] values)
         {
             using var connection = new NpgsqlConnection(ConnectionString);
             connection.Open();
             using var command = new NpgsqlCommand(sql, connection);
+            foreach (var value in values)
+                command.Parameters.Add(new NpgsqlParameter { Value = value });
             return command.ExecuteScalar();
         }
 
