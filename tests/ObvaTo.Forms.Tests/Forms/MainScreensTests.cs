@@ -15,7 +15,7 @@ namespace ObvaTo.Forms.Tests
     {
         /// <summary>
         /// The device's sets and its sets' archive open, and open again after closing: closing keeps the layout of
-        /// their docked panels in the user's window configuration, and the next opening puts it back.
+        /// the window's bounds in the user's window configuration, and the next opening puts them back (its size).
         /// </summary>
         [Theory]
         [InlineData(typeof(VspFormEquipSets))]
@@ -43,8 +43,16 @@ namespace ObvaTo.Forms.Tests
                 try
                 {
                     var equip = uow.GetObjectByKey<DbEquip>(equipId);
+                    var size = System.Drawing.Size.Empty;
                     for (int i = 0; i < 2; i++)
-                        ((Form)open.Invoke(null, new object[] { main, new object[] { equip } })).Close();
+                    {
+                        var form = (Form)open.Invoke(null, new object[] { main, new object[] { equip } });
+                        if (i == 0)
+                            form.Size = size = new System.Drawing.Size(form.Width + 37, form.Height + 23);
+                        else
+                            Assert.Equal(size, form.Size);
+                        form.Close();
+                    }
                 }
                 finally
                 {
