@@ -1534,9 +1534,13 @@ namespace ObvaTo.Update.Setup
                 }
                 else if (SetupInfo.WorkType != SetupWorkType.Uninstall)
                 {
-                    // Off Windows the settings file beside the program stands for the registry: the install folder is
-                    // recorded there (as InstallLocation above), so the later steps read the folder just installed.
+                    // Off Windows the settings file beside the program stands for the registry: the install folder, version,
+                    // instance and components are recorded there (as in the uninstall key above), so the later steps read the
+                    // folder just installed and the next start of the wizard finds the installation (Work.GetSpSetupInfo).
                     VspGlobal.RegistrySettings.InstallPath = pathStores[VspPathStoreEnum.PathSetup].Path;
+                    VspGlobal.RegistrySettings.ProductVersion = Program.VersionNewProduct;
+                    VspGlobal.RegistrySettings.InstanceId = SetupInfo.InstanceId;
+                    VspGlobal.RegistrySettings.InstallComponents = SetupInfo.Components;
                     VspGlobal.RegistrySettings.Save();
                 }
 

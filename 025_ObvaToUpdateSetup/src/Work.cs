@@ -94,6 +94,15 @@ namespace ObvaTo.Update.Setup
                             }
                 }
                 catch { }
+            // Off Windows the settings file beside the program stands for the registry: the install records its
+            // folder, components and instance there (MainForm.WorkInstall), and they are read back here.
+            else if (VspGlobal.RegistrySettings.Load())
+            {
+                result.InstallPath = VspGlobal.RegistrySettings.InstallPath.NormalizePath(false);
+                result.InstanceId = VspGlobal.RegistrySettings.InstanceId;
+                result.Components = result.OldComponents = VspGlobal.RegistrySettings.InstallComponents;
+                result.InternalFlags = VspGlobal.RegistrySettings.InternalFlags;
+            }
 
             // Version and data source are read only when the registry settings load, so Installed
             // stays false otherwise.

@@ -70,8 +70,14 @@ namespace ObvaTo.Forms.Tests.Setup
         private static readonly string RegistrySettingsFile = VspUtils.CombinePath(VspGlobal.GetPath(VspPathEnum.Bin, VspPathStoreEnum.RegistrySettings), "RegistrySettings.cfg");
         private readonly string registrySettings = File.Exists(RegistrySettingsFile) ? File.ReadAllText(RegistrySettingsFile) : null;
 
+        private static Version ForceProductVersion
+        {
+            set => typeof(MainForm).Assembly.GetType("ObvaTo.Update.Setup.Program").GetProperty("ForceProductVersion", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, value);
+        }
+
         public void Dispose()
         {
+            ForceProductVersion = null;
             if (registrySettings != null)
                 File.WriteAllText(RegistrySettingsFile, registrySettings);
             else if (File.Exists(RegistrySettingsFile))
@@ -198,6 +204,33 @@ namespace ObvaTo.Forms.Tests.Setup
             // The wizard run again on the database it made finds it current.
             Assert.True(Work.TryDbConnected(SetupInfo, out var errorText), errorText);
             Assert.Equal(0, SetupInfo.DataBaseVersion.VspCompareTo(VspGlobal.DatabaseVersion));
+
+            // Started again (the installed version taken as older), the wizard finds the installation in its settings file and
+            // offers its update; the update puts back a program file and a system report form deleted since.
+            var installPath = SetupInfo.InstallPath;
+            File.Delete(Path.Combine(installPath, "Bin", "ObvaTo.Services.AppService.exe"));
+            string reportName;
+            using (var provider = (IVspProvider)VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(dataSource), AutoCreateOption.SchemaAlreadyExists, true))
+            using (var dataLayer = VspSimpleDataLayer.Create(VspDataHelper.XpoDictionary, provider))
+            using (var uow = new DevExpress.Xpo.UnitOfWork(dataLayer))
+            {
+                var report = uow.Query<ObvaTo.Data.SpDef.DbReport>().ToArray().First(it => it.IsSystem && !it.ReportIsBase());
+                reportName = report.Name;
+                report.Delete();
+                uow.CommitChanges();
+            }
+            ForceProductVersion = new Version(4, 0, 32, 3);
+            form.WorkInit(new VspThreadWorkEventArgs(null));
+            Assert.Equal(SetupWorkType.Update, SetupInfo.WorkType);
+            Assert.Equal(installPath, SetupInfo.InstallPath);
+            Assert.Equal(SetupComponent.Server, SetupInfo.Components);
+            Assert.True(Work.TryDbConnected(SetupInfo, out errorText), errorText);
+            Install();
+            Assert.True(File.Exists(Path.Combine(installPath, "Bin", "ObvaTo.Services.AppService.exe")));
+            using (var provider = (IVspProvider)VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(dataSource), AutoCreateOption.SchemaAlreadyExists, true))
+            using (var dataLayer = VspSimpleDataLayer.Create(VspDataHelper.XpoDictionary, provider))
+            using (var uow = new DevExpress.Xpo.UnitOfWork(dataLayer))
+                Assert.Contains(uow.Query<ObvaTo.Data.SpDef.DbReport>().ToArray(), it => it.IsSystem && it.Name == reportName);
         }
 
         [Fact]
