@@ -64,6 +64,11 @@ namespace ObvaTo.Forms.Tests.Setup
 
             InitHelperOfData.Init();
             form = new MainForm();
+            // The wizard finds an installation through the settings file beside the program (the test host's): it names the
+            // test's own install folder, so an installation in the sample's folder on this machine is not found.
+            VspGlobal.RegistrySettings.Load();
+            VspGlobal.RegistrySettings.InstallPath = Path.Combine(dir, "Installed");
+            VspGlobal.RegistrySettings.Save();
         }
 
         // The install records its folder in the settings file beside the program (the test host's); it is put back afterwards.
