@@ -64,14 +64,25 @@ namespace ObvaTo.Forms.Tests.Setup
 
             InitHelperOfData.Init();
             form = new MainForm();
+            // The wizard finds an installation through the settings file beside the program (the test host's): it names the
+            // test's own install folder, so an installation in the sample's folder on this machine is not found.
+            VspGlobal.RegistrySettings.Load();
+            VspGlobal.RegistrySettings.InstallPath = Path.Combine(dir, "Installed");
+            VspGlobal.RegistrySettings.Save();
         }
 
         // The install records its folder in the settings file beside the program (the test host's); it is put back afterwards.
         private static readonly string RegistrySettingsFile = VspUtils.CombinePath(VspGlobal.GetPath(VspPathEnum.Bin, VspPathStoreEnum.RegistrySettings), "RegistrySettings.cfg");
         private readonly string registrySettings = File.Exists(RegistrySettingsFile) ? File.ReadAllText(RegistrySettingsFile) : null;
 
+        private static Version ForceProductVersion
+        {
+            set => typeof(MainForm).Assembly.GetType("ObvaTo.Update.Setup.Program").GetProperty("ForceProductVersion", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, value);
+        }
+
         public void Dispose()
         {
+            ForceProductVersion = null;
             if (registrySettings != null)
                 File.WriteAllText(RegistrySettingsFile, registrySettings);
             else if (File.Exists(RegistrySettingsFile))
@@ -198,6 +209,33 @@ namespace ObvaTo.Forms.Tests.Setup
             // The wizard run again on the database it made finds it current.
             Assert.True(Work.TryDbConnected(SetupInfo, out var errorText), errorText);
             Assert.Equal(0, SetupInfo.DataBaseVersion.VspCompareTo(VspGlobal.DatabaseVersion));
+
+            // Started again (the installed version taken as older), the wizard finds the installation in its settings file and
+            // offers its update; the update puts back a program file and a system report form deleted since.
+            var installPath = SetupInfo.InstallPath;
+            File.Delete(Path.Combine(installPath, "Bin", "ObvaTo.Services.AppService.exe"));
+            string reportName;
+            using (var provider = (IVspProvider)VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(dataSource), AutoCreateOption.SchemaAlreadyExists, true))
+            using (var dataLayer = VspSimpleDataLayer.Create(VspDataHelper.XpoDictionary, provider))
+            using (var uow = new DevExpress.Xpo.UnitOfWork(dataLayer))
+            {
+                var report = uow.Query<ObvaTo.Data.SpDef.DbReport>().ToArray().First(it => it.IsSystem && !it.ReportIsBase());
+                reportName = report.Name;
+                report.Delete();
+                uow.CommitChanges();
+            }
+            ForceProductVersion = new Version(4, 0, 32, 3);
+            form.WorkInit(new VspThreadWorkEventArgs(null));
+            Assert.Equal(SetupWorkType.Update, SetupInfo.WorkType);
+            Assert.Equal(installPath, SetupInfo.InstallPath);
+            Assert.Equal(SetupComponent.Server, SetupInfo.Components);
+            Assert.True(Work.TryDbConnected(SetupInfo, out errorText), errorText);
+            Install();
+            Assert.True(File.Exists(Path.Combine(installPath, "Bin", "ObvaTo.Services.AppService.exe")));
+            using (var provider = (IVspProvider)VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(dataSource), AutoCreateOption.SchemaAlreadyExists, true))
+            using (var dataLayer = VspSimpleDataLayer.Create(VspDataHelper.XpoDictionary, provider))
+            using (var uow = new DevExpress.Xpo.UnitOfWork(dataLayer))
+                Assert.Contains(uow.Query<ObvaTo.Data.SpDef.DbReport>().ToArray(), it => it.IsSystem && it.Name == reportName);
         }
 
         [Fact]
