@@ -93,6 +93,37 @@ namespace ObvaTo.Forms.Tests
             });
         }
 
+        /// <summary>
+        /// "Добавить" in a device's symbol schemes, the wizard finished as it opens: the editor binds the scheme to
+        /// the device's model and to the device, and can run it.
+        /// </summary>
+        [Fact]
+        public void SchemeAddedOnADeviceIsBoundToIt()
+        {
+            var (equipId, _) = SeedDevice();
+            WithMainForm(main =>
+            {
+                var grid = OpenScheme<VspFormEquipSymbolSchemes>(main, Equip(equipId)).Controls.OfType<Controls.SymbolSchemes.VspDataControlSymbolSchemesGrid>().Single();
+                using (var timer = new Timer { Interval = 50 })
+                {
+                    timer.Tick += (s, e) => Application.OpenForms.OfType<VspFormSymbolSchemeWizard>().SelectMany(f => f.Controls.Find("wizard", true))
+                        .SelectMany(w => w.Controls.Cast<Control>().SelectMany(c => c.Controls.OfType<Button>())).FirstOrDefault(b => b.Visible && b.Text == "Готово")?.PerformClick();
+                    timer.Start();
+                    Click((DevExpress.XtraBars.BarItem)typeof(VspDataControlGridBase).GetProperty("BarItemNew", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(grid));
+                }
+                var editor = main.MdiChildren.OfType<VspFormSymbolSchemeEditor>().Single();
+                Assert.True(editor.ButRun1.Enabled);
+                Assert.True(editor.SaveSymbolScheme(false));
+                using (var uow = VspClient.Default.CreateUnitOfWork(true))
+                {
+                    var scheme = uow.GetObjectByKey<DbSymbolScheme>(editor.SymbolSchemeId);
+                    Assert.Equal(uow.GetObjectByKey<DbEquip>(equipId).EquipTypeId, scheme.EquipTypeId);
+                    Assert.Equal(equipId, uow.Query<DbSymbolSchemeEquip>().Single(it => it.SymbolSchemeId == scheme).EquipId.Id);
+                }
+                editor.Close();
+            });
+        }
+
         private static (int equipId, int paramId) SeedDevice()
         {
             using (var uow = VspClient.Default.CreateUnitOfWork(false))

@@ -423,15 +423,18 @@ namespace ObvaTo.Forms.Controls.SymbolSchemes
 
         /// <summary>
         /// The database argument is not used. The editor opens only when the wizard returns a
-        /// result; a cancelled wizard does nothing.
+        /// result; a cancelled wizard does nothing. The device the list was opened for (a
+        /// DbEquip among the objects) goes to the wizard, which offers its model, and to the
+        /// editor, which binds a scheme of a model or a group to it (a template to none).
         /// </summary>
         private void Add(FileStoreTypeEnum database)
         {
             VspClient.Default.UserRights.ThrowExceptionIfDeny(UserRightEnum.EquipmentEdit);
-            object o = VspFormManager.OpenForm<VspFormSymbolSchemeWizard>(VspFormManager.MainForm, VspFormShowTypeEnum.Dialog, VspFormReasonTypeEnum.Default);
+            DbEquip equip = Params.Objects.OfType<DbEquip>().FirstOrDefault();
+            object o = VspFormManager.OpenForm<VspFormSymbolSchemeWizard>(VspFormManager.MainForm, VspFormShowTypeEnum.Dialog, VspFormReasonTypeEnum.Default, equip);
             VspFormSymbolSchemeWizard.Result result = o as VspFormSymbolSchemeWizard.Result;
             if (result != null)
-                SymbolSchemeHelper.OpenEditor(VspFormManager.MainForm, result.SetType, result.EquipType);
+                SymbolSchemeHelper.OpenEditor(VspFormManager.MainForm, result.SetType, result.EquipType, result.SetType != SetTypeEnum.Template ? equip : null);
         }
 
         private void Open(bool isEdit)
@@ -441,7 +444,8 @@ namespace ObvaTo.Forms.Controls.SymbolSchemes
             if (symbolScheme == null)
                 return;
 
-            SymbolSchemeHelper.OpenSymbolScheme(symbolScheme, isEdit: isEdit);
+            // A list opened for a device runs (and edits) the scheme for that device.
+            SymbolSchemeHelper.OpenSymbolScheme(symbolScheme, Params.Objects.OfType<DbEquip>().FirstOrDefault(), isEdit);
         }
 
         private void Remove()
