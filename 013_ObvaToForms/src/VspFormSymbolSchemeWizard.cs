@@ -51,16 +51,13 @@ namespace ObvaTo.Forms
             equipTypeEdit.Properties.CloseOnOuterMouseClick = true;
 
             // Preselects the model of the device the scheme is made for (a DbEquip among the
-            // objects), with the scheme on the model chosen, else the first visible model so the
-            // check at finish rarely hits an empty value; if the list is empty this is null and
-            // the check reports that no model is chosen.
-            var equip = Params.Objects.OfType<DbEquip>().FirstOrDefault();
-            equipTypeEdit.EditValue = equip?.EquipTypeId ?? equipTypeControl.GetVisibleObjects().FirstOrDefault();
-            checkEquipType.Checked = equip != null;
+            // objects), else the first visible model so the check at finish rarely hits an empty
+            // value; if the list is empty this is null and the check reports that no model is
+            // chosen.
+            equipTypeEdit.EditValue = Params.Objects.OfType<DbEquip>().FirstOrDefault()?.EquipTypeId ?? equipTypeControl.GetVisibleObjects().FirstOrDefault();
 
             // Called once by hand because no CheckedChanged fires for the initial state: the
-            // template option starts checked (the model one for a device), so the model label
-            // and editor begin disabled (enabled).
+            // template option starts checked, so the model label and editor begin disabled.
             checkEquipType_CheckedChanged(null, null);
         }
 

@@ -94,7 +94,7 @@ namespace ObvaTo.Forms.Tests
         }
 
         /// <summary>
-        /// "Добавить" in a device's symbol schemes, the wizard finished as it opens: the editor binds the scheme to
+        /// "Добавить" in a device's symbol schemes, "На модель" in the wizard: the editor binds the scheme to
         /// the device's model and to the device, and can run it.
         /// </summary>
         [Fact]
@@ -106,8 +106,14 @@ namespace ObvaTo.Forms.Tests
                 var grid = OpenScheme<VspFormEquipSymbolSchemes>(main, Equip(equipId)).Controls.OfType<Controls.SymbolSchemes.VspDataControlSymbolSchemesGrid>().Single();
                 using (var timer = new Timer { Interval = 50 })
                 {
-                    timer.Tick += (s, e) => Application.OpenForms.OfType<VspFormSymbolSchemeWizard>().SelectMany(f => f.Controls.Find("wizard", true))
-                        .SelectMany(w => w.Controls.Cast<Control>().SelectMany(c => c.Controls.OfType<Button>())).FirstOrDefault(b => b.Visible && b.Text == "Готово")?.PerformClick();
+                    timer.Tick += (s, e) =>
+                    {
+                        foreach (var f in Application.OpenForms.OfType<VspFormSymbolSchemeWizard>().ToList())
+                        {
+                            ((DevExpress.XtraEditors.CheckEdit)f.Controls.Find("checkEquipType", true).Single()).Checked = true;
+                            f.Controls.Find("wizard", true).SelectMany(w => w.Controls.Cast<Control>().SelectMany(c => c.Controls.OfType<Button>())).FirstOrDefault(b => b.Visible && b.Text == "Готово")?.PerformClick();
+                        }
+                    };
                     timer.Start();
                     Click((DevExpress.XtraBars.BarItem)typeof(VspDataControlGridBase).GetProperty("BarItemNew", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(grid));
                 }
