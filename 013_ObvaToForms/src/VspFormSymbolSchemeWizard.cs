@@ -50,10 +50,11 @@ namespace ObvaTo.Forms
             equipTypeEdit.Properties.CloseOnLostFocus = true;
             equipTypeEdit.Properties.CloseOnOuterMouseClick = true;
 
-            // Preselects the first visible model so the check at finish rarely hits an empty
+            // Preselects the model of the device the scheme is made for (a DbEquip among the
+            // objects), else the first visible model so the check at finish rarely hits an empty
             // value; if the list is empty this is null and the check reports that no model is
             // chosen.
-            equipTypeEdit.EditValue = equipTypeControl.GetVisibleObjects().FirstOrDefault();
+            equipTypeEdit.EditValue = Params.Objects.OfType<DbEquip>().FirstOrDefault()?.EquipTypeId ?? equipTypeControl.GetVisibleObjects().FirstOrDefault();
 
             // Called once by hand because no CheckedChanged fires for the initial state: the
             // template option starts checked, so the model label and editor begin disabled.
