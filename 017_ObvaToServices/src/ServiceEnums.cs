@@ -17,17 +17,20 @@ namespace ObvaTo.Services
     public enum TransportServiceCommandEnum
     {
         GetData, SetData, Read, Write, Connect, KeepAlive, ControlModem, COMMAND_CONTROL_MODEM = ControlModem, ControlModemRequest,
-        GetDevices, CheckTcpPort, GetStatus, ClearTransportData, DeleteSession, FreeSession, GetSessionList, GetSessions,
+        GetDevices, CheckTcpPort, GetStatus, ClearTransportData, DeleteSession, FreeSession, GetSessions,
         ClassB, EquipData, setOscDownloadSettings, ClientTaskAdd, ClientTaskDeleteBySenderId, Common, Convert,
         Device_AddParams, Device_Bind, Device_CallSelect, Device_Disconnect, Device_RemoveAllParams, GetComDevices,
-        GetLsSessionComDeviceStatuses, GetMonitorValue, GetSessionComDeviceStatuses, GetSessionDescriptions, GetSpgdataList, GetSpgdataList2,
+        GetLsSessionComDeviceStatuses, GetSessionComDeviceStatuses, GetSessionDescriptions, GetSpgdataList, GetSpgdataList2,
         Ping, Registration, RequestOneResponseLast, RequestWrite, SessionExchange, SubscribeEvent, UnsubscribeEvent, TestLink,
         // The transport service's names of the commands the client sends (its handlers are Command_GetDevices and
         // Command_CheckTcpPort)
         GetExportAdapterConfig = GetDevices, TcpPortFree = CheckTcpPort,
-        // The poll sessions screen's name of the answer to GetSessionList (TsHelper hands that answer to its Response
-        // event), and the client's name of the deleting of the sessions of group connections (Command_DeleteSession)
-        AnalysisTransportSessions = GetSessionList, DeleteSessions = DeleteSession,
+        // The session list: the client asks GetSessionList and the poll sessions screen reads its answer as
+        // AnalysisTransportSessions; the transport service fills the sessions of a GetMonitorValue task and sends
+        // them in the answer to GetSessionDescriptions. The client's name of the deleting of the sessions of group
+        // connections (Command_DeleteSession)
+        GetSessionList = GetSessionDescriptions, GetMonitorValue = GetSessionDescriptions,
+        AnalysisTransportSessions = GetSessionDescriptions, DeleteSessions = DeleteSession,
     }
 
     /// <summary>

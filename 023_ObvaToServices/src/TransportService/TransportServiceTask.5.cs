@@ -454,6 +454,16 @@ namespace ObvaTo.Services.TransportService
                                 response = clientTask.GetResponse();
                                 break;
 
+                            case TransportServiceCommandEnum.GetSessionDescriptions:
+                                // Process_Monitor adds its requests with each session snapshot: the snapshot is
+                                // answered once, and the task waits for the next one.
+                                if (clientTask.ContentRequest.Requests.Count > 0)
+                                {
+                                    clientTask.ContentRequest.Requests.Clear();
+                                    response = clientTask.GetResponse();
+                                }
+                                break;
+
                             default:
                                 // Without the partial-answer flag, nothing is sent until every
                                 // request has a non-negative Result. A negative Result means the
@@ -575,7 +585,8 @@ namespace ObvaTo.Services.TransportService
                         if (clientTask.ContentRequest.Requests.Count == 0 &&
                             clientTask.ContentRequest.CommandType != TransportServiceCommandEnum.TestLink
                             && clientTask.ContentRequest.CommandType != TransportServiceCommandEnum.ClientTaskDeleteBySenderId
-                            && clientTask.ContentRequest.CommandType != TransportServiceCommandEnum.ClientTaskAdd)
+                            && clientTask.ContentRequest.CommandType != TransportServiceCommandEnum.ClientTaskAdd
+                            && clientTask.ContentRequest.CommandType != TransportServiceCommandEnum.GetSessionDescriptions)
                         {
                             if (clientTask.AllowCallback)
                             {

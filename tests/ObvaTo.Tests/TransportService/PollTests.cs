@@ -126,6 +126,31 @@ namespace ObvaTo.Tests.TransportService
         }
 
         /// <summary>
+        /// The poll sessions screen's request (TsHelper's AnalysisTransportSessions task for the node) is answered by
+        /// the transport service with its sessions: the session of the polled meter's group is listed.
+        /// </summary>
+        [Fact]
+        public void PollSessionsAreListedForTheNode()
+        {
+            using var env = new ServiceTestEnvironment(licenceHolder: true);
+            using var meter = new ModbusMeter(Registers());
+            var equipId = CreateMeter(env, EquipTypeCodeEnum.Galleza_ASPD051A, meter.Port);
+            env.StartService("ObvaTo.Services.AppService", env.AppServicePort);
+            StartServices(env);
+            WaitForRows(env, equipId, 2);
+
+            var sessions = new System.Collections.Concurrent.BlockingCollection<SessionDef>();
+            using var client = env.ConnectClient();
+            using var tsHelper = new TsHelper { Client = client };
+            tsHelper.Response += (s, e) => { if (e.ResponseContent is TsResponseContent r && r.CommandType == TransportServiceCommandEnum.AnalysisTransportSessions) foreach (var c in r.Sessions) sessions.Add(c); };
+            tsHelper.Start(new TsHelperTask { SystemNodeId = env.SystemNodeId, Type = TsHelperTaskTypeEnum.AnalysisTransportSessions, ParamEvents = ResponseEventTypeEnum.Error });
+
+            Assert.True(sessions.TryTake(out var session, TimeSpan.FromSeconds(60)), env.Output("ObvaTo.Services.TransportService"));
+            Assert.Equal(SessionType.Communication, session.SessionType);
+            Assert.Contains($"порт:{meter.Port}", session.ConnectionPort);
+        }
+
+        /// <summary>
         /// Without a licence (no dongle, no licence file) a type that is not free, TSRK, is refused: the
         /// transport service answers the data service's request with the licence error and never calls the meter.
         /// </summary>

@@ -368,6 +368,40 @@ namespace ObvaTo.Tests.WebService
         }
 
         /// <summary>
+        /// The map lists the node and the point that have coordinates (not the node without), and answers a
+        /// node's and a point's popup with their names, the node's points and the point's parameters.
+        /// </summary>
+        [Fact]
+        public async Task MapListsPlacedObjectsAndAnswersTheirPopups()
+        {
+            var (nodeId, _, schemeId) = SeedNodeWithDevice();
+            int pointId = 0;
+            Seed(uow =>
+            {
+                var node = uow.GetObjectByKey<DbNode>(nodeId);
+                node.Latitude = 55.7558267;
+                node.Longitude = 37.6173;
+                new DbNode(uow) { Name = "Склад", Type = (int)NodeTypeEnum.Ordinary };
+                var point = new DbMeasureScheme(uow) { Name = "Ввод 1", NodeId = node, NodeEquipId = node.NodeEquips.Single(), SchemeId = uow.GetObjectByKey<DbScheme>(schemeId), Latitude = 55.75, Longitude = 37.61 };
+                uow.CommitChanges();
+                pointId = point.Id;
+            });
+            env.StartService("ObvaTo.Services.AppService", env.AppServicePort);
+            StartWebService();
+            await using var hub = await SignInAsync("admin", ServiceTestEnvironment.AdminPassword);
+
+            var data = JObject.Parse(await http.GetStringAsync("Map/Data"));
+            Assert.Equal(2, data.Count);
+            Assert.Equal(55.755826, (double)data.Properties().Single(p => (int)p.Value["id"] == nodeId && p.Value["nodeType"] != null).Value["coords"][0]);
+            var node = JObject.Parse(await http.GetStringAsync($"Map/Node?id={nodeId}"));
+            Assert.Equal("Котельная", (string)node["name"]);
+            Assert.Equal(pointId, (int)node["points"].Single()["id"]);
+            var point = JObject.Parse(await http.GetStringAsync($"Map/Point?id={pointId}"));
+            Assert.Equal("Котельная", (string)point["node"]);
+            Assert.IsType<JArray>(point["paramData"]);
+        }
+
+        /// <summary>
         /// An account with groups, devices and settings is edited and deleted with the rows that hold it; an
         /// account without a name is refused.
         /// </summary>
