@@ -417,7 +417,7 @@ namespace ObvaTo.Forms
 
         private void tsHelper_OnAnalysisResponse(object sender, TsHelperResponseEventArgs args)
         {
-            if (args.Response == null)
+            if (args.ResponseContent == null)
             {
                 return;
             }

@@ -22,8 +22,8 @@ namespace ObvaTo.Data.Transport
         TransportSession = 1,
         [Description("сессия архивного сервиса")]
         ArchiveService = 2,
-        // Members used by other parts (appended after the existing values; no existing value changed)
-        Communication = 3,
-        Transport,
+        // The transport service's and the poll sessions screen's names of its communication session
+        Communication = TransportSession,
+        Transport = TransportSession,
     }
 }

@@ -146,7 +146,7 @@ namespace ObvaTo.Tests.TransportService
             tsHelper.Start(new TsHelperTask { SystemNodeId = env.SystemNodeId, Type = TsHelperTaskTypeEnum.AnalysisTransportSessions, ParamEvents = ResponseEventTypeEnum.Error });
 
             Assert.True(sessions.TryTake(out var session, TimeSpan.FromSeconds(60)), env.Output("ObvaTo.Services.TransportService"));
-            Assert.Equal(SessionType.Communication, session.SessionType);
+            Assert.Equal(SessionType.Transport, session.SessionType);
             Assert.Contains($"порт:{meter.Port}", session.ConnectionPort);
         }
 
