@@ -283,6 +283,8 @@ namespace DevExpress.Xpo
                     return b.Type == typeof(bool) ? GroupOperator.Combine(GroupOperatorType.And, Translate(b.Left), Translate(b.Right)) : new BinaryOperator(Translate(b.Left), Translate(b.Right), BinaryOperatorType.BitwiseAnd);
                 case ExpressionType.Or:
                     return b.Type == typeof(bool) ? GroupOperator.Combine(GroupOperatorType.Or, Translate(b.Left), Translate(b.Right)) : new BinaryOperator(Translate(b.Left), Translate(b.Right), BinaryOperatorType.BitwiseOr);
+                case ExpressionType.Add when (b.Type == typeof(DateTime) || b.Type == typeof(DateTime?)) && (b.Right.Type == typeof(TimeSpan) || b.Right.Type == typeof(TimeSpan?)):
+                    return new FunctionOperator(FunctionOperatorType.AddTimeSpan, Translate(b.Left), Translate(b.Right));
                 case ExpressionType.Add when b.Type != typeof(string): return new BinaryOperator(Translate(b.Left), Translate(b.Right), BinaryOperatorType.Plus);
                 case ExpressionType.Subtract: return new BinaryOperator(Translate(b.Left), Translate(b.Right), BinaryOperatorType.Minus);
                 case ExpressionType.Multiply: return new BinaryOperator(Translate(b.Left), Translate(b.Right), BinaryOperatorType.Multiply);

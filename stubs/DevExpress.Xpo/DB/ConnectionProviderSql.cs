@@ -607,6 +607,7 @@ namespace DevExpress.Xpo.DB
                 case FunctionOperatorType.GetSecond: return "cast(floor(extract(second from " + o[0] + ")) as integer)";
                 case FunctionOperatorType.GetDayOfWeek: return "cast(extract(dow from " + o[0] + ") as integer)";
                 case FunctionOperatorType.GetDayOfYear: return "cast(extract(doy from " + o[0] + ") as integer)";
+                case FunctionOperatorType.AddTimeSpan: // a TimeSpan goes to the database as seconds
                 case FunctionOperatorType.AddSeconds: return "(" + o[0] + " + (" + o[1] + ") * interval '1 second')";
                 case FunctionOperatorType.AddMinutes: return "(" + o[0] + " + (" + o[1] + ") * interval '1 minute')";
                 case FunctionOperatorType.AddHours: return "(" + o[0] + " + (" + o[1] + ") * interval '1 hour')";
