@@ -142,14 +142,6 @@ namespace DevExpress.Xpo
     [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field)]
     public sealed class NoForeignKeyAttribute : Attribute { }
 
-    [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field)]
-    public sealed class ExplicitLoadingAttribute : Attribute
-    {
-        public int Depth { get; }
-        public ExplicitLoadingAttribute() { Depth = 1; }
-        public ExplicitLoadingAttribute(int depth) { Depth = depth; }
-    }
-
     /// <summary>Stores the member through a converter (see ValueConverter).</summary>
     [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field)]
     public sealed class ValueConverterAttribute : Attribute

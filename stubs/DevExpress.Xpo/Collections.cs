@@ -29,16 +29,6 @@ namespace DevExpress.Xpo
         public SortingCollection(IEnumerable<SortProperty> sortProperties) : base(sortProperties) { }
     }
 
-    public enum XPCollectionChangedType { BeforeAdd, AfterAdd, BeforeRemove, AfterRemove }
-    public delegate void XPCollectionChangedEventHandler(object sender, XPCollectionChangedEventArgs e);
-    public class XPCollectionChangedEventArgs : EventArgs
-    {
-        public XPCollectionChangedType CollectionChangedType { get; }
-        public object ChangedObject { get; }
-        public int NewIndex { get; }
-        public XPCollectionChangedEventArgs(XPCollectionChangedType type, object changedObject, int newIndex = -1) { CollectionChangedType = type; ChangedObject = changedObject; NewIndex = newIndex; }
-    }
-
     /// <summary>
     /// A list of persistent objects loaded on first use: either the objects of a class matching
     /// Criteria, or, for an association, the objects whose reference points at the owner.
@@ -60,8 +50,6 @@ namespace DevExpress.Xpo
         public int SkipReturnedRecords { get; set; }
         public SortingCollection Sorting { get; set; } = new SortingCollection();
         public CriteriaOperator Filter { get; set; }
-        public bool IsLoaded => loaded;
-        public event XPCollectionChangedEventHandler CollectionChanged;
 
         protected XPBaseCollection(Session session, XPClassInfo objectClassInfo, CriteriaOperator criteria, SortProperty[] sorting, bool loadingEnabled)
         {
@@ -134,12 +122,10 @@ namespace DevExpress.Xpo
         public virtual int BaseAdd(object newObject)
         {
             Load();
-            CollectionChanged?.Invoke(this, new XPCollectionChangedEventArgs(XPCollectionChangedType.BeforeAdd, newObject));
             var reference = AssociationReference;
             if (reference != null) reference.SetValue(newObject, Owner);
             if (!items.Contains(newObject)) items.Add(newObject);
             int index = items.IndexOf(newObject);
-            CollectionChanged?.Invoke(this, new XPCollectionChangedEventArgs(XPCollectionChangedType.AfterAdd, newObject, index));
             return index;
         }
 
@@ -147,12 +133,10 @@ namespace DevExpress.Xpo
         {
             Load();
             if (!items.Contains(theObject)) return false;
-            CollectionChanged?.Invoke(this, new XPCollectionChangedEventArgs(XPCollectionChangedType.BeforeRemove, theObject));
             var reference = AssociationReference;
             if (reference != null && reference.GetValue(theObject) == Owner) reference.SetValue(theObject, null);
             items.Remove(theObject);
             if (DeleteObjectOnRemove) Session.Delete(theObject);
-            CollectionChanged?.Invoke(this, new XPCollectionChangedEventArgs(XPCollectionChangedType.AfterRemove, theObject));
             return true;
         }
 

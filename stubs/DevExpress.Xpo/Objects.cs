@@ -83,7 +83,6 @@ namespace DevExpress.Xpo
         [Browsable(false)] public object This => this;
         IObjectLayer IObjectLayerProvider.ObjectLayer => session?.ObjectLayer;
         IDataLayer IDataLayerProvider.DataLayer => session?.DataLayer;
-        [Browsable(false)] public bool IsLoading => isLoading;
         [Browsable(false)] public bool IsDeleted => IsDeletedInSession;
         [Browsable(false)] public bool IsSaving { get; internal set; }
 
@@ -255,18 +254,6 @@ namespace DevExpress.Xpo
         protected XPCustomObject() { }
         protected XPCustomObject(Session session) : base(session) { }
         protected XPCustomObject(Session session, XPClassInfo classInfo) : base(session, classInfo) { }
-    }
-
-    /// <summary>An object with an automatically numbered integer key named Oid.</summary>
-    [NonPersistent]
-    public abstract class XPObject : XPCustomObject
-    {
-        int oid = -1;
-        protected XPObject() { }
-        protected XPObject(Session session) : base(session) { }
-        protected XPObject(Session session, XPClassInfo classInfo) : base(session, classInfo) { }
-        [Key(true), Persistent("OID")]
-        public int Oid { get => oid; set => SetPropertyValue(nameof(Oid), ref oid, value); }
     }
 
     /// <summary>Base of classes built at run time from a table description; members are added by the caller.</summary>

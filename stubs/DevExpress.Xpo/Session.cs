@@ -76,17 +76,9 @@ namespace DevExpress.Xpo
         /// <summary>Set on a unit of work: every new or changed object is written by the next commit.</summary>
         protected internal bool TrackChanges { get; set; }
 
-        public event SessionManipulationEventHandler BeforeCommitTransaction;
         public event SessionManipulationEventHandler AfterCommitTransaction;
-        public event SessionManipulationEventHandler BeforeRollbackTransaction;
-        public event SessionManipulationEventHandler AfterRollbackTransaction;
         public event SessionManipulationEventHandler BeforeFlushChanges;
-        public event SessionManipulationEventHandler AfterFlushChanges;
         public event SessionOperationFailEventHandler FailedFlushChanges;
-        public event SessionOperationFailEventHandler FailedCommitTransaction;
-        public event ObjectManipulationEventHandler ObjectSaving;
-        public event ObjectManipulationEventHandler ObjectSaved;
-        public event ObjectManipulationEventHandler ObjectDeleting;
         public event ObjectManipulationEventHandler ObjectDeleted;
 
         protected override void Dispose(bool disposing)
@@ -163,9 +155,6 @@ namespace DevExpress.Xpo
         public bool IsNewObject(object theObject) => theObject is PersistentBase pb && pb.IsNewInSession;
         public bool IsObjectToSave(object theObject) => objectsToSave.Contains(theObject);
         public bool IsObjectToSave(object theObject, bool includeParent) => IsObjectToSave(theObject);
-        public bool IsObjectToDelete(object theObject) => objectsToDelete.Contains(theObject);
-        public bool IsObjectToDelete(object theObject, bool includeParent) => IsObjectToDelete(theObject);
-        public bool IsObjectMarkedDeleted(object theObject) => theObject is PersistentBase pb && pb.IsDeletedInSession;
         public ICollection GetObjectsToSave() => new ObjectSet(objectsToSave);
         public ICollection GetObjectsToSave(bool includeParent) => GetObjectsToSave();
         public ICollection GetObjectsToDelete() => new ObjectSet(objectsToDelete);
@@ -507,7 +496,6 @@ namespace DevExpress.Xpo
         void MarkDeleted(PersistentBase obj)
         {
             ((IXPObject)obj).OnDeleting();
-            ObjectDeleting?.Invoke(this, new ObjectManipulationEventArgs(this, obj));
             obj.IsDeletedInSession = true;
             objectsToSave.Remove(obj);
             if (!obj.IsNewInSession) objectsToDelete.Add(obj);
@@ -536,14 +524,12 @@ namespace DevExpress.Xpo
         public virtual void CommitTransaction()
         {
             var args = new SessionManipulationEventArgs(this);
-            BeforeCommitTransaction?.Invoke(this, args);
             try
             {
                 FlushChanges();
             }
             catch (Exception ex)
             {
-                FailedCommitTransaction?.Invoke(this, new SessionOperationFailEventArgs(this, ex));
                 if (!TrackChanges) InTransaction = false;
                 throw;
             }
@@ -553,10 +539,8 @@ namespace DevExpress.Xpo
 
         public virtual void RollbackTransaction()
         {
-            BeforeRollbackTransaction?.Invoke(this, new SessionManipulationEventArgs(this));
             DropChanges();
             InTransaction = false;
-            AfterRollbackTransaction?.Invoke(this, new SessionManipulationEventArgs(this));
         }
 
         /// <summary>Writes the pending objects now, in one ModifyData call.</summary>
@@ -577,7 +561,6 @@ namespace DevExpress.Xpo
                             more = true;
                             obj.IsSaving = true;
                             ((IXPObject)obj).OnSaving();
-                            ObjectSaving?.Invoke(this, new ObjectManipulationEventArgs(this, obj));
                         }
                 }
                 var toSave = objectsToSave.Cast<PersistentBase>().Where(o => !o.IsDeletedInSession).ToList();
@@ -585,7 +568,7 @@ namespace DevExpress.Xpo
                 FlushCore(toSave, toDelete);
                 objectsToSave.Clear();
                 objectsToDelete.Clear();
-                foreach (var obj in toSave) { obj.IsSaving = false; ((IXPObject)obj).OnSaved(); ObjectSaved?.Invoke(this, new ObjectManipulationEventArgs(this, obj)); }
+                foreach (var obj in toSave) { obj.IsSaving = false; ((IXPObject)obj).OnSaved(); }
                 foreach (var obj in toDelete) { ((IXPObject)obj).OnDeleted(); ObjectDeleted?.Invoke(this, new ObjectManipulationEventArgs(this, obj)); }
             }
             catch (Exception ex)
@@ -599,7 +582,6 @@ namespace DevExpress.Xpo
             {
                 IsObjectsSaving = false;
             }
-            AfterFlushChanges?.Invoke(this, new SessionManipulationEventArgs(this));
         }
 
         /// <summary>The members written for an object: every stored member except the key and the lock field (which the session adds itself).</summary>
@@ -731,7 +713,6 @@ namespace DevExpress.Xpo
             Convert.ToInt32(Do(CommandChannelHelper.Command_ExecuteNonQuerySQL,
                 new DevExpress.Xpo.DB.Helpers.Query(sql, new QueryParameterCollection(parameterValues.Select(v => v as OperandValue ?? new OperandValue(v)).ToArray()), parameterNames)));
         public object ExecuteScalar(string sql) => Do(CommandChannelHelper.Command_ExecuteScalarSQL, sql);
-        public SelectedData ExecuteQuery(string sql) => (SelectedData)Do(CommandChannelHelper.Command_ExecuteQuerySQL, sql);
         public void ExplicitBeginTransaction() => Do(CommandChannelHelper.Command_ExplicitBeginTransaction, null);
         public void ExplicitCommitTransaction() => Do(CommandChannelHelper.Command_ExplicitCommitTransaction, null);
         public void ExplicitRollbackTransaction() => Do(CommandChannelHelper.Command_ExplicitRollbackTransaction, null);
@@ -775,11 +756,6 @@ namespace DevExpress.Xpo
         {
             base.RollbackTransaction();
             InTransaction = true;
-        }
-
-        public void ReloadChangedObjects()
-        {
-            foreach (var obj in GetObjectsToSave().Cast<object>().ToList()) Reload(obj);
         }
     }
 

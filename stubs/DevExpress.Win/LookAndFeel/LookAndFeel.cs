@@ -52,14 +52,6 @@ namespace DevExpress.LookAndFeel
 		internal void OnStyleChanged() => StyleChanged?.Invoke(this, EventArgs.Empty);
 	}
 
-	/// <summary>Component that sets the application's default look and feel.</summary>
-	public class DefaultLookAndFeel : Component
-	{
-		public DefaultLookAndFeel() { }
-		public DefaultLookAndFeel(IContainer container) { container?.Add(this); }
-		public UserLookAndFeel LookAndFeel => UserLookAndFeel.Default;
-	}
-
 	public static class LookAndFeelHelper
 	{
 		/// <summary>The system colour itself: skins are not drawn here.</summary>

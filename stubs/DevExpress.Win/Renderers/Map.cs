@@ -53,7 +53,6 @@ namespace DevExpress.XtraMap
 	{
 		public object Tag { get; set; }
 		public bool Visible { get; set; } = true;
-		public string ToolTipPattern { get; set; }
 		public MapItemAttributeCollection Attributes { get; } = new MapItemAttributeCollection();
 		public Color Fill { get; set; }
 		public Color Stroke { get; set; }
@@ -268,7 +267,6 @@ namespace DevExpress.XtraMap
 	public class MapItemsLayerBase : LayerBase
 	{
 		public ElementSelectionMode SelectionMode { get; set; }
-		public string ToolTipPattern { get; set; }
 		public List<object> SelectedItems { get; } = new List<object>();
 		public event ViewportChangedEventHandler ViewportChanged;
 	}

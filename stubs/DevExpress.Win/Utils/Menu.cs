@@ -44,27 +44,6 @@ namespace DevExpress.Utils.Menu
 		}
 	}
 
-	public class DXMenuCheckItem : DXMenuItem
-	{
-		public DXMenuCheckItem() { }
-		public DXMenuCheckItem(string caption) : base(caption) { }
-		public DXMenuCheckItem(string caption, bool check) : base(caption) { Checked = check; }
-		public bool Checked { get; set; }
-		public event EventHandler CheckedChanged;
-		protected override void OnClick()
-		{
-			Checked = !Checked;
-			CheckedChanged?.Invoke(this, EventArgs.Empty);
-			base.OnClick();
-		}
-		internal override ToolStripItem CreateToolStripItem()
-		{
-			var item = (ToolStripMenuItem)base.CreateToolStripItem();
-			item.Checked = Checked;
-			return item;
-		}
-	}
-
 	public class DXMenuItemCollection : List<DXMenuItem> { }
 
 	public class DXSubMenuItem : DXMenuItem
@@ -98,7 +77,6 @@ namespace DevExpress.Utils.Menu
 	{
 		public DXPopupMenu() { }
 		public DXPopupMenu(string caption) : base(caption) { }
-		public MenuViewType MenuViewType { get; set; }
 
 		public void ShowPopup(Control control, Point clientPoint)
 		{
@@ -109,6 +87,4 @@ namespace DevExpress.Utils.Menu
 			strip.Show(control, clientPoint);
 		}
 	}
-
-	public enum MenuViewType { Menu, RibbonMiniToolbar, Toolbar }
 }

@@ -10,8 +10,6 @@ using System.Windows.Forms;
 namespace DevExpress.Utils
 {
 	public enum ToolTipType { Default, Standard, SuperTip, Flyout }
-	public enum ToolTipLocation { Default, BottomLeft, BottomCenter, BottomRight, TopLeft, TopCenter, TopRight, LeftTop, LeftCenter, LeftBottom, RightTop, RightCenter, RightBottom }
-	public enum ToolTipIconType { None, Application, Asterisk, Error, Exclamation, Hand, Information, Question, Warning, WindLogo }
 
 	public class ToolTipItemImageOptions { public Image Image { get; set; } public int ImageIndex { get; set; } = -1; }
 
@@ -23,7 +21,6 @@ namespace DevExpress.Utils
 		public Image Image { get => ImageOptions.Image; set => ImageOptions.Image = value; }
 		public ToolTipItemImageOptions ImageOptions { get; } = new ToolTipItemImageOptions();
 		public AppearanceObject Appearance { get; } = new AppearanceObject();
-		public int LeftIndent { get; set; }
 		public bool AllowHtmlText { get; set; }
 	}
 	public class ToolTipTitleItem : ToolTipItem { }
@@ -40,7 +37,6 @@ namespace DevExpress.Utils
 	{
 		public ToolTipItemCollection Items { get; } = new ToolTipItemCollection();
 		public bool AllowHtmlText { get; set; }
-		public int MaxWidth { get; set; }
 		public override string ToString() =>
 			string.Join(Environment.NewLine, Items.Select(i => i is ToolTipItem t ? t.Text : "----"));
 	}
@@ -56,7 +52,6 @@ namespace DevExpress.Utils
 		public string Title { get; set; }
 		public SuperToolTip SuperTip { get; set; }
 		public ToolTipType ToolTipType { get; set; }
-		public ToolTipIconType IconType { get; set; }
 		public bool Interval { get; set; }
 	}
 
@@ -81,8 +76,6 @@ namespace DevExpress.Utils
 		public DefaultBoolean AllowHtmlText { get; set; }
 		public SuperToolTip SuperTip { get; set; }
 		public ToolTipType ToolTipType { get; set; }
-		public ToolTipIconType IconType { get; set; }
-		public ToolTipLocation ToolTipLocation { get; set; }
 	}
 	public delegate void ToolTipControllerBeforeShowEventHandler(object sender, ToolTipControllerShowEventArgs e);
 
@@ -104,8 +97,6 @@ namespace DevExpress.Utils
 		public int AutoPopDelay { get => tip.AutoPopDelay; set => tip.AutoPopDelay = value; }
 		public int ReshowDelay { get => tip.ReshowDelay; set => tip.ReshowDelay = value; }
 		public bool Active { get; set; } = true;
-		public ToolTipLocation ToolTipLocation { get; set; }
-		public ToolTipIconType IconType { get; set; }
 		public AppearanceObject Appearance { get; } = new AppearanceObject();
 
 		public event ToolTipControllerGetActiveObjectInfoEventHandler GetActiveObjectInfo;

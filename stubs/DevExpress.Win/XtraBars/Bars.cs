@@ -54,7 +54,6 @@ namespace DevExpress.XtraBars
 		public int LargeImageIndex { get => largeImageIndex; set { largeImageIndex = value; owner.UpdateViews(); } }
 		public Utils.Svg.SvgImage SvgImage { get; set; }
 		public Size SvgImageSize { get; set; }
-		public bool AllowGlyphSkinning { get; set; }
 		public object Images { get; set; }
 		/// <summary>The image to show: the set one, else the manager's image of the index (the large one when asked and set).</summary>
 		internal Image GetImage(bool large = false)
@@ -307,7 +306,6 @@ namespace DevExpress.XtraBars
 	{
 		public StringAlignment TextAlignment { get; set; }
 		public BarStaticItemSize AutoSize { get; set; }
-		public int LeftIndent { get; set; }
 		internal override ToolStripItem CreateView(BarItemLink link, bool inMenu)
 		{
 			if (inMenu) return base.CreateView(link, true);
@@ -327,7 +325,6 @@ namespace DevExpress.XtraBars
 		public LinksInfo LinksPersistInfo { get; }
 		public BarItemLink AddItem(BarItem item) => ItemLinks.Add(item);
 		public void AddItems(BarItem[] items) { foreach (var i in items) ItemLinks.Add(i); }
-		public void ClearLinks() => ItemLinks.Clear();
 		public event EventHandler Popup;
 		public event EventHandler CloseUp;
 
@@ -353,10 +350,7 @@ namespace DevExpress.XtraBars
 		public BarSubItem(BarManager manager, string caption) { Manager = manager; Caption = caption; }
 		public BarSubItem(BarManager manager, string caption, int imageIndex) : this(manager, caption) { ImageIndex = imageIndex; }
 		public BarSubItem(BarManager manager, string caption, BarItem[] items) : this(manager, caption) { AddItems(items); }
-		public string MenuCaption { get; set; }
-		public MenuDrawMode MenuDrawMode { get; set; }
 	}
-	public enum MenuDrawMode { Default, SmallImagesText, LargeImagesText, LargeImagesTextDescription }
 
 	/// <summary>An editor in a bar: the item keeps the value; each place shows its own editor.</summary>
 	public class BarEditItem : BarItem
@@ -563,7 +557,6 @@ namespace DevExpress.XtraBars
 		public bool Visible { get => visible; set { visible = value; if (strip != null) { strip.Visible = value; (strip.Parent as BarDockControl)?.FitToBars(); } } }
 		public BarItemLink AddItem(BarItem item) => ItemLinks.Add(item);
 		public void AddItems(BarItem[] items) { foreach (var i in items) ItemLinks.Add(i); }
-		public void ClearLinks() => ItemLinks.Clear();
 		internal void OnLinksChanged() => Manager?.RebuildBar(this);
 	}
 
@@ -634,14 +627,13 @@ namespace DevExpress.XtraBars
 	public class BarAndDockingPropertiesBar
 	{
 		public bool AllowLinkLighting { get; set; } = true;
-		public DefaultBoolean ScaleIcons { get; set; }
 		public bool LargeIcons { get; set; }
 		public DefaultBoolean LargeIconsInMenu { get; set; }
 		public bool SubmenuHasShadow { get; set; } = true;
 		public Size DefaultGlyphSize { get; set; }
 		public Size DefaultLargeGlyphSize { get; set; }
 	}
-	public class BarAndDockingPropertiesRibbon { public DefaultBoolean ScaleIcons { get; set; } public int DefaultGlyphSize { get; set; } }
+	public class BarAndDockingPropertiesRibbon { public int DefaultGlyphSize { get; set; } }
 
 	/// <summary>
 	/// Shows the bars of a form as standard tool strips in the form's bar dock controls (or on the form),
@@ -703,7 +695,6 @@ namespace DevExpress.XtraBars
 		public void EndUpdate() => EndInit();
 		public void ForceInitialize() => RebuildAll();
 		public void ForceLinkCreate() => RebuildAll();
-		public void HideCustomization() { }
 
 		void RebuildAll() { foreach (var b in Bars) RebuildBar(b); }
 
@@ -770,13 +761,10 @@ namespace DevExpress.XtraBars
 		public string Name { get; set; }
 		public BarItemLinkCollection ItemLinks { get; }
 		public LinksInfo LinksPersistInfo { get; }
-		public string MenuCaption { get; set; }
 		public bool ShowCaption { get; set; }
-		public MenuDrawMode MenuDrawMode { get; set; }
 		public bool Visible => shown != null && shown.Visible;
 		public BarItemLink AddItem(BarItem item) => ItemLinks.Add(item);
 		public void AddItems(BarItem[] items) { foreach (var i in items) ItemLinks.Add(i); }
-		public void ClearLinks() => ItemLinks.Clear();
 		public void BeginUpdate() { }
 		public void EndUpdate() { }
 		public event CancelEventHandler BeforePopup;

@@ -215,8 +215,6 @@ namespace DevExpress.XtraEditors
 			get => toolTipText;
 			set { toolTipText = value; toolTip.SetToolTip(this, value); if (InnerControl != null) toolTip.SetToolTip(InnerControl, value); }
 		}
-		public string ToolTipTitle { get; set; }
-		public ToolTipIconType ToolTipIconType { get; set; }
 		public SuperToolTip SuperTip { get => null; set => ToolTip = value?.ToString(); }
 		public ToolTipController ToolTipController
 		{
@@ -298,9 +296,7 @@ namespace DevExpress.XtraEditors
 		public int SelectionLength { get => MaskBox.SelectionLength; set => MaskBox.SelectionLength = value; }
 		public string SelectedText { get => MaskBox.SelectedText; set => MaskBox.SelectedText = value; }
 		public override void SelectAll() => MaskBox.SelectAll();
-		public void DeselectAll() => MaskBox.DeselectAll();
 		public void Select(int start, int length) => MaskBox.Select(start, length);
-		public void ScrollToCaret() => MaskBox.ScrollToCaret();
 		public void Paste() => MaskBox.Paste();
 		public void Copy() => MaskBox.Copy();
 		public void Cut() => MaskBox.Cut();

@@ -71,7 +71,6 @@ namespace DevExpress.XtraEditors
 		public Utils.Svg.SvgImage SvgImage { get; set; }
 		public Size SvgImageSize { get; set; }
 		public ImageLocation Location { get; set; }
-		public bool AllowGlyphSkinning { get; set; }
 		void Apply()
 		{
 			if (owner.Image == null && imageIndex >= 0) owner.Image = ImageCollection.GetImage(imageList, imageIndex);
@@ -94,7 +93,6 @@ namespace DevExpress.XtraEditors
 		public bool AllowFocus { get => TabStop; set => TabStop = value; }
 		public IDXMenuManager MenuManager { get; set; }
 		public string ToolTip { get; set; }
-		public DefaultBoolean AllowHtmlDraw { get; set; }
 		public PaintStyles PaintStyle { get; set; }
 		public new object ImageList { get => ImageOptions.ImageList; set => ImageOptions.ImageList = value; }
 		public new int ImageIndex { get => ImageOptions.ImageIndex; set => ImageOptions.ImageIndex = value; }
@@ -138,14 +136,8 @@ namespace DevExpress.XtraEditors
 		public bool ShowCaption { get; set; } = true;
 		public override string Text { get => ShowCaption ? base.Text : ""; set => base.Text = value; }
 		public BorderStyles BorderStyle { get; set; }
-		public GroupControlCustomHeaderButtons CustomHeaderButtons { get; } = new GroupControlCustomHeaderButtons();
-		public event EventHandler CustomButtonClick;
 		public bool AllowHtmlText { get; set; }
 		public Padding TextPadding { get; set; }
-	}
-	public class GroupControlCustomHeaderButtons : NotifyingList<EditorButton>
-	{
-		public void AddRange(EditorButton[] buttons) => base.AddRange(buttons);
 	}
 
 	/// <summary>Panel with the suite's border styles.</summary>
@@ -280,9 +272,6 @@ namespace DevExpress.XtraEditors
 			EndUpdate();
 			filling = false;
 		}
-		public new void SetItemChecked(int index, bool value) { Items[index].Checked = value; base.SetItemChecked(index, value); }
-		public new CheckState GetItemCheckState(int index) => Items[index].CheckState;
-		public void CheckAll() { foreach (var i in Items) i.Checked = true; Fill(); }
 	}
 
 	/// <summary>Shows an SVG picture (kept, drawn blank).</summary>

@@ -80,12 +80,6 @@ namespace DevExpress.XtraEditors
 		protected override RepositoryItem CreateRepositoryItem() => new RepositoryItemLookUpEdit();
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
 		public new RepositoryItemLookUpEdit Properties => (RepositoryItemLookUpEdit)base.Properties;
-		public object GetSelectedDataRow() => Properties.GetDataSourceRowByKeyValue(EditValue);
-		public int ItemIndex
-		{
-			get { var rows = Properties.GetRows(); var row = GetSelectedDataRow(); return row == null ? -1 : rows.IndexOf(row); }
-			set { var rows = Properties.GetRows(); EditValue = value >= 0 && value < rows.Count ? Properties.GetRowValue(rows[value]) : null; }
-		}
 		protected override PopupBaseForm CreatePopupForm() => new PopupListBoxForm(this);
 	}
 
@@ -448,8 +442,6 @@ namespace DevExpress.XtraEditors
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
 		public new RepositoryItemCheckedComboBoxEdit Properties => (RepositoryItemCheckedComboBoxEdit)base.Properties;
 		public void SetEditValue(object value) => EditValue = value;
-		public void RefreshEditValue() => EditValue = Properties.GetEditValue();
-		public void CheckAll() { foreach (var i in Properties.Items) i.Checked = true; RefreshEditValue(); }
 		protected override PopupBaseForm CreatePopupForm() => new PopupCheckedListForm(this);
 	}
 

@@ -159,13 +159,6 @@ namespace DevExpress.XtraEditors.Repository
 		public RepositoryItem this[string name] => Find(i => i.Name == name);
 	}
 
-	public class PersistentRepository : Component
-	{
-		public PersistentRepository() { }
-		public PersistentRepository(IContainer container) { container?.Add(this); }
-		public RepositoryItemCollection Items { get; } = new RepositoryItemCollection();
-	}
-
 	public class RepositoryItemTextEdit : RepositoryItem
 	{
 		int maxLength;
@@ -296,7 +289,6 @@ namespace DevExpress.XtraEditors.Repository
 		public ComboBoxItemCollection Items { get; } = new ComboBoxItemCollection();
 		public int DropDownRows { get; set; } = 7;
 		public bool Sorted { get; set; }
-		public bool AutoComplete { get; set; } = true;
 		public event EventHandler SelectedIndexChanged;
 		public event EventHandler SelectedValueChanged;
 		internal void RaiseSelectedIndexChanged() { SelectedIndexChanged?.Invoke(EventSender, EventArgs.Empty); SelectedValueChanged?.Invoke(EventSender, EventArgs.Empty); }
@@ -391,7 +383,6 @@ namespace DevExpress.XtraEditors.Repository
 	{
 		public RepositoryItemTimeEdit() { Mask.MaskType = MaskType.DateTime; Mask.EditMask = "T"; }
 		public override string EditorTypeName => "TimeEdit";
-		public TimeEditStyle TimeEditStyle { get; set; }
 		protected override BaseEdit CreateDefaultEditor() => new TimeEdit();
 		protected override string FormatValue(FormatInfo format, object value)
 		{
@@ -413,8 +404,6 @@ namespace DevExpress.XtraEditors.Repository
 			return DateTime.TryParse(text, CultureInfo.CurrentCulture, DateTimeStyles.None, out t) ? day + t.TimeOfDay : oldValue;
 		}
 	}
-
-	public enum TimeEditStyle { SpinButtons, TouchUI }
 
 	public class RepositoryItemTimeSpanEdit : RepositoryItemTimeEdit
 	{
@@ -487,7 +476,6 @@ namespace DevExpress.XtraEditors.Repository
 		public object ValueGrayed { get; set; }
 		public HorzAlignment GlyphAlignment { get; set; }
 		public bool AutoWidth { get; set; }
-		public DefaultBoolean AllowHtmlDraw { get; set; }
 		public bool IsRadioButton => CheckStyle == CheckStyles.Radio || CheckBoxOptions.Style == CheckBoxStyle.Radio || CheckBoxOptions.Style == CheckBoxStyle.SvgRadio1 || CheckBoxOptions.Style == CheckBoxStyle.SvgRadio2;
 		public event EventHandler CheckedChanged;
 		public event EventHandler CheckStateChanged;
@@ -551,11 +539,9 @@ namespace DevExpress.XtraEditors.Repository
 		public bool ShowMenu { get; set; } = true;
 		public DefaultBoolean ShowZoomSubMenu { get; set; }
 		public CameraMenuItemVisibility ShowCameraMenuItem { get; set; }
-		public PictureStoreMode PictureStoreMode { get; set; }
 		protected override BaseEdit CreateDefaultEditor() => new PictureEdit();
 		protected override string FormatValue(FormatInfo format, object value) => "";
 	}
-	public enum PictureStoreMode { Default, Image, ByteArray }
 
 	public class RepositoryItemProgressBar : RepositoryItem
 	{
@@ -565,8 +551,6 @@ namespace DevExpress.XtraEditors.Repository
 		public int Step { get; set; } = 10;
 		public bool ShowTitle { get; set; }
 		public bool PercentView { get; set; } = true;
-		public ProgressViewStyle ProgressViewStyle { get; set; }
-		public ProgressKind ProgressKind { get; set; }
 		protected override BaseEdit CreateDefaultEditor() => new ProgressBarControl();
 		protected override string FormatValue(FormatInfo format, object value)
 		{
@@ -580,8 +564,6 @@ namespace DevExpress.XtraEditors.Repository
 			catch (InvalidCastException) { return value.ToString(); }
 		}
 	}
-	public enum ProgressViewStyle { Broken, Solid }
-	public enum ProgressKind { Horizontal, Vertical }
 
 	public class RepositoryItemMarqueeProgressBar : RepositoryItem
 	{
@@ -589,7 +571,6 @@ namespace DevExpress.XtraEditors.Repository
 		public int MarqueeAnimationSpeed { get; set; } = 100;
 		public bool Stopped { get; set; }
 		public bool ShowTitle { get; set; }
-		public ProgressViewStyle ProgressViewStyle { get; set; }
 		protected override BaseEdit CreateDefaultEditor() => new MarqueeProgressBarControl();
 		protected override string FormatValue(FormatInfo format, object value) => ShowTitle ? base.FormatValue(format, value) : "";
 	}
@@ -663,7 +644,6 @@ namespace DevExpress.XtraEditors.Repository
 		public int DropDownRows { get; set; } = 7;
 		public int AutoSearchColumnIndex { get; set; }
 		public SearchMode SearchMode { get; set; }
-		public BestFitMode BestFitMode { get; set; }
 		public HeaderClickMode HeaderClickMode { get; set; }
 		public PopupFilterMode PopupFilterMode { get; set; }
 		public object KeyMember { get; set; }
@@ -677,7 +657,6 @@ namespace DevExpress.XtraEditors.Repository
 		protected override BaseEdit CreateDefaultEditor() => new LookUpEdit();
 	}
 	public enum SearchMode { OnlyInPopup, AutoComplete, AutoFilter, AutoSearch }
-	public enum BestFitMode { None, BestFit, BestFitResizePopup }
 	public enum HeaderClickMode { Sorting, AutoSearch }
 
 	public class RepositoryItemPopupContainerEdit : RepositoryItemPopupBase
@@ -720,7 +699,6 @@ namespace DevExpress.XtraEditors.Repository
 		public string ValueMember { get; set; }
 		public EditValueTypeCollection EditValueType { get; set; }
 		public int DropDownRows { get; set; } = 7;
-		public bool ShowButtons { get; set; } = true;
 		protected override BaseEdit CreateDefaultEditor() => new CheckedComboBoxEdit();
 
 		/// <summary>The edit value for the checked items: their values joined by the separator, or a list.</summary>
@@ -795,7 +773,6 @@ namespace DevExpress.XtraEditors.Mask
 	using DevExpress.XtraEditors.Repository;
 
 	public enum MaskType { None, DateTime, DateTimeAdvancingCaret, Numeric, RegEx, Regular, Simple, Custom, DateTimeOffset, TimeSpan }
-	public enum AutoCompleteType { Default, None, Strong, Optimistic }
 
 	/// <summary>Input mask of a text editor: the kind and the mask text.</summary>
 	public class MaskProperties
@@ -808,7 +785,6 @@ namespace DevExpress.XtraEditors.Mask
 		public bool IgnoreMaskBlank { get; set; } = true;
 		public bool ShowPlaceHolders { get; set; } = true;
 		public bool BeepOnError { get; set; }
-		public AutoCompleteType AutoComplete { get; set; }
 		public System.Globalization.CultureInfo Culture { get; set; }
 		public void Assign(MaskProperties m)
 		{

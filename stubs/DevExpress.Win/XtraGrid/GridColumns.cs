@@ -20,7 +20,6 @@ namespace DevExpress.XtraGrid.Columns
 {
 	public enum FixedStyle { None, Left, Right }
 	public enum AutoFilterCondition { Default, Like, Equals, Contains, BeginsWith, EndsWith, DoesNotContain, DoesNotEqual, Greater, GreaterOrEqual, Less, LessOrEqual }
-	public enum FilterPopupMode { Default, List, CheckedList, Date, DateSmart, DateAlt, Excel }
 
 	public class OptionsColumn
 	{
@@ -46,7 +45,6 @@ namespace DevExpress.XtraGrid.Columns
 		public AutoFilterCondition AutoFilterCondition { get; set; }
 		public bool AllowAutoFilter { get; set; } = true;
 		public bool AllowFilter { get; set; } = true;
-		public FilterPopupMode FilterPopupMode { get; set; }
 		public bool ShowEmptyDateFilter { get; set; } = true;
 	}
 
@@ -90,7 +88,6 @@ namespace DevExpress.XtraGrid.Columns
 		public int AbsoluteIndex => View?.Columns.IndexOf(this) ?? -1;
 		public int Width { get => width; set { width = value; Changed(); } }
 		public int MinWidth { get; set; } = 20;
-		public int MaxWidth { get; set; }
 		public RepositoryItem ColumnEdit { get => columnEdit; set { columnEdit = value; Changed(); } }
 		public FormatInfo DisplayFormat { get; } = new FormatInfo();
 		public FormatInfo GroupFormat { get; } = new FormatInfo();

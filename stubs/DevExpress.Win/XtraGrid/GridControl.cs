@@ -67,8 +67,6 @@ namespace DevExpress.XtraGrid
 		public NavigatorButton Append { get; } = new NavigatorButton();
 		public NavigatorButton Remove { get; } = new NavigatorButton();
 		public NavigatorButton Edit { get; } = new NavigatorButton();
-		public NavigatorButton EndEdit { get; } = new NavigatorButton();
-		public NavigatorButton CancelEdit { get; } = new NavigatorButton();
 	}
 	public class NavigatorButton { public bool Visible { get; set; } = true; public bool Enabled { get; set; } = true; }
 
@@ -79,7 +77,6 @@ namespace DevExpress.XtraGrid
 	public class GridControl : DataGridView, ISupportInitialize, ISupportLookAndFeel, XtraPrinting.IPrintable
 	{
 		public const int InvalidRowHandle = int.MinValue;
-		public const int NewItemRowHandle = int.MinValue + 1;
 		public const int AutoFilterRowHandle = int.MinValue + 2;
 
 		object dataSource;

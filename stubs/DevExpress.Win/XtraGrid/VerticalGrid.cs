@@ -45,12 +45,6 @@ namespace DevExpress.XtraVerticalGrid.Rows
 		public EditorRow(string fieldName) { Properties.FieldName = fieldName; Properties.Caption = fieldName; }
 	}
 
-	public class CategoryRow : BaseRow
-	{
-		public CategoryRow() { }
-		public CategoryRow(string caption) { Properties.Caption = caption; }
-	}
-
 	public class VGridRows : List<BaseRow>
 	{
 		readonly VGridControl owner;

@@ -239,10 +239,6 @@ namespace DevExpress.XtraGrid.Views.Base
 		public object GetRowCellValue(int rowHandle, GridColumn column) =>
 			column != null && IsValidRowHandle(rowHandle) ? GetListSourceValue(rows[rowHandle], column) : null;
 		public object GetRowCellValue(int rowHandle, string fieldName) => GetRowCellValue(rowHandle, Columns.ColumnByFieldName(fieldName) ?? new GridColumn { FieldName = fieldName });
-		public object GetFocusedRowCellValue(GridColumn column) => GetRowCellValue(FocusedRowHandle, column);
-		public object GetFocusedRowCellValue(string fieldName) => GetRowCellValue(FocusedRowHandle, fieldName);
-		public object GetListSourceRowCellValue(int listSourceRowIndex, GridColumn column) => GetListSourceValue(listSourceRowIndex, column);
-		public object GetListSourceRowCellValue(int listSourceRowIndex, string fieldName) => GetListSourceValue(listSourceRowIndex, Columns.ColumnByFieldName(fieldName) ?? new GridColumn { FieldName = fieldName });
 		public string GetRowCellDisplayText(int rowHandle, GridColumn column) => GetDisplayText(column, GetRowCellValue(rowHandle, column), GetDataSourceRowIndex(rowHandle));
 		public string GetRowCellDisplayText(int rowHandle, string fieldName) => GetRowCellDisplayText(rowHandle, Columns.ColumnByFieldName(fieldName));
 
@@ -311,8 +307,6 @@ namespace DevExpress.XtraGrid.Views.Base
 			OnCellValueChanged(new CellValueChangedEventArgs(rowHandle, column, value));
 		}
 		public void SetRowCellValue(int rowHandle, string fieldName, object value) => SetRowCellValue(rowHandle, Columns.ColumnByFieldName(fieldName), value);
-		public void SetFocusedRowCellValue(GridColumn column, object value) => SetRowCellValue(FocusedRowHandle, column, value);
-		public void SetFocusedRowCellValue(string fieldName, object value) => SetRowCellValue(FocusedRowHandle, fieldName, value);
 
 		internal static object ConvertTo(object value, Type type)
 		{
@@ -458,18 +452,10 @@ namespace DevExpress.XtraGrid.Views.Base
 		public AppearanceObject FooterPanel { get; } = new AppearanceObject();
 		public AppearanceObject GroupRow { get; } = new AppearanceObject();
 		public AppearanceObject GroupFooter { get; } = new AppearanceObject();
-		public AppearanceObject GroupPanel { get; } = new AppearanceObject();
 		public AppearanceObject ViewCaption { get; } = new AppearanceObject();
 		public AppearanceObject Empty { get; } = new AppearanceObject();
-		public AppearanceObject FocusedRow { get; } = new AppearanceObject();
-		public AppearanceObject FocusedCell { get; } = new AppearanceObject();
-		public AppearanceObject SelectedRow { get; } = new AppearanceObject();
-		public AppearanceObject HideSelectionRow { get; } = new AppearanceObject();
-		public AppearanceObject Preview { get; } = new AppearanceObject();
-		public AppearanceObject FilterPanel { get; } = new AppearanceObject();
 		public AppearanceObject Lines { get; } = new AppearanceObject();
 		public AppearanceObject FieldValue { get; } = new AppearanceObject();
-		public AppearanceObject Card { get; } = new AppearanceObject();
 	}
 
 	// ---- event arguments ----
@@ -605,7 +591,6 @@ namespace DevExpress.XtraGrid.Views.Grid
 		public bool ShowDetailButtons { get; set; } = true;
 		public bool ShowGroupExpandCollapseButtons { get; set; } = true;
 		public bool RowAutoHeight { get; set; }
-		public bool EnableAppearanceEvenRow { get; set; }
 		public bool EnableAppearanceOddRow { get; set; }
 		public bool ShowBands { get; set; } = true;
 		public bool ShowPreview { get; set; }
@@ -649,7 +634,6 @@ namespace DevExpress.XtraGrid.Views.Grid
 		public bool AllowColumnResizing { get; set; } = true;
 		public bool AllowQuickHideColumns { get; set; } = true;
 		public bool AllowBandMoving { get; set; } = true;
-		public bool AllowBandResizing { get; set; } = true;
 		public bool ShowBandsInCustomizationForm { get; set; } = true;
 	}
 
@@ -689,10 +673,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 	{
 		public bool AutoWidth { get; set; } = true;
 		public bool UsePrintStyles { get; set; } = true;
-		public bool EnableAppearanceEvenRow { get; set; }
 		public bool EnableAppearanceOddRow { get; set; }
-		public bool PrintHorzLines { get; set; } = true;
-		public bool PrintVertLines { get; set; } = true;
 	}
 
 	public class GridOptionsDetail
@@ -712,10 +693,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 	public class GridOptionsClipboard
 	{
 		public DefaultBoolean AllowCopy { get; set; }
-		public DefaultBoolean CopyColumnHeaders { get; set; }
-		public ClipboardMode ClipboardMode { get; set; }
 	}
-	public enum ClipboardMode { Default, PlainText, Formatted }
 
 	public class GridOptionsEditForm
 	{
@@ -778,7 +756,6 @@ namespace DevExpress.XtraGrid.Views.Grid
 		public GridHitInfo CalcHitInfo(Point point) => GridControl?.CalcHitInfo(point) ?? new GridHitInfo();
 		public GridHitInfo CalcHitInfo(int x, int y) => CalcHitInfo(new Point(x, y));
 		public void ShowCustomization() { }
-		public void HideCustomization() { }
 		public void ShowFindPanel() { }
 		public void CopyToClipboard() => GridControl?.CopyToClipboard();
 
@@ -978,7 +955,6 @@ namespace DevExpress.XtraGrid.Views.Grid.ViewInfo
 		public GridColumn Column { get; internal set; }
 		public Point HitPoint { get; internal set; }
 		public bool InRow => HitTest == GridHitTest.RowCell || HitTest == GridHitTest.Row || HitTest == GridHitTest.RowIndicator;
-		public bool InRowCell => HitTest == GridHitTest.RowCell;
 		public bool InColumn => HitTest == GridHitTest.Column;
 		public bool InColumnPanel => HitTest == GridHitTest.Column || HitTest == GridHitTest.ColumnPanel;
 		public bool IsValid => HitTest != GridHitTest.None;

@@ -16,8 +16,6 @@ namespace DevExpress.XtraTab
 	public enum TabOrientation { Default, Horizontal, Vertical }
 	[Flags] public enum TabButtons { None = 0, Prev = 1, Next = 2, Close = 4, Default = 8 }
 	public enum ClosePageButtonShowMode { Default, InActiveTabPageHeader, InAllTabPageHeaders, InActiveTabPageAndTabControlHeader, InAllTabPagesAndTabControlHeader, InTabControlHeader, InActiveTabPageHeaderAndOnMouseHover, InAllTabPageHeadersOutsideOfTabs }
-	public enum TabHeaderLocation { Top, Left, Right, Bottom }
-	public enum TabButtonShowMode { Default, Always, WhenNeeded, Never }
 
 	/// <summary>What the tab view infos know of their tab control.</summary>
 	public interface IXtraTab
@@ -61,7 +59,6 @@ namespace DevExpress.XtraTab
 		}
 		public XtraTabPageImageOptions ImageOptions { get; } = new XtraTabPageImageOptions();
 		public Image Image { get => ImageOptions.Image; set => ImageOptions.Image = value; }
-		public int TabPageWidth { get; set; }
 		public DefaultBoolean ShowCloseButton { get; set; }
 		public PageAppearance Appearance { get; } = new PageAppearance();
 	}
@@ -101,7 +98,6 @@ namespace DevExpress.XtraTab
 		bool reordering, reselecting;
 
 		public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel();
-		public PageAppearance AppearancePage { get; } = new PageAppearance();
 		public AppearanceObject Appearance { get; } = new AppearanceObject();
 		public int PageCount => BasePages.Count;
 		public XtraTabPage SelectedTabPage
@@ -111,15 +107,7 @@ namespace DevExpress.XtraTab
 		}
 		public ClosePageButtonShowMode ClosePageButtonShowMode { get; set; }
 		public TabButtons HeaderButtons { get; set; }
-		public TabButtonShowMode HeaderButtonsShowMode { get; set; }
-		public TabHeaderLocation HeaderLocation
-		{
-			get => Alignment == TabAlignment.Bottom ? TabHeaderLocation.Bottom : Alignment == TabAlignment.Left ? TabHeaderLocation.Left : Alignment == TabAlignment.Right ? TabHeaderLocation.Right : TabHeaderLocation.Top;
-			set => Alignment = value == TabHeaderLocation.Bottom ? TabAlignment.Bottom : value == TabHeaderLocation.Left ? TabAlignment.Left : value == TabHeaderLocation.Right ? TabAlignment.Right : TabAlignment.Top;
-		}
 		public object Images { get; set; }
-		public int TabPageWidth { get; set; }
-		public CustomHeaderButtonCollection CustomHeaderButtons { get; } = new CustomHeaderButtonCollection();
 		public DefaultBoolean MultiLine { get => Multiline ? DefaultBoolean.True : DefaultBoolean.False; set => Multiline = value == DefaultBoolean.True; }
 		public DefaultBoolean HeaderAutoFill { get; set; }
 		public new XtraTabPageCollection TabPages => pages ??= new XtraTabPageCollection(this);
@@ -143,7 +131,6 @@ namespace DevExpress.XtraTab
 		public event TabPageChangedEventHandler SelectedPageChanged;
 		public event TabPageChangingEventHandler SelectedPageChanging;
 		public event EventHandler CloseButtonClick;
-		public event EventHandler CustomHeaderButtonClick;
 
 		protected override void OnControlAdded(ControlEventArgs e)
 		{
@@ -323,11 +310,9 @@ namespace DevExpress.XtraTabbedMdi
 		public int PageCount => MdiParent?.MdiChildren.Length ?? 0;
 		public ClosePageButtonShowMode ClosePageButtonShowMode { get; set; }
 		public TabButtons HeaderButtons { get; set; }
-		public TabButtonShowMode HeaderButtonsShowMode { get; set; }
 		public DefaultBoolean UseFormIconAsPageImage { get; set; }
 		public XtraBars.BarAndDockingController Controller { get; set; }
 		public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel();
-		public PageAppearance AppearancePage { get; } = new PageAppearance();
 		public event EventHandler SelectedPageChanged;
 	}
 }

@@ -41,7 +41,6 @@ namespace DevExpress.XtraTreeList.Nodes
 		public int Level => ParentNode == null ? 0 : ParentNode.Level + 1;
 		public bool HasChildren { get => Nodes.Count > 0; set { } }
 		public TreeListNode FirstNode => Nodes.FirstNode;
-		public TreeListNode LastNode => Nodes.LastNode;
 		public int Index => owner?.IndexOf(this) ?? -1;
 		public bool Focused => TreeList?.FocusedNode == this;
 		public bool Selected
@@ -138,8 +137,6 @@ namespace DevExpress.XtraTreeList.Nodes
 		internal bool HasAsChild(TreeListNode node) => node != null && node.HasAsParent(this);
 		public void Remove() => TreeList?.DeleteNode(this);
 		public void Select() => TreeList?.SelectNode(this);
-		public void CheckAll() { Checked = true; foreach (var n in Nodes) n.CheckAll(); }
-		public void UncheckAll() { Checked = false; foreach (var n in Nodes) n.UncheckAll(); }
 
 		// ---- the TreeNode that shows it ----
 		internal TreeNode CreateView()
@@ -187,7 +184,6 @@ namespace DevExpress.XtraTreeList.Nodes
 		public int Count => list.Count;
 		public TreeListNode this[int index] => list[index];
 		public TreeListNode FirstNode => list.FirstOrDefault();
-		public TreeListNode LastNode => list.LastOrDefault();
 		/// <summary>The auto filter row: this stand-in has none (null).</summary>
 		public TreeListNode AutoFilterNode => null;
 		public int IndexOf(TreeListNode node) => list.IndexOf(node);

@@ -214,8 +214,6 @@ namespace DevExpress.XtraTreeList
 			node.CheckState = state;
 			if (recursive) foreach (var c in NodesIterator(node.Nodes)) c.CheckState = state;
 		}
-		public void CheckAll() { foreach (var n in NodesIterator(Nodes)) n.Checked = true; }
-		public void UncheckAll() { foreach (var n in NodesIterator(Nodes)) n.Checked = false; }
 
 		// ---- focus and selection ----
 		public TreeListNode FocusedNode
@@ -599,9 +597,7 @@ namespace DevExpress.XtraTreeList
 		public bool ShowIndentAsRowStyle { get; set; }
 		public bool ShowAutoFilterRow { get; set; }
 		public bool AutoWidth { get; set; } = true;
-		public bool ShowButtons { get; set; } = true;
 		public bool ShowPreview { get; set; }
-		public bool EnableAppearanceEvenRow { get; set; }
 		public bool EnableAppearanceOddRow { get; set; }
 		public bool RowAutoHeight { get; set; }
 		public int BestFitMaxRowCount { get; set; } = -1;
@@ -609,9 +605,7 @@ namespace DevExpress.XtraTreeList
 		public ShowFilterPanelMode ShowFilterPanelMode { get; set; }
 		public ShowButtonModeEnum ShowButtonMode { get; set; }
 		public DefaultNodeCheckBoxStyle CheckBoxStyle { get; set; }
-		public TreeLineStyle TreeLineStyle { get; set; }
 	}
-	public enum TreeLineStyle { None, Solid, Dark, Wide, Large, Percent50 }
 
 	public class TreeListOptionsBehavior
 	{
@@ -653,7 +647,6 @@ namespace DevExpress.XtraTreeList
 		public bool AllowColumnResizing { get; set; } = true;
 		public bool AllowQuickHideColumns { get; set; } = true;
 		public bool AllowBandMoving { get; set; } = true;
-		public bool AllowBandResizing { get; set; } = true;
 		public bool ShowBandsInCustomizationForm { get; set; } = true;
 	}
 
@@ -701,32 +694,23 @@ namespace DevExpress.XtraTreeList
 	public class TreeListOptionsDragAndDrop
 	{
 		public DragNodesMode DragNodesMode { get; set; }
-		public DropNodesMode DropNodesMode { get; set; }
 	}
-	public enum DropNodesMode { Default, Standard, Advanced }
 
 	public class TreeListOptionsClipboard
 	{
 		public DefaultBoolean AllowCopy { get; set; }
-		public DefaultBoolean CopyColumnHeaders { get; set; }
 	}
 
 	public class TreeListOptionsPrint
 	{
 		public bool AutoWidth { get; set; } = true;
 		public bool UsePrintStyles { get; set; }
-		public bool PrintHorzLines { get; set; }
-		public bool PrintVertLines { get; set; }
 	}
 
 	public class TreeListAppearanceCollection
 	{
 		public AppearanceObject Row { get; } = new AppearanceObject();
 		public AppearanceObject HeaderPanel { get; } = new AppearanceObject();
-		public AppearanceObject FocusedRow { get; } = new AppearanceObject();
-		public AppearanceObject FocusedCell { get; } = new AppearanceObject();
-		public AppearanceObject SelectedRow { get; } = new AppearanceObject();
-		public AppearanceObject HideSelectionRow { get; } = new AppearanceObject();
 		public AppearanceObject Empty { get; } = new AppearanceObject();
 		public AppearanceObject EvenRow { get; } = new AppearanceObject();
 		public AppearanceObject OddRow { get; } = new AppearanceObject();
@@ -747,7 +731,6 @@ namespace DevExpress.XtraTreeList
 		public void Remove(TreeListNode node) { if (nodes.Remove(node)) tree.OnSelectionChanged(); }
 		public void Clear() { if (nodes.Count == 0) return; nodes.Clear(); tree.OnSelectionChanged(); }
 		public bool Contains(TreeListNode node) => nodes.Contains(node);
-		public TreeListNode LastNode => nodes.LastOrDefault();
 		internal void Set(TreeListNode node)
 		{
 			if (nodes.Count == 1 && nodes[0] == node) return;
@@ -767,7 +750,6 @@ namespace DevExpress.XtraTreeList
 		public TreeListColumn Column { get; internal set; }
 		public Point MousePoint { get; internal set; }
 		public bool InRow => Node != null;
-		public bool InRowCell => HitInfoType == HitInfoType.Cell;
 		public bool InColumn => HitInfoType == HitInfoType.Column;
 		public bool InColumnPanel => HitInfoType == HitInfoType.Column || HitInfoType == HitInfoType.ColumnEdge;
 	}

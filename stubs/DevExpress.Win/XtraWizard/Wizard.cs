@@ -1,4 +1,4 @@
-// Stand-in for DevExpress WinForms (not the vendor's code): wizard control (pages shown one at a time with Back/Next/Finish/Cancel buttons), progress panel, wait form and splash screen manager, alert control.
+// Stand-in for DevExpress WinForms (not the vendor's code): wizard control (pages shown one at a time with Back/Next/Finish/Cancel buttons), progress panel, and the splash screen manager and alert control classes (no members: they keep the namespaces the parts name).
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -364,54 +364,21 @@ namespace DevExpress.XtraWaitForm
 		public XtraEditors.Controls.BorderStyles BorderStyle { get; set; }
 		public LookAndFeel.UserLookAndFeel LookAndFeel { get; } = new LookAndFeel.UserLookAndFeel();
 	}
-
-	/// <summary>A small window that asks the user to wait.</summary>
-	public class WaitForm : XtraEditors.XtraForm
-	{
-		readonly ProgressPanel panel = new ProgressPanel { Dock = DockStyle.Fill };
-		public WaitForm()
-		{
-			FormBorderStyle = FormBorderStyle.FixedSingle;
-			ControlBox = false;
-			ShowInTaskbar = false;
-			StartPosition = FormStartPosition.CenterParent;
-			ClientSize = new Size(260, 70);
-			Controls.Add(panel);
-		}
-		public virtual void SetDescription(string description) => panel.Description = description;
-	}
 }
 
 namespace DevExpress.XtraSplashScreen
 {
-	/// <summary>Shows a wait form while the program works.</summary>
+	/// <summary>Named by no part: the parts' using directives name its namespace, which this class keeps.</summary>
 	public static class SplashScreenManager
 	{
-		static XtraWaitForm.WaitForm waitForm;
-		public static void ShowWaitForm()
-		{
-			if (waitForm != null && !waitForm.IsDisposed) return;
-			waitForm = new XtraWaitForm.WaitForm();
-			waitForm.Show(Form.ActiveForm);
-			waitForm.Refresh();
-		}
-		public static void CloseWaitForm() { waitForm?.Close(); waitForm = null; }
 	}
 }
 
 namespace DevExpress.XtraBars.Alerter
 {
-	/// <summary>Small notification windows (shown here as tooltips balloons on the owner form).</summary>
+	/// <summary>Named by no part: a part's using directive names its namespace, which this class keeps.</summary>
 	public class AlertControl : Component
 	{
-		public AlertControl() { }
-		public AlertControl(IContainer container) { container?.Add(this); }
-		public void Show(Form owner, string caption, string text)
-		{
-			if (owner == null || owner.IsDisposed) return;
-			var tip = new ToolTip { IsBalloon = true, ToolTipTitle = caption ?? "" };
-			tip.Show(text ?? "", owner, owner.ClientSize.Width - 40, owner.ClientSize.Height - 40, 5000);
-		}
 	}
 }
 

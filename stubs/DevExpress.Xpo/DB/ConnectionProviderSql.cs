@@ -43,8 +43,6 @@ namespace DevExpress.Xpo.DB
                 factories.Add(providerFactory);
             }
         }
-        public static ProviderFactory[] Factories { get { lock (byName) return factories.ToArray(); } }
-        public static ProviderFactory GetFactory(string providerKey) { lock (byName) return factories.FirstOrDefault(f => f.ProviderKey == providerKey); }
 
         internal static IDataStore Create(string connectionString, AutoCreateOption autoCreateOption, out IDisposable[] objectsToDisposeOnDisconnect)
         {

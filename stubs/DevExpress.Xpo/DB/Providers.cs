@@ -24,10 +24,8 @@ namespace DevExpress.Xpo.DB.Helpers
         }
 
         int Find(string name) => parts.FindIndex(p => string.Equals(p.Key, name, StringComparison.OrdinalIgnoreCase));
-        public bool PartExists(string partName) => Find(partName) >= 0;
         public string GetPartByName(string partName) { int i = Find(partName); return i < 0 ? string.Empty : parts[i].Value; }
         public void RemovePartByName(string partName) { int i; while ((i = Find(partName)) >= 0) parts.RemoveAt(i); }
-        public void AddPart(string partName, string partValue) => parts.Add(new KeyValuePair<string, string>(partName, partValue));
         public void UpdatePartByName(string partName, string partValue)
         {
             int i = Find(partName);

@@ -118,10 +118,7 @@ namespace DevExpress.Xpo.DB
 
         public void AddColumn(DBColumn column) => Columns.Add(column);
         public void AddIndex(DBIndex index) => Indexes.Add(index);
-        public void AddForeignKey(DBForeignKey fk) => ForeignKeys.Add(fk);
         public DBColumn GetColumn(string name) => Columns.FirstOrDefault(c => c.Name == name) ?? Columns.FirstOrDefault(c => string.Equals(c.Name, name, StringComparison.OrdinalIgnoreCase));
-        public bool IsForeignKeyIncluded(DBForeignKey fk) => ForeignKeys.Any(f => f.Name == fk.Name);
-        public bool IsIndexIncluded(DBIndex index) => Indexes.Any(i => i.Name == index.Name);
         public override string ToString() => Name;
         /// <summary>Tables are equal by name (as the vendor's).</summary>
         public override bool Equals(object obj) => obj is DBTable t && t.Name == Name;

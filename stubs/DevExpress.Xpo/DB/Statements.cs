@@ -78,7 +78,6 @@ namespace DevExpress.Xpo.DB
     public class ParameterValue : OperandValue
     {
         public int Tag { get; set; }
-        public DBColumnType DBType { get; set; }
         public int Size { get; set; }
         public ParameterValue() { }
         public ParameterValue(int tag) { Tag = tag; }

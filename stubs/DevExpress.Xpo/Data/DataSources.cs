@@ -48,7 +48,6 @@ namespace DevExpress.Data
     public class VirtualServerModeAcquireInnerListEventArgs : EventArgs
     {
         public IList InnerList { get; set; }
-        public Action ReleaseAction { get; set; }
     }
 
     public class VirtualServerModeGetUniqueValuesEventArgs : EventArgs
@@ -123,15 +122,6 @@ namespace DevExpress.Data
             moreRows = result.MoreRows;
             userData = result.UserData ?? userData;
             ListChanged?.Invoke(this, EventArgs.Empty);
-        }
-
-        public object[] GetUniqueColumnValues(CriteriaOperator valuesExpression, int maxCount)
-        {
-            var args = new VirtualServerModeGetUniqueValuesEventArgs(Filter, valuesExpression, maxCount, cancellation.Token);
-            GetUniqueValues?.Invoke(this, args);
-            if (args.UniqueValuesTask == null) return new object[0];
-            if (args.UniqueValuesTask.Status == TaskStatus.Created) args.UniqueValuesTask.Start();
-            return args.UniqueValuesTask.Result;
         }
     }
 }

@@ -155,7 +155,6 @@ namespace DevExpress.Xpo.Metadata
 
         /// <summary>A class is stored unless it is marked NonPersistent itself or is one of the ORM's base classes.</summary>
         public bool IsPersistent => (IsDynamic || !frameworkTypes.Contains(ClassType) && !ClassType.IsAbstract) && !attributes.OfType<NonPersistentAttribute>().Any();
-        public bool IsAbstract => !IsDynamic && ClassType.IsAbstract;
 
         public string TableName => IsPersistent ? attributes.OfType<PersistentAttribute>().FirstOrDefault()?.MapTo ?? ClassName : null;
 
@@ -163,8 +162,6 @@ namespace DevExpress.Xpo.Metadata
         {
             table = null; allMembers = null;
         }
-
-        public IEnumerable<XPMemberInfo> OwnMembers => ownMembers;
 
         public ICollection<XPMemberInfo> Members
         {
@@ -203,7 +200,6 @@ namespace DevExpress.Xpo.Metadata
 
         public XPMemberInfo KeyProperty => Members.FirstOrDefault(m => m.IsKey) ?? throw new Exceptions.KeyPropertyAbsentException(FullName);
         public XPMemberInfo OptimisticLockField => Members.OfType<ServiceField>().FirstOrDefault();
-        public XPMemberInfo OptimisticLockFieldInDataLayer => OptimisticLockField;
 
         /// <summary>The stored members: the key first, then the others in declaration order, the lock field last.</summary>
         public ICollection<XPMemberInfo> PersistentProperties
@@ -216,7 +212,6 @@ namespace DevExpress.Xpo.Metadata
         }
         public ICollection<XPMemberInfo> CollectionProperties => Members.Where(m => m.IsAssociationList).ToList();
         public ICollection<XPMemberInfo> ObjectProperties => Members.Where(m => m.IsPersistent && m.ReferenceType != null).ToList();
-        public ICollection<XPMemberInfo> AssociationListProperties => CollectionProperties;
 
         public XPMemberInfo CreateMember(string propertyName, Type propertyType, params Attribute[] attributes) => CreateMember(propertyName, propertyType, false, attributes);
         public XPMemberInfo CreateMember(string propertyName, Type propertyType, bool nonPersistent, params Attribute[] attributes)
@@ -407,7 +402,6 @@ namespace DevExpress.Xpo.Metadata
                 return StorageType == typeof(string) ? SizeAttribute.DefaultStringMappingFieldSize : 0;
             }
         }
-        public string MappingFieldDBType => DbTypeName;
         internal string DbTypeName => (FindAttributeInfo(typeof(DbTypeAttribute)) as DbTypeAttribute)?.DbColumnTypeName;
 
         /// <summary>The CLR type of the stored value: the converter's type, the referenced key's type, or the member's type.</summary>
@@ -502,7 +496,6 @@ namespace DevExpress.Xpo.Metadata
         }
 
         public bool GetModified(object theObject) => theObject is PersistentBase pb && pb.IsMemberModified(Name);
-        public void ResetModified(object theObject) { if (theObject is PersistentBase pb) pb.ResetMemberModified(Name); }
 
         /// <summary>Brings a value read from the database or given by a caller to the given member type.</summary>
         internal static object ConvertTo(object value, Type type)
