@@ -149,6 +149,13 @@ namespace DevExpress.Data.Filtering
     {
         [System.Xml.Serialization.XmlIgnore]
         public virtual object Value { get; set; }
+        /// <summary>Value as XML carries it: an enum goes as its number (as the SQL generators write it).</summary>
+        [System.Xml.Serialization.XmlElement("Value")]
+        public object XmlValue
+        {
+            get => Value is Enum e ? Convert.ChangeType(e, Enum.GetUnderlyingType(e.GetType())) : Value;
+            set => Value = value;
+        }
         public OperandValue() { }
         public OperandValue(object value) { Value = value; }
         public override T Accept<T>(ICriteriaVisitor<T> visitor) => visitor.Visit(this);
