@@ -294,6 +294,8 @@ namespace ObvaTo.External {
 				return GetValueOrDefault(this.Nodes, ((DbNode)obj).Id);
 			} else if (type == typeof(DbNodeEquip)) {
 				return GetValueOrDefault(this.NodeEquips, ((DbNodeEquip)obj).Id);
+			} else if (type == typeof(DbScheme)) {
+				return GetValueOrDefault(this.Schemes, ((DbScheme)obj).Id);
 			} else if (type == typeof(DbMeasureScheme)) {
 				return GetValueOrDefault(this.MeasureSchemes, ((DbMeasureScheme)obj).Id);
 			} else if (type == typeof(DbMeasureSchemeGroup)) {
@@ -415,6 +417,10 @@ namespace ObvaTo.External {
 			} else if (type == typeof(DbNodeEquip)) {
 				var aObj = this.FromObject<ExternalNodeEquip>(obj);
 				this.NodeEquips.Add(aObj.Id, aObj);
+				return aObj;
+			} else if (type == typeof(DbScheme)) {
+				var aObj = this.FromObject<ExternalScheme>(obj);
+				this.Schemes.Add(aObj.Id, aObj);
 				return aObj;
 			} else if (type == typeof(DbMeasureScheme)) {
 				var aObj = this.FromObject<ExternalMeasureScheme>(obj, caches);

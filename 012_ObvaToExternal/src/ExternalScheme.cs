@@ -1,6 +1,7 @@
 namespace ObvaTo.External
 {
     using Data;
+    using Data.SpDef;
     using System.Xml.Linq;
     using ObvaTo.Services;
 
@@ -32,6 +33,14 @@ namespace ObvaTo.External
             var xSchemeInfo = xObject.Element("SchemeInfo");
             // The nested SchemeInfo element is read as found, including when it is absent.
             SchemeInfo = SchemeInfo.LoadFromXml(xSchemeInfo);
+        }
+
+        /// <summary>A connection scheme of the database: its id and the scheme it stores.</summary>
+        protected override void OnFromObject(object obj, params object[] caches)
+        {
+            DbScheme dbObject = (DbScheme)obj;
+            Id = dbObject.Id;
+            SchemeInfo = SchemeInfo.Load(FileStore.FromDatabase(dbObject));
         }
     }
 }

@@ -1,10 +1,17 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using DevExpress.XtraEditors;
+using DevExpress.XtraWizard;
 using NPOI.XSSF.UserModel;
 using ObvaTo.Data;
+using ObvaTo.Data.SpDef;
 using ObvaTo.External;
 using ObvaTo.External.AlritroExcel;
+using ObvaTo.External.ObvaTo4;
+using ObvaTo.Services.Clients;
 using Xunit;
 
 namespace ObvaTo.Forms.Tests
@@ -60,5 +67,132 @@ namespace ObvaTo.Forms.Tests
                 Directory.Delete(dir, true);
             }
         }
+    }
+
+    /// <summary>The exchange file of another installation (012 ObvaTo4 connection) over the signed-in client.</summary>
+    [Collection("Client")]
+    public class ExchangeFileTests : IClassFixture<ClientEnvironment>
+    {
+        /// <summary>
+        /// The data export as its form runs it: the server's definitions are loaded, a measure point is chosen (with
+        /// its node and connection scheme, as the data tree adds them) and the exchange file is written; read back,
+        /// the file holds the point and its scheme.
+        /// </summary>
+        [Fact]
+        public void ExportWritesMeasurePointWithItsScheme()
+        {
+            string schemeName = "Схема " + Guid.NewGuid().ToString("N");
+            int pointId;
+            using (var uow = VspClient.Default.CreateUnitOfWork(false))
+            {
+                var scheme = new DbScheme(uow);
+                new SchemeInfo(SchemeSystemTypeEnum.SO, null) { Name = schemeName }.Save(FileStore.FromDatabase(scheme));
+                var point = new DbMeasureScheme(uow) { Name = "Ввод", NodeId = new DbNode(uow) { Name = "Котельная" }, SchemeId = scheme, TimeStart = new DateTime(2026, 1, 1) };
+                uow.CommitChanges();
+                pointId = point.Id;
+            }
+            // The client's cache learns of the new point from the service's data event.
+            var until = DateTime.UtcNow.AddSeconds(20);
+            while (DateTime.UtcNow < until)
+            {
+                using (var check = VspClient.Default.CreateUnitOfWork(true))
+                    if (check.Query<DbMeasureScheme>().Any(it => it.Id == pointId))
+                        break;
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(200);
+            }
+            string path = Path.Combine(Path.GetTempPath(), "obvato-export-" + Guid.NewGuid().ToString("N") + ".zip");
+            try
+            {
+                Export(path, data => data.MeasureSchemes[pointId]);
+
+                using (var file = new ExternalConnectionObvaTo4(new ExternalConnectionSettingsObvaTo4 { SourceType = ObvaTo4SourceTypeEnum.File, FilePath = path }))
+                {
+                    file.Open(true);
+                    var data = file.LoadDefines(new ExternalWork());
+                    Assert.Equal(schemeName, data.MeasureSchemes[pointId].Scheme.SchemeInfo.Name);
+                    Assert.Equal("Котельная", data.MeasureSchemes[pointId].Node.Name);
+                }
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        /// <summary>
+        /// The import form's first step takes the name typed into its connection box (a new installation has no
+        /// listed connection) and goes on to the data of the chosen exchange file.
+        /// </summary>
+        [Fact]
+        public void ImportGoesOnWithTypedConnectionName()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "obvato-import-" + Guid.NewGuid().ToString("N") + ".zip");
+            Export(path, data => data.SystemNodes.Values.First());
+            using (var timer = new Timer { Interval = 50 })
+            {
+                // A message box of the form (such as a missing connection name) is answered as a user would.
+                timer.Tick += (s, e) =>
+                {
+                    foreach (var box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm" && f.Visible).ToArray())
+                        box.DialogResult = DialogResult.OK;
+                };
+                timer.Start();
+                VspFormManager.OpenForm<VspFormDataImport>(null, VspFormShowTypeEnum.Alone, VspFormReasonTypeEnum.Default, out CreateFormResult<VspFormDataImport> result);
+                using (var form = result.Form)
+                {
+                    try
+                    {
+                        string name = "Подключение " + Guid.NewGuid().ToString("N");
+                        Field<ComboBoxEdit>(form, "comboConnections").Text = name;
+                        var fileControl = All(form).OfType<ObvaTo.Forms.ObvaTo4.ObvaTo4SettingsControlFile>().Single();
+                        Field<TextEdit>(fileControl, "textFilePath").Text = path;
+                        var wizard = Field<WizardControl>(form, "wizard");
+                        wizard.GoNext();
+                        var until = DateTime.UtcNow.AddSeconds(30);
+                        while (wizard.SelectedPage != Field<WizardPage>(form, "pageData") && DateTime.UtcNow < until)
+                        {
+                            Application.DoEvents();
+                            System.Threading.Thread.Sleep(50);
+                        }
+                        Assert.Same(Field<WizardPage>(form, "pageData"), wizard.SelectedPage);
+                        Assert.Equal(name, Field<ExternalWork>(form, "work").ConnectionSettings.Name);
+                    }
+                    finally
+                    {
+                        form.Close();
+                        File.Delete(path);
+                    }
+                }
+            }
+        }
+
+        /// <summary>The export form's steps: the server's definitions, the chosen object's selection, the exchange file.</summary>
+        private static void Export(string path, Func<ExternalData, ExternalDataObject> choose)
+        {
+            var work = new ExternalWork();
+            work.ConnectionSource = new ExternalConnectionObvaTo4(new ExternalConnectionSettingsObvaTo4 { SourceType = ObvaTo4SourceTypeEnum.Database, Client = VspClient.Default });
+            work.ConnectionSource.Open(true);
+            work.ExternalData = work.ConnectionSource.LoadDefines(work);
+            var chosen = choose(work.ExternalData);
+            work.SelectedObjects = new System.Collections.Generic.HashSet<ExternalDataObject> { chosen };
+            if (chosen is ExternalMeasureScheme point)
+            {
+                work.SelectedObjects.Add(point.Node);
+                work.SelectedObjects.Add(point.Scheme);
+            }
+            foreach (var it in work.SelectedObjects)
+                it.IsSelected = true;
+            work.ConnectionDestination = new ExternalConnectionObvaTo4(new ExternalConnectionSettingsObvaTo4 { SourceType = ObvaTo4SourceTypeEnum.File, FilePath = path });
+            work.ConnectionDestination.Open(true);
+            work.ConnectionDestination.SaveDefines(work);
+            work.ConnectionDestination.Dispose();
+            work.ConnectionSource.Dispose();
+        }
+
+        private static System.Collections.Generic.IEnumerable<Control> All(Control control) =>
+            control.Controls.Cast<Control>().SelectMany(it => new[] { it }.Concat(All(it)));
+
+        private static T Field<T>(object owner, string name) => (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
     }
 }

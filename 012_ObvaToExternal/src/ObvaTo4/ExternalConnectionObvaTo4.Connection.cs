@@ -135,7 +135,10 @@ namespace ObvaTo.External.ObvaTo4
             foreach (var it in db.Query<DbNodeEquip>().ToList()) result.UpdateObject(it);
 
             var analysisSettings = db.Query<DbMeasureSchemeAnalysisSetting>().ToList().GroupBy(it => it.MeasureSchemeId).ToDictionary(it => it.Key, it => it.ToArray());
-            foreach (var it in db.Query<DbMeasureScheme>().ToList()) result.UpdateObject(it, analysisSettings);
+            var measureSchemes = db.Query<DbMeasureScheme>().ToList();
+            // The connection schemes the measure points refer to, before the points that look them up.
+            foreach (var it in measureSchemes.Where(it => it.SchemeId != null).Select(it => it.SchemeId).Distinct()) result.UpdateObject(it);
+            foreach (var it in measureSchemes) result.UpdateObject(it, analysisSettings);
             foreach (var it in db.Query<DbMeasureSchemeGroup>().ToList()) result.UpdateObject(it);
             foreach (var it in db.Query<DbMeasureSchemeGroupItem>().ToList()) result.UpdateObject(it);
             foreach (var it in db.Query<DbMeasureSchemeList>().ToList()) result.UpdateObject(it);

@@ -33,7 +33,7 @@ namespace DevExpress.XtraEditors
 		}
 		public object SelectedItem
 		{
-			get { int i = SelectedIndex; return i >= 0 ? Properties.ItemList[i] : null; }
+			get { int i = SelectedIndex; return i >= 0 ? Properties.ItemList[i] : this is ImageComboBoxEdit ? null : EditValue; }
 			set => EditValue = Properties.GetItemValue(value);
 		}
 
