@@ -14,6 +14,7 @@ using Xunit;
 
 namespace ObvaTo.Tests.DataService
 {
+    [Collection("DataServiceCore")]
     public class ReportTests
     {
         private const BindingFlags Members = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
@@ -76,6 +77,7 @@ namespace ObvaTo.Tests.DataService
             program.GetProperty("Log", Members).SetValue(null, log);
             var core = Activator.CreateInstance(Type.GetType("ObvaTo.Services.DataService.ServiceCore, ObvaTo.Services.DataService"), Members, null, new object[] { log, ServiceTestEnvironment.FreePort() }, null);
             program.GetProperty("ServiceCore", Members).SetValue(null, core);
+            CachedTableCollection.Default.Clear(); // rows another test read from its own database
             using var coreDatabase = new VspDatabase(VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(ds), AutoCreateOption.SchemaAlreadyExists, true), DataLayerTypeEnum.Client, CachedTableCollection.Default, true);
             using var coreSession = coreDatabase.CreateSession();
             core.GetType().GetProperty("DatabaseSession", Members).SetValue(core, coreSession);
