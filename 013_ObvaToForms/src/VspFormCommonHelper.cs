@@ -1355,7 +1355,7 @@ namespace ObvaTo.Forms
                         // clear.
                         if (table.IsArchive && table.Fields.Count > 0)
                         {
-                            XPClassInfo xpClassInfo = table.GetXPClassInfo(session, ArchiveTableTypeEnum.Finally);
+                            XPClassInfo xpClassInfo = table.GetXPClassInfo(session, ArchiveTableTypeEnum.Present);
 
                             // Выборочное удаление архивных даных
                             if (VspDataHelper.StorageTableExists(session.SessionSpData, xpClassInfo))
@@ -1366,7 +1366,7 @@ namespace ObvaTo.Forms
                             // Выборочное удаление свойств
                             session.SessionSpDef.Delete<DbEquipProperty>(CriteriaOperator.And(
                                 new InOperator("EquipId", ids),
-                                new BinaryOperator("Name", PollDataTableStatistic.GetEquipPropertyName(table, ArchiveTableTypeEnum.Finally))
+                                new BinaryOperator("Name", PollDataTableStatistic.GetEquipPropertyName(table, ArchiveTableTypeEnum.Present))
                             ));
 
                             session.SessionSpDef.Delete<DbEquipProperty>(CriteriaOperator.And(

@@ -257,7 +257,7 @@ namespace ObvaTo.Forms {
 							}
 						}
 						if (!equipPropertyName.IsNullOrWhiteSpace() && equipPropertyEquipId != 0 && table.Rows.Find(equipPropertyEquipId) != null) {
-							if (equipPropertyName.StartsWith(string.Format("{0}.{1}", "PollDataTableStatistic", ArchiveTableTypeEnum.Month)) ||
+							if (equipPropertyName.StartsWith(string.Format("{0}.{1}", "PollDataTableStatistic", ArchiveTableTypeEnum.Present)) ||
 									equipPropertyName.StartsWith("PollDataCurrentStatistic"))
 								updateMeterIds.Add(pair.Key);
 							else if (equipPropertyName == "LastEquipTimeUtcOffset")

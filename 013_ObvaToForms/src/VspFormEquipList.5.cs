@@ -120,7 +120,7 @@ namespace ObvaTo.Forms
 				var equips = args.OfType<List<DbEquip>>().First();
 
 				using var session = VspClient.Default.CreateSessionBag(true);
-				var archiveTableNames = new ArchiveTableTypeEnum[] { ArchiveTableTypeEnum.ArchivePoint, ArchiveTableTypeEnum.ArchiveSecond };
+				var archiveTableNames = new ArchiveTableTypeEnum[] { ArchiveTableTypeEnum.Natural, ArchiveTableTypeEnum.Present };
 				var dataStorageTableNameList = VspClient.Default.GetStorageTablesList("{VSpDb:spbase}", false).Where(c => c.StartsWith("Table_")).ToHashSet();
 
 				foreach (var unsupEquip in equips)
@@ -231,7 +231,7 @@ namespace ObvaTo.Forms
 											CriteriaOperator.And(
 												new BinaryOperator(nameof(DbEquipProperty.EquipId), equip.Id),
 												new BinaryOperator(nameof(DbEquipProperty.Name), PollDataTableStatistic.GetEquipPropertyName(table, archiveTableName), BinaryOperatorType.Equal)));
-										if (archiveTableName == ArchiveTableTypeEnum.ArchiveSecond)
+										if (archiveTableName == ArchiveTableTypeEnum.Present)
 										{
 											session.SessionSpDef.Delete<DbEquipProperty>(
 												CriteriaOperator.And(

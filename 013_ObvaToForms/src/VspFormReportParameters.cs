@@ -2050,7 +2050,7 @@ namespace ObvaTo.Forms
                         if (dbEquip1 != null)
                         {
                             var statistic = PollDataTableStatistic.FromEquipProperty(Session, dbEquip1, 
-                                archiveType, ArchiveTableTypeEnum.Fixed);
+                                archiveType, ArchiveTableTypeEnum.Present);
                             if (statistic != null)
                             {
                                 pollDataInfoData = new VspPollDataInfoData(statistic, dateStart.DateTime, dateEnd.DateTime);

@@ -20,12 +20,12 @@ namespace ObvaTo.Forms {
 		private TimeSpan? systemTimeUtcSpan;
 
 		internal IVspObjectKeySupport ParseEquipStatistic(DbEquipProperty dbEquipProperty) {
-			// Only statistics of the Real archive table are taken. The name check narrows the
+			// Only statistics of the Present archive table are taken. The name check narrows the
 			// candidates, and the parsed key is checked again because the name prefix alone does
 			// not prove the table type.
-			if (dbEquipProperty.Name.StartsWith(String.Format("{0}.{1}", "PollDataTableStatistic", ArchiveTableTypeEnum.Real))) {
+			if (dbEquipProperty.Name.StartsWith(String.Format("{0}.{1}", "PollDataTableStatistic", ArchiveTableTypeEnum.Present))) {
 				var tableStatistic = PollDataTableStatistic.FromEquipProperty(dbEquipProperty);
-				if (tableStatistic != null && tableStatistic.ObjectKey.ArchiveTableType == ArchiveTableTypeEnum.Real) {
+				if (tableStatistic != null && tableStatistic.ObjectKey.ArchiveTableType == ArchiveTableTypeEnum.Present) {
 					tableStatistic.Id = dbEquipProperty.Id;
 					return tableStatistic;
 				}
@@ -43,7 +43,7 @@ namespace ObvaTo.Forms {
 			// The query must pick the same name prefixes that ParseEquipStatistic recognises; a
 			// property it selects but cannot parse is skipped.
 			foreach (var property in session.Query<DbEquipProperty>().Where(c => equipIds.Contains(c.EquipId.Id)
-				&& (c.Name.StartsWith(String.Format("{0}.{1}", "PollDataTableStatistic", ArchiveTableTypeEnum.Real)) || c.Name.StartsWith("PollDataCurrentStatistic"))
+				&& (c.Name.StartsWith(String.Format("{0}.{1}", "PollDataTableStatistic", ArchiveTableTypeEnum.Present)) || c.Name.StartsWith("PollDataCurrentStatistic"))
 			).ToList()) {
 				var equipStatisticNew = ParseEquipStatistic(property);
 				if (equipStatisticNew != null) {
@@ -65,7 +65,7 @@ namespace ObvaTo.Forms {
 		internal VspPollDataInfoData GetArchiveIntervals(Int32 equipId, ArchiveTypeEnum archiveType) {
 			if (EquipStatistics.TryGetValue(equipId, out var equipStatistic)) {
 				// Returns null when the device has no statistics, its type is unknown, the type
-				// does not allow this archive, or no Real table statistic is stored.
+				// does not allow this archive, or no Present table statistic is stored.
 				if(equipStatistic.EquipType == null || !equipStatistic.EquipType.AllowPollDataArchive(archiveType)) {
 					return null;
 				}
@@ -74,7 +74,7 @@ namespace ObvaTo.Forms {
 					return null;
 				}
 				IVspObjectKeySupport val = null;
-				var tableStatisticKey = new PollDataTableStatistic.Key(equipId, tableInfo, ArchiveTableTypeEnum.Real);
+				var tableStatisticKey = new PollDataTableStatistic.Key(equipId, tableInfo, ArchiveTableTypeEnum.Present);
 				if (equipStatistic.TableStatistics.TryGetValue(tableStatisticKey, out val) && val.IsAssignableTo(typeof(IArchiveTableStatistic))) {
 					return new VspPollDataInfoData((IArchiveTableStatistic)val, statisticViewTimeStart, statisticViewTimeEnd);
 				}

@@ -282,7 +282,7 @@ namespace ObvaTo.Services.WebService.Filters.Archive
         /// </summary>
         private ContentResult CheckEqiup(VspDataSession<UnitOfWork, UnitOfWork> session, Models.Archive.Archive param)
         {
-            // Mirrors CheckPoint but works on a device directly and reads its Current archive
+            // Mirrors CheckPoint but works on a device directly and reads its Present archive
             // table.
             ContentResult result = null;
 
@@ -356,7 +356,7 @@ namespace ObvaTo.Services.WebService.Filters.Archive
                             else
                             {
                                 DevExpress.Xpo.Metadata.XPClassInfo fullTableClassInfo =
-                                    table.GetXPClassInfo(session, ArchiveTableTypeEnum.Current);
+                                    table.GetXPClassInfo(session, ArchiveTableTypeEnum.Present);
 
                                 if (!VspDataHelper.StorageTableExists(session.SessionSpData, fullTableClassInfo))
                                     result = new ContentResult

@@ -302,7 +302,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Archive
                         new TableInfoBag(tableInfo, tableInfoBag.UsedSpan));
                 var timeStampInterval =
                     ReportViewHelper.GetArchiveTimeStampInterval(tableContractTimeInfo, param.PeriodStart, param.PeriodEnd);
-                var class_info = tableInfo.GetXPClassInfo(sessions, ArchiveTableTypeEnum.DataTable);
+                var class_info = tableInfo.GetXPClassInfo(sessions, ArchiveTableTypeEnum.Present);
                 // Same unit selection as for points: requested unit per group if present in
                 // Measures, else the group's base unit.
                 var mus = tableInfo.GetUsedMeasureUnitGroups(false).Select(r =>

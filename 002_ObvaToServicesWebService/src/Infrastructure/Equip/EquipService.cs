@@ -1327,7 +1327,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Equip
             return session
                 .Query<DbEquipProperty>()
                 .Where(r => equips.Contains(r.EquipId) && (
-                    r.Name.StartsWith($"{nameof(PollDataTableStatistic)}.{ArchiveTableTypeEnum.Normal}") ||
+                    r.Name.StartsWith($"{nameof(PollDataTableStatistic)}.{ArchiveTableTypeEnum.Present}") ||
                     r.Name.StartsWith(nameof(PollDataCurrentStatistic)) ||
                     r.Name.StartsWith(nameof(PollDataJournalEventStatistic)) || r.Name.StartsWith("LastEquipPollDataSource"))).ToHashSet()
                 .GroupBy(r => r.EquipId)
@@ -1339,12 +1339,12 @@ namespace ObvaTo.Services.WebService.Infrastructure.Equip
             var result = new Dictionary<VspObjectKey, IVspObjectKeySupport>();
             foreach (var property in properties)
             {
-                // The name prefix pre-filters; the parsed key is checked again so only Normal
+                // The name prefix pre-filters; the parsed key is checked again so only Present
                 // archive tables enter the result.
-                if (property.Name.StartsWith($"{nameof(PollDataTableStatistic)}.{ArchiveTableTypeEnum.Normal}"))
+                if (property.Name.StartsWith($"{nameof(PollDataTableStatistic)}.{ArchiveTableTypeEnum.Present}"))
                 {
                     var tableStatistic = PollDataTableStatistic.FromEquipProperty(property);
-                    if (tableStatistic != null && tableStatistic.ObjectKey.ArchiveTableType == ArchiveTableTypeEnum.Normal)
+                    if (tableStatistic != null && tableStatistic.ObjectKey.ArchiveTableType == ArchiveTableTypeEnum.Present)
                     {
                         tableStatistic.Id = property.Id;
                         // Dictionary.Add throws on a duplicate key, so two properties that parse
@@ -1396,7 +1396,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Equip
                 var tableInfo = equipType.FindArchiveTable(archiveType);
                 if (tableInfo != null)
                 {
-                    var key = new PollDataTableStatistic.Key(equip.Id, tableInfo, ArchiveTableTypeEnum.Normal);
+                    var key = new PollDataTableStatistic.Key(equip.Id, tableInfo, ArchiveTableTypeEnum.Present);
                     // No statistic for this table means nothing was archived yet, so null is
                     // returned instead of a time.
                     if (!statistic.ContainsKey(key))

@@ -29,9 +29,9 @@ namespace ObvaTo.Services.WebService.Infrastructure.Point
                 // The property id is copied onto the item after parsing, so each statistic can be
                 // traced back to its stored property.
                 item.Id = dbEquipProperty.Id;
-                // Only Measure tables are kept. Dictionary.Add throws if two properties map to the
+                // Only Present tables are kept. Dictionary.Add throws if two properties map to the
                 // same table key, so one property per table and type is expected.
-                if (item.ObjectKey.ArchiveTableType == ArchiveTableTypeEnum.Measure)
+                if (item.ObjectKey.ArchiveTableType == ArchiveTableTypeEnum.Present)
                     statistic.Add(new ArchiveTableType(item.ObjectKey.TableInfo, item.ObjectKey.ArchiveTableType),
                         item);
             }
@@ -49,7 +49,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Point
                     var props = session.Query<DbEquipProperty>()
                         .Where(r => r.EquipId.Id == equipId &&
                                     r.Name.StartsWith(
-                                        $"{nameof(PollDataTableStatistic)}.{ArchiveTableTypeEnum.Measure}"))
+                                        $"{nameof(PollDataTableStatistic)}.{ArchiveTableTypeEnum.Present}"))
                         .ToHashSet();
                     statistic = GetStatistic(props);
                 }
@@ -63,7 +63,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Point
             // absent from the result, not mapped to an empty dictionary.
             return session.Query<DbEquipProperty>()
                 .Where(c => equips.Contains(c.EquipId) && c.Name.StartsWith(
-                    $"{nameof(PollDataTableStatistic)}.{ArchiveTableTypeEnum.Measure}")).ToHashSet()
+                    $"{nameof(PollDataTableStatistic)}.{ArchiveTableTypeEnum.Present}")).ToHashSet()
                 .GroupBy(r => r.EquipId.Id).ToDictionary(r => r.Key, r => GetStatistic(r.AsEnumerable()));
         }
 

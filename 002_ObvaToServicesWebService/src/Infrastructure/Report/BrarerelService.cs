@@ -82,7 +82,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Report
                 {
                     var reportObject = ReportObject.FromDb(uow.SessionSpDef.GetObjectByKey<DbMeasureScheme>(param.Id)
                                       ?? throw new Exception("Не удалось найти точку учета."));
-                    var check = ReportViewHelper.CheckOfView(uow.SessionSpDef, reportObject, param.ArchiveType, ArchiveTableTypeEnum.Month, param.PeriodStart, param.PeriodEnd);
+                    var check = ReportViewHelper.CheckOfView(uow.SessionSpDef, reportObject, param.ArchiveType, ArchiveTableTypeEnum.Present, param.PeriodStart, param.PeriodEnd);
                     if (check != ErrorEnum.Ok)
                     {
                         throw new ResponseException(check.GetDescription() + ".") { Status = 550 };

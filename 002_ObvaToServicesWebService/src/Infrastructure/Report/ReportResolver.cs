@@ -100,7 +100,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Report
                                 throw new ResponseException("Требуется выбрать шаблон.");
                             }
 
-                            var check = ReportViewHelper.CheckOfView(uow, reportObject, reportParamsBase.ArchiveType, ArchiveTableTypeEnum.Month, reportParamsBase.PeriodStart, reportParamsBase.PeriodEnd);
+                            var check = ReportViewHelper.CheckOfView(uow, reportObject, reportParamsBase.ArchiveType, ArchiveTableTypeEnum.Present, reportParamsBase.PeriodStart, reportParamsBase.PeriodEnd);
                             if (check != ErrorEnum.Ok)
                             {
                                 throw new ResponseException(check.GetDescription() + ".");
