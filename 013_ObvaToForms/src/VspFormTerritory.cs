@@ -94,7 +94,7 @@ namespace ObvaTo.Forms
 
             // Subscribing after the data is bound means update and remove events for the edited
             // record reach OnUpdateObjectEx and OnRemoveObjectEx.
-            VspClient.Default.SubscribeToDataEvents(this.Session, this, SubscriberTarget.Database);
+            VspClient.Default.SubscribeToDataEvents(this.Session, this, SubscriberTarget.Collections);
             SubscriptionClasses.Add(VspDataHelper.XpoClasses.DbTemperatureOutside);
 
             // Rights are applied once now and again on each later change notification.

@@ -191,7 +191,7 @@ namespace ObvaTo.Forms
 
             // Subscribes only after the tree is built, so change events arrive only once there are
             // nodes to update.
-            VspClient.Default.SubscribeToDataEvents((Session)Session, this, SubscriberTarget.Database);
+            VspClient.Default.SubscribeToDataEvents((Session)Session, this, SubscriberTarget.Collections);
 
             SubscriptionClasses.Add(VspDataHelper.XpoDictionary.GetClassInfo(typeof(DbEquipList)));
             SubscriptionClasses.Add(VspDataHelper.XpoDictionary.GetClassInfo(typeof(DbSystemNode)));

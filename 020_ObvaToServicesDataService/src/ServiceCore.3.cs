@@ -65,7 +65,7 @@ namespace ObvaTo.Services.DataService
 
               this.DatabaseWorker_InitializeData(this.DatabaseSession);
 
-              ticket.Object.SubscribeToDataEvents(this.DatabaseSession, this, SubscriberTarget.Database);
+              ticket.Object.SubscribeToDataEvents(this.DatabaseSession, this, SubscriberTarget.Collections);
 
               var session = this.DatabaseSession;
               // First processing runs while the write lock is still held, so the time offset is
