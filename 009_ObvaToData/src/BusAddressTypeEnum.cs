@@ -9,6 +9,6 @@ namespace ObvaTo.Data
         BusAddress,
         NetworkId,
         // Members used by other parts
-        Int = 3, None, NotAvailable, Numeric, Text,
+        Int = BusAddress, None = 4, NotAvailable, Numeric = BusAddress, Text = 7,
     }
 }

@@ -862,8 +862,7 @@ namespace ObvaTo.Data
             DefineSearchGroup("RusFlow", EquipSearchGroupEnum.RusFlow, EquipTypeCodeEnum.RusFlow, oneChannelEquipType);
             DefineSearchGroup("STREAMLUX SLS-720", EquipSearchGroupEnum.STREAMLUX_SLS_720, EquipTypeCodeEnum.STREAMLUX_SLS_720F, oneChannelEquipType);
             DefineSearchGroup("STREAMLUX SLD-850", EquipSearchGroupEnum.STREAMLUX_SLD_850, EquipTypeCodeEnum.STREAMLUX_SLD_850, oneChannelEquipType);
-            // 7КТ-442 is not built (see the catalogue above); 7КТ-240, the group's default in detection, is the example.
-            DefineSearchGroup("7КТ", EquipSearchGroupEnum.SevenKT, EquipTypeCodeEnum.SevenKT_240, oneChannelEquipType);
+            DefineSearchGroup("7КТ", EquipSearchGroupEnum.SevenKT, EquipTypeCodeEnum.SevenKT_442, oneChannelEquipType);
             DefineSearchGroup("СВТУ-10М", EquipSearchGroupEnum.SVTU_10M, EquipTypeCodeEnum.SVTU_10M_Mx, oneChannelEquipType);
             DefineSearchGroup("Тепло-3(В)", EquipSearchGroupEnum.Teplo3VModbus, EquipTypeCodeEnum.Teplo3V, oneChannelEquipType);
 

@@ -51,7 +51,7 @@ namespace ObvaTo.Data
     Initiator = 9,
     Проводник = 10,
     // Members used by other parts
-    Any = 11, BalanceGroup, Daily, Device, Event, Group, LimitedByCustom, LimitedByDate, LimitedByString,
+    Any = 11, BalanceGroup, Daily, Device = Equip, Event = Daily + 2, Group, LimitedByCustom, LimitedByDate, LimitedByString,
     MeasureSchemeList, Monthly, MultiPoint,
     Obj, ObjGroup, Point, ReflectedWave, Scheme, ScmHarmonic, ScmMinMax, ScmSeconds, ScmSettings,
     Station, Undefined, Yearly,
