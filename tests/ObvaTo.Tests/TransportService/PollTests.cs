@@ -56,6 +56,32 @@ namespace ObvaTo.Tests.TransportService
         }
 
         /// <summary>
+        /// A second meter added to the group while the services run is polled without a restart: the data service
+        /// learns of it from the database's change events.
+        /// </summary>
+        [Fact]
+        public void MeterAddedWhileTheServicesRunIsPolled()
+        {
+            using var env = new ServiceTestEnvironment(licenceHolder: true);
+            using var meter = new ModbusMeter(Registers());
+            var firstId = CreateMeter(env, EquipTypeCodeEnum.Galleza_ASPD051A, meter.Port);
+            StartServices(env);
+            WaitForRows(env, firstId, 2);
+
+            int equipId;
+            using (var provider = (IVspProvider)VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(env.Database.DataSource), AutoCreateOption.SchemaAlreadyExists, true))
+            using (var dataLayer = VspSimpleDataLayer.Create(VspDataHelper.XpoDictionary, provider))
+            using (var uow = new UnitOfWork(dataLayer))
+            {
+                var first = uow.GetObjectByKey<DbEquip>(firstId);
+                var equip = new DbEquip(uow) { Name = "Теплосчетчик 2", SerialNumber = "2", BusAddress = 2, EquipTypeId = first.EquipTypeId, GroupConnectionId = first.GroupConnectionId };
+                uow.CommitChanges();
+                equipId = equip.Id;
+            }
+            Assert.Equal(1234.5, Parse(WaitForRows(env, equipId, 2)[148607].Value), 1);
+        }
+
+        /// <summary>
         /// A reply with a bad checksum is stored as the checksum error of its parameter, and the poll goes on:
         /// the other parameter is read and stored with its value.
         /// </summary>

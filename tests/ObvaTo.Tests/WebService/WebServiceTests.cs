@@ -13,6 +13,7 @@ using Microsoft.AspNetCore.SignalR.Client;
 using Newtonsoft.Json.Linq;
 using ObvaTo.Data;
 using ObvaTo.Api.Services.Enums;
+using ObvaTo.Data.SpData;
 using ObvaTo.Data.SpDef;
 using ObvaTo.Services.WebService.Enums;
 using ObvaTo.Tests.AppService;
@@ -457,6 +458,54 @@ namespace ObvaTo.Tests.WebService
             await PostOkAsync("GroupConnection/Save", props);
             Assert.Equal("COM1, опрос", Read(uow => uow.GetObjectByKey<DbGroupConnection>(groupId).Name));
             Assert.Equal(552, (int)(await http.DeleteAsync($"GroupConnection/Delete?id={groupId}")).StatusCode);
+        }
+
+        /// <summary>
+        /// A device's hour archive page and its export answer with the rows stored for the device in its archive
+        /// table; a period without rows is answered with the product's message.
+        /// </summary>
+        [Fact]
+        public async Task DeviceArchiveAndExportShowTheStoredRows()
+        {
+            var tableInfo = EquipTypeHelper.FindEquipType(EquipTypeCodeEnum.TEM05M).FindArchiveTable(ArchiveTypeEnum.Hour);
+            int equipId = 0;
+            Seed(uow =>
+            {
+                var type = new DbEquipType(uow) { Name = "ТЭМ-05М", Guid = Guid.NewGuid().ToString("D"), Code = (int)EquipTypeCodeEnum.TEM05M };
+                var group = new DbGroupConnection(uow) { Name = "COM1", Type = (int)ConnectionTypeEnum.ComPort_RS232, SystemNodeId = uow.GetObjectByKey<DbSystemNode>(env.SystemNodeId) };
+                var equip = new DbEquip(uow) { Name = "ТЭМ-05М №5", SerialNumber = "5", EquipTypeId = type, GroupConnectionId = group };
+                uow.CommitChanges();
+                equipId = equip.Id;
+            });
+            using (var db = new VspDatabase((IVspProvider)VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(env.Database.DataSource), AutoCreateOption.SchemaAlreadyExists, true), DataLayerTypeEnum.Simple))
+            using (var bag = db.CreateSessionBag<UnitOfWork, UnitOfWork>())
+            {
+                var classInfo = bag.SessionSpData.Dictionary.CreateSpDataTableInfoClass(tableInfo, ArchiveTableTypeEnum.Present);
+                db.CreateArchiveTableIfNotExists("{VSpDb:spbase}", classInfo, SystemMessageObjectTypeEnum.Equip, PollDataTypeEnum.ArchiveHour);
+                for (var time = new DateTime(2026, 12, 1, 0, 0, 0); time <= new DateTime(2026, 12, 1, 4, 0, 0); time = time.AddHours(1))
+                {
+                    var row = (DbBaseArchive)classInfo.CreateNewObject(bag.SessionSpData);
+                    row.Key.EquipId = equipId;
+                    row.Key.TimeStamp = new ArchiveTimeStamp(tableInfo.Span, time).ToInt();
+                    row.SetMemberValue(DbBaseArchive.StoreFields.Time, time);
+                }
+                bag.SessionSpData.CommitChanges();
+            }
+            env.StartService("ObvaTo.Services.AppService", env.AppServicePort);
+            StartWebService();
+            await using var hub = await SignInAsync("admin", ServiceTestEnvironment.AdminPassword);
+            JObject Archive(string start, string end) => new JObject
+            {
+                ["id"] = equipId, ["type"] = (int)ArchiveType.Device, ["archiveType"] = (int)ArchiveTypeEnum.Hour,
+                ["periodStart"] = start, ["periodEnd"] = end, ["exportType"] = (int)ExportType.Csv,
+            };
+
+            var page = await PostAsync("Archive/Archive", Archive("2026-12-01T00:00:00", "2026-12-01T03:00:00"));
+            Assert.True(page.StatusCode == HttpStatusCode.OK, await page.Content.ReadAsStringAsync());
+            Assert.NotEmpty(JObject.Parse(await page.Content.ReadAsStringAsync())["data"]["values"]);
+            Assert.Equal(HttpStatusCode.OK, (await PostAsync("Archive/Export", Archive("2026-12-01T00:00:00", "2026-12-01T03:00:00"))).StatusCode);
+            var empty = await PostAsync("Archive/Archive", Archive("2026-11-01T00:00:00", "2026-11-01T03:00:00"));
+            Assert.Contains("Нет данных за указанный период.", await empty.Content.ReadAsStringAsync());
         }
 
         [Fact]
