@@ -111,6 +111,37 @@ namespace ObvaTo.Forms.Tests.DataReader
             }
         }
 
+        /// <summary>The start screen of "find a device" (as the reader's find command opens it for a new search) opens with a search group.</summary>
+        [Fact]
+        public void FindDeviceScreenOpensWithASearchGroup()
+        {
+            Exception error = null;
+            VspFormErrorEventHandler handler = (s, e) => error = e.Error;
+            VspFormManager.CatchError += handler;
+            using var timer = new Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (var box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm" && f.Visible).ToArray())
+                    box.DialogResult = DialogResult.OK;
+            };
+            timer.Start();
+            try
+            {
+                VspFormManager.OpenForm<VspFormStartFindEquip>(null, VspFormShowTypeEnum.Alone, VspFormReasonTypeEnum.Modify, out CreateFormResult<VspFormStartFindEquip> result, new object[] { null });
+                Application.DoEvents();
+                Assert.Null(error);
+                using (var form = result.Form)
+                {
+                    var groups = (VspPopupContainerEdit)typeof(VspFormStartFindEquip).GetField("comboEquipSearchGroups", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+                    Assert.IsType<EquipSearchGroupInfo>(groups.EditValue);
+                }
+            }
+            finally
+            {
+                VspFormManager.CatchError -= handler;
+            }
+        }
+
         private static FormMain OpenMain()
         {
             var main = VspFormManager.CreateForm<FormMain>().Form;

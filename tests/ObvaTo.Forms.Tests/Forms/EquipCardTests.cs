@@ -63,6 +63,57 @@ namespace ObvaTo.Forms.Tests
             }
         }
 
+        /// <summary>
+        /// Two devices of a type with a bus address share one connection group from the card, each with its own
+        /// address (the card shows the address field and checks the group's addresses).
+        /// </summary>
+        [Fact]
+        public void TwoDevicesWithTheirOwnAddressesShareAGroup()
+        {
+            DbGroupConnection group;
+            using (var uow = VspClient.Default.CreateUnitOfWork(true))
+            {
+                group = new DbGroupConnection(uow) { Name = "RS-485", SystemNodeId = uow.Query<DbSystemNode>().First(), Type = (int)ConnectionTypeEnum.ComPort_RS485 };
+                uow.CommitChanges();
+            }
+            Exception error = null;
+            VspFormErrorEventHandler handler = (s, e) => error = e.Error;
+            VspFormManager.CatchError += handler;
+            using var timer = new Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (var box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm" && f.Visible).ToArray())
+                    box.DialogResult = DialogResult.OK;
+            };
+            timer.Start();
+            try
+            {
+                for (int address = 1; address <= 2; address++)
+                {
+                    VspFormManager.OpenForm<VspFormEquip>(null, VspFormShowTypeEnum.Alone, VspFormReasonTypeEnum.New, out CreateFormResult<VspFormEquip> card, group);
+                    Application.DoEvents();
+                    var form = card.Form;
+                    var types = Field<VspPopupContainerEdit>(form, "comboEquipTypes");
+                    types.EditValue = types.Properties.ToEditValue(form.Session.Query<DbEquipType>().Single(t => t.Code == (int)EquipTypeCodeEnum.TSRV_024M));
+                    Field<TextEdit>(form, "textEquipName").Text = "ТСРВ-024М №" + address;
+                    Field<TextEdit>(form, "textEquipId").Text = address.ToString();
+                    var spin = Field<SpinEdit>(form, "spinEquipBusAddress");
+                    Assert.True(spin.Visible);
+                    spin.Value = address;
+                    Field<SimpleButton>(form, "butOk").PerformClick();
+                    Application.DoEvents();
+                    Assert.Null(error);
+                }
+            }
+            finally
+            {
+                VspFormManager.CatchError -= handler;
+            }
+
+            using (var uow = VspClient.Default.CreateUnitOfWork(true))
+                Assert.Equal(new int?[] { 1, 2 }, uow.Query<DbEquip>().Where(e => e.GroupConnectionId.Id == group.Id).Select(e => e.BusAddress).ToArray().OrderBy(a => a));
+        }
+
         private static T Field<T>(object owner, string name) => (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
     }
 }

@@ -78,6 +78,45 @@ namespace ObvaTo.Forms.Tests
             }
         }
 
+        /// <summary>
+        /// The client's wizard of a new report form made for a device type goes through its steps to the fields of the
+        /// type's archives and ends with the report form's parameters.
+        /// </summary>
+        [Fact]
+        public void ReportWizardMakesADeviceReportForm()
+        {
+            Exception error = null;
+            VspFormErrorEventHandler handler = (s, e) => error = e.Error;
+            VspFormManager.CatchError += handler;
+            using var timer = new Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (var box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm" && f.Visible).ToArray())
+                    box.DialogResult = DialogResult.OK;
+            };
+            timer.Start();
+            try
+            {
+                VspFormManager.OpenForm<VspFormReportWizard>(null, VspFormShowTypeEnum.Alone, VspFormReasonTypeEnum.New, out CreateFormResult<VspFormReportWizard> result);
+                var form = result.Form;
+                Field<CheckEdit>(form, "checkEquip").Checked = true;
+                var wizard = Field<DevExpress.XtraWizard.WizardControl>(form, "wizard");
+                for (int i = 0; i < 3; i++)
+                {
+                    wizard.GoNext();
+                    Application.DoEvents();
+                    Assert.Null(error);
+                }
+                Assert.NotNull(Assert.IsType<ReportParameters>(form.Params.Result).ReportTableInfo);
+            }
+            finally
+            {
+                VspFormManager.CatchError -= handler;
+            }
+        }
+
+        private static T Field<T>(object owner, string name) => (T)owner.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(owner);
+
         private static Form Open<T>(Form main, params object[] args) where T : Form, new()
         {
             Exception error = null;
