@@ -61,9 +61,10 @@ public class VspServiceClientCallback : ObvaTo.Services.IVspService, IDisposable
     internal ObvaTo.Services.VspGrpcResponse Open(in Uri remoteAddress, in CancellationToken cancellationToken, in TimeSpan timeOut, in ObvaTo.Services.VspGrpcRequest initRequest)
     {
 #if NETFRAMEWORK
-        // net48 runs under Mono, whose HttpClient has no HTTP/2: the native Grpc.Core channel (h2c, no size limits).
+        // net48 runs under Mono, whose HttpClient has no HTTP/2: the native Grpc.Core channel (h2c, no size limits), with a
+        // connection of its own (as each channel has on net10.0): the service tells its clients apart by connection.
         var channel = new Channel(remoteAddress.Host, remoteAddress.Port, ChannelCredentials.Insecure,
-            new[] { new ChannelOption(ChannelOptions.MaxSendMessageLength, -1), new ChannelOption(ChannelOptions.MaxReceiveMessageLength, -1) });
+            new[] { new ChannelOption(ChannelOptions.MaxSendMessageLength, -1), new ChannelOption(ChannelOptions.MaxReceiveMessageLength, -1), new ChannelOption("grpc.use_local_subchannel_pool", 1) });
 #else
         var socketsHttpHandler = new SocketsHttpHandler
         {

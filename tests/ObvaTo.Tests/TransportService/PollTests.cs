@@ -126,6 +126,38 @@ namespace ObvaTo.Tests.TransportService
         }
 
         /// <summary>
+        /// A reading the desktop asks for as the symbol scheme viewer does (a TsHelper task through the application
+        /// service, the device's stored version present) is answered with the value the meter holds.
+        /// </summary>
+        [Fact]
+        public void ReadingAskedLikeTheViewerIsAnswered()
+        {
+            using var env = new ServiceTestEnvironment(licenceHolder: true);
+            using var meter = new ModbusMeter(Registers());
+            var equipId = CreateMeter(env, EquipTypeCodeEnum.Galleza_ASPD051A, meter.Port);
+            env.StartService("ObvaTo.Services.TransportService", env.TransportServicePort);
+            env.StartService("ObvaTo.Services.AppService", env.AppServicePort);
+            using var client = env.ConnectClient();
+            var task = new TsHelperTask { ParamEvents = ResponseEventTypeEnum.Response, SystemNodeId = env.SystemNodeId };
+            using (var uow = client.CreateUnitOfWork())
+            {
+                var dbEquip = uow.GetObjectByKey<DbEquip>(equipId);
+                EquipSettingsInfo.SaveEquipSettings(uow, equipId, EquipTypeHelper.FindEquipType(EquipTypeCodeEnum.Galleza_ASPD051A), new EquipSettingsInfo { Version = "97.01.00.00" });
+                uow.CommitChanges();
+                task.UpsertGroupConnection(dbEquip.GroupConnectionId);
+                task.UpsertEquip(EquipDef.FromDb(dbEquip));
+            }
+            task.Requests.Add(new RequestDef { EquipId = equipId, ParamId = 148607 });
+            var responses = new System.Collections.Concurrent.BlockingCollection<TsResponseContent>();
+            using var helper = new TsHelper { Client = client };
+            helper.Response += (s, e) => { if (e.ResponseContent is TsResponseContent r) responses.Add(r); };
+            helper.Start(task);
+
+            Assert.True(responses.TryTake(out var response, TimeSpan.FromSeconds(60)), env.Output("ObvaTo.Services.TransportService") + env.Output("ObvaTo.Services.AppService"));
+            Assert.Equal(1234.5, Parse(Assert.Single(response.Responses).Value.Split('\t')[1]), 1);
+        }
+
+        /// <summary>
         /// Without a licence (no dongle, no licence file) a type that is not free, TSRK, is refused: the
         /// transport service answers the data service's request with the licence error and never calls the meter.
         /// </summary>
