@@ -526,7 +526,7 @@ namespace ObvaTo.Data
         ViewerMain = 0xB0,
         VspDatabase = 0xB8,
         Workspace = 0xC0,
-        Xpo = 0xC8,
+        Xpo = Collections,
         XpoAppDataLayer = 0xD0,
     }
 

@@ -20,13 +20,14 @@ namespace ObvaTo.Services
         private static StatusInfo _default;
 
         /// <summary>
-        /// Status info of the default client (VspClient.Default).
+        /// Status info of the default client (VspClient.Default); made anew when that client has been recreated
+        /// (after a change of user).
         /// </summary>
         public static StatusInfo Default
         {
             get
             {
-                if (_default == null) _default = new StatusInfo(VspClient.Default, false);
+                if (_default == null || _default.MainClient != VspClient.Default) _default = new StatusInfo(VspClient.Default, false);
                 return _default;
             }
         }
