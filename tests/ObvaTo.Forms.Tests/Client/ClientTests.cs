@@ -175,6 +175,42 @@ namespace ObvaTo.Forms.Tests.Client
             }
         }
 
+        /// <summary>A node made in the client appears in the main window's measure-point tree when the service's data event reaches it.</summary>
+        [Fact]
+        public void NewNodeAppearsInTheMeasurePointTree()
+        {
+            var main = ShowMain();
+            try
+            {
+                var tree = FindControl<VspDataControlMeasureSchemes>(main);
+                int nodeId;
+                using (var uow = VspClient.Default.CreateUnitOfWork(false))
+                {
+                    var node = new DbNode(uow) { Name = "Узел " + Guid.NewGuid().ToString("N") };
+                    uow.CommitChanges();
+                    nodeId = node.Id;
+                }
+                Assert.NotNull(WaitForNode(tree.TreeListControl, () => tree.Session.GetObjectByKey<DbNode>(nodeId)));
+            }
+            finally
+            {
+                main.Close();
+                VspFormManager.MainForm = null;
+            }
+        }
+
+        /// <summary>The tree's node of the object, waited for up to 60 s (the tree adds it when the service's data event arrives).</summary>
+        private static DevExpress.XtraTreeList.Nodes.TreeListNode WaitForNode(VspTreeList treeList, Func<object> obj)
+        {
+            var node = treeList.ObjectNodes[obj()];
+            for (var until = DateTime.UtcNow.AddSeconds(60); node == null && DateTime.UtcNow < until; node = treeList.ObjectNodes[obj()])
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(200);
+            }
+            return node;
+        }
+
         /// <summary>Program.Main repeats the sign-in while the main window closes with NeedNewSystemEnter set.</summary>
         [Fact]
         public void MainWindowChangeOfUserLeadsBackToSignIn()
@@ -192,6 +228,39 @@ namespace ObvaTo.Forms.Tests.Client
             {
                 VspFormManager.NeedNewSystemEnter = false;
                 main.Dispose();
+                VspFormManager.MainForm = null;
+            }
+        }
+
+        /// <summary>After "Сменить пользователя" Program.Main disposes the status info and the client and signs in anew: the new main window loads its trees.</summary>
+        [Fact]
+        public void SignInAfterChangeOfUserOpensTheMainWindow()
+        {
+            var settings = VspClient.Default.ConnectionInfo;
+            var main = ShowMain();
+            RibbonButton(main, "Сменить пользователя").PerformClick();
+            Application.DoEvents();
+            main.Dispose();
+            VspFormManager.NeedNewSystemEnter = false;
+            ObvaTo.Services.StatusInfo.Default.Dispose();
+            VspClient.Default.Dispose();
+            Assert.Null(VspClient.Default.Connect(settings, System.Threading.CancellationToken.None, true).Error);
+
+            Exception error = null;
+            VspFormErrorEventHandler handler = (s, e) => error = e.Error;
+            VspFormManager.CatchError += handler;
+            main = ShowMain();
+            try
+            {
+                Assert.Null(error);
+                var tree = FindControl<VspTreeListControlEquips>(main);
+                Assert.True(tree.IsDataLoaded);
+                Assert.NotNull(tree.TreeListControl.ObjectNodes[tree.Session.Query<DbSystemNode>().Single()]);
+            }
+            finally
+            {
+                VspFormManager.CatchError -= handler;
+                main.Close();
                 VspFormManager.MainForm = null;
             }
         }

@@ -111,6 +111,34 @@ namespace ObvaTo.Forms.Tests.DataReader
             }
         }
 
+        /// <summary>After "Сменить пользователя" Program.Main disposes the status info and the client and signs in anew: the new main window loads.</summary>
+        [Fact]
+        public void SignInAfterChangeOfUserOpensTheMainWindow()
+        {
+            var settings = ObvaTo.Services.Clients.VspClient.Default.ConnectionInfo;
+            OpenMain().Dispose();
+            StatusInfo.Default.Dispose();
+            ObvaTo.Services.Clients.VspClient.Default.Dispose();
+            Assert.Null(ObvaTo.Services.Clients.VspClient.Default.Connect(settings, System.Threading.CancellationToken.None, true).Error);
+
+            Exception error = null;
+            VspFormErrorEventHandler handler = (s, e) => error = e.Error;
+            VspFormManager.CatchError += handler;
+            try
+            {
+                using (var main = OpenMain())
+                {
+                    Assert.Null(error);
+                    main.Close();
+                }
+            }
+            finally
+            {
+                VspFormManager.CatchError -= handler;
+                VspFormManager.MainForm = null;
+            }
+        }
+
         private static FormMain OpenMain()
         {
             var main = VspFormManager.CreateForm<FormMain>().Form;
