@@ -202,7 +202,7 @@ namespace DevExpress.XtraTreeList
 		public void MoveNode(TreeListNode sourceNode, TreeListNode destinationNode, bool modifySource)
 		{
 			if (sourceNode == null) return;
-			sourceNode.owner.RemoveNode(sourceNode, false);
+			sourceNode.owner.RemoveNode(sourceNode);
 			(destinationNode?.Nodes ?? Nodes).AddNode(sourceNode);
 		}
 

@@ -175,6 +175,48 @@ namespace ObvaTo.Forms.Tests.Client
             }
         }
 
+        /// <summary>A device alone on its connection is converted to a group from the object tree's menu: the group is stored and the success is shown.</summary>
+        [Fact]
+        public void ObjectTreeConvertsALoneDeviceToAGroup()
+        {
+            int equipId, groupId;
+            using (var uow = VspClient.Default.CreateUnitOfWork(false))
+            {
+                var group = new DbGroupConnection(uow) { Name = "Котельная", SystemNodeId = uow.Query<DbSystemNode>().First(), Type = (int)ConnectionTypeEnum.ComPort_RSEthernet, IsAlone = true };
+                var equip = new DbEquip(uow) { Name = "Одиночный", SerialNumber = Guid.NewGuid().ToString("N").Substring(0, 8), GroupConnectionId = group,
+                    EquipTypeId = uow.Query<DbEquipType>().ToArray().First(t => EquipTypeHelper.FindEquipType((EquipTypeCodeEnum)t.Code)?.GetConnectionTypeCase(ConnectionTypeEnum.ComPort_RSEthernet).HasFlag(ConnectionTypeCaseEnum.IsAlone) == true) };
+                uow.CommitChanges();
+                equipId = equip.Id;
+                groupId = group.Id;
+            }
+            var texts = new System.Collections.Generic.List<string>();
+            var main = ShowMain();
+            using (var timer = new Timer { Interval = 50 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    foreach (var box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm" && f.Visible).ToArray())
+                    {
+                        texts.Add((string)box.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(box));
+                        box.DialogResult = DialogResult.OK;
+                    }
+                };
+                timer.Start();
+                var tree = FindControl<VspTreeListControlEquips>(main);
+                var node = WaitForNode(tree.TreeListControl, () => tree.Session.GetObjectByKey<DbEquip>(equipId));
+                tree.TreeListControl.SelectNode(node);
+                for (int i = 0; i < 20; i++) Application.DoEvents();
+                var item = (DevExpress.XtraBars.BarItem)typeof(VspTreeListControlEquips).GetProperty("BarServiceMakeEquipGroup", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(tree);
+                item.PerformClick();
+                Application.DoEvents();
+                main.Close();
+                VspFormManager.MainForm = null;
+            }
+            Assert.Equal(new[] { "Вы действительно хотите выполнить преобразование?", "Операция выполнена успешно." }, texts);
+            using (var uow = VspClient.Default.CreateUnitOfWork(true))
+                Assert.False(uow.GetObjectByKey<DbGroupConnection>(groupId).IsAlone);
+        }
+
         /// <summary>A node made in the client appears in the main window's measure-point tree when the service's data event reaches it.</summary>
         [Fact]
         public void NewNodeAppearsInTheMeasurePointTree()
