@@ -805,9 +805,9 @@ namespace ObvaTo.Data
         Brarerel,
         Zip,
         // Members used by other parts (appended after the existing values; no existing value changed)
-        Excel = 23,
-        Excel2007,
-        Flex,
+        Excel = Xls,
+        Excel2007 = Xlsx,
+        Flex = 25,
         HTML,
         SignPdf,
         XlsBrarerel2017,

@@ -242,7 +242,8 @@ namespace DevExpress.XtraGrid.Views.Base
 		public string GetRowCellDisplayText(int rowHandle, GridColumn column) => GetDisplayText(column, GetRowCellValue(rowHandle, column), GetDataSourceRowIndex(rowHandle));
 		public string GetRowCellDisplayText(int rowHandle, string fieldName) => GetRowCellDisplayText(rowHandle, Columns.ColumnByFieldName(fieldName));
 
-		/// <summary>The value of a column in a data source row: a field of the row, or asked from CustomUnboundColumnData.</summary>
+		/// <summary>The value of a column in a data source row: a field of the row, or asked from CustomUnboundColumnData
+		/// (an unbound column named like a field of the row shows that field when no handler gives a value).</summary>
 		internal object GetListSourceValue(int listIndex, GridColumn column)
 		{
 			var list = DataSourceList;
@@ -252,7 +253,8 @@ namespace DevExpress.XtraGrid.Views.Base
 			{
 				var e = new CustomColumnDataEventArgs(column, listIndex, row, null, true);
 				OnCustomUnboundColumnData(e);
-				return e.Value;
+				if (e.Value != null || !HasField(column.FieldName))
+					return e.Value;
 			}
 			return GetListValue(row, column.FieldName);
 		}

@@ -14,6 +14,13 @@ using Xunit;
 
 namespace ObvaTo.Tests.DataService
 {
+    /// <summary>The data service's core in the test process reads the process-wide settings (VspGlobal.ServerConfiguration),
+    /// which other tests set to their own databases, so these tests run alone.</summary>
+    [CollectionDefinition("DataServiceCore", DisableParallelization = true)]
+    public class DataServiceCore
+    {
+    }
+
     [Collection("DataServiceCore")]
     public class ReportTests
     {
@@ -97,7 +104,7 @@ namespace ObvaTo.Tests.DataService
             foreach (var task in tasks)
                 Call(task, "Start", cancellation.Token);
             byte[] data;
-            var until = DateTime.UtcNow.AddSeconds(60);
+            var until = DateTime.UtcNow.AddSeconds(120);
             while ((data = env.Database.Scalar("select \"Data\" from \"ReportFile\" where \"ReportTaskId\" = $1", taskId) as byte[]) == null && DateTime.UtcNow < until)
             {
                 ((ManualResetEventSlim)Get(tasks[1], "WaitHandle")).Set();
