@@ -303,7 +303,7 @@ namespace DevExpress.XtraBars.Ribbon
 	{
 		readonly BarManager manager = new BarManager();
 		readonly ToolStrip pageStrip = new ToolStrip { GripStyle = ToolStripGripStyle.Hidden, Dock = DockStyle.Top };
-		readonly ToolStrip groupStrip = new ToolStrip { GripStyle = ToolStripGripStyle.Hidden, Dock = DockStyle.Top, LayoutStyle = ToolStripLayoutStyle.Flow };
+		readonly ToolStrip groupStrip = new ToolStrip { GripStyle = ToolStripGripStyle.Hidden, Dock = DockStyle.Top, LayoutStyle = ToolStripLayoutStyle.Flow, AutoSize = false };
 		RibbonPage selectedPage;
 		int initCount;
 
@@ -348,8 +348,13 @@ namespace DevExpress.XtraBars.Ribbon
 		public void EndInit() { if (--initCount <= 0) { initCount = 0; Rebuild(); } }
 		public void ForceInitialize() => Rebuild();
 
-		/// <summary>The ribbon is as high as its two strips.</summary>
-		void FitHeight() => Height = pageStrip.Height + groupStrip.Height;
+		/// <summary>The ribbon is as high as its two strips; the group strip as high as its buttons take at the ribbon's width.</summary>
+		void FitHeight()
+		{
+			if (Width > 0) groupStrip.Height = groupStrip.GetPreferredSize(new Size(Width, 0)).Height;
+			Height = pageStrip.Height + groupStrip.Height;
+		}
+		protected override void OnSizeChanged(EventArgs e) { base.OnSizeChanged(e); FitHeight(); }
 		protected override void SetBoundsCore(int x, int y, int width, int height, BoundsSpecified specified) => base.SetBoundsCore(x, y, width, pageStrip.Height + groupStrip.Height, specified);
 
 		/// <summary>Shows the visible pages as tabs and the selected page's visible groups, separated, as buttons.</summary>
