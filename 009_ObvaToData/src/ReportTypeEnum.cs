@@ -51,17 +51,17 @@ namespace ObvaTo.Data
     APR_Commerz_GovToP = 11,
     APR_Commerz_GovToP_Enegro = 12,
     // Members used by other parts
-    Base = 13, Brarerel2019, ChannelArchive, ChannelArchiveBrarerel, Common,
-    Current, Daily, DailyReport, DefaultReport, EndOfMonth, Equipment, Express, Groups,
+    Base = 13, Brarerel2019, ChannelArchive, ChannelArchiveBrarerel,
+    Current = ChannelArchiveBrarerel + 2, Daily, DailyReport, DefaultReport, EndOfMonth, Equipment, Express, Groups,
     HourReport, ListMeasureScheme, LivingRepProtocol, Mailing, MeasureParSheet, MeasureScheme,
     Monitoring, Month, Monthly, MoscowReport, Operative, PassportMeasureScheme, PresentData, ProtocolOther,
     ProtocolTest, RegimeExploitationSummary, RegimeExploitationSummaryDaysH,
     RegimeExploitationSummaryDaysW, ReportOfConsolidated, ReportOfMonitoringEnergyConsumption, Schematic,
     SummarySheet, ThreeBlock, Trend, View, Yearly,
     // Other names of the catalogue's report kinds (ReportHelper.AllReportTypeInfos), as the services library's
-    // selection (VspSelectedData), the web service and the device list use them
+    // selection (VspSelectedData), the web service, the device list and the report wizard use them
     ConsistencyData = ParametersSheet, Equip = ParametersSheet, EquipReport = ParametersSheet, Archive = ParametersSheet,
     Form = ParametersSheet, MeasureSchemeGroup = ParametersSheetGroup, BalanceScheme = Balance, SummaryNode = Summary,
-    RegimeConsumption = Passport,
+    RegimeConsumption = Passport, Common = ParametersSheet,
   }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Windows.Forms;
 using DevExpress.XtraEditors;
+using DevExpress.XtraReports.UI;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
 using ObvaTo.Services.Clients;
@@ -87,39 +88,48 @@ namespace ObvaTo.Forms.Tests
         }
 
         /// <summary>
-        /// The client's wizard of a new report form made for a device type goes through its steps to the fields of the
-        /// type's archives and ends with the report form's parameters.
+        /// A new report form of the client's reports list ("Добавить"), made by the wizard for a device type with all
+        /// fields chosen and saved from the designer, holds the data table of the chosen fields.
         /// </summary>
         [Fact]
         public void ReportWizardMakesADeviceReportForm()
         {
-            Exception error = null;
-            VspFormErrorEventHandler handler = (s, e) => error = e.Error;
-            VspFormManager.CatchError += handler;
+            using (var uow = VspClient.Default.CreateUnitOfWork(true))
+                if (ReportHelper.FindReportBase(uow) == null)
+                {
+                    ReportInfo.Load(FileStore.FromFile(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "install", "Reports", "Base.vspr"))).Save(FileStore.FromDatabase(new DbReport(uow)));
+                    uow.CommitChanges();
+                }
+            ReportTableInfo chosen = null;
             using var timer = new Timer { Interval = 50 };
             timer.Tick += (s, e) =>
             {
                 foreach (var box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm" && f.Visible).ToArray())
                     box.DialogResult = DialogResult.OK;
-            };
-            timer.Start();
-            try
-            {
-                VspFormManager.OpenForm<VspFormReportWizard>(null, VspFormShowTypeEnum.Alone, VspFormReasonTypeEnum.New, out CreateFormResult<VspFormReportWizard> result);
-                var form = result.Form;
-                Field<CheckEdit>(form, "checkEquip").Checked = true;
-                var wizard = Field<DevExpress.XtraWizard.WizardControl>(form, "wizard");
-                for (int i = 0; i < 3; i++)
+                if (chosen == null && Application.OpenForms.OfType<VspFormReportWizard>().FirstOrDefault(f => f.Visible) is VspFormReportWizard form)
                 {
-                    wizard.GoNext();
-                    Application.DoEvents();
-                    Assert.Null(error);
+                    Field<CheckEdit>(form, "checkEquip").Checked = true;
+                    for (int i = 0; i < 3; i++)
+                        Field<DevExpress.XtraWizard.WizardControl>(form, "wizard").GoNext();
+                    chosen = ((ReportParameters)form.Params.Result).ReportTableInfo;
                 }
-                Assert.NotNull(Assert.IsType<ReportParameters>(form.Params.Result).ReportTableInfo);
-            }
-            finally
+            };
+            using (var main = new XtraForm { IsMdiContainer = true })
+            using (var grid = new VspDataControlReportsGrid())
             {
-                VspFormManager.CatchError -= handler;
+                main.Show();
+                VspFormManager.MainForm = main;
+                timer.Start();
+                typeof(VspDataControlReportsGrid).GetMethod("ReportAdd", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(grid, new object[] { FileStoreTypeEnum.Database });
+                Application.DoEvents();
+                var designer = main.MdiChildren.OfType<VspFormReportDesigner>().Single();
+                ((SimpleButton)typeof(VspFormDialog).GetProperty("ButOk", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(designer)).PerformClick();
+                VspFormManager.MainForm = null;
+                var report = new XtraReport();
+                using (var uow = VspClient.Default.CreateUnitOfWork(true))
+                    report.LoadLayoutFromXml(ReportInfo.Load(FileStore.FromDatabase(uow.GetObjectByKey<DbReport>(designer.Params.Result))).Template, false);
+                var header = report.Bands.OfType<DetailReportBand>().First().Bands[BandKind.GroupHeader];
+                Assert.Equal(chosen.Fields.Where(f => f.DeltaField != null).Select(f => f.DeltaField.Caption), header.AllControls<XRTableCell>().Skip(1).Select(c => c.Text));
             }
         }
 
