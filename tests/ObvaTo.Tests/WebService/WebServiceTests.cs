@@ -370,15 +370,17 @@ namespace ObvaTo.Tests.WebService
 
         /// <summary>
         /// The map lists the node and the point that have coordinates (not the node without), and answers a
-        /// node's and a point's popup with their names, the node's points and the point's parameters.
+        /// node's and a point's popup with their names, the node's points and the last polled value of each
+        /// parameter of the point's device.
         /// </summary>
         [Fact]
         public async Task MapListsPlacedObjectsAndAnswersTheirPopups()
         {
-            var (nodeId, _, schemeId) = SeedNodeWithDevice();
+            var (nodeId, equipId, schemeId) = SeedNodeWithDevice();
             int pointId = 0;
             Seed(uow =>
             {
+                new DbEquipTypeParam(uow) { Id = 900001, EquipTypeId = uow.GetObjectByKey<DbEquip>(equipId).EquipTypeId, Name = "t1" };
                 var node = uow.GetObjectByKey<DbNode>(nodeId);
                 node.Latitude = 55.7558267;
                 node.Longitude = 37.6173;
@@ -386,6 +388,18 @@ namespace ObvaTo.Tests.WebService
                 var point = new DbMeasureScheme(uow) { Name = "Ввод 1", NodeId = node, NodeEquipId = node.NodeEquips.Single(), SchemeId = uow.GetObjectByKey<DbScheme>(schemeId), Latitude = 55.75, Longitude = 37.61 };
                 uow.CommitChanges();
                 pointId = point.Id;
+            });
+            SeedData((db, session) =>
+            {
+                var classInfo = session.Dictionary.CreateSpDataCurrentClass();
+                db.CreateArchiveTableIfNotExists("{VSpDb:spbase}", classInfo, SystemMessageObjectTypeEnum.Equip, PollDataTypeEnum.SetParams);
+                foreach (var (minute, value) in new[] { (0, "61.5"), (5, "62.25") })
+                {
+                    var row = (DbTable_CurVal_ParamsBase)classInfo.CreateNewObject(session);
+                    (row.Key.EquipId, row.Key.EquipTypeParamId, row.Key.ChannelNumber, row.Key.PollTimeUtc) = (equipId, 900001, -1, new DateTime(2026, 12, 1, 10, minute, 0));
+                    row.TimeUtc = row.Key.PollTimeUtc;
+                    (row.Value, row.MeasureUnit, row.PollDataType) = (value, (int)MeasureUnitTypeEnum.Celsius, (int)PollDataTypeEnum.SetParams);
+                }
             });
             env.StartService("ObvaTo.Services.AppService", env.AppServicePort);
             StartWebService();
@@ -399,7 +413,7 @@ namespace ObvaTo.Tests.WebService
             Assert.Equal(pointId, (int)node["points"].Single()["id"]);
             var point = JObject.Parse(await http.GetStringAsync($"Map/Point?id={pointId}"));
             Assert.Equal("Котельная", (string)point["node"]);
-            Assert.IsType<JArray>(point["paramData"]);
+            Assert.Equal("[{\"text\":\"t1, °C\",\"value\":62.25}]", point["paramData"].ToString(Newtonsoft.Json.Formatting.None));
         }
 
         /// <summary>
@@ -511,20 +525,19 @@ namespace ObvaTo.Tests.WebService
                 uow.CommitChanges();
                 equipId = equip.Id;
             });
-            using (var db = new VspDatabase((IVspProvider)VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(env.Database.DataSource), AutoCreateOption.SchemaAlreadyExists, true), DataLayerTypeEnum.Simple))
-            using (var bag = db.CreateSessionBag<UnitOfWork, UnitOfWork>())
+            SeedData((db, session) =>
             {
-                var classInfo = bag.SessionSpData.Dictionary.CreateSpDataTableInfoClass(tableInfo, ArchiveTableTypeEnum.Present);
+                var classInfo = session.Dictionary.CreateSpDataTableInfoClass(tableInfo, ArchiveTableTypeEnum.Present);
                 db.CreateArchiveTableIfNotExists("{VSpDb:spbase}", classInfo, SystemMessageObjectTypeEnum.Equip, PollDataTypeEnum.ArchiveHour);
                 for (var time = new DateTime(2026, 12, 1, 0, 0, 0); time <= new DateTime(2026, 12, 1, 4, 0, 0); time = time.AddHours(1))
                 {
-                    var row = (DbBaseArchive)classInfo.CreateNewObject(bag.SessionSpData);
+                    var row = (DbBaseArchive)classInfo.CreateNewObject(session);
                     row.Key.EquipId = equipId;
                     row.Key.TimeStamp = new ArchiveTimeStamp(tableInfo.Span, time).ToInt();
                     row.SetMemberValue(DbBaseArchive.StoreFields.Time, time);
+                    row.SetMemberValue("mt1", 60.5 + time.Hour);
                 }
-                bag.SessionSpData.CommitChanges();
-            }
+            });
             env.StartService("ObvaTo.Services.AppService", env.AppServicePort);
             StartWebService();
             await using var hub = await SignInAsync("admin", ServiceTestEnvironment.AdminPassword);
@@ -536,8 +549,13 @@ namespace ObvaTo.Tests.WebService
 
             var page = await PostAsync("Archive/Archive", Archive("2026-12-01T00:00:00", "2026-12-01T03:00:00"));
             Assert.True(page.StatusCode == HttpStatusCode.OK, await page.Content.ReadAsStringAsync());
-            Assert.NotEmpty(JObject.Parse(await page.Content.ReadAsStringAsync())["data"]["values"]);
-            Assert.Equal(HttpStatusCode.OK, (await PostAsync("Archive/Export", Archive("2026-12-01T00:00:00", "2026-12-01T03:00:00"))).StatusCode);
+            var data = JObject.Parse(await page.Content.ReadAsStringAsync())["data"];
+            var column = data["columns"].ToList().FindIndex(c => (string)c["name"] == "mt1");
+            Assert.Equal("mt1, °C", (string)data["columns"][column]["text"]);
+            Assert.Equal(new[] { "60.5", "61.5", "62.5" }, data["values"].Select(r => (string)r[column]));
+            var export = await (await PostAsync("Archive/Export", Archive("2026-12-01T00:00:00", "2026-12-01T03:00:00"))).Content.ReadAsByteArrayAsync();
+            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+            Assert.Equal(new[] { "mt1, °C", "60.5", "61.5", "62.5" }, Encoding.GetEncoding(1251).GetString(export).Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries).Select(l => l.Split(';')[column]));
             var empty = await PostAsync("Archive/Archive", Archive("2026-11-01T00:00:00", "2026-11-01T03:00:00"));
             Assert.Contains("Нет данных за указанный период.", await empty.Content.ReadAsStringAsync());
         }
@@ -604,6 +622,15 @@ namespace ObvaTo.Tests.WebService
                 ids = (node.Id, equip.Id, scheme.Id);
             });
             return ids;
+        }
+
+        /// <summary>Rows of the data tables (archives, current values) written through the product's database object.</summary>
+        private void SeedData(Action<VspDatabase, Session> fill)
+        {
+            using var db = new VspDatabase((IVspProvider)VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(env.Database.DataSource), AutoCreateOption.SchemaAlreadyExists, true), DataLayerTypeEnum.Simple);
+            using var bag = db.CreateSessionBag<UnitOfWork, UnitOfWork>();
+            fill(db, bag.SessionSpData);
+            bag.SessionSpData.CommitChanges();
         }
 
         private void Seed(Action<UnitOfWork> fill)
