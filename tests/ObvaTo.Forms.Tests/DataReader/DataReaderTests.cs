@@ -113,7 +113,11 @@ namespace ObvaTo.Forms.Tests.DataReader
             }
         }
 
-        /// <summary>The start screen of "find a device" (as the reader's find command opens it for a new search) opens with a search group.</summary>
+        /// <summary>
+        /// The start screen of "find a device", as the reader's find command opens it for a new search, opens with the
+        /// search group the code sets for it (Взлет (Bitbus)) and its default type's bus address; "Выполнить" hands back
+        /// the search as entered: that group, the bus address typed and the connection on this server's node.
+        /// </summary>
         [Fact]
         public void FindDeviceScreenOpensWithASearchGroup()
         {
@@ -134,8 +138,14 @@ namespace ObvaTo.Forms.Tests.DataReader
                 Assert.Null(error);
                 using (var form = result.Form)
                 {
-                    var groups = (VspPopupContainerEdit)typeof(VspFormStartFindEquip).GetField("comboEquipSearchGroups", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
-                    Assert.IsType<EquipSearchGroupInfo>(groups.EditValue);
+                    T Control<T>(string name) => (T)typeof(VspFormStartFindEquip).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+                    Assert.Equal("Взлет (Bitbus)", Control<VspPopupContainerEdit>("comboEquipSearchGroups").Text);
+                    Assert.Equal(1, Control<DevExpress.XtraEditors.SpinEdit>("spinEquipBusAddress").Value);
+                    Control<DevExpress.XtraEditors.SpinEdit>("spinEquipBusAddress").Value = 7;
+                    Control<DevExpress.XtraEditors.SimpleButton>("butOk").PerformClick();
+                    var task = Assert.IsType<FindEquipTask>(form.Params.Result);
+                    Assert.Equal((EquipSearchGroupEnum.GallezaBitbus, 7), (task.EquipSearchGroup.Type, task.EquipBusAddress));
+                    Assert.Equal(ObvaTo.Services.Clients.VspClient.Default.SystemNodeId, task.GroupConnection.SystemNodeId);
                 }
             }
             finally
