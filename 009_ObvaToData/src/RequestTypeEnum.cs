@@ -90,7 +90,7 @@ namespace ObvaTo.Data
     KeyReceiveSynchro, KeyTransmitMem, MegafonTransgranDirectInit, ModemControlPowerOff, ModemControlReceiveSms,
     ModemControlRequestBalance, ModemControlRequestLocateMap, ModemControlRequestLocateReq, ModemControlReset,
     ModemControlTransferInBackup, PollData, PowerON, RT_WRITE, Read, ReadArchive, ReadArchiveDay, ReadArchiveHour,
-    ReadCurrent, ReadEventSystem, ReadKeepAlive, ReadPack, ReadParam, ReadSeparetedEnergo, ReadSystemInfo2, ReadTime,
+    ReadCurrent, ReadEventSystem, ReadPack, ReadParam, ReadSeparetedEnergo, ReadTime,
     ReadTimeBeginOrEnd, ReadTotalEnergo, ReadTuning, ReadValue, ReadVoltage, ReqBDI, ReqDAT, ReqWC, ReqWF, ReqWI, ReqWR,
     ReqWRInt64, ResetGallezaProtectingCommandChannel, ResetValue, SMS_READ, SMS_SEND, SS_WRITE, SendMessageSms,
     SendSmsBreak, SendSmsFinish, SendSmsGetRemainCount, SendSmsInit, SendSmsWrite, SetCurrentDateTime, SetServerTcp,
@@ -100,5 +100,7 @@ namespace ObvaTo.Data
     // Device commands and package reads that run without a catalogue parameter (023 tests the range Device_Command..AssvJournalEventsPackageRead)
     Device_Command, Device_ApplyCommandPackage, Device_ReadBuffer, Device_ReadTablePackage, Device_ReadTablePackageOne,
     AssvMainTablePackage, AssvJournalEventsPackageRead,
+    // Another generation's names of the connect and keep-alive requests (the archive poll's stages)
+    ReadSystemInfo2 = Connect, ReadKeepAlive = KeepAlive,
   }
 }
