@@ -13,8 +13,9 @@ namespace ObvaTo.Data.Transport
         Closing,
         Closed,
         Faulted,
-        // Members used by other parts
-        Broken = 6, CommunicationChannel_IsOpenFaulted, Disabled, Disconnected, ERROR, IDLE, Inactive, Ok, Reboot,
-        Session, Timer,
+        // Members used by other parts; names of other generations stand for the states above (the transport's
+        // sessions set Inactive, Disconnected, Session and Broken)
+        Inactive = Created, IDLE = Created, Session = Opened, Disconnected = Closed, Broken = Faulted, ERROR = Faulted,
+        CommunicationChannel_IsOpenFaulted = 6, Disabled, Ok, Reboot, Timer,
     }
 }

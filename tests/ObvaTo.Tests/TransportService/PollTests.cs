@@ -153,26 +153,31 @@ namespace ObvaTo.Tests.TransportService
 
         /// <summary>
         /// The poll sessions screen's request (TsHelper's AnalysisTransportSessions task for the node) is answered by
-        /// the transport service with its sessions: the session of the polled meter's group is listed.
+        /// the transport service with its sessions: the session of the polled meter's group is listed while it reads
+        /// the meter (which answers slowly), with the meter and the action.
         /// </summary>
         [Fact]
         public void PollSessionsAreListedForTheNode()
         {
             using var env = new ServiceTestEnvironment(licenceHolder: true);
-            using var meter = new ModbusMeter(Registers());
+            using var meter = new ModbusMeter(Registers(), replyDelay: 1500);
             var equipId = CreateMeter(env, EquipTypeCodeEnum.Galleza_ASPD051A, meter.Port);
             env.StartService("ObvaTo.Services.AppService", env.AppServicePort);
+            using var client = env.ConnectClient();
             StartServices(env);
-            WaitForRows(env, equipId, 2);
 
             var sessions = new System.Collections.Concurrent.BlockingCollection<SessionDef>();
-            using var client = env.ConnectClient();
             using var tsHelper = new TsHelper { Client = client };
             tsHelper.Response += (s, e) => { if (e.ResponseContent is TsResponseContent r && r.CommandType == TransportServiceCommandEnum.AnalysisTransportSessions) foreach (var c in r.Sessions) sessions.Add(c); };
             tsHelper.Start(new TsHelperTask { SystemNodeId = env.SystemNodeId, Type = TsHelperTaskTypeEnum.AnalysisTransportSessions, ParamEvents = ResponseEventTypeEnum.Error });
 
-            Assert.True(sessions.TryTake(out var session, TimeSpan.FromSeconds(60)), env.Output("ObvaTo.Services.TransportService"));
+            var until = DateTime.UtcNow.AddSeconds(60);
+            SessionDef session;
+            do Assert.True(sessions.TryTake(out session, TimeSpan.FromSeconds(60)), env.Output("ObvaTo.Services.TransportService"));
+            while (session.EquipId != equipId && DateTime.UtcNow < until);
+            Assert.Equal(equipId, session.EquipId);
             Assert.Equal(SessionType.Transport, session.SessionType);
+            Assert.Equal("Чтение данных", session.SessionState);
             Assert.Contains($"порт:{meter.Port}", session.ConnectionPort);
         }
 
@@ -314,16 +319,18 @@ namespace ObvaTo.Tests.TransportService
             readonly TcpListener listener;
             readonly Dictionary<int, byte[]> registers;
             readonly int? badChecksumRegister;
+            readonly int replyDelay;
 
             public int Port => ((IPEndPoint)listener.LocalEndpoint).Port;
 
             public int Requests;
 
-            public ModbusMeter(Dictionary<int, byte[]> registers, int? badChecksumRegister = null, int port = 0)
+            public ModbusMeter(Dictionary<int, byte[]> registers, int? badChecksumRegister = null, int port = 0, int replyDelay = 0)
             {
                 listener = new TcpListener(IPAddress.Loopback, port);
                 this.registers = registers;
                 this.badChecksumRegister = badChecksumRegister;
+                this.replyDelay = replyDelay;
                 listener.Start();
                 new Thread(Accept) { IsBackground = true }.Start();
             }
@@ -362,6 +369,7 @@ namespace ObvaTo.Tests.TransportService
                                 crc ^= 0xFFFF;
                             reply.Add((byte)crc);
                             reply.Add((byte)(crc >> 8));
+                            Thread.Sleep(replyDelay);
                             stream.Write(reply.ToArray(), 0, reply.Count);
                         }
                     }
