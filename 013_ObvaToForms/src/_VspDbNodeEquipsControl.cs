@@ -120,7 +120,7 @@ namespace ObvaTo.Forms
             if (Session == null)
             {
                 Session = VspClient.Default.CreateUnitOfWork(true);
-                VspClient.Default.SubscribeToDataEvents(Session, this, SubscriberTarget.Object);
+                VspClient.Default.SubscribeToDataEvents(Session, this, SubscriberTarget.Collections);
                 // Data events for equipment and equipment types are subscribed to as well as
                 // links, because the grid shows their name, model and serial number and must
                 // refresh when those change.

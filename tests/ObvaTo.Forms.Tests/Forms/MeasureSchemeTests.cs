@@ -1,0 +1,69 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using DevExpress.XtraEditors;
+using ObvaTo.Data;
+using ObvaTo.Data.SpDef;
+using ObvaTo.Services.Clients;
+using Xunit;
+
+namespace ObvaTo.Forms.Tests
+{
+    /// <summary>The measure point dialog (VspFormMeasureScheme) as the object tree opens it to add a point to an object.</summary>
+    [Collection("Client")]
+    public class MeasureSchemeTests : IClassFixture<ClientEnvironment>
+    {
+        /// <summary>
+        /// A new point of an object on the shipped connection scheme, with the device of the object chosen: the
+        /// parameters page takes the device's parameters for the scheme's, and the saved point holds the device and
+        /// its archive parameter of the consumed heat.
+        /// </summary>
+        [Fact]
+        public void NewMeasurePointIsBoundToTheDeviceOfItsObject()
+        {
+            DbNode node;
+            int nodeEquipId;
+            using (var uow = VspClient.Default.CreateUnitOfWork(true))
+            {
+                SchemeInfo.Load(FileStore.FromFile(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "install", "Schemes", "SO.sch"))).Save(FileStore.FromDatabase(new DbScheme(uow)));
+                var group = new DbGroupConnection(uow) { Name = "ТСРВ-024М", SystemNodeId = uow.Query<DbSystemNode>().First(), IsAlone = true, Type = (int)ConnectionTypeEnum.ComPort_RS232 };
+                var equip = new DbEquip(uow) { Name = "ТСРВ-024М", SerialNumber = "1", EquipTypeId = uow.Query<DbEquipType>().Single(t => t.Code == (int)EquipTypeCodeEnum.TSRV_024M), GroupConnectionId = group };
+                node = new DbNode(uow) { Name = "Объект", Type = (int)NodeTypeEnum.Ordinary };
+                var nodeEquip = new DbNodeEquip(uow) { NodeId = node, EquipId = equip };
+                uow.CommitChanges();
+                nodeEquipId = nodeEquip.Id;
+            }
+
+            Exception error = null;
+            VspFormErrorEventHandler handler = (s, e) => error = e.Error;
+            VspFormManager.CatchError += handler;
+            try
+            {
+                VspFormManager.OpenForm<VspFormMeasureScheme>(null, VspFormShowTypeEnum.Alone, VspFormReasonTypeEnum.New, out CreateFormResult<VspFormMeasureScheme> dialog, node);
+                Application.DoEvents();
+                var form = dialog.Form;
+                Field<TextEdit>(form, "textName").Text = "Точка";
+                foreach (var combo in new[] { Field<ImageComboBoxEdit>(form, "comboScheme"), Field<ImageComboBoxEdit>(form, "comboNodeEquip") })
+                    combo.EditValue = combo.Properties.Items.Cast<DevExpress.XtraEditors.Controls.ImageComboBoxItem>().Last().Value;
+                ((SimpleButton)typeof(VspFormDialog).GetProperty("ButOk", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form)).PerformClick();
+                Application.DoEvents();
+                Assert.Null(error);
+            }
+            finally
+            {
+                VspFormManager.CatchError -= handler;
+            }
+
+            using (var uow = VspClient.Default.CreateUnitOfWork(true))
+            {
+                var point = uow.Query<DbMeasureScheme>().Single(it => it.NodeId.Id == node.Id);
+                var heat = uow.Query<DbMeasureSchemeParam>().Single(p => p.MeasureSchemeId.Id == point.Id && p.SchemeChannelId == null && p.CommonParam == (int)CommonParamEnum.ThermalEnergyConsumedSO);
+                Assert.Equal((nodeEquipId, "Wтс1"), (point.NodeEquipId?.Id ?? 0, heat.ArchiveMeasureParam));
+            }
+        }
+
+        private static T Field<T>(object owner, string name) => (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+    }
+}
