@@ -234,10 +234,9 @@ namespace ObvaTo.Update.Setup
                         }
                         catch { }
 
-                        // A fixed list of obsolete files and folders, queued on every run.
-                        // Deletion runs after copying, so a name listed here is gone at the end
-                        // even if the package also ships it. Missing entries are skipped silently
-                        // by the removal loop.
+                        // A fixed list of obsolete files and folders of older versions, queued on
+                        // every run; a name the package ships is taken off the queue below.
+                        // Missing entries are skipped silently by the removal loop.
                         removeFiles.Add(new SetupFileInfo(item.Value, "Bin/Adapter/Dsetup.exe", PathSetup: item.Key));
                         removeFiles.Add(new SetupFileInfo(item.Value, "Bin/Adapter/ns.txt", PathSetup: item.Key));
                         removeFiles.Add(new SetupFileInfo(item.Value, "Bin/Adapter/MS_equip.txt", PathSetup: item.Key));
@@ -408,6 +407,7 @@ namespace ObvaTo.Update.Setup
                         removeFiles.Add(new SetupFileInfo(item.Value, "Web/Fonts/web-service.sfd", PathSetup: item.Key));
                     }
                 }
+                removeFiles.RemoveAll(c => updateFiles.Any(it => it.DestFileName == c.DestFileName));
 
                 // Service handles are captured before processes stop. The executable is looked up
                 // in the update list first and then in the removal list. A null entry means
@@ -1536,12 +1536,14 @@ namespace ObvaTo.Update.Setup
                 {
                     // Off Windows the settings file beside the program stands for the registry: the install folder, version,
                     // instance and components are recorded there (as in the uninstall key above), so the later steps read the
-                    // folder just installed and the next start of the wizard finds the installation (Work.GetSpSetupInfo).
+                    // folder just installed and the next start of the wizard finds the installation (Work.GetSpSetupInfo); the
+                    // installed programs read their copy beside themselves, in the install's Bin.
                     VspGlobal.RegistrySettings.InstallPath = pathStores[VspPathStoreEnum.PathSetup].Path;
                     VspGlobal.RegistrySettings.ProductVersion = Program.VersionNewProduct;
                     VspGlobal.RegistrySettings.InstanceId = SetupInfo.InstanceId;
                     VspGlobal.RegistrySettings.InstallComponents = SetupInfo.Components;
                     VspGlobal.RegistrySettings.Save();
+                    File.Copy(VspUtils.CombinePath(VspGlobal.GetPath(VspPathEnum.Bin, VspPathStoreEnum.RegistrySettings), "RegistrySettings.cfg"), VspUtils.CombinePath(VspGlobal.GetPath(VspPathEnum.Bin, pathStores[VspPathStoreEnum.PathSetup].Path), "RegistrySettings.cfg"), true);
                 }
 
                 if (SetupInfo.WorkType != SetupWorkType.Uninstall && SetupInfo.Components.HasAnyService() && SetupInfo.SqlConnected)

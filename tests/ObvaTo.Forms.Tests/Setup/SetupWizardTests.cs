@@ -30,11 +30,14 @@ namespace ObvaTo.Forms.Tests.Setup
             // the server's programs) and the data the install ships (Data, Schemes, Reports); the wizard runs from Program Files/Bin.
             var root = Path.Combine(dir, "Program Files");
             foreach (var file in new[] { "Bin/ObvaTo.Update.Setup.exe", "Bin/ObvaTo.dll", "Bin/appsettings.json", "Bin/x86/native.dll", "Bin/x64/native.dll",
-                         "Bin/ObvaTo.Services.Console.exe", "Bin/ObvaTo.Services.AppService.exe", "Bin/ObvaTo.Services.DataService.exe", "Bin/ObvaTo.Services.TransportService.exe" })
+                         "Bin/ObvaTo.Services.AppService.exe", "Bin/ObvaTo.Services.DataService.exe", "Bin/ObvaTo.Services.TransportService.exe" })
             {
                 Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(root, file)));
                 File.WriteAllText(Path.Combine(root, file), file);
             }
+            // The services console as the build makes it, with the libraries beside it that it references.
+            foreach (var file in ConsoleProgram.GetReferencedAssemblies().Select(c => c.Name + ".dll").Append("ObvaTo.Services.Console.exe").Where(c => File.Exists(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, c))))
+                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, file), Path.Combine(root, "Bin", file), true);
             var install = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "install");
             foreach (var file in Directory.GetFiles(install, "*", SearchOption.AllDirectories))
             {
@@ -98,6 +101,8 @@ namespace ObvaTo.Forms.Tests.Setup
             }
             Directory.Delete(dir, true);
         }
+
+        private static readonly Assembly ConsoleProgram = typeof(ObvaTo.Services.Console.FormMain).Assembly;
 
         private T Get<T>(string name) => (T)typeof(MainForm).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
 
@@ -205,6 +210,8 @@ namespace ObvaTo.Forms.Tests.Setup
                 }
             }
             Assert.True(File.Exists(Path.Combine(SetupInfo.InstallPath, "Bin", "ObvaTo.Services.AppService.exe")));
+            // The installed programs read the installation from the settings file beside them.
+            Assert.Contains($"<InstallPath>{SetupInfo.InstallPath}</InstallPath>", File.ReadAllText(Path.Combine(SetupInfo.InstallPath, "Bin", "RegistrySettings.cfg")));
 
             // The wizard run again on the database it made finds it current.
             Assert.True(Work.TryDbConnected(SetupInfo, out var errorText), errorText);
@@ -232,6 +239,9 @@ namespace ObvaTo.Forms.Tests.Setup
             Assert.True(Work.TryDbConnected(SetupInfo, out errorText), errorText);
             Install();
             Assert.True(File.Exists(Path.Combine(installPath, "Bin", "ObvaTo.Services.AppService.exe")));
+            // The updated console finds beside it every library of the distribution that it references.
+            Assert.All(ConsoleProgram.GetReferencedAssemblies().Select(c => c.Name + ".dll").Where(c => File.Exists(Path.Combine(dir, "Program Files", "Bin", c))),
+                c => Assert.True(File.Exists(Path.Combine(SetupInfo.InstallPath, "Bin", c)), c));
             using (var provider = (IVspProvider)VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(dataSource), AutoCreateOption.SchemaAlreadyExists, true))
             using (var dataLayer = VspSimpleDataLayer.Create(VspDataHelper.XpoDictionary, provider))
             using (var uow = new DevExpress.Xpo.UnitOfWork(dataLayer))
