@@ -1,8 +1,9 @@
 #!/usr/bin/env bash
 # Makes the distribution folder the setup wizard runs from, out of Release builds of this checkout:
 #   <dist>/Program Files/Bin          shared libraries of the wizard, the services console, the service programs
-#                                     under the names of the wizard's file table (SetupPathHelper) and the adapter
-#                                     setup programs (a server install always takes the adapters component)
+#                                     under the names of the wizard's file table (SetupPathHelper), the client, the
+#                                     data reader, the report viewer and the adapter setup programs (a server install
+#                                     always takes the adapters component)
 #   <dist>/Program Files/Bin/x64, x86 the wizard itself (it climbs one folder to Program Files; AssemblyResolver
 #                                     loads the shared libraries from Bin)
 #   <dist>/Program Files/Data         table rows SyncBase loads (024_ObvaToUpdate/install/Data)
@@ -18,6 +19,9 @@ dotnet build 025_ObvaToUpdateSetup/ObvaTo.Update.Setup.csproj -c Release -m:2 -n
 dotnet build 019_ObvaToServicesConsole/ObvaTo.Services.Console.csproj -c Release -m:2 -nr:false
 dotnet build 005_ObvaToAdaptersModem/ObvaTo.Adapters.Modem.csproj -c Release -m:2 -nr:false
 dotnet build 006_ObvaToAdaptersSetup/ObvaTo.Adapters.Setup.csproj -c Release -m:2 -nr:false
+for p in 008_ObvaToClient/ObvaTo.Client 010_ObvaToDataReader/ObvaTo.DataReader 016_ObvaToReportViewer/ObvaTo.ReportViewer; do
+  dotnet build "$p.csproj" -c Release -m:2 -nr:false
+done
 for p in 018_ObvaToServices/ObvaTo.Services.AppService 020_ObvaToServicesDataService/ObvaTo.Services.DataService 023_ObvaToServices/ObvaTo.Services.TransportService; do
   dotnet build "$p.csproj" -c Release -m:2 -nr:false
 done
@@ -29,7 +33,8 @@ cp -r 025_ObvaToUpdateSetup/bin/Release/net48/. "$bin/"
 mv -f "$bin"/ObvaTo.Update.Setup.exe* "$bin"/*.cfg "$bin/x64/"
 cp "$bin"/x64/* "$bin/x86/"
 cp 019_ObvaToServicesConsole/bin/Release/net48/ObvaTo.Services.Console.exe "$bin/"
-for a in 005_ObvaToAdaptersModem/bin/Release/net48/ObvaTo.Adapters.Modem 006_ObvaToAdaptersSetup/bin/Release/net48/ObvaTo.Adapters.Setup; do
+for a in 005_ObvaToAdaptersModem/bin/Release/net48/ObvaTo.Adapters.Modem 006_ObvaToAdaptersSetup/bin/Release/net48/ObvaTo.Adapters.Setup \
+         008_ObvaToClient/bin/Release/net48/ObvaTo.Client 010_ObvaToDataReader/bin/Release/net48/ObvaTo.DataReader 016_ObvaToReportViewer/bin/Release/net48/ObvaTo.ReportViewer; do
   cp -n "$(dirname "$a")"/*.dll "$bin/"
   cp "$a.exe" "$bin/"
 done
