@@ -34,6 +34,7 @@ namespace ObvaTo.Update {
 
             DefinePath("Bin", "*.dll", SetupComponent.All, VspPathStoreEnum.PathSetup);
             DefinePath("Bin", "*.json", SetupComponent.All, VspPathStoreEnum.PathSetup);
+            DefinePath("Bin", "*.so", SetupComponent.All, VspPathStoreEnum.PathSetup);
             DefinePath(PlatformTypeEnum.x86, "Bin/x86", "Bin/x86", "*.*", SetupComponent.All, VspPathStoreEnum.PathSetup);
             DefinePath(PlatformTypeEnum.x64, "Bin/x64", "Bin/x64", "*.*", SetupComponent.All, VspPathStoreEnum.PathSetup);
             DefinePath("Bin", "ObvaTo.Client.exe", SetupComponent.Client, VspPathStoreEnum.PathSetup).Shortcut = new SetupPathShortcut(CreateLinkEnum.StartMenu | CreateLinkEnum.Desktop, null, "Орбита. Клиент");

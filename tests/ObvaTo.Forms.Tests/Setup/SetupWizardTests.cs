@@ -29,7 +29,7 @@ namespace ObvaTo.Forms.Tests.Setup
             // The distribution as the setup finds it: <setup>/Program Files/Bin (the setup program, libraries, both platforms,
             // the server's programs) and the data the install ships (Data, Schemes, Reports); the wizard runs from Program Files/Bin.
             var root = Path.Combine(dir, "Program Files");
-            foreach (var file in new[] { "Bin/ObvaTo.Update.Setup.exe", "Bin/ObvaTo.dll", "Bin/appsettings.json", "Bin/x86/native.dll", "Bin/x64/native.dll",
+            foreach (var file in new[] { "Bin/ObvaTo.Update.Setup.exe", "Bin/ObvaTo.dll", "Bin/appsettings.json", "Bin/x86/native.dll", "Bin/x64/native.dll", "Bin/libgrpc_csharp_ext.x64.so",
                          "Bin/ObvaTo.Services.AppService.exe", "Bin/ObvaTo.Services.DataService.exe", "Bin/ObvaTo.Services.TransportService.exe" })
             {
                 Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(root, file)));
@@ -210,6 +210,8 @@ namespace ObvaTo.Forms.Tests.Setup
                 }
             }
             Assert.True(File.Exists(Path.Combine(SetupInfo.InstallPath, "Bin", "ObvaTo.Services.AppService.exe")));
+            // The native gRPC library the installed programs load from beside them.
+            Assert.True(File.Exists(Path.Combine(SetupInfo.InstallPath, "Bin", "libgrpc_csharp_ext.x64.so")));
             // The installed programs read the installation from the settings file beside them.
             Assert.Contains($"<InstallPath>{SetupInfo.InstallPath}</InstallPath>", File.ReadAllText(Path.Combine(SetupInfo.InstallPath, "Bin", "RegistrySettings.cfg")));
 

@@ -18,7 +18,7 @@ namespace ObvaTo.Tests.Update
 
         private static readonly string[] SetupFiles =
         {
-            "Bin/ObvaTo.dll", "Bin/ObvaTo.Services.AppService.runtimeconfig.json",
+            "Bin/ObvaTo.dll", "Bin/ObvaTo.Services.AppService.runtimeconfig.json", "Bin/libgrpc_csharp_ext.x64.so",
             "Bin/ObvaTo.Client.exe", "Bin/ObvaTo.ReportViewer.exe", "Bin/ObvaTo.Services.AppService.exe", "Bin/ObvaTo.Services.DataService.exe",
             "Bin/ObvaTo.Services.TransportService.exe", "Bin/ObvaTo.Services.Console.exe",
             "Bin/x86/ObvaTo.Update.Setup.exe", "Bin/x64/ObvaTo.Update.Setup.exe",
@@ -85,7 +85,7 @@ namespace ObvaTo.Tests.Update
                 var rootInfo = new SetupRootPathInfo(VspUtils.CombinePath(SetupPathStore.ZipRootPrefix, "Program Files"));
                 SetupFileList list = SetupPathHelper.GetFileListFromPath(false, SetupPathHelper.Platforms_All, SetupPathStore.FromZipFile(rootInfo, zip), rootInfo, SetupPathHelper.Paths, SetupComponent.Client, new[] { VspPathStoreEnum.Data, VspPathStoreEnum.PathSetup }, false);
 
-                Assert.Equal(new[] { "Bin/ObvaTo.Client.exe", "Bin/ObvaTo.ReportViewer.exe", "Bin/ObvaTo.Services.AppService.runtimeconfig.json", "Bin/ObvaTo.dll", "Bin/x64/ObvaTo.Update.Setup.exe", "Bin/x86/ObvaTo.Update.Setup.exe" }, Names(list));
+                Assert.Equal(new[] { "Bin/ObvaTo.Client.exe", "Bin/ObvaTo.ReportViewer.exe", "Bin/ObvaTo.Services.AppService.runtimeconfig.json", "Bin/ObvaTo.dll", "Bin/libgrpc_csharp_ext.x64.so", "Bin/x64/ObvaTo.Update.Setup.exe", "Bin/x86/ObvaTo.Update.Setup.exe" }, Names(list));
                 SetupFileInfo client = list.Files.Single(it => it.SourceFileName.EndsWith("ObvaTo.Client.exe"));
                 Assert.Equal("Bin/ObvaTo.Client.exe".Length, client.Lenght);
             }
