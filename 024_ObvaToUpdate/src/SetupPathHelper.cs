@@ -34,7 +34,8 @@ namespace ObvaTo.Update {
 
             DefinePath("Bin", "*.dll", SetupComponent.All, VspPathStoreEnum.PathSetup);
             DefinePath("Bin", "*.json", SetupComponent.All, VspPathStoreEnum.PathSetup);
-            DefinePath("Bin", "*.so", SetupComponent.All, VspPathStoreEnum.PathSetup);
+            // The native libraries of the packages (gRPC) are .dll files on Windows and .so files on Linux.
+            if (VspGlobal.IsLinux()) DefinePath("Bin", "*.so", SetupComponent.All, VspPathStoreEnum.PathSetup);
             DefinePath(PlatformTypeEnum.x86, "Bin/x86", "Bin/x86", "*.*", SetupComponent.All, VspPathStoreEnum.PathSetup);
             DefinePath(PlatformTypeEnum.x64, "Bin/x64", "Bin/x64", "*.*", SetupComponent.All, VspPathStoreEnum.PathSetup);
             DefinePath("Bin", "ObvaTo.Client.exe", SetupComponent.Client, VspPathStoreEnum.PathSetup).Shortcut = new SetupPathShortcut(CreateLinkEnum.StartMenu | CreateLinkEnum.Desktop, null, "Орбита. Клиент");
