@@ -227,12 +227,19 @@ namespace DevExpress.XtraTreeList.Nodes
 			if (!TreeList.IsLocked) TreeList.RebuildView();
 		}
 
+		/// <summary>Removes the nodes and their views, the tree locked: a handle the TreeView makes anew meanwhile (Mono does so
+		/// when it collapses the selected node of a closed window) does not rebuild the view in the middle of the clearing.</summary>
 		internal void ClearNodes()
 		{
 			foreach (var n in list) { n.view = null; TreeList.Selection.Remove(n); }
 			list.Clear();
-			if (ParentNode == null) ((TreeView)TreeList).Nodes.Clear();
-			else ParentNode.view?.Nodes.Clear();
+			TreeList.BeginUpdate();
+			try
+			{
+				if (ParentNode == null) ((TreeView)TreeList).Nodes.Clear();
+				else ParentNode.view?.Nodes.Clear();
+			}
+			finally { TreeList.EndUpdate(); }
 		}
 
 		internal void OnVisibilityChanged(TreeListNode node)
