@@ -138,7 +138,9 @@ namespace ObvaTo.Forms.Tests.Client
         public void ObjectTreeOpensTheSymbolSchemesOfADevice()
         {
             int equipId;
-            using (var uow = VspClient.Default.CreateUnitOfWork(false))
+            // Stored as the program's screens store (a subscribed unit of work): the client's table cache takes the rows at once,
+            // so the main window opened next lists the device.
+            using (var uow = VspClient.Default.CreateUnitOfWork(true))
             {
                 var equipType = uow.Query<DbEquipType>().FirstOrDefault(t => t.Code == (int)EquipTypeCodeEnum.Galleza_ASPD051A)
                     ?? new DbEquipType(uow) { Code = (int)EquipTypeCodeEnum.Galleza_ASPD051A, Name = "АСПД-051А", Guid = Guid.NewGuid().ToString("D") };
@@ -151,13 +153,7 @@ namespace ObvaTo.Forms.Tests.Client
             try
             {
                 var tree = FindControl<VspTreeListControlEquips>(main);
-                // The tree adds the new device when the service's data event reaches it.
                 var node = tree.TreeListControl.ObjectNodes[tree.Session.GetObjectByKey<DbEquip>(equipId)];
-                for (var until = DateTime.UtcNow.AddSeconds(60); node == null && DateTime.UtcNow < until; node = tree.TreeListControl.ObjectNodes[tree.Session.GetObjectByKey<DbEquip>(equipId)])
-                {
-                    Application.DoEvents();
-                    System.Threading.Thread.Sleep(200);
-                }
                 Assert.NotNull(node);
                 tree.TreeListControl.SelectNode(node);
                 Application.DoEvents();
@@ -180,7 +176,8 @@ namespace ObvaTo.Forms.Tests.Client
         public void ObjectTreeConvertsALoneDeviceToAGroup()
         {
             int equipId, groupId;
-            using (var uow = VspClient.Default.CreateUnitOfWork(false))
+            // Stored through a subscribed unit of work, so the main window opened next lists the device (see above).
+            using (var uow = VspClient.Default.CreateUnitOfWork(true))
             {
                 var group = new DbGroupConnection(uow) { Name = "Котельная", SystemNodeId = uow.Query<DbSystemNode>().First(), Type = (int)ConnectionTypeEnum.ComPort_RSEthernet, IsAlone = true };
                 var equip = new DbEquip(uow) { Name = "Одиночный", SerialNumber = Guid.NewGuid().ToString("N").Substring(0, 8), GroupConnectionId = group,
@@ -203,8 +200,7 @@ namespace ObvaTo.Forms.Tests.Client
                 };
                 timer.Start();
                 var tree = FindControl<VspTreeListControlEquips>(main);
-                var node = WaitForNode(tree.TreeListControl, () => tree.Session.GetObjectByKey<DbEquip>(equipId));
-                tree.TreeListControl.SelectNode(node);
+                tree.TreeListControl.SelectNode(tree.TreeListControl.ObjectNodes[tree.Session.GetObjectByKey<DbEquip>(equipId)]);
                 for (int i = 0; i < 20; i++) Application.DoEvents();
                 var item = (DevExpress.XtraBars.BarItem)typeof(VspTreeListControlEquips).GetProperty("BarServiceMakeEquipGroup", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(tree);
                 item.PerformClick();
