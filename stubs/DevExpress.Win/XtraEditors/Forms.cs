@@ -42,6 +42,17 @@ namespace DevExpress.XtraEditors
 			control.PerformLayout();
 			foreach (Control child in control.Controls) LayOut(child);
 		}
+
+		/// <summary>
+		/// A maximized MDI child keeps the bounds Mono's MDI manager gives it, which the layout of the MDI area does
+		/// not change: a child docked to fill the area would be set to the area and back to the maximized bounds
+		/// without end.
+		/// </summary>
+		protected override void SetBoundsCore(int x, int y, int width, int height, BoundsSpecified specified)
+		{
+			if (specified == BoundsSpecified.None && IsMdiChild && WindowState == FormWindowState.Maximized) return;
+			base.SetBoundsCore(x, y, width, height, specified);
+		}
 	}
 
 	public class XtraUserControl : UserControl, ISupportLookAndFeel

@@ -71,6 +71,40 @@ namespace ObvaTo.Forms.Tests
         }
 
         /// <summary>
+        /// The viewer maximized in the client comes to rest maximized, and the client's message loop goes on to its
+        /// end (a viewer that does not come to rest is put back to normal every 30 s, which fails the test).
+        /// </summary>
+        [Fact]
+        public void ViewerMaximizedComesToRest()
+        {
+            var (equipId, paramId) = SeedDevice();
+            WithMainForm(main =>
+            {
+                Action restore = () => { foreach (var form in main.MdiChildren.OfType<VspFormSymbolSchemeViewer>()) form.WindowState = FormWindowState.Normal; };
+                using (new System.Threading.Timer(_ => main.BeginInvoke(restore), null, 30000, 30000))
+                {
+                    var viewer = OpenValueScheme(main, equipId, paramId);
+                    int resizes = 0;
+                    var state = FormWindowState.Normal;
+                    var steps = new System.Collections.Generic.Queue<Action>(new Action[]
+                    {
+                        () => viewer.WindowState = FormWindowState.Maximized,
+                        () => viewer.Resize += (s, e) => resizes++,
+                        () => { state = viewer.WindowState; main.Close(); },
+                    });
+                    using (var timer = new Timer { Interval = 1000 })
+                    {
+                        timer.Tick += (s, e) => steps.Dequeue()();
+                        timer.Start();
+                        Application.Run(main);
+                    }
+                    Assert.Equal(FormWindowState.Maximized, state);
+                    Assert.Equal(0, resizes);
+                }
+            });
+        }
+
+        /// <summary>
         /// The viewer reads its device by itself; a reading the transport service cannot serve ends, and the end is
         /// written to the scheme's log under the device's name.
         /// </summary>
