@@ -714,7 +714,7 @@ namespace DevExpress.XtraBars
 			}
 			if (bar.strip == null)
 			{
-				bar.strip = bar.IsMainMenu ? new MenuStrip() : bar.IsStatusBar ? new StatusStrip() : new ToolStrip { GripStyle = ToolStripGripStyle.Hidden };
+				bar.strip = bar.IsMainMenu ? new MenuStrip() : bar.IsStatusBar ? new StatusStrip() : new BarToolStrip { GripStyle = ToolStripGripStyle.Hidden };
 				bar.strip.Name = bar.BarName;
 				bar.strip.Tag = bar;
 				bar.strip.Text = bar.Text;
@@ -743,6 +743,20 @@ namespace DevExpress.XtraBars
 			return true;
 		}
 
+	}
+
+	/// <summary>
+	/// A bar's tool strip. A drop-down of it closed by Escape leaves it in keyboard mode, in which Mono sends it every
+	/// key, and goes on doing so once the strip is disposed with its screen, which ends the program: the strip leaves
+	/// keyboard mode as it is disposed, as a second Escape would.
+	/// </summary>
+	class BarToolStrip : ToolStrip
+	{
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing) ProcessDialogKey(Keys.Escape);
+			base.Dispose(disposing);
+		}
 	}
 
 	/// <summary>A context menu made of bar items.</summary>

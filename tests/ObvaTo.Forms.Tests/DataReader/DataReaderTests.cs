@@ -113,6 +113,47 @@ namespace ObvaTo.Forms.Tests.DataReader
             }
         }
 
+        /// <summary>
+        /// The devices list's "Добавить" drop-down opened and closed by Escape, then the list closed: the reader's
+        /// message loop goes on with the keys that follow until the main window is closed.
+        /// </summary>
+        [Fact]
+        public void ReaderGoesOnAfterAListWhoseDropDownWasClosedByEscape()
+        {
+            using (var main = OpenMain())
+            using (var timer = new Timer { Interval = 100 })
+            {
+                // Wide enough for "Добавить" to stand on the list's bar.
+                main.Size = new System.Drawing.Size(1270, 1000);
+                var equips = main.MdiChildren.OfType<VspFormEquipsV2>().Single();
+                equips.WindowState = FormWindowState.Maximized;
+                Application.DoEvents();
+                var add = Controls(equips).OfType<ToolStrip>().SelectMany(s => s.Items.OfType<ToolStripDropDownButton>()).Single(b => b.Text == "Добавить");
+                var steps = new System.Collections.Generic.Queue<Action>(new Action[]
+                {
+                    () => add.ShowDropDown(), () => Press(main, Keys.Escape), () => equips.Close(), () => Press(main, Keys.A), () => main.Close(),
+                });
+                timer.Tick += (s, e) => steps.Dequeue()();
+                timer.Start();
+                Application.Run(main);
+                Assert.Empty(steps);
+                Assert.True(equips.IsDisposed);
+            }
+        }
+
+        private static System.Collections.Generic.IEnumerable<Control> Controls(Control parent) =>
+            parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Controls(c)));
+
+        /// <summary>A key pressed and let go in the window, put in the message queue as Mono puts the keys X gives it.</summary>
+        private static void Press(Control window, Keys key)
+        {
+            var xplatUI = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUI");
+            var msg = xplatUI.Assembly.GetType("System.Windows.Forms.Msg");
+            var post = xplatUI.GetMethod("PostMessage", BindingFlags.NonPublic | BindingFlags.Static, null, new[] { typeof(IntPtr), msg, typeof(IntPtr), typeof(IntPtr) }, null);
+            foreach (int message in new[] { 0x100, 0x101 })
+                post.Invoke(null, new object[] { window.Handle, Enum.ToObject(msg, message), (IntPtr)key, IntPtr.Zero });
+        }
+
         /// <summary>The start screen of "find a device" (as the reader's find command opens it for a new search) opens with a search group.</summary>
         [Fact]
         public void FindDeviceScreenOpensWithASearchGroup()
