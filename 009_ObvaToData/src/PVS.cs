@@ -415,7 +415,8 @@ namespace ObvaTo.Data
         SymbolMeasureScheme,
         TablGrph,
         Training = 28,
-        Type,
+        // The set wizard's name for a set of a device model.
+        Type = EquipType,
         // Names the symbol scheme screens give the purposes above: a scheme of a device model
         // (also one that is opened for a device of the model) and a template.
         EquipTypeCode = EquipType,

@@ -162,7 +162,7 @@ namespace DevExpress.XtraWizard
 		{
 			if (page.Parent != host) host.Controls.Add(page);
 			page.Owner = this;
-			page.Dock = DockStyle.Fill;
+			if (Created) page.Dock = DockStyle.Fill;
 			if (selected == null && !initializing) ShowPage(page);
 			UpdateButtons();
 		}
@@ -170,7 +170,7 @@ namespace DevExpress.XtraWizard
 		protected override void OnControlAdded(ControlEventArgs e)
 		{
 			base.OnControlAdded(e);
-			if (e.Control is BaseWizardPage page) { Controls.Remove(page); host.Controls.Add(page); page.Owner = this; page.Dock = DockStyle.Fill; }
+			if (e.Control is BaseWizardPage page) { Controls.Remove(page); host.Controls.Add(page); page.Owner = this; if (Created) page.Dock = DockStyle.Fill; }
 		}
 
 		void ShowPage(BaseWizardPage page)
@@ -268,10 +268,13 @@ namespace DevExpress.XtraWizard
 		/// <summary>
 		/// The bars and the page area are docked again when the wizard is shown: a designer sets the wizard's size
 		/// while its layout is suspended, so they would keep the size they had when the wizard was created.
+		/// The pages fill the page area from then on: until then they keep the size the designer gives them, which
+		/// their anchored controls take their distances from.
 		/// </summary>
 		protected override void OnCreateControl()
 		{
 			base.OnCreateControl();
+			foreach (var page in host.Controls.OfType<BaseWizardPage>()) page.Dock = DockStyle.Fill;
 			PerformLayout();
 		}
 

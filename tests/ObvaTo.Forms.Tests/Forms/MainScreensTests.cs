@@ -123,6 +123,50 @@ namespace ObvaTo.Forms.Tests
             }
         }
 
+        /// <summary>
+        /// "Добавить" in the sets screen: the set type dialog shows its model field whole, and "Готово" with the model
+        /// it offers opens a new set of that model.
+        /// </summary>
+        [Fact]
+        public void SetAddedForAModelTakesTheModel()
+        {
+            using (var main = new XtraForm { IsMdiContainer = true })
+            using (var uow = VspClient.Default.CreateUnitOfWork(true))
+            using (var timer = new Timer { Interval = 50 })
+            {
+                main.Show();
+                VspFormManager.MainForm = main;
+                bool fieldShown = false;
+                DbEquipType model = null;
+                timer.Tick += (s, e) =>
+                {
+                    foreach (var dialog in Application.OpenForms.OfType<VspFormSetWizard>().Where(f => f.Visible).ToList())
+                    {
+                        var edit = Field<VspPopupContainerEdit>(dialog, "equipTypeEdit");
+                        fieldShown = dialog.ClientRectangle.Contains(dialog.RectangleToClient(edit.RectangleToScreen(edit.ClientRectangle)));
+                        model = edit.Properties.FromEditValue<DbEquipType>(uow, edit.EditValue);
+                        dialog.Controls.Find("wizard", true).SelectMany(w => w.Controls.Cast<Control>().SelectMany(c => c.Controls.OfType<Button>())).Single(b => b.Visible && b.Text == "Готово").PerformClick();
+                    }
+                };
+                timer.Start();
+                try
+                {
+                    var grid = Field<VspDataControlSetsGrid>(Open<VspFormSets>(main), "gridSets");
+                    ((DevExpress.XtraBars.BarItem)typeof(VspDataControlGridBase).GetProperty("BarItemNew", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(grid)).PerformClick();
+                    Application.DoEvents();
+                    var set = main.MdiChildren.OfType<VspFormSet>().Single();
+                    Assert.True(fieldShown);
+                    Assert.Equal(SetTypeEnum.EquipType, Field<ImageComboBoxEdit>(set, "comboSetType").EditValue);
+                    Assert.Equal(model.Id, Field<WrapSet>(set, "wrapSet").EquipType.Id);
+                    set.Close();
+                }
+                finally
+                {
+                    VspFormManager.MainForm = null;
+                }
+            }
+        }
+
         private static T Field<T>(object owner, string name) => (T)owner.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(owner);
 
         private static Form Open<T>(Form main, params object[] args) where T : Form, new()
