@@ -217,7 +217,7 @@ namespace DevExpress.Xpo
             {
                 foreach (var k in keys)
                 {
-                    var condition = CriteriaOperator.And(key.SubMembers.Select(s => (CriteriaOperator)new BinaryOperator(new OperandProperty(key.Name + "." + s.Name), new OperandValue(s.GetValueOfStruct(k)), BinaryOperatorType.Equal)));
+                    var condition = CriteriaOperator.And(key.SubMembers.Select(s => (CriteriaOperator)new BinaryOperator(new OperandProperty(s.Name), new OperandValue(s.GetValueOfStruct(k)), BinaryOperatorType.Equal)));
                     result.AddRange(LoadObjectsCore(ci, condition, null, 0, 0, force));
                 }
                 return result;

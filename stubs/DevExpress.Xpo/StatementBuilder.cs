@@ -89,7 +89,7 @@ namespace DevExpress.Xpo
                 if (m.IsStruct)
                 {
                     if (last || i + 2 != parts.Length) throw new NotSupportedException(path);
-                    var sub = m.SubMembers.FirstOrDefault(s => s.Name == parts[i + 1]) ?? throw new NotSupportedException(path);
+                    var sub = m.SubMembers.FirstOrDefault(s => s.Name == m.Name + "." + parts[i + 1]) ?? throw new NotSupportedException(path);
                     lastMember = sub;
                     return new QueryOperand(sub.MappingField, alias, sub.ColumnType);
                 }

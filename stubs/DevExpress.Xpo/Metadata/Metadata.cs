@@ -188,7 +188,7 @@ namespace DevExpress.Xpo.Metadata
                 var first = FindMember(memberName.Substring(0, dot));
                 if (first == null) return null;
                 var rest = memberName.Substring(dot + 1);
-                if (first.IsStruct) return first.SubMembers.FirstOrDefault(m => m.Name == rest);
+                if (first.IsStruct) return first.SubMembers.FirstOrDefault(m => m.Name == memberName);
                 return first.ReferenceType?.FindMember(rest);
             }
             var list = Members;
@@ -312,7 +312,8 @@ namespace DevExpress.Xpo.Metadata
 
     /// <summary>
     /// A member of a class: a CLR property or field, a member made at run time (its value is kept
-    /// in the object), a service field such as the lock column, or a field of a struct member.
+    /// in the object), a service field such as the lock column, or a field of a struct member
+    /// (named by its path, such as "Key.EquipId"; its column is the field's own name unless mapped).
     /// </summary>
     public class XPMemberInfo
     {
@@ -392,7 +393,7 @@ namespace DevExpress.Xpo.Metadata
             }
         }
 
-        public string MappingField => (FindAttributeInfo(typeof(PersistentAttribute)) as PersistentAttribute)?.MapTo ?? Name;
+        public string MappingField => (FindAttributeInfo(typeof(PersistentAttribute)) as PersistentAttribute)?.MapTo ?? (Parent != null ? clrMember.Name : Name);
         public int MappingFieldSize
         {
             get
@@ -428,9 +429,9 @@ namespace DevExpress.Xpo.Metadata
                     if (IsStruct)
                     {
                         foreach (var f in MemberType.GetFields(BindingFlags.Public | BindingFlags.Instance))
-                            list.Add(new XPMemberInfo(Owner, f.Name, f.FieldType, f, f.GetCustomAttributes(true).OfType<Attribute>(), this));
+                            list.Add(new XPMemberInfo(Owner, Name + "." + f.Name, f.FieldType, f, f.GetCustomAttributes(true).OfType<Attribute>(), this));
                         foreach (var p in MemberType.GetProperties(BindingFlags.Public | BindingFlags.Instance).Where(p => p.CanWrite && p.GetIndexParameters().Length == 0))
-                            list.Add(new XPMemberInfo(Owner, p.Name, p.PropertyType, p, p.GetCustomAttributes(true).OfType<Attribute>(), this));
+                            list.Add(new XPMemberInfo(Owner, Name + "." + p.Name, p.PropertyType, p, p.GetCustomAttributes(true).OfType<Attribute>(), this));
                     }
                     subMembers = list;
                 }
