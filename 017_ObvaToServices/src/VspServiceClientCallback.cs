@@ -173,7 +173,7 @@ public class VspServiceClientCallback : ObvaTo.Services.IVspService, IDisposable
 
     private async Task LoopSS(CancellationToken cancellationToken)
     {
-        using var call = this.WrapChannel.RequestSS(null, null, default);
+        using var call = this.WrapChannel.RequestSS(null, null, cancellationToken);
 
 #if NETFRAMEWORK
         // Grpc.Core.Api for .NET Framework has no IAsyncEnumerable reader (ReadAllAsync).
