@@ -21,9 +21,9 @@ using ObvaTo.Update;
 namespace ObvaTo.Forms.Tests
 {
     /// <summary>
-    /// The desktop client's surroundings: a database made by the setup code (024 SyncBase) with this server's
-    /// node and a known admin password, the application service (018, built beside the tests) started as a
-    /// program on 127.0.0.1, and VspClient.Default signed in as the client program does after its sign-in form.
+    /// The desktop client's surroundings: a database made by the setup code (024 SyncBase; made once per process
+    /// and copied) with this server's node and a known admin password, the application service (018, built beside
+    /// the tests) started as a program on 127.0.0.1, and VspClient.Default signed in as the client program does after its sign-in form.
     /// </summary>
     public sealed class ClientEnvironment : IDisposable
     {
@@ -35,6 +35,7 @@ namespace ObvaTo.Forms.Tests
         private readonly StringBuilder output = new StringBuilder();
         private Process service;
         private static bool initialized;
+        private static string template;
 
         public ClientEnvironment()
         {
@@ -43,7 +44,6 @@ namespace ObvaTo.Forms.Tests
             builder.Pooling = false;
             builder.Database = "postgres";
             serverConnectionString = builder.ConnectionString;
-            Run("CREATE DATABASE \"" + dataSource.Database + "\"");
             try
             {
                 Start();
@@ -71,15 +71,29 @@ namespace ObvaTo.Forms.Tests
                     initialized = true;
                 }
             Directory.CreateDirectory(VspGlobal.GetPath(VspPathEnum.DataPath, root));
-            var syncBase = new SyncBase { WorkType = SetupWorkType.Install, progressInfo = new ProgressInfo(), DataSource = dataSource, SqlIsSource = false };
-            // The data the install ships (the device-type catalogue), as the setup program loads it.
-            syncBase.Sync(new SyncTask { ProjectPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "install", "Data"), DBVersionOld = null, DBVersionNew = VspGlobal.DatabaseVersion });
+            // The setup code's database is made once per process and copied for each environment (PostgreSQL
+            // copies a database only while no one is connected to it); it is dropped when the process exits.
+            lock (typeof(ClientEnvironment))
+                if (template == null)
+                {
+                    var name = "obvato_forms_template_" + Guid.NewGuid().ToString("N");
+                    Run("CREATE DATABASE \"" + name + "\"");
+                    AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { Run("DROP DATABASE IF EXISTS \"" + name + "\" WITH (FORCE)"); } catch { } };
+                    var syncBase = new SyncBase { WorkType = SetupWorkType.Install, progressInfo = new ProgressInfo(), DataSource = new DataSourceConfiguration { Provider = "Postgres", Server = dataSource.Server, Port = dataSource.Port, Database = name, User = dataSource.User, Password = dataSource.Password }, SqlIsSource = false };
+                    // The data the install ships (the device-type catalogue), as the setup program loads it.
+                    syncBase.Sync(new SyncTask { ProjectPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "install", "Data"), DBVersionOld = null, DBVersionNew = VspGlobal.DatabaseVersion });
+                    NpgsqlConnection.ClearAllPools();
+                    template = name;
+                }
+            Run("CREATE DATABASE \"" + dataSource.Database + "\" TEMPLATE \"" + template + "\"");
             int systemNodeId;
             using (var provider = (IVspProvider)VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(dataSource), AutoCreateOption.SchemaAlreadyExists, true))
             using (var dataLayer = VspSimpleDataLayer.Create(VspDataHelper.XpoDictionary, provider))
             using (var uow = new UnitOfWork(dataLayer))
             {
                 var node = new DbSystemNode(uow) { Name = "test", Guid = instanceId.ToString("D"), InternalAddress = "127.0.0.1", ApplicationServicePort = appServicePort, TransportServicePort = FreePort() };
+                // SyncBase gives each database an identity of its own; the copy gets one too.
+                uow.Query<DbSystemProperty>().Single(p => p.Name == "Db.Ident").Value = Guid.NewGuid().ToString("D");
                 uow.Query<DbUser>().Single(u => u.Name == "admin").Password = CryptHelper.GetHashFromString(AdminPassword);
                 // The setup program stores the product version after the update (025 MainForm.3); the services check it.
                 (uow.Query<DbSystemProperty>().FirstOrDefault(p => p.Name == "Product.Version") ?? new DbSystemProperty(uow) { Name = "Product.Version" }).Value = VspCommonHelper.GetVersionText(VspGlobal.ProductVersion, 2);

@@ -7,6 +7,7 @@ using System.Net.Sockets;
 using System.Threading;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
+using Npgsql;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
 using ObvaTo.Services;
@@ -17,15 +18,16 @@ using ObvaTo.Update;
 namespace ObvaTo.Tests.AppService
 {
     /// <summary>
-    /// A database made by the setup code (024 SyncBase on the data the install ships, as in SyncBaseTests)
-    /// with this server's node, and the services started as programs on 127.0.0.1 against it.
+    /// A database made by the setup code (024 SyncBase on the data the install ships, as in SyncBaseTests;
+    /// made once per process and copied) with this server's node, and the services started as programs on
+    /// 127.0.0.1 against it.
     /// </summary>
     internal sealed class ServiceTestEnvironment : IDisposable
     {
         /// <summary>The password of the account admin that the install makes.</summary>
         public const string AdminPassword = "admin";
 
-        public TestDatabase Database { get; } = new TestDatabase();
+        public TestDatabase Database { get; } = new TestDatabase(Template());
         public Guid InstanceId { get; } = Guid.NewGuid();
         public int SystemNodeId { get; }
         public int AppServicePort { get; } = FreePort();
@@ -47,14 +49,13 @@ namespace ObvaTo.Tests.AppService
                 licenceServer.Start();
                 new Thread(() => { try { while (true) licenceServer.AcceptTcpClient().Close(); } catch { } }) { IsBackground = true }.Start();
                 Directory.CreateDirectory(root);
-                var syncBase = new SyncBase { WorkType = SetupWorkType.Install, progressInfo = new ProgressInfo(), DataSource = Database.DataSource, SqlIsSource = false };
-                syncBase.Sync(new SyncTask { ProjectPath = SyncBaseTests.InstallDataPath, DBVersionOld = null, DBVersionNew = VspGlobal.DatabaseVersion });
-
                 using (var provider = (IVspProvider)VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(Database.DataSource), AutoCreateOption.SchemaAlreadyExists, true))
                 using (var dataLayer = VspSimpleDataLayer.Create(VspDataHelper.XpoDictionary, provider))
                 using (var uow = new UnitOfWork(dataLayer))
                 {
                     var node = new DbSystemNode(uow) { Name = "test", Guid = InstanceId.ToString("D"), InternalAddress = "127.0.0.1", ApplicationServicePort = AppServicePort, TransportServicePort = TransportServicePort };
+                    // SyncBase gives each database an identity of its own; the copy gets one too.
+                    uow.Query<DbSystemProperty>().Single(p => p.Name == "Db.Ident").Value = Guid.NewGuid().ToString("D");
                     // The setup program stores the product version after the update (025 MainForm.3); the services check it.
                     (uow.Query<DbSystemProperty>().FirstOrDefault(p => p.Name == "Product.Version") ?? new DbSystemProperty(uow) { Name = "Product.Version" }).Value = VspCommonHelper.GetVersionText(VspGlobal.ProductVersion, 2);
                     uow.CommitChanges();
@@ -77,6 +78,30 @@ namespace ObvaTo.Tests.AppService
                     Directory.Delete(root, true);
                 throw;
             }
+        }
+
+        private static string template;
+
+        /// <summary>
+        /// The database that SyncBase makes from the data the install ships, once per process; each environment
+        /// copies it (PostgreSQL copies a database only while no one is connected to it). It is dropped when the
+        /// process exits.
+        /// </summary>
+        private static string Template()
+        {
+            lock (typeof(ServiceTestEnvironment))
+                if (template == null)
+                {
+                    InitHelperOfData.Init();
+                    RegisterContentClasses();
+                    var database = new TestDatabase();
+                    AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { database.Dispose(); } catch { } };
+                    var syncBase = new SyncBase { WorkType = SetupWorkType.Install, progressInfo = new ProgressInfo(), DataSource = database.DataSource, SqlIsSource = false };
+                    syncBase.Sync(new SyncTask { ProjectPath = SyncBaseTests.InstallDataPath, DBVersionOld = null, DBVersionNew = VspGlobal.DatabaseVersion });
+                    NpgsqlConnection.ClearAllPools();
+                    template = database.DataSource.Database;
+                }
+            return template;
         }
 
         /// <summary>

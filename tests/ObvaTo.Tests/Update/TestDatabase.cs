@@ -6,7 +6,7 @@ namespace ObvaTo.Tests.Update
 {
     /// <summary>
     /// An empty PostgreSQL database of its own for one test (server from OBVATO_TEST_PG, else
-    /// 127.0.0.1:5432 postgres/postgres); dropped on Dispose.
+    /// 127.0.0.1:5432 postgres/postgres), or a copy of the database named template; dropped on Dispose.
     /// </summary>
     internal sealed class TestDatabase : IDisposable
     {
@@ -16,7 +16,7 @@ namespace ObvaTo.Tests.Update
 
         public string ConnectionString { get; }
 
-        public TestDatabase()
+        public TestDatabase(string template = null)
         {
             var builder = new NpgsqlConnectionStringBuilder(Environment.GetEnvironmentVariable("OBVATO_TEST_PG") ?? "Host=127.0.0.1;Port=5432;Username=postgres;Password=postgres");
             var name = "obvato_update_" + Guid.NewGuid().ToString("N");
@@ -26,7 +26,7 @@ namespace ObvaTo.Tests.Update
             ConnectionString = builder.ConnectionString;
             builder.Database = "postgres";
             serverConnectionString = builder.ConnectionString;
-            Run(serverConnectionString, $"CREATE DATABASE \"{name}\"");
+            Run(serverConnectionString, $"CREATE DATABASE \"{name}\"" + (template == null ? "" : $" TEMPLATE \"{template}\""));
         }
 
         /// <summary>Runs SQL in the test database.</summary>
