@@ -72,13 +72,17 @@ namespace ObvaTo.Forms.Tests
                 }
             Directory.CreateDirectory(VspGlobal.GetPath(VspPathEnum.DataPath, root));
             // The setup code's database is made once per process and copied for each environment (PostgreSQL
-            // copies a database only while no one is connected to it); it is dropped when the process exits.
+            // copies a database only while no one is connected to it); it is dropped when the tests end.
             lock (typeof(ClientEnvironment))
                 if (template == null)
                 {
                     var name = "obvato_forms_template_" + Guid.NewGuid().ToString("N");
                     Run("CREATE DATABASE \"" + name + "\"");
-                    AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { Run("DROP DATABASE IF EXISTS \"" + name + "\" WITH (FORCE)"); } catch { } };
+                    EventHandler drop = (s, e) => { try { Run("DROP DATABASE IF EXISTS \"" + name + "\" WITH (FORCE)"); } catch { } };
+                    // xunit runs the tests of a .NET Framework assembly in an application domain of their own, which
+                    // is unloaded before the process exits.
+                    AppDomain.CurrentDomain.ProcessExit += drop;
+                    AppDomain.CurrentDomain.DomainUnload += drop;
                     var syncBase = new SyncBase { WorkType = SetupWorkType.Install, progressInfo = new ProgressInfo(), DataSource = new DataSourceConfiguration { Provider = "Postgres", Server = dataSource.Server, Port = dataSource.Port, Database = name, User = dataSource.User, Password = dataSource.Password }, SqlIsSource = false };
                     // The data the install ships (the device-type catalogue), as the setup program loads it.
                     syncBase.Sync(new SyncTask { ProjectPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "install", "Data"), DBVersionOld = null, DBVersionNew = VspGlobal.DatabaseVersion });
