@@ -80,12 +80,14 @@ namespace ObvaTo.Tests.OpcService
                 object value = null;
                 Assert.Equal(ServiceResult.Good, variable.OnSimpleReadValue(manager.SystemContext, variable, ref value));
 
+                // The transport service took the OPC service's device request and sent its answer back (it logs
+                // the answer after sending it, so the log line may come after the variable's value).
+                const string sent = "Отослан ответ \"Response:Ts\\Old\"";
                 var until = DateTime.UtcNow.AddSeconds(45);
-                while (variable.Timestamp == default && DateTime.UtcNow < until)
+                while ((variable.Timestamp == default || !env.Output("ObvaTo.Services.TransportService").Contains(sent)) && DateTime.UtcNow < until)
                     Thread.Sleep(200);
                 Assert.NotEqual(default, variable.Timestamp);
-                // The transport service took the OPC service's device request and sent its answer back.
-                Assert.Contains("Отослан ответ \"Response:Ts\\Old\"", env.Output("ObvaTo.Services.TransportService"));
+                Assert.Contains(sent, env.Output("ObvaTo.Services.TransportService"));
             }
             finally
             {
