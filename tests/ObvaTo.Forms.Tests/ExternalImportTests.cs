@@ -190,7 +190,7 @@ namespace ObvaTo.Forms.Tests
             work.ConnectionSource.Dispose();
         }
 
-        private static System.Collections.Generic.IEnumerable<Control> All(Control control) =>
+        internal static System.Collections.Generic.IEnumerable<Control> All(Control control) =>
             control.Controls.Cast<Control>().SelectMany(it => new[] { it }.Concat(All(it)));
 
         private static T Field<T>(object owner, string name) => (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);

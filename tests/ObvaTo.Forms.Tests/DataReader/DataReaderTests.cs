@@ -128,7 +128,7 @@ namespace ObvaTo.Forms.Tests.DataReader
                 var equips = main.MdiChildren.OfType<VspFormEquipsV2>().Single();
                 equips.WindowState = FormWindowState.Maximized;
                 Application.DoEvents();
-                var add = Controls(equips).OfType<ToolStrip>().SelectMany(s => s.Items.OfType<ToolStripDropDownButton>()).Single(b => b.Text == "Добавить");
+                var add = ExchangeFileTests.All(equips).OfType<ToolStrip>().SelectMany(s => s.Items.OfType<ToolStripDropDownButton>()).Single(b => b.Text == "Добавить");
                 var steps = new System.Collections.Generic.Queue<Action>(new Action[]
                 {
                     () => add.ShowDropDown(), () => Press(main, Keys.Escape), () => equips.Close(), () => Press(main, Keys.A), () => main.Close(),
@@ -140,9 +140,6 @@ namespace ObvaTo.Forms.Tests.DataReader
                 Assert.True(equips.IsDisposed);
             }
         }
-
-        private static System.Collections.Generic.IEnumerable<Control> Controls(Control parent) =>
-            parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Controls(c)));
 
         /// <summary>A key pressed and let go in the window, put in the message queue as Mono puts the keys X gives it.</summary>
         private static void Press(Control window, Keys key)
