@@ -176,6 +176,14 @@ namespace ObvaTo.Services.DataService
                     }
                 }
                 session.SessionSpData.CommitChanges();
+                // The month of the earliest saved row gets a new version (the database's UTC time), so the table's
+                // statistic (PollDataTableStatistic.CollectFromDbTable) counts the rows again from that month on.
+                var firstTime = archiveTable.Rows.Min(c => c.TimeStamp).Time;
+                var scopeName = string.Format("State.{0}.ScopeVersion.Y{1}M{2}", classInfo.TableName, firstTime.Year, firstTime.Month);
+                var scopeProperty = session.SessionSpDef.Query<DbEquipProperty>().FirstOrDefault(c => c.EquipId.Id == equipDef.Id && c.Name == scopeName)
+                    ?? new DbEquipProperty(session.SessionSpDef) { EquipId = session.SessionSpDef.GetObjectByKey<DbEquip>(equipDef.Id), Name = scopeName };
+                scopeProperty.Value = session.SessionSpDef.GetSystemTimeUtc().ToString(VspGlobal.VspSqlDateTimeFormat, System.Globalization.CultureInfo.InvariantCulture);
+                session.SessionSpDef.CommitChanges();
                 return ErrorEnum.Ok;
             }
         }
