@@ -54,15 +54,16 @@ namespace ObvaTo.Data
     Base = 13, Brarerel2019, ChannelArchive, ChannelArchiveBrarerel,
     Current = ChannelArchiveBrarerel + 2, Daily, DailyReport, DefaultReport, EndOfMonth, Express = EndOfMonth + 2, Groups,
     HourReport, ListMeasureScheme, LivingRepProtocol, Mailing, MeasureParSheet,
-    Monitoring = MeasureParSheet + 2, Month, Monthly, MoscowReport, Operative, PassportMeasureScheme, PresentData, ProtocolOther,
-    ProtocolTest, RegimeExploitationSummary, RegimeExploitationSummaryDaysH,
+    Monitoring = MeasureParSheet + 2, Month, Monthly, MoscowReport, Operative, PassportMeasureScheme,
+    ProtocolOther = PassportMeasureScheme + 2, ProtocolTest, RegimeExploitationSummary, RegimeExploitationSummaryDaysH,
     RegimeExploitationSummaryDaysW, ReportOfConsolidated, ReportOfMonitoringEnergyConsumption, Schematic,
-    SummarySheet, ThreeBlock, Trend, View, Yearly,
+    SummarySheet, ThreeBlock, Trend, Yearly = Trend + 2,
     // Other names of the catalogue's report kinds (ReportHelper.AllReportTypeInfos), as the services library's
-    // selection (VspSelectedData), the web service, the device list, the report wizard and the device's and measure
-    // point's report lists use them
+    // selection (VspSelectedData), the web service, the device list, the devices screen, the report wizard and the
+    // device's and measure point's report lists use them
     ConsistencyData = ParametersSheet, Equip = ParametersSheet, EquipReport = ParametersSheet, Archive = ParametersSheet,
     Form = ParametersSheet, MeasureSchemeGroup = ParametersSheetGroup, BalanceScheme = Balance, SummaryNode = Summary,
     RegimeConsumption = Passport, Common = ParametersSheet, Equipment = ParametersSheet, MeasureScheme = ParametersSheet,
+    View = ParametersSheet, PresentData = ParametersSheet,
   }
 }

@@ -16,6 +16,10 @@ namespace ObvaTo.Forms.Tests.Client
     [Collection("Client")]
     public class ClientTests : IClassFixture<ClientEnvironment>
     {
+        private readonly ClientEnvironment env;
+
+        public ClientTests(ClientEnvironment env) => this.env = env;
+
         /// <summary>Creates the main window as Program.Main does after the sign-in and shows it.</summary>
         private static FormMain ShowMain()
         {
@@ -302,6 +306,96 @@ namespace ObvaTo.Forms.Tests.Client
                 VspFormManager.MainForm = null;
             }
         }
+
+        /// <summary>
+        /// "Приборы" offers its view-report item for a device with day archives, and the item makes the device's report
+        /// (the install's device report form) with the stored rows of the chosen days.
+        /// </summary>
+        [Fact]
+        public void DevicesScreenMakesTheReportOfADeviceWithArchives()
+        {
+            var tableInfo = EquipTypeHelper.FindEquipType(EquipTypeCodeEnum.TSRV_024M).FindArchiveTable(ArchiveTypeEnum.Day);
+            int equipId;
+            using (var uow = VspClient.Default.CreateUnitOfWork(true))
+            {
+                var group = new DbGroupConnection(uow) { Name = "ТСРВ-024М", SystemNodeId = uow.Query<DbSystemNode>().First(), IsAlone = true, Type = (int)ConnectionTypeEnum.ComPort_RS232 };
+                var equip = new DbEquip(uow) { Name = "Теплосчётчик", SerialNumber = Guid.NewGuid().ToString("N").Substring(0, 8), EquipTypeId = uow.Query<DbEquipType>().Single(t => t.Code == (int)EquipTypeCodeEnum.TSRV_024M), GroupConnectionId = group };
+                new DbEquipSetting(uow) { EquipId = equip, TimeStart = new DateTime(2026, 1, 1), Properties = (int)EquipSettingPropertyEnum.SkipCheck };
+                ReportInfo.Load(FileStore.FromFile(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "install", "Reports", "Equip.vspr"))).Save(FileStore.FromDatabase(new DbReport(uow)));
+                uow.CommitChanges();
+                equipId = equip.Id;
+            }
+            // The device's day archive from 1 to 3 November and its statistic, as the data service stores them.
+            PollDataTableStatistic statistic;
+            using (var database = new VspDatabase(VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(env.DataSource), DevExpress.Xpo.DB.AutoCreateOption.SchemaAlreadyExists, true), DataLayerTypeEnum.Simple))
+            using (var bag = database.CreateSessionBag<UnitOfWork, UnitOfWork>())
+            {
+                var classInfo = bag.SessionSpData.Dictionary.CreateSpDataTableInfoClass(tableInfo, ArchiveTableTypeEnum.Present);
+                database.CreateArchiveTableIfNotExists("{VSpDb:spbase}", classInfo, SystemMessageObjectTypeEnum.Equip, PollDataTypeEnum.ArchiveDay);
+                for (var time = new DateTime(2026, 11, 1); time <= new DateTime(2026, 11, 3); time = time.AddDays(1))
+                {
+                    var row = (ObvaTo.Data.SpData.DbBaseArchive)classInfo.CreateNewObject(bag.SessionSpData);
+                    row.Key.EquipId = equipId;
+                    row.Key.TimeStamp = new ArchiveTimeStamp(tableInfo.Span, time).ToInt();
+                    row.SetMemberValue(ObvaTo.Data.SpData.DbBaseArchive.StoreFields.Time, time);
+                    foreach (var member in classInfo.PersistentProperties.Cast<DevExpress.Xpo.Metadata.XPMemberInfo>().Where(m => m.MemberType == typeof(double?) || m.MemberType == typeof(double)))
+                        member.SetValue(row, 10.25 * time.Day);
+                }
+                bag.SessionSpData.CommitChanges();
+                statistic = PollDataTableStatistic.CollectFromDbTable(bag, new TableInfoBag(tableInfo, null), ArchiveTableTypeEnum.Present, equipId, null, out _);
+            }
+            using (var uow = VspClient.Default.CreateUnitOfWork(true))
+            {
+                statistic.SaveToEquipProperty(uow, uow.GetObjectByKey<DbEquip>(equipId));
+                uow.CommitChanges();
+            }
+
+            var texts = new System.Collections.Generic.List<string>();
+            var main = ShowMain();
+            using (var timer = new Timer { Interval = 50 })
+            {
+                // The report parameters: the day archive from 1 to 3 November, then "OK" (a message box is noted and closed).
+                timer.Tick += (s, e) =>
+                {
+                    foreach (var box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm" && f.Visible).ToArray())
+                    {
+                        texts.Add((string)box.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(box));
+                        box.DialogResult = DialogResult.OK;
+                    }
+                    foreach (var dialog in Application.OpenForms.OfType<VspFormReportParameters>().Where(f => f.Visible && f.IsDataLoaded).ToArray())
+                    {
+                        Field<DevExpress.XtraEditors.CheckEdit>(dialog, "checkArchiveTypeDay").Checked = true;
+                        Field<DevExpress.XtraEditors.CheckEdit>(dialog, "checkPeriodSpecified").Checked = true;
+                        Field<VspDateEdit>(dialog, "dateStart").DateTime = new DateTime(2026, 11, 1);
+                        Field<VspDateEdit>(dialog, "dateEnd").DateTime = new DateTime(2026, 11, 3);
+                        Field<DevExpress.XtraEditors.SimpleButton>(dialog, "butOk").PerformClick();
+                    }
+                };
+                timer.Start();
+                try
+                {
+                    var grid = FindControl<VspGridControlEquipsV2>(OpenFromRibbon<VspFormEquipsV2>(main, "Приборы"));
+                    grid.MakeVisibleObject(grid.Session.GetObjectByKey<DbEquip>(equipId));
+                    for (int i = 0; i < 20; i++)
+                        Application.DoEvents();
+                    var item = Field<System.Collections.Generic.Dictionary<ReportTypeEnum, DevExpress.XtraBars.BarButtonItem>>(grid, "BarItemsViewReport").Values.Single();
+                    Assert.True(item.IsVisible);
+                    item.PerformClick();
+                    Application.DoEvents();
+                    var report = main.MdiChildren.OfType<VspFormReport>().Single();
+                    var text = Field<DevExpress.XtraEditors.MemoEdit>(report, "memoDocument").Text;
+                    Assert.Empty(texts);
+                    Assert.All(new[] { 10.25, 20.5, 30.75 }, value => Assert.Contains(value.ToString("0.000"), text));
+                }
+                finally
+                {
+                    main.Close();
+                    VspFormManager.MainForm = null;
+                }
+            }
+        }
+
+        private static T Field<T>(object owner, string name) => (T)owner.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(owner);
 
         [Fact]
         public void MapOpensWithItsLevelAndObject()

@@ -37,6 +37,9 @@ namespace ObvaTo.Forms.Tests
         private static bool initialized;
         private static string template;
 
+        /// <summary>The environment's database (its archive tables are made and filled by the data service, not through the client).</summary>
+        public DataSourceConfiguration DataSource => dataSource;
+
         public ClientEnvironment()
         {
             var builder = new NpgsqlConnectionStringBuilder(Environment.GetEnvironmentVariable("OBVATO_TEST_PG") ?? "Host=127.0.0.1;Port=5432;Username=postgres;Password=postgres");
