@@ -64,6 +64,32 @@ namespace ObvaTo.Forms.Tests
             }
         }
 
+        /// <summary>
+        /// The measure point's report list adds a report through its dialog (VspFormMeasureSchemeReport), which offers the
+        /// shipped parameters sheet of a measure point for a point on the shipped scheme bound to a TSRV-024M device.
+        /// </summary>
+        [Fact]
+        public void MeasurePointReportDialogOffersTheShippedMeasurePointForm()
+        {
+            int reportId;
+            using (var uow = VspClient.Default.CreateUnitOfWork(true))
+            {
+                var report = new DbReport(uow);
+                ReportInfo.Load(FileStore.FromFile(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "install", "Reports", "MeasureScheme.vspr"))).Save(FileStore.FromDatabase(report));
+                uow.CommitChanges();
+                reportId = report.Id;
+            }
+            var schemeInfo = SchemeInfo.Load(FileStore.FromFile(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "install", "Schemes", "SO.sch")));
+            VspFormManager.OpenForm<VspFormMeasureSchemeReport>(null, VspFormShowTypeEnum.Alone, VspFormReasonTypeEnum.New, out CreateFormResult<VspFormMeasureSchemeReport> dialog,
+                new System.Collections.Generic.List<ObvaTo.Forms.MeasureSchemeReport.WrapMeasureSchemeReport>(), schemeInfo, EquipTypeHelper.FindEquipType(EquipTypeCodeEnum.TSRV_024M));
+            using (var form = dialog.Form)
+            {
+                Application.DoEvents();
+                Assert.Contains(reportId, Field<VspDataControlReportsGrid>(form, "reportsControl").GetVisibleObjects().OfType<DbReport>().Select(r => r.Id));
+                form.Close();
+            }
+        }
+
         private static T Field<T>(object owner, string name) => (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
     }
 }

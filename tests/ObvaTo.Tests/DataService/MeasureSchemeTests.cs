@@ -71,23 +71,5 @@ namespace ObvaTo.Tests.DataService
             // The point's consumed heat of each day, 1 to 5 November: the device's Wтс1 of that day.
             Assert.Equal("10.25 20.5 30.75 41 51.25", env.Database.Scalar(heat, pointId));
         }
-
-        /// <summary>
-        /// The measure point's report list (the client's VspFormMeasureSchemeReport) offers the shipped parameters sheet
-        /// of a measure point on the shipped scheme bound to a TSRV-024M device.
-        /// </summary>
-        [Fact]
-        public void MeasurePointReportListOffersTheShippedMeasurePointForm()
-        {
-            using var env = new ServiceTestEnvironment();
-            using var database = new VspDatabase(VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(env.Database.DataSource), AutoCreateOption.SchemaAlreadyExists, true), DataLayerTypeEnum.Simple);
-            using var bag = database.CreateSessionBag<UnitOfWork, UnitOfWork>();
-            var report = new DbReport(bag.SessionSpDef);
-            ReportInfo.Load(FileStore.FromFile(Path.Combine(AppContext.BaseDirectory, "install", "Reports", "MeasureScheme.vspr"))).Save(FileStore.FromDatabase(report));
-            bag.SessionSpDef.CommitChanges();
-            var schemeInfo = SchemeInfo.Load(FileStore.FromFile(Path.Combine(AppContext.BaseDirectory, "install", "Schemes", "SO.sch")));
-            var equipType = EquipTypeHelper.FindEquipType(EquipTypeCodeEnum.TSRV_024M);
-            Assert.True(new ReportFilter(ReportTypeEnum.MeasureScheme, schemeInfo, equipType.Code, ReportHelper.GetReportDataSource(equipType)).AllowObject(report));
-        }
     }
 }
