@@ -397,17 +397,11 @@ namespace ObvaTo.Data
         // Members used by other parts (appended after the existing values; no existing value changed)
         Allow = 6,
         CLIENT_DEVICE_PARAM,
-        CLIENT_SITUATION,
-        CLIENT_TYPE_DEFAULT,
-        Devices,
-        Equip,
-        EquipList,
+        Devices = 10,
+        EquipList = 12,
         EquipProperty,
-        Equipment = 16,
-        EquipmentSchema,
-        Group,
-        GroupType,
-        List,
+        EquipmentSchema = 17,
+        List = 20,
         MnemoSchema,
         Real,
         Set,
@@ -417,6 +411,15 @@ namespace ObvaTo.Data
         Training = 28,
         // The set wizard's name for a set of a device model.
         Type = EquipType,
+        // Other names of the two set kinds: the set editor's parameter list ("Типовая уставка прибора", a model's;
+        // one setting for all devices in the list, a group's), the web's sets (a group's parameters each name their
+        // device) and the sets list ("На группу приборов").
+        CLIENT_TYPE_DEFAULT = EquipType,
+        CLIENT_SITUATION = EquipGroup,
+        Equipment = EquipType,
+        Group = EquipGroup,
+        Equip = EquipGroup,
+        GroupType = EquipGroup,
         // Names the symbol scheme screens give the purposes above: a scheme of a device model
         // (also one that is opened for a device of the model) and a template.
         EquipTypeCode = EquipType,

@@ -177,6 +177,62 @@ namespace ObvaTo.Forms.Tests
             }
         }
 
+        /// <summary>
+        /// A new set of a model (as "Добавить" in the sets screen opens it) lists the model's parameters in its
+        /// "Параметры" panel; those dropped on the set's table are saved with the set ("Сохранить").
+        /// </summary>
+        [Fact]
+        public void SetForAModelIsSavedWithItsParameters()
+        {
+            using (var main = new XtraForm { IsMdiContainer = true })
+            using (var uow = VspClient.Default.CreateUnitOfWork(true))
+            using (var timer = new Timer { Interval = 50 })
+            {
+                var model = uow.Query<DbEquipType>().Single(t => t.Code == (int)EquipTypeCodeEnum.Galleza_ASPD051A);
+                new DbEquipTypeParam(uow) { Id = 910001, EquipTypeId = model, Name = "P1", ChannelNumber = 1, ParamNumber = 1 };
+                new DbEquipTypeParam(uow) { Id = 910002, EquipTypeId = model, Name = "P2", ChannelNumber = 1, ParamNumber = 2 };
+                uow.CommitChanges();
+                string message = null;
+                timer.Tick += (s, e) =>
+                {
+                    foreach (var box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm" && f.Visible).ToArray())
+                    {
+                        message = (string)box.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(box);
+                        box.DialogResult = DialogResult.OK;
+                    }
+                };
+                main.Show();
+                VspFormManager.MainForm = main;
+                timer.Start();
+                try
+                {
+                    VspFormManager.OpenForm<VspFormSet>(main, VspFormShowTypeEnum.Mdi, VspFormReasonTypeEnum.New, new object[] { SetTypeEnum.EquipType, model });
+                    Application.DoEvents();
+                    var set = main.MdiChildren.OfType<VspFormSet>().Single();
+                    var paramControl = Field<Controls.Set.VspEquipTypeParamControl>(set, "vspEquipTypeParamControl1");
+                    var listed = new VspDragEquipTypeParams(null);
+                    listed.EquipTypeParams.AddRange(Field<VspTreeList>(paramControl, "treeParams").Nodes.Select(n => n.Tag).OfType<DbEquipTypeParam>());
+                    Assert.Equal(new[] { "P1", "P2" }, listed.EquipTypeParams.Select(p => p.Name).OrderBy(n => n));
+                    var drop = new DragEventArgs(new DataObject(new VspDragObject(paramControl, listed)), 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy);
+                    typeof(VspFormSet).GetMethod("gridControl_DragDrop", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(set, new object[] { set, drop });
+                    Field<DevExpress.XtraBars.BarButtonItem>(set, "BarItemSave").PerformClick();
+                    Application.DoEvents();
+                    set.Close();
+                }
+                finally
+                {
+                    VspFormManager.MainForm = null;
+                }
+                Assert.Null(message);
+                using (var check = VspClient.Default.CreateUnitOfWork(true))
+                {
+                    var saved = check.Query<DbSet>().Single(r => r.EquipTypeId.Id == model.Id);
+                    Assert.Equal((int)SetTypeEnum.EquipType, saved.Type);
+                    Assert.Equal(new[] { "P1", "P2" }, check.Query<DbSetParam>().Where(r => r.SetId.Id == saved.Id).Select(r => r.Name).ToArray().OrderBy(n => n));
+                }
+            }
+        }
+
         private static T Field<T>(object owner, string name) => (T)owner.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(owner);
 
         private static Form Open<T>(Form main, params object[] args) where T : Form, new()

@@ -560,6 +560,40 @@ namespace ObvaTo.Tests.WebService
             Assert.Contains("Нет данных за указанный период.", await empty.Content.ReadAsStringAsync());
         }
 
+        /// <summary>
+        /// A set of a model as the desktop's set screen saves it (type EquipType, the model, its parameters) is found
+        /// by the web's set list by the model's name, offered to devices of the model, and its parameters named after it;
+        /// a group's set (type EquipGroup, a parameter of each device) names its parameter after the device.
+        /// </summary>
+        [Fact]
+        public async Task SetForAModelMadeOnTheDesktopIsListed()
+        {
+            int setId = 0, modelId = 0, equipId = 0, groupSetId = 0;
+            Seed(uow =>
+            {
+                var model = new DbEquipType(uow) { Name = "Взлет АСПД-051А", Guid = Guid.NewGuid().ToString("D"), Code = (int)EquipTypeCodeEnum.Galleza_ASPD051A };
+                var param = new DbEquipTypeParam(uow) { Id = 910001, EquipTypeId = model, Name = "P1" };
+                var group = new DbGroupConnection(uow) { Name = "COM1", Type = (int)ConnectionTypeEnum.ComPort_RS232, SystemNodeId = uow.GetObjectByKey<DbSystemNode>(env.SystemNodeId) };
+                var equip = new DbEquip(uow) { Name = "АСПД №1", SerialNumber = "1", EquipTypeId = model, GroupConnectionId = group };
+                var set = new DbSet(uow) { Name = "Набор АСПД", Type = (int)SetTypeEnum.EquipType, EquipTypeId = model };
+                new DbSetParam(uow) { SetId = set, EquipTypeParamId = param, Name = "P1" };
+                var groupSet = new DbSet(uow) { Name = "Группа", Type = (int)SetTypeEnum.EquipGroup };
+                new DbSetEquip(uow) { SetId = groupSet, EquipId = equip };
+                new DbSetParam(uow) { SetId = groupSet, EquipTypeParamId = param, EquipId = equip, Name = "P1" };
+                uow.CommitChanges();
+                (setId, modelId, equipId, groupSetId) = (set.Id, model.Id, equip.Id, groupSet.Id);
+            });
+            env.StartService("ObvaTo.Services.AppService", env.AppServicePort);
+            StartWebService();
+            await using var hub = await SignInAsync("admin", ServiceTestEnvironment.AdminPassword);
+
+            var list = await PostAsync("Set/Sets", new JObject { ["objectName"] = "АСПД", ["pageInfo"] = new JObject { ["page"] = 1, ["size"] = 10 } });
+            Assert.Equal(setId, (int)JObject.Parse(await list.Content.ReadAsStringAsync())["data"].Single()["id"]);
+            Assert.Equal(setId, (int)JArray.Parse(await http.GetStringAsync($"Set/GetSetsToAdd?equipTypeId={modelId}")).Single()["id"]);
+            Assert.Equal(EquipTypeHelper.FindEquipTypeMaker(EquipTypeCodeEnum.Galleza_ASPD051A).Name, (string)JArray.Parse(await http.GetStringAsync($"Set/GetEquipParams?setId={setId}&equipId={equipId}")).Single()["equipTypeName"]);
+            Assert.Equal(Read(uow => uow.GetObjectByKey<DbEquip>(equipId).FullName), (string)JObject.Parse(await http.GetStringAsync($"Set/Edit?id={groupSetId}"))["params"].Single()["equipTypeName"]);
+        }
+
         [Fact]
         public async Task WrongPasswordIsRefused()
         {
