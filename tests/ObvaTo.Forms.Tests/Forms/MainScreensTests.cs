@@ -129,7 +129,9 @@ namespace ObvaTo.Forms.Tests
                 using (var uow = VspClient.Default.CreateUnitOfWork(true))
                     report.LoadLayoutFromXml(ReportInfo.Load(FileStore.FromDatabase(uow.GetObjectByKey<DbReport>(designer.Params.Result))).Template, false);
                 var header = report.Bands.OfType<DetailReportBand>().First().Bands[BandKind.GroupHeader];
-                Assert.Equal(chosen.Fields.Where(f => f.DeltaField != null).Select(f => f.DeltaField.Caption), header.AllControls<XRTableCell>().Skip(1).Select(c => c.Text));
+                var captions = chosen.Fields.Where(f => f.DeltaField != null).Select(f => f.DeltaField.Caption).ToList();
+                Assert.NotEmpty(captions);
+                Assert.Equal(captions, header.AllControls<XRTableCell>().Skip(1).Select(c => c.Text));
             }
         }
 
