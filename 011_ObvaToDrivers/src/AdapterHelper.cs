@@ -31,7 +31,7 @@ namespace ObvaTo.Drivers
             }
             else if (AdapterFile.IsAstExtention(filePath))
             {
-                return null; // the .ast reader (AstFile) exists nowhere in the repo, so no reader is offered for it
+                return new AstFile();
             }
             else if (AdapterFile.IsAsdpExtention(filePath))
             {
