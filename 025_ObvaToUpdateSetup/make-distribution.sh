@@ -29,8 +29,11 @@ done
 bin="$dist/Program Files/Bin"
 mkdir -p "$bin/x64" "$bin/x86"
 cp -r 025_ObvaToUpdateSetup/bin/Release/net48/. "$bin/"
-# The wizard reads its settings files (RegistrySettings.cfg, VspServerConfiguration.cfg) from its own folder on Linux.
-mv -f "$bin"/ObvaTo.Update.Setup.exe* "$bin"/*.cfg "$bin/x64/"
+# The wizard reads its settings files (RegistrySettings.cfg, VspServerConfiguration.cfg) from its own folder on Linux; the
+# ones an install recorded there are kept, so a newer distribution made into the same folder finds the installation.
+mv -f "$bin"/ObvaTo.Update.Setup.exe* "$bin/x64/"
+mv -n "$bin"/*.cfg "$bin/x64/"
+rm -f "$bin"/*.cfg
 cp "$bin"/x64/* "$bin/x86/"
 cp 019_ObvaToServicesConsole/bin/Release/net48/ObvaTo.Services.Console.exe "$bin/"
 for a in 005_ObvaToAdaptersModem/bin/Release/net48/ObvaTo.Adapters.Modem 006_ObvaToAdaptersSetup/bin/Release/net48/ObvaTo.Adapters.Setup \

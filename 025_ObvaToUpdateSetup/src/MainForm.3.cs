@@ -1537,13 +1537,15 @@ namespace ObvaTo.Update.Setup
                     // Off Windows the settings file beside the program stands for the registry: the install folder, version,
                     // instance and components are recorded there (as in the uninstall key above), so the later steps read the
                     // folder just installed and the next start of the wizard finds the installation (Work.GetSpSetupInfo); the
-                    // installed programs read their copy beside themselves, in the install's Bin.
+                    // installed programs read their copy beside themselves, in the install's Bin. The common data's Config
+                    // folder (in the install off Windows), where the import keeps its connections, is made here.
                     VspGlobal.RegistrySettings.InstallPath = pathStores[VspPathStoreEnum.PathSetup].Path;
                     VspGlobal.RegistrySettings.ProductVersion = Program.VersionNewProduct;
                     VspGlobal.RegistrySettings.InstanceId = SetupInfo.InstanceId;
                     VspGlobal.RegistrySettings.InstallComponents = SetupInfo.Components;
                     VspGlobal.RegistrySettings.Save();
                     File.Copy(VspUtils.CombinePath(VspGlobal.GetPath(VspPathEnum.Bin, VspPathStoreEnum.RegistrySettings), "RegistrySettings.cfg"), VspUtils.CombinePath(VspGlobal.GetPath(VspPathEnum.Bin, pathStores[VspPathStoreEnum.PathSetup].Path), "RegistrySettings.cfg"), true);
+                    Directory.CreateDirectory(VspGlobal.GetPath(VspPathEnum.Config, VspPathStoreEnum.Common));
                 }
 
                 if (SetupInfo.WorkType != SetupWorkType.Uninstall && SetupInfo.Components.HasAnyService() && SetupInfo.SqlConnected)

@@ -250,6 +250,88 @@ namespace ObvaTo.Forms.Tests.Setup
                 Assert.Contains(uow.Query<ObvaTo.Data.SpDef.DbReport>().ToArray(), it => it.IsSystem && it.Name == reportName);
         }
 
+        /// <summary>
+        /// make-distribution.sh run again into the folder the wizard was started from (a newer distribution, over stand-in
+        /// build outputs and a `dotnet` that builds nothing) keeps the settings files the install recorded beside the wizard,
+        /// so the wizard started again from there offers the update of the recorded installation.
+        /// </summary>
+        [Fact]
+        public void NewerDistributionMadeIntoTheSameFolderFindsTheInstallation()
+        {
+            var checkout = Path.Combine(dir, "checkout");
+            var dist = Path.Combine(dir, "dist");
+            foreach (var file in new[] { "025_ObvaToUpdateSetup/bin/Release/net48/ObvaTo.Update.Setup.exe", "025_ObvaToUpdateSetup/bin/Release/net48/RegistrySettings.cfg",
+                         "019_ObvaToServicesConsole/bin/Release/net48/ObvaTo.Services.Console.exe", "024_ObvaToUpdate/install/Data/EquipType.dbtd", "bin/dotnet" }
+                         .Concat(new[] { "005_ObvaToAdaptersModem/ObvaTo.Adapters.Modem", "006_ObvaToAdaptersSetup/ObvaTo.Adapters.Setup", "008_ObvaToClient/ObvaTo.Client", "010_ObvaToDataReader/ObvaTo.DataReader", "016_ObvaToReportViewer/ObvaTo.ReportViewer" }
+                             .SelectMany(c => new[] { c + ".exe", Path.GetDirectoryName(c) + "/ObvaTo.dll" }).Select(c => Path.GetDirectoryName(c) + "/bin/Release/net48/" + Path.GetFileName(c)))
+                         .Concat(new[] { "018_ObvaToServices/ObvaTo.Services.AppService", "020_ObvaToServicesDataService/ObvaTo.Services.DataService", "023_ObvaToServices/ObvaTo.Services.TransportService" }
+                             .SelectMany(c => new[] { "", ".dll", ".runtimeconfig.json" }.Select(e => Path.GetDirectoryName(c) + "/bin/Release/net10.0/" + Path.GetFileName(c) + e))))
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(checkout, file)));
+                File.WriteAllText(Path.Combine(checkout, file), file.EndsWith("RegistrySettings.cfg") ? registrySettings : "#!/bin/sh\n");
+            }
+            Directory.CreateDirectory(Path.Combine(checkout, "025_ObvaToUpdateSetup"));
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "make-distribution.sh"), Path.Combine(checkout, "025_ObvaToUpdateSetup", "make-distribution.sh"));
+            System.Diagnostics.Process.Start("chmod", "+x \"" + Path.Combine(checkout, "bin", "dotnet") + "\"").WaitForExit();
+            void MakeDistribution()
+            {
+                var start = new System.Diagnostics.ProcessStartInfo("bash", "\"" + Path.Combine(checkout, "025_ObvaToUpdateSetup", "make-distribution.sh") + "\" \"" + dist + "\"") { UseShellExecute = false };
+                start.EnvironmentVariables["PATH"] = Path.Combine(checkout, "bin") + ":" + start.EnvironmentVariables["PATH"];
+                using (var process = System.Diagnostics.Process.Start(start))
+                {
+                    process.WaitForExit();
+                    Assert.Equal(0, process.ExitCode);
+                }
+            }
+            var wizardSettings = Path.Combine(dist, "Program Files", "Bin", "x64", "RegistrySettings.cfg");
+
+            MakeDistribution();
+            // The install's record (the folder the constructor names, a server) beside the wizard of the distribution: the
+            // test host's settings file stands for the wizard's own, so it is carried there and back.
+            VspGlobal.RegistrySettings.InstallComponents = SetupComponent.Server;
+            VspGlobal.RegistrySettings.Save();
+            File.Copy(RegistrySettingsFile, wizardSettings, true);
+            MakeDistribution();
+            File.Copy(wizardSettings, RegistrySettingsFile, true);
+
+            ForceProductVersion = new Version(4, 0, 32, 3);
+            form.WorkInit(new VspThreadWorkEventArgs(null));
+            Assert.Equal(SetupWorkType.Update, SetupInfo.WorkType);
+            Assert.Equal(Path.Combine(dir, "Installed"), SetupInfo.InstallPath);
+            Assert.Equal(SetupComponent.Server, SetupInfo.Components);
+        }
+
+        /// <summary>
+        /// The Excel import's named connection in an installation the wizard made: the import saves it in the common data's
+        /// Config folder (the install's off Windows) and, started again, reads it back and offers it.
+        /// </summary>
+        [Fact]
+        public void ImportConnectionSavedInTheInstallationIsOfferedAgain()
+        {
+            PrepareNewServerInstall();
+            Install();
+            // The client program's start registers the import's connection classes (as ClientEnvironment does once a process).
+            using (new ClientEnvironment())
+            {
+                var configuration = ObvaTo.External.VspExternalGlobal.Configuration;
+                configuration.Connections["Котельная"] = new ObvaTo.External.AlritroExcel.ExternalConnectionSettingsAlritroExcel { Name = "Котельная", Path = dir };
+                configuration.LastConnectionName = "Котельная";
+                try
+                {
+                    Assert.True(configuration.Save());
+                    configuration.Connections.Clear();
+                    Assert.True(configuration.Load());
+                    Assert.Equal("Котельная", configuration.LastConnectionName);
+                    Assert.Equal(dir, ((ObvaTo.External.AlritroExcel.ExternalConnectionSettingsAlritroExcel)configuration.Connections["Котельная"]).Path);
+                }
+                finally
+                {
+                    configuration.Connections.Clear();
+                    configuration.LastConnectionName = null;
+                }
+            }
+        }
+
         [Fact]
         public void StartPageWarnsWhenNoLicenceIsFound()
         {
