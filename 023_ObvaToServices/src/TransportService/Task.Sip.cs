@@ -252,7 +252,7 @@ namespace ObvaTo.Services.TransportService
 
             // When both Ids are zero, meaning unsaved parameters, equality depends on the request
             // type: the codes, the channel or the write code, or a match by type alone for energy,
-            // voltage and current. Unlisted types never match.
+            // voltage, current, connect and keep-alive. Unlisted types never match.
             if (myTask.ReqParam.Id == 0 && myReq.ParamId == 0)
             {
                 switch (myReq.RequestType)
@@ -271,6 +271,8 @@ namespace ObvaTo.Services.TransportService
                     case RequestTypeEnum.ReadTotalEnergo:
                     case RequestTypeEnum.ReadVoltage:
                     case RequestTypeEnum.ReadCurrent:
+                    case RequestTypeEnum.Connect:
+                    case RequestTypeEnum.KeepAlive:
                         return true;
 
                     case RequestTypeEnum.ReadArchiveHour:

@@ -125,6 +125,8 @@ namespace ObvaTo.Services.TransportService
                     switch (requestDef.RequestType)
                     {
                         case RequestTypeEnum.ReadTime:
+                        case RequestTypeEnum.Connect:
+                        case RequestTypeEnum.KeepAlive:
                         // This relies on the enum order: every value from Device_Command to
                         // AssvJournalEventsPackageRead may run without a catalogue parameter. A
                         // substitute parameter is built from the request codes.
@@ -710,7 +712,8 @@ namespace ObvaTo.Services.TransportService
                         }
                     }
 
-                    if (isNeed_find_driver)
+                    // A VIRTUAL device (the group's own commands) has no driver.
+                    if (isNeed_find_driver && equipDef.EquipTypeCode != EquipTypeCodeEnum.VIRTUAL)
                     {
                         driver = DriverHelper.GetDriver(equipDef.EquipTypeCode, equipDef.Protocol, session.GroupConnection, parentEquip);
                         // This failure does not clear isServedClientTask, so the request counts as

@@ -164,6 +164,8 @@ namespace ObvaTo.Services.TransportService
                                                 case RequestTypeEnum.CommStatusBitsΔ:
                                                 case RequestTypeEnum.CurrBoilerHouse:
                                                 case RequestTypeEnum.ReqBDI:
+                                                case RequestTypeEnum.Connect:
+                                                case RequestTypeEnum.KeepAlive:
                                                     break;
 
                                                 default:
@@ -244,11 +246,11 @@ namespace ObvaTo.Services.TransportService
                                                     rdef.RawData = task.ResponseData;
 
                                                 // A zero result is success; only then are session
-                                                // diagnostics attached for GetBDI3 and ReqBDI.
+                                                // diagnostics attached for GetBDI3, ReqBDI and Connect.
                                                 if (rdef.Result == default)
                                                 {
                                                     //заполняем информацию о сессии
-                                                    if (rdef.RequestType == RequestTypeEnum.GetBDI3 || rdef.RequestType == RequestTypeEnum.ReqBDI)
+                                                    if (rdef.RequestType == RequestTypeEnum.GetBDI3 || rdef.RequestType == RequestTypeEnum.ReqBDI || rdef.RequestType == RequestTypeEnum.Connect)
                                                     {
                                                         // The adapter group picks which single set of system
                                                         // information is copied; unknown types or groups get

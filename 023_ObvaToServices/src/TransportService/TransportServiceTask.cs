@@ -465,10 +465,13 @@ namespace ObvaTo.Services.TransportService
                         request.RequestType == RequestTypeEnum.SendSmsFinish || 
                         request.RequestType == RequestTypeEnum.SendSmsGetRemainCount || 
                         request.RequestType == RequestTypeEnum.SendMessageSms || 
-                        request.RequestType == RequestTypeEnum.MegafonTransgranDirectInit)
+                        request.RequestType == RequestTypeEnum.MegafonTransgranDirectInit ||
+                        request.RequestType == RequestTypeEnum.Connect ||
+                        request.RequestType == RequestTypeEnum.KeepAlive)
                     {
-                        // Modem-control and SMS commands need no real device, so a VIRTUAL device
-                        // is made on the request's group and added to the batch.
+                        // Modem-control and SMS commands, and the connect and keep-alive of a
+                        // group, need no real device, so a VIRTUAL device is made on the request's
+                        // group and added to the batch.
                         equip = new EquipDef();
                         equip.Id = 0;
                         equip.EquipId_unique = GetNextIdEquipUnique(bagTicket.Object);

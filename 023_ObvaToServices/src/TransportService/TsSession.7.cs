@@ -379,6 +379,13 @@ namespace ObvaTo.Services.TransportService
                                         } // Подставляем ошибку в таблицу Errors
                                     }
                         }
+                        else
+                        {
+                            // A device without a driver (VIRTUAL: the group's connect and
+                            // keep-alive) is served by the open session itself.
+                            foreach (var myTask in equip.EquipTasks.Where(c => c.RequestType == RequestTypeEnum.Connect || c.RequestType == RequestTypeEnum.KeepAlive))
+                                myTask.Complete(ErrorEnum.Ok);
+                        }
                     }
                 }
             }

@@ -198,6 +198,58 @@ namespace ObvaTo.Tests.TransportService
         }
 
         /// <summary>
+        /// The data service's archive poll first connects to the device's group (a request with no device): the
+        /// transport service opens the group's session and answers with the session's id. The poll of TSRK, a type the
+        /// licence must allow, then ends with the licence error, and the meter is never called.
+        /// </summary>
+        [Fact]
+        public void ArchivePollConnectsAndEndsWithLicenceErrorForLicensedType()
+        {
+            using var env = new ServiceTestEnvironment(licenceHolder: true);
+            using var meter = new ModbusMeter(Registers());
+            var equipId = CreateMeter(env, EquipTypeCodeEnum.GallezaTSRK, meter.Port);
+
+            var connect = new TsConnectRequestContent { ParamEvents = ResponseEventTypeEnum.ReadWriteError };
+            using (var provider = (IVspProvider)VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(env.Database.DataSource), AutoCreateOption.SchemaAlreadyExists, true))
+            using (var dataLayer = VspSimpleDataLayer.Create(VspDataHelper.XpoDictionary, provider))
+            using (var uow = new UnitOfWork(dataLayer))
+            {
+                var equip = uow.GetObjectByKey<DbEquip>(equipId);
+                connect.GroupConnections.Add(GroupConnectionDef.FromDb(equip.GroupConnectionId));
+                // The device's clock, which the poll reads after the connect (the install ships no parameter rows).
+                var clockId = EquipTypeHelper.FindEquipType(EquipTypeCodeEnum.GallezaTSRK).FindMeasureParamOfCurrentDateTime().EquipTypeParamId.Value;
+                if (uow.GetObjectByKey<DbEquipTypeParam>(clockId) == null)
+                    new DbEquipTypeParam(uow) { Id = clockId, EquipTypeId = equip.EquipTypeId, Name = "Время" };
+                uow.CommitChanges();
+            }
+            connect.Requests.Add(new RequestDef { RequestType = RequestTypeEnum.ReadSystemInfo2, GroupConnectionId = connect.GroupConnections[0].Id });
+            var connected = Assert.Single(Assert.IsType<TsConnectResponseContent>(Ask(env, connect)).Responses);
+            Assert.Equal(ErrorEnum.Ok, connected.Result);
+            Assert.True(Assert.Single(connected.ListRows).CommSessionId > 0);
+
+            env.StartService("ObvaTo.Services.DataService", env.DataServicePort);
+            var request = new DsPollDataRequestContent { ProcessStyle = RequestProcessStyleEnum.SingleRequest, Task = new DsPollDataRequestTask { Data = PollDataTypeEnum.ArchiveDay, TimeDepth = new PollDataTimeDepth(TimeSpan.FromDays(3)) } };
+            request.Equips.Add(new DsPollDataRequestEquip { Id = equipId });
+            var responses = new System.Collections.Concurrent.BlockingCollection<DsPollDataResponseContent>();
+            using var client = new VspServiceClientCallback();
+            client.ReceivedResponse += (s, e) => { if (e.Message.TryGetData<VspContentResponse>(false, out var content) && content is DsPollDataResponseContent r) responses.Add(r); };
+            client.Open(new Uri($"http://127.0.0.1:{env.DataServicePort}"), CancellationToken.None, TimeSpan.FromSeconds(10));
+            var until = DateTime.UtcNow.AddSeconds(60);
+            DsPollDataResponseEquip polled;
+            do // the data service reads its devices in the background after its start
+            {
+                var message = new VspGrpcRequest { SenderType = VspMessageEndPointTypeEnum.Client, SenderSystemNodeId = env.SystemNodeId, RecipientType = VspMessageEndPointTypeEnum.DataService, RecipientSystemNodeId = env.SystemNodeId, AllowCallback = true };
+                message.SetData(request);
+                Assert.Equal(ErrorEnum.Ok, client.Request(message, CancellationToken.None).GetData<VspContentResponse>().Error);
+                Assert.True(responses.TryTake(out var response, TimeSpan.FromSeconds(90)), env.Output("ObvaTo.Services.DataService"));
+                polled = Assert.Single(response.Equips);
+            }
+            while (polled.Error == ErrorEnum.NotFoundEquipment && DateTime.UtcNow < until);
+            Assert.True(polled.Error == ErrorEnum.LicenseRestrictions_Code, polled.Error + env.Output("ObvaTo.Services.DataService") + env.Output("ObvaTo.Services.TransportService"));
+            Assert.Equal(0, meter.Requests);
+        }
+
+        /// <summary>
         /// A meter that cannot be reached ends its session with the connection error, and the requests waiting in
         /// that session are answered with it.
         /// </summary>
@@ -217,7 +269,6 @@ namespace ObvaTo.Tests.TransportService
         /// </summary>
         static TsResponseContentBase AskTransport(ServiceTestEnvironment env, int equipId, EquipTypeCodeEnum code)
         {
-            env.StartService("ObvaTo.Services.TransportService", env.TransportServicePort);
             var request = new TsRequestContent { CommandType = TransportServiceCommandEnum.EquipData, ParamEvents = ResponseEventTypeEnum.OnlyStatusWordAndParamValue };
             using (var provider = (IVspProvider)VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(env.Database.DataSource), AutoCreateOption.SchemaAlreadyExists, true))
             using (var dataLayer = VspSimpleDataLayer.Create(VspDataHelper.XpoDictionary, provider))
@@ -232,6 +283,19 @@ namespace ObvaTo.Tests.TransportService
                     request.Requests.Add(new RequestDef { EquipId = equipId, ParamId = param.Id, RequestType = RequestTypeEnum.Current, Properties = RequestPropertiesEnum.ParamValue });
                 }
             }
+            return Ask(env, request);
+        }
+
+        /// <summary>
+        /// The transport service (started as a program) asked as the data service asks, with a callback; the answer.
+        /// </summary>
+        static TsResponseContentBase Ask(ServiceTestEnvironment env, TsRequestContentBase request)
+        {
+            env.StartService("ObvaTo.Services.TransportService", env.TransportServicePort);
+            // The service takes requests before it has read its database, and fails those that come earlier.
+            var until = DateTime.UtcNow.AddSeconds(60);
+            while (!env.Output("ObvaTo.Services.TransportService").Contains("SERVICE: DB CONNECTED") && DateTime.UtcNow < until)
+                Thread.Sleep(200);
             var responses = new System.Collections.Concurrent.BlockingCollection<TsResponseContentBase>();
             using var client = new VspServiceClientCallback();
             client.ReceivedResponse += (s, e) => { if (e.Message.TryGetData<VspContentResponse>(false, out var content) && content is TsResponseContentBase r) responses.Add(r); };
