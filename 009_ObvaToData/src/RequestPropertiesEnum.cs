@@ -30,9 +30,11 @@ namespace ObvaTo.Data
     ConvertToLocaleTime = 32,
     IgnoreSecurity = 64,
     ParamValue = 128,
-    RawData = 256,
-    RequestTime = 512,
-    ResponseTime = 1024,
+    // Another generation's names of the first three (the transport copies the request time, the
+    // response time and the received bytes under them)
+    RawData = ObtainRawData,
+    RequestTime = ObtainRequestTime,
+    ResponseTime = ObtainResponseTime,
     SyncTime = 2048,
   }
 }
