@@ -14,14 +14,13 @@ using ObvaTo.Guardant;
 using ObvaTo.Services;
 using ObvaTo.Tests.AppService;
 using Xunit;
+using static ObvaTo.Tests.DataService.InProcessDataService;
 
 namespace ObvaTo.Tests.DataService
 {
     [Collection("DataServiceCore")]
     public class ArchiveFileTests
     {
-        private const BindingFlags Members = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
-
         /// <summary>
         /// A TSRV-024M day archive polled in the text form (.ast): the data service's archive part writes the file
         /// (CreateFile, then SaveDataAsdt with the transport's answer) and its file parser reads it back through
@@ -50,25 +49,10 @@ namespace ObvaTo.Tests.DataService
                 (naturalTable, heatField) = (classInfo.TableName, classInfo.FindMember("Wтс1").MappingField);
             }
 
-            // The data service's core in this process, as ReportTests starts it; its data folder in a folder of the test.
-            object Get(object target, string name) => target.GetType().GetProperty(name, Members).GetValue(target);
-            object Call(object target, string name, params object[] args) => target.GetType().GetMethod(name, Members, args.Select(a => a.GetType()).ToArray()).Invoke(target, args);
-            object New(string type, params object[] args) => Activator.CreateInstance(Type.GetType($"ObvaTo.Services.DataService.{type}, ObvaTo.Services.DataService"), Members, null, args, null);
-            var (ds, configured) = (env.Database.DataSource, VspGlobal.ServerConfiguration.DataSource);
-            (configured.Provider, configured.Server, configured.Port, configured.Database, configured.User, configured.Password) = (ds.Provider, ds.Server, ds.Port, ds.Database, ds.User, ds.Password);
-            (VspGlobal.ServerConfiguration.SystemNode.Id, VspGlobal.RegistrySettings.InstanceId) = (env.SystemNodeId, env.InstanceId);
+            // The data service's core in this process; its data folder in a folder of the test.
             var installPath = VspGlobal.RegistrySettings.InstallPath;
             VspGlobal.RegistrySettings.InstallPath = Directory.CreateTempSubdirectory().FullName;
-            var program = Type.GetType("ObvaTo.Services.DataService.Program, ObvaTo.Services.DataService");
-            var log = new VspLog(new VspLogConfiguration { MinLogLevel = Microsoft.Extensions.Logging.LogLevel.None }, VspGlobal.RegistrySettings.InstallPath, "ast-tests", null);
-            program.GetProperty("Log", Members).SetValue(null, log);
-            var core = New("ServiceCore", log, ServiceTestEnvironment.FreePort());
-            program.GetProperty("ServiceCore", Members).SetValue(null, core);
-            CachedTableCollection.Default.Clear();
-            using var coreDatabase = new VspDatabase(VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(ds), AutoCreateOption.SchemaAlreadyExists, true), DataLayerTypeEnum.Client, CachedTableCollection.Default, true);
-            using var coreSession = coreDatabase.CreateSession();
-            core.GetType().GetProperty("DatabaseSession", Members).SetValue(core, coreSession);
-            Call(core, "DatabaseWorker_InitializeData", coreSession);
+            using var service = new InProcessDataService(env, "ast-tests");
 
             try
             {
@@ -77,12 +61,8 @@ namespace ObvaTo.Tests.DataService
                 {
                     if (licensed)
                     {
-                        // A licence in force, as the licence store finds it, placed in the service's licence holder.
-                        var license = new VspLicense();
-                        typeof(VspLicense).GetProperty("StoreType").SetValue(license, LicenseStorageTypeEnum.SystemData);
-                        Call(license, "ApplyUsing", new VspLicenseUsing());
-                        using (var ticket = (IDisposable)Call(Get(core, "LicenseBag"), "Write"))
-                            Get(ticket, "Object").GetType().GetProperty("License", Members).SetValue(Get(ticket, "Object"), license);
+                        // A licence in force placed in the service's licence holder.
+                        service.PlaceLicence(new VspLicense());
                     }
 
                     // The poll's part for 1 to 3 November writes its file and the transport's answer: the table header and a row a day.
@@ -106,7 +86,6 @@ namespace ObvaTo.Tests.DataService
             }
             finally
             {
-                log.Close();
                 Directory.Delete(VspGlobal.RegistrySettings.InstallPath, true);
                 VspGlobal.RegistrySettings.InstallPath = installPath;
             }

@@ -11,6 +11,7 @@ using ObvaTo.Data.SpDef;
 using ObvaTo.Guardant;
 using ObvaTo.Tests.AppService;
 using Xunit;
+using static ObvaTo.Tests.DataService.InProcessDataService;
 
 namespace ObvaTo.Tests.DataService
 {
@@ -21,11 +22,62 @@ namespace ObvaTo.Tests.DataService
     {
     }
 
+    /// <summary>
+    /// The data service's core made in this process as its program makes it, on the environment's database: the settings
+    /// it reads, its log (in a folder of its own, removed with it) and its first read of the database.
+    /// </summary>
+    sealed class InProcessDataService : IDisposable
+    {
+        internal const BindingFlags Members = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+        readonly string logPath = Directory.CreateTempSubdirectory().FullName;
+        readonly VspLog log;
+        readonly VspDatabase database;
+        readonly Session session;
+
+        internal object Core { get; }
+
+        internal InProcessDataService(ServiceTestEnvironment env, string logName)
+        {
+            var (ds, configured) = (env.Database.DataSource, VspGlobal.ServerConfiguration.DataSource);
+            (configured.Provider, configured.Server, configured.Port, configured.Database, configured.User, configured.Password) = (ds.Provider, ds.Server, ds.Port, ds.Database, ds.User, ds.Password);
+            (VspGlobal.ServerConfiguration.SystemNode.Id, VspGlobal.RegistrySettings.InstanceId) = (env.SystemNodeId, env.InstanceId);
+            var program = Type.GetType("ObvaTo.Services.DataService.Program, ObvaTo.Services.DataService");
+            log = new VspLog(new VspLogConfiguration { MinLogLevel = Microsoft.Extensions.Logging.LogLevel.None }, logPath, logName, null);
+            program.GetProperty("Log", Members).SetValue(null, log);
+            Core = New("ServiceCore", log, ServiceTestEnvironment.FreePort());
+            program.GetProperty("ServiceCore", Members).SetValue(null, Core);
+            CachedTableCollection.Default.Clear(); // rows another test read from its own database
+            database = new VspDatabase(VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(ds), AutoCreateOption.SchemaAlreadyExists, true), DataLayerTypeEnum.Client, CachedTableCollection.Default, true);
+            session = database.CreateSession();
+            Core.GetType().GetProperty("DatabaseSession", Members).SetValue(Core, session);
+            Call(Core, "DatabaseWorker_InitializeData", session);
+        }
+
+        internal static object Get(object target, string name) => target.GetType().GetProperty(name, Members).GetValue(target);
+        internal static object Call(object target, string name, params object[] args) => target.GetType().GetMethod(name, Members, args.Select(a => a.GetType()).ToArray()).Invoke(target, args);
+        internal static object New(string type, params object[] args) => Activator.CreateInstance(Type.GetType($"ObvaTo.Services.DataService.{type}, ObvaTo.Services.DataService"), Members, null, args, null);
+
+        /// <summary>Places the licence, as the licence store finds it, in the service's licence holder.</summary>
+        internal void PlaceLicence(VspLicense license)
+        {
+            typeof(VspLicense).GetProperty("StoreType").SetValue(license, LicenseStorageTypeEnum.SystemData);
+            Call(license, "ApplyUsing", new VspLicenseUsing());
+            using (var ticket = (IDisposable)Call(Get(Core, "LicenseBag"), "Write"))
+                Get(ticket, "Object").GetType().GetProperty("License", Members).SetValue(Get(ticket, "Object"), license);
+        }
+
+        public void Dispose()
+        {
+            log.Close();
+            session.Dispose();
+            database.Dispose();
+            Directory.Delete(logPath, true);
+        }
+    }
+
     [Collection("DataServiceCore")]
     public class ReportTests
     {
-        private const BindingFlags Members = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
-
         /// <summary>
         /// The data service's report task, started in this process on its core after the core's first read of the
         /// database, finds an active report task of an equipment with stored day archives and saves the equipment's
@@ -38,6 +90,7 @@ namespace ObvaTo.Tests.DataService
             using var env = new ServiceTestEnvironment();
             var tableInfo = EquipTypeHelper.FindEquipType(EquipTypeCodeEnum.TSRV_024M).FindArchiveTable(ArchiveTypeEnum.Day);
             int taskId;
+            byte[] data;
             using (var database = new VspDatabase(VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(env.Database.DataSource), AutoCreateOption.SchemaAlreadyExists, true), DataLayerTypeEnum.Simple))
             using (var bag = database.CreateSessionBag<UnitOfWork, UnitOfWork>())
             {
@@ -72,49 +125,29 @@ namespace ObvaTo.Tests.DataService
                 bag.SessionSpData.CommitChanges();
             }
 
-            // The data service's core in this process, with its settings and its first read of the database.
-            object Get(object target, string name) => target.GetType().GetProperty(name, Members).GetValue(target);
-            object Call(object target, string name, params object[] args) => target.GetType().GetMethod(name, Members, args.Select(a => a.GetType()).ToArray()).Invoke(target, args);
-            var (ds, configured) = (env.Database.DataSource, VspGlobal.ServerConfiguration.DataSource);
-            (configured.Provider, configured.Server, configured.Port, configured.Database, configured.User, configured.Password) = (ds.Provider, ds.Server, ds.Port, ds.Database, ds.User, ds.Password);
-            (VspGlobal.ServerConfiguration.SystemNode.Id, VspGlobal.RegistrySettings.InstanceId) = (env.SystemNodeId, env.InstanceId);
-            var program = Type.GetType("ObvaTo.Services.DataService.Program, ObvaTo.Services.DataService");
-            var logPath = Directory.CreateTempSubdirectory().FullName;
-            var log = new VspLog(new VspLogConfiguration { MinLogLevel = Microsoft.Extensions.Logging.LogLevel.None }, logPath, "report-tests", null);
-            program.GetProperty("Log", Members).SetValue(null, log);
-            var core = Activator.CreateInstance(Type.GetType("ObvaTo.Services.DataService.ServiceCore, ObvaTo.Services.DataService"), Members, null, new object[] { log, ServiceTestEnvironment.FreePort() }, null);
-            program.GetProperty("ServiceCore", Members).SetValue(null, core);
-            CachedTableCollection.Default.Clear(); // rows another test read from its own database
-            using var coreDatabase = new VspDatabase(VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(ds), AutoCreateOption.SchemaAlreadyExists, true), DataLayerTypeEnum.Client, CachedTableCollection.Default, true);
-            using var coreSession = coreDatabase.CreateSession();
-            core.GetType().GetProperty("DatabaseSession", Members).SetValue(core, coreSession);
-            Call(core, "DatabaseWorker_InitializeData", coreSession);
-
-            // A licence whose subscription is in force, as the licence store finds it, placed in the service's licence holder.
-            var license = new VspLicense();
-            typeof(VspLicense).GetProperty("StoreType").SetValue(license, LicenseStorageTypeEnum.SystemData);
-            typeof(VspLicense).GetProperty("SubscriptionEndTime", Members).SetValue(license, DateTime.Now.AddYears(1));
-            Call(license, "ApplyUsing", new VspLicenseUsing());
-            using (var ticket = (IDisposable)Call(Get(core, "LicenseBag"), "Write"))
-                Get(ticket, "Object").GetType().GetProperty("License", Members).SetValue(Get(ticket, "Object"), license);
-
-            // The service's table statistic and report tasks, the report task woken until it has saved a report file.
-            using var cancellation = new CancellationTokenSource();
-            var tasks = new[] { Get(core, "TableStatisticTask"), Get(core, "ReportTask") };
-            foreach (var task in tasks)
-                Call(task, "Start", cancellation.Token);
-            byte[] data;
-            var until = DateTime.UtcNow.AddSeconds(120);
-            while ((data = env.Database.Scalar("select \"Data\" from \"ReportFile\" where \"ReportTaskId\" = $1", taskId) as byte[]) == null && DateTime.UtcNow < until)
+            // The data service's core in this process, with its settings and its first read of the database; a licence
+            // whose subscription is in force placed in its licence holder.
+            using (var service = new InProcessDataService(env, "report-tests"))
             {
-                ((ManualResetEventSlim)Get(tasks[1], "WaitHandle")).Set();
-                Thread.Sleep(1000);
+                var license = new VspLicense();
+                typeof(VspLicense).GetProperty("SubscriptionEndTime", Members).SetValue(license, DateTime.Now.AddYears(1));
+                service.PlaceLicence(license);
+
+                // The service's table statistic and report tasks, the report task woken until it has saved a report file.
+                using var cancellation = new CancellationTokenSource();
+                var tasks = new[] { Get(service.Core, "TableStatisticTask"), Get(service.Core, "ReportTask") };
+                foreach (var task in tasks)
+                    Call(task, "Start", cancellation.Token);
+                var until = DateTime.UtcNow.AddSeconds(120);
+                while ((data = env.Database.Scalar("select \"Data\" from \"ReportFile\" where \"ReportTaskId\" = $1", taskId) as byte[]) == null && DateTime.UtcNow < until)
+                {
+                    ((ManualResetEventSlim)Get(tasks[1], "WaitHandle")).Set();
+                    Thread.Sleep(1000);
+                }
+                cancellation.Cancel();
+                foreach (var task in tasks)
+                    Call(task, "Stop");
             }
-            cancellation.Cancel();
-            foreach (var task in tasks)
-                Call(task, "Stop");
-            log.Close();
-            Directory.Delete(logPath, true);
 
             // The saved document (the reports stand-in's rows): the equipment's report for 1 November with that day's values.
             Assert.NotNull(data);

@@ -137,12 +137,8 @@ namespace ObvaTo.Tests.TransportService
             var request = new DsPollDataRequestContent { ProcessStyle = RequestProcessStyleEnum.SingleRequest, Task = new DsPollDataRequestTask { Data = PollDataTypeEnum.SetParams } };
             request.Equips.Add(new DsPollDataRequestEquip { Id = equipId });
             var responses = new System.Collections.Concurrent.BlockingCollection<DsPollDataResponseContent>();
-            using var client = new VspServiceClientCallback();
-            client.ReceivedResponse += (s, e) => { if (e.Message.TryGetData<VspContentResponse>(false, out var content) && content is DsPollDataResponseContent r) responses.Add(r); };
-            client.Open(new Uri($"http://127.0.0.1:{env.DataServicePort}"), CancellationToken.None, TimeSpan.FromSeconds(10));
-            var message = new VspGrpcRequest { SenderType = VspMessageEndPointTypeEnum.Client, SenderSystemNodeId = env.SystemNodeId, RecipientType = VspMessageEndPointTypeEnum.DataService, RecipientSystemNodeId = env.SystemNodeId, AllowCallback = true };
-            message.SetData(request);
-            Assert.Equal(ErrorEnum.Ok, client.Request(message, CancellationToken.None).GetData<VspContentResponse>().Error);
+            using var client = OpenDataService(env, responses);
+            RequestPoll(env, client, request);
 
             Assert.True(responses.TryTake(out var response, TimeSpan.FromSeconds(60)), env.Output("ObvaTo.Services.DataService"));
             Assert.Equal(ErrorEnum.Ok, response.Error);
@@ -231,16 +227,12 @@ namespace ObvaTo.Tests.TransportService
             var request = new DsPollDataRequestContent { ProcessStyle = RequestProcessStyleEnum.SingleRequest, Task = new DsPollDataRequestTask { Data = PollDataTypeEnum.ArchiveDay, TimeDepth = new PollDataTimeDepth(TimeSpan.FromDays(3)) } };
             request.Equips.Add(new DsPollDataRequestEquip { Id = equipId });
             var responses = new System.Collections.Concurrent.BlockingCollection<DsPollDataResponseContent>();
-            using var client = new VspServiceClientCallback();
-            client.ReceivedResponse += (s, e) => { if (e.Message.TryGetData<VspContentResponse>(false, out var content) && content is DsPollDataResponseContent r) responses.Add(r); };
-            client.Open(new Uri($"http://127.0.0.1:{env.DataServicePort}"), CancellationToken.None, TimeSpan.FromSeconds(10));
+            using var client = OpenDataService(env, responses);
             var until = DateTime.UtcNow.AddSeconds(60);
             DsPollDataResponseEquip polled;
             do // the data service reads its devices in the background after its start
             {
-                var message = new VspGrpcRequest { SenderType = VspMessageEndPointTypeEnum.Client, SenderSystemNodeId = env.SystemNodeId, RecipientType = VspMessageEndPointTypeEnum.DataService, RecipientSystemNodeId = env.SystemNodeId, AllowCallback = true };
-                message.SetData(request);
-                Assert.Equal(ErrorEnum.Ok, client.Request(message, CancellationToken.None).GetData<VspContentResponse>().Error);
+                RequestPoll(env, client, request);
                 Assert.True(responses.TryTake(out var response, TimeSpan.FromSeconds(90)), env.Output("ObvaTo.Services.DataService"));
                 polled = Assert.Single(response.Equips);
             }
@@ -284,6 +276,26 @@ namespace ObvaTo.Tests.TransportService
                 }
             }
             return Ask(env, request);
+        }
+
+        /// <summary>
+        /// A client of the data service (started as a program), as the desktop's; the poll answers it is sent are added
+        /// to the collection.
+        /// </summary>
+        static VspServiceClientCallback OpenDataService(ServiceTestEnvironment env, System.Collections.Concurrent.BlockingCollection<DsPollDataResponseContent> responses)
+        {
+            var client = new VspServiceClientCallback();
+            client.ReceivedResponse += (s, e) => { if (e.Message.TryGetData<VspContentResponse>(false, out var content) && content is DsPollDataResponseContent r) responses.Add(r); };
+            client.Open(new Uri($"http://127.0.0.1:{env.DataServicePort}"), CancellationToken.None, TimeSpan.FromSeconds(10));
+            return client;
+        }
+
+        /// <summary>The data service asked for a poll as the desktop's "collect data" asks, with a callback; the request is taken.</summary>
+        static void RequestPoll(ServiceTestEnvironment env, VspServiceClientCallback client, DsPollDataRequestContent request)
+        {
+            var message = new VspGrpcRequest { SenderType = VspMessageEndPointTypeEnum.Client, SenderSystemNodeId = env.SystemNodeId, RecipientType = VspMessageEndPointTypeEnum.DataService, RecipientSystemNodeId = env.SystemNodeId, AllowCallback = true };
+            message.SetData(request);
+            Assert.Equal(ErrorEnum.Ok, client.Request(message, CancellationToken.None).GetData<VspContentResponse>().Error);
         }
 
         /// <summary>
