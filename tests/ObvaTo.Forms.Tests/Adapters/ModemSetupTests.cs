@@ -209,7 +209,7 @@ namespace ObvaTo.Forms.Tests.Adapters
 		}
 
 		/// <summary>Answers every message box of the program with its first button, keeping the texts shown.</summary>
-		private sealed class MessageBoxes : IDisposable
+		internal sealed class MessageBoxes : IDisposable
 		{
 			private readonly System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
 			public List<string> Texts { get; } = new List<string>();

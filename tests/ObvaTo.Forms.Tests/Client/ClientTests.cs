@@ -9,6 +9,7 @@ using ObvaTo.Data.SpDef;
 using ObvaTo.Map;
 using ObvaTo.Services.Clients;
 using Xunit;
+using static ObvaTo.Forms.Tests.ExchangeFileTests;
 
 namespace ObvaTo.Forms.Tests.Client
 {
@@ -350,18 +351,13 @@ namespace ObvaTo.Forms.Tests.Client
                 uow.CommitChanges();
             }
 
-            var texts = new System.Collections.Generic.List<string>();
             var main = ShowMain();
+            using (var boxes = new Adapters.ModemSetupTests.MessageBoxes())
             using (var timer = new Timer { Interval = 50 })
             {
-                // The report parameters: the day archive from 1 to 3 November, then "OK" (a message box is noted and closed).
+                // The report parameters: the day archive from 1 to 3 November, then "OK".
                 timer.Tick += (s, e) =>
                 {
-                    foreach (var box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm" && f.Visible).ToArray())
-                    {
-                        texts.Add((string)box.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(box));
-                        box.DialogResult = DialogResult.OK;
-                    }
                     foreach (var dialog in Application.OpenForms.OfType<VspFormReportParameters>().Where(f => f.Visible && f.IsDataLoaded).ToArray())
                     {
                         Field<DevExpress.XtraEditors.CheckEdit>(dialog, "checkArchiveTypeDay").Checked = true;
@@ -384,7 +380,7 @@ namespace ObvaTo.Forms.Tests.Client
                     Application.DoEvents();
                     var report = main.MdiChildren.OfType<VspFormReport>().Single();
                     var text = Field<DevExpress.XtraEditors.MemoEdit>(report, "memoDocument").Text;
-                    Assert.Empty(texts);
+                    Assert.Empty(boxes.Texts);
                     Assert.All(new[] { 10.25, 20.5, 30.75 }, value => Assert.Contains(value.ToString("0.000"), text));
                 }
                 finally
@@ -394,8 +390,6 @@ namespace ObvaTo.Forms.Tests.Client
                 }
             }
         }
-
-        private static T Field<T>(object owner, string name) => (T)owner.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(owner);
 
         [Fact]
         public void MapOpensWithItsLevelAndObject()

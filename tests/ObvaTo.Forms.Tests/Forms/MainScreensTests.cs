@@ -188,24 +188,14 @@ namespace ObvaTo.Forms.Tests
         {
             using (var main = new XtraForm { IsMdiContainer = true })
             using (var uow = VspClient.Default.CreateUnitOfWork(true))
-            using (var timer = new Timer { Interval = 50 })
+            using (var boxes = new Adapters.ModemSetupTests.MessageBoxes())
             {
                 var model = uow.Query<DbEquipType>().Single(t => t.Code == (int)EquipTypeCodeEnum.Galleza_ASPD051A);
                 new DbEquipTypeParam(uow) { Id = 910001, EquipTypeId = model, Name = "P1", ChannelNumber = 1, ParamNumber = 1 };
                 new DbEquipTypeParam(uow) { Id = 910002, EquipTypeId = model, Name = "P2", ChannelNumber = 1, ParamNumber = 2 };
                 uow.CommitChanges();
-                string message = null;
-                timer.Tick += (s, e) =>
-                {
-                    foreach (var box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm" && f.Visible).ToArray())
-                    {
-                        message = (string)box.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(box);
-                        box.DialogResult = DialogResult.OK;
-                    }
-                };
                 main.Show();
                 VspFormManager.MainForm = main;
-                timer.Start();
                 try
                 {
                     VspFormManager.OpenForm<VspFormSet>(main, VspFormShowTypeEnum.Mdi, VspFormReasonTypeEnum.New, new object[] { SetTypeEnum.EquipType, model });
@@ -225,7 +215,7 @@ namespace ObvaTo.Forms.Tests
                 {
                     VspFormManager.MainForm = null;
                 }
-                Assert.Null(message);
+                Assert.Empty(boxes.Texts);
                 using (var check = VspClient.Default.CreateUnitOfWork(true))
                 {
                     var saved = check.Query<DbSet>().Single(r => r.EquipTypeId.Id == model.Id);
