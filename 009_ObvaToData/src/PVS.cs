@@ -395,8 +395,7 @@ namespace ObvaTo.Data
         [Description("На группу точек учета")]
         MeasureSchemeGroup,
         // Members used by other parts (appended after the existing values; no existing value changed)
-        Allow = 6,
-        CLIENT_DEVICE_PARAM,
+        CLIENT_DEVICE_PARAM = 7,
         Devices = 10,
         EquipList = 12,
         EquipProperty,
@@ -420,6 +419,8 @@ namespace ObvaTo.Data
         Group = EquipGroup,
         Equip = EquipGroup,
         GroupType = EquipGroup,
+        // The device tree's "Добавить набор на группу приборов" and its symbol scheme of the selected devices.
+        Allow = EquipGroup,
         // Names the symbol scheme screens give the purposes above: a scheme of a device model
         // (also one that is opened for a device of the model) and a template.
         EquipTypeCode = EquipType,
