@@ -342,9 +342,11 @@ namespace ObvaTo.Services
 
                             DsSaveDataRequestContent s1 = new DsSaveDataRequestContent {
                                 Equip = s.EquipTable.Equip,
+                                PollDataType = PollDataCommonHelper.GetPollDataType(s.EquipTable.Table.TableInfoBag.TableInfo.GetArchiveType()),
                                 Table = s.EquipTable.Table,
                                 GroupConnection = s.EquipTable.GroupConnection,
-                                UserId = s.UserId
+                                UserId = s.UserId,
+                                PollDataSource = s.PollDataSource
                             };
 
                             request = s1;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -31,23 +32,7 @@ namespace ObvaTo.Tests.DataService
         public void PollArchiveFileRowsReachTheDeviceArchive()
         {
             using var env = new ServiceTestEnvironment();
-            var tableInfo = EquipTypeHelper.FindEquipType(EquipTypeCodeEnum.TSRV_024M).FindArchiveTable(ArchiveTypeEnum.Day);
-            GroupConnectionDef groupDef;
-            EquipDef equipDef;
-            string naturalTable, heatField;
-            using (var database = new VspDatabase(VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(env.Database.DataSource), AutoCreateOption.SchemaAlreadyExists, true), DataLayerTypeEnum.Simple))
-            using (var bag = database.CreateSessionBag<UnitOfWork, UnitOfWork>())
-            {
-                var uow = bag.SessionSpDef;
-                var group = new DbGroupConnection(uow) { Name = "Группа", SystemNodeId = uow.GetObjectByKey<DbSystemNode>(env.SystemNodeId), Type = (int)ConnectionTypeEnum.ComPort_RSEthernet };
-                var equip = new DbEquip(uow) { Name = "Теплосчётчик", SerialNumber = "1", EquipTypeId = new DbEquipType(uow) { Name = "ТСРВ-024М", Code = (int)EquipTypeCodeEnum.TSRV_024M, Guid = Guid.NewGuid().ToString("D") }, GroupConnectionId = group };
-                var setting = new DbEquipSetting(uow) { EquipId = equip, TimeStart = new DateTime(2026, 10, 1) };
-                new DbEquipSettingValue(uow) { EquipSettingId = setting, Name = "Version", Value = "76.30.03" };
-                uow.CommitChanges();
-                (groupDef, equipDef) = (GroupConnectionDef.FromDb(group), EquipDef.FromDb(equip, true));
-                var classInfo = tableInfo.GetXPClassInfo(bag.SessionSpData, ArchiveTableTypeEnum.Natural);
-                (naturalTable, heatField) = (classInfo.TableName, classInfo.FindMember("Wтс1").MappingField);
-            }
+            var (tableInfo, groupDef, equipDef, rows) = CreateDevice(env);
 
             // The data service's core in this process; its data folder in a folder of the test.
             var installPath = VspGlobal.RegistrySettings.InstallPath;
@@ -56,7 +41,6 @@ namespace ObvaTo.Tests.DataService
 
             try
             {
-                var rows = $"select string_agg(\"{heatField}\"::text, ' ' order by \"TimeStamp\") from \"{naturalTable}\" where \"EquipId\" = $1";
                 foreach (var licensed in new[] { false, true })
                 {
                     if (licensed)
@@ -65,23 +49,12 @@ namespace ObvaTo.Tests.DataService
                         service.PlaceLicence(new VspLicense());
                     }
 
-                    // The poll's part for 1 to 3 November writes its file and the transport's answer: the table header and a row a day.
-                    var equip = New("DsEquip", New("DsSession", groupDef, null), DriverHelper.GetDriver(EquipTypeCodeEnum.TSRV_024M), equipDef);
-                    var preTask = New("PreTaskPollArchive");
-                    preTask.GetType().GetProperty("TableInfo", Members).SetValue(preTask, tableInfo);
-                    var part = New("DsEquipTaskPollArchivePart", New("DsEquipTaskPollArchive", equip, preTask), new ArchiveTimeStampInterval(new ArchiveTimeStamp(tableInfo.Span, new DateTime(2026, 11, 1)), new ArchiveTimeStamp(tableInfo.Span, new DateTime(2026, 11, 3))));
-                    Assert.True((bool)Call(part, "CreateFile", new RangeDef(new DateTime(2026, 11, 1), new DateTime(2026, 11, 3)), new AsdvJob(), new ParamDef { Id = tableInfo.ParamId }));
-                    var answer = new RequestDef { ParamId = tableInfo.ParamId, Value = new[] { "Time", "Wтс1" }.SetFramesAndJoin() };
-                    for (var time = new DateTime(2026, 11, 1); time.Day <= 3; time = time.AddDays(1))
-                        answer.Rows.Add(new Row(new TableKey(time)) { Value = new[] { time.ToString("dd.MM.yyyy HH:mm:ss", VspGlobal.CultureRu), (10.25 * time.Day).ToString("R", CultureInfo.InvariantCulture) }.SetFramesAndJoin() });
-                    Assert.True((bool)Call(part, "SaveDataAsdt", new TsResponseContent { Error = ErrorEnum.Ok, Responses = { answer } }));
-                    Call(part, "CompleteFileWrite");
-                    Assert.EndsWith(".ast", (string)Get(part, "FilePath"));
+                    var part = WriteFile(tableInfo, groupDef, equipDef);
 
                     // The file parser of that part, as the poll starts it.
                     Assert.True((bool)Call(New("FileParserTask", part), "ParseFile", CancellationToken.None));
 
-                    Assert.Equal(licensed ? "10.25 20.5 30.75" : null, env.Database.Scalar($"select to_regclass('\"{naturalTable}\"')::text") is DBNull ? null : env.Database.Scalar(rows, equipDef.Id) as string);
+                    Assert.Equal(licensed ? "10.25 20.5 30.75" : null, rows());
                 }
             }
             finally
@@ -89,6 +62,103 @@ namespace ObvaTo.Tests.DataService
                 Directory.Delete(VspGlobal.RegistrySettings.InstallPath, true);
                 VspGlobal.RegistrySettings.InstallPath = installPath;
             }
+        }
+
+        /// <summary>
+        /// The data reader's archive file loader (VspFormAsdvLoader, "Принять данные из АСДВ") on such a file: read by
+        /// the file's adapter with the licence placed in the service's licence holder, and each table saved through
+        /// DsHelper's save task for the device's node, as the loader does; the data service program stores the rows in
+        /// the device's archive table.
+        /// </summary>
+        [Fact]
+        public void LoadedArchiveFileRowsAreSavedInTheDeviceArchive()
+        {
+            using var env = new ServiceTestEnvironment();
+            var (tableInfo, groupDef, equipDef, rows) = CreateDevice(env);
+            env.StartService("ObvaTo.Services.AppService", env.AppServicePort);
+            env.StartService("ObvaTo.Services.DataService", env.DataServicePort);
+            using var client = env.ConnectClient();
+
+            var installPath = VspGlobal.RegistrySettings.InstallPath;
+            VspGlobal.RegistrySettings.InstallPath = Directory.CreateTempSubdirectory().FullName;
+            using var service = new InProcessDataService(env, "ast-loader-tests");
+            try
+            {
+                var license = new VspLicense();
+                service.PlaceLicence(license);
+                // The poll's part ends and closes its file.
+                var part = WriteFile(tableInfo, groupDef, equipDef);
+                Call(part, "CloseFile", false);
+                var filePath = (string)Get(part, "FilePath");
+
+                // The loader's read (worker_Work): the file's adapter loads it with the licence.
+                var adapterFile = AdapterHelper.GetAdapterFile(filePath);
+                using (var stream = new FileStream(filePath, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+                using (var session = client.CreateUnitOfWork(true))
+                    Assert.Equal(ErrorEnum.Ok, adapterFile.Load(session, license, stream));
+                var equip = Assert.Single(adapterFile.Equips);
+
+                // The loader's save (NextStep): a save task of the device's table for its node, through DsHelper.
+                var task = new DsHelperTaskSaveData { SystemNodeId = env.SystemNodeId, EquipTable = new ArchiveEquipTable(equip.EquipDef, Assert.Single(equip.ArchiveTables)), UserId = client.UserId, PollDataSource = PollDataSourceEnum.VspConfAllow };
+                task.ProcessStyle |= RequestProcessStyleEnum.SaveData;
+                using var stopped = new ManualResetEventSlim();
+                using var dsHelper = new DsHelper { Client = client };
+                dsHelper.Stopped += (s, e) => stopped.Set();
+                dsHelper.Start(new Dictionary<int, List<DsHelperTask>> { [env.SystemNodeId] = new List<DsHelperTask> { task } });
+                Assert.True(stopped.Wait(TimeSpan.FromSeconds(60)), env.Output("ObvaTo.Services.DataService"));
+
+                Assert.Equal(ErrorEnum.Ok, task.Result);
+                Assert.Equal("10.25 20.5 30.75", rows());
+                // The loader's source of the data is kept as the device's last one.
+                Assert.Equal(((int)PollDataSourceEnum.VspConfAllow).ToString(), env.Database.Scalar("select \"Value\" from \"EquipProperty\" where \"EquipId\" = $1 and \"Name\" = $2", equipDef.Id, "LastEquipPollDataSource"));
+            }
+            finally
+            {
+                Directory.Delete(VspGlobal.RegistrySettings.InstallPath, true);
+                VspGlobal.RegistrySettings.InstallPath = installPath;
+            }
+        }
+
+        /// <summary>
+        /// A TSRV-024M device with settings from 1 October; its day archive table, and its stored heat by day in that
+        /// table (null while the table does not exist).
+        /// </summary>
+        static (TableInfo, GroupConnectionDef, EquipDef, Func<object>) CreateDevice(ServiceTestEnvironment env)
+        {
+            var tableInfo = EquipTypeHelper.FindEquipType(EquipTypeCodeEnum.TSRV_024M).FindArchiveTable(ArchiveTypeEnum.Day);
+            using var database = new VspDatabase(VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(env.Database.DataSource), AutoCreateOption.SchemaAlreadyExists, true), DataLayerTypeEnum.Simple);
+            using var bag = database.CreateSessionBag<UnitOfWork, UnitOfWork>();
+            var uow = bag.SessionSpDef;
+            var group = new DbGroupConnection(uow) { Name = "Группа", SystemNodeId = uow.GetObjectByKey<DbSystemNode>(env.SystemNodeId), Type = (int)ConnectionTypeEnum.ComPort_RSEthernet };
+            var equip = new DbEquip(uow) { Name = "Теплосчётчик", SerialNumber = "1", EquipTypeId = new DbEquipType(uow) { Name = "ТСРВ-024М", Code = (int)EquipTypeCodeEnum.TSRV_024M, Guid = Guid.NewGuid().ToString("D") }, GroupConnectionId = group };
+            var setting = new DbEquipSetting(uow) { EquipId = equip, TimeStart = new DateTime(2026, 10, 1) };
+            new DbEquipSettingValue(uow) { EquipSettingId = setting, Name = "Version", Value = "76.30.03" };
+            uow.CommitChanges();
+            var classInfo = tableInfo.GetXPClassInfo(bag.SessionSpData, ArchiveTableTypeEnum.Natural);
+            var (naturalTable, heatField, equipId) = (classInfo.TableName, classInfo.FindMember("Wтс1").MappingField, equip.Id);
+            var rows = $"select string_agg(\"{heatField}\"::text, ' ' order by \"TimeStamp\") from \"{naturalTable}\" where \"EquipId\" = $1";
+            return (tableInfo, GroupConnectionDef.FromDb(group), EquipDef.FromDb(equip, true),
+                () => env.Database.Scalar($"select to_regclass('\"{naturalTable}\"')::text") is DBNull ? null : env.Database.Scalar(rows, equipId) as string);
+        }
+
+        /// <summary>
+        /// The data service's archive poll part for 1 to 3 November writes its file (.ast) and the transport's answer:
+        /// the table header and a row a day (each number the day times 10.25); returns the part.
+        /// </summary>
+        static object WriteFile(TableInfo tableInfo, GroupConnectionDef groupDef, EquipDef equipDef)
+        {
+            var equip = New("DsEquip", New("DsSession", groupDef, null), DriverHelper.GetDriver(EquipTypeCodeEnum.TSRV_024M), equipDef);
+            var preTask = New("PreTaskPollArchive");
+            preTask.GetType().GetProperty("TableInfo", Members).SetValue(preTask, tableInfo);
+            var part = New("DsEquipTaskPollArchivePart", New("DsEquipTaskPollArchive", equip, preTask), new ArchiveTimeStampInterval(new ArchiveTimeStamp(tableInfo.Span, new DateTime(2026, 11, 1)), new ArchiveTimeStamp(tableInfo.Span, new DateTime(2026, 11, 3))));
+            Assert.True((bool)Call(part, "CreateFile", new RangeDef(new DateTime(2026, 11, 1), new DateTime(2026, 11, 3)), new AsdvJob(), new ParamDef { Id = tableInfo.ParamId }));
+            var answer = new RequestDef { ParamId = tableInfo.ParamId, Value = new[] { "Time", "Wтс1" }.SetFramesAndJoin() };
+            for (var time = new DateTime(2026, 11, 1); time.Day <= 3; time = time.AddDays(1))
+                answer.Rows.Add(new Row(new TableKey(time)) { Value = new[] { time.ToString("dd.MM.yyyy HH:mm:ss", VspGlobal.CultureRu), (10.25 * time.Day).ToString("R", CultureInfo.InvariantCulture) }.SetFramesAndJoin() });
+            Assert.True((bool)Call(part, "SaveDataAsdt", new TsResponseContent { Error = ErrorEnum.Ok, Responses = { answer } }));
+            Call(part, "CompleteFileWrite");
+            Assert.EndsWith(".ast", (string)Get(part, "FilePath"));
+            return part;
         }
     }
 }
