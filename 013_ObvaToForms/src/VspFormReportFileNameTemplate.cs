@@ -26,7 +26,7 @@ namespace ObvaTo.Forms
 			comboReportType = AddField("Тип отчета:", new ImageComboBoxEdit());
 			comboReportObjectType = AddField("Тип объекта:", new ImageComboBoxEdit());
 			editTemplate = AddField("Шаблон:", new ButtonEdit());
-			foreach (ReportTypeEnum value in Enum.GetValues(typeof(ReportTypeEnum)))
+			foreach (ReportTypeEnum value in Enum.GetValues(typeof(ReportTypeEnum)).Cast<ReportTypeEnum>().Distinct())
 				comboReportType.Properties.Items.Add(new ImageComboBoxItem(value.GetDescription(), (int)value));
 			foreach (ReportObjectTypeEnum value in Enum.GetValues(typeof(ReportObjectTypeEnum)))
 				comboReportObjectType.Properties.Items.Add(new ImageComboBoxItem(value.GetDescription(), (int)value));

@@ -4,6 +4,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using DevExpress.Xpo;
 using DevExpress.XtraEditors;
+using DevExpress.XtraEditors.Controls;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
 using ObvaTo.Services.Clients;
@@ -17,14 +18,14 @@ namespace ObvaTo.Forms.Tests
     {
         private static T Control<T>(Form form, string name) => (T)form.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
 
-        private static VspFormCustomProperty Open(VspFormReasonTypeEnum reason, params object[] objects)
+        private static T Open<T>(VspFormReasonTypeEnum reason, params object[] objects) where T : VspForm, new()
         {
             Exception error = null;
             VspFormErrorEventHandler handler = (s, e) => error = e.Error;
             VspFormManager.CatchError += handler;
             try
             {
-                var result = VspFormManager.CreateForm<VspFormCustomProperty>(null, VspFormShowTypeEnum.Alone, reason, objects);
+                var result = VspFormManager.CreateForm<T>(null, VspFormShowTypeEnum.Alone, reason, objects);
                 Assert.Null(error);
                 result.Form.Show();
                 Application.DoEvents();
@@ -39,7 +40,7 @@ namespace ObvaTo.Forms.Tests
         [Fact]
         public void CustomPropertySavedInItsScreenOpensAgain()
         {
-            using (var form = Open(VspFormReasonTypeEnum.New))
+            using (var form = Open<VspFormCustomProperty>(VspFormReasonTypeEnum.New))
             {
                 Control<TextEdit>(form, "textName").Text = "Номер договора";
                 Control<TextEdit>(form, "textCode").Text = "CONTRACT";
@@ -50,7 +51,7 @@ namespace ObvaTo.Forms.Tests
             }
 
             using (var session = VspClient.Default.CreateUnitOfWork(false))
-            using (var form = Open(VspFormReasonTypeEnum.Modify, session.Query<DbCustomProperty>().Single(p => p.Code == "CONTRACT")))
+            using (var form = Open<VspFormCustomProperty>(VspFormReasonTypeEnum.Modify, session.Query<DbCustomProperty>().Single(p => p.Code == "CONTRACT")))
             {
                 Assert.Equal("Номер договора", Control<TextEdit>(form, "textName").Text);
                 Assert.Equal(CustomPropertyTypeEnum.Integer, Control<ImageComboBoxEdit>(form, "comboDataType").EditValue);
@@ -58,6 +59,27 @@ namespace ObvaTo.Forms.Tests
                 Assert.False(Control<CheckEdit>(form, "checkMeasureScheme").Checked);
                 form.Close();
             }
+        }
+
+        /// <summary>
+        /// "Шаблоны имен файлов отчетов" → add: the report type list offers each kind once, and the kind chosen by its
+        /// name is the one saved with the template.
+        /// </summary>
+        [Fact]
+        public void ReportFileNameTemplateListsEachReportTypeOnce()
+        {
+            using (var form = Open<VspFormReportFileNameTemplate>(VspFormReasonTypeEnum.New))
+            {
+                var comboReportType = Control<ImageComboBoxEdit>(form, "comboReportType");
+                var sheet = Assert.Single(comboReportType.Properties.Items.Cast<ImageComboBoxItem>(), i => i.Description == "Ведомость параметров");
+                Control<TextEdit>(form, "textName").Text = "Ведомости по дням";
+                comboReportType.SelectedItem = sheet;
+                form.AcceptButton.PerformClick();
+                Assert.False(form.Visible);
+            }
+
+            using (var session = VspClient.Default.CreateUnitOfWork(false))
+                Assert.Equal((int)ReportTypeEnum.ParametersSheet, session.Query<DbReportFileNameTemplate>().Single(t => t.Name == "Ведомости по дням").ReportType);
         }
     }
 }
