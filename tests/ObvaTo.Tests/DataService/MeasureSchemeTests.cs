@@ -100,8 +100,8 @@ namespace ObvaTo.Tests.DataService
             }
             bag.SessionSpData.CommitChanges();
             var table = schemeInfo.GetXPClassInfo(bag.SessionSpData, ArchiveTypeEnum.Day).TableName;
-            var sql = $"select string_agg(\"{schemeInfo.FindParam(CommonParamEnum.ThermalEnergyConsumedSO).GetFieldName()}\"::text, ' ' order by \"TimeStamp\") from \"{table}\" where \"MeasureSchemeId\" = {point.Id} having count(*) = $1";
-            return (EquipDef.FromDb(equip, false), days => env.Database.Scalar($"select to_regclass('\"{table}\"')::text") is DBNull ? null : env.Database.Scalar(sql, days));
+            var sql = $"select string_agg(\"{schemeInfo.FindParam(CommonParamEnum.ThermalEnergyConsumedSO).GetFieldName()}\"::text, ' ' order by \"TimeStamp\") from \"{table}\" where \"MeasureSchemeId\" = $1 having count(*) = $2";
+            return (EquipDef.FromDb(equip, false), days => env.Database.Scalar($"select to_regclass('\"{table}\"')::text") is DBNull ? null : env.Database.Scalar(sql, point.Id, days));
         }
 
         /// <summary>The point's consumed heat by day once its day archive holds the given number of days (two minutes at most).</summary>
