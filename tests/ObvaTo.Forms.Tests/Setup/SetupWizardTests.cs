@@ -320,8 +320,16 @@ namespace ObvaTo.Forms.Tests.Setup
                 {
                     Assert.True(configuration.Save());
                     configuration.Connections.Clear();
-                    Assert.True(configuration.Load());
-                    Assert.Equal("Котельная", configuration.LastConnectionName);
+                    configuration.LastConnectionName = null;
+                    // The import, opened again, reads the saved connections and offers the saved one, chosen.
+                    VspFormManager.OpenForm<VspFormDataImport>(null, VspFormShowTypeEnum.Alone, VspFormReasonTypeEnum.Default, out CreateFormResult<VspFormDataImport> result);
+                    using (var form = result.Form)
+                    {
+                        var connections = ExchangeFileTests.Field<DevExpress.XtraEditors.ComboBoxEdit>(form, "comboConnections");
+                        Assert.Equal(new object[] { "Котельная" }, connections.Properties.Items.Cast<object>());
+                        Assert.Equal("Котельная", connections.SelectedItem);
+                        form.Close();
+                    }
                     Assert.Equal(dir, ((ObvaTo.External.AlritroExcel.ExternalConnectionSettingsAlritroExcel)configuration.Connections["Котельная"]).Path);
                 }
                 finally
