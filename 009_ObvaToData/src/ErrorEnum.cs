@@ -778,7 +778,8 @@ namespace ObvaTo.Data {
         [Description("Не удалось открыть USB-устройство")]                                                                   Err901_UsbNoOpen = 901,
         // Members used by other parts. The transport service's names of a result not known yet (a request not served
         // yet, a request or row without its answer, no error detected yet, the data service's request or set item not
-        // answered yet) stand for Unknown: a negative result is pending.
+        // answered yet) stand for Unknown: a negative result is pending. So do the exchange screens' names of an object
+        // not judged yet (import, the dispatcher's import), which every exchange object starts with.
         APP_DATA_DB = 902, ARCHIVE_INVALID, ARCHIVE_SEARCH, AR_MeasureScheme, ASDV_FORMAT_ERROR, ASDV_NO_DATA,
         ASSB_ConnectionError, AT_NO_DATA, AT_UNIQ_NUM, AccessFailed, AccessRightsViolation, AccountLocked0,
         AccountMustChangePassword0, AccountPasswordExpired0, AccountUnlocked0, AdvFileEmpty, AdvServerInternalError,
@@ -902,8 +903,8 @@ namespace ObvaTo.Data {
         NoMeasureSchemeInTable, NoParsed, NoResponse, NoValueWrite, NotAcceptable, NotAnswerRequest, NotConnected,
         NotDefinedMeasureTypeInDictionary, NotEstablishedConnectionForSending, NotFileXml, NotFound, NotFoundEquip,
         NotFoundEquipment, NotFoundGroupConnection, NotFoundMU, NotImplement, NotImplemented, NotInitialized = Unknown,
-        NotOccured = NotImplemented + 2, NotResponse, NotServedClientTask = Unknown, NotSet = NotResponse + 2,
-        NotSetReqParamMeasureUnit, NotSetReqParamWriteMessage,
+        NotOccured = NotImplemented + 2, NotResponse, NotServedClientTask = Unknown, NotSet = Unknown,
+        NotSetReqParamMeasureUnit = NotResponse + 3, NotSetReqParamWriteMessage,
         NotSetReqParam_RawDataSize, NotSetReqParam_RawDataType, NotSpecified, NotStartedFromService, NotSupported,
         NotSupportedFunction, NotSupportedHighDetalizationArchive, NotUsed, OEE_EquipNotFound, OEE_GroupConnNotFound,
         OPERATION_NOT_SUPPORTED_FOR_EQUIP, ObjectDoesNotExist, OldestEquipSettingMoreThanCurrent, OnProcessResponse,
@@ -947,8 +948,8 @@ namespace ObvaTo.Data {
         Talking, TargetNotExist, TaskCancel, TaskCanceled, TaskStoppedByUser, TemTesmart_ArchiveTypeDoesNotFile,
         TemTesmart_NotAddressToRequest, TemTesmart_UnexpectedStage, TimeoutExpired, TooManyClientTasks,
         TransportNotConnected, TransportService, TransportTypeNotEqualsWaited, UART_OPEN_ERROR, UNDEFINED = Unknown,
-        UROVEN_SBORKI_TABLITS = UART_OPEN_ERROR + 2, UnableToOpenFile, Unauthorized, UnavalibleDataType, Uninitialized,
-        UnitOfMeasurementIsNotDefined, UnitedRequest, UnknonwEquipType, UnknownAnswer, UnknownArchiveSearchMethod,
+        UROVEN_SBORKI_TABLITS = UART_OPEN_ERROR + 2, UnableToOpenFile, Unauthorized, UnavalibleDataType, Uninitialized = Unknown,
+        UnitOfMeasurementIsNotDefined = UnavalibleDataType + 2, UnitedRequest, UnknonwEquipType, UnknownAnswer, UnknownArchiveSearchMethod,
         UnknownCode, UnknownEquipDefId, UnknownEquipParameter, UnknownError = Unknown,
         UnknownFormatData = UnknownEquipParameter + 2, UnknownInputUnits,
         UnknownLogin, UnknownMeasureUnit, UnknownMeasureUnitCodeOfProgramResponse, UnknownNameParametr,

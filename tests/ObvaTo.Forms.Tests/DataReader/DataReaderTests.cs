@@ -192,6 +192,27 @@ namespace ObvaTo.Forms.Tests.DataReader
             }
         }
 
+        /// <summary>
+        /// The find screen's "Искомая группа приборов", as its popup opens, offers a search group whose models are all
+        /// released ones (Release).
+        /// </summary>
+        [Fact]
+        public void FindDeviceScreenOffersAGroupOfReleasedModels()
+        {
+            var released = EquipTypeHelper.EquipSearchGroups.Values.First(g => g.EquipTypes.Count > 0 && g.EquipTypes.Values.All(t => t.State == UsageStateEnum.Release));
+            using (new Adapters.ModemSetupTests.MessageBoxes())
+            {
+                VspFormManager.OpenForm<VspFormStartFindEquip>(null, VspFormShowTypeEnum.Alone, VspFormReasonTypeEnum.Modify, out CreateFormResult<VspFormStartFindEquip> result, new object[] { null });
+                using (var form = result.Form)
+                {
+                    ExchangeFileTests.Field<VspPopupContainerEdit>(form, "comboEquipSearchGroups").ShowPopup();
+                    var list = ExchangeFileTests.Field<VspControlEquipSearchGroups>(form, "equipSearchGroupsControl");
+                    var table = (System.Data.DataTable)typeof(VspDataControlGridBase).GetProperty("Table", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(list);
+                    Assert.Contains(released, table.Rows.Cast<System.Data.DataRow>().Select(r => r["Object"]));
+                }
+            }
+        }
+
         /// <summary>After "Сменить пользователя" Program.Main disposes the status info and the client and signs in anew: the new main window loads.</summary>
         [Fact]
         public void SignInAfterChangeOfUserOpensTheMainWindow()

@@ -225,6 +225,18 @@ namespace ObvaTo.Forms.Tests
             }
         }
 
+        /// <summary>The sets and symbol schemes tree lists, under "По модели прибора", a model of a released type (ТСРВ-024М, Release).</summary>
+        [Fact]
+        public void SetsTreeListsAModelOfAReleasedType()
+        {
+            Assert.Equal(UsageStateEnum.Release, EquipTypeHelper.FindEquipTypeMaker(EquipTypeCodeEnum.TSRV_024M).State);
+            using (var tree = new VspDataControlSetsAndSymbolSchemesTree())
+            {
+                tree.LoadData();
+                Assert.NotNull(tree.TreeListControl.FindNode(n => n.Tag is DbEquipType model && model.Code == (int)EquipTypeCodeEnum.TSRV_024M));
+            }
+        }
+
         private static T Field<T>(object owner, string name) => (T)owner.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(owner);
 
         private static Form Open<T>(Form main, params object[] args) where T : Form, new()
