@@ -124,7 +124,7 @@ namespace ObvaTo.Forms
         {
             var equips = GetSelectedEquips();
             if (equips.Count > 0)
-                VspFormManager.OpenForm<VspFormSet>(ParentForm, VspFormShowTypeEnum.Mdi, VspFormReasonTypeEnum.New, new VspSelectedData(equips));
+                VspFormManager.OpenForm<VspFormSet>(ParentForm, VspFormShowTypeEnum.Mdi, VspFormReasonTypeEnum.New, new VspSelectedData(equips), SetTypeEnum.EquipGroup);
         }
 
         private void barOpenEquip_ItemClick(object sender, ItemClickEventArgs e)

@@ -1,10 +1,12 @@
 using System;
+using System.Data;
 using System.Linq;
 using System.Windows.Forms;
 using DevExpress.XtraEditors;
 using DevExpress.XtraReports.UI;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
+using ObvaTo.Services;
 using ObvaTo.Services.Clients;
 using Xunit;
 
@@ -205,8 +207,7 @@ namespace ObvaTo.Forms.Tests
                     var listed = new VspDragEquipTypeParams(null);
                     listed.EquipTypeParams.AddRange(Field<VspTreeList>(paramControl, "treeParams").Nodes.Select(n => n.Tag).OfType<DbEquipTypeParam>());
                     Assert.Equal(new[] { "P1", "P2" }, listed.EquipTypeParams.Select(p => p.Name).OrderBy(n => n));
-                    var drop = new DragEventArgs(new DataObject(new VspDragObject(paramControl, listed)), 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy);
-                    typeof(VspFormSet).GetMethod("gridControl_DragDrop", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(set, new object[] { set, drop });
+                    Drop(set, listed);
                     Field<DevExpress.XtraBars.BarButtonItem>(set, "BarItemSave").PerformClick();
                     Application.DoEvents();
                     set.Close();
@@ -223,6 +224,75 @@ namespace ObvaTo.Forms.Tests
                     Assert.Equal(new[] { "P1", "P2" }, check.Query<DbSetParam>().Where(r => r.SetId.Id == saved.Id).Select(r => r.Name).ToArray().OrderBy(n => n));
                 }
             }
+        }
+
+        /// <summary>
+        /// "Добавить набор на группу приборов" in a list of devices of two models opens a new set of the group: its
+        /// "Параметры" panel lists each device's parameters; those dropped on the set's table are saved with their
+        /// devices, the sets screen lists the set as "На группу приборов", and the set opens again with them.
+        /// </summary>
+        [Fact]
+        public void SetForAGroupIsSavedWithAParameterOfEachDevice()
+        {
+            using (var main = new XtraForm { IsMdiContainer = true })
+            using (var uow = VspClient.Default.CreateUnitOfWork(true))
+            using (var boxes = new Adapters.ModemSetupTests.MessageBoxes())
+            {
+                var equips = new[] { EquipTypeCodeEnum.TSRV_026M, EquipTypeCodeEnum.TSRV_027 }.Select((code, i) =>
+                {
+                    var model = uow.Query<DbEquipType>().Single(t => t.Code == (int)code);
+                    new DbEquipTypeParam(uow) { Id = 910011 + i, EquipTypeId = model, Name = model.Name + " P", ChannelNumber = 1, ParamNumber = 1 };
+                    var group = new DbGroupConnection(uow) { Name = model.Name, SystemNodeId = uow.Query<DbSystemNode>().First(), IsAlone = true, Type = (int)ConnectionTypeEnum.ComPort_RS232 };
+                    return new DbEquip(uow) { Name = model.Name, SerialNumber = "1", EquipTypeId = model, GroupConnectionId = group };
+                }).ToArray();
+                uow.CommitChanges();
+                // The devices are among the user's objects, as the main window loads them when it opens.
+                StatusInfo.Default.Init(System.Threading.CancellationToken.None, true);
+                var expected = equips.Select(e => (e.EquipTypeId.Name + " P", (int?)e.Id)).ToArray();
+                main.Show();
+                VspFormManager.MainForm = main;
+                try
+                {
+                    var list = Open<VspFormEquipList>(main, new VspSelectedData(equips));
+                    Field<DevExpress.XtraGrid.Views.Grid.GridView>(list, "gridView").SelectAll();
+                    Field<DevExpress.XtraBars.BarButtonItem>(list, "barNewSetGroup").PerformClick();
+                    Application.DoEvents();
+                    var set = main.MdiChildren.OfType<VspFormSet>().Single();
+                    var paramControl = Field<Controls.Set.VspEquipTypeParamControl>(set, "vspEquipTypeParamControl1");
+                    var sources = Field<VspTreeList>(paramControl, "treeSources");
+                    foreach (var node in sources.Nodes.ToList())
+                    {
+                        sources.SelectNode(node);
+                        var listed = new VspDragEquipTypeParams(uow.GetObjectByKey<DbEquip>(((WrapObjectEquip)node.Tag).EquipId));
+                        listed.EquipTypeParams.AddRange(Field<VspTreeList>(paramControl, "treeParams").Nodes.Select(n => n.Tag).OfType<DbEquipTypeParam>());
+                        Drop(set, listed);
+                    }
+                    Field<DevExpress.XtraBars.BarButtonItem>(set, "BarItemSave").PerformClick();
+                    Application.DoEvents();
+                    set.Close();
+
+                    var type = Field<DataColumn>(Field<VspDataControlSetsGrid>(Open<VspFormSets>(main), "gridSets"), "colType");
+                    var row = type.Table.Rows.Cast<DataRow>().Single(r => ((DbSet)r["Object"]).Type != (int)SetTypeEnum.EquipType);
+                    Assert.Equal("На группу приборов", row[type]);
+                    VspFormManager.OpenForm<VspFormSet>(main, VspFormShowTypeEnum.Mdi, VspFormReasonTypeEnum.Modify, new object[] { row["Object"] });
+                    Application.DoEvents();
+                    var reopened = main.MdiChildren.OfType<VspFormSet>().Single();
+                    Assert.Equal(expected, Field<WrapSet>(reopened, "wrapSet").WrapSetParams.Select(p => (p.Name, p.EquipId)).OrderBy(p => p.EquipId));
+                    reopened.Close();
+                }
+                finally
+                {
+                    VspFormManager.MainForm = null;
+                }
+                Assert.Empty(boxes.Texts);
+            }
+        }
+
+        /// <summary>Drops parameters of the set's "Параметры" panel on the set's table, as the panel's drag delivers them.</summary>
+        private static void Drop(VspFormSet set, VspDragEquipTypeParams dragged)
+        {
+            var drop = new DragEventArgs(new DataObject(new VspDragObject(Field<Controls.Set.VspEquipTypeParamControl>(set, "vspEquipTypeParamControl1"), dragged)), 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy);
+            typeof(VspFormSet).GetMethod("gridControl_DragDrop", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(set, new object[] { set, drop });
         }
 
         private static T Field<T>(object owner, string name) => (T)owner.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(owner);
