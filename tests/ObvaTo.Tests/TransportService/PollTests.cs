@@ -242,6 +242,63 @@ namespace ObvaTo.Tests.TransportService
         }
 
         /// <summary>
+        /// Two archive polls asked at once, on two groups: on the first a TSRK behind two ASPD-051A that the scheduler
+        /// reads every 5 s from a slow meter, on the second a TSRK. The TSRK's poll of the first group ends (licence
+        /// error) while the scheduler has put an ASPD-051A behind it, and the group goes on: its new value is stored.
+        /// </summary>
+        [Fact]
+        public void CurrentPollGoesOnAfterTwoArchivePollsAtOnce()
+        {
+            using var env = new ServiceTestEnvironment(licenceHolder: true);
+            var registers = Registers();
+            using var meter = new ModbusMeter(registers, replyDelay: 9000);
+            using var other = new ModbusMeter(Registers());
+            var equipId = CreateMeter(env, EquipTypeCodeEnum.Galleza_ASPD051A, meter.Port);
+            var otherId = CreateMeter(env, EquipTypeCodeEnum.GallezaTSRK, other.Port);
+            int tsrkId;
+            using (var provider = (IVspProvider)VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(env.Database.DataSource), AutoCreateOption.SchemaAlreadyExists, true))
+            using (var dataLayer = VspSimpleDataLayer.Create(VspDataHelper.XpoDictionary, provider))
+            using (var uow = new UnitOfWork(dataLayer))
+            {
+                // The first group: two ASPD-051A (the meter answers in 9 s, within the group's time-out) and a TSRK.
+                var aspd = uow.GetObjectByKey<DbEquip>(equipId);
+                var type = uow.GetObjectByKey<DbEquip>(otherId).EquipTypeId;
+                aspd.GroupConnectionId.TimeOut = 15;
+                new DbEquip(uow) { Name = "Теплосчетчик 2", SerialNumber = "2", BusAddress = 2, EquipTypeId = aspd.EquipTypeId, GroupConnectionId = aspd.GroupConnectionId };
+                var tsrk = new DbEquip(uow) { Name = "Теплосчетчик 3", SerialNumber = "3", BusAddress = 3, EquipTypeId = type, GroupConnectionId = aspd.GroupConnectionId };
+                var clockId = EquipTypeHelper.FindEquipType(EquipTypeCodeEnum.GallezaTSRK).FindMeasureParamOfCurrentDateTime().EquipTypeParamId.Value;
+                if (uow.GetObjectByKey<DbEquipTypeParam>(clockId) == null)
+                    new DbEquipTypeParam(uow) { Id = clockId, EquipTypeId = type, Name = "Время" };
+                var pollData = PollDataProperties.FromDb(uow);
+                pollData.Control.Properties.PeriodSetParams.Period = new PollDataPeriod(PollDataPeriodTypeEnum.EveryTimeSpan, 5);
+                pollData.ToDb(uow, null);
+                uow.CommitChanges();
+                tsrkId = tsrk.Id;
+            }
+            StartServices(env);
+            // The first ASPD-051A is read (18 s); the second is read now, and the scheduler puts the first behind the TSRK.
+            WaitForRows(env, equipId, 2);
+
+            var responses = new System.Collections.Concurrent.BlockingCollection<DsPollDataResponseContent>();
+            using var client = OpenDataService(env, responses);
+            foreach (var ids in new[] { new[] { equipId, tsrkId }, new[] { otherId } })
+            {
+                var request = new DsPollDataRequestContent { ProcessStyle = RequestProcessStyleEnum.SingleRequest, Task = new DsPollDataRequestTask { Data = PollDataTypeEnum.ArchiveHour | PollDataTypeEnum.ArchiveDay, TimeDepth = new PollDataTimeDepth(TimeSpan.FromDays(2)) } };
+                foreach (var id in ids)
+                    request.Equips.Add(new DsPollDataRequestEquip { Id = id });
+                RequestPoll(env, client, request);
+            }
+            for (int i = 0; i < 2; i++)
+                Assert.True(responses.TryTake(out _, TimeSpan.FromSeconds(90)), env.Output("ObvaTo.Services.DataService"));
+
+            registers[VolumeRegister] = BitConverter.GetBytes(2345.5f).Reverse().ToArray();
+            var until = DateTime.UtcNow.AddSeconds(60);
+            while (Parse(WaitForRows(env, equipId, 2)[148607].Value) != 2345.5 && DateTime.UtcNow < until)
+                Thread.Sleep(500);
+            Assert.Equal(2345.5, Parse(WaitForRows(env, equipId, 2)[148607].Value), 1);
+        }
+
+        /// <summary>
         /// A meter that cannot be reached ends its session with the connection error, and the requests waiting in
         /// that session are answered with it.
         /// </summary>
