@@ -35,32 +35,23 @@ namespace ObvaTo.Tests.DataService
             var (tableInfo, groupDef, equipDef, rows) = CreateDevice(env);
 
             // The data service's core in this process; its data folder in a folder of the test.
-            var installPath = VspGlobal.RegistrySettings.InstallPath;
-            VspGlobal.RegistrySettings.InstallPath = Directory.CreateTempSubdirectory().FullName;
+            using var dataFolder = new DataFolder();
             using var service = new InProcessDataService(env, "ast-tests");
 
-            try
+            foreach (var licensed in new[] { false, true })
             {
-                foreach (var licensed in new[] { false, true })
+                if (licensed)
                 {
-                    if (licensed)
-                    {
-                        // A licence in force placed in the service's licence holder.
-                        service.PlaceLicence(new VspLicense());
-                    }
-
-                    var part = WriteFile(tableInfo, groupDef, equipDef);
-
-                    // The file parser of that part, as the poll starts it.
-                    Assert.True((bool)Call(New("FileParserTask", part), "ParseFile", CancellationToken.None));
-
-                    Assert.Equal(licensed ? "10.25 20.5 30.75" : null, rows());
+                    // A licence in force placed in the service's licence holder.
+                    service.PlaceLicence(new VspLicense());
                 }
-            }
-            finally
-            {
-                Directory.Delete(VspGlobal.RegistrySettings.InstallPath, true);
-                VspGlobal.RegistrySettings.InstallPath = installPath;
+
+                var part = WriteFile(tableInfo, groupDef, equipDef);
+
+                // The file parser of that part, as the poll starts it.
+                Assert.True((bool)Call(New("FileParserTask", part), "ParseFile", CancellationToken.None));
+
+                Assert.Equal(licensed ? "10.25 20.5 30.75" : null, rows());
             }
         }
 
@@ -79,40 +70,45 @@ namespace ObvaTo.Tests.DataService
             env.StartService("ObvaTo.Services.DataService", env.DataServicePort);
             using var client = env.ConnectClient();
 
-            var installPath = VspGlobal.RegistrySettings.InstallPath;
-            VspGlobal.RegistrySettings.InstallPath = Directory.CreateTempSubdirectory().FullName;
+            using var dataFolder = new DataFolder();
             using var service = new InProcessDataService(env, "ast-loader-tests");
-            try
-            {
-                var license = new VspLicense();
-                service.PlaceLicence(license);
-                // The poll's part ends and closes its file.
-                var part = WriteFile(tableInfo, groupDef, equipDef);
-                Call(part, "CloseFile", false);
-                var filePath = (string)Get(part, "FilePath");
+            var license = new VspLicense();
+            service.PlaceLicence(license);
+            // The poll's part ends and closes its file.
+            var part = WriteFile(tableInfo, groupDef, equipDef);
+            Call(part, "CloseFile", false);
+            var filePath = (string)Get(part, "FilePath");
 
-                // The loader's read (worker_Work): the file's adapter loads it with the licence.
-                var adapterFile = AdapterHelper.GetAdapterFile(filePath);
-                using (var stream = new FileStream(filePath, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
-                using (var session = client.CreateUnitOfWork(true))
-                    Assert.Equal(ErrorEnum.Ok, adapterFile.Load(session, license, stream));
-                var equip = Assert.Single(adapterFile.Equips);
+            // The loader's read (worker_Work): the file's adapter loads it with the licence.
+            var adapterFile = AdapterHelper.GetAdapterFile(filePath);
+            using (var stream = new FileStream(filePath, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+            using (var session = client.CreateUnitOfWork(true))
+                Assert.Equal(ErrorEnum.Ok, adapterFile.Load(session, license, stream));
+            var equip = Assert.Single(adapterFile.Equips);
 
-                // The loader's save (NextStep): a save task of the device's table for its node, through DsHelper.
-                var task = new DsHelperTaskSaveData { SystemNodeId = env.SystemNodeId, EquipTable = new ArchiveEquipTable(equip.EquipDef, Assert.Single(equip.ArchiveTables)), UserId = client.UserId, PollDataSource = PollDataSourceEnum.VspConfAllow };
-                task.ProcessStyle |= RequestProcessStyleEnum.SaveData;
-                using var stopped = new ManualResetEventSlim();
-                using var dsHelper = new DsHelper { Client = client };
-                dsHelper.Stopped += (s, e) => stopped.Set();
-                dsHelper.Start(new Dictionary<int, List<DsHelperTask>> { [env.SystemNodeId] = new List<DsHelperTask> { task } });
-                Assert.True(stopped.Wait(TimeSpan.FromSeconds(60)), env.Output("ObvaTo.Services.DataService"));
+            // The loader's save (NextStep): a save task of the device's table for its node, through DsHelper.
+            var task = new DsHelperTaskSaveData { SystemNodeId = env.SystemNodeId, EquipTable = new ArchiveEquipTable(equip.EquipDef, Assert.Single(equip.ArchiveTables)), UserId = client.UserId, PollDataSource = PollDataSourceEnum.VspConfAllow };
+            task.ProcessStyle |= RequestProcessStyleEnum.SaveData;
+            using var stopped = new ManualResetEventSlim();
+            using var dsHelper = new DsHelper { Client = client };
+            dsHelper.Stopped += (s, e) => stopped.Set();
+            dsHelper.Start(new Dictionary<int, List<DsHelperTask>> { [env.SystemNodeId] = new List<DsHelperTask> { task } });
+            Assert.True(stopped.Wait(TimeSpan.FromSeconds(60)), env.Output("ObvaTo.Services.DataService"));
 
-                Assert.Equal(ErrorEnum.Ok, task.Result);
-                Assert.Equal("10.25 20.5 30.75", rows());
-                // The loader's source of the data is kept as the device's last one.
-                Assert.Equal(((int)PollDataSourceEnum.VspConfAllow).ToString(), env.Database.Scalar("select \"Value\" from \"EquipProperty\" where \"EquipId\" = $1 and \"Name\" = $2", equipDef.Id, "LastEquipPollDataSource"));
-            }
-            finally
+            Assert.Equal(ErrorEnum.Ok, task.Result);
+            Assert.Equal("10.25 20.5 30.75", rows());
+            // The loader's source of the data is kept as the device's last one.
+            Assert.Equal(((int)PollDataSourceEnum.VspConfAllow).ToString(), env.Database.Scalar("select \"Value\" from \"EquipProperty\" where \"EquipId\" = $1 and \"Name\" = $2", equipDef.Id, "LastEquipPollDataSource"));
+        }
+
+        /// <summary>The install path in a folder of the test while it lives (the data service's data folder is under it).</summary>
+        sealed class DataFolder : IDisposable
+        {
+            readonly string installPath = VspGlobal.RegistrySettings.InstallPath;
+
+            public DataFolder() => VspGlobal.RegistrySettings.InstallPath = Directory.CreateTempSubdirectory().FullName;
+
+            public void Dispose()
             {
                 Directory.Delete(VspGlobal.RegistrySettings.InstallPath, true);
                 VspGlobal.RegistrySettings.InstallPath = installPath;

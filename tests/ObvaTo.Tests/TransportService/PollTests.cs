@@ -212,10 +212,7 @@ namespace ObvaTo.Tests.TransportService
             {
                 var equip = uow.GetObjectByKey<DbEquip>(equipId);
                 connect.GroupConnections.Add(GroupConnectionDef.FromDb(equip.GroupConnectionId));
-                // The device's clock, which the poll reads after the connect (the install ships no parameter rows).
-                var clockId = EquipTypeHelper.FindEquipType(EquipTypeCodeEnum.GallezaTSRK).FindMeasureParamOfCurrentDateTime().EquipTypeParamId.Value;
-                if (uow.GetObjectByKey<DbEquipTypeParam>(clockId) == null)
-                    new DbEquipTypeParam(uow) { Id = clockId, EquipTypeId = equip.EquipTypeId, Name = "Время" };
+                AddClock(uow, equip.EquipTypeId);
                 uow.CommitChanges();
             }
             connect.Requests.Add(new RequestDef { RequestType = RequestTypeEnum.ReadSystemInfo2, GroupConnectionId = connect.GroupConnections[0].Id });
@@ -266,9 +263,7 @@ namespace ObvaTo.Tests.TransportService
                 aspd.GroupConnectionId.TimeOut = 15;
                 new DbEquip(uow) { Name = "Теплосчетчик 2", SerialNumber = "2", BusAddress = 2, EquipTypeId = aspd.EquipTypeId, GroupConnectionId = aspd.GroupConnectionId };
                 var tsrk = new DbEquip(uow) { Name = "Теплосчетчик 3", SerialNumber = "3", BusAddress = 3, EquipTypeId = type, GroupConnectionId = aspd.GroupConnectionId };
-                var clockId = EquipTypeHelper.FindEquipType(EquipTypeCodeEnum.GallezaTSRK).FindMeasureParamOfCurrentDateTime().EquipTypeParamId.Value;
-                if (uow.GetObjectByKey<DbEquipTypeParam>(clockId) == null)
-                    new DbEquipTypeParam(uow) { Id = clockId, EquipTypeId = type, Name = "Время" };
+                AddClock(uow, type);
                 var pollData = PollDataProperties.FromDb(uow);
                 pollData.Control.Properties.PeriodSetParams.Period = new PollDataPeriod(PollDataPeriodTypeEnum.EveryTimeSpan, 5);
                 pollData.ToDb(uow, null);
@@ -333,6 +328,14 @@ namespace ObvaTo.Tests.TransportService
                 }
             }
             return Ask(env, request);
+        }
+
+        /// <summary>The TSRK's clock parameter row, which the archive poll reads after the connect (the install ships no parameter rows).</summary>
+        static void AddClock(UnitOfWork uow, DbEquipType type)
+        {
+            var clockId = EquipTypeHelper.FindEquipType(EquipTypeCodeEnum.GallezaTSRK).FindMeasureParamOfCurrentDateTime().EquipTypeParamId.Value;
+            if (uow.GetObjectByKey<DbEquipTypeParam>(clockId) == null)
+                new DbEquipTypeParam(uow) { Id = clockId, EquipTypeId = type, Name = "Время" };
         }
 
         /// <summary>
