@@ -21,8 +21,9 @@ namespace ObvaTo
         Executing,
         Executed,
         Completion,
-        Complete,
-        Completed,
+        // An ended task, as the data service's poll control and archive poll read its equip tasks: the same state as Completed
+        Complete = Completed,
+        Completed = Completion + 2,
         CompleteError,
         // A request answered in full (the data service's client contents): the same state as Completed
         Done = Completed,

@@ -336,7 +336,9 @@ namespace ObvaTo.Services.DataService
         {
             // The device's tasks are completed before it leaves the session, so a caller waiting
             // on one of them always gets a result with this error. Removing a device that is not
-            // in the list is harmless, since List.Remove just returns false.
+            // in the list is harmless, since List.Remove just returns false. The tasks leave with the
+            // device, so they are marked removed first (OnComplete empties its list).
+            pollDataEquip.Tasks.ForEach(c => c.IsRemoved = true);
             pollDataEquip.Complete(error);
             Equips.Remove(pollDataEquip);
         }

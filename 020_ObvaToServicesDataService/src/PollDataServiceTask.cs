@@ -321,7 +321,7 @@ namespace ObvaTo.Services.DataService
                     equip.Tasks.RemoveAll(c => c.IsRemoved);
                 }
                 session.Equips.RemoveAll(c => c.Tasks.Count == 0);
-                // Текущая задача сменяется и тогда, когда она завершена вместе с прибором, уже убранным из сессии (CompleteEquip): IsRemoved ей не ставится
+                // Текущая задача сменяется и тогда, когда она завершена вместе с прибором, уже убранным из сессии (CompleteEquip)
                 var task = session.CurrentEquipTask;
                 if (task == null || task.IsRemoved || task.State == TaskStateEnum.Completed)
                     task = session.CurrentEquipTask = session.Equips.SelectMany(c => c.Tasks).FirstOrDefault();
@@ -381,6 +381,7 @@ namespace ObvaTo.Services.DataService
                     if (task == null)
                         continue;
                     session.UpdateLastTransaction();
+                    session.IsAlive = true;
                     if (content is TsResponseContentBase || content.Error == ErrorEnum.Ok)
                         task.ProcessResponse(content, e.CancellationToken);
                     else

@@ -294,6 +294,45 @@ namespace ObvaTo.Tests.TransportService
         }
 
         /// <summary>
+        /// The poll data control, on with short periods, for a TSRK on the group of an ASPD-051A that the scheduler reads
+        /// from a slow meter: while the group's connection is alive the control queues the TSRK's day archive poll, sees it
+        /// end (licence error) and queues the next round: two CheckData start messages of the TSRK.
+        /// </summary>
+        [Fact]
+        public void PollDataControlQueuesTheNextRoundAfterAPollEnds()
+        {
+            using var env = new ServiceTestEnvironment(licenceHolder: true);
+            using var meter = new ModbusMeter(Registers(), replyDelay: 3000);
+            var equipId = CreateMeter(env, EquipTypeCodeEnum.Galleza_ASPD051A, meter.Port);
+            int tsrkId;
+            using (var provider = (IVspProvider)VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(env.Database.DataSource), AutoCreateOption.SchemaAlreadyExists, true))
+            using (var dataLayer = VspSimpleDataLayer.Create(VspDataHelper.XpoDictionary, provider))
+            using (var uow = new UnitOfWork(dataLayer))
+            {
+                var aspd = uow.GetObjectByKey<DbEquip>(equipId);
+                var type = uow.Query<DbEquipType>().First(c => c.Code == (int)EquipTypeCodeEnum.GallezaTSRK);
+                aspd.GroupConnectionId.TimeOut = 5;
+                var tsrk = new DbEquip(uow) { Name = "Теплосчетчик 3", SerialNumber = "3", BusAddress = 3, EquipTypeId = type, GroupConnectionId = aspd.GroupConnectionId };
+                AddClock(uow, type);
+                var pollData = PollDataProperties.FromDb(uow);
+                pollData.PollData.Properties.Data |= PollDataTypeEnum.ArchiveDay;
+                pollData.Control.Enabled = true;
+                pollData.Control.Properties.PeriodSetParams.Period = new PollDataPeriod(PollDataPeriodTypeEnum.EveryTimeSpan, 5);
+                pollData.Control.Properties.PeriodArchive.RetryTime = TimeSpan.FromSeconds(1);
+                pollData.ToDb(uow, null);
+                uow.CommitChanges();
+                tsrkId = tsrk.Id;
+            }
+            StartServices(env);
+
+            const string starts = "select count(*) from \"SystemMessage\" where \"ObjectType\" = $1 and \"ObjectId\" = $2 and \"Type\" = $3 and \"Error\" is null";
+            var until = DateTime.UtcNow.AddSeconds(90);
+            while (Convert.ToInt32(env.Database.Scalar(starts, (int)SystemMessageObjectTypeEnum.Equip, tsrkId, (int)SystemMessageTypeEnum.CheckData)) < 2 && DateTime.UtcNow < until)
+                Thread.Sleep(500);
+            Assert.True(Convert.ToInt32(env.Database.Scalar(starts, (int)SystemMessageObjectTypeEnum.Equip, tsrkId, (int)SystemMessageTypeEnum.CheckData)) >= 2, env.Output("ObvaTo.Services.DataService"));
+        }
+
+        /// <summary>
         /// A meter that cannot be reached ends its session with the connection error, and the requests waiting in
         /// that session are answered with it.
         /// </summary>
