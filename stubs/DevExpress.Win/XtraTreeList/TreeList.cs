@@ -438,7 +438,9 @@ namespace DevExpress.XtraTreeList
 		{
 			if (oldNode == newNode && lastFocused == newNode) return;
 			lastFocused = newNode;
-			if (!OptionsSelection.MultiSelect) Selection.Set(newNode);
+			// With several allowed, a node focused from code or by a plain click becomes the selection, unless it is selected
+			// already (a selection made with it stays); a Ctrl or Shift click leaves the selection to the click.
+			if (!OptionsSelection.MultiSelect || newNode != null && !Selection.Contains(newNode) && (ModifierKeys & (Keys.Control | Keys.Shift)) == 0) Selection.Set(newNode);
 			RaiseFocusedNodeChanged(oldNode, newNode);
 			AfterFocusNode?.Invoke(this, new NodeEventArgs(newNode));
 		}

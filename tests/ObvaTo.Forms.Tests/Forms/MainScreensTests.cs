@@ -250,16 +250,7 @@ namespace ObvaTo.Forms.Tests
             using (var uow = VspClient.Default.CreateUnitOfWork(true))
             using (var boxes = new Adapters.ModemSetupTests.MessageBoxes())
             {
-                var equips = new[] { EquipTypeCodeEnum.TSRV_026M, EquipTypeCodeEnum.TSRV_027 }.Select((code, i) =>
-                {
-                    var model = uow.Query<DbEquipType>().Single(t => t.Code == (int)code);
-                    new DbEquipTypeParam(uow) { Id = 910011 + i, EquipTypeId = model, Name = model.Name + " P", ChannelNumber = 1, ParamNumber = 1 };
-                    var group = new DbGroupConnection(uow) { Name = model.Name, SystemNodeId = uow.Query<DbSystemNode>().First(), IsAlone = true, Type = (int)ConnectionTypeEnum.ComPort_RS232 };
-                    return new DbEquip(uow) { Name = model.Name, SerialNumber = "1", EquipTypeId = model, GroupConnectionId = group };
-                }).ToArray();
-                uow.CommitChanges();
-                // The devices are among the user's objects, as the main window loads them when it opens.
-                StatusInfo.Default.Init(System.Threading.CancellationToken.None, true);
+                var equips = NewDevices(uow, 910011);
                 var expected = equips.Select(e => (e.EquipTypeId.Name + " P", (int?)e.Id)).ToArray();
                 main.Show();
                 VspFormManager.MainForm = main;
@@ -298,6 +289,69 @@ namespace ObvaTo.Forms.Tests
                 }
                 Assert.Empty(boxes.Texts);
             }
+        }
+
+        /// <summary>
+        /// A device dropped from the device list on the "Параметры" list of a group's set is focused there and its
+        /// parameters are listed: the parameters of that list dragged to the set's table (with the focused device, as the
+        /// list's drag takes it) are saved on that device.
+        /// </summary>
+        [Fact]
+        public void SetParameterOfADroppedDeviceIsSavedOnIt()
+        {
+            using (var main = new XtraForm { IsMdiContainer = true })
+            using (var uow = VspClient.Default.CreateUnitOfWork(true))
+            using (var boxes = new Adapters.ModemSetupTests.MessageBoxes())
+            {
+                var equips = NewDevices(uow, 910021);
+                main.Show();
+                VspFormManager.MainForm = main;
+                try
+                {
+                    var list = Open<VspFormEquipList>(main, new VspSelectedData(new[] { equips[0] }));
+                    Field<DevExpress.XtraGrid.Views.Grid.GridView>(list, "gridView").SelectAll();
+                    Field<DevExpress.XtraBars.BarButtonItem>(list, "barNewSetGroup").PerformClick();
+                    Application.DoEvents();
+                    var set = main.MdiChildren.OfType<VspFormSet>().Single();
+                    var paramControl = Field<Controls.Set.VspEquipTypeParamControl>(set, "vspEquipTypeParamControl1");
+                    var sources = Field<VspTreeList>(paramControl, "treeSources");
+                    // The "Параметры" tab is shown, as the user opens it to drop the device there, and its device is clicked.
+                    Field<DevExpress.XtraBars.Docking.DockPanel>(set, "panelContainer1").ActiveChild = Field<DevExpress.XtraBars.Docking.DockPanel>(set, "panelParams");
+                    Application.DoEvents();
+                    sources.SelectNode(sources.Nodes.First());
+                    var drop = new DragEventArgs(new DataObject(new VspDragObject(list, new VspSelectedData(new[] { equips[1] }))), 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy);
+                    typeof(Controls.Set.VspEquipTypeParamControl).GetMethod("treeSources_DragDrop", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(paramControl, new object[] { sources, drop });
+                    var dragged = new VspDragEquipTypeParams(uow.GetObjectByKey<DbEquip>(((WrapObjectEquip)sources.GetFocusedObject()).EquipId));
+                    dragged.EquipTypeParams.AddRange(Field<VspTreeList>(paramControl, "treeParams").Nodes.Select(n => n.Tag).OfType<DbEquipTypeParam>());
+                    Drop(set, dragged);
+                    Field<DevExpress.XtraBars.BarButtonItem>(set, "BarItemSave").PerformClick();
+                    Application.DoEvents();
+                    set.Close();
+                }
+                finally
+                {
+                    VspFormManager.MainForm = null;
+                }
+                Assert.Empty(boxes.Texts);
+                using (var read = VspClient.Default.CreateUnitOfWork(true))
+                    Assert.Equal(new[] { (equips[1].EquipTypeId.Id, equips[1].Id) }, read.Query<DbSetParam>().Where(p => p.EquipId.Id == equips[0].Id || p.EquipId.Id == equips[1].Id).ToArray().Select(p => (p.EquipTypeParamId.EquipTypeId.Id, p.EquipId.Id)).Distinct());
+            }
+        }
+
+        /// <summary>A device of a ТСРВ-026М and one of a ТСРВ-027, each model with one parameter of the given id and the next, among the user's objects.</summary>
+        private static DbEquip[] NewDevices(DevExpress.Xpo.UnitOfWork uow, int paramId)
+        {
+            var equips = new[] { EquipTypeCodeEnum.TSRV_026M, EquipTypeCodeEnum.TSRV_027 }.Select((code, i) =>
+            {
+                var model = uow.Query<DbEquipType>().Single(t => t.Code == (int)code);
+                new DbEquipTypeParam(uow) { Id = paramId + i, EquipTypeId = model, Name = model.Name + " P", ChannelNumber = 1, ParamNumber = 1 };
+                var group = new DbGroupConnection(uow) { Name = model.Name, SystemNodeId = uow.Query<DbSystemNode>().First(), IsAlone = true, Type = (int)ConnectionTypeEnum.ComPort_RS232 };
+                return new DbEquip(uow) { Name = model.Name, SerialNumber = "1", EquipTypeId = model, GroupConnectionId = group };
+            }).ToArray();
+            uow.CommitChanges();
+            // The devices are among the user's objects, as the main window loads them when it opens.
+            StatusInfo.Default.Init(System.Threading.CancellationToken.None, true);
+            return equips;
         }
 
         /// <summary>Drops parameters of the set's "Параметры" panel on the set's table, as the panel's drag delivers them.</summary>
