@@ -527,8 +527,9 @@ namespace ObvaTo.Forms
                     else if (treeListHitInfo.HitInfoType == HitInfoType.Cell)
                     {
                         // Clicking an already selected cell keeps the multi-selection, so a drag
-                        // or a context action can work on all of it.
-                        if (!treeListHitInfo.Node.Selected)
+                        // or a context action can work on all of it; a Ctrl or Shift click leaves
+                        // the selection to the tree.
+                        if (!treeListHitInfo.Node.Selected && !ModifierKeys.HasFlag(Keys.Control) && !ModifierKeys.HasFlag(Keys.Shift))
                         {
                             SetFocusedSingleNode(treeListHitInfo.Node);
                         }
