@@ -321,7 +321,7 @@ namespace ObvaTo.Services.DataService
                     equip.Tasks.RemoveAll(c => c.IsRemoved);
                 }
                 session.Equips.RemoveAll(c => c.Tasks.Count == 0);
-                // Текущая задача сменяется и тогда, когда она завершена вместе с прибором, уже убранным из сессии (CompleteEquip)
+                // Текущая задача сменяется и тогда, когда она завершена вместе с сессией (Complete: её приборы уже убраны, отметки IsRemoved нет)
                 var task = session.CurrentEquipTask;
                 if (task == null || task.IsRemoved || task.State == TaskStateEnum.Completed)
                     task = session.CurrentEquipTask = session.Equips.SelectMany(c => c.Tasks).FirstOrDefault();
