@@ -287,7 +287,7 @@ namespace ObvaTo.Data {
         /// <summary>
         /// Триггер после вставки, изменения или удаления строки: проверяет ссылки (Restrictions),
         /// выполняет каскадные действия (OnDeletes) и отмечает изменение в таблице SystemDataEvent
-        /// (ключ - таблица и ключ строки, время UTC, свойства - поля TriggerFields таблицы).
+        /// (ключ - имя таблицы, до 50 символов поля TableId, и ключ строки, время UTC, свойства - поля TriggerFields таблицы).
         /// </summary>
         public void CreateTrigger(DbTrigger trigger) {
             var triggerName = GetTriggerName(trigger);
@@ -334,7 +334,7 @@ namespace ObvaTo.Data {
                 var dataEvent = FormatTableName(VspDataHelper.XpoClasses.DbSystemDataEvent.TableName);
                 var operation = (int)(trigger.Type == TypeTriggerEnum.DELETE ? DataEventTypeEnum.Remove : DataEventTypeEnum.Update);
                 body.Append("insert into ").Append(dataEvent).Append(" (\"TableId\", \"ObjectId\", \"Operation\", \"SessionId\", \"Time\", \"Properties\") values (")
-                    .Append(FormatStringLiteral(ComposeSafeTableName(trigger.TableName))).Append(", ").Append(FormatRowValue(row, keyColumn)).Append(", ")
+                    .Append("left(").Append(FormatStringLiteral(ComposeSafeTableName(trigger.TableName))).Append(", 50), ").Append(FormatRowValue(row, keyColumn)).Append(", ")
                     .Append(operation.ToString(CultureInfo.InvariantCulture)).Append(", pg_backend_pid(), (clock_timestamp() at time zone 'utc'), ").Append(properties)
                     .Append(") on conflict (\"TableId\", \"ObjectId\") do update set \"Operation\" = excluded.\"Operation\", \"SessionId\" = excluded.\"SessionId\", \"Time\" = excluded.\"Time\", \"Properties\" = excluded.\"Properties\";\n");
             }

@@ -62,6 +62,36 @@ namespace ObvaTo.Tests.DataService
         }
 
         /// <summary>
+        /// The device's hour rows saved by the data service program on a save-data request reach the measure point's hour
+        /// archive, whose table name (Table_Scheme_G, the scheme's Guid in 32 hex digits, _Hour) is 51 characters long.
+        /// </summary>
+        [Fact]
+        public void DeviceHourRowsReachTheMeasurePointHourArchive()
+        {
+            using var env = new ServiceTestEnvironment();
+            var (equip, heat) = CreatePoint(env, ArchiveTableTypeEnum.Natural);
+            env.StartService("ObvaTo.Services.DataService", env.DataServicePort);
+            WaitForDays(heat, 5);
+
+            // The device's Wтс1 of the hours 01:00 and 02:00 on 6 November.
+            var tableInfo = EquipTypeHelper.FindEquipType(EquipTypeCodeEnum.TSRV_024M).FindArchiveTable(ArchiveTypeEnum.Hour);
+            var table = new ArchiveTable { TableInfoBag = new TableInfoBag(tableInfo), ArchiveHeaders = new[] { "Wтс1" } };
+            table.Rows.Add(new ArchiveTableRow(new ArchiveTimeStamp(tableInfo.Span, new DateTime(2026, 11, 6, 1, 0, 0)), new[] { "1.5" }));
+            table.Rows.Add(new ArchiveTableRow(new ArchiveTimeStamp(tableInfo.Span, new DateTime(2026, 11, 6, 2, 0, 0)), new[] { "2.5" }));
+            using var client = new VspServiceClientCallback();
+            client.Open(new Uri($"http://127.0.0.1:{env.DataServicePort}"), CancellationToken.None, TimeSpan.FromSeconds(10));
+            var message = new VspGrpcRequest { SenderType = VspMessageEndPointTypeEnum.Client, SenderSystemNodeId = env.SystemNodeId, RecipientType = VspMessageEndPointTypeEnum.DataService, RecipientSystemNodeId = env.SystemNodeId };
+            message.SetData(new DsSaveDataRequestContent { Equip = equip, PollDataType = PollDataTypeEnum.ArchiveHour, Table = table, DontMakePresent = true, DontMakeStatistic = true });
+            Assert.Equal(ErrorEnum.Ok, client.Request(message, CancellationToken.None).GetData<VspContentResponse>().Error);
+
+            // The point's consumed heat of the two hours, from its hour table.
+            var schemeInfo = SchemeInfo.Load(FileStore.FromFile(Path.Combine(AppContext.BaseDirectory, "install", "Schemes", "SO.sch")));
+            var hourTable = SchemeHelper.GetArchiveTableName(schemeInfo, ArchiveTypeEnum.Hour);
+            var sql = $"select string_agg(\"{schemeInfo.FindParam(CommonParamEnum.ThermalEnergyConsumedSO).GetFieldName()}\"::text, ' ' order by \"TimeStamp\") from \"{hourTable}\" having count(*) = $1";
+            Assert.Equal("1.5 2.5", WaitForDays(hours => env.Database.Scalar($"select to_regclass('\"{hourTable}\"')::text") is DBNull ? null : env.Database.Scalar(sql, hours), 2));
+        }
+
+        /// <summary>
         /// A TSRV-024M device with settings from 1 October, its rows of 1 to 5 November in its day archive table of the
         /// given kind (each number the day times 10.25), and a measure point on the shipped scheme bound to it whose
         /// consumed heat is the device's Wтс1; returns the device and the point's consumed heat by day once its day archive
