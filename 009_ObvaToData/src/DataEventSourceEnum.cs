@@ -14,6 +14,6 @@ namespace ObvaTo.Data
         /// </summary>
         Remote = 1,
         // Members used by other parts
-        External = 2, ServiceCore,
+        External = Remote, ServiceCore = Remote,
     }
 }

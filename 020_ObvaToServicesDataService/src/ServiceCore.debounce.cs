@@ -219,8 +219,8 @@ namespace ObvaTo.Services.DataService
 
             #endregion
 
-            // The sections below run only for changes made by ServiceCore; changes from other
-            // sources skip them.
+            // The sections below run only for changes read from other programs' data events
+            // (Remote); the program's own commits skip them.
             if (data.Source == DataEventSourceEnum.ServiceCore)
             {
                 #region DbSetDataSource

@@ -82,6 +82,43 @@ namespace ObvaTo.Tests.TransportService
         }
 
         /// <summary>
+        /// A poll set for its devices only, holding the first of two meters: the second is added to the set by another
+        /// session while the services run, and the data service polls it without a restart.
+        /// </summary>
+        [Fact]
+        public void MeterAddedToTheSetWhileTheServicesRunIsPolled()
+        {
+            using var env = new ServiceTestEnvironment(licenceHolder: true);
+            using var meter = new ModbusMeter(Registers());
+            var firstId = CreateMeter(env, EquipTypeCodeEnum.Galleza_ASPD051A, meter.Port);
+            int equipId, setId;
+            using (var provider = (IVspProvider)VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(env.Database.DataSource), AutoCreateOption.SchemaAlreadyExists, true))
+            using (var dataLayer = VspSimpleDataLayer.Create(VspDataHelper.XpoDictionary, provider))
+            using (var uow = new UnitOfWork(dataLayer))
+            {
+                var first = uow.GetObjectByKey<DbEquip>(firstId);
+                var set = uow.Query<DbSet>().Single(c => c.EquipTypeId == first.EquipTypeId && c.Name == "Текущие");
+                set.AvailableForAll = false;
+                new DbSetEquip(uow) { SetId = set, EquipId = first };
+                var equip = new DbEquip(uow) { Name = "Теплосчетчик 2", SerialNumber = "2", BusAddress = 2, EquipTypeId = first.EquipTypeId, GroupConnectionId = first.GroupConnectionId };
+                uow.CommitChanges();
+                equipId = equip.Id;
+                setId = set.Id;
+            }
+            StartServices(env);
+            WaitForRows(env, firstId, 2);
+
+            using (var provider = (IVspProvider)VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(env.Database.DataSource), AutoCreateOption.SchemaAlreadyExists, true))
+            using (var dataLayer = VspSimpleDataLayer.Create(VspDataHelper.XpoDictionary, provider))
+            using (var uow = new UnitOfWork(dataLayer))
+            {
+                new DbSetEquip(uow) { SetId = uow.GetObjectByKey<DbSet>(setId), EquipId = uow.GetObjectByKey<DbEquip>(equipId) };
+                uow.CommitChanges();
+            }
+            Assert.Equal(1234.5, Parse(WaitForRows(env, equipId, 2)[148607].Value), 1);
+        }
+
+        /// <summary>
         /// A reply with a bad checksum is stored as the checksum error of its parameter, and the poll goes on:
         /// the other parameter is read and stored with its value.
         /// </summary>
