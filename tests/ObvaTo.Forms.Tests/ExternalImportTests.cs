@@ -167,6 +167,53 @@ namespace ObvaTo.Forms.Tests
             }
         }
 
+        /// <summary>
+        /// "Экспорт данных" right after it opens (its tree focuses its first node): a click on a measure point's box
+        /// ticks that point only, not the first node too.
+        /// </summary>
+        [Fact]
+        public void ExportTreeBoxClickTicksOnlyItsMeasurePoint()
+        {
+            int pointId;
+            using (var uow = VspClient.Default.CreateUnitOfWork(false))
+            {
+                var scheme = new DbScheme(uow);
+                new SchemeInfo(SchemeSystemTypeEnum.SO, null) { Name = "Схема" }.Save(FileStore.FromDatabase(scheme));
+                var point = new DbMeasureScheme(uow) { Name = "Ввод", NodeId = new DbNode(uow) { Name = "Котельная" }, SchemeId = scheme, TimeStart = new DateTime(2026, 1, 1) };
+                new DbBalanceGroup(uow) { Name = "Баланс" };
+                uow.CommitChanges();
+                pointId = point.Id;
+            }
+            var until = DateTime.UtcNow.AddSeconds(20);
+            while (DateTime.UtcNow < until)
+            {
+                using (var check = VspClient.Default.CreateUnitOfWork(true))
+                    if (check.Query<DbMeasureScheme>().Any(it => it.Id == pointId))
+                        break;
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(200);
+            }
+            VspFormManager.OpenForm<VspFormDataExport>(null, VspFormShowTypeEnum.Alone, VspFormReasonTypeEnum.Default, out CreateFormResult<VspFormDataExport> result);
+            using (var form = result.Form)
+            {
+                Application.DoEvents();
+                var tree = Field<VspDataControlExternalDataTree>(form, "dataTree").TreeListControl;
+                var node = tree.FindNode(n => n.Tag is ExternalMeasureScheme point && point.Id == pointId);
+                tree.MakeNodeVisible(node);
+                // The point's box, where the tree's hit test finds it.
+                var box = Enumerable.Range(0, tree.Height).SelectMany(y => Enumerable.Range(0, tree.Width).Select(x => new System.Drawing.Point(x, y)))
+                    .First(p => tree.CalcHitInfo(p) is var hit && hit.Node == node && hit.HitInfoType == DevExpress.XtraTreeList.HitInfoType.NodeCheckBox);
+                var first = tree.FocusedNode;
+                var click = new MouseEventArgs(MouseButtons.Left, 1, box.X, box.Y, 0);
+                foreach (var name in new[] { "OnMouseDown", "OnMouseUp" })
+                    typeof(Control).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(tree, new object[] { click });
+                Application.DoEvents();
+                form.Close();
+                Assert.Equal(CheckState.Checked, node.CheckState);
+                Assert.Equal((first.Tag, CheckState.Unchecked), (first.Tag, first.CheckState));
+            }
+        }
+
         /// <summary>The export form's steps: the server's definitions, the chosen object's selection, the exchange file.</summary>
         private static void Export(string path, Func<ExternalData, ExternalDataObject> choose)
         {

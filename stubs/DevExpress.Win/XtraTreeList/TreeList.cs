@@ -466,6 +466,8 @@ namespace DevExpress.XtraTreeList
 		{
 			base.OnBeforeCheck(e);
 			if (syncingView || !(e.Node?.Tag is TreeListNode node) || node.settingCheck) return;
+			// A plain click on a box focuses its node first (so it becomes the selection, as a focused node does).
+			if (e.Action == TreeViewAction.ByMouse && (ModifierKeys & (Keys.Control | Keys.Shift)) == 0) SelectedNode = e.Node;
 			var prev = node.CheckState;
 			var state = prev == CheckState.Checked ? CheckState.Unchecked : CheckState.Checked;
 			if (!OnNodeCheckChanging(node, prev, ref state)) { e.Cancel = true; return; }
