@@ -1224,7 +1224,7 @@ namespace ObvaTo.Services.OpcService
                 {
                     foreach (var variable in variablePair.Value)
                     {
-                        if (variable.EquipTask != null && variable.EquipTask.State == TaskStateEnum.Complete)
+                        if (variable.EquipTask != null && variable.EquipTask.State == TaskStateEnum.Done)
                         {
                             var rec = new UpdateValueArgs();
                             rec.Task = variable;
@@ -1376,7 +1376,7 @@ namespace ObvaTo.Services.OpcService
                                         var equipTask = transport.FindEquipTask(variable.Variable.Equip.Id, search);
                                         // An existing unfinished transport task with the same key
                                         // is joined instead of queuing a duplicate.
-                                        if (equipTask == null || equipTask.State != TaskStateEnum.Complete)
+                                        if (equipTask == null || equipTask.State != TaskStateEnum.Done)
                                         {
                                             equipTask = transport.AcceptTask(variable.Variable.Equip.Id, search, this);
                                             // equipTask не равно null только в случае если данный слушатель первый подписался на этот task
