@@ -583,7 +583,7 @@ namespace ObvaTo.Forms
             VspFormFindEquipProcess result = null;
 
             var task = new TsHelperTask();
-            task.Type = TsHelperTaskTypeEnum.Read;
+            task.Type = TsHelperTaskTypeEnum.ReadWithoutDb;
             task.ParamEvents = ResponseEventTypeEnum.AnalisysOnly;
 
             // The connection is cloned per request so that the speed set here never changes the

@@ -34,6 +34,8 @@ namespace ObvaTo.Forms.Tests
         private readonly DataSourceConfiguration dataSource;
         private readonly StringBuilder output = new StringBuilder();
         private Process service;
+        private Process transportService;
+        private int transportServicePort;
         private static bool initialized;
         private static string template;
 
@@ -108,39 +110,20 @@ namespace ObvaTo.Forms.Tests
                 systemNodeId = node.Id;
             }
 
-            // The service program runs from a folder of its own holding its settings files (its own files copied,
-            // the rest linked), as an installation has them beside the program.
-            var program = typeof(ClientEnvironment).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().Single(a => a.Key == "AppService").Value;
-            var bin = Path.GetDirectoryName(program);
-            var dir = Path.Combine(root, "AppService");
+            // The settings files of the service programs (each copies them into its folder, StartProgram).
             var installPath = Path.Combine(root, "install");
-            Directory.CreateDirectory(dir);
             Directory.CreateDirectory(installPath);
-            foreach (var file in Directory.GetFiles(bin).Where(f => !f.EndsWith(".cfg")))
-            {
-                if (Path.GetFileName(file).StartsWith(Path.GetFileNameWithoutExtension(program) + "."))
-                    File.Copy(file, Path.Combine(dir, Path.GetFileName(file)));
-                else
-                    Process.Start("ln", "-s \"" + file + "\" \"" + Path.Combine(dir, Path.GetFileName(file)) + "\"").WaitForExit();
-            }
-            foreach (var sub in Directory.GetDirectories(bin))
-                Process.Start("ln", "-s \"" + sub + "\" \"" + Path.Combine(dir, Path.GetFileName(sub)) + "\"").WaitForExit();
-            File.WriteAllText(Path.Combine(dir, "RegistrySettings.cfg"),
+            transportServicePort = FreePort();
+            File.WriteAllText(Path.Combine(root, "RegistrySettings.cfg"),
                 "<?xml version=\"1.0\" encoding=\"utf-8\"?><RegistrySettings><ProductVersion>1.0.0.0</ProductVersion><LogLevel>3</LogLevel><InstanceId>" + instanceId.ToString("D") + "</InstanceId>" +
                 "<InternalFlags></InternalFlags><InstallPath>" + installPath + "</InstallPath><InstallComponents>4305</InstallComponents></RegistrySettings>");
-            File.WriteAllText(Path.Combine(dir, "VspServerConfiguration.cfg"),
+            File.WriteAllText(Path.Combine(root, "VspServerConfiguration.cfg"),
                 "<?xml version=\"1.0\" encoding=\"utf-8\"?><VspServerConfiguration Version=\"1.0\"><DataSource><Provider>Postgres</Provider><Server>" + dataSource.Server + "</Server><Port>" + dataSource.Port + "</Port>" +
                 "<UseSSL>false</UseSSL><Database>" + dataSource.Database + "</Database><User>" + dataSource.User + "</User><PasswordNoCrypt>" + dataSource.Password + "</PasswordNoCrypt></DataSource>" +
                 "<SystemNode><Id>" + systemNodeId + "</Id></SystemNode><Network><ApplicationServicePort>" + appServicePort + "</ApplicationServicePort><DataServicePort>" + FreePort() + "</DataServicePort>" +
-                "<TransportServicePort>" + FreePort() + "</TransportServicePort><TransportServiceAssvPort>" + FreePort() + "</TransportServiceAssvPort><OpcServicePort>" + FreePort() + "</OpcServicePort>" +
+                "<TransportServicePort>" + transportServicePort + "</TransportServicePort><TransportServiceAssvPort>" + FreePort() + "</TransportServiceAssvPort><OpcServicePort>" + FreePort() + "</OpcServicePort>" +
                 "<OpcServiceClientPort>" + FreePort() + "</OpcServiceClientPort><LoRaUplinkPort>" + FreePort() + "</LoRaUplinkPort></Network></VspServerConfiguration>");
-
-            service = new Process { StartInfo = new ProcessStartInfo("dotnet", Path.GetFileName(program)) { WorkingDirectory = dir, UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true } };
-            service.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
-            service.ErrorDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
-            service.Start();
-            service.BeginOutputReadLine();
-            service.BeginErrorReadLine();
+            service = StartProgram("AppService");
 
             // The client signs in as its sign-in form does; the service opens its database in the background,
             // so the sign-in is repeated until it answers.
@@ -156,6 +139,60 @@ namespace ObvaTo.Forms.Tests
             StatusInfo.Default.Init(CancellationToken.None, true);
         }
 
+        /// <summary>
+        /// Starts the transport service (023, built beside the tests) on the node's transport port, where the
+        /// application service hands on the client's requests to it; returns when it listens.
+        /// </summary>
+        public void StartTransportService()
+        {
+            transportService = StartProgram("TransportService");
+            var until = DateTime.UtcNow.AddSeconds(60);
+            while (true)
+                try
+                {
+                    using (var tcp = new TcpClient())
+                        tcp.Connect(IPAddress.Loopback, transportServicePort);
+                    return;
+                }
+                catch (SocketException) when (DateTime.UtcNow < until && !transportService.HasExited)
+                {
+                    Thread.Sleep(200);
+                }
+        }
+
+        /// <summary>
+        /// Starts a service program from a folder of its own holding its settings files (its own files copied, the
+        /// rest linked), as an installation has them beside the program. Its licence calls go to a port of 127.0.0.1
+        /// where nothing listens.
+        /// </summary>
+        private Process StartProgram(string name)
+        {
+            var program = typeof(ClientEnvironment).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().Single(a => a.Key == name).Value;
+            var bin = Path.GetDirectoryName(program);
+            var dir = Path.Combine(root, name);
+            Directory.CreateDirectory(dir);
+            foreach (var file in Directory.GetFiles(bin).Where(f => !f.EndsWith(".cfg")))
+            {
+                if (Path.GetFileName(file).StartsWith(Path.GetFileNameWithoutExtension(program) + "."))
+                    File.Copy(file, Path.Combine(dir, Path.GetFileName(file)));
+                else
+                    Process.Start("ln", "-s \"" + file + "\" \"" + Path.Combine(dir, Path.GetFileName(file)) + "\"").WaitForExit();
+            }
+            foreach (var sub in Directory.GetDirectories(bin))
+                Process.Start("ln", "-s \"" + sub + "\" \"" + Path.Combine(dir, Path.GetFileName(sub)) + "\"").WaitForExit();
+            foreach (var file in Directory.GetFiles(root, "*.cfg"))
+                File.Copy(file, Path.Combine(dir, Path.GetFileName(file)));
+
+            var process = new Process { StartInfo = new ProcessStartInfo("dotnet", Path.GetFileName(program)) { WorkingDirectory = dir, UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true } };
+            process.StartInfo.EnvironmentVariables["OBVATO_SPLURL"] = "https://127.0.0.1:" + FreePort() + "/spl";
+            process.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
+            process.ErrorDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
+            process.Start();
+            process.BeginOutputReadLine();
+            process.BeginErrorReadLine();
+            return process;
+        }
+
         private void Run(string sql)
         {
             using (var connection = new NpgsqlConnection(serverConnectionString))
@@ -166,7 +203,7 @@ namespace ObvaTo.Forms.Tests
             }
         }
 
-        private static int FreePort()
+        internal static int FreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
@@ -179,10 +216,10 @@ namespace ObvaTo.Forms.Tests
         {
             StatusInfo.Default.Dispose();
             VspClient.Default.Disconnect();
-            if (service != null && !service.HasExited)
+            foreach (var process in new[] { service, transportService }.Where(p => p != null && !p.HasExited))
             {
-                service.Kill();
-                service.WaitForExit();
+                process.Kill();
+                process.WaitForExit();
             }
             NpgsqlConnection.ClearAllPools();
             Run("DROP DATABASE IF EXISTS \"" + dataSource.Database + "\" WITH (FORCE)");
