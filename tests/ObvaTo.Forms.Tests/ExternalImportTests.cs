@@ -82,25 +82,7 @@ namespace ObvaTo.Forms.Tests
         public void ExportWritesMeasurePointWithItsScheme()
         {
             string schemeName = "Схема " + Guid.NewGuid().ToString("N");
-            int pointId;
-            using (var uow = VspClient.Default.CreateUnitOfWork(false))
-            {
-                var scheme = new DbScheme(uow);
-                new SchemeInfo(SchemeSystemTypeEnum.SO, null) { Name = schemeName }.Save(FileStore.FromDatabase(scheme));
-                var point = new DbMeasureScheme(uow) { Name = "Ввод", NodeId = new DbNode(uow) { Name = "Котельная" }, SchemeId = scheme, TimeStart = new DateTime(2026, 1, 1) };
-                uow.CommitChanges();
-                pointId = point.Id;
-            }
-            // The client's cache learns of the new point from the service's data event.
-            var until = DateTime.UtcNow.AddSeconds(20);
-            while (DateTime.UtcNow < until)
-            {
-                using (var check = VspClient.Default.CreateUnitOfWork(true))
-                    if (check.Query<DbMeasureScheme>().Any(it => it.Id == pointId))
-                        break;
-                Application.DoEvents();
-                System.Threading.Thread.Sleep(200);
-            }
+            int pointId = NewMeasurePoint(schemeName);
             string path = Path.Combine(Path.GetTempPath(), "obvato-export-" + Guid.NewGuid().ToString("N") + ".zip");
             try
             {
@@ -174,25 +156,12 @@ namespace ObvaTo.Forms.Tests
         [Fact]
         public void ExportTreeBoxClickTicksOnlyItsMeasurePoint()
         {
-            int pointId;
             using (var uow = VspClient.Default.CreateUnitOfWork(false))
             {
-                var scheme = new DbScheme(uow);
-                new SchemeInfo(SchemeSystemTypeEnum.SO, null) { Name = "Схема" }.Save(FileStore.FromDatabase(scheme));
-                var point = new DbMeasureScheme(uow) { Name = "Ввод", NodeId = new DbNode(uow) { Name = "Котельная" }, SchemeId = scheme, TimeStart = new DateTime(2026, 1, 1) };
                 new DbBalanceGroup(uow) { Name = "Баланс" };
                 uow.CommitChanges();
-                pointId = point.Id;
             }
-            var until = DateTime.UtcNow.AddSeconds(20);
-            while (DateTime.UtcNow < until)
-            {
-                using (var check = VspClient.Default.CreateUnitOfWork(true))
-                    if (check.Query<DbMeasureScheme>().Any(it => it.Id == pointId))
-                        break;
-                Application.DoEvents();
-                System.Threading.Thread.Sleep(200);
-            }
+            int pointId = NewMeasurePoint("Схема");
             VspFormManager.OpenForm<VspFormDataExport>(null, VspFormShowTypeEnum.Alone, VspFormReasonTypeEnum.Default, out CreateFormResult<VspFormDataExport> result);
             using (var form = result.Form)
             {
@@ -212,6 +181,33 @@ namespace ObvaTo.Forms.Tests
                 Assert.Equal(CheckState.Checked, node.CheckState);
                 Assert.Equal((first.Tag, CheckState.Unchecked), (first.Tag, first.CheckState));
             }
+        }
+
+        /// <summary>
+        /// A measure point "Ввод" of a new node "Котельная" on a new SO scheme of the given name; returns its id once the
+        /// client's cache has learnt of it from the service's data event.
+        /// </summary>
+        private static int NewMeasurePoint(string schemeName)
+        {
+            int pointId;
+            using (var uow = VspClient.Default.CreateUnitOfWork(false))
+            {
+                var scheme = new DbScheme(uow);
+                new SchemeInfo(SchemeSystemTypeEnum.SO, null) { Name = schemeName }.Save(FileStore.FromDatabase(scheme));
+                var point = new DbMeasureScheme(uow) { Name = "Ввод", NodeId = new DbNode(uow) { Name = "Котельная" }, SchemeId = scheme, TimeStart = new DateTime(2026, 1, 1) };
+                uow.CommitChanges();
+                pointId = point.Id;
+            }
+            var until = DateTime.UtcNow.AddSeconds(20);
+            while (DateTime.UtcNow < until)
+            {
+                using (var check = VspClient.Default.CreateUnitOfWork(true))
+                    if (check.Query<DbMeasureScheme>().Any(it => it.Id == pointId))
+                        break;
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(200);
+            }
+            return pointId;
         }
 
         /// <summary>The export form's steps: the server's definitions, the chosen object's selection, the exchange file.</summary>
