@@ -219,8 +219,8 @@ namespace ObvaTo.Services.DataService
 
             #endregion
 
-            // The sections below run only for changes read from other programs' data events
-            // (Remote); the program's own commits skip them.
+            // The sections below run only for changes read back from the data events (Remote); these
+            // hold every program's commits, this program's own too.
             if (data.Source == DataEventSourceEnum.ServiceCore)
             {
                 #region DbSetDataSource
