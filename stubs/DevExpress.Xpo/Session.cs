@@ -638,7 +638,7 @@ namespace DevExpress.Xpo
             foreach (var obj in toDelete)
             {
                 var ci = obj.ClassInfo;
-                var delete = new DeleteStatement(ci.Table, "N0") { Condition = StatementBuilder.KeyCondition(ci, ci.GetId(obj), "N0"), RecordsAffected = 1 };
+                var delete = new DeleteStatement(ci.Table, "N0") { Condition = StatementBuilder.KeyCondition(ci, ci.GetId(obj), "N0"), RecordsAffected = ci.OptimisticLockField != null ? 1 : 0 };
                 var lockField = ci.OptimisticLockField;
                 if (lockField != null)
                     delete.Condition = CriteriaOperator.And(delete.Condition, new BinaryOperator(new QueryOperand(lockField.MappingField, "N0"), new OperandValue(Convert.ToInt32(lockField.GetValue(obj) ?? 0)), BinaryOperatorType.Equal));

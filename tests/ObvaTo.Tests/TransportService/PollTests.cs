@@ -83,13 +83,16 @@ namespace ObvaTo.Tests.TransportService
 
         /// <summary>
         /// A poll set for its devices only, holding the first of two meters: the second is added to the set by another
-        /// session while the services run, and the data service polls it without a restart.
+        /// session while the services run, and the data service polls it without a restart. Another session then opens
+        /// the set to every device again (its device links deleted, as the set's dialog does): the data service keeps
+        /// its database connection and goes on polling both meters.
         /// </summary>
         [Fact]
         public void MeterAddedToTheSetWhileTheServicesRunIsPolled()
         {
             using var env = new ServiceTestEnvironment(licenceHolder: true);
-            using var meter = new ModbusMeter(Registers());
+            var registers = Registers();
+            using var meter = new ModbusMeter(registers);
             var firstId = CreateMeter(env, EquipTypeCodeEnum.Galleza_ASPD051A, meter.Port);
             int equipId, setId;
             using (var provider = (IVspProvider)VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(env.Database.DataSource), AutoCreateOption.SchemaAlreadyExists, true))
@@ -101,6 +104,9 @@ namespace ObvaTo.Tests.TransportService
                 set.AvailableForAll = false;
                 new DbSetEquip(uow) { SetId = set, EquipId = first };
                 var equip = new DbEquip(uow) { Name = "Теплосчетчик 2", SerialNumber = "2", BusAddress = 2, EquipTypeId = first.EquipTypeId, GroupConnectionId = first.GroupConnectionId };
+                var pollData = PollDataProperties.FromDb(uow);
+                pollData.Control.Properties.PeriodSetParams.Period = new PollDataPeriod(PollDataPeriodTypeEnum.EveryTimeSpan, 5);
+                pollData.ToDb(uow, null);
                 uow.CommitChanges();
                 equipId = equip.Id;
                 setId = set.Id;
@@ -116,6 +122,21 @@ namespace ObvaTo.Tests.TransportService
                 uow.CommitChanges();
             }
             Assert.Equal(1234.5, Parse(WaitForRows(env, equipId, 2)[148607].Value), 1);
+
+            registers[VolumeRegister] = BitConverter.GetBytes(2345.5f).Reverse().ToArray();
+            using (var provider = (IVspProvider)VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(env.Database.DataSource), AutoCreateOption.SchemaAlreadyExists, true))
+            using (var dataLayer = VspSimpleDataLayer.Create(VspDataHelper.XpoDictionary, provider))
+            using (var uow = new UnitOfWork(dataLayer))
+            {
+                uow.GetObjectByKey<DbSet>(setId).AvailableForAll = true;
+                uow.Delete(uow.Query<DbSetEquip>().Where(c => c.SetId.Id == setId).ToList());
+                uow.CommitChanges();
+            }
+            var until = DateTime.UtcNow.AddSeconds(60);
+            while (new[] { firstId, equipId }.Any(id => Parse(WaitForRows(env, id, 2)[148607].Value) != 2345.5) && DateTime.UtcNow < until)
+                Thread.Sleep(500);
+            Assert.DoesNotContain("DB DISCONNECTED", env.Output("ObvaTo.Services.DataService"));
+            Assert.All(new[] { firstId, equipId }, id => Assert.Equal(2345.5, Parse(WaitForRows(env, id, 2)[148607].Value), 1));
         }
 
         /// <summary>
