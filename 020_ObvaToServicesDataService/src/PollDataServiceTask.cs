@@ -82,6 +82,15 @@ namespace ObvaTo.Services.DataService
                     ticket.Object.Tasks.ForEach(c => c.Stop());
                     ticket.Object.Tasks.Clear();
                 }
+                // Ответы на запросы задач шли закрываемому клиенту транспортной службы: задачи сессий завершаются,
+                // сессии убираются, и после запуска шедулер ставит приборы в очередь заново
+                using (var ticket = Bag.Write())
+                {
+                    foreach (var session in ticket.Object.Sessions.Values)
+                        using (LockTicket.Create(session.Locker, LockTypeEnum.Write))
+                            session.Complete(ErrorEnum.Canceled);
+                    ticket.Object.Sessions.Clear();
+                }
                 transportClient?.Dispose();
                 transportClient = null;
             }

@@ -158,6 +158,32 @@ namespace ObvaTo.Tests.TransportService
         }
 
         /// <summary>
+        /// The data service's database connections are cut while its poll of a group waits for the (slow) meter's
+        /// answer: the data service connects again and polls the group again, and the meter's values are stored.
+        /// </summary>
+        [Fact]
+        public void GroupIsPolledAgainAfterTheDatabaseConnectionIsCut()
+        {
+            using var env = new ServiceTestEnvironment(licenceHolder: true);
+            using var meter = new ModbusMeter(Registers(), replyDelay: 1500);
+            var equipId = CreateMeter(env, EquipTypeCodeEnum.Galleza_ASPD051A, meter.Port);
+            env.StartService("ObvaTo.Services.TransportService", env.TransportServicePort);
+            var until = DateTime.UtcNow.AddSeconds(60);
+            while (!env.Output("ObvaTo.Services.TransportService").Contains("SERVICE: DB CONNECTED") && DateTime.UtcNow < until)
+                Thread.Sleep(200);
+            const string others = " from pg_stat_activity where datname = current_database() and pid <> pg_backend_pid()";
+            var transport = (int[])env.Database.Scalar("select array_agg(pid)" + others);
+            env.StartService("ObvaTo.Services.DataService", env.DataServicePort);
+            while (meter.Requests == 0 && DateTime.UtcNow < until)
+                Thread.Sleep(100);
+
+            // The meter has the first request: the data service's connections (not the transport service's) are cut.
+            env.Database.Scalar("select count(pg_terminate_backend(pid))" + others + " and pid <> all($1)", transport);
+            Assert.Equal(1234.5, Parse(WaitForRows(env, equipId, 2)[148607].Value), 1);
+            Assert.Contains("SERVICE: DB DISCONNECTED", env.Output("ObvaTo.Services.DataService"));
+        }
+
+        /// <summary>
         /// A poll the desktop asks the data service for (the device list's "collect data" with the user's poll
         /// settings) reads the meter again though its values are fresh, and is answered once, with the device done.
         /// </summary>
