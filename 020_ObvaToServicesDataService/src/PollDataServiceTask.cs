@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Threading;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
@@ -39,6 +40,9 @@ namespace ObvaTo.Services.DataService
 
         // Клиент транспортной службы этого узла
         global::VspServiceClientCallback transportClient;
+
+        // Клиент транспортной службы, принявший запрос задачи: ответы на запрос приходят только ему
+        readonly ConditionalWeakTable<DsEquipTask, global::VspServiceClientCallback> requestClients = new ConditionalWeakTable<DsEquipTask, global::VspServiceClientCallback>();
 
         int lastRequestId;
 
@@ -339,6 +343,9 @@ namespace ObvaTo.Services.DataService
                 if (task.State == TaskStateEnum.New)
                     task.Run();
                 Advance(task);
+                // Клиент, принявший запрос, закрыт (связь с транспортной службой прервана): ответов не будет, задача завершается
+                if (task.RequestId.HasValue && requestClients.TryGetValue(task, out var requestClient) && !requestClient.IsOpened)
+                    task.Complete(ErrorEnum.TransportNotConnected);
                 if (task.State == TaskStateEnum.Completed || task.RequestId.HasValue)
                     return;
                 if (task is DsEquipTaskPollArchive { Stage: DsEquipTaskPollArchiveStageEnum.FileParsingWaitComplete } && DateTime.Now - session.LastTransaction < KeepAlivePeriod)
@@ -366,7 +373,10 @@ namespace ObvaTo.Services.DataService
                 }
                 // Транспортная служба приняла запрос: ответы на него придут с его номером
                 if (response.Error == ErrorEnum.Ok)
+                {
                     task.RequestId = response.RequestId;
+                    requestClients.AddOrUpdate(task, transportClient);
+                }
                 else
                     task.Complete(response.Error);
             }

@@ -179,11 +179,15 @@ namespace ObvaTo.Tests.TransportService
         }
 
         /// <summary>
-        /// The data service's database connections are cut while its poll of a group waits for the (slow) meter's
-        /// answer: the data service connects again and polls the group again, and the meter's values are stored.
+        /// The database connections of the data service or of the transport service are cut while the data service's poll
+        /// of a group waits for the (slow) meter's answer: the service connects again (the transport service closes its
+        /// clients' connections, and the answer never comes), the data service polls the group again, and the meter's
+        /// values are stored.
         /// </summary>
-        [Fact]
-        public void GroupIsPolledAgainAfterTheDatabaseConnectionIsCut()
+        [Theory]
+        [InlineData("ObvaTo.Services.DataService")]
+        [InlineData("ObvaTo.Services.TransportService")]
+        public void GroupIsPolledAgainAfterTheDatabaseConnectionIsCut(string service)
         {
             using var env = new ServiceTestEnvironment(licenceHolder: true);
             using var meter = new ModbusMeter(Registers(), replyDelay: 1500);
@@ -198,10 +202,10 @@ namespace ObvaTo.Tests.TransportService
             while (meter.Requests == 0 && DateTime.UtcNow < until)
                 Thread.Sleep(100);
 
-            // The meter has the first request: the data service's connections (not the transport service's) are cut.
-            env.Database.Scalar("select count(pg_terminate_backend(pid))" + others + " and pid <> all($1)", transport);
+            // The meter has the first request: the service's connections are cut (the transport service's are those it had before).
+            env.Database.Scalar("select count(pg_terminate_backend(pid))" + others + (service == "ObvaTo.Services.DataService" ? " and pid <> all($1)" : " and pid = any($1)"), transport);
             Assert.Equal(1234.5, Parse(WaitForRows(env, equipId, 2)[148607].Value), 1);
-            Assert.Contains("SERVICE: DB DISCONNECTED", env.Output("ObvaTo.Services.DataService"));
+            Assert.Contains("SERVICE: DB DISCONNECTED", env.Output(service));
         }
 
         /// <summary>
