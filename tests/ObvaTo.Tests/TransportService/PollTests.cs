@@ -192,13 +192,11 @@ namespace ObvaTo.Tests.TransportService
             using var env = new ServiceTestEnvironment(licenceHolder: true);
             using var meter = new ModbusMeter(Registers(), replyDelay: 1500);
             var equipId = CreateMeter(env, EquipTypeCodeEnum.Galleza_ASPD051A, meter.Port);
-            env.StartService("ObvaTo.Services.TransportService", env.TransportServicePort);
-            var until = DateTime.UtcNow.AddSeconds(60);
-            while (!env.Output("ObvaTo.Services.TransportService").Contains("SERVICE: DB CONNECTED") && DateTime.UtcNow < until)
-                Thread.Sleep(200);
+            StartTransportService(env);
             const string others = " from pg_stat_activity where datname = current_database() and pid <> pg_backend_pid()";
             var transport = (int[])env.Database.Scalar("select array_agg(pid)" + others);
             env.StartService("ObvaTo.Services.DataService", env.DataServicePort);
+            var until = DateTime.UtcNow.AddSeconds(60);
             while (meter.Requests == 0 && DateTime.UtcNow < until)
                 Thread.Sleep(100);
 
@@ -490,11 +488,7 @@ namespace ObvaTo.Tests.TransportService
         /// </summary>
         static TsResponseContentBase Ask(ServiceTestEnvironment env, TsRequestContentBase request)
         {
-            env.StartService("ObvaTo.Services.TransportService", env.TransportServicePort);
-            // The service takes requests before it has read its database, and fails those that come earlier.
-            var until = DateTime.UtcNow.AddSeconds(60);
-            while (!env.Output("ObvaTo.Services.TransportService").Contains("SERVICE: DB CONNECTED") && DateTime.UtcNow < until)
-                Thread.Sleep(200);
+            StartTransportService(env);
             var responses = new System.Collections.Concurrent.BlockingCollection<TsResponseContentBase>();
             using var client = new VspServiceClientCallback();
             client.ReceivedResponse += (s, e) => { if (e.Message.TryGetData<VspContentResponse>(false, out var content) && content is TsResponseContentBase r) responses.Add(r); };
@@ -507,6 +501,18 @@ namespace ObvaTo.Tests.TransportService
             Assert.True(responses.TryTake(out var response, TimeSpan.FromSeconds(60)), env.Output("ObvaTo.Services.TransportService"));
             Assert.Equal(accepted.RequestId, response.RequestId);
             return response;
+        }
+
+        /// <summary>
+        /// The transport service started as a program; returns once it has read its database (it takes requests
+        /// before that, and fails those that come earlier).
+        /// </summary>
+        static void StartTransportService(ServiceTestEnvironment env)
+        {
+            env.StartService("ObvaTo.Services.TransportService", env.TransportServicePort);
+            var until = DateTime.UtcNow.AddSeconds(60);
+            while (!env.Output("ObvaTo.Services.TransportService").Contains("SERVICE: DB CONNECTED") && DateTime.UtcNow < until)
+                Thread.Sleep(200);
         }
 
         static double Parse(string value) => double.Parse(value, CultureInfo.InvariantCulture);
