@@ -85,7 +85,8 @@ namespace ObvaTo.Tests.TransportService
         /// A poll set for its devices only, holding the first of two meters: the second is added to the set by another
         /// session while the services run, and the data service polls it without a restart. Another session then opens
         /// the set to every device again (its device links deleted, as the set's dialog does): the data service keeps
-        /// its database connection and goes on polling both meters.
+        /// its database connection and goes on polling both meters. Another session then deletes the second meter: neither
+        /// service loses its database connection, and the first meter is still polled.
         /// </summary>
         [Fact]
         public void MeterAddedToTheSetWhileTheServicesRunIsPolled()
@@ -137,6 +138,21 @@ namespace ObvaTo.Tests.TransportService
                 Thread.Sleep(500);
             Assert.DoesNotContain("DB DISCONNECTED", env.Output("ObvaTo.Services.DataService"));
             Assert.All(new[] { firstId, equipId }, id => Assert.Equal(2345.5, Parse(WaitForRows(env, id, 2)[148607].Value), 1));
+
+            // Another session deletes the second meter (a class with a lock field) as the desktop deletes a device.
+            using (var provider = (IVspProvider)VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(env.Database.DataSource), AutoCreateOption.SchemaAlreadyExists, true))
+            using (var dataLayer = VspSimpleDataLayer.Create(VspDataHelper.XpoDictionary, provider))
+            using (var uow = new UnitOfWork(dataLayer))
+            {
+                uow.Delete(uow.GetObjectByKey<DbEquip>(equipId));
+                uow.CommitChanges();
+            }
+            registers[VolumeRegister] = BitConverter.GetBytes(3456.5f).Reverse().ToArray();
+            until = DateTime.UtcNow.AddSeconds(60);
+            while (Parse(WaitForRows(env, firstId, 2)[148607].Value) != 3456.5 && DateTime.UtcNow < until)
+                Thread.Sleep(500);
+            Assert.All(new[] { "ObvaTo.Services.DataService", "ObvaTo.Services.TransportService" }, s => Assert.DoesNotContain("DB DISCONNECTED", env.Output(s)));
+            Assert.Equal(3456.5, Parse(WaitForRows(env, firstId, 2)[148607].Value), 1);
         }
 
         /// <summary>
