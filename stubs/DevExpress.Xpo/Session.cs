@@ -640,8 +640,9 @@ namespace DevExpress.Xpo
                 // Only an object with a lock field that the session still holds must find its row; one taken out of the
                 // identity map (another program deleted its row) may find none.
                 var ci = obj.ClassInfo;
-                var delete = new DeleteStatement(ci.Table, "N0") { Condition = StatementBuilder.KeyCondition(ci, ci.GetId(obj), "N0"), RecordsAffected = ci.OptimisticLockField != null && GetLoadedObjectByKey(ci, ci.GetId(obj)) == obj ? 1 : 0 };
+                var id = ci.GetId(obj);
                 var lockField = ci.OptimisticLockField;
+                var delete = new DeleteStatement(ci.Table, "N0") { Condition = StatementBuilder.KeyCondition(ci, id, "N0"), RecordsAffected = lockField != null && GetLoadedObjectByKey(ci, id) == obj ? 1 : 0 };
                 if (lockField != null)
                     delete.Condition = CriteriaOperator.And(delete.Condition, new BinaryOperator(new QueryOperand(lockField.MappingField, "N0"), new OperandValue(Convert.ToInt32(lockField.GetValue(obj) ?? 0)), BinaryOperatorType.Equal));
                 statements.Add(delete);
