@@ -186,6 +186,15 @@ namespace ObvaTo.Tests.AppService
             return client;
         }
 
+        /// <summary>Runs the change in a unit of work of its own on the test database (the change commits it).</summary>
+        public void Seed(Action<UnitOfWork> fill)
+        {
+            using var provider = (IVspProvider)VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(Database.DataSource), AutoCreateOption.SchemaAlreadyExists, true);
+            using var dataLayer = VspSimpleDataLayer.Create(VspDataHelper.XpoDictionary, provider);
+            using var uow = new UnitOfWork(dataLayer);
+            fill(uow);
+        }
+
         private static readonly object registerLock = new object();
 
         /// <summary>The content classes are registered once per process (as a program does at start).</summary>

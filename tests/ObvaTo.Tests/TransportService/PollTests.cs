@@ -115,24 +115,20 @@ namespace ObvaTo.Tests.TransportService
             StartServices(env);
             WaitForRows(env, firstId, 2);
 
-            using (var provider = (IVspProvider)VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(env.Database.DataSource), AutoCreateOption.SchemaAlreadyExists, true))
-            using (var dataLayer = VspSimpleDataLayer.Create(VspDataHelper.XpoDictionary, provider))
-            using (var uow = new UnitOfWork(dataLayer))
+            env.Seed(uow =>
             {
                 new DbSetEquip(uow) { SetId = uow.GetObjectByKey<DbSet>(setId), EquipId = uow.GetObjectByKey<DbEquip>(equipId) };
                 uow.CommitChanges();
-            }
+            });
             Assert.Equal(1234.5, Parse(WaitForRows(env, equipId, 2)[148607].Value), 1);
 
             registers[VolumeRegister] = BitConverter.GetBytes(2345.5f).Reverse().ToArray();
-            using (var provider = (IVspProvider)VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(env.Database.DataSource), AutoCreateOption.SchemaAlreadyExists, true))
-            using (var dataLayer = VspSimpleDataLayer.Create(VspDataHelper.XpoDictionary, provider))
-            using (var uow = new UnitOfWork(dataLayer))
+            env.Seed(uow =>
             {
                 uow.GetObjectByKey<DbSet>(setId).AvailableForAll = true;
                 uow.Delete(uow.Query<DbSetEquip>().Where(c => c.SetId.Id == setId).ToList());
                 uow.CommitChanges();
-            }
+            });
             var until = DateTime.UtcNow.AddSeconds(60);
             while (new[] { firstId, equipId }.Any(id => Parse(WaitForRows(env, id, 2)[148607].Value) != 2345.5) && DateTime.UtcNow < until)
                 Thread.Sleep(500);
@@ -140,13 +136,11 @@ namespace ObvaTo.Tests.TransportService
             Assert.All(new[] { firstId, equipId }, id => Assert.Equal(2345.5, Parse(WaitForRows(env, id, 2)[148607].Value), 1));
 
             // Another session deletes the second meter (a class with a lock field) as the desktop deletes a device.
-            using (var provider = (IVspProvider)VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(env.Database.DataSource), AutoCreateOption.SchemaAlreadyExists, true))
-            using (var dataLayer = VspSimpleDataLayer.Create(VspDataHelper.XpoDictionary, provider))
-            using (var uow = new UnitOfWork(dataLayer))
+            env.Seed(uow =>
             {
                 uow.Delete(uow.GetObjectByKey<DbEquip>(equipId));
                 uow.CommitChanges();
-            }
+            });
             registers[VolumeRegister] = BitConverter.GetBytes(3456.5f).Reverse().ToArray();
             until = DateTime.UtcNow.AddSeconds(60);
             while (Parse(WaitForRows(env, firstId, 2)[148607].Value) != 3456.5 && DateTime.UtcNow < until)

@@ -667,12 +667,6 @@ namespace ObvaTo.Tests.WebService
             bag.SessionSpData.CommitChanges();
         }
 
-        private void Seed(Action<UnitOfWork> fill)
-        {
-            using var provider = (IVspProvider)VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(env.Database.DataSource), AutoCreateOption.SchemaAlreadyExists, true);
-            using var dataLayer = VspSimpleDataLayer.Create(VspDataHelper.XpoDictionary, provider);
-            using var uow = new UnitOfWork(dataLayer);
-            fill(uow);
-        }
+        private void Seed(Action<UnitOfWork> fill) => env.Seed(fill);
     }
 }
