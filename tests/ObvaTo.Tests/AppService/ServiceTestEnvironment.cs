@@ -217,13 +217,22 @@ namespace ObvaTo.Tests.AppService
 
         private readonly System.Collections.Generic.List<(string, System.Text.StringBuilder)> outputs = new();
 
+        // Ports are handed out in turn, from a random start below Linux's ephemeral range (32768-60999), where the kernel finds
+        // ports for listeners bound to port 0 (this suite's stand-ins, the forms suite's ports) and outgoing connections: no such
+        // listener takes a port between its release here and its service's bind (the service then failed to bind, and
+        // StartService's wait found the other listener).
+        private static int lastPort = Random.Shared.Next(20000, 30000);
+
         internal static int FreePort()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
+            while (true)
+            {
+                var port = Interlocked.Increment(ref lastPort);
+                var listener = new TcpListener(IPAddress.Loopback, port);
+                try { listener.Start(); } catch (SocketException) { continue; }
+                listener.Stop();
+                return port;
+            }
         }
 
         public void Dispose()
