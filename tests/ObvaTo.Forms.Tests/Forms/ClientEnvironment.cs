@@ -203,13 +203,20 @@ namespace ObvaTo.Forms.Tests
             }
         }
 
+        // Ports are handed out in turn, from a random start below the kernel's ephemeral range and apart from ObvaTo.Tests'
+        // ports, as that suite's environment does: no listener bound to port 0 takes one before its service binds it.
+        private static int lastPort = new Random().Next(10000, 20000);
+
         internal static int FreePort()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
+            while (true)
+            {
+                var port = Interlocked.Increment(ref lastPort);
+                var listener = new TcpListener(IPAddress.Loopback, port);
+                try { listener.Start(); } catch (SocketException) { continue; }
+                listener.Stop();
+                return port;
+            }
         }
 
         public void Dispose()
