@@ -195,6 +195,10 @@ namespace ObvaTo.Services.WebService.Controllers
         public ActionResult EquipDetailAlone(int id)
         {
             Models.UI.TreeItem equip = null;
+            if (User.Identity.Name == null || Client == null || StatusInfo == null)
+            {
+                return RedirectToRoute(new { controller = "Error", action = "Error404" });
+            }
             using (var uow = Client.CreateUnitOfWork(true))
             {
                 var e = uow.Query<DbEquip>().FirstOrDefault(r => r.Id == id);

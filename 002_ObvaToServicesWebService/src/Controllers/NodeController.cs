@@ -80,6 +80,10 @@ namespace ObvaTo.Services.WebService.Controllers
             // Stays null when the node is missing or the user may not see it; both cases lead to
             // the same 404 redirect, so the response never reveals whether the id exists.
             TreeItem item = null;
+            if (User.Identity.Name == null || Client == null || StatusInfo == null)
+            {
+                return RedirectToRoute(new { controller = "Error", action = "Error404" });
+            }
             using (UnitOfWork uow = Client.CreateUnitOfWork(true))
             {
                 DbNode objNode = uow.Query<DbNode>().FirstOrDefault(r => r.Id == id);

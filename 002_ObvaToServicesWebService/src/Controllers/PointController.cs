@@ -69,6 +69,10 @@ namespace ObvaTo.Services.WebService.Controllers
         public ActionResult PointDetailAlone(int id)
         {
             TreeItem item = null;
+            if (User.Identity.Name == null || Client == null || StatusInfo == null)
+            {
+                return RedirectToRoute(new { controller = "Error", action = "Error404" });
+            }
             // Same pattern as for nodes: a missing id and a forbidden id both end in the Error404
             // redirect.
             using (UnitOfWork uow = Client.CreateUnitOfWork(true))

@@ -136,6 +136,10 @@ namespace ObvaTo.Services.WebService.Controllers
         [HttpGet]
         public ActionResult SchemaDetached(int id, SetTypeEnum purposeGroup, int? equipId)
         {
+            if (User.Identity.Name == null)
+            {
+                return RedirectToRoute(new { controller = "Error", action = "Error404" });
+            }
             var service = new SymbolSchemaService(Client, StatusInfo);
 
             DbSymbolScheme d = service.GetDbSchema(id);
