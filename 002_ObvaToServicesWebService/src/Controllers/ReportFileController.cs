@@ -132,7 +132,12 @@ namespace ObvaTo.Services.WebService.Controllers
                 return File(x, "application/octet-stream", fileName);
             }
 
-            return Content(null);
+            return new ContentResult
+            {
+                Content = JsonConvert.SerializeObject(loadResult),
+                ContentType = "application/json",
+                StatusCode = StatusCodes.Status400BadRequest
+            };
         }
     }
 }
