@@ -23,7 +23,7 @@ namespace ObvaTo.Services.WebService.Controllers
 
         [HttpPost]
         [Authorize]
-        public async Task<ContentResult> Messages([FromBody] SystemMessageFilter model, [FromBody] CancellationToken cancellationToken)
+        public async Task<ContentResult> Messages([FromBody] SystemMessageFilter model, CancellationToken cancellationToken)
         {
             // RequestAborted is linked with the token so the query stops either when the caller
             // cancels or when the client disconnects.
