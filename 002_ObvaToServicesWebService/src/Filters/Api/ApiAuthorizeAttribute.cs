@@ -14,11 +14,13 @@ namespace ObvaTo.Services.WebService.Filters.Api
     internal class ApiAuthorizeAttribute : ActionFilterAttribute
     {
         /// <summary>
-        /// Instance state shared between the executing and executed stages of one request; the
-        /// filter instance must not be reused across concurrent requests.
+        /// Per-request values are kept in HttpContext.Items, since the filter instance may be
+        /// reused across concurrent requests.
         /// </summary>
         private string ConnectionId { get; set; }
         private ImportDataParams Param { get; set; }
+        private const string ParamKey = nameof(ApiAuthorizeAttribute) + "." + nameof(Param);
+        private const string ConnectionIdKey = nameof(ApiAuthorizeAttribute) + "." + nameof(ConnectionId);
 
         #region Методы
 
@@ -34,15 +36,16 @@ namespace ObvaTo.Services.WebService.Filters.Api
 
             // The cast gives null if the argument is missing or of another type, and Param.User is
             // then read without a null check.
-            Param = context.ActionArguments["importParams"] as ImportDataParams;
+            var param = context.ActionArguments["importParams"] as ImportDataParams;
+            context.HttpContext.Items[ParamKey] = param;
 
             using var unitOfWork = database.CreateUnitOfWork(false);
             // The user is looked up by full name; a valid password alone is not enough if the user
             // is disabled, which gives 403, not 401.
-            UserDef user = AuthHelper.GetUserByFullName(unitOfWork, Param.User);
+            UserDef user = AuthHelper.GetUserByFullName(unitOfWork, param.User);
 
             // Проверим авторизацию пользователя.
-            if (user != null && AuthHelper.ValidateUserWeb(user, Param.Password))
+            if (user != null && AuthHelper.ValidateUserWeb(user, param.Password))
             {
                 // Если данные верны, но пользователь заблокирован.
                 if (!user.Enabled)
@@ -50,9 +53,10 @@ namespace ObvaTo.Services.WebService.Filters.Api
                 else
                 {
                     // Если данные верны, устанавливаем идентифкатор подключения.
-                    ConnectionId = Guid.NewGuid().ToString();
+                    var connectionId = Guid.NewGuid().ToString();
+                    context.HttpContext.Items[ConnectionIdKey] = connectionId;
                     // Добавление в список.
-                    connections.Add(Param.User, ConnectionId, Param.Password);
+                    connections.Add(param.User, connectionId, param.Password);
                 }
             }
             else
@@ -71,11 +75,12 @@ namespace ObvaTo.Services.WebService.Filters.Api
         public override void OnResultExecuted(ResultExecutedContext context)
         {
             // Если пользователь авторизировался.
-            if (Param != null)
+            var param = context.HttpContext.Items[ParamKey] as ImportDataParams;
+            if (param != null)
             {
                 MapConnections connections = (MapConnections)context.HttpContext.RequestServices.GetService(typeof(MapConnections));
                 // Удаляем из списка.
-                connections.Remove(Param.User, ConnectionId);
+                connections.Remove(param.User, context.HttpContext.Items[ConnectionIdKey] as string);
             }
 
             base.OnResultExecuted(context);
