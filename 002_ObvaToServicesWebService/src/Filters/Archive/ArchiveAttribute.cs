@@ -395,12 +395,12 @@ namespace ObvaTo.Services.WebService.Filters.Archive
                                             .GetObjects(fullTableClassInfo, criteria, null, 0, false, true)
                                             .Cast<DbBaseArchivePresent>().ToList();
 
-                                    // Stricter than CheckPoint: there must be a record exactly at
-                                    // the interval start, not just somewhere inside the period.
+                                    // As in CheckPoint: at least one record must lie at or after
+                                    // the real interval start.
                                     if (records.Count == 0 ||
                                         !records.Any(delegate (DbBaseArchivePresent dbBaseArchive)
                                         {
-                                            return dbBaseArchive.TimeStamp == interval.TimeStart.ToInt();
+                                            return dbBaseArchive.TimeStamp >= interval.TimeStart.ToInt();
                                         }))
                                         result = new ContentResult
                                         {
