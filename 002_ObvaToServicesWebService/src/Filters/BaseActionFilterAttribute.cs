@@ -1,3 +1,4 @@
+using System.Threading;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Filters;
 using Microsoft.Extensions.DependencyInjection;
@@ -20,9 +21,13 @@ namespace ObvaTo.Services.WebService.Filters
         internal const int ValidationError = 551;
         internal const int UserRightError = 552;
 
-        protected ObvaTo.Services.Clients.VspClient Client { get; private set; }
+        private readonly AsyncLocal<ObvaTo.Services.Clients.VspClient> _client = new AsyncLocal<ObvaTo.Services.Clients.VspClient>();
 
-        protected StatusInfo StatusInfo { get; private set; }
+        private readonly AsyncLocal<StatusInfo> _statusInfo = new AsyncLocal<StatusInfo>();
+
+        protected ObvaTo.Services.Clients.VspClient Client { get => _client.Value; private set => _client.Value = value; }
+
+        protected StatusInfo StatusInfo { get => _statusInfo.Value; private set => _statusInfo.Value = value; }
 
         public override void OnActionExecuting(ActionExecutingContext context)
         {
