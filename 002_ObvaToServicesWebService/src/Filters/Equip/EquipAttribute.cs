@@ -323,7 +323,7 @@ namespace ObvaTo.Services.WebService.Filters.Equip
 
                                 // When both checks fail, this message replaces the duplicate
                                 // message.
-                                if (!equipTypeInfo.ValidateBusAddress(props.BusAddress.Value))
+                                if (props.BusAddress != null && !equipTypeInfo.ValidateBusAddress(props.BusAddress.Value))
                                     errors["busAddress"] = "Неверный сетевой адрес прибора.";
                             }
                             else if (busAddressAvailability.Type == BusAddressTypeEnum.NetworkId)
