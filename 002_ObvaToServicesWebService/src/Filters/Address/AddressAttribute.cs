@@ -55,8 +55,12 @@ namespace ObvaTo.Services.WebService.Filters.Address
                             // Получаем сущность.
                             DbAddress address = uow.Query<DbAddress>().FirstOrDefault(r => r.Id == props.Id);
 
+                            if (address == null)
+                            {
+                                error["id"] = "Адрес не найден.";
+                            }
                             // Выбираем все элементы, затем ищем уникальные элементы по имени.
-                            if (uow.Query<DbAddress>().Where(r => r.AddressId == address.AddressId).ToArray().
+                            else if (uow.Query<DbAddress>().Where(r => r.AddressId == address.AddressId).ToArray().
                                 Any(r => r.Name.EqualCompareICTrimEnd(props.Name) && r.Id != props.Id))
                             {
                                 if (props.Type == AddressTypeEnum.Street)

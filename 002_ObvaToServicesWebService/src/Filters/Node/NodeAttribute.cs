@@ -36,8 +36,10 @@ namespace ObvaTo.Services.WebService.Filters.Node
                             // address the node currently has.
                             var node = uow.Query<DbNode>().FirstOrDefault(r => r.Id == props.Id);
                             
+                            if (node == null)
+                                errors["id"] = "Узел учета не найден.";
                             // The node itself is excluded, so resubmitting its own name passes.
-                            if(uow.Query<DbNode>().Where(r => r.AddressId == node.AddressId).ToArray().Any(r => r.Name.EqualCompareICTrimEnd(props.Name) && r.Id != props.Id.Value))
+                            else if(uow.Query<DbNode>().Where(r => r.AddressId == node.AddressId).ToArray().Any(r => r.Name.EqualCompareICTrimEnd(props.Name) && r.Id != props.Id.Value))
                                 errors["name"] = "Наименование должно быть уникальным.";
                         }
                         else

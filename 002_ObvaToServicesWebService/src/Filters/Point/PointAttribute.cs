@@ -64,8 +64,12 @@ namespace ObvaTo.Services.WebService.Filters.Point
                         //Получаем узел учета.
                         DbNode node = uow.Query<DbNode>().FirstOrDefault(r => r.Id == pointModel.NodeId);
 
+                        if (node == null)
+                        {
+                            errors["nodeId"] = "Узел учета не найден.";
+                        }
                         //Проверка на уникальность создаваемой точки учета для узла учета.
-                        if (uow.Query<DbMeasureScheme>().Where(r => r.NodeId.Id == node.Id).ToArray().Any(r => r.FullName.EqualCompareICTrimEnd(fullName)))
+                        else if (uow.Query<DbMeasureScheme>().Where(r => r.NodeId.Id == node.Id).ToArray().Any(r => r.FullName.EqualCompareICTrimEnd(fullName)))
                         {
                             errors["name"] = $"В объекте учета уже существует точка учета с полным наименованием '{fullName}'.";
                         }
@@ -75,9 +79,13 @@ namespace ObvaTo.Services.WebService.Filters.Point
                         //Получаем точку учета.
                         DbMeasureScheme measureScheme = uow.GetObjectByKey<DbMeasureScheme>(pointModel.Id);
 
+                        if (measureScheme == null)
+                        {
+                            errors["id"] = "Точка учета не найдена.";
+                        }
                         // When editing, the point's own record is excluded so saving it under an
                         // unchanged name does not count as a duplicate.
-                        if (uow.Query<DbMeasureScheme>().Where(r => r.NodeId.Id == measureScheme.NodeId.Id).ToArray().Any(r => r.FullName.EqualCompareICTrimEnd(fullName) && r.Id != pointModel.Id))
+                        else if (uow.Query<DbMeasureScheme>().Where(r => r.NodeId.Id == measureScheme.NodeId.Id).ToArray().Any(r => r.FullName.EqualCompareICTrimEnd(fullName) && r.Id != pointModel.Id))
                         {
                             errors["name"] = $"В объекте учета уже существует точка учета с полным наименованием '{fullName}'.";
                         }
