@@ -84,7 +84,11 @@ namespace ObvaTo.Services.WebService.Filters.System
                 {
                     if (systemData.ViewData.TimeType == PollDataTimeTypeEnum.Periodic)
                     {
-                        if (systemData.ViewData.TimeTo.HasValue && systemData.ViewData.TimeFrom.Value > systemData.ViewData.TimeTo.Value)
+                        if (!systemData.ViewData.TimeFrom.HasValue)
+                        {
+                            result["viewTime"] = "Дата начала не может быть пустой.";
+                        }
+                        else if (systemData.ViewData.TimeTo.HasValue && systemData.ViewData.TimeFrom.Value > systemData.ViewData.TimeTo.Value)
                         {
                             result["viewTime"] = "Дата окончания не может быть меньше даты начала.";
                         }
