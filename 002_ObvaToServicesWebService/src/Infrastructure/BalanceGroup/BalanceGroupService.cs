@@ -238,9 +238,11 @@ namespace ObvaTo.Services.WebService.Infrastructure.BalanceGroup
                     {
                         balanceGroupObject.Name = balanceGroup.Name;
 
-                        if (balanceGroup.Id.HasValue)
+                        if (balanceGroup.Id.HasValue || balanceGroup.Items != null)
                         {
-                            var items = session.Query<DbBalanceGroupItem>().Where(r => r.ParentBalanceGroupId.Id == balanceGroup.Id.Value).ToArray();
+                            var items = balanceGroup.Id.HasValue
+                                ? session.Query<DbBalanceGroupItem>().Where(r => r.ParentBalanceGroupId.Id == balanceGroup.Id.Value).ToArray()
+                                : Array.Empty<DbBalanceGroupItem>();
 
                             #region Points
 
