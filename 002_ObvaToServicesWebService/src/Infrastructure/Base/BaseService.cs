@@ -20,9 +20,9 @@ namespace ObvaTo.Services.WebService.Infrastructure.Base
 
 		protected static string DefaultDateFormat = "dd.MM.yyyy";
 		/// <summary>
-		/// "hh" is the 12-hour clock with no AM/PM marker, so 14:05 is printed as "02:05:00".
+		/// "HH" is the 24-hour clock, so 14:05 is printed as "14:05:00".
 		/// </summary>
-		protected static string DefaultTimeFormat = "hh:mm:ss";
+		protected static string DefaultTimeFormat = "HH:mm:ss";
 
 		protected static string DefaultDateTimeFormat = $"{DefaultDateFormat} {DefaultTimeFormat}";
 
