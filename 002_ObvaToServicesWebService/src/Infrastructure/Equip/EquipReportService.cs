@@ -57,9 +57,9 @@ namespace ObvaTo.Services.WebService.Infrastructure.Equip
 			{
 				using (var session = VspClient.CreateUnitOfWork())
 				{
-					// Returns null when no record matches. GetEquipReport then dereferences it.
+					// Returns null when no record matches. The result is then null as well.
 					var reports = session.Query<DbEquipReport>().FirstOrDefault(r => r.Id == id);
-					var json = GetEquipReport(reports);
+					var json = reports != null ? GetEquipReport(reports) : null;
 					return json;
 				}
 			});
