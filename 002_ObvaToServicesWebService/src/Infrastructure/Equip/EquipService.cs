@@ -747,8 +747,8 @@ namespace ObvaTo.Services.WebService.Infrastructure.Equip
         public async Task<bool> UpdateEquipSettings(RequestData props)
         {
             // Nothing is written unless there are values to store or a start time is set; a null
-            // EquipSettings list throws on Count here before the later null check is reached.
-            if (props.EquipSettings.Count > 0 || props.EquipSettingTable.TimeStart.Ticks > 0)
+            // EquipSettings list counts as having no values.
+            if ((props.EquipSettings != null && props.EquipSettings.Count > 0) || props.EquipSettingTable.TimeStart.Ticks > 0)
             {
                 return await Task.Run(() =>
                 {
