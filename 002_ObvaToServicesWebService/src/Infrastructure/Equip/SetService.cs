@@ -831,6 +831,19 @@ namespace ObvaTo.Services.WebService.Infrastructure.Equip
 
             tsHelper.Stopped += (object sender, TsHelperStoppedEventArgs args) =>
             {
+                if (!args.GoodRequest)
+                {
+                    OnMessage(new Message
+                    {
+                        Data = new JObject
+                        {
+                            ["action"] = SetMessage,
+                            ["state"] = "error",
+                            ["error"] = args.Message,
+                            ["equips"] = JArray.FromObject(args.Task.Equips.Select(r => r.Id))
+                        }
+                    });
+                }
                 if (!tsHelper.IsRunning)
                 {
                     OnMessage(new Message
@@ -841,22 +854,6 @@ namespace ObvaTo.Services.WebService.Infrastructure.Equip
                             ["state"] = "stopped",
                         }
                     });
-                }
-                else
-                {
-                    if (!args.GoodRequest)
-                    {
-                        OnMessage(new Message
-                        {
-                            Data = new JObject
-                            {
-                                ["action"] = SetMessage,
-                                ["state"] = "error",
-                                ["error"] = args.Message,
-                                ["equips"] = JArray.FromObject(args.Task.Equips.Select(r => r.Id))
-                            }
-                        });
-                    }
                 }
             };
             var result = new Result
@@ -1251,6 +1248,8 @@ namespace ObvaTo.Services.WebService.Infrastructure.Equip
                                 param.DataType = (int?)item.DataType;
                                 param.Value = item.Value;
                                 param.ChannelNumber = item.ChannelNumber;
+                                param.ReadCode = item.ReadCode;
+                                param.WriteCode = item.WriteCode;
                             }
                         }
 
