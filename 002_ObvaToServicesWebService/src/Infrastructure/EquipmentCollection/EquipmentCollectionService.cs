@@ -127,9 +127,12 @@ namespace ObvaTo.Services.WebService.Infrastructure.EquipmentCollection
                 return string.Empty;
             }
 
-            // First throws when the children include no COBRANODE, so any equipment with children
-            // is expected to have one.
-            var trueNode = equipment.ChildEquipment.First(eq => eq.EquipType.Code == (int) NodeTypeCodeEnum.COBRANODE);
+            // Equipment whose children include no COBRANODE has no node, so the node text is empty.
+            var trueNode = equipment.ChildEquipment.FirstOrDefault(eq => eq.EquipType.Code == (int) NodeTypeCodeEnum.COBRANODE);
+            if (trueNode == null)
+            {
+                return string.Empty;
+            }
             // Unknown codes fall back to the numeric value of the Baud9600 enum member, not to the
             // number 9600.
             var baudRate = trueNode.BaudRate switch
@@ -171,9 +174,13 @@ namespace ObvaTo.Services.WebService.Infrastructure.EquipmentCollection
                 // Only CNTRNODE equipment can report a connection; all other types return false.
                 if(equipment.EquipType.Code == (int)NodeTypeCodeEnum.CNTRNODE)
                 {
-                    // Looks for a CNTRNODE child of the node; if there is none, contrN is null and
-                    // the next line throws.
+                    // Looks for a CNTRNODE child of the node; if there is none, there is no
+                    // connection.
                     var contrN = equipment.ChildEquipment.Where(r => (NodeTypeCodeEnum)r.EquipType.Code == NodeTypeCodeEnum.CNTRNODE).FirstOrDefault();
+                    if (contrN == null)
+                    {
+                        return false;
+                    }
                     var isFutureConn = contrN.ChildEquipment.Where(r => r.State == (int)AddNodeConst.FUTURECONNSTATE && r.EquipType.Code == (int)CounterCodeEnum.DriverTempPress).FirstOrDefault();
                     if(isFutureConn == null)
                     {
