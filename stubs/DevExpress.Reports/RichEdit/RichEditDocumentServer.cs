@@ -121,6 +121,8 @@ namespace DevExpress.XtraRichEdit.API.Native
 				action(Rows[i], i);
 		}
 
+		public void BeginUpdate() { }
+
 		public void EndUpdate() { }
 	}
 

@@ -46,6 +46,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Exporters
             // One extra row holds the headers, so data row i lands in table row i + 1. Width 5000
             // in fiftieths of a percent is 100% of the page width.
             var table = document.Tables.Create(document.Range.Start, values.Count() + 1, columns.Count(), AutoFitBehaviorType.AutoFitToWindow);
+            table.BeginUpdate();
             table.TableLayout = TableLayoutType.Fixed;
             table.PreferredWidthType = WidthType.FiftiesOfPercent;
             table.PreferredWidth = 5000;
