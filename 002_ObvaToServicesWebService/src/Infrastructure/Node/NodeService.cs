@@ -30,6 +30,10 @@ namespace ObvaTo.Services.WebService.Infrastructure.Node
                 using (var session = VspClient.CreateUnitOfWork())
                 {
                     var node = session.Query<DbNode>().FirstOrDefault(r => r.Id == id);
+                    if (node == null)
+                    {
+                        return r;
+                    }
                     r = new JObject()
                     {
                         {"id", id},
