@@ -575,7 +575,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Point
         private JArray GetPossibleSchemaParams(Data data, SchemeParamInfo schemaParam, MeasureTypeEnum measureType)
         {
             var result = new JArray();
-            data.EquipTypeInfo.GetPossibleMeasureParams(schemaParam, measureType, data.System).ForEach(r =>
+            data.EquipTypeInfo?.GetPossibleMeasureParams(schemaParam, measureType, data.System).ForEach(r =>
             {
                 if (result.Count == 0)
                     result.Add(GetSchemaParamValue(null));
@@ -593,8 +593,10 @@ namespace ObvaTo.Services.WebService.Infrastructure.Point
         private JArray GetPossibleSensors(Data data, SchemeParamInfo schemaParam)
         {
             var result = new JArray();
-            // Sensors are looked up among all equipment of the point's node. This dereferences
-            // data.Point, so it requires an existing point.
+            // Sensors are looked up among all equipment of the point's node. Without an existing
+            // point, no sensors are listed.
+            if (data.Point == null)
+                return result;
             foreach (var nodeEquip in data.Point.Session.Query<DbNodeEquip>().Where(r => r.NodeId.Id == data.Point.NodeId.Id))
             {
                 var add = false;
@@ -779,10 +781,10 @@ namespace ObvaTo.Services.WebService.Infrastructure.Point
                             SchemaInfo.SchemeParams.TryGetValue((CommonParamEnum)r.CommonParam, out schemeParam);
 
                         if (!r.ArchiveMeasureParam.IsNullOrWhiteSpace())
-                            archiveParam = EquipTypeInfo.FindMeasureParam(r.ArchiveMeasureParam);
+                            archiveParam = EquipTypeInfo?.FindMeasureParam(r.ArchiveMeasureParam);
 
                         if (!r.CurrentMeasureParam.IsNullOrWhiteSpace())
-                            currentParam = EquipTypeInfo.FindMeasureParam(r.CurrentMeasureParam);
+                            currentParam = EquipTypeInfo?.FindMeasureParam(r.CurrentMeasureParam);
 
                         // Rows that map to nothing (no archive, no current and no sensor) are not
                         // loaded. If two rows resolve to the same scheme parameter, the later one
