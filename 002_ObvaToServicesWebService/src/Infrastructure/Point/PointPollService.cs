@@ -150,13 +150,6 @@ namespace ObvaTo.Services.WebService.Infrastructure.Point
                 case "Response:Ds\\PollData":
                 {
                     var response = (DsPollDataResponseContent) args.Response;
-                    var message = new Message
-                    {
-                        Data = new JObject
-                        {
-                            ["action"] = "pollPointList"
-                        }
-                    };
 
                     Dictionary<int, Dictionary<ArchiveTableType, PollDataTableStatistic>> statistic = null;
                     if (VspClient?.IsOpened == true)
@@ -174,6 +167,14 @@ namespace ObvaTo.Services.WebService.Infrastructure.Point
                         var scheme = QueuedEquips.FirstOrDefault(r => r.Key.Id == responseEquip.Id);
                         if (scheme == null)
                             continue;
+
+                        var message = new Message
+                        {
+                            Data = new JObject
+                            {
+                                ["action"] = "pollPointList"
+                            }
+                        };
 
                         if (responseEquip.Error == ErrorEnum.Ok)
                         {
@@ -207,8 +208,9 @@ namespace ObvaTo.Services.WebService.Infrastructure.Point
         {
             if (args.Task.Result > ErrorEnum.Ok)
             {
-                var skipped = QueuedEquips
-                    .Where(r => args.Task.Equips.Contains(r.Key)).SelectMany(r => r);
+                var skippedEquips = QueuedEquips
+                    .Where(r => args.Task.Equips.Contains(r.Key)).ToList();
+                var skipped = skippedEquips.SelectMany(r => r);
                 OnMessage(new Message
                 {
                     Data = new JObject
@@ -221,6 +223,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Point
                         ["pointIds"] = new JArray(skipped.Select(r => r.Id))
                     }
                 });
+                skippedEquips.ForEach(r => QueuedEquips.Remove(r));
             }
         }
     }
