@@ -45,9 +45,10 @@ namespace ObvaTo.Services.WebService.Infrastructure.Point
             JObject result = await Task.Run(() =>
             {
                 using UnitOfWork session = VspClient.CreateUnitOfWork(true);
-                // FirstOrDefault returns null for an unknown id, and GetPointReport reads its
-                // fields without a check.
-                return GetPointReport(session.Query<DbMeasureSchemeReport>().FirstOrDefault(r => r.Id == id));
+                // FirstOrDefault returns null for an unknown id; null is then returned, since
+                // GetPointReport reads its fields without a check.
+                DbMeasureSchemeReport pointReport = session.Query<DbMeasureSchemeReport>().FirstOrDefault(r => r.Id == id);
+                return pointReport == null ? null : GetPointReport(pointReport);
             });
 
             return result;
