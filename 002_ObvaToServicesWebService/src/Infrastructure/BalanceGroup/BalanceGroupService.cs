@@ -252,7 +252,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.BalanceGroup
                                 .Where(r => r.MeasureScheme != null);
 
                             // Удаление
-                            foreach (var item in items.Where(r => r.MeasureSchemeId != null
+                            foreach (var item in items.Where(r => r.MeasureSchemeId != null && StatusInfo.IsAllowedMeasureScheme(r.MeasureSchemeId.Id)
                                                                   && !points.Any(c => c.MeasureScheme == r.MeasureSchemeId && c.IsSource == r.IsSource)))
                             {
                                 item.Delete();
@@ -277,7 +277,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.BalanceGroup
                                 .Where(r => r.MeasureSchemeList != null);
 
                             // Удаление
-                            foreach (var item in items.Where(r => r.MeasureSchemeListId != null
+                            foreach (var item in items.Where(r => r.MeasureSchemeListId != null && StatusInfo.IsAllowedMeasureSchemeList(r.MeasureSchemeListId.Id)
                                                                   && !pointLists.Any(c => c.MeasureSchemeList == r.MeasureSchemeListId && c.IsSource == r.IsSource)))
                             {
                                 item.Delete();
@@ -302,7 +302,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.BalanceGroup
                                 .Where(r => r.Node != null);
 
                             // Удаление
-                            foreach (var item in items.Where(r => r.NodeId != null
+                            foreach (var item in items.Where(r => r.NodeId != null && StatusInfo.IsAllowedNode(r.NodeId.Id)
                                                                   && !nodes.Any(c => c.Node == r.NodeId && c.IsSource == r.IsSource && c.SubGroup == r.SubGroup)))
                             {
                                 item.Delete();
@@ -328,7 +328,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.BalanceGroup
                                 .Where(r => r.BalanceGroup != null);
 
                             // Удаление
-                            foreach (var item in items.Where(r => r.BalanceGroupId != null
+                            foreach (var item in items.Where(r => r.BalanceGroupId != null && StatusInfo.IsAllowedBalanceGroup(r.BalanceGroupId.Id)
                                                                   && !balanceGroups.Any(c => c.BalanceGroup == r.BalanceGroupId && c.IsSource == r.IsSource && c.SubGroup == r.SubGroup)))
                             {
                                 item.Delete();

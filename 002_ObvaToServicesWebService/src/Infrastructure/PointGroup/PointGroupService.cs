@@ -76,6 +76,8 @@ namespace ObvaTo.Services.WebService.Infrastructure.PointGroup
                         var gri = uof.Query<DbMeasureSchemeGroupItem>().Where(r => r.MeasureSchemeGroupId == group).ToHashSet();
                         foreach (var item in gri)
                         {
+                            if (!StatusInfo.IsAllowedMeasureScheme(item.MeasureSchemeId.Id))
+                                continue;
                             if (points == null)
                             {
                                 item.Delete();
