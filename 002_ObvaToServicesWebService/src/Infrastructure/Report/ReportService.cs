@@ -941,7 +941,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Report
                         if (reportFile.SignFile != null)
                         {
                             result.Data["fileName"] = (reportFile.MeasureSchemeId != null ?
-                            reportFile.MeasureSchemeId.FullName : reportFile.EquipId.FullName) + ", " + reportFile.ReportId.Name
+                            reportFile.MeasureSchemeId.FullName + ", " : reportFile.EquipId != null ? reportFile.EquipId.FullName + ", " : "") + reportFile.ReportId.Name
                              + (StringHelper.IsNullOrWhiteSpace(reportFile.ReportTemplateName) ? "" : ", " + reportFile.ReportTemplateName) + "." + ext;
                             result.Data["file"] = ext == "pdf" ? reportFile.SignFile.GetSourceFile() : reportFile.SignFile;
                         }
