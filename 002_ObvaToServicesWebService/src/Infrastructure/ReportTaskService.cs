@@ -194,7 +194,7 @@ namespace ObvaTo.Services.WebService.Infrastructure {
 
             if (equips != null && equips.Length > 0)
               dbEquipTypes.AddRange((from r in uow.GetObjectsByKey(VspDataHelper.XpoClasses.DbEquip, equips, true).Cast<DbEquip>()
-                where StatusInfo.IsAllowedEquip(r.Id) select (EquipTypeCodeEnum) r.EquipTypeId.Code));
+                where r != null && StatusInfo.IsAllowedEquip(r.Id) select (EquipTypeCodeEnum) r.EquipTypeId.Code));
           }
 
           // Equipment types without a known definition, or without a table for this archive type,
@@ -252,10 +252,9 @@ namespace ObvaTo.Services.WebService.Infrastructure {
             ? TimeSpan.ParseExact(task.RunTimeSpan, "c", CultureInfo.InvariantCulture)
             : new TimeSpan(08, 00, 00);
 
-          // Equipment without a connection group is left out, because the connectionGroupType
-          // lookup further down needs it.
+          // Equipment without a connection group gets connectionGroupType 0 further down.
           var dbEquips = from r in uow.Query<DbReportTaskEquip>().Where(r => r.ReportTaskId == task).ToArray()
-            where StatusInfo.IsAllowedEquip(r.EquipId.Id) && r.EquipId.GroupConnectionId != null
+            where StatusInfo.IsAllowedEquip(r.EquipId.Id)
             select r.EquipId;
           var dbEquipLists = from r in uow.Query<DbReportTaskEquipList>().Where(r => r.ReportTaskId == task).ToArray()
             where StatusInfo.IsAllowedEquipList(r.EquipListId.Id)
@@ -305,7 +304,9 @@ namespace ObvaTo.Services.WebService.Infrastructure {
             ["mailingAllowZip"] = task.MailingAllowZip,
             ["equips"] = new JArray(from r in dbEquips select new JObject {
               ["id"] = r.Id, ["type"] = (int) ObjectType.Equip,
-              ["connectionGroupType"] = (int) ConnectionTypeHelper.ConnectionTypes[(ConnectionTypeEnum) r.GroupConnectionId.Type].Group.Type,
+              ["connectionGroupType"] = r.GroupConnectionId != null
+                ? (int) ConnectionTypeHelper.ConnectionTypes[(ConnectionTypeEnum) r.GroupConnectionId.Type].Group.Type
+                : 0,
               ["state"] = (int) SystemMessageHelper.GetMaxCommonStatus(StatusInfo.GetEquipCommonStatus(r.Id)), ["name"] = r.FullName
             }),
             ["equipLists"] = JArray.FromObject(from r in dbEquipLists select new JObject {
@@ -405,16 +406,16 @@ namespace ObvaTo.Services.WebService.Infrastructure {
             }
           }
 
-          // Link rows (equipment, lists, points, point lists, mail recipients) are synced only for
-          // an existing task, so a newly created task is committed without any of them.
-          if (reportTask.Id != null) {
-            var taskEquips = uow.Query<DbReportTaskEquip>().Where(r => r.ReportTaskId.Id == reportTask.Id.Value).ToArray();
+          // Link rows (equipment, lists, points, point lists, mail recipients) are synced for both
+          // new and existing tasks; a new task has no existing link rows yet.
+          {
+            var taskEquips = uow.Query<DbReportTaskEquip>().Where(r => r.ReportTaskId.Id == task.Id).ToArray();
             var dbEquips = reportTask.Equips != null
               ? uow.GetObjectsByKeys<DbEquip>(reportTask.Equips)
               : new List<DbEquip>();
-            // Drops link rows whose target is absent from the request, including every row when
-            // the request list is null or empty.
-            foreach (var reportTaskEquip in taskEquips.Where(r => !dbEquips.Contains(r.EquipId))) reportTaskEquip.Delete();
+            // Drops link rows the current user may access whose target is absent from the request,
+            // including every such row when the request list is null or empty.
+            foreach (var reportTaskEquip in taskEquips.Where(r => !dbEquips.Contains(r.EquipId) && StatusInfo.IsAllowedEquip(r.EquipId.Id))) reportTaskEquip.Delete();
             // Adds links only for requested objects not already linked; null results and objects
             // the current user may not access are skipped.
             foreach (var dbEquip in dbEquips.Except(from r in taskEquips select r.EquipId)
@@ -422,43 +423,43 @@ namespace ObvaTo.Services.WebService.Infrastructure {
               new DbReportTaskEquip(uow) {ReportTaskId = task, EquipId = dbEquip};
             }
 
-            var taskEquipLists = uow.Query<DbReportTaskEquipList>().Where(r => r.ReportTaskId.Id == reportTask.Id.Value)
+            var taskEquipLists = uow.Query<DbReportTaskEquipList>().Where(r => r.ReportTaskId.Id == task.Id)
               .ToArray();
             var dbEquipLists = reportTask.EquipLists != null
               ? uow.GetObjectsByKeys<DbEquipList>(reportTask.EquipLists)
               : new List<DbEquipList>();
-            foreach (var reportTaskEquipList in taskEquipLists.Where(r => !dbEquipLists.Contains(r.EquipListId))) reportTaskEquipList.Delete();
+            foreach (var reportTaskEquipList in taskEquipLists.Where(r => !dbEquipLists.Contains(r.EquipListId) && StatusInfo.IsAllowedEquipList(r.EquipListId.Id))) reportTaskEquipList.Delete();
             foreach (var dbEquipList in dbEquipLists.Except(from r in taskEquipLists select r.EquipListId)
                        .Where(r => r != null && StatusInfo.IsAllowedEquipList(r.Id))) {
               new DbReportTaskEquipList(uow) {ReportTaskId = task, EquipListId = dbEquipList};
             }
 
-            var taskMeasureSchemes = uow.Query<DbReportTaskMeasureScheme>().Where(r => r.ReportTaskId.Id == reportTask.Id.Value)
+            var taskMeasureSchemes = uow.Query<DbReportTaskMeasureScheme>().Where(r => r.ReportTaskId.Id == task.Id)
               .ToArray();
             var dbPoints = reportTask.Points != null
               ? uow.GetObjectsByKeys<DbMeasureScheme>(reportTask.Points)
               : new List<DbMeasureScheme>();
             // Same delete-then-add sync as for equipment, keyed on the measuring point.
-            foreach (var reportTaskMeasureScheme in taskMeasureSchemes.Where(r => !dbPoints.Contains(r.MeasureSchemeId))) reportTaskMeasureScheme.Delete();
+            foreach (var reportTaskMeasureScheme in taskMeasureSchemes.Where(r => !dbPoints.Contains(r.MeasureSchemeId) && StatusInfo.IsAllowedMeasureScheme(r.MeasureSchemeId.Id))) reportTaskMeasureScheme.Delete();
             foreach (var dbMeasureScheme in dbPoints.Except(from r in taskMeasureSchemes select r.MeasureSchemeId)
                        .Where(r => r != null && StatusInfo.IsAllowedMeasureScheme(r.Id))) {
               new DbReportTaskMeasureScheme(uow) {ReportTaskId = task, MeasureSchemeId = dbMeasureScheme};
             }
 
             var taskMeasureSchemeLists =
-              uow.Query<DbReportTaskMeasureSchemeList>().Where(r => r.ReportTaskId.Id == reportTask.Id.Value).ToArray();
+              uow.Query<DbReportTaskMeasureSchemeList>().Where(r => r.ReportTaskId.Id == task.Id).ToArray();
             var dbPointLists = reportTask.PointLists != null
               ? uow.GetObjectsByKeys<DbMeasureSchemeList>(reportTask.PointLists)
               : new List<DbMeasureSchemeList>();
             // Same sync for point lists, with the list permission check.
-            foreach (var reportTaskMeasureSchemeList in taskMeasureSchemeLists.Where(r => !dbPointLists.Contains(r.MeasureSchemeListId))) reportTaskMeasureSchemeList.Delete();
+            foreach (var reportTaskMeasureSchemeList in taskMeasureSchemeLists.Where(r => !dbPointLists.Contains(r.MeasureSchemeListId) && StatusInfo.IsAllowedMeasureSchemeList(r.MeasureSchemeListId.Id))) reportTaskMeasureSchemeList.Delete();
             foreach (var dbMeasureSchemeList in dbPointLists.Except(from r in taskMeasureSchemeLists select r.MeasureSchemeListId)
                        .Where(r => r != null && StatusInfo.IsAllowedMeasureSchemeList(r.Id))) {
               new DbReportTaskMeasureSchemeList(uow)
                 {ReportTaskId = task, MeasureSchemeListId = dbMeasureSchemeList};
             }
 
-            var taskMailingItems = uow.Query<DbReportTaskMailingItem>().Where(r => r.ReportTaskId.Id == reportTask.Id.Value)
+            var taskMailingItems = uow.Query<DbReportTaskMailingItem>().Where(r => r.ReportTaskId.Id == task.Id)
               .ToArray();
             var dbUsers = reportTask.Users != null
               ? uow.GetObjectsByKeys<DbUser>(reportTask.Users)
