@@ -67,6 +67,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.SymbolSchemas
             };
 
             tsHelper.Response += OnResponse;
+            List<TaskWrapper> wrappers = new List<TaskWrapper>();
             tsHelper.Stopped += (object sender, TsHelperStoppedEventArgs args) =>
             {
                 // Only single-connection tasks map back to one wrapper; the task's first equip
@@ -75,9 +76,9 @@ namespace ObvaTo.Services.WebService.Infrastructure.SymbolSchemas
                 {
                     // The Stopped handler can run apart from the polling loop, so wrapper updates
                     // are taken under the list lock.
-                    lock (Wrappers)
+                    lock (wrappers)
                     {
-                        var wrapper = Wrappers.FirstOrDefault(r => r.Equip.Id == args.Task.Equips[0].Id);
+                        var wrapper = wrappers.FirstOrDefault(r => r.Equip.Id == args.Task.Equips[0].Id);
                         if (wrapper != null)
                         {
                             // Recording the stop tick is what makes this wrapper eligible for the
@@ -130,10 +131,9 @@ namespace ObvaTo.Services.WebService.Infrastructure.SymbolSchemas
                                 var task = CreateTask(group.Key, group.ToArray());
                                 tasks.Add(task);
 
-                                // Wrappers accumulate across calls and are never removed here, so
-                                // repeated PollAsync calls on the same instance keep older entries
-                                // in the list.
-                                Wrappers.Add(new TaskWrapper
+                                // Wrappers belong to this call only, so repeated PollAsync calls
+                                // on the same instance do not see older entries.
+                                wrappers.Add(new TaskWrapper
                                 {
                                     Task = task,
                                     Equip = group.Key,
@@ -178,7 +178,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.SymbolSchemas
                                     // started twice while its new task runs. Example: pause = 5
                                     // gives 5000 ms, so a wrapper stopped at tick 10000 is
                                     // restarted on the first check at or after tick 15000.
-                                    foreach (var wrapper in Wrappers.Where(r => r.LastTick.HasValue && VspCommonHelper.GetTickCountDiff(r.LastTick.Value) >= period.TotalMilliseconds))
+                                    foreach (var wrapper in wrappers.Where(r => r.LastTick.HasValue && VspCommonHelper.GetTickCountDiff(r.LastTick.Value) >= period.TotalMilliseconds))
                                     {
                                         wrapper.LastTick = null;
                                         wrapper.Task = CreateTask(wrapper.Equip, wrapper.Parameters);
