@@ -533,7 +533,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Systems
 						smtpProperties.ReportEmailEnable = systemData.MailingData.ReportEmailEnable;
 						smtpProperties.ReportEmailMaxFilesCount = systemData.MailingData.ReportEmailMaxFilesCount;
 						smtpProperties.ReportEmailMaxFilesSize = (int)(systemData.MailingData.ReportEmailMaxFilesSize * 1024 * 1024);
-						if (systemData.MailingData.NotificationEmailEnable)
+						if (systemData.MailingData.NotificationEmailEnable || systemData.MailingData.ReportEmailEnable)
 						{
 							smtpProperties.Email.Host = systemData.MailingData.Email.Host;
 							smtpProperties.Email.Port = systemData.MailingData.Email.Port;
