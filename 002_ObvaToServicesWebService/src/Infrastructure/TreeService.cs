@@ -226,13 +226,19 @@ namespace ObvaTo.Services.WebService.Infrastructure
                             return new KeyValuePair<int, NodeTreeItem>(r.Node.Id, r.Node);
                         }));
 
-                        // Each node's AddressId must be in dictAddress, or the indexer throws
+                        // Nodes of the requested address itself become top-level items; every
+                        // other node's AddressId must be in dictAddress, or the indexer throws
                         // KeyNotFoundException. An address without sub-addresses has no list yet,
                         // so one is created before the node is added.
                         if (dictAddress.Any())
                         {
                             foreach (var node in nodes)
                             {
+                                if (node.AddressId.Id == id)
+                                {
+                                    result.Add(dictNode[node.Id]);
+                                    continue;
+                                }
                                 var adr = dictAddress[node.AddressId.Id];
                                 if (adr.Children == null)
                                     adr.Children = new List<TreeItem>();
@@ -486,7 +492,7 @@ namespace ObvaTo.Services.WebService.Infrastructure
             // steps.
             foreach (var gr in items.Where(r => r.IsAlone && r.Equips.Count(it => it.EquipId == null) == 1))
             {
-                var temp = gr.Equips.Where(r => r.EquipId == null)
+                var temp = gr.Equips.Where(r => r.EquipId == null && StatusInfo.IsAllowedEquip(r.Id))
                     .OrderBy(r => r.FullName)
                     .Select(item => new EquipTreeItem(item, StatusInfo));
                 alist.AddRange(temp);
@@ -734,7 +740,7 @@ namespace ObvaTo.Services.WebService.Infrastructure
                         return StatusInfo.IsAllowedMeasureScheme(r.Id)
                                 && ((r.FullName != null && Regex.IsMatch(r.FullName, "\\b" + Regex.Escape(filter.Text) + "\\b",
                                 (filter.CaseSensitive) ? RegexOptions.None : RegexOptions.IgnoreCase))
-                                || (r.NodeId.AddressId != null && Regex.IsMatch(r.NodeId.AddressId.FullName, "\\b" + Regex.Escape(filter.Text) + "\\b",
+                                || (r.NodeId != null && r.NodeId.AddressId != null && Regex.IsMatch(r.NodeId.AddressId.FullName, "\\b" + Regex.Escape(filter.Text) + "\\b",
                                    (filter.CaseSensitive) ? RegexOptions.None : RegexOptions.IgnoreCase)));
                     });
             }
@@ -746,7 +752,7 @@ namespace ObvaTo.Services.WebService.Infrastructure
                     {
                         return StatusInfo.IsAllowedMeasureScheme(r.Id)
                             && ((r.FullName != null && r.FullName.IndexOf(filter.Text, comparison) > -1)
-                            || (r.NodeId.AddressId != null && r.NodeId.AddressId.FullName.IndexOf(filter.Text, comparison) > -1));
+                            || (r.NodeId != null && r.NodeId.AddressId != null && r.NodeId.AddressId.FullName.IndexOf(filter.Text, comparison) > -1));
                     });
             }
             return items.OrderBy(r => r.Name)
