@@ -57,6 +57,10 @@ namespace ObvaTo.Services.WebService.Infrastructure.UserGroups
                 using var session = VspClient.CreateUnitOfWork(true);
 
                 var info = session.Query<DbUserGroup>().FirstOrDefault(r => r.Id == id);
+                if (info == null)
+                {
+                    return null;
+                }
 
                 // Only Custom groups keep rights in the database; the other codes take their fixed
                 // rights from UserRightHelper.
@@ -115,6 +119,10 @@ namespace ObvaTo.Services.WebService.Infrastructure.UserGroups
                     if (group.Id.HasValue)
                     {
                         organization = session.Query<DbUserGroup>().FirstOrDefault(r => r.Id == group.Id);
+                        if (organization == null)
+                        {
+                            return;
+                        }
                     }
                     else
                     {
