@@ -331,7 +331,7 @@ namespace ObvaTo.Services.WebService.JsonConverters
                 {
                     jObject["systemType"] = item.MeasureSchemeId.SchemeId.SystemType;
                 }
-                if (item.EquipId != null)
+                if (item.EquipId?.GroupConnectionId != null)
                 {
                     // The device's connection type is mapped to its group type through the helper
                     // table.
