@@ -17,6 +17,6 @@ namespace ObvaTo.Services.WebService.JsonConverters
         public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer) => writer.WriteRawValue(((DateTime)value - StartDateTime).TotalMilliseconds.ToString(CultureInfo.InvariantCulture));
 
         public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
-            => (reader.Value == null) ? null : StartDateTime.AddMilliseconds((long)reader.Value);
+            => (reader.Value == null) ? null : StartDateTime.AddMilliseconds(Convert.ToDouble(reader.Value, CultureInfo.InvariantCulture));
     }
 }
