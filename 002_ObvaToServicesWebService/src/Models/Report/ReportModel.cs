@@ -71,9 +71,9 @@ namespace ObvaTo.Services.WebService.Models.Report
         public string Name => Report.Name;
 
         /// <summary>
-        /// True when GetDefaultReport returns a report for this ReportObject.
+        /// True when GetDefaultReport returns this report for this ReportObject.
         /// </summary>
-        public bool Default => ReportHelper.GetDefaultReport(Report.Session, ReportObject) != null;
+        public bool Default => Equals(ReportHelper.GetDefaultReport(Report.Session, ReportObject), Report);
 
         public string DefaultPattern { get; private set; }
 
