@@ -169,9 +169,9 @@ namespace ObvaTo.Services.WebService.Models.TemperatureGraph
                     .ToDictionary(it => it.Tnv)
                 : new Dictionary<double, DbTemperatureGraphValue>();
 
-            // Values must be non-null with non-null Tnv here; duplicates were rejected by
-            // Validate.
-            var newValues = Values.ToDictionary(it => it.Tnv.Value);
+            // Absent Values count as no rows; Tnv must be non-null here; duplicates were rejected
+            // by Validate.
+            var newValues = (Values ?? new TemperatureGraphModelValue[0]).ToDictionary(it => it.Tnv.Value);
 
             foreach (var kv in newValues)
             {
