@@ -91,10 +91,13 @@ namespace ObvaTo
         {
             #region clear
 
-            // Callers must already hold the write ticket. Clearing IsRun lets the next Add start a
-            // new worker even while an old one is still finishing its task.
+            // Callers must already hold the write ticket. A running worker resets IsRun itself when
+            // it finds the queue empty; after Dispose the flag is reset here.
             ticket.Object.Tasks.Clear();
-            ticket.Object.IsRun = false;
+            if (isDisposed)
+            {
+                ticket.Object.IsRun = false;
+            }
 
             #endregion
         }
@@ -146,6 +149,7 @@ namespace ObvaTo
         void Invoke() 
         {
             VspTask task;
+            bool stopped = false;
 
             #region invoke
 
@@ -155,7 +159,7 @@ namespace ObvaTo
                 // Tasks are processed first in, first out. Each task stays in the list while it
                 // runs and is removed only after the completion event, so the queue is never empty
                 // while work is in progress.
-                while(!isDisposed && IsHasTasks())
+                while(!isDisposed)
                 {
                     using (var ticket = TaskBag.Write())
                     {
@@ -165,6 +169,13 @@ namespace ObvaTo
                         if (task != null)
                         {
                             task.State = TaskStateEnum.Running;
+                        }
+                        else
+                        {
+                            // The empty queue is seen and IsRun is reset under the same lock Add uses.
+                            ticket.Object.IsRun = false;
+                            stopped = true;
+                            break;
                         }
                     }
                     if (task != null)
@@ -214,10 +225,10 @@ namespace ObvaTo
             }
             finally
             {
-                // This resets IsRun even if the loop ends by an exception, so a later Add can
-                // start a new worker. After Dispose this is skipped because Clear has already
-                // reset the flag.
-                if (!isDisposed)
+                // This resets IsRun if the loop ends by an exception, so a later Add can
+                // start a new worker. When the loop found the queue empty it has already reset the
+                // flag. After Dispose this is skipped because Clear has already reset the flag.
+                if (!isDisposed && !stopped)
                 {
                     using (var ticket = TaskBag.Write())
                     {
