@@ -492,6 +492,7 @@ namespace ObvaTo.Adapters.Modem
 						}
 						break;
 					default:
+						BreakConnection();
 						if (retCode < 0)
 						{
 							DevExpress.XtraEditors.XtraMessageBox.Show(this, "Не удалось открыть COM-порт.", VspFormManager.AppCaptionName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -500,7 +501,7 @@ namespace ObvaTo.Adapters.Modem
 						{
 							DevExpress.XtraEditors.XtraMessageBox.Show(this, "Модем не отвечает.", VspFormManager.AppCaptionName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
 						}
-						break;
+						return;
 				}
 			}
 
