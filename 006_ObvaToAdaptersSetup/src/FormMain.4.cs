@@ -580,9 +580,9 @@ namespace ObvaTo.Adapters.Setup
 			byte[] macAddress = new byte[6];
 			Array.Copy(segment, 0, macAddress, 0, segment.Length);
 			Array.Copy(host, 0, macAddress, 1, host.Length);
-			// Byte 0 is always sent as zero, so the first field only has to parse as a single
-			// byte. Bytes 1 to 5 come from the second field.
-			macAddress[0] = 0;
+			// Byte 0 comes from the first field, which must parse as a single byte. Bytes 1 to 5
+			// come from the second field.
+			macAddress[0] = segment[0];
 
 			DialCom dc;
 			if ((dc = ReadAllParams()) == null) return;
