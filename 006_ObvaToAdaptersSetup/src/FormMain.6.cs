@@ -315,11 +315,13 @@ namespace ObvaTo.Adapters.Setup
                     }
                 }
                 assvSettings.ServIP = TransformQuotes(new String(array.TakeWhile(c => c != 0x00).ToArray()), false);
-                // Int32.Parse throws FormatException on an empty or non-numeric port field.
-                // Subscriber ports use TryParse instead.
-                assvSettings.ServerPort =
-                    Int32.Parse(StringHelper.StringFromBytes(866,
-                    sysPar.ServPort.TakeWhile(c => c != 0x00).ToArray(), 0));
+                // An empty or non-numeric port field leaves ServerPort unassigned, as for
+                // subscriber ports.
+                if (Int32.TryParse(StringHelper.StringFromBytes(866,
+                    sysPar.ServPort.TakeWhile(c => c != 0x00).ToArray(), 0), out int serverPort))
+                {
+                    assvSettings.ServerPort = serverPort;
+                }
                 assvSettings.RetryTimeout = sysPar.iPaus;
                 assvSettings.Control = (ControlEnum)sysPar.cControl;
                 assvSettings.Options = (AssvOptionsEnum)sysPar.FiltrRS485;
