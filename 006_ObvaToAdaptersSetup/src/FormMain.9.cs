@@ -645,10 +645,9 @@ public partial class FormMain
                     // start value is read only when it is set.
                     if (assvSettings.m_initValue[i] = AssvCountersCheckEditEditors[i].Item6.Checked)
                     {
-                        // Under the invariant culture, "," is a group separator and
-                        // NumberStyles.Any allows it, so "1,5" parses as 15. Only "." works as a
-                        // decimal point.
-                        if (double.TryParse(AssvCountersCheckEditEditors[i].Item4.Text, NumberStyles.Any, CultureInfo.InvariantCulture, out d))
+                        // A "," is read as a decimal point, the same as ".", so "1,5" parses as
+                        // 1.5.
+                        if (double.TryParse(AssvCountersCheckEditEditors[i].Item4.Text.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out d))
                         {
                             if (!VspCommonHelper.IsGood(d))
                             {
@@ -688,7 +687,7 @@ public partial class FormMain
                         assvSettings.m_startValue[i] = 0;
 
                     // Any parsable weight is stored, including zero or a negative value.
-                    if (double.TryParse(AssvCountersCheckEditEditors[i].Item3.Text, NumberStyles.Any, CultureInfo.InvariantCulture, out d))
+                    if (double.TryParse(AssvCountersCheckEditEditors[i].Item3.Text.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out d))
                     {
                         assvSettings.m_impulseWeght[i] = (float)d;
                     }
