@@ -22,13 +22,14 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
         {
             var errors = new JObject();
    
-            // Dereferences NetworkPort.Value before any null check, so a missing port throws here
-            // rather than producing a field error.
-            var res = VspClient.CheckTcpPort(props.SystemNodeId, props.NetworkPort.Value, CancellationToken.None);
+            // The server check runs only when a port is given; a missing port is reported as a
+            // field error.
+            var res = props.NetworkPort == null ? null : VspClient.CheckTcpPort(props.SystemNodeId, props.NetworkPort.Value, CancellationToken.None);
 
             // Only the first entry of the port check result is inspected; a null or empty result
             // is reported as an unverifiable port.
-            if (res == null || res.Count == 0) errors["networkPort"] = "Не удалось проверить доступность портов на сервере.";
+            if (props.NetworkPort == null) errors["networkPort"] = "Не задан порт выхода на связь адаптера.";
+            else if (res == null || res.Count == 0) errors["networkPort"] = "Не удалось проверить доступность портов на сервере.";
             else if (res[0].DeviceState == CommunicationDeviceStateEnum.Busy) errors["networkPort"] = $"Порт с номером {props.NetworkPort.Value} занят другим приложением.";
             else if (props.NetworkPort == 0) errors["networkPort"] = "Порт выхода на связь адаптера не может быть нулевым.";
             else if (ValidateAdapter && ConnectionTypeHelper.ExistsAdapterConnection(session, ConnectionAdapterGroupEnum.Gprs, null, props.Id, null, props.NetworkPort.Value))
