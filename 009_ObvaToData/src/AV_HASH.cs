@@ -65,11 +65,11 @@ namespace ObvaTo.Data
             // reformatting any piece changes the hash.
             System.Text.StringBuilder sb = new System.Text.StringBuilder();
             // Element returns null when the header omitted that child, for example DATAFROM left
-            // at MinValue, and ToString then throws.
-            sb.Append(hdr.Element("DATAFROM").ToString());
-            sb.Append(hdr.Element("DATATO").ToString());
-            sb.Append(hdr.Element("TYPE").ToString());
-            sb.Append(hdr.Element("SERIAL").ToString());
+            // at MinValue, and that child then adds nothing to the text.
+            sb.Append(hdr.Element("DATAFROM")?.ToString());
+            sb.Append(hdr.Element("DATATO")?.ToString());
+            sb.Append(hdr.Element("TYPE")?.ToString());
+            sb.Append(hdr.Element("SERIAL")?.ToString());
             sb.Append(sum.ToString(SaveOptions.DisableFormatting));
             sb.Append(salt);
 

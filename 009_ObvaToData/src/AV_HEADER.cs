@@ -286,8 +286,8 @@ namespace ObvaTo.Data
             {
                 el.Add(new XElement("VIRTUAL", VIRTUAL.ToString()));
             }
-            // MinValue means unset. AV_HASH reads DATAFROM and DATATO, so both must be present
-            // when hashing.
+            // MinValue means unset. AV_HASH reads DATAFROM and DATATO; an omitted one adds
+            // nothing to the hashed text.
             if (DATAFROM != DateTime.MinValue)
             {
                 el.Add(new XElement("DATAFROM", DATAFROM.ToString("dd.MM.yyyy")));
