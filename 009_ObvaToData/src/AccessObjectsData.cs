@@ -83,8 +83,8 @@ namespace ObvaTo.Data {
 
         /// <summary>
         /// Every node reachable from an address is also registered under each entry of that
-        /// address's AddressIds. An id that is not yet a key shares the same HashSet as the source
-        /// address, so later AddRange calls on that id also grow the source address's set.
+        /// address's AddressIds. An id that is not yet a key gets its own copy of the source
+        /// address's set, so later AddRange calls on that id do not grow the source address's set.
         /// </summary>
         private static Dictionary<DbAddress, HashSet<DbNode>> GetAddressNodes(IEnumerable<DbNode> allNodes) {
             var addressNodes = GetAddressNodeDict(allNodes);
@@ -98,7 +98,7 @@ namespace ObvaTo.Data {
             foreach(var node in nodes) {
                 foreach(var id in node.Key.AddressIds) {
                     if(!addressNodes.ContainsKey(id)) {
-                        addressNodes.Add(id, node.Value);
+                        addressNodes.Add(id, new HashSet<DbNode>(node.Value));
                         continue;
                     }
                     addressNodes[id].AddRange(node.Value);
