@@ -96,21 +96,21 @@ namespace ObvaTo.Data
             if (settings.CheckPasswordLength)
                 PasswordMinLength = Math.Max(PasswordMinLength, settings.PasswordMinLength);
 
-            EnablePasswordExpire |= settings.EnablePasswordExpire;
             if (settings.EnablePasswordExpire)
             {
                 ForcePasswordChange |= settings.ForcePasswordChange;
-                // Expiry 30 merged with 14 gives 14; a receiver without expiry still takes the
-                // smaller days value.
-                PasswordExpireDays = Math.Min(PasswordExpireDays, settings.PasswordExpireDays);
+                // Expiry 30 merged with 14 gives 14; a receiver without expiry takes the
+                // incoming days value.
+                PasswordExpireDays = EnablePasswordExpire ? Math.Min(PasswordExpireDays, settings.PasswordExpireDays) : settings.PasswordExpireDays;
             }
+            EnablePasswordExpire |= settings.EnablePasswordExpire;
 
-            LockAccountOnFailedLogin |= settings.LockAccountOnFailedLogin;
             if (settings.LockAccountOnFailedLogin)
             {
-                LoginAttemptsLimit = Math.Min(LoginAttemptsLimit, settings.LoginAttemptsLimit);
-                LoginLockDuration = CalcLoginLockDuration(LoginLockDuration, settings.LoginLockDuration);
+                LoginAttemptsLimit = LockAccountOnFailedLogin ? Math.Min(LoginAttemptsLimit, settings.LoginAttemptsLimit) : settings.LoginAttemptsLimit;
+                LoginLockDuration = LockAccountOnFailedLogin ? CalcLoginLockDuration(LoginLockDuration, settings.LoginLockDuration) : settings.LoginLockDuration;
             }
+            LockAccountOnFailedLogin |= settings.LockAccountOnFailedLogin;
 
             CheckPasswordRepeat |= settings.CheckPasswordRepeat;
             if (settings.CheckPasswordRepeat)
