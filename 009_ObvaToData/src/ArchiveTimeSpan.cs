@@ -199,7 +199,7 @@ namespace ObvaTo.Data
             {
                 span.Months = 12 - dt1.Month + dt2.Month;
             }
-            if (span.Months > 0)
+            if (span.Months >= 0)
             {
                 if (dt2.Day < dt1.Day)
                 {
@@ -228,6 +228,11 @@ namespace ObvaTo.Data
                 }
             }
 
+            if (span.Months < 0)
+            {
+                span.Months += 12;
+            }
+
             span.Days = dt2.Day - dt1.Day;
             if (dt2.Day < dt1.Day)
             {
@@ -235,7 +240,7 @@ namespace ObvaTo.Data
                 // non-leap year gives 28 - 28 + 3 = 3 days.
                 span.Days = DateTime.DaysInMonth(dt1.Year, dt1.Month) - dt1.Day + dt2.Day;
             }
-            if (span.Days > 0)
+            if (span.Days >= 0)
             {
                 if (dt2.Hour < dt1.Hour)
                 {
@@ -257,13 +262,18 @@ namespace ObvaTo.Data
                 }
             }
 
+            if (span.Days < 0)
+            {
+                span.Days += DateTime.DaysInMonth(dt1.Year, dt1.Month);
+            }
+
             span.Hours = dt2.Hour - dt1.Hour;
             if (dt2.Hour < dt1.Hour)
             {
                 // Wraps past midnight: 22:00 to 01:00 gives 24 - 22 + 1 = 3.
                 span.Hours = 24 - dt1.Hour + dt2.Hour;
             }
-            if (span.Hours > 0)
+            if (span.Hours >= 0)
             {
                 if (dt2.Minute < dt1.Minute)
                 {
@@ -278,17 +288,27 @@ namespace ObvaTo.Data
                 }
             }
 
+            if (span.Hours < 0)
+            {
+                span.Hours += 24;
+            }
+
             span.Minutes = dt2.Minute - dt1.Minute;
             if (dt2.Minute < dt1.Minute)
             {
                 span.Minutes = ArchiveTimeSpan.SecondsInMinute - dt1.Minute + dt2.Minute;
             }
-            if (span.Minutes > 0)
+            if (span.Minutes >= 0)
             {
                 if (dt2.Second < dt1.Second)
                 {
                     span.Minutes--;
                 }
+            }
+
+            if (span.Minutes < 0)
+            {
+                span.Minutes += ArchiveTimeSpan.SecondsInMinute;
             }
 
             span.Seconds = dt2.Second - dt1.Second;
