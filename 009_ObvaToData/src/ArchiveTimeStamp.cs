@@ -384,7 +384,7 @@ namespace ObvaTo.Data
                     // Months and years vary in length, so the calendar difference is used. A
                     // monthly span counts months and a yearly span counts years.
                     ArchiveTimeSpan diffSpan = ArchiveTimeSpan.Difference(firstTime.Time, lastTime.Time);
-                    intervalCount = timeStart.span.Months > 0 ? diffSpan.Years * 12 + diffSpan.Months : diffSpan.Years;
+                    intervalCount = timeStart.span.Months > 0 ? (diffSpan.Years * 12 + diffSpan.Months) / timeStart.span.Months : diffSpan.Years / Math.Max(1, timeStart.span.Years);
                 }
             } 
             
