@@ -215,7 +215,18 @@ namespace ObvaTo.Data {
         private void ClearCachedTable(CachedTable table) {
             table.Objects.Clear();
             table.KeysRemoved.Clear();
-            table.GroupObjects.Clear();
+            var fieldIndex = 0;
+            foreach (var member in table.ClassInfo.PersistentProperties) {
+                if (member.HasAttribute(typeof(DelayedAttribute))) {
+                    continue;
+                }
+
+                if (table.GroupObjects.ContainsKey(member.Name)) {
+                    table.GroupObjects[member.Name] = new CachedObjectGroup(member, fieldIndex);
+                }
+
+                fieldIndex++;
+            }
             // Resetting this flag forces the next load to read the whole table again instead of
             // trusting a partial cache.
             table.AllWasFilled = false;
