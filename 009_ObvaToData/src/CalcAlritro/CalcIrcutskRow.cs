@@ -421,6 +421,7 @@ namespace ObvaTo.Data.CalcAlritro
                     {
                         errorCode = 6;
                         errorText = "Досчеты: температура наружного воздуха равна температуре срезки.";
+                        return false;
                     }
                     // For example, (Qavg - Qavghws) = 0.04, tvn = 20, tnvCat = 10 and Terr = 4
                     // gives 0.04 × 12/10 × 4 = 0.192. A null Qavghws makes the result null.
@@ -438,6 +439,7 @@ namespace ObvaTo.Data.CalcAlritro
                     {
                         errorCode = 6;
                         errorText = "Досчеты: температура наружного воздуха равна температуре внутри помещения.";
+                        return false;
                     }
                     // For example, 0.04 × (20 - (-10))/(20 - (-5)) × 4 = 0.192.
                     Qavgnv = (Qavg - Qavghws) * ((tvn - tnv) / (tvn - tmeasnv)) * Terr;
