@@ -242,11 +242,10 @@ namespace ObvaTo.Data
                     store.Open(OpenFlags.MaxAllowed);
                     try
                     {
-                        // Any existing certificate whose subject contains the same common name is
-                        // removed first, so the store keeps one entry per name. Because the match
-                        // is partial, "Ivan" also removes "Ivanov".
-                        var stores = store.Certificates.Find(X509FindType.FindBySubjectName,
-                                                             GetCommonName(certWithKey.SubjectName.Name),
+                        // Any existing certificate with the same subject distinguished name is
+                        // removed first, so the store keeps one entry per name.
+                        var stores = store.Certificates.Find(X509FindType.FindBySubjectDistinguishedName,
+                                                             certWithKey.SubjectName.Name,
                                                              false);
                         store.RemoveRange(stores);
 
@@ -332,8 +331,8 @@ namespace ObvaTo.Data
                 try
                 {
                     store.Open(OpenFlags.MaxAllowed);
-                    var stores = store.Certificates.Find(X509FindType.FindBySubjectName,
-                                                         GetCommonName(certWithKey.SubjectName.Name),
+                    var stores = store.Certificates.Find(X509FindType.FindBySubjectDistinguishedName,
+                                                         certWithKey.SubjectName.Name,
                                                          false);
                     store.RemoveRange(stores);
 
