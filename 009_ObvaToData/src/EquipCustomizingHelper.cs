@@ -153,10 +153,10 @@ namespace ObvaTo.Data
                         var valMin = Convert.ToDecimal(valSet1);
                         var valMax = valMin;
 
-                        // For a negative set value min and max swap, so the range test never
-                        // passes, e.g. set -100 gives min -95 and max -105.
-                        valMin = valMin - (valMin * props.MarginOfError / 100m);
-                        valMax = valMax + (valMax * props.MarginOfError / 100m);
+                        // For a negative set value the margin is taken by magnitude, so min stays
+                        // below max, e.g. set -100 gives min -105 and max -95.
+                        valMin = valMin - Math.Abs(valMin * props.MarginOfError / 100m);
+                        valMax = valMax + Math.Abs(valMax * props.MarginOfError / 100m);
 
                         if (Convert.ToDecimal(valCur1) < valMin || valMax < Convert.ToDecimal(valCur1))
                         {
@@ -326,8 +326,8 @@ namespace ObvaTo.Data
                             var valMin = Convert.ToDecimal(valSet1);
                             var valMax = valMin;
 
-                            valMin = valMin - (valMin * props.MarginOfError / 100m);
-                            valMax = valMax + (valMax * props.MarginOfError / 100m);
+                            valMin = valMin - Math.Abs(valMin * props.MarginOfError / 100m);
+                            valMax = valMax + Math.Abs(valMax * props.MarginOfError / 100m);
 
                             if (Convert.ToDecimal(valCur1) < valMin || valMax < Convert.ToDecimal(valCur1))
                             {
