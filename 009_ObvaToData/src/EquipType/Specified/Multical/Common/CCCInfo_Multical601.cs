@@ -125,7 +125,7 @@ namespace ObvaTo.Data.EquipType.Specified.Multical.Common {
             // and "DN50-65". Here, too, the two numeric values multiply to 1, for example 2.5×0.4.
             table.AddInfo(new CCCTableLine("201", 100, 235926, new SeparatorOffsets(null, 2, 1, 1, null, 1, null, 2), 1, 1, "10-100", new string[] { "FUS380", "DN50-65" }));
             table.AddInfo(new CCCTableLine("202", 40, 589815, new SeparatorOffsets(null, 2, 1, 1, null, 1, null, 2), 2.5, 0.4, "40-200", new string[] { "FUS380", "DN80-100" }));
-            table.AddInfo(new CCCTableLine("203", 400, 589815, new SeparatorOffsets(null, 1, 0, 0, null, 1, null, 2), 0.5, 0.4, "100-400", new string[] { "FUS380", "DN125" }));
+            table.AddInfo(new CCCTableLine("203", 400, 589815, new SeparatorOffsets(null, 1, 0, 0, null, 1, null, 2), 2.5, 0.4, "100-400", new string[] { "FUS380", "DN125" }));
             table.AddInfo(new CCCTableLine("204", 100, 235926, new SeparatorOffsets(null, 1, 0, 0, null, 0, null, 1), 10, 0.1, "150-1200", new string[] { "FUS380", "DN150-250" }));
             table.AddInfo(new CCCTableLine("205", 20, 1179630, new SeparatorOffsets(null, 1, 0, 0, null, 0, null, 1), 50, 0.02, "500-3000", new string[] { "FUS380", "DN300-400" }));
             list.Add(table);
