@@ -138,7 +138,7 @@ namespace ObvaTo.Data.EquipType.Specified.Multical.Common
             // entries, not two alternative type codes.
             currentTable.AddInfo(new CCCTableLine(CCC_Code: "201", C2_Qmax: 100, C2_Resolution_Rmax: 235_926, CCC_Format: new SeparatorOffsets(null, 2, 1, 1, null, 1, null, 2), X1: 1, Y1: 1, Q3_Qn_Dn: "10-100", CCC_analog: new[] { "FUS380", "DN50-65" }));
             currentTable.AddInfo(new CCCTableLine(CCC_Code: "202", C2_Qmax: 40, C2_Resolution_Rmax: 589_815, CCC_Format: new SeparatorOffsets(null, 2, 1, 1, null, 1, null, 2), X1: 2.5, Y1: 0.4, Q3_Qn_Dn: "40-200", CCC_analog: new[] { "FUS380", "DN80-100" }));
-            currentTable.AddInfo(new CCCTableLine(CCC_Code: "203", C2_Qmax: 400, C2_Resolution_Rmax: 589_815, CCC_Format: new SeparatorOffsets(null, 1, 0, 0, null, 1, null, 2), X1: 0.5, Y1: 0.4, Q3_Qn_Dn: "100-400", CCC_analog: new[] { "FUS380", "DN125" }));
+            currentTable.AddInfo(new CCCTableLine(CCC_Code: "203", C2_Qmax: 400, C2_Resolution_Rmax: 589_815, CCC_Format: new SeparatorOffsets(null, 1, 0, 0, null, 1, null, 2), X1: 2.5, Y1: 0.4, Q3_Qn_Dn: "100-400", CCC_analog: new[] { "FUS380", "DN125" }));
             currentTable.AddInfo(new CCCTableLine(CCC_Code: "204", C2_Qmax: 100, C2_Resolution_Rmax: 235_926, CCC_Format: new SeparatorOffsets(null, 1, 0, 0, null, 0, null, 1), X1: 10, Y1: 0.1, Q3_Qn_Dn: "150-1200", CCC_analog: new[] { "FUS380", "DN150-250" }));
             currentTable.AddInfo(new CCCTableLine(CCC_Code: "205", C2_Qmax: 20, C2_Resolution_Rmax: 1_179_630, CCC_Format: new SeparatorOffsets(null, 1, 0, 0, null, 0, null, 1), X1: 50, Y1: 0.02, Q3_Qn_Dn: "500-3000", CCC_analog: new[] { "FUS380", "DN300-400" }));
             list.Add(currentTable);
