@@ -148,24 +148,23 @@ namespace ObvaTo.Data.EquipType.Specified.Multical.Common
                         switch (type)
                         {
                             case MeasureUnitTypeEnum.KiloWattHour:
-                                units = MeasureUnitTypeEnum.KiloWattHour;
-                                // Value throws InvalidOperationException when this entry has no
-                                // offset for the chosen unit. Unlike the other groups, this branch
-                                // does not check HasValue first.
-                                offset = info.SeparatorOffsets.kWh.Value;
+                                units = info.SeparatorOffsets.kWh.HasValue ? MeasureUnitTypeEnum.KiloWattHour : MeasureUnitTypeEnum.EmptyDash;
+                                // When this entry has no offset for the chosen unit, the result is
+                                // EmptyDash with divisor 1, as in the other groups.
+                                offset = info.SeparatorOffsets.kWh.GetValueOrDefault();
                                 break;
                             case MeasureUnitTypeEnum.MegaWattHour:
-                                units = MeasureUnitTypeEnum.MegaWattHour;
+                                units = info.SeparatorOffsets.MWh_Gcal.HasValue ? MeasureUnitTypeEnum.MegaWattHour : MeasureUnitTypeEnum.EmptyDash;
                                 // MWh and Gcal read the same offset slot.
-                                offset = info.SeparatorOffsets.MWh_Gcal.Value;
+                                offset = info.SeparatorOffsets.MWh_Gcal.GetValueOrDefault();
                                 break;
                             case MeasureUnitTypeEnum.GigaCalorie:
-                                units = MeasureUnitTypeEnum.GigaCalorie;
-                                offset = info.SeparatorOffsets.MWh_Gcal.Value;
+                                units = info.SeparatorOffsets.MWh_Gcal.HasValue ? MeasureUnitTypeEnum.GigaCalorie : MeasureUnitTypeEnum.EmptyDash;
+                                offset = info.SeparatorOffsets.MWh_Gcal.GetValueOrDefault();
                                 break;
                             case MeasureUnitTypeEnum.GigaJoule:
-                                units = MeasureUnitTypeEnum.GigaJoule;
-                                offset = info.SeparatorOffsets.Gj.Value;
+                                units = info.SeparatorOffsets.Gj.HasValue ? MeasureUnitTypeEnum.GigaJoule : MeasureUnitTypeEnum.EmptyDash;
+                                offset = info.SeparatorOffsets.Gj.GetValueOrDefault();
                                 break;
                             // Any other requested unit leaves the EmptyDash defaults.
                             default:
