@@ -75,8 +75,8 @@ namespace ObvaTo.Data
                 {
                     foreach (var tv in ev.EquipTypeInfo.Tables.Values)
                     {
-                        // Every table is paired with both archive types without checking
-                        // IsArchive.
+                        if (!tv.IsArchive) continue;
+                        // Every archive table is paired with both archive types.
                         foreach (var at in atTypes)
                         {
                             correctName = EquipTypeInfo.GetArchiveTableName(tv, at);
