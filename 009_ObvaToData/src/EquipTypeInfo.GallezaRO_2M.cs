@@ -61,7 +61,7 @@ ModuleInitializer.Initialize();
 			DefineMeasureChannel(measureChannel_ГВС_in);
 			DefineMeasureParam(new MeasureParam(measureChannel_ГВС_in, StringTable.Get(220738), 69656, CommonParamEnum.Temperature));
 			
-			var measureChannel_ГВС_out = new MeasureChannel(measureChannelGroup_SO, 3, string.Format(StringTable.Get(5350), 4), measureSystem_1,
+			var measureChannel_ГВС_out = new MeasureChannel(measureChannelGroup_SO, 4, string.Format(StringTable.Get(5350), 4), measureSystem_1,
 				SchemeChannelTypeEnum.SO_out);
 			DefineMeasureChannel(measureChannel_ГВС_out);
 			DefineMeasureParam(new MeasureParam(measureChannel_ГВС_out, StringTable.Get(91800), 69657, CommonParamEnum.Temperature));
