@@ -265,6 +265,8 @@ namespace ObvaTo.Data {
 						args.Fields["F" + i + "обр"].Value = null;
 					}
 					foreach (string s in letter) {
+						args.Fields["H" + s + "_итог"].Value = args.Fields["H" + s].Value;
+						args.Fields["H" + s].Value = null;
 						// The field list here must match the one in OnDefineTable: U has no volume
 						// field and only C has a Q field, so indexing any other name would find no
 						// field.
@@ -304,6 +306,7 @@ namespace ObvaTo.Data {
 						args.Fields["F" + i + "обр"].Value = args.Fields["F" + i + "обр_итог"].Value;
 					}
 					foreach (string s in letter) {
+						args.Fields["H" + s].Value = args.Fields["H" + s + "_итог"].Value;
 						if (s != "U") { // Up не имеет расхода
 							args.Fields["V" + s].Value = args.Fields["V" + s + "_итог"].Value;
 						}
