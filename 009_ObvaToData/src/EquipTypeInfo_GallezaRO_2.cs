@@ -87,12 +87,12 @@ namespace ObvaTo.Data
             DefineMeasureParam(new MeasureParam(mch, "Температура", 41183, CommonParamEnum.Temperature));
 
             // датчик температуры 1.4 в контуре 1
-            mch = new MeasureChannel(mgr, 3, string.Format("Датчик {0}", 4), ms, SchemeChannelTypeEnum.SO_out);
+            mch = new MeasureChannel(mgr, 4, string.Format("Датчик {0}", 4), ms, SchemeChannelTypeEnum.SO_out);
             DefineMeasureChannel(mch);
             DefineMeasureParam(new MeasureParam(mch, "Температура", 41184, CommonParamEnum.Temperature));
 
             // Параметры Контура 2 (ГВС)
-            mgr = new MeasureChannelGroup(1, "Контур 2 (ГВС)");
+            mgr = new MeasureChannelGroup(2, "Контур 2 (ГВС)");
             DefineMeasureChannelGroup(mgr);
 
             // датчик расх. объема повод. 1
