@@ -153,7 +153,7 @@ namespace ObvaTo.Data {
             List<int> versionParts = EquipTypeInfo.GetVersionParts(version, 2, 4);
             if (versionParts != null) {
                 if (versionParts[0] == 76 && versionParts[1] == 17) {
-                    if (versionParts[2] == 2 || versionParts[2] == 6) {
+                    if (versionParts[2] == 2 || versionParts[2] == 3 || versionParts[2] == 6) {
                         return 0;
                     }
                 }
