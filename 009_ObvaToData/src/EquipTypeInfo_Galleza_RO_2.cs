@@ -93,9 +93,8 @@ namespace ObvaTo.Data {
 	        mc = new MeasureChannel(tInPG, 3, string.Format("Канал {0}", 3), ps1, SchemeChannelTypeEnum.GVS_in);
 	        DefineMeasureChannel(mc);
             DefineMeasureParam(new MeasureParam(mc, "tГВС", 41183, CommonParamEnum.Temperature));
-	        // This fourth temperature channel reuses number 3 and the SO_out type of channel 2,
-	        // while its label says 4.
-	        mc = new MeasureChannel(tInPG, 3, string.Format("Канал {0}", 4), ps1, SchemeChannelTypeEnum.SO_out);
+	        // This fourth temperature channel reuses the SO_out type of channel 2.
+	        mc = new MeasureChannel(tInPG, 4, string.Format("Канал {0}", 4), ps1, SchemeChannelTypeEnum.SO_out);
 	        DefineMeasureChannel(mc);
             DefineMeasureParam(new MeasureParam(mc, "tобрТС", 41184, CommonParamEnum.Temperature));
 

@@ -97,7 +97,7 @@ namespace ObvaTo.Data
             DefineMeasureChannel(mcTemperature3);
             DefineMeasureParam(new MeasureParam(mcTemperature3, "tГВС", 69656, CommonParamEnum.Temperature));
 
-            var mcTemperature4 = new MeasureChannel(mcgTemperature, 3, string.Format("Канал {0}", 4), msIS, SchemeChannelTypeEnum.SO_out);
+            var mcTemperature4 = new MeasureChannel(mcgTemperature, 4, string.Format("Канал {0}", 4), msIS, SchemeChannelTypeEnum.SO_out);
             DefineMeasureChannel(mcTemperature4);
             DefineMeasureParam(new MeasureParam(mcTemperature4, "tобрТС", 69657, CommonParamEnum.Temperature));
 
