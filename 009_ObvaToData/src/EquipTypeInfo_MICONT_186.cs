@@ -555,14 +555,14 @@ namespace ObvaTo.Data
 
             int[] ids_channel_Qn_heat = new int[] 
             {
-                235075, //The channel 1 Thermal Q energy (water 1, steam)
-                235086, //The channel 2 Thermal Q energy (water 1, steam)
-                235097, //The channel 3 Thermal Q energy (water 1, steam)
-                235108, //The channel 4 Thermal Q energy (water 1, steam)
-                235119, //The channel 5 Thermal Q energy (water 1, steam)
-                235130, //The channel 6 Thermal Q energy (water 1, steam)
-                235141, //The channel 7 Thermal Q energy (water 1, steam)
-                235152  //The channel 8 Thermal Q energy (water 1, steam)
+                235205, //The channel 1 Thermal Q energy (water 1, steam)
+                235206, //The channel 2 Thermal Q energy (water 1, steam)
+                235207, //The channel 3 Thermal Q energy (water 1, steam)
+                235208, //The channel 4 Thermal Q energy (water 1, steam)
+                235209, //The channel 5 Thermal Q energy (water 1, steam)
+                235210, //The channel 6 Thermal Q energy (water 1, steam)
+                235211, //The channel 7 Thermal Q energy (water 1, steam)
+                235212  //The channel 8 Thermal Q energy (water 1, steam)
             };
 
 
