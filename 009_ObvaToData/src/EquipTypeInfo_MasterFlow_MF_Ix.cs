@@ -151,7 +151,7 @@ namespace ObvaTo.Data
 						args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tраб"], "Tраб", MeasureUnitTypeEnum.Minute, TableFieldDataType.Double
 							, new RealDeviceDataType(typeof(UInt32), 4, new Dictionary<int, int>() { { 0, 12 } })), ZeroValue_UInt32);
 						args.DefineEventPair(new TableFieldInfo(MeasureParams["НС"], "НС", TableFieldDataType.Byte
-							, new RealDeviceDataType(typeof(byte), 2, new Dictionary<int, int>() { { 0, 27 } })));
+							, new RealDeviceDataType(typeof(byte), 1, new Dictionary<int, int>() { { 0, 27 } })));
 						// Raw pressure is divided by the ZeroValue_10_000 constant, for example
 						// 2500 / 10000 = 0.25 MPa.
 						args.Fields.Add(new TableFieldInfo(MeasureParams["P"], "P", MeasureUnitTypeEnum.MegaPascal
