@@ -97,7 +97,7 @@ namespace ObvaTo.Data
             int[] subParam2 = new[] { 112070, 112071, 112072 };
             int[] subParam3 = new[] { 112074, 112075, 112076 };
             int[] subParam4 = new[] { 112063, 112064, 112065 };
-            int[] subParam5 = new[] { 112060, 112061, 112020 };
+            int[] subParam5 = new[] { 112060, 112061, 112062 };
             for (int i = 1; i <= 3; i++)
             {
                 MeasureChannel t = new MeasureChannel(_ES_Phase, i, $"Фаза {i}", _ES, SchemeChannelTypeEnum.ES_Phase);
