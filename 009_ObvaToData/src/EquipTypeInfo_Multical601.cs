@@ -746,7 +746,7 @@ namespace ObvaTo.Data
                                 // different units.
                                 if (args.Fields.ContainsKey(item.Name + TotalFieldPostfix))
                                 {
-                                    args.Fields[item.Name + TotalFieldPostfix].Settings = item.Settings;
+                                    args.Fields[item.Name + TotalFieldPostfix].Settings = args.Fields[item.Name].Settings;
                                 }
                             }
                             else if (temp.Value is byte)
