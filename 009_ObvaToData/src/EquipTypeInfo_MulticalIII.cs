@@ -242,7 +242,7 @@ namespace ObvaTo.Data
                         // letter, so a renamed input field must keep its letter at index 5.
                         var mlInputST = field.Name.Substring(5, 1);
                         if ((mlInputST == "A" || mlInputST == "B") &&
-                            int.TryParse(args.EquipSettings["Mode2"].Substring(3, 2), out var ffggCode))
+                            int.TryParse(args.EquipSettings["Mode2"].Substring(mlInputST == "A" ? 3 : 5, 2), out var ffggCode))
                         {
                             args.Fields["Input" + mlInputST].Settings = MulticalIIICodes.GetSettingsByFFGGCode(ffggCode);
                         }
@@ -415,7 +415,7 @@ namespace ObvaTo.Data
                     {
                         if (integrator.DeltaField.Field.Name.StartsWith("vol") || integrator.DeltaField.Field.Name.StartsWith("el"))
                         {
-                            if ((integrator.DeltaField.Field.Name.EndsWith("A") || integrator.DeltaField.Field.Name.EndsWith("B")) && int.TryParse(args.EquipSettings["Mode2"].Substring(3, 2), out var ffggCode))
+                            if ((integrator.DeltaField.Field.Name.EndsWith("A") || integrator.DeltaField.Field.Name.EndsWith("B")) && int.TryParse(args.EquipSettings["Mode2"].Substring(integrator.DeltaField.Field.Name.EndsWith("A") ? 3 : 5, 2), out var ffggCode))
                             {
                                 var capSettings = MulticalIIICodes.GetSettingsByFFGGCode(ffggCode);
                                 // The shared integrator limit is passed through the same
