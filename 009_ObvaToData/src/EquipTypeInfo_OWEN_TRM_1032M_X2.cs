@@ -231,9 +231,9 @@ namespace ObvaTo.Data
                  convertValue is ushort)
             {
                ushort value = (ushort)convertValue;
-               // Takes bits 7..13 and shifts them down to 0..6, which line up with the seven
-               // circuit 2 event texts. For example, 0x0180 gives 0x0003, meaning events 0 and 1.
-               value = (ushort)((value & (0x007F << 7)) >> 7);
+               // Keeps bits 0..6, which are the seven circuit 2 events. For example, 0x0083
+               // becomes 0x0003, meaning events 0 and 1.
+               value &= 0x007F;
                // GetBytes on a ushort yields 2 bytes, so the BitArray always has 16 bits. Only the
                // low ones can be set after the mask.
                BitArray bits = new BitArray(BitConverter.GetBytes(value));
