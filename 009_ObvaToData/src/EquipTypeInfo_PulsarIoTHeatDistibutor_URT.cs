@@ -108,9 +108,9 @@ namespace ObvaTo.Data
                 case 275007:
                     {
                         args.Fields.Add(new TableFieldInfo("Time", new TableFieldDataType(typeof(DateTime)), new RealDeviceDataType(typeof(DateTime), 6)));
-                        // Monthly readings come as a 2-byte ushort at offset 6 and are stored as
+                        // Monthly readings come as a 4-byte uint at offset 6 and are stored as
                         // totals, not deltas.
-                        args.DefineMakeTotal(new TableFieldInfo("Показания", TableFieldDataType.Double, new RealDeviceDataType(typeof(ushort), 2, 6)));
+                        args.DefineMakeTotal(new TableFieldInfo("Показания", TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, 6)));
                     }
                     break;
             }
