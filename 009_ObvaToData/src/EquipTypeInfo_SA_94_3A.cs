@@ -81,7 +81,7 @@ namespace ObvaTo.Data
             DefineSettings(new EquipSettingParam(256000, EquipSettingParamPurposeEnum.All, null, "SerialNumber", "Заводской номер прибора", EquipSettingParamValueTypeEnum.String));
             // This setting is read-only, so it is only read from the device and never written
             // back.
-            DefineSettings(new EquipSettingParam(255022, EquipSettingParamPurposeEnum.All, null, "UnitCode1", "Статус", EquipSettingParamValueTypeEnum.String)).ReadOnly = true;
+            DefineSettings(new EquipSettingParam(256022, EquipSettingParamPurposeEnum.All, null, "UnitCode1", "Статус", EquipSettingParamValueTypeEnum.String)).ReadOnly = true;
         }
 
         /// <summary>
