@@ -332,6 +332,7 @@ namespace ObvaTo.Data
                 {
                     case 14585:
                     case 14586:
+                    case 14718:
                     case 14642:
                     case 14670:
                     case 14671:
