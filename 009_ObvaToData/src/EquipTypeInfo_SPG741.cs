@@ -231,7 +231,7 @@ namespace ObvaTo.Data {
 				args.DefineEquipEvent(9, "Входной сигнал по цепи Х12 вне диапазона");
 				args.DefineEquipEvent(10, "Входной сигнал по цепи Х13 вне диапазона");
 				args.DefineEquipEvent(11, "Входной сигнал по цепи Х14 вне диапазона");
-				args.DefineEquipEvent(12, "Входной сигнал по цепи Х14 вне диапазона");
+				args.DefineEquipEvent(12, "Входной сигнал по цепи Х15 вне диапазона");
 				args.DefineEquipEvent(13, "Входной сигнал по цепи Х16 вне диапазона");
 				args.DefineEquipEvent(14, "Температура t1 вне диапазона").DefineMeaning(CommonEventTypeEnum.OutOfMeasuerRange_Temperature, esChni[1]);
 				args.DefineEquipEvent(15, "Температура t2 вне диапазона").DefineMeaning(CommonEventTypeEnum.OutOfMeasuerRange_Temperature, esChni[2]);
