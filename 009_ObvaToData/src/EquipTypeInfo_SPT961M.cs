@@ -1200,11 +1200,14 @@ namespace ObvaTo.Data
                 {
                     switch (equipSettings["UnitCode1"])
                     {
-                        case "0":
+                        case "00":
+                        case "10":
                             return new TableFieldSettings(MeasureUnitTypeEnum.GigaJoule);
-                        case "1":
+                        case "01":
+                        case "11":
                             return new TableFieldSettings(MeasureUnitTypeEnum.GigaCalorie);
-                        case "2":
+                        case "02":
+                        case "12":
                             return new TableFieldSettings(MeasureUnitTypeEnum.MegaWattHour);
                     }
                 }
@@ -1213,8 +1216,9 @@ namespace ObvaTo.Data
                     switch (equipSettings["UnitCode1"])
                     {
                         // мпа
-                        case "0":
-                        case "2":
+                        case "00":
+                        case "01":
+                        case "02":
                             // Fields named dPт use the smaller unit of the same family: kPa
                             // instead of MPa, and kgf/m² instead of kgf/cm².
                             if (!tableField.Name.StartsWith("dPт"))
@@ -1226,7 +1230,9 @@ namespace ObvaTo.Data
                                 return new TableFieldSettings(MeasureUnitTypeEnum.KiloPascal);
                             }
                         // кгс/см2
-                        case "1":
+                        case "10":
+                        case "11":
+                        case "12":
                             if (!tableField.Name.StartsWith("dPт"))
                             {
                                 return new TableFieldSettings(MeasureUnitTypeEnum.KiloGramForceSquareCentimeter);
