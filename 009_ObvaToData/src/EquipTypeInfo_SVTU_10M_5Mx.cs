@@ -144,9 +144,9 @@ namespace ObvaTo.Data
                     SchemeChannelTypeEnum.Refill);
                 DefineMeasureChannel(measureChannel);
 
-                // Channels 3..6 carry only a temperature, and that parameter is defined without a
-                // channel binding. Channels 1..2 bind theirs to the channel.
-                DefineMeasureParam(new MeasureParam("t" + i, param_temperature_id[i - 1], CommonParamEnum.Temperature));
+                // Channels 3..6 carry only a temperature, and that parameter is bound to the
+                // channel, as on channels 1..2.
+                DefineMeasureParam(new MeasureParam(measureChannel, "t" + i, param_temperature_id[i - 1], CommonParamEnum.Temperature));
 
             }
 
