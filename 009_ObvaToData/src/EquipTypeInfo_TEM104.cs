@@ -294,7 +294,7 @@ namespace ObvaTo.Data
 
             if (fValue.HasValue)
             {
-                if (fValue < 3.1)
+                if (fValue < 3.1f)
                     outVers = "0";
                 else
                     outVers = "1";
