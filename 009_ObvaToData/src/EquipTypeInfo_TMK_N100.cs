@@ -906,7 +906,7 @@ namespace ObvaTo.Data
         : new RealDeviceDataType(typeof(ushort), 2, 6, 1)));
       // Temperatures are stored in hundredths of a degree: a raw 2150 becomes 21.50 °C.
       args.Fields.Add(new TableFieldInfo(MeasureParams["tхв"], "tхв", MeasureUnitTypeEnum.Celsius, new ConvertInfo(ConvertTypeEnum.Divide, 100), TableFieldDataType.Double, args.Table.ParamId == HourArchiveCommon
-        ? new RealDeviceDataType(typeof(short), 1, 6, 1)
+        ? new RealDeviceDataType(typeof(short), 2, 6, 1)
         : new RealDeviceDataType(typeof(short), 2, 8, 1)));
       // Pressures are stored in thousandths: a raw 6000 becomes 6.000 kgf/cm².
       args.Fields.Add(new TableFieldInfo(MeasureParams["Pхв"], "Pхв", MeasureUnitTypeEnum.KiloGramForceSquareCentimeter, new ConvertInfo(ConvertTypeEnum.Divide, ZeroValue_1_000), TableFieldDataType.Double, args.Table.ParamId == HourArchiveCommon
