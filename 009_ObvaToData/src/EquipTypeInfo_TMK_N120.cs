@@ -548,7 +548,7 @@ namespace ObvaTo.Data
                 args.DefineEventPair(new TableFieldInfo(MeasureParams[@"НС_апп"], @"НС_апп", TableFieldDataType.UInt32, new RealDeviceDataType(typeof(UInt16), 2, args.Table.ParamId == HourlyArchive ? 10 : 12)));
                 args.DefineEventPair(new TableFieldInfo(MeasureParams[@"Флаги_вн_событий"], @"Флаги_вн_событий", TableFieldDataType.Byte, new RealDeviceDataType(typeof(byte), 1, args.Table.ParamId == HourlyArchive ? 12 : 14)));
                 args.DefineEventPair(new TableFieldInfo(MeasureParams[@"Кан_НС"], @"Кан_НС", TableFieldDataType.UInt32, new RealDeviceDataType(typeof(UInt32), 4, args.Table.ParamId == HourlyArchive ? 50 : 52)));
-                args.DefineEventPair(new TableFieldInfo(MeasureParams[@"НС_ТС"], @"НС_ТС", TableFieldDataType.UInt32, new RealDeviceDataType(typeof(UInt16), 4, args.Table.ParamId == HourlyArchive ? 54 : 56)));
+                args.DefineEventPair(new TableFieldInfo(MeasureParams[@"НС_ТС"], @"НС_ТС", TableFieldDataType.UInt32, new RealDeviceDataType(typeof(UInt16), 2, args.Table.ParamId == HourlyArchive ? 54 : 56)));
             }
 
             // The running totals use the same offsets, 72 to 120, in the total tables and the
