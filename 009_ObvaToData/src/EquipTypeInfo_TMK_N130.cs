@@ -603,8 +603,8 @@ namespace ObvaTo.Data {
 				args.Fields.Add(new TableFieldInfo(MeasureParams["Схема_1"], "Схема_1", TableFieldDataType.Byte, new RealDeviceDataType(typeof(Byte), 1, args.Table.ParamId == HourlyArchive ? 81 : 83)));
 				args.Fields.Add(new TableFieldInfo(MeasureParams["Схема_2"], "Схема_2", TableFieldDataType.Byte, new RealDeviceDataType(typeof(Byte), 1, args.Table.ParamId == HourlyArchive ? 82 : 84)));
 
-				args.DefineEventPair(new TableFieldInfo(MeasureParams["Кан_НС"], "Кан_НС", TableFieldDataType.UInt32, new RealDeviceDataType(typeof(UInt64), 4, args.Table.ParamId == HourlyArchive ? 83 : 85)));
-				args.DefineEventPair(new TableFieldInfo(MeasureParams["НС_ТС"], "НС_ТС", TableFieldDataType.UInt32, new RealDeviceDataType(typeof(UInt64), 4, args.Table.ParamId == HourlyArchive ? 87 : 89)));
+				args.DefineEventPair(new TableFieldInfo(MeasureParams["Кан_НС"], "Кан_НС", TableFieldDataType.UInt32, new RealDeviceDataType(typeof(UInt32), 4, args.Table.ParamId == HourlyArchive ? 83 : 85)));
+				args.DefineEventPair(new TableFieldInfo(MeasureParams["НС_ТС"], "НС_ТС", TableFieldDataType.UInt32, new RealDeviceDataType(typeof(UInt32), 4, args.Table.ParamId == HourlyArchive ? 87 : 89)));
 
 				// Time counters at the end of the record follow the same split: one byte each in
 				// hourly records (91 to 97), two bytes each in the others (93 to 106).
