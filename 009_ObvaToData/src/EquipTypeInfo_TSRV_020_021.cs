@@ -273,13 +273,13 @@ namespace ObvaTo.Data
           case 20762: esProcessInfo.EquipSettingsInfo.TempData["SerialNumber"] = values.Values[0]; break;
           case 20860:
             // The log row needs more than two cells: cell 2 holds the row number, cell 3 the time.
-            // The time cell is read even when only three cells exist.
+            // The time cell is read only when a fourth cell exists.
             if (values.Rows[0].Length > 2)
             {
               // Only the first run of digits in the cell is taken as the row count.
               var m = Regex.Match(values.Rows[0][2], @"\d+");
               if (m.Success && int.TryParse(m.Captures[0].Value, out var val)) esProcessInfo.EquipSettingsInfo["UserActionsRowCount"] = val.ToString();
-              if (values.Rows[0][3].Length > 3)
+              if ((values.Rows[0].Length > 3) && (values.Rows[0][3].Length > 3))
               {
                 // The first three characters of the time cell are dropped and trailing spaces
                 // removed.

@@ -429,9 +429,9 @@ namespace ObvaTo.Data
                                     esProcessInfo.EquipSettingsInfo["UserActionsRowCount"] = userActionsRowCount.ToString();
                             }
                             // The first three characters of the time cell are dropped and trailing
-                            // spaces are trimmed. A cell of three characters or fewer leaves the
-                            // value unset.
-                            if (responseData.Rows[0][3].Length > 3)
+                            // spaces are trimmed. A missing time cell, or one of three characters or
+                            // fewer, leaves the value unset.
+                            if ((responseData.Rows[0].Length > 3) && (responseData.Rows[0][3].Length > 3))
                                 esProcessInfo.EquipSettingsInfo["UserActionsLastTime"] = responseData.Rows[0][3].Substring(3).TrimEnd();
                         }
                         break;

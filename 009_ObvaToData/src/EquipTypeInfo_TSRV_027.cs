@@ -308,10 +308,8 @@ namespace ObvaTo.Data
 								{
 									esProcessInfo.EquipSettingsInfo["UserActionsRowCount"] = value.ToString();
 								}
-								// This assumes a fourth column exists whenever the length check
-								// above passed with more than 2 columns. A row of exactly 3
-								// columns would throw here.
-								if (dataObj.Rows[0][3].Length > 3)
+								// The time cell is read only when a fourth column exists.
+								if ((dataObj.Rows[0].Length > 3) && (dataObj.Rows[0][3].Length > 3))
 								{
 									esProcessInfo.EquipSettingsInfo["UserActionsLastTime"] = dataObj.Rows[0][3].Substring(3).TrimEnd();
 								}
