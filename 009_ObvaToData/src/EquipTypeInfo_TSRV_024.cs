@@ -438,11 +438,11 @@ namespace ObvaTo.Data
 			// Only versions starting with 76.30 are supported. Within them, group 0 is returned
 			// when the third part is below 3, or for the exact pair 9.68. Everything else gives
 			// -1, which OnCheckEquipSettings reports as NoVersion.
-			var vParts = EquipTypeInfo.GetVersionParts(version, 2, 3);
+			var vParts = EquipTypeInfo.GetVersionParts(version, 2, 4);
 			if (vParts != null && vParts[0] == 76 && vParts[1] == 30)
 			{
 				if (vParts[2] < 3) return 0;
-				if (vParts[2] == 9 && vParts[3] == 68) return 0;
+				if (vParts[2] == 9 && vParts.Count > 3 && vParts[3] == 68) return 0;
 			}
 
 			return -1;
