@@ -594,19 +594,20 @@ public sealed class EquipTypeInfo_TSRV_026 : EquipTypeInfoGallezaModbus
       case 47370:
       case 47371:
       case 47372:
-        // The hours of heating work are derived from the row length in seconds, minus the
-        // disconnection, power-loss and out-of-mode times, e.g. 3600 − 600 − 0 − 300 = 2700. If
+        // The hours of heating work are derived from the row length in hours, minus the
+        // disconnection, power-loss and out-of-mode times, which reach here already converted
+        // from minutes to hours, e.g. 1 − 0.25 − 0 − 0.25 = 0.5. If
         // the row has no length, or any of the three inputs is missing, the field is set to null
         // rather than to a partial figure.
         if (args.RowTimeSpan != TimeSpan.Zero && args.Fields["Tоткт"].Value != null && args.Fields["Tпит"].Value != null && args.Fields["Tреж"].Value != null)
-          args.Fields["Tнарт"].Value = (object) (args.RowTimeSpan.TotalSeconds - Convert.ToDouble(args.Fields["Tоткт"].Value) - Convert.ToDouble(args.Fields["Tпит"].Value) - Convert.ToDouble(args.Fields["Tреж"].Value));
+          args.Fields["Tнарт"].Value = (object) (args.RowTimeSpan.TotalHours - Convert.ToDouble(args.Fields["Tоткт"].Value) - Convert.ToDouble(args.Fields["Tпит"].Value) - Convert.ToDouble(args.Fields["Tреж"].Value));
         else
           args.Fields["Tнарт"].Value = (object) null;
         if (args.RowTimeSpan != TimeSpan.Zero && args.Fields["Tоткг"].Value != null && args.Fields["Tпит"].Value != null && args.Fields["Tреж"].Value != null)
         {
           // Same rule as above, but with the hot-water disconnection time. The break inside the
           // branch is what stops the null assignment below from overwriting the computed value.
-          args.Fields["Tнарг"].Value = (object) (args.RowTimeSpan.TotalSeconds - Convert.ToDouble(args.Fields["Tоткг"].Value) - Convert.ToDouble(args.Fields["Tпит"].Value) - Convert.ToDouble(args.Fields["Tреж"].Value));
+          args.Fields["Tнарг"].Value = (object) (args.RowTimeSpan.TotalHours - Convert.ToDouble(args.Fields["Tоткг"].Value) - Convert.ToDouble(args.Fields["Tпит"].Value) - Convert.ToDouble(args.Fields["Tреж"].Value));
           break;
         }
         args.Fields["Tнарг"].Value = (object) null;

@@ -476,11 +476,12 @@ namespace ObvaTo.Data
                     }
                     else
                     {
-                        // Operating time left in the row: RowTimeSpan.TotalSeconds minus Tоткт,
-                        // Tпит and Tреж. For an hour row with Tоткт 600, Tпит 0 and Tреж 300 the
-                        // result is 3600 - 600 - 0 - 300 = 2700. No lower bound is applied, so
+                        // Operating time left in the row: RowTimeSpan.TotalHours minus Tоткт,
+                        // Tпит and Tреж, which reach here already converted from minutes to hours.
+                        // For an hour row with Tоткт 15 min, Tпит 0 and Tреж 15 min the result is
+                        // 1 - 0.25 - 0 - 0.25 = 0.5. No lower bound is applied, so
                         // stop times that add up to more than the span give a negative value.
-                        args.Fields["Tнарт"].Value = args.RowTimeSpan.TotalSeconds - Convert.ToDouble(args.Fields["Tоткт"].Value) - Convert.ToDouble(args.Fields["Tпит"].Value) - Convert.ToDouble(args.Fields["Tреж"].Value);
+                        args.Fields["Tнарт"].Value = args.RowTimeSpan.TotalHours - Convert.ToDouble(args.Fields["Tоткт"].Value) - Convert.ToDouble(args.Fields["Tпит"].Value) - Convert.ToDouble(args.Fields["Tреж"].Value);
                     }
                     // This is checked apart from Tнарт, so when only one of Tоткт or Tоткг is
                     // missing, one result is null and the other is still computed.
@@ -492,7 +493,7 @@ namespace ObvaTo.Data
                     {
                         // This is the Tнарт formula with Tоткг in place of Tоткт. Tпит and Tреж
                         // are subtracted from both results.
-                        args.Fields["Tнарг"].Value = args.RowTimeSpan.TotalSeconds - Convert.ToDouble(args.Fields["Tоткг"].Value) - Convert.ToDouble(args.Fields["Tпит"].Value) - Convert.ToDouble(args.Fields["Tреж"].Value);
+                        args.Fields["Tнарг"].Value = args.RowTimeSpan.TotalHours - Convert.ToDouble(args.Fields["Tоткг"].Value) - Convert.ToDouble(args.Fields["Tпит"].Value) - Convert.ToDouble(args.Fields["Tреж"].Value);
                     }
                     break;
             }
