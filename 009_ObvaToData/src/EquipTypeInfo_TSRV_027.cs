@@ -455,6 +455,14 @@ namespace ObvaTo.Data
 			// step up, so ГДж becomes ТДж and т becomes кт.
 			if (tableField.Name.StartsWith("W"))
 			{
+				if (equipSettings.Units1 == 1)
+				{
+					if (equipSettings.Units2 == 1)
+					{
+						return new TableFieldSettings(MeasureUnitTypeEnum.TeraCalorie);
+					}
+					return new TableFieldSettings(MeasureUnitTypeEnum.GigaCalorie);
+				}
 				if (equipSettings.Units2 == 1)
 				{
 					return new TableFieldSettings(MeasureUnitTypeEnum.TeraJoule);
