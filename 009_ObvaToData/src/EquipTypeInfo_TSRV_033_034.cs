@@ -28,7 +28,7 @@ namespace ObvaTo.Data
                     {
                         new Range<int>(29,32),
                         new Range<int>(98,16383),
-                        new Range<int>(16396,16383),
+                        new Range<int>(16396,16410),
                         new Range<int>(16411,32767),
                         new Range<int>(32790,49151),
                         new Range<int>(49192,49209)
