@@ -672,7 +672,7 @@ namespace ObvaTo.Data
 					{
 						// Indexing the channel dictionary throws if a channel is missing. Channels
 						// 1–6 are always defined in the constructor.
-						for (int i = 1; i <= 3; i++)
+						for (int i = 1; i <= 2; i++)
 						{
 							args.DefineEquipEvent((i - 1) * 3 + 0, string.Format("dT < Tmin преобразователя {0}", (i + 2).ToString())).DefineMeaning(CommonEventTypeEnum.OutOfSetPoint_DifferenceOfTemperatures_Lo, thisMeasureChannels[i + 2]);
 							args.DefineEquipEvent((i - 1) * 3 + 1, string.Format("Неисправность канала температуры преобразователя {0}", (i + 2).ToString())).DefineMeaning(CommonEventTypeEnum.Failure_Channel, thisMeasureChannels[i + 2]);
