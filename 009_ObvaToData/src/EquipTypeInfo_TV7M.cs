@@ -157,7 +157,7 @@ namespace ObvaTo.Data {
 			var h = new TableInfo (163140, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Hour, 1440, 0);
 			var d = new TableInfo (163143, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Day, 200, 0);
 			var mon = new TableInfo (163144, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Month, 60, 0);
-			var h3 = new TableInfo (163141, TableKeyTypeEnum.Time, false, ArchiveTypeEnum.Day, 200, 0);
+			var h3 = new TableInfo (163141, TableKeyTypeEnum.Time, false, ArchiveTypeEnum.Hour, 200, 0);
 			var d3 = new TableInfo (163142, TableKeyTypeEnum.Time, false, ArchiveTypeEnum.Day, 200, 0);
 
 			// h
