@@ -181,7 +181,7 @@ namespace ObvaTo.Data
                 MetaHourBase + 0x1A90,
                 MetaHourBase + 0x1C20,
                 MetaHourBase + 0x1DB0,
-                MetaHourBase + 0x1F400));
+                MetaHourBase + 0x1F40));
         // Сформированный сеанс связи (запрос архивов)
         public static NodeDef<Request> NodeReq2_b = new NodeDef<Request>(
             new Request(
