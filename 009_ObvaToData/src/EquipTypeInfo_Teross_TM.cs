@@ -65,7 +65,7 @@ namespace ObvaTo.Data
             // The inner arrays of tParams have four entries (t1..t4), and those of the other
             // arrays have three entries (channels 1..3). This matches the inner loop, which reads
             // channel 4 only for temperature.
-            int[][] tParams = { new[] { 158023, 158024, 158025, 158032 }, new[] { 158055, 158056, 158057, 158064 }, new[] { 158087, 158088, 158089, 158096 }, new[]{ 158119, 158120, 158121, 158122 } };
+            int[][] tParams = { new[] { 158023, 158024, 158025, 158032 }, new[] { 158055, 158056, 158057, 158064 }, new[] { 158087, 158088, 158089, 158096 }, new[]{ 158119, 158120, 158121, 158128 } };
             int[][] pParams = { new[] { 158026, 158027, 158028 }, new[] { 158058, 158059, 158060 }, new[] { 158090, 158091, 158092 }, new[] { 158122, 158123, 158124 } };
             int[][] mParams = { new[] { 158007, 158009, 158011 }, new[] { 158039, 158041, 158043 }, new[] { 158071, 158073, 158075 }, new[] { 158103, 158105, 158107 } };
             int[][] vParams = { new[] { 158013, 158015, 158033 }, new[] { 158045, 158047, 158065 }, new[] { 158077, 158079, 158097 }, new[] { 158109, 158111, 158129 } };
