@@ -69,7 +69,7 @@ namespace ObvaTo.Data
             int[] paramId_M = new int[] { 118062, 118063, 118064 };  // M1, M2, M3
             int[] paramId_W = new int[] { 118066, 118067, 118068 };  // W1, W2, W3
             int[] paramId_Qv = new int[] { 118075, 118076, 118077 };  // Qv1, Qv2, Qv3
-            int[] paramId_P = new int[] { 118066, 118067, 118068 };  // P1, P2, P3
+            int[] paramId_P = new int[] { 118079, 118080, 118081 };  // P1, P2, P3
             int[] paramId_t = new int[] { 118083, 118084, 118085 };  // t1, t2, t3
             int[] paramId_p = new int[] { 118089, 118090 };  // p1, p2
 
