@@ -833,7 +833,7 @@ namespace ObvaTo.Data
                 decimals %= 10;
                 if (decimals > 0 && decimals < 8)
                     dConvert[kvp.Value] =
-                        new ConvertInfo(ConvertTypeEnum.Divide, (double) VspCommonHelper.GetTenScale(equipSettings[kvp.Key]));
+                        new ConvertInfo(ConvertTypeEnum.Divide, (double) VspCommonHelper.GetTenScale(decimals));
                 else
                     dConvert[kvp.Value] = ConvertInfo.None;
             }
