@@ -343,8 +343,8 @@ namespace ObvaTo.Data
                     totalIntegrators.Add(args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["DI_E"], "DI_E_итог", MeasureUnitTypeEnum.KiloWattHour_E, TableFieldDataType.None, TableFieldDataType.Double), ZeroValue_10_000_000));
                     totalIntegrators.Add(args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["DI_M"], "DI_M_итог", MeasureUnitGroupTypeEnum.Weight, TableFieldDataType.None, TableFieldDataType.Double), ZeroValue_100_000_000));
                     totalIntegrators.Add(args.DefineMakeDelta(new TableFieldInfo(this.MeasureParams["DI_V"], "DI_V_итог", MeasureUnitGroupTypeEnum.Volume, TableFieldDataType.None, TableFieldDataType.Double), ZeroValue_100_000_000));
-                    // In the total month table with status, only the delta of each integrated
-                    // field is stored as present; the total itself is hidden.
+                    // In the total month table with status, the delta of each integrated field
+                    // is not stored as present, so only one value is kept per month.
                     if (args.Table.ParamId == 0162013)//Мес итог
                         foreach (var ti in totalIntegrators)
                             ti.DeltaField.StorePresent.IsStored = false;
@@ -399,7 +399,7 @@ namespace ObvaTo.Data
                 // leave the raw value unscaled.
                 scale %= 10;
                 if (scale > 0 && scale < 8)
-                    units[kvp.Value] = new ConvertInfo(ConvertTypeEnum.Divide, VspCommonHelper.GetTenScale(equipSettings[kvp.Key]));
+                    units[kvp.Value] = new ConvertInfo(ConvertTypeEnum.Divide, VspCommonHelper.GetTenScale(scale));
                 else
                     units[kvp.Value] = ConvertInfo.None;
             }
