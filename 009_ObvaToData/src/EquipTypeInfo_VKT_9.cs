@@ -494,15 +494,14 @@ namespace ObvaTo.Data {
 		/// offset table: 0 for 1.0 and 1 for 1.1 and later. Null or any other number gives -1.
 		/// </summary>
 		protected override int OnGetVersionGroup(string version) {
-			if (version == null) {
+			if (version == null || version.Length <= 13) {
 				return -1;
 			}
 
 
 			List<int> numbers;
 			// The first 13 characters are skipped, so in "VKT9 1.1 Ver 1.1" only "1.1" is parsed
-			// into its two parts. A string shorter than 13 characters makes Substring throw rather
-			// than return -1.
+			// into its two parts. A string with nothing after the first 13 characters gives -1.
 			if ((numbers = GetVersionParts(version.Substring(13), 2, 2)) != null) {
 				if (numbers[0] == 1 && numbers[1] == 0)
 					return 0;
