@@ -335,7 +335,7 @@ namespace ObvaTo.Data
         {
           args.Fields.Add(new TableFieldInfo($"Узел{ch}", MeasureUnitTypeEnum.Second, TableFieldDataType.UInt32, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, new Tuple<int, int, int>(0, lastByte + ch, ch))));
         }
-        for (int ch = 1; ch < 10; ch++)
+        for (int ch = 1; ch <= 10; ch++)
         {
           args.Fields.Add(new TableFieldInfo($"Канал{ch}", MeasureUnitTypeEnum.Second, TableFieldDataType.UInt32, TableFieldDataType.Double, new RealDeviceDataType(typeof(uint), 4, new Tuple<int, int, int>(1, ch, ch))));
         }
@@ -374,8 +374,8 @@ namespace ObvaTo.Data
         args.DefineEquipEvent(0, "Разность масс за час соответствует условию: (Mm – Mr) < (– НМ)*Mm").DefineMeaning(CommonEventTypeEnum.ReverseMoreDirect_Weight);
         args.DefineEquipEvent(1, "Разность масс за час соответствует условию: (– НМ)*Mm <= (Mm – Mr) < 0");
         args.DefineEquipEvent(2, "Тепловая энергия за час меньше нуля: Wч < 0").DefineMeaning(CommonEventTypeEnum.Minus_ThermalEnergyConsumed);
-        args.DefineEquipEvent(3, "Расход больше минимального").DefineMeaning(CommonEventTypeEnum.OutOfMeasuerRange_ExpenseVolume_Hi);
-        args.DefineEquipEvent(4, "Расход больше максимального").DefineMeaning(CommonEventTypeEnum.OutOfMeasuerRange_ExpenseVolume_Lo);
+        args.DefineEquipEvent(3, "Расход больше минимального").DefineMeaning(CommonEventTypeEnum.OutOfMeasuerRange_ExpenseVolume_Lo);
+        args.DefineEquipEvent(4, "Расход больше максимального").DefineMeaning(CommonEventTypeEnum.OutOfMeasuerRange_ExpenseVolume_Hi);
         args.DefineEquipEvent(5, "dt < min").DefineMeaning(CommonEventTypeEnum.OutOfSetPoint_DifferenceOfTemperatures_Lo);
         args.DefineEquipEvent(6, "Функциональный отказ оборудования").DefineMeaning(CommonEventTypeEnum.Failure_System);
         args.DefineEquipEvent(7, "Перерыв электропитания вычислителя").DefineMeaning(CommonEventTypeEnum.Shutdown_Equip);
