@@ -309,7 +309,7 @@ namespace ObvaTo.Data
                 args.DefineMakeDelta(new TableFieldInfo(MeasureParams[$"V_вход1"], $"V_вход1", MeasureUnitGroupTypeEnum.Volume),
                     ZeroValue_UInt32);
                 args.DefineMakeDelta(new TableFieldInfo(MeasureParams[$"Q_вход1"], $"Q_вход1", MeasureUnitGroupTypeEnum.ThermalEnergy),
-                    ZeroValue_Int32);
+                    ZeroValue_UInt32);
                 args.DefineMakeDelta(new TableFieldInfo(MeasureParams[$"Qэл_акт_вход1"], $"Qэл_акт_вход1", MeasureUnitGroupTypeEnum.ElectricEnergyActive),
                     ZeroValue_UInt32);
                 args.DefineMakeDelta(new TableFieldInfo(MeasureParams[$"Qэл_реакт_вход1"], $"Qэл_реакт_вход1", MeasureUnitGroupTypeEnum.ElectricEnergyReactive),
