@@ -326,13 +326,16 @@ namespace ObvaTo.Data
                 List<MeasureUnitInfo> measureUnitsPressure = MeasureUnitHelper.FindMeasureUnitGroup(MeasureUnitGroupTypeEnum.Pressure).MeasureUnits;
                 List<MeasureUnitInfo> measureUnitsTemperature = MeasureUnitHelper.FindMeasureUnitGroup(MeasureUnitGroupTypeEnum.Temperature).MeasureUnits;
 
-                // Nullable.Value throws InvalidOperationException when the conversion yields null,
-                // so a missing or unparsable scaling setting stops the row here. These four values
+                // A missing or unparsable scaling setting becomes NaN, and the computed fields are
+                // then left as they came in. These four values
                 // are read once per row because they do not change between the fields.
-                double rhsValueLower = StringHelper.StringToDouble(args.EquipSettings["UnitCode12"])!.Value;
-                double rhsValueUpper = StringHelper.StringToDouble(args.EquipSettings["UnitCode13"])!.Value;
-                double amprLower = StringHelper.StringToDouble(args.EquipSettings["UnitCode10"])!.Value;
-                double amprUpper = StringHelper.StringToDouble(args.EquipSettings["UnitCode11"])!.Value;
+                double rhsValueLower = StringHelper.StringToDouble(args.EquipSettings["UnitCode12"]) ?? double.NaN;
+                double rhsValueUpper = StringHelper.StringToDouble(args.EquipSettings["UnitCode13"]) ?? double.NaN;
+                double amprLower = StringHelper.StringToDouble(args.EquipSettings["UnitCode10"]) ?? double.NaN;
+                double amprUpper = StringHelper.StringToDouble(args.EquipSettings["UnitCode11"]) ?? double.NaN;
+
+                if (double.IsNaN(rhsValueLower) || double.IsNaN(rhsValueUpper) || double.IsNaN(amprLower) || double.IsNaN(amprUpper))
+                    return;
 
                 foreach (PresentField itemValue in valFields)
                 {
