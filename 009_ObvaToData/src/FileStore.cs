@@ -72,10 +72,11 @@ namespace ObvaTo.Data
             int hashCode = this.Type.GetHashCode();
             if (this.Source != null)
             {
-                // The hash includes the source's own hash. Paths that differ only in case, or
-                // database objects that are separate instances, can therefore hash differently
+                // The hash includes the source's own hash; paths are hashed case-insensitively.
+                // Database objects that are separate instances can therefore hash differently
                 // while Equals calls them equal.
-                hashCode = hashCode ^ this.Source.GetHashCode();
+                var path = this.Source as string;
+                hashCode = hashCode ^ (path != null ? StringComparer.InvariantCultureIgnoreCase.GetHashCode(path) : this.Source.GetHashCode());
             }
 
             return hashCode;
