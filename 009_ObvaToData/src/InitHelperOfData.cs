@@ -30,8 +30,8 @@ namespace ObvaTo.Data
 #endif
                 Settings.Default.UserDesignerOptions.ConvertBindingsToExpressions = PromptBoolean.True;
                 Settings.Default.UserDesignerOptions.DataBindingMode = DataBindingMode.Expressions;
-                Settings.Default.UserDesignerOptions.ReportLoadingRestrictionLevel = RestrictionLevel.Disabled;
-                ScriptPermissionManager.GlobalInstance = new ScriptPermissionManager(ExecutionMode.Unrestricted);
+                Settings.Default.UserDesignerOptions.ReportLoadingRestrictionLevel = RestrictionLevel.Enabled;
+                ScriptPermissionManager.GlobalInstance = new ScriptPermissionManager(ExecutionMode.Deny);
                 XpoDefault.RegisterBonusProviders();
                 VspMSSqlConnectionProvider.Register();
                 AccessConnectionProvider.Register();
