@@ -438,6 +438,8 @@ namespace ObvaTo.Data
                         return tableStatisticNew;
                     }
                 }
+
+                tableStatisticNew.Intervals.Clear();
             }
             #endregion
 
