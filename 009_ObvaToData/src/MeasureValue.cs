@@ -247,11 +247,9 @@ namespace ObvaTo.Data
     public static MeasureValue FromValue(object val, DataTypeInfo dataType, MeasureUnitInfo measureUnit)
     {
       MeasureValue result = new MeasureValue(val, measureUnit);
-      // The instance ConvertDataType returns a new object rather than changing this one, and its
-      // result is discarded here, so the value keeps the type it was passed with and a failed
-      // conversion does not set Error.
-      result.ConvertDataType(dataType);
-      return result;
+      // The instance ConvertDataType returns a new object rather than changing this one, so its
+      // result is returned: the value takes the requested type, and a failed conversion sets Error.
+      return result.ConvertDataType(dataType);
     }
 
     /// <summary>
