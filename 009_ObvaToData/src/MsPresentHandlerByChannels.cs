@@ -123,6 +123,10 @@ namespace ObvaTo.Data
             {
                 fields.AddRange(Gvs.GetFields());
             }
+            if (Refill != null)
+            {
+                fields.AddRange(Refill.GetFields());
+            }
         }
 
         /// <summary>
