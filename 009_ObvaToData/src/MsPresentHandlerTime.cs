@@ -79,10 +79,11 @@ namespace ObvaTo.Data
                 if (Gas?.HasAnyValue == false) context.SetValue(Gas, context.GetSourceByChannels(context, context.SchemeInfo, ChannelParamType, SchemeChannelTypeEnum.GS));
 
                 //  считаем время работы по каналам
+                if (Ts == null) return;
                 if (So?.HasAnyValue == true || Gvs?.HasAnyValue == true || Pp?.HasAnyValue == true || Hvs?.HasAnyValue == true || Stv?.HasAnyValue == true || Ps?.HasAnyValue == true || Gas?.HasAnyValue == true)
                 {
-                    // Ts is dereferenced without a null check here, so this branch requires Ts to
-                    // be non-null. The Delta field's type wins over the Total field's type.
+                    // Ts is known to be non-null here. The Delta field's type wins over the
+                    // Total field's type.
                     CommonParamEnum? tsCommonParam = Ts.Delta?.SchemeParam?.CommonParam?.Type ?? Ts.Total?.SchemeParam?.CommonParam?.Type;
                     if (tsCommonParam == null) throw new InvalidOperationException("MsPresentHandlerTime: tsCommonParam");
 
