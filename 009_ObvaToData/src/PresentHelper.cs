@@ -55,7 +55,7 @@ namespace ObvaTo.Data
                         properties.Add(new OperandProperty(fieldInfo.Name)); 
                     }
                 }
-                List<object[]> objRows = sessionSpData.SelectData(xpoClassScheme, properties, c, null, null, false, 0, 0, null);
+                List<object[]> objRows = sessionSpData.SelectData(xpoClassScheme, properties, c, null, null, false, 0, 0, s);
                 rowsScheme = new List<DbArchiveMeasureScheme>();
                 foreach (object[] objRow in objRows)
                 {
@@ -1213,7 +1213,7 @@ namespace ObvaTo.Data
                             properties.Add(new OperandProperty(field.Name));
                         }
                     }
-                    List<object[]> rows = sessionSpData.SelectData(xpoClassTable, properties, c, null, null, false, 0, 0, null);
+                    List<object[]> rows = sessionSpData.SelectData(xpoClassTable, properties, c, null, null, false, 0, 0, s);
                     rowsPresent = new List<DbBaseArchivePresent>();
                     foreach (object[] row in rows)
                     {
