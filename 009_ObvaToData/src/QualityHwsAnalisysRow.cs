@@ -112,10 +112,10 @@ namespace ObvaTo.Data
             Time = time;
         }
         /// <summary>
-        /// Looked up on RegimeConsumptionAnalysisByDate, not on this class, so it returns that
+        /// Looked up on this class, so it returns this
         /// type's Time property.
         /// </summary>
-        public static readonly PropertyInfo TimeProperty = typeof(RegimeConsumptionAnalysisByDate).GetProperty("Time");
+        public static readonly PropertyInfo TimeProperty = typeof(QualityHwsAnalisysByDate).GetProperty("Time");
 
     }
 
