@@ -83,9 +83,9 @@ namespace ObvaTo.Data
         public static readonly System.Reflection.PropertyInfo SchemeProperty = typeof(RegimeConsumptionAnalysisByMeasureScheme).GetProperty("Scheme");
         public static readonly System.Reflection.PropertyInfo SourceProperty = typeof(RegimeConsumptionAnalysisByMeasureScheme).GetProperty("Source");
         /// <summary>
-        /// Looked up on TemperatureGraphAnalysisRowByMeasureScheme rather than on this class.
+        /// Looked up on this class.
         /// </summary>
-        public static readonly System.Reflection.PropertyInfo TemperatureOusideProperty = typeof(TemperatureGraphAnalysisRowByMeasureScheme).GetProperty("TemperatureOuside");
+        public static readonly System.Reflection.PropertyInfo TemperatureOusideProperty = typeof(RegimeConsumptionAnalysisByMeasureScheme).GetProperty("TemperatureOuside");
         public static readonly System.Reflection.PropertyInfo StatusProperty = typeof(RegimeConsumptionAnalysisByMeasureScheme).GetProperty("Status");
         public static readonly System.Reflection.PropertyInfo ConsumptionFaultLessDurationProperty = typeof(RegimeConsumptionAnalysisByMeasureScheme).GetProperty("ConsumptionFaultLessDuration");
         public static readonly System.Reflection.PropertyInfo ConsumptionNormDurationProperty = typeof(RegimeConsumptionAnalysisByMeasureScheme).GetProperty("ConsumptionNormDuration");
