@@ -324,10 +324,8 @@ namespace ObvaTo.Data {
                 }
                 if (reportItem.EquipTypeCode.HasValue) {
                     if (EquipTypeHelper.TryFindEquipType(reportItem.EquipTypeCode.Value, out EquipTypeInfo equipTypeInfo)) {
-                        // Here the list is replaced, not appended: an equipment item discards the
-                        // fields gathered so far, including the common balance fields and earlier
-                        // items.
-                        result.Fields = GetAllFields(reportItemIndex, equipTypeInfo, settings.DataSource);
+                        // Fields from an equipment type are appended for each report item.
+                        result.Fields.AddRange(GetAllFields(reportItemIndex, equipTypeInfo, settings.DataSource));
                     }
                 }
                 result.DefineFieldEvents(reportItem);
