@@ -423,9 +423,11 @@ namespace ObvaTo.Data
                 ReportItemDataSetHelper.GenerateCalcAlritroFields(session, SubGroupSumCalcAlritro1, reportInfo.ReportItems[0], false);
                 ReportItemDataSetHelper.GenerateCalcAlritroFields(session, SubGroupSumCalcAlritro2, reportInfo.ReportItems[0], false);
 
-                // Unlike the other tables this one is not added to Tables and gets no relations,
-                // so it is not reachable through the data set.
-                ContractValues = new DataTable(ContractValuesMember.Name);
+                // Like the other tables this one is added to Tables and related to Report and
+                // Archive, so it is reachable through the data set.
+                Tables.Add(ContractValues = new DataTable(ContractValuesMember.Name));
+                AddRelationId(ReportContractValuesMember.Name, ContractValues, Report);
+                AddRelationId(ContractValuesOfArchive.Name, ContractValues, Archive);
                 var columns = new Dictionary<string, Type> {
                     { ReportHelper.FieldOfName, typeof(string) }, //Наименование контракта
                     { ReportHelper.FieldOfSubGroup, typeof(int) }, //Подгруппа
