@@ -143,10 +143,10 @@ namespace ObvaTo.Data
         public static readonly ReportDataMember ReportAvgMember = new ReportDataMember(nameof(Avg), ReportMember); // отображаемые значения с тегами отчета
         public static readonly ReportDataMember ReportCalcMember = new ReportDataMember(nameof(Calc), ReportMember); // отображаемые значения с тегами отчета
         /// <summary>
-        /// Unlike its siblings this one has no parent member, so it resolves at top level rather
-        /// than under ReportMember.
+        /// Like its siblings this one is nested under ReportMember rather than resolving at top
+        /// level.
         /// </summary>
-        public static readonly ReportDataMember ReportCalcAlritroMember = new ReportDataMember(nameof(CalcAlritro), null); // отображаемые значения по ИСР
+        public static readonly ReportDataMember ReportCalcAlritroMember = new ReportDataMember(nameof(CalcAlritro), ReportMember); // отображаемые значения по ИСР
 
         /// <summary>
         /// Archive members are nested under ReportArchiveMember and use their own fixed names, not
