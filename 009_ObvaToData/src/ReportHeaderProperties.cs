@@ -245,6 +245,7 @@ namespace ObvaTo.Data
 					}
 
 					baseProp.Name = newProperty.Key;
+					toStore.Add(newProperty.Key, baseProp);
 				}
 
 				// Assigning only on change avoids marking unchanged persistent objects as
@@ -252,6 +253,8 @@ namespace ObvaTo.Data
 				if (baseProp.Value != newProperty.Value)
 					baseProp.Value = newProperty.Value;
 			}
+
+			_storedBaseProperties = toStore;
 		}
 	}
 }
