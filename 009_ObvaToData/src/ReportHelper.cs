@@ -2287,6 +2287,7 @@ namespace ObvaTo.Data
 
 			var reports = dbReports.ToDictionary(it => it.Key, it => it.First());
 			var reportInfos = new Dictionary<Guid, ReportInfo>();
+			var loadFailed = false;
 			foreach (var fileName in files)
 			{
 				if (File.Exists(fileName))
@@ -2300,6 +2301,7 @@ namespace ObvaTo.Data
 					}
 					catch 
 					{
+						loadFailed = true;
 					}
 				}
 			}
@@ -2325,7 +2327,7 @@ namespace ObvaTo.Data
 					info.Save(fileStore);
 				}
 			}
-			if (removeExcessReportFromDb)
+			if (removeExcessReportFromDb && !loadFailed)
 			{
 				DbReport[] remRepors = null;
 				// Reports left in the dictionary have no file. In system-only mode only system

@@ -602,6 +602,7 @@ namespace ObvaTo.Data
 			Dictionary<Guid, DbScheme> dictDbSchemes = session.Query<DbScheme>().ToArray().ToDictionary(it => Guid.ParseExact(it.Guid, "D"));
 
 			Dictionary<Guid, SchemeInfo> schemesInfo = new Dictionary<Guid, SchemeInfo>();
+			bool loadFailed = false;
 			// Files that fail to load or throw are skipped silently. When two files carry the same
 			// scheme Guid, the one enumerated last wins.
 			foreach (string f in listFilePath) {
@@ -611,7 +612,7 @@ namespace ObvaTo.Data
 						if (si != null) {
 							schemesInfo[si.Guid] = si;
 						}
-					} catch { }
+					} catch { loadFailed = true; }
 				}
 			}
 
@@ -637,8 +638,9 @@ namespace ObvaTo.Data
 			}
 
 			// With onlySystemSchemes only the system folder was scanned, so non-system rows are
-			// kept. Otherwise every row without a matching file is deleted.
-			if (removeExcessSchemeFromDb) {
+			// kept. Otherwise every row without a matching file is deleted. Nothing is deleted
+			// when a file failed to load.
+			if (removeExcessSchemeFromDb && !loadFailed) {
 				DbScheme[] dbSchemes = null;
 				if (onlySystemSchemes) {
 					dbSchemes = dictDbSchemes.Values.Where(it => it.IsSystem).ToArray();
