@@ -711,16 +711,19 @@ namespace ObvaTo.Data
                         if (pairs.Count > 0)
                         {
                             PersistentBase rowStart, rowEnd;
-                            // The scheme maps are non-empty only when both scheme boundary rows
-                            // are set. Otherwise this would dereference null; the same holds for
-                            // the device maps.
+                            // A side whose boundary rows are not both set is skipped, since its
+                            // maps can be filled even when that side has no view.
                             if (pairs == startReportSchemeMembersMap)
                             {
+                                if (msMakeViewResult?.RowStart == null || msMakeViewResult.RowEnd == null)
+                                    continue;
                                 rowStart = msMakeViewResult.RowStart;
                                 rowEnd = msMakeViewResult.RowEnd;
                             }
                             else
                             {
+                                if (eqMakeViewResult?.RowStart == null || eqMakeViewResult.RowEnd == null)
+                                    continue;
                                 rowStart = eqMakeViewResult.RowStart;
                                 rowEnd = eqMakeViewResult.RowEnd;
                             }
