@@ -212,7 +212,7 @@ namespace ObvaTo.Data
 				new SchemeChannelTypeInfo(SchemeChannelTypeEnum.STV, SchemeSystemTypeEnum.STV, SchemeChannelDirectionEnum.Direct),
 				new SchemeChannelTypeInfo(SchemeChannelTypeEnum.GS, SchemeSystemTypeEnum.GS, SchemeChannelDirectionEnum.Direct),
 				new SchemeChannelTypeInfo(SchemeChannelTypeEnum.PS, SchemeSystemTypeEnum.PS, SchemeChannelDirectionEnum.Direct),
-				new SchemeChannelTypeInfo(SchemeChannelTypeEnum.Condensat, SchemeSystemTypeEnum.GS, SchemeChannelDirectionEnum.Reverse),
+				new SchemeChannelTypeInfo(SchemeChannelTypeEnum.Condensat, SchemeSystemTypeEnum.PS, SchemeChannelDirectionEnum.Reverse),
 				new SchemeChannelTypeInfo(SchemeChannelTypeEnum.MS, SchemeSystemTypeEnum.MS, SchemeChannelDirectionEnum.Direct),
 				new SchemeChannelTypeInfo(SchemeChannelTypeEnum.Refill, SchemeSystemTypeEnum.Refill, SchemeChannelDirectionEnum.Direct),
 				new SchemeChannelTypeInfo(SchemeChannelTypeEnum.SO_in, SchemeSystemTypeEnum.SO, SchemeChannelDirectionEnum.Direct),
