@@ -88,7 +88,7 @@ namespace ObvaTo.Data
 
             // Takes the larger row count of the two conditions, so the window is long enough for
             // whichever condition needs more readings.
-            return conditions.Max((con)=> con.GetCountNextRows(PollDataType));
+            return conditions.Max((con)=> con.GetCountNextRows(pollDataType));
         }
     }
 }
