@@ -121,7 +121,7 @@ namespace ObvaTo.Data
             {
                 // Deletes rows that are unconfirmed or whose start time is no longer active,
                 // including unconfirmed active seasons skipped above.
-                if (season.Value.ConfirmType == (int)SeasonConfirmEnum.None || !activeSeasons.ContainsKey(season.Key))
+                if (season.Value.ConfirmType == (int)SeasonConfirmEnum.None || !activeSeasons.TryGetValue(season.Key, out var activeSeason) || activeSeason.Confirm == SeasonConfirmEnum.None)
                 {
                     season.Value.Delete();
                     existSeasons.Remove(season.Key);
