@@ -222,9 +222,9 @@ namespace ObvaTo.Data
                 return null;
             }
 
-            // When no member has this numeric value, FirstOrDefault over an enum list returns
-            // default(ComPortSpeedEnum), not null. Null comes back only for null input.
-            return ComPortSpeeds.FirstOrDefault(c => (int)c == speed.Value);
+            // The list is searched as nullable values, so null comes back when no member has this
+            // numeric value, as well as for null input.
+            return ComPortSpeeds.Cast<ComPortSpeedEnum?>().FirstOrDefault(c => (int)c.Value == speed.Value);
         }
 
         #endregion COMPORT UTIL
