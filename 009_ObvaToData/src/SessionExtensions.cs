@@ -291,7 +291,7 @@ namespace ObvaTo.Data
 
             ModificationResult res = null;
             // IDENTITY_INSERT is turned on, the insert is run and it is turned off again inside
-            // one explicit transaction; any failure rolls all of it back and rethrows.
+            // one explicit transaction; any failure rolls it back, turns IDENTITY_INSERT off and rethrows.
             session.ExplicitBeginTransaction();
             try
             {
@@ -305,6 +305,13 @@ namespace ObvaTo.Data
             catch
             {
                 session.ExplicitRollbackTransaction();
+                try
+                {
+                    session.ExecuteNonQuery($"SET IDENTITY_INSERT {classInfo.TableName} OFF");
+                }
+                catch
+                {
+                }
                 throw;
             }
             return res;
