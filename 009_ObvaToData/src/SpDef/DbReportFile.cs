@@ -263,72 +263,72 @@ namespace ObvaTo.Data.SpDef {
             }
             public DevExpress.Data.Filtering.OperandProperty ReportTaskId { 
 						get { 
-						return new DevExpress.Data.Filtering.OperandProperty(StoreFields.ReportTaskId); 
+						return new DevExpress.Data.Filtering.OperandProperty(GetNestedName(StoreFields.ReportTaskId)); 
 				}
             }
             public DevExpress.Data.Filtering.OperandProperty ReportId { 
 						get { 
-						return new DevExpress.Data.Filtering.OperandProperty(StoreFields.ReportId); 
+						return new DevExpress.Data.Filtering.OperandProperty(GetNestedName(StoreFields.ReportId)); 
 				}
             }
             public DevExpress.Data.Filtering.OperandProperty ReportTemplateName { 
 						get { 
-						return new DevExpress.Data.Filtering.OperandProperty(StoreFields.ReportTemplateName); 
+						return new DevExpress.Data.Filtering.OperandProperty(GetNestedName(StoreFields.ReportTemplateName)); 
 				}
             }
             public DevExpress.Data.Filtering.OperandProperty Error { 
 						get { 
-						return new DevExpress.Data.Filtering.OperandProperty(StoreFields.Error); 
+						return new DevExpress.Data.Filtering.OperandProperty(GetNestedName(StoreFields.Error)); 
 				}
             }
             public DevExpress.Data.Filtering.OperandProperty DataSource { 
 						get { 
-						return new DevExpress.Data.Filtering.OperandProperty(StoreFields.DataSource); 
+						return new DevExpress.Data.Filtering.OperandProperty(GetNestedName(StoreFields.DataSource)); 
 				}
             }
             public DevExpress.Data.Filtering.OperandProperty TimeStart { 
 						get { 
-						return new DevExpress.Data.Filtering.OperandProperty(StoreFields.TimeStart); 
+						return new DevExpress.Data.Filtering.OperandProperty(GetNestedName(StoreFields.TimeStart)); 
 				}
             }
             public DevExpress.Data.Filtering.OperandProperty TimeEnd { 
 						get { 
-						return new DevExpress.Data.Filtering.OperandProperty(StoreFields.TimeEnd); 
+						return new DevExpress.Data.Filtering.OperandProperty(GetNestedName(StoreFields.TimeEnd)); 
 				}
             }
             public DevExpress.Data.Filtering.OperandProperty MeasureSchemeId { 
 						get { 
-						return new DevExpress.Data.Filtering.OperandProperty(StoreFields.MeasureSchemeId); 
+						return new DevExpress.Data.Filtering.OperandProperty(GetNestedName(StoreFields.MeasureSchemeId)); 
 				}
             }
             public DevExpress.Data.Filtering.OperandProperty EquipId { 
 						get { 
-						return new DevExpress.Data.Filtering.OperandProperty(StoreFields.EquipId); 
+						return new DevExpress.Data.Filtering.OperandProperty(GetNestedName(StoreFields.EquipId)); 
 				}
             }
             public DevExpress.Data.Filtering.OperandProperty StoreType { 
 						get { 
-						return new DevExpress.Data.Filtering.OperandProperty(StoreFields.StoreType); 
+						return new DevExpress.Data.Filtering.OperandProperty(GetNestedName(StoreFields.StoreType)); 
 				}
             }
             public DevExpress.Data.Filtering.OperandProperty FileFormat { 
 						get { 
-						return new DevExpress.Data.Filtering.OperandProperty(StoreFields.FileFormat); 
+						return new DevExpress.Data.Filtering.OperandProperty(GetNestedName(StoreFields.FileFormat)); 
 				}
             }
             public DevExpress.Data.Filtering.OperandProperty FilePath { 
 						get { 
-						return new DevExpress.Data.Filtering.OperandProperty(StoreFields.FilePath); 
+						return new DevExpress.Data.Filtering.OperandProperty(GetNestedName(StoreFields.FilePath)); 
 				}
             }
             public DevExpress.Data.Filtering.OperandProperty Data { 
 						get { 
-						return new DevExpress.Data.Filtering.OperandProperty(StoreFields.Data); 
+						return new DevExpress.Data.Filtering.OperandProperty(GetNestedName(StoreFields.Data)); 
 				}
             }
             public DevExpress.Data.Filtering.OperandProperty SignFile { 
 						get { 
-						return new DevExpress.Data.Filtering.OperandProperty(StoreFields.SignFile); 
+						return new DevExpress.Data.Filtering.OperandProperty(GetNestedName(StoreFields.SignFile)); 
 				}
             }
         }
