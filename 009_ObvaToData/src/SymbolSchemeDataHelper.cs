@@ -83,6 +83,7 @@ namespace ObvaTo.Data
 			Dictionary<Guid, DbSymbolScheme> databaseSchemes = session.Query<DbSymbolScheme>().ToArray().ToDictionary(it => Guid.ParseExact(it.Guid, "D"));
 
 			Dictionary<Guid, SymbolSchemeInfo> fileSchemes = new Dictionary<Guid, SymbolSchemeInfo>();
+			bool anyLoadFailed = false;
 
 			foreach (string filePath in filePathCatalogue)
 			{
@@ -97,7 +98,7 @@ namespace ObvaTo.Data
 							fileSchemes[schemeFileInfoSource.Guid] = schemeFileInfoSource;
 					}
 					catch
-					{ }
+					{ anyLoadFailed = true; }
 				}
 			}
 
@@ -140,7 +141,7 @@ namespace ObvaTo.Data
 				}
 			}
 
-			if (removeExcessFromDb == true)
+			if (removeExcessFromDb == true && anyLoadFailed == false)
 			{
 				DbSymbolScheme[] excess = null;
 				// In system-only mode user rows are kept, since their files were not scanned.
