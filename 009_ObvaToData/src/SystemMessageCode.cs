@@ -31,16 +31,16 @@ namespace ObvaTo.Data
         }
 
         /// <summary>
-        /// Calls Equals on the left operand, so comparing a null left side with == or != throws
-        /// NullReferenceException instead of returning a result.
+        /// Uses object.Equals, so two nulls compare equal and a null against a non-null
+        /// compares unequal.
         /// </summary>
         public static bool operator ==(SystemMessageCode left, SystemMessageCode right) 
         {
-            return left.Equals(right);
+            return object.Equals(left, right);
         }
         public static bool operator !=(SystemMessageCode left, SystemMessageCode right)
         {
-            return !left.Equals(right);
+            return !object.Equals(left, right);
         }
         public override bool Equals(object obj)
         {            
