@@ -28,8 +28,8 @@ namespace ObvaTo.Data
     }
     public override string ToString()
     {
-      // Throws if Value is null, which happens for a default instance.
-      return Value.ToString();
+      // Value is null for a default instance, which yields an empty string.
+      return Convert.ToString(Value);
     }
     public static implicit operator TableIntegratorMaxValue(double x)
     {
