@@ -120,7 +120,7 @@ namespace ObvaTo.Data
                     {
                         // The supply excess is removed from the return deviation. For example, T2
                         // 60, T1 95 and T1gr 90 give 55 - T2gr.
-                        Dt2 = VspCommonHelper.Round(T2 - (T1 - T1gr), 2);
+                        Dt2 = VspCommonHelper.Round(T2 - (T1 - T1gr) - T2gr, 2);
                         Dt2Per = VspCommonHelper.Round(100 * Dt2 / T2gr, 3);
                     }
                 }
@@ -214,7 +214,7 @@ namespace ObvaTo.Data
             {
                 if (moreEvent.HasValue && moreEvent.Value)
                 {
-                    Dt2PrevLoc = VspCommonHelper.Round(T2Prev - (T1Prev - T1grPrev), 2);
+                    Dt2PrevLoc = VspCommonHelper.Round(T2Prev - (T1Prev - T1grPrev) - T2grPrev, 2);
                     Dt2PerPrev = VspCommonHelper.Round(100 * Dt2PrevLoc / T2grPrev, 3);
                 }
             }
