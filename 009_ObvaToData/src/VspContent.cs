@@ -55,8 +55,8 @@ namespace ObvaTo.Data
       // Types whose Id has no text after the colon are skipped and can never be found by tag.
       if (contentInfo != null && !StringHelper.IsNullOrWhiteSpace(contentInfo.TypeName))
       {
-        // Dictionary.Add throws on a duplicate Id, so each Id may be registered only once across
-        // RegisterContent and CollectContents.
+        // Dictionary.Add throws on a duplicate Id, so each Id may be registered only once through
+        // RegisterContent.
         contentKnowTypes.Add(contentInfo.Id, type);
       }
     }
@@ -72,10 +72,10 @@ namespace ObvaTo.Data
 
           var attr = type.GetCustomAttributes(typeof(VspContentIdentAttribute), true)
             .FirstOrDefault() as VspContentIdentAttribute;
-          if (attr != null && !StringHelper.IsNullOrWhiteSpace(attr.TypeName))
+          if (attr != null && !StringHelper.IsNullOrWhiteSpace(attr.TypeName) && !contentKnowTypes.ContainsKey(attr.Id))
           {
-            // Scanning an assembly whose types are already registered, such as the one holding the
-            // two base classes, throws on the repeated Id.
+            // Ids that are already registered, such as those of the two base classes, are skipped
+            // and keep their first registered type.
             contentKnowTypes.Add(attr.Id, type);
           }
         }

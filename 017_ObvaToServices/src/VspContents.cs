@@ -391,8 +391,8 @@ namespace ObvaTo.Services
         }
 
         /// <summary>
-        /// Registers every VspContent subclass in the given assemblies. Calling this twice on the
-        /// same assembly throws on the duplicate keys.
+        /// Registers every VspContent subclass in the given assemblies. Ids that are already
+        /// registered are skipped and keep their first registered type.
         /// </summary>
         public static void CollectContents(System.Reflection.Assembly[] assemblies)
         {
@@ -404,7 +404,7 @@ namespace ObvaTo.Services
                     {
                         VspContentIdentAttribute ident = type.GetCustomAttributes(typeof(VspContentIdentAttribute), true).FirstOrDefault() as VspContentIdentAttribute;
 
-                        if (ident != null && !StringHelper.IsNullOrWhiteSpace(ident.TypeName))
+                        if (ident != null && !StringHelper.IsNullOrWhiteSpace(ident.TypeName) && !typedContents.ContainsKey(ident.Id))
                         {
                             typedContents.Add(ident.Id, type);
                         }
