@@ -52,7 +52,7 @@ namespace ObvaTo.Data {
             GC.SuppressFinalize(this);
         }
 
-        ~VspDataSessionBase() => FreeResources();
+        ~VspDataSessionBase() => isDisposed = true;
 
         /// <summary>
         /// The data session is disposed before the definition session and the data layer last, so
