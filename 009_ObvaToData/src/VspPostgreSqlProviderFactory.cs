@@ -21,15 +21,14 @@ namespace ObvaTo.Data
         }
 
         /// <summary>
-        /// User and password are URI-escaped so that characters such as '@' or ':' cannot break the
-        /// connection URI that pg_dump and pg_restore receive.
+        /// The user is URI-escaped so that characters such as '@' or ':' cannot break the
+        /// connection URI that pg_dump and pg_restore receive. The password is not part of the URI.
         /// </summary>
         private string GetUri(DataSourceConfiguration configuration)
         {
             string strPort = configuration.Port.HasValue ? $":{configuration.Port}" : string.Empty;
             string user = Uri.EscapeDataString(configuration.User ?? string.Empty);
-            string password = Uri.EscapeDataString(configuration.Password ?? string.Empty);
-            return $"postgresql://{user}:{password}@{configuration.Server}{strPort}/{configuration.Database}";
+            return $"postgresql://{user}@{configuration.Server}{strPort}/{configuration.Database}";
         }
 
         /// <summary>
@@ -75,7 +74,7 @@ namespace ObvaTo.Data
             
             string arg = $"--dbname={GetUri(configuration)} --format=c --verbose --blobs --schema \"{strSchema}\" --file \"{GetFullFilePath(fileName)}\"";
             // Failure covers both a process that could not be run and a non-zero exit code.
-            if (!(VspProcessHelper.Execute(new ProcessStartInfo(cmd, arg) { UseShellExecute = false }, out int? exitCode) && exitCode == 0))
+            if (!(VspProcessHelper.Execute(new ProcessStartInfo(cmd, arg) { UseShellExecute = false, Environment = { ["PGPASSWORD"] = configuration.Password ?? string.Empty } }, out int? exitCode) && exitCode == 0))
                 throw new VspProviderException("Не удалось создать резервную копию базы данных");
         }
 
@@ -147,7 +146,7 @@ namespace ObvaTo.Data
             // --clean --if-exists drops existing objects before recreating them.
             // --single-transaction means a failed restore leaves the database unchanged.
             string arg = $"--dbname={GetUri(configuration)} --clean --if-exists --single-transaction --verbose  --schema \"{strSchema}\" \"{GetFullFilePath(fileName)}\"";
-            if (!(VspProcessHelper.Execute(new ProcessStartInfo(cmd, arg) { UseShellExecute = false }, out int? exitCode) && exitCode == 0))
+            if (!(VspProcessHelper.Execute(new ProcessStartInfo(cmd, arg) { UseShellExecute = false, Environment = { ["PGPASSWORD"] = configuration.Password ?? string.Empty } }, out int? exitCode) && exitCode == 0))
                 throw new VspProviderException("Не удалось восстановить базу данных из резервной копии");
         }
 
