@@ -18,7 +18,7 @@ namespace ObvaTo.Data
             var rootXe = new XElement("WmsConnectParams");
 
             rootXe.Add(new XAttribute("ServerUri", ServerUri));
-            rootXe.Add(new XAttribute("Layer", Layer));
+            rootXe.Add(new XAttribute("Layer", Layer ?? string.Empty));
             if (!(string.IsNullOrWhiteSpace(User)))
             {
                 rootXe.Add(new XAttribute("User", User));
