@@ -210,6 +210,11 @@ namespace ObvaTo.Drivers
                 {
                     case RequestTypeEnum.GetTuningName:
                     case RequestTypeEnum.GetTuningCode:
+                        if (package == null)
+                        {
+                            data.Error = ErrorEnum.SetToReadNextEquip;
+                            return;
+                        }
                         data.EquipTask.TempData.AddRange(package.Data);
                         // Short of the total, the stage is bumped and the request is rebuilt from
                         // the updated TempData count; this repeats until WriteCode bytes are
