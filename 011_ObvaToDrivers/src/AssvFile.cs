@@ -97,16 +97,15 @@ namespace ObvaTo.Drivers
                 // the same time and adapter.
                 Random rnd = new Random();
                 int randomValue;
-                // The existence check uses the bare file name, which resolves against the current
-                // directory rather than dirPath.
+                // The existence check looks in the target directory dirPath.
+                string dirPath = VspGlobal.GetPath(pathInfo);
                 do
                 {
                     randomValue = rnd.Next(0, 255);
-                } while (File.Exists(string.Format("{0}+R{1}.{2}", fileName, randomValue, fileExtention)));
+                } while (File.Exists(VspUtils.CombinePath(dirPath, string.Format("{0}+R{1}.{2}", fileName, randomValue, fileExtention))));
 
                 fileName.Append(string.Format("+R{0}.{1}", randomValue, fileExtention));
 
-                string dirPath = VspGlobal.GetPath(pathInfo);
                 string filePath = VspUtils.CombinePath(dirPath, fileName.ToString());
 
                 // The target directory is created on demand before the file is opened.

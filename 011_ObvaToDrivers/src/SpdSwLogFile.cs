@@ -267,18 +267,18 @@ namespace ObvaTo.Drivers
                 fileName.Append(string.Format("+SPD{0}", spdSysInfo.Id));
 
                 string fileExtention = VspGlobal.FileExtentions.Aspdl;
-                // A random suffix in 0..254 is tried until no file with that name exists; the
-                // check resolves against the current directory, not dirPath.
+                // A random suffix in 0..254 is tried until no file with that name exists in the
+                // target directory dirPath.
                 Random rnd = new Random();
                 int randomValue;
+                string dirPath = VspGlobal.GetPath(pathInfo);
                 do
                 {
                     randomValue = rnd.Next(0, 255);
-                } while (File.Exists(string.Format("{0}+R{1}.{2}", fileName, randomValue, fileExtention)));
+                } while (File.Exists(VspUtils.CombinePath(dirPath, string.Format("{0}+R{1}.{2}", fileName, randomValue, fileExtention))));
 
                 fileName.Append(string.Format("+R{0}.{1}", randomValue, fileExtention));
 
-                string dirPath = VspGlobal.GetPath(pathInfo);
                 string filePath = VspUtils.CombinePath(dirPath, fileName.ToString());
 
                 if (!Directory.Exists(dirPath))
