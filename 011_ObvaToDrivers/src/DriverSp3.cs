@@ -343,6 +343,11 @@ namespace ObvaTo.Drivers
                 data.Error = ErrorEnum.RequestWriteValueIsNull;
                 return;
             }
+            if (data.EquipTask.EquipManager == null)
+            {
+                data.Error = ErrorEnum.RequestDataNotCreated;
+                return;
+            }
             var createRequestDataResult = data.EquipTask.EquipManager.CreateRequest(param, data.EquipTask.ValueWrite);
             // On error RequestData is left untouched, so no half-built frame replaces the previous
             // one.
