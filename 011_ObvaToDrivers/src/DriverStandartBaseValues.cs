@@ -106,7 +106,7 @@ namespace ObvaTo.Drivers
                 { 7, (value) =>  ((float)value * 10000000) },
                 { 8, (value) =>  ((float)value * 100000000) },
                 { 10, (value) =>  ((float)value / 10) },
-                { 20, (value) =>  ((uint)value & 1048575) },
+                { 20, (value) =>  (Convert.ToUInt32(value) & 1048575) },
             };
         }
 
