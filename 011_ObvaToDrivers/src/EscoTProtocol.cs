@@ -19,7 +19,7 @@ public class EscoTProtocol : Protocol {
     /// <returns></returns>
     public override bool CheckAddress(ref byte[] buffer, int address) => buffer[1] == address;
 
-    public override byte[] GetAddress(int address) => new byte[] { 0x00, (byte)(address >> 8) };
+    public override byte[] GetAddress(int address) => new byte[] { 0x00, (byte)address };
 
     /// <summary>
     /// Проверка контрольной суммы в ответе
