@@ -129,10 +129,13 @@ namespace ObvaTo.Drivers
                 // and byte 1 left zero.
                 byte[] writeArray = (dataSize == 1) ? new byte[2] : (new byte[dataWrite.Length]);
                 System.Array.Copy(dataWrite, 0, writeArray, 0, dataWrite.Length);
-                // A payload over 6 bytes (three registers) gives an empty request, and Error is
-                // still set to ERR_NO below.
+                // A payload over 6 bytes (three registers) gives an empty request and an error.
                 if (writeArray.Length > (RegisterStoreSize * 3))
+                {
                     data.RequestData = Enumerable.Empty<byte>().ToArray();
+                    data.Error = ErrorEnum.ERR_DE_BAD_DATA_FOR_WRITE;
+                    return;
+                }
                 else
                     data.RequestData = this.WriteRegisterRequest(data, writeArray);
 
