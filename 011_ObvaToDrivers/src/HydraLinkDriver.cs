@@ -415,6 +415,8 @@ namespace ObvaTo.Drivers
                                         value = $"\t{data.EquipTask.RowKey.GetTime().ToString("dd.MM.yyyy HH:mm:ss")}\u000C\tНет данных\u000C";
                                         data.TableKey = data.EquipTask.RowKey;
                                         data.Value = value;
+                                        hydraObject.currentVirtualEquip = 0;
+                                        data.EquipTask.Stage = 1;
                                         return;
                                     }
                                     break;
@@ -517,7 +519,10 @@ namespace ObvaTo.Drivers
                                 return;
                             }
                             funcNum = responseBytes[data.EquipTask.ReqParam.WriteCode];
-                            varwData = ((Func<object, object>)algorithmFuncs[funcNum])(varwData);
+                            if (algorithmFuncs.ContainsKey(funcNum))
+                            {
+                                varwData = ((Func<object, object>)algorithmFuncs[funcNum])(varwData);
+                            }
                         }
                         else
                         {
@@ -590,7 +595,7 @@ namespace ObvaTo.Drivers
                             // header.
                             var needReverse = (responseBytes[0] & 0x80) <= 0;
                             // A zero flag, or a reply shorter than 10 bytes, means no data.
-                            if (ack > 0 && responseBytes.Length >= 10)
+                            if (ack != 0 && responseBytes.Length >= 10)
                             {
                                 byte[] bytesf = new byte[4];
                                 Array.Copy(responseBytes, 5, bytesf, 0, 4);
@@ -634,7 +639,7 @@ namespace ObvaTo.Drivers
                             var needReverse = (responseBytes[0] & 0x80) <= 0;
                             if (ack != 0)
                             {
-                                int uVal_ = 0;
+                                long uVal_ = 0;
                                 byte resG = 0;
 
                                 // RawDataType sets the width of the value at byte 5 and where the
@@ -658,7 +663,7 @@ namespace ObvaTo.Drivers
                                         {
                                             Array.Reverse(bytes);
                                         }
-                                        uVal_ = BitConverter.ToInt32(bytes, 0);
+                                        uVal_ = valueTypeCode == TypeCode.UInt32 ? (long)BitConverter.ToUInt32(bytes, 0) : BitConverter.ToInt32(bytes, 0);
                                         resG = responseBytes[9];
                                         break;
                                     case TypeCode.Int16:
@@ -675,7 +680,7 @@ namespace ObvaTo.Drivers
                                         {
                                             Array.Reverse(bytes);
                                         }
-                                        uVal_ = BitConverter.ToInt16(bytes, 0);
+                                        uVal_ = valueTypeCode == TypeCode.UInt16 ? (int)BitConverter.ToUInt16(bytes, 0) : (int)BitConverter.ToInt16(bytes, 0);
                                         resG = responseBytes[7];
                                         break;
                                     default:
