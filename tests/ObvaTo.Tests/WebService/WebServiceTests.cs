@@ -606,6 +606,21 @@ namespace ObvaTo.Tests.WebService
         }
 
         /// <summary>
+        /// The detail page of a device (shown inside the desktop program) asked without a sign-in is answered with
+        /// the not-found page, not a server error.
+        /// </summary>
+        [Fact]
+        public async Task DeviceDetailWithoutSignInShowsTheNotFoundPage()
+        {
+            StartWebService();
+
+            var answer = await http.GetAsync("Equip/EquipDetailAlone?id=1");
+
+            Assert.Equal(HttpStatusCode.OK, answer.StatusCode);
+            Assert.Equal("/Error/Error404", answer.RequestMessage.RequestUri.AbsolutePath);
+        }
+
+        /// <summary>
         /// Cookie sign-in as AccountController makes it, then the hub connection that opens the user's
         /// client to the application service (it answers "authentificated" when the client is open).
         /// </summary>
