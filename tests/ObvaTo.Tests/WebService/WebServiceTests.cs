@@ -621,6 +621,24 @@ namespace ObvaTo.Tests.WebService
         }
 
         /// <summary>
+        /// The system settings with a periodic view access that has an end date but no start date are refused with
+        /// the validation status, not a server error.
+        /// </summary>
+        [Fact]
+        public async Task PeriodicViewAccessWithoutStartIsRefused()
+        {
+            env.StartService("ObvaTo.Services.AppService", env.AppServicePort);
+            StartWebService();
+            await using var hub = await SignInAsync("admin", ServiceTestEnvironment.AdminPassword);
+            var props = JObject.Parse(await http.GetStringAsync("System/Props"));
+            props["viewData"]["timeType"] = (int)PollDataTimeTypeEnum.Periodic;
+            props["viewData"]["timeFrom"] = null;
+            props["viewData"]["timeTo"] = 1764547200000d;
+
+            Assert.Equal(551, (int)(await PostAsync("System/Props", props)).StatusCode);
+        }
+
+        /// <summary>
         /// Cookie sign-in as AccountController makes it, then the hub connection that opens the user's
         /// client to the application service (it answers "authentificated" when the client is open).
         /// </summary>
