@@ -166,6 +166,24 @@ namespace ObvaTo.Tests.WebService
         }
 
         /// <summary>
+        /// A new balance group saved with a node keeps the node as its item; one saved with a name alone is made too.
+        /// </summary>
+        [Fact]
+        public async Task NewBalanceGroupKeepsItsItems()
+        {
+            var (nodeId, _, _) = SeedNodeWithDevice();
+            env.StartService("ObvaTo.Services.AppService", env.AppServicePort);
+            StartWebService();
+            await using var hub = await SignInAsync("admin", ServiceTestEnvironment.AdminPassword);
+
+            await PostOkAsync("BalanceGroup/BalanceGroup", new JObject { ["name"] = "Баланс котельной", ["items"] = new JArray(new JObject { ["id"] = nodeId, ["type"] = (int)ItemType.Node, ["isSource"] = true }) });
+            await PostOkAsync("BalanceGroup/BalanceGroup", new JObject { ["name"] = "Баланс склада" });
+
+            Assert.Equal(nodeId, Read(uow => uow.Query<DbBalanceGroupItem>().ToArray().Single(i => i.ParentBalanceGroupId.Name == "Баланс котельной").NodeId.Id));
+            Assert.Equal(2, Read(uow => uow.Query<DbBalanceGroup>().Count()));
+        }
+
+        /// <summary>
         /// The connection groups offered for a new group (without connection, COM port) are saved as offered, read
         /// back and deleted; a group without a name is refused.
         /// </summary>
