@@ -387,6 +387,23 @@ namespace ObvaTo.Tests.WebService
         }
 
         /// <summary>
+        /// The parameters of a point not yet saved are offered for the device and scheme chosen in its editor.
+        /// </summary>
+        [Fact]
+        public async Task ParamsOfANewPointAreOffered()
+        {
+            var (_, equipId, schemeId) = SeedNodeWithDevice();
+            env.StartService("ObvaTo.Services.AppService", env.AppServicePort);
+            StartWebService();
+            await using var hub = await SignInAsync("admin", ServiceTestEnvironment.AdminPassword);
+
+            var answer = await http.GetAsync($"Point/Params?id=0&equipId={equipId}&system=1&schemaId={schemeId}");
+
+            Assert.True(answer.StatusCode == HttpStatusCode.OK, await answer.Content.ReadAsStringAsync());
+            Assert.NotEmpty(JObject.Parse(await answer.Content.ReadAsStringAsync())["groups"]);
+        }
+
+        /// <summary>
         /// The map lists the node and the point that have coordinates (not the node without), and answers a
         /// node's and a point's popup with their names, the node's points and the last polled value of each
         /// parameter of the point's device.
