@@ -629,6 +629,37 @@ namespace ObvaTo.Tests.WebService
             Assert.Equal(Read(uow => uow.GetObjectByKey<DbEquip>(equipId).FullName), (string)JObject.Parse(await http.GetStringAsync($"Set/Edit?id={groupSetId}"))["params"].Single()["equipTypeName"]);
         }
 
+        /// <summary>
+        /// The read and write codes of a parameter of a saved set, edited on the web, are stored.
+        /// </summary>
+        [Fact]
+        public async Task EditedCodesOfASetParameterAreSaved()
+        {
+            var (_, equipId, _) = SeedNodeWithDevice();
+            int setId = 0, setParamId = 0, paramId = 0;
+            Seed(uow =>
+            {
+                var equip = uow.GetObjectByKey<DbEquip>(equipId);
+                var param = new DbEquipTypeParam(uow) { Id = 930001, EquipTypeId = equip.EquipTypeId, Name = "P1" };
+                var set = new DbSet(uow) { Name = "Группа", Type = (int)SetTypeEnum.EquipGroup };
+                new DbSetEquip(uow) { SetId = set, EquipId = equip };
+                var setParam = new DbSetParam(uow) { SetId = set, EquipTypeParamId = param, EquipId = equip, Name = "P1", ReadCode = 1, WriteCode = 2 };
+                uow.CommitChanges();
+                (setId, setParamId, paramId) = (set.Id, setParam.Id, param.Id);
+            });
+            env.StartService("ObvaTo.Services.AppService", env.AppServicePort);
+            StartWebService();
+            await using var hub = await SignInAsync("admin", ServiceTestEnvironment.AdminPassword);
+
+            await PostOkAsync("Set/Save", new JObject
+            {
+                ["id"] = setId, ["type"] = (int)SetTypeEnum.EquipGroup, ["name"] = "Группа", ["equips"] = new JArray(equipId),
+                ["parameters"] = new JArray(new JObject { ["id"] = setParamId, ["equipTypeParamId"] = paramId, ["equipId"] = equipId, ["readCode"] = 5, ["writeCode"] = 6 }),
+            });
+
+            Assert.Equal((5, 6), Read(uow => { var p = uow.GetObjectByKey<DbSetParam>(setParamId); return (p.ReadCode, p.WriteCode); }));
+        }
+
         [Fact]
         public async Task WrongPasswordIsRefused()
         {
