@@ -51,6 +51,27 @@ namespace ObvaTo.Tests.Core
         }
 
         [Fact]
+        public void TaskInvokerClearedWhileATaskRunsStartsNoSecondWorker()
+        {
+            using var invoker = new VspTaskInvoker();
+            using var gate = new ManualResetEventSlim();
+            using var firstStarted = new ManualResetEventSlim();
+            using var secondStarted = new ManualResetEventSlim();
+            Action first = () => { firstStarted.Set(); gate.Wait(10000); };
+            Action second = () => secondStarted.Set();
+
+            Assert.True(invoker.Add(new VspTask(first)));
+            Assert.True(firstStarted.Wait(5000));
+            invoker.Clear();
+            Assert.True(invoker.Add(new VspTask(second)));
+
+            // The second task waits for the first to end; it does not run beside it.
+            Assert.False(secondStarted.Wait(1000));
+            gate.Set();
+            Assert.True(secondStarted.Wait(5000));
+        }
+
+        [Fact]
         public void ACancelledThreadReportsCancellationAndAFailureReportsItsError()
         {
             var results = new System.Collections.Concurrent.BlockingCollection<VspThreadCompleteEventArgs>();
