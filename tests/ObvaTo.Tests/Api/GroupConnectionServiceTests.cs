@@ -65,6 +65,26 @@ namespace ObvaTo.Tests.Api
         }
 
         /// <summary>
+        /// A GPRS modem group whose network port was left empty gets a field error for the port.
+        /// </summary>
+        [Fact]
+        public void AGprsGroupWithoutAPortGetsAPortError()
+        {
+            using var env = new ServiceTestEnvironment();
+            env.StartService("ObvaTo.Services.AppService", env.AppServicePort);
+            using var client = env.ConnectClient();
+            var groupType = new GroupConnectionTypeService(client, null, new GroupConnectionTypeServiceOptions { MustBeInGroup = true })
+                .ConnectionGroupTypes.Single(t => t.Type == ConnectionGroupTypeEnum.GPRS);
+            var props = groupType.Create(env.SystemNodeId);
+            props.Name = "GPRS 1";
+            props.NetworkPort = null;
+            using var uow = client.CreateUnitOfWork();
+            var errors = groupType.Validate(uow, props);
+
+            Assert.NotNull(errors["networkPort"]);
+        }
+
+        /// <summary>
         /// Every kind of group the form offers starts a new group as a connection type of the registry that belongs
         /// to that kind (the save looks the type up there), the GPRS modem and optical port groups among them.
         /// </summary>
