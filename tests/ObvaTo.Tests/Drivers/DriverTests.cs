@@ -154,6 +154,31 @@ namespace ObvaTo.Tests.Drivers
             Assert.Null(task.Value);
         }
 
+        /// <summary>
+        /// An integer parameter with algorithm 20 is written: the text value is parsed as a float and
+        /// the reverse algorithm turns it into the integer sent in the function 16 request.
+        /// </summary>
+        [Fact]
+        public void EscoRWritesAnIntegerWithAlgorithm20()
+        {
+            var driver = DriverHelper.GetDriver(EquipTypeCodeEnum.Esco_R, null, null);
+            var task = TaskOf(driver, new ParamDef
+            {
+                FunctionNumber = 16,
+                ReadCode = 0x0010,
+                DataType = (int)TypeCode.UInt32,
+                AlgorithmCode = 20,
+            });
+            task.RequestType = RequestTypeEnum.Write;
+            task.ValueWrite = "5";
+
+            var request = driver.ProcessRequest(false);
+
+            Assert.NotNull(request);
+            // address, function 16, register 0x0010, 2 registers, 4 bytes
+            Assert.Equal(new byte[] { 17, 16, 0x00, 0x10, 0x00, 0x02, 4 }, request.RequestData.Take(7));
+        }
+
         [Fact]
         public void ModbusTcpDriverWrapsTheFrameInAnMbapHeaderAndReadsTheReply()
         {
