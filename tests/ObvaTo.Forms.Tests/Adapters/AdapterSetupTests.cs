@@ -262,6 +262,28 @@ namespace ObvaTo.Forms.Tests.Adapters
 			}
 		}
 
+		/// <summary>The memory image of an unconfigured adapter (all zero, so its server port field is empty) is read.</summary>
+		[Fact]
+		public void BlankAdapterMemoryIsRead()
+		{
+			using (var form = new ObvaTo.Adapters.Setup.FormMain())
+			{
+				var dialCom = Activator.CreateInstance(Setup.GetType("ObvaTo.Adapters.Setup.DialCom"), true);
+				foreach (var area in new[] { "pEepromKernArea:ASSV_EEPROM_KERNEL", "pEepromDrivArea:ASSV_EEPROM_DRIVER", "pEepromDrivAreaAssv20:ASSV_EEPROM_DRIVER_ASSV20",
+					"pEeprom2DopArea:ASSV_SYSPAR2", "pEepromCounterArea:ASSV_COUNTER_DIO_ASSV2", "pEepromCounterCurrentValueArea:ASSV_V_ASSV2" })
+				{
+					var parts = area.Split(':');
+					Set(dialCom, parts[0], new byte[Marshal.SizeOf(Setup.GetType("ObvaTo.Adapters.Setup." + parts[1]))]);
+				}
+				var codeArea = CodeArea("Galleza 12.1.0.0", 3);
+				Set(dialCom, "pCodeArea", codeArea);
+				Set(dialCom, "model", Setup.GetType("ObvaTo.Adapters.Setup.AdapterModel").GetMethod("FromCodeArea", Any).Invoke(null, new object[] { codeArea, 140, AssvDeviceTypeEnum.Assv2 }));
+
+				var args = new[] { dialCom, null };
+				Assert.Equal(ErrorEnum.Ok, form.GetType().GetMethod("GetAdapterSettings", Any).Invoke(form, args));
+			}
+		}
+
 		/// <summary>
 		/// The code area of a "Remote" adapter (version 87.x) names its modem by the fourth version part; its kernel
 		/// release follows the version text. A kernel before 87.x.x.3 cannot be set up (AdapterModel.IsNotSupportedAdapter).
