@@ -284,6 +284,24 @@ namespace ObvaTo.Forms.Tests.Adapters
 			}
 		}
 
+		/// <summary>A counter's impulse weight and start value typed with a decimal comma are taken as decimals.</summary>
+		[Fact]
+		public void CounterValuesWithADecimalCommaAreTakenAsDecimals()
+		{
+			using (var form = new ObvaTo.Adapters.Setup.FormMain())
+			{
+				Get<DevExpress.XtraEditors.CheckEdit>(form, "countersCheckEdit1").Checked = true;
+				Get<DevExpress.XtraEditors.CheckEdit>(form, "countersCheckEditReset1").Checked = true;
+				Get<DevExpress.XtraEditors.TextEdit>(form, "countersTextWeight1").Text = "0,5";
+				Get<DevExpress.XtraEditors.TextEdit>(form, "countersTextStart1").Text = "1,5";
+				var args = new object[] { false, null };
+				form.GetType().GetMethod("SaveAdapterSettings", Any).Invoke(form, args);
+
+				Assert.Equal(0.5f, Get<float[]>(args[1], "m_impulseWeght")[0]);
+				Assert.Equal(1.5, Get<double[]>(args[1], "m_startValue")[0]);
+			}
+		}
+
 		/// <summary>
 		/// The code area of a "Remote" adapter (version 87.x) names its modem by the fourth version part; its kernel
 		/// release follows the version text. A kernel before 87.x.x.3 cannot be set up (AdapterModel.IsNotSupportedAdapter).
