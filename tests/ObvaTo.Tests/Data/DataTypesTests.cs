@@ -74,5 +74,20 @@ namespace ObvaTo.Tests.Data
             Assert.False(AccountSettingsHelper.ValidatePasswordSettings(settings, "short", ref error));
             Assert.Equal(4, error.Split(new[] { Environment.NewLine }, StringSplitOptions.None).Length);
         }
+
+        [Fact]
+        public void AScopeThatTurnsOnLockAndExpiryBringsItsOwnLimitsWhereTheSystemHasThemOff()
+        {
+            var system = new AccountSettingsBase { LockAccountOnFailedLogin = false, LoginAttemptsLimit = 0, LoginLockDuration = 0, EnablePasswordExpire = false, PasswordExpireDays = 0 };
+            var group = new AccountSettingsBase { UseSystemSettings = false, LockAccountOnFailedLogin = true, LoginAttemptsLimit = 5, LoginLockDuration = 1, EnablePasswordExpire = true, PasswordExpireDays = 14 };
+
+            var merged = AccountSettingsBase.Merge(new IAccountSettings[] { group }, system);
+
+            Assert.True(merged.LockAccountOnFailedLogin);
+            Assert.Equal(5u, merged.LoginAttemptsLimit);
+            Assert.Equal(1u, merged.LoginLockDuration);
+            Assert.True(merged.EnablePasswordExpire);
+            Assert.Equal(14u, merged.PasswordExpireDays);
+        }
     }
 }
