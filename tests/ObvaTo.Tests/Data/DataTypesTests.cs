@@ -89,5 +89,13 @@ namespace ObvaTo.Tests.Data
             Assert.True(merged.EnablePasswordExpire);
             Assert.Equal(14u, merged.PasswordExpireDays);
         }
+
+        [Fact]
+        public void AQuarterlySpanCountsOneRowPerQuarter()
+        {
+            var quarter = ArchiveTimeSpan.FromDays(0, 3, 0);
+
+            Assert.Equal(4, ArchiveTimeStamp.GetIntervalRowCount(new ArchiveTimeStamp(quarter, new DateTime(2024, 1, 1)), new ArchiveTimeStamp(quarter, new DateTime(2024, 10, 1))));
+        }
     }
 }
