@@ -97,5 +97,18 @@ namespace ObvaTo.Tests.Data
 
             Assert.Equal(4, ArchiveTimeStamp.GetIntervalRowCount(new ArchiveTimeStamp(quarter, new DateTime(2024, 1, 1)), new ArchiveTimeStamp(quarter, new DateTime(2024, 10, 1))));
         }
+
+        [Fact]
+        public void AMessageCodeComparedWithNullGivesAResult()
+        {
+            SystemMessageCode none = null;
+            var code = new SystemMessageCode(SystemMessageTypeEnum.EquipEvent, 5);
+
+            Assert.True(none == null);
+            Assert.False(none != null);
+            Assert.False(none == code);
+            Assert.True(code != none);
+            Assert.True(code == new SystemMessageCode(SystemMessageTypeEnum.EquipEvent, 5));
+        }
     }
 }
