@@ -43,5 +43,39 @@ namespace ObvaTo.Tests.Data
             Assert.DoesNotContain(ConnectionGroupTypeEnum.Internet_TFTP, inGroup);
             Assert.Contains(ConnectionGroupTypeEnum.Internet_TFTP, alone);
         }
+
+        /// <summary>
+        /// SPE542's averaging time of 60 (UnitCode14) makes its main half-hour archive 14718 an hourly one, as
+        /// OnGetTableSpan does for the other averaged tables.
+        /// </summary>
+        [Fact]
+        public void Spe542MainArchiveIsHourlyWhenTheAveragingTimeIs60()
+        {
+            InitHelperOfData.Init();
+            var info = EquipTypeHelper.FindEquipType(EquipTypeCodeEnum.SPE542);
+            var settings = new EquipSettingsInfo();
+            settings["UnitCode14"] = "60";
+
+            Assert.True(info.GetTableSpan(settings, info.Tables[14718]) == ArchiveTimeSpan.FromTimes(1, 0, 0));
+        }
+
+        /// <summary>
+        /// SPT961M reads its heat and pressure units from the two-character code of UnitCode1 that its settings
+        /// list offers: "11" is Gcal and kgf/cm2.
+        /// </summary>
+        [Fact]
+        public void Spt961MFieldUnitsFollowTheTwoCharacterUnitCode()
+        {
+            InitHelperOfData.Init();
+            var info = EquipTypeHelper.FindEquipType(EquipTypeCodeEnum.SPT961M);
+            var fields = info.Tables.Values.SelectMany(it => it.Fields).Where(it => it.Settings?.MeasureUnitGroup != null).ToList();
+            var energy = fields.First(it => it.Settings.MeasureUnitGroup.Type == MeasureUnitGroupTypeEnum.ThermalEnergy);
+            var pressure = fields.First(it => it.Settings.MeasureUnitGroup.Type == MeasureUnitGroupTypeEnum.Pressure && !it.Name.StartsWith("dPт"));
+            var settings = new EquipSettingsInfo();
+            settings["UnitCode1"] = "11";
+
+            Assert.Equal(MeasureUnitTypeEnum.GigaCalorie, info.GetTableFieldSettings(energy, settings)?.MeasureUnit.Type);
+            Assert.Equal(MeasureUnitTypeEnum.KiloGramForceSquareCentimeter, info.GetTableFieldSettings(pressure, settings)?.MeasureUnit.Type);
+        }
     }
 }
