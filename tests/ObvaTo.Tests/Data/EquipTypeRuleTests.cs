@@ -77,5 +77,20 @@ namespace ObvaTo.Tests.Data
             Assert.Equal(MeasureUnitTypeEnum.GigaCalorie, info.GetTableFieldSettings(energy, settings)?.MeasureUnit.Type);
             Assert.Equal(MeasureUnitTypeEnum.KiloGramForceSquareCentimeter, info.GetTableFieldSettings(pressure, settings)?.MeasureUnit.Type);
         }
+
+        /// <summary>
+        /// The settings check of TSRV-024 reads a fourth version part only for 76.30.9; a three-part version
+        /// 76.30.9 is reported as an unknown version instead of throwing.
+        /// </summary>
+        [Fact]
+        public void Tsrv024SettingsCheckReportsAThreePartVersionAsUnknown()
+        {
+            InitHelperOfData.Init();
+            var info = EquipTypeHelper.FindEquipType(EquipTypeCodeEnum.TSRV_024);
+
+            var result = info.CheckEquipSettings(new EquipSettingsInfo { Version = "76.30.9" }, EquipSettingsCheckReasonEnum.Present);
+
+            Assert.True(result.HasFlag(EquipSettingsCheckResultEnum.NoVersion));
+        }
     }
 }
