@@ -119,6 +119,36 @@ namespace ObvaTo.Tests.Data
             Assert.Equal(time, rows[0].GetMemberValue(DbBaseArchive.StoreFields.Time));
         }
 
+        /// <summary>
+        /// The present archive of a TSRV-026 hour row keeps the hours of heating work: the hour less the
+        /// disconnection, power-loss and out-of-mode times read in minutes (15, 0 and 15 give half an hour).
+        /// </summary>
+        [Fact]
+        public void Tsrv026HourRowGivesHeatingWorkInHours()
+        {
+            using var database = new PgTestDatabase();
+            using (var setupProvider = database.CreateProvider())
+                database.CreateSchemaWithTriggers(setupProvider);
+            var tableInfo = EquipTypeHelper.FindEquipType(EquipTypeCodeEnum.TSRV_026).FindArchiveTable(ArchiveTypeEnum.Hour);
+
+            using var db = new VspDatabase(database.CreateProvider(), DataLayerTypeEnum.Simple);
+            using var bag = db.CreateSessionBag<UnitOfWork, UnitOfWork>();
+            var classInfo = bag.SessionSpData.Dictionary.CreateSpDataTableInfoClass(tableInfo, ArchiveTableTypeEnum.Natural);
+            var time = new DateTime(2024, 3, 5, 14, 0, 0);
+            var row = (DbBaseArchive)classInfo.CreateNewObject(bag.SessionSpData);
+            row.Key.EquipId = 7;
+            row.Key.TimeStamp = new ArchiveTimeStamp(tableInfo.Span, time).ToInt();
+            row.SetMemberValue(DbBaseArchive.StoreFields.Time, time);
+            foreach (var (name, minutes) in new[] { ("Tоткт", 15.0), ("Tоткг", 15.0), ("Tпит", 0.0), ("Tреж", 15.0) })
+                row.SetMemberValue(name, minutes);
+
+            var present = PresentHelper.MakePresent(bag, new DbEquip(bag.SessionSpDef) { Id = 7 }, new TableInfoBag(tableInfo),
+                new List<DbBaseArchive> { row }, new List<DbBaseArchivePresent>(), new List<EquipSettingsInfo>(), false, null);
+
+            Assert.Equal(0.5, Convert.ToDouble(present.Single().GetMemberValue("Tнарт")), 9);
+            Assert.Equal(0.5, Convert.ToDouble(present.Single().GetMemberValue("Tнарг")), 9);
+        }
+
         private sealed class TestSubscriber : ISubscriberToObject
         {
             public List<DataEventToObjectEventArgs> Events { get; } = new List<DataEventToObjectEventArgs>();
