@@ -507,6 +507,24 @@ namespace ObvaTo.Tests.WebService
         }
 
         /// <summary>
+        /// A new report task made with a device selected keeps the device: reading the task back lists it.
+        /// </summary>
+        [Fact]
+        public async Task NewReportTaskKeepsTheSelectedDevice()
+        {
+            var (_, equipId, _) = SeedNodeWithDevice();
+            env.StartService("ObvaTo.Services.AppService", env.AppServicePort);
+            StartWebService();
+            await using var hub = await SignInAsync("admin", ServiceTestEnvironment.AdminPassword);
+
+            await PostOkAsync("ReportTask/Task", new JObject { ["name"] = "Суточные", ["active"] = true, ["timeStart"] = 1764547200000d, ["archiveType"] = (int)ArchiveTypeEnum.Day, ["sourceEquip"] = (int)ReportTaskSourceEquip.Selected, ["equips"] = new JArray(equipId) });
+            var id = (int)JArray.Parse(await http.GetStringAsync("ReportTask/Tasks")).Single()["id"];
+
+            var task = JObject.Parse(await http.GetStringAsync($"ReportTask/Task?id={id}"));
+            Assert.Equal(new[] { equipId }, task["equips"].Select(e => (int)e["id"]));
+        }
+
+        /// <summary>
         /// A user of the "user" group granted the stored rights to view and edit equipment and groups (Equip,
         /// Equip.Edit) on the users page opens and saves a connection group (guarded by the group rights of the
         /// connection group controller); deleting it needs Equip.Edit.Full, which the user lacks.
