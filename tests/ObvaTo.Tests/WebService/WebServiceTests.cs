@@ -525,6 +525,32 @@ namespace ObvaTo.Tests.WebService
         }
 
         /// <summary>
+        /// The whole branch of an address that has a sub-address and also a node of its own lists both at its top.
+        /// </summary>
+        [Fact]
+        public async Task AddressBranchListsItsOwnNodeBesideItsSubAddress()
+        {
+            int cityId = 0, streetId = 0, nodeId = 0;
+            Seed(uow =>
+            {
+                var city = new DbAddress(uow) { Name = "Город" };
+                var street = new DbAddress(uow) { Name = "ул. Ленина", AddressId = city };
+                new DbNode(uow) { Name = "Дом 1", Type = (int)NodeTypeEnum.ResidentialBuilding, AddressId = street };
+                var node = new DbNode(uow) { Name = "Котельная", Type = (int)NodeTypeEnum.Ordinary, AddressId = city };
+                uow.CommitChanges();
+                (cityId, streetId, nodeId) = (city.Id, street.Id, node.Id);
+            });
+            env.StartService("ObvaTo.Services.AppService", env.AppServicePort);
+            StartWebService();
+            await using var hub = await SignInAsync("admin", ServiceTestEnvironment.AdminPassword);
+
+            var answer = await http.GetAsync($"Tree/GetAllChildren?id={cityId}&type={(int)ItemType.AddressFolder}");
+            Assert.True(answer.IsSuccessStatusCode, await answer.Content.ReadAsStringAsync());
+            var items = JArray.Parse(await answer.Content.ReadAsStringAsync());
+            Assert.Equal(new[] { streetId, nodeId }, items.Select(i => (int)i["id"]).OrderBy(i => i));
+        }
+
+        /// <summary>
         /// A user of the "user" group granted the stored rights to view and edit equipment and groups (Equip,
         /// Equip.Edit) on the users page opens and saves a connection group (guarded by the group rights of the
         /// connection group controller); deleting it needs Equip.Edit.Full, which the user lacks.
