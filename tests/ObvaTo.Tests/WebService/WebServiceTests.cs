@@ -551,6 +551,22 @@ namespace ObvaTo.Tests.WebService
         }
 
         /// <summary>
+        /// With report mailing on and notification mailing off, the mail server entered on the system page is saved.
+        /// </summary>
+        [Fact]
+        public async Task ReportMailingKeepsTheMailServer()
+        {
+            env.StartService("ObvaTo.Services.AppService", env.AppServicePort);
+            StartWebService();
+            await using var hub = await SignInAsync("admin", ServiceTestEnvironment.AdminPassword);
+
+            var email = new JObject { ["host"] = "127.0.0.1", ["port"] = 25, ["senderEmail"] = "reports@example.org", ["senderName"] = "Отчеты" };
+            await PostOkAsync("System/Props", new JObject { ["mailingData"] = new JObject { ["reportEmailEnable"] = true, ["reportEmailMaxFilesCount"] = 30, ["reportEmailMaxFilesSize"] = 10, ["email"] = email } });
+
+            Assert.Equal("127.0.0.1", Read(uow => SystemPropertiesMailing.FromDb(uow).Email.Host));
+        }
+
+        /// <summary>
         /// A user of the "user" group granted the stored rights to view and edit equipment and groups (Equip,
         /// Equip.Edit) on the users page opens and saves a connection group (guarded by the group rights of the
         /// connection group controller); deleting it needs Equip.Edit.Full, which the user lacks.
