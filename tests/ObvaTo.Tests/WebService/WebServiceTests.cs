@@ -567,6 +567,51 @@ namespace ObvaTo.Tests.WebService
         }
 
         /// <summary>
+        /// A user allowed to see only one of a point group's two points edits and saves the group: the item of the
+        /// point the user does not see stays in the group.
+        /// </summary>
+        [Fact]
+        public async Task PointGroupSavedByALimitedUserKeepsThePointsItHides()
+        {
+            int groupId = 0, shownId = 0;
+            Seed(uow =>
+            {
+                var node = new DbNode(uow) { Name = "Котельная", Type = (int)NodeTypeEnum.Ordinary };
+                var scheme = new DbScheme(uow) { Name = "Схема", Guid = Guid.NewGuid().ToString() };
+                var shown = new DbMeasureScheme(uow) { Name = "Ввод 1", SchemeId = scheme, NodeId = node };
+                var hidden = new DbMeasureScheme(uow) { Name = "Ввод 2", SchemeId = scheme, NodeId = node };
+                var group = new DbMeasureSchemeGroup(uow) { Name = "Вводы" };
+                new DbMeasureSchemeGroupItem(uow) { MeasureSchemeGroupId = group, MeasureSchemeId = shown, Number = 1 };
+                new DbMeasureSchemeGroupItem(uow) { MeasureSchemeGroupId = group, MeasureSchemeId = hidden, Number = 2 };
+                uow.CommitChanges();
+                (groupId, shownId) = (group.Id, shown.Id);
+            });
+            env.StartService("ObvaTo.Services.AppService", env.AppServicePort);
+            StartWebService();
+            await using (var hub = await SignInAsync("admin", ServiceTestEnvironment.AdminPassword))
+            {
+                var userGroup = (int)JArray.Parse(await http.GetStringAsync("User/Groups")).First(g => (string)g["code"] == "user")["id"];
+                var rights = new JArray(new JObject { ["key"] = (int)UserRightEnum.MeasureSchemeGroup, ["value"] = true }, new JObject { ["key"] = (int)UserRightEnum.MeasureSchemeGroupEdit, ["value"] = true });
+                await PostOkAsync("User/SaveUser", new JObject { ["name"] = "operator", ["enabled"] = true, ["savePassword"] = true, ["password"] = "Oper-2026x", ["userGroups"] = new JArray(userGroup), ["userRights"] = rights, ["limitPoints"] = true, ["points"] = new JArray(shownId) });
+                Assert.Equal(HttpStatusCode.OK, (await http.PostAsync("Account/Logout", null)).StatusCode);
+            }
+            // The user's visible objects as the data service's access task stores them.
+            Seed(uow =>
+            {
+                var user = uow.Query<DbUser>().Single(u => u.Name == "operator");
+                new AccessObjects(AccessObjectsSettings.FromDb(user), AccessObjectsData.FromDb(uow, null)).ToDb(user);
+                uow.CommitChanges();
+            });
+            await using var operatorHub = await SignInAsync("operator", "Oper-2026x");
+
+            var group = JObject.Parse(await http.GetStringAsync($"PointGroup/PointGroup?id={groupId}"));
+            Assert.Equal(new[] { shownId }, group["points"].Select(p => (int)p["id"]));
+            await PostOkAsync("PointGroup/PointGroup", group);
+
+            Assert.Equal(2, Read(uow => uow.Query<DbMeasureSchemeGroupItem>().Count(i => i.MeasureSchemeGroupId.Id == groupId)));
+        }
+
+        /// <summary>
         /// A user of the "user" group granted the stored rights to view and edit equipment and groups (Equip,
         /// Equip.Edit) on the users page opens and saves a connection group (guarded by the group rights of the
         /// connection group controller); deleting it needs Equip.Edit.Full, which the user lacks.
