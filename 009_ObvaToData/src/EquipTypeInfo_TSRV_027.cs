@@ -308,10 +308,8 @@ namespace ObvaTo.Data
 								{
 									esProcessInfo.EquipSettingsInfo["UserActionsRowCount"] = value.ToString();
 								}
-								// This assumes a fourth column exists whenever the length check
-								// above passed with more than 2 columns. A row of exactly 3
-								// columns would throw here.
-								if (dataObj.Rows[0][3].Length > 3)
+								// The time cell is read only when a fourth column exists.
+								if ((dataObj.Rows[0].Length > 3) && (dataObj.Rows[0][3].Length > 3))
 								{
 									esProcessInfo.EquipSettingsInfo["UserActionsLastTime"] = dataObj.Rows[0][3].Substring(3).TrimEnd();
 								}
@@ -457,6 +455,14 @@ namespace ObvaTo.Data
 			// step up, so ГДж becomes ТДж and т becomes кт.
 			if (tableField.Name.StartsWith("W"))
 			{
+				if (equipSettings.Units1 == 1)
+				{
+					if (equipSettings.Units2 == 1)
+					{
+						return new TableFieldSettings(MeasureUnitTypeEnum.TeraCalorie);
+					}
+					return new TableFieldSettings(MeasureUnitTypeEnum.GigaCalorie);
+				}
 				if (equipSettings.Units2 == 1)
 				{
 					return new TableFieldSettings(MeasureUnitTypeEnum.TeraJoule);

@@ -74,5 +74,41 @@ namespace ObvaTo.Tests.Data
             Assert.False(AccountSettingsHelper.ValidatePasswordSettings(settings, "short", ref error));
             Assert.Equal(4, error.Split(new[] { Environment.NewLine }, StringSplitOptions.None).Length);
         }
+
+        [Fact]
+        public void AScopeThatTurnsOnLockAndExpiryBringsItsOwnLimitsWhereTheSystemHasThemOff()
+        {
+            var system = new AccountSettingsBase { LockAccountOnFailedLogin = false, LoginAttemptsLimit = 0, LoginLockDuration = 0, EnablePasswordExpire = false, PasswordExpireDays = 0 };
+            var group = new AccountSettingsBase { UseSystemSettings = false, LockAccountOnFailedLogin = true, LoginAttemptsLimit = 5, LoginLockDuration = 1, EnablePasswordExpire = true, PasswordExpireDays = 14 };
+
+            var merged = AccountSettingsBase.Merge(new IAccountSettings[] { group }, system);
+
+            Assert.True(merged.LockAccountOnFailedLogin);
+            Assert.Equal(5u, merged.LoginAttemptsLimit);
+            Assert.Equal(1u, merged.LoginLockDuration);
+            Assert.True(merged.EnablePasswordExpire);
+            Assert.Equal(14u, merged.PasswordExpireDays);
+        }
+
+        [Fact]
+        public void AQuarterlySpanCountsOneRowPerQuarter()
+        {
+            var quarter = ArchiveTimeSpan.FromDays(0, 3, 0);
+
+            Assert.Equal(4, ArchiveTimeStamp.GetIntervalRowCount(new ArchiveTimeStamp(quarter, new DateTime(2024, 1, 1)), new ArchiveTimeStamp(quarter, new DateTime(2024, 10, 1))));
+        }
+
+        [Fact]
+        public void AMessageCodeComparedWithNullGivesAResult()
+        {
+            SystemMessageCode none = null;
+            var code = new SystemMessageCode(SystemMessageTypeEnum.EquipEvent, 5);
+
+            Assert.True(none == null);
+            Assert.False(none != null);
+            Assert.False(none == code);
+            Assert.True(code != none);
+            Assert.True(code == new SystemMessageCode(SystemMessageTypeEnum.EquipEvent, 5));
+        }
     }
 }

@@ -166,6 +166,24 @@ namespace ObvaTo.Tests.WebService
         }
 
         /// <summary>
+        /// A new balance group saved with a node keeps the node as its item; one saved with a name alone is made too.
+        /// </summary>
+        [Fact]
+        public async Task NewBalanceGroupKeepsItsItems()
+        {
+            var (nodeId, _, _) = SeedNodeWithDevice();
+            env.StartService("ObvaTo.Services.AppService", env.AppServicePort);
+            StartWebService();
+            await using var hub = await SignInAsync("admin", ServiceTestEnvironment.AdminPassword);
+
+            await PostOkAsync("BalanceGroup/BalanceGroup", new JObject { ["name"] = "Баланс котельной", ["items"] = new JArray(new JObject { ["id"] = nodeId, ["type"] = (int)ItemType.Node, ["isSource"] = true }) });
+            await PostOkAsync("BalanceGroup/BalanceGroup", new JObject { ["name"] = "Баланс склада" });
+
+            Assert.Equal(nodeId, Read(uow => uow.Query<DbBalanceGroupItem>().ToArray().Single(i => i.ParentBalanceGroupId.Name == "Баланс котельной").NodeId.Id));
+            Assert.Equal(2, Read(uow => uow.Query<DbBalanceGroup>().Count()));
+        }
+
+        /// <summary>
         /// The connection groups offered for a new group (without connection, COM port) are saved as offered, read
         /// back and deleted; a group without a name is refused.
         /// </summary>
@@ -369,6 +387,23 @@ namespace ObvaTo.Tests.WebService
         }
 
         /// <summary>
+        /// The parameters of a point not yet saved are offered for the device and scheme chosen in its editor.
+        /// </summary>
+        [Fact]
+        public async Task ParamsOfANewPointAreOffered()
+        {
+            var (_, equipId, schemeId) = SeedNodeWithDevice();
+            env.StartService("ObvaTo.Services.AppService", env.AppServicePort);
+            StartWebService();
+            await using var hub = await SignInAsync("admin", ServiceTestEnvironment.AdminPassword);
+
+            var answer = await http.GetAsync($"Point/Params?id=0&equipId={equipId}&system=1&schemaId={schemeId}");
+
+            Assert.True(answer.StatusCode == HttpStatusCode.OK, await answer.Content.ReadAsStringAsync());
+            Assert.NotEmpty(JObject.Parse(await answer.Content.ReadAsStringAsync())["groups"]);
+        }
+
+        /// <summary>
         /// The map lists the node and the point that have coordinates (not the node without), and answers a
         /// node's and a point's popup with their names, the node's points and the last polled value of each
         /// parameter of the point's device.
@@ -469,6 +504,111 @@ namespace ObvaTo.Tests.WebService
             var id = (int)JArray.Parse(await http.GetStringAsync("TemperatureGraph/TemperatureGraphs")).Single()["id"];
             (await http.DeleteAsync($"TemperatureGraph/TemperatureGraphs?ids={id}")).EnsureSuccessStatusCode();
             Assert.False(Read(uow => uow.Query<DbTemperatureGraphValue>().Any()));
+        }
+
+        /// <summary>
+        /// A new report task made with a device selected keeps the device: reading the task back lists it.
+        /// </summary>
+        [Fact]
+        public async Task NewReportTaskKeepsTheSelectedDevice()
+        {
+            var (_, equipId, _) = SeedNodeWithDevice();
+            env.StartService("ObvaTo.Services.AppService", env.AppServicePort);
+            StartWebService();
+            await using var hub = await SignInAsync("admin", ServiceTestEnvironment.AdminPassword);
+
+            await PostOkAsync("ReportTask/Task", new JObject { ["name"] = "Суточные", ["active"] = true, ["timeStart"] = 1764547200000d, ["archiveType"] = (int)ArchiveTypeEnum.Day, ["sourceEquip"] = (int)ReportTaskSourceEquip.Selected, ["equips"] = new JArray(equipId) });
+            var id = (int)JArray.Parse(await http.GetStringAsync("ReportTask/Tasks")).Single()["id"];
+
+            var task = JObject.Parse(await http.GetStringAsync($"ReportTask/Task?id={id}"));
+            Assert.Equal(new[] { equipId }, task["equips"].Select(e => (int)e["id"]));
+        }
+
+        /// <summary>
+        /// The whole branch of an address that has a sub-address and also a node of its own lists both at its top.
+        /// </summary>
+        [Fact]
+        public async Task AddressBranchListsItsOwnNodeBesideItsSubAddress()
+        {
+            int cityId = 0, streetId = 0, nodeId = 0;
+            Seed(uow =>
+            {
+                var city = new DbAddress(uow) { Name = "Город" };
+                var street = new DbAddress(uow) { Name = "ул. Ленина", AddressId = city };
+                new DbNode(uow) { Name = "Дом 1", Type = (int)NodeTypeEnum.ResidentialBuilding, AddressId = street };
+                var node = new DbNode(uow) { Name = "Котельная", Type = (int)NodeTypeEnum.Ordinary, AddressId = city };
+                uow.CommitChanges();
+                (cityId, streetId, nodeId) = (city.Id, street.Id, node.Id);
+            });
+            env.StartService("ObvaTo.Services.AppService", env.AppServicePort);
+            StartWebService();
+            await using var hub = await SignInAsync("admin", ServiceTestEnvironment.AdminPassword);
+
+            var answer = await http.GetAsync($"Tree/GetAllChildren?id={cityId}&type={(int)ItemType.AddressFolder}");
+            Assert.True(answer.IsSuccessStatusCode, await answer.Content.ReadAsStringAsync());
+            var items = JArray.Parse(await answer.Content.ReadAsStringAsync());
+            Assert.Equal(new[] { streetId, nodeId }, items.Select(i => (int)i["id"]).OrderBy(i => i));
+        }
+
+        /// <summary>
+        /// With report mailing on and notification mailing off, the mail server entered on the system page is saved.
+        /// </summary>
+        [Fact]
+        public async Task ReportMailingKeepsTheMailServer()
+        {
+            env.StartService("ObvaTo.Services.AppService", env.AppServicePort);
+            StartWebService();
+            await using var hub = await SignInAsync("admin", ServiceTestEnvironment.AdminPassword);
+
+            var email = new JObject { ["host"] = "127.0.0.1", ["port"] = 25, ["senderEmail"] = "reports@example.org", ["senderName"] = "Отчеты" };
+            await PostOkAsync("System/Props", new JObject { ["mailingData"] = new JObject { ["reportEmailEnable"] = true, ["reportEmailMaxFilesCount"] = 30, ["reportEmailMaxFilesSize"] = 10, ["email"] = email } });
+
+            Assert.Equal("127.0.0.1", Read(uow => SystemPropertiesMailing.FromDb(uow).Email.Host));
+        }
+
+        /// <summary>
+        /// A user allowed to see only one of a point group's two points edits and saves the group: the item of the
+        /// point the user does not see stays in the group.
+        /// </summary>
+        [Fact]
+        public async Task PointGroupSavedByALimitedUserKeepsThePointsItHides()
+        {
+            int groupId = 0, shownId = 0;
+            Seed(uow =>
+            {
+                var node = new DbNode(uow) { Name = "Котельная", Type = (int)NodeTypeEnum.Ordinary };
+                var scheme = new DbScheme(uow) { Name = "Схема", Guid = Guid.NewGuid().ToString() };
+                var shown = new DbMeasureScheme(uow) { Name = "Ввод 1", SchemeId = scheme, NodeId = node };
+                var hidden = new DbMeasureScheme(uow) { Name = "Ввод 2", SchemeId = scheme, NodeId = node };
+                var group = new DbMeasureSchemeGroup(uow) { Name = "Вводы" };
+                new DbMeasureSchemeGroupItem(uow) { MeasureSchemeGroupId = group, MeasureSchemeId = shown, Number = 1 };
+                new DbMeasureSchemeGroupItem(uow) { MeasureSchemeGroupId = group, MeasureSchemeId = hidden, Number = 2 };
+                uow.CommitChanges();
+                (groupId, shownId) = (group.Id, shown.Id);
+            });
+            env.StartService("ObvaTo.Services.AppService", env.AppServicePort);
+            StartWebService();
+            await using (var hub = await SignInAsync("admin", ServiceTestEnvironment.AdminPassword))
+            {
+                var userGroup = (int)JArray.Parse(await http.GetStringAsync("User/Groups")).First(g => (string)g["code"] == "user")["id"];
+                var rights = new JArray(new JObject { ["key"] = (int)UserRightEnum.MeasureSchemeGroup, ["value"] = true }, new JObject { ["key"] = (int)UserRightEnum.MeasureSchemeGroupEdit, ["value"] = true });
+                await PostOkAsync("User/SaveUser", new JObject { ["name"] = "operator", ["enabled"] = true, ["savePassword"] = true, ["password"] = "Oper-2026x", ["userGroups"] = new JArray(userGroup), ["userRights"] = rights, ["limitPoints"] = true, ["points"] = new JArray(shownId) });
+                Assert.Equal(HttpStatusCode.OK, (await http.PostAsync("Account/Logout", null)).StatusCode);
+            }
+            // The user's visible objects as the data service's access task stores them.
+            Seed(uow =>
+            {
+                var user = uow.Query<DbUser>().Single(u => u.Name == "operator");
+                new AccessObjects(AccessObjectsSettings.FromDb(user), AccessObjectsData.FromDb(uow, null)).ToDb(user);
+                uow.CommitChanges();
+            });
+            await using var operatorHub = await SignInAsync("operator", "Oper-2026x");
+
+            var group = JObject.Parse(await http.GetStringAsync($"PointGroup/PointGroup?id={groupId}"));
+            Assert.Equal(new[] { shownId }, group["points"].Select(p => (int)p["id"]));
+            await PostOkAsync("PointGroup/PointGroup", group);
+
+            Assert.Equal(2, Read(uow => uow.Query<DbMeasureSchemeGroupItem>().Count(i => i.MeasureSchemeGroupId.Id == groupId)));
         }
 
         /// <summary>
@@ -594,6 +734,37 @@ namespace ObvaTo.Tests.WebService
             Assert.Equal(Read(uow => uow.GetObjectByKey<DbEquip>(equipId).FullName), (string)JObject.Parse(await http.GetStringAsync($"Set/Edit?id={groupSetId}"))["params"].Single()["equipTypeName"]);
         }
 
+        /// <summary>
+        /// The read and write codes of a parameter of a saved set, edited on the web, are stored.
+        /// </summary>
+        [Fact]
+        public async Task EditedCodesOfASetParameterAreSaved()
+        {
+            var (_, equipId, _) = SeedNodeWithDevice();
+            int setId = 0, setParamId = 0, paramId = 0;
+            Seed(uow =>
+            {
+                var equip = uow.GetObjectByKey<DbEquip>(equipId);
+                var param = new DbEquipTypeParam(uow) { Id = 930001, EquipTypeId = equip.EquipTypeId, Name = "P1" };
+                var set = new DbSet(uow) { Name = "Группа", Type = (int)SetTypeEnum.EquipGroup };
+                new DbSetEquip(uow) { SetId = set, EquipId = equip };
+                var setParam = new DbSetParam(uow) { SetId = set, EquipTypeParamId = param, EquipId = equip, Name = "P1", ReadCode = 1, WriteCode = 2 };
+                uow.CommitChanges();
+                (setId, setParamId, paramId) = (set.Id, setParam.Id, param.Id);
+            });
+            env.StartService("ObvaTo.Services.AppService", env.AppServicePort);
+            StartWebService();
+            await using var hub = await SignInAsync("admin", ServiceTestEnvironment.AdminPassword);
+
+            await PostOkAsync("Set/Save", new JObject
+            {
+                ["id"] = setId, ["type"] = (int)SetTypeEnum.EquipGroup, ["name"] = "Группа", ["equips"] = new JArray(equipId),
+                ["parameters"] = new JArray(new JObject { ["id"] = setParamId, ["equipTypeParamId"] = paramId, ["equipId"] = equipId, ["readCode"] = 5, ["writeCode"] = 6 }),
+            });
+
+            Assert.Equal((5, 6), Read(uow => { var p = uow.GetObjectByKey<DbSetParam>(setParamId); return (p.ReadCode, p.WriteCode); }));
+        }
+
         [Fact]
         public async Task WrongPasswordIsRefused()
         {
@@ -603,6 +774,39 @@ namespace ObvaTo.Tests.WebService
 
             Assert.Equal(HttpStatusCode.Forbidden, login.StatusCode);
             Assert.Equal("auth-failed", string.Join("", login.Headers.GetValues("X-VSP-Error")));
+        }
+
+        /// <summary>
+        /// The detail page of a device (shown inside the desktop program) asked without a sign-in is answered with
+        /// the not-found page, not a server error.
+        /// </summary>
+        [Fact]
+        public async Task DeviceDetailWithoutSignInShowsTheNotFoundPage()
+        {
+            StartWebService();
+
+            var answer = await http.GetAsync("Equip/EquipDetailAlone?id=1");
+
+            Assert.Equal(HttpStatusCode.OK, answer.StatusCode);
+            Assert.Equal("/Error/Error404", answer.RequestMessage.RequestUri.AbsolutePath);
+        }
+
+        /// <summary>
+        /// The system settings with a periodic view access that has an end date but no start date are refused with
+        /// the validation status, not a server error.
+        /// </summary>
+        [Fact]
+        public async Task PeriodicViewAccessWithoutStartIsRefused()
+        {
+            env.StartService("ObvaTo.Services.AppService", env.AppServicePort);
+            StartWebService();
+            await using var hub = await SignInAsync("admin", ServiceTestEnvironment.AdminPassword);
+            var props = JObject.Parse(await http.GetStringAsync("System/Props"));
+            props["viewData"]["timeType"] = (int)PollDataTimeTypeEnum.Periodic;
+            props["viewData"]["timeFrom"] = null;
+            props["viewData"]["timeTo"] = 1764547200000d;
+
+            Assert.Equal(551, (int)(await PostAsync("System/Props", props)).StatusCode);
         }
 
         /// <summary>
