@@ -745,33 +745,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Equip
 
             tsHelper.Response += this.OnResponse;
 
-            tsHelper.Stopped += (object sender, TsHelperStoppedEventArgs args) =>
-            {
-                if (!args.GoodRequest)
-                {
-                    OnMessage(new Message
-                    {
-                        Data = new JObject
-                        {
-                            ["action"] = SetMessage,
-                            ["state"] = "error",
-                            ["error"] = args.Message,
-                            ["equips"] = JArray.FromObject(args.Task.Equips.Select(r => r.Id))
-                        }
-                    });
-                }
-                if (!tsHelper.IsRunning)
-                {
-                    OnMessage(new Message
-                    {
-                        Data = new JObject
-                        {
-                            ["action"] = SetMessage,
-                            ["state"] = "stopped",
-                        }
-                    });
-                }
-            };
+            tsHelper.Stopped += (object sender, TsHelperStoppedEventArgs args) => OnStopped(tsHelper, args);
 
             var result = new Result
             {
@@ -829,33 +803,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Equip
 
             tsHelper.Response += this.OnResponse;
 
-            tsHelper.Stopped += (object sender, TsHelperStoppedEventArgs args) =>
-            {
-                if (!args.GoodRequest)
-                {
-                    OnMessage(new Message
-                    {
-                        Data = new JObject
-                        {
-                            ["action"] = SetMessage,
-                            ["state"] = "error",
-                            ["error"] = args.Message,
-                            ["equips"] = JArray.FromObject(args.Task.Equips.Select(r => r.Id))
-                        }
-                    });
-                }
-                if (!tsHelper.IsRunning)
-                {
-                    OnMessage(new Message
-                    {
-                        Data = new JObject
-                        {
-                            ["action"] = SetMessage,
-                            ["state"] = "stopped",
-                        }
-                    });
-                }
-            };
+            tsHelper.Stopped += (object sender, TsHelperStoppedEventArgs args) => OnStopped(tsHelper, args);
             var result = new Result
             {
                 Type = ResultType.Info,
@@ -974,6 +922,34 @@ namespace ObvaTo.Services.WebService.Infrastructure.Equip
                 task.Requests.Add(requestDef);
             }
             return task;
+        }
+
+        private void OnStopped(TsHelper tsHelper, TsHelperStoppedEventArgs args)
+        {
+            if (!args.GoodRequest)
+            {
+                OnMessage(new Message
+                {
+                    Data = new JObject
+                    {
+                        ["action"] = SetMessage,
+                        ["state"] = "error",
+                        ["error"] = args.Message,
+                        ["equips"] = JArray.FromObject(args.Task.Equips.Select(r => r.Id))
+                    }
+                });
+            }
+            if (!tsHelper.IsRunning)
+            {
+                OnMessage(new Message
+                {
+                    Data = new JObject
+                    {
+                        ["action"] = SetMessage,
+                        ["state"] = "stopped",
+                    }
+                });
+            }
         }
 
         private void OnResponse(object sender, TsHelperResponseEventArgs args)
