@@ -240,16 +240,6 @@ namespace ObvaTo
             #endregion
         }
 
-        /// <summary>
-        /// Метод определяет наличие в очереди задач
-        /// </summary>
-        /// <returns>true - имеет задачи, false - нету задач</returns>
-        private bool IsHasTasks()
-        {
-            using var ticket = TaskBag.Read();
-            return ticket.Object.Tasks.Count > 0;
-        }
-
         #endregion
     }
 

@@ -46,13 +46,7 @@ namespace ObvaTo.Data {
                 isDisposed = true;
                 FreeResources();
             }
-
-            // Called even on repeated Dispose, so the finalizer never runs after an explicit
-            // Dispose.
-            GC.SuppressFinalize(this);
         }
-
-        ~VspDataSessionBase() => isDisposed = true;
 
         /// <summary>
         /// The data session is disposed before the definition session and the data layer last, so

@@ -17,10 +17,8 @@ namespace ObvaTo.Services.WebService.Filters.Api
         /// Per-request values are kept in HttpContext.Items, since the filter instance may be
         /// reused across concurrent requests.
         /// </summary>
-        private string ConnectionId { get; set; }
-        private ImportDataParams Param { get; set; }
-        private const string ParamKey = nameof(ApiAuthorizeAttribute) + "." + nameof(Param);
-        private const string ConnectionIdKey = nameof(ApiAuthorizeAttribute) + "." + nameof(ConnectionId);
+        private const string ParamKey = nameof(ApiAuthorizeAttribute) + ".Param";
+        private const string ConnectionIdKey = nameof(ApiAuthorizeAttribute) + ".ConnectionId";
 
         #region Методы
 
@@ -34,7 +32,7 @@ namespace ObvaTo.Services.WebService.Filters.Api
                 CachedTableCollection.Default,
                 true);
 
-            // The cast gives null if the argument is missing or of another type, and Param.User is
+            // The cast gives null if the argument is missing or of another type, and param.User is
             // then read without a null check.
             var param = context.ActionArguments["importParams"] as ImportDataParams;
             context.HttpContext.Items[ParamKey] = param;
@@ -69,8 +67,8 @@ namespace ObvaTo.Services.WebService.Filters.Api
             base.OnActionExecuting(context);
         }
         /// <summary>
-        /// Removal runs whenever Param was bound, including requests rejected with 401 or 403, when
-        /// ConnectionId was never added for this request.
+        /// Removal runs whenever param was bound, including requests rejected with 401 or 403, when
+        /// no connection id was added for this request.
         /// </summary>
         public override void OnResultExecuted(ResultExecutedContext context)
         {

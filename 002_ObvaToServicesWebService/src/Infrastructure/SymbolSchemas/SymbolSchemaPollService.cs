@@ -18,11 +18,6 @@ namespace ObvaTo.Services.WebService.Infrastructure.SymbolSchemas
 {
     internal class SymbolSchemaPollService : BaseService
     {
-        private List<TaskWrapper> Wrappers
-        {
-            get;
-        } = new List<TaskWrapper>();
-
         public event EventHandler<MessageEventArgs> Message;
 
         private class TaskWrapper
