@@ -215,17 +215,8 @@ namespace ObvaTo.Data {
         private void ClearCachedTable(CachedTable table) {
             table.Objects.Clear();
             table.KeysRemoved.Clear();
-            var fieldIndex = 0;
-            foreach (var member in table.ClassInfo.PersistentProperties) {
-                if (member.HasAttribute(typeof(DelayedAttribute))) {
-                    continue;
-                }
-
-                if (table.GroupObjects.ContainsKey(member.Name)) {
-                    table.GroupObjects[member.Name] = new CachedObjectGroup(member, fieldIndex);
-                }
-
-                fieldIndex++;
+            foreach (var group in table.GroupObjects.Values) {
+                group.FieldValues.Clear();
             }
             // Resetting this flag forces the next load to read the whole table again instead of
             // trusting a partial cache.
