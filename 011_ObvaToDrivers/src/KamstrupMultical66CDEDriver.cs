@@ -163,7 +163,7 @@ namespace ObvaTo.Drivers
             {
                 // A date-and-time value spans two fields (date then time), so ReadCode + 1 must
                 // also exist.
-                if (lines.Count() < data.EquipTask.ReqParam.ReadCode + 1)
+                if (lines.Count() < data.EquipTask.ReqParam.ReadCode + 2)
                 {
                     data.Error = ErrorEnum.CrcMissmatch;
                     return string.Empty;
