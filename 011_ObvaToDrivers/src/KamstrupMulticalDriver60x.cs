@@ -419,7 +419,7 @@ namespace ObvaTo.Drivers
             }
 
 
-            byte[] tmpResByteBuf = data.EquipTask.TempData.GetRange(5, 4).ToArray();
+            byte[] tmpResByteBuf = data.EquipTask.TempData.GetRange(5, data.EquipTask.TempData.Count - 5).ToArray();
 
             // The unit byte at index 2 selects the measure unit and its conversion. Derived
             // drivers can replace the result through OnGetSettingsByMulticalMeasureUnitId.
@@ -1152,7 +1152,7 @@ namespace ObvaTo.Drivers
                 }));
             }
             //проверка ключей на повторы - пакеты могут сдвигаться при записи новых данных в счетчике и часть данных может повториться - эти строки отбрасываем - оставляя последние
-            result = result.ToDictionary(r => r.Key, pair => pair).Select(pair => pair.Value).ToList();
+            result = result.GroupBy(r => r.Key).Select(group => group.Last()).ToList();
             //сортировка строк по датам для вставки пустых строк можду строками таблицы
             result = result.OrderBy(r => r.Key.GetTime()).ToList();
             //между строками таблицы не может быть пробелов - временных дыр. Добавляем пустые строки туда, где разрыв таблицы
