@@ -184,6 +184,12 @@ namespace ObvaTo.Drivers
             }
             else
             {
+                if (lines.Count() < data.EquipTask.ReqParam.ReadCode + 1)
+                {
+                    data.Error = ErrorEnum.CrcMissmatch;
+                    return string.Empty;
+                }
+
                 var code = lines[data.EquipTask.ReqParam.ReadCode];
 
                 if (raw3 != code)

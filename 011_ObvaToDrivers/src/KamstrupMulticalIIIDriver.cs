@@ -145,8 +145,7 @@ namespace ObvaTo.Drivers
             if (data.EquipTask.ReqParam.MeasureUnitCode == (int)MeasureUnitTypeEnum.Date)
             {
                 // ReadCode is a zero-based field index, so the split line needs at least
-                // ReadCode+1 parts. Only the date branch checks this; elsewhere a short line
-                // throws.
+                // ReadCode+1 parts. Both branches check this and report a short message.
                 if (splittedStrings.Count() < data.EquipTask.ReqParam.ReadCode+1)
                 {
                     data.Error = ErrorEnum.ErrorDeviceMessageShorterThanProtocolPermits;
@@ -170,7 +169,12 @@ namespace ObvaTo.Drivers
             }
             else 
             {
-                // No length check here, so a ReadCode beyond the split parts throws.
+                // A ReadCode beyond the split parts is reported as a short message.
+                if (splittedStrings.Count() < data.EquipTask.ReqParam.ReadCode+1)
+                {
+                    data.Error = ErrorEnum.ErrorDeviceMessageShorterThanProtocolPermits;
+                    return string.Empty;
+                }
                 var receivedDataString = splittedStrings[data.EquipTask.ReqParam.ReadCode];
                 if (receivedString != receivedDataString)
                 {
@@ -377,9 +381,8 @@ namespace ObvaTo.Drivers
                                 DateTimeStyles.None,
                                 out var time))
                             {
-                                // A line whose date does not parse is dropped together with the
-                                // line after it: rowIndex++ here, plus the loop's own increment.
-                                rowIndex++;
+                                // A line whose date does not parse is dropped; the loop moves on
+                                // to the next line.
                                 break;
                             }
 
