@@ -88,6 +88,10 @@ namespace ObvaTo.Drivers
                 // Write mappings differ from the read mappings in SetOrderOfBytesToRead, so change
                 // both together.
                 SetOrderOfBytesToWrite(data, bytesToWrite);
+                if (data.Error == ErrorEnum.D228_UNKNOWN_SETTING)
+                {
+                    return;
+                }
                 // More than four registers (8 bytes) gives an empty request, but the error is
                 // still NONE.
                 if (bytesToWrite.Length > 8)
@@ -228,7 +232,10 @@ namespace ObvaTo.Drivers
                 // The Unix time is read as UInt32 seconds after the configured byte reorder.
                 SetOrderOfBytesToRead(data, clearedData);
                 dataValue = VspCommonHelper.GetRawDataValue(clearedData, 0, TypeCode.UInt32);
-                dataValue = EquipTypeHelper.UnixTimeStampToDateTime((UInt32)dataValue);
+                if (dataValue != null)
+                {
+                    dataValue = EquipTypeHelper.UnixTimeStampToDateTime((UInt32)dataValue);
+                }
             }
             else if (data.EquipTask.ReqParam.Format == FORMAT_BITFIELD)
             {
