@@ -101,7 +101,7 @@ namespace ObvaTo.Drivers
                     requestData.Add(RH);
                     requestData.Add(0x16);
                     requestData.Add((byte)et.ValueWrite.Length);
-                    requestData.AddRange(et.ValueWrite.ToCharArray().Select(c => (byte)c));
+                    requestData.AddRange(Encoding.GetEncoding(1251).GetBytes(et.ValueWrite));
                     requestData[5] = (byte)(LenData + et.ValueWrite.Length + 5);
                     requestData.Add(0x00);
                     requestData.Add(0x00); // Контрольная сумма
@@ -764,7 +764,7 @@ namespace ObvaTo.Drivers
                             strTemp += v;
                     }
                     else if (packet[9] == 0x03)
-                        strTemp += (BitConverter.ToInt16(packet, 10) + (packet[12] << 16));
+                        strTemp += (BitConverter.ToUInt16(packet, 10) + (packet[12] << 16));
                     else if (packet[9] == 0x04)
                     {
                         int v = BitConverter.ToInt32(packet, 10);
@@ -896,9 +896,9 @@ namespace ObvaTo.Drivers
                     }
                     else if (data.EquipTask.ReqParam.ParamNumber == 1004)
                     {
-                        if (data.EquipTask.Equip.EquipDef.Settings["UnitCode1"] == null)
+                        if (data.EquipTask.Equip.EquipDef.Settings["UnitCode2"] == null)
                             return null;
-                        switch (data.EquipTask.Equip.EquipDef.Settings["UnitCode1"])
+                        switch (data.EquipTask.Equip.EquipDef.Settings["UnitCode2"])
                         {
                             case "0":
                                 return MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.UNIX_time_Sec];
@@ -1282,7 +1282,12 @@ namespace ObvaTo.Drivers
                                     StrAns += "\t" + Encoding.GetEncoding(1251).GetString(data, cur, size) + "\f";
                                     break;
                                 case 0x41:
-                                    StrAns += "\t" + BitConverter.ToInt16(data, cur) + "\f";
+                                    if (size == 3)
+                                        StrAns += "\t" + (BitConverter.ToUInt16(data, cur) + (data[cur + 2] << 16)) + "\f";
+                                    else if (size == 4)
+                                        StrAns += "\t" + BitConverter.ToInt32(data, cur) + "\f";
+                                    else
+                                        StrAns += "\t" + BitConverter.ToInt16(data, cur) + "\f";
                                     break;
                                 case 0x43:
                                     StrAns += "\t" + GetStringFromFloat(BitConverter.ToSingle(data, cur)) + "\f";
@@ -1386,7 +1391,7 @@ namespace ObvaTo.Drivers
                             return "\tНет данных\f";
                         }
                         cur += 2;
-                        while ((cur < data.Length) && !((data[cur] == 0x10) && (data[cur + 2] == 0x90) && (data[cur + 4] == 0x00)))
+                        while ((cur + 4 < data.Length) && !((data[cur] == 0x10) && (data[cur + 2] == 0x90) && (data[cur + 4] == 0x00)))
                         {
                             cur++;
                         }
