@@ -524,6 +524,7 @@ namespace ObvaTo.Drivers
             {
                 var dataArray = new List<byte>[data.EquipTask.ReqParam.RawDataSize];
                 var tag = (MKTSTagInfo)data.EquipTask.Tag;
+                tag.RequiredArchiveDate = null;
 
                 for (int i = 0; i < data.EquipTask.ReqParam.RawDataSize; i++)
                 {
@@ -539,6 +540,9 @@ namespace ObvaTo.Drivers
                         break;
                     }
                 }
+
+                if (tag.RequiredArchiveDate == null)
+                    return GetStringsNoData(data.EquipTask);
 
                 res.Add(tag.RequiredArchiveDate.Value.ToString("dd.MM.yyyy HH:mm:ss", VspGlobal.CultureRu));
 
