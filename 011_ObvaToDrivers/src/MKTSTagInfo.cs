@@ -402,7 +402,7 @@ namespace ObvaTo.Drivers
                         else if ((sTimeStamp - 1) < aTimeStamp && SearchIndex < CurrentRecordsCount)
                         {
                             SearchIndex++;
-                            needRetry = false;
+                            needRetry = true;
                             return;
                         }
                         else
