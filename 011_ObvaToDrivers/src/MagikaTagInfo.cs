@@ -113,7 +113,12 @@ namespace ObvaTo.Drivers {
 
             for (int i = 0; i < 4; i++) {
                 string str = buffer[i].ToString("X");
-                buffer[i] = Convert.ToByte(Convert.ToInt32(str, 10));
+                int value;
+                if (!int.TryParse(str, out value)) {
+                    archiveDate = DateTime.MinValue;
+                    return false;
+                }
+                buffer[i] = Convert.ToByte(value);
             }
 
             int day = buffer[3];
