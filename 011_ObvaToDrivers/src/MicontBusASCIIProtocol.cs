@@ -215,9 +215,9 @@ namespace ObvaTo.Drivers
         {
             // Мы удаляем ":", 0x0D и 0x0A (т.е. байты, которые обозначают начало и конец пакета) и отправляем в PDU
             byte[] framePDU = new byte[lenght - 3];
-            // Expects at least 3 bytes, so shorter input throws; with an odd body length, index +
-            // 1 goes out of range.
+            // Expects at least 3 bytes, so shorter input throws; an odd body length gives null.
             System.Array.Copy(frame, 1, framePDU, 0, lenght - 3);
+            if (framePDU.Length % 2 != 0) return null;
 
             // Раскодируем PDU
             List<byte> decodedBytes = new List<byte>();
