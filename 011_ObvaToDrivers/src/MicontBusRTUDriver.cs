@@ -71,11 +71,11 @@ namespace ObvaTo.Drivers
                     }
 
                     var tag = (MicontTagInfo)data.EquipTask.Tag;
-                    // The whole block is read in RecordSegmentsCount pieces of FullRecordLength /
-                    // RecordSegmentsCount bytes, while each piece's offset advances by 512.
-                    // Example: a length of 1300 gives 3 segments of 433 bytes, requested at
-                    // offsets 0, 512 and 1024.
-                    int size = tag.FullRecordLength / tag.RecordSegmentsCount;
+                    // The whole block is read in RecordSegmentsCount pieces of up to 512 bytes,
+                    // while each piece's offset advances by 512.
+                    // Example: a length of 1300 gives 3 segments of 512, 512 and 276 bytes,
+                    // requested at offsets 0, 512 and 1024.
+                    int size = Math.Min(512, tag.FullRecordLength - 512 * tag.RecordSegmentIndex);
                     request.Add((byte)(size & 0x00FF));  //LengthL
                     request.Add((byte)((size & 0xFF00) >> 8));  //LengthH
 
@@ -160,7 +160,7 @@ namespace ObvaTo.Drivers
                 }
 
                 var tag = (MicontTagInfo)data.EquipTask.Tag;
-                int size = tag.FullRecordLength / tag.RecordSegmentsCount;
+                int size = Math.Min(512, tag.FullRecordLength - 512 * tag.RecordSegmentIndex);
                 request.Add((byte)(size & 0x00FF));  //LengthL
                 request.Add((byte)((size & 0xFF00) >> 8));  //LengthH
 
@@ -894,7 +894,7 @@ namespace ObvaTo.Drivers
                             {
 
                                 // Проверка на то, что запись - это заголовок архива или какая-то запись
-                                if (rolloverFrameLeft != 0 || rolloverFrameLeft == tag.NormalArchiveConfiguration.Count)
+                                if (rolloverFrameLeft != 0 && rolloverFrameLeft <= tag.NormalArchiveConfiguration.Count)
                                 {
                                     // Only format bits 0x00 and 0x20 are decoded. For 0x40, or for
                                     // 0x60 with bit 7 clear, neither case runs and
@@ -1458,8 +1458,8 @@ namespace ObvaTo.Drivers
             }
 
             // Отбор записей нормального архива
-            recordTag.NormalArchiveConfiguration = recordTag.FullArchiveConfiguration.Where(name => name.isDuplicateTag).ToList();
-            // Only entries with isDuplicateTag set are kept. Their order fixes the column order
+            recordTag.NormalArchiveConfiguration = recordTag.FullArchiveConfiguration.Where(name => name.isReadFromNormalArchive).ToList();
+            // Only entries with isReadFromNormalArchive set are kept. Their order fixes the column order
             // that ParseArchive uses.
             data.EquipTask.Tag = recordTag;
 
