@@ -419,7 +419,7 @@ namespace ObvaTo.Drivers
                         result += "\t" + BitConverter.ToInt16(data.ResponseData, 19) + "\u000C"; //q1
                         result += "\t" + BitConverter.ToInt16(data.ResponseData, 21) + "\u000C"; //q2
                         for (int k = 0; k < 4; k++)
-                            result += "\t" + BitConverter.ToInt16(data.ResponseData, 23 + k*4) + "\u000C"; //m_e
+                            result += "\t" + BitConverter.ToInt32(data.ResponseData, 23 + k*4) + "\u000C"; //m_e
                     }
                 }
 
