@@ -178,14 +178,18 @@ namespace ObvaTo.Drivers
             byte[] data = null;
             if (functionCode == 0x03 || functionCode == 0x04)
             {
-                // The new request is sized like the unstuffed base request, and only bytes 1 to 5
-                // are written here.
+                // The new request is sized like the unstuffed base request, then gets its checksum
+                // and frame delimiters.
                 data = new byte[unstuffedBaseBuffer.Length];
+                data[0] = unstuffedBaseBuffer[0];
                 data[1] = functionCode;
                 data[2] = (byte)(startRegister >> 8);
                 data[3] = (byte)(startRegister);
                 data[4] = (byte)((lastRegister - startRegister + 1) >> 8);
                 data[5] = (byte)(lastRegister - startRegister + 1);
+                byte[] requestCrc = GetSum(ref data, 0, data.Length - 2);
+                Array.Copy(requestCrc, 0, data, data.Length - requestCrc.Length, requestCrc.Length);
+                data = Staff(data);
             }
             else if (functionCode == 0x11)
             {
@@ -217,7 +221,10 @@ namespace ObvaTo.Drivers
 
             // Masking with 0x7F removes the exception bit, so error replies still pass the
             // function check.
-            byte functionCode = (byte)(equipRequest.ResponseData[1] & 0x7F);
+            byte[] unstuffedResponse = Unstaff(equipRequest.ResponseData);
+            if (unstuffedResponse.Length < 2)
+                return null;
+            byte functionCode = (byte)(unstuffedResponse[1] & 0x7F);
             byte[] unstuffedBaseBuffer = Unstaff(equipRequest.RequestData);
 
             //Не можем объединять такие функции
@@ -228,7 +235,7 @@ namespace ObvaTo.Drivers
             List<Tuple<EquipTask, byte[]>> result = null;
 
             //Ошибка
-            if (equipRequest.ResponseData[1] > 0x7F)
+            if (unstuffedResponse[1] > 0x7F)
             {
                 result = new List<Tuple<EquipTask, byte[]>>();
 
@@ -254,24 +261,24 @@ namespace ObvaTo.Drivers
                     // A task that starts before the combined range, or runs past the reply, makes
                     // the whole split fail with null.
                     if (taskStartRegister < startRegister ||
-                        responseOffset + taskCountRegister * 2 > equipRequest.ResponseData.Length)
+                        responseOffset + taskCountRegister * 2 > unstuffedResponse.Length)
                         return null;
 
-                    data = new byte[4 + (taskCountRegister * 2)];
+                    data = new byte[5 + (taskCountRegister * 2)];
 
                     // Each per-task reply keeps the original address and function bytes and gets
                     // its own byte count.
-                    data[0] = equipRequest.ResponseData[0];
-                    data[1] = equipRequest.ResponseData[1];
+                    data[0] = unstuffedResponse[0];
+                    data[1] = unstuffedResponse[1];
                     data[2] = (byte)(taskCountRegister * 2);
 
-                    Array.Copy(equipRequest.ResponseData,
+                    Array.Copy(unstuffedResponse,
                         responseOffset,
                         data, 3, taskCountRegister * 2);
 
                     // The checksum is recomputed, because the copied registers are a slice of the
                     // combined reply and the combined checksum no longer applies.
-                    byte[] crc = GetSum(ref data, 0, data.Length - 1);
+                    byte[] crc = GetSum(ref data, 0, data.Length - 2);
                     Array.Copy(crc, 0, data, data.Length - crc.Length, crc.Length);
 
                     result.Add(new Tuple<EquipTask, byte[]>(task, data));
