@@ -74,9 +74,8 @@ namespace ObvaTo.Drivers
             {
                 byte[] buffer = stream.GetBuffer();
                 int length;
-                // Tests bit 0x80 of byte 1, which lies in the transaction identifier, not the
-                // function code at offset 7.
-                if ((buffer[1] & 0x80) > 0)
+                // Tests bit 0x80 of the function code at offset 7, which marks an exception reply.
+                if (stream.Length > 7 && (buffer[7] & 0x80) > 0)
                 {
                     switch (equipRequest.Equip.EquipDef.EquipTypeCode)
                     {
