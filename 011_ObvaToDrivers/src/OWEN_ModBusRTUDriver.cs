@@ -59,9 +59,9 @@ namespace ObvaTo.Drivers
                 byte[] dataBytes = GetClearedData(data);
                 ModBusRTUProtocol.SwapByte(dataBytes, data.EquipTask.ReqParam.ChannelCode);
                 var timeValue = TimeSpan.FromSeconds(Convert.ToDouble(VspCommonHelper.GetRawDataValue(dataBytes, 0, TypeCode.UInt32)));
-                // Days are dropped: 90061 seconds is one day and 01:01:01, and shows as
-                // "01:01:01".
-                value = string.Format("{0:D2}:{1:D2}:{2:D2}", timeValue.Hours, timeValue.Minutes, timeValue.Seconds);
+                // Whole days lead the text: 90061 seconds is one day and 01:01:01, and shows as
+                // "1.01:01:01".
+                value = (timeValue.Days > 0 ? timeValue.Days + "." : "") + string.Format("{0:D2}:{1:D2}:{2:D2}", timeValue.Hours, timeValue.Minutes, timeValue.Seconds);
             }
             else
                 return base.GetParsedParam(data);
