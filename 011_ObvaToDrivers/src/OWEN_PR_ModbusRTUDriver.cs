@@ -220,10 +220,12 @@ public class OWEN_PR_ModbusRTUDriver : OWEN_ModbusRTUDriver
       {
         ModBusRTUProtocol.SwapByte(bytes, 1);
       }
-      // A payload over 6 bytes yields an empty request while Error is still NONE.
+      // A payload over 6 bytes yields an empty request and a data size error.
       if (bytes.Length > 6)
       {
         data.RequestData = Enumerable.Empty<byte>().ToArray();
+        data.Error = ErrorEnum.INCORRECT_DATA_SIZE;
+        return;
       }
       else
       {

@@ -75,9 +75,13 @@ namespace ObvaTo.Drivers
                 Array.Copy(rdRequest, 0, dataRequest, 0, rdRequest.Length);
                 ModBusRTUProtocol.SwapByte(dataRequest, data.EquipTask.ReqParam.ChannelCode);
 
-                // Payloads longer than six bytes produce empty request data instead of a frame.
+                // Payloads longer than six bytes produce empty request data and a data size error.
                 if (dataRequest.Length > 6)
+                {
                     data.RequestData = Enumerable.Empty<byte>().ToArray();
+                    data.Error = ErrorEnum.INCORRECT_DATA_SIZE;
+                    return;
+                }
                 else
                     data.RequestData = WriteRegisterRequest(data, dataRequest);
                 data.Error = ErrorEnum.Ok;
