@@ -187,6 +187,7 @@ namespace ObvaTo.Drivers.ObvaTo3 {
                     DopUkazatel += "00";
                     break;
                 case 15:
+                case 16:
                     // With no range set, only the header row of column names goes out. It is
                     // answered by the 'R' request built for this case in FillRequestRead.
                     if (myTask.m_mLen == 0 && myTask.m_mStart == 0) {
