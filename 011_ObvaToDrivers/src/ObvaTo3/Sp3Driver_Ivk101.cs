@@ -1381,8 +1381,8 @@ namespace ObvaTo.Drivers.ObvaTo3
                             return 13;
 
                         NewValue = Sp3DriverHelper.Format((float)
-                            ObvaTo.Data.MeasureUnitHelper.Convert((double)flValue, parameters.EquipTask.MeasureUnit.Type,
-                            ObvaTo.Data.MeasureUnitTypeEnum.FlowMilliCubicMeterPerHour));
+                            (ObvaTo.Data.MeasureUnitHelper.Convert((double)flValue, parameters.EquipTask.MeasureUnit.Type,
+                            ObvaTo.Data.MeasureUnitTypeEnum.FlowMilliCubicMeterPerHour) / 60));
                         break;
                 }
             }
