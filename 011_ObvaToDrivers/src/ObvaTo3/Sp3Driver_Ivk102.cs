@@ -490,7 +490,10 @@ namespace ObvaTo.Drivers.ObvaTo3
             double dParValue;
             DateTime dt;
             bool CanRecord = false;
-            Result = CheckAnswer(myTask.m_Format, Answer, iFlagReadWrite, myTask.m_mLen, myTask.m_mStart);
+            bool bVersionStage = myTask.m_Format == (int)Sp3FormatEnum.f15_DatePack &&
+                                 (myTask.m_mLen != 0 || myTask.m_mStart != 0) &&
+                                 myTask.ver1 == 0 && myTask.iStage == 0;
+            Result = CheckAnswer(myTask.m_Format, Answer, iFlagReadWrite, bVersionStage ? 0 : myTask.m_mLen, bVersionStage ? 0 : myTask.m_mStart);
             if (Result == (int)CheckAnswerResult.CAR_REJECT)
             {
                 if (iFlagReadWrite == 0)
@@ -537,7 +540,7 @@ namespace ObvaTo.Drivers.ObvaTo3
             {
                 // With both m_mLen and m_mStart at zero the archive request was a version read, so
                 // the reply holds the version text and not a record.
-                if (myTask.m_mLen == 0 && myTask.m_mStart == 0)
+                if ((myTask.m_mLen == 0 && myTask.m_mStart == 0) || bVersionStage)
                 {
                     if (Answer.GetSize() < 3)
                         return WARNING_WRONG_ANSW_SIZE;
@@ -555,6 +558,12 @@ namespace ObvaTo.Drivers.ObvaTo3
                         myTask.ver2 = ver2;
                         myTask.ver3 = ver3;
                         myTask.ver4 = ver4;
+                        if (bVersionStage)
+                        {
+                            myTask.iStage = 1;
+                            myTask.bClear = true;
+                            return NativeInterop.Constants.RESULT_OK;
+                        }
                         FillStruct(myTask);
                         myTask.bClear = false;
                         return NativeInterop.Constants.RESULT_OK;
@@ -586,10 +595,9 @@ namespace ObvaTo.Drivers.ObvaTo3
                                 return WARNING_WRONG_ANSW_SIZE;
                             break;
                         case 0:
-                            // Only the two-byte value at offsets 8..9 is read, so 9 bytes is not
-                            // enough to read it; a 9-byte reply passes this check but makes the
-                            // read at offset 8 come up short.
-                            if (Answer.GetSize() < 9)
+                            // Only the two-byte value at offsets 8..9 is read, so 10 bytes is the
+                            // least that can be decoded.
+                            if (Answer.GetSize() < 10)
                                 return WARNING_WRONG_ANSW_SIZE;
                             break;
                         default:

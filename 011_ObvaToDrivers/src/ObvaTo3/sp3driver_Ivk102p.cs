@@ -483,7 +483,9 @@ namespace ObvaTo.Drivers.ObvaTo3
 
             // Code 50 means the device refused. A read maps to "not supported" and returns 101,
             // and a write maps to "data rejected" and returns 100.
-            k = CheckAnswer(myTask.m_Format, Answer, iFlagReadWrite, myTask.m_mLen, myTask.m_mStart);
+            bool bVersionStage = myTask.m_Format == 15 && (myTask.m_mLen != 0 || myTask.m_mStart != 0) &&
+                                 myTask.ver1 == 0 && myTask.iStage == 0;
+            k = CheckAnswer(myTask.m_Format, Answer, iFlagReadWrite, bVersionStage ? 0 : myTask.m_mLen, bVersionStage ? 0 : myTask.m_mStart);
             if (k == 50)
             {
                 if (iFlagReadWrite == 0)
@@ -535,8 +537,10 @@ namespace ObvaTo.Drivers.ObvaTo3
             {
                 // With no archive window this reply is the version string. The parsed version is
                 // stored and FillStruct sets the column headers, so archive reads of this task
-                // depend on this step running first.
-                if (myTask.m_mLen == 0 && myTask.m_mStart == 0)
+                // depend on this step running first. A windowed read whose version is not known
+                // yet asks for it at stage 0; that reply stores the version and moves to stage 1,
+                // which sends the record request.
+                if ((myTask.m_mLen == 0 && myTask.m_mStart == 0) || bVersionStage)
                 {
                     if (Sp3DriverHelper.GetSize(Answer) < 3)
                         return 51;
@@ -552,6 +556,12 @@ namespace ObvaTo.Drivers.ObvaTo3
                         myTask.ver2 = v2;
                         myTask.ver3 = v3;
                         myTask.ver4 = v4;
+                        if (bVersionStage)
+                        {
+                            myTask.iStage = 1;
+                            myTask.bClear = true;
+                            return 0;
+                        }
                         FillStruct(myTask);
                         myTask.bClear = false;
                         return 0;
@@ -562,7 +572,8 @@ namespace ObvaTo.Drivers.ObvaTo3
                 // Each minimum size is one past the last byte read for that record kind. Code 1
                 // reads up to byte 32, so it needs 33 bytes. Code 6 reads one byte more, so 34.
                 // Codes 4 and 9 add 60 two-byte values: 33 + 120 = 153 and 34 + 120 = 154. Codes 2
-                // and 3 read up to byte 44, so 45, and codes 7 and 8 need 47.
+                // and 3 read up to byte 44, so 45, and codes 7 and 8 need 47. Code 0 reads the
+                // two-byte value at 8..9, so 10.
                 switch (myTask.m_ReadCode)
                 {
                     case 4:
@@ -579,7 +590,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                             return 51;
                         break;
                     case 0:
-                        if (Sp3DriverHelper.GetSize(Answer) < 9)
+                        if (Sp3DriverHelper.GetSize(Answer) < 10)
                             return 51;
                         break;
                     case 9:
