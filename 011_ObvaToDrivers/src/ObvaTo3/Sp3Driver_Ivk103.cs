@@ -367,6 +367,32 @@ namespace ObvaTo.Drivers.ObvaTo3
                         wValue = BitConverter.ToUInt16(Answer.Skip(2).Take(2).Reverse().ToArray(), 0);
                         break;
                     }
+                case 7:
+                case 8:
+                    {
+                        if (Sp3DriverHelper.GetSize(Answer) < 4)
+                            return (int)ErrorEnums.m_Err_Len;
+
+                        if (Sp3DriverHelper.GetAt(Answer, 1) != 2)
+                            return (int)ErrorEnums.m_Err_DataLength;
+
+                        iDataType = Sp3DriverDataTypeEnum.t4_SByte;
+                        chValue = (sbyte)Sp3DriverHelper.GetAt(Answer, 3);
+                        break;
+                    }
+                case 11:
+                case 12:
+                    {
+                        if (Sp3DriverHelper.GetSize(Answer) < 4)
+                            return (int)ErrorEnums.m_Err_Len;
+
+                        if (Sp3DriverHelper.GetAt(Answer, 1) != 2)
+                            return (int)ErrorEnums.m_Err_DataLength;
+
+                        iDataType = Sp3DriverDataTypeEnum.t6_Short;
+                        shValue = BitConverter.ToInt16(Answer.Skip(2).Take(2).Reverse().ToArray(), 0);
+                        break;
+                    }
 				case 13:
 				{
 					if (Sp3DriverHelper.GetSize(Answer) < 2)
