@@ -886,7 +886,7 @@ internal class Sp3Driver_Rbp : Sp3Driver
                         myTask.bClear = false;
                         break;
                     case 7://ReadCode = [1011] (ПС)
-                        if (Sp3DriverHelper.GetSize(Answer) < 7)
+                        if (Sp3DriverHelper.GetSize(Answer) < 8)
                         {
                             return 51;
                         }
