@@ -247,6 +247,31 @@ namespace ObvaTo.Drivers.ObvaTo3
                         wValue = BitConverter.ToUInt16(Answer.Skip(3).Take(2).Reverse().ToArray());
                     }
                     break;
+                case 8:
+                    if (Sp3DriverHelper.GetSize(Answer) < 4)
+                        return 51; // длина ответа не соответствует протоколу ТМ
+                    if (Sp3DriverHelper.GetAt(Answer, 1) != 2)
+                        return 54; // некорректная длина данных ТМ.ответ
+                    iDataType = Sp3DriverDataTypeEnum.t4_SByte;
+                    chValue = (sbyte)Sp3DriverHelper.GetAt(Answer, 3);
+                    break;
+                case 10:
+                    if (Sp3DriverHelper.GetSize(Answer) < 4)
+                        return 51; // длина ответа не соответствует протоколу ТМ
+                    if (Sp3DriverHelper.GetAt(Answer, 1) != 2)
+                        return 54; // некорректная длина данных ТМ.ответ
+                    iDataType = Sp3DriverDataTypeEnum.t5_UShort;
+                    wValue = BitConverter.ToUInt16(Answer.Skip(2).Take(2).Reverse().ToArray());
+                    break;
+                case 11:
+                case 12:
+                    if (Sp3DriverHelper.GetSize(Answer) < 4)
+                        return 51; // длина ответа не соответствует протоколу ТМ
+                    if (Sp3DriverHelper.GetAt(Answer, 1) != 2)
+                        return 54; // некорректная длина данных ТМ.ответ
+                    iDataType = Sp3DriverDataTypeEnum.t6_Short;
+                    shValue = BitConverter.ToInt16(Answer.Skip(2).Take(2).Reverse().ToArray());
+                    break;
                 case 13:
                     if (Sp3DriverHelper.GetSize(Answer) < 3)
                         return 51; // длина ответа не соответствует протоколу ТМ
@@ -615,10 +640,10 @@ namespace ObvaTo.Drivers.ObvaTo3
                     Request.Add(6);   // Код функции
                     Request.Add((byte)(myTask.m_ReadCode >> 8));  // Код параметра старший байт
                     Request.Add((byte)myTask.m_ReadCode);   // младший
-                    if (!Sp3DriverHelper.Scanf(NewValue, out bValue))
+                    if (!sbyte.TryParse(NewValue, NumberStyles.Integer, CultureInfo.InvariantCulture, out sbyte chValue))
                         return 13;   // Неправильный символьный формат данных
                     Request.Add(0);
-                    Request.Add(bValue);
+                    Request.Add((byte)chValue);
                     break;
                 case 9:
                     Request.Add(6);   // Код функции
