@@ -635,6 +635,15 @@ namespace ObvaTo.Drivers.ObvaTo3
                             NewValue = dw.ToString();
                         }
                         break;
+
+                    case ClientTask.ALG_DIVIDE1TO1000:
+                        {
+                            // The value is shown in thousandths, so "1.234" is written as 1234.
+                            double dTemp = double.Parse(NewValue, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture);
+
+                            NewValue = Math.Round(dTemp * 1000).ToString("F0", System.Globalization.CultureInfo.InvariantCulture);
+                        }
+                        break;
                 }
             }
             catch
