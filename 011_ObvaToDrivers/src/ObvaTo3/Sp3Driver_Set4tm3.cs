@@ -1693,6 +1693,10 @@ namespace ObvaTo.Drivers.ObvaTo3
                         }
 
                         string stm = myTask.TempData.Get(CurrentRowTime);
+                        if (ObvaTo.StringHelper.IsNullOrEmpty(stm))
+                        {
+                            return 13;
+                        }
                         int nStage = 1;
                         // If the requested time is older than one interval before the newest row,
                         // the clock check is skipped and the search goes straight to stage 2.
@@ -3222,8 +3226,8 @@ namespace ObvaTo.Drivers.ObvaTo3
                                 {
                                     tmp = (uint)((bItem[5] << 8) + bItem[6]);
                                     // With iUnits10 = 1, the top bit of the value is a flag and is
-                                    // cut off. For the evening maximum, byte 19 keeps the morning
-                                    // flag value.
+                                    // cut off. The evening maximum stores its own flag in byte 19
+                                    // the same way.
                                     if (sett.iUnits10 == 1)
                                     {
                                         bItem[19] = (byte)((tmp & 0x8000) >> 15);
@@ -3252,7 +3256,12 @@ namespace ObvaTo.Drivers.ObvaTo3
                                     tmp = (uint)((bItem[12] << 8) + bItem[13]);
                                     if (sett.iUnits10 == 1)
                                     {
+                                        bItem[19] = (byte)((tmp & 0x8000) >> 15);
                                         tmp = tmp & 0x7FFF;
+                                    }
+                                    else
+                                    {
+                                        bItem[19] = 0;
                                     }
                                     cmp = tmp * 60u * ((bItem[15] << 8) + bItem[16]) * ((bItem[17] << 8) + bItem[18]);
                                     cmp /= (2u * GetConstA(sett.iUnits6) * (bItem[14]));
