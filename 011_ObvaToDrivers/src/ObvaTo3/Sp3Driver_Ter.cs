@@ -118,9 +118,10 @@ namespace ObvaTo.Drivers.ObvaTo3
                 case 15:
                 case 16:
                     // Formats 15 and 16 without arguments expect the reply to the 0x11 request.
-                    // With m_mLen or m_mStart set, they expect the reply to 0x41, matching the
-                    // first byte FillRequestRead chose.
-                    if (m_mLen == 0 && m_mStart == 0)
+                    // With m_mLen or m_mStart set, they expect the reply to 0x41, and format 15
+                    // also accepts the reply to its 0x11 version request, matching the first byte
+                    // FillRequestRead chose.
+                    if ((m_mLen == 0 && m_mStart == 0) || (iFormat == 15 && Answer.GetAt(0) == 0x11))
                         bCode = 17;
                     else
                         bCode = 65;
@@ -643,7 +644,7 @@ namespace ObvaTo.Drivers.ObvaTo3
 
             if (myTask.m_Format == 15 || myTask.m_Format == 16)//реквизиты
             {
-                if (myTask.m_mLen == 0 && myTask.m_mStart == 0)
+                if ((myTask.m_mLen == 0 && myTask.m_mStart == 0) || Answer.GetAt(0) == 0x11)
                 {
                     // A reply of only two bytes holds no version text.
                     if (Answer.GetSize() < 3)//получили только код ошибки
@@ -657,7 +658,9 @@ namespace ObvaTo.Drivers.ObvaTo3
 
                     int Ver1, Ver2, Ver3, Ver4;
                     // Only a version that parses into four numbers is kept. After that, the column
-                    // header for m_ReadCode is written, and an unparseable version returns 33.
+                    // header for m_ReadCode is written, and an unparseable version returns 33. For
+                    // an archive request with arguments the version was asked first, so stage 1
+                    // follows with the archive request instead of the header.
                     if (Sp3DriverHelper.CheckVersionGalleza(Temp, out Ver1, out Ver2, out Ver3, out Ver4))
                     {
                         myTask.m_sVersion = Temp;
@@ -665,6 +668,12 @@ namespace ObvaTo.Drivers.ObvaTo3
                         myTask.ver2 = Ver2;
                         myTask.ver3 = Ver3;
                         myTask.ver4 = Ver4;
+                        if (myTask.m_mLen != 0 || myTask.m_mStart != 0)
+                        {
+                            myTask.iStage = 1;
+                            myTask.bClear = true;
+                            return 0;
+                        }
                         FillStruct(myTask);
                         myTask.bClear = false;//признак того что считанная строка записана в m_Answer даже если она пустая, ни в коем случае не заполнять "М_СЕ"
                         return 0;                      //выход в этом случае
@@ -714,7 +723,7 @@ namespace ObvaTo.Drivers.ObvaTo3
 
                                     Temp += "	" + Sp3DriverHelper.Format(BitConverter.ToSingle((Answer.Skip(8).Take(4).Reverse()).ToArray(), 0)) + StringHelper.SepField;
 
-                                    Temp += Answer.GetAt(12).ToString();
+                                    Temp += "	" + Answer.GetAt(12).ToString() + StringHelper.SepField;
 
                                 }
                                 myTask.m_Answer = Temp;
@@ -724,9 +733,9 @@ namespace ObvaTo.Drivers.ObvaTo3
                         case 1:
                         case 2:
                         case 3:
-                            // Codes 1 to 3 need the 61-byte extended record and then share the
-                            // parsing of code 0. Code 0 itself needs only 48 bytes.
-                            if (Sp3DriverHelper.GetSize(Answer) >= 61)//если получилось все 61 байты
+                            // Codes 1 to 3 need the 63-byte extended record and then share the
+                            // parsing of code 0. Code 0 itself needs only 50 bytes.
+                            if (Sp3DriverHelper.GetSize(Answer) >= 63)//если получилось все 63 байты
                             {
                                 goto case 0;
                             }
@@ -740,7 +749,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                             {
                                 return 33;
                             }
-                            if (Sp3DriverHelper.GetSize(Answer) < 48)
+                            if (Sp3DriverHelper.GetSize(Answer) < 50)
                             {
                                 return 51;
                             }
@@ -913,7 +922,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                 case 1005:
                     if (!NewValue.Scanf(out d) || parameters.EquipTask.MeasureUnit == null)
                         return 13;
-                    NewValue = Sp3DriverHelper.Format((float)MeasureUnitHelper.Convert(d, parameters.EquipTask.MeasureUnit.Type, MeasureUnitTypeEnum.CubicMetre_Per_Hour));
+                    NewValue = Sp3DriverHelper.Format((float)MeasureUnitHelper.Convert(d, parameters.EquipTask.MeasureUnit.Type, MeasureUnitTypeEnum.CubicMetre_Per_Hour) * (1000.0f / 60.0f));
                     break;
             }
 
