@@ -553,7 +553,7 @@ namespace ObvaTo.Drivers.ObvaTo3
 
                         uint dw = Answer.GetAt(3);
                         dw = (dw << 8) + Answer.GetAt(4);
-                        if (dw != 0x6) return (int)Errors.BackError;
+                        if (dw != 0x2) return (int)Errors.BackError;
 
                         iDataType = Sp3DriverDataTypeEnum.t7_String;
                         strValue = myTask.m_Answer;
@@ -1488,7 +1488,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                 /*************************************/
                 case 1:
                     // Function 16: two-byte register address, two registers, four data bytes, then
-                    // the value high byte first.
+                    // the value low word first, each word high byte first.
                     Request.Add(16);
                     Request.Add((byte)(myTask.m_ReadCode >> 8));
                     Request.Add((byte)myTask.m_ReadCode);
@@ -1499,10 +1499,10 @@ namespace ObvaTo.Drivers.ObvaTo3
                     if (!Sp3DriverHelper.Scanf(NewValue, out dwValue))
                         return 13;
 
-                    Request.Add((byte)(dwValue >> 24));
-                    Request.Add((byte)(dwValue >> 16));
                     Request.Add((byte)(dwValue >> 8));
                     Request.Add((byte)dwValue);
+                    Request.Add((byte)(dwValue >> 24));
+                    Request.Add((byte)(dwValue >> 16));
                     myTask.m_Answer = dwValue.ToString();
                     break;
                 /*************************************/
@@ -1530,7 +1530,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                             if (myUzel.m_iUnits1 == 2) flValue = flValue / 0.2388f; break;  // введенные кгКалл/ч -> ГДж/ч
                     }
 
-                    dwValue = (uint)flValue;
+                    dwValue = BitConverter.ToUInt32(BitConverter.GetBytes(flValue), 0);
 
                     myTask.m_Answer = Sp3DriverHelper.Format(flValue);
 
