@@ -341,7 +341,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                                 return (53);
                             dwValue2 = Answer.GetAt(3);
                             dwValue2 = (dwValue2 << 8) | Answer.GetAt(4);
-                            if (dwValue2 != 6)
+                            if (dwValue2 != 2)
                                 return (22);
 
                             iDataType = Sp3DriverDataTypeEnum.t7_String;
@@ -1201,8 +1201,8 @@ namespace ObvaTo.Drivers.ObvaTo3
                             for (i = 0; i < Len; i++)
                                 pByte[i + 1] = Answer.GetAt(i);
 
-                            pByte[Size - 2] = 0;
-                            pByte[Size - 1] = 0;
+                            pByte[Size] = 0;
+                            pByte[Size + 1] = 0;
                             myTask.bClear = true;
                             myTask.iStage++;
                             return 0;
@@ -1289,8 +1289,8 @@ namespace ObvaTo.Drivers.ObvaTo3
                             for (i = 0; i < Len; i++)
                                 pByte[i + 1] = Answer.GetAt(i);
 
-                            pByte[Size - 2] = 0;
-                            pByte[Size - 1] = 0;
+                            pByte[Size] = 0;
+                            pByte[Size + 1] = 0;
                             myTask.bClear = true;
                             myTask.iStage++;
                             return 0;
@@ -1330,8 +1330,8 @@ namespace ObvaTo.Drivers.ObvaTo3
                             for (i = 0; i < Len; i++)
                                 pByte[i + 1] = Answer.GetAt(i);
 
-                            pByte[Size - 2] = 0;
-                            pByte[Size - 1] = 0;
+                            pByte[Size] = 0;
+                            pByte[Size + 1] = 0;
                             myTask.bClear = true;
                             myTask.iStage++;
                             return 0;
@@ -1460,8 +1460,8 @@ namespace ObvaTo.Drivers.ObvaTo3
             {
                 case 1:
                     {
-                        // Function 16 writing two registers (4 bytes), high byte first: 131073 is
-                        // sent as 00 02 00 01.
+                        // Function 16 writing two registers (4 bytes), low register first with its
+                        // bytes high first, the order format 1 reads: 131073 is sent as 00 01 00 02.
                         Request.Add(16);
                         Request.Add((byte)(myTask.m_ReadCode >> 8));
                         Request.Add((byte)(myTask.m_ReadCode));
@@ -1470,10 +1470,10 @@ namespace ObvaTo.Drivers.ObvaTo3
                         Request.Add(4);
                         if (false == Sp3DriverHelper.Scanf(NewValue, out dwValue))
                             return (13);
-                        Request.Add((byte)(dwValue >> 24));
-                        Request.Add((byte)(dwValue >> 16));
                         Request.Add((byte)(dwValue >> 8));
                         Request.Add((byte)(dwValue));
+                        Request.Add((byte)(dwValue >> 24));
+                        Request.Add((byte)(dwValue >> 16));
                         // The written value is kept as text, and UnpackFormat reads it back from
                         // here.
                         myTask.m_Answer = dwValue.ToString();
