@@ -241,7 +241,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                                 return 51;
                             UInt32 dwNr = Answer.GetAt<byte>(1);
                             dwNr = (dwNr << 8) + Answer.GetAt<byte>(2);
-                            if (dwNr != myTask.m_ReadCode)
+                            if (dwNr != (myTask.m_ParPar == 1001 ? myTask.m_WriteCode : myTask.m_ReadCode))
                                 return 53;
                             dwNr = Answer.GetAt<byte>(3);
                             dwNr = (dwNr << 8) + Answer.GetAt<byte>(4);
@@ -541,9 +541,9 @@ namespace ObvaTo.Drivers.ObvaTo3
                         {
                             if (myTask.m_ParPar == 2000)
                             {
-                                if (Answer.GetSize() > 12)
+                                if (Answer.GetSize() > 14)
                                     return 99;
-                                if (Answer.GetSize() < 12)
+                                if (Answer.GetSize() < 14)
                                     return 51;
                                 // Bytes 10-13 hold the row time as big-endian seconds, which is
                                 // converted to a date.
