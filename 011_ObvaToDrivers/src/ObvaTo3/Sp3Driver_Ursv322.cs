@@ -428,6 +428,8 @@ namespace ObvaTo.Drivers.ObvaTo3
                         dwTmp = Answer.GetAt(1);
                         dwTmp = (dwTmp << 8) | Answer.GetAt(2);
                         if (dwTmp != myTask.m_ReadCode) return 53;
+                        iDataType = Sp3DriverDataTypeEnum.t5_UShort;
+                        if (!myTask.m_Answer.Scanf(out wValue)) return 23;
 
                     }
                     break;
