@@ -693,7 +693,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                         }
                     case 0x03:
                         {
-                            if (Sp3DriverHelper.GetSize(Answer) < 7)
+                            if (Sp3DriverHelper.GetSize(Answer) < 8)
                                 return 51;
                             // Event rows are keyed by the requested record index, not by time.
                             strTemp = "\t" + myTask.m_mStart + "\u000C";

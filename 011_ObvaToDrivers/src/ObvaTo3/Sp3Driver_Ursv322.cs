@@ -825,7 +825,7 @@ namespace ObvaTo.Drivers.ObvaTo3
 
 
                     case 3:
-                        if (Answer.GetSize() < 7) return 51;
+                        if (Answer.GetSize() < 8) return 51;
 
                         // An event-log row starts with the requested record index, then the
                         // marker, the time and the event code. FillStruct names the last two

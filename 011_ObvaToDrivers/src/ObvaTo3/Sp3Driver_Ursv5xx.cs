@@ -408,7 +408,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                         if (Sp3DriverHelper.GetSize(Answer) < 5) return 51;
                         dwResult = Sp3DriverHelper.GetAt(Answer, 1);
                         dwResult = (dwResult << 8) + Sp3DriverHelper.GetAt(Answer, 2);
-                        if (dwResult != myTask.m_ReadCode) return 53;
+                        if (dwResult != myTask.m_WriteCode) return 53;
                         // A RealTime read is a float, but its write echo is decoded as a 16-bit
                         // value, matching the single register written with 0x06.
                         iDataType = Sp3DriverDataTypeEnum.t5_UShort;
@@ -427,7 +427,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                         if (Sp3DriverHelper.GetSize(Answer) < 5) return 51;
                         dwResult = Sp3DriverHelper.GetAt(Answer, 1);
                         dwResult = (dwResult << 8) + Sp3DriverHelper.GetAt(Answer, 2);
-                        if (dwResult != myTask.m_ReadCode) return 53;
+                        if (dwResult != myTask.m_WriteCode) return 53;
                         dwResult = Sp3DriverHelper.GetAt(Answer, 3);
                         dwResult = (dwResult << 8) + Sp3DriverHelper.GetAt(Answer, 4);
                         if (dwResult != 2) return 22; 
@@ -1048,9 +1048,9 @@ namespace ObvaTo.Drivers.ObvaTo3
                         myTask.bClear = false;
                         break;
                     case (int)SpDriverReadCodeEnum.ReadEventSyst:
-                        // The length check requires 7 bytes, while the mode below reads a 16-bit
+                        // The length check requires 8 bytes, because the mode below reads a 16-bit
                         // value from bytes 6..7.
-                        if (Sp3DriverHelper.GetSize(Answer) < 7) return 51;
+                        if (Sp3DriverHelper.GetSize(Answer) < 8) return 51;
                         myTask.m_Answer = "\t" + myTask.m_mStart + "\u000c";
                         myTask.m_Answer += "\tDopUkazatel\u000c\t";
                         Correct = true;

@@ -1055,7 +1055,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                         break;
 
                     case 14:
-                        if (GetSize(Answer) < 7)
+                        if (GetSize(Answer) < 8)
                             return ERROR_UNPACK_SIZE;
 
                         sValue = "\t" + myTask.m_mStart.ToString() + C2ModbusMap.SplitSymbolCString;
