@@ -514,6 +514,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                         {
                             // The record timestamp is a big-endian 32-bit count of seconds at
                             // bytes 2..5. For example, 00 00 01 2C gives 300 seconds.
+                            if (Answer.GetSize() < (myTask.m_ReadCode == 3 ? 16 : myTask.m_ReadCode == 0 ? 24 : 28)) return 51;
                             dwValue = Answer.GetAt(2);
                             dwValue = (dwValue << 8) | Answer.GetAt(3);
                             dwValue = (dwValue << 8) | Answer.GetAt(4);
@@ -702,7 +703,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                             }
                             else myTask.m_Answer += "\t" + "" + "\f";
 
-                            myTask.m_Answer += $"\t{Answer.GetAt(11)}" + "\f";
+                            myTask.m_Answer += $"\t{Answer.GetAt(10)}" + "\f";
                             myTask.bClear = false;
                         }
 
@@ -736,7 +737,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                             }
                             else myTask.m_Answer += "\t" + "" + "\f";
 
-                            myTask.m_Answer += $"\t{Answer.GetAt(7)}" + "\f";
+                            myTask.m_Answer += $"\t{Answer.GetAt(6)}" + "\f";
                             myTask.bClear = false;
                         }
 
