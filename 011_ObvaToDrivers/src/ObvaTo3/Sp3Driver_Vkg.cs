@@ -481,6 +481,17 @@ namespace ObvaTo.Drivers.ObvaTo3
 			var sUnits = "";
 			var Value = "";
 
+			// At stage 0 of a depth read with an unknown version, FillRequestRead sends
+			// identification. Its answer stores m_sVersion, and the next stage sends the depth read.
+			if (myTask.m_Format == 15 && myTask.iStage == 0 && !(myTask.m_mLen == 0 && myTask.m_mStart == 0) &&
+			    myTask.ProductVersion[0] < 4 && myTask.ver1 == 0 && Sp3DriverHelper.GetSize(Answer) >= 3 && Answer[0] == 0x11)
+			{
+				myTask.m_sVersion = StringHelper.StringFromBytes(1251, Answer.Skip(2).Take(Sp3DriverHelper.GetSize(Answer) - 2).TakeWhile(c => c != 0).ToArray(), 0);
+				myTask.bClear = true;
+				myTask.iStage = 1;
+				return 0;
+			}
+
 			// Exceptions other than code 3 report an unsupported function (101) for a read and
 			// rejected data (100) for a write.
 			if ((ii = CheckAnswer(myTask.m_Format, Answer, iFlagReadWrite, myTask.m_mLen, myTask.m_mStart)) == 50)
