@@ -173,7 +173,7 @@ namespace ObvaTo.Drivers.ObvaTo3
             if (myUzel.m_iEqTypeID == 59)
                 k = 0;
             else if (myUzel.m_iEqTypeID == 211)
-                k = 1;
+                k = 0;
             // Returns -1 when the address is missing. Stops at an entry with address 0.
             for (i = 0; i < arrHeaders[k].Length; i++)
             {
@@ -1237,7 +1237,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                                                 iValue = (BitConverter.ToInt16(pVal.Take(2).ToArray(), 0));
                                                 break;
                                             case 3:
-                                                iValue = (BitConverter.ToInt16(pVal.Take(2).ToArray(), 0));
+                                                iValue = (BitConverter.ToInt16(pVal.Skip(1).Take(2).ToArray(), 0));
                                                 iValue *= 256;
                                                 if (iValue < 0)
                                                     iValue -= pVal[0];
@@ -1447,7 +1447,7 @@ namespace ObvaTo.Drivers.ObvaTo3
 
                                 cOut = GetScale(myTask, intD);
                                 scaleAnswerDivider = GetDivider(cOut);
-                                if (i < 0)
+                                if (i < 0 && intD == myTask.m_ReadCode + 0x40000000)
                                 {
                                     myTask.m_Answer = "\tНет данных\t-\f";
                                     myTask.bClear = false;
@@ -1497,7 +1497,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                                                 iValue = (BitConverter.ToInt16(pVal.Take(2).ToArray(), 0));
                                                 break;
                                             case 3:
-                                                iValue = (BitConverter.ToInt16(pVal.Take(2).ToArray(), 0));
+                                                iValue = (BitConverter.ToInt16(pVal.Skip(1).Take(2).ToArray(), 0));
                                                 iValue *= 256;
                                                 if (iValue < 0)
                                                     iValue -= pVal[0];

@@ -1191,7 +1191,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                                                     lTemp = BitConverter.ToInt16(ptr3.Take(2).ToArray(), 0);
                                                     break;
                                                 case 3:
-                                                    lTemp = BitConverter.ToInt16(ptr3.Take(2).ToArray(), 0);
+                                                    lTemp = BitConverter.ToInt16(ptr3.Skip(1).Take(2).ToArray(), 0);
                                                     lTemp *= 256;
                                                     if (lTemp < 0)
                                                         lTemp -= ptr3[0];
@@ -1867,7 +1867,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                                                                 lTemp = BitConverter.ToInt16(ptr3.Take(2).ToArray(), 0);
                                                                 break;
                                                             case 3:
-                                                                lTemp = BitConverter.ToInt16(ptr3.Take(2).ToArray(), 0);
+                                                                lTemp = BitConverter.ToInt16(ptr3.Skip(1).Take(2).ToArray(), 0);
                                                                 lTemp *= 256;
                                                                 if (lTemp < 0)
                                                                     lTemp -= ptr3[0];
@@ -2260,7 +2260,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                                                             lTemp = BitConverter.ToInt16(ptr3.Take(2).ToArray(), 0);
                                                             break;
                                                         case 3:
-                                                            lTemp = BitConverter.ToInt16(ptr3.Take(2).ToArray(), 0);
+                                                            lTemp = BitConverter.ToInt16(ptr3.Skip(1).Take(2).ToArray(), 0);
                                                             lTemp *= 256;
                                                             if (lTemp < 0)
                                                                 lTemp -= ptr3[0];
