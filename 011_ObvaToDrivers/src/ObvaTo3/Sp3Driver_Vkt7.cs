@@ -2193,7 +2193,6 @@ namespace ObvaTo.Drivers.ObvaTo3
                                     {
                                         return RESULT_PARAMETER_NOT_FOUND;
                                     }
-                                    n--;
                                 }
                                 else if (_param == ((int)myTask.m_ReadCode + 0x40000000))
                                 {
