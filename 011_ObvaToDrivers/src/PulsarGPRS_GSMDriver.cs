@@ -36,7 +36,7 @@ namespace ObvaTo.Drivers
                 }
                 if (data.EquipTask.ReqParam.ParamNumber == 0x3ED)
                 {
-                    return MeasureUnitHelper.GetIntegralMeasureUnits().FirstOrDefault(item => item.Type == (MeasureUnitTypeEnum)data.EquipTask.Equip.EquipDef.Settings.Units8);
+                    return MeasureUnitHelper.GetIntegralMeasureUnits().FirstOrDefault(item => item.Type == (MeasureUnitTypeEnum)data.EquipTask.Equip.EquipDef.Settings.Units7);
                 }
                 if (data.EquipTask.ReqParam.ParamNumber == 0x3EB)
                 {
@@ -89,11 +89,14 @@ namespace ObvaTo.Drivers
                         Array.Copy(tuple.Item2, newArray, tuple.Item2.Length);
 
                         var dt = Type.GetTypeCode(fieldInfo.DataTypeRealDevice.Type);
-                        // For TypeCode.Object no raw value is read here, so dataValue keeps what
-                        // it held before.
+                        // For TypeCode.Object no raw value is read here, so dataValue is null.
                         if (dt != TypeCode.Object)
                         {
                             dataValue = VspCommonHelper.GetRawDataValue(newArray, 0, dt);
+                        }
+                        else
+                        {
+                            dataValue = null;
                         }
 
                         strings.Add(ConvertDataValueToStrValue(dataValue, true));
