@@ -81,6 +81,7 @@ namespace ObvaTo.Drivers
 
                     Int32.TryParse(data.EquipTask.Equip.EquipDef.Settings[$"UnitCode{data.EquipTask.ReqParam.ChannelCode.ToString()}"], out meausureUnitValue);
                     var integralUnit = intMeasureUnits.FirstOrDefault(item => (int)item.Type == meausureUnitValue);
+                    if (integralUnit == null) return null;
 
                     MeasureUnitInfo vigrUnit = null;
                     var unitName = integralUnit.Name;
