@@ -36,10 +36,10 @@ namespace ObvaTo.Drivers
 
         internal override byte[] GetClearedAndSwappedData(ProcessResponseData data)
         {
-            // The payload starts after three header bytes, and its length is half the count byte
+            // The payload starts after three header bytes, and its length is the count byte
             // at index 2.
             byte[] responseData =
-                data.ResponseData.Skip(3).Take(data.ResponseData[2] / 2).ToArray();
+                data.ResponseData.Skip(3).Take(data.ResponseData[2]).ToArray();
 
             // An odd-length payload is returned without any byte swapping.
             if (responseData.Length % 2 == 0)
