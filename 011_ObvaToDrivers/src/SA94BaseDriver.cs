@@ -727,8 +727,8 @@ namespace ObvaTo.Drivers {
                         value = VspCommonHelper.GetRawDataValue(parsedRawDataValueFrom1501, 0, typeCodeElement);
                         break;
                     case FORMAT_SINGLE_STATISTICS_VALUE:
-                        // Parses the first four reply bytes, not the element at the offset.
-                        value = ParseSA94Single(data.ResponseData);
+                        // Parses the element at the offset.
+                        value = ParseSA94Single(rawDataValueBytes);
                         break;
                     default:
                         if(data.EquipTask.ReqParam.ChannelNumber == 2 && !IsDualDevice(data)) {
@@ -804,7 +804,7 @@ namespace ObvaTo.Drivers {
             byte mm2 = receivedBuffer[1];//месяц сохранения статистики
             byte yy1 = receivedBuffer[2];//год сохранения статистики
             try {
-                dateTime = GetDateTimeFromBCD(ss1, mm1, hh1, dd1, mm2, yy1);
+                dateTime = GetDateTimeFromBCD(yy1, mm2, dd1, hh1, mm1, ss1);
             }
             catch {
                 data.Error = ErrorEnum.ERR_WRONG_BCD_DATE;
