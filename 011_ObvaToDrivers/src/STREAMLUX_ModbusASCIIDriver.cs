@@ -52,10 +52,10 @@ namespace ObvaTo.Drivers
         #region ProcessHelper
         internal override byte[] GetClearedAndSwappedData(ProcessResponseData data)
         {
-            // Skips address, function and byte count and takes half the declared count. Bytes
+            // Skips address, function and byte count and takes the declared count. Bytes
             // within each pair are swapped, so AA BB CC DD becomes BB AA DD CC. An odd length is
             // left unswapped.
-            var responseData = data.ResponseData.Skip(3).Take(data.ResponseData[2] / 2).ToArray();
+            var responseData = data.ResponseData.Skip(3).Take(data.ResponseData[2]).ToArray();
             if (responseData.Length % 2 == 0)
                 for (var i = 0; i < responseData.Length; i += 2)
                     Array.Reverse(responseData, i, 2);
