@@ -260,7 +260,7 @@ namespace ObvaTo.Drivers
                             case 46:
                                 // Read code 46 reads four bytes. It takes one bit by default,
                                 // three at offset 2 and two at offsets 0 and 5.
-                                var uint32Type46 = Convert.ToInt32(valueBytes.GetRawDataValue(0, TypeCode.UInt32));
+                                var uint32Type46 = Convert.ToUInt32(valueBytes.GetRawDataValue(0, TypeCode.UInt32));
                                 mask = 0x01;
                                 if (bitOffset == 2)
                                     mask = 0x07;
@@ -359,7 +359,7 @@ namespace ObvaTo.Drivers
                                 for (var i = 0; i < rawDataSize; i++)
                                 {
                                     var inHex = valueOut[i].ToString("X2");
-                                    valueOut[i] = (byte)Convert.ToInt32(inHex, 10);
+                                    valueOut[i] = (byte)Convert.ToInt32(inHex, 16);
                                     valueString += inHex;
                                 }
                                 value = valueString;
@@ -373,7 +373,7 @@ namespace ObvaTo.Drivers
                             default:
                                 // All other raw types are parsed by the base driver.
                                 base.OnProcessResponse(data);
-                                break;
+                                return;
                         }
                         break;
                 }
