@@ -594,12 +594,13 @@ namespace ObvaTo.Drivers
                     }
                 }
                 dataSize = typeCode.GetDataSizeByTypeCode();
+                data.EquipTask.TempData.Clear();
                 data.EquipTask.TempData.AddRange(data.ResponseData.Skip(2).Take(dataSize));
                 data.EquipTask.Stage++;
                 OnProcessRequest(data);
                 return result;
             }
-            int tempSize = data.EquipTask.TempData.Capacity;
+            int tempSize = data.EquipTask.TempData.Count;
             byte[] tempBuffer = new byte[tempSize];
             Array.Copy(data.EquipTask.TempData.ToArray(), 0, tempBuffer, 0, tempSize);
             float tempValue = BitConverter.ToSingle(tempBuffer, 0);
@@ -650,6 +651,7 @@ namespace ObvaTo.Drivers
                     }
                 }
                 dataSize = data.EquipTask.ReqParam.RawDataSize;
+                data.EquipTask.TempData.Clear();
                 data.EquipTask.TempData.AddRange(data.ResponseData.Skip(2).Take(dataSize));
                 data.EquipTask.Stage++;
                 OnProcessRequest(data);
