@@ -751,7 +751,7 @@ namespace ObvaTo.Drivers
 
 									str = "\t" + timestamp.ToString("dd.MM.yyyy HH:mm:ss", CultureInfo.InvariantCulture) + "\f";
 									if (data.EquipTask.Equip.EquipDef.EquipTypeCode == EquipTypeCodeEnum.Celsia_TWM_PL_1 || data.EquipTask.Equip.EquipDef.EquipTypeCode == EquipTypeCodeEnum.Celsia_TWM_PR_1 || data.EquipTask.Equip.EquipDef.EquipTypeCode == EquipTypeCodeEnum.Celsia_TWM_PL_1_818)
-										if (data.EquipTask.Tag != null)
+										if (data.EquipTask.Tag != null && !parts[i].Contains("Нет данных?"))
 											parts[i] = Convert.ToInt32(parts[i], 2).ToString();
 									str = str + "\t" + parts[i] + "\f";
 									if (!StringHelper.IsNullOrWhiteSpace(parts[i + 1])) u = parts[i + 1];
