@@ -29,7 +29,12 @@ namespace ObvaTo.Drivers
 
             if (data.EquipTask.ReqParam.Format == FORMAT_ARCHIVE)
             {
+                data.Error = ErrorEnum.Ok;
                 ProcessArchiveRequest(data, buffer);
+                if (data.Error != ErrorEnum.Ok)
+                {
+                    return;
+                }
             }
             else
             {
@@ -177,6 +182,7 @@ namespace ObvaTo.Drivers
                     Array.Copy(dictValue.Item2, receivedBuffer, dictValue.Item2.Length);
                     if (receivedBuffer != null)
                     {
+                        dataValue = null;
                         switch (((TSSh1M02ArchiveStructure)fieldInfo.DataTypeRealDevice.Bag).ReadCode)
                         {
                             case 1:
