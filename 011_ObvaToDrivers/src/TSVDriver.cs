@@ -287,6 +287,8 @@ namespace ObvaTo.Drivers
 					OnProcessRequest(data);
 					return;
 				}
+				data.Error = ErrorEnum.ParseData;
+				return;
 			}
 			else if(data.EquipTask.Stage == 1)
 			{
@@ -296,6 +298,8 @@ namespace ObvaTo.Drivers
 					OnProcessRequest(data);
 					return;
 				}
+				data.Error = ErrorEnum.ParseData;
+				return;
 			}
 			else if(data.EquipTask.ReqParam.Format == 65)
 			{
@@ -399,6 +403,8 @@ namespace ObvaTo.Drivers
 			// date.
 			if(ArchiveTimeStamp.GetDifferenceAbs(normalizeFirstDate, normalizeSecondDate) != 0 && internalData.TransmissionCount == secondTransmissionCount)
 			{
+				internalData.FirstHalfOfArchiveСonsumed = false;
+				data.EquipTask.Tag = internalData;
 				return GetStringsNoData(internalData.FirstReceivedArchiveDate);
 			}
 			else
@@ -567,8 +573,8 @@ namespace ObvaTo.Drivers
 
 					// The key must exist in dibKeyValues. WriteCode supplies the VIF key, and a
 					// non-zero ChannelCode becomes the single expected VIFE.
-					var dif = dibKeyValues[(uint)data.EquipTask.ReqParam.ReadCode].First();
-					var difes = dibKeyValues[(uint)data.EquipTask.ReqParam.ReadCode].Skip(1).ToArray();
+					var dif = dibKeyValues[(long)data.EquipTask.ReqParam.ReadCode].First();
+					var difes = dibKeyValues[(long)data.EquipTask.ReqParam.ReadCode].Skip(1).ToArray();
 					var vif = (byte)data.EquipTask.ReqParam.WriteCode;
 					var vifes = (byte)data.EquipTask.ReqParam.ChannelCode != 0 ? new byte[] { (byte)data.EquipTask.ReqParam.ChannelCode } : new byte[] { };
 
@@ -845,7 +851,7 @@ namespace ObvaTo.Drivers
 			{
 				if(equipMeasureUnitInfo?.Group != null && dataReqMeasureUnitInfo != null && equipMeasureUnitInfo != dataReqMeasureUnitInfo)
 				{
-					paramFloat = MeasureUnitHelper.Convert((double)paramFloat, equipMeasureUnitInfo, dataReqMeasureUnitInfo);
+					paramFloat = MeasureUnitHelper.Convert(Convert.ToDouble(paramFloat), equipMeasureUnitInfo, dataReqMeasureUnitInfo);
 				}
 			}
 
