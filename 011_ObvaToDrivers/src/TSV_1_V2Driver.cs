@@ -405,6 +405,7 @@ namespace ObvaTo.Drivers
                             // A stored second half that does not match the requested time gives a
                             // no-data row keyed to the task's row time.
                             driverData.FirstHalfOfArchiveСonsumed = false;
+                            driverData.SecondReceivedArchiveDate = DateTime.MinValue;
                             ArchiveTimeStamp acts = data.EquipTask.TableContractTime.ArchiveToContractStart(
                                 new ArchiveTimeStamp(data.EquipTask.Span, data.EquipTask.RowKey.GetTime()));
                             data.TableKey = new TableKey(data.EquipTask.TableContractTime.ContractStartToArchiveTime(acts));
