@@ -106,17 +106,17 @@ namespace ObvaTo.Drivers
                 buf.Add((byte)(count));
             }
 
-            // Only the two sync bytes were added when no branch matched, so the request is
-            // rejected instead of being sent without a body.
-            if (buf.Count <= 1)
-            {
-                data.Error = ErrorEnum.ERR_UNEXPECTED_COMM_BEHAVIOR;
-                return;
-            }
-
             // An error set by the archive branch is kept and no request data is produced.
             if (data.Error != ErrorEnum.Unknown && data.Error != ErrorEnum.Ok)
             {
+                return;
+            }
+
+            // Only the two sync bytes were added when no branch matched, so the request is
+            // rejected instead of being sent without a body.
+            if (buf.Count <= 2)
+            {
+                data.Error = ErrorEnum.ERR_UNEXPECTED_COMM_BEHAVIOR;
                 return;
             }
             // Reserved tail byte, later replaced by the checksum in OnCompleteRequestData.
