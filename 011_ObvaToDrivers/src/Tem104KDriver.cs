@@ -413,6 +413,9 @@ namespace ObvaTo.Drivers {
                 // differs from the row key is reported as no data.
                 if (!adaf.FillDateTimeFromBuffer(out tmpdt, data.EquipTask.TempData.Take(4).ToArray()) || data.EquipTask.RowKey.GetTime() != tmpdt) {
                     // Не подходит время, считаем что это пустой архив
+                    data.EquipTask.Stage = 0;
+                    adaf.Refresh();
+                    data.EquipTask.TempData.Clear();
                     data.Error = ErrorEnum.Ok;
                     return GetStringsNoData(data.EquipTask);
                 }

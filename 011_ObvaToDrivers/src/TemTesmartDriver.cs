@@ -624,6 +624,9 @@ namespace ObvaTo.Drivers
                 // rather than as an error.
                 if (!address.FillDateTimeFromBuffer(out dateFromStartArchive, data.EquipTask.TempData.Take(4).ToArray()) || data.EquipTask.RowKey.GetTime() != dateFromStartArchive || ((int)data.EquipTask.ReqParam.EquipTypeCode.GetValueOrDefault() == 154 && !CheckSumBaseZero(data.EquipTask.TempData)))
                 {
+                    data.EquipTask.Stage = 0;
+                    address.Refresh();
+                    data.EquipTask.TempData.Clear();
                     data.Error = ErrorEnum.Ok;
                     return GetStringsNoData(data.EquipTask);
                 }
