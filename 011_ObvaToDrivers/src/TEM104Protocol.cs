@@ -38,10 +38,9 @@ namespace ObvaTo.Drivers
                 var length = stream.GetBuffer()[5] + 7;
                 if (stream.Length >= length)
                 {
-                    // The whole stream is taken as the reply, including any bytes past the
-                    // computed length.
-                    result.ReviewedBytes = (int)stream.Length;
-                    result.ResponseLink = new ResponseLink(0, (int)stream.Length);
+                    // The reply spans the computed length only.
+                    result.ReviewedBytes = length;
+                    result.ResponseLink = new ResponseLink(0, length);
                 }
             }
             return result;

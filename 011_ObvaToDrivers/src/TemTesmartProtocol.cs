@@ -47,9 +47,9 @@ namespace ObvaTo.Drivers
                 var length = stream.GetBuffer()[5] + 7;
                 if (stream.Length >= length)
                 {
-                    result.ReviewedBytes = (int)stream.Length;
-                    // The reply spans the whole stream, not just the computed length.
-                    result.ResponseLink = new ResponseLink(0, (int)stream.Length);
+                    result.ReviewedBytes = length;
+                    // The reply spans the computed length only.
+                    result.ResponseLink = new ResponseLink(0, length);
                 }
             }
             return result;
