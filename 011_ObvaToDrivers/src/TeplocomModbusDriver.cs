@@ -221,7 +221,7 @@ namespace ObvaTo.Drivers
             // Определяем значение для записи
             if (_convertToBackAlgorithmFuncs == null) _convertToBackAlgorithmFuncs = GetConvertToBackFuncsAlgorithm();
             var dataValue = ConvertStrValueToDataValue(data, data.EquipTask.ValueWrite, typeCode, false);
-            if (_convertToBackAlgorithmFuncs.ContainsKey(data.EquipTask.ReqParam.AlgorithmCode))
+            if (dataValue != null && _convertToBackAlgorithmFuncs.ContainsKey(data.EquipTask.ReqParam.AlgorithmCode))
             {
                 dataValue = _convertToBackAlgorithmFuncs[data.EquipTask.ReqParam.AlgorithmCode].Invoke(dataValue, typeCode);
                 // The scaling multiplies into a wider type (for example byte * 100 yields int), so
@@ -230,7 +230,7 @@ namespace ObvaTo.Drivers
             }
 
             // Делаем трансформацию значения (если необходимо)
-            dataValue = GetTransformationToBack(dataValue, data);
+            if (dataValue != null) dataValue = GetTransformationToBack(dataValue, data);
 
             // Конвертируем значение в RawDataType
             if (dataValue == null)
@@ -297,9 +297,10 @@ namespace ObvaTo.Drivers
                 if (dataRawValue != null)
                 {
                     DateTime dt;
-                    // The date is re-parsed from the original text with the current culture, not
-                    // taken from dataRawValue.
-                    if (!DateTime.TryParse(data.EquipTask.ValueWrite, out dt))
+                    // The date is re-parsed from the original text, first in DateTimeFormat and
+                    // then with the current culture, not taken from dataRawValue.
+                    if (!DateTime.TryParseExact(data.EquipTask.ValueWrite, DateTimeFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out dt) &&
+                        !DateTime.TryParse(data.EquipTask.ValueWrite, out dt))
                     {
                         data.Error = ErrorEnum.ErrorWrite_BadValue;
                         return;
@@ -858,9 +859,8 @@ namespace ObvaTo.Drivers
                     var normalValue = (uint) VspCommonHelper.GetRawDataValue(tempNormal, 0, TypeCode.UInt32);
                     var additionalValue = (float) VspCommonHelper.GetRawDataValue(tempAdditional, 0, TypeCode.Single);
                     // The value is the integer counter plus its fractional float part. The sum is
-                    // computed in float, so large counters lose low digits before widening to
-                    // double.
-                    rawData = (double) ((float) normalValue + additionalValue);
+                    // computed in double, so large counters keep their low digits.
+                    rawData = (double) normalValue + additionalValue;
                 }
                 else if (data.EquipTask.ReqParam.Format == 9) // Заводской номер(в HEX)
                 {
@@ -987,11 +987,11 @@ namespace ObvaTo.Drivers
                         {
                             switch (typeCode)
                             {
-                                case TypeCode.UInt32: return Convert.ToUInt32(value) * 100;
-                                case TypeCode.UInt16: return Convert.ToUInt16(value) * 100;
-                                case TypeCode.Int16: return Convert.ToInt16(value) * 100;
+                                case TypeCode.UInt32: return Convert.ToDouble(value) * 100;
+                                case TypeCode.UInt16: return Convert.ToDouble(value) * 100;
+                                case TypeCode.Int16: return Convert.ToDouble(value) * 100;
                                 case TypeCode.Single: return Convert.ToSingle(value) * 100f;
-                                case TypeCode.Byte: return Convert.ToByte(value) * 100;
+                                case TypeCode.Byte: return Convert.ToDouble(value) * 100;
                             }
 
                             return value;
@@ -1002,11 +1002,11 @@ namespace ObvaTo.Drivers
                         {
                             switch (typeCode)
                             {
-                                case TypeCode.UInt32: return Convert.ToUInt32(value) * 1000;
-                                case TypeCode.UInt16: return Convert.ToUInt16(value) * 1000;
-                                case TypeCode.Int16: return Convert.ToInt16(value) * 1000;
+                                case TypeCode.UInt32: return Convert.ToDouble(value) * 1000;
+                                case TypeCode.UInt16: return Convert.ToDouble(value) * 1000;
+                                case TypeCode.Int16: return Convert.ToDouble(value) * 1000;
                                 case TypeCode.Single: return Convert.ToSingle(value) * 1000f;
-                                case TypeCode.Byte: return Convert.ToByte(value) * 1000;
+                                case TypeCode.Byte: return Convert.ToDouble(value) * 1000;
                             }
 
                             return value;
@@ -1017,11 +1017,11 @@ namespace ObvaTo.Drivers
                         {
                             switch (typeCode)
                             {
-                                case TypeCode.UInt32: return Convert.ToUInt32(value) * 10000;
-                                case TypeCode.UInt16: return Convert.ToUInt16(value) * 10000;
-                                case TypeCode.Int16: return Convert.ToInt16(value) * 10000;
+                                case TypeCode.UInt32: return Convert.ToDouble(value) * 10000;
+                                case TypeCode.UInt16: return Convert.ToDouble(value) * 10000;
+                                case TypeCode.Int16: return Convert.ToDouble(value) * 10000;
                                 case TypeCode.Single: return Convert.ToSingle(value) * 10000f;
-                                case TypeCode.Byte: return Convert.ToByte(value) * 10000;
+                                case TypeCode.Byte: return Convert.ToDouble(value) * 10000;
                             }
 
                             return value;
