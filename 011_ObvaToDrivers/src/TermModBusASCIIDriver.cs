@@ -475,6 +475,10 @@ namespace ObvaTo.Drivers
 
                             data.TableKey = new TableKey(data.EquipTask.TableContractTime.ContractStartToArchiveTime(
                             data.EquipTask.TableContractTime.ArchiveToContractStart(new ArchiveTimeStamp(data.EquipTask.Span, dateTimeRead))));
+
+                            data.Value = strJoins;
+                            data.Error = ErrorEnum.Ok;
+                            return;
                         }
                         else
                         {
