@@ -537,7 +537,7 @@ namespace ObvaTo.Drivers
           var day = tags[1].ReceivedBuffer[5];
           var month = tags[1].ReceivedBuffer[6];
           var year = tags[1].ReceivedBuffer[7];
-          var hour = tags[1].ReceivedBuffer[8];
+          var hour = (int)tags[1].ReceivedBuffer[8];
           // For hourly data the stamp becomes the end of the previous hour, so hour 10 gives
           // 09:59:59. Other spans are stamped 23:59:59 of the record day.
           if (correctedSpan == ArchiveTypeEnum.Hour)
@@ -550,7 +550,7 @@ namespace ObvaTo.Drivers
           }
           var minute = 59;
           var sec = 59;
-          var date = new DateTime(2000 + year, month, day, hour, minute, sec);
+          var date = new DateTime(2000 + year, month, day).AddHours(hour).AddMinutes(minute).AddSeconds(sec);
           tags[1].ReceivedArchiveDate = date;
 
           var received = data.EquipTask.TimeStampRow;
