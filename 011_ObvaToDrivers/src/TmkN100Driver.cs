@@ -507,7 +507,7 @@ namespace ObvaTo.Drivers
 
                             Array.Copy(hourlyData, 0, commonHour, 0, commonHour.Length);
 
-                        if (hourlyData.Length >= TsHourlyDataSize)
+                        if (hourlyData.Length >= CommonHourlyDataSize + TsHourlyDataSize)
 
                             Array.Copy(hourlyData, CommonHourlyDataSize, ts, 0, ts.Length);
 
@@ -525,7 +525,7 @@ namespace ObvaTo.Drivers
 
                             Array.Copy(hourlyData, 0, commonHour, 0, commonHour.Length);
 
-                        if (hourlyData.Length >= TsRestDataSize)
+                        if (hourlyData.Length >= CommonRestDataSize + TsRestDataSize)
 
                             Array.Copy(hourlyData, CommonRestDataSize, ts, 0, ts.Length);
 
