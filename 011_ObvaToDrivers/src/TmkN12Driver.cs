@@ -276,8 +276,14 @@ namespace ObvaTo.Drivers
                     {
                         var code = data.EquipTask.TempData.Skip(field.DataTypeRealDevice.Offset).Take(field.DataTypeRealDevice.Size).ToArray();
                         code = GetNormalSizeBuffer(code);
-                        // A buffer that normalises to fewer than four bytes makes ToUInt32 throw,
-                        // because unlike the hourly parser there is no empty check here.
+                        // An empty normalised buffer aborts the whole record as "no data", as in
+                        // the hourly parser.
+                        if (code.Length == 0)
+                        {
+                            data.Error = ErrorEnum.NoDataReturned;
+                            return GetStringsNoData(data.EquipTask);
+                        }
+
                         value = BitConverter.ToUInt32(code, 0);
                     }
                     else
