@@ -204,16 +204,20 @@ namespace ObvaTo.Drivers
                             if (responseTime.Value.Hour > rowTime.Hour || responseTime.Value.Day != rowTime.Day ||
                                 responseTime.Value.Month != rowTime.Month || responseTime.Value.Year != rowTime.Year)
                             {
-                                // The reply is later than the requested hour or on another date,
-                                // so the next record is read. The index wraps to 0 at MaxRowCount,
+                                // A later hour of the same day means the requested hour was not
+                                // recorded, so "no data" is reported. A reply on another date makes
+                                // the next record be read. The index wraps to 0 at MaxRowCount,
                                 // which treats the archive as a ring.
                                 replyNoCurrentRecord = true;
-                                bag.recordNum++;
-                                if (bag.recordNum >= data.EquipTask.TableInfo.MaxRowCount)
-                                    bag.recordNum = 0;
-                                OnProcessRequest(data);
-                                state = false;
-                                return result;
+                                if (responseTime.Value.Date != rowTime.Date)
+                                {
+                                    bag.recordNum++;
+                                    if (bag.recordNum >= data.EquipTask.TableInfo.MaxRowCount)
+                                        bag.recordNum = 0;
+                                    OnProcessRequest(data);
+                                    state = false;
+                                    return result;
+                                }
                             }
 
                             // Цикл 
