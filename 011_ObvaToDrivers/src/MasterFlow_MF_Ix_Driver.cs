@@ -12,9 +12,9 @@ namespace ObvaTo.Drivers
 
         protected override string GetEquipVersion(ProcessResponseData data)
         {
-            // Byte 2 of the response is the payload length and the payload starts at byte 3. The
-            // buffer is one byte longer than the copied payload, so its last slot stays zero.
-            byte[] array = new byte[(int)data.ResponseData[2] + 1];
+            // Byte 2 of the response is the payload length and the payload starts at byte 3. A
+            // shorter payload leaves the trailing bytes zero.
+            byte[] array = new byte[Math.Max((int)data.ResponseData[2] + 1, 8)];
             Array.Copy(data.ResponseData, 3, array, 0, (int)data.ResponseData[2]);
 
             string equipVersion = string.Empty;
@@ -22,7 +22,7 @@ namespace ObvaTo.Drivers
             switch (data.EquipTask.ReqParam.ReadCode)
             {
                 case 0:
-                    // Read code 0 expects at least 8 payload bytes: a 4-byte model name, then
+                    // Read code 0 reads 8 payload bytes: a 4-byte model name, then
                     // version bytes 4-5 and 6-7, each printed as two numbers joined by a dot.
                     equipVersion += Encoding.Default.GetString(array, 0, 4) + " " + array[4].ToString() + "." + array[5].ToString() + " Ver " + array[6].ToString() + "." +
                         array[7].ToString();

@@ -40,9 +40,9 @@ namespace ObvaTo.Drivers
 
 		protected override string GetEquipVersion(ProcessResponseData data)
 		{
-			// Byte 2 of the response is the payload length and the payload starts at byte 3. The
-			// buffer gets one spare byte; indexes 6 to 9 below assume at least 10 payload bytes.
-			byte[] referenceInfoData = new byte[data.ResponseData[2] + 1];
+			// Byte 2 of the response is the payload length and the payload starts at byte 3. A
+			// shorter payload leaves the trailing bytes zero.
+			byte[] referenceInfoData = new byte[Math.Max(data.ResponseData[2] + 1, 10)];
 			Array.Copy(data.ResponseData, 3, referenceInfoData, 0, (int)data.ResponseData[2]);
 
 			string equipVersion = string.Empty;

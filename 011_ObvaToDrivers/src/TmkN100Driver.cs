@@ -72,17 +72,16 @@ namespace ObvaTo.Drivers
 
         {
 
-            // Byte 2 of the response is the payload length and the payload starts at byte 3. The
-            // buffer gets one extra byte beyond the payload.
-            var buffer = new byte[data.ResponseData[2] + 1];
+            // Byte 2 of the response is the payload length and the payload starts at byte 3. A
+            // shorter payload leaves the trailing bytes zero.
+            var buffer = new byte[Math.Max(data.ResponseData[2] + 1, 10)];
 
             Array.Copy(data.ResponseData, 3, buffer, 0, data.ResponseData[2]);
 
             var result = string.Empty;
 
             // ReadCode 0x00 gives the six-byte name plus two version pairs, and 0x02 gives the
-            // name plus bytes 8 and 9 only. Any other code returns an empty string. The payload
-            // needs at least 10 bytes or the indexing throws.
+            // name plus bytes 8 and 9 only. Any other code returns an empty string.
             switch (data.EquipTask.ReqParam.ReadCode)
 
             {

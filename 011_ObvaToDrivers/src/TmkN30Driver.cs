@@ -20,7 +20,7 @@ namespace ObvaTo.Drivers
 
         protected override string GetEquipVersion(ProcessResponseData data)
         {
-            byte[] bufVersion = new byte[data.ResponseData[2] + 1];
+            byte[] bufVersion = new byte[Math.Max(data.ResponseData[2] + 1, 10)];
             Array.Copy(data.ResponseData, 3, bufVersion, 0, data.ResponseData[2]);
             string result = string.Empty;
             switch (data.EquipTask.ReqParam.ReadCode)

@@ -15,7 +15,7 @@ namespace ObvaTo.Drivers
         {
             // Byte 2 gives the payload length and the payload is copied from byte 3. A shorter
             // payload leaves the trailing bytes zero.
-            byte[] array = new byte[(int)data.ResponseData[2] + 1];
+            byte[] array = new byte[Math.Max((int)data.ResponseData[2] + 1, 10)];
             Array.Copy(data.ResponseData, 3, array, 0, (int)data.ResponseData[2]);
 
             string equipVersion = string.Empty;

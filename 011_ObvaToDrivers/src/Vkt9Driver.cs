@@ -24,8 +24,8 @@ namespace ObvaTo.Drivers
 		protected override string GetEquipVersion(ProcessResponseData data)
 		{
 			// The length byte at index 2 gives the payload size, and the payload starts at index
-			// 3. The buffer is one byte longer than the payload.
-			byte[] temp = new byte[data.ResponseData[2] + 1];
+			// 3. A shorter payload leaves the trailing bytes zero.
+			byte[] temp = new byte[Math.Max(data.ResponseData[2] + 1, 8)];
 			Array.Copy(data.ResponseData, 3, temp, 0, (int) data.ResponseData[2]);
             
 			string str = string.Empty;
