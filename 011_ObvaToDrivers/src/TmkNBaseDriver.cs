@@ -54,6 +54,10 @@ namespace ObvaTo.Drivers
                 if (data.EquipTask.ReqParam.ArrayFormat == 63)
                 {
                     ProcessArchiveRequest(data, request);
+                    if (data.Error != ErrorEnum.Unknown && data.Error != ErrorEnum.Ok)
+                    {
+                        return;
+                    }
                 }
                 else
                 {
