@@ -81,6 +81,7 @@ namespace ObvaTo.Drivers
             {
                 data.Error = ErrorEnum.ReceivedDataEmptyCheckRequestedParam;
                 data.Value = string.Empty;
+                return;
             }
 
             var measureUnitInfo = GetMeasureUnitInfo(data);
@@ -88,6 +89,7 @@ namespace ObvaTo.Drivers
             {
                 data.Error = ErrorEnum.MeasureUnitDetectError;
                 data.Value = string.Empty;
+                return;
             }
 
             data.Error = ErrorEnum.Ok;
