@@ -388,7 +388,7 @@ namespace ObvaTo.Drivers
 
             try
             {
-                dateToBeFilled = GetDateTimeFromBCD(minute, hour, day, month, year, 0);
+                dateToBeFilled = GetDateTimeFromBCD(year, month, day, hour, minute, 0);
                 return true;
             }
             catch
