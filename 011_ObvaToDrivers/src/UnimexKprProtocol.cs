@@ -64,8 +64,9 @@ public class UnimexKPRProtocol : Protocol {
             }
 
             if (stream.Length >= count) {
-                rInfo.ReviewedBytes = (int)stream.Length;
-                rInfo.ResponseLink = new ResponseLink(0, (int)stream.Length);
+                var length = count > 0 ? count : (int)stream.Length;
+                rInfo.ReviewedBytes = length;
+                rInfo.ResponseLink = new ResponseLink(0, length);
             }
         }
 
