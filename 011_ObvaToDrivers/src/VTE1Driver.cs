@@ -62,13 +62,6 @@ namespace ObvaTo.Drivers
                 subNetWorkAddress = 239;
             }
 
-            // A current-value request at stage 0 fails before any bytes are built.
-            if (data.EquipTask.RequestType == RequestTypeEnum.Current && data.EquipTask.Stage == 0)
-            {
-                data.Error = ErrorEnum.FORMAT_MAC_ADDRESS;
-                return;
-            }
-
             // Function 0 with property 4 sends all-zero addresses. The last byte is the function
             // number, which is 0 here.
             if (data.EquipTask.ReqParam.FunctionNumber == 0 
@@ -368,9 +361,19 @@ namespace ObvaTo.Drivers
                         }
 
                         // An empty answer or days 0xFFFF mean the oldRecord slot holds nothing.
-                        // Slot 0 is then read again while still in stage 2.
+                        // Slot 0 is then read again while still in stage 2. If slot 0 is empty too,
+                        // the archive is empty and a no-data row is returned.
                         if (timestampDays == 0xFFFF || clearedData.Length == 0)
                         {
+                            if (vteTagInfo.oldRecord == 0)
+                            {
+                                data.Value = DriverHelper.SetFramesAndJoin(GetStringsNoData(data.EquipTask));
+
+                                data.Error = ErrorEnum.Ok;
+                                data.TableKey = data.EquipTask.RowKey;
+
+                                return;
+                            }
                             vteTagInfo.oldRecord = 0;
                             OnProcessRequest(data);
                             return;
