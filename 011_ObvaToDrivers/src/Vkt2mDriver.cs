@@ -41,6 +41,33 @@ namespace ObvaTo.Drivers
                 buf.Add(0x00);
                 buf.Add(0x01);
             }
+            else
+            {
+                buf.Add(0x0f);
+                buf.Add(0x01);
+                buf.Add(0x03);
+                buf.Add((byte)(data.EquipTask.ReqParam.ReadCode >> 8));
+                buf.Add((byte)(data.EquipTask.ReqParam.ReadCode & 0xff));
+
+                int countBytes;
+                if (data.EquipTask.ReqParam.Format == (int)TsFrameCodeEnum.ReadFloatValue)
+                    countBytes = 6;
+                else if (data.EquipTask.ReqParam.Format == (int)TsFrameCodeEnum.ReadLongFloatValue)
+                {
+                    int dataSize = VspCommonHelper.GetDataSizeByTypeCode((TypeCode)data.EquipTask.ReqParam.DataType);
+                    countBytes = dataSize + data.EquipTask.ReqParam.RawDataSize + dataSize;
+                }
+                else
+                    countBytes = VspCommonHelper.GetDataSizeByTypeCode((TypeCode)data.EquipTask.ReqParam.DataType);
+
+                if (countBytes == 0 || (countBytes >> 8) > 0)
+                {
+                    data.Error = ErrorEnum.InvalidRequestData;
+                    return;
+                }
+                else
+                    buf.Add((byte)countBytes);
+            }
             // The trailing zero byte is the slot the checksum is written into later.
             buf.Add(0x00);
 
