@@ -182,8 +182,8 @@ namespace ObvaTo.Drivers
                         else     // Избранные отсчеты
                         {
                             // Selected readings map formats 0x1D1 and up to bytes 11 and up: byte
-                            // = 11 + (0x1D1 - Format).
-                            result = result + '\t' + data.ResponseData[11 + (0x1D1 - data.EquipTask.ReqParam.Format)] + '\f';
+                            // = 11 + (Format - 0x1D1).
+                            result = result + '\t' + data.ResponseData[11 + (data.EquipTask.ReqParam.Format - 0x1D1)] + '\f';
                         }
 
                         data.Value = result;
@@ -230,9 +230,9 @@ namespace ObvaTo.Drivers
                             case 4:
                                 int i = BitwiseHelper.Reverse(BitConverter.ToInt16(data.ResponseData, data.EquipTask.ReqParam.AlgorithmCode + 5));
                                 // Format 4 is a fixed-point value in hundredths. For example, 1234
-                                // gives 12.34, formatted with the current culture.
+                                // gives 12.34, formatted with the invariant culture.
                                 Double d = i / 100.0;
-                                result += '\t' + d.ToString() + '\f';
+                                result += '\t' + d.ToString(System.Globalization.CultureInfo.InvariantCulture) + '\f';
                                 break;
                         }
                     }
