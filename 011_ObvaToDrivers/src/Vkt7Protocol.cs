@@ -48,9 +48,9 @@ public class Vkt7Protocol : Protocol, IProtocolMerge {
             var buffer = stream.GetBuffer();
             int count;
             if ((buffer[1] & 0x80) > 0) {
-                // Ответ-исключение здесь ожидается длиной 6 байт, а не 5, как в
+                // Ответ-исключение здесь ожидается длиной 5 байт, как в
                 // UVR011ModbusProtocol.
-                count = 6;
+                count = 5;
             } else {
                 switch (buffer[1]) {
                     case ModBusRTUProtocol.ReadHoldingRegisters:
