@@ -465,8 +465,7 @@ namespace ObvaTo.Drivers
                     resultBuilder = string.Format("\t{0}{1}", time.ToString("dd.MM.yyyy HH:mm:ss", CultureInfo.InvariantCulture), Symbols.TABLE_NEXT_FIELD);
 
                     // The queue holds the request parameter numbers in request order, three per
-                    // pass. Each pass dequeues three, so a request list shorter than a multiple of
-                    // three makes Dequeue throw.
+                    // pass. A single request takes the block chosen by its algorithm code.
                     var localQueue = new Queue<int>(GetArchiveRequests(data.EquipTask.ReqParam.ParamNumber, data.EquipTask.ReqParam.AlgorithmCode).Select(c => c.ParamNumber));
 
                     int cycleCount = read[1] > 0 ? 2 : 1;
@@ -484,7 +483,12 @@ namespace ObvaTo.Drivers
 
                         if (cleanedArchiveData.Length == 256) Array.Copy(cleanedArchiveData, 150, adr, 0, adr.Length);
 
-                        if (localQueue.Any())
+                        if (localQueue.Count == 1)
+                        {
+                            var alg = data.EquipTask.ReqParam.AlgorithmCode;
+                            resultBuilder += appendDataToResult(alg == 2 ? add : alg == 3 ? adr : ack, localQueue.Dequeue());
+                        }
+                        else if (localQueue.Count >= 3)
                         {
                             resultBuilder += appendDataToResult(ack, localQueue.Dequeue());
                             resultBuilder += appendDataToResult(add, localQueue.Dequeue());
@@ -1147,8 +1151,8 @@ namespace ObvaTo.Drivers
 				}
 			}
 			
-			// Other tables list only stored fields that have an offset for this version group,
-			// matching the cells that GetRecordString writes.
+			// Other tables list stored fields, skipping those whose offset map lacks this version
+			// group, matching the cells that GetRecordString writes.
 			var fields1 = EquipTypeInfo.Tables[data.EquipTask.ReqParam.Id].Fields.Where(info => info.StoreNatural != null);
 
 			foreach (var it in fields1)
@@ -1158,7 +1162,7 @@ namespace ObvaTo.Drivers
 					continue;
 				//Не подходит версия
 				var dict = it.DataTypeRealDevice.Bag as Dictionary<int, int>;
-				if (dict == null || !dict.ContainsKey(version))
+				if (dict != null && !dict.ContainsKey(version))
 					continue;
 
 				resultBuilder += "\t";
