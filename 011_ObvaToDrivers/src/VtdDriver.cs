@@ -12,9 +12,9 @@ namespace ObvaTo.Drivers
 
         protected override void OnCompleteRequestData(ProcessRequestData data) {
             if (Protocol.StuffRequest.Before > 0) {
-                // The address bytes are copied from offset 0 of the request.
+                // The address bytes are copied into the request after the loader ID and command.
                 var addr = Protocol.GetAddress(Equip.EquipDef.BusAddress);
-                Array.Copy(addr,0, data.RequestData,0, addr.Length);
+                Array.Copy(addr,0, data.RequestData,2, addr.Length);
             }
             if (Protocol.StuffRequest.After > 0) {
                 // The checksum covers every byte except the trailing After bytes it is written
