@@ -281,6 +281,7 @@ namespace ObvaTo.Drivers
                             // Архив неполный, returnRow можно дополнить "Нет данных".
                             if (data.EquipTask.ReqParam.Format == 11)
                             {
+                                data.EquipTask.Tag = new VdtUvArchiveInfo { Queue = GetQueueRequestParameters(data) };
                                 data.TableKey = data.EquipTask.RowKey;
                                 strResult += "\t" + data.EquipTask.RowKey.GetTime().ToString("dd.MM.yyyy HH:mm:ss", CultureInfo.InvariantCulture) + "\f";
                                 strResult += "\tНет данных\f";
@@ -420,7 +421,7 @@ namespace ObvaTo.Drivers
             {
                 // Byte 6 holds the number of channels, followed by four bytes per channel; channel
                 // numbers start at 1, so channel 3 reads bytes 8 to 11 of that block.
-                var channelsCount = clearedData[6];
+                var channelsCount = clearedData.Length > 6 ? clearedData[6] : (byte)0;
                 if (channelsCount < data.EquipTask.ReqParam.ChannelNumber || clearedData.Length == 1)
                 { data.Error = ErrorEnum.RequestedChannelNumberEqualZero; return; }
                 // The reply must hold all channel slots before any are copied; a shorter reply is
@@ -468,7 +469,7 @@ namespace ObvaTo.Drivers
 
                 Array.Copy(clearedData, 8, rawDataBytes, 0, rawDataBytes.Length);
                 Array.Copy(rawDataBytes, 0, blockBytes, 0, blockBytes.Length);
-                Array.Copy(rawDataBytes, blockBytes.Length - 1, remainingBytes, 0, remainingBytes.Length);
+                Array.Copy(rawDataBytes, blockBytes.Length, remainingBytes, 0, remainingBytes.Length);
 
                 // Channel code 0 selects the remaining entries and channel code 1 the block
                 // entries; channel numbers start at 1.
@@ -543,8 +544,8 @@ namespace ObvaTo.Drivers
                         var dt2 = new DateTime(temp[13] + 2000, temp[12], temp[11], temp[10], temp[9], temp[8]);
 
                         strResult += string.Format("\t{0}\f", (data.EquipTask.RowKey.GetIndex() - 1) * rowCount + i);
-                        strResult += "\t" + archive[0] + "\f";
-                        strResult += "\t" + archive[1] + "\f";
+                        strResult += "\t" + temp[0] + "\f";
+                        strResult += "\t" + temp[1] + "\f";
                         strResult += "\t" + dt1.ToString("dd.MM.yyyy HH:mm:ss", CultureInfo.InvariantCulture) + "\f";
                         strResult += "\t" + dt2.ToString("dd.MM.yyyy HH:mm:ss", CultureInfo.InvariantCulture) + "\f";
 
