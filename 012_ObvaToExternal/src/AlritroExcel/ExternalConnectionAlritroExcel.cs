@@ -88,10 +88,9 @@ namespace ObvaTo.External.AlritroExcel
                             // The stream has just been opened, so this seek is redundant. It is
                             // harmless, and the same line appears in LoadSourceTable.
                             fs.Position = 0;
-                            // The format is picked from the extension alone, and the check is
-                            // case-sensitive, so a name ending in ".XLSX" is opened as .xls and
-                            // fails here as a format error.
-                            ISheet sheet = it.FilePath.EndsWith(".xlsx") ? new XSSFWorkbook(fs).GetSheetAt(0) : new HSSFWorkbook(fs).GetSheetAt(0);
+                            // The format is picked from the extension alone, and the check
+                            // ignores case.
+                            ISheet sheet = it.FilePath.EndsWith(".xlsx", StringComparison.OrdinalIgnoreCase) ? new XSSFWorkbook(fs).GetSheetAt(0) : new HSSFWorkbook(fs).GetSheetAt(0);
                             IRow row;
                             // Data starts at row index 17, the 18th row. Counting stops at the
                             // first missing row or at the first row whose column A is not a date,
@@ -137,7 +136,7 @@ namespace ObvaTo.External.AlritroExcel
                 using (FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read))
                 {
                     fs.Position = 0;
-                    ISheet sheet = path.EndsWith(".xlsx") ? new XSSFWorkbook(fs).GetSheetAt(0) : new HSSFWorkbook(fs).GetSheetAt(0);
+                    ISheet sheet = path.EndsWith(".xlsx", StringComparison.OrdinalIgnoreCase) ? new XSSFWorkbook(fs).GetSheetAt(0) : new HSSFWorkbook(fs).GetSheetAt(0);
                     DataTable dataTable = new DataTable("Table");
                     // Column order must match spreadsheet columns A through L: the loop below
                     // writes cell i into column i, so reordering these declarations shifts every
