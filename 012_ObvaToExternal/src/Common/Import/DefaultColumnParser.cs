@@ -1,6 +1,7 @@
 using NPOI.SS.UserModel;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace ObvaTo.External.Common.Import
 {
@@ -30,9 +31,14 @@ namespace ObvaTo.External.Common.Import
         public bool TryParseCell(ICell cell, out Dictionary<string, object> resultDict)
         {
             var result = false;
-            // Only the first tag is used, and it is read before the cell is checked, so Tags must
-            // hold at least one entry.
-            var tag = Spec.Tags[0];
+            // Only the first tag is used, and it is read before the cell is checked; with no tags
+            // the cell gives false with a null result.
+            var tag = Spec.Tags?.FirstOrDefault();
+            if (tag == null)
+            {
+                resultDict = null;
+                return false;
+            }
             object val = null;
 
             if (!VspCommonHelper.IsNullOrDefaultValue(cell))
