@@ -627,17 +627,16 @@ namespace ObvaTo.External {
         }
 
         private void MakeColumnMap(IRow row) {
-            // index is the position among the cells the row actually holds, and later GetCell uses
-            // it as a column index. These two match only when no cells are missing before the
-            // header cells.
-            var headerCells = row.Select((cell, index) => new {cell, index})
+            // index is the cell's own column index, which later GetCell uses, so missing cells
+            // before the header cells do not shift it.
+            var headerCells = row.Select(cell => new {cell, index = cell.ColumnIndex})
                 .Where(g => !IsEmptyCell(g.cell) && g.cell.CellType == CellType.String)
                 .ToArray();
 
             for (int i = 0; i < headerCells.Length; i++) {
                 var item = headerCells[i];
                 var columns = _spec.Columns
-                    .Where(c => c.Title.ToLower() == item.cell.StringCellValue.ToLower()).ToArray();
+                    .Where(c => c.Title.ToLower() == item.cell.StringCellValue.Trim().ToLower()).ToArray();
 
                 // When a title appears twice in the header, only its first position is kept.
                 if (columns.Any() && !ColumnMap.ContainsKey(item.index)) {
