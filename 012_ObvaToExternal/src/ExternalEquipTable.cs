@@ -151,14 +151,16 @@ namespace ObvaTo.External
                 if (PollDataType == PollDataTypeEnum.Unknown)
                     PollDataType = PollDataCommonHelper.GetPollDataType(tableInfo.GetArchiveType());
             }
-            // TableType and ExistRowCount are required attributes, and a missing one throws.
+            // TableType is a required attribute, and a missing one throws; ExistRowCount is read
+            // only when present.
             // TableStatistic is always created here, even though writing leaves it out when it is
             // null.
             ArchiveTableType = (ArchiveTableTypeEnum)int.Parse(xObject.Attribute("TableType").Value);
             if ((xAttr = xObject.Attribute(nameof(TableName))) != null)
                 TableName = xAttr.Value;
             TableStatistic = new ExternalTableStatistic();
-            TableStatistic.ExistRowCount = int.Parse(xObject.Attribute(nameof(TableStatistic.ExistRowCount)).Value);
+            if ((xAttr = xObject.Attribute(nameof(TableStatistic.ExistRowCount))) != null)
+                TableStatistic.ExistRowCount = int.Parse(xAttr.Value);
             XElement xExistIntervals, xExistTimeRange;
             if ((xExistIntervals = xObject.Element(nameof(TableStatistic.ExistIntervals))) != null)
             {
