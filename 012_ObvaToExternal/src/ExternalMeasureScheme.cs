@@ -296,11 +296,9 @@ namespace ObvaTo.External
             {
                 Error = ErrorEnum.MeasureSchemeNotFound;
             }
-
-            if (analysisSettingsDictionary.TryGetValue(dbObject, out var analysisSettings))
+            else if (analysisSettingsDictionary.TryGetValue(dbObject, out var analysisSettings))
             {
-                // Scheme.SchemeInfo is read whether or not Scheme was found, so the error above
-                // does not stop this dereference.
+                // Scheme.SchemeInfo is read only when Scheme was found.
                 AnalysisSettingsTuple = AnalysisSettingsTuple.FromDb(Scheme.SchemeInfo, analysisSettings);
             }
             else
