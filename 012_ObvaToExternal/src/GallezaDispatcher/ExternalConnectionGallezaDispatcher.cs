@@ -1223,7 +1223,7 @@ namespace ObvaTo.External.GallezaDispatcher {
 								}
 								// An unknown channel type adds the channel without changing the
 								// system type; a scheme whose type stays NotSet is rejected below.
-								schemeInfo.Channels.Add(new SchemeChannelInfo(result.SchemeInfo, key));
+								schemeInfo.Channels.Add(new SchemeChannelInfo(schemeInfo, key));
 								switch (key.ChannelType) {
 									case SchemeChannelTypeEnum.TS_in:
 									case SchemeChannelTypeEnum.TS_out:
