@@ -85,7 +85,8 @@ namespace ObvaTo.External.GallezaDispatcher
         DataTable sqlInstances = SqlDataSourceEnumerator.Instance.GetDataSources();
         comboInstance.Properties.Items.Clear();
         foreach (DataRow instance in sqlInstances.Rows) {
-          comboInstance.Properties.Items.Add(instance["InstanceName"]);
+          String instanceName = Convert.ToString(instance["InstanceName"]);
+          comboInstance.Properties.Items.Add(String.IsNullOrEmpty(instanceName) ? Convert.ToString(instance["ServerName"]) : String.Format(@"{0}\{1}", instance["ServerName"], instanceName));
         }
         // The bare machine name covers a default local instance, and local named instances follow
         // as "MACHINE\NAME", for example "PC1\SQLEXPRESS".
