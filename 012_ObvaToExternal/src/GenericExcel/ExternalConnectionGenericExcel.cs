@@ -101,6 +101,7 @@ namespace ObvaTo.External.GenericExcel
                 ExternalEquip equip;
                 if (!TryCreateExternalEquip(dict, data.Equips.Count, out equip))
                 {
+                    node.GroupConnections.Remove(groupConnection);
                     continue;
                 }
                 else
