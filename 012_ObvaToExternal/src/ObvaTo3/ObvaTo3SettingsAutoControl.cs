@@ -121,7 +121,7 @@ namespace ObvaTo.External.ObvaTo3
 								mTasksSource.Database = s.Value;
 								break;
 							case "trusted_connection":
-								useWinAuth = true;
+								useWinAuth = !string.Equals(s.Value.Trim(), "no", StringComparison.OrdinalIgnoreCase) && !string.Equals(s.Value.Trim(), "false", StringComparison.OrdinalIgnoreCase);
 								break;
 							case "user id":
 								mTasksSource.User = s.Value;

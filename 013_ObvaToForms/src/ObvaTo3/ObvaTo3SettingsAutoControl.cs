@@ -122,9 +122,9 @@ namespace ObvaTo.Forms.ObvaTo3
 								dataSourceSpDef.Database = builderValue.Value;
 							break;
 
-							// Any non-blank value turns on integrated security, even "False".
+							// Any non-blank value other than "no" or "false" turns on integrated security.
 							case "integrated security":
-								isIntegratedSecurity = true;
+								isIntegratedSecurity = !string.Equals(builderValue.Value.Trim(), "no", StringComparison.OrdinalIgnoreCase) && !string.Equals(builderValue.Value.Trim(), "false", StringComparison.OrdinalIgnoreCase);
 								break;
 
 							case "user id":
