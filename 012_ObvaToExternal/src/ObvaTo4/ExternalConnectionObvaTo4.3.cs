@@ -280,12 +280,12 @@ namespace ObvaTo.External.ObvaTo4
 								}
 								// Tagging the connection here lets later devices on it reuse the
 								// same record, and lets the group-connection loop skip it.
-								if ((exEquip.GroupConnection.Tag == null))
+								if (exEquip.GroupConnection != null && exEquip.GroupConnection.Tag == null)
 								{
 									exEquip.GroupConnection.Tag = dbGroupConnection;
 									exEquip.GroupConnection.SystemNode.Tag = dbNodeOfGroupConnection;
 								}
-								if ((exEquip.GroupConnection.Error < 0))
+								if (exEquip.GroupConnection != null && exEquip.GroupConnection.Error < 0)
 								{
 									exEquip.GroupConnection.Error = ErrorEnum.Ok;
 								}
@@ -701,7 +701,7 @@ namespace ObvaTo.External.ObvaTo4
 												if (dbSchemeChannel == null)
 												{
 													exMeasureScheme.Error = ErrorEnum.ExternalNotFoundMeasureSchemeParamChannel;
-													break;
+													continue;
 												}
 											}
 

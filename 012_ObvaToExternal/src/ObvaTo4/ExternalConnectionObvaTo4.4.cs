@@ -44,7 +44,7 @@ namespace ObvaTo.External.ObvaTo4
 
                         // Prefer the group connection cached on the equipment, otherwise take the
                         // one the definition refers to.
-                        var gc = table1.Equip?.GroupConnection.Tag as DbGroupConnection ??
+                        var gc = table1.Equip?.GroupConnection?.Tag as DbGroupConnection ??
                                  spDefEquip.GroupConnectionId;
                         if (gc == null)
                         {
