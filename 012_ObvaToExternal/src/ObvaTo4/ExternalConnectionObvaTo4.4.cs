@@ -214,9 +214,14 @@ namespace ObvaTo.External.ObvaTo4
                                             if (response.Error == ErrorEnum.Ok)
                                             {
                                                 // The id is known only after ProcessMessage returns.
-                                                // A reply raised before this line would not match
-                                                // and would be dropped.
-                                                lastRequestId = response.RequestId;
+                                                // A reply raised before this line is kept in
+                                                // lastResponse and matched here.
+                                                lock (responseLock)
+                                                {
+                                                    lastRequestId = response.RequestId;
+                                                    if (lastResponse != null && lastResponse.RequestId == lastRequestId.Value)
+                                                        responseEvent.Set();
+                                                }
                                                 // Waits at most 10 minutes for the processing reply.
                                                 // The work's cancellation token also ends the wait.
                                                 if (responseEvent.Wait(TimeSpan.FromMinutes(10), work.CancellationToken)) 
@@ -323,7 +328,12 @@ namespace ObvaTo.External.ObvaTo4
                                                 work.CancellationToken, true);
                                             if (response.Error == ErrorEnum.Ok)
                                             {
-                                                lastRequestId = response.RequestId;
+                                                lock (responseLock)
+                                                {
+                                                    lastRequestId = response.RequestId;
+                                                    if (lastResponse != null && lastResponse.RequestId == lastRequestId.Value)
+                                                        responseEvent.Set();
+                                                }
                                                 if (responseEvent.Wait(TimeSpan.FromMinutes(10), work.CancellationToken)) 
                                                 {
                                                     responseEvent.Reset();
@@ -358,6 +368,9 @@ namespace ObvaTo.External.ObvaTo4
                     {
                         try
                         {
+                            lastRequestId = null;
+                            lastResponse = null;
+                            responseEvent.Reset();
                             ConnectionSettings.Client.ReceiveDataService += Client_ReceiveDataService;
 
                             var spDefMeasureScheme = table3.Tag as DbMeasureScheme;
@@ -386,7 +399,12 @@ namespace ObvaTo.External.ObvaTo4
                                     measureScheme.SystemNodeId!.Value), work.CancellationToken, true);
                             if (response.Error == ErrorEnum.Ok)
                             {
-                                lastRequestId = response.RequestId;
+                                lock (responseLock)
+                                {
+                                    lastRequestId = response.RequestId;
+                                    if (lastResponse != null && lastResponse.RequestId == lastRequestId.Value)
+                                        responseEvent.Set();
+                                }
                                 if (responseEvent.Wait(TimeSpan.FromMinutes(10), work.CancellationToken))
                                 {
                                     responseEvent.Reset();
@@ -435,18 +453,26 @@ namespace ObvaTo.External.ObvaTo4
             }
         }
 
+        private readonly object responseLock = new();
+
         /// <summary>
         /// Hands the matching reply to the waiting sender and releases its wait.
         /// </summary>
         private void Client_ReceiveDataService(object sender, ReceiveServiceResponseEventArgs args)
         {
             // Only the reply to the request being waited for wakes the sender. Replies to other
-            // requests, and any reply while lastRequestId is null, are ignored.
-            if (lastRequestId != null && args.Content is VspContentResponse resp && resp.RequestId == lastRequestId.Value)
-            {
-                lastResponse = resp;
-                responseEvent.Set();
-            }
+            // requests are ignored; a reply while lastRequestId is null is kept for matching.
+            if (args.Content is VspContentResponse resp)
+                lock (responseLock)
+                {
+                    if (lastRequestId == null)
+                        lastResponse = resp;
+                    else if (resp.RequestId == lastRequestId.Value)
+                    {
+                        lastResponse = resp;
+                        responseEvent.Set();
+                    }
+                }
         }
     }
 }
