@@ -290,7 +290,7 @@ namespace ObvaTo.Forms.Controls.SymbolSchemes.FormsEditor
                 {
                     var equips = Session.Query<DbEquip>().Where(it => it.GroupConnectionId == groupConnection).ToArray();
                     foreach (var equip in equips)
-                        UpdateObjectNode(equip);
+                        UpdateEquipObjectNode(equip);
 
                     // A group marked IsAlone with exactly one device is not shown: its device
                     // hangs directly under the facility (see OnUpdateObjectNode), so the group
