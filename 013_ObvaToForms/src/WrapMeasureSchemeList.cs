@@ -209,6 +209,7 @@ namespace ObvaTo.Forms
       {
         if (!saveAs)
           Delete();
+        return;
       }
       else
       {

@@ -153,6 +153,7 @@ namespace ObvaTo.Forms
                 {
                     Delete();
                 }
+                return;
             }
             else
             {

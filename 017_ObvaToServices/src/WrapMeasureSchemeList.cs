@@ -71,6 +71,7 @@ namespace ObvaTo.Services
                 {
                     Delete();
                 }
+                return;
             } else
             {
                 // Save-as always writes a new record, so the source list stays untouched.
@@ -85,7 +86,6 @@ namespace ObvaTo.Services
             }
 
             // Iterates over a copy because an item's SaveData can remove itself from this set.
-            // Items are saved even when the list itself is removed.
             foreach (var i in WrapMeasureSchemeListItems.ToArray())
             {
                 i.SaveData(session, saveAs);

@@ -63,6 +63,7 @@ namespace ObvaTo.Forms.EquipList
                 // alone.
                 if (!saveAs)
                     Delete();
+                return;
             }
             else
             {
