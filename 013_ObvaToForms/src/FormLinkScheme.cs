@@ -171,7 +171,7 @@ namespace ObvaTo.Forms
             // OKButton
             // 
             OKButton.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
-            OKButton.DialogResult = DialogResult.OK;
+            OKButton.DialogResult = DialogResult.None;
             OKButton.ImageOptions.Image = ObvaTo.Forms.Properties.Resources.Action_Ok;
             OKButton.Location = new System.Drawing.Point(551, 17);
             OKButton.Name = "OKButton";
