@@ -353,6 +353,10 @@ namespace ObvaTo.Forms.Forms.TemperatureOutside
 					int rowYear = row.Field<int>(colYear);
 					int rowMonth = row.Field<int>(colMonth);
 					int day = int.Parse(col.FieldName.Replace("Temperature", ""));
+					if (day > DateTime.DaysInMonth(rowYear, rowMonth))
+					{
+						return;
+					}
 
 					DateTime time = new DateTime(rowYear, rowMonth, day);
 
