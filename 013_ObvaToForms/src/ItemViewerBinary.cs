@@ -34,6 +34,10 @@ namespace ObvaTo.Forms
         /// </summary>
         private Boolean EnabledNotActive = false;
         /// <summary>
+        /// True once the grid's height has been taken off the form.
+        /// </summary>
+        private Boolean GridHeightRemoved = false;
+        /// <summary>
         /// Local copy of every code the item can report, used when all codes are listed.
         /// </summary>
         private List<PAMelvizaItemValue> FBinaryValueVariants;
@@ -283,13 +287,13 @@ namespace ObvaTo.Forms
                         case ParamFormat.FormatS2:
                         case ParamFormat.FormatD1Digital:
                         case ParamFormat.FormatOtherDigital:
-                            ButEnDisNotActive.Visible = false;
-                            gridControlView.Visible = false;
+                            ButEnDisNotActive.Visible = true;
+                            gridControlView.Visible = true;
                             break;
 
                         default:
                             gridControlView.Visible = false;
-                            Height -= gridControlView.Height;
+                            if (!GridHeightRemoved) { Height -= gridControlView.Height; GridHeightRemoved = true; }
                             break;
                     }
 
@@ -303,7 +307,7 @@ namespace ObvaTo.Forms
                     gridControlView.Visible = false;
                     ValueSrv.Text = "Значение с сервера:       " + (FSchemaItem as SchemaItemTemperatureLabelValue).SpServerValue;
                     ValueFormat.Text = "Форматированное значение: " + (FSchemaItem as SchemaItemTemperatureLabelValue).TextValue;
-                    Height -= gridControlView.Height;
+                    if (!GridHeightRemoved) { Height -= gridControlView.Height; GridHeightRemoved = true; }
                 }
                 else if (FSchemaItem.GetType() == typeof(SchemaItemPictValue))
                 {
@@ -311,7 +315,7 @@ namespace ObvaTo.Forms
                     gridControlView.Visible = false;
                     ValueSrv.Text = "Значение с сервера:       " + (FSchemaItem as SchemaItemPictValue).Value;
                     ValueFormat.Text = "Форматированное значение: " + (FSchemaItem as SchemaItemPictValue).TextValue;
-                    Height -= gridControlView.Height;
+                    if (!GridHeightRemoved) { Height -= gridControlView.Height; GridHeightRemoved = true; }
                 }
                 else if (FSchemaItem.GetType() == typeof(SchemaItemButValue))
                 {
@@ -319,7 +323,7 @@ namespace ObvaTo.Forms
                     gridControlView.Visible = false;
                     ValueSrv.Text = "Значение с сервера:       " + (FSchemaItem as SchemaItemButValue).Value;
                     ValueFormat.Text = "Форматированное значение: " + (FSchemaItem as SchemaItemButValue).TextValue;
-                    Height -= gridControlView.Height;
+                    if (!GridHeightRemoved) { Height -= gridControlView.Height; GridHeightRemoved = true; }
                 }
                 else if (FSchemaItem.GetType() == typeof(SchemaItemGrphObjValue))
                 {
@@ -327,7 +331,7 @@ namespace ObvaTo.Forms
                     gridControlView.Visible = false;
                     ValueSrv.Text = "Значение с сервера:       " + (FSchemaItem as SchemaItemGrphObjValue).Value;
                     ValueFormat.Text = "Форматированное значение: " + (FSchemaItem as SchemaItemGrphObjValue).TextValue;
-                    Height -= gridControlView.Height;
+                    if (!GridHeightRemoved) { Height -= gridControlView.Height; GridHeightRemoved = true; }
                 }
 
                 // The base text is the status description. The switch then appends the format name
