@@ -65,6 +65,7 @@ namespace ObvaTo.Forms
         public void FillData()
         {
             ComboValue.BeginUpdate();
+            ComboValue.Items.Clear();
             // ComboValue is Sorted, so list order can differ from BinaryValueVariants.
             for (int i = 0; i < FSchemaItem.BinaryValueVariants.Count; i++)
             {
