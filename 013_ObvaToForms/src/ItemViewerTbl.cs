@@ -68,8 +68,11 @@ namespace ObvaTo.Forms
 				}
 
 				VspSymbolScheme.AutoScroll = false;
-				((SchemaItemTbl)FItemTbl).StyleNormal.ForeColor = Color.Black;
-				((SchemaItemTbl)FItemTbl).StyleNormal.BackColor = VspSymbolScheme.BackColor;
+				if (FItemTbl != null)
+				{
+					((SchemaItemTbl)FItemTbl).StyleNormal.ForeColor = Color.Black;
+					((SchemaItemTbl)FItemTbl).StyleNormal.BackColor = VspSymbolScheme.BackColor;
+				}
 			}
 			VspSymbolScheme.ParentFormWnd = this;
 		}
