@@ -180,6 +180,7 @@ namespace ObvaTo.Forms
                 datasource.Rows.Clear();
                 datasource.Columns.Clear();
                 datasource.Columns.Add(defGlobal.DateTimeName, typeof(DateTime));
+                datasource.Columns.Add(ParamArch.ParamName);
                 // Задаем схемному контролу необходимые параметры.
                 schemaControl.SchemaName = dbEq.FullName + "/" + ParamArch.ParamName;
                 schemaControl.EquipId = EquipId;
@@ -236,6 +237,7 @@ namespace ObvaTo.Forms
             datasource.Rows.Clear();
             datasource.Columns.Clear();
             datasource.Columns.Add(defGlobal.DateTimeName, typeof(DateTime));
+            if (ParamArch != null) datasource.Columns.Add(ParamArch.ParamName);
             DisableMomentButton();
         }
 
