@@ -181,15 +181,7 @@ namespace ObvaTo.Forms
             exceptionDictionary.Add(", к. АБВ", string.Empty);
             // ", к. 3" becomes " к3". Only the single space before "к" is kept.
             exceptionDictionary.Add(", к. ", " к");
-            exceptionDictionary.Add("/1", string.Empty);
-            exceptionDictionary.Add("/2", string.Empty);
-            exceptionDictionary.Add("/3", string.Empty);
-            exceptionDictionary.Add("/4", string.Empty);
-            exceptionDictionary.Add("/5", string.Empty);
-            exceptionDictionary.Add("/6", string.Empty);
             exceptionDictionary.Add("/6А", string.Empty);
-            exceptionDictionary.Add("/7", string.Empty);
-            exceptionDictionary.Add("/8", string.Empty);
             exceptionDictionary.Add("/20", string.Empty);
             exceptionDictionary.Add("/22", string.Empty);
             exceptionDictionary.Add("/25", string.Empty);
@@ -201,6 +193,14 @@ namespace ObvaTo.Forms
             exceptionDictionary.Add("/52", string.Empty);
             exceptionDictionary.Add("/12", string.Empty);
             exceptionDictionary.Add("/18", string.Empty);
+            exceptionDictionary.Add("/1", string.Empty);
+            exceptionDictionary.Add("/2", string.Empty);
+            exceptionDictionary.Add("/3", string.Empty);
+            exceptionDictionary.Add("/4", string.Empty);
+            exceptionDictionary.Add("/5", string.Empty);
+            exceptionDictionary.Add("/6", string.Empty);
+            exceptionDictionary.Add("/7", string.Empty);
+            exceptionDictionary.Add("/8", string.Empty);
             // Any slash left after the specific "/N" keys above becomes a building marker. For
             // example, "10/4А" becomes "10 к4А" only if no earlier key matched at that position.
             exceptionDictionary.Add("/", " к");
@@ -384,8 +384,8 @@ namespace ObvaTo.Forms
                         }
 
                         // Only the first entry of each type met on the way up is used. Later
-                        // entries of the same type are skipped. City and street are followed by ",
-                        // ", and the house entry is not.
+                        // entries of the same type are skipped. Each entry is followed by ", ",
+                        // and the trailing separator is trimmed before the search.
                         if (currentAddress.Type == (int)AddressTypeEnum.City && !hasCity)
                         {
                             searchString.AppendFormat("{0}, ", name);
@@ -398,7 +398,7 @@ namespace ObvaTo.Forms
                         }
                         else if (currentAddress.Type == (int)AddressTypeEnum.House && !hasHouse)
                         {
-                            searchString.AppendFormat("{0}", name);
+                            searchString.AppendFormat("{0}, ", name);
                             hasHouse = true;
                         }
                         currentAddress = currentAddress.AddressId;
@@ -406,7 +406,7 @@ namespace ObvaTo.Forms
 
                     // An empty search text makes Search finish at once with NoRequest, so the wait
                     // below does not block.
-                    requesterSearch.SearchByString(searchString.ToString(), scheme);
+                    requesterSearch.SearchByString(searchString.ToString().TrimEnd(',', ' '), scheme);
 
                     // Polls every 100 ms. CompleteRequest turns true only after the worker ends,
                     // and the worker waits at most the 5000 ms Timeout for a response, so each
@@ -494,6 +494,9 @@ namespace ObvaTo.Forms
             private ManualResetEventSlim waitHandle;
             private int Timeout = 5000;
 
+            private readonly object resultLock = new object();
+            private OsmSearchDataProvider activeRequester;
+
             public bool CompleteRequest { get; private set; }
 
             private VspThread SearchWorker { get; set; }
@@ -558,17 +561,44 @@ namespace ObvaTo.Forms
                 // Asks for a single hit, because only the first location is stored.
                 requester.ResultsCount = 1;
                 requester.SearchCompleted += Provider_SearchCompleted;
+                lock (resultLock)
+                {
+                    activeRequester = requester;
+                }
                 requester.Search(Keyword);
 
-                if (waitHandle.Wait(Timeout, e.CancellationToken))
+                try
                 {
-                    // Reset only after a successful wait, so the handle is back to unsignalled
-                    // before another Search.
-                    waitHandle.Reset();
+                    if (waitHandle.Wait(Timeout, e.CancellationToken))
+                    {
+                        // Reset only after a successful wait, so the handle is back to unsignalled
+                        // before another Search.
+                        waitHandle.Reset();
+                    }
+                }
+                finally
+                {
+                    lock (resultLock)
+                    {
+                        activeRequester = null;
+                    }
+                    requester.SearchCompleted -= Provider_SearchCompleted;
                 }
             }
 
             private void Provider_SearchCompleted(object sender, SearchCompletedEventArgs result)
+            {
+                lock (resultLock)
+                {
+                    if (!ReferenceEquals(sender, activeRequester))
+                    {
+                        return;
+                    }
+                    HandleSearchCompleted(result);
+                }
+            }
+
+            private void HandleSearchCompleted(SearchCompletedEventArgs result)
             {
                 // A cancelled search returns without setting the handle, so the worker waits the
                 // full timeout.
