@@ -644,8 +644,8 @@ namespace ObvaTo.Forms
                     // Анализ с данными за предыдущий период
                     if (VspGlobal.IsAlritroTemperatureGraphFlagSet())
                     {
-                        // T1 and T2 are read only on the flagged path. The other constructor takes
-                        // only time, Tnv, and the values at indexes 1 and 2.
+                        // T1 and T2 are read on both paths. The other constructor takes only
+                        // time, Tnv, T1 and T2.
                         if (data[3] != null)
                         {
                             t1Value = VspCommonHelper.Round(Convert.ToDouble(data[3]), 2);
@@ -695,7 +695,7 @@ namespace ObvaTo.Forms
                             }
                         }
 
-                        AnalysisRow = new TemperatureGraphAnalysisRowByDate(time, outsideValue, g1Value, g2Value, t1Value, t2Value, timePrev, outsideValuePrev, g1ValuePrev, g2ValuePrev, t1ValuePrev, t2ValuePrev);
+                        AnalysisRow = new TemperatureGraphAnalysisRowByDate(time, outsideValue, t1Value, t2Value, g1Value, g2Value, timePrev, outsideValuePrev, t1ValuePrev, t2ValuePrev, g1ValuePrev, g2ValuePrev);
                         AnalysisRow.Аnalyze(AnalysisProperty, (TemperatureGraphAnalysisTypeEnum)this.MeasureScheme.TemperatureGraphAnalysisType, temperatureGraph);
                         AnalysisRow.АnalyzePrev(AnalysisProperty, (TemperatureGraphAnalysisTypeEnum)this.MeasureScheme.TemperatureGraphAnalysisType, temperatureGraph);
 
@@ -711,7 +711,17 @@ namespace ObvaTo.Forms
                     }
                     else
                     {
-                        AnalysisRow = new TemperatureGraphAnalysisRowByDate(time, outsideValue, g1Value, g2Value);
+                        if (data[3] != null)
+                        {
+                            t1Value = VspCommonHelper.Round(Convert.ToDouble(data[3]), 2);
+                        }
+
+                        if (data[4] != null)
+                        {
+                            t2Value = VspCommonHelper.Round(Convert.ToDouble(data[4]), 2);
+                        }
+
+                        AnalysisRow = new TemperatureGraphAnalysisRowByDate(time, outsideValue, t1Value, t2Value);
                         AnalysisRow.Аnalyze(AnalysisProperty, (TemperatureGraphAnalysisTypeEnum)this.MeasureScheme.TemperatureGraphAnalysisType, temperatureGraph);
                     }
 
