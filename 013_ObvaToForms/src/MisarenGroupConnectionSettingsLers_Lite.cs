@@ -17,8 +17,8 @@ namespace ObvaTo.Forms
         public VspGroupConnectionSettingsLers_Lite()
         {
             InitializeComponent();
-            // The SMS handler runs last, so the port and speed editors start out following the SMS
-            // choice, which the designer checks by default.
+            // The port and speed editors start out following the modem or SMS choice; the
+            // designer checks SMS by default.
             checkModem_CheckedChanged(null, null);
             checkSms_CheckedChanged(null, null);
         }
@@ -31,7 +31,7 @@ namespace ObvaTo.Forms
             sip.Properties.Items.Clear();
             sip.Properties.Items.AddRange(Props.Sips.Select(r => new ImageComboBoxItem(r.Name, r, 0)).ToArray());
             // With no matching account, GetItem gets null and the editor starts with no selection.
-            sip.EditValue = sip.Properties.Items.GetItem(Props.Sips.FirstOrDefault(r => r.Id == Props.Sip));
+            sip.SelectedItem = sip.Properties.Items.GetItem(Props.Sips.FirstOrDefault(r => r.Id == Props.Sip));
 
             CreateModemPortsControl(comPort);
             UpdateSerialPorts(comPort);
@@ -191,12 +191,14 @@ namespace ObvaTo.Forms
                         {
                             // The selection is cleared before its item is removed, so the editor
                             // does not keep a removed item.
-                            if (ReferenceEquals(sip.SelectedItem, sipAccountItem))
+                            var wasSelected = ReferenceEquals(sip.SelectedItem, sipAccountItem);
+                            if (wasSelected)
                                 sip.SelectedItem = null;
                             sip.Properties.Items.Remove(sipAccountItem);
-                            // This needs an item whose SipAccount Id is null. First throws if
-                            // Props.Sips had no such entry.
-                            sip.SelectedItem = sip.Properties.Items.Cast<ImageComboBoxItem>().First(r => ((SipAccount) r.Value).Id == null);
+                            // This looks for an item whose SipAccount Id is null. No selection
+                            // remains if Props.Sips had no such entry.
+                            if (wasSelected)
+                                sip.SelectedItem = sip.Properties.Items.Cast<ImageComboBoxItem>().FirstOrDefault(r => ((SipAccount) r.Value).Id == null);
                         }
                         break;
                     case DataEventTypeEnum.New:
@@ -207,9 +209,9 @@ namespace ObvaTo.Forms
 
         private void checkModem_CheckedChanged(object sender, EventArgs e)
         {
-            // Port and speed are enabled by both this handler and the SMS one, so whichever runs
-            // last sets them.
-            labComPort.Enabled = comPort.Enabled = labComSpeed.Enabled = comSpeed.Enabled = checkModem.Checked;
+            // Port and speed are enabled by both this handler and the SMS one, each from the
+            // same modem-or-SMS state.
+            labComPort.Enabled = comPort.Enabled = labComSpeed.Enabled = comSpeed.Enabled = checkModem.Checked || checkSms.Checked;
             labSipAccount.Enabled = sip.Enabled = checkSipAccount.Checked;
             UpdateSelectedConnectionType();
         }
@@ -230,7 +232,8 @@ namespace ObvaTo.Forms
 
         private void checkSms_CheckedChanged(object sender, EventArgs e)
         {
-            labComPort.Enabled = comPort.Enabled = labComSpeed.Enabled = comSpeed.Enabled = labelCall.Enabled = callText.Enabled = checkSms.Checked;
+            labComPort.Enabled = comPort.Enabled = labComSpeed.Enabled = comSpeed.Enabled = checkModem.Checked || checkSms.Checked;
+            labelCall.Enabled = callText.Enabled = checkSms.Checked;
             UpdateSelectedConnectionType();
         }
 

@@ -47,8 +47,7 @@ namespace ObvaTo.Forms
         {
             InitializeComponent();
             // The handlers are run once so enabled states match the designer defaults, where SMS
-            // is checked. Both handlers set the port and speed editors, so the one called last
-            // decides their state.
+            // is checked. Both handlers set the port and speed editors from the modem-or-SMS state.
             checkModem_CheckedChanged(null, null);
             checkSms_CheckedChanged(null, null);
         }
@@ -64,7 +63,7 @@ namespace ObvaTo.Forms
             sip.Properties.Items.AddRange(
                 Props.Sips.Select(r =>
                     new DevExpress.XtraEditors.Controls.ImageComboBoxItem(r.Name, r, 0)).ToArray());
-            sip.EditValue = sip.Properties.Items.GetItem(Props.Sips.FirstOrDefault(r => r.Id == Props.Sip));
+            sip.SelectedItem = sip.Properties.Items.GetItem(Props.Sips.FirstOrDefault(r => r.Id == Props.Sip));
 
             //Modem
             CreateModemPortsControl(comPort);
@@ -256,11 +255,13 @@ namespace ObvaTo.Forms
 
                             // The selection is cleared before removal so the editor never keeps a
                             // removed item selected.
-                            if (sip.SelectedItem == itemEdit)
+                            var wasSelected = sip.SelectedItem == itemEdit;
+                            if (wasSelected)
                                 sip.SelectedItem = null;
 
                             sip.Properties.Items.Remove(itemEdit);
-                            sip.SelectedItem = sip.Properties.Items.First(r => !((SipAccount)r.Value).Id.HasValue);
+                            if (wasSelected)
+                                sip.SelectedItem = sip.Properties.Items.FirstOrDefault(r => !((SipAccount)r.Value).Id.HasValue);
                             break;
                         }
                 }
@@ -272,7 +273,7 @@ namespace ObvaTo.Forms
         private void checkModem_CheckedChanged(object sender, EventArgs e)
         {
             labSipAccount.Enabled = sip.Enabled = checkSipAccount.Checked;
-            labComSpeed.Enabled = comSpeed.Enabled = labComPort.Enabled = comPort.Enabled = checkModem.Checked;
+            labComSpeed.Enabled = comSpeed.Enabled = labComPort.Enabled = comPort.Enabled = checkModem.Checked || checkSms.Checked;
 
             UpdateSelectedConnectionType();
         }
@@ -297,7 +298,7 @@ namespace ObvaTo.Forms
         private void checkSms_CheckedChanged(object sender, EventArgs e)
         {
             labelCall.Enabled = callText.Enabled = checkSms.Checked;
-            labComSpeed.Enabled = comSpeed.Enabled = labComPort.Enabled = comPort.Enabled = checkSms.Checked;
+            labComSpeed.Enabled = comSpeed.Enabled = labComPort.Enabled = comPort.Enabled = checkModem.Checked || checkSms.Checked;
             UpdateSelectedConnectionType();
         }
 

@@ -55,7 +55,7 @@ namespace ObvaTo.Forms
                     ToArray());
             // If no account matches Props.Sip, FirstOrDefault yields null and GetItem receives
             // null.
-            sip.EditValue = sip.Properties.Items.GetItem(
+            sip.SelectedItem = sip.Properties.Items.GetItem(
                 Props.Sips.FirstOrDefault(r => r.Id == Props.Sip));
 
             CreateModemPortsControl(comPort);
@@ -318,15 +318,17 @@ namespace ObvaTo.Forms
                         {
                             // The selection is cleared before its item is removed, so the editor
                             // never holds a removed item.
-                            if (ReferenceEquals(sip.SelectedItem, item))
+                            var wasSelected = ReferenceEquals(sip.SelectedItem, item);
+                            if (wasSelected)
                             {
                                 sip.SelectedItem = null;
                             }
 
                             sip.Properties.Items.Remove(item);
-                            // First throws if no item with a null Id exists.
-                            sip.SelectedItem = sip.Properties.Items.First(r =>
-                                ((SipAccount) r.Value).Id == null);
+                            // A removed selection falls back to the item with a null Id, if any.
+                            if (wasSelected)
+                                sip.SelectedItem = sip.Properties.Items.FirstOrDefault(r =>
+                                    ((SipAccount) r.Value).Id == null);
                         }
                         break;
                 }

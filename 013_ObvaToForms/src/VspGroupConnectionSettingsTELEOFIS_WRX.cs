@@ -49,7 +49,7 @@ namespace ObvaTo.Forms
 			sip.Properties.Items.Clear();
 			sip.Properties.Items.AddRange(Props.Sips.Select(r => new DevExpress.XtraEditors.Controls.ImageComboBoxItem(r.Name, r, 0)).ToArray());
 			// If the stored Sip id matches no account, GetItem gets null and nothing is selected.
-			sip.EditValue = sip.Properties.Items.GetItem(Props.Sips.FirstOrDefault(r => r.Id == Props.Sip));
+			sip.SelectedItem = sip.Properties.Items.GetItem(Props.Sips.FirstOrDefault(r => r.Id == Props.Sip));
 			CreateModemPortsControl(comPort);
 			UpdateSerialPorts(comPort);
 			UpdateSerialPortSpeeds(comSpeed, Props.ComSpeed);
@@ -219,11 +219,14 @@ namespace ObvaTo.Forms
 					case DataEventTypeEnum.Remove:
 						if(dbSip != null)
 						{
-							if(sip.SelectedItem == dbSip)
+							var wasSelected = sip.SelectedItem == dbSip;
+							if(wasSelected)
 								sip.SelectedItem = null;
 							sip.Properties.Items.Remove(dbSip);
-							// After a delete, selection falls back to the entry whose Id is null.
-							sip.SelectedItem = sip.Properties.Items.First(r => ((SipAccount)r.Value).Id == null);
+							// After the selected entry is deleted, selection falls back to the entry
+							// whose Id is null, if any.
+							if(wasSelected)
+								sip.SelectedItem = sip.Properties.Items.FirstOrDefault(r => ((SipAccount)r.Value).Id == null);
 						}
 						break;
 					}

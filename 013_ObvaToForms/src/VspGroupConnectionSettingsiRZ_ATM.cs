@@ -38,7 +38,7 @@ namespace ObvaTo.Forms
       sip.Properties.Items.AddRange(Props.Sips.Select(r => new ImageComboBoxItem(r.Name, r, 0)).ToArray());
       // If the stored Sip Id matches no listed account, FirstOrDefault yields null and the editor
       // is left with no matching item.
-      sip.EditValue = sip.Properties.Items.GetItem(Props.Sips.FirstOrDefault(r => r.Id == Props.Sip));
+      sip.SelectedItem = sip.Properties.Items.GetItem(Props.Sips.FirstOrDefault(r => r.Id == Props.Sip));
 
       CreateModemPortsControl(comPort);
       UpdateSerialPorts(comPort);
@@ -285,16 +285,17 @@ namespace ObvaTo.Forms
       case DataEventTypeEnum.Remove:
         if (item == null) return;
 
-        if (sip.SelectedItem == item)
+        var wasSelected = sip.SelectedItem == item;
+        if (wasSelected)
         {
           sip.SelectedItem = null;
         }
         
         sip.Properties.Items.Remove(item);
 
-        // First throws if no item with a null Id remains, so the list must keep such an entry for
-        // the selection to fall back to.
-        sip.SelectedItem = sip.Properties.Items.First(r => ((SipAccount)r.Value).Id == null);
+        // A removed selection falls back to the item with a null Id, if any.
+        if (wasSelected)
+          sip.SelectedItem = sip.Properties.Items.FirstOrDefault(r => ((SipAccount)r.Value).Id == null);
         break;
       }
     }
