@@ -106,6 +106,7 @@ namespace ObvaTo.SymbolSchemes
                     numericServerPause.Minimum = 1;
                     break;
             }
+            FServerPause = Convert.ToInt32(numericServerPause.Value);
 
             FInit = true;
         }
