@@ -16,7 +16,9 @@ namespace ObvaTo.Forms {
                 case RichTextBoxHelperStyle.Text:
                 default:
                     c = VspFormCommonHelper.ColorControlText;
-                    fs = rich.Font.Size;
+                    using (Graphics g = rich.CreateGraphics()) {
+                        fs = rich.Font.SizeInPoints * g.DpiY / 72f;
+                    }
                     break;
             }
 
