@@ -12,7 +12,7 @@ namespace ObvaTo.Forms
 		/// breaks.
 		/// </summary>
 		public IntPtr hIcon;
-		public IntPtr iIcon;
+		public int iIcon;
 		public uint dwAttributes;
 		/// <summary>
 		/// A fixed 260-character buffer, the Windows MAX_PATH.
