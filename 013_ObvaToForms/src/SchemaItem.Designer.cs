@@ -443,11 +443,11 @@ namespace ObvaTo.Forms
 
 		public void MoveUp()
 		{
-			if (Parent is SchemaItemTbl || Parent is SchemaItemGrph)
+			if (Parent is SchemaItemTbl || Parent is SchemaItemSpreadsheet || Parent is SchemaItemGrph)
 			{
 				if (ColumnTbl > 1)
 				{
-					SchemaItem[] i = FUzelSchema.ItemsSchema.Where(it => it.ColumnTbl == ColumnTbl - 1).ToArray();
+					SchemaItem[] i = FUzelSchema.ItemsSchema.Where(it => it.Parent == Parent && it.ColumnTbl == ColumnTbl - 1).ToArray();
 					if (i.Length == 1)
 					{
 						i[0].ColumnTbl += 1;
@@ -459,11 +459,11 @@ namespace ObvaTo.Forms
 
 		public void MoveDown()
 		{
-			if (Parent is SchemaItemTbl || Parent is SchemaItemGrph)
+			if (Parent is SchemaItemTbl || Parent is SchemaItemSpreadsheet || Parent is SchemaItemGrph)
 			{
 				if (ColumnTbl < 128)
 				{
-					SchemaItem[] i = FUzelSchema.ItemsSchema.Where(it => it.ColumnTbl == ColumnTbl + 1).ToArray();
+					SchemaItem[] i = FUzelSchema.ItemsSchema.Where(it => it.Parent == Parent && it.ColumnTbl == ColumnTbl + 1).ToArray();
 					if (i.Length == 1)
 					{
 						i[0].ColumnTbl -= 1;
