@@ -61,7 +61,7 @@ namespace ObvaTo.Forms
                     var regis = unitOfWork.GetObjectByKey<DbEquipTypeParam>(FSchemaItem.IDParam);
                     // The channel editor is enabled only when the linked parameter's channel
                     // number requires entry.
-                    var isChannelAvailable = EquipTypeInfo.IsNeedEnterChannel(regis.ChannelNumber);
+                    var isChannelAvailable = regis != null && EquipTypeInfo.IsNeedEnterChannel(regis.ChannelNumber);
                     textChanelNumber.Enabled = isChannelAvailable;
                     LabelChanelNumber.Enabled = isChannelAvailable;
                 }
