@@ -19,6 +19,11 @@ namespace ObvaTo.Forms
         private SchemaItemGrphObj FSchemaItem;
 
         /// <summary>
+        /// Set while FillData copies values into the controls
+        /// </summary>
+        private bool FFilling;
+
+        /// <summary>
         /// Редактируемый графический объект
         /// </summary>
         public SchemaItem SchemaItem
@@ -57,31 +62,38 @@ namespace ObvaTo.Forms
 
 
         /// <summary>
-        /// Copies the shape's values into the controls. FSchemaItem is already set here, so each
-        /// assignment that changes a control fires its handler, which records an undo entry and
-        /// writes the value back.
+        /// Copies the shape's values into the controls. While it runs FFilling is set, so the
+        /// control handlers record no undo entry and write nothing back.
         /// </summary>
         public void FillData()
         {
             if (FSchemaItem == null)
                 return;
 
-            colorEditBackColor.EditValue = FSchemaItem.ObjBackColor;
+            FFilling = true;
+            try
+            {
+                colorEditBackColor.EditValue = FSchemaItem.ObjBackColor;
 
-            decimal argParityLengths = Convert.ToDecimal(FSchemaItem.ParityLengths);
-            decimal argDepthGradient = Convert.ToDecimal(FSchemaItem.DepthGradient);
+                decimal argParityLengths = Convert.ToDecimal(FSchemaItem.ParityLengths);
+                decimal argDepthGradient = Convert.ToDecimal(FSchemaItem.DepthGradient);
 
-            UpDownParityLengths.Value = argParityLengths;
-            UpDownDepthGradient.Value = argDepthGradient;
+                UpDownParityLengths.Value = argParityLengths;
+                UpDownDepthGradient.Value = argDepthGradient;
 
-            CheckAllowDefaultText.Checked = FSchemaItem.UseDefaultText;
-            // Looks up the item by its value: 0 arc, 1 cone, 2 sphere, 3 hemisphere.
-            ComboboxObjectType.SelectedItem = ComboboxObjectType.Properties.Items.GetItem(FSchemaItem.TypeObj);
-            // Aspect ratio can be edited only for a cone (type 1).
-            if (FSchemaItem.TypeObj == 1)
-                UpDownParityLengths.Enabled = true;
-            else
-                UpDownParityLengths.Enabled = false;
+                CheckAllowDefaultText.Checked = FSchemaItem.UseDefaultText;
+                // Looks up the item by its value: 0 arc, 1 cone, 2 sphere, 3 hemisphere.
+                ComboboxObjectType.SelectedItem = ComboboxObjectType.Properties.Items.GetItem(FSchemaItem.TypeObj);
+                // Aspect ratio can be edited only for a cone (type 1).
+                if (FSchemaItem.TypeObj == 1)
+                    UpDownParityLengths.Enabled = true;
+                else
+                    UpDownParityLengths.Enabled = false;
+            }
+            finally
+            {
+                FFilling = false;
+            }
         }
 
         private void ButtonRotateClockwize_Click(object sender, EventArgs e)
@@ -126,7 +138,7 @@ namespace ObvaTo.Forms
 
         private void colorEditBackColor_EditValueChanged(object sender, EventArgs e)
         {
-            if (FSchemaItem == null)
+            if (FSchemaItem == null || FFilling)
                 return;
 
             if (FSchemaItem.FUzelSchema != null)
@@ -139,7 +151,7 @@ namespace ObvaTo.Forms
 
         private void UpDownParityLengths_ValueChanged(object sender, EventArgs e)
         {
-            if (FSchemaItem == null)
+            if (FSchemaItem == null || FFilling)
                 return;
 
             if (FSchemaItem.FUzelSchema != null)
@@ -152,7 +164,7 @@ namespace ObvaTo.Forms
 
         private void UpDownDepthGradient_ValueChanged(object sender, EventArgs e)
         {
-            if (FSchemaItem == null)
+            if (FSchemaItem == null || FFilling)
                 return;
 
             if (FSchemaItem.FUzelSchema != null)
@@ -165,7 +177,7 @@ namespace ObvaTo.Forms
 
         private void CheckAllowDefaultText_CheckedChanged(object sender, EventArgs e)
         {
-            if (FSchemaItem == null)
+            if (FSchemaItem == null || FFilling)
                 return;
 
             if (FSchemaItem.FUzelSchema != null)
@@ -178,7 +190,7 @@ namespace ObvaTo.Forms
 
         private void ComboboxObjectType_SelectedIndexChanged(object sender, EventArgs e)
         {
-            if (FSchemaItem == null)
+            if (FSchemaItem == null || FFilling)
                 return;
 
             if (FSchemaItem.FUzelSchema != null)
