@@ -54,7 +54,7 @@ namespace ObvaTo.Forms {
 					DbEquipTypeParam pa        = MSupport.GetObjectByKey<DbEquipTypeParam>(FSchemaItem.IDParam);
 					// The channel field is enabled only when the linked parameter's type needs a
 					// channel to be entered.
-					textChanelNumber.Enabled  = LabelChanelNumber.Enabled = EquipTypeInfo.IsNeedEnterChannel(pa.ChannelNumber);
+					textChanelNumber.Enabled  = LabelChanelNumber.Enabled = pa != null && EquipTypeInfo.IsNeedEnterChannel(pa.ChannelNumber);
 					}
 				
 				textChanelNumber.Text = FSchemaItem.ChanelNumberParam.ToString();
