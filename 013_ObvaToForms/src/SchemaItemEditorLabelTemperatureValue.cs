@@ -130,8 +130,8 @@ public class SchemaItemEditorLabelTemperatureValue : VspUserControl, ISchemaItem
             {
                 var param = uow.GetObjectByKey<DbEquipTypeParam>(FSchemaItem.IDParam);
                 // Whether the channel field is editable depends on the parameter's channel number;
-                // param is not null-checked, so the IDParam must exist in the database.
-                isNeedNumberChanel = EquipTypeInfo.IsNeedEnterChannel(param.ChannelNumber);
+                // a parameter missing from the database leaves the channel field disabled.
+                isNeedNumberChanel = param != null && EquipTypeInfo.IsNeedEnterChannel(param.ChannelNumber);
             }
 
             textChanelNumber.Enabled = isNeedNumberChanel;
