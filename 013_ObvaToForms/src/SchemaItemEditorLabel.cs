@@ -246,6 +246,17 @@ namespace ObvaTo.Forms
 
 		private void colorEditBackColor_EditValueChanged(object sender, EventArgs e)
 		{
+			if (FSchemaItem == null)
+				return;
+			if (!FSavingChanges)
+				return;
+			if (FSchemaItem.FUzelSchema != null)
+			{
+				var ItemsUndo = (from it in FSchemaItem.FUzelSchema.ItemsSchema
+								 where it == FSchemaItem
+								 select it).ToArray();
+				FSchemaItem.FUzelSchema.AddUndoRedoUzelSchemaEditorList(0, ItemsUndo);
+			}
 			FSchemaItem.StyleNormal = new SchemaItemStyle("StyleNormal", FSchemaItem, ElemFontSample.ForeColor, (Color)colorEditBackColor.EditValue, (Font)ElemFontSample.Tag);
 		}
 

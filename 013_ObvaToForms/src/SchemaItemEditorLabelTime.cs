@@ -474,6 +474,15 @@ namespace ObvaTo.Forms
 
 		private void colorEditBackColor_EditValueChanged(object sender, EventArgs e)
 		{
+			if (FSchemaItem == null)
+				return;
+			if (!FSavingChanges)
+				return;
+			if (FSchemaItem.FUzelSchema != null)
+			{
+				SchemaItem[] items = FSchemaItem.FUzelSchema.ItemsSchema.Where(it => it == FSchemaItem).ToArray();
+				FSchemaItem.FUzelSchema.AddUndoRedoUzelSchemaEditorList(0, items);
+			}
 			// The style is rebuilt from the font sample's colour and font together with the new
 			// background colour.
 			FSchemaItem.StyleNormal = new ObvaTo.Data.SymbolSchema.SchemaItemStyle("StyleNormal", FSchemaItem, ElemFontSample.ForeColor, (Color)colorEditBackColor.EditValue, (Font)ElemFontSample.Tag);
