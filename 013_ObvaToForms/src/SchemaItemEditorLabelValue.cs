@@ -153,12 +153,16 @@ namespace ObvaTo.Forms
 
       EditNGD.Text = (FSchemaItem.NGD).ToString();
       EditVGD.Text = (FSchemaItem.VGD).ToString();
-      // The sound buttons are only ever switched on here and are never switched off. That relies
-      // on the designer's Enabled = false and on the delete handlers.
+      // The sound buttons are switched on or off here according to whether the item has a sound.
       if (FSchemaItem.ImageSoundGD != null)
       {
         butplayGD.Enabled = true;
         butdeleteGD.Enabled = true;
+      }
+      else
+      {
+        butplayGD.Enabled = false;
+        butdeleteGD.Enabled = false;
       }
       EditNAG.Text = (FSchemaItem.NAG).ToString();
       EditVAG.Text = (FSchemaItem.VAG).ToString();
@@ -167,12 +171,22 @@ namespace ObvaTo.Forms
         butplayAG.Enabled = true;
         butdeleteAG.Enabled = true;
       }
+      else
+      {
+        butplayAG.Enabled = false;
+        butdeleteAG.Enabled = false;
+      }
       EditNRG.Text = (FSchemaItem.NRG).ToString();
       EditVRG.Text = (FSchemaItem.VRG).ToString();
       if (FSchemaItem.ImageSoundRG != null)
       {
         butplayRG.Enabled = true;
         butdeleteRG.Enabled = true;
+      }
+      else
+      {
+        butplayRG.Enabled = false;
+        butdeleteRG.Enabled = false;
       }      
 
       EditNGD.Enabled = FSchemaItem.EnableNGD;
@@ -233,10 +247,10 @@ namespace ObvaTo.Forms
         bool EnableChanel;
         using (var uow = Services.Clients.VspClient.Default.CreateUnitOfWork(true))
         {
-          // GetObjectByKey gives null when no parameter has this ID, and the next line would then
-          // throw. The unit of work is opened only to read the channel requirement.
+          // GetObjectByKey gives null when no parameter has this ID, and the channel is then not
+          // required. The unit of work is opened only to read the channel requirement.
           var equipParam = uow.GetObjectByKey<DbEquipTypeParam>(FSchemaItem.IDParam);
-          EnableChanel = EquipTypeInfo.IsNeedEnterChannel(equipParam.ChannelNumber);
+          EnableChanel = equipParam != null && EquipTypeInfo.IsNeedEnterChannel(equipParam.ChannelNumber);
         }
 
         textChanelNumber.Enabled = EnableChanel;
@@ -518,6 +532,7 @@ namespace ObvaTo.Forms
           }
           // The item is saved before it is refilled, so the separator and unit flag set just above
           // are stored first and then shown by FillData.
+          FSavingChanges = true;
           SaveChanges(sender, e); 
           FillData();
         }
