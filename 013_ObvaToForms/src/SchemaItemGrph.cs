@@ -1349,6 +1349,7 @@ namespace ObvaTo.Forms
 
                     Grph_LoadData((SchemaItemLabelValue)items[i], ((SchemaItemLabelValue)items[i]).StructArchLabelValue);
                 }
+                Grph_UpdateData();
             }
             catch { }
         }
@@ -1449,7 +1450,7 @@ namespace ObvaTo.Forms
                                 }
                                 else if (item.Format == ParamFormat.DiscreteEx | item.Format == ParamFormat.DiscreteExD | item.Format == ParamFormat.DiscreteC | item.Format == ParamFormat.DiscreteCD | item.Format == ParamFormat.DiscreteExDG | item.Format == ParamFormat.DiscreteCDG | item.Format == ParamFormat.DiscreteExU)
                                 {
-                                    BitActiv = 0;
+                                    BitActiv = -1;
                                     for (int j = 0; j < structVal[i].value.Length; j++)
                                     {
                                         if (structVal[i].value[j] == '1')
@@ -1473,11 +1474,9 @@ namespace ObvaTo.Forms
                                         }
                                     }
 
-                                    // BitActiv is still 0 when the string has no '1', and then a
-                                    // zero point marks the sample. If the only '1' sits at
-                                    // position 0, the loop has already added a point with value 0
-                                    // and this adds a second one at the same time.
-                                    if (BitActiv == 0)
+                                    // BitActiv is still -1 when the string has no '1', and then a
+                                    // -1 point marks the sample.
+                                    if (BitActiv == -1)
                                     {
                                         _seriesPoints.Add(new SeriesPoint(structVal[i].timeVal, BitActiv));
                                     }
