@@ -135,26 +135,25 @@ namespace ObvaTo.Forms {
     } // ChildElement_DoubleClick ()
 
     /// <summary>
-    /// MouseEventArgs.Location returns a copy, so Offset here does not change the coordinates
-    /// passed on.
+    /// Child coordinates are shifted by the child's location before being passed on.
     /// </summary>
     new private void ChildElement_MouseDown (object sender, MouseEventArgs e) {
       if (sender is Control) {
-        e.Location.Offset ((sender as Control).Location);
+        e = new MouseEventArgs (e.Button, e.Clicks, e.X + (sender as Control).Left, e.Y + (sender as Control).Top, e.Delta);
       }
       this.OnMouseDown (e);
     } // ChildElement_MouseDown ()
 
     new private void ChildElement_MouseMove (object sender, MouseEventArgs e) {
       if (sender is Control) {
-        e.Location.Offset ((sender as Control).Location);
+        e = new MouseEventArgs (e.Button, e.Clicks, e.X + (sender as Control).Left, e.Y + (sender as Control).Top, e.Delta);
       }
       this.OnMouseMove (e);
     } // ChildElement_MouseMove ()
 
     new private void ChildElement_MouseUp (object sender, MouseEventArgs e) {
       if (sender is Control) {
-        e.Location.Offset ((sender as Control).Location);
+        e = new MouseEventArgs (e.Button, e.Clicks, e.X + (sender as Control).Left, e.Y + (sender as Control).Top, e.Delta);
       }
       this.OnMouseUp (e);
     } // ChildElement_MouseUp ()
@@ -369,8 +368,8 @@ namespace ObvaTo.Forms {
             graphics.DrawEllipse ( pen, new RectangleF (x, y, w, h) );
             break;
           case 180:
-            // At 180 and 270 the doubled ellipse is shifted back by the control size so the
-            // opposite half is the one left inside the bitmap.
+            // At 180 and 270 the doubled ellipse is shifted back by the control width or panel
+            // height so the opposite half is the one left inside the bitmap.
             x = Convert.ToSingle (cliW * 1.0 * i / depthColor / 2) - this.Width;
             y = Convert.ToSingle (cliH * 1.0 * i / depthColor / 2);
             w = Convert.ToSingle (cliW * 1.0 * (depthColor - i) / depthColor - 1);
@@ -379,7 +378,7 @@ namespace ObvaTo.Forms {
             break;
           case 270:
             x = Convert.ToSingle (cliW * 1.0 * i / depthColor / 2);
-            y = Convert.ToSingle (cliH * 1.0 * i / depthColor / 2) - this.Height;
+            y = Convert.ToSingle (cliH * 1.0 * i / depthColor / 2) - GrphObjBox.ClientSize.Height;
             w = Convert.ToSingle (cliW * 1.0 * (depthColor - i) / depthColor - 1);
             h = Convert.ToSingle (cliH * 1.0 * (depthColor - i) / depthColor - 1);
             graphics.DrawEllipse ( pen, new RectangleF (x, y, w, h) );
@@ -443,8 +442,8 @@ namespace ObvaTo.Forms {
             graphics.DrawEllipse ( pen, new RectangleF (x, y, w, h) );
             break;
           case 90:
-            // Subtracting the control width or height moves the doubled ellipse so a different
-            // quadrant lies in the bitmap, giving the quarter-turn rotation.
+            // Subtracting the control width or panel height moves the doubled ellipse so a
+            // different quadrant lies in the bitmap, giving the quarter-turn rotation.
             x = Convert.ToSingle (cliW * 1.0 * i / 8 / 2 / depthColor) - this.Width;
             y = Convert.ToSingle (cliH * 1.0 * i / 8 / 2 / depthColor);
             w = Convert.ToSingle (cliW * (1.0 * (depthColor - i/8.0) / depthColor));
@@ -458,24 +457,24 @@ namespace ObvaTo.Forms {
             break;
           case 180:
             x = Convert.ToSingle (cliW * 1.0 * i / 8 / 2 / depthColor) - this.Width;
-            y = Convert.ToSingle (cliH * 1.0 * i / 8 / 2 / depthColor) - this.Height;
+            y = Convert.ToSingle (cliH * 1.0 * i / 8 / 2 / depthColor) - GrphObjBox.ClientSize.Height;
             w = Convert.ToSingle (cliW * (1.0 * (depthColor - i/8.0) / depthColor));
             h = Convert.ToSingle (cliH * (1.0 * (depthColor - i/8.0) / depthColor));
             graphics.DrawEllipse ( pen, new RectangleF (x, y, w, h) );
             x = Convert.ToSingle (cliW * (0.0625 + 1.0 * (depthColor - i) / 8 / 2 / depthColor)) - this.Width;
-            y = Convert.ToSingle (cliH * (0.0625 + 1.0 * (depthColor - i) / 8 / 2 / depthColor)) - this.Height;
+            y = Convert.ToSingle (cliH * (0.0625 + 1.0 * (depthColor - i) / 8 / 2 / depthColor)) - GrphObjBox.ClientSize.Height;
             w = Convert.ToSingle (cliW * 1.0 * (0.75 + 1.0 * (i/8.0) / depthColor));
             h = Convert.ToSingle (cliH * 1.0 * (0.75 + 1.0 * (i/8.0) / depthColor));
             graphics.DrawEllipse ( pen, new RectangleF (x, y, w, h) );
             break;
           case 270:
             x = Convert.ToSingle (cliW * 1.0 * i / 8 / 2 / depthColor);
-            y = Convert.ToSingle (cliH * 1.0 * i / 8 / 2 / depthColor) - this.Height;
+            y = Convert.ToSingle (cliH * 1.0 * i / 8 / 2 / depthColor) - GrphObjBox.ClientSize.Height;
             w = Convert.ToSingle (cliW * (1.0 * (depthColor - i/8.0) / depthColor));
             h = Convert.ToSingle (cliH * (1.0 * (depthColor - i/8.0) / depthColor));
             graphics.DrawEllipse ( pen, new RectangleF (x, y, w, h) );
             x = Convert.ToSingle (cliW * (0.0625 + 1.0 * (depthColor - i) / 8 / 2 / depthColor));
-            y = Convert.ToSingle (cliH * (0.0625 + 1.0 * (depthColor - i) / 8 / 2 / depthColor)) - this.Height;
+            y = Convert.ToSingle (cliH * (0.0625 + 1.0 * (depthColor - i) / 8 / 2 / depthColor)) - GrphObjBox.ClientSize.Height;
             w = Convert.ToSingle (cliW * 1.0 * (0.75 + 1.0 * (i/8.0) / depthColor));
             h = Convert.ToSingle (cliH * 1.0 * (0.75 + 1.0 * (i/8.0) / depthColor));
             graphics.DrawEllipse ( pen, new RectangleF (x, y, w, h) );
@@ -580,10 +579,10 @@ namespace ObvaTo.Forms {
     /////////////////////
     private void SchemaItemGrphObj_Resize (object sender, EventArgs e) {
       if (GrphObjBox == null || ElemTextBox == null || bufferGraphics == null) return;
-      // A zero-sized panel cannot back a Bitmap, so resizing stops until the panel has a positive
-      // size.
-      if (GrphObjBox.Width <= 0 || GrphObjBox.Height <= 0) return;
+      // A zero-sized panel cannot back a Bitmap, so the buffer is not replaced until the panel has
+      // a positive size.
       DoAutoSizeChilds();
+      if (GrphObjBox.Width <= 0 || GrphObjBox.Height <= 0) return;
       Bitmap newBackBuffer = new Bitmap (GrphObjBox.Width, GrphObjBox.Height, System.Drawing.Imaging.PixelFormat.Format32bppPArgb);
       if (backBuffer != null)
       {

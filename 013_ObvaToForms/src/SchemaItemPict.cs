@@ -142,24 +142,23 @@ namespace ObvaTo.Forms
 
         private void ChildElement_MouseDown(object sender, MouseEventArgs e)
         {
-            // Point is a value type, so Offset changes a copy and the base handler receives the
-            // child-relative coordinates unchanged.
+            // Child coordinates are shifted by the child's location before being passed on.
             if (sender is Control control)
-                e.Location.Offset(control.Location);
+                e = new MouseEventArgs(e.Button, e.Clicks, e.X + control.Left, e.Y + control.Top, e.Delta);
             OnMouseDown(e);
         }
 
         private void ChildElement_MouseMove(object sender, MouseEventArgs e)
         {
             if (sender is Control control)
-                e.Location.Offset(control.Location);
+                e = new MouseEventArgs(e.Button, e.Clicks, e.X + control.Left, e.Y + control.Top, e.Delta);
             OnMouseMove(e);
         }
 
         private void ChildElement_MouseUp(object sender, MouseEventArgs e)
         {
             if (sender is Control control)
-                e.Location.Offset(control.Location);
+                e = new MouseEventArgs(e.Button, e.Clicks, e.X + control.Left, e.Y + control.Top, e.Delta);
             OnMouseUp(e);
         }
 
