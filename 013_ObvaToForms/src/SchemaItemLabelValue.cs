@@ -1183,7 +1183,7 @@ namespace ObvaTo.Forms
 											} 
 										}
 									}
-									i += 2 << j;
+									i += 1 << (sb.Length - j - 1);
 								}
 							}
 
@@ -1202,7 +1202,7 @@ namespace ObvaTo.Forms
 									break;
 								case ParamFormat.FormatBinary8:
 								case ParamFormat.FormatBinaryReverse:
-									s = long.Parse(s.ToString(), NumberStyles.HexNumber).ToString();
+									s = Convert.ToInt64(sb.ToString(), 2).ToString();
 									break;
 								// Each set bit becomes the character at its position in chars, and
 								// clear bits become '-'. For example, "101" gives "1-3".
@@ -1280,6 +1280,7 @@ namespace ObvaTo.Forms
 								    i = (sb.Length - cnt - 1)*10 + i;
 								    for (var k = 0; k < BinaryValueVariants.Count; k++)
 								    {
+									    if (BinaryValueVariants[k].Code != i) continue;
 									    if (!FReversDescBits.HasValue || !FReversDescBits.Value)
 									    {
 										    BinaryValues.Add(BinaryValueVariants[k]);

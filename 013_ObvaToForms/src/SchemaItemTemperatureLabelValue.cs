@@ -1158,7 +1158,7 @@ namespace ObvaTo.Forms
                                     break;
                                 case ParamFormat.BinaryOut2:
                                 case ParamFormat.BinaryOut3:
-                                    result = long.Parse(result.ToString(), NumberStyles.HexNumber).ToString();
+                                    result = Convert.ToInt64(si.ToString(), 2).ToString();
                                     break;
                                 case ParamFormat.BinaruLS:
                                     result = "";
