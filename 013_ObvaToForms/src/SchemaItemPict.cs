@@ -56,10 +56,10 @@ namespace ObvaTo.Forms
                     {
                         MemoryStream fileMemoryStream = new MemoryStream(FImagePict);
                         pictureEdit.Image = Image.FromStream(fileMemoryStream);
-                        fileMemoryStream.Close();
-                        // A freshly decoded image is unrotated, so the difference between the
-                        // current and previous turn is applied to it again.
-                        OnItemRotateChanged(FRotatePict - FOldRotatePict);
+                        // The stream stays open: the image reads from it for its whole lifetime.
+                        // A freshly decoded image is unrotated, so the full current turn is
+                        // applied to it.
+                        OnItemRotateChanged(FRotatePict);
                     }
 
                     OnChanged();
@@ -82,8 +82,8 @@ namespace ObvaTo.Forms
             {
                 if (FRotatePict != value)
                 {
-                    // The previous value is kept so that ImagePict can re-apply the same
-                    // difference to a newly loaded image.
+                    // The previous value is kept to compute the difference applied to the
+                    // current picture.
                     FOldRotatePict = FRotatePict;
                     FRotatePict = value;
                     OnItemRotateChanged(FRotatePict - FOldRotatePict);
