@@ -148,8 +148,8 @@ namespace ObvaTo.Forms
         }
 
         /// <summary>
-        /// Takes a device reading or an equipment state. Status is worked out from the previous bit
-        /// value, since FValue is only updated further down.
+        /// Takes a device reading or an equipment state. For a device reading, status is worked out
+        /// again from the new bit value once FValue is updated.
         /// </summary>
         public void SetValue(SchemaItemSetValueType valueType, string newValue, string newUnit, bool real = true)
         {
@@ -178,6 +178,7 @@ namespace ObvaTo.Forms
                         // Extracts the single bit as "0" or "1", e.g. val 6 with BitNumber 1 gives
                         // (6 & 2) >> 1 = 1. The shift count is taken modulo 32.
                         FValue = ((val & (1 << BitNumber)) >> BitNumber).ToString();
+                        ItemStatus = VerifyValue(valueType, newValue);
                         break;
                     case SchemaItemSetValueType.ConSave:
                         val = Convert.ToInt32(newValue);
