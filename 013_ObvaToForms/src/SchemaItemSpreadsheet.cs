@@ -427,9 +427,9 @@ namespace ObvaTo.Forms
                             else
                             {
                                 // With no incoming value the item is reformatted from its own
-                                // text, but the cell is not written here; only the colours below
-                                // are refreshed.
+                                // text and that text is written to the cell.
                                 item.GetFormatedValue(SchemaItemStatus.Normal, item.Format, item.TextValue);
+                                celldop.SetValue(item.TextValue);
                             }
 
                             break;
