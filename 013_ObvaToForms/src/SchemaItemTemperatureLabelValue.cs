@@ -1139,7 +1139,7 @@ namespace ObvaTo.Forms
                                             }
                                         }
                                     }
-                                    ival += (int)(2 << i);
+                                    ival += (int)(1 << (si.Length - i - 1));
                                 }
                             }
                             switch (format)
@@ -1234,6 +1234,7 @@ namespace ObvaTo.Forms
                                     ival = (int)((si.Length - i - 1) * 10 + ival);
                                     for (int j = 0; j < BinaryValueVariants.Count; j++)
                                     {
+                                        if (BinaryValueVariants[j].Code != ival) continue;
                                         if (ReversDescBits == null || ReversDescBits == false)
                                         {
                                             BinaryValues.Add(BinaryValueVariants[j]);
@@ -1280,7 +1281,7 @@ namespace ObvaTo.Forms
                         ItemStatus = SchemaItemStatus.СостояниеShowValue;
                         if (newValue == "Вкл.")
                         {
-                            result = "0";
+                            result = "1";
                         }
                         else if (newValue == "Выкл.")
                         {
@@ -1297,7 +1298,7 @@ namespace ObvaTo.Forms
                         ItemStatus = SchemaItemStatus.СостояниеShowValue;
                         if (newValue == "On")
                         {
-                            result = "0";
+                            result = "1";
                         }
                         else if (newValue == "Off")
                         {
