@@ -144,10 +144,13 @@ namespace ObvaTo.Forms
       else
         ElemLegend.Visible = true;
 
-      // With nothing selected, the editors keep whatever they showed last, and the guard is left
-      // false.
+      // With nothing selected, the editors keep whatever they showed last, and the guard is
+      // restored.
       if( v.Length == 0 )
-       return;
+      {
+        FSavingChanges = true;
+        return;
+      }
 
       // Each item is compared only with the one before it. Because a difference flag is never
       // cleared, one unequal neighbouring pair is enough to grey the field. For items with Left
@@ -434,6 +437,8 @@ namespace ObvaTo.Forms
       if( diff_stilFont == true )
       {
         stilName = "";
+        ElemFontSample.Tag = styleNormal.Font;
+        ElemFontSample.Text = stilName;
       }
       else // данный параметр одиноковый
       {
