@@ -107,9 +107,33 @@ namespace ObvaTo.Forms
 
 			foreach (var item in VspSymbolScheme.ItemsSchema.Where(it => it.Selected).ToArray())
 			{
-				// The temperature variant is read through a cast to SchemaItemLabelValue, so it
-				// has to be that type or derive from it, or the cast throws.
-				if (item.GetType() == typeof(SchemaItemLabelValue) || item.GetType() == typeof(SchemaItemTemperatureLabelValue))
+				// The temperature variant does not derive from SchemaItemLabelValue, so it is read
+				// through its own type. It has no HLRG style.
+				if (item.GetType() == typeof(SchemaItemTemperatureLabelValue))
+				{
+					var temperatureItem = (SchemaItemTemperatureLabelValue) item;
+					groupBoxOn.Visible = false;
+					groupBoxOff.Visible = false;
+					groupBoxHLD.Visible = true;
+					groupBoxHLAG.Visible = true;
+					groupBoxShowValue.Visible = true;
+					colorEditFShowValue.EditValue = temperatureItem.StyleShowValue.ForeColor;
+					colorEditBShowValue.EditValue = temperatureItem.StyleShowValue.BackColor;
+					colorEditFDisabled.EditValue = temperatureItem.StyleDisabled.ForeColor;
+					colorEditBDisabled.EditValue = temperatureItem.StyleDisabled.BackColor;
+					colorEditFCriticalErr.EditValue = temperatureItem.StyleCriticalError.ForeColor;
+					colorEditBCriticalErr.EditValue = temperatureItem.StyleCriticalError.BackColor;
+					colorEditFNotCriticalErr.EditValue = temperatureItem.StyleNotCriticalError.ForeColor;
+					colorEditBNotCriticalErr.EditValue = temperatureItem.StyleNotCriticalError.BackColor;
+					colorEditFFormatErr.EditValue = temperatureItem.StyleBadFormat.ForeColor;
+					colorEditBFormatErr.EditValue = temperatureItem.StyleBadFormat.BackColor;
+					colorEditFHLD.EditValue = temperatureItem.StyleHLDFormat.ForeColor;
+					colorEditBHLD.EditValue = temperatureItem.StyleHLDFormat.BackColor;
+					colorEditFHLAG.EditValue = temperatureItem.StyleHLAGFormat.ForeColor;
+					colorEditBHLAG.EditValue = temperatureItem.StyleHLAGFormat.BackColor;
+					continue;
+				}
+				if (item.GetType() == typeof(SchemaItemLabelValue))
 				{
 					// Label items have no on or off state, but they do have the range and data
 					// styles. Once any label item is in the selection, the On and Off groups stay
@@ -213,9 +237,29 @@ namespace ObvaTo.Forms
 
 			foreach (var item in items)
 			{
-				// Only the exact SchemaItemLabelValue type is matched here. Every EditValue is
-				// unboxed to Color, so each editor used must hold a Color rather than null. The
-				// designer starts each editor at Color.Empty.
+				// The exact SchemaItemLabelValue type and its temperature variant, which does not
+				// derive from it, are matched here. Every EditValue is unboxed to Color, so each
+				// editor used must hold a Color rather than null. The designer starts each editor at
+				// Color.Empty.
+				if (item.GetType() == typeof(SchemaItemTemperatureLabelValue))
+				{
+					var temperatureItem = (SchemaItemTemperatureLabelValue)item;
+					temperatureItem.StyleShowValue.ForeColor = (System.Drawing.Color)colorEditFShowValue.EditValue;
+					temperatureItem.StyleShowValue.BackColor = (System.Drawing.Color)colorEditBShowValue.EditValue;
+					temperatureItem.StyleDisabled.ForeColor = (System.Drawing.Color)colorEditFDisabled.EditValue;
+					temperatureItem.StyleDisabled.BackColor = (System.Drawing.Color)colorEditBDisabled.EditValue;
+					temperatureItem.StyleCriticalError.ForeColor = (System.Drawing.Color)colorEditFCriticalErr.EditValue;
+					temperatureItem.StyleCriticalError.BackColor = (System.Drawing.Color)colorEditBCriticalErr.EditValue;
+					temperatureItem.StyleNotCriticalError.ForeColor = (System.Drawing.Color)colorEditFNotCriticalErr.EditValue;
+					temperatureItem.StyleNotCriticalError.BackColor = (System.Drawing.Color)colorEditBNotCriticalErr.EditValue;
+					temperatureItem.StyleBadFormat.ForeColor = (System.Drawing.Color)colorEditFFormatErr.EditValue;
+					temperatureItem.StyleBadFormat.BackColor = (System.Drawing.Color)colorEditBFormatErr.EditValue;
+					temperatureItem.StyleHLDFormat.ForeColor = (System.Drawing.Color)colorEditFHLD.EditValue;
+					temperatureItem.StyleHLDFormat.BackColor = (System.Drawing.Color)colorEditBHLD.EditValue;
+					temperatureItem.StyleHLAGFormat.ForeColor = (System.Drawing.Color)colorEditFHLAG.EditValue;
+					temperatureItem.StyleHLAGFormat.BackColor = (System.Drawing.Color)colorEditBHLAG.EditValue;
+					continue;
+				}
 				if (item.GetType() == typeof(SchemaItemLabelValue))
 				{
 					((SchemaItemLabelValue)item).StyleShowValue.ForeColor = (System.Drawing.Color)colorEditFShowValue.EditValue;
