@@ -191,8 +191,12 @@ namespace ObvaTo.Forms.SymbolScheme
                 {
                     var dbEquip = this.Session.GetObjectByKey<DbEquip>(wrapEquip.EquipId);
                     // Finds the group whose meter list contains this meter. If none matches, the
-                    // default pair gives a null key, and that null is added to the group list.
+                    // default pair gives a null key, and the meter is skipped.
                     var dbGroupConnection = dictDbEquips.Where(c => c.Value.Contains(dbEquip)).FirstOrDefault().Key;
+                    if (dbGroupConnection == null)
+                    {
+                        continue;
+                    }
                     if (!dbGroupConnections_.Contains(dbGroupConnection))
                     {
                         dbGroupConnections_.Add(dbGroupConnection);
