@@ -74,11 +74,10 @@ namespace ObvaTo.Forms
                 }
 
                 tableInfo.Span.GetDateTimeFormatView(DateTimeAccuracyLevelEnum.Day);
-                // Both bounds use only the date part, so DateEnd at 18:30 still starts its range
-                // at that day's midnight stamp, and later hours of that day fall outside the
-                // range.
+                // The start bound uses only the date part; the end bound is the last second of
+                // DateEnd's day, so every hour of the end day falls inside the range.
                 timeStart = new ArchiveTimeStamp(tableInfo.Span, InData.DateHome.Date);
-                timeEnd = new ArchiveTimeStamp(tableInfo.Span, InData.DateEnd.Date);
+                timeEnd = new ArchiveTimeStamp(tableInfo.Span, InData.DateEnd.Date.AddDays(1).AddSeconds(-1));
 
 
                 // Both bounds are inclusive and compare the integer form of the stamps, which must
