@@ -22,6 +22,11 @@ namespace ObvaTo.Forms
         /// </summary>
         VspThread Thread;
 
+        /// <summary>
+        /// Поток запросов обрабатывает задания (изменяется под блокировкой Tasks).
+        /// </summary>
+        bool IsWorkerActive;
+
         #region Задания на запрос
 
         /// <summary>
@@ -96,19 +101,23 @@ namespace ObvaTo.Forms
             // sending. At most 20 tasks may be in Run at once; above that the thread polls every
             // 200 ms until replies stop some tasks.
             var c = 0;
+            var stop = false;
             TsHelperTask task = null;
-            while (!e.Cancel)
+            while (true)
             {
 
                 task = null;
-                using (var tasks = Tasks.Read())
+                using (var tasks = Tasks.Write())
                 {
                     task = tasks.Object.FirstOrDefault(it => it.State == TaskStateEnum.Wait);
                     c = tasks.Object.Count(it => it.State == TaskStateEnum.Run);
+                    stop = task == null || e.Cancel;
+                    if (stop)
+                        IsWorkerActive = false;
                 }
                 // With no waiting task left the thread exits even if tasks are still running;
                 // StartRequests restarts it when new tasks arrive.
-                if (task == null)
+                if (stop)
                     break;
                 else if (c >= 20)
                     VspThread.Sleep(200);
@@ -166,13 +175,25 @@ namespace ObvaTo.Forms
         /// </summary>
         public void StartRequests(List<TsHelperTask> requestTasks)
         {
-            // Tasks are added under the write lock before the thread is checked, so a running
-            // worker picks them up on its next pass.
+            // Tasks are added under the write lock together with the worker flag, so either a
+            // running worker picks them up on its next pass or the thread is started here.
+            var start = false;
             using (var tasks = Tasks.Write())
+            {
                 foreach (var task in requestTasks)
                     tasks.Object.Add(task);
-            if (!Thread.IsWork)
+                if (!IsWorkerActive)
+                    IsWorkerActive = start = true;
+            }
+            if (start)
+            {
+                if (Thread.IsWork)
+                {
+                    Thread = new VspThread();
+                    Thread.Work += ThreadHandler;
+                }
                 Thread.Run();
+            }
         }//StartRequests
 
         /// <summary>
