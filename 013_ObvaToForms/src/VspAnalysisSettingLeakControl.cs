@@ -44,7 +44,7 @@ namespace ObvaTo.Forms
 
                 if (timeShift.Length == 1)
                 {
-                    spinTimeShift.EditValue = timeShift[0];
+                    spinTimeShift.EditValue = (decimal)timeShift[0];
                 }
             }
         }
