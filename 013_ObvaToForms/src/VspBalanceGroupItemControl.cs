@@ -72,12 +72,12 @@ namespace ObvaTo.Forms
             BarItemOpen.Visibility = DevExpress.XtraBars.BarItemVisibility.Never;
             /// индексы картинок по типу схем, чтобы можно было легко перестроить на другие группы 
             SchemeTypeIndexes[SchemeSystemTypeEnum.CO] = 3;
-            SchemeTypeIndexes[SchemeSystemTypeEnum.CW] = 4;
-            SchemeTypeIndexes[SchemeSystemTypeEnum.HW] = 5;
-            SchemeTypeIndexes[SchemeSystemTypeEnum.EE] = 6;
-            SchemeTypeIndexes[SchemeSystemTypeEnum.GS] = 7;
-            SchemeTypeIndexes[SchemeSystemTypeEnum.PS] = 8;
-            SchemeTypeIndexes[SchemeSystemTypeEnum.OC] = 9;
+            SchemeTypeIndexes[SchemeSystemTypeEnum.CW] = 6;
+            SchemeTypeIndexes[SchemeSystemTypeEnum.HW] = 4;
+            SchemeTypeIndexes[SchemeSystemTypeEnum.EE] = 7;
+            SchemeTypeIndexes[SchemeSystemTypeEnum.GS] = 8;
+            SchemeTypeIndexes[SchemeSystemTypeEnum.PS] = 9;
+            SchemeTypeIndexes[SchemeSystemTypeEnum.OC] = 5;
             SchemeTypeIndexes[SchemeSystemTypeEnum.AC] = 10;
         }
 
@@ -511,10 +511,12 @@ namespace ObvaTo.Forms
                                     // Every member added or edited here takes the side this
                                     // control represents.
                                     balanceGroupItem.IsSource = SourceState;
-                                    // Revived wrappers were never taken out of BalanceGroupItems.
-                                    // Adding them again stores the same instance a second time,
-                                    // and the removed filter no longer hides the earlier copy.
-                                    BalanceGroupItems.Add(balanceGroupItem);
+                                    // Revived wrappers were never taken out of BalanceGroupItems,
+                                    // so only wrappers not yet in the list are added to it.
+                                    if (!BalanceGroupItems.Contains(balanceGroupItem))
+                                    {
+                                        BalanceGroupItems.Add(balanceGroupItem);
+                                    }
                                     row = Table.NewRow();
                                     FillRow(row, balanceGroupItem);
                                     Table.Rows.Add(row);
