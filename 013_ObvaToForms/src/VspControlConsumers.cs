@@ -159,6 +159,7 @@ namespace ObvaTo.Forms
 
                     case VspDataControlActionEnum.ItemDelete:
                         {
+                            VspClient.Default.UserRights.ThrowExceptionIfDeny(UserRightEnum.AdministratorAccess);
                             var objs = GetSelectedObjects().Cast<DbConsumer>().ToArray();
                             // Delete asks for confirmation and removes the rows from the database,
                             // not just from the grid.
