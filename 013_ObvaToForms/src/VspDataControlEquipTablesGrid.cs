@@ -259,7 +259,17 @@ namespace ObvaTo.Forms
                 // Rows.Find searches by primary key, so the Object column must stay the table's
                 // key for updates and removals to match rows.
                 DataRow row = Table.Rows.Find(objectInfo.Object);
-                if (row != null)
+                DbEquipTypeParam dbEquipTypeParam = (DbEquipTypeParam)objectInfo.Object;
+                if (dbEquipTypeParam.EquipTypeId != equip.EquipTypeId || dbEquipTypeParam.ArrayCode == null ||
+                    dbEquipTypeParam.ArrayCode == 0 || (dbEquipTypeParam.Property & 4) != 0)
+                {
+                    // Параметр не входит в список.
+                    if (row != null)
+                    {
+                        Table.Rows.Remove(row);
+                    }
+                }
+                else if (row != null)
                 {
                     // Обновление.
                     FillRow(row, (DbEquipTypeParam)objectInfo.Object);
