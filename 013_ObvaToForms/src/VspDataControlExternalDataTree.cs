@@ -842,7 +842,9 @@ namespace ObvaTo.Forms {
 					return;
 				}
 
-				this.AddObjectToSelected(ref result, typedMeasureScheme.Node);
+				if(typedMeasureScheme.Node != null) {
+					this.AddObjectToSelected(ref result, typedMeasureScheme.Node);
+				}
 				if(typedMeasureScheme.NodeEquip != null) {
 					this.AddObjectToSelected(ref result, typedMeasureScheme.NodeEquip);
 				}
