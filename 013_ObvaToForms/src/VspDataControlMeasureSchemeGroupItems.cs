@@ -103,6 +103,12 @@ namespace ObvaTo.Forms
 			// Every row starts as a candidate for removal; each one matched to an item in Items is
 			// taken out of the set, and the rows still left belong to items no longer in the list.
 			var rows = Table.Rows.Cast<DataRow>().ToHashSet();
+			// Existing rows first get distinct negative numbers so renumbering cannot collide.
+			int tempNumber = 0;
+			foreach (var row in rows)
+			{
+				VspDataHelper.SetValue(row, colNumber, --tempNumber);
+			}
 			foreach (var item in Items)
 			{
 				var row = UpdateRow(item);
