@@ -72,8 +72,9 @@ namespace ObvaTo.Forms {
             msParamNodeEquipsEditor.CloseOnOuterMouseClick = true;
             msParamNodeEquipsEditor.SetButtonVisible(ButtonPredefines.Delete, true);
 
-            // equipTypeInfo and equipMeasureSystem are assigned only when found, so a value from
-            // an earlier load or SetDefault call can remain here.
+            // equipTypeInfo and equipMeasureSystem are cleared first and assigned only when found.
+            equipTypeInfo = null;
+            equipMeasureSystem = null;
             if(this.measureScheme.NodeEquipId != null) {
                 equipTypeInfo = EquipTypeHelper.FindEquipType((EquipTypeCodeEnum)this.measureScheme.NodeEquipId.EquipId.EquipTypeId.Code);
             }
