@@ -2138,7 +2138,7 @@ namespace ObvaTo.Forms
             e.BarSettings[this.BarItemAnalysisQualitysHws] = BarSetting.SetVisibility(allowQualitysHws);
             e.BarSettings[this.BarItemAnalysisSettings] = BarSetting.SetVisibility(allowEditSettings);
             // The analysis submenu is shown when at least one of these flags is set.
-            e.BarSettings[this.BarAnalysisMenu] = BarSetting.SetVisibility(allowAnalysis || allowTemperatureGraph || allowTemperatureGraphs || allowRegimeConsumption || allowQualityHws || allowEditSettings);
+            e.BarSettings[this.BarAnalysisMenu] = BarSetting.SetVisibility(allowAnalysis || allowTemperatureGraph || allowTemperatureGraphs || allowRegimeConsumption || allowRegimeConsumptions || allowQualityHws || allowQualitysHws || allowEditSettings);
             e.BarSettings[this.BarItemSystemMessageStatus] = BarSetting.SetVisibility(allowViewMessagetatus);
             e.BarSettings[this.BarItemSystemMessageUser] = BarSetting.SetVisibility(allowViewMessageUser);
             e.BarSettings[this.BarItemSystemMessage] = BarSetting.SetVisibility(allowViewMessage);
