@@ -223,6 +223,14 @@ namespace ObvaTo.Forms
             this.BeginUpdate();
             // Коллекция для строк
             HashSet<DataRow> SyncResult = Table.Rows.Cast<DataRow>().ToHashSet();
+            // Existing rows first get distinct negative numbers, so renumbering them by list
+            // position never meets a number still held by another row.
+            int tempNumber = 0;
+            foreach (DataRow row in SyncResult)
+            {
+                tempNumber--;
+                row.SetValue(colNumber, tempNumber);
+            }
             // Заполняем несоответствиями
             foreach (ReportItemInfo item in this.ReportInfo.ReportItems)
             {
