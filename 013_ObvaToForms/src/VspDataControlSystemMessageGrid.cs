@@ -443,7 +443,7 @@ namespace ObvaTo.Forms
             var helper = GetHelper(StringsTolowerCloningHelper.Process(e.FilterExpression));
 
 
-            e.UniqueValuesTask = new Task<object[]>(() =>
+            e.UniqueValuesTask = Task.Factory.StartNew(() =>
             {
                 var expressionEvaluator = new DevExpress.Data.Filtering.Helpers.ExpressionEvaluator(System.ComponentModel.TypeDescriptor.GetProperties(typeof(SystemMessageRow)), e.ValuesExpression);
                 using (var uow = VspClient.Default.CreateUnitOfWork())
