@@ -676,7 +676,7 @@ namespace ObvaTo.Forms
     {
       SystemMessageUserRequestHelper helper = GetHelper(StringsTolowerCloningHelper.Process(e.FilterExpression));
 
-      e.UniqueValuesTask = new Task<object[]>(() =>
+      e.UniqueValuesTask = Task.Factory.StartNew(() =>
       {
         var expressionEvaluator = new ExpressionEvaluator(TypeDescriptor.GetProperties(typeof(SystemMessageUserRow)), e.ValuesExpression);
 
