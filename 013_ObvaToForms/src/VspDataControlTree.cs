@@ -427,7 +427,7 @@ namespace ObvaTo.Forms
             var node = treeListControl.ObjectNodes[obj];
             if (node != null)
             {
-                SetSelectedObjects(node);
+                SetSelectedObjects(obj);
                 treeListControl.MakeNodeVisible(node);
             }
         }
