@@ -120,7 +120,10 @@ namespace ObvaTo.Forms
                 this.cmbServer.Properties.Items.Clear();
 
                 foreach (DataRow rw in c.Rows)
-                    this.cmbServer.Properties.Items.Add(rw["InstanceName"]);
+                {
+                    var instance = rw["InstanceName"] as string;
+                    this.cmbServer.Properties.Items.Add(string.IsNullOrEmpty(instance) ? rw["ServerName"] as string : string.Format("{0}\\{1}", rw["ServerName"], instance));
+                }
 
                 // Добавить это имя компа
                 this.cmbServer.Properties.Items.Add(Environment.MachineName);
