@@ -244,7 +244,7 @@ namespace ObvaTo.Forms
                                 // changes nothing, and EquipSetting.IsChanged is not set.
                                 var valueVersionGroup = EquipType.GetVersionGroup(value);
                                 var curWrapValueVersionGroup = EquipType.GetVersionGroup(curWrapValue.Value);
-                                if (valueVersionGroup == curWrapValueVersionGroup)
+                                if (valueVersionGroup != -1 && valueVersionGroup == curWrapValueVersionGroup)
                                     value = curWrapValue.Value;
                             }
 
