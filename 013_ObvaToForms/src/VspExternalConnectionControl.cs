@@ -198,13 +198,13 @@ namespace ObvaTo.Forms
         {
             if (this.externalConnection != null && ExternalConnectionItem != null && ExternalConnectionItem.Editor != null)
             {
-                foreach (var item in this.connectionsAllow)
+                foreach (var item in this.connectionsAll)
                 {
-                    // Only editors of allowed types are hidden; with five types and AlritroExcel
-                    // disabled, four are checked and its editor stays hidden from the constructor.
-                    if (ReferenceEquals(item.Value, ExternalConnectionItem) == false && item.Value.Editor != null)
+                    // Every editor except the selected one is hidden, including editors of types
+                    // that are not currently allowed.
+                    if (ReferenceEquals(item, ExternalConnectionItem) == false && item.Editor != null)
                     {
-                        item.Value.Editor.Visible = false;
+                        item.Editor.Visible = false;
                     }
                 }                
 
