@@ -1189,10 +1189,10 @@ namespace ObvaTo.Forms
 
     private void groupByRadioItem_EditValueChanged(object sender, EventArgs e)
     {
-      var changingArgs = e as ChangingEventArgs;
-      if (changingArgs != null)
+      var edit = sender as BaseEdit;
+      if (edit != null && edit.EditValue != null)
       {
-        groupByColumnName = GetGroupByColumnName((int)changingArgs.NewValue);
+        groupByColumnName = GetGroupByColumnName((int)edit.EditValue);
         SetGrouping();
       }
     }
