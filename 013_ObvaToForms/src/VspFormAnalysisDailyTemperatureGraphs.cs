@@ -251,7 +251,7 @@ namespace ObvaTo.Forms
     {
       return measureSchemes.Where(measureScheme =>
       {
-        if (measureScheme.NodeEquipId == null)
+        if (measureScheme.NodeEquipId?.EquipId == null)
         {
           result.SetError(measureScheme, "Пропущено");
           return false;

@@ -252,7 +252,7 @@ namespace ObvaTo.Forms
                 // status and left out of the query.
                 foreach (var measureScheme in measureSchemes)
                 {
-                    if (measureScheme.NodeEquipId == null)
+                    if (measureScheme.NodeEquipId?.EquipId == null)
                     {
                         result.SetError(measureScheme, "Пропущено");
                         continue;

@@ -238,7 +238,7 @@ namespace ObvaTo.Forms
 				// to the per-scheme checks.
 				foreach (DbMeasureScheme measureScheme in measureSchemes)
 				{
-					if(measureScheme.NodeEquipId == null)
+					if(measureScheme.NodeEquipId?.EquipId == null)
 					{
 						result.SetError(measureScheme, "Пропущено");
 						continue;

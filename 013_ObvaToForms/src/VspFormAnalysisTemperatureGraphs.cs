@@ -594,7 +594,7 @@ namespace ObvaTo.Forms
 				// further work.
 				foreach (DbMeasureScheme measureScheme in measureSchemes)
 				{
-					if (measureScheme.NodeEquipId == null)
+					if (measureScheme.NodeEquipId?.EquipId == null)
 					{
 						workerResult.SetError(measureScheme, "Пропущено");
 						continue;
