@@ -468,7 +468,7 @@ namespace ObvaTo.Forms
                 {
                     // Special visibility runs after UpdateFormText, so its serial number and
                     // address rules win over the type-level visibility set above.
-                    UpdateSpecialVisibles(equipType, (ConnectionTypeEnum)Equip.GroupConnectionId.Type, (EquipTypeCodeEnum?)Equip.EquipId?.EquipTypeId.Code);
+                    UpdateSpecialVisibles(equipType, groupConnectionControl.ConnectionType, (EquipTypeCodeEnum?)Equip.EquipId?.EquipTypeId.Code);
                 }
             }
         }

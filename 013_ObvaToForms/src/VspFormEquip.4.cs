@@ -296,7 +296,7 @@ namespace ObvaTo.Forms
                     }
                     // Whether a bus address is available depends on the connection type, the model
                     // and the model of the parent equipment, if there is one.
-                    BusAddressAvailability busAddressAvailability = EquipTypeHelper.GetBusAddressAvailability((ConnectionTypeEnum)Equip.GroupConnectionId.Type, equipInfo.Code, (EquipTypeCodeEnum?)Equip.EquipId?.EquipTypeId.Code);
+                    BusAddressAvailability busAddressAvailability = EquipTypeHelper.GetBusAddressAvailability(groupConnectionControl.ConnectionType, equipInfo.Code, (EquipTypeCodeEnum?)Equip.EquipId?.EquipTypeId.Code);
 
                     if (!busAddressAvailability.Visible && !busAddressAvailability.Enabled)
                     {
