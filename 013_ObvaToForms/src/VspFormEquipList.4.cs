@@ -525,7 +525,7 @@ namespace ObvaTo.Forms
         }
         else
         {
-          equipIds = gridView.GetSelectedRows().Select(it => gridView.GetDataRow(it).Field<Int32>(cKey)).ToArray();
+          equipIds = gridView.GetSelectedRows().Select(it => gridView.GetDataRow(it)).Where(it => it != null).Select(it => it.Field<Int32>(cKey)).ToArray();
 
           UpdateEquipStates(equipIds.ToList(), string.Empty, true);
         }
