@@ -320,9 +320,9 @@ namespace ObvaTo.Forms
 
 												criteria = new BinaryOperator(SpDataTableInfo.DbTable_CurVal_ParamsBase.Fields.EquipId, equip.Id, BinaryOperatorType.Equal);
 												if (timeStart != null)
-													criteria = CriteriaOperator.And(criteria, new BinaryOperator(SpDataTableInfo.DbTable_CurVal_ParamsBase.Fields.PollTimeUtc, (CriteriaOperator)timeStart.Value, BinaryOperatorType.Greater));
+													criteria = CriteriaOperator.And(criteria, new BinaryOperator(SpDataTableInfo.DbTable_CurVal_ParamsBase.Fields.PollTimeUtc, (CriteriaOperator)timeStart.Value, BinaryOperatorType.GreaterOrEqual));
 												if (timeEnd != null)
-													criteria = CriteriaOperator.And(criteria, new BinaryOperator(SpDataTableInfo.DbTable_CurVal_ParamsBase.Fields.PollTimeUtc, (CriteriaOperator)timeEnd.Value, BinaryOperatorType.Less));
+													criteria = CriteriaOperator.And(criteria, new BinaryOperator(SpDataTableInfo.DbTable_CurVal_ParamsBase.Fields.PollTimeUtc, (CriteriaOperator)timeEnd.Value, BinaryOperatorType.LessOrEqual));
 												// Matches on the old bitmask value so that one
 												// update or delete touches every row of this
 												// equipment sharing that exact combination of flags.
