@@ -66,10 +66,9 @@ namespace ObvaTo.Forms
                 foreach (DbEquip dbEquip in selectedEquips) {
                     EquipTypeInfo backEquipTypeInfo = EquipTypeHelper.FindEquipType((EquipTypeCodeEnum)dbEquip.EquipTypeId.Code);
                     if (backEquipTypeInfo != null) {
-                        // Assigned, not OR-ed, so needPollData reflects only the last device
-                        // checked before the loop ends or breaks, unlike the flags below that only
-                        // ever turn on.
-                        needPollData = backEquipTypeInfo.IsHaveAnyPollData && VspClient.Default.UserRights.Allow(UserRightEnum.EquipShowPollData);
+                        // OR-ed, so needPollData turns on if any device checked before the loop
+                        // ends or breaks has poll data, like the flags below that only ever turn on.
+                        needPollData |= backEquipTypeInfo.IsHaveAnyPollData && VspClient.Default.UserRights.Allow(UserRightEnum.EquipShowPollData);
                         if (VspClient.Default.UserRights.Allow(UserRightEnum.EquipEditSchedule) && backEquipTypeInfo.GetAllowPollData() != PollDataTypeEnum.None) {
                             needServiceSetAutoRequest = true;
                         }
@@ -122,8 +121,8 @@ namespace ObvaTo.Forms
                                 needSet = true;
                                 // Read outside the null check on equipTypeInfo, but it is reached
                                 // only inside the branch where equipTypeInfo is not null.
-                                needSetArchives = equipTypeInfo.Capability.HasFlag(EquipTypeCapabilityEnum.CanSymbolScheme);
-                                needSymbolScheme = true;
+                                needSetArchives = true;
+                                needSymbolScheme = equipTypeInfo.Capability.HasFlag(EquipTypeCapabilityEnum.CanSymbolScheme);
                             }
                             switch (groupConnectionTypeInfo.Type) {
                                 case ConnectionTypeEnum.AssvTCP:
