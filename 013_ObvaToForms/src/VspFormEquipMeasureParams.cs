@@ -912,8 +912,12 @@ namespace ObvaTo.Forms
                 .OrderBy(it => it.Id)
                 .Select(it => $"// {it.Name}. ReadCode: {it.ReadCode}.\r\nargs.Define({it.Id});").ToArray();
 
-            // Clipboard.SetText throws on an empty string. It runs even when the model has no
-            // matching parameters.
+            // Clipboard.SetText throws on an empty string, so nothing is copied when the model has
+            // no matching parameters.
+            if (codeArray.Length == 0)
+            {
+                return;
+            }
             Clipboard.SetText(string.Join("\r\n\r\n", codeArray));
 
             XtraMessageBox.Show(this, "Код создан и скопирован в буфер обменя.", VspFormManager.AppCaptionName, MessageBoxButtons.OK, MessageBoxIcon.Information);
