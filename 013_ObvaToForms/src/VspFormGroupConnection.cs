@@ -181,15 +181,16 @@ namespace ObvaTo.Forms
             if (!groupConnectionControl.ValidateData(Session)) return;
             if (!groupConnectionControl.SaveData(GroupConnection)) return;
 
-            // A failed commit is swallowed and the form stays open, letting the user retry or
+            // A failed commit is reported and the form stays open, letting the user retry or
             // cancel.
             try
             {
                 Session.CommitChanges();
                 Close();
             }
-            catch
+            catch (Exception ex)
             {
+                XtraMessageBox.Show(this, ex.Message, VspFormManager.AppCaptionName, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
 
