@@ -202,6 +202,15 @@ namespace ObvaTo.Forms
             vspLogControl1.AddLogMessage(logMassage.Time, logMassage.Equip, logMassage.Message);
         }
 
+        private void SetWorkerProgress(LogMessage logMassage)
+        {
+            VspThread thread = worker;
+            if (thread != null)
+            {
+                thread.SetProgress(logMassage);
+            }
+        }
+
 
         /// <summary>
         /// Runs on the worker thread. It sends each request in order, parses each reply by the
@@ -222,7 +231,7 @@ namespace ObvaTo.Forms
                 }
 
                 Stopwatch stopwatch = new Stopwatch();
-                worker.SetProgress(new LogMessage("Запрос данных."));
+                SetWorkerProgress(new LogMessage("Запрос данных."));
                 stopwatch.Start();
                 List<ResponseBase> responses = new List<ResponseBase>();
 
@@ -338,13 +347,13 @@ namespace ObvaTo.Forms
                 // The elapsed time covers every request in the run, including parsing, not a
                 // single call.
                 stopwatch.Stop();
-                worker.SetProgress(new LogMessage(string.Format("Запрос завершен. Длительность запроса - {0}", stopwatch.Elapsed.ToString())));
+                SetWorkerProgress(new LogMessage(string.Format("Запрос завершен. Длительность запроса - {0}", stopwatch.Elapsed.ToString())));
 
                 e.Result = responses;
             }
             catch (Exception exception)
             {
-                worker.SetProgress(new LogMessage(exception.Message));
+                SetWorkerProgress(new LogMessage(exception.Message));
             }
         }
 
