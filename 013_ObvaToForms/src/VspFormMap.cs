@@ -297,12 +297,11 @@ namespace ObvaTo.Forms
                     {
                         if (this.mapItemsOfMeasureSchemes.ContainsKey(args.Id))
                         {
-                            // если поменялись обе координаты, скрываем легенду и обновляем объект
+                            // если поменялась хотя бы одна координата, скрываем легенду и обновляем объект
                             GeoPoint location = (GeoPoint)this.mapItemsOfMeasureSchemes.Where((c) => c.Key == args.Id).FirstOrDefault().Value.Location;
-                            // An existing pin is moved only when both latitude and longitude
-                            // differ from its current location. If only one differs, the pin stays
-                            // where it is.
-                            if (location.Latitude != obj.Latitude && location.Longitude != obj.Longitude)
+                            // An existing pin is moved when latitude or longitude differs from its
+                            // current location. If neither differs, the pin stays where it is.
+                            if (location.Latitude != obj.Latitude || location.Longitude != obj.Longitude)
                             {
                                 this.HideLegend(this.mapItemsOfMeasureSchemes.Where((c) => c.Key == args.Id).FirstOrDefault());
 
@@ -343,9 +342,9 @@ namespace ObvaTo.Forms
                     {
                         if (this.mapItemsOfNodes.ContainsKey(args.Id))
                         {
-                            // если поменялись обе координаты, скрываем легенду и обновляем объект
+                            // если поменялась хотя бы одна координата, скрываем легенду и обновляем объект
                             GeoPoint location = (GeoPoint)this.mapItemsOfNodes.Where((c) => c.Key == args.Id).FirstOrDefault().Value.Location;
-                            if (location.Latitude != obj.Latitude && location.Longitude != obj.Longitude)
+                            if (location.Latitude != obj.Latitude || location.Longitude != obj.Longitude)
                             {
                                 this.HideLegend(this.mapItemsOfNodes.Where((c) => c.Key == args.Id).FirstOrDefault());
 
@@ -1005,7 +1004,7 @@ namespace ObvaTo.Forms
             }
 
             // Commits through the form's session. The Modify data event that follows moves the pin
-            // only when both coordinates changed.
+            // when either coordinate changed.
             Session.CommitChanges();
         }
 
