@@ -152,7 +152,8 @@ namespace ObvaTo.Forms
 
             RestoreSettingColumn();
 
-            UpdateArchiveType(measureSchemes);
+            UpdateArchiveType(wrapMeasureSchemeList.WrapMeasureSchemeListItems.Where(it => !it.IsRemoved)
+                .Select(it => Session.GetObjectByKey<DbMeasureScheme>(it.MeasureSchemeId)).ToList());
             UpdateDateTimeEditors();
 
             UpdateEnabledBarItems();
@@ -460,9 +461,11 @@ namespace ObvaTo.Forms
 
             foreach (var field in fieldsCounter)
             {
-                // The result holds only the value from the last field, so a new column found
-                // earlier in the loop does not set it to true.
-                result = UpdateCountersDataColumn(field);
+                // The result is true when any field in the loop adds a new column.
+                if (UpdateCountersDataColumn(field))
+                {
+                    result = true;
+                }
             }
             return result;
         }
@@ -690,7 +693,7 @@ namespace ObvaTo.Forms
                 measureSchemeTableStatistic = MeasureSchemeTableStatistic.FromMeasureSchemeProperty(measureSchemePropertyPollDataTableStatistic);
             }
             // т.к. запрос по этому счетчику будет соответствовать стобцу LastDateArchive
-            if (measureSchemeTableStatistic != null && measureSchemeTableStatistic.Intervals.Count > 0)
+            if (measureSchemeTableStatistic != null && measureSchemeTableStatistic.Intervals.Count > 0 && barItemDateEnd.EditValue is DateTime endDate)
             {
                 // Intervals are walked newest first and the first usable one wins, so the shown
                 // date is the latest one not after the chosen end date. Intervals flagged as
@@ -702,7 +705,7 @@ namespace ObvaTo.Forms
                         // The end date is snapped to the interval's own span, so an hourly
                         // interval and a daily interval each compare against a boundary of their
                         // own granularity.
-                        var startTimeStamp = new ArchiveTimeStamp(tableInterval.TimeStart.Span, (DateTime)barItemDateEnd.EditValue);
+                        var startTimeStamp = new ArchiveTimeStamp(tableInterval.TimeStart.Span, endDate);
                         if (tableInterval.TimeStart <= startTimeStamp)
                         {
                             // The reading time is the snapped end date clipped to the interval
@@ -1210,7 +1213,10 @@ namespace ObvaTo.Forms
                                 wrapMeasureSchemeListItem.IsRemoved = false;
                             }
 
-                            isNeedUpdateColumns = AddCounterDataColumns(wrapMeasureSchemeList);
+                            if (AddCounterDataColumns(wrapMeasureSchemeList))
+                            {
+                                isNeedUpdateColumns = true;
+                            }
                             row = table.NewRow();
                             FillDataRow(row, wrapMeasureSchemeListItem);
                             table.Rows.Add(row);
@@ -1231,7 +1237,12 @@ namespace ObvaTo.Forms
 
                         // Only archive types the newly dropped points' devices support are added
                         // to the combo box.
+                        var selectedArchiveType = barArchiveType.EditValue;
                         UpdateArchiveType(list);
+                        if (selectedArchiveType != null)
+                        {
+                            barArchiveType.EditValue = selectedArchiveType;
+                        }
                     }
                 }
             }
