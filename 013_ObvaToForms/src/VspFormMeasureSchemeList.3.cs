@@ -97,8 +97,8 @@ namespace ObvaTo.Forms
                 allowBarSystemMessageStatus = true;
                 allowBarSystemMessageUser = true;
                 allowBarSystemMessage = true;
-                // Only the first scheme with a known equipment type decides polling; the loop
-                // stops there whether or not it grants reading, so later schemes are not
+                // The first scheme with a known equipment type that has poll data grants reading;
+                // typed schemes without poll data are skipped so later schemes are still
                 // consulted.
                 foreach (DbMeasureScheme measureScheme in selectedMeasureSchemes)
                 {
@@ -109,9 +109,9 @@ namespace ObvaTo.Forms
                         {
                             if (!equipTypeInfo.IsHaveAnyPollData || !VspClient.Default.UserRights.Allow(UserRightEnum.PollData))
                             {
-                                // The first typed scheme without poll data, or a user without the
-                                // poll right, ends the search with reading left off.
-                                break;
+                                // A typed scheme without poll data, or a user without the poll
+                                // right, is skipped with reading left off.
+                                continue;
                             }
                             allowReadPoll = true;
                             break;
