@@ -57,7 +57,7 @@ namespace ObvaTo.Forms
 
       private void barRemove_ItemClick(Object sender, ItemClickEventArgs e)
       {
-        List<DataRow> rows = gridView.GetSelectedRows().Select(c => gridView.GetDataRow(c)).ToList();
+        List<DataRow> rows = gridView.GetSelectedRows().Select(c => gridView.GetDataRow(c)).Where(c => c != null).ToList();
         if (rows.Count > 0)
         {
           if (XtraMessageBox.Show(ParentForm, "Удалить выбранные приборы из списка?", VspFormManager.AppCaptionName,

@@ -1306,7 +1306,7 @@ namespace ObvaTo.Forms
 
         private void barButtonItem1_ItemClick(object sender, ItemClickEventArgs e)
         {
-            var rows = gridView.GetSelectedRows().Select(c => gridView.GetDataRow(c)).ToList();
+            var rows = gridView.GetSelectedRows().Select(c => gridView.GetDataRow(c)).Where(c => c != null).ToList();
             if (rows.Count > 0)
             {
                 if (XtraMessageBox.Show(this.ParentForm, "Удалить выбранные точки учета?", VspFormManager.AppCaptionName, MessageBoxButtons.OKCancel, MessageBoxIcon.Question)

@@ -59,7 +59,7 @@ namespace ObvaTo.Forms
 
     private void barRemove_ItemClick(object sender, ItemClickEventArgs e)
     {
-      List<System.Data.DataRow> list = ((IEnumerable<int>) gridView.GetSelectedRows()).Select(c => gridView.GetDataRow(c)).ToList<System.Data.DataRow>();
+      List<System.Data.DataRow> list = ((IEnumerable<int>) gridView.GetSelectedRows()).Select(c => gridView.GetDataRow(c)).Where(c => c != null).ToList<System.Data.DataRow>();
       if (list.Count <= 0 || XtraMessageBox.Show(ParentForm, "Удалить выбранные точки учета?", VspFormManager.AppCaptionName, MessageBoxButtons.OKCancel, MessageBoxIcon.Question) != DialogResult.OK)
         return;
       BeginUpdate();

@@ -1252,7 +1252,7 @@ namespace ObvaTo.Forms
 		{
 			VspClient.Default.UserRights.ThrowExceptionIfDeny(UserRightEnum.CanEditStructure);
 
-			var rows = this.gridView.GetSelectedRows().Select(c => this.gridView.GetDataRow(c)).ToList();
+			var rows = this.gridView.GetSelectedRows().Select(c => this.gridView.GetDataRow(c)).Where(c => c != null).ToList();
 			if (rows.Count > 0)
 			{
 				if (XtraMessageBox.Show(this.ParentForm, "Вы действительно хотите удалить выбранные параметры?", VspFormManager.AppCaptionName, MessageBoxButtons.OKCancel, MessageBoxIcon.Question) == DialogResult.OK)

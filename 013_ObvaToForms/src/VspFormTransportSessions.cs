@@ -358,7 +358,7 @@ namespace ObvaTo.Forms
                 if (XtraMessageBox.Show(this, "Удалить выбранные сеансы опроса?", VspFormManager.AppCaptionName, MessageBoxButtons.OKCancel, MessageBoxIcon.Question) ==
                     DialogResult.OK)
                 {
-                    var dRows = gridView.GetSelectedRows().Select(it => gridView.GetDataRow(it)).ToArray();
+                    var dRows = gridView.GetSelectedRows().Select(it => gridView.GetDataRow(it)).Where(it => it != null).ToArray();
                     if (dRows.Length > 0)
                     {
                         // One message task is sent per server, and it carries every group
