@@ -89,6 +89,7 @@ namespace ObvaTo.Forms
         bool cUtcSpan = StatisticBag.UpdateSystemTimeUtcSpan( Session );
         if ( cStat || cUtcSpan ) {
           BeginUpdate();
+          try {
           foreach ( DataRow row in table.Rows ) {
             var item = row.Field<WrapEquipListItem>( gridControl.ColumnObject );
             if ( cStat ) {
@@ -98,7 +99,9 @@ namespace ObvaTo.Forms
               FillEquipTimeSpan( row, item );
             }
           }
-          EndUpdate();
+          } finally {
+            EndUpdate();
+          }
         }
       }
       catch {

@@ -130,6 +130,7 @@ namespace ObvaTo.Forms
                     // Row changes are wrapped in BeginUpdate/EndUpdate so the grid redraws once
                     // per tick rather than once per row.
                     BeginUpdate();
+                    try {
                     foreach (DataRow row in table.Rows) {
                         var item = row.Field<WrapMeasureSchemeListItem>(cObject);
                         if (rUpdateViews) {
@@ -139,7 +140,9 @@ namespace ObvaTo.Forms
                             FillEquipTimeSpan(row, item);
                         }
                     }
-                    EndUpdate();
+                    } finally {
+                        EndUpdate();
+                    }
                 }
             } catch { }
 
