@@ -889,6 +889,10 @@ namespace ObvaTo.Forms
                     table.Rows.Add(tableRow);
                 }
             }
+            if (tableRow != null && tableRow.RowState == DataRowState.Detached)
+            {
+                table.Rows.Add(tableRow);
+            }
             // Rows are marked unchanged, so later edits to cell info are not seen as data changes.
             table.AcceptChanges();
             table.EndLoadData();
