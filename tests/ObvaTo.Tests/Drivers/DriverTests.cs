@@ -198,5 +198,67 @@ namespace ObvaTo.Tests.Drivers
             Assert.Equal(ErrorEnum.Ok, task.Error);
             Assert.StartsWith("\t12.5\t", task.Value);
         }
+
+        /// <summary>
+        /// Two register reads over Modbus PPP are merged into one request and the merged reply is
+        /// split back: the request is a whole PPP frame, each task gets its own registers.
+        /// </summary>
+        [Fact]
+        public void ModbusPppMergedReadIsFramedAndSplitBackPerTask()
+        {
+            var driver = DriverHelper.GetDriver(EquipTypeCodeEnum.Galleza_ASVD_010, null, null);
+            var first = ReadTwoRegistersTask(driver);
+            var second = ReadTwoRegistersTask(driver);
+            first.RequestData = ModBusPPPProtocol.Staff(WithCrc(17, 3, 0x01, 0x02, 0x00, 0x02));
+            second.RequestData = ModBusPPPProtocol.Staff(WithCrc(17, 3, 0x01, 0x04, 0x00, 0x02));
+
+            var merged = Protocols.ModBusPPP.Merge(first, new[] { first, second }.ToList(), driver.EquipTypeInfo);
+
+            // registers 0x0102..0x0105 in one frame
+            Assert.Equal(ModBusPPPProtocol.Staff(WithCrc(17, 3, 0x01, 0x02, 0x00, 0x04)), merged.RequestData);
+
+            merged.ResponseData = ModBusPPPProtocol.Staff(WithCrc(17, 3, 8, 0x41, 0x48, 0x00, 0x00, 0x42, 0x48, 0x00, 0x00));
+            var split = Protocols.ModBusPPP.Separate(merged, driver.EquipTypeInfo);
+
+            Assert.Equal(2, split.Count);
+            Assert.Equal(WithCrc(17, 3, 4, 0x41, 0x48, 0x00, 0x00), split.Single(c => c.Item1 == first).Item2);
+            Assert.Equal(WithCrc(17, 3, 4, 0x42, 0x48, 0x00, 0x00), split.Single(c => c.Item1 == second).Item2);
+        }
+
+        /// <summary>
+        /// A MicontBus ASCII frame with an odd number of body characters is not a response; the
+        /// search goes on without an exception.
+        /// </summary>
+        [Fact]
+        public void MicontBusAsciiFrameWithAnOddBodyIsNotTaken()
+        {
+            // ':', five body characters, CR LF
+            var stream = new System.IO.MemoryStream();
+            stream.Write(new byte[] { 0x3a, 0x51, 0x41, 0x50, 0x43, 0x51, 0x0D, 0x0A });
+            EquipRequest request = null;
+
+            var info = new MicontBusASCIIProtocol().FindResponse(ref stream, ref request);
+
+            Assert.Null(info.ResponseLink);
+        }
+
+        /// <summary>
+        /// A Mirt reply followed by the first bytes of the next one is taken up to its own length.
+        /// </summary>
+        [Fact]
+        public void MirtReplyEndsAtItsLength()
+        {
+            // 0x73 0x55, control byte with 2 data bytes: 15 + 2 = 17 bytes, then 3 more bytes
+            var frame = new byte[] { 0x73, 0x55, 0x22, 0, 1, 0, 0xFF, 0xFF, 1, 0, 0, 0, 0, 5, 6, 0, 0x55 };
+            var stream = new System.IO.MemoryStream();
+            stream.Write(frame);
+            stream.Write(new byte[] { 0x73, 0x55, 0x20 });
+            EquipRequest request = null;
+
+            var info = new MirtProtocol().FindResponse(ref stream, ref request);
+
+            Assert.Equal(17, info.ReviewedBytes);
+            Assert.Equal(17, info.ResponseLink.Count);
+        }
     }
 }
