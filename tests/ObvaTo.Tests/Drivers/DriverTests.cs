@@ -116,6 +116,31 @@ namespace ObvaTo.Tests.Drivers
             Assert.StartsWith("\t131073\t", task.Value);
         }
 
+        /// <summary>
+        /// An archive record is read while the meter's version is not known: the version is asked
+        /// first with 0x11, and its reply leads to the record request 0x41.
+        /// </summary>
+        [Theory]
+        [InlineData(EquipTypeCodeEnum.Galleza_IVK_102P)]
+        [InlineData(EquipTypeCodeEnum.GallezaTER)]
+        public void GallezaArchiveReadAsksTheVersionFirstAndThenTheRecord(EquipTypeCodeEnum code)
+        {
+            var driver = DriverHelper.GetDriver(code, null, null);
+            var task = TaskOf(driver, new ParamDef { Format = 15, ReadCode = 1 });
+            task.RowKey = new TableKey(new DateTime(2024, 1, 10, 12, 0, 0));
+
+            var request = driver.ProcessRequest(false);
+            Assert.Equal(0x11, request.RequestData[1]);
+
+            // function 0x11, length, the version text ending in two zero bytes
+            var version = System.Text.Encoding.ASCII.GetBytes("45.10.02.03");
+            request.ResponseData = WithCrc(new byte[] { 17, 0x11, (byte)(version.Length + 2) }.Concat(version).Concat(new byte[] { 0, 0 }).ToArray());
+            driver.ProcessResponse(request);
+
+            Assert.NotNull(task.RequestData);
+            Assert.Equal(new byte[] { 17, 0x41, 0x00, 0x01 }, task.RequestData.Take(4));
+        }
+
         [Fact]
         public void ModbusRtuDriverBuildsTheReadFrameAndParsesTheReply()
         {
