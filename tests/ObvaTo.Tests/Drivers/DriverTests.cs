@@ -141,6 +141,26 @@ namespace ObvaTo.Tests.Drivers
             Assert.Equal(new byte[] { 17, 0x41, 0x00, 0x01 }, task.RequestData.Take(4));
         }
 
+        /// <summary>
+        /// Format 1 and 3 values are written low register first, each register high byte first,
+        /// the order format 1 is read in; a float goes out as its IEEE bits.
+        /// </summary>
+        [Theory]
+        [InlineData(1, "131073", new byte[] { 0x00, 0x01, 0x00, 0x02 })]
+        [InlineData(3, "1.5", new byte[] { 0x00, 0x00, 0x3F, 0xC0 })]
+        public void Tv7WritesADoubleWordWithTheLowWordFirst(int format, string value, byte[] data)
+        {
+            var driver = DriverHelper.GetDriver(EquipTypeCodeEnum.TV7, null, null);
+            var task = ReadTwoRegistersTask(driver, format);
+            task.RequestType = RequestTypeEnum.Write;
+            task.ValueWrite = value;
+
+            var request = driver.ProcessRequest(false);
+
+            // function 16, register 0x0102, 2 registers, 4 bytes
+            Assert.Equal(WithCrc(new byte[] { 17, 16, 0x01, 0x02, 0x00, 0x02, 4 }.Concat(data).ToArray()), request.RequestData);
+        }
+
         [Fact]
         public void ModbusRtuDriverBuildsTheReadFrameAndParsesTheReply()
         {
