@@ -100,6 +100,77 @@ namespace ObvaTo.Tests.Drivers
             Assert.Equal(4, header.Length);
         }
 
+        /// <summary>
+        /// A version reply whose payload is shorter than the name and both version pairs: the
+        /// missing version bytes read as zero.
+        /// </summary>
+        [Fact]
+        public void TmkN90ReadsAShortVersionReplyWithZeroVersionBytes()
+        {
+            var driver = DriverHelper.GetDriver(EquipTypeCodeEnum.TMK_N90, null, null);
+            var task = TaskOf(driver, new ParamDef
+            {
+                Format = 17,
+                ReadCode = 0,
+                MeasureUnitCode = (int)MeasureUnitHelper.MeasureUnits.Keys.First(),
+            });
+            var request = driver.ProcessRequest(false);
+
+            // a 6-byte payload: the name only
+            request.ResponseData = WithCrc(17, request.RequestData[1], 6, (byte)'T', (byte)'M', (byte)'K', (byte)'0', (byte)'9', (byte)'0');
+            driver.ProcessResponse(request);
+
+            Assert.Equal(ErrorEnum.Ok, task.Error);
+            Assert.StartsWith("	TMK090 0.0 Ver 0.0	", task.Value);
+        }
+
+        /// <summary>
+        /// A parameter whose measure unit is unknown ends with the unit error, not an exception.
+        /// </summary>
+        [Fact]
+        public void Ursv31xReportsAParameterWithAnUnknownMeasureUnit()
+        {
+            var driver = DriverHelper.GetDriver(EquipTypeCodeEnum.Galleza_MR_URSV_311, null, null);
+            var task = TaskOf(driver, new ParamDef { ReadCode = 4, DataType = (int)TypeCode.UInt16, MeasureUnitCode = -12345 });
+            var request = driver.ProcessRequest(false);
+
+            var reply = new byte[48];
+            reply[0] = 0x01;
+            reply[4] = 0x05;
+            request.ResponseData = reply;
+            driver.ProcessResponse(request);
+
+            Assert.Equal(ErrorEnum.MeasureUnitDetectError, task.Error);
+        }
+
+        /// <summary>
+        /// Selected readings of the configuration reply: format 0x1D1 is byte 11, and each later
+        /// format the next byte.
+        /// </summary>
+        [Fact]
+        public void Vkt4ReadsTheSelectedReadingOfItsFormat()
+        {
+            var driver = DriverHelper.GetDriver(EquipTypeCodeEnum.VKT_4, null, null);
+            var task = TaskOf(driver, new ParamDef { ReadCode = 0x46, Format = 0x1D2 });
+            var request = driver.ProcessRequest(false);
+
+            // 0x10, address, code, length (high byte first), bytes 5..15 hold their own index,
+            // checksum (sum of bytes 1 to it is 0), 0x16
+            var reply = new byte[18];
+            reply[0] = 0x10;
+            reply[1] = 17;
+            reply[4] = 11;
+            for (var i = 5; i <= 15; i++)
+                reply[i] = (byte)i;
+            reply[16] = (byte)(0 - reply.Skip(1).Take(15).Sum(b => b));
+            reply[17] = 0x16;
+            request.ResponseData = reply;
+            driver.ProcessResponse(request);
+
+            Assert.Equal(ErrorEnum.Ok, task.Error);
+            Assert.StartsWith("\t12", task.Value);
+        }
+
         [Fact]
         public void Tv7ReadsADoubleWordWithTheLowWordFirst()
         {
