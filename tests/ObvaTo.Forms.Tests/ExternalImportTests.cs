@@ -67,6 +67,108 @@ namespace ObvaTo.Forms.Tests
                 Directory.Delete(dir, true);
             }
         }
+
+        /// <summary>
+        /// A spreadsheet whose name ends in upper-case ".XLSX" (as the folder search of a case-insensitive file system
+        /// returns it) is counted like one ending in ".xlsx", not rejected as a format error.
+        /// </summary>
+        [Fact]
+        public void AlritroExcelConnectionReadsUpperCaseExtension()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "obvato-excel-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                var book = new XSSFWorkbook();
+                var sheet = book.CreateSheet("Архив");
+                sheet.CreateRow(4).CreateCell(1).SetCellValue(1);
+                sheet.CreateRow(11).CreateCell(1).SetCellValue("654321");
+                var header = sheet.CreateRow(16);
+                var titles = new[] { "Дата", "T1, °C", "T2, °C", "V1, м3", "M1, т", "V2, м3", "M2, т", "dV, м3", "dM, т", "Q, Гкал", "ВНР, ч", "ВОС, ч", "Код ВОС" };
+                for (int i = 0; i < titles.Length; i++)
+                    header.CreateCell(i).SetCellValue(titles[i]);
+                for (int r = 0; r < 2; r++)
+                {
+                    var row = sheet.CreateRow(17 + r);
+                    row.CreateCell(0).SetCellValue("01.02.2024 " + r.ToString("00") + ":00");
+                    for (int i = 1; i <= 11; i++)
+                        row.CreateCell(i).SetCellValue(i);
+                }
+                var path = Path.Combine(dir, "Узел 2.XLSX");
+                using (var fs = File.Create(path))
+                    book.Write(fs);
+
+                var work = new ExternalWork { ConnectionSettings = new ExternalConnectionSettingsAlritroExcel { Path = dir } };
+                work.ConnectionSource = ExternalConnectionHelper.CreateConnection(work.ConnectionSettings);
+                work.ConnectionSource.Open(true);
+                work.ExternalData = work.ConnectionSource.LoadDefines(work);
+                // The folder search here matches the extension with case; on Windows it returns this file too.
+                if (work.ExternalData.Files.Count == 0)
+                    work.ExternalData.Files.Add(ExternalFileAlritroExcel.LoadFromFile(path));
+                work.ExternalData.Files.ForEach(it => it.IsSelected = true);
+                work.ConnectionSource.LoadTables(work);
+
+                var file = Assert.Single(work.ExternalData.Files);
+                Assert.Equal(ErrorEnum.Ok, file.Error);
+                Assert.Equal(2, file.TableStatistic.ExistRowCount);
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+
+        /// <summary>
+        /// The generic Excel import reads each data cell under the title of its own column: the header row has no
+        /// cell in column A and one title with a trailing space.
+        /// </summary>
+        [Fact]
+        public void ExcelImportReadsColumnsUnderTheirTitles()
+        {
+            var row = Assert.Single(ParseExcel("{\"columns\":[{\"title\":\"Тип\",\"tags\":[\"type\"]},{\"title\":\"Номер\",\"tags\":[\"serial\"]}]}",
+                new[] { null, "Тип", "Номер " }, new[] { null, "ТСРВ-024М", "123456" }));
+            Assert.Equal("ТСРВ-024М", row["type"]);
+            Assert.Equal("123456", row["serial"]);
+        }
+
+        /// <summary>A column of the default parser that names no tag adds nothing; the other columns are read.</summary>
+        [Fact]
+        public void ExcelImportSkipsDefaultColumnWithoutTags()
+        {
+            var row = Assert.Single(ParseExcel("{\"columns\":[{\"title\":\"Тип\",\"tags\":[\"type\"]},{\"title\":\"Примечание\",\"tags\":[]}]}",
+                new[] { "Тип", "Примечание" }, new[] { "ТСРВ-024М", "котельная" }));
+            Assert.Equal("ТСРВ-024М", Assert.Single(row).Value);
+        }
+
+        /// <summary>The generic Excel import's rows of a workbook of the given rows (null: no cell) under the given specification.</summary>
+        private static System.Collections.Generic.List<System.Collections.Generic.Dictionary<string, object>> ParseExcel(string spec, params string[][] rows)
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "obvato-generic-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                var book = new XSSFWorkbook();
+                var sheet = book.CreateSheet("Приборы");
+                for (int r = 0; r < rows.Length; r++)
+                {
+                    var row = sheet.CreateRow(r);
+                    for (int i = 0; i < rows[r].Length; i++)
+                        if (rows[r][i] != null)
+                            row.CreateCell(i).SetCellValue(rows[r][i]);
+                }
+                string specPath = Path.Combine(dir, "spec.json"), path = Path.Combine(dir, "Приборы.xlsx");
+                File.WriteAllText(specPath, spec);
+                using (var fs = File.Create(path))
+                    book.Write(fs);
+                var handler = new ExcelImportHandler(specPath, path);
+                Assert.True(handler.ParseExcelFile());
+                return handler.ParseResultRows;
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
     }
 
     /// <summary>The exchange file of another installation (012 ObvaTo4 connection) over the signed-in client.</summary>
