@@ -376,5 +376,87 @@ namespace ObvaTo.Tests.Drivers
             Assert.Equal(17, info.ReviewedBytes);
             Assert.Equal(17, info.ResponseLink.Count);
         }
+
+        /// <summary>
+        /// Read code 46 is a 32-bit status word; one with its highest bit set still gives its bits.
+        /// </summary>
+        [Fact]
+        public void StreamluxSld850ReadsTheBitsOfAStatusWordWithTheHighestBitSet()
+        {
+            var driver = DriverHelper.GetDriver(EquipTypeCodeEnum.STREAMLUX_SLD_850, null, null);
+            var task = TaskOf(driver, new ParamDef
+            {
+                FunctionNumber = ModBusRTUProtocol.MODBUS_FUNCTION_NUMBER_READ_HOLDING_REGISTER,
+                ReadCode = 46,
+                RawDataType = (int)TypeCode.UInt16,
+                RawDataOffset = 0,
+                MeasureUnitCode = (int)MeasureUnitHelper.MeasureUnits.Keys.First(),
+            });
+            var request = driver.ProcessRequest(false);
+
+            // status word 0x80000005: bits 0..1 (mask 3 at offset 0) hold 1
+            request.ResponseData = WithCrc(17, 3, 4, 0x80, 0x00, 0x00, 0x05);
+            driver.ProcessResponse(request);
+
+            Assert.Equal(ErrorEnum.Ok, task.Error);
+            Assert.StartsWith("\t1\t", task.Value);
+        }
+
+        /// <summary>
+        /// A register written with scaling algorithm 1 (x100) keeps the fraction of the entered
+        /// value, and a value that does not parse is refused instead of being written as 0.
+        /// </summary>
+        [Fact]
+        public void Vkt9WritesAScaledRegisterWithItsFractionAndRefusesABadValue()
+        {
+            EquipTask WriteTask(string value)
+            {
+                var driver = DriverHelper.GetDriver(EquipTypeCodeEnum.VKT_9, null, null);
+                var task = TaskOf(driver, new ParamDef
+                {
+                    Format = 3,
+                    WriteCode = 0x0010,
+                    DataType = (int)TypeCode.UInt16,
+                    AlgorithmCode = 1,
+                });
+                task.RequestType = RequestTypeEnum.Write;
+                task.ValueWrite = value;
+                driver.ProcessRequest(false);
+                return task;
+            }
+
+            var written = WriteTask("12.34");
+            // function 6, register 0x0010, value 1234 = 0x04D2
+            Assert.Equal(WithCrc(17, 6, 0x00, 0x10, 0x04, 0xD2), written.RequestData);
+
+            var refused = WriteTask("abc");
+            Assert.Equal(ErrorEnum.ErrorWrite_BadValue, refused.Error);
+        }
+
+        /// <summary>
+        /// A TEM reply followed by further bytes in the stream is taken at its own length; the
+        /// further bytes stay for the next reply.
+        /// </summary>
+        [Fact]
+        public void TemProtocolsTakeAReplyAtItsLengthAndKeepTheBytesAfterIt()
+        {
+            foreach (Protocol protocol in new Protocol[] { Protocols.TemTesmart, Protocols.Tem104 })
+            {
+                // 0xAA, address 5 and its complement, two bytes, length 2, data 0x12 0x34, checksum
+                var frame = new byte[] { 0xAA, 0x05, 0xFA, 0x0F, 0x01, 0x02, 0x12, 0x34, 0x00 };
+                frame[8] = protocol.GetSum(ref frame, 0, 8)[0];
+                var stream = new System.IO.MemoryStream();
+                stream.Write(frame, 0, frame.Length);
+                stream.Write(new byte[] { 0xAA, 0x05 }, 0, 2);
+                EquipRequest request = null;
+
+                var reply = protocol.GetResponse(ref stream, ref request);
+
+                Assert.Equal(frame, reply);
+                Assert.True(protocol.CheckData(ref reply));
+                Assert.True(protocol.CheckSum(ref reply));
+                Assert.Equal(new byte[] { 0xAA, 0x05 }, stream.ToArray());
+            }
+        }
     }
 }
