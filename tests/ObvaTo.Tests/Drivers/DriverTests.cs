@@ -125,6 +125,33 @@ namespace ObvaTo.Tests.Drivers
         }
 
         /// <summary>
+        /// The MasterFlow and TVK-01 version replies with a payload shorter than the name and the
+        /// version bytes: the missing version bytes read as zero.
+        /// </summary>
+        [Fact]
+        public void MasterFlowAndTvk01ReadAShortVersionReplyWithZeroVersionBytes()
+        {
+            foreach (var code in new[] { EquipTypeCodeEnum.MasterFlow_MF_Ix, EquipTypeCodeEnum.TVK_01 })
+            {
+                var driver = DriverHelper.GetDriver(code, null, null);
+                var task = TaskOf(driver, new ParamDef
+                {
+                    Format = 17,
+                    ReadCode = 1,
+                    MeasureUnitCode = (int)MeasureUnitHelper.MeasureUnits.Keys.First(),
+                });
+                var request = driver.ProcessRequest(false);
+
+                // a 4-byte payload: the name only
+                request.ResponseData = WithCrc(17, request.RequestData[1], 4, (byte)'T', (byte)'E', (byte)'S', (byte)'T');
+                driver.ProcessResponse(request);
+
+                Assert.Equal(ErrorEnum.Ok, task.Error);
+                Assert.StartsWith("	0.0	", task.Value);
+            }
+        }
+
+        /// <summary>
         /// A parameter whose measure unit is unknown ends with the unit error, not an exception.
         /// </summary>
         [Fact]
