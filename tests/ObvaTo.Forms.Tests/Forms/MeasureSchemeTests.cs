@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using DevExpress.XtraEditors;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
+using ObvaTo.Services;
 using ObvaTo.Services.Clients;
 using Xunit;
 
@@ -86,6 +87,32 @@ namespace ObvaTo.Forms.Tests
             {
                 Application.DoEvents();
                 Assert.Contains(reportId, Field<VspDataControlReportsGrid>(form, "reportsControl").GetVisibleObjects().OfType<DbReport>().Select(r => r.Id));
+                form.Close();
+            }
+        }
+
+        /// <summary>
+        /// The daily temperature graph analysis of measure points groups its table by the option picked in its
+        /// "Группировка:" radio group: "по точке учета" groups by the point, "по дате" by the date, "выкл." not at all.
+        /// </summary>
+        [Fact]
+        public void DailyTemperatureGraphTableIsGroupedByThePickedOption()
+        {
+            VspFormManager.OpenForm<VspFormAnalysisDailyTemperatureGraphs>(null, VspFormShowTypeEnum.Alone, VspFormReasonTypeEnum.New, out CreateFormResult<VspFormAnalysisDailyTemperatureGraphs> analysis,
+                new VspSelectedData(new DbMeasureScheme[0]));
+            using (var form = analysis.Form)
+            {
+                Application.DoEvents();
+                var groupBy = Field<DevExpress.XtraBars.BarEditItem>(form, "barGroupByItem");
+                var gridView = Field<DevExpress.XtraGrid.Views.Grid.GridView>(form, "gridView");
+                string[] Grouped() => gridView.Columns.Where(c => c.GroupIndex >= 0).Select(c => c.FieldName).ToArray();
+
+                groupBy.EditValue = 1;
+                Assert.Equal(new[] { TemperatureGraphAnalysisRowByDateAndMeasureScheme.MeasureSchemeProperty.Name }, Grouped());
+                groupBy.EditValue = 2;
+                Assert.Equal(new[] { TemperatureGraphAnalysisRowByDate.TimeProperty.Name }, Grouped());
+                groupBy.EditValue = 3;
+                Assert.Empty(Grouped());
                 form.Close();
             }
         }
