@@ -117,6 +117,62 @@ namespace ObvaTo.Forms.Tests
             }
         }
 
+        /// <summary>
+        /// The counters of a point with a daily archive statistic (of days after the end date, so no archive is read)
+        /// are refreshed after the user clears the end date: the point's row is listed with no reading date.
+        /// </summary>
+        [Fact]
+        public void PointCountersRefreshWithTheEndDateCleared()
+        {
+            int pointId;
+            using (var uow = VspClient.Default.CreateUnitOfWork(false))
+            {
+                var scheme = new DbScheme(uow);
+                new SchemeInfo(SchemeSystemTypeEnum.SO, null) { Name = "Счетчики" }.Save(FileStore.FromDatabase(scheme));
+                var point = new DbMeasureScheme(uow) { Name = "Ввод", NodeId = new DbNode(uow) { Name = "Котельная" }, SchemeId = scheme, TimeStart = new DateTime(2026, 1, 1) };
+                uow.CommitChanges();
+                var day = ArchiveTimeSpan.ArchiveSpans[ArchiveTypeEnum.Day];
+                var statistic = new MeasureSchemeTableStatistic(new MeasureSchemeTableStatistic.Key(point.Id, ArchiveTypeEnum.Day), DateTimeOffset.Now, day);
+                statistic.Intervals.Add(new ArchiveTimeStampIntervalEx(new ArchiveTimeStamp(day, new DateTime(2060, 1, 1)), new ArchiveTimeStamp(day, new DateTime(2060, 1, 10)), true, 0));
+                statistic.SaveToMeasureSchemeProperty(uow, point);
+                uow.CommitChanges();
+                pointId = point.Id;
+            }
+            // The client's cache learns of the point from the service's data event.
+            DbMeasureScheme[] points = new DbMeasureScheme[0];
+            var until = DateTime.UtcNow.AddSeconds(20);
+            while (points.Length == 0 && DateTime.UtcNow < until)
+            {
+                using (var check = VspClient.Default.CreateUnitOfWork(true))
+                    points = check.Query<DbMeasureScheme>().Where(it => it.Id == pointId).ToArray();
+                Application.DoEvents();
+            }
+
+            Exception error = null;
+            VspFormErrorEventHandler handler = (s, e) => error = e.Error;
+            VspFormManager.CatchError += handler;
+            try
+            {
+                VspFormManager.OpenForm<VspFormMeasureSchemeCounters>(null, VspFormShowTypeEnum.Alone, VspFormReasonTypeEnum.Default, out CreateFormResult<VspFormMeasureSchemeCounters> counters, new object[] { points });
+                Assert.Null(error);
+                using (var form = counters.Form)
+                {
+                    Application.DoEvents();
+                    Field<DevExpress.XtraBars.BarEditItem>(form, "barItemDateEnd").EditValue = null;
+                    Field<DevExpress.XtraBars.BarButtonItem>(form, "barItemRefresh").PerformClick();
+                    Application.DoEvents();
+                    Assert.Null(error);
+                    var table = Field<System.Data.DataTable>(form, "table");
+                    Assert.Equal(1, table.Rows.Count);
+                    form.Close();
+                }
+            }
+            finally
+            {
+                VspFormManager.CatchError -= handler;
+            }
+        }
+
         private static T Field<T>(object owner, string name) => (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
     }
 }
