@@ -32,13 +32,14 @@ namespace ObvaTo.Services.DataService
             var dbSipAccounts =
                 session.Query<DbSipAccount>().Where(it => it.SystemNodeId.Id == SystemNode.Id).ToList();
             var equipSettings = EquipSettingsInfo.LoadEquipSettingsLast(session, dbEquips);
+            // Groups come first, so a request that finds a device also finds its group.
+            using (var groupConnectionsRef = GroupConnections.Write())
+                groupConnectionsRef.Object = dbGroupConnections.ToDictionary(it => it.Id, it => GroupConnectionDef.FromDb(it));
             // The whole dictionary is replaced. Equipment without loaded settings gets null
             // settings.
             using (var equipsRef = Equips.Write())
                 equipsRef.Object = dbEquips.ToDictionary(c => c.Id, c =>
                     EquipDef.FromDb(c, equipSettings.TryGetValue(c.Id, out var s) ? s : null));
-            using (var groupConnectionsRef = GroupConnections.Write())
-                groupConnectionsRef.Object = dbGroupConnections.ToDictionary(it => it.Id, it => GroupConnectionDef.FromDb(it));
             using (var sipAccountsRef = SipAccounts.Write())
                 sipAccountsRef.Object = dbSipAccounts.ToDictionary(it => it.Id, it => SipAccountDef.FromDb(it));
 
