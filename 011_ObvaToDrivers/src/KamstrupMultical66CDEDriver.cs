@@ -163,7 +163,7 @@ namespace ObvaTo.Drivers
             {
                 // A date-and-time value spans two fields (date then time), so ReadCode + 1 must
                 // also exist.
-                if (lines.Count() < data.EquipTask.ReqParam.ReadCode + 1)
+                if (lines.Count() < data.EquipTask.ReqParam.ReadCode + 2)
                 {
                     data.Error = ErrorEnum.CrcMissmatch;
                     return string.Empty;
@@ -184,6 +184,12 @@ namespace ObvaTo.Drivers
             }
             else
             {
+                if (lines.Count() < data.EquipTask.ReqParam.ReadCode + 1)
+                {
+                    data.Error = ErrorEnum.CrcMissmatch;
+                    return string.Empty;
+                }
+
                 var code = lines[data.EquipTask.ReqParam.ReadCode];
 
                 if (raw3 != code)

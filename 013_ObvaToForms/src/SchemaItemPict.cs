@@ -56,10 +56,10 @@ namespace ObvaTo.Forms
                     {
                         MemoryStream fileMemoryStream = new MemoryStream(FImagePict);
                         pictureEdit.Image = Image.FromStream(fileMemoryStream);
-                        fileMemoryStream.Close();
-                        // A freshly decoded image is unrotated, so the difference between the
-                        // current and previous turn is applied to it again.
-                        OnItemRotateChanged(FRotatePict - FOldRotatePict);
+                        // The stream stays open: the image reads from it for its whole lifetime.
+                        // A freshly decoded image is unrotated, so the full current turn is
+                        // applied to it.
+                        OnItemRotateChanged(FRotatePict);
                     }
 
                     OnChanged();
@@ -82,8 +82,8 @@ namespace ObvaTo.Forms
             {
                 if (FRotatePict != value)
                 {
-                    // The previous value is kept so that ImagePict can re-apply the same
-                    // difference to a newly loaded image.
+                    // The previous value is kept to compute the difference applied to the
+                    // current picture.
                     FOldRotatePict = FRotatePict;
                     FRotatePict = value;
                     OnItemRotateChanged(FRotatePict - FOldRotatePict);
@@ -142,24 +142,23 @@ namespace ObvaTo.Forms
 
         private void ChildElement_MouseDown(object sender, MouseEventArgs e)
         {
-            // Point is a value type, so Offset changes a copy and the base handler receives the
-            // child-relative coordinates unchanged.
+            // Child coordinates are shifted by the child's location before being passed on.
             if (sender is Control control)
-                e.Location.Offset(control.Location);
+                e = new MouseEventArgs(e.Button, e.Clicks, e.X + control.Left, e.Y + control.Top, e.Delta);
             OnMouseDown(e);
         }
 
         private void ChildElement_MouseMove(object sender, MouseEventArgs e)
         {
             if (sender is Control control)
-                e.Location.Offset(control.Location);
+                e = new MouseEventArgs(e.Button, e.Clicks, e.X + control.Left, e.Y + control.Top, e.Delta);
             OnMouseMove(e);
         }
 
         private void ChildElement_MouseUp(object sender, MouseEventArgs e)
         {
             if (sender is Control control)
-                e.Location.Offset(control.Location);
+                e = new MouseEventArgs(e.Button, e.Clicks, e.X + control.Left, e.Y + control.Top, e.Delta);
             OnMouseUp(e);
         }
 

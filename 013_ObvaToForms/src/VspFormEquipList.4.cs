@@ -57,7 +57,7 @@ namespace ObvaTo.Forms
 
       private void barRemove_ItemClick(Object sender, ItemClickEventArgs e)
       {
-        List<DataRow> rows = gridView.GetSelectedRows().Select(c => gridView.GetDataRow(c)).ToList();
+        List<DataRow> rows = gridView.GetSelectedRows().Select(c => gridView.GetDataRow(c)).Where(c => c != null).ToList();
         if (rows.Count > 0)
         {
           if (XtraMessageBox.Show(ParentForm, "Удалить выбранные приборы из списка?", VspFormManager.AppCaptionName,
@@ -525,7 +525,7 @@ namespace ObvaTo.Forms
         }
         else
         {
-          equipIds = gridView.GetSelectedRows().Select(it => gridView.GetDataRow(it).Field<Int32>(cKey)).ToArray();
+          equipIds = gridView.GetSelectedRows().Select(it => gridView.GetDataRow(it)).Where(it => it != null).Select(it => it.Field<Int32>(cKey)).ToArray();
 
           UpdateEquipStates(equipIds.ToList(), string.Empty, true);
         }

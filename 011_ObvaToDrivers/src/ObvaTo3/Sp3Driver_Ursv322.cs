@@ -428,6 +428,8 @@ namespace ObvaTo.Drivers.ObvaTo3
                         dwTmp = Answer.GetAt(1);
                         dwTmp = (dwTmp << 8) | Answer.GetAt(2);
                         if (dwTmp != myTask.m_ReadCode) return 53;
+                        iDataType = Sp3DriverDataTypeEnum.t5_UShort;
+                        if (!myTask.m_Answer.Scanf(out wValue)) return 23;
 
                     }
                     break;
@@ -823,7 +825,7 @@ namespace ObvaTo.Drivers.ObvaTo3
 
 
                     case 3:
-                        if (Answer.GetSize() < 7) return 51;
+                        if (Answer.GetSize() < 8) return 51;
 
                         // An event-log row starts with the requested record index, then the
                         // marker, the time and the event code. FillStruct names the last two

@@ -1191,7 +1191,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                                                     lTemp = BitConverter.ToInt16(ptr3.Take(2).ToArray(), 0);
                                                     break;
                                                 case 3:
-                                                    lTemp = BitConverter.ToInt16(ptr3.Take(2).ToArray(), 0);
+                                                    lTemp = BitConverter.ToInt16(ptr3.Skip(1).Take(2).ToArray(), 0);
                                                     lTemp *= 256;
                                                     if (lTemp < 0)
                                                         lTemp -= ptr3[0];
@@ -1867,7 +1867,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                                                                 lTemp = BitConverter.ToInt16(ptr3.Take(2).ToArray(), 0);
                                                                 break;
                                                             case 3:
-                                                                lTemp = BitConverter.ToInt16(ptr3.Take(2).ToArray(), 0);
+                                                                lTemp = BitConverter.ToInt16(ptr3.Skip(1).Take(2).ToArray(), 0);
                                                                 lTemp *= 256;
                                                                 if (lTemp < 0)
                                                                     lTemp -= ptr3[0];
@@ -2193,7 +2193,6 @@ namespace ObvaTo.Drivers.ObvaTo3
                                     {
                                         return RESULT_PARAMETER_NOT_FOUND;
                                     }
-                                    n--;
                                 }
                                 else if (_param == ((int)myTask.m_ReadCode + 0x40000000))
                                 {
@@ -2260,7 +2259,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                                                             lTemp = BitConverter.ToInt16(ptr3.Take(2).ToArray(), 0);
                                                             break;
                                                         case 3:
-                                                            lTemp = BitConverter.ToInt16(ptr3.Take(2).ToArray(), 0);
+                                                            lTemp = BitConverter.ToInt16(ptr3.Skip(1).Take(2).ToArray(), 0);
                                                             lTemp *= 256;
                                                             if (lTemp < 0)
                                                                 lTemp -= ptr3[0];

@@ -100,6 +100,104 @@ namespace ObvaTo.Tests.Drivers
             Assert.Equal(4, header.Length);
         }
 
+        /// <summary>
+        /// A version reply whose payload is shorter than the name and both version pairs: the
+        /// missing version bytes read as zero.
+        /// </summary>
+        [Fact]
+        public void TmkN90ReadsAShortVersionReplyWithZeroVersionBytes()
+        {
+            var driver = DriverHelper.GetDriver(EquipTypeCodeEnum.TMK_N90, null, null);
+            var task = TaskOf(driver, new ParamDef
+            {
+                Format = 17,
+                ReadCode = 0,
+                MeasureUnitCode = (int)MeasureUnitHelper.MeasureUnits.Keys.First(),
+            });
+            var request = driver.ProcessRequest(false);
+
+            // a 6-byte payload: the name only
+            request.ResponseData = WithCrc(17, request.RequestData[1], 6, (byte)'T', (byte)'M', (byte)'K', (byte)'0', (byte)'9', (byte)'0');
+            driver.ProcessResponse(request);
+
+            Assert.Equal(ErrorEnum.Ok, task.Error);
+            Assert.StartsWith("	TMK090 0.0 Ver 0.0	", task.Value);
+        }
+
+        /// <summary>
+        /// The MasterFlow and TVK-01 version replies with a payload shorter than the name and the
+        /// version bytes: the missing version bytes read as zero.
+        /// </summary>
+        [Fact]
+        public void MasterFlowAndTvk01ReadAShortVersionReplyWithZeroVersionBytes()
+        {
+            foreach (var code in new[] { EquipTypeCodeEnum.MasterFlow_MF_Ix, EquipTypeCodeEnum.TVK_01 })
+            {
+                var driver = DriverHelper.GetDriver(code, null, null);
+                var task = TaskOf(driver, new ParamDef
+                {
+                    Format = 17,
+                    ReadCode = 1,
+                    MeasureUnitCode = (int)MeasureUnitHelper.MeasureUnits.Keys.First(),
+                });
+                var request = driver.ProcessRequest(false);
+
+                // a 4-byte payload: the name only
+                request.ResponseData = WithCrc(17, request.RequestData[1], 4, (byte)'T', (byte)'E', (byte)'S', (byte)'T');
+                driver.ProcessResponse(request);
+
+                Assert.Equal(ErrorEnum.Ok, task.Error);
+                Assert.StartsWith("	0.0	", task.Value);
+            }
+        }
+
+        /// <summary>
+        /// A parameter whose measure unit is unknown ends with the unit error, not an exception.
+        /// </summary>
+        [Fact]
+        public void Ursv31xReportsAParameterWithAnUnknownMeasureUnit()
+        {
+            var driver = DriverHelper.GetDriver(EquipTypeCodeEnum.Galleza_MR_URSV_311, null, null);
+            var task = TaskOf(driver, new ParamDef { ReadCode = 4, DataType = (int)TypeCode.UInt16, MeasureUnitCode = -12345 });
+            var request = driver.ProcessRequest(false);
+
+            var reply = new byte[48];
+            reply[0] = 0x01;
+            reply[4] = 0x05;
+            request.ResponseData = reply;
+            driver.ProcessResponse(request);
+
+            Assert.Equal(ErrorEnum.MeasureUnitDetectError, task.Error);
+        }
+
+        /// <summary>
+        /// Selected readings of the configuration reply: format 0x1D1 is byte 11, and each later
+        /// format the next byte.
+        /// </summary>
+        [Fact]
+        public void Vkt4ReadsTheSelectedReadingOfItsFormat()
+        {
+            var driver = DriverHelper.GetDriver(EquipTypeCodeEnum.VKT_4, null, null);
+            var task = TaskOf(driver, new ParamDef { ReadCode = 0x46, Format = 0x1D2 });
+            var request = driver.ProcessRequest(false);
+
+            // 0x10, address, code, length (high byte first), bytes 5..15 hold their own index,
+            // checksum (sum of bytes 1 to it is 0), 0x16
+            var reply = new byte[18];
+            reply[0] = 0x10;
+            reply[1] = 17;
+            reply[4] = 11;
+            for (var i = 5; i <= 15; i++)
+                reply[i] = (byte)i;
+            reply[16] = (byte)(0 - reply.Skip(1).Take(15).Sum(b => b));
+            reply[17] = 0x16;
+            request.ResponseData = reply;
+            driver.ProcessResponse(request);
+
+            Assert.Equal(ErrorEnum.Ok, task.Error);
+            Assert.StartsWith("\t12", task.Value);
+        }
+
         [Fact]
         public void Tv7ReadsADoubleWordWithTheLowWordFirst()
         {
@@ -114,6 +212,51 @@ namespace ObvaTo.Tests.Drivers
 
             Assert.Equal(ErrorEnum.Ok, task.Error);
             Assert.StartsWith("\t131073\t", task.Value);
+        }
+
+        /// <summary>
+        /// An archive record is read while the meter's version is not known: the version is asked
+        /// first with 0x11, and its reply leads to the record request 0x41.
+        /// </summary>
+        [Theory]
+        [InlineData(EquipTypeCodeEnum.Galleza_IVK_102P)]
+        [InlineData(EquipTypeCodeEnum.GallezaTER)]
+        public void GallezaArchiveReadAsksTheVersionFirstAndThenTheRecord(EquipTypeCodeEnum code)
+        {
+            var driver = DriverHelper.GetDriver(code, null, null);
+            var task = TaskOf(driver, new ParamDef { Format = 15, ReadCode = 1 });
+            task.RowKey = new TableKey(new DateTime(2024, 1, 10, 12, 0, 0));
+
+            var request = driver.ProcessRequest(false);
+            Assert.Equal(0x11, request.RequestData[1]);
+
+            // function 0x11, length, the version text ending in two zero bytes
+            var version = System.Text.Encoding.ASCII.GetBytes("45.10.02.03");
+            request.ResponseData = WithCrc(new byte[] { 17, 0x11, (byte)(version.Length + 2) }.Concat(version).Concat(new byte[] { 0, 0 }).ToArray());
+            driver.ProcessResponse(request);
+
+            Assert.NotNull(task.RequestData);
+            Assert.Equal(new byte[] { 17, 0x41, 0x00, 0x01 }, task.RequestData.Take(4));
+        }
+
+        /// <summary>
+        /// Format 1 and 3 values are written low register first, each register high byte first,
+        /// the order format 1 is read in; a float goes out as its IEEE bits.
+        /// </summary>
+        [Theory]
+        [InlineData(1, "131073", new byte[] { 0x00, 0x01, 0x00, 0x02 })]
+        [InlineData(3, "1.5", new byte[] { 0x00, 0x00, 0x3F, 0xC0 })]
+        public void Tv7WritesADoubleWordWithTheLowWordFirst(int format, string value, byte[] data)
+        {
+            var driver = DriverHelper.GetDriver(EquipTypeCodeEnum.TV7, null, null);
+            var task = ReadTwoRegistersTask(driver, format);
+            task.RequestType = RequestTypeEnum.Write;
+            task.ValueWrite = value;
+
+            var request = driver.ProcessRequest(false);
+
+            // function 16, register 0x0102, 2 registers, 4 bytes
+            Assert.Equal(WithCrc(new byte[] { 17, 16, 0x01, 0x02, 0x00, 0x02, 4 }.Concat(data).ToArray()), request.RequestData);
         }
 
         [Fact]
@@ -197,6 +340,150 @@ namespace ObvaTo.Tests.Drivers
 
             Assert.Equal(ErrorEnum.Ok, task.Error);
             Assert.StartsWith("\t12.5\t", task.Value);
+        }
+
+        /// <summary>
+        /// Two register reads over Modbus PPP are merged into one request and the merged reply is
+        /// split back: the request is a whole PPP frame, each task gets its own registers.
+        /// </summary>
+        [Fact]
+        public void ModbusPppMergedReadIsFramedAndSplitBackPerTask()
+        {
+            var driver = DriverHelper.GetDriver(EquipTypeCodeEnum.Galleza_ASVD_010, null, null);
+            var first = ReadTwoRegistersTask(driver);
+            var second = ReadTwoRegistersTask(driver);
+            first.RequestData = ModBusPPPProtocol.Staff(WithCrc(17, 3, 0x01, 0x02, 0x00, 0x02));
+            second.RequestData = ModBusPPPProtocol.Staff(WithCrc(17, 3, 0x01, 0x04, 0x00, 0x02));
+
+            var merged = Protocols.ModBusPPP.Merge(first, new[] { first, second }.ToList(), driver.EquipTypeInfo);
+
+            // registers 0x0102..0x0105 in one frame
+            Assert.Equal(ModBusPPPProtocol.Staff(WithCrc(17, 3, 0x01, 0x02, 0x00, 0x04)), merged.RequestData);
+
+            merged.ResponseData = ModBusPPPProtocol.Staff(WithCrc(17, 3, 8, 0x41, 0x48, 0x00, 0x00, 0x42, 0x48, 0x00, 0x00));
+            var split = Protocols.ModBusPPP.Separate(merged, driver.EquipTypeInfo);
+
+            Assert.Equal(2, split.Count);
+            Assert.Equal(WithCrc(17, 3, 4, 0x41, 0x48, 0x00, 0x00), split.Single(c => c.Item1 == first).Item2);
+            Assert.Equal(WithCrc(17, 3, 4, 0x42, 0x48, 0x00, 0x00), split.Single(c => c.Item1 == second).Item2);
+        }
+
+        /// <summary>
+        /// A MicontBus ASCII frame with an odd number of body characters is not a response; the
+        /// search goes on without an exception.
+        /// </summary>
+        [Fact]
+        public void MicontBusAsciiFrameWithAnOddBodyIsNotTaken()
+        {
+            // ':', five body characters, CR LF
+            var stream = new System.IO.MemoryStream();
+            stream.Write(new byte[] { 0x3a, 0x51, 0x41, 0x50, 0x43, 0x51, 0x0D, 0x0A });
+            EquipRequest request = null;
+
+            var info = new MicontBusASCIIProtocol().FindResponse(ref stream, ref request);
+
+            Assert.Null(info.ResponseLink);
+        }
+
+        /// <summary>
+        /// A Mirt reply followed by the first bytes of the next one is taken up to its own length.
+        /// </summary>
+        [Fact]
+        public void MirtReplyEndsAtItsLength()
+        {
+            // 0x73 0x55, control byte with 2 data bytes: 15 + 2 = 17 bytes, then 3 more bytes
+            var frame = new byte[] { 0x73, 0x55, 0x22, 0, 1, 0, 0xFF, 0xFF, 1, 0, 0, 0, 0, 5, 6, 0, 0x55 };
+            var stream = new System.IO.MemoryStream();
+            stream.Write(frame);
+            stream.Write(new byte[] { 0x73, 0x55, 0x20 });
+            EquipRequest request = null;
+
+            var info = new MirtProtocol().FindResponse(ref stream, ref request);
+
+            Assert.Equal(17, info.ReviewedBytes);
+            Assert.Equal(17, info.ResponseLink.Count);
+        }
+
+        /// <summary>
+        /// Read code 46 is a 32-bit status word; one with its highest bit set still gives its bits.
+        /// </summary>
+        [Fact]
+        public void StreamluxSld850ReadsTheBitsOfAStatusWordWithTheHighestBitSet()
+        {
+            var driver = DriverHelper.GetDriver(EquipTypeCodeEnum.STREAMLUX_SLD_850, null, null);
+            var task = TaskOf(driver, new ParamDef
+            {
+                FunctionNumber = ModBusRTUProtocol.MODBUS_FUNCTION_NUMBER_READ_HOLDING_REGISTER,
+                ReadCode = 46,
+                RawDataType = (int)TypeCode.UInt16,
+                RawDataOffset = 0,
+                MeasureUnitCode = (int)MeasureUnitHelper.MeasureUnits.Keys.First(),
+            });
+            var request = driver.ProcessRequest(false);
+
+            // status word 0x80000005: bits 0..1 (mask 3 at offset 0) hold 1
+            request.ResponseData = WithCrc(17, 3, 4, 0x80, 0x00, 0x00, 0x05);
+            driver.ProcessResponse(request);
+
+            Assert.Equal(ErrorEnum.Ok, task.Error);
+            Assert.StartsWith("\t1\t", task.Value);
+        }
+
+        /// <summary>
+        /// A register written with scaling algorithm 1 (x100) keeps the fraction of the entered
+        /// value, and a value that does not parse is refused instead of being written as 0.
+        /// </summary>
+        [Fact]
+        public void Vkt9WritesAScaledRegisterWithItsFractionAndRefusesABadValue()
+        {
+            EquipTask WriteTask(string value)
+            {
+                var driver = DriverHelper.GetDriver(EquipTypeCodeEnum.VKT_9, null, null);
+                var task = TaskOf(driver, new ParamDef
+                {
+                    Format = 3,
+                    WriteCode = 0x0010,
+                    DataType = (int)TypeCode.UInt16,
+                    AlgorithmCode = 1,
+                });
+                task.RequestType = RequestTypeEnum.Write;
+                task.ValueWrite = value;
+                driver.ProcessRequest(false);
+                return task;
+            }
+
+            var written = WriteTask("12.34");
+            // function 6, register 0x0010, value 1234 = 0x04D2
+            Assert.Equal(WithCrc(17, 6, 0x00, 0x10, 0x04, 0xD2), written.RequestData);
+
+            var refused = WriteTask("abc");
+            Assert.Equal(ErrorEnum.ErrorWrite_BadValue, refused.Error);
+        }
+
+        /// <summary>
+        /// A TEM reply followed by further bytes in the stream is taken at its own length; the
+        /// further bytes stay for the next reply.
+        /// </summary>
+        [Fact]
+        public void TemProtocolsTakeAReplyAtItsLengthAndKeepTheBytesAfterIt()
+        {
+            foreach (Protocol protocol in new Protocol[] { Protocols.TemTesmart, Protocols.Tem104 })
+            {
+                // 0xAA, address 5 and its complement, two bytes, length 2, data 0x12 0x34, checksum
+                var frame = new byte[] { 0xAA, 0x05, 0xFA, 0x0F, 0x01, 0x02, 0x12, 0x34, 0x00 };
+                frame[8] = protocol.GetSum(ref frame, 0, 8)[0];
+                var stream = new System.IO.MemoryStream();
+                stream.Write(frame, 0, frame.Length);
+                stream.Write(new byte[] { 0xAA, 0x05 }, 0, 2);
+                EquipRequest request = null;
+
+                var reply = protocol.GetResponse(ref stream, ref request);
+
+                Assert.Equal(frame, reply);
+                Assert.True(protocol.CheckData(ref reply));
+                Assert.True(protocol.CheckSum(ref reply));
+                Assert.Equal(new byte[] { 0xAA, 0x05 }, stream.ToArray());
+            }
         }
     }
 }
