@@ -216,12 +216,7 @@ namespace ObvaTo.External.ObvaTo4
                                                 // The id is known only after ProcessMessage returns.
                                                 // A reply raised before this line is kept in
                                                 // lastResponse and matched here.
-                                                lock (responseLock)
-                                                {
-                                                    lastRequestId = response.RequestId;
-                                                    if (lastResponse != null && lastResponse.RequestId == lastRequestId.Value)
-                                                        responseEvent.Set();
-                                                }
+                                                SetLastRequestId(response.RequestId);
                                                 // Waits at most 10 minutes for the processing reply.
                                                 // The work's cancellation token also ends the wait.
                                                 if (responseEvent.Wait(TimeSpan.FromMinutes(10), work.CancellationToken)) 
@@ -328,12 +323,7 @@ namespace ObvaTo.External.ObvaTo4
                                                 work.CancellationToken, true);
                                             if (response.Error == ErrorEnum.Ok)
                                             {
-                                                lock (responseLock)
-                                                {
-                                                    lastRequestId = response.RequestId;
-                                                    if (lastResponse != null && lastResponse.RequestId == lastRequestId.Value)
-                                                        responseEvent.Set();
-                                                }
+                                                SetLastRequestId(response.RequestId);
                                                 if (responseEvent.Wait(TimeSpan.FromMinutes(10), work.CancellationToken)) 
                                                 {
                                                     responseEvent.Reset();
@@ -399,12 +389,7 @@ namespace ObvaTo.External.ObvaTo4
                                     measureScheme.SystemNodeId!.Value), work.CancellationToken, true);
                             if (response.Error == ErrorEnum.Ok)
                             {
-                                lock (responseLock)
-                                {
-                                    lastRequestId = response.RequestId;
-                                    if (lastResponse != null && lastResponse.RequestId == lastRequestId.Value)
-                                        responseEvent.Set();
-                                }
+                                SetLastRequestId(response.RequestId);
                                 if (responseEvent.Wait(TimeSpan.FromMinutes(10), work.CancellationToken))
                                 {
                                     responseEvent.Reset();
@@ -454,6 +439,20 @@ namespace ObvaTo.External.ObvaTo4
         }
 
         private readonly object responseLock = new();
+
+        /// <summary>
+        /// Stores the id of the request just accepted; a reply to it that came before releases
+        /// the wait at once.
+        /// </summary>
+        private void SetLastRequestId(int requestId)
+        {
+            lock (responseLock)
+            {
+                lastRequestId = requestId;
+                if (lastResponse != null && lastResponse.RequestId == requestId)
+                    responseEvent.Set();
+            }
+        }
 
         /// <summary>
         /// Hands the matching reply to the waiting sender and releases its wait.
