@@ -41,33 +41,8 @@ namespace ObvaTo.Drivers
                 buf.Add(0x00);
                 buf.Add(0x01);
             }
-            else
-            {
-                buf.Add(0x0f);
-                buf.Add(0x01);
-                buf.Add(0x03);
-                buf.Add((byte)(data.EquipTask.ReqParam.ReadCode >> 8));
-                buf.Add((byte)(data.EquipTask.ReqParam.ReadCode & 0xff));
-
-                int countBytes;
-                if (data.EquipTask.ReqParam.Format == (int)TsFrameCodeEnum.ReadFloatValue)
-                    countBytes = 6;
-                else if (data.EquipTask.ReqParam.Format == (int)TsFrameCodeEnum.ReadLongFloatValue)
-                {
-                    int dataSize = VspCommonHelper.GetDataSizeByTypeCode((TypeCode)data.EquipTask.ReqParam.DataType);
-                    countBytes = dataSize + data.EquipTask.ReqParam.RawDataSize + dataSize;
-                }
-                else
-                    countBytes = VspCommonHelper.GetDataSizeByTypeCode((TypeCode)data.EquipTask.ReqParam.DataType);
-
-                if (countBytes == 0 || (countBytes >> 8) > 0)
-                {
-                    data.Error = ErrorEnum.InvalidRequestData;
-                    return;
-                }
-                else
-                    buf.Add((byte)countBytes);
-            }
+            else if (!AddValueRequest(buf, data))
+                return;
             // The trailing zero byte is the slot the checksum is written into later.
             buf.Add(0x00);
 
@@ -80,6 +55,38 @@ namespace ObvaTo.Drivers
             data.Error = ErrorEnum.Ok;
         }
 
+
+        /// <summary>
+        /// Adds the read of a value by its code and byte count; a count that does not fit a byte
+        /// sets InvalidRequestData and gives false.
+        /// </summary>
+        private static bool AddValueRequest(List<byte> buf, ProcessRequestData data)
+        {
+            buf.Add(0x0f);
+            buf.Add(0x01);
+            buf.Add(0x03);
+            buf.Add((byte)(data.EquipTask.ReqParam.ReadCode >> 8));
+            buf.Add((byte)(data.EquipTask.ReqParam.ReadCode & 0xff));
+
+            int countBytes;
+            if (data.EquipTask.ReqParam.Format == (int)TsFrameCodeEnum.ReadFloatValue)
+                countBytes = 6;
+            else if (data.EquipTask.ReqParam.Format == (int)TsFrameCodeEnum.ReadLongFloatValue)
+            {
+                int dataSize = VspCommonHelper.GetDataSizeByTypeCode((TypeCode)data.EquipTask.ReqParam.DataType);
+                countBytes = dataSize + data.EquipTask.ReqParam.RawDataSize + dataSize;
+            }
+            else
+                countBytes = VspCommonHelper.GetDataSizeByTypeCode((TypeCode)data.EquipTask.ReqParam.DataType);
+
+            if (countBytes == 0 || (countBytes >> 8) > 0)
+            {
+                data.Error = ErrorEnum.InvalidRequestData;
+                return false;
+            }
+            buf.Add((byte)countBytes);
+            return true;
+        }
 
         protected void OnProcessRequestReadInternal_0ld(ProcessRequestData data)
         {
@@ -95,33 +102,8 @@ namespace ObvaTo.Drivers
                 buf.Add(0x00);
                 buf.Add(0x01);
             }
-            else
-            {
-                buf.Add(0x0f);
-                buf.Add(0x01);
-                buf.Add(0x03);
-                buf.Add((byte)(data.EquipTask.ReqParam.ReadCode >> 8));
-                buf.Add((byte)(data.EquipTask.ReqParam.ReadCode & 0xff));
-
-                int countBytes;
-                if (data.EquipTask.ReqParam.Format == (int)TsFrameCodeEnum.ReadFloatValue)
-                    countBytes = 6;
-                else if (data.EquipTask.ReqParam.Format == (int)TsFrameCodeEnum.ReadLongFloatValue)
-                {
-                    int dataSize = VspCommonHelper.GetDataSizeByTypeCode((TypeCode)data.EquipTask.ReqParam.DataType);
-                    countBytes = dataSize + data.EquipTask.ReqParam.RawDataSize + dataSize;
-                }
-                else
-                    countBytes = VspCommonHelper.GetDataSizeByTypeCode((TypeCode)data.EquipTask.ReqParam.DataType);
-
-                if (countBytes == 0 || (countBytes >> 8) > 0)
-                {
-                    data.Error = ErrorEnum.InvalidRequestData;
-                    return;
-                }
-                else
-                    buf.Add((byte)countBytes);
-            }
+            else if (!AddValueRequest(buf, data))
+                return;
 
 
             if (buf.Count <= 2)
