@@ -602,9 +602,22 @@ namespace ObvaTo.Tests.WebService
                 new AccessObjects(AccessObjectsSettings.FromDb(user), AccessObjectsData.FromDb(uow, null)).ToDb(user);
                 uow.CommitChanges();
             });
-            await using var operatorHub = await SignInAsync("operator", "Oper-2026x");
-
-            var group = JObject.Parse(await http.GetStringAsync($"PointGroup/PointGroup?id={groupId}"));
+            // The web service's cached tables take the stored access objects at their next data-event sync: until then
+            // a sign-in sees none of the points, so the operator signs in again.
+            HubConnection operatorHub;
+            JObject group;
+            var until = DateTime.UtcNow.AddSeconds(30);
+            while (true)
+            {
+                operatorHub = await SignInAsync("operator", "Oper-2026x");
+                group = JObject.Parse(await http.GetStringAsync($"PointGroup/PointGroup?id={groupId}"));
+                if (group["points"].Any() || DateTime.UtcNow > until)
+                    break;
+                await operatorHub.DisposeAsync();
+                Assert.Equal(HttpStatusCode.OK, (await http.PostAsync("Account/Logout", null)).StatusCode);
+                await Task.Delay(500);
+            }
+            await using var signedIn = operatorHub;
             Assert.Equal(new[] { shownId }, group["points"].Select(p => (int)p["id"]));
             await PostOkAsync("PointGroup/PointGroup", group);
 
