@@ -411,9 +411,9 @@ namespace ObvaTo.Forms
         private void spinEquipBusAddress_ValueChanged(object sender, EventArgs e)
         {
             if (!IsDataLoaded) return;
-            // The task is kept in step with the spinner, so edits after loading are written
-            // straight into it.
-            if (findEquipTask != null) findEquipTask.EquipBusAddress = (int)spinEquipBusAddress.Value;
+            // A task created by this form is kept in step with the spinner. A task passed in by
+            // the caller is written only on OK.
+            if (findEquipTask != null && !Params.Objects.Any(obj => ReferenceEquals(obj, findEquipTask))) findEquipTask.EquipBusAddress = (int)spinEquipBusAddress.Value;
         }
 
         private void comboSystemNode_EditValueChanged(object sender, EventArgs e)
