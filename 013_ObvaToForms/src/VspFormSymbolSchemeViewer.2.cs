@@ -127,8 +127,11 @@ namespace ObvaTo.Forms
                                 }
                             }
                             string value0 = currentValue.ToString();
+                            string responseUnitName = text1;
                             for (int i = 0; i < items.Length; i++)
                             {
+                                value0 = currentValue.ToString();
+                                text1 = responseUnitName;
                                 if (items[i].GetType() == typeof(SchemaItemLabelValue))
                                 {
                                     if (value != null)
