@@ -280,7 +280,7 @@ namespace ObvaTo.Forms
                         // When idParent is -1, every selected item is taken. Otherwise only items
                         // whose IDParentItem equals idParent are taken, and the label cast runs
                         // only in that case. Any value below -1 matches nothing.
-                        if ((idParent > -1 && ((SchemaItemLabel)itch[i]).IDParentItem == idParent) || idParent == -1)
+                        if ((idParent > -1 && itch[i] is SchemaItemLabel && ((SchemaItemLabel)itch[i]).IDParentItem == idParent) || idParent == -1)
                         {
                             // Exact type match: subclasses of these six types are not taken.
                             // SchemaItemGroup must also be a SchemaItemLabelValue, or the cast
