@@ -171,6 +171,8 @@ namespace ObvaTo.Forms
 			}
 			catch (Exception ex)
 			{
+				VspSymbolScheme.InsertLogMessage(ex.Message);
+				SetStatus("Ошибка обработки данных");
 			}
 
 		}
@@ -180,7 +182,7 @@ namespace ObvaTo.Forms
 		{
 			string fullName;
 			EquipArchFieldsInfo[] EquipArchFieldsInfo = null;
-			SymbolSchemeArchInfo.GetEquipArchFieldsInfo(Session, idEquipAsoi);
+			EquipArchFieldsInfo = SymbolSchemeArchInfo.GetEquipArchFieldsInfo(Session, idEquipAsoi)?.ToArray();
 			// Reset before the device lookup, so an unknown device leaves both at -1 and the
 			// buttons unchanged.
 			FArchPoint = -1;
@@ -242,7 +244,7 @@ namespace ObvaTo.Forms
 								(
 								(listUnits[j].nameParam == items[i].NameParam)
 								||
-								(VspSymbolScheme.SymbolSchema.SumValue == true && listUnits[j].idParam == EquipArchFieldsInfo[0].IDArchiveField))
+								(VspSymbolScheme.SymbolSchema.SumValue == true && EquipArchFieldsInfo.Length > 0 && listUnits[j].idParam == EquipArchFieldsInfo[0].IDArchiveField))
 								))
 							{
 								if (listUnits[j].Error == ArchErrorEnum.NoError)

@@ -71,6 +71,33 @@ namespace ObvaTo.Forms.Tests
         }
 
         /// <summary>
+        /// Archive values of a scheme that sums its devices reach the element whose parameter they are named by, also
+        /// when another archive field comes first.
+        /// </summary>
+        [Fact]
+        public void SummedArchiveValueReachesItsElement()
+        {
+            var (equipId, paramId) = SeedDevice();
+            WithMainForm(main =>
+            {
+                var viewer = OpenValueScheme(main, equipId, paramId);
+                var value = viewer.VspSymbolScheme.ItemsSchema.OfType<SchemaItemLabelValue>().Single();
+                viewer.VspSymbolScheme.SymbolSchema.SumValue = true;
+                var units = new System.Collections.Generic.List<StructLabelArchUnits>
+                {
+                    new StructLabelArchUnits { idParam = paramId + 1, nameParam = "Давление", Error = ArchErrorEnum.NoError },
+                    new StructLabelArchUnits { idParam = paramId, nameParam = value.NameParam, Error = ArchErrorEnum.NoError },
+                };
+                var record = new StructLabelArchValue { dtTm = DateTime.Today };
+                record.ValueArch.AddRange(new[] { "3", "42.5" });
+                viewer.GetPrmListArch(true, equipId, -1, viewer.VspSymbolScheme.ItemsSchema,
+                    new System.Collections.Generic.List<StructLabelArchValue> { record }, units, ArchErrorEnum.NoError, null);
+                Assert.Contains("42.5", value.ElemTextBox.Text);
+                viewer.Close();
+            });
+        }
+
+        /// <summary>
         /// The viewer maximized in the client comes to rest maximized, and the client's message loop goes on to its
         /// end (a viewer that does not come to rest is put back to normal every 30 s, which fails the test).
         /// </summary>
