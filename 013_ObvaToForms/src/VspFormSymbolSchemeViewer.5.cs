@@ -97,8 +97,10 @@ namespace ObvaTo.Forms {
                     ButPrev1.Enabled = true;
                 } else if (FArchPoint <= 0) {
                     ButPrev1.Enabled = false;
+                    ButNext1.Enabled = FArchPoint < FMaxArchPoint;
                 } else if (FArchPoint >= FMaxArchPoint) {
                     ButNext1.Enabled = false;
+                    ButPrev1.Enabled = true;
                 }
             } catch (Exception exc) {
                 // The exception text is logged first, followed by a fixed loading-error line.
