@@ -348,6 +348,7 @@ namespace ObvaTo.Forms
             // This section exists only when the registry flag is present. Save checks the same
             // flag.
             nodeAutoCreateEquips.Visible = VspGlobal.RegistrySettings.InternalFlags.Contains("AllowAutoCreateEquips");
+            groupControl5.Visible = VspGlobal.RegistrySettings.InternalFlags.Contains("AllowRedirectEndpoints");
 
             // Save is enabled if any child right of Configurate is allowed and no commit has
             // failed.
@@ -434,7 +435,7 @@ namespace ObvaTo.Forms
                 }
             }
 
-            if (VspClient.Default.UserRights.Allow(UserRightEnum.AccessRedirect) && redirectProperties != null)
+            if (VspGlobal.RegistrySettings.InternalFlags.Contains("AllowRedirectEndpoints") && VspClient.Default.UserRights.Allow(UserRightEnum.AccessRedirect) && redirectProperties != null)
             {
                 if (checkRedirectKnown.Checked && GetSelectedRedirectEndpoint(comboRedirectEndpointsKnown) == null)
                 {
@@ -530,23 +531,6 @@ namespace ObvaTo.Forms
                     item.SaveData(Session, false, SystemNode);
             }
 
-            if (VspGlobal.RegistrySettings.InternalFlags.Contains("AllowAutoCreateEquips") && VspClient.Default.UserRights.Allow(UserRightEnum.Edit) && autoCreateEquipsProperties != null)
-            {
-                // The assignment stores the check state and then tests it. While the feature is
-                // off, the poll, control and endpoint values keep what they had before and are
-                // still saved.
-                if (autoCreateEquipsProperties.Enabled = checkAutoCreateEquips.Checked)
-                {
-                    autoCreateEquipsProperties.PollData.Enabled = comboEquipPollData.SelectedIndex == 1;
-                    autoCreateEquipsProperties.Control.Enabled = comboEquipControl.SelectedIndex == 1;
-                    if (checkRedirectEndPoint.Checked)
-                        autoCreateEquipsProperties.RedirectEndpointId = GetSelectedRedirectEndpoint(comboRedirectEndpoints).Object.Id;
-                    else
-                        autoCreateEquipsProperties.RedirectEndpointId = null;
-                }
-                autoCreateEquipsProperties.Save(this.Session);
-            }
-
             // The first commit writes the new redirect endpoints so that they get their database
             // ids. The redirect settings are bound to those ids only after this point.
             try
@@ -578,6 +562,24 @@ namespace ObvaTo.Forms
                 redirectProperties.RedirectEndpointIdKnown = checkRedirectKnown.Checked ? (int?)knownEndpoint.Object.Id : null;
                 redirectProperties.RedirectEndpointIdUnknown = checkRedirectUnknown.Checked ? (int?)unknownEndpoint.Object.Id : null;
                 redirectProperties.Save(this.Session);
+            }
+
+            if (VspGlobal.RegistrySettings.InternalFlags.Contains("AllowAutoCreateEquips") && VspClient.Default.UserRights.Allow(UserRightEnum.Edit) && autoCreateEquipsProperties != null)
+            {
+                // The assignment stores the check state and then tests it. While the feature is
+                // off, the poll, control and endpoint values keep what they had before and are
+                // still saved.
+                if (autoCreateEquipsProperties.Enabled = checkAutoCreateEquips.Checked)
+                {
+                    autoCreateEquipsProperties.PollData.Enabled = comboEquipPollData.SelectedIndex == 1;
+                    autoCreateEquipsProperties.Control.Enabled = comboEquipControl.SelectedIndex == 1;
+                    if (checkRedirectEndPoint.Checked)
+                        autoCreateEquipsProperties.RedirectEndpointId = Session.Query<DbRedirectEndpoint>().ToArray()
+                            .First(c => c.SystemNodeId == SystemNode && c.Name == GetSelectedRedirectEndpoint(comboRedirectEndpoints).Object.Name).Id;
+                    else
+                        autoCreateEquipsProperties.RedirectEndpointId = null;
+                }
+                autoCreateEquipsProperties.Save(this.Session);
             }
 
             // The second commit writes the redirect settings that were bound after the first
