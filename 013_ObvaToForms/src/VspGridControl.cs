@@ -426,7 +426,7 @@ namespace ObvaTo.Forms
 
 			// Список строк на отображении имеет другую нумерацию
 			int i = 0;
-			int iEnd = GridView.DataRowCount;
+			int iEnd = GridView.RowCount;
 			int step = 1;
 			if (vector < 0)
 			{
@@ -439,7 +439,7 @@ namespace ObvaTo.Forms
 			{
 				step = 1;
 				i = GridView.GetVisibleIndex(GridView.FocusedRowHandle) + 1;
-				iEnd = GridView.DataRowCount;
+				iEnd = GridView.RowCount;
 			}
 
 			int rowHandle;
