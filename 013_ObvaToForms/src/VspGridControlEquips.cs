@@ -410,7 +410,7 @@ namespace ObvaTo.Forms
             {
                 UpdateRow(equip);
             }
-            else if (objectInfo.Object is DbNodeEquip nodeEquips)
+            else if (objectInfo.Object is DbNodeEquip nodeEquips && nodeEquips.EquipId != null)
             {
                 // The link is added to the device's set, creating the set on the first link. The
                 // row is then rebuilt so the Node column shows the new node.
