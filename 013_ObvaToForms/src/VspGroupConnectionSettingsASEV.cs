@@ -188,10 +188,12 @@ namespace ObvaTo.Forms
 					case DataEventTypeEnum.RemoveObject:
 						if (item != null)
 						{
+							var wasSelected = endPoint.SelectedItem == item;
 							endPoint.Properties.Items.Remove(item);
-							// Removing an item falls back to the first remaining one, or none when
-							// the list is empty.
-							endPoint.SelectedItem = endPoint.Properties.Items.FirstOrDefault();
+							// Removing the selected item falls back to the first remaining one, or
+							// none when the list is empty.
+							if (wasSelected)
+								endPoint.SelectedItem = endPoint.Properties.Items.FirstOrDefault();
 						}
 						break;
 				}
