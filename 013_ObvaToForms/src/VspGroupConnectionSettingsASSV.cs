@@ -398,10 +398,13 @@ namespace ObvaTo.Forms
 						break;
 					case DataEventTypeEnum.Deleted:
 						if (it != null) {
+							bool wasSelected = endPoint.SelectedItem == it;
 							endPoint.Properties.Items.Remove(it);
-							// Falls back to the first remaining endpoint; First throws if the list
-							// is now empty.
-							endPoint.SelectedItem = endPoint.Properties.Items.First();
+							// When the removed endpoint was selected, falls back to the first
+							// remaining endpoint, or to none if the list is now empty.
+							if (wasSelected) {
+								endPoint.SelectedItem = endPoint.Properties.Items.FirstOrDefault();
+							}
 						}
 						break;
 				}
