@@ -53,7 +53,7 @@ namespace ObvaTo.Forms
 					).ToArray()
 				);
 
-				endPoint.EditValue = endPoint.Properties.Items.GetItem(Props.EndPoints.FirstOrDefault(r => r.Id == Props.EndPoint));
+				endPoint.SelectedItem = endPoint.Properties.Items.GetItem(Props.EndPoints.FirstOrDefault(r => r.Id == Props.EndPoint));
 
 				UpdateEnabled_RedirectEndpoints();
 
@@ -145,7 +145,7 @@ namespace ObvaTo.Forms
 					).ToArray()
 				);
 
-				endPoint.EditValue = endPoint.Properties.Items.GetItem(Props.EndPoints.FirstOrDefault(r => r.Id == Props.EndPoint));
+				endPoint.SelectedItem = endPoint.Properties.Items.GetItem(Props.EndPoints.FirstOrDefault(r => r.Id == Props.EndPoint));
 			}
 		}
 

@@ -98,7 +98,7 @@ namespace ObvaTo.Forms
 
 				endPoint.Properties.Items.Clear();
 				endPoint.Properties.Items.AddRange(Props.EndPoints.Select(r => new ImageComboBoxItem(r.Name, r, r.Image)).ToArray());
-				endPoint.EditValue = endPoint.Properties.Items.GetItem(Props.EndPoints.FirstOrDefault(r => r.Id == Props.EndPoint));
+				endPoint.SelectedItem = endPoint.Properties.Items.GetItem(Props.EndPoints.FirstOrDefault(r => r.Id == Props.EndPoint));
 
 				UpdateEnabled_RedirectEndpoints();
 
@@ -309,7 +309,7 @@ namespace ObvaTo.Forms
 			Props.Sips = GroupConnectionItem.GroupType.Sips;
 			sip.Properties.Items.Clear();
 			sip.Properties.Items.AddRange(Props.Sips.Select(r => new ImageComboBoxItem(r.Name, r, 0)).ToArray());
-			sip.EditValue = sip.Properties.Items.GetItem(Props.Sips.FirstOrDefault(r => r.Id == null));
+			sip.SelectedItem = sip.Properties.Items.GetItem(Props.Sips.FirstOrDefault(r => r.Id == null));
 
 			// ConnectionProperties-AllowRedirectEndpoints (internalFlags)
 			if (VspGlobal.RegistrySettings.InternalFlags.Contains("AllowRedirectEndpoints")) {
@@ -319,7 +319,7 @@ namespace ObvaTo.Forms
 				endPoint.Properties.Items.AddRange(Props.EndPoints.Select(r => new ImageComboBoxItem(r.Name, r, r.Image)).ToArray());
 				// Props.EndPoint was just set to null, so this selects the item whose Id is null,
 				// if there is one.
-				endPoint.EditValue = endPoint.Properties.Items.GetItem(Props.EndPoints.FirstOrDefault(r => r.Id == Props.EndPoint));
+				endPoint.SelectedItem = endPoint.Properties.Items.GetItem(Props.EndPoints.FirstOrDefault(r => r.Id == Props.EndPoint));
 			}
 		}
 

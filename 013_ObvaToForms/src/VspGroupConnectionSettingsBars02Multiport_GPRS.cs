@@ -34,7 +34,7 @@ namespace ObvaTo.Forms
       sip.Properties.Items.AddRange(Props.Sips.Select(r => new
         DevExpress.XtraEditors.Controls.ImageComboBoxItem(r.Name, r, 0)).ToArray());
       // When no account matches Props.Sip, nothing is selected.
-      sip.EditValue = sip.Properties.Items.GetItem(Props.Sips.FirstOrDefault(r => r.Id == Props.Sip));
+      sip.SelectedItem = sip.Properties.Items.GetItem(Props.Sips.FirstOrDefault(r => r.Id == Props.Sip));
 
       #endregion
 

@@ -45,7 +45,7 @@ namespace ObvaTo.Forms
             .ToArray());
             // Selects the item holding the account whose Id matches the stored one; with no match
             // the lookup gets null.
-            sip.EditValue = sip.Properties.Items.GetItem(Props.Sips.FirstOrDefault(r => r.Id == Props.Sip));
+            sip.SelectedItem = sip.Properties.Items.GetItem(Props.Sips.FirstOrDefault(r => r.Id == Props.Sip));
 
             // Выбор компортов и скоростей
             CreateModemPortsControl(comPort);

@@ -114,6 +114,40 @@ namespace ObvaTo.Forms.Tests
                 Assert.Equal(new int?[] { 1, 2 }, uow.Query<DbEquip>().Where(e => e.GroupConnectionId.Id == group.Id).Select(e => e.BusAddress).ToArray().OrderBy(a => a));
         }
 
+        /// <summary>
+        /// A connection group that calls through a SIP account, opened from its card and saved unchanged, keeps its
+        /// account: the settings panel shows the stored account and saves it back.
+        /// </summary>
+        [Theory]
+        [InlineData(ConnectionTypeEnum.Karat902_SIP)]
+        [InlineData(ConnectionTypeEnum.Bars02Multiport_GPRS_SIP)]
+        public void GroupSavedUnchangedKeepsItsSipAccount(ConnectionTypeEnum type)
+        {
+            int groupId, sipId;
+            using (var uow = VspClient.Default.CreateUnitOfWork(true))
+            {
+                var node = uow.Query<DbSystemNode>().First();
+                var sip = new DbSipAccount(uow) { Name = "SIP " + type, SystemNodeId = node, RegistrarServer = "127.0.0.1", UserName = "100", AuthenticationName = "100" };
+                var group = new DbGroupConnection(uow) { Name = type.ToString(), SystemNodeId = node, Type = (int)type, AdapterId = "1234", PhoneNumber = "89990001122", SipAccountId = sip, TimeOut = 30,
+                    InternalComPort = 0, InternalComSpeed = 9600, InternalParity = 0, InternalStopBits = 1 };
+                uow.CommitChanges();
+                groupId = group.Id;
+                sipId = sip.Id;
+            }
+            using (new Adapters.ModemSetupTests.MessageBoxes())
+            using (var uow = VspClient.Default.CreateUnitOfWork(true))
+            {
+                VspFormManager.OpenForm<VspFormGroupConnection>(null, VspFormShowTypeEnum.Alone, VspFormReasonTypeEnum.Modify, out CreateFormResult<VspFormGroupConnection> card, uow.GetObjectByKey<DbGroupConnection>(groupId));
+                Application.DoEvents();
+                Field<SimpleButton>(card.Form, "butOk").PerformClick();
+                Application.DoEvents();
+                Assert.True(card.Form.IsDisposed);
+            }
+
+            using (var uow = VspClient.Default.CreateUnitOfWork(true))
+                Assert.Equal(sipId, uow.GetObjectByKey<DbGroupConnection>(groupId).SipAccountId?.Id);
+        }
+
         private static T Field<T>(object owner, string name) => (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
     }
 }
