@@ -362,13 +362,16 @@ namespace ObvaTo.Forms
 						if (it != null) {
 							// Clear the selection first so the editor never points at a removed
 							// item.
-							if (sip.SelectedItem == it) {
+							bool wasSelected = sip.SelectedItem == it;
+							if (wasSelected) {
 								sip.SelectedItem = null;
 							}
 							sip.Properties.Items.Remove(it);
-							// First (not FirstOrDefault) needs an item with a null Id to remain,
-							// otherwise this throws. OnUpdateSystemNode also looks for that item.
-							sip.SelectedItem = sip.Properties.Items.First(r => ((SipAccount)r.Value).Id == null);
+							// A deleted selection falls back to the item with a null Id, if any.
+							// OnUpdateSystemNode also looks for that item.
+							if (wasSelected) {
+								sip.SelectedItem = sip.Properties.Items.FirstOrDefault(r => ((SipAccount)r.Value).Id == null);
+							}
 						}
 						break;
 				}

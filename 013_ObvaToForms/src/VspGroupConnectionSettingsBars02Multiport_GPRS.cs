@@ -241,12 +241,14 @@ namespace ObvaTo.Forms
             {
               // Clears the selection before the item is removed, so the editor never points at a
               // removed entry.
-              if (sip.SelectedItem == ci)
+              var wasSelected = sip.SelectedItem == ci;
+              if (wasSelected)
                 sip.SelectedItem = null;
               sip.Properties.Items.Remove(ci);
-              // After a deletion the item whose account Id is null is selected; First throws if
-              // the list has no such item.
-              sip.SelectedItem = sip.Properties.Items.First(r => ((SipAccount)r.Value).Id == null);
+              // After the selected account is deleted the item whose account Id is null is
+              // selected, if there is one.
+              if (wasSelected)
+                sip.SelectedItem = sip.Properties.Items.FirstOrDefault(r => ((SipAccount)r.Value).Id == null);
             }
             break;
         }

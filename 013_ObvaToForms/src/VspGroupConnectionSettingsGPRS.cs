@@ -290,11 +290,12 @@ namespace ObvaTo.Forms
                         if (item != null) { 
                             // The selection is cleared before the item is removed so the editor
                             // never keeps a value that is no longer in its list.
-                            if (sip.SelectedItem == item) sip.SelectedItem = null;
+                            var wasSelected = sip.SelectedItem == item;
+                            if (wasSelected) sip.SelectedItem = null;
                             sip.Properties.Items.Remove(item);
-                            // After a deletion the selection moves to the item whose account Id is
-                            // null; First throws if the list holds no such item.
-                            sip.SelectedItem = sip.Properties.Items.First(r => !((SipAccount)r.Value).Id.HasValue);
+                            // When the selected account is deleted the selection moves to the item
+                            // whose account Id is null, or stays empty if the list holds no such item.
+                            if (wasSelected) sip.SelectedItem = sip.Properties.Items.FirstOrDefault(r => !((SipAccount)r.Value).Id.HasValue);
                         }
                         break;
                 }

@@ -228,14 +228,18 @@ namespace ObvaTo.Forms
                     case DataEventTypeEnum.ObjectDeleted when editItem != null:
                         // The selection is cleared first so the editor does not keep pointing at
                         // the removed item.
-                        if (ReferenceEquals(sip.SelectedItem, editItem))
+                        var wasSelected = ReferenceEquals(sip.SelectedItem, editItem);
+                        if (wasSelected)
                         {
                             sip.SelectedItem = null;
                         }
                         sip.Properties.Items.Remove(editItem);
-                        // Falls back to the entry whose account has no Id; First throws if the
-                        // list holds no such entry.
-                        sip.SelectedItem = sip.Properties.Items.First(r => !((SipAccount)r.Value).Id.HasValue);
+                        // A deleted selection falls back to the entry whose account has no Id, if
+                        // the list holds one.
+                        if (wasSelected)
+                        {
+                            sip.SelectedItem = sip.Properties.Items.FirstOrDefault(r => !((SipAccount)r.Value).Id.HasValue);
+                        }
                         break;
                 }
             }
