@@ -38,7 +38,7 @@ namespace ObvaTo.Forms
             // becomes null and nothing is selected.
             this.serverLoRa.EditValue = this.serverLoRa.Properties.Items.FirstOrDefault(
                 r => ((Api.Models.GroupConnection.LoraServer) r.Value).Id == this.Props.ServerLoRa
-            );
+            )?.Value;
             // Any other connection type has no timeout of this kind, so the field starts at 3
             // seconds. The spin editor accepts 1 to 1000.
             this.timeOut.Value = this.Props.Type == ConnectionTypeEnum.IOT_Vega_Server
@@ -53,7 +53,7 @@ namespace ObvaTo.Forms
             this.Props.TimeOut = (int)this.timeOut.Value;
             // A SelectedIndex of -1 means no server is chosen, and it is stored as null rather
             // than as an id.
-            this.Props.ServerLoRa = this.serverLoRa.SelectedIndex == -1 ? (int?)null : ((Api.Models.GroupConnection.LoraServer) this.serverLoRa.EditValue).Id;
+            this.Props.ServerLoRa = this.serverLoRa.SelectedIndex == -1 ? (int?)null : (this.serverLoRa.EditValue as DbLoRaServer)?.Id ?? ((Api.Models.GroupConnection.LoraServer) this.serverLoRa.EditValue).Id;
         }
 
         /// <inheritdoc />
@@ -68,7 +68,7 @@ namespace ObvaTo.Forms
             }
             else if (args.ClassInfo == VspDataHelper.XpoClasses.DbLoRaServer)
             {
-                var item = this.serverLoRa.Properties.Items.Cast<DevExpress.XtraEditors.Controls.ImageComboBoxItem>().FirstOrDefault(it => ((DbLoRaServer)it.Value).Id == args.Id);
+                var item = this.serverLoRa.Properties.Items.Cast<DevExpress.XtraEditors.Controls.ImageComboBoxItem>().FirstOrDefault(it => ((it.Value as DbLoRaServer)?.Id ?? ((Api.Models.GroupConnection.LoraServer)it.Value).Id) == args.Id);
                 switch (args.EventType)
                 {
                     case DataEventTypeEnum.Save:
