@@ -28,7 +28,7 @@ namespace ObvaTo.Forms
 
             sip.Properties.Items.Clear();
             sip.Properties.Items.AddRange(Props.Sips.Select(r => new ImageComboBoxItem(r.Name, r, 0)).ToArray());
-            sip.EditValue = sip.Properties.Items.GetItem(Props.Sips.FirstOrDefault(r => r.Id == Props.Sip));
+            sip.SelectedItem = sip.Properties.Items.GetItem(Props.Sips.FirstOrDefault(r => r.Id == Props.Sip));
 
             CreateModemPortsControl(comPort);
             UpdateSerialPorts(comPort);
