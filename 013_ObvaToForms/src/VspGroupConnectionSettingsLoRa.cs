@@ -26,7 +26,7 @@ namespace ObvaTo.Forms
             // becomes null and nothing is selected.
             this.serverLoRa.EditValue = this.serverLoRa.Properties.Items.FirstOrDefault(
                 r => ((Api.Models.GroupConnection.LoraServer) r.Value).Id == this.Props.ServerLoRa
-            );
+            )?.Value;
             // A DevEUI is a 64-bit identifier, which is 16 hex digits. The designer mask restricts
             // the characters to hex, and this limits the length.
             this.adapter.Properties.MaxLength = 16;
@@ -45,7 +45,7 @@ namespace ObvaTo.Forms
             this.Props.Adapter = this.adapter.Text;
             // A SelectedIndex of -1 means no server is chosen, and it is stored as null rather
             // than as an id.
-            this.Props.ServerLoRa = this.serverLoRa.SelectedIndex == -1 ? (int?)null : ((Api.Models.GroupConnection.LoraServer) this.serverLoRa.EditValue).Id;
+            this.Props.ServerLoRa = this.serverLoRa.SelectedIndex == -1 ? (int?)null : (this.serverLoRa.EditValue is DbLoRaServer dbServer ? dbServer.Id : ((Api.Models.GroupConnection.LoraServer) this.serverLoRa.EditValue).Id);
             // The cast truncates any fraction of a second. For example, 1 day 2 hours is stored as
             // 93600.
             this.Props.TimeOut = (int) this.timeOut.TimeSpan.TotalSeconds;
@@ -63,7 +63,7 @@ namespace ObvaTo.Forms
             }
             else if (args.ClassInfo == VspDataHelper.XpoClasses.DbLoRaServer)
             {
-                var item = this.serverLoRa.Properties.Items.Cast<DevExpress.XtraEditors.Controls.ImageComboBoxItem>().FirstOrDefault(it => ((DbLoRaServer)it.Value).Id == args.Id);
+                var item = this.serverLoRa.Properties.Items.Cast<DevExpress.XtraEditors.Controls.ImageComboBoxItem>().FirstOrDefault(it => it.Value is DbLoRaServer db ? db.Id == args.Id : ((Api.Models.GroupConnection.LoraServer)it.Value).Id == args.Id);
                 switch (args.EventType)
                 {
                     case DataEventTypeEnum.Save:
