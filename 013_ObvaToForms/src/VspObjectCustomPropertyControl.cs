@@ -201,12 +201,17 @@ namespace ObvaTo.Forms
 						ObjectCustomProperties.Add(objCustomProperty);
 					}
 
-					// For UseValues properties value and customPropertyValueId are not reassigned,
-					// so they carry whatever the previous row left.
+					// For UseValues properties value and customPropertyValueId are taken from the
+					// entry itself, so its current values are kept.
 					if (!customProperty.UseValues)
 					{
 						customPropertyValueId = null;
 						value = CustomPropertyHelper.ConvertToString(cellValue, customProperty.DataType);
+					}
+					else
+					{
+						customPropertyValueId = objCustomProperty.CustomPropertyValueId;
+						value = objCustomProperty.Value;
 					}
 
 					// Only assign when something differs, so unchanged entries are not touched.
