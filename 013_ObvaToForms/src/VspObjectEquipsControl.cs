@@ -789,24 +789,20 @@ namespace ObvaTo.Forms
 
       /// <summary>
       /// Adds system nodes allowed by SystemNodeIds that have no node yet, then removes nodes
-      /// outside the filter. This returns early when no system node nodes exist, which differs from
-      /// the equip and list updates.
+      /// outside the filter. When no system node nodes exist yet, all allowed system nodes are
+      /// added, as in the equip and list updates.
       /// </summary>
       private void UpdateSystemNodes()
       {
          var systemNodes = Session.Query<DbSystemNode>().ToArray();
 
          var systemNodeNodes = TreeListControl.ObjectNodes.GetObjectsByType<DbSystemNode>();
-         if (systemNodeNodes == null)
-         {
-            return;
-         }
 
          foreach (var systemNode in systemNodes)
          {
             if (SystemNodeIds == null || SystemNodeIds.Contains(systemNode.Id))
             {
-               if (!systemNodeNodes.ContainsKey(systemNode))
+               if (systemNodeNodes == null || !systemNodeNodes.ContainsKey(systemNode))
                {
                   if (!IsLockUpdate)
                   {
