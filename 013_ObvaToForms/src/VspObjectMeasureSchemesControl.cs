@@ -850,6 +850,7 @@ namespace ObvaTo.Forms
 				}
 			}
 
+			if (ObjectMeasureSchemeGroups is not null)
 			foreach (Int32 schemeId in selectedData.TotalMeasureSchemeGroupIds)
 			{
 				if (ObjectMeasureSchemeGroups.TryGetValue(schemeId, out var wo) == false)
