@@ -282,13 +282,27 @@ namespace ObvaTo.Forms
 		{
 			// Обрабатывает заказ регистрации/дерегистрации объекта
 
-			if (((this.AllowModemPools) && (objectInfo.Object is DbModemPool))
-				|| ((this.AllowModems) && (objectInfo.Object is DbModem))
+			if (((this.AllowModemPools) && (objectInfo.Object is DbModemPool) && (this.IsModemPoolShown((DbModemPool)objectInfo.Object)))
+				|| ((this.AllowModems) && (objectInfo.Object is DbModem) && (this.IsModemShown((DbModem)objectInfo.Object)))
 				|| ((this.TreeListControl.ObjectNodes[objectInfo.Object] != null)))
 			{
 				// Добавляем узел или обновляем узел, если он уже во вью
 				this.UpdateObjectNode(objectInfo.Object);
 			}
+		}
+
+		private bool IsModemPoolShown(DbModemPool modemPool)
+		{
+			return (modemPool.SystemNodeId != null) && (modemPool.SystemNodeId.Id == this.SystemNodeId)
+				&& ((this.FilterData == null) || (this.FilterData.ModemPoolIds.Contains(modemPool.Id)))
+				&& ((this.SkipData == null) || (!this.SkipData.ModemPoolIds.Contains(modemPool.Id)));
+		}
+
+		private bool IsModemShown(DbModem modem)
+		{
+			return (modem.SystemNodeId != null) && (modem.SystemNodeId.Id == this.SystemNodeId)
+				&& ((this.FilterData == null) || (this.FilterData.ModemIds.Contains(modem.Id)))
+				&& ((this.SkipData == null) || (!this.SkipData.ModemIds.Contains(modem.Id)));
 		}
 
 		private object GetParentObject(object obj)
@@ -313,7 +327,7 @@ namespace ObvaTo.Forms
 			if (obj is DbModem)
 			{
 				// Вкладываем модем в пул если он использует пулы, т.к. это более удобно для навигации, иначе в общий узел
-				if (this.AllowModemPools && (((DbModem)obj).ModemPoolId != null))
+				if (this.AllowModemPools && (((DbModem)obj).ModemPoolId != null) && this.IsModemPoolShown(((DbModem)obj).ModemPoolId))
 				{
 					// The parent is the ModemPoolId reference, so the pool node must be found by
 					// the same object the tree holds for that pool.
