@@ -465,7 +465,6 @@ namespace ObvaTo.Forms
                                     gap.ImageOptions.Image = Resources.PollDataViewInfo_NoPresentData_16x16;
                                     break;
                             }
-                            item.Items.Add(gap);
                         }
                         else
                         {
