@@ -280,6 +280,14 @@ namespace ObvaTo.Forms
 
             // Create the report.
             this.Link1.CreateDocument();
+
+            if (!BlockScale)
+            {
+                if (AutoFitToPagesWidth > 0)
+                    this.printSystem.Document.AutoFitToPagesWidth = AutoFitToPagesWidth;
+                else
+                    this.printSystem.Document.ScaleFactor = ScaleFactor / 100f;
+            }
         }
 
         public void ShowPageSetup()
@@ -456,9 +464,9 @@ namespace ObvaTo.Forms
             }
 
 
-            // The field is written directly: the new submenu starts enabled, and this keeps the
-            // flag in line with it.
-            enabled = true;
+            // The recorded flag is applied to the new submenu, so a value set before this call
+            // takes effect.
+            barItemExport.Enabled = enabled;
         }
 
         private void barItemPreview_ItemClick(object sender, ItemClickEventArgs e)

@@ -29,6 +29,10 @@ namespace DevExpress.XtraPrinting
 	public class Document
 	{
 		public string Name { get; set; }
+
+		public int AutoFitToPagesWidth { get; set; }
+
+		public float ScaleFactor { get; set; } = 1f;
 	}
 
 	public class PrintingSystemBase : Component
