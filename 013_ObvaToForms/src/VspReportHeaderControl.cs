@@ -65,9 +65,9 @@ namespace ObvaTo.Forms
             {
                 var control = (DevExpress.XtraEditors.TextEdit)Controls.Find("textEdit" + prop, true).FirstOrDefault();
                 if (control == null) continue;
-                // EditValue is converted with ToString, so a field never filled or edited may hold
-                // no value here.
-                _currentProperties.SetValue(prop,control.EditValue.ToString());
+                // A field never filled or edited may hold no value here; Convert.ToString gives an
+                // empty string for it.
+                _currentProperties.SetValue(prop,System.Convert.ToString(control.EditValue));
             }
         }
 
