@@ -234,6 +234,8 @@ namespace ObvaTo.Forms
 
             foreach (var el in EquipLists)
             {
+                if (el.IsRemoved) continue;
+
                 if (((Session)Session).GetObjectByKey<DbEquipList>(el.EquipListId, true) is not DbEquipList equipList)
                 {
                     continue;

@@ -213,6 +213,11 @@ namespace ObvaTo.Forms
 			}
 			foreach (var measureSchemeList in MeasureSchemeLists)
 			{
+				if (measureSchemeList.IsRemoved)
+				{
+					continue;
+				}
+
 				var newObject = Session.GetObjectByKey<DbMeasureSchemeList>(measureSchemeList.MeasureSchemeListId, true);
 				if (newObject == null)
 				{
