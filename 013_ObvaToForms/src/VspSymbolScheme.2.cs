@@ -23,7 +23,7 @@ namespace ObvaTo.Forms
 
             // When the target is already a graphic primitive with a parameter, that item is
             // refilled in place instead of creating a new one. Target is cleared so the item is
-            // not added as a child of itself; it then goes through the top-level branch and is
+            // not added as a child of itself; an item that is already registered is not
             // registered again.
             if((targetItem != null) && targetItem.GetType() == typeof(SchemaItemGrphObjValue))
             {
@@ -64,8 +64,11 @@ namespace ObvaTo.Forms
             if(targetItem == null)
             {
                 item.DoAutoSizeChilds();
-                AddItemFinish(item, location);
-                Controls.Add(item);
+                if(!ItemsSchema.Contains(item))
+                {
+                    AddItemFinish(item, location);
+                    Controls.Add(item);
+                }
             }
             else
             {
@@ -167,8 +170,11 @@ namespace ObvaTo.Forms
                         ((SchemaItemLabel)item).DoAutoSizeChilds();
                     }
 
-                    ((SchemaItemGroup)targetItem).Controls.Add(item);
-                    AddItemFinish(item, location);
+                    if(!ItemsSchema.Contains(item))
+                    {
+                        ((SchemaItemGroup)targetItem).Controls.Add(item);
+                        AddItemFinish(item, location);
+                    }
                     return item;
                 }
             }
@@ -272,7 +278,7 @@ namespace ObvaTo.Forms
             SchemaItemDispatcherGraphTbl item;
 
             // As with the graphic primitive, a dispatcher table used as the target is reused in
-            // place and treated as a top-level item.
+            // place and is not registered again.
             if((targetItem != null) && targetItem.GetType() == typeof(SchemaItemDispatcherGraphTbl))
             {
                 item = (SchemaItemDispatcherGraphTbl)targetItem;
@@ -312,8 +318,11 @@ namespace ObvaTo.Forms
             item.DoAutoSizeChilds();
             if(targetItem == null)
             {
-                AddItemFinish(item, location);
-                Controls.Add(item);
+                if(!ItemsSchema.Contains(item))
+                {
+                    AddItemFinish(item, location);
+                    Controls.Add(item);
+                }
             }
             else
             {
@@ -472,8 +481,7 @@ namespace ObvaTo.Forms
                 }
                 // The id is then bumped past ids found in undo/redo records, so an item that was
                 // removed but can still be restored by undo never shares an id with a new item.
-                // The check is a single pass over the records in order, so it does not go back to
-                // re-check the live items.
+                // After each bump the live items and all records are checked again.
                 for(int i = 0; i < UndoRedoUzelSchemaEditorList.Count; i++)
                 {
                     for(int j = 0; j < GetCountItemFromXmlString(UndoRedoUzelSchemaEditorList[i].strItem); j++)
@@ -481,6 +489,12 @@ namespace ObvaTo.Forms
                         if(Id == GetIdItemFromXmlString(UndoRedoUzelSchemaEditorList[i].strItem, j))
                         {
                             Id++;
+                            while(ItemsSchema.Any(it => it.IDItem == Id))
+                            {
+                                Id++;
+                            }
+                            i = -1;
+                            break;
                         }
                     }
                 }
@@ -700,6 +714,7 @@ namespace ObvaTo.Forms
             if(e.Button == MouseButtons.Right)
             {
                 MouseStartPoint = e.Location;
+                ItemMouseDown(scitem);
                 return;
             }
             ItemStartPoint = p;

@@ -562,8 +562,8 @@ namespace ObvaTo.Forms
             if (targetItem != null && targetItem.GetType() == typeof(SchemaItemLabelValue))
             {
                 item = (SchemaItemLabelValue)targetItem;
-                // targetItem is cleared so the reused label is placed on the surface path below,
-                // not nested inside itself.
+                // targetItem is cleared so the reused label is not nested inside itself; being
+                // already on the scheme, it is not registered again.
                 targetItem = null;
             }
             else
@@ -610,8 +610,11 @@ namespace ObvaTo.Forms
             if (targetItem == null)
             {
                 item.DoAutoSizeChilds();
-                AddItemFinish(item, location);
-                Controls.Add(item);
+                if (!ItemsSchema.Contains(item))
+                {
+                    AddItemFinish(item, location);
+                    Controls.Add(item);
+                }
             }
             else
             {
@@ -698,8 +701,11 @@ namespace ObvaTo.Forms
             if (targetItem == null)
             {
                 item.DoAutoSizeChilds();
-                AddItemFinish(item, location);
-                Controls.Add(item);
+                if (!ItemsSchema.Contains(item))
+                {
+                    AddItemFinish(item, location);
+                    Controls.Add(item);
+                }
             }
             else
             {
@@ -782,8 +788,11 @@ namespace ObvaTo.Forms
             if (targetItem == null)
             {
                 item.DoAutoSizeChilds();
-                AddItemFinish(item, location);
-                Controls.Add(item);
+                if (!ItemsSchema.Contains(item))
+                {
+                    AddItemFinish(item, location);
+                    Controls.Add(item);
+                }
             }
             else
             {
@@ -852,8 +861,11 @@ namespace ObvaTo.Forms
             if (targetItem == null)
             {
                 item.DoAutoSizeChilds();
-                AddItemFinish(item, location);
-                Controls.Add(item);
+                if (!ItemsSchema.Contains(item))
+                {
+                    AddItemFinish(item, location);
+                    Controls.Add(item);
+                }
             }
             else
             {
@@ -920,8 +932,11 @@ namespace ObvaTo.Forms
             if (targetItem == null)
             {
                 item.DoAutoSizeChilds();
-                AddItemFinish(item, location);
-                Controls.Add(item);
+                if (!ItemsSchema.Contains(item))
+                {
+                    AddItemFinish(item, location);
+                    Controls.Add(item);
+                }
             }
             else
             {
