@@ -435,7 +435,7 @@ namespace ObvaTo.Forms
 
                 //Ctrl+X cut
                 case Keys.X:
-                    if (KeyDownControl)
+                    if (FEditMode && KeyDownControl)
                     {
                         CutToClipboard(null);
                     }
