@@ -68,6 +68,7 @@ namespace ObvaTo.Forms
             // PasteStart stays true for the whole insertion and is reset below even after a
             // failure.
             PasteStart = true;
+            SchemaItem[] itemsBefore = ItemsSchema.ToArray();
             
             base.SuspendLayout();
             
@@ -102,11 +103,12 @@ namespace ObvaTo.Forms
             base.PerformLayout();
 
             PasteStart = false;
-            if (ItemsSchema.Count > 0)
+            SchemaItem[] pastedItems = ItemsSchema.Except(itemsBefore).ToArray();
+            if (pastedItems.Length > 0)
             {
-                // The undo entry records only the last element, even when several were pasted. An
-                // undo therefore covers that one element.
-                AddUndoRedoUzelSchemaEditorList(1, new SchemaItem[] { ItemsSchema.Last() });
+                // The undo entry records every element added by this paste, so an undo covers
+                // all of them.
+                AddUndoRedoUzelSchemaEditorList(1, pastedItems);
             }
         }
 
@@ -130,7 +132,7 @@ namespace ObvaTo.Forms
             try
             {
                 // The control stays hidden while it is rebuilt. Every exit path shows it again,
-                // except when an exception is thrown, in which case it remains hidden.
+                // including when an exception is thrown.
                 Visible = false;
                 XmlDocument xmlDom = new XmlDocument();
                 xmlDom.LoadXml(xmlString);
@@ -188,6 +190,9 @@ namespace ObvaTo.Forms
             {
                 InsertLogMessage(error.Message);
                 InsertLogMessage("Ошибка загрузки элемента");
+                FUndoRun = false;
+                FRedoRun = false;
+                Visible = true;
                 res = false;
             }
             return res;
