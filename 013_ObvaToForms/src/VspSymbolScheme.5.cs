@@ -667,6 +667,7 @@ namespace ObvaTo.Forms
             try
             {
                 item.AllowSave = itemSource.AllowSave;
+                item.AllowAck = itemSource.AllowAck;
                 item.BitNumber = itemSource.BitNumber;
 
                 // These assignments share the style objects, unlike the XML load, which fills the
@@ -785,6 +786,7 @@ namespace ObvaTo.Forms
                 item.AGOnOff = itemSource.AGOnOff;
                 item.RGOnOff = itemSource.RGOnOff;
 
+                item.StartValue = itemSource.StartValue;
                 item.StartText = itemSource.StartText;
                 item.Separator = itemSource.Separator;
                 item.EndText = itemSource.EndText;
@@ -806,6 +808,7 @@ namespace ObvaTo.Forms
                 item.StyleHLDFormat = itemSource.StyleHLDFormat;
                 item.StyleHLAGFormat = itemSource.StyleHLAGFormat;
                 item.StyleHLRGFormat = itemSource.StyleHLRGFormat;
+                item.ViewOnlyResult = itemSource.ViewOnlyResult;
 
             }
             catch (Exception e)
@@ -838,6 +841,7 @@ namespace ObvaTo.Forms
                 item.GDOnOff = itemSource.GDOnOff;
                 item.AGOnOff = itemSource.AGOnOff;
 
+                item.StartValue = itemSource.StartValue;
                 item.StartText = itemSource.StartText;
                 item.Separator = itemSource.Separator;
                 item.EndText = itemSource.EndText;
@@ -862,6 +866,7 @@ namespace ObvaTo.Forms
                 item.IDDispatcherGraph = itemSource.IDDispatcherGraph;
                 item.IDTemperatureGraph = itemSource.IDTemperatureGraph;
                 item.TemperatureParam = itemSource.TemperatureParam;
+                item.ViewOnlyResult = itemSource.ViewOnlyResult;
             }
             catch (Exception e)
             {
@@ -879,6 +884,7 @@ namespace ObvaTo.Forms
             try
             {
                 item.DotDigitCount = itemSource.DotDigitCount;
+                item.StartValue = itemSource.StartValue;
                 item.StartText = itemSource.StartText;
                 item.Separator = itemSource.Separator;
                 item.EndText = itemSource.EndText;
@@ -903,6 +909,7 @@ namespace ObvaTo.Forms
                 item.IDDispatcherGraph = itemSource.IDDispatcherGraph;
                 item.IDTemperatureGraph = itemSource.IDTemperatureGraph;
                 item.TemperatureGraphParam = itemSource.TemperatureGraphParam;
+                item.ViewOnlyResult = itemSource.ViewOnlyResult;
             }
             catch (Exception e)
             {
