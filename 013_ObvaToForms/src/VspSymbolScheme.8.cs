@@ -525,7 +525,7 @@ namespace ObvaTo.Forms
                                     {
                                         // Coordinates are converted into the target group's client
                                         // space, so the item appears inside the group.
-                                        item.Location = target_item.PointToClient(item.Location);
+                                        item.Location = target_item.PointToClient(PointToScreen(item.Location));
                                     }
                                     else if (location.X > -1 && location.Y > -1)
                                     {
@@ -575,6 +575,7 @@ namespace ObvaTo.Forms
                                 if (item.GetType() == typeof(SchemaItemGrph) || item.GetType() == typeof(SchemaItemDispatcherGraphTbl) ||
                                     item.GetType() == typeof(SchemaItemTbl) || item.GetType() == typeof(SchemaItemGroup))
                                 {
+                                    Controls.Remove(item);
                                     item = null;
                                     continue;
                                 }
