@@ -553,7 +553,8 @@ namespace ObvaTo.Forms
                 return;
 
             e.Graphics.Clear(BackColor);
-            e.Graphics.DrawImage(backBuffer, Point.Empty);
+            if (backBuffer != null)
+                e.Graphics.DrawImage(backBuffer, Point.Empty);
         }
 
         /// <summary>
