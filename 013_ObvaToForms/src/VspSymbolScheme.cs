@@ -355,6 +355,7 @@ namespace ObvaTo.Forms
                     }
 
                     ((SchemaItemLabelValue)item).TypeParamMelviza = vzlparam.ParamType;
+                    ((SchemaItemLabelValue)item).BinaryValueVariants.Clear();
                     // The groups of format codes pick the display style. Codes 7–9 show bits, and
                     // the default group shows numbers with a server unit.
                     switch (vzlparam.FormatCode)
