@@ -684,9 +684,12 @@ namespace ObvaTo.Forms
                 byte[] bytes = new byte[1024];
                 int count;
                 StringBuilder str = new StringBuilder();
+                Decoder decoder = System.Text.Encoding.Default.GetDecoder();
                 while ((count = fs.Read(bytes, 0, bytes.Length)) > 0)
                 {
-                    str.Append(System.Text.Encoding.Default.GetString(bytes, 0, count));
+                    char[] chars = new char[decoder.GetCharCount(bytes, 0, count)];
+                    decoder.GetChars(bytes, 0, count, chars, 0);
+                    str.Append(chars);
                 }
                 fs.Close();
                 return str.ToString();

@@ -98,6 +98,27 @@ namespace ObvaTo.Forms.Tests
         }
 
         /// <summary>
+        /// A scheme file longer than one read block, written in the encoding the scheme writes its files in, reads back
+        /// as the text it holds.
+        /// </summary>
+        [Fact]
+        public void SchemeFileReadsBackWhole()
+        {
+            string text = "<VspSymbolScheme>" + new string('Ж', 1500) + "</VspSymbolScheme>";
+            string file = System.IO.Path.GetTempFileName();
+            try
+            {
+                System.IO.File.WriteAllBytes(file, System.Text.Encoding.Default.GetBytes(text));
+                using (var scheme = new VspSymbolScheme())
+                    Assert.Equal(text, scheme.LoadXmlStringFromFile(file));
+            }
+            finally
+            {
+                System.IO.File.Delete(file);
+            }
+        }
+
+        /// <summary>
         /// The viewer maximized in the client comes to rest maximized, and the client's message loop goes on to its
         /// end (a viewer that does not come to rest is put back to normal every 30 s, which fails the test).
         /// </summary>
