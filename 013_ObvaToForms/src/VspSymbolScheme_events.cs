@@ -203,7 +203,7 @@ namespace ObvaTo.Forms
         {
             var schemaItem = (SchemaItem)sender;
             if (schemaItem != null)
-                ToolTip.Hide(this);
+                ToolTip.Hide(schemaItem.Parent ?? (Control)this);
         }
 
         private void VspSymbolScheme_QueryContinueDrag(object sender, QueryContinueDragEventArgs e)
