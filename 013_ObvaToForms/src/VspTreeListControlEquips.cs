@@ -2197,7 +2197,7 @@ namespace ObvaTo.Forms
                                     if (VspClient.Default.UserRights.Allow(UserRightEnum.EquipProperties))
                                     {
                                         barItemSet = true;
-                                        barItemReadArchive = equipType!.Capability.HasFlag(EquipTypeCapabilityEnum.Gateway);
+                                        barItemReadArchive = equipType != null && equipType.Capability.HasFlag(EquipTypeCapabilityEnum.Gateway);
                                         barItemSymbolScheme = true;
                                     }
 
