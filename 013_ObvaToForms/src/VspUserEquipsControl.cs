@@ -194,8 +194,7 @@ IsDataLoaded)
         /// <summary>
         /// Ticks the nodes for the user's existing equipment and equipment lists. It does nothing
         /// until the session, both record lists and the tree exist. Records whose object or node is
-        /// missing are skipped. Removed equipment records are skipped, but equipment list records
-        /// are applied whatever their IsRemoved flag.
+        /// missing are skipped, and so are records marked removed.
         /// </summary>
         public void UpdateCheckState()
         {
@@ -226,7 +225,9 @@ IsDataLoaded)
             }
 
             foreach (WrapUserEquipList wrap in this.UserEquipLists) {
-                
+                if (wrap.IsRemoved)
+                    continue;
+
                 DbEquipList equipList = ((Session)this.Session).GetObjectByKey<DbEquipList>(wrap.EquipListId, true);
                 if (equipList == null)
                     continue;

@@ -173,8 +173,9 @@ namespace ObvaTo.Forms
                 }
             }
             DbMeasureSchemeList msl;
-            // Group entries have no IsRemoved test here, so every group in the list is ticked.
+            // Group entries marked removed are skipped, as with schemes above.
             foreach (WrapUserMeasureSchemeList wraplMSl in WrapMsQSchemeList) {      
+                if (wraplMSl.IsRemoved) continue;
                 msl = Session.GetObjectByKey<DbMeasureSchemeList>(wraplMSl.MeasureSchemeListId, true);
                 if (msl != null) {
                     if ((node = TreeListControl.ObjectNodes[msl]) != null) {                        
