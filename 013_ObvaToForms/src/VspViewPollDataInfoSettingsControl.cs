@@ -199,12 +199,12 @@ namespace ObvaTo.Forms
             {
                 if (depthCheckEnd.Checked)
                 {
-                    // .Date drops the time of day. Both stored bounds are midnight.
-                    pollDataTimeDepth = new PollDataTimeInterval(depthDateStart.DateTime.Date, depthDateEnd.DateTime.Date);
+                    // Both bounds are stored with the time of day as entered.
+                    pollDataTimeDepth = new PollDataTimeInterval(depthDateStart.DateTime, depthDateEnd.DateTime);
                 }
                 else
                 {
-                    pollDataTimeDepth = new PollDataTimeInterval(depthDateStart.DateTime.Date);
+                    pollDataTimeDepth = new PollDataTimeInterval(depthDateStart.DateTime);
                 }
             }
 
