@@ -187,10 +187,14 @@ namespace ObvaTo.Forms
             viewWeb.Extra = this.checkReports.Checked;
             viewWeb.Map = this.checkMap.Checked;
 
+            IViewWebProperties stored = IsSystemPropertiesMode() ? propertiesSystem : propertiesOverride;
+            viewWeb.InfoEquipListIds = stored.ViewWeb.InfoEquipListIds;
+            viewWeb.InfoMeasureSchemeListIds = stored.ViewWeb.InfoMeasureSchemeListIds;
+
             if (IsSystemPropertiesMode() || IsUserCanEditWebSettings())
             {
-                // The lists are saved only while the Info tab is on. Otherwise they are left unset
-                // on the new object, not cleared from the stored list values.
+                // The lists are saved only while the Info tab is on. Otherwise the stored list
+                // values are kept on the new object.
                 if (viewWeb.Info)
                 {
                     viewWeb.InfoEquipListIds = this.webViewEquipListCollectionControl.SaveObjectIds();

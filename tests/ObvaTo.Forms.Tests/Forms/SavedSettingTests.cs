@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -80,6 +81,51 @@ namespace ObvaTo.Forms.Tests
 
             using (var session = VspClient.Default.CreateUnitOfWork(false))
                 Assert.Equal((int)ReportTypeEnum.ParametersSheet, session.Query<DbReportFileNameTemplate>().Single(t => t.Name == "Ведомости по дням").ReportType);
+        }
+
+        /// <summary>
+        /// A user's card saved with "ОК" and nothing changed keeps the user's view settings: the web "Информация" lists,
+        /// kept while that tab is off, and the times of day of the telemetry view interval.
+        /// </summary>
+        [Fact]
+        public void UserCardSavedUnchangedKeepsItsViewSettings()
+        {
+            var start = new DateTime(2024, 3, 1, 10, 30, 0);
+            var end = new DateTime(2024, 3, 5, 18, 15, 0);
+            int userId, listId;
+            using (var uow = VspClient.Default.CreateUnitOfWork(true))
+            {
+                var list = new DbEquipList(uow) { Name = "Котельные" };
+                var user = new DbUser(uow) { Name = "Диспетчер котельных", Enabled = true };
+                uow.CommitChanges();
+                userId = user.Id;
+                listId = list.Id;
+                var web = UserPropertiesViewWeb.FromDb(uow, user);
+                web.ViewWeb = new ViewWebProperties { Info = false, Equips = true, InfoEquipListIds = new List<int> { listId } };
+                web.Save(uow);
+                var view = UserPropertiesViewPollDataInfo.FromDb(uow, user);
+                view.PollDataInfoView = new PollDataInfoViewProperties(new PollDataTimeInterval(start, end));
+                view.Save(uow);
+                uow.CommitChanges();
+            }
+
+            using (var boxes = new Adapters.ModemSetupTests.MessageBoxes())
+            using (var session = VspClient.Default.CreateUnitOfWork(false))
+            using (var form = Open<VspFormUser>(VspFormReasonTypeEnum.Modify, session.GetObjectByKey<DbUser>(userId)))
+            {
+                Control<SimpleButton>(form, "butOk").PerformClick();
+                Assert.Empty(boxes.Texts);
+                Assert.False(form.Visible);
+            }
+
+            using (var uow = VspClient.Default.CreateUnitOfWork(true))
+            {
+                var user = uow.GetObjectByKey<DbUser>(userId);
+                Assert.Equal(new[] { listId }, UserPropertiesViewWeb.FromDb(uow, user).ViewWeb.InfoEquipListIds);
+                var depth = Assert.IsType<PollDataTimeInterval>(UserPropertiesViewPollDataInfo.FromDb(uow, user).PollDataInfoView.Depth);
+                Assert.Equal(start, depth.TimeStart);
+                Assert.Equal(end, depth.TimeEnd);
+            }
         }
     }
 }
