@@ -107,12 +107,13 @@ namespace ObvaTo.Forms
                 }
                 catch (Exception ex)
                 {
-                    // Errors are shown and then swallowed, so the caller cannot tell the save
+                    // Errors are shown and then rethrown, so the caller can tell the save
                     // failed.
                     if (ex is UserException)
                         XtraMessageBox.Show(ex.Message, VspFormManager.AppCaptionName, MessageBoxButtons.OK, MessageBoxIcon.Error);
                     else
                         XtraMessageBox.Show(ErrorEnum.CD12.GetDescription(), VspFormManager.AppCaptionName, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    throw;
                 }
             }
         }
