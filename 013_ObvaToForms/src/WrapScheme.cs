@@ -42,6 +42,8 @@ namespace ObvaTo.Forms
         // методы///////////////////////////////////////////////////////////////
         public override void SaveData(Session session, bool saveAs, params object[] args)
         {
+            if (Object == null)
+                Object = new DbScheme(session);
             Object.LimitReports = LimitReports;
 			// Removed wrappers are passed on too, so their links are deleted rather than silently
 			// kept.
