@@ -45,6 +45,7 @@ namespace ObvaTo.Forms
             {
                 Name = obj.Name;
                 SchemeId = obj.SchemeId?.Id;
+                Template = obj.Template;
                 // DataSource and PurposeGroup are stored as ints and cast straight to enums, so
                 // out-of-range stored values pass through unchecked.
                 SymbolSchemeType = (TypeParameterViewSymbolSchemeEnum)obj.DataSource;
@@ -69,7 +70,7 @@ namespace ObvaTo.Forms
             {
                 foreach(var objectEquip in session.Query<DbSymbolSchemeEquip>().Where(it => it.SymbolSchemeId == Object))
                 {
-                    // Keyed by link Id here, while SaveData removes entries by EquipId.
+                    // Keyed by link Id.
                     ObjectEquips[objectEquip.Id] = new WrapObjectEquip(objectEquip);
                 }
 
@@ -131,7 +132,7 @@ namespace ObvaTo.Forms
                     if(!saveAs)
                         wrapObjectEquip.Delete();
 
-                    ObjectEquips.Remove(wrapObjectEquip.EquipId);
+                    ObjectEquips.Remove(ObjectEquips.First(it => it.Value == wrapObjectEquip).Key);
                     continue;
                 }
 
