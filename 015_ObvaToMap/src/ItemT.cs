@@ -62,12 +62,12 @@ namespace ObvaTo.Map
         }
 
         /// <summary>
-        /// The hash is reference-based while Equals compares IDs, so equal items can hash
-        /// differently and hash-based collections will not treat them as equal.
+        /// The hash is based on ID, as Equals is, so equal items hash alike
+        /// and hash-based collections treat them as equal.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return ID.GetHashCode();
         }
 
         public virtual object Ident => this;
