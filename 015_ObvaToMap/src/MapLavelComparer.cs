@@ -33,8 +33,6 @@ namespace ObvaTo.Map
 
             if(x.TypeLevel == (int)TypeLevelEnum.MapArea && y.TypeLevel == (int)TypeLevelEnum.MapArea)
             {
-                // The unit of work created here is never used by the comparison result.
-                VspClient.Default.CreateUnitOfWork(true);
                 AddressTypeEnum AT_x = (AddressTypeEnum)x.AddressType;
                 AddressTypeEnum AT_y = (AddressTypeEnum)y.AddressType;
                 // Negating the comparison puts the higher address type first, so the same rule
