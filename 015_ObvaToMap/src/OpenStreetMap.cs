@@ -320,10 +320,11 @@ namespace ObvaTo.Map
                     repaint = true;
                 }
             }
-            // When nothing blinks, the timer is not re-armed and blinking stops for good. A later
-            // SetObjectColor with Blink set does not restart it.
+            // When nothing blinks, the timer is only re-armed, so a later SetObjectColor with Blink
+            // set starts flashing at the next tick.
             if (!repaint)
             {
+                timer.Start();
                 return;
             }
             // Cluster items take their colour from their members' fills, so they are rebuilt from
@@ -756,8 +757,8 @@ namespace ObvaTo.Map
             Dictionary<int, MapDot> mapDict = null;
             Dictionary<int, MapDot> selectDict = null;
             int dictKey = 0;
-            // The string path removes only from layers and mapItems. The Id dictionaries keep the
-            // MapDot, so a later AddPaintObject reuses it without re-adding it to a layer.
+            // The string path removes the marker from layers, the Id dictionaries and mapItems, so
+            // a later AddPaintObject creates and adds a new marker.
             if (!StringHelper.IsNullOrWhiteSpace(anObjectID) && dbObject == null && mapItems.ContainsKey(anObjectID))
             {
                 workLayer = WorkLayers.GetNodeLayer();
@@ -770,6 +771,11 @@ namespace ObvaTo.Map
                 {
                     workLayer.MapLayer.Data.Items.Remove(mapItems[anObjectID].mapItem);
                 }
+
+                foreach (var pair in mapItemsOfNodes.Where(c => c.Value == mapItems[anObjectID].mapItem).ToArray())
+                    mapItemsOfNodes.Remove(pair.Key);
+                foreach (var pair in mapItemsOfMeasureSchemes.Where(c => c.Value == mapItems[anObjectID].mapItem).ToArray())
+                    mapItemsOfMeasureSchemes.Remove(pair.Key);
 
                 if (mapItems.ContainsKey(anObjectID))
                 {

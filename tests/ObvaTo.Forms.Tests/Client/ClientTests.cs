@@ -434,6 +434,75 @@ namespace ObvaTo.Forms.Tests.Client
             });
         }
 
+        [Fact]
+        public void MapPlacesAgainANodeWhoseMarkerWasRemovedByItsMapId()
+        {
+            // The map screen removes a marker by its map id when the node's placement is deleted, and paints it
+            // again when the node is placed anew.
+            using (var uow = VspClient.Default.CreateUnitOfWork(true))
+            {
+                var map = new OpenStreetMap(uow);
+                map.AddWorkLevel(new DbMapLevel(uow) { TypeLevel = (int)TypeLevelEnum.Node, MapObjectId = "Узлы" });
+                var node = new DbNode(uow) { Name = "Котельная", Latitude = 55.75, Longitude = 37.62 };
+                var nodes = ((DevExpress.XtraMap.MapControl)map.Control).Layers.OfType<DevExpress.XtraMap.VectorItemsLayer>().Single(l => l.Name == "Узлы");
+                Assert.True(map.AddPaintObject("Узлы_1", TypeGroup.Uzl, node));
+                Assert.True(map.DeleteMapObject("Узлы_1"));
+                Assert.Empty(nodes.Data.Items);
+
+                Assert.True(map.AddPaintObject("Узлы_1", TypeGroup.Uzl, node));
+                Assert.Single(nodes.Data.Items.OfType<DevExpress.XtraMap.MapDot>());
+            }
+        }
+
+        [Fact]
+        public void MapMarkerAlarmedAfterAQuietTickBlinks()
+        {
+            using (var uow = VspClient.Default.CreateUnitOfWork(true))
+            using (var form = new Form())
+            {
+                var dbMap = new DbMap(uow) { Name = "Карта", GISType = (int)TypeMapEnum.OpenStreetMap, MapObjectParams = new MapObjectParams().ToString(), StreetDefines = string.Empty };
+                new DbMapLevel(uow) { MapId = dbMap, TypeLevel = (int)TypeLevelEnum.Node, MapObjectId = "Узлы" };
+                uow.CommitChanges();
+                // Not saved: every saved node with coordinates shows on the map screen of the other tests.
+                var node = new DbNode(uow) { Name = "Котельная", Latitude = 55.75, Longitude = 37.62 };
+                var map = new OpenStreetMap(uow) { ItemMap = dbMap, MapMode = MapMode.View };
+                form.Controls.Add(map.Control);
+                form.Show();
+                Assert.True(map.InitWork());
+                map.AddPaintObject("Узлы_1", TypeGroup.Uzl, node);
+                try
+                {
+                    // The blink timer ticks once a second; the first ticks find nothing blinking.
+                    Pump(2500);
+                    map.SetObjectColor("Узлы_1", 4, true, node);
+                    var dot = ((DevExpress.XtraMap.MapControl)map.Control).Layers.OfType<DevExpress.XtraMap.VectorItemsLayer>()
+                        .Single(l => l.Name == "Узлы").Data.Items.OfType<DevExpress.XtraMap.MapDot>().Single();
+                    var fills = new System.Collections.Generic.HashSet<int>();
+                    var until = DateTime.Now.AddMilliseconds(3500);
+                    while (DateTime.Now < until)
+                    {
+                        fills.Add(dot.Fill.ToArgb());
+                        Pump(50);
+                    }
+                    Assert.Equal(2, fills.Count);
+                }
+                finally
+                {
+                    map.CloseMap();
+                }
+            }
+        }
+
+        private static void Pump(int milliseconds)
+        {
+            var until = DateTime.Now.AddMilliseconds(milliseconds);
+            while (DateTime.Now < until)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(10);
+            }
+        }
+
         private static T FindControl<T>(Control parent) where T : Control
         {
             foreach (Control c in parent.Controls)
