@@ -332,7 +332,7 @@ namespace ObvaTo.Map.RasterMap
             // Labels are applied only to ellipse objects on the node and measuring-scheme layers.
             // Each object is matched to its database link through this map and its object ID.
             var MapLayer = WorkLayers.FirstOrDefault(it => it.itemMapLevel.TypeLevel == (int)TypeLevelEnum.Node);
-            var MapObjects = MapLayer.MapLayer.RasterMapObjects.Values.Where(it => it.MapObjectType == RasterMapObjectTypeEnum.Elipse).ToArray();
+            var MapObjects = MapLayer == null ? new RasterMapObject[0] : MapLayer.MapLayer.RasterMapObjects.Values.Where(it => it.MapObjectType == RasterMapObjectTypeEnum.Elipse).ToArray();
             for (int i = 0; i < MapObjects.Length; i++)
             {
                 var Node =
@@ -356,7 +356,7 @@ namespace ObvaTo.Map.RasterMap
             }
 
             MapLayer = WorkLayers.FirstOrDefault(it => it.itemMapLevel.TypeLevel == (int)TypeLevelEnum.MeasureScheme);
-            MapObjects = MapLayer.MapLayer.RasterMapObjects.Values.Where(it => it.MapObjectType == RasterMapObjectTypeEnum.Elipse).ToArray();
+            MapObjects = MapLayer == null ? new RasterMapObject[0] : MapLayer.MapLayer.RasterMapObjects.Values.Where(it => it.MapObjectType == RasterMapObjectTypeEnum.Elipse).ToArray();
             for (int i = 0; i < MapObjects.Length; i++)
             {
                 var MeasureScheme =
@@ -1229,7 +1229,7 @@ namespace ObvaTo.Map.RasterMap
         public void AddWorkLevel(DbMapLevel itemMapLevel)
         {
             // In View mode, levels typed as Other are meant to be skipped before any layer lookup.
-            if (FMapMode == MapMode.View && itemMapLevel == null && itemMapLevel.TypeLevel == (int)TypeLevelEnum.Other) return;
+            if (itemMapLevel == null || (FMapMode == MapMode.View && itemMapLevel.TypeLevel == (int)TypeLevelEnum.Other)) return;
 
             WorkLayer WLayer = new WorkLayer();
             WLayer.itemMapLevel = itemMapLevel;
