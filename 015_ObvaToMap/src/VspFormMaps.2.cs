@@ -182,9 +182,10 @@ namespace ObvaTo.Map
           {
           if (onClassEntry.Key == VspDataHelper.XpoClasses.DbMeasureScheme)
             {
-            // This table only covers schemes changed in this event, so a square is compared
-            // against those alone, not against everything already painted in it.
+            // This table only covers schemes changed in this event; touched squares are then
+            // recoloured from everything inside them by a full repaint.
             Dictionary<string, int> squareColors = new Dictionary<string, int>();
+            bool squareTouched = false;
             mapControl1.Map.BeginUpdate();
             foreach (var id in onClassEntry.Value)
               {
@@ -214,6 +215,7 @@ namespace ObvaTo.Map
                   // square colour is touched.
                   if (square != String.Empty)
                     {
+                    squareTouched = true;
                     var color = GetStatusIndexMeasureScheme(id);
                     var blink = GetMeasureSchemeBlink(id);
                     mapControl1.Map.AddPaintObject(square, TypeGroup.Square, null);
@@ -237,6 +239,10 @@ namespace ObvaTo.Map
                 }
               }
             mapControl1.Map.EndUpdate();
+            if (squareTouched)
+              {
+              UpdateGisInfo();
+              }
             }
 
           if (onClassEntry.Key == VspDataHelper.XpoClasses.DbNode)
@@ -271,7 +277,7 @@ namespace ObvaTo.Map
                 if (map != null)
                   {
                   var objectId = map.MapObjectId;
-                  mapControl1.Map.AddPaintObject(objectId, TypeGroup.Uzl, address);
+                  mapControl1.Map.AddPaintObject(objectId, TypeGroup.Area, address);
                   mapControl1.Map.SetObjectColor(objectId, this.GetStatusIndexAddress(id), GetAddressBlink(id), address);
                   }
                 }
