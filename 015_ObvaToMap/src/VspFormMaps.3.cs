@@ -270,21 +270,21 @@ namespace ObvaTo.Map
 					{
 						var itemMapNode = Session.Query<DbMapNode>().Where(c => c.MapObjectId == e.MapObjectID && c.MapId.Id == userPropertiesDefaultGis.MapId).FirstOrDefault();
 						if (itemMapNode != null)
-							nameObj = Session.Query<DbNode>().Where(c => c.Id == itemMapNode.NodeId.Id).FirstOrDefault().FullName;
+							nameObj = Session.Query<DbNode>().Where(c => c.Id == itemMapNode.NodeId.Id).FirstOrDefault()?.FullName ?? nameObj;
 						toolTipController1.ShowHint(nameObj, new Point(System.Windows.Forms.Control.MousePosition.X, System.Windows.Forms.Control.MousePosition.Y));
 					}
 					else if (this.mapControl1.Map.CurrentWorkLevel.TypeLevel == (int)TypeLevelEnum.MeasureScheme)
 					{
 						var itemMapNode = Session.Query<DbMapMeasureScheme>().Where(c => c.MapObjectId == e.MapObjectID && c.MapId.Id == userPropertiesDefaultGis.MapId).FirstOrDefault();
 						if (itemMapNode != null)
-							nameObj = Session.Query<DbMeasureScheme>().Where(c => c.Id == itemMapNode.MeasureSchemeId.Id).FirstOrDefault().FullName;
+							nameObj = Session.Query<DbMeasureScheme>().Where(c => c.Id == itemMapNode.MeasureSchemeId.Id).FirstOrDefault()?.FullName ?? nameObj;
 						toolTipController1.ShowHint(nameObj, new Point(System.Windows.Forms.Control.MousePosition.X, System.Windows.Forms.Control.MousePosition.Y));
 					}
 					else if (this.mapControl1.Map.CurrentWorkLevel.TypeLevel == (int)TypeLevelEnum.MapArea)
 					{
 						var itemMapArea = Session.Query<DbMapArea>().Where(it => it.MapObjectId == e.MapObjectID && it.MapId.Id == userPropertiesDefaultGis.MapId).FirstOrDefault();
 						if (itemMapArea != null)
-							nameObj = Session.Query<DbAddress>().Where(c => c.Id == itemMapArea.AddressId.Id).FirstOrDefault().FullName;
+							nameObj = Session.Query<DbAddress>().Where(c => c.Id == itemMapArea.AddressId.Id).FirstOrDefault()?.FullName ?? nameObj;
 						toolTipController1.ShowHint(nameObj, new Point(System.Windows.Forms.Control.MousePosition.X, System.Windows.Forms.Control.MousePosition.Y));
 					}
 				}
