@@ -267,12 +267,12 @@ namespace ObvaTo.Map
 
                         // The check keeps Remove from running on an id that the cache never held,
                         // such as an address linked by reusing an existing object.
-                        if (allNodeObject.ContainsKey((SelectedItem as DbNode).Id))
-                        {
-                            allNodeObject.Remove((SelectedItem as DbNode).Id);
-                        }
-
                         var xpObjDelete = Session.Query<DbMapNode>().FirstOrDefault(it => it.NodeId.Id == ((DbNode)SelectedItem).Id && it.MapId.Id == userPropertiesDefaultGis.MapId);
+
+                        if (xpObjDelete != null && allNodeObject.ContainsKey(xpObjDelete.Id))
+                        {
+                            allNodeObject.Remove(xpObjDelete.Id);
+                        }
 
                         if (xpObjDelete != null)
                         {
@@ -288,12 +288,12 @@ namespace ObvaTo.Map
                     {
                         mapControl1.Map.DeleteMapObject(id, (XPBaseObject)SelectedItem);
 
-                        if (allMeasureSchemeObject.ContainsKey((SelectedItem as DbMeasureScheme).Id))
-                        {
-                            allMeasureSchemeObject.Remove((SelectedItem as DbMeasureScheme).Id);
-                        }
-
                         var xpObjDelete = Session.Query<DbMapMeasureScheme>().FirstOrDefault(it => it.MeasureSchemeId.Id == ((DbMeasureScheme)SelectedItem).Id && it.MapId.Id == userPropertiesDefaultGis.MapId);
+
+                        if (xpObjDelete != null && allMeasureSchemeObject.ContainsKey(xpObjDelete.Id))
+                        {
+                            allMeasureSchemeObject.Remove(xpObjDelete.Id);
+                        }
                         if (xpObjDelete != null)
                         {
                             Session.Delete(xpObjDelete);
@@ -308,12 +308,12 @@ namespace ObvaTo.Map
                     {
                         mapControl1.Map.DeleteMapObject(id, (XPBaseObject)SelectedItem);
 
-                        if (allAddressObject.ContainsKey((SelectedItem as DbAddress).Id))
-                        {
-                            allAddressObject.Remove((SelectedItem as DbAddress).Id);
-                        }
-
                         var xpObjDelete = Session.Query<DbMapArea>().FirstOrDefault(it => it.AddressId.Id == ((DbAddress)SelectedItem).Id && it.MapId.Id == userPropertiesDefaultGis.MapId);
+
+                        if (xpObjDelete != null && allAddressObject.ContainsKey(xpObjDelete.Id))
+                        {
+                            allAddressObject.Remove(xpObjDelete.Id);
+                        }
                         if (xpObjDelete != null)
                         {
                             Session.Delete(xpObjDelete);
