@@ -1778,10 +1778,16 @@ namespace ObvaTo.Map
                     FMapObjectParams.SquareWidth = ViewRect.Xmax - ViewRect.Xmin;
                     FMapObjectParams.SquareHeight = ViewRect.Ymax - ViewRect.Ymin;
                 }
+                else if (FMapObjectParams.SquareWidth == 0 || FMapObjectParams.SquareHeight == 0)
+                {
+                    MyZuluTools.GetViewBoundsRectangle(axZuluMap, ref ViewRect);
+                    IkX = (Rect.Xmax - Rect.Xmin) / (ViewRect.Xmax - ViewRect.Xmin);
+                    IkY = (Rect.Ymax - Rect.Ymin) / (ViewRect.Ymax - ViewRect.Ymin);
+                }
                 else
                 {
-                    // Main mode divides by the stored SquareWidth and SquareHeight. Callers only
-                    // reach this when SquareHeight is non-zero.
+                    // Main mode divides by the stored SquareWidth and SquareHeight when both are
+                    // set; otherwise the current view's extent is the cell size, as in Edit mode.
                     IkX = (Rect.Xmax - Rect.Xmin) / FMapObjectParams.SquareWidth;
                     IkY = (Rect.Ymax - Rect.Ymin) / FMapObjectParams.SquareHeight;
                 }

@@ -187,11 +187,14 @@ namespace ObvaTo.Map
                     else
                     {
                         // Outside Edit mode, hits are tested against TempLayer, where the painted
-                        // copies of objects live.
-                        localID = W.TempLayer.ElemIDByXY(realX, realY);
-                        if (W.itemMapLevel.TypeLevel == (int)TypeLevelEnum.State && W.ElemFlagID == localID)
+                        // copies of objects live, when it exists.
+                        if (W.TempLayer != null)
+                            localID = W.TempLayer.ElemIDByXY(realX, realY);
+                        else
+                            localID = W.Layer.ElemIDByXY(realX, realY);
+                        if (W.itemMapLevel != null && W.itemMapLevel.TypeLevel == (int)TypeLevelEnum.State && W.ElemFlagID == localID)
                             localID = (int)W.IDObjectToFlag;
-                        else if (W.itemMapLevel.TypeLevel == (int)TypeLevelEnum.Tube && W.ElemFlagID == localID)
+                        else if (W.itemMapLevel != null && W.itemMapLevel.TypeLevel == (int)TypeLevelEnum.Tube && W.ElemFlagID == localID)
                             localID = (int)W.IDObjectToFlag;
                     }
                     if (localID == -1)
@@ -268,11 +271,14 @@ namespace ObvaTo.Map
                     }
                     else
                     {
-                        localID = W.TempLayer.ElemIDByXY(realX, realY);
+                        if (W.TempLayer != null)
+                            localID = W.TempLayer.ElemIDByXY(realX, realY);
+                        else
+                            localID = W.Layer.ElemIDByXY(realX, realY);
 
-                        if (W.itemMapLevel.TypeLevel == (int)TypeLevelEnum.State && W.ElemFlagID == localID)
+                        if (W.itemMapLevel != null && W.itemMapLevel.TypeLevel == (int)TypeLevelEnum.State && W.ElemFlagID == localID)
                             localID = (int)W.IDObjectToFlag;
-                        else if (W.itemMapLevel.TypeLevel == (int)TypeLevelEnum.Tube && W.ElemFlagID == localID)
+                        else if (W.itemMapLevel != null && W.itemMapLevel.TypeLevel == (int)TypeLevelEnum.Tube && W.ElemFlagID == localID)
                             localID = (int)W.IDObjectToFlag;
                     }
 
@@ -963,6 +969,12 @@ namespace ObvaTo.Map
                     dY = (Rect.Ymax - Rect.Ymin) / (Rect1.Ymax - Rect1.Ymin);
                     FMapObjectParams.SquareWidth = Rect1.Xmax - Rect1.Xmin;
                     FMapObjectParams.SquareHeight = Rect1.Ymax - Rect1.Ymin;
+                }
+                else if (FMapObjectParams.SquareWidth == 0 || FMapObjectParams.SquareHeight == 0)
+                {
+                    Rect1 = axZuluMap.Map.Views.Active.GetBoundsRectangle();
+                    dX = (Rect.Xmax - Rect.Xmin) / (Rect1.Xmax - Rect1.Xmin);
+                    dY = (Rect.Ymax - Rect.Ymin) / (Rect1.Ymax - Rect1.Ymin);
                 }
                 else
                 {
