@@ -37,5 +37,17 @@ namespace ObvaTo.Tests.ExtensionService
             var response = AllMeasurePointResponse.Parse(answer);
             Assert.Equal(new[] { schemeId }, response.MeteringPoints.Select(c => c.Key.MeteringPointCode));
         }
+
+        /// <summary>
+        /// An error answer of the extension service, read back with the library's parser, keeps its text.
+        /// </summary>
+        [Fact]
+        public void AnErrorAnswerKeepsItsText()
+        {
+            var back = ErrorResponse.Parse(new ErrorResponse(2, "Точка учета не доступна пользователю.").ToString());
+
+            Assert.Equal(2, back.ErrorCode);
+            Assert.Equal("Точка учета не доступна пользователю.", back.ErrorString);
+        }
     }
 }

@@ -74,12 +74,14 @@ namespace ObvaTo.Services.Extension.Itb
 
                 response = new ErrorResponse();
 
-                // Parse reads an attribute named ErrorString, while ToString writes ErrorText. A
-                // message built by ToString therefore comes back with ErrorString null.
+                // Parse reads the ErrorText attribute written by ToString, and also accepts an
+                // attribute named ErrorString.
                 if (xRoot.Attribute("ErrorCode") != null)
                     response.ErrorCode = int.Parse(xRoot.Attribute("ErrorCode").Value);
 
-                if (xRoot.Attribute("ErrorString") != null)
+                if (xRoot.Attribute("ErrorText") != null)
+                    response.ErrorString = xRoot.Attribute("ErrorText").Value;
+                else if (xRoot.Attribute("ErrorString") != null)
                     response.ErrorString = xRoot.Attribute("ErrorString").Value;
             }
             catch
