@@ -230,9 +230,9 @@ namespace ObvaTo.Services.Extension.Itb
 
 		public XElement ToXml(XElement xElement)
 		{
-			// A null FactoryNumber yields an attribute that is left out, and FromXml then throws
-			// on reading it.
-			xElement.Add(new XAttribute("MeteringPointCode", MeteringPointCode), new XAttribute("FactoryNumber", FactoryNumber), new XAttribute("HouseCode", HouseCode));
+			// A null FactoryNumber is written as an empty string, because FromXml requires the
+			// attribute.
+			xElement.Add(new XAttribute("MeteringPointCode", MeteringPointCode), new XAttribute("FactoryNumber", FactoryNumber ?? string.Empty), new XAttribute("HouseCode", HouseCode));
 			return xElement;
 		}
 
