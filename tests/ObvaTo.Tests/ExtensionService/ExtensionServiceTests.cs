@@ -49,5 +49,19 @@ namespace ObvaTo.Tests.ExtensionService
             Assert.Equal(2, back.ErrorCode);
             Assert.Equal("Точка учета не доступна пользователю.", back.ErrorString);
         }
+
+        /// <summary>
+        /// A statistic request, as the service reads it, keeps the resource code of each point (the service echoes it).
+        /// </summary>
+        [Fact]
+        public void AStatisticRequestKeepsTheResourceCodeOfItsPoints()
+        {
+            var request = new StatisticRequest { Login = "admin", Password = "1" };
+            request.MeteringPoints.Add(new MeteringPoint { Key = new MeteringPointKey { MeteringPointCode = 5, FactoryNumber = "1234", HouseCode = 7 }, ArchiveType = "3600", ResourceCode = 2 });
+
+            var back = StatisticRequest.Parse(request.ToString());
+
+            Assert.Equal(2, back.MeteringPoints.Single().ResourceCode);
+        }
     }
 }

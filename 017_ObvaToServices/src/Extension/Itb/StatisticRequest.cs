@@ -45,8 +45,7 @@ namespace ObvaTo.Services.Extension.Itb
 				mp.Add(new XAttribute("FactoryNumber", item.Key.FactoryNumber));
 				mp.Add(new XAttribute("HouseCode", item.Key.HouseCode));
 				mp.Add(new XElement("ArchiveType", item.ArchiveType));
-				// ResourceCode is written, but Parse does not read it back, so it comes out as its
-				// default after a round trip.
+				// ResourceCode is written here and read back by Parse.
 				mp.Add(new XElement("ResourceCode", item.ResourceCode));
 				root.Add(mp);
 			}
@@ -82,6 +81,8 @@ namespace ObvaTo.Services.Extension.Itb
 					point.Key = new MeteringPointKey { MeteringPointCode = VspCommonHelper.IsNullOrDefaultValue(mpEl.Attribute("MeteringPointCode")) ? 0 : int.Parse(mpEl.Attribute("MeteringPointCode").Value), FactoryNumber = VspCommonHelper.IsNullOrDefaultValue(mpEl.Attribute("FactoryNumber")) ? string.Empty : mpEl.Attribute("FactoryNumber").Value, HouseCode = VspCommonHelper.IsNullOrDefaultValue(mpEl.Attribute("HouseCode")) ? 0 : int.Parse(mpEl.Attribute("HouseCode").Value) };
 					// ArchiveType is still required; without it the parse returns null.
 					point.ArchiveType = mpEl.Element("ArchiveType").Value;
+					if (!VspCommonHelper.IsNullOrDefaultValue(mpEl.Element("ResourceCode")))
+						point.ResourceCode = int.Parse(mpEl.Element("ResourceCode").Value);
 					parseResult.MeteringPoints.Add(point);
 				}
 				return parseResult;
