@@ -133,6 +133,7 @@ namespace ObvaTo.Services
       {
         while (!cancellationToken.IsCancellationRequested)
         {
+          Service.Refresh();
           switch (Service.Status)
           {
             case System.ServiceProcess.ServiceControllerStatus.Stopped:
