@@ -169,12 +169,12 @@ namespace ObvaTo.Services
         {
           strFile = sr.ReadToEnd();
         }
-        // Only files that contain the marker are written back, but a file already changed still
-        // contains it and would get a second prefix.
+        // Only files that contain the marker are written back; a prefix already present is
+        // removed first so it is not added a second time.
         if (strFile.IndexOf("/js/sp/dist/") != -1)
         {
           // измненяем файл
-          var newStrFile = strFile.Replace("/js/sp/dist/", realPath + "/js/sp/dist/");
+          var newStrFile = strFile.Replace(realPath + "/js/sp/dist/", "/js/sp/dist/").Replace("/js/sp/dist/", realPath + "/js/sp/dist/");
           using (var sw = new StreamWriter(path, false))
           {
             sw.Write(newStrFile);
