@@ -18,6 +18,7 @@ public class OsUserInfo
     public XElement ToXml()
     {
         var xOsUser = new XElement(XName);
+        xOsUser.Add(new XAttribute("IsAdmin", IsAdmin));
         if (!StringHelper.IsNullOrWhiteSpace(UserName))
         {
             xOsUser.Add(new XAttribute("UserName", UserName));
@@ -46,6 +47,10 @@ public class OsUserInfo
         var res = new OsUserInfo();
         XAttribute xAttribute;
 
+        if ((xAttribute = xObject.Attribute("IsAdmin")) != null)
+        {
+            res.IsAdmin = (bool)xAttribute;
+        }
         if ((xAttribute = xObject.Attribute("UserName")) != null)
         {
             res.UserName = xAttribute.Value;
