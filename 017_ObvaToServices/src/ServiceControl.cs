@@ -225,9 +225,10 @@ namespace ObvaTo.Services
                         tasksToWaits.Add(Task.Factory.StartNew(new Action<object>(s =>
                         {
                             // StopService swallows stop failures and kills the process by file
-                            // name, so Start then runs on a service that may still be stopping,
-                            // and Start can throw if the service has not reached Stopped yet.
+                            // name, so the service may still be stopping; wait for Stopped
+                            // before Start.
                             StopService((ServiceController)s, stopTimeOut);
+                            ((ServiceController)s).WaitForStatus(ServiceControllerStatus.Stopped, stopTimeOut);
                             ((ServiceController)s).Start();
                         }), service));
                     }
@@ -245,11 +246,6 @@ namespace ObvaTo.Services
                                 ((IisBase)s).Stop(cancellationToken);
                                 ((IisBase)s).Start(cancellationToken);
                             }), iisUsing));
-                            // The task above already stops and starts the same IIS object on
-                            // another thread, so these two calls run the cycle a second time,
-                            // concurrently with the task, and return only after it completes here.
-                            iisUsing.Stop(cancellationToken);
-                            iisUsing.Start(cancellationToken);
                         }
                     }
                 }
