@@ -300,7 +300,7 @@ namespace ObvaTo.Services
         /// cancellation between steps. A cancellation leaves the default object untouched, because
         /// UpdateDefault only swaps it in after construction succeeds.
         /// </summary>
-        public StatusInfoCommonData(Session Session, int? userId, bool skipStatus, CancellationToken cancellationToken)
+        public StatusInfoCommonData(Session Session, int? userId, bool skipStatus, CancellationToken cancellationToken) : this()
         {
             cancellationToken.ThrowIfCancellationRequested();
             // Загрузка данных
@@ -314,6 +314,11 @@ namespace ObvaTo.Services
                 // entry in the dictionary is that user's access set. It stays null for all users,
                 // and every select then runs unfiltered.
                 accessObjects = AccessObjectsByUser.Values.FirstOrDefault();
+                // No user row means no access, so the snapshot keeps the empty collections.
+                if (accessObjects == null)
+                {
+                    return;
+                }
             }
 
             // 1я порция объектов

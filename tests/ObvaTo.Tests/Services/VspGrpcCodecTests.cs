@@ -104,6 +104,25 @@ namespace ObvaTo.Tests.Services
             Assert.Equal(ErrorEnum.NotFound.GetDescription(), ex.Message);
         }
 
+        /// <summary>
+        /// The status snapshot asked for a user id that has no user row (a user deleted while signed in) holds no objects.
+        /// </summary>
+        [Fact]
+        public void AStatusSnapshotForAUserWithoutARowHoldsNoObjects()
+        {
+            using var database = new ObvaTo.Tests.Data.PgTestDatabase();
+            using (var provider = database.CreateProvider())
+                VspDataHelper.CreateSchema(provider);
+            using var db = new VspDatabase(database.CreateProvider(), DataLayerTypeEnum.Simple);
+            using var uow = db.CreateUnitOfWork();
+            new ObvaTo.Data.SpDef.DbSystemNode(uow) { Name = "Узел", InternalAddress = "127.0.0.1" };
+            uow.CommitChanges();
+
+            using var data = new StatusInfoCommonData(uow, 12345, true, System.Threading.CancellationToken.None);
+
+            Assert.Empty(data.SystemNodes);
+        }
+
         [Fact]
         public void AMessageWithoutContentIdentIsRefusedOnlyWhenAsked()
         {
