@@ -175,7 +175,9 @@ namespace ObvaTo.Services {
 
                 UserAccessObjects = null;
                 if (NotConfirm != null) {
-                    NotConfirm.Clear();
+                    if (NeedDisposeCommonData) {
+                        NotConfirm.Clear();
+                    }
                     NotConfirm = null;
                 }
                 if (EquipCommonStatuses != null) {
