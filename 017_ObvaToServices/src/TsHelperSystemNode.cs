@@ -503,6 +503,7 @@ namespace ObvaTo.Services
 						if (result.Responses.Count == 0)
 						{
 							StopTask(task, false, "Ошибка: Нарушен формат ответного сообщения");
+							return;
 						}
 
 						// RequestStage decides how a data reply is read. GetSettings means the
@@ -589,9 +590,9 @@ namespace ObvaTo.Services
 									{
 										foreach (var request in task.Requests)
 										{
-											// Only requests for devices that took part in this
-											// settings reply are sent.
-											if (equipIds.Contains(request.EquipId))
+											// Requests for every device of the task are sent,
+											// not only those in this settings reply.
+											if (task.Equips.Any(c => c.Id == request.EquipId))
 											{
 												if (!currentContent.Equips.Any(c => c.Id == request.EquipId))
 												{
