@@ -641,10 +641,12 @@ namespace ObvaTo.Services
                 xObject.SetAttributeValue("Message", Message);
 
             if (_data != null)
-            {
-                // The payload is rebuilt from _data on every serialization and wrapped in CDATA so
-                // JSON characters such as < or & pass through the XML unescaped.
                 _dataPayload = JsonConvert.SerializeObject(_data);
+
+            if (_dataPayload != null)
+            {
+                // The payload is rebuilt from _data when one is held and wrapped in CDATA so
+                // JSON characters such as < or & pass through the XML unescaped.
                 XElement xData = new XElement("Data", new XCData(_dataPayload));
 
                 xObject.Add(xData);

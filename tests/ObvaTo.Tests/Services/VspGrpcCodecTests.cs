@@ -105,6 +105,24 @@ namespace ObvaTo.Tests.Services
         }
 
         /// <summary>
+        /// A response read from a message and sent on in a new one (as a relay does) keeps the data it carried.
+        /// </summary>
+        [Fact]
+        public void AReceivedResponseKeepsItsDataWhenSentOn()
+        {
+            Assert.True(Registered.Value);
+            var first = new VspGrpcResponse();
+            first.SetData(new VspContentResponse(ErrorEnum.Ok, (object)"payload"));
+            var received = VspGrpcResponse.Parser.ParseFrom(first.ToByteArray()).GetData<VspContentResponse>();
+
+            var second = new VspGrpcResponse();
+            second.SetData(received);
+            var back = VspGrpcResponse.Parser.ParseFrom(second.ToByteArray()).GetData<VspContentResponse>();
+
+            Assert.Equal("payload", back.GetData<string>());
+        }
+
+        /// <summary>
         /// The status snapshot asked for a user id that has no user row (a user deleted while signed in) holds no objects.
         /// </summary>
         [Fact]
