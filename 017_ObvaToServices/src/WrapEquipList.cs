@@ -47,6 +47,7 @@ namespace ObvaTo.Services
             {
                 if (!saveAs)
                     Delete();
+                return;
             }
             else
             {
@@ -199,8 +200,8 @@ namespace ObvaTo.Services
 
                     // Earliest creation and latest edit across all schemes; missing times are
                     // skipped and the result is null if none exist.
-                    MeasureSchemeTimeCreate = measureSchemes.Select(it => it.TimeCreateUtc).Where(it => it.HasValue).Min();
-                    MeasureSchemeTimeLastEdit = measureSchemes.Select(it => it.TimeLastEditUtc).Where(it => it.HasValue).Max();
+                    MeasureSchemeTimeCreate = SessionExtensions.DateTimeToLocal(measureSchemes.Select(it => it.TimeCreateUtc).Where(it => it.HasValue).Min());
+                    MeasureSchemeTimeLastEdit = SessionExtensions.DateTimeToLocal(measureSchemes.Select(it => it.TimeLastEditUtc).Where(it => it.HasValue).Max());
 
                     // Editors from the device and its schemes are combined in one set, so each
                     // user appears only once.

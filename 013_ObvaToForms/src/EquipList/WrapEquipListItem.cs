@@ -139,12 +139,11 @@ namespace ObvaTo.Forms.EquipList
                     SchemeSystemTypes = measureSchemes
                         .Select(it => SchemeHelper.GetSystemTypeName((SchemeSystemTypeEnum)it.SchemeId.SystemType)).ToList().Concat(", ", false);
                     // Only non-null values take part. If no scheme has a creation time, Min gives
-                    // null. These scheme times are kept as stored, without conversion to local
-                    // time.
-                    MeasureSchemeTimeCreate =
-                        measureSchemes.Select(it => it.TimeCreateUtc).Where(it => it.HasValue).Min();
-                    MeasureSchemeTimeLastEdit =
-                        measureSchemes.Select(it => it.TimeLastEditUtc).Where(it => it.HasValue).Max();
+                    // null. Like the device times, they are shown in local time.
+                    MeasureSchemeTimeCreate = SessionExtensions.DateTimeToLocal(
+                        measureSchemes.Select(it => it.TimeCreateUtc).Where(it => it.HasValue).Min());
+                    MeasureSchemeTimeLastEdit = SessionExtensions.DateTimeToLocal(
+                        measureSchemes.Select(it => it.TimeLastEditUtc).Where(it => it.HasValue).Max());
                     userSet.AddRange(measureSchemes.Select(it => it.UserIdLastEdit).Where(it => it != null));
 
                     var promNameSet = new HashSet<string>();
