@@ -351,9 +351,9 @@ namespace ObvaTo.Services.WebService
                         
                         int id = (int) pair.Key.GetId(dbObjects[i]);
 
-                        // Properties are looked up by the id read from the object. The callback
-                        // receives the key at the same list index.
-                        OnUpdateObject(isSubscriptionClass, pair.Key, objKeys[i], new DataEventObjectInfo(dbObjects[i], pair.Value[id].Properties));
+                        // The callback receives the id read from the object, which also looks up
+                        // its properties.
+                        OnUpdateObject(isSubscriptionClass, pair.Key, id, new DataEventObjectInfo(dbObjects[i], pair.Value[id].Properties));
 
                     }
                 }

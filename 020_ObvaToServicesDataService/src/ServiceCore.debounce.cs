@@ -52,9 +52,6 @@ namespace ObvaTo.Services.DataService
                 var isSubscribedToClass = SubscriptionClasses.Contains(@class);
                 if (!(map is { Count: > 0 } || isSubscribedToClass)) continue;
 
-                // The keys are copied to a list so that keys[i] can be paired with objs[i] by
-                // position. This relies on GetObjectsByKey returning one slot per key in the same
-                // order, with null for keys that no longer exist.
                 var keys = dictionary.Keys.ToList();
                 // The final true asks XPO to reload from the database, so notifications carry the
                 // current values rather than stale cached ones.
@@ -64,11 +61,10 @@ namespace ObvaTo.Services.DataService
                     // A null slot means the row disappeared between the change event and this
                     // reload; there is nothing to notify about.
                     if (objs[i] is null) continue;
-                    // The property info is looked up by the object's own id. This assumes that id
-                    // equals keys[i]; a mismatch would throw KeyNotFoundException on the
-                    // dictionary.
+                    // The object's own id is passed and used to look up its property info, not
+                    // the requested key at the same position.
                     var objId = (int) @class.GetId(objs[i]);
-                    OnUpdateObject(isSubscribedToClass, @class, keys[i],
+                    OnUpdateObject(isSubscribedToClass, @class, objId,
                         new DataEventObjectInfo(objs[i], dictionary[objId].Properties));
                 }
             }

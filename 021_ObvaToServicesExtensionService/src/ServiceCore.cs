@@ -466,7 +466,7 @@ namespace ObvaTo.Services.ExtensionService
                         // GetId is assumed to return an int key; the same id indexes the event's
                         // property set for this object.
                         var id = (int) classObjects.Key.GetId(obj);
-                        OnUpdateObject(isSubscriptionClass, classObjects.Key, ids[i],
+                        OnUpdateObject(isSubscriptionClass, classObjects.Key, id,
                             new DataEventObjectInfo(obj, classObjects.Value[id].Properties));
                     }
                 }

@@ -387,15 +387,14 @@ namespace ObvaTo.Services.OpcService
                 var isSubscriptonObject = SubscriptionClasses.Contains(xpo.Key);
                 if (!isNotEmptyCollection && !isSubscriptonObject) continue;
                 var objKeys = xpo.Value.Keys.ToList();
-                // GetObjectsByKey returns results in the same order as objKeys, so objKeys[i]
-                // matches objs[i]. A null entry means the object is already gone and is skipped.
+                // A null entry means the object is already gone and is skipped.
                 var objs = DatabaseSession.GetObjectsByKey(xpo.Key, objKeys, true).Cast<object>().ToList();
                 for (int i = 0; i < objs.Count; i++)
                 {
                     if (objs[i] != null)
                     {
                         var objId = (int)xpo.Key.GetId(objs[i]);
-                        OnUpdateObject(isSubscriptonObject, xpo.Key, objKeys[i], new DataEventObjectInfo(objs[i], xpo.Value[objId].Properties));
+                        OnUpdateObject(isSubscriptonObject, xpo.Key, objId, new DataEventObjectInfo(objs[i], xpo.Value[objId].Properties));
                     }
                 }
             }

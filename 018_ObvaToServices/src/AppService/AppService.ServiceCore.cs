@@ -467,7 +467,7 @@ namespace ObvaTo.Services.AppService
               // The change properties are looked up by the object's own key, and not by the
               // position of the requested id.
               var objId = (int)pairClass.Key.GetId(updateObjects[i]);
-              OnUpdateObject(subscriptionClassesSign, pairClass.Key, updateIds[i], new DataEventObjectInfo(updateObjects[i], pairClass.Value[objId].Properties));
+              OnUpdateObject(subscriptionClassesSign, pairClass.Key, objId, new DataEventObjectInfo(updateObjects[i], pairClass.Value[objId].Properties));
             }
           }
         }

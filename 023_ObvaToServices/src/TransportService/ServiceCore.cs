@@ -1277,7 +1277,7 @@ namespace ObvaTo.Services.TransportService
                             // difference in order between idsFind and the loaded objects does not
                             // pick the wrong entry.
                             var obId = (int)objUpdate.Key.GetId(objsFind[i]);
-                            this.OnUpdateObject(isSubscriptionClass, objUpdate.Key, idsFind[i], new DataEventObjectInfo(objsFind[i], objUpdate.Value[obId].Properties));
+                            this.OnUpdateObject(isSubscriptionClass, objUpdate.Key, obId, new DataEventObjectInfo(objsFind[i], objUpdate.Value[obId].Properties));
                         }
                     }
                 }
