@@ -15,6 +15,7 @@ namespace ObvaTo.Services.AppService
     internal class AppServiceTask
     {
         private static int lastContentRequsetId = 1;
+        private static readonly object lastContentRequsetIdSync = new object();
         private LockObject<Dictionary<int, AsClientContent>> ClientContents;
         internal AppServiceSettings Settings { get; private set; }
         internal AppServiceTask()
@@ -34,6 +35,7 @@ namespace ObvaTo.Services.AppService
         internal int GetNextContentRequsetId(CancellationToken cancellationToken)
         {
             using (var l = ClientContents.Read(cancellationToken))
+            lock (lastContentRequsetIdSync)
             {
                 do { lastContentRequsetId = lastContentRequsetId < Int32.MaxValue ? lastContentRequsetId + 1 : 1; }
                 while (l.Object.ContainsKey(lastContentRequsetId));
