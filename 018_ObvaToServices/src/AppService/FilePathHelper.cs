@@ -246,6 +246,7 @@ namespace ObvaTo.Services.AppService
                     {
                         if (stream != null)
                             stream.Dispose();
+                        throw;
                     }
                 }
                 response.Error = ErrorEnum.Ok;
