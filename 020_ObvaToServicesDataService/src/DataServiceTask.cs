@@ -37,15 +37,16 @@ namespace ObvaTo.Services.DataService
         }
 
         static private int lastContentRequsetId = 1;
+        static private readonly object lastContentRequsetIdLock = new object();
         /// <summary>
         /// Возвращает Id запроса типа VspContent
         /// </summary>
         /// <returns></returns>
         internal int GetNextContentRequsetId(CancellationToken cancellationToken)
         {
-            // The counter is static but is guarded only by this instance's lock, and a read lock
-            // lets two callers step it together, so two callers may receive the same Id.
+            // The counter is static, so it is stepped under a static lock shared by all callers.
             using (var clientContens = ClientContents.Read(cancellationToken))
+            lock (lastContentRequsetIdLock)
             {
                 do
                 {
