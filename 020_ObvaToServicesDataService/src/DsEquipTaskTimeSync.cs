@@ -93,7 +93,7 @@ namespace ObvaTo.Services.DataService
                                     int eqTZ = timeZoneProperties == null ? -1 : timeZoneProperties.TimeZoneIndex;
                                     VspTimeZone equipTz = eqTZ == -1 ? defaultTZ : eqTZ == 0 ? null : VspGlobal.TimeZones[eqTZ];
 
-                                    MeasureValue value = MeasureValue.FromValue(GetTimeForEquip(unitOfWork.SessionSpDef, defaultTZ, equipTz), DataTypeInfo.DateTime, unitInfo);
+                                    MeasureValue value = MeasureValue.FromValue(GetTimeForEquip(unitOfWork.SessionSpDef, eqTZ == 0 ? null : defaultTZ, equipTz), DataTypeInfo.DateTime, unitInfo);
                                     var param = ParamDef.FromDb(unitOfWork.SessionSpDef, mo.EquipTypeParamId.Value);
                                     ret.Params.Add(param);
                                     RequestDef item = new RequestDef();
