@@ -257,9 +257,9 @@ namespace ObvaTo.Services.DataService
                             jsonWriter.WriteStartObject();
                             jsonWriter.WriteString("cmd", "tx");
                             jsonWriter.WriteBoolean("status", true);                            
-                            // DevEUI is written as unsigned uppercase hex with no leading zeros,
-                            // for example 2587 becomes "A1B".
-                            jsonWriter.WriteString("devEui", ((ulong)LoRaHelper.GetDevEUI(ref adapterId).Value).ToString("X", CultureInfo.InvariantCulture));
+                            // DevEUI is written as 16 uppercase hex digits, for example 2587
+                            // becomes "0000000000000A1B".
+                            jsonWriter.WriteString("devEui", ((ulong)LoRaHelper.GetDevEUI(ref adapterId).Value).ToString("X16", CultureInfo.InvariantCulture));
                             jsonWriter.WriteString("data", HexString.FromBytes(ref dataBytes));
                             jsonWriter.WriteNumber("port", port);
                             jsonWriter.WriteEndObject();
@@ -282,9 +282,9 @@ namespace ObvaTo.Services.DataService
                     // ChirpStack uses its queue path; other HTTP servers take the flush flag as a
                     // query parameter instead.
                     if(dbEquip.GroupConnectionId.LoRaServerId.Type == (int)LoRaTypeEnum.ChirpStack)
-                        uri = uri + "devices/" + ((ulong)LoRaHelper.GetDevEUI(ref adapterId).Value).ToString("X", CultureInfo.InvariantCulture) + "/queue/actilitystyle";
+                        uri = uri + "devices/" + ((ulong)LoRaHelper.GetDevEUI(ref adapterId).Value).ToString("X16", CultureInfo.InvariantCulture) + "/queue/actilitystyle";
                     else
-                        uri = uri + "devices/" + ((ulong)LoRaHelper.GetDevEUI(ref adapterId).Value).ToString("X", CultureInfo.InvariantCulture) + "/downlinkMessages?flushDownlinkQueue=" + flushDownlinkQueue.ToString().ToLowerInvariant();
+                        uri = uri + "devices/" + ((ulong)LoRaHelper.GetDevEUI(ref adapterId).Value).ToString("X16", CultureInfo.InvariantCulture) + "/downlinkMessages?flushDownlinkQueue=" + flushDownlinkQueue.ToString().ToLowerInvariant();
 
                     HttpRequestMessage requestMessage = new HttpRequestMessage(HttpMethod.Post, uri);
                     requestMessage.Headers.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
@@ -297,14 +297,14 @@ namespace ObvaTo.Services.DataService
                         {
                             jsonWriter.WriteStartObject();
                             jsonWriter.WriteString("payloadHex", HexString.FromBytes(ref dataBytes));
-                            jsonWriter.WriteString("targetPorts", "1");
+                            jsonWriter.WriteString("targetPorts", port.ToString(CultureInfo.InvariantCulture));
 
                             if(dbEquip.GroupConnectionId.LoRaServerId.Type == (int)LoRaTypeEnum.ChirpStack)
                             {
                                 //https://www.chirpstack.io/application-server/api/#
                                 jsonWriter.WriteBoolean("confirmDownlink", true);
                                 jsonWriter.WriteBoolean("flushDownlinkQueue", flushDownlinkQueue);
-                                jsonWriter.WriteString("devEUI", ((ulong)LoRaHelper.GetDevEUI(ref adapterId).Value).ToString("X", CultureInfo.InvariantCulture));
+                                jsonWriter.WriteString("devEUI", ((ulong)LoRaHelper.GetDevEUI(ref adapterId).Value).ToString("X16", CultureInfo.InvariantCulture));
                             }  
                             jsonWriter.WriteEndObject();
                             jsonWriter.Flush();
