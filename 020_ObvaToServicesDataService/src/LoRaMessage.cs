@@ -156,10 +156,11 @@ namespace ObvaTo.Services.DataService
 			//Парсим Json
 			JsonDocument xDocJson = null;
 			XElement xDocXmlInner = null;
+			string mediaType = StringHelper.IsNullOrEmpty(headerContentType) ? headerContentType : headerContentType.Split(';')[0].Trim().ToLower();
 
 			if(StringHelper.IsNullOrEmpty(headerContentType) ||
-				headerContentType.ToLower() == "application/json" ||
-				headerContentType.ToLower() == "application/javascript") {
+				mediaType == "application/json" ||
+				mediaType == "application/javascript") {
 				//Получим документ формата Json
 				try { xDocJson = JsonDocument.Parse(content); }
 				catch(Exception ex) { if(ex.IsCancelException()) throw; }
@@ -171,7 +172,7 @@ namespace ObvaTo.Services.DataService
 			}
 
 			if(xDocJson == null) {
-				if(StringHelper.IsNullOrEmpty(headerContentType) || headerContentType.ToLower() == "application/xml") {
+				if(StringHelper.IsNullOrEmpty(headerContentType) || mediaType == "application/xml") {
 					//Получим документ XML формата
 					try { xDocXmlInner = XElement.Parse(content); }
 					catch(Exception ex) { if(ex.IsCancelException()) throw; }
