@@ -175,14 +175,14 @@ namespace ObvaTo.Services.DataService {
 											(c.SentTime == null || c.SentTime < utcNow - retryInterval) &&
 											c.ContentType == (int)MailingMessageContentTypeEnum.ReportFile &&
 											c.IsAllowMerge == true && c.MergeGroupId == message.MergeGroupId).Take(userMaxFilesCount - selectedToSend.Count - candidatesToSend.Count).ToArray();
-										mailingMessages1.ForEach(c => candidatesToSend.Add(c.Id, c));
-										// This is compared after the new candidates have already
-										// been added, so the right-hand side has already shrunk.
-										// In most cases ok stays false and only one extra
-										// selection pass runs.
+										// This is compared before the new candidates are added,
+										// against the same count that was requested. A full result
+										// means more partners may remain, so another selection
+										// pass may run.
 										if (mailingMessages1.Length == (userMaxFilesCount - selectedToSend.Count - candidatesToSend.Count)) {
 											ok = true;
 										}
+										mailingMessages1.ForEach(c => candidatesToSend.Add(c.Id, c));
 
 										if (selectedToSend.Count + candidatesToSend.Count < userMaxFilesCount) {
 											DbMailingMessage[] mailingMessages2 = session.Query<DbMailingMessage>().Where(c => !c.IsDone && !selectedToSend.Keys.Contains(c.Id) && !candidatesToSend.Keys.Contains(c.Id) &&
@@ -192,10 +192,10 @@ namespace ObvaTo.Services.DataService {
 												(c.SentTime == null || c.SentTime < utcNow - retryInterval) &&
 												c.ContentType == (int)MailingMessageContentTypeEnum.ReportFile &&
 												c.IsAllowMerge == true && c.MergeGroupId == message.MergeGroupId).OrderBy(c => c.CreateTime).Take(userMaxFilesCount - selectedToSend.Count - candidatesToSend.Count).ToArray();
-											mailingMessages2.ForEach(c => candidatesToSend.Add(c.Id, c));
 											if (mailingMessages2.Length == (userMaxFilesCount - selectedToSend.Count - candidatesToSend.Count)) {
 												ok = true;
 											}
+											mailingMessages2.ForEach(c => candidatesToSend.Add(c.Id, c));
 										}
 									}
 
@@ -221,6 +221,7 @@ namespace ObvaTo.Services.DataService {
 										}
 										selectedToSend.Add(candidateToSend.Key, new Tuple<DbMailingMessage, DbReportFile>(candidateToSend.Value, dbReportFile));
 									}
+									candidatesToSend.Clear();
 								} while (selectedToSend.Count < userMaxFilesCount && ok);
 
 								// Every candidate was rejected, and each one has already been

@@ -30,6 +30,45 @@ namespace ObvaTo.Tests.DataService
         public void MailingTaskSendsTheReportFileToTheUser()
         {
             using var env = new ServiceTestEnvironment();
+            var (messageIds, mail) = Send(env, new[] { "Meter7" }, false, SystemPropertiesMailing.DefaultReportEmailMaxFilesCount);
+            var messageId = messageIds.Single();
+
+            // The mail to the user's address, with the report file's rows as its attachment, and the message sent without error.
+            Assert.Equal((int)ErrorEnum.Ok, env.Database.Scalar("select \"SentError\" from \"MailingMessage\" where \"Id\" = $1", messageId));
+            Assert.Contains("RCPT TO:<reader@example.com>", mail);
+            var attachment = (MimeKit.MimePart)MimeKit.MimeMessage.Load(new MemoryStream(Encoding.ASCII.GetBytes(mail.Substring(mail.IndexOf("\r\n", mail.IndexOf("DATA")) + 2)))).Attachments.Single();
+            Assert.Contains("Meter7", attachment.FileName);
+            using var content = new MemoryStream();
+            attachment.Content.DecodeTo(content);
+            Assert.Contains("41.000", Encoding.UTF8.GetString(content.ToArray()));
+        }
+
+        /// <summary>
+        /// Two report-file messages of a user that may be merged, with at most three files a mail: both reports go in
+        /// one mail and both messages are sent without error.
+        /// </summary>
+        [Fact]
+        public void MergedReportFilesAreSentInOneMail()
+        {
+            using var env = new ServiceTestEnvironment();
+            var (messageIds, mail) = Send(env, new[] { "Meter7", "Meter8" }, true, 3);
+
+            foreach (var messageId in messageIds)
+                Assert.Equal((int)ErrorEnum.Ok, env.Database.Scalar("select \"SentError\" from \"MailingMessage\" where \"Id\" = $1", messageId));
+            var attachments = MimeKit.MimeMessage.Load(new MemoryStream(Encoding.ASCII.GetBytes(mail.Substring(mail.IndexOf("\r\n", mail.IndexOf("DATA")) + 2)))).Attachments.Cast<MimeKit.MimePart>().Select(a => a.FileName).ToArray();
+            Assert.Equal(2, attachments.Length);
+            Assert.Contains(attachments, name => name.Contains("Meter7"));
+            Assert.Contains(attachments, name => name.Contains("Meter8"));
+        }
+
+        /// <summary>
+        /// A report-file message of the system to a user for each named equipment (the equipment's day report file
+        /// holds 41.000), merged or not, with the system's limit of files a mail; the data service's mailing task,
+        /// started in this process on its core after the core's first read of the database, is woken until the
+        /// messages are done or a minute has passed. Returns the messages and what the SMTP server received.
+        /// </summary>
+        static (int[], string) Send(ServiceTestEnvironment env, string[] equipNames, bool allowMerge, int maxFilesCount)
+        {
             // A small SMTP server: it answers each command and keeps what the client sends.
             var (smtp, received) = (new TcpListener(IPAddress.Loopback, 0), new StringBuilder());
             smtp.Start();
@@ -46,7 +85,7 @@ namespace ObvaTo.Tests.DataService
                 }
             } } catch { } }) { IsBackground = true }.Start();
 
-            int messageId;
+            int[] messageIds;
             using (var database = new VspDatabase(VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(env.Database.DataSource), AutoCreateOption.SchemaAlreadyExists, true), DataLayerTypeEnum.Simple))
             using (var uow = database.CreateUnitOfWork())
             {
@@ -54,20 +93,20 @@ namespace ObvaTo.Tests.DataService
                 commonProperties.CommonTasksSystemNode = env.SystemNodeId;
                 commonProperties.ToDb(uow);
                 var mailing = SystemPropertiesMailing.FromDb(uow);
-                (mailing.ReportEmailEnable, mailing.Email.Host, mailing.Email.Port, mailing.Email.SenderEmail) = (true, "127.0.0.1", ((IPEndPoint)smtp.LocalEndpoint).Port, "system@example.com");
+                (mailing.ReportEmailEnable, mailing.Email.Host, mailing.Email.Port, mailing.Email.SenderEmail, mailing.ReportEmailMaxFilesCount) = (true, "127.0.0.1", ((IPEndPoint)smtp.LocalEndpoint).Port, "system@example.com", maxFilesCount);
                 mailing.Save(uow);
                 var user = new DbUser(uow) { Name = "reader", Email = "reader@example.com" };
                 var group = new DbGroupConnection(uow) { Name = "Группа", SystemNodeId = uow.GetObjectByKey<DbSystemNode>(env.SystemNodeId), Type = (int)ConnectionTypeEnum.ComPort_RS232 };
-                var equip = new DbEquip(uow) { Name = "Meter7", SerialNumber = "1", EquipTypeId = new DbEquipType(uow) { Name = "ТСРВ-024М", Code = (int)EquipTypeCodeEnum.TSRV_024M, Guid = Guid.NewGuid().ToString("D") }, GroupConnectionId = group };
+                var equipType = new DbEquipType(uow) { Name = "ТСРВ-024М", Code = (int)EquipTypeCodeEnum.TSRV_024M, Guid = Guid.NewGuid().ToString("D") };
                 var task = new DbReportTask(uow) { Name = "Ведомости", DataSource = (int)ReportDataSourceEnum.Day, StoreType = (int)ReportTaskStoreTypeEnum.Database, MailingFileFormat = (int)FileFormatEnum.Csv, MailingSubject = "Ведомости", TimeStart = new DateTime(2026, 11, 1), TimeEnd = new DateTime(2026, 11, 1) };
                 // The install's equipment report form and a report file of it as the report task stores it: the saved document of one equipment's day.
                 var report = new DbReport(uow);
                 ReportInfo.Load(FileStore.FromFile(Path.Combine(AppContext.BaseDirectory, "install", "Reports", "Equip.vspr"))).Save(FileStore.FromDatabase(report));
-                var file = new DbReportFile(uow) { ReportTaskId = task, EquipId = equip, ReportId = report, DataSource = (int)ReportDataSourceEnum.Day, TimeStart = new DateTime(2026, 11, 1), TimeEnd = new DateTime(2026, 11, 1), StoreType = (int)ReportTaskStoreTypeEnum.Database, FileFormat = (int)FileFormatEnum.Flex, Data = Encoding.UTF8.GetBytes("<Document Name=\"Meter7\"><Page><Row><Cell>41.000</Cell></Row></Page></Document>") };
+                var files = equipNames.Select((name, i) => new DbReportFile(uow) { ReportTaskId = task, EquipId = new DbEquip(uow) { Name = name, SerialNumber = (i + 1).ToString(), EquipTypeId = equipType, GroupConnectionId = group }, ReportId = report, DataSource = (int)ReportDataSourceEnum.Day, TimeStart = new DateTime(2026, 11, 1), TimeEnd = new DateTime(2026, 11, 1), StoreType = (int)ReportTaskStoreTypeEnum.Database, FileFormat = (int)FileFormatEnum.Flex, Data = Encoding.UTF8.GetBytes($"<Document Name=\"{name}\"><Page><Row><Cell>41.000</Cell></Row></Page></Document>") }).ToArray();
                 uow.CommitChanges();
-                var message = new DbMailingMessage(uow) { Type = (int)MailingMessageTypeEnum.Email, SenderType = (int)MailingEndpointTypeEnum.System, RecipientType = (int)MailingEndpointTypeEnum.User, RecipientId = user.Id, ContentType = (int)MailingMessageContentTypeEnum.ReportFile, ContentId = file.Id, CreateTime = DateTime.UtcNow };
+                var messages = files.Select(file => new DbMailingMessage(uow) { Type = (int)MailingMessageTypeEnum.Email, SenderType = (int)MailingEndpointTypeEnum.System, RecipientType = (int)MailingEndpointTypeEnum.User, RecipientId = user.Id, ContentType = (int)MailingMessageContentTypeEnum.ReportFile, ContentId = file.Id, CreateTime = DateTime.UtcNow, IsAllowMerge = allowMerge, MergeGroupId = allowMerge ? 1 : 0 }).ToArray();
                 uow.CommitChanges();
-                messageId = message.Id;
+                messageIds = messages.Select(message => message.Id).ToArray();
             }
 
             // The data service's core in this process, with its settings and its first read of the database.
@@ -92,7 +131,7 @@ namespace ObvaTo.Tests.DataService
             var mailingTask = Get(core, "MailingEmailTask");
             mailingTask.GetType().GetMethod("Start", Members).Invoke(mailingTask, new object[] { cancellation.Token });
             var until = DateTime.UtcNow.AddSeconds(60);
-            while (!(env.Database.Scalar("select \"IsDone\" from \"MailingMessage\" where \"Id\" = $1", messageId) is true) && DateTime.UtcNow < until)
+            while (messageIds.Any(messageId => !(env.Database.Scalar("select \"IsDone\" from \"MailingMessage\" where \"Id\" = $1", messageId) is true)) && DateTime.UtcNow < until)
             {
                 ((ManualResetEventSlim)Get(mailingTask, "WaitHandle")).Set();
                 Thread.Sleep(1000);
@@ -102,16 +141,8 @@ namespace ObvaTo.Tests.DataService
             smtp.Stop();
             log.Close();
             Directory.Delete(logPath, true);
-
-            // The mail to the user's address, with the report file's rows as its attachment, and the message sent without error.
-            Assert.Equal((int)ErrorEnum.Ok, env.Database.Scalar("select \"SentError\" from \"MailingMessage\" where \"Id\" = $1", messageId));
-            var mail = received.ToString();
-            Assert.Contains("RCPT TO:<reader@example.com>", mail);
-            var attachment = (MimeKit.MimePart)MimeKit.MimeMessage.Load(new MemoryStream(Encoding.ASCII.GetBytes(mail.Substring(mail.IndexOf("\r\n", mail.IndexOf("DATA")) + 2)))).Attachments.Single();
-            Assert.Contains("Meter7", attachment.FileName);
-            using var content = new MemoryStream();
-            attachment.Content.DecodeTo(content);
-            Assert.Contains("41.000", Encoding.UTF8.GetString(content.ToArray()));
+            lock (received)
+                return (messageIds, received.ToString());
         }
     }
 }
