@@ -81,6 +81,9 @@ namespace ObvaTo.Services
         foreach (var it in dstGrp)
         {
           // A later status with the same object and code in one batch replaces the earlier one.
+          if (destinations.TryGetValue(it.Code, out var prev) && prev.Id.HasValue && prev.Id != it.Id &&
+              DataById.TryGetValue(prev.Id.Value, out var prevById) && ReferenceEquals(prevById, prev))
+            DataById.Remove(prev.Id.Value);
           destinations[it.Code] = it;
           if (it.Id.HasValue) DataById[it.Id.Value] = it;
         }
