@@ -254,13 +254,13 @@ namespace ObvaTo.Services.DataService
                             new BinaryOperator(DbTable_CurVal_ParamsBase.Fields.PollTimeUtc, new ConstantValue(minPollTime), BinaryOperatorType.GreaterOrEqual),
                             new BinaryOperator(DbTable_CurVal_ParamsBase.Fields.PollTimeUtc, new ConstantValue(maxPollTime), BinaryOperatorType.LessOrEqual));
 
-                        // Stored rows are sorted by poll time only. Within one poll time the merge
-                        // depends on them already arriving by parameter id and channel. A
-                        // different order there only causes missed matches and new duplicate
-                        // objects.
+                        // Stored rows are sorted by poll time in the query, then ordered in memory
+                        // by trimmed poll time, parameter id and channel, the same key order the
+                        // merge below uses.
                         SortingCollection sortCollection = new SortingCollection(new SortProperty(DbTable_CurVal_ParamsBase.Fields.PollTimeUtc, DevExpress.Xpo.DB.SortingDirection.Ascending));
 
-                        rows_DbTable_CurVal_ParamsBase = session.SessionSpData.GetObjects(dbTable_CurVal_ParamsBaseClassInfo, filter, sortCollection, 0, false, true).Cast<DbTable_CurVal_ParamsBase>().ToList();
+                        rows_DbTable_CurVal_ParamsBase = session.SessionSpData.GetObjects(dbTable_CurVal_ParamsBaseClassInfo, filter, sortCollection, 0, false, true).Cast<DbTable_CurVal_ParamsBase>()
+                            .OrderBy(c => c.Key.PollTimeUtc.LimitAsCurrentTS()).ThenBy(c => c.Key.EquipTypeParamId).ThenBy(c => c.Key.ChannelNumber).ToList();
                     }
                     else
                     {

@@ -101,6 +101,37 @@ namespace ObvaTo.Tests.DataService
             Assert.Equal(((int)PollDataSourceEnum.VspConfAllow).ToString(), env.Database.Scalar("select \"Value\" from \"EquipProperty\" where \"EquipId\" = $1 and \"Name\" = $2", equipDef.Id, "LastEquipPollDataSource"));
         }
 
+        /// <summary>
+        /// A device's current values of one poll time saved three times by the data service's saver of current values, as
+        /// its file parser saves them: the second save changes one of the two stored values, the third both of them.
+        /// </summary>
+        [Fact]
+        public void CurrentValuesSavedAgainReplaceTheStoredValues()
+        {
+            using var env = new ServiceTestEnvironment();
+            var (_, _, equipDef, _) = CreateDevice(env);
+            using var service = new InProcessDataService(env, "current-tests");
+            var pollTime = new DateTime(2026, 11, 1, 12, 0, 0, DateTimeKind.Utc);
+            object Save(params (int Param, string Value)[] values)
+            {
+                var table = new System.Data.DataTable();
+                foreach (var (name, type) in new[] { ("EquipId", typeof(int)), ("PollTimeUtc", typeof(DateTime)), ("EquipTypeParamId", typeof(int)), ("ChannelNumber", typeof(int)), ("TimeUtc", typeof(DateTime)), ("Error", typeof(int)), ("Value", typeof(string)), ("MeasureUnit", typeof(int)) })
+                    table.Columns.Add(name, type);
+                foreach (var (param, value) in values)
+                    table.Rows.Add(equipDef.Id, pollTime, param, 0, pollTime, (int)ErrorEnum.Ok, value, DBNull.Value);
+                using var database = new VspDatabase(VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(env.Database.DataSource), AutoCreateOption.SchemaAlreadyExists, true), DataLayerTypeEnum.Simple);
+                return Type.GetType("ObvaTo.Services.DataService.PollDataHelper, ObvaTo.Services.DataService").GetMethod("SaveCurrent", Members).Invoke(null, new object[] { database, equipDef, table, null });
+            }
+
+            Assert.Equal(ErrorEnum.Ok, Save((1, "1"), (2, "2")));
+            Assert.Equal(ErrorEnum.Ok, Save((1, "3")));
+            // The statistics that PostgreSQL's autovacuum gathers: the stored rows are then read in the order they are kept,
+            // the changed one last.
+            env.Database.Execute("analyze");
+            Assert.Equal(ErrorEnum.Ok, Save((1, "4"), (2, "5")));
+            Assert.Equal("4 5", env.Database.Scalar($"select string_agg(\"Value\", ' ' order by \"EquipTypeParamId\") from \"{EquipTypeInfo.GetCurrentTableName()}\" where \"EquipId\" = $1", equipDef.Id));
+        }
+
         /// <summary>The install path in a folder of the test while it lives (the data service's data folder is under it).</summary>
         sealed class DataFolder : IDisposable
         {
