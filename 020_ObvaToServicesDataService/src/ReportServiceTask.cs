@@ -483,7 +483,7 @@ namespace ObvaTo.Services.DataService
 															var nextArchiveTimeStamp = checkInfo.TableContractTime.ContractEndToContractStart(checkInfo.Interval.TimeEnd + 1);
 															DateTime nextArchiveCreationEquipLocalTime = checkInfo.TableContractTime.ContractStartToContractStartTime(nextArchiveTimeStamp) + creatingRowTime;
 															TimeSpan runDataWaitTimeSpan = TimeSpan.ParseExact(dbReportTask.RunDataWaitTimeSpan, "c", CultureInfo.InvariantCulture);
-															if ((nextArchiveCreationEquipLocalTime + runDataWaitTimeSpan) < now.DateTime)
+															if ((nextArchiveCreationEquipLocalTime + runDataWaitTimeSpan) < equipTime.Value)
 																needCreate = true;
 														}
 													}
