@@ -39,7 +39,7 @@ namespace ObvaTo.Services.DataService
         internal PollDataProperties.DataProperties GetEquipPollDataProperties(int equipId)
         {
             var pdp = SystemPollDataProperties;
-            if (!pdp.PollData.Enabled || pdp.PollData.Properties.Data == PollDataProperties.DataProperties.none)
+            if (!pdp.PollData.Enabled || pdp.PollData.Properties != null && pdp.PollData.Properties.Data == PollDataProperties.DataProperties.none)
                 return null;
             var result = pdp.PollData.Properties;
             pdp = GetPollDataProperties(equipId);
