@@ -508,6 +508,7 @@ namespace ObvaTo.Services.DataService
                 {
                     var startTimeEquips = new HashSet<int>();
                     var utcOffsetEquips = new HashSet<int>();
+                    var equipSettingsEquips = new HashSet<int>();
                     var tableStatisticEquips = new HashSet<int>();
                     var currentStatisticEquips = new HashSet<int>();
                     using (var vEquips = Equips.Read())
@@ -546,6 +547,11 @@ namespace ObvaTo.Services.DataService
                                 if (vEquips.Object.ContainsKey(equipId))
                                     utcOffsetEquips.Add(equipId);
                             }
+                            else if (string.Equals(name, "LastPollDataEquipSettings"))
+                            {
+                                if (vEquips.Object.ContainsKey(equipId))
+                                    equipSettingsEquips.Add(equipId);
+                            }
                             else if (name.StartsWith("PollDataTableStatistic"))
                             {
                                 if (vEquips.Object.ContainsKey(equipId))
@@ -565,11 +571,11 @@ namespace ObvaTo.Services.DataService
                             RemoveLastPollDataStartTime(equipId);
                     }
 
-                    // Equip-settings timestamps reuse the start-time set. There is no separate
-                    // branch for "LastPollDataEquipSettings".
+                    // Equip-settings timestamps have their own set, filled by the
+                    // "LastPollDataEquipSettings" branch.
                     using (LastPollDataEquipSettings.Write())
                     {
-                        foreach (var equipId in startTimeEquips)
+                        foreach (var equipId in equipSettingsEquips)
                             RemoveLastPollDataEquipSettings(equipId);
                     }
 
@@ -696,7 +702,7 @@ namespace ObvaTo.Services.DataService
                 // обновление Equips
                 var equipsFromDb = DatabaseSession
                     .GetObjectsByKey(VspDataHelper.XpoClasses.DbEquip, settingsChangedEquips.ToArray(), true)
-                    .Cast<DbEquip>().ToArray();
+                    .Cast<DbEquip>().Where(it => it != null).ToArray();
                 {
                     // The block scope releases the Equips write lock before CheckEquipSettings
                     // runs below.
