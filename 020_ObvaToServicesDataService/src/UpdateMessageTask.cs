@@ -60,12 +60,12 @@ namespace ObvaTo.Services.DataService
             catch (Exception ex)
             {
                 // A failure that happens when cancellation was not requested is logged and
-                // reported as TimeoutExpired. When cancellation was requested, the exception is
+                // reported as CriticalError. When cancellation was requested, the exception is
                 // rethrown and no result is set.
                 if (!e.Cancel)
                 {
                     Program.Log.Write(VspLogMessageType.Error, "Ошибка в UpdateMessageTask", ex, true);
-                    error = ErrorEnum.TimeoutExpired;
+                    error = ErrorEnum.CriticalError;
                 }
                 else
                     throw;
