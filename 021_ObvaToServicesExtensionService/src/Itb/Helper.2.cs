@@ -25,7 +25,7 @@ namespace ObvaTo.Services.ExtensionService.Itb
             {
                 ErrorCode = (int)ErrorResult.Ok
             };
-            // This stays null here, so a newly created house-code row gets a null
+            // This is looked up on first use, so a newly created house-code row gets its
             // CustomPropertyId.
             DbCustomProperty houseCodeDbCustomProperty = null;
             var isUpdate = false;
@@ -52,6 +52,11 @@ namespace ObvaTo.Services.ExtensionService.Itb
                         {
                             if (dbMeasureSchemeCustomProperty1 == null)
                             {
+                                if (houseCodeDbCustomProperty == null)
+                                {
+                                    var houseCodePropertyCode = ItbConfiguration.Default.HouseCodeProperty;
+                                    houseCodeDbCustomProperty = session.Query<DbCustomProperty>().FirstOrDefault(it => it.Code == houseCodePropertyCode);
+                                }
                                 dbMeasureSchemeCustomProperty1 = new DbMeasureSchemeCustomProperty(session)
                                 {
                                     MeasureSchemeId = measureScheme,

@@ -63,5 +63,45 @@ namespace ObvaTo.Tests.ExtensionService
 
             Assert.Equal(2, back.MeteringPoints.Single().ResourceCode);
         }
+
+        /// <summary>
+        /// An update over SOAP gives a measuring point that has no house code one: it is stored as the value of the
+        /// house-code property of the point.
+        /// </summary>
+        [Fact]
+        public void UpdateGivesAPointItsFirstHouseCode()
+        {
+            using var env = new ServiceTestEnvironment();
+            int schemeId;
+            using (var provider = (IVspProvider)VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(env.Database.DataSource), AutoCreateOption.SchemaAlreadyExists, true))
+            using (var dataLayer = VspSimpleDataLayer.Create(VspDataHelper.XpoDictionary, provider))
+            using (var uow = new UnitOfWork(dataLayer))
+            {
+                if (!uow.Query<DbCustomProperty>().Any(c => c.Code == ItbConfiguration.Default.HouseCodeProperty))
+                    new DbCustomProperty(uow) { Code = ItbConfiguration.Default.HouseCodeProperty, Name = "Код дома", ObjectTypes = (int)CustomPropertyObjectTypeEnum.MeasureScheme };
+                var node = new DbNode(uow) { Name = "Объект" };
+                var group = new DbGroupConnection(uow) { Name = "Группа", SystemNodeId = uow.GetObjectByKey<DbSystemNode>(env.SystemNodeId), Type = (int)ConnectionTypeEnum.ComPort_RS232 };
+                var equip = new DbEquip(uow) { Name = "Теплосчётчик", SerialNumber = "1", EquipTypeId = new DbEquipType(uow) { Name = "ТСРВ-024М", Code = (int)EquipTypeCodeEnum.TSRV_024M, Guid = System.Guid.NewGuid().ToString("D") }, GroupConnectionId = group };
+                var measureScheme = new DbMeasureScheme(uow) { Name = "Точка учета", SchemeId = new DbScheme(uow) { Name = "Схема", Guid = System.Guid.NewGuid().ToString() }, NodeId = node, NodeEquipId = new DbNodeEquip(uow) { NodeId = node, EquipId = equip } };
+                uow.CommitChanges();
+                schemeId = measureScheme.Id;
+            }
+
+            var port = ItbConfiguration.Default.Port;
+            env.StartService("ObvaTo.Services.ExtensionService", port);
+            using var client = new ExtentionWcfClient($"http://127.0.0.1:{port}/DataAccess");
+            var answer = client.UpdateMeasurePoint($"<UpdateMeasurePointRequest><Login>admin</Login><Password>{ServiceTestEnvironment.AdminPassword}</Password>" +
+                $"<UpdateMeasurePointDataRequest MeteringPointCode=\"{schemeId}\" FactoryNumber=\"1\" HouseCode=\"0\"><NewMeasurePointData><HouseCode>77</HouseCode></NewMeasurePointData></UpdateMeasurePointDataRequest></UpdateMeasurePointRequest>");
+
+            Assert.Equal(0, ErrorResponse.Parse(answer).ErrorCode);
+            using (var provider = (IVspProvider)VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(env.Database.DataSource), AutoCreateOption.SchemaAlreadyExists, true))
+            using (var dataLayer = VspSimpleDataLayer.Create(VspDataHelper.XpoDictionary, provider))
+            using (var uow = new UnitOfWork(dataLayer))
+            {
+                var houseCode = uow.Query<DbMeasureSchemeCustomProperty>().Single(c => c.MeasureSchemeId.Id == schemeId);
+                Assert.Equal("77", houseCode.Value);
+                Assert.Equal(ItbConfiguration.Default.HouseCodeProperty, houseCode.CustomPropertyId?.Code);
+            }
+        }
     }
 }
