@@ -320,13 +320,13 @@ namespace ObvaTo.Services.ExtensionService
                         MeasurementsResponse msResponse = MeasurementsResponse.Parse(sMsResponse);
                         if (msResponse == null)
                         {
-                          Program.Log.Write(VspLogMessageType.Error, $"SPPROTOCOLREADER {spServer.name}: Точка учета {point.Key.HouseCode} в {archive.GetDescription()}. Не удалось разобрать ответ от сервера.\n{sMsRequest}\n{sMsResponse}");
+                          Program.Log.Write(VspLogMessageType.Error, $"SPPROTOCOLREADER {spServer.name}: Точка учета {point.Key.HouseCode} в {archive.GetDescription()}. Не удалось разобрать ответ от сервера.\n{sMsResponse}");
                           return;
                         }
 
                         if (!msResponse.MatchRequest(msRequest))
                         {
-                          Program.Log.Write(VspLogMessageType.Error, $"SPPROTOCOLREADER {spServer.name}: У точки учета с кодом {point.Key.HouseCode} ответ не соответсвует запросу.\n{sMsRequest}\n{sMsResponse}");
+                          Program.Log.Write(VspLogMessageType.Error, $"SPPROTOCOLREADER {spServer.name}: У точки учета с кодом {point.Key.HouseCode} ответ не соответсвует запросу.\n{sMsResponse}");
                           return;
                         }
 
@@ -361,13 +361,13 @@ namespace ObvaTo.Services.ExtensionService
                           msResponseTotal = MeasurementsResponse.Parse(sMsResponse);
                           if (msResponseTotal == null)
                           {
-                            Program.Log.Write(VspLogMessageType.Error, $"SPPROTOCOLREADER {spServer.name}: Точка учета {point.Key.HouseCode} в {archive.GetDescription()}. Не удалось разобрать ответ от сервера при запросе тотальных данных.\n{sMsRequest}\n{sMsResponse}");
+                            Program.Log.Write(VspLogMessageType.Error, $"SPPROTOCOLREADER {spServer.name}: Точка учета {point.Key.HouseCode} в {archive.GetDescription()}. Не удалось разобрать ответ от сервера при запросе тотальных данных.\n{sMsResponse}");
                             return;
                           }
 
                           if (!msResponseTotal.MatchRequest(msRequest))
                           {
-                            Program.Log.Write(VspLogMessageType.Error, $"SPPROTOCOLREADER {spServer.name}: У точки учета с кодом {point.Key.HouseCode} ответ не соответсвует запросу.\n{sMsRequest}\n{sMsResponse}");
+                            Program.Log.Write(VspLogMessageType.Error, $"SPPROTOCOLREADER {spServer.name}: У точки учета с кодом {point.Key.HouseCode} ответ не соответсвует запросу.\n{sMsResponse}");
                             return;
                           }
 
@@ -383,7 +383,7 @@ namespace ObvaTo.Services.ExtensionService
                             parametersDataTotal.Add(msResponseTotal.MeteringPoints[0].Parameters[0]);
                           else
                           {
-                            Program.Log.Write(VspLogMessageType.Debug, $"SPPROTOCOLREADER {spServer.name}: У точки учета с кодом {point.Key.HouseCode} ответ не соответсвует запросу.\n{sMsRequest}\n{sMsResponse}");
+                            Program.Log.Write(VspLogMessageType.Debug, $"SPPROTOCOLREADER {spServer.name}: У точки учета с кодом {point.Key.HouseCode} ответ не соответсвует запросу.\n{sMsResponse}");
                             return;
                           }
                         }

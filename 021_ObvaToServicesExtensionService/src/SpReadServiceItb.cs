@@ -191,12 +191,12 @@ namespace ObvaTo.Services.ExtensionService
                     var responseMeteringPoints = MeteringPointDataListResponse<MeteringPointItb>.Parse(strResponse);
                     if (responseMeteringPoints == null)
                     {
-                        WriteLog(VspLogMessageType.Error, workItem, $"Не удалось разобрать ответ от сервера.\n{strRequest}\n{strResponse}");
+                        WriteLog(VspLogMessageType.Error, workItem, $"Не удалось разобрать ответ от сервера.\n{strResponse}");
                         return;
                     }
                     if (!responseMeteringPoints.MatchRequest(meteringPointDataListRequest))
                     {
-                        WriteLog(VspLogMessageType.Error, workItem, $"Ответ не соответсвует запросу.\n{strRequest}\n{strResponse}");
+                        WriteLog(VspLogMessageType.Error, workItem, $"Ответ не соответсвует запросу.\n{strResponse}");
                         return;
                     }
                     if (responseMeteringPoints.MeteringPoints.Count == 0)
@@ -251,14 +251,14 @@ namespace ObvaTo.Services.ExtensionService
                         responseTotalValues = MeteringPointDataListResponse<MeteringPointItb>.Parse(strResponse);
                         if (responseTotalValues == null)
                         {
-                            WriteLog(VspLogMessageType.Error, workItem, $"Не удалось разобрать ответ от сервера при запросе тотальных данных.\n{strRequest}\n{strResponse}");
+                            WriteLog(VspLogMessageType.Error, workItem, $"Не удалось разобрать ответ от сервера при запросе тотальных данных.\n{strResponse}");
                             return;
                         }
                         // The check runs against the request as modified for this record, with
                         // totals on and both bounds equal to its timestamp.
                         if (!responseTotalValues.MatchRequest(meteringPointDataListRequest))
                         {
-                            WriteLog(VspLogMessageType.Error, workItem, $"Ответ не соответсвует запросу.\n{strRequest}\n{strResponse}");
+                            WriteLog(VspLogMessageType.Error, workItem, $"Ответ не соответсвует запросу.\n{strResponse}");
                             return;
                         }
                         if (responseTotalValues.MeteringPoints.Count == 0)
@@ -285,7 +285,7 @@ namespace ObvaTo.Services.ExtensionService
                             }
                             else
                             {
-                                WriteLog(VspLogMessageType.Debug, workItem, $"Ответ не соответсвует запросу.\n{strRequest}\n{strResponse}");
+                                WriteLog(VspLogMessageType.Debug, workItem, $"Ответ не соответсвует запросу.\n{strResponse}");
                                 return;
                             }
                         }
