@@ -168,6 +168,7 @@ namespace ObvaTo.Services.ExtensionService
                         paramsForRequest.Length == 0)
                     {
                         WriteLog(VspLogMessageType.Debug, workItem, "Неподдерживаемый тип схемы");
+                        return;
                     }
 
                     meteringPointDataRequest.ResourceCode = resourceCode;

@@ -133,11 +133,10 @@ namespace ObvaTo.Services.ExtensionService
                         EndDate = timeEndAcctual
                     };
                     var param = GetParamsForRequest(schemeSystemType).Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries);
-                    // Only logs; the request is still built and sent for an unsupported scheme
-                    // type.
                     if (schemeSystemType == SchemeSystemTypeEnum.None || resource == 0 || param.Length == 0)
                     {
                         WriteLog(VspLogMessageType.Debug, workItem, "Неподдерживаемый тип схемы");
+                        return;
                     }
                     var meteringPointDataRequest = new MeteringPointDataRequest<MeteringPointMsk>
                     {
