@@ -166,7 +166,7 @@ namespace ObvaTo.Services.ExtensionService
                     // item is dropped rather than saving partial data.
                     if (responseMsk == null || responseMsk.Contains(null))
                     {
-                        WriteLog(VspLogMessageType.Error, workItem, "Не удалось разобрать ответ от сервера.\n" + outputString + "\n" + response);
+                        WriteLog(VspLogMessageType.Error, workItem, string.Format("Не удалось разобрать ответ от сервера (запрос с {0} по {1}).\n", request.BeginDate, request.EndDate) + response);
                         return;
                     }
 
