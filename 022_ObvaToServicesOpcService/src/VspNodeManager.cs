@@ -208,11 +208,16 @@ namespace ObvaTo.Services.OpcService
                 if (monitoredItem.MonitoringMode != MonitoringMode.Disabled)
                 {
                     OpcNodeEquipSetParam variable = handle.Node as OpcNodeEquipSetParam;
-                    // Stopping and then starting again picks up a changed sampling interval. The
-                    // task is not dropped in between because the item id is re-added before the
-                    // next Process pass, and both calls run under the same Lock.
-                    StopMonitoringValue(variable, monitoredItem);
-                    StartMonitoringValue(variable, monitoredItem, null);
+                    // Stopping and then starting again picks up a changed sampling interval. A
+                    // task with a queued write or a running device task is kept and only
+                    // re-registered, so that work is not dropped.
+                    lock (Lock)
+                    {
+                        var nodeTask = FindTask(variable);
+                        if (nodeTask == null || (nodeTask.WriteValues.Count == 0 && nodeTask.EquipTask == null))
+                            StopMonitoringValue(variable, monitoredItem);
+                        StartMonitoringValue(variable, monitoredItem, null);
+                    }
                 }
             }
         }
@@ -986,7 +991,7 @@ namespace ObvaTo.Services.OpcService
                 equipSetParam.OnSimpleReadValue = OnSetParamSimpleReadValue;
                 equipSetParam.OnWriteValue = OnSetParamWriteValue;
 
-                var elementUnits = new PropertyState<EUInformation>(equipSetParam);
+                var elementUnits = equipSetParam.EngineeringUnits ?? new PropertyState<EUInformation>(equipSetParam);
                 elementUnits.ReferenceTypeId = ReferenceTypeIds.HasProperty;
                 // Requires a string identifier on the parent. Ids from GetNodeId are always
                 // strings, for example "EquipSetParam(E=1;SP=2).Units".
