@@ -65,7 +65,7 @@ namespace ObvaTo.Services.OpcService {
 
         private static void CertificateValidator_CertificateValidation(CertificateValidator validator, CertificateValidationEventArgs e) {
             if(e.Error.StatusCode == StatusCodes.BadCertificateUntrusted) {
-                e.Accept = true;
+                e.Accept = false;
             }
         }
     }
