@@ -647,10 +647,10 @@ namespace ObvaTo.Services.TransportService
                             // The keep-alive window is never shorter than 3000 ms.
                             keepAliveTime = keepAliveTime >= 3000 ? keepAliveTime : 3000;
 
-                            // LastKeepAlive marks the start of the current idle period. It moves
-                            // forward with every newer transaction and is set to null once there
+                            // LastKeepAlive marks the start of the current idle period. It is set
+                            // once when the idle period begins and is set to null once there
                             // is work again, so the next idle period starts fresh.
-                            if (this.LastKeepAlive == null || this.LastTransaction >= this.LastKeepAlive) this.LastKeepAlive = this.LastTransaction;
+                            if (this.LastKeepAlive == null) this.LastKeepAlive = this.LastTransaction;
 
                             var ticks = now - this.LastKeepAlive.Value;
 

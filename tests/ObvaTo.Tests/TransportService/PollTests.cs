@@ -56,6 +56,25 @@ namespace ObvaTo.Tests.TransportService
         }
 
         /// <summary>
+        /// Once the poll is done and the channel to the meter stays idle for the keep-alive time of its group
+        /// (5 s for a serial-to-Ethernet converter), the transport service closes it.
+        /// </summary>
+        [Fact]
+        public void IdleChannelIsClosedAfterTheKeepAliveTime()
+        {
+            using var env = new ServiceTestEnvironment(licenceHolder: true);
+            using var meter = new ModbusMeter(Registers());
+            var equipId = CreateMeter(env, EquipTypeCodeEnum.Galleza_ASPD051A, meter.Port);
+            StartServices(env);
+            WaitForRows(env, equipId, 2);
+
+            var until = DateTime.UtcNow.AddSeconds(30);
+            while (meter.Closed == 0 && DateTime.UtcNow < until)
+                Thread.Sleep(200);
+            Assert.True(meter.Closed > 0, env.Output("ObvaTo.Services.TransportService"));
+        }
+
+        /// <summary>
         /// A second meter added to the group while the services run is polled without a restart: the data service
         /// learns of it from the database's change events.
         /// </summary>
@@ -392,7 +411,8 @@ namespace ObvaTo.Tests.TransportService
         /// <summary>
         /// The poll data control, on with short periods, for a TSRK on the group of an ASPD-051A that the scheduler reads
         /// from a slow meter: while the group's connection is alive the control queues the TSRK's day archive poll, sees it
-        /// end (licence error) and queues the next round: two CheckData start messages of the TSRK.
+        /// end (licence error) and queues the next round: two CheckData start messages of the TSRK. The node's keep-alive
+        /// time for the group's type is set longer than the test, so the idle channel is not closed between rounds.
         /// </summary>
         [Fact]
         public void PollDataControlQueuesTheNextRoundAfterAPollEnds()
@@ -410,6 +430,10 @@ namespace ObvaTo.Tests.TransportService
                 aspd.GroupConnectionId.TimeOut = 5;
                 var tsrk = new DbEquip(uow) { Name = "Теплосчетчик 3", SerialNumber = "3", BusAddress = 3, EquipTypeId = type, GroupConnectionId = aspd.GroupConnectionId };
                 AddClock(uow, type);
+                // The group's channel stays open between the scheduler's reads: a keep-alive time longer than the test.
+                var keepAlive = SystemNodePropertiesKeepAlive.FromDb(uow, aspd.GroupConnectionId.SystemNodeId);
+                keepAlive.TimeOutsByType[ConnectionTypeEnum.ComPort_RSEthernet] = 120000;
+                keepAlive.Save(uow);
                 var pollData = PollDataProperties.FromDb(uow);
                 pollData.PollData.Properties.Data |= PollDataTypeEnum.ArchiveDay;
                 pollData.Control.Enabled = true;
@@ -604,6 +628,9 @@ namespace ObvaTo.Tests.TransportService
 
             public int Requests;
 
+            /// <summary>Connections the transport service has closed.</summary>
+            public int Closed;
+
             public ModbusMeter(Dictionary<int, byte[]> registers, int? badChecksumRegister = null, int port = 0, int replyDelay = 0)
             {
                 listener = new TcpListener(IPAddress.Loopback, port);
@@ -654,6 +681,7 @@ namespace ObvaTo.Tests.TransportService
                     }
                     catch (System.IO.IOException) { }
                 }
+                Interlocked.Increment(ref Closed);
             }
 
             static bool ReadFull(NetworkStream stream, byte[] buffer)
