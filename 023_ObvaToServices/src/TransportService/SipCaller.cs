@@ -41,6 +41,7 @@ namespace ObvaTo.Services.TransportService
         /// </summary>
         private SIP_Stack SIPStack;
         private Dictionary<string, SIP_RequestSender> InitialSender;
+        private readonly Dictionary<string, RTP_MultimediaSession> RtpSessions = new Dictionary<string, RTP_MultimediaSession>();
         /// <summary>
         /// Текущее состояние регистрации сервера
         /// </summary>
@@ -662,7 +663,9 @@ namespace ObvaTo.Services.TransportService
                                 // it.
                                 try
                                 {
+                                    ReleaseRtpSession(NumberPhone);
                                     RTP_MultimediaSession rtpMultimediaSession = new RTP_MultimediaSession(RTP_Utils.GenerateCNAME());
+                                    RtpSessions[NumberPhone] = rtpMultimediaSession;
                                     RTP_Session rtpSession = CreateRtpSession(rtpMultimediaSession);
                                     if (rtpSession == null)
                                     {
@@ -734,6 +737,7 @@ namespace ObvaTo.Services.TransportService
                                     // Any failure while building or sending the offer moves the
                                     // call out of Calling, which frees its slot, and raises
                                     // CallError.
+                                    ReleaseRtpSession(NumberPhone);
                                     ChangeStateCall(NumberPhone, SipCallStateEnum.CallError);
 
                                     ChangeStateEventArg state = new ChangeStateEventArg(SipCallStateEnum.CallError, NumberPhone);
@@ -1072,7 +1076,7 @@ namespace ObvaTo.Services.TransportService
                 }
 
                 // Добавляем информацию о разговоре
-                ChangeStateEventArg state = new ChangeStateEventArg(SipCallStateEnum.ServerError, NumberPhone2, e.Response.Warning.GetAllValues(), e.Response.Reason.GetAllValues());
+                ChangeStateEventArg state = new ChangeStateEventArg(GetCallState(NumberPhone2), NumberPhone2, e.Response.Warning.GetAllValues(), e.Response.Reason.GetAllValues());
                 // Every response that gets this far, provisional or final, raises ChangeState
                 // carrying the Warning and Reason values.
                 OnChangeState(state);
@@ -1121,6 +1125,8 @@ namespace ObvaTo.Services.TransportService
                             call.StopTimeOut();
                             call.Dialogs.Clear();
                         }
+
+                        ReleaseRtpSession(NumberPhone);
 
                         if (InitialSender.ContainsKey(NumberPhone))
                         {
@@ -1208,9 +1214,12 @@ namespace ObvaTo.Services.TransportService
         public void RemoveCall(string PhoneNumber)
         {
             // Calls still dialing are kept, so they keep holding their slot.
-            if (calls.TryGetValue(PhoneNumber, out SipCall call) && call != null && call.State != SipCallStateEnum.Calling)
+            lock (calls)
             {
-                calls.Remove(PhoneNumber);
+                if (calls.TryGetValue(PhoneNumber, out SipCall call) && call != null && call.State != SipCallStateEnum.Calling)
+                {
+                    calls.Remove(PhoneNumber);
+                }
             }
         }
 
@@ -1221,11 +1230,14 @@ namespace ObvaTo.Services.TransportService
         {
             // On .NET 5, Dictionary.Remove does not invalidate the running enumerator, so entries
             // can be removed inside this loop.
-            foreach (KeyValuePair<string, SipCall> call in calls)
+            lock (calls)
             {
-                if (call.Value.State != SipCallStateEnum.Calling)
+                foreach (KeyValuePair<string, SipCall> call in calls)
                 {
-                    calls.Remove(call.Key);
+                    if (call.Value.State != SipCallStateEnum.Calling)
+                    {
+                        calls.Remove(call.Key);
+                    }
                 }
             }
         }
@@ -1350,6 +1362,15 @@ namespace ObvaTo.Services.TransportService
 
         private static ReadOnlyDictionary<int, int> AsteriskMessageCode { get; set; }
         #endregion
+        private void ReleaseRtpSession(string NumberPhone)
+        {
+            if (RtpSessions.TryGetValue(NumberPhone, out RTP_MultimediaSession session))
+            {
+                RtpSessions.Remove(NumberPhone);
+                session.Dispose();
+            }
+        }
+
         private RTP_Session CreateRtpSession(RTP_MultimediaSession rtpMultimediaSession)
         {
             const int INCREMENT = 2;
