@@ -345,8 +345,8 @@ namespace ObvaTo.Services.TransportService
                                 if (!AcceptEquip(tsTicket, clientTask, requestDef, parentEquipDef, null, ref isServedClientTask, ref needBreak, out session_parent, out parentEquip))
                                 {
                                     // needBreak stops the whole client task. Otherwise the request
-                                    // is retried on a later pass when the client task is not yet
-                                    // served, and processing goes on when it is.
+                                    // is skipped: it is retried on a later pass when the client
+                                    // task is not yet served, and keeps its error when it is.
                                     if (needBreak)
                                     {
                                         break;
@@ -369,7 +369,7 @@ namespace ObvaTo.Services.TransportService
                                 }
                                 else
                                 {
-                                    if (!isServedClientTask) { continue; }
+                                    continue;
                                 }
                             }
 
@@ -423,6 +423,12 @@ namespace ObvaTo.Services.TransportService
                                         Program.Log.Write(VspLogMessageType.Debug, "PacketJob передан в работу");
 
                                         var error = AcceptEquipTask(equip, requestDef, clientTask.ContentRequest.CommandType);
+
+                                        if (error == ErrorEnum.NotServedClientTask)
+                                        {
+                                            isServedClientTask = false;
+                                            break;
+                                        }
 
                                         // Positive error codes fail the request. Zero and below
                                         // fall through, and the request is marked served.
@@ -725,10 +731,15 @@ namespace ObvaTo.Services.TransportService
                     equip.AdapterPassword = session.GroupConnection.AdapterPassword;
 
                     // The device is added only if the session does not already hold one with the
-                    // same ids.
-                    if (session.FindEquipByIds(equip.EquipDef.Id, equip.EquipDef.EquipId_unique) == null)
+                    // same ids; otherwise the one already held is used.
+                    var existingEquip = session.FindEquipByIds(equip.EquipDef.Id, equip.EquipDef.EquipId_unique);
+                    if (existingEquip == null)
                     {
                         session.Equips.Add(equip);
+                    }
+                    else
+                    {
+                        equip = existingEquip;
                     }
                 }
                 else
