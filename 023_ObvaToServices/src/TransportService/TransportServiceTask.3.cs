@@ -398,12 +398,13 @@ namespace ObvaTo.Services.TransportService
                                                 row.Result = sess.Error;
 
                                                 // Once a closed session leaves a row unanswered,
-                                                // every later row in the batch is marked
+                                                // every later unanswered row is marked
                                                 // OperationTimedOut, so they all pass the delivery
                                                 // check below and are flushed instead of waiting on
                                                 // a session that will not answer.
                                                 for (int k = j + 1; k < cnt; k++)
-                                                    task.Rows[k].Result = ErrorEnum.OperationTimedOut;
+                                                    if (task.Rows[k].Result == ErrorEnum.NotInitialized)
+                                                        task.Rows[k].Result = ErrorEnum.OperationTimedOut;
                                             }
 
                                             // Rows that have neither a value nor a timeout stay in
@@ -530,6 +531,9 @@ namespace ObvaTo.Services.TransportService
 
             ConnectionTypeInfo gc1_type = ConnectionTypeHelper.FindConnectionType(Conn1.Type);
             ConnectionTypeInfo gc2_type = ConnectionTypeHelper.FindConnectionType(Conn2.Type);
+
+            if (gc1_type == null || gc2_type == null)
+                return false;
 
             // Connections from different adapter groups never count as the same link.
             if (gc1_type.AdapterGroup != gc2_type.AdapterGroup)
