@@ -40,10 +40,15 @@ namespace ObvaTo.Services.TransportService
             {
                 if (Conn1.AdapterId == Conn2.AdapterId)
                 {
-                    // Each null field on Conn1 is taken from Conn2 before the later checks run. A
-                    // later mismatch still returns false, but Conn1 keeps the values already
-                    // copied. For example, PhoneNumber may be filled here and then PhoneNumber2
-                    // may differ.
+                    // Each null field on Conn1 is taken from Conn2 before the later checks run. The
+                    // fields set on Conn1 that could cause a later mismatch are checked first, so
+                    // Conn1 is changed only when the channels match.
+                    if ((Conn1.NetworkAddress != null) &&
+                        ((Conn1.NetworkAddress != Conn2.NetworkAddress) || (Conn1.NetworkPort != Conn2.NetworkPort)))
+                        return false;
+                    if ((Conn1.PhoneNumber2 != null) && (Conn1.PhoneNumber2 != Conn2.PhoneNumber2)) return false;
+                    if ((Conn1.AdapterPassword != null) && (Conn1.AdapterPassword != Conn2.AdapterPassword)) return false;
+
                     if (Conn1.PhoneNumber == null) Conn1.PhoneNumber = Conn2.PhoneNumber;
                     else if (Conn1.PhoneNumber != Conn2.PhoneNumber) return false;
 
@@ -105,18 +110,19 @@ namespace ObvaTo.Services.TransportService
             {
                 if (Conn1.AdapterId == Conn2.AdapterId)
                 {
-                    if (Conn1.PhoneNumber == null) Conn1.PhoneNumber = Conn2.PhoneNumber;
-                    else if (Conn1.PhoneNumber != Conn2.PhoneNumber) return false;
-
-                    if (Conn1.PhoneNumber2 == null) Conn1.PhoneNumber2 = Conn2.PhoneNumber2;
-                    else if (Conn1.PhoneNumber2 != Conn2.PhoneNumber2) return false;
-
                     // Unlike the first adapter group, the address and port are not filled in here,
                     // so both must already be equal, nulls included.
                     if ((Conn1.NetworkAddress != Conn2.NetworkAddress) || (Conn1.NetworkPort != Conn2.NetworkPort))
                         return false;
 
                     if (Conn1.AdapterPassword != Conn2.AdapterPassword) return false;
+                    if ((Conn1.PhoneNumber2 != null) && (Conn1.PhoneNumber2 != Conn2.PhoneNumber2)) return false;
+
+                    if (Conn1.PhoneNumber == null) Conn1.PhoneNumber = Conn2.PhoneNumber;
+                    else if (Conn1.PhoneNumber != Conn2.PhoneNumber) return false;
+
+                    if (Conn1.PhoneNumber2 == null) Conn1.PhoneNumber2 = Conn2.PhoneNumber2;
+                    else if (Conn1.PhoneNumber2 != Conn2.PhoneNumber2) return false;
 
                     if (Conn1.Id == 0)
                     {
@@ -149,16 +155,17 @@ namespace ObvaTo.Services.TransportService
                 // when all contact fields agree.
                 if (Conn1.AdapterId == Conn2.AdapterId)
                 {
+                    if ((Conn1.NetworkAddress != Conn2.NetworkAddress) || (Conn1.NetworkPort != Conn2.NetworkPort))
+                        return false;
+
+                    if (Conn1.AdapterPassword != Conn2.AdapterPassword) return false;
+                    if ((Conn1.PhoneNumber2 != null) && (Conn1.PhoneNumber2 != Conn2.PhoneNumber2)) return false;
+
                     if (Conn1.PhoneNumber == null) Conn1.PhoneNumber = Conn2.PhoneNumber;
                     else if (Conn1.PhoneNumber != Conn2.PhoneNumber) return false;
 
                     if (Conn1.PhoneNumber2 == null) Conn1.PhoneNumber2 = Conn2.PhoneNumber2;
                     else if (Conn1.PhoneNumber2 != Conn2.PhoneNumber2) return false;
-
-                    if ((Conn1.NetworkAddress != Conn2.NetworkAddress) || (Conn1.NetworkPort != Conn2.NetworkPort))
-                        return false;
-
-                    if (Conn1.AdapterPassword != Conn2.AdapterPassword) return false;
 
                     if (Conn1.Id == 0)
                     {
@@ -179,16 +186,17 @@ namespace ObvaTo.Services.TransportService
             {
                 if (Conn1.AdapterId == Conn2.AdapterId)
                 {
+                    if ((Conn1.NetworkAddress != Conn2.NetworkAddress) || (Conn1.NetworkPort != Conn2.NetworkPort))
+                        return false;
+
+                    if (Conn1.AdapterPassword != Conn2.AdapterPassword) return false;
+                    if ((Conn1.PhoneNumber2 != null) && (Conn1.PhoneNumber2 != Conn2.PhoneNumber2)) return false;
+
                     if (Conn1.PhoneNumber == null) Conn1.PhoneNumber = Conn2.PhoneNumber;
                     else if (Conn1.PhoneNumber != Conn2.PhoneNumber) return false;
 
                     if (Conn1.PhoneNumber2 == null) Conn1.PhoneNumber2 = Conn2.PhoneNumber2;
                     else if (Conn1.PhoneNumber2 != Conn2.PhoneNumber2) return false;
-
-                    if ((Conn1.NetworkAddress != Conn2.NetworkAddress) || (Conn1.NetworkPort != Conn2.NetworkPort))
-                        return false;
-
-                    if (Conn1.AdapterPassword != Conn2.AdapterPassword) return false;
 
                     if (Conn1.Id == 0)
                     {
@@ -215,16 +223,17 @@ namespace ObvaTo.Services.TransportService
                 // are still compared below before the channels are accepted.
                 if (Conn1.NetworkPort == Conn2.NetworkPort)
                 {
+                    if ((Conn1.NetworkAddress != Conn2.NetworkAddress) || (Conn1.NetworkPort != Conn2.NetworkPort))
+                        return false;
+
+                    if (Conn1.AdapterPassword != Conn2.AdapterPassword) return false;
+                    if ((Conn1.PhoneNumber2 != null) && (Conn1.PhoneNumber2 != Conn2.PhoneNumber2)) return false;
+
                     if (Conn1.PhoneNumber == null) Conn1.PhoneNumber = Conn2.PhoneNumber;
                     else if (Conn1.PhoneNumber != Conn2.PhoneNumber) return false;
 
                     if (Conn1.PhoneNumber2 == null) Conn1.PhoneNumber2 = Conn2.PhoneNumber2;
                     else if (Conn1.PhoneNumber2 != Conn2.PhoneNumber2) return false;
-
-                    if ((Conn1.NetworkAddress != Conn2.NetworkAddress) || (Conn1.NetworkPort != Conn2.NetworkPort))
-                        return false;
-
-                    if (Conn1.AdapterPassword != Conn2.AdapterPassword) return false;
 
                     if (Conn1.Id == 0)
                     {
@@ -276,16 +285,17 @@ namespace ObvaTo.Services.TransportService
                 // pair above, so a BurzaSIP channel never matches a BurzaGSM one.
                 if (Conn1.AdapterId == Conn2.AdapterId)
                 {
+                    if ((Conn1.NetworkAddress != Conn2.NetworkAddress) || (Conn1.NetworkPort != Conn2.NetworkPort))
+                        return false;
+
+                    if (Conn1.AdapterPassword != Conn2.AdapterPassword) return false;
+                    if ((Conn1.PhoneNumber2 != null) && (Conn1.PhoneNumber2 != Conn2.PhoneNumber2)) return false;
+
                     if (Conn1.PhoneNumber == null) Conn1.PhoneNumber = Conn2.PhoneNumber;
                     else if (Conn1.PhoneNumber != Conn2.PhoneNumber) return false;
 
                     if (Conn1.PhoneNumber2 == null) Conn1.PhoneNumber2 = Conn2.PhoneNumber2;
                     else if (Conn1.PhoneNumber2 != Conn2.PhoneNumber2) return false;
-
-                    if ((Conn1.NetworkAddress != Conn2.NetworkAddress) || (Conn1.NetworkPort != Conn2.NetworkPort))
-                        return false;
-
-                    if (Conn1.AdapterPassword != Conn2.AdapterPassword) return false;
 
                     if (Conn1.Id == 0)
                     {
@@ -329,16 +339,17 @@ namespace ObvaTo.Services.TransportService
                 // whichever variant it matched.
                 if (Conn1.AdapterId == Conn2.AdapterId)
                 {
+                    if ((Conn1.NetworkAddress != Conn2.NetworkAddress) || (Conn1.NetworkPort != Conn2.NetworkPort))
+                        return false;
+
+                    if (Conn1.AdapterPassword != Conn2.AdapterPassword) return false;
+                    if ((Conn1.PhoneNumber2 != null) && (Conn1.PhoneNumber2 != Conn2.PhoneNumber2)) return false;
+
                     if (Conn1.PhoneNumber == null) Conn1.PhoneNumber = Conn2.PhoneNumber;
                     else if (Conn1.PhoneNumber != Conn2.PhoneNumber) return false;
 
                     if (Conn1.PhoneNumber2 == null) Conn1.PhoneNumber2 = Conn2.PhoneNumber2;
                     else if (Conn1.PhoneNumber2 != Conn2.PhoneNumber2) return false;
-
-                    if ((Conn1.NetworkAddress != Conn2.NetworkAddress) || (Conn1.NetworkPort != Conn2.NetworkPort))
-                        return false;
-
-                    if (Conn1.AdapterPassword != Conn2.AdapterPassword) return false;
 
                     if (Conn1.Id == 0)
                     {
@@ -362,16 +373,17 @@ namespace ObvaTo.Services.TransportService
             {
                 if (Conn1.AdapterId == Conn2.AdapterId)
                 {
+                    if ((Conn1.NetworkAddress != Conn2.NetworkAddress) || (Conn1.NetworkPort != Conn2.NetworkPort))
+                        return false;
+
+                    if (Conn1.AdapterPassword != Conn2.AdapterPassword) return false;
+                    if ((Conn1.PhoneNumber2 != null) && (Conn1.PhoneNumber2 != Conn2.PhoneNumber2)) return false;
+
                     if (Conn1.PhoneNumber == null) Conn1.PhoneNumber = Conn2.PhoneNumber;
                     else if (Conn1.PhoneNumber != Conn2.PhoneNumber) return false;
 
                     if (Conn1.PhoneNumber2 == null) Conn1.PhoneNumber2 = Conn2.PhoneNumber2;
                     else if (Conn1.PhoneNumber2 != Conn2.PhoneNumber2) return false;
-
-                    if ((Conn1.NetworkAddress != Conn2.NetworkAddress) || (Conn1.NetworkPort != Conn2.NetworkPort))
-                        return false;
-
-                    if (Conn1.AdapterPassword != Conn2.AdapterPassword) return false;
 
                     if (Conn1.Id == 0)
                     {
