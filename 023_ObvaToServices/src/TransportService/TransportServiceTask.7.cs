@@ -172,11 +172,11 @@ namespace ObvaTo.Services.TransportService
                                   // Теперь мы перезапускаем таймер
                                   checkSession.TcpReceive_Socket();
 
-                                  // continue keeps scanning the rest of the sessions.
+                                  // The scan stops after the first handover.
                                   // isPassingSuccess keeps the fallback below from running.
                                   isPassingSuccess = true;
 
-                                  continue;
+                                  break;
                                 }
 
                               default:
@@ -187,6 +187,8 @@ namespace ObvaTo.Services.TransportService
                                   break;
                                 }
                             }
+                            if (isPassingSuccess)
+                              break;
                           }
                         }                        
                       }
