@@ -549,9 +549,10 @@ namespace ObvaTo.Services.TransportService {
 
 		private void UsbReader_DataReceived(object? sender, EndpointDataEventArgs e) {
 			if (e.Count > 0) {
+				using var ct = LockTicket.Create(Locker, LockTypeEnum.Write);
 				// Unlike the WebSocket handler, USB data is appended to the existing input stream
 				// without clearing it, so a response split across several USB reads is assembled
-				// before processing; this handler also takes no session lock.
+				// before processing, under the session lock.
 				InputStream!.Write(e.Buffer, 0, e.Count);
 				ProcessResponse(InputStream);
 			}

@@ -38,6 +38,7 @@ namespace ObvaTo.Services.TransportService
 			using (LockTicket<TsSession> ticket = bag.Session.Read())
 			{
 				TsSession session = ticket.Object;
+				using var ct = LockTicket.Create(session.Locker, LockTypeEnum.Write);
 
 				// A callback from a socket that has since been replaced or closed must not touch
 				// this session's stream or state.
