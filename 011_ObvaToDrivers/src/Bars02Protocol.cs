@@ -28,9 +28,9 @@ namespace ObvaTo.Drivers
 
         public static Bars02MultiportGPRSSysInfo decode(System.IO.MemoryStream stream)
         {
-            // The buffer is decoded in full and then the trailing zero padding is trimmed; an
+            // The reply's bytes up to Length are decoded and zero padding is trimmed; an
             // empty or blank reply gives null.
-            string id = Encoding.GetEncoding("Windows-1251").GetString(stream.GetBuffer()).Trim('\0');
+            string id = Encoding.GetEncoding("Windows-1251").GetString(stream.GetBuffer(), 0, (int)stream.Length).Trim('\0');
             Bars02MultiportGPRSSysInfo info = null;
             if(stream.Length > 0 && !id.IsNullOrWhiteSpace())
             {

@@ -13,7 +13,7 @@ namespace ObvaTo.Drivers
             if (stream.Length == 0) return null;
             // Replies longer than 28 bytes are not treated as an identifier.
             if (stream.Length > 28) return null;
-            string id = Encoding.GetEncoding("Windows-1251").GetString(stream.GetBuffer()).Trim('\0');
+            string id = Encoding.GetEncoding("Windows-1251").GetString(stream.GetBuffer(), 0, (int)stream.Length).Trim('\0');
 
             // A short reply (at most 14 bytes) holding control characters is read as binary and
             // turned into a hex string instead of text.

@@ -11,9 +11,8 @@ public class PulsarGPRSProtocol
     /// </summary>
     public static PulsarGPRSSysInfo decode(System.IO.MemoryStream stream)
     {
-        // GetBuffer returns the whole backing array, which can be longer than Length. The trim
-        // removes only the zero padding at the ends of the buffer.
-        var str = System.Text.Encoding.GetEncoding(1251).GetString(stream.GetBuffer()).Trim('\0');
+        // Only the reply's own bytes (up to Length) are decoded; the trim removes zero padding.
+        var str = System.Text.Encoding.GetEncoding(1251).GetString(stream.GetBuffer(), 0, (int)stream.Length).Trim('\0');
         PulsarGPRSSysInfo result = null;
         if ((stream.Length > 0) && !str.IsNullOrWhiteSpace())
         {

@@ -11,7 +11,7 @@ public class UsrGprs730Protocol {
     public static UsrGprs730SysInfo decode(MemoryStream stream) {
         // Буфер декодируется в кодировке 1251, нулевые байты по краям обрезаются. Для пустого или
         // пробельного результата возвращается null.
-        string serialString = Encoding.GetEncoding(1251).GetString(stream.GetBuffer()).Trim('\0');
+        string serialString = Encoding.GetEncoding(1251).GetString(stream.GetBuffer(), 0, (int)stream.Length).Trim('\0');
         UsrGprs730SysInfo info=null;
         if (stream.Length > 0 && !serialString.IsNullOrWhiteSpace()) {
             info = new UsrGprs730SysInfo() { AdapterId = serialString };

@@ -15,14 +15,12 @@ namespace ObvaTo.Drivers
 
         public static bool isiRZ_ATM_AuthProtocol(MemoryStream stream)
         {
-            // The backing buffer is scanned past Length, so stale bytes from earlier data can also
-            // match.
-            return Encoding.GetEncoding(1251).GetString(stream.GetBuffer()).Contains("AT$IMEI=");
+            return Encoding.GetEncoding(1251).GetString(stream.GetBuffer(), 0, (int)stream.Length).Contains("AT$IMEI=");
         }
 
         public static bool isiRZ_ATM_EncapsulationProtocol(MemoryStream stream)
         {
-            return Encoding.GetEncoding(1251).GetString(stream.GetBuffer()).Contains(",COLPROT=");
+            return Encoding.GetEncoding(1251).GetString(stream.GetBuffer(), 0, (int)stream.Length).Contains(",COLPROT=");
         }
 
         /// <summary>
@@ -58,7 +56,7 @@ namespace ObvaTo.Drivers
 
         public static iRZSysInfo decodeStartLog(MemoryStream stream)
         {
-            string []tokens = Encoding.GetEncoding(1251).GetString(stream.GetBuffer()).Split(new string[] { "=", "," },
+            string []tokens = Encoding.GetEncoding(1251).GetString(stream.GetBuffer(), 0, (int)stream.Length).Split(new string[] { "=", "," },
                 StringSplitOptions.None);
 
             iRZSysInfo info = new iRZSysInfo();
@@ -70,7 +68,7 @@ namespace ObvaTo.Drivers
                 info.imei = tokens[1];
             }
 
-            info.encapsulation = (Encoding.GetEncoding(1251).GetString(stream.GetBuffer()).Contains(",COLPROT="));
+            info.encapsulation = (Encoding.GetEncoding(1251).GetString(stream.GetBuffer(), 0, (int)stream.Length).Contains(",COLPROT="));
 
             return info;
         }

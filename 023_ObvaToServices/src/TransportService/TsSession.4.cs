@@ -427,7 +427,7 @@ namespace ObvaTo.Services.TransportService
 							// skipped.
 							if (stream.Length <= 28)
 								id = System.Text.RegularExpressions.Regex
-									.Replace(Encoding.GetEncoding(1251).GetString(stream.GetBuffer()).Trim('\0'), "[\\u0000-\\u001F]", String.Empty);
+									.Replace(Encoding.GetEncoding(1251).GetString(stream.GetBuffer(), 0, (int)stream.Length).Trim('\0'), "[\\u0000-\\u001F]", String.Empty);
 							// The hex form is built only for short packets of at most 14 bytes, so
 							// an id of up to 7 raw bytes can also match an AdapterId stored as hex
 							// text.

@@ -539,7 +539,13 @@ namespace ObvaTo.Services.TransportService
                 if (this.AuthState == AuthStateEnum.WAIT)
                 {
                     Program.Log.Write(VspLogMessageType.Debug, "Session {0}. Сервер Вега: {1}:{2}", this.Id, this.LoRaServer.NetworkAddress, this.LoRaServer.NetworkPort);
-                    UserAuthResp response = UserAuthResp.fromJSON(System.Text.Encoding.UTF8.GetString(stream.GetBuffer()));
+                    UserAuthResp response = UserAuthResp.fromJSON(System.Text.Encoding.UTF8.GetString(stream.GetBuffer(), 0, (Int32)stream.Length));
+
+                    if (response == null)
+                    {
+                        this.Error = Data.ErrorEnum.SI_ET_AUTH_ERROR;
+                        return true;
+                    }
 
                     //Ошибка авторизации
                     if (!String.IsNullOrWhiteSpace(response.err_string) && response.err_string.Contains("invalid_login_or_password"))
@@ -556,7 +562,7 @@ namespace ObvaTo.Services.TransportService
                 }
                 else if (this.AuthState == AuthStateEnum.AUTH)
                 {
-                    ReturnSavedDataResp response = ReturnSavedDataResp.fromJSON(System.Text.Encoding.UTF8.GetString(stream.GetBuffer()));
+                    ReturnSavedDataResp response = ReturnSavedDataResp.fromJSON(System.Text.Encoding.UTF8.GetString(stream.GetBuffer(), 0, (Int32)stream.Length));
 
                     if (response == null)
                     {
