@@ -241,9 +241,9 @@ namespace ObvaTo.Services {
         // Used by the services (net10.0, Kestrel); the net48 programs have no connection contexts.
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public static string GetGrpcPeerName(in ConnectionContext connectionContext) {
-            // A null context or a missing remote endpoint gives an empty string. The "ipv4:"
-            // prefix is added even for IPv6 addresses.
+            // A null context or a missing remote endpoint gives an empty string.
             if (connectionContext?.RemoteEndPoint == null) return "";
+            if (connectionContext.RemoteEndPoint is System.Net.IPEndPoint ipEndPoint && ipEndPoint.AddressFamily == AddressFamily.InterNetworkV6) return "ipv6:" + ipEndPoint.ToString();
             return "ipv4:" + connectionContext.RemoteEndPoint.ToString();
         }
 #endif

@@ -1,4 +1,6 @@
 using Microsoft.AspNetCore.Connections;
+using System.Net;
+using System.Net.Sockets;
 using System.Runtime.CompilerServices;
 
 namespace ObvaTo.Services
@@ -18,6 +20,9 @@ namespace ObvaTo.Services
         {
             if (connectionContext?.RemoteEndPoint == null)
                 return "";
+
+            if (connectionContext.RemoteEndPoint is IPEndPoint ipEndPoint && ipEndPoint.AddressFamily == AddressFamily.InterNetworkV6)
+                return "ipv6:" + ipEndPoint.ToString();
 
             return "ipv4:" + connectionContext.RemoteEndPoint.ToString();
         }
