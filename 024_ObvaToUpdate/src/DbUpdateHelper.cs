@@ -361,7 +361,7 @@ namespace ObvaTo.Update
         protected DBColumn CreateColumn(string tableName, string name, DBColumnType type, bool allowNull, int size = 0, bool isIdentity = false)
         {
             var dbTable = this.SyncInfo.ExistDbTables[tableName];
-            var column = this.AddColumn(dbTable, name, type, allowNull, size, false);
+            var column = this.AddColumn(dbTable, name, type, allowNull, size, isIdentity);
             this.SyncInfo.Provider.CreateColumn(dbTable, column);
             return column;
         }
