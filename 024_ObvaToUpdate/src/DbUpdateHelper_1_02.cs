@@ -55,8 +55,9 @@ namespace ObvaTo.Update
                         CreateColumnIfNeed("SystemNode", "TransportServicePort", DBColumnType.Int32, false, 0, dataLayer,
                             5513);
 
-                        // TimeReceivedUtc is added as non-nullable without a default value.
-                        CreateColumnIfNeed("SystemMessage", "TimeReceivedUtc", DBColumnType.DateTime, false, 0);
+                        // TimeReceivedUtc is added as non-nullable; existing rows get the update time.
+                        CreateColumnIfNeed("SystemMessage", "TimeReceivedUtc", DBColumnType.DateTime, false, 0, dataLayer,
+                            DateTime.UtcNow);
                         CreateColumnIfNeed("SystemMessage", "Error", DBColumnType.Int32, true, 0);
 
                         // SystemId is dropped before SystemNodeId is created, so Set never holds
