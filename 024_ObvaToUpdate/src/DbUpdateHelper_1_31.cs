@@ -71,7 +71,7 @@ namespace ObvaTo.Update {
                                     // This reads the old setting names and the new ones together,
                                     // so the check below can see whether the renamed setting
                                     // already exists.
-                                    System.Collections.Generic.List<XPBaseObject> listUserProps = unitOfWork.GetObjects(userPropertyInfo, CriteriaOperator.Parse("[Name] = ? OR [Name] = ?", "Access.AutoCheckEquips", "Access.AutoCheckMeasureSchemes"), null, 0, false, true).Cast<XPBaseObject>().ToList();
+                                    System.Collections.Generic.List<XPBaseObject> listUserProps = unitOfWork.GetObjects(userPropertyInfo, CriteriaOperator.Parse("[Name] = ? OR [Name] = ? OR [Name] = ? OR [Name] = ?", "Access.AutoCheckEquips", "Access.AutoCheckMeasureSchemes", "Access.IncludeRelatedEquips", "Access.IncludeRelatedMeasureSchemes"), null, 0, false, true).Cast<XPBaseObject>().ToList();
                                     // Nothing is committed when neither setting is present.
                                     if (listUserProps.Count > 0) {
                                         // Renaming happens only when no row with the new name
