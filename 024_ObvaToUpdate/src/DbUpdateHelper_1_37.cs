@@ -64,7 +64,9 @@ namespace ObvaTo.Update
 								{
 									// The key list is copied to an array first because renaming
 									// tables can change the cached table list during the loop.
-									foreach (string ngLastTableName in SyncInfo.ExistDbTables.Keys.Where(c => c.StartsWith(@"Table_" + entry[0] + @"_")).ToArray())
+									// Tables of the types whose names extend the old one (the new
+									// name among them) are not renamed.
+									foreach (string ngLastTableName in SyncInfo.ExistDbTables.Keys.Where(c => c.StartsWith(@"Table_" + entry[0] + @"_") && !Enum.GetNames(typeof(EquipTypeCodeEnum)).Any(n => n.StartsWith(entry[0] + @"_") && c.StartsWith(@"Table_" + n + @"_"))).ToArray())
 									{
 										string ntLastTableName = ngLastTableName.Replace(@"Table_" + entry[0] + @"_", @"Table_" + entry[1] + @"_");
 
