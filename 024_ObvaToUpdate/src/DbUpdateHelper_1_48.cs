@@ -87,8 +87,9 @@ namespace ObvaTo.Update
 				{
 					var entry = equipListChange[i];
 					// The keys are copied with ToArray because RenameTable may change the table
-					// list while it is being walked.
-					foreach (var oldTableName in SyncInfo.ExistDbTables.Keys.Where(c => c.StartsWith("Table_" + entry[0] + "_")).ToArray())
+					// list while it is being walked. Tables of the types whose names extend the old
+					// one (the new name among them) are not renamed.
+					foreach (var oldTableName in SyncInfo.ExistDbTables.Keys.Where(c => c.StartsWith("Table_" + entry[0] + "_") && !Enum.GetNames(typeof(EquipTypeCodeEnum)).Any(n => n.StartsWith(entry[0] + "_") && c.StartsWith("Table_" + n + "_"))).ToArray())
 					{
 						// Only the prefix is swapped, so a suffix is kept, for example
 						// Table_TSRV_044_Present_Hour becomes Table_TSRV_044_PRO_Present_Hour.

@@ -126,6 +126,22 @@ namespace ObvaTo.Tests.Update
         }
 
         [Fact]
+        public void UpdateFrom1_48_5RenamesOnlyTheTablesOfTheOldDeviceType()
+        {
+            RunSetupUpdate(null);
+            db.Execute("CREATE TABLE \"Table_TSRV_044_Natural_Hour\" (\"Id\" int PRIMARY KEY)");
+            db.Execute("CREATE TABLE \"Table_TSRV_044_PRO_Natural_Day\" (\"Id\" int PRIMARY KEY)");
+            db.Execute("CREATE TABLE \"Table_TSRV_044_LITE_Natural_Hour\" (\"Id\" int PRIMARY KEY)");
+            db.Execute("UPDATE \"SystemProperty\" SET \"Value\" = '1.48.5' WHERE \"Name\" = 'Db.Version'");
+
+            RunSetupUpdate(new Version(1, 48, 5));
+
+            Assert.Equal(
+                new[] { "Table_TSRV_044_LITE_Natural_Hour", "Table_TSRV_044_PRO_Natural_Day", "Table_TSRV_044_PRO_Natural_Hour" },
+                ((string)db.Scalar("SELECT string_agg(table_name, ',' ORDER BY table_name) FROM information_schema.tables WHERE table_schema = 'public' AND table_name LIKE 'Table\\_TSRV\\_044\\_%'")).Split(','));
+        }
+
+        [Fact]
         public void AFailingPatchReportsItsErrorAndLeavesTheStoredVersion()
         {
             RunSetupUpdate(null);
