@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using Ionic.Zip;
 using System.Linq;
+using System.Text.RegularExpressions;
 
 namespace ObvaTo.Update {
     /// <summary>
@@ -104,6 +105,9 @@ namespace ObvaTo.Update {
                         if (String.IsNullOrWhiteSpace(dirNameOnly) || dirNameOnly.Length <= zipPath.Length) {
                             continue;
                         }
+                        if (Regex.IsMatch(Path.GetFileName(dirNameOnly), "^" + Regex.Escape(pattern).Replace(@"\*", ".*").Replace(@"\?", ".") + "$", RegexOptions.IgnoreCase) == false) {
+                            continue;
+                        }
                         dirNameOnly = VspUtils.CombinePath(ZipRootPrefix, dirNameOnly);
                         if (dirs.Contains(dirNameOnly) == false) {
                             dirs.Add(dirNameOnly);
@@ -129,7 +133,7 @@ namespace ObvaTo.Update {
         internal String[] GetFiles(String path, String pattern, SearchOption option) {
             if (this.zip != null) {
                 String zipPath = this.GetZipPath(path);
-                if (String.IsNullOrWhiteSpace(zipPath)) {
+                if (zipPath == null) {
                     return new String[] { };
                 }
                 String selector;
