@@ -42,11 +42,10 @@ namespace ObvaTo.Update
                 Name = "";
             }
             ReferencedTable = foreignKey.PrimaryKeyTable;
-            // The count comes from Columns, but the names come from PrimaryKeyTableKeyColumns, so
-            // both lists must be at least the same length or indexing throws.
+            // Both the count and the names come from the key's own Columns.
             for (int i = 0; i < foreignKey.Columns.Count; i++)
             {
-                ForeignKeyColumns.Add(new SqlForeignKeyColumn(foreignKey.PrimaryKeyTableKeyColumns[i]));
+                ForeignKeyColumns.Add(new SqlForeignKeyColumn(foreignKey.Columns[i]));
             }
         }
 
