@@ -610,6 +610,7 @@ namespace ObvaTo.Update
             {
                 return;
             }
+            dbTable.IsDone = true;
 
             DBTable dbTable2 = dbTables[tableName];
 
