@@ -60,9 +60,9 @@ namespace ObvaTo.Update.Setup
             }
 
 
-            // Last() throws when the local database list is empty, so the constructor fails if no
-            // local database is found.
-            this.DataBase = MsSql.LocalMssqlServerDatabases().Last();
+            // LastOrDefault() leaves the database empty when the local database list is empty, so
+            // the constructor still completes if no local database is found.
+            this.DataBase = MsSql.LocalMssqlServerDatabases().LastOrDefault();
         }
 
         /// <summary>
@@ -123,8 +123,13 @@ namespace ObvaTo.Update.Setup
             var factory = new DevExpress.Xpo.DB.MSSqlProviderFactory();
 
             this.databaseComboBox.Properties.Items.Clear();
-            var dbs = factory.GetDatabases(this.serverComboBox.Text, this.userTextEdit.Text, this.passwordTextEdit.Text);
-            this.databaseComboBox.Properties.Items.AddRange(dbs.OrderBy(t => t).ToArray());
+            try
+            {
+                var dbs = factory.GetDatabases(this.serverComboBox.Text, this.userTextEdit.Text, this.passwordTextEdit.Text);
+                this.databaseComboBox.Properties.Items.AddRange(dbs.OrderBy(t => t).ToArray());
+            }
+            catch
+            { }
         }
 
         /// <summary>
