@@ -47,6 +47,7 @@ namespace ObvaTo.Update.Setup
 
         public WrapBackup(DbBackup Object) : base(Object)
         {
+            this.Object = Object;
             // A null backup leaves all fields at their defaults.
             if (Object != null)
             {
