@@ -98,7 +98,7 @@ namespace ObvaTo.Forms
 
 				endPoint.Properties.Items.Clear();
 				endPoint.Properties.Items.AddRange(Props.EndPoints.Select(r => new ImageComboBoxItem(r.Name, r, r.Image)).ToArray());
-				endPoint.EditValue = endPoint.Properties.Items.GetItem(Props.EndPoints.FirstOrDefault(r => r.Id == Props.EndPoint));
+				endPoint.SelectedItem = endPoint.Properties.Items.GetItem(Props.EndPoints.FirstOrDefault(r => r.Id == Props.EndPoint));
 
 				UpdateEnabled_RedirectEndpoints();
 
@@ -309,7 +309,7 @@ namespace ObvaTo.Forms
 			Props.Sips = GroupConnectionItem.GroupType.Sips;
 			sip.Properties.Items.Clear();
 			sip.Properties.Items.AddRange(Props.Sips.Select(r => new ImageComboBoxItem(r.Name, r, 0)).ToArray());
-			sip.EditValue = sip.Properties.Items.GetItem(Props.Sips.FirstOrDefault(r => r.Id == null));
+			sip.SelectedItem = sip.Properties.Items.GetItem(Props.Sips.FirstOrDefault(r => r.Id == null));
 
 			// ConnectionProperties-AllowRedirectEndpoints (internalFlags)
 			if (VspGlobal.RegistrySettings.InternalFlags.Contains("AllowRedirectEndpoints")) {
@@ -319,7 +319,7 @@ namespace ObvaTo.Forms
 				endPoint.Properties.Items.AddRange(Props.EndPoints.Select(r => new ImageComboBoxItem(r.Name, r, r.Image)).ToArray());
 				// Props.EndPoint was just set to null, so this selects the item whose Id is null,
 				// if there is one.
-				endPoint.EditValue = endPoint.Properties.Items.GetItem(Props.EndPoints.FirstOrDefault(r => r.Id == Props.EndPoint));
+				endPoint.SelectedItem = endPoint.Properties.Items.GetItem(Props.EndPoints.FirstOrDefault(r => r.Id == Props.EndPoint));
 			}
 		}
 
@@ -362,13 +362,16 @@ namespace ObvaTo.Forms
 						if (it != null) {
 							// Clear the selection first so the editor never points at a removed
 							// item.
-							if (sip.SelectedItem == it) {
+							bool wasSelected = sip.SelectedItem == it;
+							if (wasSelected) {
 								sip.SelectedItem = null;
 							}
 							sip.Properties.Items.Remove(it);
-							// First (not FirstOrDefault) needs an item with a null Id to remain,
-							// otherwise this throws. OnUpdateSystemNode also looks for that item.
-							sip.SelectedItem = sip.Properties.Items.First(r => ((SipAccount)r.Value).Id == null);
+							// A deleted selection falls back to the item with a null Id, if any.
+							// OnUpdateSystemNode also looks for that item.
+							if (wasSelected) {
+								sip.SelectedItem = sip.Properties.Items.FirstOrDefault(r => ((SipAccount)r.Value).Id == null);
+							}
 						}
 						break;
 				}
@@ -398,10 +401,13 @@ namespace ObvaTo.Forms
 						break;
 					case DataEventTypeEnum.Deleted:
 						if (it != null) {
+							bool wasSelected = endPoint.SelectedItem == it;
 							endPoint.Properties.Items.Remove(it);
-							// Falls back to the first remaining endpoint; First throws if the list
-							// is now empty.
-							endPoint.SelectedItem = endPoint.Properties.Items.First();
+							// When the removed endpoint was selected, falls back to the first
+							// remaining endpoint, or to none if the list is now empty.
+							if (wasSelected) {
+								endPoint.SelectedItem = endPoint.Properties.Items.FirstOrDefault();
+							}
 						}
 						break;
 				}

@@ -45,7 +45,7 @@ namespace ObvaTo.Forms
             .ToArray());
             // Selects the item holding the account whose Id matches the stored one; with no match
             // the lookup gets null.
-            sip.EditValue = sip.Properties.Items.GetItem(Props.Sips.FirstOrDefault(r => r.Id == Props.Sip));
+            sip.SelectedItem = sip.Properties.Items.GetItem(Props.Sips.FirstOrDefault(r => r.Id == Props.Sip));
 
             // Выбор компортов и скоростей
             CreateModemPortsControl(comPort);
@@ -290,11 +290,12 @@ namespace ObvaTo.Forms
                         if (item != null) { 
                             // The selection is cleared before the item is removed so the editor
                             // never keeps a value that is no longer in its list.
-                            if (sip.SelectedItem == item) sip.SelectedItem = null;
+                            var wasSelected = sip.SelectedItem == item;
+                            if (wasSelected) sip.SelectedItem = null;
                             sip.Properties.Items.Remove(item);
-                            // After a deletion the selection moves to the item whose account Id is
-                            // null; First throws if the list holds no such item.
-                            sip.SelectedItem = sip.Properties.Items.First(r => !((SipAccount)r.Value).Id.HasValue);
+                            // When the selected account is deleted the selection moves to the item
+                            // whose account Id is null, or stays empty if the list holds no such item.
+                            if (wasSelected) sip.SelectedItem = sip.Properties.Items.FirstOrDefault(r => !((SipAccount)r.Value).Id.HasValue);
                         }
                         break;
                 }

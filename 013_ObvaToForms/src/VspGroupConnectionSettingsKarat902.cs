@@ -28,7 +28,7 @@ namespace ObvaTo.Forms
 
             sip.Properties.Items.Clear();
             sip.Properties.Items.AddRange(Props.Sips.Select(r => new ImageComboBoxItem(r.Name, r, 0)).ToArray());
-            sip.EditValue = sip.Properties.Items.GetItem(Props.Sips.FirstOrDefault(r => r.Id == Props.Sip));
+            sip.SelectedItem = sip.Properties.Items.GetItem(Props.Sips.FirstOrDefault(r => r.Id == Props.Sip));
 
             CreateModemPortsControl(comPort);
             UpdateSerialPorts(comPort);
@@ -228,14 +228,18 @@ namespace ObvaTo.Forms
                     case DataEventTypeEnum.ObjectDeleted when editItem != null:
                         // The selection is cleared first so the editor does not keep pointing at
                         // the removed item.
-                        if (ReferenceEquals(sip.SelectedItem, editItem))
+                        var wasSelected = ReferenceEquals(sip.SelectedItem, editItem);
+                        if (wasSelected)
                         {
                             sip.SelectedItem = null;
                         }
                         sip.Properties.Items.Remove(editItem);
-                        // Falls back to the entry whose account has no Id; First throws if the
-                        // list holds no such entry.
-                        sip.SelectedItem = sip.Properties.Items.First(r => !((SipAccount)r.Value).Id.HasValue);
+                        // A deleted selection falls back to the entry whose account has no Id, if
+                        // the list holds one.
+                        if (wasSelected)
+                        {
+                            sip.SelectedItem = sip.Properties.Items.FirstOrDefault(r => !((SipAccount)r.Value).Id.HasValue);
+                        }
                         break;
                 }
             }

@@ -355,6 +355,7 @@ namespace ObvaTo.Forms
                     }
 
                     ((SchemaItemLabelValue)item).TypeParamMelviza = vzlparam.ParamType;
+                    ((SchemaItemLabelValue)item).BinaryValueVariants.Clear();
                     // The groups of format codes pick the display style. Codes 7–9 show bits, and
                     // the default group shows numbers with a server unit.
                     switch (vzlparam.FormatCode)
@@ -562,8 +563,8 @@ namespace ObvaTo.Forms
             if (targetItem != null && targetItem.GetType() == typeof(SchemaItemLabelValue))
             {
                 item = (SchemaItemLabelValue)targetItem;
-                // targetItem is cleared so the reused label is placed on the surface path below,
-                // not nested inside itself.
+                // targetItem is cleared so the reused label is not nested inside itself; being
+                // already on the scheme, it is not registered again.
                 targetItem = null;
             }
             else
@@ -610,8 +611,11 @@ namespace ObvaTo.Forms
             if (targetItem == null)
             {
                 item.DoAutoSizeChilds();
-                AddItemFinish(item, location);
-                Controls.Add(item);
+                if (!ItemsSchema.Contains(item))
+                {
+                    AddItemFinish(item, location);
+                    Controls.Add(item);
+                }
             }
             else
             {
@@ -698,8 +702,11 @@ namespace ObvaTo.Forms
             if (targetItem == null)
             {
                 item.DoAutoSizeChilds();
-                AddItemFinish(item, location);
-                Controls.Add(item);
+                if (!ItemsSchema.Contains(item))
+                {
+                    AddItemFinish(item, location);
+                    Controls.Add(item);
+                }
             }
             else
             {
@@ -782,8 +789,11 @@ namespace ObvaTo.Forms
             if (targetItem == null)
             {
                 item.DoAutoSizeChilds();
-                AddItemFinish(item, location);
-                Controls.Add(item);
+                if (!ItemsSchema.Contains(item))
+                {
+                    AddItemFinish(item, location);
+                    Controls.Add(item);
+                }
             }
             else
             {
@@ -852,8 +862,11 @@ namespace ObvaTo.Forms
             if (targetItem == null)
             {
                 item.DoAutoSizeChilds();
-                AddItemFinish(item, location);
-                Controls.Add(item);
+                if (!ItemsSchema.Contains(item))
+                {
+                    AddItemFinish(item, location);
+                    Controls.Add(item);
+                }
             }
             else
             {
@@ -920,8 +933,11 @@ namespace ObvaTo.Forms
             if (targetItem == null)
             {
                 item.DoAutoSizeChilds();
-                AddItemFinish(item, location);
-                Controls.Add(item);
+                if (!ItemsSchema.Contains(item))
+                {
+                    AddItemFinish(item, location);
+                    Controls.Add(item);
+                }
             }
             else
             {

@@ -52,9 +52,6 @@ namespace ObvaTo.Services.DataService
                 var isSubscribedToClass = SubscriptionClasses.Contains(@class);
                 if (!(map is { Count: > 0 } || isSubscribedToClass)) continue;
 
-                // The keys are copied to a list so that keys[i] can be paired with objs[i] by
-                // position. This relies on GetObjectsByKey returning one slot per key in the same
-                // order, with null for keys that no longer exist.
                 var keys = dictionary.Keys.ToList();
                 // The final true asks XPO to reload from the database, so notifications carry the
                 // current values rather than stale cached ones.
@@ -64,11 +61,10 @@ namespace ObvaTo.Services.DataService
                     // A null slot means the row disappeared between the change event and this
                     // reload; there is nothing to notify about.
                     if (objs[i] is null) continue;
-                    // The property info is looked up by the object's own id. This assumes that id
-                    // equals keys[i]; a mismatch would throw KeyNotFoundException on the
-                    // dictionary.
+                    // The object's own id is passed and used to look up its property info, not
+                    // the requested key at the same position.
                     var objId = (int) @class.GetId(objs[i]);
-                    OnUpdateObject(isSubscribedToClass, @class, keys[i],
+                    OnUpdateObject(isSubscribedToClass, @class, objId,
                         new DataEventObjectInfo(objs[i], dictionary[objId].Properties));
                 }
             }
@@ -512,6 +508,7 @@ namespace ObvaTo.Services.DataService
                 {
                     var startTimeEquips = new HashSet<int>();
                     var utcOffsetEquips = new HashSet<int>();
+                    var equipSettingsEquips = new HashSet<int>();
                     var tableStatisticEquips = new HashSet<int>();
                     var currentStatisticEquips = new HashSet<int>();
                     using (var vEquips = Equips.Read())
@@ -550,6 +547,11 @@ namespace ObvaTo.Services.DataService
                                 if (vEquips.Object.ContainsKey(equipId))
                                     utcOffsetEquips.Add(equipId);
                             }
+                            else if (string.Equals(name, "LastPollDataEquipSettings"))
+                            {
+                                if (vEquips.Object.ContainsKey(equipId))
+                                    equipSettingsEquips.Add(equipId);
+                            }
                             else if (name.StartsWith("PollDataTableStatistic"))
                             {
                                 if (vEquips.Object.ContainsKey(equipId))
@@ -569,11 +571,11 @@ namespace ObvaTo.Services.DataService
                             RemoveLastPollDataStartTime(equipId);
                     }
 
-                    // Equip-settings timestamps reuse the start-time set. There is no separate
-                    // branch for "LastPollDataEquipSettings".
+                    // Equip-settings timestamps have their own set, filled by the
+                    // "LastPollDataEquipSettings" branch.
                     using (LastPollDataEquipSettings.Write())
                     {
-                        foreach (var equipId in startTimeEquips)
+                        foreach (var equipId in equipSettingsEquips)
                             RemoveLastPollDataEquipSettings(equipId);
                     }
 
@@ -700,7 +702,7 @@ namespace ObvaTo.Services.DataService
                 // обновление Equips
                 var equipsFromDb = DatabaseSession
                     .GetObjectsByKey(VspDataHelper.XpoClasses.DbEquip, settingsChangedEquips.ToArray(), true)
-                    .Cast<DbEquip>().ToArray();
+                    .Cast<DbEquip>().Where(it => it != null).ToArray();
                 {
                     // The block scope releases the Equips write lock before CheckEquipSettings
                     // runs below.

@@ -133,11 +133,10 @@ namespace ObvaTo.Services.ExtensionService
                         EndDate = timeEndAcctual
                     };
                     var param = GetParamsForRequest(schemeSystemType).Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries);
-                    // Only logs; the request is still built and sent for an unsupported scheme
-                    // type.
                     if (schemeSystemType == SchemeSystemTypeEnum.None || resource == 0 || param.Length == 0)
                     {
                         WriteLog(VspLogMessageType.Debug, workItem, "Неподдерживаемый тип схемы");
+                        return;
                     }
                     var meteringPointDataRequest = new MeteringPointDataRequest<MeteringPointMsk>
                     {
@@ -167,7 +166,7 @@ namespace ObvaTo.Services.ExtensionService
                     // item is dropped rather than saving partial data.
                     if (responseMsk == null || responseMsk.Contains(null))
                     {
-                        WriteLog(VspLogMessageType.Error, workItem, "Не удалось разобрать ответ от сервера.\n" + outputString + "\n" + response);
+                        WriteLog(VspLogMessageType.Error, workItem, string.Format("Не удалось разобрать ответ от сервера (запрос с {0} по {1}).\n", request.BeginDate, request.EndDate) + response);
                         return;
                     }
 

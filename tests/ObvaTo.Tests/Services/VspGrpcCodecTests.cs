@@ -104,6 +104,43 @@ namespace ObvaTo.Tests.Services
             Assert.Equal(ErrorEnum.NotFound.GetDescription(), ex.Message);
         }
 
+        /// <summary>
+        /// A response read from a message and sent on in a new one (as a relay does) keeps the data it carried.
+        /// </summary>
+        [Fact]
+        public void AReceivedResponseKeepsItsDataWhenSentOn()
+        {
+            Assert.True(Registered.Value);
+            var first = new VspGrpcResponse();
+            first.SetData(new VspContentResponse(ErrorEnum.Ok, (object)"payload"));
+            var received = VspGrpcResponse.Parser.ParseFrom(first.ToByteArray()).GetData<VspContentResponse>();
+
+            var second = new VspGrpcResponse();
+            second.SetData(received);
+            var back = VspGrpcResponse.Parser.ParseFrom(second.ToByteArray()).GetData<VspContentResponse>();
+
+            Assert.Equal("payload", back.GetData<string>());
+        }
+
+        /// <summary>
+        /// The status snapshot asked for a user id that has no user row (a user deleted while signed in) holds no objects.
+        /// </summary>
+        [Fact]
+        public void AStatusSnapshotForAUserWithoutARowHoldsNoObjects()
+        {
+            using var database = new ObvaTo.Tests.Data.PgTestDatabase();
+            using (var provider = database.CreateProvider())
+                VspDataHelper.CreateSchema(provider);
+            using var db = new VspDatabase(database.CreateProvider(), DataLayerTypeEnum.Simple);
+            using var uow = db.CreateUnitOfWork();
+            new ObvaTo.Data.SpDef.DbSystemNode(uow) { Name = "Узел", InternalAddress = "127.0.0.1" };
+            uow.CommitChanges();
+
+            using var data = new StatusInfoCommonData(uow, 12345, true, System.Threading.CancellationToken.None);
+
+            Assert.Empty(data.SystemNodes);
+        }
+
         [Fact]
         public void AMessageWithoutContentIdentIsRefusedOnlyWhenAsked()
         {
