@@ -464,8 +464,7 @@ namespace ObvaTo.Forms
 				if (!exist)
 				{
 					// Этот узел еще не добавлен
-					if (((this.FilterData == null) || (this.FilterData.ModemPoolIds.Contains(modemPool.Id)))
-						&& ((this.SkipData == null) || (!this.SkipData.ModemPoolIds.Contains(modemPool.Id))))
+					if (this.IsModemPoolShown(modemPool))
 					{
 						if (!this.IsLockUpdate)
 						{
@@ -529,8 +528,7 @@ namespace ObvaTo.Forms
 				if (!exist)
 				{
 					// Этот узел еще не добавлен
-					if (((this.FilterData == null) || (this.FilterData.ModemIds.Contains(modem.Id)))
-						&& ((this.SkipData == null) || (!this.SkipData.ModemIds.Contains(modem.Id))))
+					if (this.IsModemShown(modem))
 					{
 						if (!this.IsLockUpdate)
 						{

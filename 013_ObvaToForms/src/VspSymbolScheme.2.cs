@@ -64,11 +64,7 @@ namespace ObvaTo.Forms
             if(targetItem == null)
             {
                 item.DoAutoSizeChilds();
-                if(!ItemsSchema.Contains(item))
-                {
-                    AddItemFinish(item, location);
-                    Controls.Add(item);
-                }
+                AddItemOnce(item, location);
             }
             else
             {
@@ -318,11 +314,7 @@ namespace ObvaTo.Forms
             item.DoAutoSizeChilds();
             if(targetItem == null)
             {
-                if(!ItemsSchema.Contains(item))
-                {
-                    AddItemFinish(item, location);
-                    Controls.Add(item);
-                }
+                AddItemOnce(item, location);
             }
             else
             {
@@ -409,6 +401,17 @@ namespace ObvaTo.Forms
         /// <param name="location">Местоположение на схеме добавляемого элемента</param>
         /// <param name="allowId">Разрешение на сборку идентификатора элемента, если его не имеет добавляемый элемент</param>
         /// <param name="allowAddUndoRedo">Разрешение на добавления в список действий для одновременного редактирования (отмены действий и возвращения отмененных действий)</param>
+        /// <summary>
+        /// Registers an item on the surface and adds it to its controls; an item already on the
+        /// scheme (a reused target) is not registered again.
+        /// </summary>
+        private void AddItemOnce(SchemaItem item, Point? location)
+        {
+            if (ItemsSchema.Contains(item)) return;
+            AddItemFinish(item, location);
+            Controls.Add(item);
+        }
+
         public void AddItemFinish(SchemaItem item, Point? location, bool allowId = true, bool allowAddUndoRedo = true)
         {
             // A null location keeps the item's current position. Negative coordinates are clamped

@@ -611,11 +611,7 @@ namespace ObvaTo.Forms
             if (targetItem == null)
             {
                 item.DoAutoSizeChilds();
-                if (!ItemsSchema.Contains(item))
-                {
-                    AddItemFinish(item, location);
-                    Controls.Add(item);
-                }
+                AddItemOnce(item, location);
             }
             else
             {
@@ -702,11 +698,7 @@ namespace ObvaTo.Forms
             if (targetItem == null)
             {
                 item.DoAutoSizeChilds();
-                if (!ItemsSchema.Contains(item))
-                {
-                    AddItemFinish(item, location);
-                    Controls.Add(item);
-                }
+                AddItemOnce(item, location);
             }
             else
             {
@@ -789,11 +781,7 @@ namespace ObvaTo.Forms
             if (targetItem == null)
             {
                 item.DoAutoSizeChilds();
-                if (!ItemsSchema.Contains(item))
-                {
-                    AddItemFinish(item, location);
-                    Controls.Add(item);
-                }
+                AddItemOnce(item, location);
             }
             else
             {
@@ -862,11 +850,7 @@ namespace ObvaTo.Forms
             if (targetItem == null)
             {
                 item.DoAutoSizeChilds();
-                if (!ItemsSchema.Contains(item))
-                {
-                    AddItemFinish(item, location);
-                    Controls.Add(item);
-                }
+                AddItemOnce(item, location);
             }
             else
             {
@@ -933,11 +917,7 @@ namespace ObvaTo.Forms
             if (targetItem == null)
             {
                 item.DoAutoSizeChilds();
-                if (!ItemsSchema.Contains(item))
-                {
-                    AddItemFinish(item, location);
-                    Controls.Add(item);
-                }
+                AddItemOnce(item, location);
             }
             else
             {
