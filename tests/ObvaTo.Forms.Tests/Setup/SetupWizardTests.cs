@@ -260,22 +260,22 @@ namespace ObvaTo.Forms.Tests.Setup
         {
             var checkout = Path.Combine(dir, "checkout");
             var dist = Path.Combine(dir, "dist");
-            foreach (var file in new[] { "025_ObvaToUpdateSetup/bin/Release/net48/ObvaTo.Update.Setup.exe", "025_ObvaToUpdateSetup/bin/Release/net48/RegistrySettings.cfg",
-                         "019_ObvaToServicesConsole/bin/Release/net48/ObvaTo.Services.Console.exe", "024_ObvaToUpdate/install/Data/EquipType.dbtd", "bin/dotnet" }
-                         .Concat(new[] { "005_ObvaToAdaptersModem/ObvaTo.Adapters.Modem", "006_ObvaToAdaptersSetup/ObvaTo.Adapters.Setup", "008_ObvaToClient/ObvaTo.Client", "010_ObvaToDataReader/ObvaTo.DataReader", "016_ObvaToReportViewer/ObvaTo.ReportViewer" }
+            foreach (var file in new[] { "ObvaTo.Update.Setup/bin/Release/net48/ObvaTo.Update.Setup.exe", "ObvaTo.Update.Setup/bin/Release/net48/RegistrySettings.cfg",
+                         "ObvaTo.Services.Console/bin/Release/net48/ObvaTo.Services.Console.exe", "ObvaTo.Update/install/Data/EquipType.dbtd", "bin/dotnet" }
+                         .Concat(new[] { "ObvaTo.Adapters.Modem/ObvaTo.Adapters.Modem", "ObvaTo.Adapters.Setup/ObvaTo.Adapters.Setup", "ObvaTo.Client/ObvaTo.Client", "ObvaTo.DataReader/ObvaTo.DataReader", "ObvaTo.ReportViewer/ObvaTo.ReportViewer" }
                              .SelectMany(c => new[] { c + ".exe", Path.GetDirectoryName(c) + "/ObvaTo.dll" }).Select(c => Path.GetDirectoryName(c) + "/bin/Release/net48/" + Path.GetFileName(c)))
-                         .Concat(new[] { "018_ObvaToServices/ObvaTo.Services.AppService", "020_ObvaToServicesDataService/ObvaTo.Services.DataService", "023_ObvaToServices/ObvaTo.Services.TransportService" }
+                         .Concat(new[] { "ObvaTo.Services.AppService/ObvaTo.Services.AppService", "ObvaTo.Services.DataService/ObvaTo.Services.DataService", "ObvaTo.Services.TransportService/ObvaTo.Services.TransportService" }
                              .SelectMany(c => new[] { "", ".dll", ".runtimeconfig.json" }.Select(e => Path.GetDirectoryName(c) + "/bin/Release/net10.0/" + Path.GetFileName(c) + e))))
             {
                 Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(checkout, file)));
                 File.WriteAllText(Path.Combine(checkout, file), file.EndsWith("RegistrySettings.cfg") ? registrySettings : "#!/bin/sh\n");
             }
-            Directory.CreateDirectory(Path.Combine(checkout, "025_ObvaToUpdateSetup"));
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "make-distribution.sh"), Path.Combine(checkout, "025_ObvaToUpdateSetup", "make-distribution.sh"));
+            Directory.CreateDirectory(Path.Combine(checkout, "ObvaTo.Update.Setup"));
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "make-distribution.sh"), Path.Combine(checkout, "ObvaTo.Update.Setup", "make-distribution.sh"));
             System.Diagnostics.Process.Start("chmod", "+x \"" + Path.Combine(checkout, "bin", "dotnet") + "\"").WaitForExit();
             void MakeDistribution()
             {
-                var start = new System.Diagnostics.ProcessStartInfo("bash", "\"" + Path.Combine(checkout, "025_ObvaToUpdateSetup", "make-distribution.sh") + "\" \"" + dist + "\"") { UseShellExecute = false };
+                var start = new System.Diagnostics.ProcessStartInfo("bash", "\"" + Path.Combine(checkout, "ObvaTo.Update.Setup", "make-distribution.sh") + "\" \"" + dist + "\"") { UseShellExecute = false };
                 start.EnvironmentVariables["PATH"] = Path.Combine(checkout, "bin") + ":" + start.EnvironmentVariables["PATH"];
                 using (var process = System.Diagnostics.Process.Start(start))
                 {

@@ -18,7 +18,7 @@ namespace ObvaTo.Tests.Update
     /// </summary>
     public class SyncBaseTests : IDisposable
     {
-        /// <summary>The Data folder of the distribution: the table rows the install ships (024_ObvaToUpdate/install/Data).</summary>
+        /// <summary>The Data folder of the distribution: the table rows the install ships (ObvaTo.Update/install/Data).</summary>
         internal static string InstallDataPath => Path.Combine(AppContext.BaseDirectory, "install", "Data");
 
         private readonly TestDatabase db = new TestDatabase();
