@@ -40,7 +40,7 @@ namespace DevExpress.Xpo
         public Expression Expression { get; }
         public IQueryProvider Provider { get; }
 
-        public IEnumerator<T> GetEnumerator() => ((IEnumerable<T>)Provider.Execute<IEnumerable<T>>(Expression)).GetEnumerator();
+        public IEnumerator<T> GetEnumerator() => Provider.Execute<IEnumerable<T>>(Expression).GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
         public override string ToString() => "XPQuery<" + typeof(T).Name + ">";
     }
@@ -131,7 +131,7 @@ namespace DevExpress.Xpo
             var objects = session.GetObjects(ci, criteria, null, 0, 0, false, false);
             var list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(elementType));
             foreach (var o in objects) list.Add(o);
-            var queryable = Queryable.AsQueryable((IEnumerable)list);
+            var queryable = Queryable.AsQueryable(list);
             return Expression.Constant(queryable, queryType.IsAssignableFrom(queryable.GetType()) ? queryType : typeof(IQueryable<>).MakeGenericType(elementType));
         }
     }

@@ -846,7 +846,7 @@ namespace DevExpress.Xpo
 
         internal override object LoadDelayedValue(PersistentBase obj, XPMemberInfo member)
         {
-            var parentObj = (PersistentBase)GetParentObject(obj);
+            var parentObj = GetParentObject(obj);
             return member.GetValue(parentObj);
         }
 
@@ -854,7 +854,7 @@ namespace DevExpress.Xpo
         {
             foreach (var nested in toSave)
             {
-                var parentObj = (PersistentBase)GetParentObject(nested);
+                var parentObj = GetParentObject(nested);
                 foreach (var m in nested.ClassInfo.PersistentProperties)
                 {
                     if (m.IsKey && nested.ClassInfo.KeyProperty.IsAutoGenerate) continue;
