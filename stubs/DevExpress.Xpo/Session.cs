@@ -528,7 +528,7 @@ namespace DevExpress.Xpo
             {
                 FlushChanges();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 if (!TrackChanges) InTransaction = false;
                 throw;

@@ -538,7 +538,7 @@ namespace DevExpress.XtraGrid
 			var view = View;
 			var column = ColumnAt(e.ColumnIndex);
 			if (view == null || column == null) return;
-			if (Columns[e.ColumnIndex] is DataGridViewComboBoxColumn combo)
+			if (Columns[e.ColumnIndex] is DataGridViewComboBoxColumn)
 				FillComboCell((DataGridViewComboBoxCell)Rows[e.RowIndex].Cells[e.ColumnIndex], TableView?.GetCellEdit(e.RowIndex, column) ?? column.ColumnEdit);
 			if (!view.RaiseShowingEditor()) e.Cancel = true;
 		}
