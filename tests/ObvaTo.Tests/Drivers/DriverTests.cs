@@ -54,7 +54,7 @@ namespace ObvaTo.Tests.Drivers
         /// <summary>
         /// Every free type (both licence lists) gets a driver; the Pulsar IoT receiver is left out
         /// because the Pulsar drivers are not in the build, and the BitBus types are asked for their
-        /// 485 protocol because the 232 one is not built (README, "Not built yet").
+        /// 485 protocol because the 232 one is not built (README, "Left out of the build").
         /// </summary>
         [Fact]
         public void DriverHelperReturnsADriverForEveryFreeTypeWithADriverInTheBuild()
