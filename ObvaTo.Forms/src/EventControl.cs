@@ -152,11 +152,11 @@ namespace ObvaTo.Forms
             {
                 if (SortByCode)
                 {
-                    if (e.Node1.Tag is int obj1 && e.Node2.Tag is int obj2)
+                    if (e.Node1.Tag is int code1 && e.Node2.Tag is int code2)
                     {
                         // Only when both tags are int codes; otherwise the code sort falls back to
                         // the display-text comparison below.
-                        e.Result = obj1.CompareTo(obj2);
+                        e.Result = code1.CompareTo(code2);
                         return;
                     }
                     

@@ -196,10 +196,10 @@ namespace ObvaTo.Forms
             var type = this.MeasureScheme.TemperatureGraphAnalysisType;
             // The T1 bounds apply only to analysis by Tnv; the T2 bounds are drawn for any
             // analysis type.
-            bool fg4 = (type == (int)TemperatureGraphAnalysisTypeEnum.ByTnv) && (analysisProperty.T1more != null);
-            bool fg5 = (type == (int)TemperatureGraphAnalysisTypeEnum.ByTnv) && (analysisProperty.T1less != null);
-            bool fg6 = analysisProperty.T2more != null;
-            bool fg7 = analysisProperty.T2less != null;
+            bool showT1Max = (type == (int)TemperatureGraphAnalysisTypeEnum.ByTnv) && (analysisProperty.T1more != null);
+            bool showT1Min = (type == (int)TemperatureGraphAnalysisTypeEnum.ByTnv) && (analysisProperty.T1less != null);
+            bool showT2Max = analysisProperty.T2more != null;
+            bool showT2Min = analysisProperty.T2less != null;
 
             switch (typeVisualization)
             {
@@ -292,26 +292,26 @@ namespace ObvaTo.Forms
                     {
                         this.pages.SelectedTabPage = this.pageChart;
 
-                        if (fg4 == true)
+                        if (showT1Max == true)
                         {
                             this.AddLineSeries(Data.TemperatureGraphAnalysisRowByDate.TimeProperty, Data.TemperatureGraphAnalysisRow.T1grmaxProperty, VspFormCommonHelper.ColorDanger, DashStyle.Dash, 2);
                         }
 
                         this.AddLineSeries(Data.TemperatureGraphAnalysisRowByDate.TimeProperty, Data.TemperatureGraphAnalysisRow.T1Property, VspFormCommonHelper.ColorDanger, DashStyle.Solid, 3);
 
-                        if (fg5 == true)
+                        if (showT1Min == true)
                         {
                             this.AddLineSeries(Data.TemperatureGraphAnalysisRowByDate.TimeProperty, Data.TemperatureGraphAnalysisRow.T1grminProperty, VspFormCommonHelper.ColorDanger, DashStyle.DashDot, 2);
                         }
 
-                        if (fg6 == true)
+                        if (showT2Max == true)
                         {
                             this.AddLineSeries(Data.TemperatureGraphAnalysisRowByDate.TimeProperty, Data.TemperatureGraphAnalysisRow.T2grmaxProperty, Color.Blue, DashStyle.Dash, 2);
                         }
 
                         this.AddLineSeries(Data.TemperatureGraphAnalysisRowByDate.TimeProperty, Data.TemperatureGraphAnalysisRow.T2Property, Color.Blue, DashStyle.Solid, 3);
 
-                        if (fg7 == true)
+                        if (showT2Min == true)
                         {
                             this.AddLineSeries(Data.TemperatureGraphAnalysisRowByDate.TimeProperty, Data.TemperatureGraphAnalysisRow.T2grminProperty, Color.Blue, DashStyle.DashDot, 2);
                         }
@@ -333,7 +333,7 @@ namespace ObvaTo.Forms
                     {
                         this.pages.SelectedTabPage = this.pageChart;
 
-                        if (fg4 == true)
+                        if (showT1Max == true)
                         {
                             AddLineSeries(Data.TemperatureGraphAnalysisRow.TnvProperty, Data.TemperatureGraphAnalysisRow.T1grmaxProperty, VspFormCommonHelper.ColorDanger, DashStyle.Dash, 2);
                         }
@@ -342,19 +342,19 @@ namespace ObvaTo.Forms
                         // hours can share one Tnv value.
                         this.AddPointSeries(Data.TemperatureGraphAnalysisRow.TnvProperty, Data.TemperatureGraphAnalysisRow.T1Property, VspFormCommonHelper.ColorDanger);
 
-                        if (fg5 == true)
+                        if (showT1Min == true)
                         {
                             this.AddLineSeries(Data.TemperatureGraphAnalysisRow.TnvProperty, Data.TemperatureGraphAnalysisRow.T1grminProperty, VspFormCommonHelper.ColorDanger, DashStyle.DashDot, 2);
                         }
 
-                        if (fg6 == true)
+                        if (showT2Max == true)
                         {
                             this.AddLineSeries(Data.TemperatureGraphAnalysisRow.TnvProperty, Data.TemperatureGraphAnalysisRow.T2grmaxProperty, Color.Blue, DashStyle.Dash, 2);
                         }
 
                         this.AddPointSeries(Data.TemperatureGraphAnalysisRow.TnvProperty, Data.TemperatureGraphAnalysisRow.T2Property, Color.Blue);
 
-                        if (fg7 == true)
+                        if (showT2Min == true)
                         {
                             this.AddLineSeries(Data.TemperatureGraphAnalysisRow.TnvProperty, Data.TemperatureGraphAnalysisRow.T2grminProperty, Color.Blue, DashStyle.DashDot, 2);
                         }

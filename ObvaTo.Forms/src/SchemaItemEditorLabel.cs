@@ -337,21 +337,21 @@ namespace ObvaTo.Forms
 								 select it).ToArray();
 				FSchemaItem.FUzelSchema.AddUndoRedoUzelSchemaEditorList(0, ItemsUndo);
 			}
-			var it1 = ComboTextVAlign.SelectedItem as DevExpress.XtraEditors.Controls.ImageComboBoxItem;
+			var vAlignItem = ComboTextVAlign.SelectedItem as DevExpress.XtraEditors.Controls.ImageComboBoxItem;
 			// When nothing is selected in a combo, its value is -1. No case matches -1, so
 			// TextAlign is left unchanged.
-			int v1 = it1 != null ? (int)it1.Value : -1;
+			int vAlign = vAlignItem != null ? (int)vAlignItem.Value : -1;
 
-			var it2 = ComboTextHAlign.SelectedItem as DevExpress.XtraEditors.Controls.ImageComboBoxItem;
-			int v2 = it2 != null ? (int)it2.Value : -1;
+			var hAlignItem = ComboTextHAlign.SelectedItem as DevExpress.XtraEditors.Controls.ImageComboBoxItem;
+			int hAlign = hAlignItem != null ? (int)hAlignItem.Value : -1;
 
 			
 			// The vertical combo picks the row and the horizontal combo picks the column of
-			// ContentAlignment. For example, v1=2 and v2=0 gives BottomLeft.
-			switch (v1)
+			// ContentAlignment. For example, vAlign=2 and hAlign=0 gives BottomLeft.
+			switch (vAlign)
 			{
 				case 0:
-					switch (v2)
+					switch (hAlign)
 					{
 						case 0:
 							FSchemaItem.TextAlign = ContentAlignment.TopLeft;
@@ -365,7 +365,7 @@ namespace ObvaTo.Forms
 					}
 					break;
 				case 1:
-					switch (v2)
+					switch (hAlign)
 					{
 						case 0:
 							FSchemaItem.TextAlign = ContentAlignment.MiddleLeft;
@@ -379,7 +379,7 @@ namespace ObvaTo.Forms
 					}
 					break;
 				case 2:
-					switch (v2)
+					switch (hAlign)
 					{
 						case 0:
 							FSchemaItem.TextAlign = ContentAlignment.BottomLeft;

@@ -705,14 +705,14 @@ namespace ObvaTo.Forms
       SchemaItemLabel[] v = VspSymbolScheme.ItemsSchema.Cast<SchemaItemLabel>().Where( it => it.Selected ).ToArray();
       VspSymbolScheme.AddUndoRedoUzelSchemaEditorList( 0, v );
 
-      var obj = ComboTextHAlign.SelectedItem as DevExpress.XtraEditors.Controls.ImageComboBoxItem;
+      var hAlignItem = ComboTextHAlign.SelectedItem as DevExpress.XtraEditors.Controls.ImageComboBoxItem;
 
       // A null item, as when no entry is selected, changes nothing, but the undo entry has already
       // been pushed.
-      if( obj is not null )
+      if( hAlignItem is not null )
         for( int i = 0; i < v.Length; i++ )
         {
-          switch( ( int )obj.Value )
+          switch( ( int )hAlignItem.Value )
           {
             case 0:     // по левому краю
 
@@ -814,11 +814,11 @@ namespace ObvaTo.Forms
       SchemaItemLabel[] v = VspSymbolScheme.ItemsSchema.Cast<SchemaItemLabel>().Where( it => it.Selected ).ToArray();
       VspSymbolScheme.AddUndoRedoUzelSchemaEditorList( 0, v );
 
-      var obj = ComboTextVAlign.SelectedItem as DevExpress.XtraEditors.Controls.ImageComboBoxItem;
-      if( obj is not null )
+      var vAlignItem = ComboTextVAlign.SelectedItem as DevExpress.XtraEditors.Controls.ImageComboBoxItem;
+      if( vAlignItem is not null )
         for( int i = 0; i < v.Length; i++ )
         {
-          switch( ( int )obj.Value ) {
+          switch( ( int )vAlignItem.Value ) {
             case 0:   // по верхнему краю
 
               if( v[i].TextAlign == ContentAlignment.TopLeft ||

@@ -39,8 +39,8 @@ namespace ObvaTo.Forms
 		protected override void OnLoadData()
 		{
 			Session = VspClient.Default.CreateUnitOfWork(true);
-			var obj = Params.Objects.OfType<DbSymbolScheme>().First();
-			symbolScheme = Session.GetObjectByKey<DbSymbolScheme>(obj.Id, true);
+			var selectedScheme = Params.Objects.OfType<DbSymbolScheme>().First();
+			symbolScheme = Session.GetObjectByKey<DbSymbolScheme>(selectedScheme.Id, true);
 			textName.Text = symbolScheme.Name;
 			checkAvailableForAll.Checked = symbolScheme.AvailableForAll;
 			ButOk.Enabled = !symbolScheme.IsSystem || VspGlobal.IsDebug;

@@ -89,10 +89,10 @@ namespace ObvaTo.Forms.ObvaTo3 {
         private void UpdateEditor(ObvaTo3SettingsItem settingsItem) {
             GetSelectedEditorItem();
             if (ConnectionSettings != null && settingsItem != null && settingsItem.Editor != null) {
-                foreach (var item2 in EditorItems) {
-                    if (item2 == settingsItem) continue;
-                    if (item2.Editor == null) continue;
-                    item2.Editor.Visible = false;
+                foreach (var editorItem in EditorItems) {
+                    if (editorItem == settingsItem) continue;
+                    if (editorItem.Editor == null) continue;
+                    editorItem.Editor.Visible = false;
                 }
                 ((IExternalConnectionSettingsObvaTo3)settingsItem.Editor).LoadData(ConnectionSettings);
                 // With type None the editor still loads the data but the editor area stays hidden.

@@ -64,8 +64,8 @@ namespace ObvaTo.Forms.ObvaTo4
             }
 
             // If no editor matches the stored source type, the combo is left with no selection.
-            var dataSource1 = this.EditorItems.FirstOrDefault(c => c.Type == this.ConnectionSettings.SourceType);
-            this.comboDataSources.SelectedItem = this.comboDataSources.Properties.Items.GetItem(dataSource1);
+            var dataSource = this.EditorItems.FirstOrDefault(c => c.Type == this.ConnectionSettings.SourceType);
+            this.comboDataSources.SelectedItem = this.comboDataSources.Properties.Items.GetItem(dataSource);
 
             // Рассчитываем размер контролов
             UpdateEditor(GetSelectedEditorItem());

@@ -113,11 +113,11 @@ namespace ObvaTo.Forms.GroupOperations.Managers
 							: VspOptional.None<DbConsumer>()
 					};
 
-					var obj = VspFormManager.OpenForm<NodeSettingsGroupOpForm>(
+					var formResult = VspFormManager.OpenForm<NodeSettingsGroupOpForm>(
 						Form.ParentForm, VspFormShowTypeEnum.Dialog, VspFormReasonTypeEnum.New, optionals);
-					if (obj != null)
+					if (formResult != null)
 					{
-						if (obj is NodeSettingsFormManagerOptionalValues result)
+						if (formResult is NodeSettingsFormManagerOptionalValues result)
 						{
 							return new GroupOperationManagerFormResult(new NodeSettingsManagerFormResult
 							{
