@@ -25,7 +25,7 @@ namespace ObvaTo.Forms
             {
                 if (i != null)
                 {
-                    i.ratingT1 = (double)rating;
+                    i.ratingT1 = rating;
                     rating++;
                 }
             }
@@ -39,7 +39,7 @@ namespace ObvaTo.Forms
             {
                 if (i != null)
                 {
-                    i.ratingT2 = (double)rating;
+                    i.ratingT2 = rating;
                     rating++;
                 }
             }
@@ -53,7 +53,7 @@ namespace ObvaTo.Forms
             {
                 if (i != null)
                 {
-                    i.ratingT1Prev = (double)rating;
+                    i.ratingT1Prev = rating;
                     rating++;
                 }
             }
@@ -67,7 +67,7 @@ namespace ObvaTo.Forms
             {
                 if (i != null)
                 {
-                    i.ratingT2Prev = (double)rating;
+                    i.ratingT2Prev = rating;
                     rating++;
                 }
             }

@@ -29,7 +29,7 @@ namespace ObvaTo.Forms
 				Name = "modemPortsControl",
 				SystemNodeId = service.SystemNodeId.Value
 			};
-			modemPortEdit.Properties.PopupControl = (DevExpress.XtraEditors.PopupContainerControl) engine.CreateDataControlPopupContainer(c);
+			modemPortEdit.Properties.PopupControl = engine.CreateDataControlPopupContainer(c);
 			// The popup is as wide as the editor and always 240 pixels high.
 			modemPortEdit.Properties.PopupFormSize = new System.Drawing.Size(modemPortEdit.Width, 240);
 			modemPortEdit.Properties.CloseOnLostFocus = true;

@@ -337,19 +337,19 @@ namespace ObvaTo.Forms
                 // The base text is the status description. The switch then appends the format name
                 // or the limits that apply to that status.
                 ValueState.Text = VspCommonHelper.GetDescription(FSchemaItem.ItemStatus);
-                switch ((SchemaItemStatus)FSchemaItem.ItemStatus)
+                switch (FSchemaItem.ItemStatus)
                 {
                     case SchemaItemStatus.NotAlarmState:
 
                         if (FSchemaItem is SchemaItemLabelValue)
                         {
-                            text = VspCommonHelper.GetDescription((ParamFormat)((SchemaItemLabelValue)FSchemaItem).Format);
+                            text = VspCommonHelper.GetDescription(((SchemaItemLabelValue)FSchemaItem).Format);
                             ValueState.Text += " (" + text + ")";
                             break;
                         }
                         else if (FSchemaItem is SchemaItemTemperatureLabelValue)
                         {
-                            text = VspCommonHelper.GetDescription((ParamFormat)((SchemaItemTemperatureLabelValue)FSchemaItem).Format);
+                            text = VspCommonHelper.GetDescription(((SchemaItemTemperatureLabelValue)FSchemaItem).Format);
                             ValueState.Text += " (" + text + ")";
                             break;
                         }
@@ -491,7 +491,7 @@ namespace ObvaTo.Forms
                             if (((SchemaItemLabelValue)FSchemaItem).Format == ParamFormat.FormatD1Digital)  // набор уставок
                             {
                                 Int64 tmst;
-                                Math.DivRem((long)FBinaryValues[i].Code, 10, out tmst);
+                                Math.DivRem(FBinaryValues[i].Code, 10, out tmst);
                                 myRow["gridColumn1"] = (FBinaryValues[i].Code / 10).ToString();
                                 myRow["gridColumn2"] = tmst.ToString() + "- " + FBinaryValues[i].Value;
                             }
@@ -517,7 +517,7 @@ namespace ObvaTo.Forms
                             if (((SchemaItemLabelValue)FSchemaItem).Format == ParamFormat.FormatD1Digital)  // набор уставок
                             {
                                 Int64 tmst;
-                                Math.DivRem((long)FBinaryValueVariants[i].Code, 10, out tmst);
+                                Math.DivRem(FBinaryValueVariants[i].Code, 10, out tmst);
                                 myRow["gridColumn1"] = (FBinaryValueVariants[i].Code / 10).ToString();
                                 myRow["gridColumn2"] = tmst.ToString() + "- " + FBinaryValueVariants[i].Value;
                             }

@@ -86,9 +86,9 @@ namespace ObvaTo.Forms
 			if (FItemTbl.GetType() == typeof(SchemaItemTbl))
 			{
 				VspSymbolScheme.Dock = DockStyle.Fill;
-				((Control)FItemTbl).Top = VspSymbolScheme.dateTimePickerHome.Bottom + 3;
-				((Control)FItemTbl).Width = VspSymbolScheme.Width - 5;
-				((Control)FItemTbl).Height = VspSymbolScheme.Height - ((Control)FItemTbl).Top - 5;
+				FItemTbl.Top = VspSymbolScheme.dateTimePickerHome.Bottom + 3;
+				FItemTbl.Width = VspSymbolScheme.Width - 5;
+				FItemTbl.Height = VspSymbolScheme.Height - FItemTbl.Top - 5;
 				if (FTypePrm == TypeParameterViewSymbolSchemeEnum.Param)
 				{
 					((SchemaItemTbl)FItemTbl).startItemViewer = true;
@@ -127,9 +127,9 @@ namespace ObvaTo.Forms
 			VspSymbolScheme.Dock = DockStyle.Fill;
 			if (FItemTbl.GetType() == typeof(SchemaItemTbl))
 			{
-				((Control)FItemTbl).Top = VspSymbolScheme.dateTimePickerHome.Bottom + 3;
-				((Control)FItemTbl).Width = VspSymbolScheme.Width - 5;
-				((Control)FItemTbl).Height = VspSymbolScheme.Height - ((Control)FItemTbl).Top - 5;
+				FItemTbl.Top = VspSymbolScheme.dateTimePickerHome.Bottom + 3;
+				FItemTbl.Width = VspSymbolScheme.Width - 5;
+				FItemTbl.Height = VspSymbolScheme.Height - FItemTbl.Top - 5;
 			}
 		}
 

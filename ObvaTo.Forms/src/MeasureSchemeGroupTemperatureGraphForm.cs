@@ -80,7 +80,7 @@ namespace ObvaTo.Forms
             temperatureGraphsControl.GettingMode = VspDataControlGettingModeEnum.Single;
             temperatureGraphsControl.Name = "temperatureGraphsControl";
             temperatureGraphEdit.Properties.PopupControl =
-                (PopupContainerControl)CreateDataControlPopupContainer(temperatureGraphsControl);
+                CreateDataControlPopupContainer(temperatureGraphsControl);
             // The popup is as wide as the editor and has a fixed height of 240.
             temperatureGraphEdit.Properties.PopupFormSize =
                 new Size(temperatureGraphEdit.Width, 240);
@@ -112,7 +112,7 @@ namespace ObvaTo.Forms
             territoryControl.GettingMode = VspDataControlGettingModeEnum.Single;
             territoryControl.Name = "territoryControl";
             territoryEdit.Properties.PopupControl =
-                (PopupContainerControl)CreateDataControlPopupContainer(territoryControl);
+                CreateDataControlPopupContainer(territoryControl);
             territoryEdit.Properties.PopupFormSize =
                 new Size(territoryEdit.Width, 240);
             territoryEdit.Properties.CloseOnLostFocus = true;

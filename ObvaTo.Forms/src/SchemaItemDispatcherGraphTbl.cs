@@ -811,7 +811,7 @@ namespace ObvaTo.Forms
 			var newArgs = new System.Windows.Forms.MouseEventArgs(e.Button, e.Clicks, e.X + 10, e.Y + 10, e.Delta);
 			if (sender is GridView)
 			{
-				GridHitInfo hitInfo = (gridViewTbl as GridView).CalcHitInfo(new Point(e.X, e.Y));
+				GridHitInfo hitInfo = gridViewTbl.CalcHitInfo(new Point(e.X, e.Y));
 				if (hitInfo != null)
 				{
 					if (hitInfo.InColumn || hitInfo.InColumnPanel)
@@ -850,7 +850,7 @@ namespace ObvaTo.Forms
 			ResizeOn = false;
 			if (sender is GridView)
 			{
-				GridHitInfo hitInfo = (gridViewTbl as GridView).CalcHitInfo(new Point(e.X, e.Y));
+				GridHitInfo hitInfo = gridViewTbl.CalcHitInfo(new Point(e.X, e.Y));
 				if (hitInfo != null)
 				{
 					if (hitInfo.InColumn || hitInfo.InColumnPanel)
@@ -885,7 +885,7 @@ namespace ObvaTo.Forms
 		{
 			if (sender is GridView)
 			{
-				GridHitInfo hitInfo = (gridViewTbl as GridView).CalcHitInfo(new Point(e.X, e.Y));
+				GridHitInfo hitInfo = gridViewTbl.CalcHitInfo(new Point(e.X, e.Y));
 				if (hitInfo != null)
 				{
 					if (hitInfo.InColumnPanel || hitInfo.InColumn)
@@ -920,7 +920,7 @@ namespace ObvaTo.Forms
 			if (e is System.Windows.Forms.MouseEventArgs)
 			{
 				Point location = ((System.Windows.Forms.MouseEventArgs)e).Location;
-				GridHitInfo hitInfo = (gridViewTbl as GridView).CalcHitInfo(location);
+				GridHitInfo hitInfo = gridViewTbl.CalcHitInfo(location);
 				if (hitInfo != null)
 				{
 					if (hitInfo.Column != null)

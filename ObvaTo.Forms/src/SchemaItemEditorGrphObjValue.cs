@@ -78,7 +78,7 @@ namespace ObvaTo.Forms {
 			// pre-edit values. Skipped when the item is not attached to a schema.
 			if (FSchemaItem.FUzelSchema != null) {
 				SchemaItem[] oldSchemaItem  =
-                    FSchemaItem.FUzelSchema.ItemsSchema.Where(it => (object)it == FSchemaItem).ToArray();
+                    FSchemaItem.FUzelSchema.ItemsSchema.Where(it => it == FSchemaItem).ToArray();
 				FSchemaItem.FUzelSchema.AddUndoRedoUzelSchemaEditorList(0, oldSchemaItem);
 				}
 

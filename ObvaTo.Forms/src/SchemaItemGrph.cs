@@ -1467,7 +1467,7 @@ namespace ObvaTo.Forms
                                             }
                                             else
                                             {
-                                                BitActiv = (long)(structVal[i].value.Length - j - 1);
+                                                BitActiv = structVal[i].value.Length - j - 1;
                                             }
 
                                             _seriesPoints.Add(new SeriesPoint(structVal[i].timeVal, BitActiv));

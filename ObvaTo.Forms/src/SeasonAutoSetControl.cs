@@ -50,9 +50,9 @@ namespace ObvaTo.Forms
 			spinSummerDay1.Value = Value.SummerCondition.Period.Start.Day;          // День1
 			// The month combos list the months in calendar order, so month N sits at index N-1.
 			// SaveData adds 1 back, and the two conversions must stay paired.
-			comboSummerMonth1.SelectedIndex = (int)Value.SummerCondition.Period.Start.Month - 1; // Месяц1
+			comboSummerMonth1.SelectedIndex = Value.SummerCondition.Period.Start.Month - 1; // Месяц1
 			spinSummerDay2.Value = Value.SummerCondition.Period.End.Day;            // День2
-			comboSummerMonth2.SelectedIndex = (int) Value.SummerCondition.Period.End.Month - 1; // Месяц2
+			comboSummerMonth2.SelectedIndex = Value.SummerCondition.Period.End.Month - 1; // Месяц2
 			checkSummerByT1.Checked = Value.SummerCondition.ByT1;					// Вкл./Выкл.
 			spinSummerT1.Value = Value.SummerCondition.T1;							// Температура в подающем канале
 			checkSummerByM1.Checked = Value.SummerCondition.ByM1;					// Вкл./Выкл.
@@ -71,9 +71,9 @@ namespace ObvaTo.Forms
 			spinWinterDays.Value = Value.WinterCondition.Days;						// Порог кол-ва суток
 			checkWinterUsePeriod.Checked = Value.WinterCondition.UsePeriod;			// Вкл./Выкл.
 			spinWinterDay1.Value = Value.WinterCondition.Period.Start.Day;			// День1
-			comboWinterMonth1.SelectedIndex = (int)Value.WinterCondition.Period.Start.Month - 1;	// Месяц1
+			comboWinterMonth1.SelectedIndex = Value.WinterCondition.Period.Start.Month - 1;	// Месяц1
 			spinWinterDay2.Value = Value.WinterCondition.Period.End.Day;			// День2
-			comboWinterMonth2.SelectedIndex = (int)Value.WinterCondition.Period.End.Month - 1;		// Месяц2
+			comboWinterMonth2.SelectedIndex = Value.WinterCondition.Period.End.Month - 1;		// Месяц2
 			checkWinterByT1.Checked = Value.WinterCondition.ByT1;					// Вкл./Выкл.
 			spinWinterT1.Value = Value.WinterCondition.T1;							// Температура в подающем канале
 			checkWinterByM1.Checked = Value.WinterCondition.ByM1;					// Вкл./Выкл.
