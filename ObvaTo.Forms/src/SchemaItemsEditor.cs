@@ -108,29 +108,29 @@ namespace ObvaTo.Forms
       FSavingChanges = false;
       // Resets every editor to white with black text. Fields that differ are repainted grey
       // (192,192,192) further down.
-      UpDownLeft.BackColor = Color.FromArgb( ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 255 ) ) ) ) );
-      UpDownTop.BackColor = Color.FromArgb( ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 255 ) ) ) ) );
-      UpDownWidth.BackColor = Color.FromArgb( ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 255 ) ) ) ) );
-      UpDownHeight.BackColor = Color.FromArgb( ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 255 ) ) ) ) );
+      UpDownLeft.BackColor = Color.FromArgb( 255, 255, 255, 255 );
+      UpDownTop.BackColor = Color.FromArgb( 255, 255, 255, 255 );
+      UpDownWidth.BackColor = Color.FromArgb( 255, 255, 255, 255 );
+      UpDownHeight.BackColor = Color.FromArgb( 255, 255, 255, 255 );
 
-      EditText.BackColor = Color.FromArgb( ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 255 ) ) ) ) );
-      EditToolTip.BackColor = Color.FromArgb( ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 255 ) ) ) ) );
+      EditText.BackColor = Color.FromArgb( 255, 255, 255, 255 );
+      EditToolTip.BackColor = Color.FromArgb( 255, 255, 255, 255 );
 
-      ComboTextVAlign.BackColor = Color.FromArgb( ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 255 ) ) ) ) );
-      ComboTextHAlign.BackColor = Color.FromArgb( ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 255 ) ) ) ) );
+      ComboTextVAlign.BackColor = Color.FromArgb( 255, 255, 255, 255 );
+      ComboTextHAlign.BackColor = Color.FromArgb( 255, 255, 255, 255 );
 
-      UpDownLeft.ForeColor = Color.FromArgb( ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 0 ) ) ) ), ( ( int )( ( ( byte )( 0 ) ) ) ), ( ( int )( ( ( byte )( 0 ) ) ) ) );
-      UpDownTop.ForeColor = Color.FromArgb( ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 0 ) ) ) ), ( ( int )( ( ( byte )( 0 ) ) ) ), ( ( int )( ( ( byte )( 0 ) ) ) ) );
-      UpDownWidth.ForeColor = Color.FromArgb( ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 0 ) ) ) ), ( ( int )( ( ( byte )( 0 ) ) ) ), ( ( int )( ( ( byte )( 0 ) ) ) ) );
-      UpDownHeight.ForeColor = Color.FromArgb( ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 0 ) ) ) ), ( ( int )( ( ( byte )( 0 ) ) ) ), ( ( int )( ( ( byte )( 0 ) ) ) ) );
+      UpDownLeft.ForeColor = Color.FromArgb( 255, 0, 0, 0 );
+      UpDownTop.ForeColor = Color.FromArgb( 255, 0, 0, 0 );
+      UpDownWidth.ForeColor = Color.FromArgb( 255, 0, 0, 0 );
+      UpDownHeight.ForeColor = Color.FromArgb( 255, 0, 0, 0 );
 
-      EditText.ForeColor = Color.FromArgb( ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 0 ) ) ) ), ( ( int )( ( ( byte )( 0 ) ) ) ), ( ( int )( ( ( byte )( 0 ) ) ) ) );
-      EditToolTip.ForeColor = Color.FromArgb( ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 0 ) ) ) ), ( ( int )( ( ( byte )( 0 ) ) ) ), ( ( int )( ( ( byte )( 0 ) ) ) ) );
+      EditText.ForeColor = Color.FromArgb( 255, 0, 0, 0 );
+      EditToolTip.ForeColor = Color.FromArgb( 255, 0, 0, 0 );
 
-      CheckAllowBorder.ForeColor = Color.FromArgb( ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 0 ) ) ) ), ( ( int )( ( ( byte )( 0 ) ) ) ), ( ( int )( ( ( byte )( 0 ) ) ) ) );
+      CheckAllowBorder.ForeColor = Color.FromArgb( 255, 0, 0, 0 );
 
-      ComboTextVAlign.ForeColor = Color.FromArgb( ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 0 ) ) ) ), ( ( int )( ( ( byte )( 0 ) ) ) ), ( ( int )( ( ( byte )( 0 ) ) ) ) );
-      ComboTextHAlign.ForeColor = Color.FromArgb( ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 0 ) ) ) ), ( ( int )( ( ( byte )( 0 ) ) ) ), ( ( int )( ( ( byte )( 0 ) ) ) ) );
+      ComboTextVAlign.ForeColor = Color.FromArgb( 255, 0, 0, 0 );
+      ComboTextHAlign.ForeColor = Color.FromArgb( 255, 0, 0, 0 );
 
       // elements of Label Control ---
       SchemaItemLabel[] v = VspSymbolScheme.ItemsSchema.Cast<SchemaItemLabel>().Where( it => it.Selected ).ToArray();
@@ -322,44 +322,44 @@ namespace ObvaTo.Forms
       {
         // ARGB 255,192,192,192 is the grey that marks a field whose values differ. Its Value is
         // deliberately left unchanged.
-        UpDownLeft.BackColor = Color.FromArgb( ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 192 ) ) ) ), ( ( int )( ( ( byte )( 192 ) ) ) ), ( ( int )( ( ( byte )( 192 ) ) ) ) );
+        UpDownLeft.BackColor = Color.FromArgb( 255, 192, 192, 192 );
       }
       else // данный параметр одиноковый
       {
         // Written while the guard is false, so the ValueChanged handler returns without moving
         // anything.
         UpDownLeft.Value = oLeft;
-        UpDownLeft.BackColor = Color.FromArgb( ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 255 ) ) ) ) );
+        UpDownLeft.BackColor = Color.FromArgb( 255, 255, 255, 255 );
       }
 
       if( diff_Top == true )
       {
-        UpDownTop.BackColor = Color.FromArgb( ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 192 ) ) ) ), ( ( int )( ( ( byte )( 192 ) ) ) ), ( ( int )( ( ( byte )( 192 ) ) ) ) );
+        UpDownTop.BackColor = Color.FromArgb( 255, 192, 192, 192 );
       }
       else // данный параметр одиноковый
       {
         UpDownTop.Value = oTop;
-        UpDownTop.BackColor = Color.FromArgb( ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 255 ) ) ) ) );
+        UpDownTop.BackColor = Color.FromArgb( 255, 255, 255, 255 );
       }
 
       if( diff_Width == true )
       {
-        UpDownWidth.BackColor = Color.FromArgb( ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 192 ) ) ) ), ( ( int )( ( ( byte )( 192 ) ) ) ), ( ( int )( ( ( byte )( 192 ) ) ) ) );
+        UpDownWidth.BackColor = Color.FromArgb( 255, 192, 192, 192 );
       }
       else // данный параметр одиноковый
       {
         UpDownWidth.Value = oWidth;
-        UpDownWidth.BackColor = Color.FromArgb( ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 255 ) ) ) ) );
+        UpDownWidth.BackColor = Color.FromArgb( 255, 255, 255, 255 );
       }
 
       if( diff_Height == true )
       {
-        UpDownHeight.BackColor = Color.FromArgb( ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 192 ) ) ) ), ( ( int )( ( ( byte )( 192 ) ) ) ), ( ( int )( ( ( byte )( 192 ) ) ) ) );
+        UpDownHeight.BackColor = Color.FromArgb( 255, 192, 192, 192 );
       }
       else // данный параметр одиноковый
       {
         UpDownHeight.Value = oHeight;
-        UpDownHeight.BackColor = Color.FromArgb( ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 255 ) ) ) ) );
+        UpDownHeight.BackColor = Color.FromArgb( 255, 255, 255, 255 );
       }
 
 
@@ -370,23 +370,23 @@ namespace ObvaTo.Forms
         // A differing text is shown empty rather than taken from one item. Typing in it still
         // overwrites the text on every selected item.
         EditText.Text = "";
-        EditText.BackColor = Color.FromArgb( ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 192 ) ) ) ), ( ( int )( ( ( byte )( 192 ) ) ) ), ( ( int )( ( ( byte )( 192 ) ) ) ) );
+        EditText.BackColor = Color.FromArgb( 255, 192, 192, 192 );
       }
       else // данный параметр одиноковый
       {
         EditText.Text = defText;
-        EditText.BackColor = Color.FromArgb( ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 255 ) ) ) ) );
+        EditText.BackColor = Color.FromArgb( 255, 255, 255, 255 );
       }
 
       if( diff_ToolTip == true )
       {
         EditToolTip.Text = "";
-        EditToolTip.BackColor = Color.FromArgb( ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 192 ) ) ) ), ( ( int )( ( ( byte )( 192 ) ) ) ), ( ( int )( ( ( byte )( 192 ) ) ) ) );
+        EditToolTip.BackColor = Color.FromArgb( 255, 192, 192, 192 );
       }
       else // данный параметр одиноковый
       {
         EditToolTip.Text = tempT;
-        EditToolTip.BackColor = Color.FromArgb( ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 255 ) ) ) ) );
+        EditToolTip.BackColor = Color.FromArgb( 255, 255, 255, 255 );
       }
 
       // Indeterminate shows that the items disagree. The handler reads only Checked, so clicking
@@ -411,23 +411,23 @@ namespace ObvaTo.Forms
 
       if( diff_hAlign == true )
       {
-        ComboTextVAlign.BackColor = Color.FromArgb( ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 192 ) ) ) ), ( ( int )( ( ( byte )( 192 ) ) ) ), ( ( int )( ( ( byte )( 192 ) ) ) ) );
+        ComboTextVAlign.BackColor = Color.FromArgb( 255, 192, 192, 192 );
       }
       else
       {
         ComboTextVAlign.SelectedIndex = hAlign;
-        ComboTextVAlign.BackColor = Color.FromArgb( ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 255 ) ) ) ) );
+        ComboTextVAlign.BackColor = Color.FromArgb( 255, 255, 255, 255 );
 
       }
 
       if( diff_vAlign == true )
       {
-        ComboTextHAlign.BackColor = Color.FromArgb( ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 192 ) ) ) ), ( ( int )( ( ( byte )( 192 ) ) ) ), ( ( int )( ( ( byte )( 192 ) ) ) ) );
+        ComboTextHAlign.BackColor = Color.FromArgb( 255, 192, 192, 192 );
       }
       else
       {
         ComboTextHAlign.SelectedIndex = vAlign;
-        ComboTextHAlign.BackColor = Color.FromArgb( ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 255 ) ) ) ), ( ( int )( ( ( byte )( 255 ) ) ) ) );
+        ComboTextHAlign.BackColor = Color.FromArgb( 255, 255, 255, 255 );
 
       }
 
