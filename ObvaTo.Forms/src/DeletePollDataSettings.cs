@@ -16,8 +16,8 @@ namespace ObvaTo.Forms
         internal int EquipId { get; set; }
         internal int? Percent { get; set; }
         /// <summary>
-        /// Error starts as NotDefined, so a state that no step has set still reads as not defined
-        /// rather than as the enum's first member.
+        /// Error starts as Unknown, so a state that no step has set does not read as Ok (the enum's
+        /// zero value).
         /// </summary>
         internal ErrorEnum Error { get; set; } = ErrorEnum.Unknown;
     }
