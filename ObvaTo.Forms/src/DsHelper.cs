@@ -316,56 +316,56 @@ namespace ObvaTo.Services
                 if (task.State == TaskStateEnum.Pending) {
                     switch (task.Type) {
                         case DsHelperTaskTypeEnum.PollData:
-                            DsPollDataRequestContent r0 = new DsPollDataRequestContent {
+                            DsPollDataRequestContent pollRequest = new DsPollDataRequestContent {
                                 ProcessStyle = task.ProcessStyle
                             };
 
-                            object o;
+                            object pollSettings;
 
                             // The poll settings of the request (what to poll, archive depth) are passed
                             // to the server through the task's Objects bag under the key "task".
-                            if (task.Objects.TryGetValue("task", out o))
-                                r0.Task = (DsPollDataRequestTask)o;
+                            if (task.Objects.TryGetValue("task", out pollSettings))
+                                pollRequest.Task = (DsPollDataRequestTask)pollSettings;
 
-                            foreach (DbEquip i in task.Equips) {
-                                DsPollDataRequestEquip p = new DsPollDataRequestEquip {
-                                    Id = i.Id,
+                            foreach (DbEquip equip in task.Equips) {
+                                DsPollDataRequestEquip requestEquip = new DsPollDataRequestEquip {
+                                    Id = equip.Id,
                                 };
 
-                                r0.Equips.Add(p);
+                                pollRequest.Equips.Add(requestEquip);
                             }
 
-                            request = r0;
+                            request = pollRequest;
                             break;
                         case DsHelperTaskTypeEnum.SaveData:
-                            DsHelperTaskSaveData s = (DsHelperTaskSaveData) task;
+                            DsHelperTaskSaveData saveTask = (DsHelperTaskSaveData) task;
 
-                            DsSaveDataRequestContent s1 = new DsSaveDataRequestContent {
-                                Equip = s.EquipTable.Equip,
-                                PollDataType = PollDataCommonHelper.GetPollDataType(s.EquipTable.Table.TableInfoBag.TableInfo.GetArchiveType()),
-                                Table = s.EquipTable.Table,
-                                GroupConnection = s.EquipTable.GroupConnection,
-                                UserId = s.UserId,
-                                PollDataSource = s.PollDataSource
+                            DsSaveDataRequestContent saveRequest = new DsSaveDataRequestContent {
+                                Equip = saveTask.EquipTable.Equip,
+                                PollDataType = PollDataCommonHelper.GetPollDataType(saveTask.EquipTable.Table.TableInfoBag.TableInfo.GetArchiveType()),
+                                Table = saveTask.EquipTable.Table,
+                                GroupConnection = saveTask.EquipTable.GroupConnection,
+                                UserId = saveTask.UserId,
+                                PollDataSource = saveTask.PollDataSource
                             };
 
-                            request = s1;
+                            request = saveRequest;
                             break;
                         case DsHelperTaskTypeEnum.UpdateMessage:
-                            DsHelperTaskUpdateMessage t = (DsHelperTaskUpdateMessage) task;
+                            DsHelperTaskUpdateMessage messageTask = (DsHelperTaskUpdateMessage) task;
 
-                            DsUpdateMessageRequestContent t1 = new DsUpdateMessageRequestContent {
-                                UpdateMessageDatas = t.UpdateMessageDatas
+                            DsUpdateMessageRequestContent messageRequest = new DsUpdateMessageRequestContent {
+                                UpdateMessageDatas = messageTask.UpdateMessageDatas
                             };
 
-                            request = t1;
+                            request = messageRequest;
                             break;
                         case DsHelperTaskTypeEnum.SendEmail:
-                            DsHelperTaskSendEmail m = (DsHelperTaskSendEmail) task;
+                            DsHelperTaskSendEmail emailTask = (DsHelperTaskSendEmail) task;
 
                             request = new DsSendEmailRequestContent {
-                                RecipientEmail = m.RecipientEmail,
-                                SmtpProperties = m.SmtpProperties
+                                RecipientEmail = emailTask.RecipientEmail,
+                                SmtpProperties = emailTask.SmtpProperties
                             };
                             break;
                         default:
