@@ -306,7 +306,7 @@ namespace ObvaTo.Drivers
                 // от другого прибора, завершаем операцию
                 if (packet[3] != busAddress)
                 {
-                    data.Error = (ErrorEnum)724; // Ответ от другого источника
+                    data.Error = ErrorEnum.Err724_Logika_M4_MessageIdMismatch; // Ответ от другого источника
                     return;
                 }
             }
@@ -346,7 +346,7 @@ namespace ObvaTo.Drivers
                     }
                     else
                     {
-                        data.Error = (ErrorEnum)170; // Произошла ошибка при выполнении операция на стороне прибора
+                        data.Error = ErrorEnum.Err170; // Произошла ошибка при выполнении операция на стороне прибора
                     }
                 }
                 return;
@@ -640,7 +640,7 @@ namespace ObvaTo.Drivers
                         }
                         else
                         {
-                            data.Error = (ErrorEnum)170;
+                            data.Error = ErrorEnum.Err170;
                             return;
                         }
                     }

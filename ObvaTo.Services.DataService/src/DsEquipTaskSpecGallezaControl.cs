@@ -132,7 +132,7 @@ namespace ObvaTo.Services.DataService
 
                     default:
                         // новый информативный код
-                        if (errorCode == (ErrorEnum)153)
+                        if (errorCode == ErrorEnum.Err153)
                         {
                             // Code 153 is replaced by the first failing per-request result, when
                             // one exists.

@@ -464,38 +464,38 @@ namespace ObvaTo.Services.DataService {
 					equipTypeInfoMakers[0].Code == EquipTypeCodeEnum.CEP ||
 					equipTypeInfoMakers[0].Code == EquipTypeCodeEnum.RS485 ||
 					equipTypeInfoMakers[0].Code == EquipTypeCodeEnum.DSR ||
-					equipTypeInfoMakers[0].Code == (EquipTypeCodeEnum)316 ||
-					equipTypeInfoMakers[0].Code == (EquipTypeCodeEnum)314 ||
-					equipTypeInfoMakers[0].Code == (EquipTypeCodeEnum)315 ||
-					equipTypeInfoMakers[0].Code == (EquipTypeCodeEnum)320 ||
-					equipTypeInfoMakers[0].Code == (EquipTypeCodeEnum)323 ||
-					equipTypeInfoMakers[0].Code == (EquipTypeCodeEnum)324 ||
-					equipTypeInfoMakers[0].Code == (EquipTypeCodeEnum)325 ||
-					equipTypeInfoMakers[0].Code == (EquipTypeCodeEnum)328 ||
-					equipTypeInfoMakers[0].Code == (EquipTypeCodeEnum)329 ||
-					equipTypeInfoMakers[0].Code == (EquipTypeCodeEnum)331 ||
-					equipTypeInfoMakers[0].Code == (EquipTypeCodeEnum)332 ||
-					equipTypeInfoMakers[0].Code == (EquipTypeCodeEnum)333 ||
-					equipTypeInfoMakers[0].Code == (EquipTypeCodeEnum)334 ||
-					equipTypeInfoMakers[0].Code == (EquipTypeCodeEnum)335 ||
-					equipTypeInfoMakers[0].Code == (EquipTypeCodeEnum)336 ||
-					equipTypeInfoMakers[0].Code == (EquipTypeCodeEnum)337 ||
-					equipTypeInfoMakers[0].Code == (EquipTypeCodeEnum)343 ||
-					equipTypeInfoMakers[0].Code == (EquipTypeCodeEnum)344 ||
-					equipTypeInfoMakers[0].Code == (EquipTypeCodeEnum)345 ||
-					equipTypeInfoMakers[0].Code == (EquipTypeCodeEnum)351 ||
-					equipTypeInfoMakers[0].Code == (EquipTypeCodeEnum)355 ||
-					equipTypeInfoMakers[0].Code == (EquipTypeCodeEnum)359 ||
-					equipTypeInfoMakers[0].Code == (EquipTypeCodeEnum)360 ||
-					equipTypeInfoMakers[0].Code == (EquipTypeCodeEnum)361 ||
-					equipTypeInfoMakers[0].Code == (EquipTypeCodeEnum)362 ||
-					equipTypeInfoMakers[0].Code == (EquipTypeCodeEnum)364 ||
-					equipTypeInfoMakers[0].Code == (EquipTypeCodeEnum)365 ||
-					equipTypeInfoMakers[0].Code == (EquipTypeCodeEnum)367 ||
-					equipTypeInfoMakers[0].Code == (EquipTypeCodeEnum)368 ||
-					equipTypeInfoMakers[0].Code == (EquipTypeCodeEnum)369 ||
-					equipTypeInfoMakers[0].Code == (EquipTypeCodeEnum)370 ||
-					equipTypeInfoMakers[0].Code == (EquipTypeCodeEnum)372
+					equipTypeInfoMakers[0].Code == EquipTypeCodeEnum.PulsarHeatMeter_V8 ||
+					equipTypeInfoMakers[0].Code == EquipTypeCodeEnum.PulsarHeatMeter_V9 ||
+					equipTypeInfoMakers[0].Code == EquipTypeCodeEnum.PulsarHeatMeterUltrasonic_V2 ||
+					equipTypeInfoMakers[0].Code == EquipTypeCodeEnum.STREAMLUX_SLS_720F ||
+					equipTypeInfoMakers[0].Code == EquipTypeCodeEnum.PulsarIoTReceiver ||
+					equipTypeInfoMakers[0].Code == EquipTypeCodeEnum.PulsarIoTWaterMeter_V1 ||
+					equipTypeInfoMakers[0].Code == EquipTypeCodeEnum.PulsarIoTWaterMeterElectronic_V2 ||
+					equipTypeInfoMakers[0].Code == EquipTypeCodeEnum.TSRV_024M_New ||
+					equipTypeInfoMakers[0].Code == EquipTypeCodeEnum.PulsarRegistar_6K_V1 ||
+					equipTypeInfoMakers[0].Code == EquipTypeCodeEnum.PulsarRegistar_3K_V2 ||
+					equipTypeInfoMakers[0].Code == EquipTypeCodeEnum.PulsarRegistar_10_16K_V1 ||
+					equipTypeInfoMakers[0].Code == EquipTypeCodeEnum.PulsarIoTWaterMeterElectronic_V1 ||
+					equipTypeInfoMakers[0].Code == EquipTypeCodeEnum.PulsarIoTRegistar_3K_V1 ||
+					equipTypeInfoMakers[0].Code == EquipTypeCodeEnum.PulsarIoTHeatMeterCompact_V1 ||
+					equipTypeInfoMakers[0].Code == EquipTypeCodeEnum.PulsarIoTRegistar_2K_V1 ||
+					equipTypeInfoMakers[0].Code == EquipTypeCodeEnum.PulsarIoTWaterMeterMini_V1 ||
+					equipTypeInfoMakers[0].Code == EquipTypeCodeEnum.PulsarIoTElectricMeter_1F4T_V1 ||
+					equipTypeInfoMakers[0].Code == EquipTypeCodeEnum.PulsarIoTElectricMeter_3F4T_V1 ||
+					equipTypeInfoMakers[0].Code == EquipTypeCodeEnum.PulsarIoTHeatDistributor_URT ||
+					equipTypeInfoMakers[0].Code == EquipTypeCodeEnum.TSRV_043_New ||
+					equipTypeInfoMakers[0].Code == EquipTypeCodeEnum.STREAMLUX_SLD_850 ||
+					equipTypeInfoMakers[0].Code == EquipTypeCodeEnum.PulsarWaterMeterStandart ||
+					equipTypeInfoMakers[0].Code == EquipTypeCodeEnum.PulsarWaterMeterStandartUltrasonic ||
+					equipTypeInfoMakers[0].Code == EquipTypeCodeEnum.PulsarWaterMeterRS485 ||
+					equipTypeInfoMakers[0].Code == EquipTypeCodeEnum.TSRV_044_LITE ||
+					equipTypeInfoMakers[0].Code == EquipTypeCodeEnum.PulsarWaterMeterMini_V1 ||
+					equipTypeInfoMakers[0].Code == EquipTypeCodeEnum.PulsarWaterMeterMini_V2 ||
+					equipTypeInfoMakers[0].Code == EquipTypeCodeEnum.SevenKT_442 ||
+					equipTypeInfoMakers[0].Code == EquipTypeCodeEnum.SevenKT_240 ||
+					equipTypeInfoMakers[0].Code == EquipTypeCodeEnum.SevenKT_444 ||
+					equipTypeInfoMakers[0].Code == EquipTypeCodeEnum.SevenKT_442_old ||
+					equipTypeInfoMakers[0].Code == EquipTypeCodeEnum.PulsarHeatMeterStandart
 					) {
 					// The query loads every device on the connection and filters in memory; the
 					// first match wins when several share the type.
