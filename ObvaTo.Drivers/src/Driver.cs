@@ -173,9 +173,9 @@ namespace ObvaTo.Drivers
 				// Dates are split as day.month.year hour; a start of "05.03.2024 10:00" gives hour
 				// 10 and 4 March 2024 after the 25-hour step back.
 				string[] str = reqJob.DateStart.Split(new char[] { ' ', '.', ':', '/' });
-				int num = (int)str.Length;
+				int startPartCount = (int)str.Length;
 				DateTime dateTime = DateTime.Now;
-				if (num > 3)
+				if (startPartCount > 3)
 				{
 					try
 					{
@@ -191,22 +191,22 @@ namespace ObvaTo.Drivers
 					}
 				}
 				str = reqJob.DateFinish.Split(new char[] { ' ', '.', ':', '/' });
-				int num1 = (int)str.Length;
+				int finishPartCount = (int)str.Length;
 				// Each finish field is written only if present, so a short finish string leaves
 				// the later bytes at zero.
-				if (num1 > 3)
+				if (finishPartCount > 3)
 				{
 					jobRequest[6] = (byte)Convert.ToInt32(str[3]);
 				}
-				if (num1 > 0)
+				if (finishPartCount > 0)
 				{
 					jobRequest[7] = (byte)Convert.ToInt32(str[0]);
 				}
-				if (num1 > 1)
+				if (finishPartCount > 1)
 				{
 					jobRequest[8] = (byte)Convert.ToInt32(str[1]);
 				}
-				if (num1 > 2)
+				if (finishPartCount > 2)
 				{
 					jobRequest[9] = (byte)(Convert.ToInt32(str[2]) - 2000);
 				}

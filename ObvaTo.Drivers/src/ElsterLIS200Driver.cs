@@ -736,18 +736,18 @@ namespace ObvaTo.Drivers
         {
             List<TableFieldInfo> list = new List<TableFieldInfo>();
             LIS200Data tag = (LIS200Data)data.EquipTask.Tag;
-            var list21 = EquipTypeInfo.Tables[data.EquipTask.ReqParam.Id].Fields.Where<TableFieldInfo>((info => info.StoreNatural != null && info.DataTypeRealDevice != null)).ToList();
+            var fields = EquipTypeInfo.Tables[data.EquipTask.ReqParam.Id].Fields.Where<TableFieldInfo>((info => info.StoreNatural != null && info.DataTypeRealDevice != null)).ToList();
             // When the device reports fewer columns than the table, only fields carrying a bag are
             // kept. ParseArchive then reads offsets from that bag.
-            if (tag.ArchiveConfiguration.Count() < list21.Count)
-                list21 = EquipTypeInfo.Tables[data.EquipTask.ReqParam.Id].Fields.Where<TableFieldInfo>((info => info.StoreNatural != null && info.DataTypeRealDevice != null && info.DataTypeRealDevice.Bag != null)).ToList();
+            if (tag.ArchiveConfiguration.Count() < fields.Count)
+                fields = EquipTypeInfo.Tables[data.EquipTask.ReqParam.Id].Fields.Where<TableFieldInfo>((info => info.StoreNatural != null && info.DataTypeRealDevice != null && info.DataTypeRealDevice.Bag != null)).ToList();
 
-            return list21;
+            return fields;
         }
 
         private string PrepareFieldName(string value)
         {
-            string str1 = "";
+            string unescaped = "";
             for (int index = 0; index < value.Length;)
             {
                 switch (value[index])
@@ -757,28 +757,28 @@ namespace ObvaTo.Drivers
                         {
                             // The form \xHH becomes the character with that byte value. It needs
                             // both hex digits present, so a trailing "\x" is copied literally.
-                            str1 += ((char)byte.Parse(value.Substring(index + 2, 2), NumberStyles.AllowHexSpecifier)).ToString();
+                            unescaped += ((char)byte.Parse(value.Substring(index + 2, 2), NumberStyles.AllowHexSpecifier)).ToString();
                             index += 4;
                             break;
                         }
-                        str1 += value[index++].ToString();
+                        unescaped += value[index++].ToString();
                         break;
                     case '{':
-                        str1 += "°";
+                        unescaped += "°";
                         ++index;
                         break;
                     default:
-                        str1 += value[index++].ToString();
+                        unescaped += value[index++].ToString();
                         break;
                 }
             }
             // Each character is cut to its low byte and the bytes are decoded as code page 1251,
             // so the \xHH escapes end up as 1251 characters.
-            byte[] numArray = new byte[str1.Length];
-            int num = 0;
-            foreach (char ch in str1)
-                numArray[num++] = (byte)ch;
-            return Encoding.GetEncoding(1251).GetString(numArray);
+            byte[] bytes = new byte[unescaped.Length];
+            int byteIndex = 0;
+            foreach (char ch in unescaped)
+                bytes[byteIndex++] = (byte)ch;
+            return Encoding.GetEncoding(1251).GetString(bytes);
         }
 
         private MeasureUnitTypeEnum GetUnit(string unitDesc)
@@ -924,9 +924,9 @@ namespace ObvaTo.Drivers
             if (this.EquipTypeInfo != null)
             {
                 string valueFromEquipSettings = this.EquipTypeInfo.GetMeasureParamValueFromEquipSettings("ContractTime", data.EquipTask.Equip.EquipDef.Settings);
-                int num;
-                if (valueFromEquipSettings != null && int.TryParse(valueFromEquipSettings, out num) && num >= 0)
-                    result = num;
+                int contractHour;
+                if (valueFromEquipSettings != null && int.TryParse(valueFromEquipSettings, out contractHour) && contractHour >= 0)
+                    result = contractHour;
             }
             if (result < 0)
                 result = 0;

@@ -570,14 +570,14 @@ namespace ObvaTo.Drivers
                             data.Error = ErrorEnum.Err91;
                             return;
                         }
-                        int num = 0;
-                        if (!int.TryParse(value, out num))
+                        int heatSystemCount = 0;
+                        if (!int.TryParse(value, out heatSystemCount))
                         {
                             data.Value = string.Empty;
                             data.Error = ErrorEnum.Err95;
                             return;
                         }
-                        value = $"\t{num}\u000C";
+                        value = $"\t{heatSystemCount}\u000C";
                         break;
                     case 6:
                         {

@@ -255,9 +255,9 @@ namespace ObvaTo.Drivers
                 return -1;
             }
 
-            for (int num = 0; num < requiredBlock.Length; num++)
+            for (int i = 0; i < requiredBlock.Length; i++)
             {
-                if (buffer[offset + num] != requiredBlock[num])
+                if (buffer[offset + i] != requiredBlock[i])
                 {
                     return -1;
                 }

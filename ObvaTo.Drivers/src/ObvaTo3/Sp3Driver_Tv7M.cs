@@ -19,7 +19,7 @@ namespace ObvaTo.Drivers.ObvaTo3
         /// </summary>
         void FillStruct(ClientTask myTask)
         {
-            int flag = 0;
+            int column = 0;
             int j = 0;
             switch (myTask.m_Format)
             {
@@ -38,13 +38,13 @@ namespace ObvaTo.Drivers.ObvaTo3
                     return;
             }
             // The length bound and the empty-name sentinel both end the header walk.
-            while (flag < arcStructure[j].Length && arcStructure[j][flag].ParamName != "")
+            while (column < arcStructure[j].Length && arcStructure[j][column].ParamName != "")
             {
-                string s = arcStructure[j][flag].ParamName;
+                string s = arcStructure[j][column].ParamName;
                 myTask.m_Answer += "\t";
                 myTask.m_Answer += s;
                 myTask.m_Answer += "\u000C";
-                flag++;
+                column++;
             }
         }
         /// <summary>
