@@ -173,7 +173,7 @@ namespace ObvaTo.Drivers
 				// Dates are split as day.month.year hour; a start of "05.03.2024 10:00" gives hour
 				// 10 and 4 March 2024 after the 25-hour step back.
 				string[] str = reqJob.DateStart.Split(new char[] { ' ', '.', ':', '/' });
-				int startPartCount = (int)str.Length;
+				int startPartCount = str.Length;
 				DateTime dateTime = DateTime.Now;
 				if (startPartCount > 3)
 				{
@@ -191,7 +191,7 @@ namespace ObvaTo.Drivers
 					}
 				}
 				str = reqJob.DateFinish.Split(new char[] { ' ', '.', ':', '/' });
-				int finishPartCount = (int)str.Length;
+				int finishPartCount = str.Length;
 				// Each finish field is written only if present, so a short finish string leaves
 				// the later bytes at zero.
 				if (finishPartCount > 3)

@@ -517,7 +517,7 @@ namespace ObvaTo.Drivers
             // skipped here.
             foreach (TableFieldInfo fieldInfo in tag.ArchiveFields.Skip(1))
             {
-                object obj = (object)null;
+                object obj = null;
                 TypeCode typeCode = System.Type.GetTypeCode(fieldInfo.DataTypeRealDevice.Type);
                 // When the device reports fewer columns than the table defines, offsets come from
                 // the LIS200OlderSoftwareVersion bag. This is the same condition GetFields uses to
@@ -600,7 +600,7 @@ namespace ObvaTo.Drivers
                     list1.Add(parsedDateTime.ToString("dd.MM.yyyy HH:mm:ss", (IFormatProvider)VspGlobal.CultureRu));
                     foreach (TableFieldInfo tableFieldInfo in archiveFields.Skip<TableFieldInfo>(1))
                     {
-                        object obj = (object)null;
+                        object obj = null;
                         TypeCode typeCode = Type.GetTypeCode(tableFieldInfo.DataTypeRealDevice.Type);
                         int index = tableFieldInfo.DataTypeRealDevice.Offset;
                         if (typeCode != TypeCode.Empty)
@@ -734,7 +734,6 @@ namespace ObvaTo.Drivers
 
         protected IEnumerable<TableFieldInfo> GetFields(ProcessResponseData data)
         {
-            List<TableFieldInfo> list = new List<TableFieldInfo>();
             LIS200Data tag = (LIS200Data)data.EquipTask.Tag;
             var fields = EquipTypeInfo.Tables[data.EquipTask.ReqParam.Id].Fields.Where<TableFieldInfo>((info => info.StoreNatural != null && info.DataTypeRealDevice != null)).ToList();
             // When the device reports fewer columns than the table, only fields carrying a bag are

@@ -1355,12 +1355,11 @@ namespace ObvaTo.Drivers
         /// <returns>Строка до первого нулевого байта без управляющих символов.</returns>
         private string GetASCIIZStringParam(byte[] bytes)
         {
-            int num = bytes.Length;
             int zeroPosition = Array.IndexOf(bytes, (byte)0);
 
             if (zeroPosition < 0)
             {
-                zeroPosition = num;
+                zeroPosition = bytes.Length;
             }
 
             // Stops at the first zero byte, or at the buffer end if none, and drops control
