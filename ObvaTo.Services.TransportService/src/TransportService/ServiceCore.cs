@@ -1169,17 +1169,17 @@ namespace ObvaTo.Services.TransportService
             Dictionary<int, EquipSettingsInfo> equipSettings = EquipSettingsInfo.LoadEquipSettingsLast(session, Devices);
 
             /* заполнение описателей приборов */
-            using (var ticketTask1 = Equips.Write())
+            using (var ticket = Equips.Write())
             {
                 // ToDictionary throws on a duplicate Id. Ids are database keys, so each appears
                 // once.
-                ticketTask1.Object = Devices.ToDictionary(c => c.Id, c => EquipDef.FromDb(c, equipSettings.TryGetValue(c.Id, out var fromDb) ? fromDb : null));
+                ticket.Object = Devices.ToDictionary(c => c.Id, c => EquipDef.FromDb(c, equipSettings.TryGetValue(c.Id, out var fromDb) ? fromDb : null));
             }
 
             /* заполнение текущих групп подключений */
-            using (var ticketTask2 = GroupConnections.Write())
+            using (var ticket = GroupConnections.Write())
             {
-                ticketTask2.Object = allGroupConnections.ToDictionary(it => it.Id, it => GroupConnectionDef.FromDb(it));
+                ticket.Object = allGroupConnections.ToDictionary(it => it.Id, it => GroupConnectionDef.FromDb(it));
             }
 
             // Ports are opened after GroupConnections is filled, so a connection arriving on a new
@@ -1189,44 +1189,44 @@ namespace ObvaTo.Services.TransportService
                 TransportTask.OpenListenSocket(k.NetworkPort.Value, TransportTask);
             }
 
-            using (var ticketTask3 = SipAccounts.Write())
+            using (var ticket = SipAccounts.Write())
             {
-                ticketTask3.Object = sipAccounts.ToDictionary(it => it.Id, it => SipAccountDef.FromDb(it));
+                ticket.Object = sipAccounts.ToDictionary(it => it.Id, it => SipAccountDef.FromDb(it));
             }
 
-            using (var ticketTask4 = LoRaServers.Write())
+            using (var ticket = LoRaServers.Write())
             {
-                ticketTask4.Object = loRaServers.ToDictionary(it => it.Id, it => LoRaServerDef.FromDb(it));
+                ticket.Object = loRaServers.ToDictionary(it => it.Id, it => LoRaServerDef.FromDb(it));
             }
 
-            using (var ticketTask5 = RedirectEndpoints.Write())
+            using (var ticket = RedirectEndpoints.Write())
             {
-                ticketTask5.Object = redirectEndpoints.ToDictionary(it => it.Id, it => RedirectEndpointDef.FromDb(it));
+                ticket.Object = redirectEndpoints.ToDictionary(it => it.Id, it => RedirectEndpointDef.FromDb(it));
             }
 
-            using (var ticketTask6 = ModemPools.Write())
+            using (var ticket = ModemPools.Write())
             {
-                ticketTask6.Object = modemPools.ToDictionary(c => c.Id, c => ModemPoolDef.FromDb(c));
+                ticket.Object = modemPools.ToDictionary(c => c.Id, c => ModemPoolDef.FromDb(c));
             }
 
-            using (var ticketTask7 = Modems.Write())
+            using (var ticket = Modems.Write())
             {
-                ticketTask7.Object = modems.ToDictionary(c => c.Id, c => ModemDef.FromDb(c));
+                ticket.Object = modems.ToDictionary(c => c.Id, c => ModemDef.FromDb(c));
             }
 
-            using (var ticketTask8 = GroupConnectionRedirectProperties.Write())
+            using (var ticket = GroupConnectionRedirectProperties.Write())
             {
-                ticketTask8.Object = GroupConnectionPropertiesRedirect.FromDb(session, allGroupConnections);
+                ticket.Object = GroupConnectionPropertiesRedirect.FromDb(session, allGroupConnections);
             }
 
-            using (var ticketTask9 = GroupConnectionTsProperties.Write())
+            using (var ticket = GroupConnectionTsProperties.Write())
             {
-                ticketTask9.Object = GroupConnectionPropertiesTs.FromDb(session, allGroupConnections);
+                ticket.Object = GroupConnectionPropertiesTs.FromDb(session, allGroupConnections);
             }
 
-            using (var ticketTask10 = GroupConnectionCallTextProperties.Write())
+            using (var ticket = GroupConnectionCallTextProperties.Write())
             {
-                ticketTask10.Object = GroupConnectionPropertiesSmsText.FromDb(session, allGroupConnections);
+                ticket.Object = GroupConnectionPropertiesSmsText.FromDb(session, allGroupConnections);
             }
         }
 
@@ -1343,23 +1343,23 @@ namespace ObvaTo.Services.TransportService
 
                 // Keys are read under the group lock so that only properties of groups known to
                 // this instance are collected.
-                using (var ticketTask1 = GroupConnections.Read())
+                using (var ticket = GroupConnections.Read())
                 {
                     /* измененные описания групп подключений */
                     if (data.ObjectsToUpdate.TryGetValue(VspDataHelper.XpoClasses.DbGroupConnectionProperty, out updateDbSystemNodeProperty))
                     {
                         // Each set of properties is matched by the start of its name. A group
                         // whose property changed is reloaded only for that set.
-                        redirectProperties.AddRange(this.GetGroupConnectionIdFromGroupConnectionProperties(updateDbSystemNodeProperty.Values, ticketTask1.Object.Keys, "Redirect"));
-                        tsProperties.AddRange(this.GetGroupConnectionIdFromGroupConnectionProperties(updateDbSystemNodeProperty.Values, ticketTask1.Object.Keys, "Ts"));
-                        smsProperties.AddRange(this.GetGroupConnectionIdFromGroupConnectionProperties(updateDbSystemNodeProperty.Values, ticketTask1.Object.Keys, "Sms"));
+                        redirectProperties.AddRange(this.GetGroupConnectionIdFromGroupConnectionProperties(updateDbSystemNodeProperty.Values, ticket.Object.Keys, "Redirect"));
+                        tsProperties.AddRange(this.GetGroupConnectionIdFromGroupConnectionProperties(updateDbSystemNodeProperty.Values, ticket.Object.Keys, "Ts"));
+                        smsProperties.AddRange(this.GetGroupConnectionIdFromGroupConnectionProperties(updateDbSystemNodeProperty.Values, ticket.Object.Keys, "Sms"));
                     }
                     /* удаленные описания групп подключений */
                     if (data.ObjectsToRemove.TryGetValue(VspDataHelper.XpoClasses.DbGroupConnectionProperty, out removeDbSystemNodeProperty))
                     {
-                        redirectProperties.AddRange(this.GetGroupConnectionIdFromGroupConnectionProperties(removeDbSystemNodeProperty.Values, ticketTask1.Object.Keys, "Redirect"));
-                        tsProperties.AddRange(this.GetGroupConnectionIdFromGroupConnectionProperties(removeDbSystemNodeProperty.Values, ticketTask1.Object.Keys, "Ts"));
-                        smsProperties.AddRange(this.GetGroupConnectionIdFromGroupConnectionProperties(removeDbSystemNodeProperty.Values, ticketTask1.Object.Keys, "Sms"));
+                        redirectProperties.AddRange(this.GetGroupConnectionIdFromGroupConnectionProperties(removeDbSystemNodeProperty.Values, ticket.Object.Keys, "Redirect"));
+                        tsProperties.AddRange(this.GetGroupConnectionIdFromGroupConnectionProperties(removeDbSystemNodeProperty.Values, ticket.Object.Keys, "Ts"));
+                        smsProperties.AddRange(this.GetGroupConnectionIdFromGroupConnectionProperties(removeDbSystemNodeProperty.Values, ticket.Object.Keys, "Sms"));
                     }
                 }
 
@@ -1417,14 +1417,14 @@ namespace ObvaTo.Services.TransportService
                    .Where(it => it != null)
                    .ToArray();
 
-                using (var ticketTask1 = SipAccounts.Write())
+                using (var ticket = SipAccounts.Write())
                 {
                     foreach (var it in result)
                     {
                         if (it.SystemNodeId.Id == SystemNode.Id)
-                            ticketTask1.Object[it.Id] = SipAccountDef.FromDb(it);
+                            ticket.Object[it.Id] = SipAccountDef.FromDb(it);
                         else
-                            ticketTask1.Object.Remove(it.Id);
+                            ticket.Object.Remove(it.Id);
                     }
                 }
             }
@@ -1432,10 +1432,10 @@ namespace ObvaTo.Services.TransportService
             /* обработка коллекции удаленных объектов */
             if (data.ObjectsToRemove.TryGetValue(VspDataHelper.XpoClasses.DbSipAccount, out removeDbSystemNodeProperty))
             {
-                using (var ticketTask1 = SipAccounts.Write())
+                using (var ticket = SipAccounts.Write())
                 {
                     foreach (var it in removeDbSystemNodeProperty.Keys)
-                        ticketTask1.Object.Remove(it);
+                        ticket.Object.Remove(it);
                 }
             }
 
@@ -1447,14 +1447,14 @@ namespace ObvaTo.Services.TransportService
                    .Where(it => it != null)
                    .ToArray();
 
-                using (var ticketTask1 = LoRaServers.Write())
+                using (var ticket = LoRaServers.Write())
                 {
                     foreach (var it in result)
                     {
                         if (it.SystemNodeId.Id == SystemNode.Id)
-                            ticketTask1.Object[it.Id] = LoRaServerDef.FromDb(it);
+                            ticket.Object[it.Id] = LoRaServerDef.FromDb(it);
                         else
-                            ticketTask1.Object.Remove(it.Id);
+                            ticket.Object.Remove(it.Id);
                     }
                 }
             }
@@ -1462,10 +1462,10 @@ namespace ObvaTo.Services.TransportService
             /* обработка коллекции удаленных объектов */
             if (data.ObjectsToRemove.TryGetValue(VspDataHelper.XpoClasses.DbLoRaServer, out removeDbSystemNodeProperty))
             {
-                using (var ticketTask1 = LoRaServers.Write())
+                using (var ticket = LoRaServers.Write())
                 {
                     foreach (var it in removeDbSystemNodeProperty.Keys)
-                        ticketTask1.Object.Remove(it);
+                        ticket.Object.Remove(it);
                 }
             }
 
@@ -1477,14 +1477,14 @@ namespace ObvaTo.Services.TransportService
                    .Where(it => it != null)
                    .ToArray();
 
-                using (var ticketTask1 = RedirectEndpoints.Write())
+                using (var ticket = RedirectEndpoints.Write())
                 {
                     foreach (var it in result)
                     {
                         if (it.SystemNodeId.Id == SystemNode.Id)
-                            ticketTask1.Object[it.Id] = RedirectEndpointDef.FromDb(it);
+                            ticket.Object[it.Id] = RedirectEndpointDef.FromDb(it);
                         else
-                            ticketTask1.Object.Remove(it.Id);
+                            ticket.Object.Remove(it.Id);
                     }
                 }
             }
@@ -1492,10 +1492,10 @@ namespace ObvaTo.Services.TransportService
             /* обработка коллекции удаленных объектов */
             if (data.ObjectsToRemove.TryGetValue(VspDataHelper.XpoClasses.DbRedirectEndpoint, out removeDbSystemNodeProperty))
             {
-                using (var ticketTask1 = RedirectEndpoints.Write())
+                using (var ticket = RedirectEndpoints.Write())
                 {
                     foreach (var it in removeDbSystemNodeProperty.Keys)
-                        ticketTask1.Object.Remove(it);
+                        ticket.Object.Remove(it);
                 }
             }
 
@@ -1507,14 +1507,14 @@ namespace ObvaTo.Services.TransportService
                    .Where(it => it != null)
                    .ToArray();
 
-                using (var ticketTask1 = ModemPools.Write())
+                using (var ticket = ModemPools.Write())
                 {
                     foreach (var it in result)
                     {
                         if (it.SystemNodeId.Id == SystemNode.Id)
-                            ticketTask1.Object[it.Id] = ModemPoolDef.FromDb(it);
+                            ticket.Object[it.Id] = ModemPoolDef.FromDb(it);
                         else
-                            ticketTask1.Object.Remove(it.Id);
+                            ticket.Object.Remove(it.Id);
                     }
                 }
             }
@@ -1522,10 +1522,10 @@ namespace ObvaTo.Services.TransportService
             /* обработка коллекции удаленных объектов */
             if (data.ObjectsToRemove.TryGetValue(VspDataHelper.XpoClasses.DbModemPool, out removeDbSystemNodeProperty))
             {
-                using (var ticketTask1 = ModemPools.Write())
+                using (var ticket = ModemPools.Write())
                 {
                     foreach (var it in removeDbSystemNodeProperty.Keys)
-                        ticketTask1.Object.Remove(it);
+                        ticket.Object.Remove(it);
                 }
             }
 
@@ -1537,14 +1537,14 @@ namespace ObvaTo.Services.TransportService
                    .Where(it => it != null)
                    .ToArray();
 
-                using (var ticketTask1 = Modems.Write())
+                using (var ticket = Modems.Write())
                 {
                     foreach (var it in result)
                     {
                         if (it.SystemNodeId.Id == SystemNode.Id)
-                            ticketTask1.Object[it.Id] = ModemDef.FromDb(it);
+                            ticket.Object[it.Id] = ModemDef.FromDb(it);
                         else
-                            ticketTask1.Object.Remove(it.Id);
+                            ticket.Object.Remove(it.Id);
                     }
                 }
             }
@@ -1552,10 +1552,10 @@ namespace ObvaTo.Services.TransportService
             /* обработка коллекции удаленных объектов */
             if (data.ObjectsToRemove.TryGetValue(VspDataHelper.XpoClasses.DbModem, out removeDbSystemNodeProperty))
             {
-                using (var ticketTask1 = Modems.Write())
+                using (var ticket = Modems.Write())
                 {
                     foreach (var it in removeDbSystemNodeProperty.Keys)
-                        ticketTask1.Object.Remove(it);
+                        ticket.Object.Remove(it);
                 }
             }
 
@@ -1590,15 +1590,15 @@ namespace ObvaTo.Services.TransportService
                 // loaded, but their descriptors are not changed.
                 HashSet<int> usePropertyEquips = new HashSet<int>();
 
-                using (var ticketTask1 = Equips.Read())
+                using (var ticket = Equips.Read())
                 {
                     if (data.ObjectsToUpdate.TryGetValue(VspDataHelper.XpoClasses.DbEquipProperty, out updateDbSystemNodeProperty))
                     {
-                        usePropertyEquips.AddRange(this.GetEquipIdFromEquipProperties(updateDbSystemNodeProperty.Values, ticketTask1.Object.Keys, "PollDataProperties"));
+                        usePropertyEquips.AddRange(this.GetEquipIdFromEquipProperties(updateDbSystemNodeProperty.Values, ticket.Object.Keys, "PollDataProperties"));
                     }
                     if (data.ObjectsToRemove.TryGetValue(VspDataHelper.XpoClasses.DbEquipProperty, out removeDbSystemNodeProperty))
                     {
-                        usePropertyEquips.AddRange(this.GetEquipIdFromEquipProperties(removeDbSystemNodeProperty.Values, ticketTask1.Object.Keys, "PollDataProperties"));
+                        usePropertyEquips.AddRange(this.GetEquipIdFromEquipProperties(removeDbSystemNodeProperty.Values, ticket.Object.Keys, "PollDataProperties"));
                     }
                 }
 
@@ -1622,7 +1622,7 @@ namespace ObvaTo.Services.TransportService
                     var devicesUpdateLETUO = new HashSet<int>();
 
                     /* удаленные описания приборов */
-                    using (var ticketTask1 = Equips.Read())
+                    using (var ticket = Equips.Read())
                     {
                         foreach (var it in removeDbSystemNodeProperty.Values)
                         {
@@ -1647,12 +1647,12 @@ namespace ObvaTo.Services.TransportService
                             // this instance knows. An EquipId of 0 means none was present.
                             if (string.Equals(name, "LastPollDataStartTime") && equipId != 0)
                             {
-                                if (ticketTask1.Object.ContainsKey(equipId))
+                                if (ticket.Object.ContainsKey(equipId))
                                     devicesUpdateLPDST.Add(equipId);
                             }
                             else if (string.Equals(name, "LastEquipTimeUtcOffset") && equipId != 0)
                             {
-                                if (ticketTask1.Object.ContainsKey(equipId))
+                                if (ticket.Object.ContainsKey(equipId))
                                     devicesUpdateLETUO.Add(equipId);
                             }
                         }
@@ -1665,15 +1665,15 @@ namespace ObvaTo.Services.TransportService
 
             // Any change to a device's settings rebuilds that device's whole descriptor, but only
             // for devices already cached.
-            using (var ticketTask1 = Equips.Read())
+            using (var ticket = Equips.Read())
             {
                 if (data.ObjectsToUpdate.TryGetValue(VspDataHelper.XpoClasses.DbEquipSetting, out updateDbSystemNodeProperty))
                 {
-                    EquipIds.AddRange(this.GetEquipIdFromEquipSittings(updateDbSystemNodeProperty.Values, ticketTask1.Object.Keys));
+                    EquipIds.AddRange(this.GetEquipIdFromEquipSittings(updateDbSystemNodeProperty.Values, ticket.Object.Keys));
                 }
                 if (data.ObjectsToRemove.TryGetValue(VspDataHelper.XpoClasses.DbEquipSetting, out removeDbSystemNodeProperty))
                 {
-                    EquipIds.AddRange(this.GetEquipIdFromEquipSittings(removeDbSystemNodeProperty.Values, ticketTask1.Object.Keys));
+                    EquipIds.AddRange(this.GetEquipIdFromEquipSittings(removeDbSystemNodeProperty.Values, ticket.Object.Keys));
                 }
             }
 
@@ -1953,9 +1953,9 @@ namespace ObvaTo.Services.TransportService
         /// </summary>
         internal EquipDef GetEquip(int id)
         {
-            using (var ticketTask1 = Equips.Read())
+            using (var ticket = Equips.Read())
             {
-                return ticketTask1.Object.TryGetValue(id, out var objectDef) ? objectDef : null;
+                return ticket.Object.TryGetValue(id, out var objectDef) ? objectDef : null;
             }
         }
 
@@ -1967,10 +1967,10 @@ namespace ObvaTo.Services.TransportService
             // Replaces or adds a descriptor built outside this class. The only difference between
             // add and update is the log message.
             bool added = false;
-            using (var ticketTask1 = Equips.Write())
+            using (var ticket = Equips.Write())
             {
-                added = !ticketTask1.Object.ContainsKey(equipDef.Id);
-                ticketTask1.Object[equipDef.Id] = equipDef;
+                added = !ticket.Object.ContainsKey(equipDef.Id);
+                ticket.Object[equipDef.Id] = equipDef;
             }
 
             if (added)
@@ -2008,12 +2008,12 @@ namespace ObvaTo.Services.TransportService
         {
             bool added = false;
             EquipDef equipDef;
-            using (var ticketTask1 = Equips.Write())
+            using (var ticket = Equips.Write())
             {
-                added = !ticketTask1.Object.ContainsKey(dbEquip.Id);
+                added = !ticket.Object.ContainsKey(dbEquip.Id);
                 // Always replaces the cached descriptor with one freshly built from the database
                 // row.
-                ticketTask1.Object[dbEquip.Id] = equipDef = EquipDef.FromDb(dbEquip, true);
+                ticket.Object[dbEquip.Id] = equipDef = EquipDef.FromDb(dbEquip, true);
             }
 
             if (added)
@@ -2033,9 +2033,9 @@ namespace ObvaTo.Services.TransportService
         internal void RemoveEquip(int equipId)
         {
             bool removed = false;
-            using (var ticketTask1 = Equips.Write())
+            using (var ticket = Equips.Write())
             {
-                removed = ticketTask1.Object.Remove(equipId);
+                removed = ticket.Object.Remove(equipId);
             }
 
             if (removed)
@@ -2049,9 +2049,9 @@ namespace ObvaTo.Services.TransportService
         /// </summary>
         internal GroupConnectionDef GetGroupConnection(int id)
         {
-            using (var ticketTask1 = GroupConnections.Read())
+            using (var ticket = GroupConnections.Read())
             {
-                return ticketTask1.Object.TryGetValue(id, out var objectDef) ? objectDef : null;
+                return ticket.Object.TryGetValue(id, out var objectDef) ? objectDef : null;
             }
         }
 
@@ -2063,10 +2063,10 @@ namespace ObvaTo.Services.TransportService
             // Unlike UpdateEquipDef, a change of parameters here also queues the group for
             // cancellation.
             GroupConnectionDef current;
-            using (var ticketTask1 = GroupConnections.Write())
+            using (var ticket = GroupConnections.Write())
             {
-                ticketTask1.Object.TryGetValue(groupConnectionDef.Id, out current);
-                ticketTask1.Object[groupConnectionDef.Id] = groupConnectionDef;
+                ticket.Object.TryGetValue(groupConnectionDef.Id, out current);
+                ticket.Object[groupConnectionDef.Id] = groupConnectionDef;
             }
 
             if (current == null)
@@ -2117,12 +2117,12 @@ namespace ObvaTo.Services.TransportService
             int? previousNetworkPort = null;
             int? currentNetworkPort = null;
 
-            using (var ticketTask1 = GroupConnections.Write())
+            using (var ticket = GroupConnections.Write())
             {
-                ticketTask1.Object.TryGetValue(dbGroupConnection.Id, out current);
+                ticket.Object.TryGetValue(dbGroupConnection.Id, out current);
                 // The new descriptor is published before the port logic below, so a socket opened
                 // for the new port already finds the group.
-                ticketTask1.Object[dbGroupConnection.Id] = groupConnectionDef = GroupConnectionDef.FromDb(dbGroupConnection);
+                ticket.Object[dbGroupConnection.Id] = groupConnectionDef = GroupConnectionDef.FromDb(dbGroupConnection);
             }
 
             if (current == null)
@@ -2211,17 +2211,17 @@ namespace ObvaTo.Services.TransportService
             ConnectionTypeEnum previousConnectionType = 0;
             int? previousNetworkPort = null;
 
-            using (var ticketTask1 = GroupConnections.Write())
+            using (var ticket = GroupConnections.Write())
             {
-                if (ticketTask1.Object.ContainsKey(groupConnectionId))
+                if (ticket.Object.ContainsKey(groupConnectionId))
                 {
                     // Type and port are taken under the same lock as the removal, so they belong
                     // to the removed entry.
-                    previousConnectionType = ticketTask1.Object[groupConnectionId].Type;
-                    previousNetworkPort = ticketTask1.Object[groupConnectionId].NetworkPort;
+                    previousConnectionType = ticket.Object[groupConnectionId].Type;
+                    previousNetworkPort = ticket.Object[groupConnectionId].NetworkPort;
                 }
 
-                removed = ticketTask1.Object.Remove(groupConnectionId);
+                removed = ticket.Object.Remove(groupConnectionId);
             }
 
             if (removed)
@@ -2251,12 +2251,12 @@ namespace ObvaTo.Services.TransportService
                 /* при удалении группы подключений удаляются приборы */
                 int[] removeEquips;
 
-                using (var ticketTask1 = Equips.Write())
+                using (var ticket = Equips.Write())
                 {
                     // The ids are collected first, and RemoveEquip runs after the lock is
                     // released. RemoveEquip takes the same lock itself, and the dictionary must
                     // not change while it is being enumerated.
-                    removeEquips = ticketTask1.Object.Where(it => it.Value.GroupConnectionId == groupConnectionId).Select(it => it.Key).ToArray();
+                    removeEquips = ticket.Object.Where(it => it.Value.GroupConnectionId == groupConnectionId).Select(it => it.Key).ToArray();
                 }
 
                 foreach (var deviceId in removeEquips)
@@ -2271,9 +2271,9 @@ namespace ObvaTo.Services.TransportService
         /// </summary>
         internal SipAccountDef GetSipAccount(int id)
         {
-            using (var ticketTask1 = SipAccounts.Read())
+            using (var ticket = SipAccounts.Read())
             {
-                return ticketTask1.Object.TryGetValue(id, out var objectDef) ? objectDef : null;
+                return ticket.Object.TryGetValue(id, out var objectDef) ? objectDef : null;
             }
         }
 
@@ -2282,9 +2282,9 @@ namespace ObvaTo.Services.TransportService
         /// </summary>
         internal SipAccountDef UpdateSipAccountDef(SipAccountDef sipAccountDef)
         {
-            using (var ticketTask1 = SipAccounts.Write())
+            using (var ticket = SipAccounts.Write())
             {
-                return ticketTask1.Object[sipAccountDef.Id] = sipAccountDef;
+                return ticket.Object[sipAccountDef.Id] = sipAccountDef;
             }
         }
 
@@ -2311,9 +2311,9 @@ namespace ObvaTo.Services.TransportService
         internal SipAccountDef UpdateSipAccount(Session session, DbSipAccount dbSipAccount)
         {
             SipAccountDef SipAccountDef;
-            using (var ticketTask1 = SipAccounts.Write())
+            using (var ticket = SipAccounts.Write())
             {
-                return ticketTask1.Object[dbSipAccount.Id] = SipAccountDef = SipAccountDef.FromDb(dbSipAccount);
+                return ticket.Object[dbSipAccount.Id] = SipAccountDef = SipAccountDef.FromDb(dbSipAccount);
             }
         }
 
@@ -2322,9 +2322,9 @@ namespace ObvaTo.Services.TransportService
         /// </summary>
         internal void RemoveSipAccount(int id)
         {
-            using (var ticketTask1 = SipAccounts.Write())
+            using (var ticket = SipAccounts.Write())
             {
-                ticketTask1.Object.Remove(id);
+                ticket.Object.Remove(id);
             }
         }
 
@@ -2333,9 +2333,9 @@ namespace ObvaTo.Services.TransportService
         /// </summary>
         internal LoRaServerDef GetLoRaServer(int id)
         {
-            using (var ticketTask1 = LoRaServers.Read())
+            using (var ticket = LoRaServers.Read())
             {
-                return ticketTask1.Object.TryGetValue(id, out var objectDef) ? objectDef : null;
+                return ticket.Object.TryGetValue(id, out var objectDef) ? objectDef : null;
             }
         }
 
@@ -2344,9 +2344,9 @@ namespace ObvaTo.Services.TransportService
         /// </summary>
         internal LoRaServerDef UpdateLoRaServerDef(LoRaServerDef loRaServerDef)
         {
-            using (var ticketTask1 = LoRaServers.Write())
+            using (var ticket = LoRaServers.Write())
             {
-                return ticketTask1.Object[loRaServerDef.Id] = loRaServerDef;
+                return ticket.Object[loRaServerDef.Id] = loRaServerDef;
             }
         }
 
@@ -2371,9 +2371,9 @@ namespace ObvaTo.Services.TransportService
         internal LoRaServerDef UpdateSipAccount(Session session, DbLoRaServer dbLoRaServer)
         {
             LoRaServerDef LoRaServerDef;
-            using (var ticketTask1 = LoRaServers.Write())
+            using (var ticket = LoRaServers.Write())
             {
-                return ticketTask1.Object[dbLoRaServer.Id] = LoRaServerDef = LoRaServerDef.FromDb(dbLoRaServer);
+                return ticket.Object[dbLoRaServer.Id] = LoRaServerDef = LoRaServerDef.FromDb(dbLoRaServer);
             }
         }
 
@@ -2382,9 +2382,9 @@ namespace ObvaTo.Services.TransportService
         /// </summary>
         internal void RemoveLoRaServer(int id)
         {
-            using (var ticketTask1 = LoRaServers.Write())
+            using (var ticket = LoRaServers.Write())
             {
-                ticketTask1.Object.Remove(id);
+                ticket.Object.Remove(id);
             }
         }
 
@@ -2452,9 +2452,9 @@ namespace ObvaTo.Services.TransportService
         /// </summary>
         internal RedirectEndpointDef GetRedirectEndpoint(int id)
         {
-            using (var ticketTask1 = RedirectEndpoints.Read())
+            using (var ticket = RedirectEndpoints.Read())
             {
-                return ticketTask1.Object.TryGetValue(id, out var objectDef) ? objectDef : null;
+                return ticket.Object.TryGetValue(id, out var objectDef) ? objectDef : null;
             }
         }
 
@@ -2463,9 +2463,9 @@ namespace ObvaTo.Services.TransportService
         /// </summary>
         internal RedirectEndpointDef UpdateRedirectEndpointDef(RedirectEndpointDef redirectEndpointDef)
         {
-            using (var ticketTask1 = RedirectEndpoints.Write())
+            using (var ticket = RedirectEndpoints.Write())
             {
-                return ticketTask1.Object[redirectEndpointDef.Id] = redirectEndpointDef;
+                return ticket.Object[redirectEndpointDef.Id] = redirectEndpointDef;
             }
         }
 
@@ -2490,9 +2490,9 @@ namespace ObvaTo.Services.TransportService
         internal RedirectEndpointDef UpdateRedirectEndpoint(Session session, DbRedirectEndpoint dbRedirectEndpoint)
         {
             RedirectEndpointDef RedirectEndpointDef;
-            using (var ticketTask1 = RedirectEndpoints.Write())
+            using (var ticket = RedirectEndpoints.Write())
             {
-                return ticketTask1.Object[dbRedirectEndpoint.Id] = RedirectEndpointDef = RedirectEndpointDef.FromDb(dbRedirectEndpoint);
+                return ticket.Object[dbRedirectEndpoint.Id] = RedirectEndpointDef = RedirectEndpointDef.FromDb(dbRedirectEndpoint);
             }
         }
 
@@ -2501,9 +2501,9 @@ namespace ObvaTo.Services.TransportService
         /// </summary>
         internal void RemoveRedirectEndpoint(int id)
         {
-            using (var ticketTask1 = RedirectEndpoints.Write())
+            using (var ticket = RedirectEndpoints.Write())
             {
-                ticketTask1.Object.Remove(id);
+                ticket.Object.Remove(id);
             }
         }
 
@@ -2512,9 +2512,9 @@ namespace ObvaTo.Services.TransportService
         /// </summary>
         internal ModemPoolDef GetModemPool(int id)
         {
-            using (var ticketTask1 = ModemPools.Read())
+            using (var ticket = ModemPools.Read())
             {
-                return ticketTask1.Object.TryGetValue(id, out var objectDef) ? objectDef : null;
+                return ticket.Object.TryGetValue(id, out var objectDef) ? objectDef : null;
             }
         }
 
@@ -2523,9 +2523,9 @@ namespace ObvaTo.Services.TransportService
         /// </summary>
         internal ModemPoolDef UpdateModemPoolDef(ModemPoolDef modemPoolDef)
         {
-            using (var ticketTask1 = ModemPools.Write())
+            using (var ticket = ModemPools.Write())
             {
-                return ticketTask1.Object[modemPoolDef.Id] = modemPoolDef;
+                return ticket.Object[modemPoolDef.Id] = modemPoolDef;
             }
         }
 
@@ -2551,9 +2551,9 @@ namespace ObvaTo.Services.TransportService
         internal ModemPoolDef UpdateModemPool(Session session, DbModemPool dbModemPool)
         {
             ModemPoolDef SipAccountDef;
-            using (var ticketTask1 = ModemPools.Write())
+            using (var ticket = ModemPools.Write())
             {
-                return ticketTask1.Object[dbModemPool.Id] = SipAccountDef = ModemPoolDef.FromDb(dbModemPool);
+                return ticket.Object[dbModemPool.Id] = SipAccountDef = ModemPoolDef.FromDb(dbModemPool);
             }
         }
 
@@ -2562,9 +2562,9 @@ namespace ObvaTo.Services.TransportService
         /// </summary>
         internal ModemDef GetModem(int id)
         {
-            using (var ticketTask1 = Modems.Read())
+            using (var ticket = Modems.Read())
             {
-                return ticketTask1.Object.TryGetValue(id, out var objectDef) ? objectDef : null;
+                return ticket.Object.TryGetValue(id, out var objectDef) ? objectDef : null;
             }
         }
 
@@ -2573,9 +2573,9 @@ namespace ObvaTo.Services.TransportService
         /// </summary>
         internal ModemDef UpdateModemDef(ModemDef modemDef)
         {
-            using (var ticketTask1 = Modems.Write())
+            using (var ticket = Modems.Write())
             {
-                return ticketTask1.Object[modemDef.Id] = modemDef;
+                return ticket.Object[modemDef.Id] = modemDef;
             }
         }
 
@@ -2600,9 +2600,9 @@ namespace ObvaTo.Services.TransportService
         internal ModemDef UpdateModem(Session session, DbModem dbModem)
         {
             ModemDef SipAccountDef;
-            using (var ticketTask1 = Modems.Write())
+            using (var ticket = Modems.Write())
             {
-                return ticketTask1.Object[dbModem.Id] = SipAccountDef = ModemDef.FromDb(dbModem);
+                return ticket.Object[dbModem.Id] = SipAccountDef = ModemDef.FromDb(dbModem);
             }
         }
 
@@ -2611,9 +2611,9 @@ namespace ObvaTo.Services.TransportService
         /// </summary>
         internal ParamDef GetParam(int id)
         {
-            using (var ticketTask1 = Params.Read())
+            using (var ticket = Params.Read())
             {
-                return ticketTask1.Object.TryGetValue(id, out var equipParams) ? equipParams : null;
+                return ticket.Object.TryGetValue(id, out var equipParams) ? equipParams : null;
             }
         }
 
@@ -2622,9 +2622,9 @@ namespace ObvaTo.Services.TransportService
         /// </summary>
         internal ParamDef UpdateParamDef(ParamDef paramDef)
         {
-            using (var ticketTask1 = Params.Write())
+            using (var ticket = Params.Write())
             {
-                return ticketTask1.Object[paramDef.Id] = paramDef;
+                return ticket.Object[paramDef.Id] = paramDef;
             }
         }
 
@@ -2651,9 +2651,9 @@ namespace ObvaTo.Services.TransportService
         internal ParamDef UpdateParam(Session session, DbEquipTypeParam dbEquipTypeParam)
         {
             ParamDef paramDef;
-            using (var ticketTask1 = Params.Write())
+            using (var ticket = Params.Write())
             {
-                return ticketTask1.Object[dbEquipTypeParam.Id] = paramDef = ParamDef.FromDb(dbEquipTypeParam);
+                return ticket.Object[dbEquipTypeParam.Id] = paramDef = ParamDef.FromDb(dbEquipTypeParam);
             }
         }
 
@@ -2662,9 +2662,9 @@ namespace ObvaTo.Services.TransportService
         /// </summary>
         internal void RemoveParam(int id)
         {
-            using (var ticketTask1 = Params.Write())
+            using (var ticket = Params.Write())
             {
-                ticketTask1.Object.Remove(id);
+                ticket.Object.Remove(id);
             }
         }
     }
