@@ -227,8 +227,8 @@ namespace ObvaTo.Services.DataService
                     var response = equip.Driver.ProcessResponse(request);
                     if (response.IsComplete && task.Error == ErrorEnum.Ok && !(task.Value is null))
                     {
-                        var r1 = new RequestDef() { RequestType = RequestTypeEnum.Setting, EquipId = equip.EquipDef.Id, ParamId = eqParam.Id, Result = ErrorEnum.Ok, Value = task.Value };
-                        requests.Add(r1);
+                        var settingRequest = new RequestDef() { RequestType = RequestTypeEnum.Setting, EquipId = equip.EquipDef.Id, ParamId = eqParam.Id, Result = ErrorEnum.Ok, Value = task.Value };
+                        requests.Add(settingRequest);
                     }
                 }
             }

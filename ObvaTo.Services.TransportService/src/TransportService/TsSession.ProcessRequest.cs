@@ -79,7 +79,7 @@ namespace ObvaTo.Services.TransportService
                     task.RequestTimeStamp = timeStamp;
             }
 
-            byte[] arr = null;
+            byte[] packedRequest = null;
 
             switch (this.GroupConnection.Type)
             {
@@ -165,9 +165,9 @@ namespace ObvaTo.Services.TransportService
                     this.TcpSend_Socket(request.RequestData);
                     return;
                 case ConnectionTypeEnum.TFTP:
-                    arr = TftpProtocol.Pack(request.RequestData);
-                    Program.Log.Write(VspLogMessageType.Debug, string.Format("Session {0}. Посылаем запрос: {1}", this.Id, HexString.FromBytes(arr)));
-                    this.TcpSend_Socket(arr);
+                    packedRequest = TftpProtocol.Pack(request.RequestData);
+                    Program.Log.Write(VspLogMessageType.Debug, string.Format("Session {0}. Посылаем запрос: {1}", this.Id, HexString.FromBytes(packedRequest)));
+                    this.TcpSend_Socket(packedRequest);
                     return; 				
                 case ConnectionTypeEnum.SpDataProtocol:
                     // UniqueNumber is a byte, so unchecked lets it wrap from 255 to 0. Then 255 is
@@ -175,9 +175,9 @@ namespace ObvaTo.Services.TransportService
                     unchecked { this.UniqueNumber++; }
                     if (this.UniqueNumber == 255)  //255 уже зарезервировано
                         this.UniqueNumber++;
-                    arr = SPD_Protocol.Pack(this.UniqueNumber, request.RequestData);
-                    Program.Log.Write(VspLogMessageType.Debug, string.Format("Session {0}. Посылаем запрос: {1}", this.Id, HexString.FromBytes(arr)));
-                    this.TcpSend_Socket(arr);
+                    packedRequest = SPD_Protocol.Pack(this.UniqueNumber, request.RequestData);
+                    Program.Log.Write(VspLogMessageType.Debug, string.Format("Session {0}. Посылаем запрос: {1}", this.Id, HexString.FromBytes(packedRequest)));
+                    this.TcpSend_Socket(packedRequest);
                     return;
                 case ConnectionTypeEnum.IridiumSbd:
                 case ConnectionTypeEnum.Aircell:
@@ -353,7 +353,7 @@ namespace ObvaTo.Services.TransportService
                         });
 
                     // AssvAvPorts is the only ASSV type that goes through the modem path below. It
-                    // leaves the switch with the packed frame in arr. All others send over the
+                    // leaves the switch with the packed frame in packedRequest. All others send over the
                     // socket and return.
                     if (this.GroupConnection.Type != ConnectionTypeEnum.AssvAvPorts)
                     {
@@ -362,7 +362,7 @@ namespace ObvaTo.Services.TransportService
                         return;
                     }
                     else
-                        arr = buffer;
+                        packedRequest = buffer;
 
                     break;
                 case ConnectionTypeEnum.AvtFlexNetGsmGate:
@@ -380,16 +380,16 @@ namespace ObvaTo.Services.TransportService
             {
                 this.MaxUserSilencePause = Convert.ToInt32(value);
             }
-            // For AssvAvPorts the packed frame is sent, not the raw request data. This is why arr
+            // For AssvAvPorts the packed frame is sent, not the raw request data. This is why packedRequest
             // must be set before the break above.
-            byte[] request2 = this.GroupConnection.Type == ConnectionTypeEnum.AssvAvPorts ? arr : request.RequestData;
-            if (request2 != null)
+            byte[] bytesToSend = this.GroupConnection.Type == ConnectionTypeEnum.AssvAvPorts ? packedRequest : request.RequestData;
+            if (bytesToSend != null)
             {
-                Program.Log.Write(VspLogMessageType.Debug, string.Format("Session {0}. Посылаем запрос: {1}", this.Id, HexString.FromBytes(request2)));
+                Program.Log.Write(VspLogMessageType.Debug, string.Format("Session {0}. Посылаем запрос: {1}", this.Id, HexString.FromBytes(bytesToSend)));
             }
-            // A null request2 still clears ModemResponses and signals TransportEvent without
+            // A null bytesToSend still clears ModemResponses and signals TransportEvent without
             // writing anything.
-            if (!this.ModemSend(request2, false))
+            if (!this.ModemSend(bytesToSend, false))
             {
                 this.LetsBreakConnectionStart(ErrorEnum.Modem_FailedDataTransmissionToEquipment); //'34.Не удалось выполнить передачу данных на оборудование.'
             }
