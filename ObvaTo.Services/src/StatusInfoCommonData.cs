@@ -928,9 +928,9 @@ namespace ObvaTo.Services
                 // По оборудованию
                 if (ArrayEquipsInGroupConnection.TryGetValue(id, out var equipIds))
                 {
-                    foreach (var res in equipIds)
+                    foreach (var eqId in equipIds)
                     {
-                        InternalFillObjectStatusSource(in statusSource, VspDataHelper.XpoClasses.DbEquip, in res);
+                        InternalFillObjectStatusSource(in statusSource, VspDataHelper.XpoClasses.DbEquip, in eqId);
                     }
                 }
             }
@@ -942,9 +942,9 @@ namespace ObvaTo.Services
                 // По каналообразующему оборудоваию
                 if (ArrayGroupConnectionsInSystemNode.TryGetValue(id, out var groupConnectionIds))
                 {
-                    foreach (var res in groupConnectionIds)
+                    foreach (var groupConnectionId in groupConnectionIds)
                     {
-                        InternalFillObjectStatusSource(in statusSource, VspDataHelper.XpoClasses.DbGroupConnection, in res);
+                        InternalFillObjectStatusSource(in statusSource, VspDataHelper.XpoClasses.DbGroupConnection, in groupConnectionId);
                     }
                 }
             }
@@ -954,18 +954,18 @@ namespace ObvaTo.Services
                 statusSource.AddObject(SystemMessageObjectTypeEnum.MeasureScheme, id, filter);
 
                 // По оборудованию, которое выбрано основным
-                if (EquipInMeasureScheme.TryGetValue(id, out var equipIds))
+                if (EquipInMeasureScheme.TryGetValue(id, out var mainEquipId))
                 {
                     // Equipment reached through a measurement point carries MainEquip.
                     // GetMessageStatus then drops that equipment's error records, so the point
                     // shows its other messages from that equipment but not its errors.
-                    InternalFillObjectStatusSource(in statusSource, VspDataHelper.XpoClasses.DbEquip, in equipIds, SystemMessageFilterEnum.MainEquip);
+                    InternalFillObjectStatusSource(in statusSource, VspDataHelper.XpoClasses.DbEquip, in mainEquipId, SystemMessageFilterEnum.MainEquip);
                 }
 
                 // По оборудованию, которое привязано к параметрам
-                if (ArrayEquipsInMeasureScheme.TryGetValue(id, out var equipIds3))
+                if (ArrayEquipsInMeasureScheme.TryGetValue(id, out var equipIds))
                 {
-                    foreach (var eqId in equipIds3)
+                    foreach (var eqId in equipIds)
                     {
                         InternalFillObjectStatusSource(in statusSource, VspDataHelper.XpoClasses.DbEquip, in eqId, SystemMessageFilterEnum.MainEquip);
                     }
@@ -976,9 +976,9 @@ namespace ObvaTo.Services
                 // По оборудованию
                 if (ArrayEquipsInEquipList.TryGetValue(id, out var equipIds))
                 {
-                    foreach (var res in equipIds)
+                    foreach (var eqId in equipIds)
                     {
-                        InternalFillObjectStatusSource(in statusSource, VspDataHelper.XpoClasses.DbEquip, in res);
+                        InternalFillObjectStatusSource(in statusSource, VspDataHelper.XpoClasses.DbEquip, in eqId);
                     }
                 }
                 else
@@ -1079,18 +1079,18 @@ namespace ObvaTo.Services
             // records twice.
             foreach (var ms in sourse)
             {
-                if (MessageStatus.TryGetValue(ms.Key, out var res))
+                if (MessageStatus.TryGetValue(ms.Key, out var statuses))
                 {
-                    foreach (var res2 in res)
+                    foreach (var status in statuses)
                     {
                         // This drops equipment errors for entries flagged MainEquip only. For
                         // example, equipment with one error and one warning, reached through a
                         // measurement point, contributes just the warning.
-                        if (ms.Value.HasFlag(SystemMessageFilterEnum.MainEquip) && (res2.Code.Type == SystemMessageTypeEnum.Error))
+                        if (ms.Value.HasFlag(SystemMessageFilterEnum.MainEquip) && (status.Code.Type == SystemMessageTypeEnum.Error))
                         {
                             continue;
                         }
-                        list.Add(res2);
+                        list.Add(status);
                     }
                 }
             }
@@ -1316,10 +1316,10 @@ namespace ObvaTo.Services
             // Depth-first: each child is followed immediately by its own descendants. A cycle in
             // the parent links would recurse until the stack overflows.
             var result = new List<int>();
-            foreach (var res in GetAddressByAddress(addressId))
+            foreach (var childAddressId in GetAddressByAddress(addressId))
             {
-                result.Add(res);
-                result.AddRange(GetAddressByAddressRecursive(res));
+                result.Add(childAddressId);
+                result.AddRange(GetAddressByAddressRecursive(childAddressId));
             }
             return result.ToArray();
         }

@@ -277,13 +277,13 @@ namespace ObvaTo.Update {
                                     // columns.
                                     if (dictionaryChannelBySchemeId.TryGetValue((int)xpBaseObject.GetMemberValue("Id"), out XPBaseObject[] objects)) {
                                         foreach (XPBaseObject channel in objects) {
-                                            int num = (int)channel.GetMemberValue("Number");
+                                            int channelNumber = (int)channel.GetMemberValue("Number");
 
                                             foreach (string columnPrefix in columnNamesGas) {
                                                 // Per-channel columns are named by channel number,
                                                 // for example channel 3 gives GS#3_VolumeWorkDirect
                                                 // and GS#3_VolumeWorkDirect_Total.
-                                                string columnName = $"GS#{num}_{columnPrefix}";
+                                                string columnName = $"GS#{channelNumber}_{columnPrefix}";
                                                 UpdateColumn(tableName, columnName, DBColumnType.Double, true);
                                                 columnName = $"{columnName}_Total";
                                                 UpdateColumn(tableName, columnName, DBColumnType.Double, true);

@@ -62,27 +62,27 @@ namespace ObvaTo.Services.AppService
                 lastTickCountCloseOldFilePathStreams = VspCommonHelper.GetTickCount();
 
                 var services = Program.ServiceCore.Services;
-                using (var l = services.TryRead(50, e.CancellationToken))
+                using (var servicesTicket = services.TryRead(50, e.CancellationToken))
                 {
-                    if (l != null)
+                    if (servicesTicket != null)
                     {
-                        foreach (var item in l.Object.Values)
+                        foreach (var item in servicesTicket.Object.Values)
                         {
                             var ll = item.FilePathStreams;
-                            using (var lll = ll.TryWrite(50, e.CancellationToken))
+                            using (var streamsTicket = ll.TryWrite(50, e.CancellationToken))
                             {
-                                var items = lll.Object.ToArray();
+                                var items = streamsTicket.Object.ToArray();
                                 for (int i = 0; i < items.Length; i++)
                                 {
-                                    var item2 = items[i];
-                                    using (var item3 = LockTicket.Create(item2.Locker, LockTypeEnum.Write, TimeSpan.FromMilliseconds(50), e.CancellationToken))
+                                    var stream = items[i];
+                                    using (var streamTicket = LockTicket.Create(stream.Locker, LockTypeEnum.Write, TimeSpan.FromMilliseconds(50), e.CancellationToken))
                                     {
-                                        if (item3 != null)
+                                        if (streamTicket != null)
                                         {
-                                            if (VspCommonHelper.GetTickCountDiff(item2.LastTickCount) >= 3 * 1000)
+                                            if (VspCommonHelper.GetTickCountDiff(stream.LastTickCount) >= 3 * 1000)
                                             {
-                                                item2.Dispose();
-                                                lll.Object.Remove(item2);
+                                                stream.Dispose();
+                                                streamsTicket.Object.Remove(stream);
                                             }
                                         }
                                     }

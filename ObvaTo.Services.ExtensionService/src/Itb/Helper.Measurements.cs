@@ -1204,11 +1204,11 @@ namespace ObvaTo.Services.ExtensionService.Itb
                                                 events.Add(Event_MassInOutMetrolog);
                                             }
 
-                                            // flag marks a temperature field that exists but has
-                                            // no value in this row. The ΔT-below-3 check is
-                                            // suppressed then, so a missing reading is not read as
-                                            // 0.
-                                            var flag = false;
+                                            // temperatureMissing marks a feed or return temperature
+                                            // field that exists but has no value in this row. The
+                                            // ΔT-below-3 check is suppressed then, so a missing
+                                            // reading is not read as 0.
+                                            var temperatureMissing = false;
                                             fieldPairs = temperatureFieldPairs.Where(c1 => c1.Key.CommonParam.Type == CommonParamEnum.Temperature && c1.Key.ChannelKey.ChannelType == SchemeChannelTypeEnum.FeedSign).ToList();
                                             if (fieldPairs.Count > 0)
                                             {
@@ -1218,7 +1218,7 @@ namespace ObvaTo.Services.ExtensionService.Itb
                                                 }
                                                 else
                                                 {
-                                                    flag = true;
+                                                    temperatureMissing = true;
                                                 }
                                             }
                                             fieldPairs = temperatureFieldPairs.Where(c1 => c1.Key.CommonParam.Type == CommonParamEnum.Temperature && c1.Key.ChannelKey.ChannelType == SchemeChannelTypeEnum.ReverseSign).ToList();
@@ -1230,7 +1230,7 @@ namespace ObvaTo.Services.ExtensionService.Itb
                                                 }
                                                 else
                                                 {
-                                                    flag = true;
+                                                    temperatureMissing = true;
                                                 }
                                             }
                                             fieldPairs = temperatureFieldPairs.Where(c1 => c1.Key.CommonParam.Type == CommonParamEnum.Temperature && c1.Key.ChannelKey.ChannelType == SchemeChannelTypeEnum.FeedTSign).ToList();
@@ -1251,7 +1251,7 @@ namespace ObvaTo.Services.ExtensionService.Itb
                                             }
                                             // For heating, a feed/return temperature difference
                                             // under 3 °C adds code 2.
-                                            if (systemType == SchemeSystemTypeEnum.Heating && !flag && tempFeed - tempReverse < 3)
+                                            if (systemType == SchemeSystemTypeEnum.Heating && !temperatureMissing && tempFeed - tempReverse < 3)
                                             {
                                                 events.Add(2);
                                             }
@@ -1462,7 +1462,7 @@ namespace ObvaTo.Services.ExtensionService.Itb
                                             var hwTempFeedPairs = temperatureFieldPairs.Where(c1 => c1.Key.CommonParam.Type == CommonParamEnum.Temperature && c1.Key.ChannelKey.ChannelType == SchemeChannelTypeEnum.FeedTSign).ToList();
                                             var hwTempReversePairs = temperatureFieldPairs.Where(c1 => c1.Key.CommonParam.Type == CommonParamEnum.Temperature && c1.Key.ChannelKey.ChannelType == SchemeChannelTypeEnum.ReverseTSign).ToList();
 
-                                            var n3 = 0;
+                                            var historyRowCount = 0;
                                             var devMassFeed = 0d;
                                             var devMassReverse = 0d;
                                             var devHwMassFeed = 0d;
@@ -1583,19 +1583,19 @@ namespace ObvaTo.Services.ExtensionService.Itb
                                                     }
                                                     devHwTempReverse += Math.Abs(rowHwTempReverse - hwTempReverse) / hwTempReverse * 100;
                                                 }
-                                                n3++;
+                                                historyRowCount++;
                                             }
-                                            if (n3 > 0)
+                                            if (historyRowCount > 0)
                                             {
-                                                devMassFeed /= n3;
-                                                devMassReverse /= n3;
-                                                devHwMassFeed /= n3;
-                                                devHwMassReverse /= n3;
-                                                devTempFeed /= n3;
-                                                devTempReverse /= n3;
-                                                devHwTempFeed /= n3;
-                                                devHwTempReverse /= n3;
-                                                devEnergy /= n3;
+                                                devMassFeed /= historyRowCount;
+                                                devMassReverse /= historyRowCount;
+                                                devHwMassFeed /= historyRowCount;
+                                                devHwMassReverse /= historyRowCount;
+                                                devTempFeed /= historyRowCount;
+                                                devTempReverse /= historyRowCount;
+                                                devHwTempFeed /= historyRowCount;
+                                                devHwTempReverse /= historyRowCount;
+                                                devEnergy /= historyRowCount;
                                                 if ((massFeed > 0 && devMassFeed < 0.01) ||
                                                     (massReverse > 0 && devMassReverse < 0.01) ||
                                                     (hwMassFeed > 0 && devHwMassFeed < 0.01 && systemType == SchemeSystemTypeEnum.HotWater) ||

@@ -49,10 +49,10 @@ namespace ObvaTo.Services.ExtensionService.Itb
             int? systemNumber)
         {
             var list = new List<ItbParameterData>();
-            KeyValuePair<SchemeParamInfo, SchemeFieldPairInfo>[] array = null; 
-            if (sources.TryGetValue(commonParam, out array))
+            KeyValuePair<SchemeParamInfo, SchemeFieldPairInfo>[] paramSources = null; 
+            if (sources.TryGetValue(commonParam, out paramSources))
             {
-                foreach (var pair in array)
+                foreach (var pair in paramSources)
                 {
                     var itbParameterData = new ItbParameterData()
                     {

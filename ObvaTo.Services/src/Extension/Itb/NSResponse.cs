@@ -61,29 +61,29 @@ namespace ObvaTo.Services.Extension.Itb
 
             foreach (MeteringPointNSResponse meteringPoint in MeteringPoints)
             {
-                var a0 = new XElement("MeteringPoint");
-                a0.Add(new XAttribute("MeteringPointCode", meteringPoint.Key.MeteringPointCode));
-                a0.Add(new XAttribute("FactoryNumber", meteringPoint.Key.FactoryNumber));
-                a0.Add(new XAttribute("HouseCode", meteringPoint.Key.HouseCode));
+                var meteringPointElement = new XElement("MeteringPoint");
+                meteringPointElement.Add(new XAttribute("MeteringPointCode", meteringPoint.Key.MeteringPointCode));
+                meteringPointElement.Add(new XAttribute("FactoryNumber", meteringPoint.Key.FactoryNumber));
+                meteringPointElement.Add(new XAttribute("HouseCode", meteringPoint.Key.HouseCode));
                 // Both values go out as element text; Parse reads ArchiveType back as a string and
                 // ResourceCode as an int.
-                a0.Add(new XElement("ArchiveType", meteringPoint.ArchiveType));
-                a0.Add(new XElement("ResourceCode", meteringPoint.ResourceCode));
-                var a1 = new XElement("Messages");
-                a0.Add(a1);
+                meteringPointElement.Add(new XElement("ArchiveType", meteringPoint.ArchiveType));
+                meteringPointElement.Add(new XElement("ResourceCode", meteringPoint.ResourceCode));
+                var messagesElement = new XElement("Messages");
+                meteringPointElement.Add(messagesElement);
                 // Messages is written even when there are none, because Parse needs the Messages
                 // element to be present on every point.
                 foreach (NsMessage nsMessage in meteringPoint.Messages)
                 {
                     // The message text is element content, while the time stamp and code are
                     // attributes, so the text may be empty without losing the other two.
-                    var a2 = new XElement("Message", nsMessage.Text);
-                    a2.Add(new XAttribute("TimeStamp", nsMessage.TimeStamp.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture)));
-                    a2.Add(new XAttribute("Code", nsMessage.Code));
-                    a1.Add(a2);
+                    var messageElement = new XElement("Message", nsMessage.Text);
+                    messageElement.Add(new XAttribute("TimeStamp", nsMessage.TimeStamp.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture)));
+                    messageElement.Add(new XAttribute("Code", nsMessage.Code));
+                    messagesElement.Add(messageElement);
                 }
 
-                xElement.Add(a0);
+                xElement.Add(meteringPointElement);
             }
 
             return xDocument.ToStringWithDeclaration();

@@ -56,34 +56,34 @@ namespace ObvaTo.Services.Extension.Itb
 
             foreach (UpdateMeasurePointDataRequest request in MeteringPoints)
             {
-                var a0 = new XElement("UpdateMeasurePointDataRequest");
-                a0.Add(new XAttribute("MeteringPointCode", request.Key.MeteringPointCode));
-                a0.Add(new XAttribute("FactoryNumber", request.Key.FactoryNumber));
-                a0.Add(new XAttribute("HouseCode", request.Key.HouseCode));
+                var meteringPointElement = new XElement("UpdateMeasurePointDataRequest");
+                meteringPointElement.Add(new XAttribute("MeteringPointCode", request.Key.MeteringPointCode));
+                meteringPointElement.Add(new XAttribute("FactoryNumber", request.Key.FactoryNumber));
+                meteringPointElement.Add(new XAttribute("HouseCode", request.Key.HouseCode));
 
                 // NewMeasurePointData
-                var a1 = new XElement("NewMeasurePointData");
+                var newDataElement = new XElement("NewMeasurePointData");
 
                 // Each field is written only when its Update flag is set; the presence of the
                 // element is what tells the reader to change that field.
-                if (request.newMeasurePointData.UpdateHouseCode) { a1.Add(new XElement("HouseCode", request.newMeasurePointData.HouseCode)); }
-                if (request.newMeasurePointData.UpdateName) { a1.Add(new XElement("Name", request.newMeasurePointData.Name)); }
-                if (request.newMeasurePointData.UpdateNote) { a1.Add(new XElement("Note", request.newMeasurePointData.Note)); }
+                if (request.newMeasurePointData.UpdateHouseCode) { newDataElement.Add(new XElement("HouseCode", request.newMeasurePointData.HouseCode)); }
+                if (request.newMeasurePointData.UpdateName) { newDataElement.Add(new XElement("Name", request.newMeasurePointData.Name)); }
+                if (request.newMeasurePointData.UpdateNote) { newDataElement.Add(new XElement("Note", request.newMeasurePointData.Note)); }
                 // Coordinates use the invariant culture so the decimal separator is always a
                 // point; a flagged field with no value gives an empty element, which clears the
                 // value.
-                if (request.newMeasurePointData.UpdateLatitude) { a1.Add(new XElement("Latitude", request.newMeasurePointData.Latitude.HasValue ? request.newMeasurePointData.Latitude.Value.ToString(CultureInfo.InvariantCulture) : null)); }
-                if (request.newMeasurePointData.UpdateLongitude) { a1.Add(new XElement("Longitude", request.newMeasurePointData.Longitude.HasValue ? request.newMeasurePointData.Longitude.Value.ToString(CultureInfo.InvariantCulture) : null)); }
+                if (request.newMeasurePointData.UpdateLatitude) { newDataElement.Add(new XElement("Latitude", request.newMeasurePointData.Latitude.HasValue ? request.newMeasurePointData.Latitude.Value.ToString(CultureInfo.InvariantCulture) : null)); }
+                if (request.newMeasurePointData.UpdateLongitude) { newDataElement.Add(new XElement("Longitude", request.newMeasurePointData.Longitude.HasValue ? request.newMeasurePointData.Longitude.Value.ToString(CultureInfo.InvariantCulture) : null)); }
 
                 // Custom properties have no Update flag and are always written, one element each.
                 foreach (ObjectCustomProperty customProperty in request.newMeasurePointData.CustomProperties)
                 {
-                    a1.Add(customProperty.ToXml("CustomProperty"));
+                    newDataElement.Add(customProperty.ToXml("CustomProperty"));
                 }
 
-                a0.Add(a1);
+                meteringPointElement.Add(newDataElement);
 
-                xElement.Add(a0);
+                xElement.Add(meteringPointElement);
             }
 
             return xDocument.ToStringWithDeclaration();
