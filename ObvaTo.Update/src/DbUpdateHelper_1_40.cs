@@ -262,8 +262,7 @@ namespace ObvaTo.Update {
                                 string tableName = $"Table_Scheme_G{guidTableChannelPrefix}_{duration}";
                                 // A missing table for a duration is skipped, and nothing is
                                 // created for it.
-                                bool flag = ExistTable(tableName);
-                                if (flag) {
+                                if (ExistTable(tableName)) {
                                     foreach (string columnPrefix in columnNamesGasCalc) {
                                         string columnName = $"{columnPrefix}";
                                         // Each calculated column gets a nullable Double value

@@ -68,8 +68,7 @@ namespace ObvaTo.Services.AppService
                     {
                         foreach (var item in servicesTicket.Object.Values)
                         {
-                            var ll = item.FilePathStreams;
-                            using (var streamsTicket = ll.TryWrite(50, e.CancellationToken))
+                            using (var streamsTicket = item.FilePathStreams.TryWrite(50, e.CancellationToken))
                             {
                                 var items = streamsTicket.Object.ToArray();
                                 for (int i = 0; i < items.Length; i++)

@@ -118,8 +118,7 @@ namespace ObvaTo.Services.Extension.Itb
 
 			public string ToJson()
 			{
-				string json = JsonConvert.SerializeObject(this);
-				return json;
+				return JsonConvert.SerializeObject(this);
 			}
 		}
 
