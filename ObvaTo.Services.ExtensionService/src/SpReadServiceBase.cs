@@ -221,7 +221,7 @@ namespace ObvaTo.Services.ExtensionService
                 }
                 if (dataArchiveSchemeItem == null)
                 {
-                    dataArchiveSchemeItem = (DbArchiveMeasureScheme)xpoClassScheme.CreateNewObject((Session)workItemData.SessionScheme.SessionSpData);
+                    dataArchiveSchemeItem = (DbArchiveMeasureScheme)xpoClassScheme.CreateNewObject(workItemData.SessionScheme.SessionSpData);
                     dataArchiveSchemeItem.Key.MeasureSchemeId = workItemData.DbMeasureScheme.Id;
                     dataArchiveSchemeItem.Key.TimeStamp = currTimeStamp.ToInt();
                 }

@@ -70,7 +70,7 @@ namespace ObvaTo.Services
         {
             this.Parent = parent;
 
-            this.Childs = new ReadOnlyCollection<TaskNode>(this.childs as IList<TaskNode>);
+            this.Childs = new ReadOnlyCollection<TaskNode>(this.childs);
         }
 
         /// <summary>

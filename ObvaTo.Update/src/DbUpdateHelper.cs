@@ -639,14 +639,14 @@ namespace ObvaTo.Update
                 // SystemType is a bit set, so a scheme matches if it has any one of the given
                 // flags.
                 var criteria = CriteriaOperator.Or(schemeSystemType.Select(it => CriteriaOperator.Parse("([SystemType] & ?) > 0 ", (int)it)));
-                var schemeIds = (from it in (List<object[]>)unitOfWork.SelectData(schemeObj, criteriaProperties, criteria, false, 0, 0, null) select (int)it[0]).ToArray();
+                var schemeIds = (from it in unitOfWork.SelectData(schemeObj, criteriaProperties, criteria, false, 0, 0, null) select (int)it[0]).ToArray();
 
                 var MeasureSchemeObj = layer.Dictionary.CreateXPClassInfoByTableAlwaysCreateNew(this.SyncInfo.ExistDbTables["MeasureScheme"]);
                 criteriaProperties = new CriteriaOperatorCollection { new OperandProperty("Id") };
                 criteria = new InOperator("SchemeId", schemeIds);
                 // Only ids are selected here, so no full objects are loaded for schemes or measure
                 // schemes.
-                var measureSchemeIds = (from it in (List<object[]>)unitOfWork.SelectData(MeasureSchemeObj, criteriaProperties, criteria, false, 0, 0, null) select (int)it[0]).ToArray();
+                var measureSchemeIds = (from it in unitOfWork.SelectData(MeasureSchemeObj, criteriaProperties, criteria, false, 0, 0, null) select (int)it[0]).ToArray();
 
                 var MeasureSchemePropertyObj = layer.Dictionary.CreateXPClassInfoByTableAlwaysCreateNew(this.SyncInfo.ExistDbTables["MeasureSchemeProperty"]);
                 criteria = CriteriaOperator.And(new InOperator("MeasureSchemeId", measureSchemeIds), CriteriaOperator.Parse(@"StartsWith([Name], 'PollDataTableStatistic.') OR StartsWith([Name], 'Processing.Data.')"));

@@ -168,7 +168,7 @@ namespace ObvaTo.Update
 
             // The cached table description is reloaded so later column checks see the rebuilt
             // table and its identity key.
-            SyncInfo.ExistDbTables["EquipType"] = ((IVspProviderSimple)SyncInfo.Provider).GetDBTableFromBase("EquipType");
+            SyncInfo.ExistDbTables["EquipType"] = SyncInfo.Provider.GetDBTableFromBase("EquipType");
           }
 
           // Non-null columns are added with a default so existing rows get a value; Guid starts as

@@ -172,10 +172,10 @@ namespace ObvaTo.Update
                                     // scheme's Guid ("D" format) is rewritten in "N" format, 32
                                     // hex digits with no hyphens, to build its data table name
                                     // Table_Scheme_G{guid}_{Hour|Day|Month}.
-                                    var groupsSchemes = ((IEnumerable)session.GetObjects(xpClassInfo1, criteriaSchemeChannel, null, 0, true, true))
+                                    var groupsSchemes = session.GetObjects(xpClassInfo1, criteriaSchemeChannel, null, 0, true, true)
                                         .Cast<XPBaseObject>()
                                         .GroupBy(it => (int)it.GetMemberValue("SchemeId")).ToArray();
-                                    var idToGuidSchemes = ((IEnumerable)session.GetObjectsByKey(xpClassInfo0, groupsSchemes.Select(it => it.Key).ToArray(), true))
+                                    var idToGuidSchemes = session.GetObjectsByKey(xpClassInfo0, groupsSchemes.Select(it => it.Key).ToArray(), true)
                                         .Cast<XPBaseObject>().ToDictionary(it => (int)it.GetMemberValue("Id"));
 
                                     foreach (var item in groupsSchemes)
@@ -184,7 +184,7 @@ namespace ObvaTo.Update
                                         // The indexer throws if a SchemeId has no matching Scheme
                                         // row, and ParseExact throws if the stored Guid is not in
                                         // "D" format.
-                                        Guid guid = Guid.ParseExact((string)idToGuidSchemes[(int)item.Key].GetMemberValue("Guid"), "D");
+                                        Guid guid = Guid.ParseExact((string)idToGuidSchemes[item.Key].GetMemberValue("Guid"), "D");
                                         name = guid.ToString("N");
                                         foreach (var itemT in schemeChannelsEnergy)
                                         {
@@ -588,7 +588,7 @@ namespace ObvaTo.Update
 						COMMIT");
 
                                     // обновить описание
-                                    SyncInfo.ExistDbTables["SystemMessageStatusCode"] = ((IVspProviderSimple)SyncInfo.Provider).GetDBTableFromBase("SystemMessageStatusCode");
+                                    SyncInfo.ExistDbTables["SystemMessageStatusCode"] = SyncInfo.Provider.GetDBTableFromBase("SystemMessageStatusCode");
                                 }
                             }
 
@@ -691,7 +691,7 @@ namespace ObvaTo.Update
                                     var xpClassInfo0 = xpDict.CreateXPClassInfoByTableAlwaysCreateNew(SyncInfo.ExistDbTables["SystemProperty"]);
                                     // "Contains" also matches "PollDataProperties.Common.*", so
                                     // the old names and the new names are loaded in one query.
-                                    var results = ((IEnumerable)uow.GetObjects(xpClassInfo0, CriteriaOperator.Parse("Contains([Name], ?)", "Common."), null, 0, false, true))
+                                    var results = uow.GetObjects(xpClassInfo0, CriteriaOperator.Parse("Contains([Name], ?)", "Common."), null, 0, false, true)
                                         .Cast<XPBaseObject>().ToList();
                                     if (results.Count > 0)
                                     {

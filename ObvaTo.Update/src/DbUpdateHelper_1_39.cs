@@ -91,7 +91,7 @@ namespace ObvaTo.Update
 									CommitTransaction();
 
 									//Обновим структуру обновленной таблицы в кэше
-									SyncInfo.ExistDbTables[tbl.Name] = ((IVspProviderSimple)SyncInfo.Provider).GetDBTableFromBase(tbl.Name);
+									SyncInfo.ExistDbTables[tbl.Name] = SyncInfo.Provider.GetDBTableFromBase(tbl.Name);
 								}
 								catch
 								{

@@ -50,7 +50,7 @@ namespace ObvaTo.Update
                     CreateIndex("Table_CurVal_Params", "iTable_CurVal_Params1", new[] { "EquipId", "PollTimeUtc", "EquipTypeParamId", "ChannelNumber", "PollDataType" }, true);
                     // The cached table definition is reloaded from the database so later steps see
                     // the new column and index, not the old snapshot.
-                    SyncInfo.ExistDbTables["Table_CurVal_Params"] = ((IVspProviderSimple)SyncInfo.Provider).GetDBTableFromBase("Table_CurVal_Params");
+                    SyncInfo.ExistDbTables["Table_CurVal_Params"] = SyncInfo.Provider.GetDBTableFromBase("Table_CurVal_Params");
                 }
                 #endregion
                 #region 1.35.1,1.35.2

@@ -94,7 +94,7 @@ namespace ObvaTo.Services.AppService
         }
         internal void ProcessRequest(AsClientContent clientContent, CancellationToken cancellationToken)
         {
-            switch ((clientContent.ContentRequest as VspContent).Ident.Id)
+            switch (clientContent.ContentRequest.Ident.Id)
             {
                 case "Request:Common\\DataEvent":
                     clientContent.ContentResponse = new VspContentDataEventResponse()

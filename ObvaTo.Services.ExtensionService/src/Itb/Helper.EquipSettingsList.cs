@@ -38,7 +38,7 @@ namespace ObvaTo.Services.ExtensionService.Itb
 				{
 					throw new Exception("Нет подключения к базе данных.");
 				}
-				int[] measureSchemeIds = request.MeteringPoints.Select(it => (int)it.Key.MeteringPointCode).ToArray();
+				int[] measureSchemeIds = request.MeteringPoints.Select(it => it.Key.MeteringPointCode).ToArray();
 				measureSchemes = session.SessionSpDef.Query<DbMeasureScheme>().Where(it => measureSchemeIds.Contains(it.Id)).ToDictionary(it => it.Id);
 				houseCodeProperty = session.SessionSpDef.Query<DbCustomProperty>().Where(it => it.Code == ItbConfiguration.Default.HouseCodeProperty).ToArray().FirstOrDefault();
 				if (houseCodeProperty == null)

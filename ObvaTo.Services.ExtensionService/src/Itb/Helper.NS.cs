@@ -53,7 +53,7 @@ namespace ObvaTo.Services.ExtensionService.Itb
 
 				// Metering point codes are cast to int because scheme ids are int. The lookup in
 				// the loop below uses the same key.
-				int[] measureSchemeIds = request.MeteringPoints.Select(it => (int)it.Key.MeteringPointCode).ToArray();
+				int[] measureSchemeIds = request.MeteringPoints.Select(it => it.Key.MeteringPointCode).ToArray();
 
 				measureSchemes = session.SessionSpDef.Query<DbMeasureScheme>()
 										.Where(it => measureSchemeIds.Contains(it.Id))
@@ -319,7 +319,7 @@ namespace ObvaTo.Services.ExtensionService.Itb
 
 					// Column order follows the properties above: index 0 is Time and index 1 is
 					// the Events XML.
-					List<object[]> data = (List<object[]>)session.SessionSpData.SelectData(classInfo, properties, where, null, null, false, 0, 0, null);
+					List<object[]> data = session.SessionSpData.SelectData(classInfo, properties, where, null, null, false, 0, 0, null);
 
 					foreach (object[] dataItem in data)
 					{
