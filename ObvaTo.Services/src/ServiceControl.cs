@@ -462,7 +462,7 @@ namespace ObvaTo.Services
         /// <summary>
         /// Код
         /// </summary>
-        public ErrorEnum Code { get; set; } = (ErrorEnum)(-1);
+        public ErrorEnum Code { get; set; } = ErrorEnum.Unknown;
         /// <summary>
         /// Время
         /// </summary>
@@ -485,7 +485,7 @@ namespace ObvaTo.Services
             // FromXml restores the same defaults for missing attributes.
             if (AppType != (VspApplicationEnum)(-1))
                 xObject.Add(new System.Xml.Linq.XAttribute("AppType", (int)AppType));
-            if (Code != (ErrorEnum)(-1))
+            if (Code != ErrorEnum.Unknown)
                 xObject.Add(new System.Xml.Linq.XAttribute("Code", (int)Code));
             if (Time != DateTime.MinValue)
                 xObject.Add(new System.Xml.Linq.XAttribute("Time", Time.ToString("dd.MM.yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture)));
@@ -529,7 +529,7 @@ namespace ObvaTo.Services
         {
             // An error event is stored with code -1, which ToXml treats as unset, so the Code
             // attribute is omitted and reads back as -1.
-            WriteAppEvent((ErrorEnum)(-1), message, error);
+            WriteAppEvent(ErrorEnum.Unknown, message, error);
         }
         public static void WriteAppEvent(ErrorEnum code, string message = null, Exception error = null)
         {

@@ -137,7 +137,7 @@ namespace ObvaTo.Services {
                 default:
                     // A type with no mapping returns -1, which GetErrorText turns into an empty
                     // string.
-                    return (ErrorEnum)(-1);
+                    return ErrorEnum.Unknown;
             }
         }
 

@@ -135,14 +135,14 @@ namespace ObvaTo.Services {
                 cancellationToken.ThrowIfCancellationRequested();
 
                 // Sets, symbol schemes and reports have no message source, so they get
-                // (CommonStatusEnum)(-1) as a marker value. Only their keys, which are the ids the
+                // CommonStatusEnum.Unknown as a marker value. Only their keys, which are the ids the
                 // user may see, are used.
                 SetCommonStatuses = AccessObjects.Filter<int>(commonData.Sets, UserAccessObjects.SetIds, it => it)
-                    .ToDictionary(it => it, it => (CommonStatusEnum)(-1));
+                    .ToDictionary(it => it, it => CommonStatusEnum.Unknown);
                 SymbolSchemesCommonStatuses = AccessObjects.Filter<int>(commonData.SymbolSchemes, UserAccessObjects.SymbolSchemeIds, it => it)
-                    .ToDictionary(it => it, it => (CommonStatusEnum)(-1));
+                    .ToDictionary(it => it, it => CommonStatusEnum.Unknown);
                 ReportCommonStatuses = AccessObjects.Filter<int>(commonData.Reports, UserAccessObjects.ReportIds, it => it)
-                    .ToDictionary(it => it, it => (CommonStatusEnum)(-1));
+                    .ToDictionary(it => it, it => CommonStatusEnum.Unknown);
 
                 // Вычисляемые параметры
 

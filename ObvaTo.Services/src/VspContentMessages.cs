@@ -631,7 +631,7 @@ namespace ObvaTo.Services
     public class DsPollDataResponseEquip
     {
         public int Id { get; set; }
-        public ErrorEnum Error { get; set; } = (ErrorEnum)(-1);
+        public ErrorEnum Error { get; set; } = ErrorEnum.Unknown;
         public int? Percent { get; set; }
     }
 

@@ -184,7 +184,7 @@ namespace ObvaTo.Services
             // This value stays in place for requests, which carry no error fields. It is copied
             // into any VspContentResponse at the end, so response content built from a request
             // holds this value.
-            var error = (ErrorEnum)(-1);
+            var error = ErrorEnum.Unknown;
             int? requestId = null;
 
             if (message is VspGrpcResponse responseMessage)
