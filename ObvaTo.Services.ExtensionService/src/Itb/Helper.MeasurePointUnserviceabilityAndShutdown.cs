@@ -8,6 +8,7 @@ using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
 using ObvaTo.Services.Extension;
 using ObvaTo.Services.Extension.Itb;
+using ObvaTo.Services.Extension.Itb.Methods;
 
 namespace ObvaTo.Services.ExtensionService.Itb
 {
@@ -22,7 +23,7 @@ namespace ObvaTo.Services.ExtensionService.Itb
             UpdateMeasurePointUnserviceabilityRequest request, DbUser user, Dictionary<int, DbMeasureScheme> measureSchemes)
         {
             var result = new ErrorResponse();
-            result.ErrorCode = 0;
+            result.ErrorCode = (int)ErrorResult.Ok;
 
             try
             {
@@ -57,7 +58,7 @@ namespace ObvaTo.Services.ExtensionService.Itb
                                 }
                                 else
                                 {
-                                    result.ErrorCode = 1;
+                                    result.ErrorCode = (int)ErrorResult.InternalError;
                                     result.ErrorString = $"Точка учета MeteringPointCode: {item.MeteringPoint.MeteringPointCode}." +
                                         $" Не найден период отсутствия коммерческого допуска start_period={period.Start_period}.";
                                     return result;
@@ -72,7 +73,7 @@ namespace ObvaTo.Services.ExtensionService.Itb
                     }
                     else if (item.Periods.Count() > 0)
                     {
-                        result.ErrorCode = 1;
+                        result.ErrorCode = (int)ErrorResult.InternalError;
                         result.ErrorString = $"Точка учета MeteringPointCode: {item.MeteringPoint.MeteringPointCode}." +
                             $" Не найден период отсутствия коммерческого допуска start_period={item.Periods[0].Start_period}.";
                         return result;
@@ -116,7 +117,7 @@ namespace ObvaTo.Services.ExtensionService.Itb
                         // passes.
                         if (wrapRecord.PeriodStart.Date < measureScheme.TimeStart.Date)
                         {
-                            result.ErrorCode = 1;
+                            result.ErrorCode = (int)ErrorResult.InternalError;
                             result.ErrorString = $"Точка учета MeteringPointCode: {item.MeteringPoint.MeteringPointCode}." +
                                 $" Временной интервал start_period={wrapRecord.PeriodStart}." +
                                 $" Начало периода на может быть раньше даты ввода в эксплуатацию.";
@@ -124,7 +125,7 @@ namespace ObvaTo.Services.ExtensionService.Itb
                         }
                         if (wrapRecord.PeriodStart > wrapRecord.PeriodEnd)
                         {
-                            result.ErrorCode = 1;
+                            result.ErrorCode = (int)ErrorResult.InternalError;
                             result.ErrorString = $"Точка учета MeteringPointCode: {item.MeteringPoint.MeteringPointCode}." +
                                 $" Временной интервал start_period={wrapRecord.PeriodStart}." +
                                 $" Дата начала не может быть позже даты окончания.";
@@ -134,7 +135,7 @@ namespace ObvaTo.Services.ExtensionService.Itb
                         // wrapRecord every period would overlap itself.
                         if (existed.Values.Any(c => !c.IsRemoved && c != wrapRecord && c.OverlapsWith(wrapRecord)))
                         {
-                            result.ErrorCode = 1;
+                            result.ErrorCode = (int)ErrorResult.InternalError;
                             result.ErrorString = $"Точка учета MeteringPointCode: {item.MeteringPoint.MeteringPointCode}." +
                                 $" Временной интервал start_period={wrapRecord.PeriodStart}" +
                                 $" пересекается с другой записью.";
@@ -150,7 +151,7 @@ namespace ObvaTo.Services.ExtensionService.Itb
             catch (Exception ex)
             {
                 Program.Log.Write(VspLogMessageType.Error, $"UpdateMeasurePointUnserviceabilityRequest " + ex.Message);
-                result.ErrorCode = 1;
+                result.ErrorCode = (int)ErrorResult.InternalError;
                 result.ErrorString = ex.Message;
             }
             return result;
