@@ -1631,13 +1631,13 @@ namespace ObvaTo.Services.ExtensionService.Itb
                                                     var hwCount = 0;
                                                     var gvsFeedPairs = GVSChannelFieldPairs.Where(c1 => c1.Key.CommonParam.Type == CommonParamEnum.Mass && c1.Key.ChannelKey.ChannelType == SchemeChannelTypeEnum.FeedTSign).ToList();
                                                     var gvsReversePairs = GVSChannelFieldPairs.Where(c1 => c1.Key.CommonParam.Type == CommonParamEnum.Mass && c1.Key.ChannelKey.ChannelType == SchemeChannelTypeEnum.ReverseTSign).ToList();
-                                                    foreach (var row2 in dbArchiveMeasureSchemes)
+                                                    foreach (var earlierRow in dbArchiveMeasureSchemes)
                                                     {
-                                                        if (row2.Time < dbArchiveMeasureScheme.Time.AddDays(-7))
+                                                        if (earlierRow.Time < dbArchiveMeasureScheme.Time.AddDays(-7))
                                                         {
                                                             continue;
                                                         }
-                                                        if (row2.Time >= dbArchiveMeasureScheme.Time)
+                                                        if (earlierRow.Time >= dbArchiveMeasureScheme.Time)
                                                         {
                                                             continue;
                                                         }
@@ -1646,21 +1646,21 @@ namespace ObvaTo.Services.ExtensionService.Itb
                                                         var rowReverse = 0d;
                                                         if (gvsFeedPairs.Count > 0)
                                                         {
-                                                            if ((value = gvsFeedPairs.FirstOrDefault().Value.GetValue(row2)) is double dValue)
+                                                            if ((value = gvsFeedPairs.FirstOrDefault().Value.GetValue(earlierRow)) is double dValue)
                                                             {
                                                                 rowFeed = dValue;
                                                             }
                                                         }
                                                         if (gvsReversePairs.Count > 0)
                                                         {
-                                                            if ((value = gvsReversePairs.FirstOrDefault().Value.GetValue(row2)) is double dValue)
+                                                            if ((value = gvsReversePairs.FirstOrDefault().Value.GetValue(earlierRow)) is double dValue)
                                                             {
                                                                 rowReverse = dValue;
                                                             }
                                                         }
                                                         if (fieldPairs.Count > 0)
                                                         {
-                                                            if ((value = fieldPairs.FirstOrDefault().Value.GetValue(row2)) is double dValue)
+                                                            if ((value = fieldPairs.FirstOrDefault().Value.GetValue(earlierRow)) is double dValue)
                                                             {
                                                                 rowEnergy = dValue;
                                                             }
@@ -1701,13 +1701,13 @@ namespace ObvaTo.Services.ExtensionService.Itb
                                                     {
                                                         hwMassSum = 0;
                                                         hwCount = 0;
-                                                        foreach (var row2 in dbArchiveMeasureSchemes)
+                                                        foreach (var earlierRow in dbArchiveMeasureSchemes)
                                                         {
-                                                            if (row2.Time < dbArchiveMeasureScheme.Time.AddHours(-3))
+                                                            if (earlierRow.Time < dbArchiveMeasureScheme.Time.AddHours(-3))
                                                             {
                                                                 continue;
                                                             }
-                                                            if (row2.Time >= dbArchiveMeasureScheme.Time)
+                                                            if (earlierRow.Time >= dbArchiveMeasureScheme.Time)
                                                             {
                                                                 continue;
                                                             }
@@ -1715,14 +1715,14 @@ namespace ObvaTo.Services.ExtensionService.Itb
                                                             var rowReverse = 0d;
                                                             if (gvsFeedPairs.Count > 0)
                                                             {
-                                                                if ((value = gvsFeedPairs.FirstOrDefault().Value.GetValue(row2)) is double dValue)
+                                                                if ((value = gvsFeedPairs.FirstOrDefault().Value.GetValue(earlierRow)) is double dValue)
                                                                 {
                                                                     rowFeed = dValue;
                                                                 }
                                                             }
                                                             if (gvsReversePairs.Count > 0)
                                                             {
-                                                                if ((value = gvsReversePairs.FirstOrDefault().Value.GetValue(row2)) is double dValue)
+                                                                if ((value = gvsReversePairs.FirstOrDefault().Value.GetValue(earlierRow)) is double dValue)
                                                                 {
                                                                     rowReverse = dValue;
                                                                 }
@@ -1754,11 +1754,11 @@ namespace ObvaTo.Services.ExtensionService.Itb
                                                         // row's day and is read from the daily table's rows.
                                                         timeStampInterval = new ArchiveTimeStampInterval(new ArchiveTimeStamp(archiveTimeSpan, dbArchiveMeasureScheme.Time.Date.AddHours(2)), new ArchiveTimeStamp(archiveTimeSpan, dbArchiveMeasureScheme.Time.Date.AddHours(4)));
                                                         dbArchiveMeasureSchemesDaily.AddRange(makeViewSchemeDataDaily.Rows.Where(c => c.Key.TimeStamp >= timeStampInterval.TimeStart.ToInt() && c.Key.TimeStamp <= timeStampInterval.TimeEnd.ToInt()));
-                                                        foreach (var row3 in dbArchiveMeasureSchemesDaily)
+                                                        foreach (var nightRow in dbArchiveMeasureSchemesDaily)
                                                         {
                                                             if (gvsFeedPairs.Count > 0)
                                                             {
-                                                                if ((value = gvsFeedPairs.FirstOrDefault().Value.GetValue(row3)) is double dValue)
+                                                                if ((value = gvsFeedPairs.FirstOrDefault().Value.GetValue(nightRow)) is double dValue)
                                                                 {
                                                                     // feedMass and reverseMass keep the previous row's
                                                                     // value when a row has none.
@@ -1767,7 +1767,7 @@ namespace ObvaTo.Services.ExtensionService.Itb
                                                             }
                                                             if (gvsReversePairs.Count > 0)
                                                             {
-                                                                if ((value = gvsReversePairs.FirstOrDefault().Value.GetValue(row3)) is double dValue)
+                                                                if ((value = gvsReversePairs.FirstOrDefault().Value.GetValue(nightRow)) is double dValue)
                                                                 {
                                                                     reverseMass = dValue;
                                                                 }

@@ -211,31 +211,31 @@ namespace ObvaTo.Services.Extension.Itb
                     // The element name must match the "ResourseCode" spelling written in ToString.
                     mp.ResourceCode = int.Parse(item.Element("ResourseCode").Value);
 
-                    foreach (var item2 in item.Elements("ParametersData"))
+                    foreach (var parametersDataElement in item.Elements("ParametersData"))
                     {
                         ParametersDataClass meteringPointParameters = new ParametersDataClass();
-                        meteringPointParameters.TimeStamp = DateTime.ParseExact(item2.Attribute("TimeStamp").Value, "yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture);
+                        meteringPointParameters.TimeStamp = DateTime.ParseExact(parametersDataElement.Attribute("TimeStamp").Value, "yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture);
 
-                        foreach (var item4 in item2.Elements("Parameter"))
+                        foreach (var parameterElement in parametersDataElement.Elements("Parameter"))
                         {
                             var param = new Parameter();
-                            param.HeatInputNumber = Int32.Parse(item4.Element("HeatInputNumber").Value);
+                            param.HeatInputNumber = Int32.Parse(parameterElement.Element("HeatInputNumber").Value);
 
                             // The PipeLineNumber and PipeLinePurpose elements must be present,
                             // even if empty. An absent one throws, and the whole response parses
                             // to null.
-                            if (!item4.Element("PipeLineNumber").IsEmpty)
+                            if (!parameterElement.Element("PipeLineNumber").IsEmpty)
                             {
-                                param.PipeLineNumber = Int32.Parse(item4.Element("PipeLineNumber").Value);
+                                param.PipeLineNumber = Int32.Parse(parameterElement.Element("PipeLineNumber").Value);
                             }
 
-                            if (!item4.Element("PipeLinePurpose").IsEmpty)
+                            if (!parameterElement.Element("PipeLinePurpose").IsEmpty)
                             {
-                                param.PipeLinePurpose = item4.Element("PipeLinePurpose").Value;
+                                param.PipeLinePurpose = parameterElement.Element("PipeLinePurpose").Value;
                             }
 
-                            param.Name = item4.Element("Name").Value;
-                            param.Value = item4.Element("Value").Value;
+                            param.Name = parameterElement.Element("Name").Value;
+                            param.Value = parameterElement.Element("Value").Value;
 
                             meteringPointParameters.Parameters.Add(param);
                         }

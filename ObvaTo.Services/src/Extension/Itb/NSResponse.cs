@@ -121,12 +121,12 @@ namespace ObvaTo.Services.Extension.Itb
                     meteringPoint.Key = new MeteringPointKey { MeteringPointCode = int.Parse(element.Attribute("MeteringPointCode").Value), FactoryNumber = element.Attribute("FactoryNumber").Value, HouseCode = int.Parse(element.Attribute("HouseCode").Value) };
                     meteringPoint.ArchiveType = element.Element("ArchiveType").Value;
                     meteringPoint.ResourceCode = int.Parse(element.Element("ResourceCode").Value);
-                    foreach (XElement element1 in element.Element("Messages").Elements("Message"))
+                    foreach (XElement messageElement in element.Element("Messages").Elements("Message"))
                     {
                         NsMessage nsMessage = new NsMessage();
-                        nsMessage.Text = element1.Value;
-                        nsMessage.TimeStamp = DateTime.ParseExact(element1.Attribute("TimeStamp").Value, "yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture);
-                        nsMessage.Code = element1.Attribute("Code").Value;
+                        nsMessage.Text = messageElement.Value;
+                        nsMessage.TimeStamp = DateTime.ParseExact(messageElement.Attribute("TimeStamp").Value, "yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture);
+                        nsMessage.Code = messageElement.Attribute("Code").Value;
 
                         meteringPoint.Messages.Add(nsMessage);
                     }

@@ -117,65 +117,65 @@ namespace ObvaTo.Services.Extension.Itb
                     measurePoint.Key = new MeteringPointKey { MeteringPointCode = int.Parse(element.Attribute("MeteringPointCode").Value), FactoryNumber = element.Attribute("FactoryNumber").Value, HouseCode = int.Parse(element.Attribute("HouseCode").Value) };
 
 
-                    // NewMeasurePointData must exist; if it is missing, element1 is null, the call
-                    // below throws and the whole request parses as null.
-                    var element1 = element.Element("NewMeasurePointData");
+                    // NewMeasurePointData must exist; if it is missing, newDataElement is null, the
+                    // call below throws and the whole request parses as null.
+                    var newDataElement = element.Element("NewMeasurePointData");
 
                     {
                         // The element being present sets the Update flag even when it is empty or
                         // whitespace; in that case only the flag is set and the value keeps its
                         // default, which is how a field is cleared.
-                        if (element1.TryGetElement("HouseCode", out XElement element2))
+                        if (newDataElement.TryGetElement("HouseCode", out XElement fieldElement))
                         {
                             measurePoint.newMeasurePointData.UpdateHouseCode = true;
-                            if (!element2.Value.IsNullOrWhiteSpace())
+                            if (!fieldElement.Value.IsNullOrWhiteSpace())
                             {
-                                measurePoint.newMeasurePointData.HouseCode = int.Parse(element2.Value);
+                                measurePoint.newMeasurePointData.HouseCode = int.Parse(fieldElement.Value);
                             }
                         }
 
-                        if (element1.TryGetElement("Name", out element2))
+                        if (newDataElement.TryGetElement("Name", out fieldElement))
                         {
                             measurePoint.newMeasurePointData.UpdateName = true;
-                            if (!element2.Value.IsNullOrWhiteSpace())
+                            if (!fieldElement.Value.IsNullOrWhiteSpace())
                             {
-                                measurePoint.newMeasurePointData.Name = element2.Value;
+                                measurePoint.newMeasurePointData.Name = fieldElement.Value;
                             }
                         }
 
-                        if (element1.TryGetElement("Note", out element2))
+                        if (newDataElement.TryGetElement("Note", out fieldElement))
                         {
                             measurePoint.newMeasurePointData.UpdateNote = true;
-                            if (!element2.Value.IsNullOrWhiteSpace())
+                            if (!fieldElement.Value.IsNullOrWhiteSpace())
                             {
-                                measurePoint.newMeasurePointData.Note = element2.Value;
+                                measurePoint.newMeasurePointData.Note = fieldElement.Value;
                             }
                         }
 
-                        if (element1.TryGetElement("Latitude", out element2))
+                        if (newDataElement.TryGetElement("Latitude", out fieldElement))
                         {
                             measurePoint.newMeasurePointData.UpdateLatitude = true;
-                            if (!element2.Value.IsNullOrWhiteSpace())
+                            if (!fieldElement.Value.IsNullOrWhiteSpace())
                             {
                                 // Coordinates go through StringToDouble, not double.Parse, to
                                 // match the invariant text written by ToString.
-                                measurePoint.newMeasurePointData.Latitude = element2.Value.StringToDouble();
+                                measurePoint.newMeasurePointData.Latitude = fieldElement.Value.StringToDouble();
                             }
                         }
 
-                        if (element1.TryGetElement("Longitude", out element2))
+                        if (newDataElement.TryGetElement("Longitude", out fieldElement))
                         {
                             measurePoint.newMeasurePointData.UpdateLongitude = true;
-                            if (!element2.Value.IsNullOrWhiteSpace())
+                            if (!fieldElement.Value.IsNullOrWhiteSpace())
                             {
-                                measurePoint.newMeasurePointData.Longitude = element2.Value.StringToDouble();
+                                measurePoint.newMeasurePointData.Longitude = fieldElement.Value.StringToDouble();
                             }
                         }
 
                         // Every CustomProperty element is added in order, and duplicates are kept.
-                        foreach (XElement element3 in element1.Elements("CustomProperty"))
+                        foreach (XElement customPropertyElement in newDataElement.Elements("CustomProperty"))
                         {
-                            measurePoint.newMeasurePointData.CustomProperties.Add(ObjectCustomProperty.FromXml(element3));
+                            measurePoint.newMeasurePointData.CustomProperties.Add(ObjectCustomProperty.FromXml(customPropertyElement));
                         }
                     }
 
