@@ -76,7 +76,7 @@ public class Label : Item
 	/// <summary>
 	/// Once the Font element is present, its Name, Size and all four flags are required. A missing
 	/// flag passes null to bool.Parse, which throws, and a missing or unparsable Size makes
-	/// num.Value throw.
+	/// fontSize.Value throw.
 	/// </summary>
 	private SchemaItemStyle GetStyle(XmlNode node, string styleName)
 	{
@@ -88,30 +88,30 @@ public class Label : Item
 			// The style starts at Regular, so a loaded font is bold only if Bold is true, unlike
 			// the bold default.
 			FontStyle fontStyle = FontStyle.Regular;
-			string value = node.SelectSingleNode("./" + styleName + "/Font/Name/text()")?.Value;
+			string fontName = node.SelectSingleNode("./" + styleName + "/Font/Name/text()")?.Value;
 			XmlNode sizeNode = node.SelectSingleNode("./" + styleName + "/Font/Size/text()");
-			float? num = ((sizeNode == null) ? null : StringHelper.StringToFloat(sizeNode.Value));
-			bool flag = bool.Parse(node.SelectSingleNode("./" + styleName + "/Font/Bold/text()")?.Value);
-			bool flag2 = bool.Parse(node.SelectSingleNode("./" + styleName + "/Font/Italic/text()")?.Value);
-			bool flag3 = bool.Parse(node.SelectSingleNode("./" + styleName + "/Font/Underline/text()")?.Value);
-			bool flag4 = bool.Parse(node.SelectSingleNode("./" + styleName + "/Font/Strikeout/text()")?.Value);
-			if (flag)
+			float? fontSize = ((sizeNode == null) ? null : StringHelper.StringToFloat(sizeNode.Value));
+			bool bold = bool.Parse(node.SelectSingleNode("./" + styleName + "/Font/Bold/text()")?.Value);
+			bool italic = bool.Parse(node.SelectSingleNode("./" + styleName + "/Font/Italic/text()")?.Value);
+			bool underline = bool.Parse(node.SelectSingleNode("./" + styleName + "/Font/Underline/text()")?.Value);
+			bool strikeout = bool.Parse(node.SelectSingleNode("./" + styleName + "/Font/Strikeout/text()")?.Value);
+			if (bold)
 			{
 				fontStyle |= FontStyle.Bold;
 			}
-			if (flag2)
+			if (italic)
 			{
 				fontStyle |= FontStyle.Italic;
 			}
-			if (flag3)
+			if (underline)
 			{
 				fontStyle |= FontStyle.Underline;
 			}
-			if (flag4)
+			if (strikeout)
 			{
 				fontStyle |= FontStyle.Strikeout;
 			}
-			font = new Font(value, num.Value, fontStyle);
+			font = new Font(fontName, fontSize.Value, fontStyle);
 		}
 		return new SchemaItemStyle(styleName, foreColor, backColor, font);
 	}
