@@ -475,7 +475,7 @@ namespace ObvaTo.Data
         {
             // RowTime is moved by the same number of steps. The constructor then re-snaps the
             // moved time to the span.
-            return new ArchiveTimeStamp(left.span, MoveTime(left.span, left.time, 1), left.RowTime == null ? (DateTime?)null : MoveTime(left.span, left.rowTime.Value, 1));
+            return new ArchiveTimeStamp(left.span, MoveTime(left.span, left.time, 1), left.RowTime == null ? null : MoveTime(left.span, left.rowTime.Value, 1));
         }
 
         /// <summary>
@@ -483,17 +483,17 @@ namespace ObvaTo.Data
         /// </summary>        
         public static ArchiveTimeStamp operator --(ArchiveTimeStamp left)
         {
-            return new ArchiveTimeStamp(left.span, MoveTime(left.span, left.time, -1), left.RowTime == null ? (DateTime?)null : MoveTime(left.span, left.rowTime.Value, -1));
+            return new ArchiveTimeStamp(left.span, MoveTime(left.span, left.time, -1), left.RowTime == null ? null : MoveTime(left.span, left.rowTime.Value, -1));
         }
 
         public static ArchiveTimeStamp operator +(ArchiveTimeStamp left, int step)
         {
-            return new ArchiveTimeStamp(left.span, MoveTime(left.span, left.time, step), left.RowTime == null ? (DateTime?)null : MoveTime(left.span, left.rowTime.Value, step));
+            return new ArchiveTimeStamp(left.span, MoveTime(left.span, left.time, step), left.RowTime == null ? null : MoveTime(left.span, left.rowTime.Value, step));
         }
 
         public static ArchiveTimeStamp operator -(ArchiveTimeStamp left, int step)
         {
-            return new ArchiveTimeStamp(left.span, MoveTime(left.span, left.time, -step), left.RowTime == null ? (DateTime?)null : MoveTime(left.span, left.rowTime.Value, -step));
+            return new ArchiveTimeStamp(left.span, MoveTime(left.span, left.time, -step), left.RowTime == null ? null : MoveTime(left.span, left.rowTime.Value, -step));
         }
 
         public int CompareTo(object obj)

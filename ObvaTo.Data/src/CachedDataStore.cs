@@ -82,7 +82,7 @@ namespace ObvaTo.Data
                         VspDataHelper.CloseDataStoreConnection(provideTicket.Object);
 
                         if (provideTicket.Object is IDisposable)
-                            (provideTicket.Object as IDisposable).Dispose();
+                            provideTicket.Object.Dispose();
 
                         provideTicket.Object = null;
                     }
@@ -478,7 +478,7 @@ namespace ObvaTo.Data
                     tempValue = new object[fieldIndex.Length];
                     for (int n = 0; n < fieldIndex.Length; ++n)
                     {
-                        tempValue[n] = ((object[])row.Values)[fieldIndex[n]];
+                        tempValue[n] = row.Values[fieldIndex[n]];
                     }
                     result[ind] = new SelectStatementResultRow(tempValue);
                     ++ind;
@@ -532,7 +532,7 @@ namespace ObvaTo.Data
                     // column index. The cost grows with table size, not with group size.
                     foreach (var row in cachedData.Table.Objects.Values)
                     {
-                        if (object.Equals(((object[]) row.Values)[cachedData.ObjectGroup.Index], value))
+                        if (object.Equals(row.Values[cachedData.ObjectGroup.Index], value))
                             rows.Add(row);
                     }
 
@@ -543,7 +543,7 @@ namespace ObvaTo.Data
                     var rows = new List<SelectStatementResultRow>();
                     foreach (var row in cachedData.Table.Objects.Values)
                     {
-                        if (cachedData.FieldValues.Contains(((object[]) row.Values)[cachedData.ObjectGroup.Index]))
+                        if (cachedData.FieldValues.Contains(row.Values[cachedData.ObjectGroup.Index]))
                             rows.Add(row);
                     }
 
@@ -599,9 +599,9 @@ namespace ObvaTo.Data
             // column after it. Column 0 is used as the cache key everywhere else. Results of any
             // other shape leave Objects untouched, although AllWasFilled or the group values above
             // may already have been updated.
-            if (cachedData.DirectSelectResult.Rows.Length > 0 && ((object[])cachedData.DirectSelectResult.Rows[0].Values).Length > 1 &&
-                ((object[]) cachedData.DirectSelectResult.Rows[0].Values)[0] != null &&
-                ((object[])cachedData.DirectSelectResult.Rows[0].Values)[0].GetType() == typeof(int))
+            if (cachedData.DirectSelectResult.Rows.Length > 0 && cachedData.DirectSelectResult.Rows[0].Values.Length > 1 &&
+                cachedData.DirectSelectResult.Rows[0].Values[0] != null &&
+                cachedData.DirectSelectResult.Rows[0].Values[0].GetType() == typeof(int))
             {
 
                 switch (cachedData.Table.Behavior)
@@ -615,8 +615,8 @@ namespace ObvaTo.Data
                             // Keys in KeysRemoved were unregistered by UnregisterObjectById(s). A
                             // direct read that raced with the removal must not bring those rows
                             // back into the cache.
-                            if (!cachedData.Table.KeysRemoved.Contains(((object[]) row.Values)[0]))
-                                cachedData.Table.Objects[((object[]) row.Values)[0]] = row;
+                            if (!cachedData.Table.KeysRemoved.Contains(row.Values[0]))
+                                cachedData.Table.Objects[row.Values[0]] = row;
                         }
                         break;
 
@@ -626,13 +626,13 @@ namespace ObvaTo.Data
                     case CachedTableBehavior.CacheByGroup:
                         foreach (var row in cachedData.DirectSelectResult.Rows)
                         {
-                            if ( cachedData.Table.GroupObjects.Values.Any(it => it.FieldValues.Contains(((object[])row.Values)[it.Index])))
+                            if ( cachedData.Table.GroupObjects.Values.Any(it => it.FieldValues.Contains(row.Values[it.Index])))
                             {
-                                if (!cachedData.Table.KeysRemoved.Contains(((object[]) row.Values)[0]))
-                                    cachedData.Table.Objects[((object[])row.Values)[0]] = row;
+                                if (!cachedData.Table.KeysRemoved.Contains(row.Values[0]))
+                                    cachedData.Table.Objects[row.Values[0]] = row;
                             }
                             else
-                                cachedData.Table.Objects.Remove(((object[])row.Values)[0]);
+                                cachedData.Table.Objects.Remove(row.Values[0]);
 
                         }
                         break;

@@ -44,7 +44,7 @@ namespace ObvaTo.Data
 					return result;
 				}
 
-				var dbTable = ((IVspProviderSimple)provider).GetDBTableFromBase(tableName);
+				var dbTable = provider.GetDBTableFromBase(tableName);
 				// Because of the && between the column checks, only a table that has none of id,
 				// name, value or rowversion fails on column names; any table with exactly 4
 				// columns and at least one of them passes.

@@ -20,13 +20,13 @@ namespace ObvaTo.Data
             this.SetConnectionType(ConnectionTypeEnum.ASDV, ConnectionTypeCaseEnum.All);
 
             this.DefineSettings(
-                new EquipSettingParam(110244, EquipSettingParamPurposeEnum.All, (TableKey)null, "Version", "Версия прибора", EquipSettingParamValueTypeEnum.String)
+                new EquipSettingParam(110244, EquipSettingParamPurposeEnum.All, null, "Version", "Версия прибора", EquipSettingParamValueTypeEnum.String)
                 ).ReadOnly = true;
 
             // The list keys below are the same codes that GetTableFieldSettings switches on.
             // Adding a key here without handling it there leaves those fields with no unit.
             EquipSettingParam p1 = this.DefineSettings(
-                new EquipSettingParam(110245, EquipSettingParamPurposeEnum.All, (TableKey)null, "UnitCode1", "Единицы измерения", EquipSettingParamValueTypeEnum.List)
+                new EquipSettingParam(110245, EquipSettingParamPurposeEnum.All, null, "UnitCode1", "Единицы измерения", EquipSettingParamValueTypeEnum.List)
                 );
             // The first character selects the pressure unit and the second selects the volume and
             // mass scale.
@@ -36,32 +36,32 @@ namespace ObvaTo.Data
             p1.values.Add("11", "кгс/см2, 1000*м3, т");
 
             this.DefineSettings(
-                new EquipSettingParam(109078, EquipSettingParamPurposeEnum.All, (TableKey)null, "SerialNumber", "Заводской номер прибора")
+                new EquipSettingParam(109078, EquipSettingParamPurposeEnum.All, null, "SerialNumber", "Заводской номер прибора")
                 );
 
             // The archive structure settings are hidden. Their values are stored in TempData when
             // responses are processed.
             this.DefineSettings(
-                new EquipSettingParam(110247, EquipSettingParamPurposeEnum.All, (TableKey)null, "StructDayArray", "Структура суточного архива", EquipSettingParamValueTypeEnum.String)
+                new EquipSettingParam(110247, EquipSettingParamPurposeEnum.All, null, "StructDayArray", "Структура суточного архива", EquipSettingParamValueTypeEnum.String)
                 ).Visible = false;
 
             this.DefineSettings(
-                new EquipSettingParam(110246, EquipSettingParamPurposeEnum.All, (TableKey)null, "StructHourArray", "Структура часового архива", EquipSettingParamValueTypeEnum.String)
+                new EquipSettingParam(110246, EquipSettingParamPurposeEnum.All, null, "StructHourArray", "Структура часового архива", EquipSettingParamValueTypeEnum.String)
                 ).Visible = false;
 
             // UnitCode2 and UnitCode3 are required by OnCheckEquipSettings. A null value marks the
             // settings as missing.
             this.DefineSettings(
-                new EquipSettingParam(109090, EquipSettingParamPurposeEnum.All, (TableKey)null, "UnitCode2", "Контрактный час")
+                new EquipSettingParam(109090, EquipSettingParamPurposeEnum.All, null, "UnitCode2", "Контрактный час")
                 );
 
             this.DefineSettings(
-                new EquipSettingParam(109091, EquipSettingParamPurposeEnum.All, (TableKey)null, "UnitCode3", "Контрактный день")
+                new EquipSettingParam(109091, EquipSettingParamPurposeEnum.All, null, "UnitCode3", "Контрактный день")
                 );
 
             // Id 16005 is also the id of the measure parameter "КС" defined below.
             this.DefineSettings(
-                new EquipSettingParam(16005, EquipSettingParamPurposeEnum.Equip, (TableKey)null, "CrcSettings", "Контрольная сумма базы данных")
+                new EquipSettingParam(16005, EquipSettingParamPurposeEnum.Equip, null, "CrcSettings", "Контрольная сумма базы данных")
                 ).ReadOnly = true;
 
             // Схема подключения
@@ -165,7 +165,7 @@ namespace ObvaTo.Data
             for (int i = 1; i <= 12; i++)
             {
                 // Pipelines are not tied to any measure system.
-                MeasureChannel c = new MeasureChannel(gT, i, $"Трубопровод {i}", (MeasureSystem)null, SchemeChannelTypeEnum.GS);
+                MeasureChannel c = new MeasureChannel(gT, i, $"Трубопровод {i}", null, SchemeChannelTypeEnum.GS);
                 this.DefineMeasureChannel(c);
 
                 // "tот.." is defined without an id, and "НСот.." further down is too.

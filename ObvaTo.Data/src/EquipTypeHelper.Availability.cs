@@ -112,7 +112,7 @@ namespace ObvaTo.Data
                 {
                     var tableId = EquipTypeInfo.GetArchiveTableName(tableInfo, ArchiveTableTypeEnum.Present);
                     foreach (var field in tableInfo.Fields.Where(it => it.StorePresent != null && it.StorePresent.IsStored))
-                        wanted[(tableId, field.Name)] = field.Settings?.MeasureUnit != null ? (int)field.Settings.MeasureUnit.Type : (int?)null;
+                        wanted[(tableId, field.Name)] = field.Settings?.MeasureUnit != null ? (int)field.Settings.MeasureUnit.Type : null;
                 }
             }
 

@@ -969,10 +969,10 @@ namespace ObvaTo.Data
                 // The span passed in takes priority over the table's own span. If both are Empty,
                 // the raw rowKey is used as is.
                 if (archiveTimeSpan != ArchiveTimeSpan.Empty)
-                    firstRowKey = new TableKey(new ArchiveTimeStamp(archiveTimeSpan, (DateTime)rowKey.GetTime()).Time);
+                    firstRowKey = new TableKey(new ArchiveTimeStamp(archiveTimeSpan, rowKey.GetTime()).Time);
 
                 else if (tableInfo.Span != ArchiveTimeSpan.Empty)
-                    firstRowKey = new TableKey(new ArchiveTimeStamp(tableInfo.Span, (DateTime)rowKey.GetTime()).Time);
+                    firstRowKey = new TableKey(new ArchiveTimeStamp(tableInfo.Span, rowKey.GetTime()).Time);
             }
 
             if (firstRowKey is null)
@@ -1000,10 +1000,10 @@ namespace ObvaTo.Data
                 // time-keyed archives are walked from newer rows to older ones, while index keys
                 // go forward by one.
                 if (archiveTimeSpan != ArchiveTimeSpan.Empty)
-                    nextRowKey = new TableKey(ArchiveTimeStamp.Move(archiveTimeSpan, (DateTime)rowKey.GetTime(), -1));
+                    nextRowKey = new TableKey(ArchiveTimeStamp.Move(archiveTimeSpan, rowKey.GetTime(), -1));
 
                 else if (tableInfo.Span != ArchiveTimeSpan.Empty)
-                    nextRowKey = new TableKey(ArchiveTimeStamp.Move(tableInfo.Span, (DateTime)rowKey.GetTime(), -1));
+                    nextRowKey = new TableKey(ArchiveTimeStamp.Move(tableInfo.Span, rowKey.GetTime(), -1));
             }
 
             // This is the last resort when neither the override nor a table span gives a key.

@@ -48,9 +48,9 @@ namespace ObvaTo.Data
             DefineMeasureParam(
                 new MeasureParam(@"Time", 303011, CommonParamEnum.DateTime));
             DefineMeasureParam(
-                new MeasureParam((MeasureChannelBase)null, @"Tраб", 303012, CommonParamGroupEnum.TimeWork));
+                new MeasureParam(null, @"Tраб", 303012, CommonParamGroupEnum.TimeWork));
             DefineMeasureParam(
-                new MeasureParam((MeasureChannelBase)null, @"Уст_хв", 303006, CommonParamEnum.TemperatureColdWater));
+                new MeasureParam(null, @"Уст_хв", 303006, CommonParamEnum.TemperatureColdWater));
             // These arrays are indexed by system number minus one, so they must hold one id per
             // system defined in the loop below.
             int[] idsF = { 303033, 303034 };

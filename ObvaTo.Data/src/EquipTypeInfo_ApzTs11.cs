@@ -49,7 +49,7 @@ namespace ObvaTo.Data
                 (
                     70100,
                     EquipSettingParamPurposeEnum.All,
-                    (TableKey)null,
+                    null,
                     "Version",
                     "Версия прибора",
                     EquipSettingParamValueTypeEnum.List
@@ -66,7 +66,7 @@ namespace ObvaTo.Data
                 (
                     70101,
                     EquipSettingParamPurposeEnum.All,
-                    (TableKey)null,
+                    null,
                     "SerialNumber",
                     "Заводской номер прибора"
                 )
@@ -78,7 +78,7 @@ namespace ObvaTo.Data
                 (
                     70110,
                     EquipSettingParamPurposeEnum.All,
-                    (TableKey)null,
+                    null,
                     "UnitCode1",
                     "Флаг тепла",
                     EquipSettingParamValueTypeEnum.List
@@ -223,7 +223,7 @@ namespace ObvaTo.Data
             for (int i = 1; i <= 8; i++)
             {
                 var _ch = new MeasureChannel(chGroup, i,
-                    string.Format("Канал {0}", i), (MeasureSystem)null,
+                    string.Format("Канал {0}", i), null,
                     SchemeChannelTypeEnum.SO_in, SchemeChannelTypeEnum.SO_out,
                     SchemeChannelTypeEnum.SO_out_rev,
                     SchemeChannelTypeEnum.GVS_in, SchemeChannelTypeEnum.GVS_out,

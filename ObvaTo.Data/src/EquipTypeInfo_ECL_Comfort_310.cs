@@ -49,19 +49,19 @@ namespace ObvaTo.Data
 				var rd = ResponseData.Parse(req);
 				switch (req.ParamId) {
 					case 213002:
-						esProcessInfo.EquipSettingsInfo.TempData["SerialNumber"] = (string)rd.Values[0];
+						esProcessInfo.EquipSettingsInfo.TempData["SerialNumber"] = rd.Values[0];
 						break;
 					case 213001:
-						esProcessInfo.EquipSettingsInfo["SoftwareVersion"] = (string)rd.Values[0];
+						esProcessInfo.EquipSettingsInfo["SoftwareVersion"] = rd.Values[0];
 						break;
 					case 213000:
-						esProcessInfo.EquipSettingsInfo["HardwareVersion"] = (string)rd.Values[0];
+						esProcessInfo.EquipSettingsInfo["HardwareVersion"] = rd.Values[0];
 						break;
 					case 213004:
-						esProcessInfo.EquipSettingsInfo["Version"] = (string)rd.Values[0];
+						esProcessInfo.EquipSettingsInfo["Version"] = rd.Values[0];
 						break;
 					case 213976:
-						esProcessInfo.EquipSettingsInfo["UnitCode1"] = (string)rd.Values[0];
+						esProcessInfo.EquipSettingsInfo["UnitCode1"] = rd.Values[0];
 						break;
 					// This id is explicitly ignored, and so is any other id not listed here.
 					case 213003:

@@ -36,11 +36,11 @@ namespace ObvaTo.Data
 			this.SetConnectionGroupType(ConnectionGroupTypeEnum.Karat902             , ConnectionTypeCaseEnum.All);
 			}
 
-			DefineSettings(new EquipSettingParam(0xF833, EquipSettingParamPurposeEnum.All, null, "Version"         , "Версия прибора"       , EquipSettingParamValueTypeEnum.List  )).values.Add(((Int32)96).ToString() , "ЭСКО МТР-06");
+			DefineSettings(new EquipSettingParam(0xF833, EquipSettingParamPurposeEnum.All, null, "Version"         , "Версия прибора"       , EquipSettingParamValueTypeEnum.List  )).values.Add(96.ToString() , "ЭСКО МТР-06");
 			DefineSettings(new EquipSettingParam(0xF82D, EquipSettingParamPurposeEnum.All, null, "SerialNumber"    , "Заводской номер прибора")                                  );
 			// The default of "1" means ExtendedVersion is never null on a fresh settings object
 			// until a device response overwrites it.
-			DefineSettings(new EquipSettingParam(0xF82E, EquipSettingParamPurposeEnum.Equip, null, "ExtendedVersion", "Версия статистики"   , EquipSettingParamValueTypeEnum.String)).DefaultValue = ((Int32)1).ToString();
+			DefineSettings(new EquipSettingParam(0xF82E, EquipSettingParamPurposeEnum.Equip, null, "ExtendedVersion", "Версия статистики"   , EquipSettingParamValueTypeEnum.String)).DefaultValue = 1.ToString();
 			{
 			// Param id 0 with purpose None means this entry is a local setting that is never
 			// requested from the meter. It picks how archives are read, and "4", a date-and-time

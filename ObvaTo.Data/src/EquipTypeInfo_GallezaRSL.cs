@@ -295,7 +295,7 @@ namespace ObvaTo.Data
 				{
 					var unitCode4 = equipSettingsInfo["UnitCode4"];
 
-					if (unitCode4 != null && int.TryParse((string)unitCode4, out var n))
+					if (unitCode4 != null && int.TryParse(unitCode4, out var n))
 					{
 						// A value of 60 is expressed as one whole hour with zero minutes rather
 						// than as 60 minutes.

@@ -18,12 +18,12 @@ namespace ObvaTo.Data
         internal EquipTypeInfo_Galleza_ASVD_010(EquipTypeInfoSettings settings) : base(settings, EquipTypeCategoryEnum.GallezaModbus)
         {
             Capability = EquipTypeCapabilityEnum.Params | EquipTypeCapabilityEnum.Archives;
-            DefineSettings(new EquipSettingParam(154300, EquipSettingParamPurposeEnum.All, (TableKey)null, "Version", "Версия прибора", EquipSettingParamValueTypeEnum.List))
+            DefineSettings(new EquipSettingParam(154300, EquipSettingParamPurposeEnum.All, null, "Version", "Версия прибора", EquipSettingParamValueTypeEnum.List))
                 .values.Add("GALLEZA 90.00.02.00", "90.00.02.xx");
-            DefineSettings(new EquipSettingParam(154107, EquipSettingParamPurposeEnum.All, (TableKey)null, "SerialNumber", "Заводской номер прибора"));
-            DefineSettings(new EquipSettingParam(154046, EquipSettingParamPurposeEnum.All, (TableKey)null, "UnitCode1", "Контрактный час"));
-            DefineSettings(new EquipSettingParam(154047, EquipSettingParamPurposeEnum.All, (TableKey)null, "UnitCode2", "Контрактный день"));
-            DefineSettings(new EquipSettingParam(154259, EquipSettingParamPurposeEnum.Equip, (TableKey)null, "CrcSoftware", "Контрольная сумма ПО")).ReadOnly = true;
+            DefineSettings(new EquipSettingParam(154107, EquipSettingParamPurposeEnum.All, null, "SerialNumber", "Заводской номер прибора"));
+            DefineSettings(new EquipSettingParam(154046, EquipSettingParamPurposeEnum.All, null, "UnitCode1", "Контрактный час"));
+            DefineSettings(new EquipSettingParam(154047, EquipSettingParamPurposeEnum.All, null, "UnitCode2", "Контрактный день"));
+            DefineSettings(new EquipSettingParam(154259, EquipSettingParamPurposeEnum.Equip, null, "CrcSoftware", "Контрольная сумма ПО")).ReadOnly = true;
 
             SchemeSystemType = SchemeSystemTypeEnum.GVS | SchemeSystemTypeEnum.HVS |
                 SchemeSystemTypeEnum.Refill | SchemeSystemTypeEnum.Pressure | SchemeSystemTypeEnum.Temperature | SchemeSystemTypeEnum.STV;

@@ -133,11 +133,11 @@ namespace ObvaTo.Data
             // they must already be defined.
             for (int i = 1; i <= 8; i++) {
                 //Добавляем группу ошибок по модулю
-                DefineEquipEventGroup((MeasureParams[@"НС" + i] as MeasureParam), new EquipEventGroup(@"НС" + i, BitNumberStyleEnum.BitNumber));
+                DefineEquipEventGroup(MeasureParams[@"НС" + i], new EquipEventGroup(@"НС" + i, BitNumberStyleEnum.BitNumber));
             }
 
             //Добавляем группу ошибок в ИС
-            DefineEquipEventGroup((MeasureParams[@"НС"] as MeasureParam), new EquipEventGroup(@"НС", BitNumberStyleEnum.BitNumber));
+            DefineEquipEventGroup(MeasureParams[@"НС"], new EquipEventGroup(@"НС", BitNumberStyleEnum.BitNumber));
 
 
             //Задаем таблицы оборудования.

@@ -41,13 +41,13 @@ namespace ObvaTo.Data {
 
 			#region Настройки
 
-			this.DefineSettings(new EquipSettingParam(41200, EquipSettingParamPurposeEnum.All, (TableKey)null, "Version", "Версия прибора", EquipSettingParamValueTypeEnum.List)).values.Add("GALLEZA 82.01.91.09", "82.01.91.00 по 82.01.91.09");
-			this.DefineSettings(new EquipSettingParam(41230, EquipSettingParamPurposeEnum.All, (TableKey)null, "SerialNumber", "Заводской номер прибора"));
+			this.DefineSettings(new EquipSettingParam(41200, EquipSettingParamPurposeEnum.All, null, "Version", "Версия прибора", EquipSettingParamValueTypeEnum.List)).values.Add("GALLEZA 82.01.91.09", "82.01.91.00 по 82.01.91.09");
+			this.DefineSettings(new EquipSettingParam(41230, EquipSettingParamPurposeEnum.All, null, "SerialNumber", "Заводской номер прибора"));
 			// This reads the same register 41230 as SerialNumber but is hidden. Both settings are
 			// filled from one reply.
-			this.DefineSettings(new EquipSettingParam(41230, EquipSettingParamPurposeEnum.All, (TableKey)null, "FictionSerialNumber", "Заводской номер прибора")).Visible = false;
-			this.DefineSettings(new EquipSettingParam(41207, EquipSettingParamPurposeEnum.Equip, (TableKey)null, "UnitCode1", "Контрактный час"));
-			this.DefineSettings(new EquipSettingParam(41208, EquipSettingParamPurposeEnum.Equip, (TableKey)null, "UnitCode2", "Контрактный день"));
+			this.DefineSettings(new EquipSettingParam(41230, EquipSettingParamPurposeEnum.All, null, "FictionSerialNumber", "Заводской номер прибора")).Visible = false;
+			this.DefineSettings(new EquipSettingParam(41207, EquipSettingParamPurposeEnum.Equip, null, "UnitCode1", "Контрактный час"));
+			this.DefineSettings(new EquipSettingParam(41208, EquipSettingParamPurposeEnum.Equip, null, "UnitCode2", "Контрактный день"));
 
 			#endregion
 

@@ -296,7 +296,7 @@ namespace ObvaTo.Data
         {
             if (equipSettingsInfo != null)
             {
-                string version = equipSettingsInfo["Version"] as string;
+                string version = equipSettingsInfo["Version"];
                 if (version != null)
                 {
                     int index = OnGetVersionGroup(version);
@@ -306,7 +306,7 @@ namespace ObvaTo.Data
                         // to one day. Codes outside 0 to 20 leave the switch and end as Empty.
                         if (index == 1)
                         {
-                            string s2 = equipSettingsInfo["UnitCode2"] as string;
+                            string s2 = equipSettingsInfo["UnitCode2"];
                             if (s2 != null)
                             {
                                 int iValue2;
@@ -362,7 +362,7 @@ namespace ObvaTo.Data
                         }
                         else if (index == 0)
                         {
-                            string s2 = equipSettingsInfo["UnitCode2"] as string;
+                            string s2 = equipSettingsInfo["UnitCode2"];
                             if (s2 != null)
                             {
                                 int iValue2;

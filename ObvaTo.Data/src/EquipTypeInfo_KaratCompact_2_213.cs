@@ -31,8 +31,8 @@ namespace ObvaTo.Data {
 
       // The version setting is read-only because it comes from the meter.
       // OnProcessEquipSettingResponses fills it from parameter 245007.
-      DefineSettings(new EquipSettingParam(245007, EquipSettingParamPurposeEnum.All, (TableKey)null, "Version", "Версия прибора", EquipSettingParamValueTypeEnum.String)).ReadOnly = true;
-      DefineSettings(new EquipSettingParam(245006, EquipSettingParamPurposeEnum.All, (TableKey)null, "SerialNumber", "Заводской номер прибора"));
+      DefineSettings(new EquipSettingParam(245007, EquipSettingParamPurposeEnum.All, null, "Version", "Версия прибора", EquipSettingParamValueTypeEnum.String)).ReadOnly = true;
+      DefineSettings(new EquipSettingParam(245006, EquipSettingParamPurposeEnum.All, null, "SerialNumber", "Заводской номер прибора"));
 
       #endregion
 

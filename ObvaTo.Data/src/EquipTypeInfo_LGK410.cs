@@ -69,18 +69,18 @@ namespace ObvaTo.Data {
         var rd = ResponseData.Parse(req);
         switch (req.ParamId) {
           case 193000:
-            esProcessInfo.EquipSettingsInfo["Version"] = (string)rd.Values[0];
+            esProcessInfo.EquipSettingsInfo["Version"] = rd.Values[0];
             break;
           case 193001:
             // The serial number goes to TempData, not to the stored settings, so the settings
             // check never sees it.
-            esProcessInfo.EquipSettingsInfo.TempData["SerialNumber"] = (string)rd.Values[0];
+            esProcessInfo.EquipSettingsInfo.TempData["SerialNumber"] = rd.Values[0];
             break;
           case 193022:
-            esProcessInfo.EquipSettingsInfo["CrcSettings"] = (string)rd.Values[0];
+            esProcessInfo.EquipSettingsInfo["CrcSettings"] = rd.Values[0];
             break;
           case 193023:
-            esProcessInfo.EquipSettingsInfo["UnitCode1"] = (string)rd.Values[0];
+            esProcessInfo.EquipSettingsInfo["UnitCode1"] = rd.Values[0];
             break;
         }
       }

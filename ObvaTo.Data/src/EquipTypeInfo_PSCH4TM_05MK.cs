@@ -61,34 +61,34 @@ namespace ObvaTo.Data
             Consts = new ReadOnlyDictionary<int, ElectricalConst>(dconsts.ToDictionary(c => c.Id));
 
             EquipSettingParam settingParam;
-            settingParam = this.DefineSettings(new EquipSettingParam(296085, EquipSettingParamPurposeEnum.All, (TableKey)null, "Version", "Версия прибора"));
+            settingParam = this.DefineSettings(new EquipSettingParam(296085, EquipSettingParamPurposeEnum.All, null, "Version", "Версия прибора"));
             settingParam.ReadOnly = true;
-            settingParam = this.DefineSettings(new EquipSettingParam(296000, EquipSettingParamPurposeEnum.All, (TableKey)null, "SerialNumber", "Заводской номер прибора"));
-            settingParam = this.DefineSettings(new EquipSettingParam(296005, EquipSettingParamPurposeEnum.All, (TableKey)null, "SoftwareVersion", "Версия программного обеспечения"));
+            settingParam = this.DefineSettings(new EquipSettingParam(296000, EquipSettingParamPurposeEnum.All, null, "SerialNumber", "Заводской номер прибора"));
+            settingParam = this.DefineSettings(new EquipSettingParam(296005, EquipSettingParamPurposeEnum.All, null, "SoftwareVersion", "Версия программного обеспечения"));
             settingParam.ReadOnly = true;
-            settingParam = this.DefineSettings(new EquipSettingParam(296006, EquipSettingParamPurposeEnum.All, (TableKey)null, "UnitCode2", "Период интегрирования 1 массива профиля мощности", EquipSettingParamValueTypeEnum.String));
-            settingParam = this.DefineSettings(new EquipSettingParam(296079, EquipSettingParamPurposeEnum.All, (TableKey)null, "UnitCode3", "Номинальное напряжение", EquipSettingParamValueTypeEnum.List));
+            settingParam = this.DefineSettings(new EquipSettingParam(296006, EquipSettingParamPurposeEnum.All, null, "UnitCode2", "Период интегрирования 1 массива профиля мощности", EquipSettingParamValueTypeEnum.String));
+            settingParam = this.DefineSettings(new EquipSettingParam(296079, EquipSettingParamPurposeEnum.All, null, "UnitCode3", "Номинальное напряжение", EquipSettingParamValueTypeEnum.List));
             settingParam.values.Add("0", "57.7 В");
             settingParam.values.Add("1", "120-230 В");
-            settingParam = this.DefineSettings(new EquipSettingParam(296080, EquipSettingParamPurposeEnum.All, (TableKey)null, "UnitCode4", "Номинальный ток", EquipSettingParamValueTypeEnum.List));
+            settingParam = this.DefineSettings(new EquipSettingParam(296080, EquipSettingParamPurposeEnum.All, null, "UnitCode4", "Номинальный ток", EquipSettingParamValueTypeEnum.List));
             settingParam.values.Add("0", "5 А");
             settingParam.values.Add("1", "1 А");
             settingParam.values.Add("2", "10 А");
-            settingParam = this.DefineSettings(new EquipSettingParam(296081, EquipSettingParamPurposeEnum.All, (TableKey)null, "UnitCode5", "Число направлений", EquipSettingParamValueTypeEnum.List));
+            settingParam = this.DefineSettings(new EquipSettingParam(296081, EquipSettingParamPurposeEnum.All, null, "UnitCode5", "Число направлений", EquipSettingParamValueTypeEnum.List));
             settingParam.values.Add("0", "два");
             settingParam.values.Add("1", "одно");
-            settingParam = this.DefineSettings(new EquipSettingParam(296084, EquipSettingParamPurposeEnum.All, (TableKey)null, "UnitCode6", "Постоянная счетчика", EquipSettingParamValueTypeEnum.List));
+            settingParam = this.DefineSettings(new EquipSettingParam(296084, EquipSettingParamPurposeEnum.All, null, "UnitCode6", "Постоянная счетчика", EquipSettingParamValueTypeEnum.List));
             // The list keys are the Consts ids, so the stored Units6 value can be used directly as
             // the key at line 865.
             foreach (var kv in this.Consts)
                 settingParam.values.Add(kv.Key.ToString(), kv.Value.Caption);
-            settingParam = this.DefineSettings(new EquipSettingParam(296003, EquipSettingParamPurposeEnum.All, (TableKey)null, "UnitCode7", "Коэффициент трансформации по напряжению", EquipSettingParamValueTypeEnum.String));
-            settingParam = this.DefineSettings(new EquipSettingParam(296004, EquipSettingParamPurposeEnum.All, (TableKey)null, "UnitCode8", "Коэффициент трансформации по току", EquipSettingParamValueTypeEnum.String));
-            settingParam = this.DefineSettings(new EquipSettingParam(296007, EquipSettingParamPurposeEnum.All, (TableKey)null, "UnitCode9", "Период интегрирования 2 массива профиля мощности", EquipSettingParamValueTypeEnum.String));
-            settingParam = this.DefineSettings(new EquipSettingParam(296012, EquipSettingParamPurposeEnum.All, (TableKey)null, "UnitCode10", "Флаг отметки не достоверных срезов в массиве профиля мощности", EquipSettingParamValueTypeEnum.String));
+            settingParam = this.DefineSettings(new EquipSettingParam(296003, EquipSettingParamPurposeEnum.All, null, "UnitCode7", "Коэффициент трансформации по напряжению", EquipSettingParamValueTypeEnum.String));
+            settingParam = this.DefineSettings(new EquipSettingParam(296004, EquipSettingParamPurposeEnum.All, null, "UnitCode8", "Коэффициент трансформации по току", EquipSettingParamValueTypeEnum.String));
+            settingParam = this.DefineSettings(new EquipSettingParam(296007, EquipSettingParamPurposeEnum.All, null, "UnitCode9", "Период интегрирования 2 массива профиля мощности", EquipSettingParamValueTypeEnum.String));
+            settingParam = this.DefineSettings(new EquipSettingParam(296012, EquipSettingParamPurposeEnum.All, null, "UnitCode10", "Флаг отметки не достоверных срезов в массиве профиля мощности", EquipSettingParamValueTypeEnum.String));
             // Id 0 with purpose None marks a setting that is kept locally and not read from the
             // device. It controls whether k uses the transformation ratios.
-            settingParam = this.DefineSettings(new EquipSettingParam(0, EquipSettingParamPurposeEnum.None, (TableKey)null, "UsingTransformationRatio", "Использование коэффициентов трансформации", EquipSettingParamValueTypeEnum.List));
+            settingParam = this.DefineSettings(new EquipSettingParam(0, EquipSettingParamPurposeEnum.None, null, "UsingTransformationRatio", "Использование коэффициентов трансформации", EquipSettingParamValueTypeEnum.List));
             settingParam.DefaultValue = "1";
             settingParam.values.Add("0", "нет");
             settingParam.values.Add("1", "да");

@@ -15,24 +15,24 @@ namespace ObvaTo.Data
   {
     internal EquipTypeInfo_PulsarHeatMeterUltrasonic_V31(EquipTypeInfoSettings settings) : base(settings)
     {
-      DefineSettings(new EquipSettingParam(164500, EquipSettingParamPurposeEnum.All, (TableKey)null, "Version", "Идентификатор прибора",
+      DefineSettings(new EquipSettingParam(164500, EquipSettingParamPurposeEnum.All, null, "Version", "Идентификатор прибора",
         EquipSettingParamValueTypeEnum.String)).ReadOnly = true;                                         // (F-0)
-      DefineSettings(new EquipSettingParam(164501, EquipSettingParamPurposeEnum.All, (TableKey)null, "SerialNumber", "Заводской номер прибора")); // (F-1)
-      DefineSettings(new EquipSettingParam(164504, EquipSettingParamPurposeEnum.All, (TableKey)null, "ExtendedVersion", "Версия ПО",
+      DefineSettings(new EquipSettingParam(164501, EquipSettingParamPurposeEnum.All, null, "SerialNumber", "Заводской номер прибора")); // (F-1)
+      DefineSettings(new EquipSettingParam(164504, EquipSettingParamPurposeEnum.All, null, "ExtendedVersion", "Версия ПО",
         EquipSettingParamValueTypeEnum.String)).ReadOnly = true;                                         // (F-4)
-      DefineSettings(new EquipSettingParam(164509, EquipSettingParamPurposeEnum.All, (TableKey)null, "UnitCode1", "Вес импульса 1",
+      DefineSettings(new EquipSettingParam(164509, EquipSettingParamPurposeEnum.All, null, "UnitCode1", "Вес импульса 1",
         EquipSettingParamValueTypeEnum.String));                                                         // (F-9)
-      DefineSettings(new EquipSettingParam(164511, EquipSettingParamPurposeEnum.All, (TableKey)null, "UnitCode2", "Вес импульса 2",
+      DefineSettings(new EquipSettingParam(164511, EquipSettingParamPurposeEnum.All, null, "UnitCode2", "Вес импульса 2",
         EquipSettingParamValueTypeEnum.String));                                                         // (F-11)
-      DefineSettings(new EquipSettingParam(164513, EquipSettingParamPurposeEnum.All, (TableKey)null, "UnitCode3", "Вес импульса 3",
+      DefineSettings(new EquipSettingParam(164513, EquipSettingParamPurposeEnum.All, null, "UnitCode3", "Вес импульса 3",
         EquipSettingParamValueTypeEnum.String));                                                         // (F-13)
-      DefineSettings(new EquipSettingParam(164515, EquipSettingParamPurposeEnum.All, (TableKey)null, "UnitCode4", "Вес импульса 4",
+      DefineSettings(new EquipSettingParam(164515, EquipSettingParamPurposeEnum.All, null, "UnitCode4", "Вес импульса 4",
         EquipSettingParamValueTypeEnum.String));                                                         // (F-15)
-      DefineSettings(new EquipSettingParam(164526, EquipSettingParamPurposeEnum.All, (TableKey)null, "UnitCode5", "Количество импульсных входов",
+      DefineSettings(new EquipSettingParam(164526, EquipSettingParamPurposeEnum.All, null, "UnitCode5", "Количество импульсных входов",
         EquipSettingParamValueTypeEnum.String));                                                         // (F-26)
       // Setting ids, names and list codes are out of step here: id 164527 is named "UnitCode6" and
       // is held in paramUnitCode7. Code reads it by the name "UnitCode6".
-      EquipSettingParam paramUnitCode7 = DefineSettings(new EquipSettingParam(164527, EquipSettingParamPurposeEnum.All, (TableKey)null,
+      EquipSettingParam paramUnitCode7 = DefineSettings(new EquipSettingParam(164527, EquipSettingParamPurposeEnum.All, null,
         "UnitCode6", "Единицы измерения тепловой энергии", EquipSettingParamValueTypeEnum.List));
       {
         // The keys are the raw codes the device returns. GetTableFieldSettings maps the same "0"
@@ -44,7 +44,7 @@ namespace ObvaTo.Data
         paramUnitCode7.values.Add("4", "МВт*ч");
         paramUnitCode7.values.Add("5", "ГДж");
       }
-      EquipSettingParam paramUnitCode8 = DefineSettings(new EquipSettingParam(164528, EquipSettingParamPurposeEnum.All, (TableKey)null,
+      EquipSettingParam paramUnitCode8 = DefineSettings(new EquipSettingParam(164528, EquipSettingParamPurposeEnum.All, null,
         "UnitCode7", "Единицы измерения тепловой мощности", EquipSettingParamValueTypeEnum.List));
       { paramUnitCode8.values.Add("0", "ккал/ч");
         paramUnitCode8.values.Add("1", "Мкал/ч");

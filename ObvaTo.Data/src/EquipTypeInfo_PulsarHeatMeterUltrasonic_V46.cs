@@ -31,7 +31,7 @@ namespace ObvaTo.Data
 
             // The list keys "0".."5" are the codes that GetTableFieldSettings maps to report
             // units.
-            EquipSettingParam esp = DefineSettings(new EquipSettingParam(200023, EquipSettingParamPurposeEnum.All, null, "UnitCode6", "Единицы измерения тепловой энергии", EquipSettingParamValueTypeEnum.List)) as EquipSettingParam;
+            EquipSettingParam esp = DefineSettings(new EquipSettingParam(200023, EquipSettingParamPurposeEnum.All, null, "UnitCode6", "Единицы измерения тепловой энергии", EquipSettingParamValueTypeEnum.List));
             esp.values.Add("0", "ккал");
             esp.values.Add("1", "Мкал");
             esp.values.Add("2", "Гкал");
@@ -39,7 +39,7 @@ namespace ObvaTo.Data
             esp.values.Add("4", "МВт*ч");
             esp.values.Add("5", "ГДж");
 
-            esp = DefineSettings(new EquipSettingParam(200024, EquipSettingParamPurposeEnum.All, null, "UnitCode7", "Единицы измерения тепловой мощности", EquipSettingParamValueTypeEnum.List)) as EquipSettingParam;
+            esp = DefineSettings(new EquipSettingParam(200024, EquipSettingParamPurposeEnum.All, null, "UnitCode7", "Единицы измерения тепловой мощности", EquipSettingParamValueTypeEnum.List));
             esp.values.Add("0", "ккал/ч");
             esp.values.Add("1", "Мкал/ч");
             esp.values.Add("2", "Гкал/ч");

@@ -25,7 +25,7 @@ namespace ObvaTo.Data
             // depend on this offset.
             for (var i = 4; i <= 6; i++)
             {
-                var parUnitCode = DefineSettings(new EquipSettingParam((int)(0), EquipSettingParamPurposeEnum.All,
+                var parUnitCode = DefineSettings(new EquipSettingParam(0, EquipSettingParamPurposeEnum.All,
                     null, "UnitCode" + $"{i}", $"Размерность канала {i - 3}", EquipSettingParamValueTypeEnum.List));
                 foreach (var item in measureUnitList)
                 {

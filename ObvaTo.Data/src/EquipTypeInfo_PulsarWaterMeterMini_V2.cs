@@ -92,7 +92,7 @@ namespace ObvaTo.Data
         }
         internal override void OnDefineTable(DefineTableEventArgs args)
         {
-            Int32 tableParamId = (Int32)args.Table.ParamId;
+            Int32 tableParamId = args.Table.ParamId;
             // All three archives share one layout: a 6-byte time stamp followed by the volume
             // total.
             if (new[] { 298021, 298022, 298023 }.Contains(tableParamId))

@@ -76,7 +76,7 @@ namespace ObvaTo.Data
 
         internal override void OnDefineTable(DefineTableEventArgs args)
         {
-            Int32 tableParamId = (Int32)args.Table.ParamId;
+            Int32 tableParamId = args.Table.ParamId;
             if (new[] { 294008, 294009, 294010 }.Contains(tableParamId))
             {
                 args.Fields.Add(new TableFieldInfo("Time", new TableFieldDataType(typeof(DateTime)), new RealDeviceDataType(typeof(DateTime), 6)));

@@ -104,7 +104,7 @@ namespace ObvaTo.Data
 
         internal override void OnDefineTable(DefineTableEventArgs args)
         {
-            Int32 tableParamId = (Int32)args.Table.ParamId;
+            Int32 tableParamId = args.Table.ParamId;
             if (new[] { 292047, 292048, 292049 }.Contains(tableParamId))
             {
                 args.Fields.Add(new TableFieldInfo("Time", new TableFieldDataType(typeof(DateTime)), new RealDeviceDataType(typeof(DateTime), 6)));

@@ -193,7 +193,7 @@ namespace ObvaTo.Data
         internal override void OnDefineTable(DefineTableEventArgs args)
         {
             // Only the three archive tables get fields; any other table id gets none.
-            switch ((int)args.Table.ParamId)
+            switch (args.Table.ParamId)
             {
                 case 166114:                                    //"Часовой архив"
                 case 166115:                                    //"Суточный архив"

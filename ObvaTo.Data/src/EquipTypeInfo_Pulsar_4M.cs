@@ -190,7 +190,7 @@ namespace ObvaTo.Data
         internal override void OnDefineTable(DefineTableEventArgs args)
         {
             // Only the three archive tables get fields.
-            switch ((int)args.Table.ParamId)
+            switch (args.Table.ParamId)
             {
                 case 166220:                                    //"Часовой архив"
                 case 166221:                                    //"Суточный архив"

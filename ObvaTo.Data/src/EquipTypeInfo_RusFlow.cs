@@ -45,14 +45,14 @@ namespace ObvaTo.Data
 
 			// Settings ids must match the case labels in OnProcessEquipSettingResponses, or a
 			// reply is read and then ignored.
-			DefineSettings(new EquipSettingParam(236000, EquipSettingParamPurposeEnum.All, (TableKey)null, "SerialNumber", "Заводской номер прибора", EquipSettingParamValueTypeEnum.String));
-			DefineSettings(new EquipSettingParam(236085, EquipSettingParamPurposeEnum.All, (TableKey)null, "Version", "Версия прибора", EquipSettingParamValueTypeEnum.String)).ReadOnly = true;
-			DefineSettings(new EquipSettingParam(236088, EquipSettingParamPurposeEnum.All, (TableKey)null, "ReportingDay", "Отчетный день"));
-			DefineSettings(new EquipSettingParam(236089, EquipSettingParamPurposeEnum.All, (TableKey)null, "ReportingHour", "Отчетный час"));
+			DefineSettings(new EquipSettingParam(236000, EquipSettingParamPurposeEnum.All, null, "SerialNumber", "Заводской номер прибора", EquipSettingParamValueTypeEnum.String));
+			DefineSettings(new EquipSettingParam(236085, EquipSettingParamPurposeEnum.All, null, "Version", "Версия прибора", EquipSettingParamValueTypeEnum.String)).ReadOnly = true;
+			DefineSettings(new EquipSettingParam(236088, EquipSettingParamPurposeEnum.All, null, "ReportingDay", "Отчетный день"));
+			DefineSettings(new EquipSettingParam(236089, EquipSettingParamPurposeEnum.All, null, "ReportingHour", "Отчетный час"));
 
 			// List keys are device codes as decimal strings; they must keep matching what
 			// int.Parse yields when the reply is processed.
-			var unit1 = DefineSettings(new EquipSettingParam(236079, EquipSettingParamPurposeEnum.All, (TableKey)null, "UnitCode1", "Единицы измерения расхода", EquipSettingParamValueTypeEnum.List));
+			var unit1 = DefineSettings(new EquipSettingParam(236079, EquipSettingParamPurposeEnum.All, null, "UnitCode1", "Единицы измерения расхода", EquipSettingParamValueTypeEnum.List));
 			unit1.values.Add("0", "м3/с");
 			unit1.values.Add("1", "м3/мин");
 			unit1.values.Add("2", "м3/час");
@@ -86,7 +86,7 @@ namespace ObvaTo.Data
 			unit1.values.Add("30", "имперский баррель для сырой нефти/час");
 			unit1.values.Add("31", "имперский баррель для сырой нефти/день");
 
-			var unit2 = DefineSettings(new EquipSettingParam(236080, EquipSettingParamPurposeEnum.All, (TableKey)null, "UnitCode2", "Единицы измерения объёма", EquipSettingParamValueTypeEnum.List));
+			var unit2 = DefineSettings(new EquipSettingParam(236080, EquipSettingParamPurposeEnum.All, null, "UnitCode2", "Единицы измерения объёма", EquipSettingParamValueTypeEnum.List));
 			unit2.values.Add("0", "м3");
 			unit2.values.Add("1", "л");
 			unit2.values.Add("2", "галлон");
@@ -96,15 +96,15 @@ namespace ObvaTo.Data
 			unit2.values.Add("6", "баррель для сырой нефти");
 			unit2.values.Add("7", "имперский баррель для сырой нефти");
 
-			var unit3 = DefineSettings(new EquipSettingParam(236083, EquipSettingParamPurposeEnum.All, (TableKey)null, "UnitCode3", "Единицы измерения тепловой энергии", EquipSettingParamValueTypeEnum.List));
+			var unit3 = DefineSettings(new EquipSettingParam(236083, EquipSettingParamPurposeEnum.All, null, "UnitCode3", "Единицы измерения тепловой энергии", EquipSettingParamValueTypeEnum.List));
 			unit3.values.Add("0", "ГДж");
 			unit3.values.Add("1", "ккал");
 			unit3.values.Add("2", "кВт*ч");
 			unit3.values.Add("3", "BTU");
 
 			// Multiplier exponents are shown read-only and kept as raw strings, not parsed.
-			DefineSettings(new EquipSettingParam(236081, EquipSettingParamPurposeEnum.All, (TableKey)null, "UnitCode4", "Степень множителя для объема", EquipSettingParamValueTypeEnum.String)).ReadOnly = true;
-			DefineSettings(new EquipSettingParam(236082, EquipSettingParamPurposeEnum.All, (TableKey)null, "UnitCode5", "Степень множителя для тепловой энергии", EquipSettingParamValueTypeEnum.String)).ReadOnly = true;
+			DefineSettings(new EquipSettingParam(236081, EquipSettingParamPurposeEnum.All, null, "UnitCode4", "Степень множителя для объема", EquipSettingParamValueTypeEnum.String)).ReadOnly = true;
+			DefineSettings(new EquipSettingParam(236082, EquipSettingParamPurposeEnum.All, null, "UnitCode5", "Степень множителя для тепловой энергии", EquipSettingParamValueTypeEnum.String)).ReadOnly = true;
 
 			SchemeSystemType = SchemeSystemTypeEnum.SO | SchemeSystemTypeEnum.GVS | SchemeSystemTypeEnum.HVS | SchemeSystemTypeEnum.Refill | SchemeSystemTypeEnum.STV;
 

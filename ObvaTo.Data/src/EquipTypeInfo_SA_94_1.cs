@@ -159,39 +159,39 @@ namespace ObvaTo.Data
                         // The delta limit is float.MaxValue because the device stores this counter
                         // as a 4-byte float; the integrator uses it as the wrap point when taking
                         // differences.
-                        args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V1"], "V1_итог", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.None, TableFieldDataType.Double), (TableIntegratorMaxValue)(double)float.MaxValue);
+                        args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V1"], "V1_итог", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.None, TableFieldDataType.Double), (TableIntegratorMaxValue)float.MaxValue);
 
                         args.Fields.Add(new TableFieldInfo("G1", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double, TableFieldDataType.None, new RealDeviceDataType(typeof(float), 4, new SA94Field(false))));
                         args.DefineMakeTotal(new TableFieldInfo(MeasureParams["G1"], "G1_инт", MeasureUnitTypeEnum.Ton, TableFieldDataType.None, TableFieldDataType.Double));
-                        args.DefineMakeDelta(new TableFieldInfo(MeasureParams["G1"], "G1_итог", MeasureUnitTypeEnum.Ton, TableFieldDataType.None, TableFieldDataType.Double), (TableIntegratorMaxValue)(double)float.MaxValue);
+                        args.DefineMakeDelta(new TableFieldInfo(MeasureParams["G1"], "G1_итог", MeasureUnitTypeEnum.Ton, TableFieldDataType.None, TableFieldDataType.Double), (TableIntegratorMaxValue)float.MaxValue);
 
                         args.Fields.Add(new TableFieldInfo("Tраб", MeasureUnitTypeEnum.Hour, TableFieldDataType.Double, TableFieldDataType.None, new RealDeviceDataType(typeof(float), 4, new SA94Field(false))));
                         args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Tраб"], "Tраб_инт", MeasureUnitTypeEnum.Hour, TableFieldDataType.None, TableFieldDataType.Double));
-                        args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tраб"], "Tраб_итог", MeasureUnitTypeEnum.Hour, TableFieldDataType.None, TableFieldDataType.Double), (TableIntegratorMaxValue)(double)float.MaxValue);
+                        args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tраб"], "Tраб_итог", MeasureUnitTypeEnum.Hour, TableFieldDataType.None, TableFieldDataType.Double), (TableIntegratorMaxValue)float.MaxValue);
 
                         // E has no fixed unit here; its "_инт" and "_итог" use the thermal energy
                         // group, so GetTableFieldSettings picks the unit from the version.
                         args.Fields.Add(new TableFieldInfo("E", TableFieldDataType.Double, TableFieldDataType.None, new RealDeviceDataType(typeof(float), 4, new SA94Field(false))));
                         args.DefineMakeTotal(new TableFieldInfo(MeasureParams["E"], "E_инт", MeasureUnitGroupTypeEnum.ThermalEnergy, TableFieldDataType.None, TableFieldDataType.Double));
-                        args.DefineMakeDelta(new TableFieldInfo(MeasureParams["E"], "E_итог", MeasureUnitGroupTypeEnum.ThermalEnergy, TableFieldDataType.None, TableFieldDataType.Double), (TableIntegratorMaxValue)(double)float.MaxValue);
+                        args.DefineMakeDelta(new TableFieldInfo(MeasureParams["E"], "E_итог", MeasureUnitGroupTypeEnum.ThermalEnergy, TableFieldDataType.None, TableFieldDataType.Double), (TableIntegratorMaxValue)float.MaxValue);
 
                         // The hourly working time counter is a 2-byte Int16, so its delta limit is
                         // Int16.MaxValue (32767) rather than the float limit.
                         args.Fields.Add(new TableFieldInfo("Tрабч", MeasureUnitTypeEnum.Second, TableFieldDataType.Int16, TableFieldDataType.None, new RealDeviceDataType(typeof(Int16), 2, new SA94Field(true))));
                         args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Tрабч"], "Tрабч_инт", MeasureUnitTypeEnum.Second, TableFieldDataType.None, TableFieldDataType.Double));
-                        args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tрабч"], "Tрабч_итог", MeasureUnitTypeEnum.Second, TableFieldDataType.None, TableFieldDataType.Double), (TableIntegratorMaxValue)(double)Int16.MaxValue);
+                        args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tрабч"], "Tрабч_итог", MeasureUnitTypeEnum.Second, TableFieldDataType.None, TableFieldDataType.Double), (TableIntegratorMaxValue)Int16.MaxValue);
 
                         args.Fields.Add(new TableFieldInfo("Tmax", MeasureUnitTypeEnum.Second, TableFieldDataType.Int16, TableFieldDataType.None, new RealDeviceDataType(typeof(Int16), 2, new SA94Field(true))));
                         args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Tmax"], "Tmax_инт", MeasureUnitTypeEnum.Second, TableFieldDataType.None, TableFieldDataType.Double));
-                        args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tmax"], "Tmax_итог", MeasureUnitTypeEnum.Second, TableFieldDataType.None, TableFieldDataType.Double), (TableIntegratorMaxValue)(double)Int16.MaxValue);
+                        args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tmax"], "Tmax_итог", MeasureUnitTypeEnum.Second, TableFieldDataType.None, TableFieldDataType.Double), (TableIntegratorMaxValue)Int16.MaxValue);
 
                         args.Fields.Add(new TableFieldInfo("Tmin", MeasureUnitTypeEnum.Second, TableFieldDataType.Int16, TableFieldDataType.None, new RealDeviceDataType(typeof(Int16), 2, new SA94Field(true))));
                         args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Tmin"], "Tmin_инт", MeasureUnitTypeEnum.Second, TableFieldDataType.None, TableFieldDataType.Double));
-                        args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tmin"], "Tmin_итог", MeasureUnitTypeEnum.Second, TableFieldDataType.None, TableFieldDataType.Double), (TableIntegratorMaxValue)(double)Int16.MaxValue);
+                        args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tmin"], "Tmin_итог", MeasureUnitTypeEnum.Second, TableFieldDataType.None, TableFieldDataType.Double), (TableIntegratorMaxValue)Int16.MaxValue);
 
                         args.Fields.Add(new TableFieldInfo("Tdt", MeasureUnitTypeEnum.Second, TableFieldDataType.Int16, TableFieldDataType.None, new RealDeviceDataType(typeof(Int16), 2, new SA94Field(true))));
                         args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Tdt"], "Tdt_инт", MeasureUnitTypeEnum.Second, TableFieldDataType.None, TableFieldDataType.Double));
-                        args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tdt"], "Tdt_итог", MeasureUnitTypeEnum.Second, TableFieldDataType.None, TableFieldDataType.Double), (TableIntegratorMaxValue)(double)Int16.MaxValue);
+                        args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tdt"], "Tdt_итог", MeasureUnitTypeEnum.Second, TableFieldDataType.None, TableFieldDataType.Double), (TableIntegratorMaxValue)Int16.MaxValue);
                     }
                     break;
                 case 119017: //day
@@ -207,19 +207,19 @@ namespace ObvaTo.Data
 
                         args.Fields.Add(new TableFieldInfo("V1", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, TableFieldDataType.None, new RealDeviceDataType(typeof(float), 4, new SA94Field(false))));
                         args.DefineMakeTotal(new TableFieldInfo(MeasureParams["V1"], "V1_инт", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.None, TableFieldDataType.Double));
-                        args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V1"], "V1_итог", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.None, TableFieldDataType.Double), (TableIntegratorMaxValue)(double)float.MaxValue);
+                        args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V1"], "V1_итог", MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.None, TableFieldDataType.Double), (TableIntegratorMaxValue)float.MaxValue);
 
                         args.Fields.Add(new TableFieldInfo("G1", MeasureUnitTypeEnum.Ton, TableFieldDataType.Double, TableFieldDataType.None, new RealDeviceDataType(typeof(float), 4, new SA94Field(false))));
                         args.DefineMakeTotal(new TableFieldInfo(MeasureParams["G1"], "G1_инт", MeasureUnitTypeEnum.Ton, TableFieldDataType.None, TableFieldDataType.Double));
-                        args.DefineMakeDelta(new TableFieldInfo(MeasureParams["G1"], "G1_итог", MeasureUnitTypeEnum.Ton, TableFieldDataType.None, TableFieldDataType.Double), (TableIntegratorMaxValue)(double)float.MaxValue);
+                        args.DefineMakeDelta(new TableFieldInfo(MeasureParams["G1"], "G1_итог", MeasureUnitTypeEnum.Ton, TableFieldDataType.None, TableFieldDataType.Double), (TableIntegratorMaxValue)float.MaxValue);
 
                         args.Fields.Add(new TableFieldInfo("Tраб", MeasureUnitTypeEnum.Hour, TableFieldDataType.Double, TableFieldDataType.None, new RealDeviceDataType(typeof(float), 4, new SA94Field(false))));
                         args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Tраб"], "Tраб_инт", MeasureUnitTypeEnum.Hour, TableFieldDataType.None, TableFieldDataType.Double));
-                        args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tраб"], "Tраб_итог", MeasureUnitTypeEnum.Hour, TableFieldDataType.None, TableFieldDataType.Double), (TableIntegratorMaxValue)(double)float.MaxValue);
+                        args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tраб"], "Tраб_итог", MeasureUnitTypeEnum.Hour, TableFieldDataType.None, TableFieldDataType.Double), (TableIntegratorMaxValue)float.MaxValue);
 
                         args.Fields.Add(new TableFieldInfo("E", TableFieldDataType.Double, TableFieldDataType.None, new RealDeviceDataType(typeof(float), 4, new SA94Field(false))));
                         args.DefineMakeTotal(new TableFieldInfo(MeasureParams["E"], "E_инт", MeasureUnitGroupTypeEnum.ThermalEnergy, TableFieldDataType.None, TableFieldDataType.Double));
-                        args.DefineMakeDelta(new TableFieldInfo(MeasureParams["E"], "E_итог", MeasureUnitGroupTypeEnum.ThermalEnergy, TableFieldDataType.None, TableFieldDataType.Double), (TableIntegratorMaxValue)(double)float.MaxValue);
+                        args.DefineMakeDelta(new TableFieldInfo(MeasureParams["E"], "E_итог", MeasureUnitGroupTypeEnum.ThermalEnergy, TableFieldDataType.None, TableFieldDataType.Double), (TableIntegratorMaxValue)float.MaxValue);
 
                         // The daily working time Tрабс is a 4-byte Int32 and uses ZeroValue_Int32
                         // as its limit, unlike the Int16 counters below.
@@ -229,15 +229,15 @@ namespace ObvaTo.Data
 
                         args.Fields.Add(new TableFieldInfo("Tmax", MeasureUnitTypeEnum.Second, TableFieldDataType.Int16, TableFieldDataType.None, new RealDeviceDataType(typeof(Int16), 2, new SA94Field(true))));
                         args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Tmax"], "Tmax_инт", MeasureUnitTypeEnum.Second, TableFieldDataType.None, TableFieldDataType.Double));
-                        args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tmax"], "Tmax_итог", MeasureUnitTypeEnum.Second, TableFieldDataType.None, TableFieldDataType.Double), (TableIntegratorMaxValue)(double)Int16.MaxValue);
+                        args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tmax"], "Tmax_итог", MeasureUnitTypeEnum.Second, TableFieldDataType.None, TableFieldDataType.Double), (TableIntegratorMaxValue)Int16.MaxValue);
 
                         args.Fields.Add(new TableFieldInfo("Tmin", MeasureUnitTypeEnum.Second, TableFieldDataType.Int16, TableFieldDataType.None, new RealDeviceDataType(typeof(Int16), 2, new SA94Field(true))));
                         args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Tmin"], "Tmin_инт", MeasureUnitTypeEnum.Second, TableFieldDataType.None, TableFieldDataType.Double));
-                        args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tmin"], "Tmin_итог", MeasureUnitTypeEnum.Second, TableFieldDataType.None, TableFieldDataType.Double), (TableIntegratorMaxValue)(double)Int16.MaxValue);
+                        args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tmin"], "Tmin_итог", MeasureUnitTypeEnum.Second, TableFieldDataType.None, TableFieldDataType.Double), (TableIntegratorMaxValue)Int16.MaxValue);
 
                         args.Fields.Add(new TableFieldInfo("Tdt", MeasureUnitTypeEnum.Second, TableFieldDataType.Int16, TableFieldDataType.None, new RealDeviceDataType(typeof(Int16), 2, new SA94Field(true))));
                         args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Tdt"], "Tdt_инт", MeasureUnitTypeEnum.Second, TableFieldDataType.None, TableFieldDataType.Double));
-                        args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tdt"], "Tdt_итог", MeasureUnitTypeEnum.Second, TableFieldDataType.None, TableFieldDataType.Double), (TableIntegratorMaxValue)(double)Int16.MaxValue);
+                        args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tdt"], "Tdt_итог", MeasureUnitTypeEnum.Second, TableFieldDataType.None, TableFieldDataType.Double), (TableIntegratorMaxValue)Int16.MaxValue);
                     }
                     break;
                 case 119018: //jurIn

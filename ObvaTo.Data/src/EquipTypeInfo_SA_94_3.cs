@@ -175,7 +175,7 @@ namespace ObvaTo.Data
                         MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.None, TableFieldDataType.Double));
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V1"], "V1_итог",
                         MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.None, TableFieldDataType.Double),
-                        (double)Single.MaxValue);
+                        Single.MaxValue);
                     args.Fields.Add(new TableFieldInfo("V2",
                         MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, TableFieldDataType.None,
                         new RealDeviceDataType(typeof(Single), 4, new SA94Field(false))));
@@ -183,7 +183,7 @@ namespace ObvaTo.Data
                         MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.None, TableFieldDataType.Double));
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V2"], "V2_итог",
                         MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.None, TableFieldDataType.Double),
-                        (double)Single.MaxValue);
+                        Single.MaxValue);
                     args.Fields.Add(new TableFieldInfo("G1",
                         MeasureUnitTypeEnum.Ton, TableFieldDataType.Double, TableFieldDataType.None,
                         new RealDeviceDataType(typeof(Single), 4, new SA94Field(false))));
@@ -191,7 +191,7 @@ namespace ObvaTo.Data
                         MeasureUnitTypeEnum.Ton, TableFieldDataType.None, TableFieldDataType.Double));
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["G1"], "G1_итог",
                         MeasureUnitTypeEnum.Ton, TableFieldDataType.None, TableFieldDataType.Double),
-                        (double)Single.MaxValue);
+                        Single.MaxValue);
                     args.Fields.Add(new TableFieldInfo("G2",
                         MeasureUnitTypeEnum.Ton, TableFieldDataType.Double, TableFieldDataType.None,
                         new RealDeviceDataType(typeof(Single), 4, new SA94Field(false))));
@@ -199,7 +199,7 @@ namespace ObvaTo.Data
                         MeasureUnitTypeEnum.Ton, TableFieldDataType.None, TableFieldDataType.Double));
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["G2"], "G2_итог",
                         MeasureUnitTypeEnum.Ton, TableFieldDataType.None, TableFieldDataType.Double),
-                        (double)Single.MaxValue);
+                        Single.MaxValue);
                     args.Fields.Add(new TableFieldInfo("Tраб",
                         MeasureUnitTypeEnum.Hour, TableFieldDataType.Double, TableFieldDataType.None,
                         new RealDeviceDataType(typeof(Single), 4, new SA94Field(false))));
@@ -207,7 +207,7 @@ namespace ObvaTo.Data
                         MeasureUnitTypeEnum.Hour, TableFieldDataType.None, TableFieldDataType.Double));
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tраб"], "Tраб_итог",
                         MeasureUnitTypeEnum.Hour, TableFieldDataType.None, TableFieldDataType.Double),
-                        (double)Single.MaxValue);
+                        Single.MaxValue);
                     args.Fields.Add(new TableFieldInfo("E",
                         TableFieldDataType.Double, TableFieldDataType.None,
                         new RealDeviceDataType(typeof(Single), 4, new SA94Field(false))));
@@ -215,7 +215,7 @@ namespace ObvaTo.Data
                         MeasureUnitGroupTypeEnum.ThermalEnergy, TableFieldDataType.None, TableFieldDataType.Double));
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["E"], "E_итог",
                         MeasureUnitGroupTypeEnum.ThermalEnergy, TableFieldDataType.None, TableFieldDataType.Double),
-                        (double)Single.MaxValue);
+                        Single.MaxValue);
                     args.Fields.Add(new TableFieldInfo("Tрабч",
                         MeasureUnitTypeEnum.Second, TableFieldDataType.Int16, TableFieldDataType.None,
                         new RealDeviceDataType(typeof(Int16), 2, new SA94Field(true))));
@@ -223,7 +223,7 @@ namespace ObvaTo.Data
                         MeasureUnitTypeEnum.Second, TableFieldDataType.None, TableFieldDataType.Double));
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tрабч"], "Tрабч_итог",
                         MeasureUnitTypeEnum.Second, TableFieldDataType.None, TableFieldDataType.Double),
-                        (double)Int16.MaxValue);
+                        Int16.MaxValue);
                     args.Fields.Add(new TableFieldInfo("Tmax",
                         MeasureUnitTypeEnum.Second, TableFieldDataType.Int16, TableFieldDataType.None,
                         new RealDeviceDataType(typeof(Int16), 2, new SA94Field(true))));
@@ -231,7 +231,7 @@ namespace ObvaTo.Data
                         MeasureUnitTypeEnum.Second, TableFieldDataType.None, TableFieldDataType.Double));
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tmax"], "Tmax_итог",
                         MeasureUnitTypeEnum.Second, TableFieldDataType.None, TableFieldDataType.Double),
-                        (double)Int16.MaxValue);
+                        Int16.MaxValue);
                     args.Fields.Add(new TableFieldInfo("Tmin",
                         MeasureUnitTypeEnum.Second, TableFieldDataType.Int16, TableFieldDataType.None,
                         new RealDeviceDataType(typeof(Int16), 2, new SA94Field(true))));
@@ -239,7 +239,7 @@ namespace ObvaTo.Data
                         MeasureUnitTypeEnum.Second, TableFieldDataType.None, TableFieldDataType.Double));
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tmin"], "Tmin_итог",
                         MeasureUnitTypeEnum.Second, TableFieldDataType.None, TableFieldDataType.Double),
-                        (double)Int16.MaxValue);
+                        Int16.MaxValue);
                     args.Fields.Add(new TableFieldInfo("Tdt",
                         MeasureUnitTypeEnum.Second, TableFieldDataType.Int16, TableFieldDataType.None,
                         new RealDeviceDataType(typeof(Int16), 2, new SA94Field(true))));
@@ -247,7 +247,7 @@ namespace ObvaTo.Data
                         MeasureUnitTypeEnum.Second, TableFieldDataType.None, TableFieldDataType.Double));
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tdt"], "Tdt_итог",
                         MeasureUnitTypeEnum.Second, TableFieldDataType.None, TableFieldDataType.Double),
-                        (double)Int16.MaxValue);
+                        Int16.MaxValue);
                     break;
                 // The daily field list matches the hourly one except for the working-time counter.
                 case 255017:
@@ -284,7 +284,7 @@ namespace ObvaTo.Data
                         MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.None, TableFieldDataType.Double));
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V1"], "V1_итог",
                         MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.None, TableFieldDataType.Double),
-                        (double)Single.MaxValue);
+                        Single.MaxValue);
                     args.Fields.Add(new TableFieldInfo("V2",
                         MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double, TableFieldDataType.None,
                         new RealDeviceDataType(typeof(Single), 4, new SA94Field(false))));
@@ -292,7 +292,7 @@ namespace ObvaTo.Data
                         MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.None, TableFieldDataType.Double));
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["V2"], "V2_итог",
                         MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.None, TableFieldDataType.Double),
-                        (double)Single.MaxValue);
+                        Single.MaxValue);
                     args.Fields.Add(new TableFieldInfo("G1",
                         MeasureUnitTypeEnum.Ton, TableFieldDataType.Double, TableFieldDataType.None,
                         new RealDeviceDataType(typeof(Single), 4, new SA94Field(false))));
@@ -300,7 +300,7 @@ namespace ObvaTo.Data
                         MeasureUnitTypeEnum.Ton, TableFieldDataType.None, TableFieldDataType.Double));
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["G1"], "G1_итог",
                         MeasureUnitTypeEnum.Ton, TableFieldDataType.None, TableFieldDataType.Double),
-                        (double)Single.MaxValue);
+                        Single.MaxValue);
                     args.Fields.Add(new TableFieldInfo("G2",
                         MeasureUnitTypeEnum.Ton, TableFieldDataType.Double, TableFieldDataType.None,
                         new RealDeviceDataType(typeof(Single), 4, new SA94Field(false))));
@@ -308,7 +308,7 @@ namespace ObvaTo.Data
                         MeasureUnitTypeEnum.Ton, TableFieldDataType.None, TableFieldDataType.Double));
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["G2"], "G2_итог",
                         MeasureUnitTypeEnum.Ton, TableFieldDataType.None, TableFieldDataType.Double),
-                        (double)Single.MaxValue);
+                        Single.MaxValue);
                     args.Fields.Add(new TableFieldInfo("Tраб",
                         MeasureUnitTypeEnum.Hour, TableFieldDataType.Double, TableFieldDataType.None,
                         new RealDeviceDataType(typeof(Single), 4, new SA94Field(false))));
@@ -316,7 +316,7 @@ namespace ObvaTo.Data
                         MeasureUnitTypeEnum.Hour, TableFieldDataType.None, TableFieldDataType.Double));
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tраб"], "Tраб_итог",
                         MeasureUnitTypeEnum.Hour, TableFieldDataType.None, TableFieldDataType.Double),
-                        (double)Single.MaxValue);
+                        Single.MaxValue);
                     args.Fields.Add(new TableFieldInfo("E",
                         TableFieldDataType.Double, TableFieldDataType.None,
                         new RealDeviceDataType(typeof(Single), 4, new SA94Field(false))));
@@ -324,7 +324,7 @@ namespace ObvaTo.Data
                         MeasureUnitGroupTypeEnum.ThermalEnergy, TableFieldDataType.None, TableFieldDataType.Double));
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["E"], "E_итог",
                         MeasureUnitGroupTypeEnum.ThermalEnergy, TableFieldDataType.None, TableFieldDataType.Double),
-                        (double)Single.MaxValue);
+                        Single.MaxValue);
                     args.Fields.Add(new TableFieldInfo("Tрабс",
                         MeasureUnitTypeEnum.Second, TableFieldDataType.Int32, TableFieldDataType.None,
                         new RealDeviceDataType(typeof(Int32), 4, new SA94Field(true))));
@@ -340,7 +340,7 @@ namespace ObvaTo.Data
                         MeasureUnitTypeEnum.Second, TableFieldDataType.None, TableFieldDataType.Double));
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tmax"], "Tmax_итог",
                         MeasureUnitTypeEnum.Second, TableFieldDataType.None, TableFieldDataType.Double),
-                        (double)Int16.MaxValue);
+                        Int16.MaxValue);
                     args.Fields.Add(new TableFieldInfo("Tmin",
                         MeasureUnitTypeEnum.Second, TableFieldDataType.Int16, TableFieldDataType.None,
                         new RealDeviceDataType(typeof(Int16), 2, new SA94Field(true))));
@@ -348,7 +348,7 @@ namespace ObvaTo.Data
                         MeasureUnitTypeEnum.Second, TableFieldDataType.None, TableFieldDataType.Double));
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tmin"], "Tmin_итог",
                         MeasureUnitTypeEnum.Second, TableFieldDataType.None, TableFieldDataType.Double),
-                        (double)Int16.MaxValue);
+                        Int16.MaxValue);
                     args.Fields.Add(new TableFieldInfo("Tdt",
                         MeasureUnitTypeEnum.Second, TableFieldDataType.Int16, TableFieldDataType.None,
                         new RealDeviceDataType(typeof(Int16), 2, new SA94Field(true))));
@@ -356,7 +356,7 @@ namespace ObvaTo.Data
                         MeasureUnitTypeEnum.Second, TableFieldDataType.None, TableFieldDataType.Double));
                     args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tdt"], "Tdt_итог",
                         MeasureUnitTypeEnum.Second, TableFieldDataType.None, TableFieldDataType.Double),
-                        (double)Int16.MaxValue);
+                        Int16.MaxValue);
                     break;
                 // Event records carry their index, a timestamp, an Int32 event code and a
                 // single-byte device event flag, with no device type description.

@@ -1848,7 +1848,7 @@ namespace ObvaTo.Data {
                     // kgf/cm2 (1). The second character selects kg and m3 (0) or tonnes and
                     // thousands of m3 (1). Any other code, including null, leaves the field
                     // without a device-specific unit.
-                    switch ((String)equipSettings["UnitCode1"])
+                    switch (equipSettings["UnitCode1"])
                     {
                         case "00":
                         case "01":
@@ -1862,7 +1862,7 @@ namespace ObvaTo.Data {
                 }
                 if (tableField.Settings.MeasureUnitGroup.Type == MeasureUnitGroupTypeEnum.Weight)
                 {
-                    switch ((String)equipSettings["UnitCode1"])
+                    switch (equipSettings["UnitCode1"])
                     {
                         case "00":
                         case "10":
@@ -1876,7 +1876,7 @@ namespace ObvaTo.Data {
                 }
                 if (tableField.Settings.MeasureUnitGroup.Type == MeasureUnitGroupTypeEnum.Volume)
                 {
-                    switch ((String)equipSettings["UnitCode1"])
+                    switch (equipSettings["UnitCode1"])
                     {
                         case "00":
                         case "10":
@@ -1895,7 +1895,7 @@ namespace ObvaTo.Data {
                 // code falls through to the final return null.
                 if (tableField.Settings.MeasureUnitGroup.Type == MeasureUnitGroupTypeEnum.ThermalEnergyOnVolume)
                 {
-                    switch ((String)equipSettings["UnitCode1"])
+                    switch (equipSettings["UnitCode1"])
                     {
                         case "00":
                         case "01":

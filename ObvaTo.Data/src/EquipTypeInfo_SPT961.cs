@@ -24,7 +24,7 @@ namespace ObvaTo.Data
 				EquipSettingParam p;
 
 				// The version is filled from the device response and cannot be edited.
-				p = this.DefineSettings(new EquipSettingParam(13300, EquipSettingParamPurposeEnum.All, null, "Version", (string)"Версия прибора", EquipSettingParamValueTypeEnum.String));
+				p = this.DefineSettings(new EquipSettingParam(13300, EquipSettingParamPurposeEnum.All, null, "Version", "Версия прибора", EquipSettingParamValueTypeEnum.String));
 				p.ReadOnly = true;
 
 				p = this.DefineSettings(new EquipSettingParam(13509, EquipSettingParamPurposeEnum.All, null, "UnitCode1", "Единицы измерения тепла и давления", EquipSettingParamValueTypeEnum.List));

@@ -18,11 +18,11 @@ namespace ObvaTo.Data
             SetConnectionType(ConnectionTypeEnum.ASDV);
 
             #region === Equip Settings ===
-            DefineSettings(new EquipSettingParam(I.S75103, EquipSettingParamPurposeEnum.All, (TableKey)null, "Version", "Версия прибора", EquipSettingParamValueTypeEnum.String)).ReadOnly = true;
+            DefineSettings(new EquipSettingParam(I.S75103, EquipSettingParamPurposeEnum.All, null, "Version", "Версия прибора", EquipSettingParamValueTypeEnum.String)).ReadOnly = true;
 
             // The first digit selects the pressure unit and the second the energy unit.
             // GetTableFieldSettings maps these same six codes.
-            EquipSettingParam es = DefineSettings(new EquipSettingParam(I.S75104, EquipSettingParamPurposeEnum.All, (TableKey)null, "UnitCode1", "Единицы измерения тепла и давления", EquipSettingParamValueTypeEnum.List));
+            EquipSettingParam es = DefineSettings(new EquipSettingParam(I.S75104, EquipSettingParamPurposeEnum.All, null, "UnitCode1", "Единицы измерения тепла и давления", EquipSettingParamValueTypeEnum.List));
             es.values.Add("00", "ГДж, МПа");
             es.values.Add("10", "ГДж, кгс/см2");
             es.values.Add("01", "Гкал, МПа");
@@ -30,18 +30,18 @@ namespace ObvaTo.Data
             es.values.Add("02", "МВт*ч, МПа");
             es.values.Add("12", "МВт*ч, кгс/см2");
 
-            DefineSettings(new EquipSettingParam(I.S73619, EquipSettingParamPurposeEnum.All, (TableKey)null, "SerialNumber", "Заводской номер прибора"));
-            DefineSettings(new EquipSettingParam(I.S75107, EquipSettingParamPurposeEnum.All, (TableKey)null, "StructDayArray", "Структура суточного архива")).Visible = false;
-            DefineSettings(new EquipSettingParam(I.S75108, EquipSettingParamPurposeEnum.All, (TableKey)null, "StructHourArray", "Структура часового архива")).Visible = false;
+            DefineSettings(new EquipSettingParam(I.S73619, EquipSettingParamPurposeEnum.All, null, "SerialNumber", "Заводской номер прибора"));
+            DefineSettings(new EquipSettingParam(I.S75107, EquipSettingParamPurposeEnum.All, null, "StructDayArray", "Структура суточного архива")).Visible = false;
+            DefineSettings(new EquipSettingParam(I.S75108, EquipSettingParamPurposeEnum.All, null, "StructHourArray", "Структура часового архива")).Visible = false;
 
-            DefineSettings(new EquipSettingParam(I.S75105, EquipSettingParamPurposeEnum.Equip, (TableKey)null, "UnitCode2", "Дискретность показаний прибора по массе теплоносителя", EquipSettingParamValueTypeEnum.String));
-            DefineSettings(new EquipSettingParam(I.S75106, EquipSettingParamPurposeEnum.Equip, (TableKey)null, "UnitCode3", "Дискретность показаний прибора по тепловой энергии", EquipSettingParamValueTypeEnum.String));
+            DefineSettings(new EquipSettingParam(I.S75105, EquipSettingParamPurposeEnum.Equip, null, "UnitCode2", "Дискретность показаний прибора по массе теплоносителя", EquipSettingParamValueTypeEnum.String));
+            DefineSettings(new EquipSettingParam(I.S75106, EquipSettingParamPurposeEnum.Equip, null, "UnitCode3", "Дискретность показаний прибора по тепловой энергии", EquipSettingParamValueTypeEnum.String));
             // Contract hour: the settings check requires a value from 0 to 23.
-            DefineSettings(new EquipSettingParam(I.S73635, EquipSettingParamPurposeEnum.Equip, (TableKey)null, "UnitCode4", "Контрактный час"));
+            DefineSettings(new EquipSettingParam(I.S73635, EquipSettingParamPurposeEnum.Equip, null, "UnitCode4", "Контрактный час"));
             // Contract day: the settings check requires a value from 1 to 28.
-            DefineSettings(new EquipSettingParam(I.S73636, EquipSettingParamPurposeEnum.Equip, (TableKey)null, "UnitCode5", "Контрактный день"));
+            DefineSettings(new EquipSettingParam(I.S73636, EquipSettingParamPurposeEnum.Equip, null, "UnitCode5", "Контрактный день"));
 
-            DefineSettings(new EquipSettingParam(I.S75185, EquipSettingParamPurposeEnum.Equip, (TableKey)null, "CrcSettings", "Контрольная сумма базы данных")).ReadOnly = true;
+            DefineSettings(new EquipSettingParam(I.S75185, EquipSettingParamPurposeEnum.Equip, null, "CrcSettings", "Контрольная сумма базы данных")).ReadOnly = true;
             #endregion
 
             #region === Schemes ===

@@ -54,11 +54,11 @@ namespace ObvaTo.Data
 
                 // tатм has no request id. It comes only from archive records, and
                 // OnMakePresentRowBegin leaves it unscaled.
-                this.DefineMeasureParam(new MeasureParam((MeasureChannelBase)null, "tатм", CommonParamEnum.TemperatureOutside));
-                this.DefineMeasureParam(new MeasureParam((MeasureChannelBase)null, "tх", 167050, CommonParamEnum.TemperatureColdWater));
+                this.DefineMeasureParam(new MeasureParam(null, "tатм", CommonParamEnum.TemperatureOutside));
+                this.DefineMeasureParam(new MeasureParam(null, "tх", 167050, CommonParamEnum.TemperatureColdWater));
                 // Idle time. Its unit and scaling depend on the archive: see OnDefineTable and
                 // OnMakePresentRowBegin.
-                this.DefineMeasureParam(new MeasureParam((MeasureChannelBase)null, "Tнс", CommonParamGroupEnum.TimeIdle));
+                this.DefineMeasureParam(new MeasureParam(null, "Tнс", CommonParamGroupEnum.TimeIdle));
                 //Measuer Systems
                 System.Int32[] pwParamIds = new Int32[2] { 167028, 167029 };
                 // Index i - 1 matches heat system i: system 1 uses 167028 and 167030, system 2

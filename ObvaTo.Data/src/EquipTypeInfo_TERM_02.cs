@@ -61,7 +61,7 @@ namespace ObvaTo.Data
 
 			// Outside temperature has no channel and no register id. In the hourly and daily
 			// archives it appears as field t5 at offset 144.
-			DefineMeasureParam(new MeasureParam((MeasureChannelBase)null, "t5", CommonParamEnum.TemperatureOutside));
+			DefineMeasureParam(new MeasureParam(null, "t5", CommonParamEnum.TemperatureOutside));
 
 			SchemeSystemType = SchemeSystemTypeEnum.SO | SchemeSystemTypeEnum.GVS | SchemeSystemTypeEnum.HVS | SchemeSystemTypeEnum.Refill | SchemeSystemTypeEnum.STV;
 

@@ -162,19 +162,19 @@ namespace ObvaTo.Data {
 		{
 			// Setting ids are shared with OnProcessEquipSettingResponses, which maps each response
 			// back to a setting name by the same id.
-			DefineSettings(new EquipSettingParam(100199, EquipSettingParamPurposeEnum.All, (TableKey)null, "Version", "Версия прибора", EquipSettingParamValueTypeEnum.String)).ReadOnly = true;
-			DefineSettings(new EquipSettingParam(100200, EquipSettingParamPurposeEnum.All, (TableKey)null, "SerialNumber", "Заводской номер прибора"));
+			DefineSettings(new EquipSettingParam(100199, EquipSettingParamPurposeEnum.All, null, "Version", "Версия прибора", EquipSettingParamValueTypeEnum.String)).ReadOnly = true;
+			DefineSettings(new EquipSettingParam(100200, EquipSettingParamPurposeEnum.All, null, "SerialNumber", "Заводской номер прибора"));
 
 			// The stored code selects the heat energy unit in GetTableFieldSettings: 0 is Gcal, 1
 			// is GJ.
-			EquipSettingParam settingUnits = DefineSettings(new EquipSettingParam(100202, EquipSettingParamPurposeEnum.All, (TableKey)null, "UnitCode1", "Единицы измерения тепловой энергии", EquipSettingParamValueTypeEnum.List));
+			EquipSettingParam settingUnits = DefineSettings(new EquipSettingParam(100202, EquipSettingParamPurposeEnum.All, null, "UnitCode1", "Единицы измерения тепловой энергии", EquipSettingParamValueTypeEnum.List));
 			settingUnits.values.Add("0", "Гкал");
 			settingUnits.values.Add("1", "ГДж");
 
-			DefineSettings(new EquipSettingParam(100408, EquipSettingParamPurposeEnum.All, (TableKey)null, "UnitCode2", "Контрактный день", EquipSettingParamValueTypeEnum.String));
+			DefineSettings(new EquipSettingParam(100408, EquipSettingParamPurposeEnum.All, null, "UnitCode2", "Контрактный день", EquipSettingParamValueTypeEnum.String));
 
 			// Scheme 1 has no "not used" entry, so code 0 is scheme 1.1.
-			EquipSettingParam scheme1 = DefineSettings(new EquipSettingParam(100416, EquipSettingParamPurposeEnum.All, (TableKey)null, "UnitCode3", "Схема измерения 1", EquipSettingParamValueTypeEnum.List));
+			EquipSettingParam scheme1 = DefineSettings(new EquipSettingParam(100416, EquipSettingParamPurposeEnum.All, null, "UnitCode3", "Схема измерения 1", EquipSettingParamValueTypeEnum.List));
 			scheme1.values.Add("0", "1.1");
 			scheme1.values.Add("1", "1.2");
 			scheme1.values.Add("2", "1.3");
@@ -205,7 +205,7 @@ namespace ObvaTo.Data {
 
 			// Scheme 2 list codes are shifted by one against scheme 1: 0 means not used, so 1.1 is
 			// code 1 here but code 0 there. This list stops at 5.12, with no 6.x schemes.
-			EquipSettingParam scheme2 = DefineSettings(new EquipSettingParam(100417, EquipSettingParamPurposeEnum.All, (TableKey)null, "UnitCode4", "Схема измерения 2", EquipSettingParamValueTypeEnum.List));
+			EquipSettingParam scheme2 = DefineSettings(new EquipSettingParam(100417, EquipSettingParamPurposeEnum.All, null, "UnitCode4", "Схема измерения 2", EquipSettingParamValueTypeEnum.List));
 			scheme2.values.Add("0", "Не используется");
 			scheme2.values.Add("1", "1.1");
 			scheme2.values.Add("2", "1.2");
@@ -231,7 +231,7 @@ namespace ObvaTo.Data {
 			scheme2.values.Add("22", "5.11");
 			scheme2.values.Add("23", "5.12");
 
-			EquipSettingParam settingV5 = DefineSettings(new EquipSettingParam(100418, EquipSettingParamPurposeEnum.All, (TableKey)null, "UnitCode5", "Доп. канал V5", EquipSettingParamValueTypeEnum.List));
+			EquipSettingParam settingV5 = DefineSettings(new EquipSettingParam(100418, EquipSettingParamPurposeEnum.All, null, "UnitCode5", "Доп. канал V5", EquipSettingParamValueTypeEnum.List));
 			settingV5.values.Add("0", "Нет");
 			settingV5.values.Add("1", "Да");
 		}

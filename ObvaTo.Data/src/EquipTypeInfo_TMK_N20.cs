@@ -327,7 +327,7 @@ namespace ObvaTo.Data
         /// </summary>
         public override TableFieldSettings GetTableFieldSettings(TableFieldInfo tableField, EquipSettingsInfo equipSettings)
         {
-            if (tableField.Settings != null && ((TableFieldSettings)tableField.Settings).MeasureUnitGroup.Type == MeasureUnitGroupTypeEnum.ThermalEnergy)
+            if (tableField.Settings != null && tableField.Settings.MeasureUnitGroup.Type == MeasureUnitGroupTypeEnum.ThermalEnergy)
             {
                 switch (equipSettings.Units1)
                 {

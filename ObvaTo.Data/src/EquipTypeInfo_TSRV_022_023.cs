@@ -81,7 +81,7 @@ namespace ObvaTo.Data
                 });
 
             // Параметры CONFIGS = Typical для {01.16}, {01.17}, {01.25}; docs = 1
-            EquipSettingParam versionParam = this.DefineSettings(new EquipSettingParam(36161, EquipSettingParamPurposeEnum.All, (TableKey)null,
+            EquipSettingParam versionParam = this.DefineSettings(new EquipSettingParam(36161, EquipSettingParamPurposeEnum.All, null,
                 "Version", "Версия прибора", EquipSettingParamValueTypeEnum.List));
             // The key is the stored version string and the value is the firmware range it stands
             // for. The ranges must agree with OnGetVersionGroup: 76.10.00–06 go to group 0,
@@ -89,7 +89,7 @@ namespace ObvaTo.Data
             versionParam.values.Add("Galleza 76.10.00.00", "76.10.00.__ по 76.10.06.__, где __-две цифры");
             versionParam.values.Add("Galleza 76.10.07.00", "76.10.07.00");
             versionParam.values.Add("Galleza 76.10.08.00", "76.10.08.__по 76.10.09.__, где __-две цифры");
-            this.DefineSettings(new EquipSettingParam(36062, EquipSettingParamPurposeEnum.All, (TableKey)null,
+            this.DefineSettings(new EquipSettingParam(36062, EquipSettingParamPurposeEnum.All, null,
                 "SerialNumber", "Заводской номер прибора"));
             // The operator log is always read from the device, so its last row number and time
             // reflect the device rather than a cached copy.
@@ -99,37 +99,37 @@ namespace ObvaTo.Data
             // Has no parameter id and no purpose. It is filled only from the operator-log reply in
             // OnProcessEquipSettingResponses. It is hidden and read-only because the user never
             // sets it.
-            EquipSettingParam userActionsLastTimeParam = this.DefineSettings(new EquipSettingParam(0, EquipSettingParamPurposeEnum.None, (TableKey)null,
+            EquipSettingParam userActionsLastTimeParam = this.DefineSettings(new EquipSettingParam(0, EquipSettingParamPurposeEnum.None, null,
                 "UserActionsLastTime", "Журнал действий оператора: время последней записи", EquipSettingParamValueTypeEnum.String));
             userActionsLastTimeParam.ReadOnly = true;
             userActionsLastTimeParam.Visible = false;
 
             // Filled from the same reply as UserActionsLastTime. OnCheckEquipSettings reports
             // NoSettings while either of the two is null.
-            EquipSettingParam userActionsRowCountParam = this.DefineSettings(new EquipSettingParam(0, EquipSettingParamPurposeEnum.None, (TableKey)null,
+            EquipSettingParam userActionsRowCountParam = this.DefineSettings(new EquipSettingParam(0, EquipSettingParamPurposeEnum.None, null,
                 "UserActionsRowCount", "Журнал действий оператора: номер последней записи", EquipSettingParamValueTypeEnum.String));
             userActionsRowCountParam.ReadOnly = true;
             userActionsRowCountParam.Visible = false;
 
             // UnitCode2 selects the scale. In GetTableFieldSettings the value 1 (1:1000) switches
             // W fields to TJ and m fields to kt.
-            EquipSettingParam mu2SP = this.DefineSettings(new EquipSettingParam(36168, EquipSettingParamPurposeEnum.Equip, (TableKey)null,
+            EquipSettingParam mu2SP = this.DefineSettings(new EquipSettingParam(36168, EquipSettingParamPurposeEnum.Equip, null,
                 "UnitCode2", "Масштаб измерений", EquipSettingParamValueTypeEnum.List));
             mu2SP.values.Add("0", "1:1");
             mu2SP.values.Add("1", "1:1000");
             // The reply for 36165 may come with an offset. See the SP_DG handling in
             // OnProcessEquipSettingResponses.
-            EquipSettingParam mu1SP = this.DefineSettings(new EquipSettingParam(36165, EquipSettingParamPurposeEnum.Equip, (TableKey)null,
+            EquipSettingParam mu1SP = this.DefineSettings(new EquipSettingParam(36165, EquipSettingParamPurposeEnum.Equip, null,
                 "UnitCode1", "Размерность теплоты", EquipSettingParamValueTypeEnum.List));
             mu1SP.values.Add("0", "ГДж (ТДж)");
             mu1SP.values.Add("1", "Гкал (Ткал)");
             // Also offset-corrected when SP_DG is true: the raw value minus 2.
-            EquipSettingParam mu3SP = this.DefineSettings(new EquipSettingParam(36166, EquipSettingParamPurposeEnum.Equip, (TableKey)null,
+            EquipSettingParam mu3SP = this.DefineSettings(new EquipSettingParam(36166, EquipSettingParamPurposeEnum.Equip, null,
                 "UnitCode3", "Размерность тепловой мощности", EquipSettingParamValueTypeEnum.List));
             mu3SP.values.Add("0", "МВт (ГВт)");
             mu3SP.values.Add("1", "ГДж/ч (ТДж/ч)");
             mu3SP.values.Add("2", "Гкал/ч (Ткал/ч)");
-            EquipSettingParam mu4SP = this.DefineSettings(new EquipSettingParam(36167, EquipSettingParamPurposeEnum.Equip, (TableKey)null,
+            EquipSettingParam mu4SP = this.DefineSettings(new EquipSettingParam(36167, EquipSettingParamPurposeEnum.Equip, null,
                 "UnitCode4", "Размерность объемного расхода", EquipSettingParamValueTypeEnum.List));
             mu4SP.values.Add("0", "л/мин");
             mu4SP.values.Add("1", "м3/ч");

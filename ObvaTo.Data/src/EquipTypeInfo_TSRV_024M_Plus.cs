@@ -1179,8 +1179,8 @@ namespace ObvaTo.Data {
 					// The low 4 bits carry the scheme code and bits 4..15 carry the status. For
 					// example, 0x0123 gives СП = 3 and Стат = 0x0120. Bits 16 and above are
 					// dropped by both masks.
-					args.Fields[$"СП{ss1}"].Value = (uint)Convert.ToUInt32( pf1.Value ) & 0b_0000_1111U;
-					args.Fields[$"Стат{ss1}"].Value = (uint)Convert.ToUInt32( pf1.Value ) & 0b_1111_1111_1111_0000U;
+					args.Fields[$"СП{ss1}"].Value = Convert.ToUInt32(pf1.Value) & 0b_0000_1111U;
+					args.Fields[$"Стат{ss1}"].Value = Convert.ToUInt32(pf1.Value) & 0b_1111_1111_1111_0000U;
 				}
 			}
 		}

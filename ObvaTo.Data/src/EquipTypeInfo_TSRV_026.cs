@@ -16,7 +16,7 @@ public sealed class EquipTypeInfo_TSRV_026 : EquipTypeInfoGallezaModbus
     this.SetConnectionType(ConnectionTypeEnum.ASDV, ConnectionTypeCaseEnum.All);
     this.AllowProtocolMerge = true;
     this.DataBufferSize = 158;
-    this.Group4Registers = new ReadOnlyDictionary<int, int[]>((IDictionary<int, int[]>) new Dictionary<int, int[]>()
+    this.Group4Registers = new ReadOnlyDictionary<int, int[]>(new Dictionary<int, int[]>()
     {
       {
         4,
@@ -47,7 +47,7 @@ public sealed class EquipTypeInfo_TSRV_026 : EquipTypeInfoGallezaModbus
         }
       }
     });
-    this.NotExistRegisters = new ReadOnlyDictionary<int, Range<int>[]>((IDictionary<int, Range<int>[]>) new Dictionary<int, Range<int>[]>()
+    this.NotExistRegisters = new ReadOnlyDictionary<int, Range<int>[]>(new Dictionary<int, Range<int>[]>()
     {
       {
         3,
@@ -72,42 +72,42 @@ public sealed class EquipTypeInfo_TSRV_026 : EquipTypeInfoGallezaModbus
         }
       }
     });
-    this.DefineSettings(new EquipSettingParam(47369, EquipSettingParamPurposeEnum.All, (TableKey) null, "Version", "Версия прибора", EquipSettingParamValueTypeEnum.List)).values.Add("Galleza 65.00.00.00", "65.00.00.xx");
-    this.DefineSettings(new EquipSettingParam(47122, EquipSettingParamPurposeEnum.All, (TableKey) null, "SerialNumber", "Заводской номер прибора"));
-    this.DefineSettings(new EquipSettingParam(47368, EquipSettingParamPurposeEnum.All, (TableKey) null, "", "Единицы измерения"));
+    this.DefineSettings(new EquipSettingParam(47369, EquipSettingParamPurposeEnum.All, null, "Version", "Версия прибора", EquipSettingParamValueTypeEnum.List)).values.Add("Galleza 65.00.00.00", "65.00.00.xx");
+    this.DefineSettings(new EquipSettingParam(47122, EquipSettingParamPurposeEnum.All, null, "SerialNumber", "Заводской номер прибора"));
+    this.DefineSettings(new EquipSettingParam(47368, EquipSettingParamPurposeEnum.All, null, "", "Единицы измерения"));
     // Settings with register 0 and purpose None are not read one by one. They are filled from the
     // comma list at register 47368 in OnProcessEquipSettingResponses, so their order
     // UnitCode1…UnitCode10 must match the position order in that reply.
-    EquipSettingParam heatUnits = this.DefineSettings(new EquipSettingParam(0, EquipSettingParamPurposeEnum.None, (TableKey) null, "UnitCode1", "Единицы измерения тепла", EquipSettingParamValueTypeEnum.List));
+    EquipSettingParam heatUnits = this.DefineSettings(new EquipSettingParam(0, EquipSettingParamPurposeEnum.None, null, "UnitCode1", "Единицы измерения тепла", EquipSettingParamValueTypeEnum.List));
     heatUnits.values.Add("1", "Гкал");
     heatUnits.values.Add("2", "ГДж");
     heatUnits.values.Add("3", "МВт*ч");
-    EquipSettingParam powerUnits = this.DefineSettings(new EquipSettingParam(0, EquipSettingParamPurposeEnum.None, (TableKey) null, "UnitCode2", "Единицы измерения тепловой мощности", EquipSettingParamValueTypeEnum.List));
+    EquipSettingParam powerUnits = this.DefineSettings(new EquipSettingParam(0, EquipSettingParamPurposeEnum.None, null, "UnitCode2", "Единицы измерения тепловой мощности", EquipSettingParamValueTypeEnum.List));
     powerUnits.values.Add("1", "Гкал/ч");
     powerUnits.values.Add("2", "ГДж/ч");
     powerUnits.values.Add("3", "МВт");
-    EquipSettingParam volumeUnits = this.DefineSettings(new EquipSettingParam(0, EquipSettingParamPurposeEnum.None, (TableKey) null, "UnitCode3", "Единицы измерения объема", EquipSettingParamValueTypeEnum.List));
+    EquipSettingParam volumeUnits = this.DefineSettings(new EquipSettingParam(0, EquipSettingParamPurposeEnum.None, null, "UnitCode3", "Единицы измерения объема", EquipSettingParamValueTypeEnum.List));
     volumeUnits.values.Add("1", "м3");
     volumeUnits.values.Add("2", "л");
-    EquipSettingParam pressureUnits = this.DefineSettings(new EquipSettingParam(0, EquipSettingParamPurposeEnum.None, (TableKey) null, "UnitCode4", "Единицы измерения давления", EquipSettingParamValueTypeEnum.List));
+    EquipSettingParam pressureUnits = this.DefineSettings(new EquipSettingParam(0, EquipSettingParamPurposeEnum.None, null, "UnitCode4", "Единицы измерения давления", EquipSettingParamValueTypeEnum.List));
     pressureUnits.values.Add("1", "МПа");
     pressureUnits.values.Add("2", "кгс/см2");
     pressureUnits.values.Add("3", "бар");
-    EquipSettingParam expenseUnits = this.DefineSettings(new EquipSettingParam(0, EquipSettingParamPurposeEnum.None, (TableKey) null, "UnitCode5", "Единицы измерения расхода", EquipSettingParamValueTypeEnum.List));
+    EquipSettingParam expenseUnits = this.DefineSettings(new EquipSettingParam(0, EquipSettingParamPurposeEnum.None, null, "UnitCode5", "Единицы измерения расхода", EquipSettingParamValueTypeEnum.List));
     expenseUnits.values.Add("1", "м3/ч");
     expenseUnits.values.Add("2", "л/мин");
-    EquipSettingParam massExpenseUnits = this.DefineSettings(new EquipSettingParam(0, EquipSettingParamPurposeEnum.None, (TableKey) null, "UnitCode6", "Единицы измерения массового расхода", EquipSettingParamValueTypeEnum.List));
+    EquipSettingParam massExpenseUnits = this.DefineSettings(new EquipSettingParam(0, EquipSettingParamPurposeEnum.None, null, "UnitCode6", "Единицы измерения массового расхода", EquipSettingParamValueTypeEnum.List));
     massExpenseUnits.values.Add("1", "т/ч");
     massExpenseUnits.values.Add("2", "кг/ч");
-    EquipSettingParam massUnits = this.DefineSettings(new EquipSettingParam(0, EquipSettingParamPurposeEnum.None, (TableKey) null, "UnitCode7", "Единицы измерения массы", EquipSettingParamValueTypeEnum.List));
+    EquipSettingParam massUnits = this.DefineSettings(new EquipSettingParam(0, EquipSettingParamPurposeEnum.None, null, "UnitCode7", "Единицы измерения массы", EquipSettingParamValueTypeEnum.List));
     massUnits.values.Add("1", "т");
     massUnits.values.Add("2", "кг");
-    EquipSettingParam pulseUnits = this.DefineSettings(new EquipSettingParam(0, EquipSettingParamPurposeEnum.None, (TableKey) null, "UnitCode8", "Единицы измерения константы преобразования", EquipSettingParamValueTypeEnum.List));
+    EquipSettingParam pulseUnits = this.DefineSettings(new EquipSettingParam(0, EquipSettingParamPurposeEnum.None, null, "UnitCode8", "Единицы измерения константы преобразования", EquipSettingParamValueTypeEnum.List));
     pulseUnits.values.Add("1", "имп/м3");
     pulseUnits.values.Add("2", "имп/л");
     // The winter and summer scheme lists must stay identical in content and order to the lists for
     // registers 46227/46228 and 47012/47013 below, since the same codes are shown in both places.
-    EquipSettingParam winterScheme = this.DefineSettings(new EquipSettingParam(0, EquipSettingParamPurposeEnum.None, (TableKey) null, "UnitCode9", "Схема ТС конфигурационная, зима", EquipSettingParamValueTypeEnum.List));
+    EquipSettingParam winterScheme = this.DefineSettings(new EquipSettingParam(0, EquipSettingParamPurposeEnum.None, null, "UnitCode9", "Схема ТС конфигурационная, зима", EquipSettingParamValueTypeEnum.List));
     winterScheme.values.Add("1", "ТС откл");
     winterScheme.values.Add("2", "А22-22");
     winterScheme.values.Add("3", "А23-10");
@@ -120,7 +120,7 @@ public sealed class EquipTypeInfo_TSRV_026 : EquipTypeInfoGallezaModbus
     winterScheme.values.Add("10", "А42-00");
     winterScheme.values.Add("11", "А52-00");
     winterScheme.values.Add("12", "Пользов.");
-    EquipSettingParam summerScheme = this.DefineSettings(new EquipSettingParam(0, EquipSettingParamPurposeEnum.None, (TableKey) null, "UnitCode10", "Схема ТС конфигурационная, лето", EquipSettingParamValueTypeEnum.List));
+    EquipSettingParam summerScheme = this.DefineSettings(new EquipSettingParam(0, EquipSettingParamPurposeEnum.None, null, "UnitCode10", "Схема ТС конфигурационная, лето", EquipSettingParamValueTypeEnum.List));
     summerScheme.values.Add("1", "ТС откл");
     summerScheme.values.Add("2", "А22-22");
     summerScheme.values.Add("3", "А23-10");
@@ -133,13 +133,13 @@ public sealed class EquipTypeInfo_TSRV_026 : EquipTypeInfoGallezaModbus
     summerScheme.values.Add("10", "А42-00");
     summerScheme.values.Add("11", "А52-00");
     summerScheme.values.Add("12", "Пользов.");
-    this.DefineSettings(new EquipSettingParam(47271, EquipSettingParamPurposeEnum.All, (TableKey) null, "", "Текущее значение tхв"));
+    this.DefineSettings(new EquipSettingParam(47271, EquipSettingParamPurposeEnum.All, null, "", "Текущее значение tхв"));
     // Contract hour and day are both settings and measure params (see below) on the same
     // registers. UnitCode11 and UnitCode12 line up with the indexes 11 and 12 used in the checks.
-    this.DefineSettings(new EquipSettingParam(46445, EquipSettingParamPurposeEnum.Equip, (TableKey) null, "UnitCode11", "Контрактный час"));
-    this.DefineSettings(new EquipSettingParam(46446, EquipSettingParamPurposeEnum.Equip, (TableKey) null, "UnitCode12", "Контрактный день"));
+    this.DefineSettings(new EquipSettingParam(46445, EquipSettingParamPurposeEnum.Equip, null, "UnitCode11", "Контрактный час"));
+    this.DefineSettings(new EquipSettingParam(46446, EquipSettingParamPurposeEnum.Equip, null, "UnitCode12", "Контрактный день"));
     // The checksum is read only; it is shown, never written back.
-    this.DefineSettings(new EquipSettingParam(47086, EquipSettingParamPurposeEnum.Equip, (TableKey) null, "CrcSettings", "Контрольная сумма базы")).ReadOnly = true;
+    this.DefineSettings(new EquipSettingParam(47086, EquipSettingParamPurposeEnum.Equip, null, "CrcSettings", "Контрольная сумма базы")).ReadOnly = true;
     this.SchemeSystemType = SchemeSystemTypeEnum.SO | SchemeSystemTypeEnum.GVS | SchemeSystemTypeEnum.HVS | SchemeSystemTypeEnum.Refill | SchemeSystemTypeEnum.SV | SchemeSystemTypeEnum.STV;
     // The per-channel register arrays are indexed by channel number − 1 in the loop below. Each
     // must have exactly four entries, or channel 4 goes out of range.
@@ -214,81 +214,81 @@ public sealed class EquipTypeInfo_TSRV_026 : EquipTypeInfoGallezaModbus
     }));
     MeasureSystem measureSystem = new MeasureSystem(1, "ТС");
     this.DefineMeasureSystem(measureSystem);
-    this.DefineMeasureParam(new MeasureParam((MeasureChannelBase) measureSystem, "Tнар", 47123, new CommonParamGroupEnum[1]
+    this.DefineMeasureParam(new MeasureParam(measureSystem, "Tнар", 47123, new CommonParamGroupEnum[1]
     {
       CommonParamGroupEnum.TimeWork
     }));
-    this.DefineMeasureParam(new MeasureParam((MeasureChannelBase) measureSystem, "Tнарт", new CommonParamEnum[1]
+    this.DefineMeasureParam(new MeasureParam(measureSystem, "Tнарт", new CommonParamEnum[1]
     {
       CommonParamEnum.TimeWorkSO
     }));
-    this.DefineMeasureParam(new MeasureParam((MeasureChannelBase) measureSystem, "Tнарг", new CommonParamEnum[1]
+    this.DefineMeasureParam(new MeasureParam(measureSystem, "Tнарг", new CommonParamEnum[1]
     {
       CommonParamEnum.TimeWorkGVS
     }));
-    this.DefineMeasureParam(new MeasureParam((MeasureChannelBase) measureSystem, "Tпит", 47125, new CommonParamEnum[1]
+    this.DefineMeasureParam(new MeasureParam(measureSystem, "Tпит", 47125, new CommonParamEnum[1]
     {
       CommonParamEnum.TimeIdlePowerLack
     }));
-    this.DefineMeasureParam(new MeasureParam((MeasureChannelBase) measureSystem, "Tот", 47126, new CommonParamGroupEnum[1]
+    this.DefineMeasureParam(new MeasureParam(measureSystem, "Tот", 47126, new CommonParamGroupEnum[1]
     {
       CommonParamGroupEnum.TimeIdleSensorFailure
     }));
-    this.DefineMeasureParam(new MeasureParam((MeasureChannelBase) measureSystem, "Tнс", 47127, new CommonParamGroupEnum[1]
+    this.DefineMeasureParam(new MeasureParam(measureSystem, "Tнс", 47127, new CommonParamGroupEnum[1]
     {
       CommonParamGroupEnum.TimeIdleStatusWord
     }));
-    this.DefineMeasureParam(new MeasureParam((MeasureChannelBase) measureSystem, "Tреж", 47128, new CommonParamEnum[1]
+    this.DefineMeasureParam(new MeasureParam(measureSystem, "Tреж", 47128, new CommonParamEnum[1]
     {
       CommonParamEnum.TimeIdleWorkOutRegim
     }));
-    this.DefineMeasureParam(new MeasureParam((MeasureChannelBase) measureSystem, "Tоткт"));
-    this.DefineMeasureParam(new MeasureParam((MeasureChannelBase) measureSystem, "Tоткг"));
+    this.DefineMeasureParam(new MeasureParam(measureSystem, "Tоткт"));
+    this.DefineMeasureParam(new MeasureParam(measureSystem, "Tоткг"));
     // The suffixes 26 and 29 give the names "Tкнс26" and "Tкнс29". OnDefineTable looks them up by
     // those exact strings, and they match the status bits for t1−t2 and t3−t4 below the setpoint.
-    this.DefineMeasureParam(new MeasureParam((MeasureChannelBase) measureSystem, "Tкнс" + 26.ToString(), new CommonParamGroupEnum[1]
+    this.DefineMeasureParam(new MeasureParam(measureSystem, "Tкнс" + 26.ToString(), new CommonParamGroupEnum[1]
     {
       CommonParamGroupEnum.TimeDeltaTMoreDifferenceTemperatures
     }));
-    this.DefineMeasureParam(new MeasureParam((MeasureChannelBase) measureSystem, "Tкнс" + 29.ToString(), new CommonParamEnum[1]
+    this.DefineMeasureParam(new MeasureParam(measureSystem, "Tкнс" + 29.ToString(), new CommonParamEnum[1]
     {
       CommonParamEnum.TimeDeltaTMoreDifferenceTemperaturesGVS
     }));
-    this.DefineMeasureParam(new MeasureParam((MeasureChannelBase) measureSystem, "ДопФлагиТС", new CommonParamEnum[1]
+    this.DefineMeasureParam(new MeasureParam(measureSystem, "ДопФлагиТС", new CommonParamEnum[1]
     {
       CommonParamEnum.StatusWord
     }));
     // "ДопФлагиТС" and "НС" are both tagged StatusWord, but only "НС" is bound to a register and
     // read as a binary status word.
-    this.DefineMeasureParam(new MeasureParam((MeasureChannelBase) measureSystem, "НС", 47132, true, StatusWordFormatEnum.Binary, new CommonParamEnum[1]
+    this.DefineMeasureParam(new MeasureParam(measureSystem, "НС", 47132, true, StatusWordFormatEnum.Binary, new CommonParamEnum[1]
     {
       CommonParamEnum.StatusWord
     }));
-    this.DefineMeasureParam(new MeasureParam((MeasureChannelBase) measureSystem, "tнв", 47300, new CommonParamEnum[1]
+    this.DefineMeasureParam(new MeasureParam(measureSystem, "tнв", 47300, new CommonParamEnum[1]
     {
       CommonParamEnum.TemperatureOutside
     }));
-    this.DefineMeasureParam(new MeasureParam((MeasureChannelBase) measureSystem, "Wтс", 47195, new CommonParamGroupEnum[1]
+    this.DefineMeasureParam(new MeasureParam(measureSystem, "Wтс", 47195, new CommonParamGroupEnum[1]
     {
       CommonParamGroupEnum.ThermalEnergyConsumed
     }));
-    this.DefineMeasureParam(new MeasureParam((MeasureChannelBase) measureSystem, "Wгв", 47197, new CommonParamEnum[1]
+    this.DefineMeasureParam(new MeasureParam(measureSystem, "Wгв", 47197, new CommonParamEnum[1]
     {
       CommonParamEnum.ThermalEnergyConsumedGVS
     }));
-    this.DefineMeasureParam(new MeasureParam((MeasureChannelBase) measureSystem, "Mтс", 47199, new CommonParamGroupEnum[1]
+    this.DefineMeasureParam(new MeasureParam(measureSystem, "Mтс", 47199, new CommonParamGroupEnum[1]
     {
       CommonParamGroupEnum.WeightConsumed
     }));
-    this.DefineMeasureParam(new MeasureParam((MeasureChannelBase) measureSystem, "Mгв", 47201, new CommonParamEnum[1]
+    this.DefineMeasureParam(new MeasureParam(measureSystem, "Mгв", 47201, new CommonParamEnum[1]
     {
       CommonParamEnum.WeightConsumedGVS
     }));
-    this.DefineMeasureParam(new MeasureParam((MeasureChannelBase) measureSystem, "t1_t2", new CommonParamGroupEnum[1]
+    this.DefineMeasureParam(new MeasureParam(measureSystem, "t1_t2", new CommonParamGroupEnum[1]
     {
       CommonParamGroupEnum.DifferenceOfTemperatures
     }));
-    this.DefineMeasureParam(new MeasureParam((MeasureChannelBase) measureSystem, "t3_t4", new CommonParamGroupEnum[1]
+    this.DefineMeasureParam(new MeasureParam(measureSystem, "t3_t4", new CommonParamGroupEnum[1]
     {
       CommonParamGroupEnum.DifferenceOfTemperatures
     }));
@@ -310,79 +310,79 @@ public sealed class EquipTypeInfo_TSRV_026 : EquipTypeInfoGallezaModbus
         SchemeChannelTypeEnum.STV
       });
       this.DefineMeasureChannel(channel);
-      this.DefineMeasureParam(new MeasureParam((MeasureChannelBase) channel, "W" + number.ToString(), energyRegisters[number - 1], new CommonParamEnum[1]
+      this.DefineMeasureParam(new MeasureParam(channel, "W" + number.ToString(), energyRegisters[number - 1], new CommonParamEnum[1]
       {
         CommonParamEnum.ThermalEnergy
       }));
-      this.DefineMeasureParam(new MeasureParam((MeasureChannelBase) channel, "M" + number.ToString(), weightRegisters[number - 1], new CommonParamEnum[1]
+      this.DefineMeasureParam(new MeasureParam(channel, "M" + number.ToString(), weightRegisters[number - 1], new CommonParamEnum[1]
       {
         CommonParamEnum.Weight
       }));
-      this.DefineMeasureParam(new MeasureParam((MeasureChannelBase) channel, "V" + number.ToString(), volumeRegisters[number - 1], new CommonParamEnum[1]
+      this.DefineMeasureParam(new MeasureParam(channel, "V" + number.ToString(), volumeRegisters[number - 1], new CommonParamEnum[1]
       {
         CommonParamEnum.Volume
       }));
-      this.DefineMeasureParam(new MeasureParam((MeasureChannelBase) channel, "tвч" + number.ToString(), new CommonParamEnum[1]
+      this.DefineMeasureParam(new MeasureParam(channel, "tвч" + number.ToString(), new CommonParamEnum[1]
       {
         CommonParamEnum.TemperatureAverage
       }));
-      this.DefineMeasureParam(new MeasureParam((MeasureChannelBase) channel, "t" + number.ToString(), temperatureRegisters[number - 1], new CommonParamEnum[1]
+      this.DefineMeasureParam(new MeasureParam(channel, "t" + number.ToString(), temperatureRegisters[number - 1], new CommonParamEnum[1]
       {
         CommonParamEnum.Temperature
       }));
-      this.DefineMeasureParam(new MeasureParam((MeasureChannelBase) channel, "P" + number.ToString(), pressureRegisters[number - 1], new CommonParamEnum[1]
+      this.DefineMeasureParam(new MeasureParam(channel, "P" + number.ToString(), pressureRegisters[number - 1], new CommonParamEnum[1]
       {
         CommonParamEnum.Pressure
       }));
-      this.DefineMeasureParam(new MeasureParam((MeasureChannelBase) channel, "Q" + number.ToString(), expenseWeightRegisters[number - 1], new CommonParamEnum[1]
+      this.DefineMeasureParam(new MeasureParam(channel, "Q" + number.ToString(), expenseWeightRegisters[number - 1], new CommonParamEnum[1]
       {
         CommonParamEnum.ExpenseWeight
       }));
-      this.DefineMeasureParam(new MeasureParam((MeasureChannelBase) channel, "F" + number.ToString(), expenseVolumeRegisters[number - 1], new CommonParamEnum[1]
+      this.DefineMeasureParam(new MeasureParam(channel, "F" + number.ToString(), expenseVolumeRegisters[number - 1], new CommonParamEnum[1]
       {
         CommonParamEnum.ExpenseVolume
       }));
     }
     // Channel number 5 sits in the same group, after the four flow channels. It has no measure
     // system, so it is not counted among the "ТС" channels.
-    MeasureChannel coldWaterChannel = new MeasureChannel(channelGroup, 5, "Канал ХВ", (MeasureSystem) null, new SchemeChannelTypeEnum[3]
+    MeasureChannel coldWaterChannel = new MeasureChannel(channelGroup, 5, "Канал ХВ", null, new SchemeChannelTypeEnum[3]
     {
       SchemeChannelTypeEnum.Refill,
       SchemeChannelTypeEnum.HVS,
       SchemeChannelTypeEnum.STV
     });
     this.DefineMeasureChannel(coldWaterChannel);
-    this.DefineMeasureParam(new MeasureParam((MeasureChannelBase) coldWaterChannel, "tхв", 47271, new CommonParamEnum[2]
+    this.DefineMeasureParam(new MeasureParam(coldWaterChannel, "tхв", 47271, new CommonParamEnum[2]
     {
       CommonParamEnum.TemperatureColdWater,
       CommonParamEnum.Temperature
     }));
-    this.DefineMeasureParam(new MeasureParam((MeasureChannelBase) coldWaterChannel, "Pхв", 47303, new CommonParamEnum[2]
+    this.DefineMeasureParam(new MeasureParam(coldWaterChannel, "Pхв", 47303, new CommonParamEnum[2]
     {
       CommonParamEnum.PressureColdWater,
       CommonParamEnum.Pressure
     }));
-    this.DefineMeasureParam(new MeasureParam((MeasureChannelBase) coldWaterChannel, "tхв.удал", 46707, new CommonParamEnum[1]
+    this.DefineMeasureParam(new MeasureParam(coldWaterChannel, "tхв.удал", 46707, new CommonParamEnum[1]
     {
       CommonParamEnum.SetDataTemperatureColdWater
     }));
-    this.DefineMeasureParam(new MeasureParam((MeasureChannelBase) coldWaterChannel, "Pхв.удал", 46708, new CommonParamEnum[1]
+    this.DefineMeasureParam(new MeasureParam(coldWaterChannel, "Pхв.удал", 46708, new CommonParamEnum[1]
     {
       CommonParamEnum.SetDataPressureColdWater
     }));
     // "Vхв" and "Mхв" have no register. Their archive columns below are bound only to the
     // parameter.
-    this.DefineMeasureParam(new MeasureParam((MeasureChannelBase) coldWaterChannel, "Vхв", new CommonParamEnum[2]
+    this.DefineMeasureParam(new MeasureParam(coldWaterChannel, "Vхв", new CommonParamEnum[2]
     {
       CommonParamEnum.VolumeColdWater,
       CommonParamEnum.Volume
     }));
-    this.DefineMeasureParam(new MeasureParam((MeasureChannelBase) coldWaterChannel, "Mхв", new CommonParamEnum[2]
+    this.DefineMeasureParam(new MeasureParam(coldWaterChannel, "Mхв", new CommonParamEnum[2]
     {
       CommonParamEnum.WeightColdWater,
       CommonParamEnum.Weight
     }));
-    this.DefineMeasureParam(new MeasureParam((MeasureChannelBase) coldWaterChannel, "Qхв", 47323, new CommonParamEnum[2]
+    this.DefineMeasureParam(new MeasureParam(coldWaterChannel, "Qхв", 47323, new CommonParamEnum[2]
     {
       CommonParamEnum.ExpenseVolumeColdWater,
       CommonParamEnum.ExpenseVolume
@@ -413,7 +413,7 @@ public sealed class EquipTypeInfo_TSRV_026 : EquipTypeInfoGallezaModbus
     this.DefineEquipEventGroup(this.MeasureParams["НС"], new EquipEventGroup("НС", BitNumberStyleEnum.BitNumber));
     // Hourly, daily and monthly archives hold 898, 360 and 48 rows. The daily and monthly tables
     // pass the hourly table as their second argument, so the hourly one must be defined first.
-    this.DefineTable(new TableInfo(47370, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Hour, 898, 0), (TableInfo) null);
+    this.DefineTable(new TableInfo(47370, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Hour, 898, 0), null);
     this.DefineTable(new TableInfo(47371, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Day, 360, 0), this.Tables[47370]);
     this.DefineTable(new TableInfo(47372, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Month, 48, 0), this.Tables[47370]);
     this.AlgorithmCalcLengthArchiveRow = 0;
@@ -503,7 +503,7 @@ public sealed class EquipTypeInfo_TSRV_026 : EquipTypeInfoGallezaModbus
         case 47122:
           // The serial number goes to TempData, not to a setting index, so it does not take part
           // in the range checks.
-          esProcessInfo.EquipSettingsInfo.TempData["SerialNumber"] = (object) responseData.Values[0];
+          esProcessInfo.EquipSettingsInfo.TempData["SerialNumber"] = responseData.Values[0];
           break;
         case 47271:
           // This register is defined as a setting for display, but its reply is not stored;
@@ -554,7 +554,7 @@ public sealed class EquipTypeInfo_TSRV_026 : EquipTypeInfoGallezaModbus
         // fixed at seven. Note that the field names use "Tнс", not "Tкнс".
         for (int index = 25; index <= 31; ++index)
         {
-          MeasureParam measureParam = (MeasureParam) null;
+          MeasureParam measureParam = null;
           this.MeasureParams.TryGetValue("Tкнс" + index.ToString(), out measureParam);
           args.DefineMakeTotal(new TableFieldInfo(measureParam, "Tнс" + index.ToString(), MeasureUnitTypeEnum.Minute, TableFieldDataType.Double));
         }
@@ -600,17 +600,17 @@ public sealed class EquipTypeInfo_TSRV_026 : EquipTypeInfoGallezaModbus
         // the row has no length, or any of the three inputs is missing, the field is set to null
         // rather than to a partial figure.
         if (args.RowTimeSpan != TimeSpan.Zero && args.Fields["Tоткт"].Value != null && args.Fields["Tпит"].Value != null && args.Fields["Tреж"].Value != null)
-          args.Fields["Tнарт"].Value = (object) (args.RowTimeSpan.TotalHours - Convert.ToDouble(args.Fields["Tоткт"].Value) - Convert.ToDouble(args.Fields["Tпит"].Value) - Convert.ToDouble(args.Fields["Tреж"].Value));
+          args.Fields["Tнарт"].Value = args.RowTimeSpan.TotalHours - Convert.ToDouble(args.Fields["Tоткт"].Value) - Convert.ToDouble(args.Fields["Tпит"].Value) - Convert.ToDouble(args.Fields["Tреж"].Value);
         else
-          args.Fields["Tнарт"].Value = (object) null;
+          args.Fields["Tнарт"].Value = null;
         if (args.RowTimeSpan != TimeSpan.Zero && args.Fields["Tоткг"].Value != null && args.Fields["Tпит"].Value != null && args.Fields["Tреж"].Value != null)
         {
           // Same rule as above, but with the hot-water disconnection time. The break inside the
           // branch is what stops the null assignment below from overwriting the computed value.
-          args.Fields["Tнарг"].Value = (object) (args.RowTimeSpan.TotalHours - Convert.ToDouble(args.Fields["Tоткг"].Value) - Convert.ToDouble(args.Fields["Tпит"].Value) - Convert.ToDouble(args.Fields["Tреж"].Value));
+          args.Fields["Tнарг"].Value = args.RowTimeSpan.TotalHours - Convert.ToDouble(args.Fields["Tоткг"].Value) - Convert.ToDouble(args.Fields["Tпит"].Value) - Convert.ToDouble(args.Fields["Tреж"].Value);
           break;
         }
-        args.Fields["Tнарг"].Value = (object) null;
+        args.Fields["Tнарг"].Value = null;
         break;
     }
   }
@@ -639,7 +639,7 @@ public sealed class EquipTypeInfo_TSRV_026 : EquipTypeInfoGallezaModbus
       // Channels of the first measure system are keyed by their Number. The indexer calls below
       // need channels numbered 1 to 4, as created in the constructor loop, otherwise the lookup
       // throws.
-      Dictionary<int, MeasureChannel> channels = ((IEnumerable<MeasureChannel>) this.MeasureSystems[0].Channels).ToDictionary<MeasureChannel, int>((Func<MeasureChannel, int>) (it => it.Number));
+      Dictionary<int, MeasureChannel> channels = MeasureSystems[0].Channels.ToDictionary<MeasureChannel, int>(it => it.Number);
       args.DefineEquipEvent(0, "Сбой по электропитанию").DefineMeaning(CommonEventTypeEnum.Shutdown_Equip, Array.Empty<MeasureChannelBase>());
       for (int index = 1; index <= 4; ++index)
       {
@@ -647,20 +647,20 @@ public sealed class EquipTypeInfo_TSRV_026 : EquipTypeInfoGallezaModbus
         // 6(n−1)+1 to 6n. Channel 1 uses bits 1–6 and channel 4 uses bits 19–24. Bit 0 is the
         // power failure, and bits 25–30 are the two channel pairs below, so all of bits 0–30 are
         // assigned.
-        args.DefineEquipEvent((index - 1) * 6 + 1, $"ТР{channels[index].Number}. Значение расхода больше верхнего предела диапазона измерений ПР").DefineMeaning(CommonEventTypeEnum.OutOfMeasuerRange_ExpenseVolume_Hi, (MeasureChannelBase) channels[index]);
-        args.DefineEquipEvent((index - 1) * 6 + 2, $"ТР{channels[index].Number}. Значение расхода меньше нижнего предела диапазона измерений ПР").DefineMeaning(CommonEventTypeEnum.OutOfMeasuerRange_ExpenseVolume_Lo, (MeasureChannelBase) channels[index]);
+        args.DefineEquipEvent((index - 1) * 6 + 1, $"ТР{channels[index].Number}. Значение расхода больше верхнего предела диапазона измерений ПР").DefineMeaning(CommonEventTypeEnum.OutOfMeasuerRange_ExpenseVolume_Hi, channels[index]);
+        args.DefineEquipEvent((index - 1) * 6 + 2, $"ТР{channels[index].Number}. Значение расхода меньше нижнего предела диапазона измерений ПР").DefineMeaning(CommonEventTypeEnum.OutOfMeasuerRange_ExpenseVolume_Lo, channels[index]);
         args.DefineEquipEvent((index - 1) * 6 + 3, $"ТР{channels[index].Number}. Значение расхода меньше отсечки");
-        args.DefineEquipEvent((index - 1) * 6 + 4, $"ТР{channels[index].Number}. Отказ преобразователя расхода").DefineMeaning(CommonEventTypeEnum.Failure_ExpenseVolumeSensor, (MeasureChannelBase) channels[index]);
-        args.DefineEquipEvent((index - 1) * 6 + 5, $"ТР{channels[index].Number}. Отказ преобразователя температуры").DefineMeaning(CommonEventTypeEnum.Failure_TemperatureSensor, (MeasureChannelBase) channels[index]);
-        args.DefineEquipEvent((index - 1) * 6 + 6, $"ТР{channels[index].Number}. Отказ преобразователя давления").DefineMeaning(CommonEventTypeEnum.Failure_PressureSensor, (MeasureChannelBase) channels[index]);
+        args.DefineEquipEvent((index - 1) * 6 + 4, $"ТР{channels[index].Number}. Отказ преобразователя расхода").DefineMeaning(CommonEventTypeEnum.Failure_ExpenseVolumeSensor, channels[index]);
+        args.DefineEquipEvent((index - 1) * 6 + 5, $"ТР{channels[index].Number}. Отказ преобразователя температуры").DefineMeaning(CommonEventTypeEnum.Failure_TemperatureSensor, channels[index]);
+        args.DefineEquipEvent((index - 1) * 6 + 6, $"ТР{channels[index].Number}. Отказ преобразователя давления").DefineMeaning(CommonEventTypeEnum.Failure_PressureSensor, channels[index]);
       }
       // Bits 25–27 relate channels 1 and 2, and bits 28–30 relate channels 3 and 4. The numbers 26
       // and 29 are the ones baked into the "Tкнс" parameter names.
-      args.DefineEquipEvent(25, "G2 > Кпр*G1").DefineMeaning(CommonEventTypeEnum.ReverseMoreDirect_ExpenseWeight, (MeasureChannelBase) channels[1], (MeasureChannelBase) channels[2]);
-      args.DefineEquipEvent(26, "t1 - t2 < dtтс").DefineMeaning(CommonEventTypeEnum.OutOfSetPoint_DifferenceOfTemperatures_Lo, (MeasureChannelBase) channels[1], (MeasureChannelBase) channels[2]);
+      args.DefineEquipEvent(25, "G2 > Кпр*G1").DefineMeaning(CommonEventTypeEnum.ReverseMoreDirect_ExpenseWeight, channels[1], channels[2]);
+      args.DefineEquipEvent(26, "t1 - t2 < dtтс").DefineMeaning(CommonEventTypeEnum.OutOfSetPoint_DifferenceOfTemperatures_Lo, channels[1], channels[2]);
       args.DefineEquipEvent(27, "G1 < G2 < Кпр*G1");
-      args.DefineEquipEvent(28, "G4 > Кпр*G3").DefineMeaning(CommonEventTypeEnum.ReverseMoreDirect_ExpenseWeight, (MeasureChannelBase) channels[3], (MeasureChannelBase) channels[4]);
-      args.DefineEquipEvent(29, "t3 - t4 < dtтс").DefineMeaning(CommonEventTypeEnum.OutOfSetPoint_DifferenceOfTemperatures_Lo, (MeasureChannelBase) channels[3], (MeasureChannelBase) channels[4]);
+      args.DefineEquipEvent(28, "G4 > Кпр*G3").DefineMeaning(CommonEventTypeEnum.ReverseMoreDirect_ExpenseWeight, channels[3], channels[4]);
+      args.DefineEquipEvent(29, "t3 - t4 < dtтс").DefineMeaning(CommonEventTypeEnum.OutOfSetPoint_DifferenceOfTemperatures_Lo, channels[3], channels[4]);
       args.DefineEquipEvent(30, "G3 < G4 < Кпр*G3");
     }
   }

@@ -44,45 +44,45 @@ namespace ObvaTo.Data
             #region [.Settings.]
             // The single list entry maps the stored version to a pattern covering 65.00.01 and
             // 65.00.02, the two families OnGetVersionGroup accepts.
-            DefineSettings(new EquipSettingParam(59268, EquipSettingParamPurposeEnum.All, (TableKey)null, "Version", "Версия прибора", EquipSettingParamValueTypeEnum.List))
+            DefineSettings(new EquipSettingParam(59268, EquipSettingParamPurposeEnum.All, null, "Version", "Версия прибора", EquipSettingParamValueTypeEnum.List))
                 .values.Add("Galleza 65.00.01.00", @"65.00.01/02.xx");
-            DefineSettings(new EquipSettingParam(59021, EquipSettingParamPurposeEnum.All, (TableKey)null, "SerialNumber", "Заводской номер прибора"));
+            DefineSettings(new EquipSettingParam(59021, EquipSettingParamPurposeEnum.All, null, "SerialNumber", "Заводской номер прибора"));
 
             // This reply is the comma list that fills slots 1..10, that is, UnitCode1..UnitCode10.
-            DefineSettings(new EquipSettingParam(57968, EquipSettingParamPurposeEnum.All, (TableKey)null, "", @"Единицы измерения"));
+            DefineSettings(new EquipSettingParam(57968, EquipSettingParamPurposeEnum.All, null, "", @"Единицы измерения"));
             // UnitCode1..UnitCode10 have register 0 and purpose None. They are not read on their
             // own but filled from the comma list of register 57968, and their keys start at "1" to
             // match the +1 applied there.
-            var unitCode1 = DefineSettings(new EquipSettingParam(0, EquipSettingParamPurposeEnum.None, (TableKey)null, "UnitCode1", "Единицы измерения тепла", EquipSettingParamValueTypeEnum.List));
+            var unitCode1 = DefineSettings(new EquipSettingParam(0, EquipSettingParamPurposeEnum.None, null, "UnitCode1", "Единицы измерения тепла", EquipSettingParamValueTypeEnum.List));
             unitCode1.values.Add("1", "Гкал");
             unitCode1.values.Add("2", "ГДж");
             unitCode1.values.Add("3", "МВт*ч");
-            var unitCode2 = DefineSettings(new EquipSettingParam(0, EquipSettingParamPurposeEnum.None, (TableKey)null, "UnitCode2", "Единицы измерения тепловой мощности", EquipSettingParamValueTypeEnum.List));
+            var unitCode2 = DefineSettings(new EquipSettingParam(0, EquipSettingParamPurposeEnum.None, null, "UnitCode2", "Единицы измерения тепловой мощности", EquipSettingParamValueTypeEnum.List));
             unitCode2.values.Add("1", "Гкал/ч");
             unitCode2.values.Add("2", "ГДж/ч");
             unitCode2.values.Add("3", "МВт");
-            var unitCode3 = DefineSettings(new EquipSettingParam(0, EquipSettingParamPurposeEnum.None, (TableKey)null, "UnitCode3", "Единицы измерения объема", EquipSettingParamValueTypeEnum.List));
+            var unitCode3 = DefineSettings(new EquipSettingParam(0, EquipSettingParamPurposeEnum.None, null, "UnitCode3", "Единицы измерения объема", EquipSettingParamValueTypeEnum.List));
             unitCode3.values.Add("1", "м3");
             unitCode3.values.Add("2", "л");
-            var unitCode4 = DefineSettings(new EquipSettingParam(0, EquipSettingParamPurposeEnum.None, (TableKey)null, "UnitCode4", "Единицы измерения давления", EquipSettingParamValueTypeEnum.List));
+            var unitCode4 = DefineSettings(new EquipSettingParam(0, EquipSettingParamPurposeEnum.None, null, "UnitCode4", "Единицы измерения давления", EquipSettingParamValueTypeEnum.List));
             unitCode4.values.Add("1", "МПа");
             unitCode4.values.Add("2", "кгс/см2");
             unitCode4.values.Add("3", "бар");
-            var unitCode5 = DefineSettings(new EquipSettingParam(0, EquipSettingParamPurposeEnum.None, (TableKey)null, "UnitCode5", "Единицы измерения расхода", EquipSettingParamValueTypeEnum.List));
+            var unitCode5 = DefineSettings(new EquipSettingParam(0, EquipSettingParamPurposeEnum.None, null, "UnitCode5", "Единицы измерения расхода", EquipSettingParamValueTypeEnum.List));
             unitCode5.values.Add("1", "м3/ч");
             unitCode5.values.Add("2", "л/мин");
-            var unitCode6 = DefineSettings(new EquipSettingParam(0, EquipSettingParamPurposeEnum.None, (TableKey)null, "UnitCode6", "Единицы измерения массового расхода", EquipSettingParamValueTypeEnum.List));
+            var unitCode6 = DefineSettings(new EquipSettingParam(0, EquipSettingParamPurposeEnum.None, null, "UnitCode6", "Единицы измерения массового расхода", EquipSettingParamValueTypeEnum.List));
             unitCode6.values.Add("1", "т/ч");
             unitCode6.values.Add("2", "кг/ч");
-            var unitCode7 = DefineSettings(new EquipSettingParam(0, EquipSettingParamPurposeEnum.None, (TableKey)null, "UnitCode7", "Единицы измерения массы", EquipSettingParamValueTypeEnum.List));
+            var unitCode7 = DefineSettings(new EquipSettingParam(0, EquipSettingParamPurposeEnum.None, null, "UnitCode7", "Единицы измерения массы", EquipSettingParamValueTypeEnum.List));
             unitCode7.values.Add("1", "т");
             unitCode7.values.Add("2", "кг");
-            var unitCode8 = DefineSettings(new EquipSettingParam(0, EquipSettingParamPurposeEnum.None, (TableKey)null, "UnitCode8", "Единицы измерения константы преобразования", EquipSettingParamValueTypeEnum.List));
+            var unitCode8 = DefineSettings(new EquipSettingParam(0, EquipSettingParamPurposeEnum.None, null, "UnitCode8", "Единицы измерения константы преобразования", EquipSettingParamValueTypeEnum.List));
             unitCode8.values.Add("1", "имп/м3");
             unitCode8.values.Add("2", "имп/л");
             // Keys 1..12 match, in order, the 12 scheme texts of registers 58126/58127 and
             // 58911/58912, shifted by one.
-            var unitCode9 = DefineSettings(new EquipSettingParam(0, EquipSettingParamPurposeEnum.None, (TableKey)null, "UnitCode9", "Схема ТС конфигурационная, зима", EquipSettingParamValueTypeEnum.List));
+            var unitCode9 = DefineSettings(new EquipSettingParam(0, EquipSettingParamPurposeEnum.None, null, "UnitCode9", "Схема ТС конфигурационная, зима", EquipSettingParamValueTypeEnum.List));
             unitCode9.values.Add("1", "ТС откл");
             unitCode9.values.Add("2", "А22-22");
             unitCode9.values.Add("3", "А23-10");
@@ -95,7 +95,7 @@ namespace ObvaTo.Data
             unitCode9.values.Add("10", "А42-00");
             unitCode9.values.Add("11", "А52-00");
             unitCode9.values.Add("12", "Пользов.");
-            var unitCode10 = DefineSettings(new EquipSettingParam(0, EquipSettingParamPurposeEnum.None, (TableKey)null, "UnitCode10", "Схема ТС конфигурационная, лето", EquipSettingParamValueTypeEnum.List));
+            var unitCode10 = DefineSettings(new EquipSettingParam(0, EquipSettingParamPurposeEnum.None, null, "UnitCode10", "Схема ТС конфигурационная, лето", EquipSettingParamValueTypeEnum.List));
             unitCode10.values.Add("1", "ТС откл");
             unitCode10.values.Add("2", "А22-22");
             unitCode10.values.Add("3", "А23-10");
@@ -111,15 +111,15 @@ namespace ObvaTo.Data
 
             // The current tхв is requested with the settings, but no setting is stored from its
             // reply.
-            DefineSettings(new EquipSettingParam(59170, EquipSettingParamPurposeEnum.All, (TableKey)null, "", "Текущее значение tхв"));
+            DefineSettings(new EquipSettingParam(59170, EquipSettingParamPurposeEnum.All, null, "", "Текущее значение tхв"));
 
             // This is slot 11 for OnCheckEquipSettings, which accepts 0..23.
-            DefineSettings(new EquipSettingParam(58344, EquipSettingParamPurposeEnum.Equip, (TableKey)null, "UnitCode11", "Контрактный час"));
+            DefineSettings(new EquipSettingParam(58344, EquipSettingParamPurposeEnum.Equip, null, "UnitCode11", "Контрактный час"));
             // This is slot 12 for OnCheckEquipSettings, which accepts 1..28.
-            DefineSettings(new EquipSettingParam(58345, EquipSettingParamPurposeEnum.Equip, (TableKey)null, "UnitCode12", "Контрактный день"));
+            DefineSettings(new EquipSettingParam(58345, EquipSettingParamPurposeEnum.Equip, null, "UnitCode12", "Контрактный день"));
 
             // The reply is stored unchanged under "CrcSettings".
-            DefineSettings(new EquipSettingParam(57686, EquipSettingParamPurposeEnum.Equip, (TableKey)null, "CrcSettings", "Контрольная сумма базы")).ReadOnly = true;
+            DefineSettings(new EquipSettingParam(57686, EquipSettingParamPurposeEnum.Equip, null, "CrcSettings", "Контрольная сумма базы")).ReadOnly = true;
             #endregion
 
             SchemeSystemType = SchemeSystemTypeEnum.SO | SchemeSystemTypeEnum.GVS | SchemeSystemTypeEnum.HVS | SchemeSystemTypeEnum.Refill | SchemeSystemTypeEnum.SV | SchemeSystemTypeEnum.STV;

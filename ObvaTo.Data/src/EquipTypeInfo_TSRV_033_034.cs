@@ -264,7 +264,7 @@ namespace ObvaTo.Data
         {
             for (int i = 1; i <= 3; i++)
             {
-                if ((string)args.EquipSettings["FlowType" + i] == "1")
+                if (args.EquipSettings["FlowType" + i] == "1")
                 {
                     // When a channel archives flow as volume ("1" = м3), the archived quantity
                     // arrives in the m field. It is moved to V and m is cleared, so one value is

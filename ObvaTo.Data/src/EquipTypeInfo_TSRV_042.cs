@@ -532,7 +532,7 @@ namespace ObvaTo.Data
             // Каналы 5-7
             for (int pn = 5; pn <= 7; pn++)
             {
-                mc = new MeasureChannel((MeasureChannelGroup)null, pn, $"Канал {pn}");
+                mc = new MeasureChannel(null, pn, $"Канал {pn}");
                 this.DefineMeasureChannel(mc);
 
                 this.DefineMeasureParam(new MeasureParam(mc, "V" + pn, V[pn - 1],
@@ -554,7 +554,7 @@ namespace ObvaTo.Data
             }
 
             // Канал подпитки
-            mc = new MeasureChannel(mcg, 8, "Канал подпитки", (MeasureSystem)null,
+            mc = new MeasureChannel(mcg, 8, "Канал подпитки", null,
                 SchemeChannelTypeEnum.HVS,
                 SchemeChannelTypeEnum.STV,
                 SchemeChannelTypeEnum.Refill
@@ -578,7 +578,7 @@ namespace ObvaTo.Data
                 ));
 
             // Канал ХВС
-            mc = new MeasureChannel(mcg, 9, $"Канал ХВ", (MeasureSystem)null,
+            mc = new MeasureChannel(mcg, 9, $"Канал ХВ", null,
                 SchemeChannelTypeEnum.HVS,
                 SchemeChannelTypeEnum.STV,
                 SchemeChannelTypeEnum.Refill
@@ -1173,21 +1173,21 @@ namespace ObvaTo.Data
                 // The "СП_КС" word packs the winter scheme in bits 0..3. Example: 0x12AB34 & 0x0F
                 // gives 4. A null source leaves the target null rather than zero.
                 if (args.Fields.TryGetValue("СПзима" + suffix, out field))
-                    field.Value = spField.Value == null ? null : (object)(Convert.ToUInt32(spField.Value) & 0x0Fu);
+                    field.Value = spField.Value == null ? null : Convert.ToUInt32(spField.Value) & 0x0Fu;
 
                 // The summer scheme sits in bits 4..7. Example: (0x12AB34 & 0xF0) >> 4 gives 3.
                 if (args.Fields.TryGetValue("СПлето" + suffix, out field))
-                    field.Value = spField.Value == null ? null : (object)((Convert.ToUInt32(spField.Value) & 0xF0u) >> 4);
+                    field.Value = spField.Value == null ? null : (Convert.ToUInt32(spField.Value) & 0xF0u) >> 4;
 
                 // ТС2 has a single scheme field, and it is read from the same bits 4..7 as the ТС1
                 // summer scheme, not from bits 0..3.
                 if (args.Fields.TryGetValue("СП" + suffix, out field))
-                    field.Value = spField.Value == null ? null : (object)((Convert.ToUInt32(spField.Value) & 0xF0u) >> 4);
+                    field.Value = spField.Value == null ? null : (Convert.ToUInt32(spField.Value) & 0xF0u) >> 4;
 
                 // Bits 8..23 of the same word are the settings checksum: mask 0xFFFF00 then shift
                 // by 8. Example: 0x12AB34 gives 0x12AB. Bits above 23 are dropped, so the checksum
                 // is never wider than 16 bits.
-                args.Fields["КС" + suffix].Value = spField.Value == null ? null : (object)((Convert.ToUInt32(spField.Value) & 0xFFFF00u) >> 8);
+                args.Fields["КС" + suffix].Value = spField.Value == null ? null : (Convert.ToUInt32(spField.Value) & 0xFFFF00u) >> 8;
             }
 
             // Минутный архив: номер бита состояния хранится во флаге

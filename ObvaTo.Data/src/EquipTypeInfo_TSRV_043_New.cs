@@ -439,33 +439,33 @@ namespace ObvaTo.Data
                 // looks them up by these exact names.
                 if (i == 2)
                 {
-                    DefineMeasureParam(new MeasureParam((MeasureChannel)measureChild,
+                    DefineMeasureParam(new MeasureParam(measureChild,
                         "V2_2п", V_idx_registers[i - 1], CommonParamEnum.Volume));
-                    DefineMeasureParam(new MeasureParam((MeasureChannel)measureChild,
+                    DefineMeasureParam(new MeasureParam(measureChild,
                         "M2_2п", Mch_idx_registers[i - 1], CommonParamEnum.Weight));
                 }
                 else
                 {
-                    DefineMeasureParam(new MeasureParam((MeasureChannel)measureChild, 
+                    DefineMeasureParam(new MeasureParam(measureChild, 
                         "V" + i.ToString(), V_idx_registers[i-1], CommonParamEnum.Volume));    // для каналов 1, 3, 4
-                    DefineMeasureParam(new MeasureParam((MeasureChannel)measureChild, 
+                    DefineMeasureParam(new MeasureParam(measureChild, 
                         "M" + i.ToString(), Mch_idx_registers[i-1], CommonParamEnum.Weight));    // для каналов 1, 3, 4
                 }
                 // Channels 1-4 get an empty-pipe time, temperature, pressure and all three status
                 // words. Channel 5 below gets only volume, mass, a signal time and a flow status
                 // word.
-                DefineMeasureParam(new MeasureParam((MeasureChannel)measureChild, 
+                DefineMeasureParam(new MeasureParam(measureChild, 
                     "Tпуст"+i.ToString(), T_idx_registers[i-1]));
-                DefineMeasureParam(new MeasureParam((MeasureChannel)measureChild, 
+                DefineMeasureParam(new MeasureParam(measureChild, 
                     "t"+i.ToString(), t_idx_registers[i-1], CommonParamEnum.Temperature));
-                DefineMeasureParam(new MeasureParam((MeasureChannel)measureChild, 
+                DefineMeasureParam(new MeasureParam(measureChild, 
                     "P"+i.ToString(), P_idx_registers[i-1], CommonParamEnum.Pressure));
 
-                DefineMeasureParam(new MeasureParam((MeasureChannel)measureChild, "СостПР" + i.ToString(),
+                DefineMeasureParam(new MeasureParam(measureChild, "СостПР" + i.ToString(),
                     SostPR_idx_registers[i - 1], true, StatusWordFormatEnum.Binary, CommonParamEnum.StatusWord));
-                DefineMeasureParam(new MeasureParam((MeasureChannel)measureChild, "СостПТ" + i.ToString(),
+                DefineMeasureParam(new MeasureParam(measureChild, "СостПТ" + i.ToString(),
                     SostPT_idx_registers[i - 1], true, StatusWordFormatEnum.Binary, CommonParamEnum.StatusWord));
-                DefineMeasureParam(new MeasureParam((MeasureChannel)measureChild, "СостПД" + i.ToString(),
+                DefineMeasureParam(new MeasureParam(measureChild, "СостПД" + i.ToString(),
                     SostPD_idx_registers[i - 1], true, StatusWordFormatEnum.Binary, CommonParamEnum.StatusWord));
             }
 
@@ -478,13 +478,13 @@ namespace ObvaTo.Data
                 SchemeChannelTypeEnum.SO_in, SchemeChannelTypeEnum.SO_out, SchemeChannelTypeEnum.SO_out_rev,
                 SchemeChannelTypeEnum.GVS_in, SchemeChannelTypeEnum.GVS_out, SchemeChannelTypeEnum.Refill, SchemeChannelTypeEnum.HVS, SchemeChannelTypeEnum.STV);
             DefineMeasureChannel(measureChild);
-            DefineMeasureParam(new MeasureParam((MeasureChannel)measureChild, 
+            DefineMeasureParam(new MeasureParam(measureChild, 
                 "V"+j.ToString(), V_idx_registers[j-1], CommonParamEnum.Volume));
-            DefineMeasureParam(new MeasureParam((MeasureChannel)measureChild, 
+            DefineMeasureParam(new MeasureParam(measureChild, 
                 "M"+j.ToString(), Mch_idx_registers[j-1], CommonParamEnum.Weight));
-            DefineMeasureParam(new MeasureParam((MeasureChannel)measureChild, 
+            DefineMeasureParam(new MeasureParam(measureChild, 
                 "Tсигн"+j.ToString(), T_idx_registers[j-1]));
-            DefineMeasureParam(new MeasureParam((MeasureChannel)measureChild, "СостПР" + j.ToString(),
+            DefineMeasureParam(new MeasureParam(measureChild, "СостПР" + j.ToString(),
                 SostPR_idx_registers[j - 1], true, StatusWordFormatEnum.Binary, CommonParamEnum.StatusWord));
 
             // канал 2-
@@ -494,9 +494,9 @@ namespace ObvaTo.Data
                 SchemeChannelTypeEnum.GVS_in, SchemeChannelTypeEnum.GVS_out, SchemeChannelTypeEnum.Refill, SchemeChannelTypeEnum.HVS, SchemeChannelTypeEnum.STV);
             DefineMeasureChannel(measureChild);
 
-            DefineMeasureParam(new MeasureParam((MeasureChannel)measureChild,
+            DefineMeasureParam(new MeasureParam(measureChild,
                 "V2о", 282632, CommonParamEnum.Volume));
-            DefineMeasureParam(new MeasureParam((MeasureChannel)measureChild, 
+            DefineMeasureParam(new MeasureParam(measureChild, 
                 "M2о", 282650, CommonParamEnum.Weight));
 
             DefineMeasureParam(new MeasureParam(

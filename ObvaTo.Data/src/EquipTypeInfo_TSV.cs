@@ -271,7 +271,7 @@ namespace ObvaTo.Data
 					case 148001:
 						// The serial number goes to TempData, so it does not take part in the
 						// settings check.
-						esProcessInfo.EquipSettingsInfo.TempData["SerialNumber"] = (string)response.Values[0];
+						esProcessInfo.EquipSettingsInfo.TempData["SerialNumber"] = response.Values[0];
 						break;
 
 					#region сигнатура МИ
@@ -420,30 +420,30 @@ namespace ObvaTo.Data
 							}
 
 							args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tнар_общ"], "Tнар_общ", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(int), 4, new TSVArchiveStructure(4, null, 32, null, false))), 3600000000);
-							args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tраб_общ"], "Tраб_общ", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(int), 4, new TSVArchiveStructure(4, null, 36, null, false))), (double)3600000000);
-							args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tраб1"], "Tраб1", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(int), 4, new TSVArchiveStructure(132, new byte[] { 64 }, 36, null, false))), (double)3600000000);
-							args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tраб2"], "Tраб2", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(int), 4, new TSVArchiveStructure(132, new byte[] { 128, 64 }, 36, null, false))), (double)3600000000);
+							args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tраб_общ"], "Tраб_общ", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(int), 4, new TSVArchiveStructure(4, null, 36, null, false))), 3600000000);
+							args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tраб1"], "Tраб1", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(int), 4, new TSVArchiveStructure(132, new byte[] { 64 }, 36, null, false))), 3600000000);
+							args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tраб2"], "Tраб2", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(int), 4, new TSVArchiveStructure(132, new byte[] { 128, 64 }, 36, null, false))), 3600000000);
 
 							// Time_2 and the fields after it carry the final flag set to true.
 							// Time is read again under that flag, and the idle and range times
 							// below use the same flag.
 							args.Fields.Add(new TableFieldInfo("Time_2", TableFieldDataType.DateTime, new RealDeviceDataType(typeof(DateTime), 4, new TSVArchiveStructure(4, null, 109, null, true))));
-							args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tнс_общ"], "Tнс_общ", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(int), 4, new TSVArchiveStructure(4, null, 116, null, true))), (double)3600000000);
-							args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tнс1"], "Tнс1", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(int), 4, new TSVArchiveStructure(132, new byte[] { 64 }, 116, null, true))), (double)3600000000);
-							args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tнс2"], "Tнс2", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(int), 4, new TSVArchiveStructure(132, new byte[] { 128, 64 }, 116, null, true))), (double)3600000000);
+							args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tнс_общ"], "Tнс_общ", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(int), 4, new TSVArchiveStructure(4, null, 116, null, true))), 3600000000);
+							args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tнс1"], "Tнс1", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(int), 4, new TSVArchiveStructure(132, new byte[] { 64 }, 116, null, true))), 3600000000);
+							args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tнс2"], "Tнс2", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(int), 4, new TSVArchiveStructure(132, new byte[] { 128, 64 }, 116, null, true))), 3600000000);
 
-							args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tq1max"], "Tq1max", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(int), 4, new TSVArchiveStructure(132, new byte[] { 192, 64 }, 116, null, true))), (double)3600000000);
-							args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tq2max"], "Tq2max", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(int), 4, new TSVArchiveStructure(132, new byte[] { 128, 128, 64 }, 116, null, true))), (double)3600000000);
-							args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tq3max"], "Tq3max", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(int), 4, new TSVArchiveStructure(132, new byte[] { 192, 128, 64 }, 116, null, true))), (double)3600000000);
-							args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tq4max"], "Tq4max", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(int), 4, new TSVArchiveStructure(132, new byte[] { 128, 192, 64 }, 116, null, true))), (double)3600000000);
+							args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tq1max"], "Tq1max", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(int), 4, new TSVArchiveStructure(132, new byte[] { 192, 64 }, 116, null, true))), 3600000000);
+							args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tq2max"], "Tq2max", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(int), 4, new TSVArchiveStructure(132, new byte[] { 128, 128, 64 }, 116, null, true))), 3600000000);
+							args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tq3max"], "Tq3max", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(int), 4, new TSVArchiveStructure(132, new byte[] { 192, 128, 64 }, 116, null, true))), 3600000000);
+							args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tq4max"], "Tq4max", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(int), 4, new TSVArchiveStructure(132, new byte[] { 128, 192, 64 }, 116, null, true))), 3600000000);
 
-							args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tq1min"], "Tq1min", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(int), 4, new TSVArchiveStructure(132, new byte[] { 192, 192, 64 }, 116, null, true))), (double)3600000000);
-							args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tq2min"], "Tq2min", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(int), 4, new TSVArchiveStructure(132, new byte[] { 128, 128, 128, 64 }, 116, null, true))), (double)3600000000);
-							args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tq3min"], "Tq3min", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(int), 4, new TSVArchiveStructure(132, new byte[] { 192, 128, 128, 64 }, 116, null, true))), (double)3600000000);
-							args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tq4min"], "Tq4min", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(int), 4, new TSVArchiveStructure(132, new byte[] { 128, 192, 128, 64 }, 116, null, true))), (double)3600000000);
+							args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tq1min"], "Tq1min", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(int), 4, new TSVArchiveStructure(132, new byte[] { 192, 192, 64 }, 116, null, true))), 3600000000);
+							args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tq2min"], "Tq2min", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(int), 4, new TSVArchiveStructure(132, new byte[] { 128, 128, 128, 64 }, 116, null, true))), 3600000000);
+							args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tq3min"], "Tq3min", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(int), 4, new TSVArchiveStructure(132, new byte[] { 192, 128, 128, 64 }, 116, null, true))), 3600000000);
+							args.DefineMakeDelta(new TableFieldInfo(MeasureParams["Tq4min"], "Tq4min", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(int), 4, new TSVArchiveStructure(132, new byte[] { 128, 192, 128, 64 }, 116, null, true))), 3600000000);
 
-							args.DefineMakeDelta(new TableFieldInfo(MeasureParams["TdT1T2min"], "TdT1T2min", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(int), 4, new TSVArchiveStructure(132, new byte[] { 192, 192, 128, 64 }, 116, null, true))), (double)3600000000);
-							args.DefineMakeDelta(new TableFieldInfo(MeasureParams["TdT3T4min"], "TdT3T4min", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(int), 4, new TSVArchiveStructure(132, new byte[] { 128, 128, 192, 64 }, 116, null, true))), (double)3600000000);
+							args.DefineMakeDelta(new TableFieldInfo(MeasureParams["TdT1T2min"], "TdT1T2min", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(int), 4, new TSVArchiveStructure(132, new byte[] { 192, 192, 128, 64 }, 116, null, true))), 3600000000);
+							args.DefineMakeDelta(new TableFieldInfo(MeasureParams["TdT3T4min"], "TdT3T4min", MeasureUnitTypeEnum.Second, TableFieldDataType.Double, new RealDeviceDataType(typeof(int), 4, new TSVArchiveStructure(132, new byte[] { 128, 128, 192, 64 }, 116, null, true))), 3600000000);
 						}
 						#endregion тип 176
 					}

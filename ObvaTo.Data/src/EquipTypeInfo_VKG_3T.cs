@@ -335,7 +335,7 @@ namespace ObvaTo.Data
                                 // upper byte is checked later.
                                 var fsn = fi.StoreNatural == null ? null : new TableFieldStoreInfo(TableFieldDataType.UInt32, fi.StoreNatural.IsStored);
                                 var fsp = fi.StorePresent == null ? null : new TableFieldStoreInfo(TableFieldDataType.UInt32, fi.StorePresent.IsStored);
-                                args.Fields.Add(new TableFieldInfo(fi.Name + "_НС", (TableFieldDataType)null) { StoreNatural = fsn, StorePresent = fsp });
+                                args.Fields.Add(new TableFieldInfo(fi.Name + "_НС", null) { StoreNatural = fsn, StorePresent = fsp });
                             }
                         }
                     }

@@ -43,7 +43,7 @@ namespace ObvaTo.Data
       SetConnectionGroupType(ConnectionGroupTypeEnum.Karat902, ConnectionTypeCaseEnum.All);
 
       // параметры
-      ((EquipSettingParam)DefineSettings(new EquipSettingParam(97700, EquipSettingParamPurposeEnum.Equip, null, "Version", "Версия прибора", EquipSettingParamValueTypeEnum.String)))
+      DefineSettings(new EquipSettingParam(97700, EquipSettingParamPurposeEnum.Equip, null, "Version", "Версия прибора", EquipSettingParamValueTypeEnum.String))
         .ReadOnly = true;
       DefineSettings(new EquipSettingParam(97702, EquipSettingParamPurposeEnum.Equip, null, "SerialNumber", "Заводской номер прибора"));
       DefineSettings(new EquipSettingParam(97703, EquipSettingParamPurposeEnum.Equip, null, "UnitCode1", "Дата отчета", EquipSettingParamValueTypeEnum.String));

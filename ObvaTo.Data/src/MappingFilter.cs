@@ -31,7 +31,7 @@ namespace ObvaTo.Data
                 BitNumberGroup it = group.Groups.FirstOrDefault(it => it.Name == eventGroup);
                 // The event group must be listed and either have no bit numbers, which allows
                 // every code, or have this code's bit set.
-                if (it != null && (it.BitNumbers.NumberCount == 0 || it.BitNumbers[(int)code.Value]))
+                if (it != null && (it.BitNumbers.NumberCount == 0 || it.BitNumbers[code.Value]))
                 {
                     return true;
                 }
@@ -55,7 +55,7 @@ namespace ObvaTo.Data
         public override bool AllowEvent(EquipTypeCodeEnum equipTypeCode, string eventGroup, int? code)
         {
             // Only codes whose bit is set pass. A blank filter string denies everything.
-            return data != null && code != null && data[(int)code.Value];
+            return data != null && code != null && data[code.Value];
         }
     }
 

@@ -1970,7 +1970,7 @@ namespace ObvaTo.Data
                 if (outside != null)
                 {
                     TemperatureOutsideValue temperatureOutsideValue = outside.GetValueByTime(date);
-                    Tnv = temperatureOutsideValue == null ? (double?)null : VspCommonHelper.Round(temperatureOutsideValue.Tnv, 2);
+                    Tnv = temperatureOutsideValue == null ? null : VspCommonHelper.Round(temperatureOutsideValue.Tnv, 2);
                 }
                 analysisRow = new TemperatureGraphAnalysisRowByDate(date, Tnv, T1, T2);
                 analysisRow.Аnalyze(AnalysisProperty, (TemperatureGraphAnalysisTypeEnum)MeasureScheme.TemperatureGraphAnalysisType, graph);

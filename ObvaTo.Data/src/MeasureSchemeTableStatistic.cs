@@ -196,7 +196,7 @@ namespace ObvaTo.Data
                     // Keys are whole dates. A later duplicate key overwrites the earlier one.
                     // Values are marked UTC to match the values produced by CollectFromDbTable.
                     archiveTableStatistic.ScopeVersions[DateTime.ParseExact(xScopeVersion.Attribute("Key").Value, "dd.MM.yyyy", CultureInfo.InvariantCulture)] =
-                        xScopeVersionValue == null ? null : (DateTime?)DateTime.SpecifyKind(DateTime.ParseExact(xScopeVersionValue.Value, "dd.MM.yyyy HH:mm:ss.fffffff", CultureInfo.InvariantCulture), DateTimeKind.Utc);
+                        xScopeVersionValue == null ? null : DateTime.SpecifyKind(DateTime.ParseExact(xScopeVersionValue.Value, "dd.MM.yyyy HH:mm:ss.fffffff", CultureInfo.InvariantCulture), DateTimeKind.Utc);
                 }
             }
 
@@ -272,7 +272,7 @@ namespace ObvaTo.Data
                             // A value that does not parse with VspSqlDateTimeFormat is stored as a
                             // null version rather than failing.
                             tableStatisticNew.ScopeVersions[scopeStart.Value] = DateTime.TryParseExact(scopeProp.Value, VspGlobal.VspSqlDateTimeFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out var scopeVersion) ?
-                                                                                     DateTime.SpecifyKind(scopeVersion, DateTimeKind.Utc) : (DateTime?)null;
+                                                                                     DateTime.SpecifyKind(scopeVersion, DateTimeKind.Utc) : null;
                         }
                     }
                 }
@@ -501,7 +501,7 @@ namespace ObvaTo.Data
 
                 bool containAnyControlSumTimestamp = timestampOfCurrent != null;
                 // A timestamp without a row gets property 0, so a gap forms its own run.
-                DbBaseArchivePropertyEnum timestampOfCurrentProperty = (DbBaseArchivePropertyEnum)(timestampOfCurrent == null ? 0 : timestampOfCurrent.Item2);
+                DbBaseArchivePropertyEnum timestampOfCurrentProperty = timestampOfCurrent == null ? 0 : timestampOfCurrent.Item2;
 
                 // Same presence and property as the current run, so the run is extended further
                 // down.

@@ -224,7 +224,7 @@ namespace ObvaTo.Data
 
         public static double? Convert(double? value, MeasureUnitInfo from, MeasureUnitInfo to)
         {
-            return value.HasValue ? Convert(value.Value, from, to) : (double?)null;
+            return value.HasValue ? Convert(value.Value, from, to) : null;
         }
 
         public static double Convert(double value, MeasureUnitTypeEnum from, MeasureUnitInfo to)

@@ -59,7 +59,7 @@ namespace ObvaTo.Data
                 equipTypeCode = (EquipTypeCodeEnum)(dbEquip?.EquipTypeId.Code ?? 0);
             }
 
-            if (!notificationMessageTypeDef.AllowEvent(equipTypeCode, dbSystemMessage.EventGroup, (int)dbSystemMessage.Code))
+            if (!notificationMessageTypeDef.AllowEvent(equipTypeCode, dbSystemMessage.EventGroup, dbSystemMessage.Code))
             {
                 return false;
             }

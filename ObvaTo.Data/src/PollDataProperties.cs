@@ -196,7 +196,7 @@ namespace ObvaTo.Data
         {
             string Get(string name) => values.TryGetValue(Prefix + "." + name, out var value) && !string.IsNullOrWhiteSpace(value) ? value : null;
             bool GetBool(string name, bool defaultValue) => Get(name) is string s ? bool.Parse(s) : defaultValue;
-            TimeSpan? GetTime(string name) => Get(name) is string s ? TimeSpan.ParseExact(s, "c", CultureInfo.InvariantCulture) : (TimeSpan?)null;
+            TimeSpan? GetTime(string name) => Get(name) is string s ? TimeSpan.ParseExact(s, "c", CultureInfo.InvariantCulture) : null;
 
             var result = new PollDataProperties();
             result.PollData.Enabled = GetBool("PollData.Enabled", !system);

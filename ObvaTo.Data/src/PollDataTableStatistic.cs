@@ -40,7 +40,7 @@ namespace ObvaTo.Data
                     // Table infos are compared by reference. Two distinct instances with the same
                     // ParamId order as equal only by ParamId, and then by table type only when
                     // they are the same instance.
-                    if ((object)this.TableInfo == (object)otherKey.TableInfo)
+                    if (TableInfo == otherKey.TableInfo)
                     {
                         if (this.ArchiveTableType == otherKey.ArchiveTableType)
                             return 0;
@@ -209,7 +209,7 @@ namespace ObvaTo.Data
             XElement xIntervals;
             if ((xIntervals = xObject.Element("ScopeVersions")) != null)
                 foreach (var xVersion in xIntervals.Elements("ScopeVersion"))
-                    result.ScopeVersions[DateTime.ParseExact(xVersion.Attribute("Key").Value, "dd.MM.yyyy", CultureInfo.InvariantCulture)] = (xAttribute = xVersion.Attribute("Value")) != null ? DateTime.SpecifyKind(DateTime.ParseExact(xAttribute.Value, "dd.MM.yyyy HH:mm:ss.fffffff", CultureInfo.InvariantCulture), DateTimeKind.Utc) : (DateTime?)null;
+                    result.ScopeVersions[DateTime.ParseExact(xVersion.Attribute("Key").Value, "dd.MM.yyyy", CultureInfo.InvariantCulture)] = (xAttribute = xVersion.Attribute("Value")) != null ? DateTime.SpecifyKind(DateTime.ParseExact(xAttribute.Value, "dd.MM.yyyy HH:mm:ss.fffffff", CultureInfo.InvariantCulture), DateTimeKind.Utc) : null;
             // Also reads the older element name ExistIntervals.
             if ((xIntervals = xObject.Element("Intervals")) != null || (xIntervals = xObject.Element("ExistIntervals")) != null)
                 foreach (var xInterval in xIntervals.Elements("TimeInterval"))
@@ -253,7 +253,7 @@ namespace ObvaTo.Data
                         if (stateProperty.Name.Length > statePropertyStartName.Length)
                             if (PollDataCommonHelper.GetStartScopeDateTime(stateProperty.Name.Substring(statePropertyStartName.Length, stateProperty.Name.Length - statePropertyStartName.Length))
                                 is DateTime scopeKey)
-                                result.ScopeVersions[scopeKey] = DateTime.TryParseExact(stateProperty.Value, VspGlobal.VspSqlDateTimeFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out var dateTime) ? DateTime.SpecifyKind(dateTime, DateTimeKind.Utc) : (DateTime?)null;
+                                result.ScopeVersions[scopeKey] = DateTime.TryParseExact(stateProperty.Value, VspGlobal.VspSqlDateTimeFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out var dateTime) ? DateTime.SpecifyKind(dateTime, DateTimeKind.Utc) : null;
                 // An old statistic is reused only when the format version and the table span both
                 // match. Otherwise the whole table is rescanned from the minimum time.
                 if (statisticOld != null && result.Version == statisticOld.Version && result.TableSpan == statisticOld.TableSpan)
@@ -369,7 +369,7 @@ namespace ObvaTo.Data
                     if (startCheckIntervalTimeStamp != null)
                         criteriaOperator = CriteriaOperator.And(criteriaOperator, new BinaryOperator(DbBaseArchive.Fields.TimeStamp, new ConstantValue(startCheckIntervalTimeStamp.Value.ToInt()), BinaryOperatorType.GreaterOrEqual));
                     var sorting = new SortingCollection(new SortProperty(DbBaseArchive.Fields.TimeStamp, DevExpress.Xpo.DB.SortingDirection.Ascending));
-                    var rowDataArray = (session.SessionSpData.SelectData(xpClassInfo, projectionProperties, criteriaOperator, null, null, false, 0, 0, sorting) as List<object[]>).
+                    var rowDataArray = session.SessionSpData.SelectData(xpClassInfo, projectionProperties, criteriaOperator, null, null, false, 0, 0, sorting).
                         Select(c => new System.Tuple<ArchiveTimeStamp, DbBaseArchivePropertyEnum>(new ArchiveTimeStamp(tableInfoBag.UsedSpan, (int)c[0], (DateTime)c[1]), (DbBaseArchivePropertyEnum)c[2])).ToList();
                     // Covers the case where no rows remain after the verified part; only the gaps
                     // need filling.
@@ -447,13 +447,13 @@ namespace ObvaTo.Data
         public DateTime? GetLastRowTime()
         {
             var intervals = this.Intervals.Where(c => c.RowsExist);
-            return intervals.Any() ? intervals.Max(c => c.TimeEnd.Time) : (DateTime?)null;
+            return intervals.Any() ? intervals.Max(c => c.TimeEnd.Time) : null;
         }
 
         public ArchiveTimeStamp? GetLastExistTimeStamp()
         {
             var intervals = this.Intervals.Where(c => c.RowsExist);
-            return intervals.Any() ? intervals.Max(c => c.TimeEnd) : (ArchiveTimeStamp?)null;
+            return intervals.Any() ? intervals.Max(c => c.TimeEnd) : null;
         }
 
         public int CompareInternal(IArchiveTableStatistic obj1, IArchiveTableStatistic obj2)

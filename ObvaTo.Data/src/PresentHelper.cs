@@ -80,7 +80,7 @@ namespace ObvaTo.Data
             }
             else
             {
-                rowsScheme = ((IEnumerable)sessionSpData.GetObjects(xpoClassScheme, c, s, 0, false, true)).Cast<DbArchiveMeasureScheme>().ToList();
+                rowsScheme = sessionSpData.GetObjects(xpoClassScheme, c, s, 0, false, true).Cast<DbArchiveMeasureScheme>().ToList();
             }
             return new LoadMeasureSchemeDataResult(rowsScheme);
         }
@@ -1234,7 +1234,7 @@ namespace ObvaTo.Data
                 }
                 else
                 {
-                    rowsPresent = ((IEnumerable)sessionSpData.GetObjects(xpoClassTable, c, s, 0, false, true)).Cast<DbBaseArchivePresent>().ToList();
+                    rowsPresent = sessionSpData.GetObjects(xpoClassTable, c, s, 0, false, true).Cast<DbBaseArchivePresent>().ToList();
                 }
             }
             return new LoadPresentResult(rowsPresent);
@@ -1571,7 +1571,7 @@ namespace ObvaTo.Data
                                                 if (integrator.StartValueData != null)
                                                 {
                                                     sumIndexes[integrator] = sumProperties.Count;
-                                                    sumProperties.Add(new AggregateOperand((OperandProperty)null, new OperandProperty(integrator.DeltaField.Field.Name), Aggregate.Sum, null));
+                                                    sumProperties.Add(new AggregateOperand(null, new OperandProperty(integrator.DeltaField.Field.Name), Aggregate.Sum, null));
                                                 }
                                                 else
                                                 {

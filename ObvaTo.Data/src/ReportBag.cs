@@ -90,7 +90,7 @@ namespace ObvaTo.Data
 
             // Tables are compared by reference, so two separate but equal ReportTableInfo
             // instances make the bags unequal.
-            if ((object)obj1 != null && (object)obj2 != null && obj1.ReportId == obj2.ReportId && (object)obj1.ReportTable == (object)obj2.ReportTable)
+            if ((object)obj1 != null && (object)obj2 != null && obj1.ReportId == obj2.ReportId && obj1.ReportTable == obj2.ReportTable)
             {
                 return true;
             }

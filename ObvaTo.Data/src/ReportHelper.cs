@@ -1603,7 +1603,7 @@ namespace ObvaTo.Data
 		{
 			SchemeInfo schemeInfo = SchemeInfo.Load(FileStore.FromDatabase(measureScheme.SchemeId));
 			var et = measureScheme.NodeEquipId?.EquipId.EquipTypeId.Code;
-			return FindReportTables(schemeInfo, reportDataSource, et == null ? (EquipTypeCodeEnum?)null : (EquipTypeCodeEnum)et.GetValueOrDefault());
+			return FindReportTables(schemeInfo, reportDataSource, et == null ? null : (EquipTypeCodeEnum)et.GetValueOrDefault());
 		}
 		///<summary>
 		/// Находит все таблицы для указанной схемы
@@ -1774,9 +1774,9 @@ namespace ObvaTo.Data
 		{
 			DevExpress.Data.Browsing.IRelatedDataBrowser dbr = null;
 			if (!StringHelper.IsNullOrWhiteSpace(parentDataMember))
-				dbr = dataContext.GetDataBrowser(dataSource, parentDataMember + "." + binding, true) as DevExpress.Data.Browsing.IRelatedDataBrowser;
+				dbr = dataContext.GetDataBrowser(dataSource, parentDataMember + "." + binding, true);
 			if (dbr == null)
-				dbr = dataContext.GetDataBrowser(dataSource, binding, true) as DevExpress.Data.Browsing.IRelatedDataBrowser;
+				dbr = dataContext.GetDataBrowser(dataSource, binding, true);
 			if (dbr == null)
 				return;
 			if (dbr.RelatedProperty != null)

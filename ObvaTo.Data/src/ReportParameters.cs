@@ -120,7 +120,7 @@ namespace ObvaTo.Data
             // Table info is compared by reference, so two equal-looking but separate table objects
             // count as different archive data.
             return obj1.ArchiveType == obj2.ArchiveType
-                && (object)obj1.ReportTableInfo == (object)obj2.ReportTableInfo
+                && obj1.ReportTableInfo == obj2.ReportTableInfo
                 && obj1.PeriodTimeStart == obj2.PeriodTimeStart
                 && obj1.PeriodTimeEnd == obj2.PeriodTimeEnd;
         }

@@ -453,7 +453,7 @@ namespace ObvaTo.Data {
                                    .GroupBy(it => new ArchiveTimeStamp(ArchiveTimeSpan.FromTimes(1, 0, 0), it.Time), it => it.Value)
                                    .Select(it => it.Average())
                                    .Max();
-                                row[fieldInfo.TargetIndex] = value != null ? (object)value : DBNull.Value;
+                                row[fieldInfo.TargetIndex] = value != null ? value : DBNull.Value;
                             }
                         }
                     }

@@ -684,8 +684,8 @@ namespace ObvaTo.Data
                     var workRowStart = vd.Start.NewRow();
                     // A source's boundary row is used only if its timestamp matches the chosen
                     // boundary. Otherwise that side passes null and its columns stay empty.
-                    FillDataRow(workRowStart, eqMakeViewResult?.RowStart != null && eqMakeViewResult.RowStart.Key.TimeStamp == workBeginStart.ToInt() ? eqMakeViewResult.RowStart : (DbBaseArchivePresent)null, startReportEquipMembersMap, vcbStart, vcbArchive.ContractTimeInfoStart,
-                        workBeginStart, msMakeViewResult?.RowStart != null && msMakeViewResult.RowStart.Key.TimeStamp == workBeginStart.ToInt() ? msMakeViewResult.RowStart : (DbArchiveMeasureScheme)null,
+                    FillDataRow(workRowStart, eqMakeViewResult?.RowStart != null && eqMakeViewResult.RowStart.Key.TimeStamp == workBeginStart.ToInt() ? eqMakeViewResult.RowStart : null, startReportEquipMembersMap, vcbStart, vcbArchive.ContractTimeInfoStart,
+                        workBeginStart, msMakeViewResult?.RowStart != null && msMakeViewResult.RowStart.Key.TimeStamp == workBeginStart.ToInt() ? msMakeViewResult.RowStart : null,
                         startReportSchemeMembersMap);
                     vd.Start.Rows.Add(workRowStart);
 
@@ -694,8 +694,8 @@ namespace ObvaTo.Data
                     vcbStart = GetColumnBundle(vd.End, reportTimeType);
                     var workBeginEnd = beginEnd;
                     var workRowEnd = vd.End.NewRow();
-                    FillDataRow(workRowEnd, eqMakeViewResult?.RowEnd != null && eqMakeViewResult.RowEnd.Key.TimeStamp == workBeginEnd.ToInt() ? eqMakeViewResult.RowEnd : (DbBaseArchivePresent)null, startReportEquipMembersMap, vcbStart, vcbArchive.ContractTimeInfoEnd,
-                        workBeginEnd, msMakeViewResult?.RowEnd != null && msMakeViewResult.RowEnd.Key.TimeStamp == workBeginEnd.ToInt() ? msMakeViewResult.RowEnd : (DbArchiveMeasureScheme)null,
+                    FillDataRow(workRowEnd, eqMakeViewResult?.RowEnd != null && eqMakeViewResult.RowEnd.Key.TimeStamp == workBeginEnd.ToInt() ? eqMakeViewResult.RowEnd : null, startReportEquipMembersMap, vcbStart, vcbArchive.ContractTimeInfoEnd,
+                        workBeginEnd, msMakeViewResult?.RowEnd != null && msMakeViewResult.RowEnd.Key.TimeStamp == workBeginEnd.ToInt() ? msMakeViewResult.RowEnd : null,
                         startReportSchemeMembersMap);
                     vd.End.Rows.Add(workRowEnd);
 

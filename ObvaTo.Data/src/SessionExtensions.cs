@@ -70,7 +70,7 @@ namespace ObvaTo.Data
             T result = default(T);
             try
             {
-                result = (T)session.GetObjectByKey<T>(id, alwaysGetFromDb);
+                result = session.GetObjectByKey<T>(id, alwaysGetFromDb);
             }
             catch
             {
@@ -273,7 +273,7 @@ namespace ObvaTo.Data
             // A null optimistic lock value is set to 0 first, so the generated insert stores a
             // number rather than null.
             if (optimisticMember != null && optimisticMember.GetValue(theObject) == null)
-                optimisticMember.SetValue(theObject, (int)0);
+                optimisticMember.SetValue(theObject, 0);
 
             BatchWideDataHolder4Modification holder = new BatchWideDataHolder4Modification(session);
             var properties = XPClassInfo.GetPropertiesListForUpdateInsert(session, theObject, false, false);

@@ -397,7 +397,7 @@ namespace ObvaTo.Data
         {
             // Keeps a setting when its PollData flags contain every flag of pollData; a pollData
             // of zero matches every setting.
-            return Settings.Values.Where(it => ((Enum)it.PollData).HasFlag(pollData)).ToList();
+            return Settings.Values.Where(it => it.PollData.HasFlag(pollData)).ToList();
         }
 
         /// <summary>

@@ -98,7 +98,7 @@ namespace ObvaTo.Data
 			};
 
 			result.EquipTypeCode = (EquipTypeCodeEnum?)dbSymbolScheme.EquipTypeId?.Code;
-			result.SchemeGuid = dbSymbolScheme.SchemeId== null ? null: (Guid?)Guid.ParseExact(dbSymbolScheme.SchemeId.Guid, "D");
+			result.SchemeGuid = dbSymbolScheme.SchemeId== null ? null: Guid.ParseExact(dbSymbolScheme.SchemeId.Guid, "D");
 
 			result.DataSource = (TypeParameterViewSymbolSchemeEnum)dbSymbolScheme.DataSource;
 			result.PurposeGroup = (SetTypeEnum)dbSymbolScheme.PurposeGroup;

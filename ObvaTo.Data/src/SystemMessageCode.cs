@@ -182,9 +182,9 @@ namespace ObvaTo.Data
             // Scheme.
             return new SystemMessageCode(SystemMessageTypeEnum.SchemeEventMeaning, (short)schemeEvent.CommonEvent.Type)
             {
-                ScopeSystemType = schemeEvent.Scope.SystemType == SchemeSystemTypeEnum.None ? (short?)null : (short)schemeEvent.Scope.SystemType,
-                ScopeChannelType = schemeEvent.Scope.Channel?.ChannelType == null ? (byte?)null : (byte)schemeEvent.Scope.Channel?.ChannelType,
-                ScopeChannelNumber = schemeEvent.Scope.Channel?.Number == null ? (byte?)null : (byte)schemeEvent.Scope.Channel?.Number,
+                ScopeSystemType = schemeEvent.Scope.SystemType == SchemeSystemTypeEnum.None ? null : (short)schemeEvent.Scope.SystemType,
+                ScopeChannelType = schemeEvent.Scope.Channel?.ChannelType == null ? null : (byte)schemeEvent.Scope.Channel?.ChannelType,
+                ScopeChannelNumber = schemeEvent.Scope.Channel?.Number == null ? null : (byte)schemeEvent.Scope.Channel?.Number,
                 ScopeChannelIsExclude = schemeEvent.Scope.Channel?.IsExclude
             };
         }

@@ -75,7 +75,7 @@ namespace ObvaTo.Data
 
             // The id list is fixed at Init and keeps the requested sort; later journal writes do
             // not appear until a new helper is made.
-            Ids = (List<int>)session.SelectData(VspDataHelper.XpoClasses.DbSystemMessage, props, criteria, true, AllCount, sort)
+            Ids = session.SelectData(VspDataHelper.XpoClasses.DbSystemMessage, props, criteria, true, AllCount, sort)
                 .Select(it => (int)it[0]).ToList();
 
             TakedCount = 0;

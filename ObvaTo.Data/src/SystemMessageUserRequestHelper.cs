@@ -90,7 +90,7 @@ namespace ObvaTo.Data
             var criteria = GetCriteria();
             var sorting = new SortingCollection(new SortProperty("SystemMessageId.TimeReceivedUtc", SortingDirection.Descending));
             // The projection returns only the key column, so each row's element 0 is the Id.
-            Ids = ((List<object[]>)session.SelectData(VspDataHelper.XpoClasses.DbSystemMessageUser, propertyCollection, criteria, true, AllCount, sorting))
+            Ids = session.SelectData(VspDataHelper.XpoClasses.DbSystemMessageUser, propertyCollection, criteria, true, AllCount, sorting)
                 .Select(it => (int)it[0])
                 .ToList();
             TakedCount = 0;

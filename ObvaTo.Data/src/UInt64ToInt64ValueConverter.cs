@@ -9,11 +9,11 @@ namespace ObvaTo.Data
     {
         public override object ConvertFromStorageType(object value)
         {
-            return value == null ? null : (object)(ulong)(long)value;
+            return value == null ? null : (ulong)(long)value;
         }
         public override object ConvertToStorageType(object value)
         {
-            return value == null ? null : (object)(long)(ulong)value;
+            return value == null ? null : (long)(ulong)value;
         }
         public override System.Type StorageType => typeof(long);
     }

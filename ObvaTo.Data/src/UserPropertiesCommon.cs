@@ -36,7 +36,7 @@ namespace ObvaTo.Data
         public static UserPropertiesCommon FromScope(UserPropertiesScope userPropertiesScope)
         {
             var result = new UserPropertiesCommon(userPropertiesScope.User);
-            result.Load((PropertiesScope)userPropertiesScope);
+            result.Load(userPropertiesScope);
             return result;
         }
     }

@@ -200,12 +200,12 @@ namespace ObvaTo.Data
                 // The IDs are stored as JSON arrays of integers, as Save writes them, for example
                 // "[3, 7]".
                 if (properties.TryGetValue(view_info_equip_name, out var xInfoEquipListIds))
-                    view_web.InfoEquipListIds = ((JArray)JArray.Parse(xInfoEquipListIds)).Select(it => (Int32)it).ToList();
+                    view_web.InfoEquipListIds = JArray.Parse(xInfoEquipListIds).Select(it => (Int32)it).ToList();
 
                 // InfoMeasureSchemeListIds
                 var view_info_measure_scheme_name = prefix + nameof(InfoMeasureSchemeListIds);
                 if (properties.TryGetValue(view_info_measure_scheme_name, out var xInfoMeasureSchemeListIds))
-                    view_web.InfoMeasureSchemeListIds = ((JArray)JArray.Parse(xInfoMeasureSchemeListIds)).Select(it => (Int32)it).ToList();
+                    view_web.InfoMeasureSchemeListIds = JArray.Parse(xInfoMeasureSchemeListIds).Select(it => (Int32)it).ToList();
             }
 
             // собрать объект

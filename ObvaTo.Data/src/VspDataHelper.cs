@@ -829,8 +829,8 @@ namespace ObvaTo.Data
       // With synchronize set, a source already stored in the database is looked up by the same key
       // in the target session, so the clone maps onto the same record. A new source, or
       // synchronize off, always gets a fresh object, which is saved as a new record.
-      if (synchronize && !((ISessionProvider)source).Session.IsNewObject(source)) {
-        clonedObject = targetSession.GetObjectByKey(ci, ((ISessionProvider)source).Session.GetKeyValue(source));
+      if (synchronize && !source.Session.IsNewObject(source)) {
+        clonedObject = targetSession.GetObjectByKey(ci, source.Session.GetKeyValue(source));
       }
 
       if (clonedObject == null) {
@@ -1114,7 +1114,7 @@ namespace ObvaTo.Data
       // Only persistent classes from the namespace of DbUser are sent. Classes from other
       // assemblies in the dictionary, and classes built at runtime under other namespaces, are not
       // included.
-      var xpClassInfos = ((XPDictionary)XpoDictionary).Classes.OfType<XPClassInfo>()
+      var xpClassInfos = XpoDictionary.Classes.OfType<XPClassInfo>()
         .Where(c => c.IsPersistent && c.FullName.StartsWith(namespaceSpDef)).ToList();
       var dbTables = new List<DBTable>();
 

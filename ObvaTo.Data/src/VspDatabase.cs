@@ -48,7 +48,7 @@ namespace ObvaTo.Data
 				{
 				CachedDataStore = new CachedDataStore(dataStore, tables);
 				DataLayerDef = dataLayerType == DataLayerTypeEnum.ThreadSafe ?
-					(BaseDataLayer)VspThreadSafeDataLayer.Create(VspDataHelper.XpoDictionary, CachedDataStore) :
+					VspThreadSafeDataLayer.Create(VspDataHelper.XpoDictionary, CachedDataStore) :
 					VspSimpleDataLayer.Create(VspDataHelper.XpoDictionary, CachedDataStore);
 				if (allowSyncDataEvents)
 					{

@@ -33,7 +33,7 @@ namespace ObvaTo.Data.SpData
         }
         public static FieldsClass Fields {
             get {
-                if ((object)fields == null) {
+                if (fields == null) {
                     fields = new FieldsClass();
                 }
                 return fields;

@@ -347,7 +347,7 @@ namespace ObvaTo.Data.Transport
             var item = new ParamDef()
             {
                 Id = dbEquipTypeParam.Id,
-                EquipTypeCode = dbEquipTypeParam.EquipTypeId.Code == 0 ? (EquipTypeCodeEnum?)null : (EquipTypeCodeEnum)dbEquipTypeParam.EquipTypeId.Code,
+                EquipTypeCode = dbEquipTypeParam.EquipTypeId.Code == 0 ? null : (EquipTypeCodeEnum)dbEquipTypeParam.EquipTypeId.Code,
 
                 Format = dbEquipTypeParam.Format,
                 Property = dbEquipTypeParam.Property,
