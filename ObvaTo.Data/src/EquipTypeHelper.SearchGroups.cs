@@ -18,259 +18,259 @@ namespace ObvaTo.Data
             EquipTypeCodeEnum equipType,
             Dictionary<EquipSearchGroupEnum, EquipSearchGroupInfo> equipSearchGroups)
         {
-            // For each group, var_param_para is the parameter read to get the firmware version and
-            // var_param_ser is the serial-number parameter. Both start null, so a case that sets
+            // For each group, versionParam is the parameter read to get the firmware version and
+            // serialNumberParam is the serial-number parameter. Both start null, so a case that sets
             // only one leaves the other null.
-            ParamDef var_param_para = null;
-            ParamDef var_param_ser = null;
+            ParamDef versionParam = null;
+            ParamDef serialNumberParam = null;
             switch (equipSearchGroup)
             {
                 case EquipSearchGroupEnum.GallezaBitbus:
-                    var_param_para = new ParamDef { Id = 0x8740, Format = 1, ParamNumber = 1100, MeasureUnitCode = 37 };
+                    versionParam = new ParamDef { Id = 0x8740, Format = 1, ParamNumber = 1100, MeasureUnitCode = 37 };
                     break;
                 case EquipSearchGroupEnum.Sp3DataBus:
-                    var_param_para = new ParamDef { Id = 0xF297, ChannelNumber = 0, Format = 1, ParamNumber = 99, MeasureUnitCode = 1, ArrayFormat = 1 };
+                    versionParam = new ParamDef { Id = 0xF297, ChannelNumber = 0, Format = 1, ParamNumber = 99, MeasureUnitCode = 1, ArrayFormat = 1 };
                     break;
                 case EquipSearchGroupEnum.M4Data:
-                    var_param_para = new ParamDef { Id = 0x9953, ChannelNumber = 0, Format = 0, ParamNumber = 1000, MeasureUnitCode = 1 };
+                    versionParam = new ParamDef { Id = 0x9953, ChannelNumber = 0, Format = 0, ParamNumber = 1000, MeasureUnitCode = 1 };
                     break;
                 case EquipSearchGroupEnum.Km5:
-                    var_param_para = new ParamDef { Id = 0x9D09, ChannelNumber = 0, Format = 2, ParamNumber = 1000, MeasureUnitCode = 1 };
-                    var_param_ser = new ParamDef { Id = 0x9D0D, ChannelNumber = 0, Format = 0, ParamNumber = 1000, MeasureUnitCode = 1 };
+                    versionParam = new ParamDef { Id = 0x9D09, ChannelNumber = 0, Format = 2, ParamNumber = 1000, MeasureUnitCode = 1 };
+                    serialNumberParam = new ParamDef { Id = 0x9D0D, ChannelNumber = 0, Format = 0, ParamNumber = 1000, MeasureUnitCode = 1 };
                     break;
                 case EquipSearchGroupEnum.Vkt7:
-                    var_param_para = new ParamDef { Id = 0x9984, ChannelNumber = 0, Format = 2, ParamNumber = 1000, MeasureUnitCode = 1 };
+                    versionParam = new ParamDef { Id = 0x9984, ChannelNumber = 0, Format = 2, ParamNumber = 1000, MeasureUnitCode = 1 };
                     break;
                 case EquipSearchGroupEnum.Vkt7M:
-                    var_param_para = new ParamDef { Id = 0x278D0, ChannelNumber = 0, Format = 2, ParamNumber = 1000, MeasureUnitCode = 1 };
+                    versionParam = new ParamDef { Id = 0x278D0, ChannelNumber = 0, Format = 2, ParamNumber = 1000, MeasureUnitCode = 1 };
                     break;
                 case EquipSearchGroupEnum.Vkt5Modbus:
-                    var_param_para = new ParamDef { Id = 0x10874, ChannelNumber = 0, Format = 0, ParamNumber = 1000, MeasureUnitCode = 1 };
+                    versionParam = new ParamDef { Id = 0x10874, ChannelNumber = 0, Format = 0, ParamNumber = 1000, MeasureUnitCode = 1 };
                     break;
                 case EquipSearchGroupEnum.Vkg2:
-                    var_param_para = new ParamDef { Id = 0x108D8, ChannelNumber = 0, Format = 0, ParamNumber = 1000, MeasureUnitCode = 1 };
+                    versionParam = new ParamDef { Id = 0x108D8, ChannelNumber = 0, Format = 0, ParamNumber = 1000, MeasureUnitCode = 1 };
                     break;
                 case EquipSearchGroupEnum.Vkg3:
-                    var_param_para = new ParamDef { Id = 0x31553, ChannelNumber = 0, Format = 0, ParamNumber = 1000, MeasureUnitCode = 1 };
+                    versionParam = new ParamDef { Id = 0x31553, ChannelNumber = 0, Format = 0, ParamNumber = 1000, MeasureUnitCode = 1 };
                     break;
                 case EquipSearchGroupEnum.TV7:
-                    var_param_para = new ParamDef { Id = 0x107F3, ChannelNumber = 0, Format = 1, ParamNumber = 1000, MeasureUnitCode = 1, ReadCode = 1 };
+                    versionParam = new ParamDef { Id = 0x107F3, ChannelNumber = 0, Format = 1, ParamNumber = 1000, MeasureUnitCode = 1, ReadCode = 1 };
                     break;
                 case EquipSearchGroupEnum.TV7M:
-                    var_param_para = new ParamDef { Id = 0x27D49, ChannelNumber = 0, Format = 1, ParamNumber = 1000, MeasureUnitCode = 1, ReadCode = 1 };
+                    versionParam = new ParamDef { Id = 0x27D49, ChannelNumber = 0, Format = 1, ParamNumber = 1000, MeasureUnitCode = 1, ReadCode = 1 };
                     break;
                 case EquipSearchGroupEnum.Mercury230:
-                    var_param_para = new ParamDef { Id = 0xAB1B, Format = 3, ParamNumber = 1000, ReadCode = 0xAB1B, MeasureUnitCode = 37, AlgorithmCode = 1 };
+                    versionParam = new ParamDef { Id = 0xAB1B, Format = 3, ParamNumber = 1000, ReadCode = 0xAB1B, MeasureUnitCode = 37, AlgorithmCode = 1 };
                     break;
                 case EquipSearchGroupEnum.SET4TM03:
-                    var_param_para = new ParamDef { Id = 0xB0A2, Format = 3, ParamNumber = 1000, MeasureUnitCode = 49, AlgorithmCode = 1 };
+                    versionParam = new ParamDef { Id = 0xB0A2, Format = 3, ParamNumber = 1000, MeasureUnitCode = 49, AlgorithmCode = 1 };
                     break;
                 case EquipSearchGroupEnum.Pch3Art:
-                    var_param_para = new ParamDef { Id = 0x10813, Format = 3, ParamNumber = 1000, MeasureUnitCode = 49 };
+                    versionParam = new ParamDef { Id = 0x10813, Format = 3, ParamNumber = 1000, MeasureUnitCode = 49 };
                     break;
                 case EquipSearchGroupEnum.PSCH_SET_SEB:
-                    var_param_para = new ParamDef { Id = 0x48495, Format = 3, ReadCode = 18, FunctionNumber = 8, AlgorithmCode = 1, RawDataOffset = 4 };
+                    versionParam = new ParamDef { Id = 0x48495, Format = 3, ReadCode = 18, FunctionNumber = 8, AlgorithmCode = 1, RawDataOffset = 4 };
                     break;
                 case EquipSearchGroupEnum.ApzTs11:
-                    var_param_para = new ParamDef { Id = 0x111D4, ParamNumber = 1000, Format = 1, MeasureUnitCode = 37, ReadCode = 1 };
-                    var_param_ser = new ParamDef { Id = 0x111D5, ParamNumber = 1000, Format = 5, MeasureUnitCode = 37, ReadCode = 0 };
+                    versionParam = new ParamDef { Id = 0x111D4, ParamNumber = 1000, Format = 1, MeasureUnitCode = 37, ReadCode = 1 };
+                    serialNumberParam = new ParamDef { Id = 0x111D5, ParamNumber = 1000, Format = 5, MeasureUnitCode = 37, ReadCode = 0 };
                     break;
                 case EquipSearchGroupEnum.Vkt:
-                    var_param_para = new ParamDef { Id = 0x1C138, ParamNumber = 1000, MeasureUnitCode = 1, AlgorithmCode = 0, FunctionNumber = 0x11 };
+                    versionParam = new ParamDef { Id = 0x1C138, ParamNumber = 1000, MeasureUnitCode = 1, AlgorithmCode = 0, FunctionNumber = 0x11 };
                     break;
                 case EquipSearchGroupEnum.Vkt4:
-                    var_param_para = new ParamDef { Id = 0x17CDC, Format = 461, ParamNumber = 1000, MeasureUnitCode = 1, AlgorithmCode = 0, ReadCode = 70 };
+                    versionParam = new ParamDef { Id = 0x17CDC, Format = 461, ParamNumber = 1000, MeasureUnitCode = 1, AlgorithmCode = 0, ReadCode = 70 };
                     break;
                 case EquipSearchGroupEnum.TeplokomModbus:
-                    var_param_para = new ParamDef { Id = 0x14820, Format = 0x11, ParamNumber = 1000, MeasureUnitCode = 0 };
+                    versionParam = new ParamDef { Id = 0x14820, Format = 0x11, ParamNumber = 1000, MeasureUnitCode = 0 };
                     break;
                 case EquipSearchGroupEnum.TeplokomTMKModbus:
-                    var_param_para = new ParamDef { Id = 0x18767, Format = 0x11, ParamNumber = 1000, MeasureUnitCode = 1 };
+                    versionParam = new ParamDef { Id = 0x18767, Format = 0x11, ParamNumber = 1000, MeasureUnitCode = 1 };
                     break;
 
                 case EquipSearchGroupEnum.TeplokomKSRModbus:
-                    var_param_para = new ParamDef { Id = 0x251C0, Format = 0x11, ParamNumber = 1000, MeasureUnitCode = 1 };
+                    versionParam = new ParamDef { Id = 0x251C0, Format = 0x11, ParamNumber = 1000, MeasureUnitCode = 1 };
                     break;
                 case EquipSearchGroupEnum.VtdExtended:
-                    var_param_para = new ParamDef { Id = 0x1820A, Format = 0, ParamNumber = 1000, MeasureUnitCode = 1, FunctionNumber = 0x50 };
+                    versionParam = new ParamDef { Id = 0x1820A, Format = 0, ParamNumber = 1000, MeasureUnitCode = 1, FunctionNumber = 0x50 };
                     break;
                 case EquipSearchGroupEnum.EscoT:
-                    var_param_para = new ParamDef { Id = 0xF833, Format = 4, ParamNumber = 1000, MeasureUnitCode = 1, ReadCode = 0x10 };
+                    versionParam = new ParamDef { Id = 0xF833, Format = 4, ParamNumber = 1000, MeasureUnitCode = 1, ReadCode = 0x10 };
                     break;
                 case EquipSearchGroupEnum.Esco_Terra_M:
-                    var_param_para = new ParamDef { Id = 0x43A08, FunctionNumber = 0x11 };
+                    versionParam = new ParamDef { Id = 0x43A08, FunctionNumber = 0x11 };
                     break;
                 case EquipSearchGroupEnum.TEM:
-                    var_param_para = new ParamDef { Id = 0xF981, ChannelNumber = 0, Format = 11, ParamNumber = 1000, MeasureUnitCode = 1 };
+                    versionParam = new ParamDef { Id = 0xF981, ChannelNumber = 0, Format = 11, ParamNumber = 1000, MeasureUnitCode = 1 };
                     break;
                 case EquipSearchGroupEnum.Mayak:
-                    var_param_para = new ParamDef { Id = 0x1B580, Format = 0, FunctionNumber = 0x11, ParamNumber = 1000, MeasureUnitCode = 0 };
+                    versionParam = new ParamDef { Id = 0x1B580, Format = 0, FunctionNumber = 0x11, ParamNumber = 1000, MeasureUnitCode = 0 };
                     break;
                 case EquipSearchGroupEnum.RT2010:
-                    var_param_para = new ParamDef { Id = 0x23C44, FunctionNumber = 0x3 };
+                    versionParam = new ParamDef { Id = 0x23C44, FunctionNumber = 0x3 };
                     break;
                 case EquipSearchGroupEnum.ECL_Comfort:
-                    var_param_para = new ParamDef { Id = 0x3400C, FunctionNumber = 0x3 };
+                    versionParam = new ParamDef { Id = 0x3400C, FunctionNumber = 0x3 };
                     break;
                 case EquipSearchGroupEnum.TMK:
-                    var_param_para = new ParamDef { Id = 0x1BD50, ChannelNumber = 0, Format = 301, ParamNumber = 1000, MeasureUnitCode = 1 };
+                    versionParam = new ParamDef { Id = 0x1BD50, ChannelNumber = 0, Format = 301, ParamNumber = 1000, MeasureUnitCode = 1 };
                     break;
                 case EquipSearchGroupEnum.Elf:
-                    var_param_para = new ParamDef { Id = 0xA906, Format = 22, ParamNumber = 1000, MeasureUnitCode = 1, ReadCode = 0x400 };
+                    versionParam = new ParamDef { Id = 0xA906, Format = 22, ParamNumber = 1000, MeasureUnitCode = 1, ReadCode = 0x400 };
                     break;
                 case EquipSearchGroupEnum.IM2300:
-                    var_param_para = new ParamDef { Id = 0xC0F9, Format = 1, ParamNumber = 1000, MeasureUnitCode = 1, ReadCode = 16399 };
+                    versionParam = new ParamDef { Id = 0xC0F9, Format = 1, ParamNumber = 1000, MeasureUnitCode = 1, ReadCode = 16399 };
                     break;
                 case EquipSearchGroupEnum.UNIMEX_KPR:
-                    var_param_para = new ParamDef { Id = 0x1CCF0, ParamNumber = 1000, MeasureUnitCode = 1, ReadCode = 4, FunctionNumber = 0x4B, DataType = 6 };
+                    versionParam = new ParamDef { Id = 0x1CCF0, ParamNumber = 1000, MeasureUnitCode = 1, ReadCode = 4, FunctionNumber = 0x4B, DataType = 6 };
                     break;
                 case EquipSearchGroupEnum.SKU_01:
-                    var_param_para = new ParamDef { Id = 0x1CD50, ParamNumber = 1000, MeasureUnitCode = 1, ReadCode = 5, FunctionNumber = 0x20, DataType = 6 };
+                    versionParam = new ParamDef { Id = 0x1CD50, ParamNumber = 1000, MeasureUnitCode = 1, ReadCode = 5, FunctionNumber = 0x20, DataType = 6 };
                     break;
                 case EquipSearchGroupEnum.Multical60x:
-                    var_param_para = new ParamDef { Id = 0x1E0C5, ParamNumber = 1000, Format = 17, MeasureUnitCode = 1, FunctionNumber = 0x1 };
+                    versionParam = new ParamDef { Id = 0x1E0C5, ParamNumber = 1000, Format = 17, MeasureUnitCode = 1, FunctionNumber = 0x1 };
                     break;
                 case EquipSearchGroupEnum.Multical66CDE:
-                    var_param_para = new ParamDef { Id = 0x1E244, ParamNumber = 1000, Format = 13, MeasureUnitCode = 1, ReadCode = 0x2 };
+                    versionParam = new ParamDef { Id = 0x1E244, ParamNumber = 1000, Format = 13, MeasureUnitCode = 1, ReadCode = 0x2 };
                     break;
                 case EquipSearchGroupEnum.MulticalIII:
-                    var_param_para = new ParamDef { Id = 0x1E2E1, ParamNumber = 1000, Format = 2, MeasureUnitCode = 1, ReadCode = 0x7 };
+                    versionParam = new ParamDef { Id = 0x1E2E1, ParamNumber = 1000, Format = 2, MeasureUnitCode = 1, ReadCode = 0x7 };
                     break;
                 case EquipSearchGroupEnum.Karat:
-                    var_param_para = new ParamDef { Id = 0x1F7FF, ParamNumber = 1000, MeasureUnitCode = 1, ReadCode = 1800, Format = 0x132 };
+                    versionParam = new ParamDef { Id = 0x1F7FF, ParamNumber = 1000, MeasureUnitCode = 1, ReadCode = 1800, Format = 0x132 };
 
                     break;
                 case EquipSearchGroupEnum.EU20M:
                     // Format is written as the sum 11 + 2 and evaluates to 13.
-                    var_param_para = new ParamDef { Id = 0x117E1, ParamNumber = 1000, MeasureUnitCode = 1, ReadCode = 0, Format = 11 + 2 };
+                    versionParam = new ParamDef { Id = 0x117E1, ParamNumber = 1000, MeasureUnitCode = 1, ReadCode = 0, Format = 11 + 2 };
                     break;
                 case EquipSearchGroupEnum.MKTS:
-                    var_param_para = new ParamDef { Id = 0x2078C, ParamNumber = 1000, MeasureUnitCode = 1, ReadCode = 1 };
-                    var_param_ser = new ParamDef { Id = 0x20788, ParamNumber = 1000, MeasureUnitCode = 1, ReadCode = 0 };
+                    versionParam = new ParamDef { Id = 0x2078C, ParamNumber = 1000, MeasureUnitCode = 1, ReadCode = 1 };
+                    serialNumberParam = new ParamDef { Id = 0x20788, ParamNumber = 1000, MeasureUnitCode = 1, ReadCode = 0 };
                     break;
                 case EquipSearchGroupEnum.Irga_2:
-                    var_param_para = new ParamDef { Id = 0x21D93, ParamNumber = 1000, MeasureUnitCode = 1, FunctionNumber = 0x11 };
+                    versionParam = new ParamDef { Id = 0x21D93, ParamNumber = 1000, MeasureUnitCode = 1, FunctionNumber = 0x11 };
                     break;
                 case EquipSearchGroupEnum.Irga_2_AS485_Master:
-                    var_param_para = new ParamDef { Id = 0x4C2C0, ParamNumber = 1000, MeasureUnitCode = 1, RawDataOffset = 1, RawDataSize = 8 };
+                    versionParam = new ParamDef { Id = 0x4C2C0, ParamNumber = 1000, MeasureUnitCode = 1, RawDataOffset = 1, RawDataSize = 8 };
                     break;
                 case EquipSearchGroupEnum.ElsterModbus:
-                    var_param_para = new ParamDef { Id = 0x226C8, ParamNumber = 1000, MeasureUnitCode = 1, ReadCode = 0x331 };
+                    versionParam = new ParamDef { Id = 0x226C8, ParamNumber = 1000, MeasureUnitCode = 1, ReadCode = 0x331 };
                     break;
                 case EquipSearchGroupEnum.ElsterLIS200:
-                    var_param_para = new ParamDef { Id = 0x23E38, ParamNumber = 1000, MeasureUnitCode = 1, ChannelCode = 1, ReadCode = 0x1B5, FunctionNumber = 0 };
+                    versionParam = new ParamDef { Id = 0x23E38, ParamNumber = 1000, MeasureUnitCode = 1, ChannelCode = 1, ReadCode = 0x1B5, FunctionNumber = 0 };
                     break;
                 case EquipSearchGroupEnum.Adi:
-                    var_param_para = new ParamDef { Id = 0x23A50, ParamNumber = 1000, MeasureUnitCode = 1, ChannelCode = 1, ReadCode = 0, FunctionNumber = 3, Format = 0x3F2, DataType = 8 };
+                    versionParam = new ParamDef { Id = 0x23A50, ParamNumber = 1000, MeasureUnitCode = 1, ChannelCode = 1, ReadCode = 0, FunctionNumber = 3, Format = 0x3F2, DataType = 8 };
 
                     break;
                 case EquipSearchGroupEnum.Signur:
-                    var_param_para = new ParamDef { Id = 0x24DD8, ParamNumber = 1000, MeasureUnitCode = 1, ReadCode = 0, FunctionNumber = 101, Format = 1, DataType = 8 };
+                    versionParam = new ParamDef { Id = 0x24DD8, ParamNumber = 1000, MeasureUnitCode = 1, ReadCode = 0, FunctionNumber = 101, Format = 1, DataType = 8 };
                     break;
                 case EquipSearchGroupEnum.TSV:
                     // TSV, VIST and SKM_2 differ only in Id and share ChannelCode, ReadCode and
                     // RawDataType.
-                    var_param_para = new ParamDef { Id = 0x24220, ParamNumber = 1000, MeasureUnitCode = 1, ChannelCode = 1, ReadCode = 0x16, RawDataType = 0x9E };
+                    versionParam = new ParamDef { Id = 0x24220, ParamNumber = 1000, MeasureUnitCode = 1, ChannelCode = 1, ReadCode = 0x16, RawDataType = 0x9E };
                     break;
                 case EquipSearchGroupEnum.VIST:
-                    var_param_para = new ParamDef { Id = 0x24608, ParamNumber = 1000, MeasureUnitCode = 1, ChannelCode = 1, ReadCode = 0x16, RawDataType = 0x9E };
+                    versionParam = new ParamDef { Id = 0x24608, ParamNumber = 1000, MeasureUnitCode = 1, ChannelCode = 1, ReadCode = 0x16, RawDataType = 0x9E };
                     break;
                 case EquipSearchGroupEnum.SKM_2:
-                    var_param_para = new ParamDef { Id = 0x249F0, ParamNumber = 1000, MeasureUnitCode = 1, ChannelCode = 1, ReadCode = 0x16, RawDataType = 0x9E };
+                    versionParam = new ParamDef { Id = 0x249F0, ParamNumber = 1000, MeasureUnitCode = 1, ChannelCode = 1, ReadCode = 0x16, RawDataType = 0x9E };
                     break;
                 case EquipSearchGroupEnum.SA94:
-                    var_param_para = new ParamDef { Id = 0x1D1E1, ChannelNumber = 0, Format = 0x32, FunctionNumber = 4, ParamNumber = 1000, ReadCode = 0 };
+                    versionParam = new ParamDef { Id = 0x1D1E1, ChannelNumber = 0, Format = 0x32, FunctionNumber = 4, ParamNumber = 1000, ReadCode = 0 };
                     break;
 
                 case EquipSearchGroupEnum.Magika:
-                    var_param_para = new ParamDef { Id = 0x25990, ParamNumber = 1000, MeasureUnitCode = 1, ChannelCode = 1, ReadCode = 0, FunctionNumber = 3, Format = 0x3F2, DataType = 8 };
+                    versionParam = new ParamDef { Id = 0x25990, ParamNumber = 1000, MeasureUnitCode = 1, ChannelCode = 1, ReadCode = 0, FunctionNumber = 3, Format = 0x3F2, DataType = 8 };
                     break;
                 case EquipSearchGroupEnum.Irvis:
-                    var_param_para = new ParamDef { Id = 0x26548, ParamNumber = 1000, MeasureUnitCode = 1 };
+                    versionParam = new ParamDef { Id = 0x26548, ParamNumber = 1000, MeasureUnitCode = 1 };
                     break;
                 case EquipSearchGroupEnum.Teross:
-                    var_param_para = new ParamDef { Id = 0x26930, ChannelNumber = 0 };
+                    versionParam = new ParamDef { Id = 0x26930, ChannelNumber = 0 };
                     break;
                 case EquipSearchGroupEnum.Pulsar:
-                    var_param_para = new ParamDef { Id = 0x280A0, ParamNumber = 1000, MeasureUnitCode = 1 };
+                    versionParam = new ParamDef { Id = 0x280A0, ParamNumber = 1000, MeasureUnitCode = 1 };
                     break;
                 case EquipSearchGroupEnum.PulsarM:
-                    var_param_para = new ParamDef { Id = 0x281CC, ParamNumber = 1000, MeasureUnitCode = 1 };
+                    versionParam = new ParamDef { Id = 0x281CC, ParamNumber = 1000, MeasureUnitCode = 1 };
                     break;
                 case EquipSearchGroupEnum.VTE: //ВТЭ
                     // This is the one case where the serial parameter is assigned before the
                     // version parameter. The order has no effect, because both are only stored
                     // once the switch ends.
-                    var_param_ser = new ParamDef { Id = 0x284A2, ReadCode = 1, FunctionNumber = 0x00 };
-                    var_param_para = new ParamDef { Id = 0x284A3, ReadCode = 0, FunctionNumber = 0x00 };
+                    serialNumberParam = new ParamDef { Id = 0x284A2, ReadCode = 1, FunctionNumber = 0x00 };
+                    versionParam = new ParamDef { Id = 0x284A3, ReadCode = 0, FunctionNumber = 0x00 };
                     break;
                 case EquipSearchGroupEnum.TessModbus:
-                    var_param_para = new ParamDef { Id = 0x28C58, FunctionNumber = 0x11, ParamNumber = 1000, MeasureUnitCode = 1 };
+                    versionParam = new ParamDef { Id = 0x28C58, FunctionNumber = 0x11, ParamNumber = 1000, MeasureUnitCode = 1 };
                     break;
                 case EquipSearchGroupEnum.KrohneModbusIFC070:
-                    var_param_para = new ParamDef { Id = 0x2BB38, FunctionNumber = 0x2B, ParamNumber = 1000, MeasureUnitCode = 1 };
+                    versionParam = new ParamDef { Id = 0x2BB38, FunctionNumber = 0x2B, ParamNumber = 1000, MeasureUnitCode = 1 };
                     break;
                 case EquipSearchGroupEnum.KrohneModbusIFC050:
-                    var_param_para = new ParamDef { Id = 0x2C6F0, FunctionNumber = 0x2B, ParamNumber = 1000, MeasureUnitCode = 1 };
+                    versionParam = new ParamDef { Id = 0x2C6F0, FunctionNumber = 0x2B, ParamNumber = 1000, MeasureUnitCode = 1 };
                     break;
                 case EquipSearchGroupEnum.KrohneModbusUFC400:
-                    var_param_para = new ParamDef { Id = 0x2CAD8, FunctionNumber = 0x2B, ParamNumber = 1000, MeasureUnitCode = 1 };
+                    versionParam = new ParamDef { Id = 0x2CAD8, FunctionNumber = 0x2B, ParamNumber = 1000, MeasureUnitCode = 1 };
                     break;
                 case EquipSearchGroupEnum.TERMModbus:
-                    var_param_para = new ParamDef { Id = 0x2DE60, FunctionNumber = 4, ParamNumber = 1000, MeasureUnitCode = 1 };
+                    versionParam = new ParamDef { Id = 0x2DE60, FunctionNumber = 4, ParamNumber = 1000, MeasureUnitCode = 1 };
                     break;
                 case EquipSearchGroupEnum.UVP280Modbus:
-                    var_param_para = new ParamDef { Id = 0x31128, FunctionNumber = 4, ParamNumber = 1000, MeasureUnitCode = 1 };
+                    versionParam = new ParamDef { Id = 0x31128, FunctionNumber = 4, ParamNumber = 1000, MeasureUnitCode = 1 };
                     break;
                 case EquipSearchGroupEnum.MasterFlow:
-                    var_param_para = new ParamDef { Id = 0x31CE0, Format = 17, ParamNumber = 1000, MeasureUnitCode = 1, ReadCode = 0 };
+                    versionParam = new ParamDef { Id = 0x31CE0, Format = 17, ParamNumber = 1000, MeasureUnitCode = 1, ReadCode = 0 };
                     break;
                 case EquipSearchGroupEnum.Pramer:
-                    var_param_para = new ParamDef { Id = 0x3289A, ParamNumber = 1000, MeasureUnitCode = 1, Format = 0, ReadCode = 1402, RawDataSize = 16 };
+                    versionParam = new ParamDef { Id = 0x3289A, ParamNumber = 1000, MeasureUnitCode = 1, Format = 0, ReadCode = 1402, RawDataSize = 16 };
                     break;
                 case EquipSearchGroupEnum.TST_1M:
                     //Версия прошивки
-                    var_param_para = new ParamDef { Id = 0x33450, ParamNumber = 1000, MeasureUnitCode = 1, FunctionNumber = 0, DataType = 6 };
+                    versionParam = new ParamDef { Id = 0x33450, ParamNumber = 1000, MeasureUnitCode = 1, FunctionNumber = 0, DataType = 6 };
 
                     break;
                 case EquipSearchGroupEnum.Piterflow:
                     //Версия прошивки
-                    var_param_para = new ParamDef { Id = 0x3519C, ParamNumber = 1000, MeasureUnitCode = 1, FunctionNumber = 0x3, ReadCode = 0 };
+                    versionParam = new ParamDef { Id = 0x3519C, ParamNumber = 1000, MeasureUnitCode = 1, FunctionNumber = 0x3, ReadCode = 0 };
 
                     break;
                 case EquipSearchGroupEnum.SKM_2_V2:
                     //Версия прошивки
-                    var_param_para = new ParamDef { Id = 0x36718, ParamNumber = 1000, MeasureUnitCode = 1, ChannelCode = 1, FunctionNumber = 0x16, RawDataOffset = 0x98 };
+                    versionParam = new ParamDef { Id = 0x36718, ParamNumber = 1000, MeasureUnitCode = 1, ChannelCode = 1, FunctionNumber = 0x16, RawDataOffset = 0x98 };
                     break;
                 case EquipSearchGroupEnum.TVKModbus:
-                    var_param_para = new ParamDef { Id = 0x38A40, Format = 17, ParamNumber = 1000, FunctionNumber = 0x11 };
+                    versionParam = new ParamDef { Id = 0x38A40, Format = 17, ParamNumber = 1000, FunctionNumber = 0x11 };
                     break;
                 case EquipSearchGroupEnum.MICONT186Modbus:
-                    var_param_para = new ParamDef { Id = 0x395F8, FunctionNumber = 2, ParamNumber = 1000, MeasureUnitCode = 1 };
+                    versionParam = new ParamDef { Id = 0x395F8, FunctionNumber = 2, ParamNumber = 1000, MeasureUnitCode = 1 };
                     break;
                 case EquipSearchGroupEnum.RusFlow:
                     // RusFlow and STREAMLUX_SLS_720 use an identical definition, with the same Id,
                     // FunctionNumber, ParamNumber and ReadCode. Changing one leaves the other as
                     // it was.
-                    var_param_para = new ParamDef { Id = 0x39A35, FunctionNumber = 3, ParamNumber = 1000, ReadCode = 0x5D3 };
+                    versionParam = new ParamDef { Id = 0x39A35, FunctionNumber = 3, ParamNumber = 1000, ReadCode = 0x5D3 };
                     break;
                 case EquipSearchGroupEnum.STREAMLUX_SLS_720:
-                    var_param_para = new ParamDef { Id = 0x39A35, FunctionNumber = 3, ParamNumber = 1000, ReadCode = 0x5D3 };
+                    versionParam = new ParamDef { Id = 0x39A35, FunctionNumber = 3, ParamNumber = 1000, ReadCode = 0x5D3 };
                     break;
                 case EquipSearchGroupEnum.STREAMLUX_SLD_850:
-                    var_param_para = new ParamDef { Id = 0x45958, FunctionNumber = 3, ParamNumber = 1000, ReadCode = 0x1E };
+                    versionParam = new ParamDef { Id = 0x45958, FunctionNumber = 3, ParamNumber = 1000, ReadCode = 0x1E };
                     break;
                 case EquipSearchGroupEnum.SevenKT:
                     //Версия прошивки
-                    var_param_para = new ParamDef { Id = 0x493E1, FunctionNumber = 0x10, ParamNumber = 1000, MeasureUnitCode = 1, ReadCode = 1 };
+                    versionParam = new ParamDef { Id = 0x493E1, FunctionNumber = 0x10, ParamNumber = 1000, MeasureUnitCode = 1, ReadCode = 1 };
 
 
                     break;
                 // Groups with no case, for example GallezaModbus, get no version or serial
                 // parameter but are still registered.
                 default:
-                    var_param_para = null;
-                    var_param_ser = null;
+                    versionParam = null;
+                    serialNumberParam = null;
                     break;
             }
             // Looks up EquipTypeMakers[equipType], which throws KeyNotFoundException if equipType
@@ -282,10 +282,10 @@ namespace ObvaTo.Data
             // VersionParam and SerialNumberParam are set after construction and may both be null,
             // for groups without a case here and for the default branch. Callers must handle a
             // group with no version parameter.
-            equipSearchGroupInfo.VersionParam = var_param_para;
+            equipSearchGroupInfo.VersionParam = versionParam;
             // SerialNumberParam is set only for Km5, ApzTs11, MKTS and VTE and stays null for
             // every other group.
-            equipSearchGroupInfo.SerialNumberParam = var_param_ser;
+            equipSearchGroupInfo.SerialNumberParam = serialNumberParam;
 
 
             // Dictionary.Add throws ArgumentException when a group of the same Type is already

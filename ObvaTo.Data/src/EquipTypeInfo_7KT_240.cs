@@ -41,25 +41,25 @@ namespace ObvaTo.Data
       DefineMeasureParam(new MeasureParam(measureSystem, "E1", 301046, CommonParamGroupEnum.ThermalEnergyConsumed));
       MeasureChannelGroup measureChannelGroup = new MeasureChannelGroup();
       DefineMeasureChannelGroup(measureChannelGroup);
-      int[] array = new int[4] { 301011, 301012, 301013, 301014 };
-      int[] array2 = new int[2] { 301024, 301025 };
-      int[] array3 = new int[4] { 301026, 301027, 301028, 301029 };
-      int[] array4 = new int[4] { 301042, 301043, 301044, 301045 };
-      int[] array5 = new int[2] { 301047, 301048 };
+      int[] pulseWeightIds = new int[4] { 301011, 301012, 301013, 301014 };
+      int[] temperatureIds = new int[2] { 301024, 301025 };
+      int[] expenseVolumeIds = new int[4] { 301026, 301027, 301028, 301029 };
+      int[] volumeIds = new int[4] { 301042, 301043, 301044, 301045 };
+      int[] weightIds = new int[2] { 301047, 301048 };
       for (int i = 1; i <= 4; i++)
       {
         MeasureChannel measureChannel = new MeasureChannel(measureChannelGroup, i, $"Канал {i}", null, SchemeChannelTypeEnum.SO_in, SchemeChannelTypeEnum.SO_out, SchemeChannelTypeEnum.GVS_in, SchemeChannelTypeEnum.GVS_out, SchemeChannelTypeEnum.HVS, SchemeChannelTypeEnum.Refill);
         DefineMeasureChannel(measureChannel);
-        DefineMeasureParam(new MeasureParam(measureChannel, "Q" + i, array3[i - 1], CommonParamEnum.ExpenseVolume));
-        DefineMeasureParam(new MeasureParam(measureChannel, "V" + i, array4[i - 1], CommonParamEnum.Volume));
-        // The pulse-weight parameter reuses the setting ids 301011..301014 from array.
-        DefineMeasureParam(new MeasureParam(measureChannel, "Уст_L" + i, array[i - 1]));
-        // Mass and temperature exist only on channels 1 and 2. array2 and array5 hold just two
+        DefineMeasureParam(new MeasureParam(measureChannel, "Q" + i, expenseVolumeIds[i - 1], CommonParamEnum.ExpenseVolume));
+        DefineMeasureParam(new MeasureParam(measureChannel, "V" + i, volumeIds[i - 1], CommonParamEnum.Volume));
+        // The pulse-weight parameter reuses the setting ids 301011..301014 from pulseWeightIds.
+        DefineMeasureParam(new MeasureParam(measureChannel, "Уст_L" + i, pulseWeightIds[i - 1]));
+        // Mass and temperature exist only on channels 1 and 2. temperatureIds and weightIds hold just two
         // ids, so widening this range would index past their end.
         if (i <= 2)
         {
-          DefineMeasureParam(new MeasureParam(measureChannel, "M" + i, array5[i - 1], CommonParamEnum.Weight));
-          DefineMeasureParam(new MeasureParam(measureChannel, "T" + i, array2[i - 1], CommonParamEnum.Temperature));
+          DefineMeasureParam(new MeasureParam(measureChannel, "M" + i, weightIds[i - 1], CommonParamEnum.Weight));
+          DefineMeasureParam(new MeasureParam(measureChannel, "T" + i, temperatureIds[i - 1], CommonParamEnum.Temperature));
         }
       }
       DefineTable(new TableInfo(301049, TableKeyTypeEnum.Time, true, ArchiveTypeEnum.Hour, 1488));

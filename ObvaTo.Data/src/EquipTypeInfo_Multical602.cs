@@ -258,10 +258,10 @@ namespace ObvaTo.Data
                         esProcessInfo.EquipSettingsInfo.TempData["SerialNumber"] = rd.Values[0];
                         continue;
                     case 123283:
-                        int num;
+                        int reportingDay;
                         // Only 1..28 is accepted, so the reporting day exists in every month.
                         // Anything else, including text that cannot be parsed, falls back to "1".
-                        if (int.TryParse(rd.Values[0], out num) && (1 <= num) && (num <= 28))
+                        if (int.TryParse(rd.Values[0], out reportingDay) && (1 <= reportingDay) && (reportingDay <= 28))
                         {
                             esProcessInfo.EquipSettingsInfo["ReportingDay"] = rd.Values[0];
                         }
@@ -271,10 +271,10 @@ namespace ObvaTo.Data
                         }
                         continue;
                     case 123284:
-                        int num2;
+                        int reportingMonth;
                         // The reporting month must be 1..12, with any other value falling back to
                         // "1".
-                        if (int.TryParse(rd.Values[0], out num2) && (1 <= num2) && (num2 <= 12))
+                        if (int.TryParse(rd.Values[0], out reportingMonth) && (1 <= reportingMonth) && (reportingMonth <= 12))
                         {
                             esProcessInfo.EquipSettingsInfo["ReportingMonth"] = rd.Values[0];
                         }

@@ -266,8 +266,8 @@ namespace ObvaTo.Data
         /// </summary>
         public override bool ValidateBusAddress(string busAddress)
         {
-            int num;
-            return Int32.TryParse(busAddress, out num) && ValidateBusAddress(num);
+            int address;
+            return Int32.TryParse(busAddress, out address) && ValidateBusAddress(address);
         }
 
         protected override TableRowTimeTypeEnum OnGetTableRowTimeType(TableInfo tableInfo)

@@ -98,14 +98,14 @@ namespace ObvaTo.Data
         /// <returns>Результат проверки</returns>
         protected override EquipSettingsCheckResultEnum OnCheckEquipSettings(EquipSettingsInfo equipSettings, EquipSettingsCheckReasonEnum checkReason)
         {
-            var flag = EquipSettingsCheckResultEnum.Ok;
+            var result = EquipSettingsCheckResultEnum.Ok;
 
             // A version that is null or whitespace gives group -1, which adds the NoVersion flag.
             // Any other string gives group 0 and counts as Ok.
             if (OnGetVersionGroup(equipSettings.Version) == -1)
-                flag |= EquipSettingsCheckResultEnum.NoVersion;
+                result |= EquipSettingsCheckResultEnum.NoVersion;
 
-            return flag;
+            return result;
         }
 
         /// <summary>

@@ -1235,29 +1235,29 @@ namespace ObvaTo.Data
                 UInt16 value = UInt16.Parse(strValue);
                 var valLo = value & 0xFF;
                 var valHi = (value >> 8) & 0xFF;
-                var str = "";
+                var roleText = "";
                 switch (valLo)
                 {
-                    case 0: str = "нет (не используется)"; break;
-                    case 1: str = "хв"; break;
-                    case 2: str = "СО.под"; break;
-                    case 3: str = "СО.обр"; break;
-                    case 4: str = "ГВ.под"; break;
-                    case 5: str = "ГВ.цирк"; break;
-                    case 6: str = "СО + ГВ.под"; break;
-                    case 7: str = "СО + ГВ.обр"; break;
-                    case 8: str = "подпитка"; break;
+                    case 0: roleText = "нет (не используется)"; break;
+                    case 1: roleText = "хв"; break;
+                    case 2: roleText = "СО.под"; break;
+                    case 3: roleText = "СО.обр"; break;
+                    case 4: roleText = "ГВ.под"; break;
+                    case 5: roleText = "ГВ.цирк"; break;
+                    case 6: roleText = "СО + ГВ.под"; break;
+                    case 7: roleText = "СО + ГВ.обр"; break;
+                    case 8: roleText = "подпитка"; break;
                 }
-                var str2 = "";
+                var systemText = "";
                 switch (valHi)
                 {
-                    case 0: str2 = "ТС не задана"; break;
-                    case 1: str2 = "в ТС1"; break;
-                    case 2: str2 = "в ТС2"; break;
-                    case 3: str2 = "в ТС3"; break;
-                    case 4: str2 = "в ТС4"; break;
+                    case 0: systemText = "ТС не задана"; break;
+                    case 1: systemText = "в ТС1"; break;
+                    case 2: systemText = "в ТС2"; break;
+                    case 3: systemText = "в ТС3"; break;
+                    case 4: systemText = "в ТС4"; break;
                 }
-                strValue = str + " " + str2;
+                strValue = roleText + " " + systemText;
                 return strValue;
             });
             #endregion // 117806, 117807, 117808, 117809, 117810, 117811, 117812, 117813, 117814, 117815, 117816, 117817, 117818, 117819, 117820, 117821, 117822, 117823
