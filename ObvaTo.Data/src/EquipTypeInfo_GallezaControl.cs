@@ -29,8 +29,7 @@ namespace ObvaTo.Data
         /// </summary>
         protected override EquipSettingsCheckResultEnum OnCheckEquipSettings(EquipSettingsInfo equipSettings, EquipSettingsCheckReasonEnum checkReason)
         {
-            EquipSettingsCheckResultEnum result = EquipSettingsCheckResultEnum.Ok;
-            return result;
+            return EquipSettingsCheckResultEnum.Ok;
         }
 
         /// <summary>

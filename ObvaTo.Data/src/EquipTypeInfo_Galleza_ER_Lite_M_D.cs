@@ -90,10 +90,9 @@ namespace ObvaTo.Data
         protected override int OnGetVersionGroup(string version)
         {
             var versionParts = EquipTypeInfo.GetVersionParts(version, 3, 4);
-            var versionPart = versionParts;
             // The null check comes first so that an unparsable version returns -1 instead of
             // throwing.
-            if (versionParts != null && versionPart[0] == 41 && versionPart[1] == 85 && versionPart[2] == 23) return 0;
+            if (versionParts != null && versionParts[0] == 41 && versionParts[1] == 85 && versionParts[2] == 23) return 0;
 
             return -1;
         }

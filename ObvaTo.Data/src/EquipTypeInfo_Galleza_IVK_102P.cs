@@ -214,11 +214,10 @@ namespace ObvaTo.Data
             // Versions that do not split into the expected parts come back as null, and fall
             // through to -1, which callers treat as an unknown version.
             var versionInt = GetVersionParts(version, 2, 4);
-            var vInt = versionInt;
             if (versionInt != null) 
             {
                 //"82.01.91.11" "82.01.91.11 и выше"
-                if (vInt[0] == 82 && vInt[1] == 1 && vInt[2] == 91 && versionInt[3] >= 11) return 0;
+                if (versionInt[0] == 82 && versionInt[1] == 1 && versionInt[2] == 91 && versionInt[3] >= 11) return 0;
             }
             return -1;
         }

@@ -128,18 +128,17 @@ namespace ObvaTo.Data {
 			// Seven pipes, numbered 1..7. The per-pipe arrays must hold seven entries in pipe
 			// order.
 			for (int num = 1; num <= 7; num++) {
-				int num0 = num;
 				var channel = new MeasureChannel (channelGroupSO, num, $"Труба {num}", null, SchemeChannelTypeEnum.SO_in, SchemeChannelTypeEnum.SO_out,
 					SchemeChannelTypeEnum.SO_out_rev, SchemeChannelTypeEnum.GVS_in, SchemeChannelTypeEnum.GVS_out, SchemeChannelTypeEnum.Refill,
 					SchemeChannelTypeEnum.HVS, SchemeChannelTypeEnum.STV);
 				this.DefineMeasureChannel (channel);
-				this.DefineMeasureParam (new MeasureParam (channel, $"t{num}", T[num0 - 1], CommonParamEnum.Temperature));
-				this.DefineMeasureParam (new MeasureParam (channel, $"P{num}", P[num0 - 1], CommonParamEnum.Pressure));
-				this.DefineMeasureParam (new MeasureParam (channel, $"V{num}", V[num0 - 1], CommonParamEnum.Volume));
-				this.DefineMeasureParam (new MeasureParam (channel, $"M{num}", M[num0 - 1], CommonParamEnum.Weight));
-				this.DefineMeasureParam (new MeasureParam (channel, $"Gо{num}", Go[num0 - 1], CommonParamEnum.ExpenseVolume));
-				this.DefineMeasureParam (new MeasureParam (channel, $"Gм{num}", Gm[num0 - 1], CommonParamEnum.ExpenseWeight));
-				this.DefineMeasureParam (new MeasureParam (channel, $"НС{num}", NS_T[num0 - 1], true, StatusWordFormatEnum.Binary, CommonParamEnum.StatusWordChannel));
+				this.DefineMeasureParam (new MeasureParam (channel, $"t{num}", T[num - 1], CommonParamEnum.Temperature));
+				this.DefineMeasureParam (new MeasureParam (channel, $"P{num}", P[num - 1], CommonParamEnum.Pressure));
+				this.DefineMeasureParam (new MeasureParam (channel, $"V{num}", V[num - 1], CommonParamEnum.Volume));
+				this.DefineMeasureParam (new MeasureParam (channel, $"M{num}", M[num - 1], CommonParamEnum.Weight));
+				this.DefineMeasureParam (new MeasureParam (channel, $"Gо{num}", Go[num - 1], CommonParamEnum.ExpenseVolume));
+				this.DefineMeasureParam (new MeasureParam (channel, $"Gм{num}", Gm[num - 1], CommonParamEnum.ExpenseWeight));
+				this.DefineMeasureParam (new MeasureParam (channel, $"НС{num}", NS_T[num - 1], true, StatusWordFormatEnum.Binary, CommonParamEnum.StatusWordChannel));
 			}
 
 			//События

@@ -59,8 +59,7 @@ namespace ObvaTo.Data {
 		/// </summary>
 		protected override Int32 OnGetVersionGroup(String version) {
 			var versionInfo = GetVersionParts(version, 2, 2);
-			var versionParts = versionInfo;
-			if (versionInfo != null && version.Contains("URG2KM") && versionParts[0] == 4) {
+			if (versionInfo != null && version.Contains("URG2KM") && versionInfo[0] == 4) {
 				return 0;
 			}
 			return -1;
