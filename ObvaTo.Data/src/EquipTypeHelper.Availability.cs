@@ -7,7 +7,8 @@ using ObvaTo.Data.SpDef;
 namespace ObvaTo.Data
 {
     /// <summary>
-    /// Members other parts call (002, 013, 024), written from the catalogue's data and their callers.
+    /// Where equipment of a type may be added, which bus address and serial number it takes, the sync of the
+    /// Present tables' field rows, and the expected response count of an archive poll.
     /// </summary>
     public static partial class EquipTypeHelper
     {
