@@ -1533,13 +1533,13 @@ namespace ObvaTo.Data
         {
             // The type derived from the version must equal this type. A missing Version setting is
             // treated as a mismatch and gives the same error.
-            String value1 = settings["Version"];
-            if (value1 is null ||
-                equipTypeInfo.Code != EquipTypeHelper.GetEquipTypeByVersion(value1, equipTypeInfo.SearchGroup, equipTypeInfo))
+            String version = settings["Version"];
+            if (version is null ||
+                equipTypeInfo.Code != EquipTypeHelper.GetEquipTypeByVersion(version, equipTypeInfo.SearchGroup, equipTypeInfo))
                 return ErrorEnum.Err178;
 
-            String txtValue2 = settings.TempData.TryGetValue("SerialNumber", out var tmp2) && tmp2 is String value2 ? value2 : null;
-            if (!EqualSerialNumbers(equipTypeInfo.SerialNumberType, equipDef.SerialNumber, txtValue2))
+            String serialNumber = settings.TempData.TryGetValue("SerialNumber", out var serialNumberValue) && serialNumberValue is String serialNumberText ? serialNumberText : null;
+            if (!EqualSerialNumbers(equipTypeInfo.SerialNumberType, equipDef.SerialNumber, serialNumber))
             {
                 Boolean errorNoAdd = true;
 
@@ -1547,9 +1547,9 @@ namespace ObvaTo.Data
                 // a bare "N". Suffixes from (1) to (99) are tried, and the check stops at the
                 // first match.
                 if (equipDef.SerialNumber is not null && equipDef.SerialNumber.Contains("(") && equipDef.SerialNumber.Contains(")") &&
-                    txtValue2 is not null && !txtValue2.Contains("(") && !txtValue2.Contains(")"))
+                    serialNumber is not null && !serialNumber.Contains("(") && !serialNumber.Contains(")"))
                     for (Int32 i = 1; i < 100; i++)
-                        if (EqualSerialNumbers(equipTypeInfo.SerialNumberType, equipDef.SerialNumber, txtValue2 + $"({i})"))
+                        if (EqualSerialNumbers(equipTypeInfo.SerialNumberType, equipDef.SerialNumber, serialNumber + $"({i})"))
                         {
                             errorNoAdd = false;
                             break;

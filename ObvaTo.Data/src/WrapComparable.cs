@@ -26,12 +26,12 @@ namespace ObvaTo.Data
 
         public override bool Equals(object obj)
         {
-            WrapComparable obj2 = obj as WrapComparable;
+            WrapComparable other = obj as WrapComparable;
             // Equal only when both wrapped objects have exactly the same runtime type, so a boxed
             // int 1 and a boxed long 1 are not equal even if their values match.
-            return obj2 != null &&
-                this.Object.GetType() == obj2.Object.GetType() &&
-                this.Object.Equals(obj2.Object);
+            return other != null &&
+                this.Object.GetType() == other.Object.GetType() &&
+                this.Object.Equals(other.Object);
         }
 
         public override int GetHashCode()
