@@ -21,7 +21,7 @@ namespace ObvaTo.Map.RasterMap
         Symbol = 4,
     }
 
-#if RASTER_MAP_OLD_ENUMS // repeat of StatusEnumDevExpress (IMap.2.cs) that nothing uses; it hid ObvaTo.Map.StatusEnum from RasterIMap
+#if RASTER_MAP_OLD_ENUMS // repeat of StatusEnumDevExpress (IMap.cs) that nothing uses; it hid ObvaTo.Map.StatusEnum from RasterIMap
     /// <summary>
     /// Internal to this namespace. It has the same name as the public ObvaTo.Map.StatusEnum, so a
     /// file that imports both namespaces must qualify the name.
