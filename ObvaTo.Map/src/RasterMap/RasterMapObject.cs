@@ -6,7 +6,7 @@ using ObvaTo.Data.SpDef;
 
 namespace ObvaTo.Map.RasterMap
 {
-#if RASTER_MAP_OLD_ENUMS // older numbering of RasterMapObjectTypeEnum and HitTestEnum; RasterMapObject.3.cs holds the ones the code uses
+#if RASTER_MAP_OLD_ENUMS // older numbering of RasterMapObjectTypeEnum and HitTestEnum; RasterMapObject.Enums.cs holds the ones the code uses
     /// <summary>
     /// Типы объектов в растровых картах
     /// </summary>
