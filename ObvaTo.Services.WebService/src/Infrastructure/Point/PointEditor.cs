@@ -609,7 +609,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Point
                 else if (schemaParam.CommonParam.Type == CommonParamEnum.AverageExpenseVolume ||
                     schemaParam.CommonParam.Type == CommonParamEnum.AverageExpenseVolumeFromAdi ||
                     schemaParam.CommonParam.Type == CommonParamEnum.InstantExpenseVolume ||
-                    (int)schemaParam.CommonParam.Type == 804)
+                    schemaParam.CommonParam.Type == CommonParamEnum.ExpenseVolumeWork)
                     add = nodeEquip.EquipId.EquipTypeId.IsExpenseVolumeSensor;
                 else if (schemaParam.CommonParam.Type == CommonParamEnum.AverageExpenseWeight ||
                     schemaParam.CommonParam.Type == CommonParamEnum.InstantExpenseWeight ||
@@ -723,7 +723,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Point
                 case CommonParamEnum.InstantExpenseVolume:
                 case CommonParamEnum.InstantExpenseWeight:
                 case CommonParamEnum.TotalRate:
-                case (CommonParamEnum)804: return true;
+                case CommonParamEnum.ExpenseVolumeWork: return true;
             }
             // Any other type needs a resolved equipment type, a visible scheme parameter, and at
             // least one device parameter declaring that common type.
