@@ -298,7 +298,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.SymbolSchemas
             task.UpsertGroupConnection(equip.GroupConnectionId);
             task.UpsertEquip(EquipDef.FromDb(equip, false), null);
 
-            if (equip.EquipTypeId.Code == 81)
+            if (equip.EquipTypeId.Code == (int)EquipTypeCodeEnum.Modbus)
                 task.Requests.AddRange(parameters.Select(r => new RequestDef
                 {
                     ParamId = r.ParamId,
@@ -307,7 +307,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.SymbolSchemas
                     ReadCode = r.ChannelNumber,
                     ChannelNumber = r.ChannelNumber
                 }));
-            else if (equip.EquipTypeId.Code == 23)
+            else if (equip.EquipTypeId.Code == (int)EquipTypeCodeEnum.SPE542)
                 task.Requests.AddRange(parameters.Select(r => new RequestDef
                 {
                     ParamId = r.ParamId,
@@ -353,11 +353,11 @@ namespace ObvaTo.Services.WebService.Infrastructure.SymbolSchemas
                     ValueWrite = parameter.Value
                 };
 
-                if (equip.EquipTypeId.Code == 23)
+                if (equip.EquipTypeId.Code == (int)EquipTypeCodeEnum.SPE542)
                 {
                     requestDef.ChannelNumber = parameterInfo.ChannelNumber;
                 }
-                else if (equip.EquipTypeId.Code == 81)
+                else if (equip.EquipTypeId.Code == (int)EquipTypeCodeEnum.Modbus)
                 {
                     requestDef.ChannelNumber = parameterInfo.ChannelNumber;
                     requestDef.ReadCode = parameterInfo.ChannelNumber;
