@@ -1937,16 +1937,16 @@ namespace ObvaTo.Map
                 RemoveFlag();
             }
 
-            var item1 = WorkLayers.GetMeasureSchemeLayer();
+            var measureSchemeLayer = WorkLayers.GetMeasureSchemeLayer();
             bool bMeasureSchemeFlag = false;
-            if (item1 != null && item1.ElemFlagID != -1 && item1.IDObjectToFlag != -1)
+            if (measureSchemeLayer != null && measureSchemeLayer.ElemFlagID != -1 && measureSchemeLayer.IDObjectToFlag != -1)
             {
                 bMeasureSchemeFlag = true;
             }
             int MeasureScheme = -1;
             if (bMeasureSchemeFlag)
             {
-                MeasureScheme = item1.IDObjectToFlag;
+                MeasureScheme = measureSchemeLayer.IDObjectToFlag;
                 RemoveFlag();
             }
 

@@ -600,52 +600,52 @@ namespace ObvaTo.Services.WebService.Infrastructure
         /// </summary>
         IEnumerable<TreeItem> GetChildren(int id, ItemType type, UnitOfWork session)
         {
-            var array = new List<TreeItem>();
+            var children = new List<TreeItem>();
             if (type == ItemType.AddressFolder)
             {
-                array.AddRange(BuildAddresses(id, session));
-                array.AddRange(BuildNodes(id, session));
+                children.AddRange(BuildAddresses(id, session));
+                children.AddRange(BuildNodes(id, session));
             }
             if (type == ItemType.NodeFolder)
             {
-                array.AddRange(BuildPoints(id, session));
+                children.AddRange(BuildPoints(id, session));
             }
             if (type == ItemType.PointListFolder)
             {
                 // BuildPointLists, BuildPoints, BuildBalanceGroups, BuildPointGroups and
                 // BuildEquipLists open their own unit of work, so these children are loaded
                 // outside the session passed in.
-                array.AddRange(BuildPointLists());
+                children.AddRange(BuildPointLists());
             }
             if (type == ItemType.PointFolder)
             {
-                array.AddRange(BuildPoints());
+                children.AddRange(BuildPoints());
             }
             if (type == ItemType.BalanceGroupFolder && VspClient.UserRights.Allow(UserRightEnum.GetBalanceGroup))
             {
-                array.AddRange(BuildBalanceGroups());
+                children.AddRange(BuildBalanceGroups());
             }
             if (type == ItemType.PointGroupFolder && VspClient.UserRights.Allow(UserRightEnum.GetPointGroup))
             {
-                array.AddRange(BuildPointGroups());
+                children.AddRange(BuildPointGroups());
             }
             if (type == ItemType.Equip)
             {
-                array.AddRange(BuildEquipment(id, session));
+                children.AddRange(BuildEquipment(id, session));
             }
             if (type == ItemType.GroupConnectionFolder)
             {
-                array.AddRange(BuildGroup(id, session));
+                children.AddRange(BuildGroup(id, session));
             }
             if (type == ItemType.SystemNodeFolder)
             {
-                array.AddRange(BuildSystemNode(id, session));
+                children.AddRange(BuildSystemNode(id, session));
             }
             if (type == ItemType.EquipListFolder)
             {
-                array.AddRange(BuildEquipLists());
+                children.AddRange(BuildEquipLists());
             }
-            return array;
+            return children;
         }
 
         /// <summary>
@@ -655,13 +655,13 @@ namespace ObvaTo.Services.WebService.Infrastructure
         /// </summary>
         private IEnumerable<TreeItem> GetTreeItemsRecursive(int id, ItemType type, UnitOfWork session)
         {
-            var array = new List<TreeItem>(GetChildren(id, type, session));
-            foreach (var item in array)
+            var children = new List<TreeItem>(GetChildren(id, type, session));
+            foreach (var item in children)
             {
                 item.Children = new List<TreeItem>(GetTreeItemsRecursive(item.Id, item.Type, session));
                 item.isFolder = item.Children.Any();
             }
-            return array;
+            return children;
         }
 
         IEnumerable<TreeItem> FindAddresses(SearchFilter filter, UnitOfWork session)

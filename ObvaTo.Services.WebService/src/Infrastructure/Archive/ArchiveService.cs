@@ -260,12 +260,12 @@ namespace ObvaTo.Services.WebService.Infrastructure.Archive
                     {
                         // The hint is built fresh here so hove is always empty and no leading line
                         // break is added; the title is "value - description".
-                        var value2 = row.GetMemberValue(column.Name) as MeasureSchemeOnOffRecordCollection;
-                        var hint2 = value2?.GetDescription();
+                        var onOffRecords = row.GetMemberValue(column.Name) as MeasureSchemeOnOffRecordCollection;
+                        var onOffDescription = onOffRecords?.GetDescription();
                         var hove = new StringBuilder();
                         if (hove.Length > 0)
                             hove.AppendLine();
-                        hove.AppendFormat("{0} - {1}", value.ToString(), hint2);
+                        hove.AppendFormat("{0} - {1}", value.ToString(), onOffDescription);
 
                         //сlosure to json-object
                         value = new JObject
@@ -488,12 +488,12 @@ namespace ObvaTo.Services.WebService.Infrastructure.Archive
             var schemeInfoFields = data.PointInfo.GetFields().Where(c =>
                 c.SchemeParam.CommonParam.ExistDelta && c.SchemeParam.CommonParam.UnitGroup != null &&
                 c.SchemeParam.CommonParam.UnitGroup.Type == groupInfo.Type && !c.IsTotal).ToList();
-            var result2 = schemeInfoFields.ToDictionary(r => r, r => new List<JObject>());
+            var pointsByField = schemeInfoFields.ToDictionary(r => r, r => new List<JObject>());
             // Chart points must run in time order regardless of the table sort requested.
             data.Rows = data.Rows.OrderBy(r => r.Time).ToList();
             foreach (var row in data.Rows)
             {
-                foreach (var item in result2)
+                foreach (var item in pointsByField)
                 {
                     var val = row.GetMemberValue(item.Key.Name);
                     item.Value.Add(new JObject
@@ -508,7 +508,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Archive
             {
                 // A series is drawn only if at least one point has a value; each drawn series
                 // takes the next color, so colors follow field order.
-                foreach (var item in result2.Where(r =>
+                foreach (var item in pointsByField.Where(r =>
                     r.Value.Count > 0 && r.Value.Any(v => ((JValue)v["y"]).Value != null)))
                 {
                     enumColor.MoveNext();
