@@ -1242,7 +1242,6 @@ namespace ObvaTo.Services.WebService.Infrastructure.Report
         {
             try
             {
-                var array = Array.Empty<byte>();
                 var report = this.Report(param);
 
                 var fileName = report.DisplayName;
@@ -1275,9 +1274,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Report
                         break;
                 }
 
-                array = stream.ToArray();
-
-                return (array, fileName);
+                return (stream.ToArray(), fileName);
             }
             catch (Exception ex)
             {
