@@ -234,8 +234,7 @@ public class VspServerConfiguration
 
     public bool Save()
     {
-        var res = Save(VspGlobal.GetPath(VspPathEnum.Bin, VspPathStoreEnum.ServerConfig));
-        return res;
+        return Save(VspGlobal.GetPath(VspPathEnum.Bin, VspPathStoreEnum.ServerConfig));
     }
 
     #region private

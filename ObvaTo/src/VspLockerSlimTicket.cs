@@ -93,8 +93,7 @@ namespace ObvaTo
 				{
 				return null;
 				}
-			LockTicket lt = new LockTicket(lockTicket);
-			return lt;
+			return new LockTicket(lockTicket);
 			}
 
 		[MethodImpl(MethodImplOptions.AggressiveInlining)]
@@ -105,8 +104,7 @@ namespace ObvaTo
 				{
 				return null;
 				}
-			LockTicket lt = new LockTicket(lockTicket);
-			return lt;
+			return new LockTicket(lockTicket);
 			}
 
 		[MethodImpl(MethodImplOptions.AggressiveInlining)]
@@ -117,8 +115,7 @@ namespace ObvaTo
 				{
 				return null;
 				}
-			LockTicket lt = new LockTicket(lockTicket);
-			return lt;
+			return new LockTicket(lockTicket);
 			}
 
 		[MethodImpl(MethodImplOptions.AggressiveInlining)]
@@ -129,8 +126,7 @@ namespace ObvaTo
 				{
 				return null;
 				}
-			LockTicket lt = new LockTicket(lockTicket);
-			return lt;
+			return new LockTicket(lockTicket);
 			}
 
 		[MethodImpl(MethodImplOptions.AggressiveInlining)]
@@ -141,8 +137,7 @@ namespace ObvaTo
 				{
 				return null;
 				}
-			LockTicket lt = new LockTicket(lockTicket);
-			return lt;
+			return new LockTicket(lockTicket);
 			}
 
 		[MethodImpl(MethodImplOptions.AggressiveInlining)]
@@ -153,8 +148,7 @@ namespace ObvaTo
 				{
 				return null;
 				}
-			LockTicket lt = new LockTicket(lockTicket);
-			return lt;
+			return new LockTicket(lockTicket);
 			}
 
 		[MethodImpl(MethodImplOptions.AggressiveInlining)]
@@ -165,8 +159,7 @@ namespace ObvaTo
 				{
 				return null;
 				}
-			LockTicket lt = new LockTicket(lockTicket);
-			return lt;
+			return new LockTicket(lockTicket);
 			}
 		}
 
@@ -276,8 +269,7 @@ namespace ObvaTo
 				{
 				return null;
 				}
-			LockTicket<T> lt = new LockTicket<T>(lockObject, lockTicket);
-			return lt;
+			return new LockTicket<T>(lockObject, lockTicket);
 			}
 
 		[MethodImpl(MethodImplOptions.AggressiveInlining)]
@@ -288,8 +280,7 @@ namespace ObvaTo
 				{
 				return null;
 				}
-			LockTicket<T> lt = new LockTicket<T> (lockObject, lockTicket);
-			return lt;
+			return new LockTicket<T> (lockObject, lockTicket);
 			}
 		}
 

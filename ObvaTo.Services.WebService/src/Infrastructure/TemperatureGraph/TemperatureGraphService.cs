@@ -57,8 +57,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.TemperatureGraph {
                         // A schedule with no stored values still appears in the list, with an
                         // empty value array instead of being dropped.
                         var data = tgData.ContainsKey(tg.Id) ? tgData[tg.Id].ToArray() : Array.Empty<DbTemperatureGraphValue>();
-                        var tg2 = new TemperatureGraphModel(tg, data);
-                        return tg2;
+                        return new TemperatureGraphModel(tg, data);
                     }).ToArray();
                 }
             });
