@@ -254,7 +254,7 @@ namespace ObvaTo.Services.WebService.Infrastructure
                         // subscribed twice.
                         if (session.Object == null)
                         {
-                            session.Object = (Session)Client.CreateUnitOfWork(true);
+                            session.Object = Client.CreateUnitOfWork(true);
                             foreach (var subscriptionClass in _subscriptionClasses)
                                 Client.SubscribeToDataEvents(session.Object, this, SubscriberTarget.Object, subscriptionClass);
                         }

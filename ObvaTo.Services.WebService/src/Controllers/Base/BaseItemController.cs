@@ -140,7 +140,7 @@ namespace ObvaTo.Services.WebService.Controllers.Base
 			return new ContentResult
 			{
 				ContentType = mediaType,
-				StatusCode = (int)statusCode,
+				StatusCode = statusCode,
 				Content = error,
 			};
 		}

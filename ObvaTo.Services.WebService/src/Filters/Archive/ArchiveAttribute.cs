@@ -115,7 +115,7 @@ namespace ObvaTo.Services.WebService.Filters.Archive
             ContentResult result = null;
 
             // Шукаємо точку обліку.
-            DbMeasureScheme measure = ((DevExpress.Xpo.Session)session.SessionSpDef).GetObjectByKey<DbMeasureScheme>(param.Id);
+            DbMeasureScheme measure = session.SessionSpDef.GetObjectByKey<DbMeasureScheme>(param.Id);
             // Якщо не знайдено.
             if (measure == null)
                 result = new ContentResult

@@ -23,7 +23,7 @@ namespace ObvaTo.Services.WebService.Filters.System
                     // Тип данных
                     if (systemData.PollData.Enabled)
                     {
-                        var opt = (PollDataTypeEnum)PollDataTypeEnum.Any;
+                        var opt = PollDataTypeEnum.Any;
                         if (!opt.HasFlag(PollDataTypeEnum.SyncHourPeriodArhiv) || !systemData.PollData.ArchiveMonth.HasValue || !systemData.PollData.ArchiveMonth.Value)
                             if (!opt.HasFlag(PollDataTypeEnum.SyncDayPeriodArhiv) || !systemData.PollData.ArchiveDay.HasValue || !systemData.PollData.ArchiveDay.Value)
                                 if (!opt.HasFlag(PollDataTypeEnum.HourPeriodArhiv) || !systemData.PollData.ArchiveHour.HasValue || !systemData.PollData.ArchiveHour.Value)

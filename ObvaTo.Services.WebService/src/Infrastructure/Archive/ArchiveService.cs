@@ -111,7 +111,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Archive
                 var orders = new SortingCollection(
                     new SortProperty(ColumnAccordance[param.SortIndex], SortAccordance[param.Sort])
                 );
-                data.Rows = (List<DbArchiveMeasureScheme>) sessions.SessionSpData
+                data.Rows = sessions.SessionSpData
                     .GetObjects(class_info, criteryaOperator, orders, 0, false, true).Cast<DbArchiveMeasureScheme>().ToList();
                 // Maps each used unit group to the unit to display: the one requested in Measures
                 // for that group, otherwise the group's base unit. A group missing from Measures
@@ -336,7 +336,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Archive
                 );
                 var orders = new SortingCollection(new SortProperty(DbBaseArchive.Fields.TimeStamp,
                     SortingDirection.Ascending));
-                var rows = (List<DbBaseArchivePresent>) sessions.SessionSpData
+                var rows = sessions.SessionSpData
                     .GetObjects(class_info, criteryaOperator, orders, 0, false, true).Cast<DbBaseArchivePresent>().ToList();
                 var makeViewResult = PresentHelper.MakeView(sessions, equip, new TableInfoBag(tableInfo, tableInfoBag.UsedSpan), timeStampInterval, rows,
                     equipSettingsInfoList, mus

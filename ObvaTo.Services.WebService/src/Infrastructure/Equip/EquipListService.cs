@@ -213,7 +213,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Equip
 			JArray output = new JArray();
 			if (VspClient != null && VspClient.IsOpened)
 			{
-				using (Session session = (Session)VspClient.CreateUnitOfWork(true))
+				using (Session session = VspClient.CreateUnitOfWork(true))
 				{
 					output = JArray.FromObject(session.Query<DbEquip>().ToArray()
 					                                  .Where(r => StatusInfo.IsAllowedEquip(r.Id) && r.GroupConnectionId != null)
@@ -240,7 +240,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Equip
 			{
 				if (VspClient != null && VspClient.IsOpened)
 				{
-					using (Session session = (Session)VspClient.CreateUnitOfWork(true))
+					using (Session session = VspClient.CreateUnitOfWork(true))
 					{
 						DbEquipList equipList = session.Query<DbEquipList>().FirstOrDefault(r => r.Id == id);
 						if (equipList != null)

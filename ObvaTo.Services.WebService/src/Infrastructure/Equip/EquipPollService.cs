@@ -178,7 +178,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Equip
 		private void OnDsHelperResponse(object sender, DsHelperResponseEventArgs args)
 		{
 			// Only PollData responses are handled. All other response identifiers are ignored.
-			var id = ((VspContent)args.Response).Ident.Id;
+			var id = args.Response.Ident.Id;
 			if (id == "Response:Ds\\PollData")
 			{
 				var content = (DsPollDataResponseContent)args.Response;

@@ -171,7 +171,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Report
             var reports = new JObject();
 
             ReportDataSourceEnum reportSource = ReportDataSourceEnum.MeasureScheme;
-            var reportObject = ReportObject.FromDb(((UnitOfWork)session).
+            var reportObject = ReportObject.FromDb(session.
                 GetObjectsByKey(VspDataHelper.XpoClasses.DbMeasureScheme, items.ToArray(), true).
                 Cast<DbMeasureScheme>().
                 Where(it => it != null));
@@ -445,7 +445,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Report
                             }
                         case ReportObjectTypeEnum.MeasureScheme:
                         case ReportObjectTypeEnum.MeasureSchemeList:
-                            foreach (var gr in ids.Select(r => ((UnitOfWork)session).GetObjectByKey<DbMeasureScheme>(r).SchemeId).
+                            foreach (var gr in ids.Select(r => session.GetObjectByKey<DbMeasureScheme>(r).SchemeId).
                                 Distinct().
                                 Select(r => SchemeInfo.Load(FileStore.FromDatabase(r))).
                                 Where(r => r != null).
@@ -654,7 +654,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Report
                         }
                     case ReportObjectTypeEnum.MeasureSchemeList:
                         {
-                            var dbMeasureSchemes = ((UnitOfWork)session).GetObjectsByKeys<DbMeasureScheme>(items, true, false).ToArray();
+                            var dbMeasureSchemes = session.GetObjectsByKeys<DbMeasureScheme>(items, true, false).ToArray();
                             reportObject = ReportObject.FromDb(dbMeasureSchemes);
                             break;
                         }
@@ -779,7 +779,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Report
                             case ReportObjectTypeEnum.MeasureSchemeList:
                                 selectedData =
                                     new VspSelectedData(
-                                        this.StatusInfo, ((UnitOfWork)session.SessionSpDef).
+                                        this.StatusInfo, session.SessionSpDef.
                                         GetObjectsByKey(VspDataHelper.XpoClasses.DbMeasureScheme,
                                         model.Items, true).
                                         Cast<DbMeasureScheme>().

@@ -331,7 +331,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.ReportFile
 
                         if (r.MeasureSchemeId != null)
                         {
-                            report["systemType"] = (int)r.MeasureSchemeId.SchemeId.SystemType;
+                            report["systemType"] = r.MeasureSchemeId.SchemeId.SystemType;
                         }
 
                         if (r.EquipId != null)

@@ -115,7 +115,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Systems
 						["timeSync"] = pollDataProperties.PollData.Properties.Data.HasFlag(PollDataTypeEnum.TimeSync),
 						["journalEvent"] = pollDataProperties.PollData.Properties.Data.HasFlag(PollDataTypeEnum.JournalEvent),
 
-						["depthType"] = (int)pollDataProperties.PollData.Properties.ArchiveDepth.Type != 0 ? 1 : 0,
+						["depthType"] = pollDataProperties.PollData.Properties.ArchiveDepth.Type != 0 ? 1 : 0,
 						["depth"] = 33,
 						["dateStart"] = (long)GetUnixDateTick(DateTime.Today.AddDays(-33)),
 						["allowStartHour"] = (DateTime.Today + pollDataProperties.PollData.Properties.AllowPollRange.Start).Hour,
@@ -234,7 +234,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Systems
 						["notificationEmailEnable"] = smtpProperties.NotificationEmailEnable,
 						["reportEmailEnable"] = smtpProperties.ReportEmailEnable,
 						["reportEmailMaxFilesCount"] = smtpProperties.ReportEmailMaxFilesCount,
-						["reportEmailMaxFilesSize"] = (int)(smtpProperties.ReportEmailMaxFilesSize / 1024 / 1024),
+						["reportEmailMaxFilesSize"] = smtpProperties.ReportEmailMaxFilesSize / 1024 / 1024,
 						["notificationSmsEnable"] = smsProperties.NotificationSmsEnable,
 						["email"] = new JObject
 						{
@@ -342,7 +342,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Systems
 						if (systemData.PollData.DepthType == 0)
 							pd.PollData.Properties.ArchiveDepth = new PollDataTimeDepth(new TimeSpan(systemData.PollData.Depth, 0, 0, 0));
 						else
-							pd.PollData.Properties.ArchiveDepth = new PollDataTimeInterval(UnixTimeStampToDateTime((double)systemData.PollData.DateStart).Date);
+							pd.PollData.Properties.ArchiveDepth = new PollDataTimeInterval(UnixTimeStampToDateTime(systemData.PollData.DateStart).Date);
 
 						var data = PollDataTypeEnum.None;
 						if (systemData.PollData.ArchiveMonth.HasValue)
@@ -532,7 +532,7 @@ namespace ObvaTo.Services.WebService.Infrastructure.Systems
 						smtpProperties.NotificationEmailEnable = systemData.MailingData.NotificationEmailEnable;
 						smtpProperties.ReportEmailEnable = systemData.MailingData.ReportEmailEnable;
 						smtpProperties.ReportEmailMaxFilesCount = systemData.MailingData.ReportEmailMaxFilesCount;
-						smtpProperties.ReportEmailMaxFilesSize = (int)(systemData.MailingData.ReportEmailMaxFilesSize * 1024 * 1024);
+						smtpProperties.ReportEmailMaxFilesSize = systemData.MailingData.ReportEmailMaxFilesSize * 1024 * 1024;
 						if (systemData.MailingData.NotificationEmailEnable || systemData.MailingData.ReportEmailEnable)
 						{
 							smtpProperties.Email.Host = systemData.MailingData.Email.Host;

@@ -74,7 +74,7 @@ namespace ObvaTo.Api.Models.GroupConnection.Types
             // The default internal port is stored as the position of Virtual among the enum's
             // values, not the enum's numeric value; reordering LersPlusComPortsEnum changes the
             // stored default.
-            result.InternalComPort = (int)Array.IndexOf(Enum.GetValues(typeof(LersPlusComPortsEnum)), LersPlusComPortsEnum.Virtual);
+            result.InternalComPort = Array.IndexOf(Enum.GetValues(typeof(LersPlusComPortsEnum)), LersPlusComPortsEnum.Virtual);
             result.InternalParity = 0;
             result.InternalStopBits = 1;
             result.ComSpeed = 9600;
