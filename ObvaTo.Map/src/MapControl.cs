@@ -303,7 +303,7 @@ namespace ObvaTo.Map
             {
                 // IDMap must be set before Init is called. If no DbMap row matches it, ItemMap
                 // becomes null.
-                FMap.ItemMap = session.Query<DbMap>().Where(c => c.Id == IDMap).FirstOrDefault() as DbMap;
+                FMap.ItemMap = session.Query<DbMap>().Where(c => c.Id == IDMap).FirstOrDefault();
                 Controls.Add(FMap.Control);
                 FMap.OpenMapComplete += new EventHandler(FMap_OpenMapComplete);
                 FMap.MapMouseClick += new MapMouseEventHandler(FMap_MapMouseClick);

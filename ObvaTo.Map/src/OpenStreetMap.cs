@@ -963,7 +963,7 @@ namespace ObvaTo.Map
         {
             selectedItemsOfNodes.Clear();
             selectedItemsOfMeasureSchemes.Clear();
-            foreach (object item in ((MapSelectionEventArgs)e).Selection)
+            foreach (object item in e.Selection)
             {
                 if (item is MapDot)
                 {
@@ -986,14 +986,14 @@ namespace ObvaTo.Map
                         {
                             if (mapItemsOfNodes.ContainsValue(item1))
                             {
-                                var res = mapItemsOfNodes.Where(c => c.Value == (MapDot)item1).FirstOrDefault();
+                                var res = mapItemsOfNodes.Where(c => c.Value == item1).FirstOrDefault();
                                 // Add throws when the same Id arrives twice, for example through
                                 // both a cluster and its member.
                                 selectedItemsOfNodes.Add(res.Key, res.Value);
                             }
                             else if (mapItemsOfMeasureSchemes.ContainsValue(item1))
                             {
-                                var res = mapItemsOfMeasureSchemes.Where(c => c.Value == (MapDot)item1).FirstOrDefault();
+                                var res = mapItemsOfMeasureSchemes.Where(c => c.Value == item1).FirstOrDefault();
                                 selectedItemsOfMeasureSchemes.Add(res.Key, res.Value);
                             }
                         }

@@ -227,7 +227,7 @@ namespace ObvaTo.Map
             // A null SelectedItem gives an empty string, not null, so it passes this check.
             if (id != null)
             {
-                mapControl1.Map.MoveMapObject(id, (XPBaseObject)SelectedItem);
+                mapControl1.Map.MoveMapObject(id, SelectedItem);
             }
         }
 
@@ -263,7 +263,7 @@ namespace ObvaTo.Map
                 {
                     if (XtraMessageBox.Show(ParentForm, "Вы действительно хотите удалить " + (SelectedItem as DbNode).FullName + "?", VspFormManager.AppCaptionName, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
                     {
-                        mapControl1.Map.DeleteMapObject(id, (XPBaseObject)SelectedItem);
+                        mapControl1.Map.DeleteMapObject(id, SelectedItem);
 
                         // The check keeps Remove from running on an id that the cache never held,
                         // such as an address linked by reusing an existing object.
@@ -286,7 +286,7 @@ namespace ObvaTo.Map
                 {
                     if (XtraMessageBox.Show(ParentForm, "Вы действительно хотите удалить " + (SelectedItem as DbMeasureScheme).FullName + "?", VspFormManager.AppCaptionName, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
                     {
-                        mapControl1.Map.DeleteMapObject(id, (XPBaseObject)SelectedItem);
+                        mapControl1.Map.DeleteMapObject(id, SelectedItem);
 
                         var xpObjDelete = Session.Query<DbMapMeasureScheme>().FirstOrDefault(it => it.MeasureSchemeId.Id == ((DbMeasureScheme)SelectedItem).Id && it.MapId.Id == userPropertiesDefaultGis.MapId);
 
@@ -306,7 +306,7 @@ namespace ObvaTo.Map
                 {
                     if (XtraMessageBox.Show(ParentForm, "Вы действительно хотите удалить " + (SelectedItem as DbAddress).FullName + "?", VspFormManager.AppCaptionName, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
                     {
-                        mapControl1.Map.DeleteMapObject(id, (XPBaseObject)SelectedItem);
+                        mapControl1.Map.DeleteMapObject(id, SelectedItem);
 
                         var xpObjDelete = Session.Query<DbMapArea>().FirstOrDefault(it => it.AddressId.Id == ((DbAddress)SelectedItem).Id && it.MapId.Id == userPropertiesDefaultGis.MapId);
 

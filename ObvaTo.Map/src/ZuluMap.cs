@@ -295,7 +295,7 @@ namespace ObvaTo.Map
                 style.FillStyle = (short)ZuluLib.eElemFill.eFillMono;
                 int colorFPatColor = GetColor(list[i].Key, false);
 
-                style.PatColor = (int)colorFPatColor;
+                style.PatColor = colorFPatColor;
                 WorkLayer.TempLayer.SetElemStyle(list[i].ToArray(), style, ZuluLib.eElemGraphType.eGraphTypePrimSquare);
             }
         }
@@ -2067,7 +2067,7 @@ namespace ObvaTo.Map
                     WorkLayer.SListPaintNodeObjects.Add((int)IDObject, new MapPaintObject((int)IDObject, MyColor.CountLevel, false));
 
                     string m = WorkLayer.Layer.UserName + "_" + WorkLayer.SListPaintNodeObjects[(int)IDObject].ID;
-                    if (m.Contains(VspCommonHelper.GetDescription((TypeLevelEnum)TypeLevelEnum.MeasureScheme)))
+                    if (m.Contains(VspCommonHelper.GetDescription(TypeLevelEnum.MeasureScheme)))
                     {
                         DbMapMeasureScheme selectedMapMeasureSchemeEntity =
                                 session.Query<DbMapMeasureScheme>().Where(
@@ -2079,7 +2079,7 @@ namespace ObvaTo.Map
                             ((Control.Parent as MapControl)).LoadDataMap(selectedMapMeasureSchemeEntity.MeasureSchemeId.Id);
                         }
                     }
-                    else if (m.Contains(VspCommonHelper.GetDescription((TypeLevelEnum)TypeLevelEnum.Node)))
+                    else if (m.Contains(VspCommonHelper.GetDescription(TypeLevelEnum.Node)))
                     {
                         DbMapNode selectedMapNodeEntity =
                                 session.Query<DbMapNode>().Where(

@@ -55,9 +55,9 @@ namespace ObvaTo.Map
                         // Over the flag element on a State or Tube level, the hover is reported as
                         // the object the flag belongs to, not as the flag itself.
                         if(W.itemMapLevel != null && W.itemMapLevel.TypeLevel == (int)TypeLevelEnum.State && W.ElemFlagID == localID)
-                            localID = (int)W.IDObjectToFlag;
+                            localID = W.IDObjectToFlag;
                         else if (W.itemMapLevel != null && W.itemMapLevel.TypeLevel == (int)TypeLevelEnum.Tube && W.ElemFlagID == localID)
-                            localID = (int)W.IDObjectToFlag;
+                            localID = W.IDObjectToFlag;
                     }
                     // Nothing was found on the work layer, so every map layer is tried in order
                     // and the first element hit wins. Layers whose name contains "#ВЗЛЕТСП" are
@@ -80,7 +80,7 @@ namespace ObvaTo.Map
                                 localID = ZL.ElemIDByXY(P.X, P.Y);
                                 if (localID != -1)
                                 {
-                                    E = (Element)(ZL.Elements.GetElement(localID));
+                                    E = ZL.Elements.GetElement(localID);
                                     break;
                                 }
 
@@ -193,9 +193,9 @@ namespace ObvaTo.Map
                         else
                             localID = W.Layer.ElemIDByXY(realX, realY);
                         if (W.itemMapLevel != null && W.itemMapLevel.TypeLevel == (int)TypeLevelEnum.State && W.ElemFlagID == localID)
-                            localID = (int)W.IDObjectToFlag;
+                            localID = W.IDObjectToFlag;
                         else if (W.itemMapLevel != null && W.itemMapLevel.TypeLevel == (int)TypeLevelEnum.Tube && W.ElemFlagID == localID)
-                            localID = (int)W.IDObjectToFlag;
+                            localID = W.IDObjectToFlag;
                     }
                     if (localID == -1)
                     {
@@ -217,7 +217,7 @@ namespace ObvaTo.Map
                                 localID = ZL.ElemIDByXY(realX, realY);
                                 if (localID != -1)
                                 {
-                                    E = (Element)(ZL.Elements.GetElement(localID));
+                                    E = ZL.Elements.GetElement(localID);
                                     ZL.Selection.AddElem(localID);
                                     break;
                                 }
@@ -277,9 +277,9 @@ namespace ObvaTo.Map
                             localID = W.Layer.ElemIDByXY(realX, realY);
 
                         if (W.itemMapLevel != null && W.itemMapLevel.TypeLevel == (int)TypeLevelEnum.State && W.ElemFlagID == localID)
-                            localID = (int)W.IDObjectToFlag;
+                            localID = W.IDObjectToFlag;
                         else if (W.itemMapLevel != null && W.itemMapLevel.TypeLevel == (int)TypeLevelEnum.Tube && W.ElemFlagID == localID)
-                            localID = (int)W.IDObjectToFlag;
+                            localID = W.IDObjectToFlag;
                     }
 
                     if (localID == -1)
@@ -300,7 +300,7 @@ namespace ObvaTo.Map
                                 localID = ZL.ElemIDByXY(realX, realY);
                                 if (localID != -1)
                                 {
-                                    E = (Element)(ZL.Elements.GetElement(localID));
+                                    E = ZL.Elements.GetElement(localID);
                                     ZL.Selection.AddElem(localID);
                                     break;
                                 }

@@ -211,7 +211,7 @@ namespace ObvaTo.External.GallezaDispatcher {
 					result = new ExternalAddress();
 					result.Address = addressRegion;
 					result.Id = externalData.GetDynamicId(externalData.Addresses.Keys);
-					result.Type = (byte)(int)AddressTypeEnum.Region;
+					result.Type = (byte)AddressTypeEnum.Region;
 					result.Name = addressDistrict.Name;
 					externalData.Addresses.Add(result.Id, result);
 				}
@@ -232,7 +232,7 @@ namespace ObvaTo.External.GallezaDispatcher {
 					addressStreet = new ExternalAddress();
 					addressStreet.Address = addressDistrict;
 					addressStreet.Id = externalData.GetDynamicId(externalData.Addresses.Keys);
-					addressStreet.Type = (byte)(int)AddressTypeEnum.Street;
+					addressStreet.Type = (byte)AddressTypeEnum.Street;
 					addressStreet.Name = dbAddress.AddressStreetId.Name;
 					externalData.Addresses.Add(addressStreet.Id, addressStreet);
 				}
@@ -275,7 +275,7 @@ namespace ObvaTo.External.GallezaDispatcher {
 					result = new ExternalAddress();
 					result.Address = addressStreet;
 					result.Id = externalData.GetDynamicId(externalData.Addresses.Keys);
-					result.Type = (byte)(int)AddressTypeEnum.House;
+					result.Type = (byte)AddressTypeEnum.House;
 					result.Name = name;
 					externalData.Addresses.Add(result.Id, result);
 				}
@@ -390,7 +390,7 @@ namespace ObvaTo.External.GallezaDispatcher {
 			List<ExternalEquipTable> equipTables = new List<ExternalEquipTable>();
 
 			CommonProperties commonProps = null;
-			using (UnitOfWork uow = (UnitOfWork)work.Client.CreateUnitOfWork(false)) {
+			using (UnitOfWork uow = work.Client.CreateUnitOfWork(false)) {
 				commonProps = CommonProperties.FromDb(uow);
 			}			
 
@@ -620,7 +620,7 @@ namespace ObvaTo.External.GallezaDispatcher {
 
 											exNode = new ExternalNode();
 											exNode.Id = dbVdNode.Id;
-											exNode.Type = (byte)(int)NodeTypeEnum.Ordinary;
+											exNode.Type = (byte)NodeTypeEnum.Ordinary;
 											exNode.Name = dbVdNode.Name;
 											exNode.Address = addr;
 											result.Nodes.Add(exNode.Id, exNode);
@@ -1168,7 +1168,7 @@ namespace ObvaTo.External.GallezaDispatcher {
 				}
 
 				// Загрузка схемы с сервера
-				using (UnitOfWork uow = (UnitOfWork)work.Client.CreateUnitOfWork(false)) {
+				using (UnitOfWork uow = work.Client.CreateUnitOfWork(false)) {
 					DbScheme dbScheme = SchemeHelper.GetScheme(uow, schemeGuid.Value);
 					if (dbScheme == null) {
 						// Неизвестная схема
@@ -1185,7 +1185,7 @@ namespace ObvaTo.External.GallezaDispatcher {
 				}
 			} else {
 				// Загрузка схемы с сервера
-				using (UnitOfWork uow = (UnitOfWork)work.Client.CreateUnitOfWork(false)) {
+				using (UnitOfWork uow = work.Client.CreateUnitOfWork(false)) {
 					DbScheme dbScheme = uow.Query<DbScheme>().FirstOrDefault(it => !it.IsSystem && it.Name.ToLower() == vdScheme.Name.ToLower());
 					if (dbScheme != null) {
 						var schemeInfo = SchemeInfo.Load(FileStore.FromDatabase(dbScheme));

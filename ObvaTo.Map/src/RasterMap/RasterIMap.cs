@@ -281,7 +281,7 @@ namespace ObvaTo.Map.RasterMap
 
             // The first square containing the object's center is taken. A center on a shared edge
             // can match more than one square.
-            var MapObject = SquareLayer.MapLayer.GetMapObjectsByPoint((PointF)ElementPoint).FirstOrDefault<RasterMapObject>();
+            var MapObject = SquareLayer.MapLayer.GetMapObjectsByPoint(ElementPoint).FirstOrDefault<RasterMapObject>();
             if (MapObject == null) return "";
             return MapObject.ID.ToString();
         }
@@ -1155,7 +1155,7 @@ namespace ObvaTo.Map.RasterMap
             RasterMapSymbol.Style.FillColor = Color.FromArgb(0, 255, 255);
             // Tag holds the ID of the target object as an int. RemovePaintObject matches on this
             // to drop the flag together with its object.
-            RasterMapSymbol.Tag = (int)MapObject.ID;
+            RasterMapSymbol.Tag = MapObject.ID;
             axRasterMap.TempMapObjects.Add(RasterMapSymbol);
 
             axRasterMap.EndUpdate(true);

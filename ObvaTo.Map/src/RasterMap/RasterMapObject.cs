@@ -220,7 +220,7 @@ namespace ObvaTo.Map.RasterMap
             itemRasterMapObject.FillColor = Style.FillColor.ToArgb();
             itemRasterMapObject.FillColorBlink = Style.FillColorBlink.ToArgb();
             itemRasterMapObject.BorderWidth = Style.BorderWidth;
-            itemRasterMapObject.ScaleBorder = (bool) Style.ScaleBorder;
+            itemRasterMapObject.ScaleBorder = Style.ScaleBorder;
             itemRasterMapObject.Blink = Style.Blink;
             itemRasterMapObject.Visible = Style.Visible;
 
