@@ -104,7 +104,7 @@ namespace ObvaTo.Forms.Tests
                 // SyncBase gives each database an identity of its own; the copy gets one too.
                 uow.Query<DbSystemProperty>().Single(p => p.Name == "Db.Ident").Value = Guid.NewGuid().ToString("D");
                 uow.Query<DbUser>().Single(u => u.Name == "admin").Password = CryptHelper.GetHashFromString(AdminPassword);
-                // The setup program stores the product version after the update (025 MainForm.3); the services check it.
+                // The setup program stores the product version after the update (025 MainForm.WorkInstall); the services check it.
                 (uow.Query<DbSystemProperty>().FirstOrDefault(p => p.Name == "Product.Version") ?? new DbSystemProperty(uow) { Name = "Product.Version" }).Value = VspCommonHelper.GetVersionText(VspGlobal.ProductVersion, 2);
                 uow.CommitChanges();
                 systemNodeId = node.Id;
