@@ -61,7 +61,7 @@ namespace ObvaTo.Adapters.Setup
 				settings.TaskConnectFirst = new TimeSpan(sp.iFHour, sp.iFMin, 0);
 				settings.TaskConnectPeriod = new TimeSpan(sp.iPHour, sp.iPMin, 0);
 				settings.TaskStopOnSuccess = sp.bFinOnSucc != 0;
-				settings.CommunicationType = (AsevCommunicationTypeEnum)(sp.InterfaceType == 0 ? 0 : 1);
+				settings.CommunicationType = sp.InterfaceType == 0 ? AsevCommunicationTypeEnum.Ethernet : AsevCommunicationTypeEnum.Modem;
 				settings.SelfIP = new IPAddress(sp.SelfIP);
 				settings.SelfPort = sp.SelfPort;
 				settings.SelfMask = new IPAddress(sp.SelfMask);
@@ -72,7 +72,7 @@ namespace ObvaTo.Adapters.Setup
 				settings.AbonentTime = sp.AbonentTime;
 				foreach (var abonent in new[] { sp.Abonent1, sp.Abonent2, sp.Abonent3 })
 					settings.Abonents.Add(new AsevAbonent { IPAddress = new IPAddress(abonent) });
-				settings.ModemType = (AsevModemTypeEnum)(sp.ModemType == 1 ? 1 : 0);
+				settings.ModemType = sp.ModemType == 1 ? AsevModemTypeEnum.Radio : AsevModemTypeEnum.Modem;
 				settings.ModemSpeed = sp.ModemSpeed;
 				settings.TransmitDelay = sp.TransmitDelay;
 				settings.AutoAnswer = sp.AutoAnswer;

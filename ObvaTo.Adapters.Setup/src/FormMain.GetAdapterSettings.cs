@@ -211,15 +211,15 @@ namespace ObvaTo.Adapters.Setup
                 assvSettings.AdapterPassword = StringHelper.StringFromBytes(866,
                     sysPar.PassCtrl.TakeWhile(c => c != 0x00).ToArray(), 0);
 
-                // AssvV2Gprs is always GPRS. For other types a zero IncomeCall maps to enum value
-                // 0 and any non-zero value to 1.
+                // AssvV2Gprs is always GPRS. For other types a zero IncomeCall maps to CSD and any
+                // non-zero value to GPRS.
                 if (dialCom.model.AdapterType == AssvDeviceTypeEnum.AssvV2Gprs)
                 {
                     assvSettings.CommunicationType = AssvCommunicationTypeEnum.GPRS;
                 }
                 else
                 {
-                    assvSettings.CommunicationType = (AssvCommunicationTypeEnum)(sysPar.IncomeCall == 0 ? 0 : 1);
+                    assvSettings.CommunicationType = sysPar.IncomeCall == 0 ? AssvCommunicationTypeEnum.CSD : AssvCommunicationTypeEnum.GPRS;
                 }
 
                 assvSettings.iPollPeriod = sysPar.CheckPeriod;
@@ -497,8 +497,8 @@ namespace ObvaTo.Adapters.Setup
                     sysPar.IdentStr.TakeWhile(c => c != 0x00).ToArray(), 0);
                 asevSettings.AdapterPassword = StringHelper.StringFromBytes(866,
                     sysPar.PassCtrl.TakeWhile(c => c != 0x00).ToArray(), 0);
-                // A zero InterfaceType maps to enum value 0 and any non-zero value to 1.
-                asevSettings.CommunicationType = (AsevCommunicationTypeEnum)(sysPar.InterfaceType == 0 ? 0 : 1);
+                // A zero InterfaceType maps to Ethernet and any non-zero value to Modem.
+                asevSettings.CommunicationType = sysPar.InterfaceType == 0 ? AsevCommunicationTypeEnum.Ethernet : AsevCommunicationTypeEnum.Modem;
                 asevSettings.iPollPeriod = sysPar.CheckPeriod;
                 asevSettings.TaskDate = sysPar.TTDate;
                 asevSettings.TaskAllowStart = 0 <= sysPar.TTWindowBeg.hh && sysPar.TTWindowBeg.hh <= 23 &&
@@ -527,8 +527,8 @@ namespace ObvaTo.Adapters.Setup
                 asevSettings.Abonents.Add(new AsevAbonent { IPAddress = new IPAddress(sysPar.Abonent1) });
                 asevSettings.Abonents.Add(new AsevAbonent { IPAddress = new IPAddress(sysPar.Abonent2) });
                 asevSettings.Abonents.Add(new AsevAbonent { IPAddress = new IPAddress(sysPar.Abonent3) });
-                // Only a stored 1 maps to enum value 1. Every other byte maps to 0.
-                asevSettings.ModemType = (AsevModemTypeEnum)(sysPar.ModemType == 1 ? 1 : 0);
+                // Only a stored 1 maps to Radio. Every other byte maps to Modem.
+                asevSettings.ModemType = sysPar.ModemType == 1 ? AsevModemTypeEnum.Radio : AsevModemTypeEnum.Modem;
                 asevSettings.ModemSpeed = sysPar.Speed;
                 asevSettings.TransmitDelay = sysPar.TransmitDelay;
                 asevSettings.AutoAnswer = sysPar.AutoAnswer;

@@ -457,8 +457,8 @@ namespace ObvaTo.Adapters.Setup
         {
             if (!(comboAdapterMode.SelectedItem is ImageComboBoxItem imageComboBoxItem))
             {
-                // (AdapterModeEnum)(-1) is returned when no mode is selected.
-                return (AdapterModeEnum)(-1);
+                // Unknown is returned when no mode is selected.
+                return AdapterModeEnum.Unknown;
             }
 
             return (AdapterModeEnum)imageComboBoxItem.Value;

@@ -255,9 +255,9 @@ public partial class FormMain
                 }
             }
 
-            // A zero communication type, or any type IsHasAnySMS accepts, requires the dispatcher
-            // phone and SMS centre.
-            if (communicationType == 0 || IsHasAnySMS(communicationType, equipType))
+            // CSD, or any type IsHasAnySMS accepts, requires the dispatcher phone and SMS
+            // centre.
+            if (communicationType == AssvCommunicationTypeEnum.CSD || IsHasAnySMS(communicationType, equipType))
             {
                 if (bNeedCheck)
                 {

@@ -397,9 +397,9 @@ namespace ObvaTo.Adapters.Setup
                 eKernel.SysPar.StopOnSuccess = (sbyte)(asev.TaskStopOnSuccess ? 1 : 0);
 
                 eKernel.SysPar.InterfaceType = (sbyte)asev.CommunicationType;
-                // Type 0 fills the network fields. Any other type fills the modem fields and
+                // Ethernet fills the network fields. Any other type fills the modem fields and
                 // leaves the IP fields as read.
-                if ((int) asev.CommunicationType == 0)
+                if (asev.CommunicationType == AsevCommunicationTypeEnum.Ethernet)
                 {
                     eKernel.SysPar.SelfIP = VspCommonHelper.GetAddressBytesSafe(asev.SelfIP);
                     eKernel.SysPar.SelfMask = VspCommonHelper.GetAddressBytesSafe(asev.SelfMask);
