@@ -133,15 +133,12 @@ namespace ObvaTo.Adapters.Setup
                       .ToArray(), 0);
                 }
 
-                bool flag;
-
                 // The checksum starts right after the status block. It covers the parameter block
                 // up to and including its 2-byte cs field. On failure the caller gets this error,
                 // but asSettings already points to the object filled so far, which has version and
                 // IMEI but no driver data.
-                flag = Protocols.SpData.CheckSum(dialCom.pEepromKernArea, Marshal.SizeOf<ASSV_SYSSTS>(), 
-                    (int)Marshal.OffsetOf<ASSV_SYSPAR>("cs") + 2);
-                if (!flag)
+                if (!Protocols.SpData.CheckSum(dialCom.pEepromKernArea, Marshal.SizeOf<ASSV_SYSSTS>(), 
+                    (int)Marshal.OffsetOf<ASSV_SYSPAR>("cs") + 2))
                 {
                     return ErrorEnum.WrongChecksumAssvOld;
                 }
@@ -451,13 +448,10 @@ namespace ObvaTo.Adapters.Setup
                       .ToArray(), 0);
                 }
 
-                bool flag;
-
                 // Same check as for the other family, but over the ASEV status and parameter
                 // layout. A failure leaves asSettings partly filled.
-                flag = Protocols.SpData.CheckSum(dialCom.pEepromKernArea, Marshal.SizeOf<ASEV_SYSSTS>(), 
-                    (int)Marshal.OffsetOf<ASEV_SYSPAR>("cs") + 2);
-                if (!flag)
+                if (!Protocols.SpData.CheckSum(dialCom.pEepromKernArea, Marshal.SizeOf<ASEV_SYSSTS>(), 
+                    (int)Marshal.OffsetOf<ASEV_SYSPAR>("cs") + 2))
                 {
                     return ErrorEnum.WrongChecksumAssvOld;
                 }

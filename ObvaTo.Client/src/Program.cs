@@ -129,7 +129,7 @@ namespace ObvaTo.Client
                     }
                     else
                     {
-                        name = arg[..].ToLower(VspGlobal.CultureRu);
+                        name = arg.ToLower(VspGlobal.CultureRu);
                         value = null;
                     }
 
