@@ -432,9 +432,9 @@ namespace ObvaTo.Adapters.Setup
         {
             // Remote restart works only with start data, and the button is enabled only then.
             if (Program.StartData == null) return;
-            var asSettings = new WorkInfo(new DialCom(), this.GetSelectedAdapterType(), WorkTypeEnum.RemoteReset);
-            asSettings.StartData = Program.StartData;
-            object? workRes = this.DoWorker("Перезапуск адаптера...", asSettings);
+            var workInfo = new WorkInfo(new DialCom(), this.GetSelectedAdapterType(), WorkTypeEnum.RemoteReset);
+            workInfo.StartData = Program.StartData;
+            object? workRes = this.DoWorker("Перезапуск адаптера...", workInfo);
             // When ProcessResult returns true, the success message is skipped.
             if (ProcessResult(workRes)) return;
 
@@ -481,9 +481,9 @@ namespace ObvaTo.Adapters.Setup
                 ShowControl(this.textAsevSelfIP);
                 return;
             }
-            string temp = System.Environment.GetFolderPath(Environment.SpecialFolder.System);
+            string systemFolder = System.Environment.GetFolderPath(Environment.SpecialFolder.System);
             // ping.exe is taken from the Windows system folder rather than resolved through PATH.
-            string ping = VspUtils.CombinePath(VspUtils.GetNormalisedFullPath(temp, true), "ping.exe");
+            string ping = VspUtils.CombinePath(VspUtils.GetNormalisedFullPath(systemFolder, true), "ping.exe");
             if (!File.Exists(ping))
             {
                 XtraMessageBox.Show(this, "Не удалось найти файл \"" + ping + "\".", VspFormManager.AppCaptionName, MessageBoxButtons.OK, MessageBoxIcon.Information);

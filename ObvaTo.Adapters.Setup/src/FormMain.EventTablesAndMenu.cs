@@ -675,10 +675,10 @@ public partial class FormMain : VspForm
             XtraMessageBox.Show(this, "Необходимо выбрать порт.", VspFormManager.AppCaptionName, MessageBoxButtons.OK, MessageBoxIcon.Information);
             return null;
         }
-        var result2 = new DialCom();
+        var portDialCom = new DialCom();
         using (var serialPortReader = assvReaderBag.Write())
         {
-            var info = new WorkInfo(result2, GetSelectedAdapterType(), WorkTypeEnum.Read);
+            var info = new WorkInfo(portDialCom, GetSelectedAdapterType(), WorkTypeEnum.Read);
             info.AssvReader = serialPortReader.Object;
             info.PortName = portName;
             info.TimeOut = 1500;
@@ -687,7 +687,7 @@ public partial class FormMain : VspForm
                 return null;
         }
         
-        return result2;
+        return portDialCom;
     }
 
     private void LoadFromDialCom(DialCom dialCom)

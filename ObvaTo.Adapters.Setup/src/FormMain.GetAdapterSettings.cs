@@ -271,19 +271,19 @@ namespace ObvaTo.Adapters.Setup
 
                 // Unwritten slots stay zero, so the TakeWhile below ends the address at the first
                 // character never filled in.
-                char[] array = new char[50];
+                char[] servIpChars = new char[50];
 
                 int i, count;
 
-                for (i = 0; i < array.Length; i++)
-                    array[i] = (char)0;
+                for (i = 0; i < servIpChars.Length; i++)
+                    servIpChars[i] = (char)0;
 
                 // The server address is read as one string that may span two fields. The first 18
                 // bytes come from ServIP, and reading stops early at a zero byte.
                 for (i = 0; i < 18; i++)
                 {
-                    array[i] = StringHelper.ToCharDos(sysPar.ServIP[i]);
-                    if (array[i] == 0)
+                    servIpChars[i] = StringHelper.ToCharDos(sysPar.ServIP[i]);
+                    if (servIpChars[i] == 0)
                     {
                         break;
                     }
@@ -305,13 +305,13 @@ namespace ObvaTo.Adapters.Setup
                         // joined buffer. j walks that buffer from its start.
                         for (; i < 50; i++)
                         {
-                            array[i] = StringHelper.ToCharDos(inBuf[j++]);
-                            if (array[i] == 0)
+                            servIpChars[i] = StringHelper.ToCharDos(inBuf[j++]);
+                            if (servIpChars[i] == 0)
                                 break;
                         }
                     }
                 }
-                assvSettings.ServIP = TransformQuotes(new String(array.TakeWhile(c => c != 0x00).ToArray()), false);
+                assvSettings.ServIP = TransformQuotes(new String(servIpChars.TakeWhile(c => c != 0x00).ToArray()), false);
                 // An empty or non-numeric port field leaves ServerPort unassigned, as for
                 // subscriber ports.
                 if (Int32.TryParse(StringHelper.StringFromBytes(866,

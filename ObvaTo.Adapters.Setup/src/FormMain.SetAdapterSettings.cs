@@ -166,7 +166,7 @@ namespace ObvaTo.Adapters.Setup
                 string str2;
                 int i;
                 byte[] arr;
-                int sysFail;
+                int retryTimeout;
 
                 eDriver = VspCommonHelper.StructFromBytes<ASSV_EEPROM_DRIVER>(dialCom.pEepromDrivArea);
                 eDriverAssv2 = VspCommonHelper.StructFromBytes<ASSV_EEPROM_DRIVER_ASSV20>(
@@ -269,8 +269,8 @@ namespace ObvaTo.Adapters.Setup
                 arr[i] = 0;
                 // The sum covers every byte except the last two, and the sum itself is stored in
                 // those two bytes.
-                byte[] arrbyteparst = Protocols.SpData.GetSum(ref arr, 0, arr.Length - 2);
-                Array.Copy(arrbyteparst, 0, arr, arr.Length - 2, 2);
+                byte[] checksum = Protocols.SpData.GetSum(ref arr, 0, arr.Length - 2);
+                Array.Copy(checksum, 0, arr, arr.Length - 2, 2);
                 Array.Copy(arr, 0, eKernel.SysPar.ServIP2, 0, eKernel.SysPar.ServIP2.Length);
                 Array.Copy(arr, eKernel.SysPar.ServIP2.Length, eKernel.SysPar.reserv1, 0, eKernel.SysPar.reserv1.Length);
                 Array.Copy(arr, eKernel.SysPar.ServIP2.Length + eKernel.SysPar.reserv1.Length, eKernel.SysPar.cs3, 0, 2);
@@ -278,8 +278,8 @@ namespace ObvaTo.Adapters.Setup
                 CopyStringToBytes(ref eKernel.SysPar.ServPort, assv.ServerPort.ToString());
 
                 // A retry timeout outside 0–60 falls back to 1.
-                sysFail = (0 <= assv.RetryTimeout && assv.RetryTimeout <= 60) ? assv.RetryTimeout : 1;
-                eKernel.SysPar.iPaus = (sbyte)sysFail;
+                retryTimeout = (0 <= assv.RetryTimeout && assv.RetryTimeout <= 60) ? assv.RetryTimeout : 1;
+                eKernel.SysPar.iPaus = (sbyte)retryTimeout;
                 eKernel.SysPar.cControl = (byte)assv.Control;
                 eKernel.SysPar.FiltrRS485 = (byte)assv.Options;
                 // The value is stored as AbonentTime × 600, so 5 gives 3000. The product must fit

@@ -85,7 +85,7 @@ namespace ObvaTo.Adapters.Setup
 
 			AdapterModel adapterModel;
 			//Имя файла прошивки.
-			string fileName;
+			string kernelFileName;
 			// Even when a kernel rewrite is needed, writing stops here unless four version parts,
 			// a non-zero major part and a known type were read. The kernel file name is built from
 			// those same values.
@@ -95,7 +95,7 @@ namespace ObvaTo.Adapters.Setup
 			{
 				adapterModel = dc.model;
 #if ASSV_KERNEL_FILE_NAMES
-				fileName = VspUtils.CombinePath(VspGlobal.GetPath(VspPathEnum.Firmware, VspPathStoreEnum.AppData), AssvHelper.GetCoreFileName(dc.model.AdapterType, dc.model.VersionParts));
+				kernelFileName = VspUtils.CombinePath(VspGlobal.GetPath(VspPathEnum.Firmware, VspPathStoreEnum.AppData), AssvHelper.GetCoreFileName(dc.model.AdapterType, dc.model.VersionParts));
 #else
 				// No rule in the code names the kernel file of an adapter's type and version (the kernel
 				// open dialog names only the families vzljotgp*.hex and vzljotet*.hex), so the write
@@ -138,32 +138,32 @@ namespace ObvaTo.Adapters.Setup
 			DialCom dialCom = new DialCom();
 			// The kernel file must parse even when no kernel write follows, because its model is
 			// needed for the comparisons below.
-			ValidateDataResult validateDataResult1 = dialCom.TranslateFileIntoLines(fileName, out WorkInfoPart workInfoPart1);
-			if (!validateDataResult1.IsValid)
+			ValidateDataResult kernelFileResult = dialCom.TranslateFileIntoLines(kernelFileName, out WorkInfoPart kernelFilePart);
+			if (!kernelFileResult.IsValid)
 			{
-				ShowMessages(validateDataResult1);
+				ShowMessages(kernelFileResult);
 				return;
 			}
-			AdapterModel adapterModel1 = null;
+			AdapterModel kernelFileModel = null;
 			// The adapter model is looked for at two offsets in the kernel file, and the first one
 			// that gives a known type wins. The file is rejected only when both fail.
-			if ((adapterModel1 = AdapterModel.FromCodeArea(workInfoPart1.Data, 140, AssvDeviceTypeEnum.Unknown)).AdapterType == AssvDeviceTypeEnum.Unknown
-				&& (adapterModel1 = AdapterModel.FromCodeArea(workInfoPart1.Data, 392, AssvDeviceTypeEnum.Unknown)).AdapterType == AssvDeviceTypeEnum.Unknown)
+			if ((kernelFileModel = AdapterModel.FromCodeArea(kernelFilePart.Data, 140, AssvDeviceTypeEnum.Unknown)).AdapterType == AssvDeviceTypeEnum.Unknown
+				&& (kernelFileModel = AdapterModel.FromCodeArea(kernelFilePart.Data, 392, AssvDeviceTypeEnum.Unknown)).AdapterType == AssvDeviceTypeEnum.Unknown)
 			{
 				XtraMessageBox.Show(this, "Ошибка формата файла.", VspFormManager.AppCaptionName, MessageBoxButtons.OK, MessageBoxIcon.Information);
 				return;
 			}
 			// Only the high byte of the type has to match. For example, 0x1234 in the file and
 			// 0x12AB in the settings pass, but 0x1334 does not.
-			if (((int)adapterModel1.AdapterType & 0xFF00) != ((int)asSettings.AdapterType & 0xFF00))
+			if (((int)kernelFileModel.AdapterType & 0xFF00) != ((int)asSettings.AdapterType & 0xFF00))
 			{
-				XtraMessageBox.Show(this, $"Несоответствующий тип адаптера - 0x{(int)adapterModel1.AdapterType:X4}/0x{(int)asSettings.AdapterType:X4}.", VspFormManager.AppCaptionName, MessageBoxButtons.OK, MessageBoxIcon.Information);
+				XtraMessageBox.Show(this, $"Несоответствующий тип адаптера - 0x{(int)kernelFileModel.AdapterType:X4}/0x{(int)asSettings.AdapterType:X4}.", VspFormManager.AppCaptionName, MessageBoxButtons.OK, MessageBoxIcon.Information);
 				return;
 			}
 			if (asSettings is AssvSettings assv)
 			{
 				// The extra abonents are cleared and the write goes on, rather than stopping.
-				if (adapterModel1.AdapterType.HasFlag(AssvDeviceTypeEnum.GsmModemSim300) && adapterModel1.KernelRelease < 3
+				if (kernelFileModel.AdapterType.HasFlag(AssvDeviceTypeEnum.GsmModemSim300) && kernelFileModel.KernelRelease < 3
 					&& assv.CommunicationType == AssvCommunicationTypeEnum.GPRS)
 				{
 					if (assv.Abonents.Any(c => c.IPAddress != null || !StringHelper.IsNullOrWhiteSpace(c.PhoneNumber)))
@@ -183,23 +183,23 @@ namespace ObvaTo.Adapters.Setup
 
 
 
-			if (!AssvHelper.Drivers.TryGetValue(asSettings.iEquip, out AssvDriverInfo assvDriverInfo1))
+			if (!AssvHelper.Drivers.TryGetValue(asSettings.iEquip, out AssvDriverInfo driverInfo))
 			{
 				XtraMessageBox.Show(this, "Неподдерживаемый тип прибора.", VspFormManager.AppCaptionName, MessageBoxButtons.OK, MessageBoxIcon.Information);
 				return;
 			}
-			string fileName1 = assvDriverInfo1.GetFileName(asSettings.AdapterType);
-			if (StringHelper.IsNullOrWhiteSpace(fileName1))
+			string driverFileName = driverInfo.GetFileName(asSettings.AdapterType);
+			if (StringHelper.IsNullOrWhiteSpace(driverFileName))
 			{
 				XtraMessageBox.Show(this, "В выбранном типе адаптера отсутствует поддержка указанного типа прибора.", VspFormManager.AppCaptionName, MessageBoxButtons.OK, MessageBoxIcon.Information);
 				return;
 			}
-			fileName1 = VspUtils.CombinePath(VspGlobal.GetPath(VspPathEnum.Firmware, VspPathStoreEnum.AppData), fileName1);
+			driverFileName = VspUtils.CombinePath(VspGlobal.GetPath(VspPathEnum.Firmware, VspPathStoreEnum.AppData), driverFileName);
 
 			if (!needWriteKernel)
 			{
 				bool needUpdate = false;
-				if (adapterModel != null && adapterModel.KernelRelease < adapterModel1.KernelRelease)
+				if (adapterModel != null && adapterModel.KernelRelease < kernelFileModel.KernelRelease)
 				{
 					needUpdate = true;
 				}
@@ -207,15 +207,15 @@ namespace ObvaTo.Adapters.Setup
 				{
 					// A device kernel newer than the bundled file stops the write. Only equal
 					// releases go on to the driver comparison.
-					if (adapterModel == null || adapterModel1.KernelRelease < adapterModel.KernelRelease)
+					if (adapterModel == null || kernelFileModel.KernelRelease < adapterModel.KernelRelease)
 					{
 						XtraMessageBox.Show(this, "Внимание! Изменение конфигурации невозможно. Обновите программу настройки с нашего сайта (www.galleza.example).", VspFormManager.AppCaptionName, MessageBoxButtons.OK, MessageBoxIcon.Information);
 						return;
 					}
-					ValidateDataResult validateDataResult4 = dialCom.TranslateFileIntoLines(fileName1, out WorkInfoPart driverWorkInfoPart);
-					if (!validateDataResult4.IsValid)
+					ValidateDataResult driverFileResult = dialCom.TranslateFileIntoLines(driverFileName, out WorkInfoPart driverWorkInfoPart);
+					if (!driverFileResult.IsValid)
 					{
-						ShowMessages(validateDataResult4);
+						ShowMessages(driverFileResult);
 						return;
 					}
 					if (adapterModel != null)
@@ -224,7 +224,7 @@ namespace ObvaTo.Adapters.Setup
 						int currentDriverType = driverTypeAndVersion[0];
 						int currentDriverVersion = driverTypeAndVersion[1];
 						int fileDriverType, fileDriverVersion;
-						if (adapterModel1.AdapterType.HasAssv2())
+						if (kernelFileModel.AdapterType.HasAssv2())
 						{
 							// The driver type and version sit at fixed byte positions. In ASSV2
 							// files they are bytes 4 and 5; otherwise they are counted from the
@@ -276,7 +276,7 @@ namespace ObvaTo.Adapters.Setup
 
 			//Дополнительные запросы обновления, для корректного формирования агрегированного запроса.
 			List<WorkInfoPart> workInfoParts = new List<WorkInfoPart>();
-			WorkInfoPart httpValueWorkInfoPart = null;
+			WorkInfoPart zeroedStartCodePart = null;
 			//Восстановленные данные на случай обрыва записи.
 			byte[] originalData = new byte[2];
 
@@ -284,52 +284,52 @@ namespace ObvaTo.Adapters.Setup
 			if (needWriteKernel)
 			{
 				//Файл прошивки ядра.
-				DialCom dialCom1 = new DialCom();
+				DialCom kernelDialCom = new DialCom();
 				{
-					ValidateDataResult validateDataResult2 = dialCom1.TranslateFileIntoLines(fileName, out WorkInfoPart workInfoPart2);
-					if (!validateDataResult2.IsValid)
+					ValidateDataResult kernelPartResult = kernelDialCom.TranslateFileIntoLines(kernelFileName, out WorkInfoPart kernelPart);
+					if (!kernelPartResult.IsValid)
 					{
-						ShowMessages(validateDataResult2);
+						ShowMessages(kernelPartResult);
 						return;
 					}
-					if (Program.StartData == null && !adapterModel1.AdapterType.HasAnyNewAdapter())
+					if (Program.StartData == null && !kernelFileModel.AdapterType.HasAnyNewAdapter())
 					{
 						// On a serial link with an older adapter, the first two bytes of the
 						// kernel image are written as zero and restored only in a final step after
 						// the driver. If the write breaks off, the next read sees a zero start
-						// code, and the check on line 62 forces a kernel rewrite.
-						httpValueWorkInfoPart = workInfoPart2;
-						originalData[0] = httpValueWorkInfoPart.Data[0];
-						originalData[1] = httpValueWorkInfoPart.Data[1];
-						httpValueWorkInfoPart.Data[0] = 0;
-						httpValueWorkInfoPart.Data[1] = 0;
+						// code, and the start code check above forces a kernel rewrite.
+						zeroedStartCodePart = kernelPart;
+						originalData[0] = zeroedStartCodePart.Data[0];
+						originalData[1] = zeroedStartCodePart.Data[1];
+						zeroedStartCodePart.Data[0] = 0;
+						zeroedStartCodePart.Data[1] = 0;
 					}
-					workInfoPart2.Message = "Выполняется запись ядра...";
-					workInfoParts.Add(workInfoPart2);
+					kernelPart.Message = "Выполняется запись ядра...";
+					workInfoParts.Add(kernelPart);
 				}
 				//Файл прошивки драйвера.
-				DialCom dialCom2 = new DialCom();
+				DialCom driverDialCom = new DialCom();
 				{
-					ValidateDataResult validateDataResult3 = dialCom2.TranslateFileIntoLines(fileName1, out WorkInfoPart workInfoPart3);
-					if (!validateDataResult3.IsValid)
+					ValidateDataResult driverPartResult = driverDialCom.TranslateFileIntoLines(driverFileName, out WorkInfoPart driverPart);
+					if (!driverPartResult.IsValid)
 					{
-						ShowMessages(validateDataResult3);
+						ShowMessages(driverPartResult);
 						return;
 					}
-					workInfoPart3.Message = "Выполняется запись драйвера...";
-					workInfoParts.Add(workInfoPart3);
+					driverPart.Message = "Выполняется запись драйвера...";
+					workInfoParts.Add(driverPart);
 				}
 				//Фиксация прошивки.
-				if (httpValueWorkInfoPart != null)
+				if (zeroedStartCodePart != null)
 				{
 					// ToArray copies the image, so restoring the two bytes here leaves the zeroed
 					// copy queued above unchanged. This part rewrites only the first 256 bytes,
 					// and it is queued after the driver.
-					WorkInfoPart workInfoPart = new WorkInfoPart(httpValueWorkInfoPart.Store, httpValueWorkInfoPart.Data.ToArray(), 0, 256);
-					workInfoPart.Data[0] = originalData[0];
-					workInfoPart.Data[1] = originalData[1];
-					workInfoPart.Message = "Выполняется фиксация кода ядра...";
-					workInfoParts.Add(workInfoPart);
+					WorkInfoPart startCodeRestorePart = new WorkInfoPart(zeroedStartCodePart.Store, zeroedStartCodePart.Data.ToArray(), 0, 256);
+					startCodeRestorePart.Data[0] = originalData[0];
+					startCodeRestorePart.Data[1] = originalData[1];
+					startCodeRestorePart.Message = "Выполняется фиксация кода ядра...";
+					workInfoParts.Add(startCodeRestorePart);
 				}
 			}
 
