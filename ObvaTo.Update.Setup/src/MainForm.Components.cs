@@ -503,18 +503,18 @@ namespace ObvaTo.Update.Setup
                 if (Win.OSVersionInfo.OSBits == Win.OSVersionInfo.SoftwareArchitecture.IA64_bit)
                     registryView = RegistryView.Registry64;
 
-                using (RegistryKey proc = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, registryView))
-                using (RegistryKey net = proc.OpenSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Uninstall"))
+                using (RegistryKey baseKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, registryView))
+                using (RegistryKey uninstallKey = baseKey.OpenSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Uninstall"))
                 {
-                    if (net != null)
-                        foreach (string installed in net.GetSubKeyNames())
+                    if (uninstallKey != null)
+                        foreach (string installed in uninstallKey.GetSubKeyNames())
                         {
-                            using (RegistryKey installedApp = net.OpenSubKey(installed))
+                            using (RegistryKey installedApp = uninstallKey.OpenSubKey(installed))
                             {
                                 if (installedApp != null)
                                 {
-                                    object DisplayName = installedApp.GetValue("DisplayName");
-                                    if (DisplayName != null && DisplayName.ToString().Contains("STMicroelectronics (usbser) Ports"))
+                                    object displayName = installedApp.GetValue("DisplayName");
+                                    if (displayName != null && displayName.ToString().Contains("STMicroelectronics (usbser) Ports"))
                                         return true;
                                 }
                             }
@@ -581,10 +581,10 @@ namespace ObvaTo.Update.Setup
                 if (Win.OSVersionInfo.OSBits == Win.OSVersionInfo.SoftwareArchitecture.IA64_bit)
                     registryView = RegistryView.Registry64;
 
-                using (RegistryKey proc = RegistryKey.OpenBaseKey(RegistryHive.ClassesRoot, registryView))
-                using (RegistryKey net = proc.OpenSubKey("Installer\\Dependencies"))
+                using (RegistryKey baseKey = RegistryKey.OpenBaseKey(RegistryHive.ClassesRoot, registryView))
+                using (RegistryKey dependenciesKey = baseKey.OpenSubKey("Installer\\Dependencies"))
                 {
-                    if (net != null)
+                    if (dependenciesKey != null)
                     {
                         string archKey = archType == Win.OSVersionInfo.SoftwareArchitecture.IA64_bit ? "x64" : "x86";
                         string archKeyOld = archType == Win.OSVersionInfo.SoftwareArchitecture.IA64_bit ? "amd64" : "x86";
@@ -592,17 +592,17 @@ namespace ObvaTo.Update.Setup
                         // Dependency keys are matched by prefix and ignoring case, such as
                         // "VC,redist.x64,amd64...", and the first one with a version of
                         // 14.29.30133 or higher is enough.
-                        foreach (string installed in net.GetSubKeyNames().Where(it =>
+                        foreach (string installed in dependenciesKey.GetSubKeyNames().Where(it =>
                                                 it.StartsWith($"VC,redist.{archKey},{archKeyOld}", StringComparison.InvariantCultureIgnoreCase)))
-                            using (RegistryKey installedApp = net.OpenSubKey(installed))
+                            using (RegistryKey installedApp = dependenciesKey.OpenSubKey(installed))
                             {
                                 if (installedApp != null)
                                 {
-                                    object DisplayVersion = installedApp.GetValue("Version");
+                                    object version = installedApp.GetValue("Version");
                                     // A Version value that does not parse is skipped rather than
                                     // failing the whole check.
-                                    if (DisplayVersion != null && System.Version.TryParse(DisplayVersion.ToString(), out var dotNetVersion)
-                                            && dotNetVersion.VspCompareTo(new Version(14, 29, 30133)) >= 0)
+                                    if (version != null && System.Version.TryParse(version.ToString(), out var redistVersion)
+                                            && redistVersion.VspCompareTo(new Version(14, 29, 30133)) >= 0)
                                         return true;
                                 }
                             }

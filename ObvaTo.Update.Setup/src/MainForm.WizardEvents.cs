@@ -562,10 +562,10 @@ namespace ObvaTo.Update.Setup
                     return;
                 }
 
-                var str = VspUtils.NormalizePath(textPath.Text, true);
+                var normalizedPath = VspUtils.NormalizePath(textPath.Text, true);
                 // After normalising, one separator means a drive root such as "C:\", so installing
                 // straight into a root is refused.
-                if (str.ToCharArray().Count(c => c == VspUtils.DirSeparator) == 1 || Path.GetDirectoryName(str) == null)
+                if (normalizedPath.ToCharArray().Count(c => c == VspUtils.DirSeparator) == 1 || Path.GetDirectoryName(normalizedPath) == null)
                 {
                     XtraMessageBox.Show(this, "Путь указан некорректно. Установка в корневой каталог невозможна, укажите подкаталог.", VspFormManager.AppCaptionName, MessageBoxButtons.OK, MessageBoxIcon.Information);
                     e.Valid = false;

@@ -437,7 +437,7 @@ namespace ObvaTo.Update.Setup
                 }
 
                 ServiceController esService = ServiceControl.GetService("ObvaTo.Services.ExtensionService");
-                SetupFileInfo filesService = updateFiles.FirstOrDefault(c => c.DestFileName.EndsWith("ObvaTo.Services.ExtensionService.exe", true, VspGlobal.CultureRu)) ?? removeFiles.FirstOrDefault(c => c.DestFileName.EndsWith("ObvaTo.Services.ExtensionService.exe", true, VspGlobal.CultureRu));
+                SetupFileInfo fileEsService = updateFiles.FirstOrDefault(c => c.DestFileName.EndsWith("ObvaTo.Services.ExtensionService.exe", true, VspGlobal.CultureRu)) ?? removeFiles.FirstOrDefault(c => c.DestFileName.EndsWith("ObvaTo.Services.ExtensionService.exe", true, VspGlobal.CultureRu));
 
                 // Running program processes under the setup path are stopped before any file is
                 // moved, copied or deleted.
@@ -458,7 +458,7 @@ namespace ObvaTo.Update.Setup
                             {
                                 if (SetupInfo.Components.HasAnyService())
                                 {
-                                    using IVspProvider tmpProvider = (IVspProvider)VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(SetupInfo.DataSource), DevExpress.Xpo.DB.AutoCreateOption.SchemaAlreadyExists, true);
+                                    using IVspProvider reportsProvider = (IVspProvider)VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(SetupInfo.DataSource), DevExpress.Xpo.DB.AutoCreateOption.SchemaAlreadyExists, true);
                                     var select = new DevExpress.Xpo.DB.SelectStatement(VspDataHelper.XpoClasses.DbReport.Table, "N0");
                                     select.Operands.Add(new DevExpress.Xpo.DB.QueryOperand("ReportFileName", "N0"));
                                     select.Operands.Add(new DevExpress.Xpo.DB.QueryOperand("Name", "N0"));
@@ -469,7 +469,7 @@ namespace ObvaTo.Update.Setup
                                     // Keyed by report file name; if names repeat, the first row
                                     // wins. Value indexes follow the operand order: 0 file name, 1
                                     // name, 2 system flag, 3 description, 4 equipment type.
-                                    Dictionary<string, DevExpress.Xpo.DB.SelectStatementResultRow> oldReports = tmpProvider.SelectData(select).ResultSet[0].Rows.GroupBy(it => (string)it.Values[0]).ToDictionary(it => it.Key, it => it.First());
+                                    Dictionary<string, DevExpress.Xpo.DB.SelectStatementResultRow> oldReports = reportsProvider.SelectData(select).ResultSet[0].Rows.GroupBy(it => (string)it.Values[0]).ToDictionary(it => it.Key, it => it.First());
 
                                     Directory.CreateDirectory(VspGlobal.GetPath(VspPathEnum.ReportsPath, VspPathStoreEnum.PathSetup));
                                     Directory.CreateDirectory(VspGlobal.GetPath(VspPathEnum.IOConfigPath, VspPathStoreEnum.PathSetup));
@@ -1003,18 +1003,18 @@ namespace ObvaTo.Update.Setup
                         osService = ServiceControl.GetService("ObvaTo.Services.OpcService");
                     }
                 }
-                if (filesService != null)
+                if (fileEsService != null)
                 {
                     progressInfo.SetProgress("Обновление регистрации службы расширений...", 0, VspProgressBarStyle.Marquee);
                     // Для деаинсталяции сделаем свою регистрацию
                     if (esService != null)
                     {
-                        ServiceControl.ServiceUnreg(VspUtils.CombinePath(pathStores[VspPathStoreEnum.PathSetup].Path, filesService.DestFileName));
+                        ServiceControl.ServiceUnreg(VspUtils.CombinePath(pathStores[VspPathStoreEnum.PathSetup].Path, fileEsService.DestFileName));
                         esService = null;
                     }
                     if (esService == null && SetupInfo.WorkType != SetupWorkType.Uninstall && SetupInfo.Components.HasFlag(SetupComponent.ExtensionService))
                     {
-                        ServiceControl.ServiceReg(VspUtils.CombinePath(pathStores[VspPathStoreEnum.PathSetup].Path, filesService.DestFileName));
+                        ServiceControl.ServiceReg(VspUtils.CombinePath(pathStores[VspPathStoreEnum.PathSetup].Path, fileEsService.DestFileName));
                         esService = ServiceControl.GetService("ObvaTo.Services.ExtensionService");
                     }
                 }
@@ -1281,9 +1281,9 @@ namespace ObvaTo.Update.Setup
                                                             link.WorkingDirectory = Path.GetDirectoryName(link.Target);
                                                             link.Save();
                                                         }
-                                                        catch (Exception exc1)
+                                                        catch (Exception exc)
                                                         {
-                                                            if (VspCommonHelper.IsCancelException(exc1))
+                                                            if (VspCommonHelper.IsCancelException(exc))
                                                                 throw;
 
                                                             // A shortcut that cannot be updated is deleted, and
@@ -1293,9 +1293,9 @@ namespace ObvaTo.Update.Setup
                                                     }
                                                 }
                                             }
-                                            catch (Exception exc2)
+                                            catch (Exception exc)
                                             {
-                                                if (VspCommonHelper.IsCancelException(exc2))
+                                                if (VspCommonHelper.IsCancelException(exc))
                                                     throw;
                                             }
                                         }
@@ -1311,16 +1311,16 @@ namespace ObvaTo.Update.Setup
                                                     link.Save();
                                                 }
                                             }
-                                            catch (Exception exc2)
+                                            catch (Exception exc)
                                             {
-                                                if (VspCommonHelper.IsCancelException(exc2))
+                                                if (VspCommonHelper.IsCancelException(exc))
                                                     throw;
                                             }
                                         }
                                     }
-                                    catch (Exception exc3)
+                                    catch (Exception exc)
                                     {
-                                        if (VspCommonHelper.IsCancelException(exc3))
+                                        if (VspCommonHelper.IsCancelException(exc))
                                             throw;
                                     }
                                 }
@@ -1334,12 +1334,12 @@ namespace ObvaTo.Update.Setup
                 if (SetupInfo.WorkType != SetupWorkType.Install)
                 {
                     List<SetupFileInfo> setupFiles = removeFiles.Where(c => c.Shortcut != null && c.Shortcut.CreateLink != CreateLinkEnum.None).ToList();
-                    SetupFileInfo fileTmp = setupFileList.Files.FirstOrDefault(it => VspUtils.EqualsPath(it.DestFileName, "Bin/ObvaTo.Adapters.Asdv.chm"));
-                    if (fileTmp != null && !setupFiles.Contains(fileTmp))
-                        setupFiles.Add(fileTmp);
-                    fileTmp = setupFileList.Files.FirstOrDefault(it => VspUtils.EqualsPath(it.DestFileName, "Bin/ObvaTo.Adapters.Modem.chm"));
-                    if (fileTmp != null && !setupFiles.Contains(fileTmp))
-                        setupFiles.Add(fileTmp);
+                    SetupFileInfo adapterHelpFile = setupFileList.Files.FirstOrDefault(it => VspUtils.EqualsPath(it.DestFileName, "Bin/ObvaTo.Adapters.Asdv.chm"));
+                    if (adapterHelpFile != null && !setupFiles.Contains(adapterHelpFile))
+                        setupFiles.Add(adapterHelpFile);
+                    adapterHelpFile = setupFileList.Files.FirstOrDefault(it => VspUtils.EqualsPath(it.DestFileName, "Bin/ObvaTo.Adapters.Modem.chm"));
+                    if (adapterHelpFile != null && !setupFiles.Contains(adapterHelpFile))
+                        setupFiles.Add(adapterHelpFile);
 
                     foreach (var item in setupFiles.SelectMany(it => it.LinkFiles))
                     {
@@ -1587,11 +1587,11 @@ namespace ObvaTo.Update.Setup
                         using (DevExpress.Xpo.IDataLayer dataLayer = VspSimpleDataLayer.Create(VspDataHelper.XpoDictionary, dbProvider))
                         using (DevExpress.Xpo.UnitOfWork uow = new DevExpress.Xpo.UnitOfWork(dataLayer))
                         {
-                            DbSystemProperty tmpAppVersion = uow.Query<DbSystemProperty>().FirstOrDefault(it => it.Name == "Product.Version");
+                            DbSystemProperty productVersionProperty = uow.Query<DbSystemProperty>().FirstOrDefault(it => it.Name == "Product.Version");
 
                             // The stored version is null when the property is missing or cannot be
                             // parsed. A null version runs every conversion below.
-                            Version.TryParse(tmpAppVersion?.Value, out Version tmpProductVersion);
+                            Version.TryParse(productVersionProperty?.Value, out Version storedProductVersion);
                             if (SetupInfo.ProductVersion != null && VspCommonHelper.VspCompareTo(SetupInfo.ProductVersion, new Version(4, 0, 8)) < 0)
                             {
                                 // hack(Forced_sp4v4.8_2): В версии 1-15 в ini файлах маркер для шаблона был "Template" и при синхронизации из него удалялось значение "Marker"
@@ -1610,7 +1610,7 @@ namespace ObvaTo.Update.Setup
                             SymbolSchemeDataHelper.Sync(uow, true);
 
                             // если последнее значение версии приложения меньше значения в реестре, то пройдем по всем sp-r формам и сконвертируем их
-                            if (tmpProductVersion == null || VspCommonHelper.VspCompareTo(tmpProductVersion, new Version(4, 0, 28, 3)) < 0)
+                            if (storedProductVersion == null || VspCommonHelper.VspCompareTo(storedProductVersion, new Version(4, 0, 28, 3)) < 0)
                             {
                                 int currentProgressPercent = 0;
                                 progressInfo.SetProgress($"Обновление пользовательских отчетных форм...", 0, VspProgressBarStyle.Continuous);
@@ -1630,22 +1630,22 @@ namespace ObvaTo.Update.Setup
 
                                             bool isChanged = false;
                                             // Для версий < 4.0.16.4
-                                            if (tmpProductVersion == null || VspCommonHelper.VspCompareTo(tmpProductVersion, new Version(4, 0, 16, 4)) < 0)
+                                            if (storedProductVersion == null || VspCommonHelper.VspCompareTo(storedProductVersion, new Version(4, 0, 16, 4)) < 0)
                                             {
-                                                VspReportConverter reports = new VspReportConverter_v1_3(xr);
-                                                isChanged |= reports.Convert();
+                                                VspReportConverter converter = new VspReportConverter_v1_3(xr);
+                                                isChanged |= converter.Convert();
                                             }
                                             // Для версий < 4.0.23
-                                            if (tmpProductVersion == null || VspCommonHelper.VspCompareTo(tmpProductVersion, new Version(4, 0, 23, 0)) < 0)
+                                            if (storedProductVersion == null || VspCommonHelper.VspCompareTo(storedProductVersion, new Version(4, 0, 23, 0)) < 0)
                                             {
-                                                VspReportConverter reports = new VspReportConverter_v1_4(xr);
-                                                isChanged |= reports.Convert();
+                                                VspReportConverter converter = new VspReportConverter_v1_4(xr);
+                                                isChanged |= converter.Convert();
                                             }
                                             // Для версий < 4.0.28.3
-                                            if (tmpProductVersion == null || VspCommonHelper.VspCompareTo(tmpProductVersion, new Version(4, 0, 28, 3)) < 0)
+                                            if (storedProductVersion == null || VspCommonHelper.VspCompareTo(storedProductVersion, new Version(4, 0, 28, 3)) < 0)
                                             {
-                                                VspReportConverter reports = new VspReportConverter_v1_5(xr);
-                                                isChanged |= reports.Convert();
+                                                VspReportConverter converter = new VspReportConverter_v1_5(xr);
+                                                isChanged |= converter.Convert();
                                             }
                                             // A report is written back only when some converter
                                             // changed it.
@@ -1668,12 +1668,12 @@ namespace ObvaTo.Update.Setup
                                 progressInfo.SetProgress($"Обновление пользовательских отчетных форм...", 0, VspProgressBarStyle.Marquee);
                             }
                             // обновляем значение версии
-                            if (tmpAppVersion == null)
-                                tmpAppVersion = new DbSystemProperty(uow) { Name = "Product.Version" };
+                            if (productVersionProperty == null)
+                                productVersionProperty = new DbSystemProperty(uow) { Name = "Product.Version" };
 
                             // The stored version is updated after the conversions so they do not
                             // run again, and it is committed together with the report changes.
-                            tmpAppVersion.Value = VspCommonHelper.GetVersionText(VspGlobal.ProductVersion, 2);
+                            productVersionProperty.Value = VspCommonHelper.GetVersionText(VspGlobal.ProductVersion, 2);
                             uow.CommitChanges();
                         }
                     }
@@ -1686,12 +1686,12 @@ namespace ObvaTo.Update.Setup
                 {
                     progressInfo.SetProgress("Создание пакета обновления...", 0, VspProgressBarStyle.Marquee);
                     string curFilePath = null;
-                    string exeFile = VspUtils.CombinePath(VspGlobal.GetPath(VspPathEnum.UpdatePath, pathStores[VspPathStoreEnum.PathSetup].Path), "SetupPackage.zip");
+                    string packageFile = VspUtils.CombinePath(VspGlobal.GetPath(VspPathEnum.UpdatePath, pathStores[VspPathStoreEnum.PathSetup].Path), "SetupPackage.zip");
                     string pSetupPath = VspUtils.NormalizePath(Program.SetupPath, true);
                     // Nothing else creates the update folder of the installation.
-                    Directory.CreateDirectory(Path.GetDirectoryName(exeFile));
+                    Directory.CreateDirectory(Path.GetDirectoryName(packageFile));
 
-                    using (ZipFile zip = new ZipFile(exeFile, Encoding.UTF8))
+                    using (ZipFile zip = new ZipFile(packageFile, Encoding.UTF8))
                     {
                         zip.SaveProgress += zip_SaveProgress;
                         foreach (var item in setupFileListDisk.Files)

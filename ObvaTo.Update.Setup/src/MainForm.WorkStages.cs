@@ -353,17 +353,17 @@ namespace ObvaTo.Update.Setup
                         progressInfo.SetProgress("Microsoft SQL Server 2012 Express SP4 Rus", 0, VspProgressBarStyle.Marquee);
                         // The last entries of DbConnections and DbNames supply the new instance
                         // and database name.
-                        var nsql = MsSql.DbConnections.Last();
+                        var newInstance = MsSql.DbConnections.Last();
                         var newDbName = MsSql.DbNames.Last();
 
-                        if (installed = MsSql.InstallServer(nsql))
+                        if (installed = MsSql.InstallServer(newInstance))
                         {
                             SetupInfo.DataSource = new DataSourceConfiguration()
                             {
                                 Provider = "MSSqlServer",
-                                Server = $"{Environment.MachineName}\\{nsql.InstanceName}",
-                                User = nsql.UserName,
-                                Password = nsql.UserPassword,
+                                Server = $"{Environment.MachineName}\\{newInstance.InstanceName}",
+                                User = newInstance.UserName,
+                                Password = newInstance.UserPassword,
                                 Database = newDbName,
                             };
                         }
@@ -495,16 +495,16 @@ namespace ObvaTo.Update.Setup
             {
                 // The backup list is read before the restore, so its records can be merged back
                 // into the restored database afterwards.
-                WrapBackup[] ova = null;
+                WrapBackup[] savedBackups = null;
                 var dbCon = VspDataHelper.GetConnectionString(SetupInfo.DataSource);
 
-                using (IVspProvider provider2 = (IVspProvider)VspDataHelper.GetConnectionProvider(dbCon, AutoCreateOption.SchemaAlreadyExists, false))
-                using (IDataLayer dataLayer = VspSimpleDataLayer.Create(VspDataHelper.XpoDictionary, provider2))
+                using (IVspProvider provider = (IVspProvider)VspDataHelper.GetConnectionProvider(dbCon, AutoCreateOption.SchemaAlreadyExists, false))
+                using (IDataLayer dataLayer = VspSimpleDataLayer.Create(VspDataHelper.XpoDictionary, provider))
                 using (Session session = new Session(dataLayer))
                 {
                     // ToArray materialises the query before the session and data layer are
                     // disposed.
-                    ova = session.Query<DbBackup>().ToArray().Select(it => new WrapBackup(it)).ToArray();
+                    savedBackups = session.Query<DbBackup>().ToArray().Select(it => new WrapBackup(it)).ToArray();
                 }
 
                 var factory = VspDataHelper.GetVspProviderFactory(SetupInfo.Provider);
@@ -555,24 +555,24 @@ namespace ObvaTo.Update.Setup
                     }
                 }
 
-                string conV = null;
+                string connectionError = null;
                 try
                 {
-                    using (IVspProvider provider2 = (IVspProvider)VspDataHelper.GetConnectionProvider(dbCon, AutoCreateOption.SchemaAlreadyExists, false))
-                    using (IDataLayer dataLayer = VspSimpleDataLayer.Create(VspDataHelper.XpoDictionary, provider2))
+                    using (IVspProvider provider = (IVspProvider)VspDataHelper.GetConnectionProvider(dbCon, AutoCreateOption.SchemaAlreadyExists, false))
+                    using (IDataLayer dataLayer = VspSimpleDataLayer.Create(VspDataHelper.XpoDictionary, provider))
                     using (UnitOfWork session = new UnitOfWork(dataLayer))
                     {
                         // The restored database's own backup records are read so the snapshot can
                         // be compared with them.
-                        var sqlKari = session.Query<DbBackup>().ToArray();
+                        var restoredBackups = session.Query<DbBackup>().ToArray();
 
-                        foreach (var oldBuckup in ova)
+                        foreach (var oldBuckup in savedBackups)
                         {
                             // A record counts as present when FileName, DbVersion and Time all
                             // match, so merging never duplicates entries.
-                            if (!sqlKari.Any(it => it.FileName == oldBuckup.FileName && it.DbVersion == oldBuckup.DbVersion && it.Time == oldBuckup.Time))
+                            if (!restoredBackups.Any(it => it.FileName == oldBuckup.FileName && it.DbVersion == oldBuckup.DbVersion && it.Time == oldBuckup.Time))
                             {
-                                var nbk = new DbBackup(session)
+                                var addedBackup = new DbBackup(session)
                                 {
                                     FileName = oldBuckup.FileName,
                                     DbVersion = oldBuckup.DbVersion,
@@ -590,7 +590,7 @@ namespace ObvaTo.Update.Setup
 
                 // A working connection returns to the start page. Otherwise the next page depends
                 // on the work type, and AutoUpdate sets no page here.
-                if (Work.TryDbConnected(SetupInfo, out conV))
+                if (Work.TryDbConnected(SetupInfo, out connectionError))
                 {
                     workerState.PageToOpen = this.wpStart;
                 }
@@ -637,16 +637,16 @@ namespace ObvaTo.Update.Setup
                         ForeColor = VspFormCommonHelper.ColorDanger
                     });
 
-                    var tmp = err;
+                    var exception = err;
 
-                    var text_ = "";
+                    var stackTrace = "";
                     // Walks the whole InnerException chain and adds a message and stack trace for
                     // each level.
-                    while (tmp != null)
+                    while (exception != null)
                     {
                         message = "";
-                        message += tmp.Message;
-                        text_ = tmp.StackTrace;
+                        message += exception.Message;
+                        stackTrace = exception.StackTrace;
 
                         workerState.RichCompleteItems.Add(new RichTextItem()
                         {
@@ -671,7 +671,7 @@ namespace ObvaTo.Update.Setup
                         });
                         workerState.RichCompleteItems.Add(new RichTextItem()
                         {
-                            Text = text_,
+                            Text = stackTrace,
                             Style = RichTextBoxHelperStyle.Text
                         });
                         workerState.RichCompleteItems.Add(new RichTextItem()
@@ -680,7 +680,7 @@ namespace ObvaTo.Update.Setup
                             Style = RichTextBoxHelperStyle.Text
                         });
 
-                        tmp = tmp.InnerException;
+                        exception = exception.InnerException;
                     }
                 }
                 else

@@ -142,13 +142,13 @@ namespace ObvaTo.Update.Setup
             // Strips the two components this silent path knows how to handle; any other bit left
             // in OldComponents means an existing install this mode cannot reproduce, so setup
             // fails rather than silently dropping it.
-            SetupComponent nopsComponents = SetupInfo.OldComponents;
-            if (nopsComponents.HasFlag(SetupComponent.ObvaToSyncClient))
-                nopsComponents = nopsComponents ^ SetupComponent.ObvaToSyncClient;
-            if (nopsComponents.HasFlag(SetupComponent.OpcServiceProxy))
-                nopsComponents = nopsComponents ^ SetupComponent.OpcServiceProxy;
+            SetupComponent unsupportedComponents = SetupInfo.OldComponents;
+            if (unsupportedComponents.HasFlag(SetupComponent.ObvaToSyncClient))
+                unsupportedComponents = unsupportedComponents ^ SetupComponent.ObvaToSyncClient;
+            if (unsupportedComponents.HasFlag(SetupComponent.OpcServiceProxy))
+                unsupportedComponents = unsupportedComponents ^ SetupComponent.OpcServiceProxy;
 
-            if (nopsComponents != SetupComponent.None)
+            if (unsupportedComponents != SetupComponent.None)
             {
                 Program.Log.Write(VspLogMessageType.Error, $"Обнаружены не поддерживаемые компоненты: {(int)SetupInfo.OldComponents}.");
                 Program.SetupResult = MsiErrorEnum.ERROR_INSTALL_FAILURE;
