@@ -155,12 +155,12 @@ internal static class Program
                 {
                     // Quotes are stripped because the value may arrive quoted; only x86 or x64 are
                     // accepted, anything else leaves ArgClientArch at None.
-                    var res = arg.Replace("VSP_CLIENT_ARCH=", "").Replace("\"", "");
-                    if (res.CompareIC("x86") == 0)
+                    var arch = arg.Replace("VSP_CLIENT_ARCH=", "").Replace("\"", "");
+                    if (arch.CompareIC("x86") == 0)
                     {
                         ArgClientArch = PlatformTypeEnum.x86;
                     }
-                    else if (res.CompareIC("x64") == 0)
+                    else if (arch.CompareIC("x64") == 0)
                     {
                         ArgClientArch = PlatformTypeEnum.x64;
                     }

@@ -30,7 +30,7 @@ namespace ObvaTo.Update.Setup
             if (OperatingSystem.IsWindows())
                 try
                 {
-                    object oo;
+                    object value;
                     // The 64-bit view is opened explicitly so a 32-bit process reads the same
                     // uninstall key as a 64-bit one.
                     using (var reg = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64))
@@ -40,16 +40,16 @@ namespace ObvaTo.Update.Setup
                                 // Stores the key path relative to HKLM, e.g.
                                 // "SOFTWARE\...\Uninstall\ObvaTo" without the hive prefix.
                                 result.RegKeyNameUninstallKey = regkey.Name.Replace(@"HKEY_LOCAL_MACHINE\", "");
-                                if ((oo = regkey.GetValue("InstallLocation")) != null)
-                                    result.InstallPath = ((string)oo).NormalizePath(false);
-                                if ((oo = regkey.GetValue("Setup: Start Menu Group")) != null)
-                                    result.StartLinkPath = oo.ToString();
+                                if ((value = regkey.GetValue("InstallLocation")) != null)
+                                    result.InstallPath = ((string)value).NormalizePath(false);
+                                if ((value = regkey.GetValue("Setup: Start Menu Group")) != null)
+                                    result.StartLinkPath = value.ToString();
                                 // A missing value becomes an empty string, so TryParseExact fails
                                 // and InstanceId keeps its default; only the hyphenated "D" format
                                 // is accepted.
                                 if (Guid.TryParseExact((regkey.GetValue("Setup: Instance Id") ?? "").ToString(), "D", out Guid instanceId))
                                     result.InstanceId = instanceId;
-                                if ((oo = regkey.GetValue("Setup: Components")) != null)
+                                if ((value = regkey.GetValue("Setup: Components")) != null)
                                 {
                                     // Both masks are reset only when the components value exists;
                                     // otherwise the defaults from ObvaToSetupInfo stay.
@@ -58,7 +58,7 @@ namespace ObvaTo.Update.Setup
                                     // Names that fail to parse come back as null and are dropped,
                                     // so an unknown component name is ignored rather than aborting
                                     // the read.
-                                    var components = oo.ToString().Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries).Select(n => (object)VspCommonHelper.TryParse<SetupComponent>(n, false)).Where(comp => comp != null);
+                                    var components = value.ToString().Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries).Select(n => (object)VspCommonHelper.TryParse<SetupComponent>(n, false)).Where(comp => comp != null);
                                     foreach (var comp in components)
                                     {
                                         result.Components |= (SetupComponent)comp;
@@ -70,18 +70,18 @@ namespace ObvaTo.Update.Setup
                                 // Only an explicit 0 turns links off; any other number leaves the
                                 // default. A non-numeric value throws and ends reading of the
                                 // remaining values.
-                                if ((oo = regkey.GetValue("Setup: Desktop Links")) != null)
-                                    if (Convert.ToInt32(oo) == 0)
+                                if ((value = regkey.GetValue("Setup: Desktop Links")) != null)
+                                    if (Convert.ToInt32(value) == 0)
                                         result.CreateDesktopLinks = false;
-                                if ((oo = regkey.GetValue("Setup: Start Programs Links")) != null)
-                                    if (Convert.ToInt32(oo) == 0)
+                                if ((value = regkey.GetValue("Setup: Start Programs Links")) != null)
+                                    if (Convert.ToInt32(value) == 0)
                                         result.CreateStartPathLinks = false;
-                                if ((oo = regkey.GetValue("Setup: Internal Flags")) != null)
-                                    result.InternalFlags = oo.ToString().Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries).ToHashSet();
+                                if ((value = regkey.GetValue("Setup: Internal Flags")) != null)
+                                    result.InternalFlags = value.ToString().Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries).ToHashSet();
                                 // Anything other than "x64", including a non-string value, selects
                                 // the 32-bit platform.
-                                if ((oo = regkey.GetValue("Setup: Preffered Platform")) != null)
-                                    switch (oo as string)
+                                if ((value = regkey.GetValue("Setup: Preffered Platform")) != null)
+                                    switch (value as string)
                                     {
                                         case @"x64":
                                             result.PrefferedPlatform = PlatformTypeEnum.X64;
