@@ -680,11 +680,11 @@ namespace ObvaTo.Adapters.Modem
 		private int SearchAndSetSpeed(string serialPortName, int serialPortSpeed)
 		{
 			int retCode;
-			var ret = "AT+ipr=0\r";
+			var command = "AT+ipr=0\r";
 
 			foreach (var c in comboEquipSpeeds.Properties.Items.Select(c => (KeyValuePair<int, ModemSpeedInfo>)c.Value).OrderBy(c => c.Key).ToArray())
 			{
-				retCode = ChangeOK(serialPortName, c.Key, ret, 1000);
+				retCode = ChangeOK(serialPortName, c.Key, command, 1000);
 				// The port is closed after every attempt, so each speed is tried on a freshly
 				// opened port.
 				BreakConnection();
@@ -757,7 +757,7 @@ namespace ObvaTo.Adapters.Modem
 			while ((index = buffer.IndexOf("\r")) >= 0)
 			{
 				// Скушаем все r\n
-				var r = buffer.Substring(0, index);
+				var line = buffer.Substring(0, index);
 				var cnt = 1;
 				for (int i = index + 1; i < buffer.Length; i++)
 				{
@@ -765,7 +765,7 @@ namespace ObvaTo.Adapters.Modem
 					cnt++;
 				}
 				buffer = buffer.Remove(0, index + cnt);
-				if (!r.IsNullOrWhiteSpace()) responses.Add(r);
+				if (!line.IsNullOrWhiteSpace()) responses.Add(line);
 			}
 
 			// Удалим строку самого запроса, если она находиту в ответе
