@@ -11,7 +11,7 @@ namespace ObvaTo.Data
 		None				= 0b_00000000,
 		ReadParams			= 0b_00000001,
 		DisableEquipControl = 0b_10000000,
-		// Another name of ReadParams: the answer holds the parameter blocks (011 SpDataProtocol).
+		// Another name of ReadParams: the answer holds the parameter blocks (SpDataProtocol of ObvaTo.Drivers).
 		S = ReadParams,
 	}
 }

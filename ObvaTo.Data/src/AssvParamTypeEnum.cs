@@ -17,7 +17,7 @@ namespace ObvaTo.Data
 		RealEquipAddress,
 		RealTypeEquip,
 		Measuremets,
-		// A reserved block is no parameter of the list above (011 SpDataProtocol skips it).
+		// A reserved block is no parameter of the list above (SpDataProtocol of ObvaTo.Drivers skips it).
 		Reserv = None,
 	}
 }

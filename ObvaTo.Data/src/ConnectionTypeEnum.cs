@@ -370,10 +370,10 @@ namespace ObvaTo.Data
         Vsm2000p, WaveCom, WeatherStation, WebSocketClient_TP302, WebSocketTts, WebSocketTtsWioter,
         Web_Server_ModBus_TCP, Wialon_Server, WithoutCall, iRZGSM, iRZGSMGate, iRZModem, iRZ_HTTP, iRZ_NativeServer,
         iRZ_UDP, pGortIRZ_M4_Multiport_WiFi, pIRZ_ATM_Ethernet, pIRZ_ATM_UsbStream, tGortIRZ_M4_Multiport, vktzmodem,
-        // Other names of the COM port group's members (RS-232, RS-485, the COM port over Ethernet), as 007 uses them
+        // Other names of the COM port group's members (RS-232, RS-485, the COM port over Ethernet), as ObvaTo.Api uses them
         ComPort = ComPort_RS232, RC = ComPort_RS485, NetworkClient = ComPort_RSEthernet,
         // Other names of the members of groups with one connection type (optical port, TFTP, ASDV, ESCO-GPRS, Pulsar,
-        // EBYTE) and of the LERS adapters' SMS mode, as 007 and the desktop's settings panels use them
+        // EBYTE) and of the LERS adapters' SMS mode, as ObvaTo.Api and the desktop's settings panels use them
         OptoPort = OptoPort_IEC1107, Internet_TFTP = Ethernet_TFTP, AsdvRs = ASDV, GPRS_Esco = Esco_GPRS,
         PulsarGPRSUdpClient = PulsarGPRS, EbyteUdpClient = Ebyte_GPRS_WithoutCall, LersLiteSms = LERS_GSM_Lite_SMS,
         LersPlusSms = LERS_GSM_Plus_SMS,

@@ -97,7 +97,7 @@ namespace ObvaTo.Data
     Setting, SettingsGet, SmsWrite, SpdGetEvent, Standard, UdsObjState, WRITE_DECIMAL, Write, WriteAndVerification,
     WriteData, WriteParam, WriteParamRequest, WriteParameter, WriteTaskAndMonitoring, WriteTime, WriteTuning,
     WriteValue, eRead, eReadArchive, single,
-    // Device commands and package reads that run without a catalogue parameter (023 tests the range Device_Command..AssvJournalEventsPackageRead)
+    // Device commands and package reads that run without a catalogue parameter (the transport service tests the range Device_Command..AssvJournalEventsPackageRead)
     Device_Command, Device_ApplyCommandPackage, Device_ReadBuffer, Device_ReadTablePackage, Device_ReadTablePackageOne,
     AssvMainTablePackage, AssvJournalEventsPackageRead,
     // Another generation's names of the connect and keep-alive requests (the archive poll's stages)

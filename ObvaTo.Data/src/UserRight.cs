@@ -438,7 +438,7 @@ namespace ObvaTo.Data
         ViewIndex,
         ViewSettingsManagement,
         VspSymbolSchemeWriteData,
-        // Other names of the stored rights above, as the web service's controllers and tree (002) use them
+        // Other names of the stored rights above, as the web service's controllers and tree use them
         Administrator = License, AnalyzeView = Analyse, ControlPanel = UserEdit, Administration = UserEdit,
         CreateEquip = EquipEditFull, SaveEquip = EquipEdit, ViewEquip = Equip, CustomPropGroup = CustomProperty,
         CustomPropGroupSave = CustomPropertyEdit, DELETE_MEASURE_SCHEME_GROUP = MeasureSchemeGroupEdit, DeviceTypeFolder = EquipType,
@@ -453,7 +453,7 @@ namespace ObvaTo.Data
         SetPollWrite = DataWrite, accessToTheMap = Map, RptEnabled = ReportTaskEdit, UserGraphEnabled = TemperatureGraph,
         SysParams = SystemPropertyEdit, UserParams = CustomProperty, AddrView = MeasureScheme, AddrEdit = MeasureSchemeEdit,
         AddrRemove = MeasureSchemeEditFull, Nodes = MeasureSchemeEdit,
-        // Other names of the stored rights above, as the desktop's screens (013, 015) and the data reader (010) use them
+        // Other names of the stored rights above, as the desktop's screens (ObvaTo.Forms, ObvaTo.Map) and the data reader use them
         AccessLoRaServers = LoRaServerEdit, AccessModems = ModemPoolEdit, AccessRedirect = RedirectEndpointEdit,
         AccessSipAccounts = SipAccountEdit, Configurate = SystemNode, Edit = SystemNodeEdit, AccessToEquipListForms = EquipListEdit,
         MeasureSchemeListsSave = MeasureSchemeListEdit, AdressCreate = MeasureSchemeEditFull, AdressRead = MeasureScheme,

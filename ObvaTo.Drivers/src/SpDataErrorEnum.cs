@@ -9,7 +9,7 @@ public enum SpDataErrorEnum {
     Error=1,
     Busy=2,
     ErrorCrc=3,
-    // Members used by 023 (the adapter's authorisation errors); SpDataProtocol has no reply block for them
+    // Members used by the transport service (the adapter's authorisation errors); SpDataProtocol has no reply block for them
     UnknownERA,
     InvalidLogPass
 }

@@ -37,7 +37,7 @@ namespace ObvaTo.External
         [Description("Excel файл (импорт описаний приборов)")]
         GenericExcel,
 
-        // Further kinds the import windows of 013 name.
+        // Further kinds the import windows of ObvaTo.Forms name.
         [Description("Файлы АСДВ")]
         AsdvFile,
         [Description("Ethernet")]

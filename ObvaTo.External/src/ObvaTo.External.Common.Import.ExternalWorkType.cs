@@ -12,7 +12,7 @@ namespace ObvaTo.External
         LoadTables,
         Save_DefinesAndTables,
 
-        // Шаги, которые задают и читают окна импорта и экспорта (013).
+        // Шаги, которые задают и читают окна импорта и экспорта (ObvaTo.Forms).
         OpenConnectionToSource,
         Import,
         Save,
@@ -29,7 +29,7 @@ namespace ObvaTo.External
         EquipTables,
         AlritroExcelFiles,
 
-        // Те же элементы под именами окон импорта и экспорта (013).
+        // Те же элементы под именами окон импорта и экспорта (ObvaTo.Forms).
         EquipDefines = Defines,
         EquipTable = EquipTables,
         AlritroExcelTable = AlritroExcelFiles,

@@ -9,7 +9,7 @@ namespace ObvaTo.Update
     Modify,
     Update,
     Uninstall,
-    // The setup wizard (025) also names these: not yet determined, the update run of the update service, restoring components.
+    // The setup wizard also names these: not yet determined, the update run of the update service, restoring components.
     Unknown = -1,
     AutoUpdate = 4,
     RestoreComponents = 5,

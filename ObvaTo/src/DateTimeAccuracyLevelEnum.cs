@@ -13,7 +13,7 @@ namespace ObvaTo
         Minute,
         Second,
         Millisecond,
-        // Used by other parts (002)
+        // Used by the web service
         S2
     }
 

@@ -1,7 +1,7 @@
 namespace ObvaTo
 {
   /// <summary>
-  /// Вид полосы прогресса; значения совпадают с System.Windows.Forms.ProgressBarStyle (013 приводит их друг к другу).
+  /// Вид полосы прогресса; значения совпадают с System.Windows.Forms.ProgressBarStyle (ObvaTo.Forms приводит их друг к другу).
   /// </summary>
   public enum VspProgressBarStyle
   {

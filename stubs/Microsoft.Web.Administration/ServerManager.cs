@@ -1,4 +1,4 @@
-// Stand-in for Microsoft.Web.Administration (not the vendor's code): an in-memory IIS configuration (sites, applications, pools) with the members 017's Iis7/Iis8 call.
+// Stand-in for Microsoft.Web.Administration (not the vendor's code): an in-memory IIS configuration (sites, applications, pools) with the members ObvaTo.Services' Iis7/Iis8 call.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -171,7 +171,7 @@ namespace ObvaTo.Forms.Tests
         }
     }
 
-    /// <summary>The exchange file of another installation (012 ObvaTo4 connection) over the signed-in client.</summary>
+    /// <summary>The exchange file of another installation (ObvaTo.External's ObvaTo4 connection) over the signed-in client.</summary>
     [Collection("Client")]
     public class ExchangeFileTests : IClassFixture<ClientEnvironment>
     {

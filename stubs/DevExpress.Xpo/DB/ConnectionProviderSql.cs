@@ -360,7 +360,7 @@ namespace DevExpress.Xpo.DB
                             missing.Add(table.Name + "." + column.Name);
                             work.Add(() => CreateColumn(table, column));
                         }
-                    // Indexes of a table that already exists are not added here: the database update (024 SyncBase)
+                    // Indexes of a table that already exists are not added here: the database update (SyncBase of ObvaTo.Update)
                     // drops and creates them itself after loading its data.
                 }
                 if (work.Count == 0) return UpdateSchemaResult.SchemaExists;

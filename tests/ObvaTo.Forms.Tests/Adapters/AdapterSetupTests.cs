@@ -11,7 +11,7 @@ using Xunit;
 
 namespace ObvaTo.Forms.Tests.Adapters
 {
-	/// <summary>The adapter setup program (006; its classes are internal): start, settings file, adapter memory image, code area.</summary>
+	/// <summary>The adapter setup program (its classes are internal): start, settings file, adapter memory image, code area.</summary>
 	[Collection("Adapters")]
 	public class AdapterSetupTests
 	{

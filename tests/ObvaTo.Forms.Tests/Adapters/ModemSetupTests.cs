@@ -16,7 +16,7 @@ using ModemForm = ObvaTo.Adapters.Modem.FormMain;
 
 namespace ObvaTo.Forms.Tests.Adapters
 {
-	/// <summary>The modem setup program (005): its main window, the speeds it offers for a device and modem, writing a modem.</summary>
+	/// <summary>The modem setup program: its main window, the speeds it offers for a device and modem, writing a modem.</summary>
 	[Collection("Adapters")]
 	public class ModemSetupTests
 	{

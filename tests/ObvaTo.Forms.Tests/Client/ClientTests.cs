@@ -13,7 +13,7 @@ using static ObvaTo.Forms.Tests.ExchangeFileTests;
 
 namespace ObvaTo.Forms.Tests.Client
 {
-    /// <summary>The desktop client (008) signed in to the application service: its main window and the map (015) it opens.</summary>
+    /// <summary>The desktop client signed in to the application service: its main window and the map it opens.</summary>
     [Collection("Client")]
     public class ClientTests : IClassFixture<ClientEnvironment>
     {

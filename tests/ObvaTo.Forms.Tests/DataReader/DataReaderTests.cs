@@ -10,7 +10,7 @@ using Xunit;
 
 namespace ObvaTo.Forms.Tests.DataReader
 {
-    /// <summary>The data reader's (010) main window over a signed-in client, created as its Program creates it.</summary>
+    /// <summary>The data reader's main window over a signed-in client, created as its Program creates it.</summary>
     [Collection("Client")]
     public class DataReaderTests : IClassFixture<ClientEnvironment>
     {

@@ -21,7 +21,7 @@ using ObvaTo.Update;
 namespace ObvaTo.Forms.Tests
 {
     /// <summary>
-    /// The desktop client's surroundings: a database made by the setup code (024 SyncBase; made once per process
+    /// The desktop client's surroundings: a database made by the setup code (SyncBase of ObvaTo.Update; made once per process
     /// and copied) with this server's node and a known admin password, the application service (018, built beside
     /// the tests) started as a program on 127.0.0.1, and VspClient.Default signed in as the client program does after its sign-in form.
     /// </summary>
@@ -64,7 +64,7 @@ namespace ObvaTo.Forms.Tests
         {
             var instanceId = Guid.NewGuid();
             int appServicePort = FreePort();
-            // The client program's start (008 Program), once per process.
+            // The client program's start (ObvaTo.Client's Program), once per process.
             lock (typeof(ClientEnvironment))
                 if (!initialized)
                 {
@@ -104,7 +104,7 @@ namespace ObvaTo.Forms.Tests
                 // SyncBase gives each database an identity of its own; the copy gets one too.
                 uow.Query<DbSystemProperty>().Single(p => p.Name == "Db.Ident").Value = Guid.NewGuid().ToString("D");
                 uow.Query<DbUser>().Single(u => u.Name == "admin").Password = CryptHelper.GetHashFromString(AdminPassword);
-                // The setup program stores the product version after the update (025 MainForm.WorkInstall); the services check it.
+                // The setup program stores the product version after the update (the setup wizard's MainForm.WorkInstall); the services check it.
                 (uow.Query<DbSystemProperty>().FirstOrDefault(p => p.Name == "Product.Version") ?? new DbSystemProperty(uow) { Name = "Product.Version" }).Value = VspCommonHelper.GetVersionText(VspGlobal.ProductVersion, 2);
                 uow.CommitChanges();
                 systemNodeId = node.Id;
@@ -135,7 +135,7 @@ namespace ObvaTo.Forms.Tests
             if (result.Error != null)
                 lock (output)
                     throw new InvalidOperationException("The client did not sign in: " + result.Error.Message + Environment.NewLine + output, result.Error);
-            // The main window loads the user's objects and statuses when it starts (as 010's FormMain does).
+            // The main window loads the user's objects and statuses when it starts (as the data reader's FormMain does).
             StatusInfo.Default.Init(CancellationToken.None, true);
         }
 

@@ -12,7 +12,7 @@ namespace ObvaTo.Forms.Tests.ReportViewer
 {
     public class ReportViewerTests
     {
-        /// <summary>A report document saved as the system saves it (.sprd) opens in the viewer's form as 016's Program opens it, and its values show.</summary>
+        /// <summary>A report document saved as the system saves it (.sprd) opens in the viewer's form as the report viewer's Program opens it, and its values show.</summary>
         [Fact]
         public void OpensSavedReportDocumentAndShowsItsValues()
         {

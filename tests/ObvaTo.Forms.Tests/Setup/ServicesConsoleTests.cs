@@ -9,7 +9,7 @@ using Xunit;
 
 namespace ObvaTo.Forms.Tests.Setup
 {
-    /// <summary>The services console (019): its main window as Program.Main creates it.</summary>
+    /// <summary>The services console: its main window as Program.Main creates it.</summary>
     [Collection("Client")]
     public class ServicesConsoleTests
     {

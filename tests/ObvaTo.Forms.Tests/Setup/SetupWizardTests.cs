@@ -13,7 +13,7 @@ using Xunit;
 namespace ObvaTo.Forms.Tests.Setup
 {
     /// <summary>
-    /// The setup wizard (025) on a distribution folder of its own and a PostgreSQL database name of its own
+    /// The setup wizard on a distribution folder of its own and a PostgreSQL database name of its own
     /// (server from OBVATO_TEST_PG, else 127.0.0.1:5432 postgres/postgres); the database is dropped afterwards.
     /// </summary>
     [Collection("Client")]

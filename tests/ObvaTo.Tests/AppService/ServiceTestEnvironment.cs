@@ -18,7 +18,7 @@ using ObvaTo.Update;
 namespace ObvaTo.Tests.AppService
 {
     /// <summary>
-    /// A database made by the setup code (024 SyncBase on the data the install ships, as in SyncBaseTests;
+    /// A database made by the setup code (SyncBase of ObvaTo.Update on the data the install ships, as in SyncBaseTests;
     /// made once per process and copied) with this server's node, and the services started as programs on
     /// 127.0.0.1 against it.
     /// </summary>
@@ -56,7 +56,7 @@ namespace ObvaTo.Tests.AppService
                     var node = new DbSystemNode(uow) { Name = "test", Guid = InstanceId.ToString("D"), InternalAddress = "127.0.0.1", ApplicationServicePort = AppServicePort, TransportServicePort = TransportServicePort };
                     // SyncBase gives each database an identity of its own; the copy gets one too.
                     uow.Query<DbSystemProperty>().Single(p => p.Name == "Db.Ident").Value = Guid.NewGuid().ToString("D");
-                    // The setup program stores the product version after the update (025 MainForm.WorkInstall); the services check it.
+                    // The setup program stores the product version after the update (the setup wizard's MainForm.WorkInstall); the services check it.
                     (uow.Query<DbSystemProperty>().FirstOrDefault(p => p.Name == "Product.Version") ?? new DbSystemProperty(uow) { Name = "Product.Version" }).Value = VspCommonHelper.GetVersionText(VspGlobal.ProductVersion, 2);
                     uow.CommitChanges();
                     SystemNodeId = node.Id;

@@ -12,7 +12,7 @@ namespace ObvaTo.Tests.ExtensionService
     public class ExtensionServiceTests
     {
         /// <summary>
-        /// The extension service program starts its SOAP host; 017's WCF client, signed in as admin, asks it for
+        /// The extension service program starts its SOAP host; ObvaTo.Services' WCF client, signed in as admin, asks it for
         /// the measuring points and gets the one point the database holds.
         /// </summary>
         [Fact]

@@ -13,7 +13,7 @@ using Xunit;
 namespace ObvaTo.Tests.Update
 {
     /// <summary>
-    /// The database update as the setup program (025 MainForm.WorkInstall) runs it: SyncBase.Sync, then the
+    /// The database update as the setup program (the setup wizard's MainForm.WorkInstall) runs it: SyncBase.Sync, then the
     /// stored product version, then the check that every program makes before it opens the database.
     /// </summary>
     public class SyncBaseTests : IDisposable
