@@ -311,7 +311,7 @@ namespace ObvaTo.Forms
 
                     if (busAddressAvailability.Type != BusAddressTypeEnum.None && busAddressAvailability.Visible)
                     {
-                        List<DbEquip> equips2 = null;
+                        List<DbEquip> neighbourEquips = null;
 
                         // The set of neighbours depends on position. Top-level equipment is
                         // compared with its group, excluding children of Vzpq2 parents. A child of
@@ -319,18 +319,18 @@ namespace ObvaTo.Forms
                         // with its siblings and its parent.
                         if (Equip.EquipId == null)
                         {
-                            equips2 = Session.Query<DbEquip>().Where(c => c.GroupConnectionId == Equip.GroupConnectionId).ToArray().Where(c => c.EquipId == null || c.EquipId.EquipTypeId.Code != (int)EquipTypeCodeEnum.Vzpq2).ToList();
+                            neighbourEquips = Session.Query<DbEquip>().Where(c => c.GroupConnectionId == Equip.GroupConnectionId).ToArray().Where(c => c.EquipId == null || c.EquipId.EquipTypeId.Code != (int)EquipTypeCodeEnum.Vzpq2).ToList();
                         }
                         else if (Equip.EquipId.EquipTypeId.Code == (int)EquipTypeCodeEnum.Vzpq2)
                         {
-                            equips2 = Session.Query<DbEquip>().Where(c => c.EquipId == Equip.EquipId).ToList();
+                            neighbourEquips = Session.Query<DbEquip>().Where(c => c.EquipId == Equip.EquipId).ToList();
                         }
                         else
                         {
-                            equips2 = Session.Query<DbEquip>().Where(c => c.EquipId == Equip.EquipId || c == Equip.EquipId).ToList();
+                            neighbourEquips = Session.Query<DbEquip>().Where(c => c.EquipId == Equip.EquipId || c == Equip.EquipId).ToList();
                         }
 
-                        if (equips2.Any(c => EquipTypeHelper.UnavailableSerialNumberEquipTypes.Contains((EquipTypeCodeEnum)c.EquipTypeId.Code)))
+                        if (neighbourEquips.Any(c => EquipTypeHelper.UnavailableSerialNumberEquipTypes.Contains((EquipTypeCodeEnum)c.EquipTypeId.Code)))
                         {
                             XtraMessageBox.Show(this, "В группе уже есть оборудование с идентификатором DevEUI вместо заводского номера.", VspFormManager.AppCaptionName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                             spinEquipBusAddress.Focus();
@@ -339,7 +339,7 @@ namespace ObvaTo.Forms
 
                         // Duplicate addresses are compared as nullable ints, so two items with
                         // null addresses also count as a conflict.
-                        if (equips2.Any(c => c != Equip && c.BusAddress == equipBusAddress))
+                        if (neighbourEquips.Any(c => c != Equip && c.BusAddress == equipBusAddress))
                         {
                             XtraMessageBox.Show(this, "В группе уже есть оборудование с таким сетевым адресом.", VspFormManager.AppCaptionName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                             spinEquipBusAddress.Focus();

@@ -123,16 +123,16 @@ namespace ObvaTo.Forms
 				var archiveTableNames = new ArchiveTableTypeEnum[] { ArchiveTableTypeEnum.Natural, ArchiveTableTypeEnum.Present };
 				var dataStorageTableNameList = VspClient.Default.GetStorageTablesList("{VSpDb:spbase}", false).Where(c => c.StartsWith("Table_")).ToHashSet();
 
-				foreach (var unsupEquip in equips)
+				foreach (var selectedEquip in equips)
 				{
 					try
 					{
-						var equip = session.SessionSpDef.GetObjectByKey<DbEquip>(unsupEquip.Id, true);
+						var equip = session.SessionSpDef.GetObjectByKey<DbEquip>(selectedEquip.Id, true);
 						// Equipment deleted since it was selected counts as done, so its row still
 						// leaves the running state.
 						if (equip == null)
 						{
-							thread.SetProgress(new DeletePollDataState() { EquipId = unsupEquip.Id, Error = ErrorEnum.Ok });
+							thread.SetProgress(new DeletePollDataState() { EquipId = selectedEquip.Id, Error = ErrorEnum.Ok });
 							continue;
 						}
 
@@ -298,8 +298,8 @@ namespace ObvaTo.Forms
 									if (criteriaPollDataType is not null)
 										criteria = CriteriaOperator.And(criteria, criteriaPollDataType);
 
-									var fields2 = new CriteriaOperatorCollection { SpDataTableInfo.DbTable_CurVal_ParamsBase.Fields.EquipId, SpDataTableInfo.DbTable_CurVal_ParamsBase.Fields.PollDataType };
-									var records = session.SessionSpData.SelectData(xpClassInfo_Cur, fields, criteria, fields2, null, false, 0, 0, null);
+									var groupFields = new CriteriaOperatorCollection { SpDataTableInfo.DbTable_CurVal_ParamsBase.Fields.EquipId, SpDataTableInfo.DbTable_CurVal_ParamsBase.Fields.PollDataType };
+									var records = session.SessionSpData.SelectData(xpClassInfo_Cur, fields, criteria, groupFields, null, false, 0, 0, null);
 									if (records?.Count > 0)
 									{
 										// The rows are rewritten only when every one is a single
@@ -346,7 +346,7 @@ namespace ObvaTo.Forms
 							}
 						}
 
-						thread.SetProgress(new DeletePollDataState() { EquipId = unsupEquip.Id, Error = ErrorEnum.Ok });
+						thread.SetProgress(new DeletePollDataState() { EquipId = selectedEquip.Id, Error = ErrorEnum.Ok });
 					}
 					catch (Exception err)
 					{
@@ -354,7 +354,7 @@ namespace ObvaTo.Forms
 						// exception marks only this equipment and the loop goes on.
 						if (err.IsCancelException())
 							throw;
-						thread.SetProgress(new DeletePollDataState() { EquipId = unsupEquip.Id, Error = ErrorEnum.FAIL_EXCEPTION });
+						thread.SetProgress(new DeletePollDataState() { EquipId = selectedEquip.Id, Error = ErrorEnum.FAIL_EXCEPTION });
 					}
 				}
 

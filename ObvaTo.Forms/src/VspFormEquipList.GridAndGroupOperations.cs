@@ -23,13 +23,13 @@ namespace ObvaTo.Forms
   {
     void threadWorker_Complete( object sender, VspThreadCompleteEventArgs e ) {
       ErrorEnum resError;
-      var resCancelled = e.Result as ErrorEnum?;
+      var taskResult = e.Result as ErrorEnum?;
 
       // A task that returns an ErrorEnum reports its own outcome, even NoError. With no such
       // result, a cancelled task counts as a user cancel warning and anything else as a completion
       // error.
-      resError = resCancelled.HasValue ?
-        resCancelled.Value :
+      resError = taskResult.HasValue ?
+        taskResult.Value :
         e.IsCanceled ?
           ErrorEnum.Err201_CancelOperation :
           ErrorEnum.Err205_InternalOperationError;
@@ -48,7 +48,7 @@ namespace ObvaTo.Forms
             var equips = args.OfType<List<DbEquip>>().FirstOrDefault();
 
             if ( equips != null ) {
-              var selRows = new List<int>();
+              var failedEquipIds = new List<int>();
               int percent;
 
               foreach ( int it in equips.Select( c => c.Id ) ) {
@@ -56,13 +56,13 @@ namespace ObvaTo.Forms
                 // devices that finished before the failure keep their state. Every device is then
                 // forced to 100 so the progress bar can close out.
                 if ( !percents.TryGetValue( it, out percent ) || percent != 100 ) {
-                  selRows.Add( it );
+                  failedEquipIds.Add( it );
                 }
                 percents[it] = 100;
               }
 
-              if ( selRows.Count > 0 ) {
-                UpdateEquipStates( selRows, errorText, ErrorIcon,  errorText);
+              if ( failedEquipIds.Count > 0 ) {
+                UpdateEquipStates( failedEquipIds, errorText, ErrorIcon,  errorText);
               }
 
             }

@@ -74,8 +74,8 @@ namespace ObvaTo.Forms
             }
 
             // == Параметры окна ==
-            DbEquipList param1 = null;
-            List<DbEquip> param2 = null;
+            DbEquipList equipListParam = null;
+            List<DbEquip> equipsParam = null;
             foreach (var obj in Params.Objects.Where(obj => obj != null))
             {
                 // DbEquipList
@@ -83,7 +83,7 @@ namespace ObvaTo.Forms
                 {
                     // The list is cloned into this form's session so edits here stay apart from
                     // the caller's object. If several lists are passed, the last one wins.
-                    param1 = VspDataHelper.CloneObject(Session, os);
+                    equipListParam = VspDataHelper.CloneObject(Session, os);
                     continue;
                 }
                 // IEnumerable<DbEquip>
@@ -91,36 +91,36 @@ namespace ObvaTo.Forms
                 {
                     // A later device collection or selection replaces an earlier one. The last one
                     // of these parameters decides the contents.
-                    param2 = new List<DbEquip>();
+                    equipsParam = new List<DbEquip>();
                     foreach (var p in oie)
                     {
                         // Each device is fetched again by Id so that every object in the grid
                         // belongs to this form's session, never to the caller's.
-                        param2.Add(Session.GetObjectByKey<DbEquip>(p.Id));
+                        equipsParam.Add(Session.GetObjectByKey<DbEquip>(p.Id));
                     }
                     continue;
                 }
                 // VspSelectedData
                 if (obj is VspSelectedData sd)
                 {
-                    param2 = sd.TotalEquips(Session).ToList();
+                    equipsParam = sd.TotalEquips(Session).ToList();
                 }
             }
 
-            wrapEquipList = new WrapEquipList(param1);
+            wrapEquipList = new WrapEquipList(equipListParam);
 
             wrapEquipList.LoadData(Session);
 
             // Passed devices are only used when no stored list was loaded. With a stored list,
-            // param2 is ignored and the list keeps its own items.
+            // equipsParam is ignored and the list keeps its own items.
             if (wrapEquipList.Object == null)
             {
                 wrapEquipList.Name = "Безымянный";
 
-                if (param2 != null)
+                if (equipsParam != null)
                 {
                     // Добавление в список переданных объектов
-                    foreach (DbEquip equip in param2)
+                    foreach (DbEquip equip in equipsParam)
                     {
                         wrapEquipList.WrapEquipListItems.Add(new WrapEquipListItem(wrapEquipList, equip));
                     }

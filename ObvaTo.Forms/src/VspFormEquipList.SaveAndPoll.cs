@@ -559,7 +559,7 @@ namespace ObvaTo.Forms
           // request.
           foreach (IGrouping<Int32, DbEquip> group in groupDbEquips.GroupBy(c => c.GroupConnectionId.SystemNodeId.Id))
           {
-            List<DsHelperTask> l = new List<DsHelperTask>();
+            List<DsHelperTask> nodeTasks = new List<DsHelperTask>();
             DsHelperTask task = new DsHelperTask();
             task.SystemNodeId = group.Key;
             task.Type = DsHelperTaskTypeEnum.PollData;
@@ -567,8 +567,8 @@ namespace ObvaTo.Forms
             task.Equips.AddRange(group.ToList());
             if (pollDataRequestTask != null)
               task.Objects.Add("task", pollDataRequestTask);
-            l.Add(task);
-            tasks.Add(group.Key, l);
+            nodeTasks.Add(task);
+            tasks.Add(group.Key, nodeTasks);
           }
 
           if(tasks.Count > 0)

@@ -40,9 +40,9 @@ namespace ObvaTo.Forms
 
             // A UnitOfWork passed in Params belongs to the caller: the form reuses it and marks it
             // not to be disposed; otherwise it creates and owns its own unit of work.
-            if (Params.Objects.FirstOrDefault(c => c is UnitOfWork) is UnitOfWork edt)
+            if (Params.Objects.FirstOrDefault(c => c is UnitOfWork) is UnitOfWork callerSession)
             {
-                Session = edt;
+                Session = callerSession;
                 SessionDontDispose = true;
             }
             else
@@ -112,11 +112,11 @@ namespace ObvaTo.Forms
                 else if (item is IEnumerable<DbMeasureScheme> collection)
                 {
                     measureSchemes = new List<DbMeasureScheme>();
-                    foreach (var item1 in collection)
+                    foreach (var measureScheme in collection)
                     {
                         // Schemes passed as a collection are re-fetched by Id into Session, since
                         // the originals may belong to another session.
-                        measureSchemes.Add(Session.GetObjectByKey<DbMeasureScheme>(item1.Id));
+                        measureSchemes.Add(Session.GetObjectByKey<DbMeasureScheme>(measureScheme.Id));
                     }
                 }
                 else if (item is VspSelectedData selectedData)
@@ -130,9 +130,9 @@ namespace ObvaTo.Forms
                         // A HashSet drops duplicate scheme ids when several selected equips share
                         // a scheme.
                         var totalMeasureSchemeIds = new HashSet<int>();
-                        foreach (var item1 in selectedData.TotalEquipIds)
+                        foreach (var equipId in selectedData.TotalEquipIds)
                         {
-                            totalMeasureSchemeIds.AddRange(StatusInfo.Default.GetMeasureSchemesByEquip(item1));
+                            totalMeasureSchemeIds.AddRange(StatusInfo.Default.GetMeasureSchemesByEquip(equipId));
                         }
                         // With no schemes found, measureSchemes stays null and a new list is
                         // created empty.
@@ -309,13 +309,13 @@ namespace ObvaTo.Forms
             foreach (var item in cCustomProperties)
             {
                 var mscp = GetMeasureSchemeCustomProperty(wrapMeasureSchemeListItem.MeasureSchemeId, item.Key);
-                object value1 = null;
+                object customPropertyValue = null;
                 if (mscp != null)
                 {
-                    value1 = CustomPropertyHelper.GetValue(mscp);
+                    customPropertyValue = CustomPropertyHelper.GetValue(mscp);
                 }
 
-                row.SetValue(item.Value, value1);
+                row.SetValue(item.Value, customPropertyValue);
             }
             #endregion
 

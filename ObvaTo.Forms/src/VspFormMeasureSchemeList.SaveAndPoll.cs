@@ -59,36 +59,36 @@ namespace ObvaTo.Forms
 
     private void barRemove_ItemClick(object sender, ItemClickEventArgs e)
     {
-      List<System.Data.DataRow> list = ((IEnumerable<int>) gridView.GetSelectedRows()).Select(c => gridView.GetDataRow(c)).Where(c => c != null).ToList<System.Data.DataRow>();
-      if (list.Count <= 0 || XtraMessageBox.Show(ParentForm, "Удалить выбранные точки учета?", VspFormManager.AppCaptionName, MessageBoxButtons.OKCancel, MessageBoxIcon.Question) != DialogResult.OK)
+      List<System.Data.DataRow> rows = ((IEnumerable<int>) gridView.GetSelectedRows()).Select(c => gridView.GetDataRow(c)).Where(c => c != null).ToList<System.Data.DataRow>();
+      if (rows.Count <= 0 || XtraMessageBox.Show(ParentForm, "Удалить выбранные точки учета?", VspFormManager.AppCaptionName, MessageBoxButtons.OKCancel, MessageBoxIcon.Question) != DialogResult.OK)
         return;
       BeginUpdate();
-      foreach (System.Data.DataRow row in list)
+      foreach (System.Data.DataRow row in rows)
       {
         // A row already removed from the table is Detached; it is skipped so the same item is not
         // processed twice.
         if (row.RowState != System.Data.DataRowState.Detached)
         {
-          WrapMeasureSchemeListItem field = row.Field<WrapMeasureSchemeListItem>(cObject);
+          WrapMeasureSchemeListItem item = row.Field<WrapMeasureSchemeListItem>(cObject);
           // The item is flagged as removed before the shared-equip check below, so it does not
           // count itself as a remaining user of its equip.
-          field.IsRemoved = true;
+          item.IsRemoved = true;
           table.Rows.Remove(row);
-          Statistics.Remove(field.MeasureSchemeId);
-          if (field.EquipId.HasValue && !wrapMeasureSchemeList.WrapMeasureSchemeListItems.Any(it =>
+          Statistics.Remove(item.MeasureSchemeId);
+          if (item.EquipId.HasValue && !wrapMeasureSchemeList.WrapMeasureSchemeListItems.Any(it =>
           {
             if (!it.IsRemoved)
             {
               int? equipId1 = it.EquipId;
-              int? equipId2 = field.EquipId;
+              int? equipId2 = item.EquipId;
               if (equipId1.GetValueOrDefault() == equipId2.GetValueOrDefault())
                 return equipId1.HasValue == equipId2.HasValue;
             }
             return false;
           }))
           {
-            EquipTimeSpans.Remove(field.EquipId.Value);
-            EquipPollDataSources.Remove(field.EquipId.Value);
+            EquipTimeSpans.Remove(item.EquipId.Value);
+            EquipPollDataSources.Remove(item.EquipId.Value);
           }
         }
       }
@@ -157,15 +157,15 @@ namespace ObvaTo.Forms
         // registered with the Session and stored by the commit below.
         if (Session.IsNewObject(wrapMeasureSchemeList.Object))
         {
-          DbUser objectByKey = Session.GetObjectByKey<DbUser>(VspClient.Default.UserId);
-          if (objectByKey != null)
+          DbUser dbUser = Session.GetObjectByKey<DbUser>(VspClient.Default.UserId);
+          if (dbUser != null)
           {
-            UserPropertiesAccess fromDb = UserPropertiesAccess.FromDb(Session, objectByKey);
-            if (fromDb.LimitMeasureSchemes)
+            UserPropertiesAccess userAccess = UserPropertiesAccess.FromDb(Session, dbUser);
+            if (userAccess.LimitMeasureSchemes)
               new DbUserMeasureSchemeList(Session)
               {
                 MeasureSchemeListId = wrapMeasureSchemeList.Object,
-                UserId = objectByKey
+                UserId = dbUser
               };
           }
         }
@@ -285,28 +285,28 @@ namespace ObvaTo.Forms
 
     protected override void OnUserObjectsChanged(StatusInfoEventArgs e)
     {
-      HashSet<int> intSet;
+      HashSet<int> measureSchemeIds;
       // Removed and updated schemes are handled the same way: rows still present in this list get
       // their status refilled; ids not in the table are ignored.
-      if (e.ItemsToRemoved.TryGetValue(VspDataHelper.XpoClasses.DbMeasureScheme, out intSet))
+      if (e.ItemsToRemoved.TryGetValue(VspDataHelper.XpoClasses.DbMeasureScheme, out measureSchemeIds))
       {
         BeginUpdate();
-        foreach (int num in intSet)
+        foreach (int measureSchemeId in measureSchemeIds)
         {
-          System.Data.DataRow row = table.Rows.Find(num);
+          System.Data.DataRow row = table.Rows.Find(measureSchemeId);
           if (row != null)
-            FillStatus(row, num);
+            FillStatus(row, measureSchemeId);
         }
         EndUpdate();
       }
-      if (!e.ItemsToUpdated.TryGetValue(VspDataHelper.XpoClasses.DbMeasureScheme, out intSet))
+      if (!e.ItemsToUpdated.TryGetValue(VspDataHelper.XpoClasses.DbMeasureScheme, out measureSchemeIds))
         return;
       BeginUpdate();
-      foreach (int num in intSet)
+      foreach (int measureSchemeId in measureSchemeIds)
       {
-        System.Data.DataRow row = table.Rows.Find(num);
+        System.Data.DataRow row = table.Rows.Find(measureSchemeId);
         if (row != null)
-          FillStatus(row, num);
+          FillStatus(row, measureSchemeId);
       }
       EndUpdate();
     }
@@ -333,54 +333,54 @@ namespace ObvaTo.Forms
         IDictionary<int, WrapMeasureSchemeListItem[]> itemsEquipIds = wrapMeasureSchemeList.GetItemsEquipIds;
         foreach (DsPollDataResponseEquip equip in response.Equips)
         {
-          object obj1 = DBNull.Value;
-          object obj2 = DBNull.Value;
-          WrapMeasureSchemeListItem[] measureSchemeListItemArray = null;
-          int num1 = 0;
-          string str = "";
+          object errorIcon = DBNull.Value;
+          object error = DBNull.Value;
+          WrapMeasureSchemeListItem[] listItems = null;
+          int percent = 0;
+          string stateText = "";
           // Error values above Ok are failures and count as done (100 percent); values below Ok
           // mean still running, with the reported percent clamped to 0..100, e.g. -5 shows 0 and
           // 130 shows 100. A running response without a percent leaves the state text empty.
           if (equip.Error == ErrorEnum.Ok)
           {
-            num1 = 100;
-            str = "Выполнено";
-            obj1 = OkIcon;
+            percent = 100;
+            stateText = "Выполнено";
+            errorIcon = OkIcon;
           }
           else if (equip.Error > ErrorEnum.Ok)
           {
             hasAnyError = true;
-            str = ServiceHelper.GetErrorText(equip.Error);
-            obj1 = ErrorIcon;
-            obj2 = ServiceHelper.GetErrorText(equip.Error);
-            num1 = 100;
+            stateText = ServiceHelper.GetErrorText(equip.Error);
+            errorIcon = ErrorIcon;
+            error = ServiceHelper.GetErrorText(equip.Error);
+            percent = 100;
           }
           else
           {
             if (equip.Percent.HasValue)
             {
               if (equip.Percent.Value < 0)
-                num1 = 0;
+                percent = 0;
               else if (equip.Percent.Value > 100)
-                num1 = 100;
+                percent = 100;
               else
-                num1 = equip.Percent.Value;
-              str = string.Format("{0} {1}%", "Выполняется", num1.ToString());
+                percent = equip.Percent.Value;
+              stateText = string.Format("{0} {1}%", "Выполняется", percent.ToString());
             }
           }
           // The percent is recorded for the equip id even when no row in this list belongs to it,
           // so the progress bar covers every equip in the task.
-          percents[equip.Id] = num1;
-          if (itemsEquipIds.TryGetValue(equip.Id, out measureSchemeListItemArray))
+          percents[equip.Id] = percent;
+          if (itemsEquipIds.TryGetValue(equip.Id, out listItems))
           {
-            foreach (WrapMeasureSchemeListItem measureSchemeListItem in measureSchemeListItemArray)
+            foreach (WrapMeasureSchemeListItem measureSchemeListItem in listItems)
             {
               System.Data.DataRow row = table.Rows.Find(measureSchemeListItem.MeasureSchemeId);
               if (row != null)
               {
-                VspDataHelper.SetValue(row, cState, str);
-                VspDataHelper.SetValue(row, cErrorIcon, obj1);
-                VspDataHelper.SetValue(row, cError, obj2);
+                VspDataHelper.SetValue(row, cState, stateText);
+                VspDataHelper.SetValue(row, cErrorIcon, errorIcon);
+                VspDataHelper.SetValue(row, cError, error);
                 // The focused row is refreshed explicitly after closing any open editor, so an
                 // in-place editor does not keep showing the old cell value.
                 if (gridView.GetFocusedDataRow() == row)
@@ -408,10 +408,10 @@ namespace ObvaTo.Forms
       }
       else
       {
-        List<int> list = args.Task.Equips.Select(c => c.Id).ToList();
-        foreach (int key in list)
-          percents[key] = 0;
-        UpdateStates(GetMeasureSchemeIds(list), "Выполняется", false);
+        List<int> equipIds = args.Task.Equips.Select(c => c.Id).ToList();
+        foreach (int equipId in equipIds)
+          percents[equipId] = 0;
+        UpdateStates(GetMeasureSchemeIds(equipIds), "Выполняется", false);
         barStatusLabel.Caption = "Сбор данных...";
       }
     }
@@ -432,16 +432,16 @@ namespace ObvaTo.Forms
         {
           hasAnyError = true;
           errorText = !StringHelper.IsNullOrWhiteSpace(args.Message) ? args.Message : ServiceHelper.GetErrorText(args.Task.Result);
-          List<int> intList = new List<int>();
-          foreach (int key in args.Task.Equips.Select(c => c.Id))
+          List<int> equipIds = new List<int>();
+          foreach (int equipId in args.Task.Equips.Select(c => c.Id))
           {
-            int num;
-            if (!percents.TryGetValue(key, out num) || num != 100)
-              intList.Add(key);
-            percents[key] = 100;
+            int percent;
+            if (!percents.TryGetValue(equipId, out percent) || percent != 100)
+              equipIds.Add(equipId);
+            percents[equipId] = 100;
           }
-          if (intList.Count > 0)
-            UpdateStates(GetMeasureSchemeIds(intList), errorText, ErrorIcon, errorText);
+          if (equipIds.Count > 0)
+            UpdateStates(GetMeasureSchemeIds(equipIds), errorText, ErrorIcon, errorText);
         }
         UpdateEnabledBarItems();
         UpdateProgressBar();
@@ -498,46 +498,46 @@ namespace ObvaTo.Forms
       // A second start is ignored while a poll is running.
       if (isRunning)
         return;
-      WrapMeasureSchemeListItem[] measureSchemeListItemArray = null;
+      WrapMeasureSchemeListItem[] listItems = null;
       if (e.Item == barReadAll)
       {
-        measureSchemeListItemArray = table.Rows.Cast<System.Data.DataRow>().Select(it => it.Field<WrapMeasureSchemeListItem>(cObject)).ToArray();
+        listItems = table.Rows.Cast<System.Data.DataRow>().Select(it => it.Field<WrapMeasureSchemeListItem>(cObject)).ToArray();
         UpdateStates(null, string.Empty, true);
       }
       else
       {
-        measureSchemeListItemArray = (((IEnumerable<int>) gridView.GetSelectedRows()).Select(it => gridView.GetDataRow(it)).Where(it => it != null)).Select(it => it.Field<WrapMeasureSchemeListItem>(cObject)).ToArray();
-        UpdateStates(measureSchemeListItemArray.Select(it => it.MeasureSchemeId), string.Empty, true);
+        listItems = (((IEnumerable<int>) gridView.GetSelectedRows()).Select(it => gridView.GetDataRow(it)).Where(it => it != null)).Select(it => it.Field<WrapMeasureSchemeListItem>(cObject)).ToArray();
+        UpdateStates(listItems.Select(it => it.MeasureSchemeId), string.Empty, true);
       }
-      List<int> intList = new List<int>();
+      List<int> skippedMeasureSchemeIds = new List<int>();
       List<DbEquip> equipList = new List<DbEquip>();
       // Items are grouped by equip so each device is polled once. Items with no equip, an equip
       // missing from the database, or a connection type without poll-data capability are marked as
       // skipped instead.
-      foreach (IGrouping<int?, WrapMeasureSchemeListItem> grouping in measureSchemeListItemArray.GroupBy(it => it.EquipId))
+      foreach (IGrouping<int?, WrapMeasureSchemeListItem> grouping in listItems.GroupBy(it => it.EquipId))
       {
         if (grouping.Key.HasValue)
         {
-          DbEquip objectByKey = Session.GetObjectByKey<DbEquip>(grouping.Key.Value);
-          if (objectByKey != null)
+          DbEquip equip = Session.GetObjectByKey<DbEquip>(grouping.Key.Value);
+          if (equip != null)
           {
-            ConnectionTypeInfo connectionType = ConnectionTypeHelper.FindConnectionType(objectByKey.GroupConnectionId);
+            ConnectionTypeInfo connectionType = ConnectionTypeHelper.FindConnectionType(equip.GroupConnectionId);
             if (connectionType != null && connectionType.Capability.HasFlag(ConnectionTypeCapabilityEnum.PollData))
             {
-              equipList.Add(objectByKey);
+              equipList.Add(equip);
               continue;
             }
-            intList.AddRange(grouping.Select(it => it.MeasureSchemeId));
+            skippedMeasureSchemeIds.AddRange(grouping.Select(it => it.MeasureSchemeId));
             continue;
           }
         }
-        intList.AddRange(grouping.Select(it => it.MeasureSchemeId));
+        skippedMeasureSchemeIds.AddRange(grouping.Select(it => it.MeasureSchemeId));
       }
-      if (intList.Count > 0)
-        UpdateStates(intList, "Пропущено", false);
+      if (skippedMeasureSchemeIds.Count > 0)
+        UpdateStates(skippedMeasureSchemeIds, "Пропущено", false);
       if (equipList.Count <= 0)
         return;
-      Dictionary<int, List<DsHelperTask>> dictionary = new Dictionary<int, List<DsHelperTask>>();
+      Dictionary<int, List<DsHelperTask>> tasks = new Dictionary<int, List<DsHelperTask>>();
       // One task is built per system node, and equips on a node are polled in parallel. The chosen
       // poll settings, if any, go with every task.
       foreach (IGrouping<int, DbEquip> grouping in equipList.GroupBy(c => c.GroupConnectionId.SystemNodeId.Id))
@@ -549,11 +549,11 @@ namespace ObvaTo.Forms
         dsHelperTask.Equips.AddRange(grouping.ToList());
         if (pollDataRequestTask != null)
           dsHelperTask.Objects.Add("task", pollDataRequestTask);
-        List<DsHelperTask> list = new List<DsHelperTask>();
-        list.Add(dsHelperTask);
-        dictionary.Add(grouping.Key, list);
+        List<DsHelperTask> nodeTasks = new List<DsHelperTask>();
+        nodeTasks.Add(dsHelperTask);
+        tasks.Add(grouping.Key, nodeTasks);
       }
-      if (dictionary.Count <= 0)
+      if (tasks.Count <= 0)
         return;
       // Error flag, cancel flag and percents are reset only when at least one task will actually
       // start.
@@ -561,7 +561,7 @@ namespace ObvaTo.Forms
       userCancelTask = false;
       CleanPercent();
       lastTask = EquipListTaskEnum.PollData;
-      dsHelper.Start(dictionary);
+      dsHelper.Start(tasks);
       UpdateEnabledBarItems();
       UpdateProgressBar();
       UpdateStatusLabel();
@@ -581,9 +581,9 @@ namespace ObvaTo.Forms
       // The settings dialog result is applied only when it returns exactly one object; on cancel
       // the previous settings are kept. A result that is not a poll task sets the settings to
       // null.
-      if (!(VspFormManager.OpenForm<VspFormPollDataSettings>(this, VspFormShowTypeEnum.Dialog, VspFormReasonTypeEnum.Default, pollDataRequestTask) is object[] objArray) || objArray.Length != 1)
+      if (!(VspFormManager.OpenForm<VspFormPollDataSettings>(this, VspFormShowTypeEnum.Dialog, VspFormReasonTypeEnum.Default, pollDataRequestTask) is object[] settings) || settings.Length != 1)
         return;
-      pollDataRequestTask = objArray[0] as DsPollDataRequestTask;
+      pollDataRequestTask = settings[0] as DsPollDataRequestTask;
     }
 
     private void barCleanData_ItemClick(object sender, ItemClickEventArgs e)

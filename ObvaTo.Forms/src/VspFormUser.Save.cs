@@ -71,8 +71,8 @@ namespace ObvaTo.Forms {
             // The editor can return an array, a single group, or neither. Each case is normalised
             // to an array, with an empty array when nothing is selected.
             var selectedUserGroups = userGroupsEdit.Properties.FromEditValue(Session, userGroupsEdit.EditValue);
-            if (selectedUserGroups is object[] selectedUserGroups2)
-                return selectedUserGroups2.Cast<DbUserGroup>().ToArray();
+            if (selectedUserGroups is object[] selectedUserGroupArray)
+                return selectedUserGroupArray.Cast<DbUserGroup>().ToArray();
             if (selectedUserGroups is DbUserGroup selectedUserGroup)
                 return new[] {selectedUserGroup};
             return new DbUserGroup[] { };
@@ -277,9 +277,9 @@ namespace ObvaTo.Forms {
                                 continue;
                             }
 
-                            var userEquipList = (DbUserSystemNode)wrapUserSystemNode.Object ?? new DbUserSystemNode(Session);
-                            userEquipList.UserId = User;
-                            userEquipList.SystemNodeId = Session.GetObjectByKey<DbSystemNode>(wrapUserSystemNode.SystemNodeId);
+                            var userSystemNode = (DbUserSystemNode)wrapUserSystemNode.Object ?? new DbUserSystemNode(Session);
+                            userSystemNode.UserId = User;
+                            userSystemNode.SystemNodeId = Session.GetObjectByKey<DbSystemNode>(wrapUserSystemNode.SystemNodeId);
                         }
                     }
                 }
@@ -306,26 +306,26 @@ namespace ObvaTo.Forms {
                             userMeasureScheme.MeasureSchemeId = Session.GetObjectByKey<DbMeasureScheme>(wrapUserMeasureScheme.MeasureSchemeId);
                         }
 
-                        foreach (var wrapUserMeasureScheme in userMeasureSchemeGroups.Values) {
-                            if (wrapUserMeasureScheme.IsRemoved) {
-                                wrapUserMeasureScheme.Delete();
+                        foreach (var wrapUserMeasureSchemeGroup in userMeasureSchemeGroups.Values) {
+                            if (wrapUserMeasureSchemeGroup.IsRemoved) {
+                                wrapUserMeasureSchemeGroup.Delete();
                                 continue;
                             }
 
-                            var userMeasureSchemeGroup = (DbUserMeasureSchemeGroup)wrapUserMeasureScheme.Object ?? new DbUserMeasureSchemeGroup(Session);
+                            var userMeasureSchemeGroup = (DbUserMeasureSchemeGroup)wrapUserMeasureSchemeGroup.Object ?? new DbUserMeasureSchemeGroup(Session);
                             userMeasureSchemeGroup.UserId = User;
-                            userMeasureSchemeGroup.MeasureSchemeGroupId = Session.GetObjectByKey<DbMeasureSchemeGroup>(wrapUserMeasureScheme.MeasureSchemeGroupId);
+                            userMeasureSchemeGroup.MeasureSchemeGroupId = Session.GetObjectByKey<DbMeasureSchemeGroup>(wrapUserMeasureSchemeGroup.MeasureSchemeGroupId);
                         }
 
-                        foreach (var wrapUserMeasureScheme in userMeasureSchemeLists.Values) {
-                            if (wrapUserMeasureScheme.IsRemoved) {
-                                wrapUserMeasureScheme.Delete();
+                        foreach (var wrapUserMeasureSchemeList in userMeasureSchemeLists.Values) {
+                            if (wrapUserMeasureSchemeList.IsRemoved) {
+                                wrapUserMeasureSchemeList.Delete();
                                 continue;
                             }
 
-                            var userMeasureSchemeGroup = (DbUserMeasureSchemeList)wrapUserMeasureScheme.Object ?? new DbUserMeasureSchemeList(Session);
-                            userMeasureSchemeGroup.UserId = User;
-                            userMeasureSchemeGroup.MeasureSchemeListId = Session.GetObjectByKey<DbMeasureSchemeList>(wrapUserMeasureScheme.MeasureSchemeListId);
+                            var userMeasureSchemeList = (DbUserMeasureSchemeList)wrapUserMeasureSchemeList.Object ?? new DbUserMeasureSchemeList(Session);
+                            userMeasureSchemeList.UserId = User;
+                            userMeasureSchemeList.MeasureSchemeListId = Session.GetObjectByKey<DbMeasureSchemeList>(wrapUserMeasureSchemeList.MeasureSchemeListId);
                         }
 
                         foreach (var wrapUserBalanceGroup in userBalanceGroups.Values) {
