@@ -202,11 +202,9 @@ namespace ObvaTo.Forms
                 }
             }
 
-            int? busAddress = Equip.BusAddress;
-
             // The default bus address fills only a missing value. A stored address, including 0,
             // is kept.
-            if (!busAddress.HasValue && equipTypeInfoMaker != null)
+            if (!Equip.BusAddress.HasValue && equipTypeInfoMaker != null)
                 Equip.BusAddress = equipTypeInfoMaker.EquipTypeInfo.DefaultBusAddress;
 
             if (Equip.Name == null)

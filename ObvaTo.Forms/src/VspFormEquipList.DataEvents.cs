@@ -35,8 +35,7 @@ namespace ObvaTo.Forms {
 		#region Events
 		public void DataEventToCollection(object sender, DataEventToCollectionEventArgs args) {
 			if (InvokeRequired) {
-				var args2 = args;
-				BeginInvoke(new DataEventToCollectionEventHandler(DataEventToCollection), new object[] { sender, args2 });
+				BeginInvoke(new DataEventToCollectionEventHandler(DataEventToCollection), new object[] { sender, args });
 				return;
 			}
 

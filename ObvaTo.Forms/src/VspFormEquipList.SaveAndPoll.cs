@@ -74,7 +74,7 @@ namespace ObvaTo.Forms
               {
                 StatisticBag.EquipStatistics.Remove(row.Field<Int32>(cKey));
                 EquipCustomPropertiesData.Remove(row.Field<Int32>(cKey));
-                ((WrapObject) row.Field<WrapEquipListItem>(gridControl.ColumnObject)).IsRemoved = true;
+                row.Field<WrapEquipListItem>(gridControl.ColumnObject).IsRemoved = true;
                 table.Rows.Remove(row);
               }
             }
@@ -150,7 +150,7 @@ namespace ObvaTo.Forms
             return false;
 
           wrapEquipList.Name = barName.EditValue as String;
-          ((WrapObjectEx)wrapEquipList).SaveData(Session, saveAs);
+          wrapEquipList.SaveData(Session, saveAs);
 
           // The user-to-list link is added only for a list that is new in this session and only
           // for users with limited devices. It is created before CommitChanges, so it is saved

@@ -173,7 +173,7 @@ namespace ObvaTo.Forms
                 // The auto-filter row and invalid handles have no data row behind them, so the
                 // editor gets a null poll info instead of a lookup.
                 if (e.RowHandle != GridControl.AutoFilterRowHandle && e.RowHandle != GridControl.InvalidRowHandle) {
-                    var item = (((DevExpress.XtraGrid.Views.Grid.GridView)gridView).GetRow(e.RowHandle) as DataRowView).Row.Field<WrapMeasureSchemeListItem>(cObject);
+                    var item = (gridView.GetRow(e.RowHandle) as DataRowView).Row.Field<WrapMeasureSchemeListItem>(cObject);
                     // The column field name maps to the archive type; a column using this editor
                     // that is not a key in LastArchiveRowTimeFields throws here.
                     var type = LastArchiveRowTimeFields[e.Column.FieldName];

@@ -59,7 +59,7 @@ namespace ObvaTo.Forms
 
     private void barRemove_ItemClick(object sender, ItemClickEventArgs e)
     {
-      List<System.Data.DataRow> rows = ((IEnumerable<int>) gridView.GetSelectedRows()).Select(c => gridView.GetDataRow(c)).Where(c => c != null).ToList<System.Data.DataRow>();
+      List<System.Data.DataRow> rows = gridView.GetSelectedRows().Select(c => gridView.GetDataRow(c)).Where(c => c != null).ToList<System.Data.DataRow>();
       if (rows.Count <= 0 || XtraMessageBox.Show(ParentForm, "Удалить выбранные точки учета?", VspFormManager.AppCaptionName, MessageBoxButtons.OKCancel, MessageBoxIcon.Question) != DialogResult.OK)
         return;
       BeginUpdate();
@@ -506,7 +506,7 @@ namespace ObvaTo.Forms
       }
       else
       {
-        listItems = (((IEnumerable<int>) gridView.GetSelectedRows()).Select(it => gridView.GetDataRow(it)).Where(it => it != null)).Select(it => it.Field<WrapMeasureSchemeListItem>(cObject)).ToArray();
+        listItems = (gridView.GetSelectedRows().Select(it => gridView.GetDataRow(it)).Where(it => it != null)).Select(it => it.Field<WrapMeasureSchemeListItem>(cObject)).ToArray();
         UpdateStates(listItems.Select(it => it.MeasureSchemeId), string.Empty, true);
       }
       List<int> skippedMeasureSchemeIds = new List<int>();
