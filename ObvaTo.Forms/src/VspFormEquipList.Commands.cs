@@ -15,9 +15,9 @@ using ObvaTo.Services.Clients;
 
 namespace ObvaTo.Forms
 {
-    // Members of VspFormEquipList that the designer part and the other parts use but that are not
-    // in the repository; written after the equivalent commands of VspFormMeasureSchemeList and of
-    // the equipment tree (VspTreeListControlEquips).
+    // Update lock, custom property cache, bar commands, drag and drop and the SMS command handlers
+    // of the equipment list; the commands work as those of VspFormMeasureSchemeList and of the
+    // equipment tree (VspTreeListControlEquips) do.
     public partial class VspFormEquipList
     {
         #region Update lock

@@ -7,8 +7,8 @@ using ObvaTo.Data;
 
 namespace ObvaTo.Forms
 {
-    // Settings panels of the connection kinds that VspGroupConnectionItem maps but whose panels
-    // are not in the repository (None, ASDV, SPD, Internet_TFTP). Each edits the fields its
+    // Settings panels of the simple connection kinds that VspGroupConnectionItem maps (None, ASDV,
+    // SPD, Internet_TFTP). Each edits the fields its
     // ObvaTo.Api GroupConnectionType validates and saves; the editors carry the names of the
     // validation keys, so VspGroupConnectionSettings.ValidateData focuses them.
 

@@ -1,6 +1,6 @@
 namespace ObvaTo.Forms
 {
-    /// <summary>Texts of the outside temperature screens (written from their use).</summary>
+    /// <summary>Texts of the outside temperature screens.</summary>
     public static class VspStrings
     {
         public const string Object = "Object";

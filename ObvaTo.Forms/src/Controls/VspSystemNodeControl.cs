@@ -255,7 +255,7 @@ namespace ObvaTo.Forms.Controls
                         commonProperties.ToDb(unitOfWork);
 
                         // This second commit stores the common properties. The first commit must
-                        // come before it, because the Id written at lines 236 and 238 exists only
+                        // come before it, because the system node's Id written above exists only
                         // after that commit.
                         unitOfWork.CommitChanges();
                     }
