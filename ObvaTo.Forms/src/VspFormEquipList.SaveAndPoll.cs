@@ -645,8 +645,8 @@ namespace ObvaTo.Forms
 
         FormatType formatType = FormatType.None;
         string formatString = string.Empty;
-        // Data type 3 is shown with a date and time format; the other types use no display format.
-        if(customProperty.DataType == 3)
+        // Date-time properties are shown with a date and time format; the other types use no display format.
+        if(customProperty.DataType == (int)CustomPropertyTypeEnum.DateTime)
         {
           formatType = FormatType.DateTime;
           formatString = "dd.MM.yyyy HH:mm:ss";

@@ -179,7 +179,7 @@ namespace ObvaTo.Forms
             Props.Phone = !phone.Text.IsNullOrWhiteSpace() ? phone.Text : null;
             Props.Phone2 = !phone2.Text.IsNullOrWhiteSpace() ? phone2.Text : null;
             // Replaces all property flags, so only ForceDisconnectWhenNoTasks can survive a save.
-            Props.Properties = checkDisconnect.Checked ? DbGroupConnectionPropertyEnum.ForceDisconnectWhenNoTasks : (DbGroupConnectionPropertyEnum) 0;
+            Props.Properties = checkDisconnect.Checked ? DbGroupConnectionPropertyEnum.ForceDisconnectWhenNoTasks : DbGroupConnectionPropertyEnum.None;
         }
 
         public void DataEventToObject(object sender, DataEventToObjectEventArgs args)
