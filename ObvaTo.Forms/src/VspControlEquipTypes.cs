@@ -136,7 +136,7 @@ namespace ObvaTo.Forms
         /// </summary>
         private bool Need(DbEquipType dbEquipType)
         {
-            if (dbEquipType.Code != 0) //Фиктивный тип
+            if (dbEquipType.Code != (int)EquipTypeCodeEnum.None) //Фиктивный тип
             {
                 var equipType = EquipTypeHelper.FindEquipType((EquipTypeCodeEnum)dbEquipType.Code);
                 if (equipType == null)

@@ -387,7 +387,7 @@ namespace ObvaTo.Forms
                         XtraMessageBox.Show(this, "Не выбрана модель.", VspFormManager.AppCaptionName, MessageBoxButtons.OK, MessageBoxIcon.Information);
                         return false;
                     }
-                    if (equipType.Code == 0)
+                    if (equipType.Code == (int)EquipTypeCodeEnum.None)
                     {
                         equipTypeEdit.Focus();
                         XtraMessageBox.Show(this, "Выбрана не подходящая модель.", VspFormManager.AppCaptionName, MessageBoxButtons.OK, MessageBoxIcon.Error);

@@ -57,7 +57,7 @@ namespace ObvaTo.Forms
                         return false;
                     }
                     // A model whose Code is 0 is rejected as unsuitable even though it exists.
-                    if (equipType.Code == 0)
+                    if (equipType.Code == (int)EquipTypeCodeEnum.None)
                     {
                         equipTypeEdit.Focus();
                         XtraMessageBox.Show(this, "Выбрана не подходящая модель.", VspFormManager.AppCaptionName, MessageBoxButtons.OK, MessageBoxIcon.Error);

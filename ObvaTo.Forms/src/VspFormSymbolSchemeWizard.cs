@@ -82,7 +82,7 @@ namespace ObvaTo.Forms
                     }
                     // A model with code zero cannot identify a scheme, so it is rejected even
                     // though it exists in the list.
-                    if (equipType.Code == 0)
+                    if (equipType.Code == (int)EquipTypeCodeEnum.None)
                     {
                         equipTypeEdit.Focus();
                         XtraMessageBox.Show(this, "Выбрана не подходящая модель.", VspFormManager.AppCaptionName,

@@ -98,7 +98,7 @@ namespace ObvaTo.Forms
                 case CommonEventGroupTypeEnum.TuImd:
                 case CommonEventGroupTypeEnum.CalibratedTu:
                 case CommonEventGroupTypeEnum.Outlet:
-                    if ((int)SchemeEvent.CommonEvent.Type == 200)
+                    if (SchemeEvent.CommonEvent.Type == CommonEventTypeEnum.TimeWork_Day_Lo)
                     {
                         TypedControl = new VspAnalysisSettingTimeWorkLoControl();
                     }
