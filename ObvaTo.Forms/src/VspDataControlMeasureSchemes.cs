@@ -1009,9 +1009,9 @@ namespace ObvaTo.Forms
         {
             if (e.Node1.Tag.GetType() == e.Node2.Tag.GetType())
             {
-                if (this.nodeValueOrders.TryGetValue(e.Node1.Tag, out int value1) && this.nodeValueOrders.TryGetValue(e.Node2.Tag, out int value2))
+                if (this.nodeValueOrders.TryGetValue(e.Node1.Tag, out int order1) && this.nodeValueOrders.TryGetValue(e.Node2.Tag, out int order2))
                 {
-                    e.Result = value1.CompareTo(value2);
+                    e.Result = order1.CompareTo(order2);
                 }
                 else
                 {
@@ -1025,12 +1025,12 @@ namespace ObvaTo.Forms
                 // A type missing from nodeTypeOrders gets Count (4), so lists, groups and symbol
                 // scheme objects sort after every registered type. Two such types compare equal to
                 // each other.
-                if (!this.nodeTypeOrders.TryGetValue(e.Node1.Tag.GetType(), out int value1))
-                    value1 = this.nodeTypeOrders.Count;
-                if (!this.nodeTypeOrders.TryGetValue(e.Node2.Tag.GetType(), out int value2))
-                    value2 = this.nodeTypeOrders.Count;
+                if (!this.nodeTypeOrders.TryGetValue(e.Node1.Tag.GetType(), out int order1))
+                    order1 = this.nodeTypeOrders.Count;
+                if (!this.nodeTypeOrders.TryGetValue(e.Node2.Tag.GetType(), out int order2))
+                    order2 = this.nodeTypeOrders.Count;
 
-                e.Result = value1.CompareTo(value2);
+                e.Result = order1.CompareTo(order2);
             }
         }
 
@@ -1155,19 +1155,19 @@ namespace ObvaTo.Forms
                                     parentObjectClone = VspDataHelper.CloneObject(session, (PersistentBase)parentNode.Tag);
                                 }
 
-                                foreach (var obj1 in clonedObjects)
+                                foreach (var clonedObject in clonedObjects)
                                 {
                                     // The cast to DbAddress relies on AllowAddObject. It passes
                                     // only when the target is the all-points root, which gives a
                                     // null clone, or a DbAddress. Other types are not reparented
                                     // in this loop.
-                                    if (obj1 is DbAddress)
+                                    if (clonedObject is DbAddress)
                                     {
-                                        ((DbAddress)obj1).AddressId = (DbAddress)parentObjectClone;
+                                        ((DbAddress)clonedObject).AddressId = (DbAddress)parentObjectClone;
                                     }
-                                    else if (obj1 is DbNode)
+                                    else if (clonedObject is DbNode)
                                     {
-                                        ((DbNode)obj1).AddressId = (DbAddress)parentObjectClone;
+                                        ((DbNode)clonedObject).AddressId = (DbAddress)parentObjectClone;
                                     }
                                 }
 

@@ -1516,8 +1516,8 @@ namespace ObvaTo.Forms
                 }
             }
 
-            bool b1 = VspClient.Default.UserRights.Allow(UserRightEnum.MeasureSchemeList);
-            barSaveAs.Visibility = BarSetting.SetVisibility(b1).Visibility.Value;
+            bool allowSaveAs = VspClient.Default.UserRights.Allow(UserRightEnum.MeasureSchemeList);
+            barSaveAs.Visibility = BarSetting.SetVisibility(allowSaveAs).Visibility.Value;
             barNewMeasureSchemeList.Visibility = BarSetting.SetVisibility(e_utIsAddFileVisible).Visibility.Value;
             barNewEquipList.Visibility = BarSetting.SetVisibility(e_utIsAddEquipListVisible).Visibility.Value;
             barOpen.Visibility = BarSetting.SetVisibility(e_utIsAddArmVisible).Visibility.Value;

@@ -1115,14 +1115,14 @@ namespace ObvaTo.Forms
                 {
                     foreach (var item in MeasureSchemeCustomPropertiesData.ToArray())
                     {
-                        foreach (var item2 in item.Value.ToArray())
+                        foreach (var customPropertyPair in item.Value.ToArray())
                         {
                             // Removed links are matched by the link object's own id, and empty
                             // per-point dictionaries are dropped so lookups return null.
-                            if (args.ObjectsToRemove.ContainsKey(item2.Value.Id))
+                            if (args.ObjectsToRemove.ContainsKey(customPropertyPair.Value.Id))
                             {
                                 measureSchemeIds.Add(item.Key);
-                                item.Value.Remove(item2.Key);
+                                item.Value.Remove(customPropertyPair.Key);
                             }
                         }
                         if (item.Value.Count == 0)

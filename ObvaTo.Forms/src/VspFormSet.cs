@@ -928,10 +928,10 @@ namespace ObvaTo.Forms
 
 				if (measureUnitInfo.Group != null)
 				{
-					string str;
+					string rawMeasureUnitName;
 					MeasureUnitInfo measureUnitInfoRaw;
-					if ((str = row.Field<string>(this.cRawMeasureUnit)) == null
-						|| ((measureUnitInfoRaw = MeasureUnitHelper.FindMeasureUnit(str, false)) == null))
+					if ((rawMeasureUnitName = row.Field<string>(this.cRawMeasureUnit)) == null
+						|| ((measureUnitInfoRaw = MeasureUnitHelper.FindMeasureUnit(rawMeasureUnitName, false)) == null))
 					{
 						this.vspLogControl1.AddLogMessage(DateTime.Now, null, "Перед записью необходимо предварительно прочитать значения.");
 						return;
@@ -1627,8 +1627,8 @@ namespace ObvaTo.Forms
 						if ((dataRow = this.gridView.GetDataRow(gridHitInfo.RowHandle)) != null)
 						{
 							string strError = dataRow.Field<string>(this.cError);
-							string str = dataRow.Field<string>(this.cRawValue);
-							string str2 = dataRow.Field<string>(this.cRawMeasureUnit);
+							string rawValue = dataRow.Field<string>(this.cRawValue);
+							string rawMeasureUnit = dataRow.Field<string>(this.cRawMeasureUnit);
 
 							var strInfo = string.Empty;
 							if (!strError.IsNullOrWhiteSpace())
@@ -1637,20 +1637,20 @@ namespace ObvaTo.Forms
 							}
 							if (this.setSettings.ConvertMeasureUnits)
 							{
-								if (!str.IsNullOrWhiteSpace() && !str2.IsNullOrWhiteSpace())
+								if (!rawValue.IsNullOrWhiteSpace() && !rawMeasureUnit.IsNullOrWhiteSpace())
 								{
 									if (!strInfo.IsNullOrWhiteSpace())
 										strInfo += "\r\n";
-									if(MeasureUnitHelper.FindMeasureUnit(str2, false) is MeasureUnitInfo measureUnitInfoRaw)
-										strInfo += $"Приборное значение: {str} [{measureUnitInfoRaw.Name}]";
+									if(MeasureUnitHelper.FindMeasureUnit(rawMeasureUnit, false) is MeasureUnitInfo measureUnitInfoRaw)
+										strInfo += $"Приборное значение: {rawValue} [{measureUnitInfoRaw.Name}]";
 									else
-										strInfo += $"Приборное значение: {str} [{str2}]";
+										strInfo += $"Приборное значение: {rawValue} [{rawMeasureUnit}]";
 								}
-								else if (!str.IsNullOrWhiteSpace())
+								else if (!rawValue.IsNullOrWhiteSpace())
 								{
 									if (!strInfo.IsNullOrWhiteSpace())
 										strInfo += "\r\n";
-									strInfo += $"Приборное значение: {str}";
+									strInfo += $"Приборное значение: {rawValue}";
 								}
 							}
 							if (!strInfo.IsNullOrWhiteSpace())

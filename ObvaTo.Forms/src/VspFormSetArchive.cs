@@ -255,33 +255,33 @@ namespace ObvaTo.Forms
                             }
                             if (data.Rows.Count > 0)
                             {
-                                foreach (var str in data.Rows)
+                                foreach (var rowCells in data.Rows)
                                 {
                                     // Zero-length rows are skipped, because row[0] below needs at
                                     // least one cell.
-                                    if (str.Length != 0)
+                                    if (rowCells.Length != 0)
                                     {
                                         DataRow row = TabSetParams.NewRow();
-                                        row[0] = str[0];
+                                        row[0] = rowCells[0];
                                         // A row that contains a "Нет данных" cell keeps only its
                                         // first cell, with the remaining columns left empty.
-                                        if (!str.Contains("Нет данных"))
+                                        if (!rowCells.Contains("Нет данных"))
                                         {
                                             // Cells are copied only when the header has at least
                                             // as many names as the row has cells; a longer row
                                             // keeps just its first cell and the mismatch is
                                             // logged. Example: with 3 header names, a 4-cell row
                                             // gets only column 0 filled.
-                                            if (data.Values.Length >= str.Length)
+                                            if (data.Values.Length >= rowCells.Length)
                                             {
-                                                for (int i = 1; i < str.Length; i++)
+                                                for (int i = 1; i < rowCells.Length; i++)
                                                 {
-                                                    row[i] = str[i].Replace("\n", "");
+                                                    row[i] = rowCells[i].Replace("\n", "");
                                                 }
                                             }
                                             else
                                             {
-                                                vspLogControl1.AddLogMessage(DateTime.Now, Equip.FullName, "Ошибка при разборе строки " + str[0]);
+                                                vspLogControl1.AddLogMessage(DateTime.Now, Equip.FullName, "Ошибка при разборе строки " + rowCells[0]);
                                             }
                                         }
                                         TabSetParams.Rows.Add(row);

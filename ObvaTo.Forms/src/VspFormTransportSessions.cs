@@ -570,14 +570,14 @@ namespace ObvaTo.Forms
         private void UpdateStatusCounts()
         {
             // A null or blank result hides the status item instead of showing an empty caption.
-            string str = table != null ? VspFormCommonHelper.GetStatusCountText(gridView.SelectedRowsCount, gridView.RowCount, table.Rows.Count) : null;
-            if (!StringHelper.IsNullOrWhiteSpace(str))
+            string text = table != null ? VspFormCommonHelper.GetStatusCountText(gridView.SelectedRowsCount, gridView.RowCount, table.Rows.Count) : null;
+            if (!StringHelper.IsNullOrWhiteSpace(text))
             {
                 // Properties are assigned only on change, so a refresh every second does not
                 // redraw the bar needlessly.
-                if (barStatusSelection.Caption != str)
+                if (barStatusSelection.Caption != text)
                 {
-                    barStatusSelection.Caption = str;
+                    barStatusSelection.Caption = text;
                 }
 
                 if (barStatusSelection.Visibility != BarItemVisibility.Always)

@@ -972,10 +972,10 @@ namespace ObvaTo.Forms
 
                     case VspDataControlActionEnum.Unknown:
                         {
-                            var str = e.Action.UserObject as string;
-                            if (str != null)
+                            var actionName = e.Action.UserObject as string;
+                            if (actionName != null)
                             {
-                                switch (str)
+                                switch (actionName)
                                 {
                                     case PollDataStart:
                                         PollData_Start(equipsSelected);

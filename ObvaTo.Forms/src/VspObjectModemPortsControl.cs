@@ -110,21 +110,21 @@ namespace ObvaTo.Forms
 			}
 
 			// Подсчитываем порядки
-			int value1;
-			if (!this.nodeTypeOrders.TryGetValue(e.Node1.Tag.GetType(), out value1))
+			int typeOrder1;
+			if (!this.nodeTypeOrders.TryGetValue(e.Node1.Tag.GetType(), out typeOrder1))
 			{
 				// A type missing from nodeTypeOrders, such as SerialPortInfo, gets Count and so
 				// sorts after all listed types, tying with other unlisted types.
-				value1 = this.nodeTypeOrders.Count;
+				typeOrder1 = this.nodeTypeOrders.Count;
 			}
 
-			int value2;
-			if (!this.nodeTypeOrders.TryGetValue(e.Node2.Tag.GetType(), out value2))
+			int typeOrder2;
+			if (!this.nodeTypeOrders.TryGetValue(e.Node2.Tag.GetType(), out typeOrder2))
 			{
-				value2 = this.nodeTypeOrders.Count;
+				typeOrder2 = this.nodeTypeOrders.Count;
 			}
 
-			e.Result = value1.CompareTo(value2);
+			e.Result = typeOrder1.CompareTo(typeOrder2);
 		}
 
 		// ************************************************************************************************************

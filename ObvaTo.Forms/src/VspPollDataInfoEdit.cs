@@ -476,14 +476,14 @@ namespace ObvaTo.Forms
                     }
                     // The legend follows, with one icon per colour used on the bar.
                     item.Items.AddSeparator();
-                    var item1 = item.Items.Add(MessExist);
-                    item1.ImageOptions.Image = Resources.PollDataViewInfo_Exist_16x16;
-                    item1 = item.Items.Add(MessNoNaturalData);
-                    item1.ImageOptions.Image = Resources.PollDataViewInfo_NoNaturalData_16x16;
-                    item1 = item.Items.Add(MessNoEquipData);
-                    item1.ImageOptions.Image = Resources.PollDataViewInfo_NoEquipData_16x16;
-                    item1 = item.Items.Add(MessNoPresentData);
-                    item1.ImageOptions.Image = Resources.PollDataViewInfo_NoPresentData_16x16;
+                    var legendItem = item.Items.Add(MessExist);
+                    legendItem.ImageOptions.Image = Resources.PollDataViewInfo_Exist_16x16;
+                    legendItem = item.Items.Add(MessNoNaturalData);
+                    legendItem.ImageOptions.Image = Resources.PollDataViewInfo_NoNaturalData_16x16;
+                    legendItem = item.Items.Add(MessNoEquipData);
+                    legendItem.ImageOptions.Image = Resources.PollDataViewInfo_NoEquipData_16x16;
+                    legendItem = item.Items.Add(MessNoPresentData);
+                    legendItem.ImageOptions.Image = Resources.PollDataViewInfo_NoPresentData_16x16;
                 }
             }
             // Returns null when there are no intervals, so no tooltip is shown.

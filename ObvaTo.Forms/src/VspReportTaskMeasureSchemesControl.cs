@@ -303,21 +303,21 @@ namespace ObvaTo.Forms
 			{
 				// An address with a parent address nests under it; a top-level one goes under the
 				// scheme root.
-				object obj2 = ((DbAddress)obj).AddressId;
-				if (obj2 == null)
+				object parentObject = ((DbAddress)obj).AddressId;
+				if (parentObject == null)
 				{
-					obj2 = rootObject;
+					parentObject = rootObject;
 				}
-				return obj2;
+				return parentObject;
 			}
 			if (obj is DbNode)
 			{
-				object obj2 = ((DbNode)obj).AddressId;
-				if (obj2 == null)
+				object parentObject = ((DbNode)obj).AddressId;
+				if (parentObject == null)
 				{
-					obj2 = rootObject;
+					parentObject = rootObject;
 				}
-				return obj2;
+				return parentObject;
 			}
 			if (obj is DbMeasureScheme)
 			{

@@ -59,20 +59,20 @@ namespace ObvaTo.Forms
                 return -1;
             }
 
-            var obj2 = (WrapModem)obj;
+            var other = (WrapModem)obj;
 
             // Modems order by COM port name (case-sensitive), then by the number of distinct
             // speeds, then by the sum of the distinct speed values as int. For example, [A, A, B]
             // and [A, C] both count 2 distinct speeds, so the sums of A+B and A+C decide.
-            var ret = string.Compare(ComPort, obj2.ComPort);
+            var ret = string.Compare(ComPort, other.ComPort);
             if (ret == 0)
             {
-                ret = ComSpeeds.Distinct().Count().CompareTo(obj2.ComSpeeds.Distinct().Count());
+                ret = ComSpeeds.Distinct().Count().CompareTo(other.ComSpeeds.Distinct().Count());
                 // With no speeds on either side, the count comparison has already settled it and
                 // the sums would both be zero.
                 if (ret == 0 && ComSpeeds.Count > 0)
                 {
-                    ret = ComSpeeds.Distinct().Sum(c => (int)c).CompareTo(obj2.ComSpeeds.Distinct().Sum(c => (int)c));
+                    ret = ComSpeeds.Distinct().Sum(c => (int)c).CompareTo(other.ComSpeeds.Distinct().Sum(c => (int)c));
                 }
             }
 

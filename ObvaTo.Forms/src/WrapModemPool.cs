@@ -47,8 +47,8 @@ namespace ObvaTo.Forms
                 return -1;
             }
 
-            var obj2 = (WrapModemPool)obj;
-            return string.Compare(Name, obj2.Name, true);
+            var other = (WrapModemPool)obj;
+            return string.Compare(Name, other.Name, true);
         }
 
         public override void SaveData(Session session, bool saveAs, params object[] args)

@@ -42,8 +42,8 @@ namespace ObvaTo.Forms
                 return -1;
             }
 
-            var obj2 = (WrapRedirectEndpoint)obj;
-            return string.Compare(Data.Name, obj2.Data.Name, true);
+            var other = (WrapRedirectEndpoint)obj;
+            return string.Compare(Data.Name, other.Data.Name, true);
         }
 
         public override void SaveData(Session session, bool saveAs, params object[] args)
