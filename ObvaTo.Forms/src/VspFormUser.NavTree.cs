@@ -19,7 +19,7 @@ namespace ObvaTo.Forms {
         private void navTree_AfterFocusNode(object sender, DevExpress.XtraTreeList.NodeEventArgs e) {
             // Rights a group grants are shown as inherited. Limit checkboxes force rights off, but
             // only when the checkbox is both enabled and checked.
-            if (e.Node == nodeRights != false) {
+            if (e.Node == nodeRights) {
                 userRightsControl.UserGroup = GetSelectedUserGroup();
                 // Rights from every selected group are merged into one dictionary, so the user
                 // inherits all of them together.
@@ -32,15 +32,15 @@ namespace ObvaTo.Forms {
                 // The rights the limits switch off, as UserRightsInfo.GetUserRightsInfo switches them
                 // off: DataImportDefines by both the equipment limit and the measure scheme limit.
                 // Clearing only one of the two limits leaves it off.
-                if (checkLimitEquips.Enabled && checkLimitEquips.Checked != false) {
+                if (checkLimitEquips.Enabled && checkLimitEquips.Checked) {
                     UserRightHelper.AddRight(limits, UserRightEnum.EquipEditFull, false);
                     UserRightHelper.AddRight(limits, UserRightEnum.DataImportDefines, false);
                 }
-                if (checkLimitMeasureSchemes.Enabled && checkLimitMeasureSchemes.Checked != false) {
+                if (checkLimitMeasureSchemes.Enabled && checkLimitMeasureSchemes.Checked) {
                     UserRightHelper.AddRight(limits, UserRightEnum.MeasureSchemeEditFull, false);
                     UserRightHelper.AddRight(limits, UserRightEnum.DataImportDefines, false);
                 }
-                if (checkLimitReports.Enabled && checkLimitReports.Checked != false) {
+                if (checkLimitReports.Enabled && checkLimitReports.Checked) {
                     UserRightHelper.AddRight(limits, UserRightEnum.ReportEdit, false);
                 }
                 userRightsControl.ObjectRights = limits;
@@ -55,9 +55,9 @@ namespace ObvaTo.Forms {
                 var accessObjectsSettings = new AccessObjectsSettings();
                 // When a limit is off, its object arrays stay unset in the settings, which leaves
                 // that kind of object unrestricted.
-                if (checkLimitEquips.Enabled && checkLimitEquips.Checked != false) {
+                if (checkLimitEquips.Enabled && checkLimitEquips.Checked) {
                     accessObjectsSettings.UseLimitEquips = true;
-                    accessObjectsSettings.IncludeRelatedEquips = checkIncludeRelatedEquips.Checked != false;
+                    accessObjectsSettings.IncludeRelatedEquips = checkIncludeRelatedEquips.Checked;
                     // Entries marked IsRemoved are still in the dictionaries until saved, so every
                     // query filters them out.
                     accessObjectsSettings.Equips =
@@ -69,9 +69,9 @@ namespace ObvaTo.Forms {
                     accessObjectsSettings.SystemNodes = Session.GetObjectsByKeys<DbSystemNode>(
                         userSystemNodes.Where(it => !it.Value.IsRemoved).Select(it => it.Key).ToArray()).ToArray();
                 }
-                if (checkLimitMeasureSchemes.Enabled && checkLimitMeasureSchemes.Checked != false) {
+                if (checkLimitMeasureSchemes.Enabled && checkLimitMeasureSchemes.Checked) {
                     accessObjectsSettings.UseLimitMeasureSchemes = true;
-                    accessObjectsSettings.IncludeRelatedMeasureSchemes = checkIncludeRelatedMeasureSchemes.Checked != false;
+                    accessObjectsSettings.IncludeRelatedMeasureSchemes = checkIncludeRelatedMeasureSchemes.Checked;
                     accessObjectsSettings.MeasureSchemes =
                         Session.GetObjectsByKeys<DbMeasureScheme>(userMeasureSchemes.Where(it => !it.Value.IsRemoved)
                             .Select(it => it.Key).ToArray()).ToArray();
@@ -122,12 +122,12 @@ namespace ObvaTo.Forms {
                 return;
             }
 
-            if (e.Node == nodeEquips != false) {
+            if (e.Node == nodeEquips) {
                 userEquipsControl.LoadData();
                 SelectNodePage(e.Node);
                 return;
             }
-            if (e.Node == nodeMeasureSchemes != false) {
+            if (e.Node == nodeMeasureSchemes) {
                 // Rebuilt from the dictionaries on every visit, so the control shows the current
                 // unsaved selection rather than a stale one.
                 userMeasureSchemesControl.SelectedData = new VspSelectedData(
@@ -148,14 +148,14 @@ namespace ObvaTo.Forms {
                 SelectNodePage(e.Node);
                 return;
             }
-            if (e.Node == nodeReports != false) {
+            if (e.Node == nodeReports) {
                 userReportsControl.LoadData();
                 // Enables depend on the loaded report data, so they are updated after LoadData.
                 UpdateEnables();
                 SelectNodePage(e.Node);
                 return;
             }
-            if (e.Node == nodeView != false) {
+            if (e.Node == nodeView) {
                 SelectNodePage(e.Node);
                 return;
             }
@@ -171,7 +171,7 @@ namespace ObvaTo.Forms {
         private void navTree_BeforeCollapse(object sender, DevExpress.XtraTreeList.BeforeCollapseEventArgs e) {
             // A collapse only needs the check when it would hide the focused node. Collapsing
             // other branches never prompts.
-            if (navTree.FocusedNode.HasAsParent(e.Node) != false) {
+            if (navTree.FocusedNode.HasAsParent(e.Node)) {
                 e.CanCollapse = AllowNodeTransfer(e.Node);
             }
         }
@@ -184,18 +184,18 @@ namespace ObvaTo.Forms {
             var allow = true;
             IFormEquipEditor? editor = null;
             string message = "";
-            if (pages.SelectedTabPage == pageEquips != false) {
-                if (userEquipsControl.IsDataLoaded != false) {
+            if (pages.SelectedTabPage == pageEquips) {
+                if (userEquipsControl.IsDataLoaded) {
                     userEquipsControl.SaveData();
                 }
             }
-            else if (pages.SelectedTabPage == pageMeasureSchemes != false) {
-                if (userMeasureSchemesControl.IsDataLoaded != false) {
+            else if (pages.SelectedTabPage == pageMeasureSchemes) {
+                if (userMeasureSchemesControl.IsDataLoaded) {
                     SaveMeasureSchemes();
                 }
             }
-            else if (pages.SelectedTabPage == pageNotification != false) {
-                if (userNotificationControl.IsChanged != false) {
+            else if (pages.SelectedTabPage == pageNotification) {
+                if (userNotificationControl.IsChanged) {
                     editor = userNotificationControl;
                     message = "Подписка на уведомления была изменена. Сохранить изменения?";
                 }
@@ -243,7 +243,7 @@ namespace ObvaTo.Forms {
         #region Pages
 
         private void SelectNodePage(DevExpress.XtraTreeList.Nodes.TreeListNode? node) {
-            if (node != null && navTreeLinks.TryGetValue(node, out XtraTabPage? page) != false) {
+            if (node != null && navTreeLinks.TryGetValue(node, out XtraTabPage? page)) {
                 SelectPage(page);
             }
             else {
