@@ -302,14 +302,14 @@ namespace ObvaTo.Forms
 		{
 			VspClient.Default.UserRights.ThrowExceptionIfDeny(UserRightEnum.TemperatureGraphView);
 			List<DbMeasureScheme> selectedMeasureSchemes = GetSelectedMeasureSchemes();
-			List<DbMeasureScheme> list = null;
+			List<DbMeasureScheme> measureSchemes = null;
 			// A single selected row does not narrow the set; only a multiple selection does.
-			list = ((selectedMeasureSchemes != null && selectedMeasureSchemes.Count > 1) ? selectedMeasureSchemes : Session.GetObjectsByKeys<DbMeasureScheme>((ICollection)MeasureSchemeIds.ToArray()).ToList());
-			if (list == null || !list.Any())
+			measureSchemes = ((selectedMeasureSchemes != null && selectedMeasureSchemes.Count > 1) ? selectedMeasureSchemes : Session.GetObjectsByKeys<DbMeasureScheme>((ICollection)MeasureSchemeIds.ToArray()).ToList());
+			if (measureSchemes == null || !measureSchemes.Any())
 			{
 				return;
 			}
-			VspSelectedData selData = new VspSelectedData(list);
+			VspSelectedData selData = new VspSelectedData(measureSchemes);
 			if (!selData.HasAnyMeasureSchemeWithAllowTemperatureGraph)
 			{
 				return;
@@ -351,8 +351,8 @@ namespace ObvaTo.Forms
 		/// </summary>
 		protected void RemoveCustomPropertyColumns()
 		{
-			string[] array = customPropertyColumns.Keys.ToArray();
-			foreach (string columnName in array)
+			string[] columnNames = customPropertyColumns.Keys.ToArray();
+			foreach (string columnName in columnNames)
 			{
 				GridColumn gridColumn = (from c in gridView.Columns
 					where c.FieldName == columnName
@@ -378,8 +378,8 @@ namespace ObvaTo.Forms
 		protected void CreateCustomPropertyColumns()
 		{
 			RemoveCustomPropertyColumns();
-			DbCustomProperty[] array = Session.Query<DbCustomProperty>().ToArray();
-			foreach (DbCustomProperty customProperty in array)
+			DbCustomProperty[] customProperties = Session.Query<DbCustomProperty>().ToArray();
+			foreach (DbCustomProperty customProperty in customProperties)
 			{
 				CustomPropertyObjectTypeEnum customPropertyObjectTypeEnum = (CustomPropertyObjectTypeEnum)(int)customProperty.ObjectTypes;
 				CustomPropertyDisplayInEnum customPropertyDisplayInEnum = (CustomPropertyDisplayInEnum)(int)customProperty.DisplayIn;
@@ -1178,10 +1178,10 @@ namespace ObvaTo.Forms
 
 		private List<DbMeasureScheme> GetSelectedMeasureSchemes()
 		{
-			List<int> list = GetSelectedRows().Select((TemperatureGraphAnalysisRowByMeasureScheme it) => it.MeasureSchemeId).ToList();
-			if (list.Count > 0)
+			List<int> measureSchemeIds = GetSelectedRows().Select((TemperatureGraphAnalysisRowByMeasureScheme it) => it.MeasureSchemeId).ToList();
+			if (measureSchemeIds.Count > 0)
 			{
-				return Session.GetObjectsByKeys<DbMeasureScheme>(list).ToList();
+				return Session.GetObjectsByKeys<DbMeasureScheme>(measureSchemeIds).ToList();
 			}
 			return new List<DbMeasureScheme>();
 		}

@@ -789,21 +789,21 @@ namespace ObvaTo.Forms
 
         private void SetMeasureSchemeCustomProperty(DbMeasureSchemeCustomProperty measureSchemeCustomProperty)
         {
-            Dictionary<int, DbMeasureSchemeCustomProperty> dictionary = null;
-            if (!MeasureSchemeCustomPropertiesData.TryGetValue(measureSchemeCustomProperty.MeasureSchemeId.Id, out dictionary))
+            Dictionary<int, DbMeasureSchemeCustomProperty> properties = null;
+            if (!MeasureSchemeCustomPropertiesData.TryGetValue(measureSchemeCustomProperty.MeasureSchemeId.Id, out properties))
             {
-                dictionary = MeasureSchemeCustomPropertiesData[measureSchemeCustomProperty.MeasureSchemeId.Id] = new Dictionary<int, DbMeasureSchemeCustomProperty>();
+                properties = MeasureSchemeCustomPropertiesData[measureSchemeCustomProperty.MeasureSchemeId.Id] = new Dictionary<int, DbMeasureSchemeCustomProperty>();
             }
-            dictionary[measureSchemeCustomProperty.CustomPropertyId.Id] = measureSchemeCustomProperty;
+            properties[measureSchemeCustomProperty.CustomPropertyId.Id] = measureSchemeCustomProperty;
         }
 
         private DbMeasureSchemeCustomProperty GetMeasureSchemeCustomProperty(int measureSchemeId, int customPropertyId)
         {
             DbMeasureSchemeCustomProperty result = null;
-            Dictionary<int, DbMeasureSchemeCustomProperty> dictionary = null;
-            if (MeasureSchemeCustomPropertiesData.TryGetValue(measureSchemeId, out dictionary))
+            Dictionary<int, DbMeasureSchemeCustomProperty> properties = null;
+            if (MeasureSchemeCustomPropertiesData.TryGetValue(measureSchemeId, out properties))
             {
-                dictionary.TryGetValue(customPropertyId, out result);
+                properties.TryGetValue(customPropertyId, out result);
             }
             return result;
         }

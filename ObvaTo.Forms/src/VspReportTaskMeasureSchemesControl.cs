@@ -137,8 +137,8 @@ namespace ObvaTo.Forms
 			}
 			// These results are never read; the queries only pull addresses and nodes into the
 			// session before the tree is built.
-			DbAddress[] array = Session.Query<DbAddress>().ToArray();
-			DbNode[] array2 = Session.Query<DbNode>().ToArray();
+			DbAddress[] addresses = Session.Query<DbAddress>().ToArray();
+			DbNode[] nodes = Session.Query<DbNode>().ToArray();
 			BeginUpdate();
 			using (IEnumerator<DbMeasureSchemeList> enumerator = Session.Query<DbMeasureSchemeList>().GetEnumerator())
 			{
@@ -154,8 +154,8 @@ namespace ObvaTo.Forms
 			{
 				while (enumerator2.MoveNext())
 				{
-					DbMeasureScheme measureSchemeList = enumerator2.Current;
-					UpdateObjectNode(measureSchemeList, null);
+					DbMeasureScheme measureScheme = enumerator2.Current;
+					UpdateObjectNode(measureScheme, null);
 				}
 			}
 			TreeListControl.ExpandAll();
