@@ -932,69 +932,69 @@ namespace ObvaTo.Forms
 				// independently.
 				if (VspGlobal.IsAlritroTemperatureGraphFlagSet())
 				{
-					var orderedRows = from o in workerResult.Rows
+					var byRatingT1 = from o in workerResult.Rows
 						where o.Value.ratingT1_temp.HasValue
 						orderby o.Value.ratingT1_temp.Value descending
 						select o;
 					int rating = 1;
-					foreach (var rows in orderedRows)
+					foreach (var entry in byRatingT1)
 					{
-						if (rows.Value != null)
+						if (entry.Value != null)
 						{
-							rows.Value.ratingT1 = rating++;
+							entry.Value.ratingT1 = rating++;
 						}
 					}
-					var orderedRows2 = from o in workerResult.Rows
+					var byRatingT2 = from o in workerResult.Rows
 						where o.Value.ratingT2_temp.HasValue
 						orderby o.Value.ratingT2_temp.Value descending
 						select o;
 					rating = 1;
-					foreach (var rows2 in orderedRows2)
+					foreach (var entry in byRatingT2)
 					{
-						if (rows2.Value != null)
+						if (entry.Value != null)
 						{
-							rows2.Value.ratingT2 = rating++;
+							entry.Value.ratingT2 = rating++;
 						}
 					}
-					var orderedRows3 = from o in workerResult.Rows
+					var byRatingT1Prev = from o in workerResult.Rows
 						where o.Value.ratingT1Prev_temp.HasValue
 						orderby o.Value.ratingT1Prev_temp.Value descending
 						select o;
 					rating = 1;
-					foreach (var rows3 in orderedRows3)
+					foreach (var entry in byRatingT1Prev)
 					{
-						if (rows3.Value != null)
+						if (entry.Value != null)
 						{
-							rows3.Value.ratingT1Prev = rating++;
+							entry.Value.ratingT1Prev = rating++;
 						}
 					}
-					var orderedRows4 = from o in workerResult.Rows
+					var byRatingT2Prev = from o in workerResult.Rows
 						where o.Value.ratingT2Prev_temp.HasValue
 						orderby o.Value.ratingT2Prev_temp.Value descending
 						select o;
 					rating = 1;
-					foreach (var rows4 in orderedRows4)
+					foreach (var entry in byRatingT2Prev)
 					{
-						if (rows4.Value != null)
+						if (entry.Value != null)
 						{
-							rows4.Value.ratingT2Prev = rating++;
+							entry.Value.ratingT2Prev = rating++;
 						}
 					}
 					// Deltas are set only for points ranked in all four lists. The delta is the
 					// earlier rank minus the current rank, so a move from 5 to 2 gives 3.
-					foreach (var rows5 in from o in workerResult.Rows
+					foreach (var entry in from o in workerResult.Rows
 						where o.Value.ratingT1_temp.HasValue && o.Value.ratingT2_temp.HasValue && o.Value.ratingT1Prev_temp.HasValue && o.Value.ratingT2Prev_temp.HasValue
 						orderby o.Value.ratingT1_temp.Value descending
 						select o)
 					{
-						rows5.Value.deltaRatingT1 = rows5.Value.ratingT1Prev - rows5.Value.ratingT1;
-						rows5.Value.deltaRatingT2 = rows5.Value.ratingT2Prev - rows5.Value.ratingT2;
+						entry.Value.deltaRatingT1 = entry.Value.ratingT1Prev - entry.Value.ratingT1;
+						entry.Value.deltaRatingT2 = entry.Value.ratingT2Prev - entry.Value.ratingT2;
 					}
 				}
 			}
-			catch (UserException ex2)
+			catch (UserException ex)
 			{
-				workerResult.Error = ex2.Message;
+				workerResult.Error = ex.Message;
 			}
 			catch
 			{

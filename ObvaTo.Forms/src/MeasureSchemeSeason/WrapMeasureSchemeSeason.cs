@@ -90,15 +90,15 @@ namespace ObvaTo.Forms.MeasureSchemeSeason
                 return (-1);
             }
 
-            var mss2 = (WrapMeasureSchemeSeason)obj;
+            var other = (WrapMeasureSchemeSeason)obj;
 
-            var i = this.TimeStart.CompareTo(mss2.TimeStart);
+            var i = this.TimeStart.CompareTo(other.TimeStart);
             if (i == 0)
-                i = this.SeasonType.CompareTo(mss2.SeasonType);
+                i = this.SeasonType.CompareTo(other.SeasonType);
             if (i == 0)
-                i = this.SourceType.CompareTo(mss2.SourceType);
+                i = this.SourceType.CompareTo(other.SourceType);
             if (i == 0)
-                i = this.ConfirmType.CompareTo(mss2.ConfirmType);
+                i = this.ConfirmType.CompareTo(other.ConfirmType);
 
             return i;
         }
