@@ -276,9 +276,7 @@ namespace ObvaTo.Forms {
         private TreeListNode AddChannelNode(SchemeChannelInfo channel, Dictionary<SchemeParamInfo, MeasureParamTuple> schemeMeasureParams = null) {
             // Channel nodes are created before parameter nodes so AddParamNode can find them as
             // parents through ObjectNodes.
-            var result = treeParams.ObjectNodes.Add(channel, null,  0, channel.Key.Name, null, null);
-
-            return result;
+            return treeParams.ObjectNodes.Add(channel, null,  0, channel.Key.Name, null, null);
         }
 
         private TreeListNode AddParamNode(SchemeParamInfo param, Dictionary<SchemeParamInfo, MeasureParamTuple> schemeMeasureParams = null) {

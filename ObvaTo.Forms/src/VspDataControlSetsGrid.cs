@@ -290,9 +290,7 @@ namespace ObvaTo.Forms
                 return null;
 
             //Индекс уровня
-            int imageIndex = GetIconIndex(set);
-
-            return imageIndex;
+            return GetIconIndex(set);
         }
 
         #endregion

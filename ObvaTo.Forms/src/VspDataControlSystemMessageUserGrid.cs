@@ -740,8 +740,7 @@ namespace ObvaTo.Forms
         objectStatusSource = StatusInfo.Default.GetObjectStatusSource(SystemMessageObjects);
       }
 
-      var helper = new SystemMessageUserRequestHelper(VspClient.Default.UserId, BarCheckOnlyNotConfirm.Checked || forceOnlyNotConfirm, objectStatusSource, rowFilter);
-      return helper;
+      return new SystemMessageUserRequestHelper(VspClient.Default.UserId, BarCheckOnlyNotConfirm.Checked || forceOnlyNotConfirm, objectStatusSource, rowFilter);
     }
 
     protected override void Dispose(bool disposing)

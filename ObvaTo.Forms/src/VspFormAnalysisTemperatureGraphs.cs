@@ -381,8 +381,8 @@ namespace ObvaTo.Forms
 			DbCustomProperty[] customProperties = Session.Query<DbCustomProperty>().ToArray();
 			foreach (DbCustomProperty customProperty in customProperties)
 			{
-				CustomPropertyObjectTypeEnum customPropertyObjectTypeEnum = (CustomPropertyObjectTypeEnum)(int)customProperty.ObjectTypes;
-				CustomPropertyDisplayInEnum customPropertyDisplayInEnum = (CustomPropertyDisplayInEnum)(int)customProperty.DisplayIn;
+				CustomPropertyObjectTypeEnum customPropertyObjectTypeEnum = (CustomPropertyObjectTypeEnum)customProperty.ObjectTypes;
+				CustomPropertyDisplayInEnum customPropertyDisplayInEnum = (CustomPropertyDisplayInEnum)customProperty.DisplayIn;
 				// Only properties flagged both for resources and for temperature schedule analysis
 				// get a column.
 				if ((customPropertyObjectTypeEnum & CustomPropertyObjectTypeEnum.Resource) == CustomPropertyObjectTypeEnum.Resource && (customPropertyDisplayInEnum & CustomPropertyDisplayInEnum.TemperatureGraphAnanlysis) == CustomPropertyDisplayInEnum.TemperatureGraphAnanlysis)

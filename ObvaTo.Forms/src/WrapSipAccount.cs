@@ -29,9 +29,7 @@ namespace ObvaTo.Forms
             if (obj == null || obj.GetType() != GetType()) return -1;
             WrapSipAccount tObj2 = (WrapSipAccount)obj;
 
-            int ret = string.Compare(Data.Name, tObj2.Data.Name, true);
-
-            return ret;
+            return string.Compare(Data.Name, tObj2.Data.Name, true);
         }
 
         public override void SaveData(Session session, bool saveAs, params object[] args)
