@@ -20,8 +20,8 @@ namespace ObvaTo.Forms {
                 return -1;
             }
 
-            WrapAddress checkAccessNode = (WrapAddress)obj;
-            return this.Object.Id.CompareTo(checkAccessNode.Object.Id);
+            WrapAddress other = (WrapAddress)obj;
+            return this.Object.Id.CompareTo(other.Object.Id);
         }
 
         /// <summary>

@@ -27,9 +27,9 @@ namespace ObvaTo.Forms
         public int CompareTo(object obj)
         {
             if (obj == null || obj.GetType() != GetType()) return -1;
-            WrapSipAccount tObj2 = (WrapSipAccount)obj;
+            WrapSipAccount other = (WrapSipAccount)obj;
 
-            return string.Compare(Data.Name, tObj2.Data.Name, true);
+            return string.Compare(Data.Name, other.Data.Name, true);
         }
 
         public override void SaveData(Session session, bool saveAs, params object[] args)

@@ -95,8 +95,8 @@ namespace ObvaTo.Forms
             if (obj == null ||
               obj.GetType() != GetType()) return -1;
 
-            var esc = (WrapUserEquip)obj;
-            return EquipId.CompareTo(esc.EquipId);
+            var other = (WrapUserEquip)obj;
+            return EquipId.CompareTo(other.EquipId);
         }
         #endregion
     }

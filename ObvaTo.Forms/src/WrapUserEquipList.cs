@@ -93,8 +93,8 @@ namespace ObvaTo.Forms
             if (obj == null ||
               obj.GetType() != GetType()) return -1;
 
-            var esc = (WrapUserEquipList)obj;
-            return EquipListId.CompareTo(esc.EquipListId);
+            var other = (WrapUserEquipList)obj;
+            return EquipListId.CompareTo(other.EquipListId);
         }
         #endregion
     }
