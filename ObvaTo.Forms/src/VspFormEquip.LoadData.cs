@@ -42,8 +42,8 @@ namespace ObvaTo.Forms
             EquipTypeInfoMaker equipTypeInfoMaker = null;
             DbSystemNode gzc = null;
             DbGroupConnection groupConnection = null;
-            DbEquip e = null;
-            EquipTypeFilter f = null;
+            DbEquip gateWayEquip = null;
+            EquipTypeFilter equipTypeFilter = null;
 
             // Null entries are skipped. The database types must match exactly, so subclasses of
             // them fall through to later branches. If two objects of the same kind are passed, the
@@ -79,7 +79,7 @@ namespace ObvaTo.Forms
                 else if (VspCommonHelper.IsAssignableTo(i, typeof(VspFormEquipParams)))
                 {
                     if (((VspFormEquipParams)i).GateWayEquip != null)
-                        e = VspDataHelper.CloneObject(Session, ((VspFormEquipParams)i).GateWayEquip);
+                        gateWayEquip = VspDataHelper.CloneObject(Session, ((VspFormEquipParams)i).GateWayEquip);
                     // The caller can lock everything that defines how the device is reached. Only
                     // descriptive fields stay editable.
                     if (((VspFormEquipParams)i).NotEditConnectionParams)
@@ -97,7 +97,7 @@ namespace ObvaTo.Forms
                 }
                 else if (i is EquipTypeFilter)
                 {
-                    f = (EquipTypeFilter)i;
+                    equipTypeFilter = (EquipTypeFilter)i;
                 }
             }
 
@@ -119,10 +119,10 @@ namespace ObvaTo.Forms
                 Equip.GroupConnectionId = groupConnection;
                 Equip.EquipId = null;
             }
-            else if (e != null)
+            else if (gateWayEquip != null)
             {
-                groupConnection = Equip.GroupConnectionId = e.GroupConnectionId;
-                Equip.EquipId = e;
+                groupConnection = Equip.GroupConnectionId = gateWayEquip.GroupConnectionId;
+                Equip.EquipId = gateWayEquip;
             }
             else if (gzc != null)
             {
@@ -143,7 +143,7 @@ namespace ObvaTo.Forms
                     {
                         // With no gateway, the general default type is used. With a gateway, the
                         // default depends on the gateway's own type code.
-                        if (e == null)
+                        if (gateWayEquip == null)
                         {
                             equipTypeInfoMaker = EquipTypeHelper.DefaultEquipType;
 
@@ -168,11 +168,11 @@ namespace ObvaTo.Forms
                                 }
                             }
                         }
-                        else if (e.EquipTypeId.Code == (int)EquipTypeCodeEnum.Aspd0D51A)
+                        else if (gateWayEquip.EquipTypeId.Code == (int)EquipTypeCodeEnum.Aspd0D51A)
                         {
                             equipTypeInfoMaker = EquipTypeHelper.DefaultAspd051AEquipType;
                         }
-                        else if (e.EquipTypeId.Code == (int)EquipTypeCodeEnum.PulsarIoT)
+                        else if (gateWayEquip.EquipTypeId.Code == (int)EquipTypeCodeEnum.PulsarIoT)
                         {
                             equipTypeInfoMaker = EquipTypeHelper.DefaultPulsarIoTEquipType;
                         }
@@ -355,15 +355,15 @@ namespace ObvaTo.Forms
 
             // A filter passed by the caller is used as given. Otherwise, for a device with a
             // connection, the choice is limited to codes valid for it.
-            if ((Equip.GroupConnectionId != null) && (f == null))
+            if ((Equip.GroupConnectionId != null) && (equipTypeFilter == null))
             {
-                f = new EquipTypeFilter();
+                equipTypeFilter = new EquipTypeFilter();
 
-                f.AllowEquipTypeCodes = GetEquipTypeCodes();
+                equipTypeFilter.AllowEquipTypeCodes = GetEquipTypeCodes();
             }
 
             equipTypesControl.GettingMode = VspDataControlGettingModeEnum.Single;
-            equipTypesControl.Filter = f;
+            equipTypesControl.Filter = equipTypeFilter;
             equipTypesControl.Name = nameof(equipTypesControl);
 
             comboEquipTypes.Properties.PopupControl = CreateDataControlPopupContainer(equipTypesControl);
