@@ -243,12 +243,12 @@ namespace ObvaTo.Forms
         {
             if (e.KeyCode == Keys.Delete && navTree.GetFocusedObject() is ObvaTo.Data.WrapObject)
             {
-                OnMenuEquipAssignRemove();
+                OnMenuNotificationRemove();
                 e.Handled = true;
             }
         }
 
-        private void OnMenuEquipAssignRemove()
+        private void OnMenuNotificationRemove()
         {
             // Only notification subscriptions can be removed here; any other focused object
             // returns without action.
@@ -330,7 +330,7 @@ namespace ObvaTo.Forms
 
         private void menuRemove_ItemClick(object sender, ItemClickEventArgs e)
         {
-            OnMenuEquipAssignRemove();
+            OnMenuNotificationRemove();
         }
 
         private void navTreePopup_BeforePopup(object sender, CancelEventArgs e)

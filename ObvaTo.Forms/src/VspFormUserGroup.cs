@@ -328,12 +328,12 @@ namespace ObvaTo.Forms {
 
         private void navTree_KeyDown(object sender, KeyEventArgs e) {
             if (e.KeyCode == Keys.Delete && navTree.GetFocusedObject() is WrapObject) {
-                OnMenuEquipAssignRemove();
+                OnMenuNotificationRemove();
                 e.Handled = true;
             }
         }
 
-        private void OnMenuEquipAssignRemove() {
+        private void OnMenuNotificationRemove() {
             if (!(navTree.GetFocusedObject() is WrapObjectEx wrapObjectEx))
                 return;
 
@@ -407,7 +407,7 @@ namespace ObvaTo.Forms {
         }
 
         private void menuRemove_ItemClick(object sender, ItemClickEventArgs e) {
-            OnMenuEquipAssignRemove();
+            OnMenuNotificationRemove();
         }
 
         private void navTreePopup_BeforePopup(object sender, CancelEventArgs e) {
