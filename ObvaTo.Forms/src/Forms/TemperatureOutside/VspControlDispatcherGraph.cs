@@ -161,12 +161,11 @@ namespace ObvaTo.Forms.Forms.TemperatureOutside
 			{
 				if (!row.IsNull(colTemperatures[value.Key.TimeStart.Day]))
 				{
-					DataRow r = row;
 					DataColumn c = colTemperatures[value.Key.TimeStart.Day];
 					// Later ranges on a day are appended as new lines, so a cell shows one
 					// "start-end: value °C" line per range. The end hour is shown plus one, e.g.
 					// TimeEnd 05:59 shows as "0-6".
-					r[c] = r[c] + $"\n{value.Key.TimeStart.Hour}-{value.Key.TimeEnd.Hour + 1}: {value.Value} °C";
+					row[c] = row[c] + $"\n{value.Key.TimeStart.Hour}-{value.Key.TimeEnd.Hour + 1}: {value.Value} °C";
 				}
 				else
 				{
