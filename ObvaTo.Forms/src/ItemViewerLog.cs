@@ -14,7 +14,7 @@ namespace ObvaTo.Forms {
 
 		/// <summary>
 		/// Parent diagram window (the symbol scheme viewer, not in this build: see ObvaTo.Forms.csproj);
-		/// the map (015) sets it to null.
+		/// the map (ObvaTo.Map) sets it to null.
 		/// </summary>
 		public Form FMainSchema;		
 

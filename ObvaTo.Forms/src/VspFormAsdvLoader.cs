@@ -570,7 +570,7 @@ namespace ObvaTo.Forms
                     {
                         worker.SetProgress("Инициализация...");
 
-                        // The adapter reader (011's AsdvReader) is not in this build: 011 excludes it (written against
+                        // The adapter reader (ObvaTo.Drivers' AsdvReader) is not in this build: ObvaTo.Drivers excludes it (written against
                         // another AsReader version, byte stuffing unknown). Reading the adapter's files still works.
                         throw new NotSupportedException("Чтение данных из адаптера АСДВ в этой версии недоступно. Загрузите файл, считанный адаптером.");
                     }

@@ -53,7 +53,7 @@ namespace ObvaTo.Forms
 		{
 			if (Params.Objects.FirstOrDefault() is string fileName)
 			{
-				// A saved document file (the report viewer, 016): shown without the application service.
+				// A saved document file (the report viewer, ObvaTo.ReportViewer): shown without the application service.
 				var document = new XtraReport();
 				using (var fs = File.OpenRead(fileName))
 					document.PrintingSystem.LoadDocument(fs);
@@ -90,7 +90,7 @@ namespace ObvaTo.Forms
 			IsDataLoaded = true;
 		}
 
-		/// <summary>Строит документ отчета по параметрам (как служба отчетов 020).</summary>
+		/// <summary>Строит документ отчета по параметрам (как служба отчетов ObvaTo.Services.DataService).</summary>
 		internal static XtraReport BuildReport(VspDataSessionBase session, ReportParameters parameters)
 		{
 			parameters = (ReportParameters)parameters.Clone();

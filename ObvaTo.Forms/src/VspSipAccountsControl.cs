@@ -111,7 +111,7 @@ namespace ObvaTo.Forms
 
             // Any protocol value other than TCP or UDP is shown as "?" instead of throwing, so one
             // odd account does not stop the grid from loading.
-            // The values are LumiSoft's BindInfoProtocol (TCP = 0, UDP = 1), as 023's TsSession casts them.
+            // The values are LumiSoft's BindInfoProtocol (TCP = 0, UDP = 1), as ObvaTo.Services.TransportService's TsSession casts them.
             switch (wrapSipAccount.Data.Protocol)
             {
                 case 0:

@@ -43,7 +43,7 @@ namespace ObvaTo.Forms
                         foreach (var obj in session.Query<DbGroupConnection>().Where(it => it.SipAccountId == Object))
                         {
                             obj.SipAccountId = null;
-                            obj.Type = (int)ConnectionTypeEnum.ASSV_GPRS_WithoutCall; // no SIP account: no call (as 002's SystemNodeService)
+                            obj.Type = (int)ConnectionTypeEnum.ASSV_GPRS_WithoutCall; // no SIP account: no call (as ObvaTo.Services.WebService's SystemNodeService)
                             session.Save(obj);
                         }
                     }

@@ -234,7 +234,7 @@ namespace ObvaTo.Forms.Controls
                     //Local
                     VspGlobal.ServerConfiguration.SystemNode.Id = systemNode.Id;
 
-                    //OPC Config: the OPC service (022) writes its configuration file itself at start
+                    //OPC Config: the OPC service (ObvaTo.Services.OpcService) writes its configuration file itself at start
                     //from ServerConfiguration.Network.OpcServiceClientPort (set above).
 
                     //OPC-proxy
