@@ -199,7 +199,7 @@ namespace ObvaTo.Services.DataService
                                     continue;
                                 try
                                 {
-                                    var equipPollTask = (DsPollDataRequestEquip)clientTask.Request;
+                                    var equipPollTask = clientTask.Request;
 
 
                                     var equipDef = Program.ServiceCore.GetEquip(equipPollTask.Id);
@@ -509,7 +509,7 @@ namespace ObvaTo.Services.DataService
                                         // removed so they are reported only once.
                                         if (clientTask.State == TaskStateEnum.Completed || clientTask.IsStatusChanged)
                                         {
-                                            var pollDataEquip = (DsPollDataRequestEquip)clientTask.Request;
+                                            var pollDataEquip = clientTask.Request;
                                             var pollDataResponseEquip = new DsPollDataResponseEquip();
                                             pollDataResponseEquip.Id = pollDataEquip.Id;
                                             if (clientTask.State == TaskStateEnum.Completed)

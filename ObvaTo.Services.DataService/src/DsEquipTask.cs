@@ -762,7 +762,7 @@ namespace ObvaTo.Services.DataService
 				else
 				{
 					header.DriverType = 250;
-					header.DriverVersion = (byte)0xFF;
+					header.DriverVersion = 0xFF;
 				}
 
 				// Пишем заголовок в файл

@@ -464,11 +464,11 @@ namespace ObvaTo.Services.DataService
 										var spPollCurrent = (DbTable_CurVal_ParamsBase)spDataCurrentValParamsClass.CreateObject(sessionBag.SessionSpData);
 										spPollCurrent.Key.EquipId = equip.EquipDef.Id;
 										spPollCurrent.Key.PollTimeUtc = VspCommonHelper.LimitAsCurrentTS(pollTimeUtc);
-										spPollCurrent.Key.EquipTypeParamId = (int)setDataItem.ParamDef.Id;
+										spPollCurrent.Key.EquipTypeParamId = setDataItem.ParamDef.Id;
 										spPollCurrent.Key.ChannelNumber = setDataItem.ChannelNumber;
 										// The row time is the item's own response time when it has
 										// one, otherwise the shared poll time.
-										spPollCurrent.TimeUtc = requestDef != null ? (DateTime?)requestDef.ResponseTime?.UtcDateTime ?? pollTimeUtc : pollTimeUtc;
+										spPollCurrent.TimeUtc = requestDef != null ? requestDef.ResponseTime?.UtcDateTime ?? pollTimeUtc : pollTimeUtc;
 										spPollCurrent.PollDataType = (int)setDataItem.PollDataType;
 										// RequestToDriverFailed on an item is replaced by the
 										// overall response code, so the stored row carries the

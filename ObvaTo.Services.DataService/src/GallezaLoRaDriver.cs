@@ -148,7 +148,7 @@ namespace ObvaTo.Services.DataService
             if (data[4] != 251)
                 return false;
             var loRaEquipSettingsMap =
-                LoRaHelper.GetEquipSettingsMap(((EquipBase)equip).Driver.EquipTypeInfo, data[6]);
+                LoRaHelper.GetEquipSettingsMap(equip.Driver.EquipTypeInfo, data[6]);
             // A map with no parameter bindings gives nothing to decode, so the reply is treated as
             // unrecognised.
             if (loRaEquipSettingsMap == null || loRaEquipSettingsMap.Items.All(c => c.EquipSettingParam == null))
@@ -188,14 +188,14 @@ namespace ObvaTo.Services.DataService
                     loRaEquipSettingsMap.Items[itemIndex].EquipSettingParam == null ||
                     !dictionary.TryGetValue(loRaEquipSettingsMap.Items[itemIndex].EquipSettingParam.ParamId,
                         out var paramDef)) continue;
-                var equipTask = new EquipTask((EquipBase)equip, paramDef) { IsParseOnly = true };
+                var equipTask = new EquipTask(equip, paramDef) { IsParseOnly = true };
                 var equipRequest = new EquipRequest(equipTask);
                 // A reply frame is rebuilt so the device's own protocol can validate and decode
                 // the value: address, function, size, data, then checksum. Five extra bytes cover
                 // the three header bytes and the two-byte checksum slot; for Size 4 the frame is 9
                 // bytes.
                 equipRequest.ResponseData = new byte[5 + loRaEquipSettingsMap.Items[itemIndex].Size];
-                equipRequest.ResponseData[0] = (byte)((EquipBase)equip).EquipDef.BusAddress;
+                equipRequest.ResponseData[0] = (byte)equip.EquipDef.BusAddress;
                 equipRequest.ResponseData[1] = (byte)loRaEquipSettingsMap.Items[itemIndex].Function;
                 equipRequest.ResponseData[2] = (byte)loRaEquipSettingsMap.Items[itemIndex].Size;
                 Array.Copy(arraySegment.ToArray(), 0, equipRequest.ResponseData, 3,
@@ -211,13 +211,13 @@ namespace ObvaTo.Services.DataService
                 // A setting is kept only if the protocol accepts the frame, the driver completes
                 // the parse-only task, and it yields a value without error; otherwise the item is
                 // skipped.
-                if (!((EquipBase)equip).Driver.Protocol.CheckSum(ref equipRequest.ResponseData) ||
-                    !((EquipBase)equip).Driver.ProcessResponse(equipRequest).IsComplete ||
+                if (!equip.Driver.Protocol.CheckSum(ref equipRequest.ResponseData) ||
+                    !equip.Driver.ProcessResponse(equipRequest).IsComplete ||
                     equipTask.Error != ErrorEnum.Ok || equipTask.Value == null)
                     continue;
                 var requestDef = new RequestDef();
                 requestDef.RequestType = RequestTypeEnum.Read;
-                requestDef.EquipId = ((EquipBase)equip).EquipDef.Id;
+                requestDef.EquipId = equip.EquipDef.Id;
                 requestDef.ParamId = paramDef.Id;
                 requestDef.Result = ErrorEnum.Ok;
                 requestDef.Value = equipTask.Value;
@@ -228,8 +228,8 @@ namespace ObvaTo.Services.DataService
             // carried no usable values.
             if (equipTasks.Count <= 0) return true;
             var equipSettingProcessInfo = new EquipSettingProcessInfo(
-                EquipSettingProcessReasonEnum.Read, ((EquipBase)equip).EquipDef.Id, equipSettings);
-            ((EquipBase)equip).Driver.EquipTypeInfo.ProcessEquipSettingResponses(equipSettingProcessInfo,
+                EquipSettingProcessReasonEnum.Read, equip.EquipDef.Id, equipSettings);
+            equip.Driver.EquipTypeInfo.ProcessEquipSettingResponses(equipSettingProcessInfo,
                 equipTasks);
             return true;
         }

@@ -285,7 +285,7 @@ namespace ObvaTo.Services.DataService {
 											PeriodTimeStart = selected.Item2.TimeStart,
 											PeriodTimeEnd = selected.Item2.TimeEnd,
 											FileNameTemplateIds = reportDocumentNameTemplateIds,
-											ReportType = reportObjectBag.ReportBag.Object != null ? (ReportHelper.ReportIsBase(reportObjectBag.ReportBag.Object) ? reportObjectBag.ReportBag.ReportTable != null ? (ReportTypeEnum)reportObjectBag.ReportBag.ReportTable.ReportType : ReportTypeEnum.Base : (ReportTypeEnum)reportObjectBag.ReportBag.Object.ReportType) : ReportTypeEnum.Base
+											ReportType = reportObjectBag.ReportBag.Object != null ? (ReportHelper.ReportIsBase(reportObjectBag.ReportBag.Object) ? reportObjectBag.ReportBag.ReportTable != null ? reportObjectBag.ReportBag.ReportTable.ReportType : ReportTypeEnum.Base : (ReportTypeEnum)reportObjectBag.ReportBag.Object.ReportType) : ReportTypeEnum.Base
 										};
 
 										string reportDocumentName = ReportHelper.GetDocumentName(session, reportObjectBag, reportParameters);

@@ -592,7 +592,7 @@ namespace ObvaTo.Services.DataService
 												currentControlMessage.Type = (Byte)SystemMessageTypeEnum.CheckData;
 												currentControlMessage.TimeReceivedUtc = systemTimeOffset.UtcDateTime;
 												currentControlMessage.Code = (Int16)controlTasks.Number;
-												currentControlMessage.Status = (Byte)0; 
+												currentControlMessage.Status = 0; 
 											}
 
 											if (controlTasks.Tasks.Count > 0 && controlTasks.Tasks.All(it => it.IsCompleted))
@@ -642,7 +642,7 @@ namespace ObvaTo.Services.DataService
 													dataMessage.Type = (Byte)SystemMessageTypeEnum.CheckData;
 													dataMessage.TimeReceivedUtc = systemTimeOffset.UtcDateTime;
 													dataMessage.Code = (Int16)controlTasks.Number;
-													dataMessage.Status = (Byte)0;
+													dataMessage.Status = 0;
 													dataMessage.Error = (Int32?)error;
 												}
 
@@ -654,8 +654,8 @@ namespace ObvaTo.Services.DataService
 													currentDataMessageData.Type = (Byte)SystemMessageTypeEnum.CheckData;
 													currentDataMessageData.TimeReceivedUtc = systemTimeOffset.UtcDateTime;
 													currentDataMessageData.Code = (Int16)controlTasks.Number;
-													currentDataMessageData.Status = (Byte)0;
-													currentDataMessageData.Error = (Int32?)0;
+													currentDataMessageData.Status = 0;
+													currentDataMessageData.Error = 0;
 												}
 
 												// The task list is cleared only once every task has

@@ -1570,13 +1570,13 @@ namespace ObvaTo.Services.DataService
 
                         // A page whose last row does not pass the previous step ends the loop,
                         // because localFound stays false.
-                        if (rowsSource.Count > 0 && (lookTimeStampStart == null || ((DbBaseArchive)rowsSource[rowsSource.Count - 1]).Key.TimeStamp > lookTimeStampStart.Value.ToInt()))
+                        if (rowsSource.Count > 0 && (lookTimeStampStart == null || rowsSource[rowsSource.Count - 1].Key.TimeStamp > lookTimeStampStart.Value.ToInt()))
                         {
                             List<DbArchiveMeasureScheme> rowsScheme;
                             if (!database.CreateArchiveTableIfNotExists("{VSpDb:spbase}", targetClassInfo, SystemMessageObjectTypeEnum.ArchiveMeasureSchemeTable, PollDataCommonHelper.GetPollDataType(archiveType)))
                             {
                                 ArchiveTimeStamp? currentCheckTimeStamp = null;
-                                ArchiveTimeStamp lastSourceTimeStamp = new ArchiveTimeStamp(useTableInfoBag.UsedSpan, ((DbBaseArchive)rowsSource[rowsSource.Count - 1]).Key.TimeStamp);
+                                ArchiveTimeStamp lastSourceTimeStamp = new ArchiveTimeStamp(useTableInfoBag.UsedSpan, rowsSource[rowsSource.Count - 1].Key.TimeStamp);
 
                                 if (minTimeStampForDelete != null)
                                 {
@@ -1621,7 +1621,7 @@ namespace ObvaTo.Services.DataService
                                 rowsScheme = new List<DbArchiveMeasureScheme>();
                             }
 
-                            ArchiveTimeStampInterval sourceInterval = new ArchiveTimeStampInterval(new ArchiveTimeStamp(useTableInfoBag.UsedSpan, ((DbBaseArchive)rowsSource[0]).Key.TimeStamp), new ArchiveTimeStamp(useTableInfoBag.UsedSpan, ((DbBaseArchive)rowsSource[rowsSource.Count - 1]).Key.TimeStamp));
+                            ArchiveTimeStampInterval sourceInterval = new ArchiveTimeStampInterval(new ArchiveTimeStamp(useTableInfoBag.UsedSpan, rowsSource[0].Key.TimeStamp), new ArchiveTimeStamp(useTableInfoBag.UsedSpan, rowsSource[rowsSource.Count - 1].Key.TimeStamp));
                             EqMakeViewResult eqMakeViewResult = PresentHelper.MakeView(session, dbEqip, useTableInfoBag, sourceInterval, rowsSource, equipSettings, null, true, requiredFields);
 
                             MakeMeasureSchemeDataContext workMeasureSchemeData = new MakeMeasureSchemeDataContext(workMeasureScheme, schemeInfo, useTableInfoBag.TableInfo);
@@ -1649,7 +1649,7 @@ namespace ObvaTo.Services.DataService
                             workMeasureSchemeData.SeasonAutoSet = seasonAutoSet;
                             workMeasureSchemeData.ActiveSeasons = localSeasons;
 
-                            workMeasureSchemeData.ArchiveTimeStampInterval = new ArchiveTimeStampInterval(new ArchiveTimeStamp(workMeasureSchemeData.ArchiveTimeSpan, ((DbBaseArchive)workMeasureSchemeData.RowsSource[0]).Key.TimeStamp), new ArchiveTimeStamp(workMeasureSchemeData.ArchiveTimeSpan, ((DbBaseArchive)workMeasureSchemeData.RowsSource[workMeasureSchemeData.RowsSource.Count - 1]).Key.TimeStamp));
+                            workMeasureSchemeData.ArchiveTimeStampInterval = new ArchiveTimeStampInterval(new ArchiveTimeStamp(workMeasureSchemeData.ArchiveTimeSpan, workMeasureSchemeData.RowsSource[0].Key.TimeStamp), new ArchiveTimeStamp(workMeasureSchemeData.ArchiveTimeSpan, workMeasureSchemeData.RowsSource[workMeasureSchemeData.RowsSource.Count - 1].Key.TimeStamp));
                             if (PresentHelper.MakeMeasureSchemeData(workSession, workMeasureSchemeData) == ErrorEnum.Ok && workMeasureSchemeData.RowsSchemeResult.Count > 0)
                             {
                                 // The earliest stamp written while the subscription is inactive is
@@ -1676,7 +1676,7 @@ namespace ObvaTo.Services.DataService
                                 // may have more rows after it.
                                 if (countSourceRows == rowsCapacity)
                                 {
-                                    lookTimeStampStart = new ArchiveTimeStamp(useTableInfoBag.UsedSpan, ((DbBaseArchive)rowsSource[rowsSource.Count - 1]).Key.TimeStamp);
+                                    lookTimeStampStart = new ArchiveTimeStamp(useTableInfoBag.UsedSpan, rowsSource[rowsSource.Count - 1].Key.TimeStamp);
                                     localFound = true;
                                 }
                             }

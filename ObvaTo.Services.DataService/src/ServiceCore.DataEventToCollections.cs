@@ -748,7 +748,7 @@ namespace ObvaTo.Services.DataService
                     foreach (var systemMessageStatus in systemMessageStatuses)
                     {
                         var systemNodeId = SystemMessageHelper.GetSystemNodeId(
-                            (ISystemMessageObject)systemMessageStatus, messageObjectData);
+                            systemMessageStatus, messageObjectData);
                         // A null node id means the message is not bound to any node, so every node
                         // keeps it.
                         if (!systemNodeId.HasValue || systemNodeId.Value == SystemNode.Id)
