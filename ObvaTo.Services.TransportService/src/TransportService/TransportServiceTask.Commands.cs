@@ -78,7 +78,7 @@ namespace ObvaTo.Services.TransportService
 
                                         // Connection types missing from this switch get no log
                                         // line but are still processed the same way.
-                                        switch ((ConnectionTypeEnum)session.GroupConnection.Type)
+                                        switch (session.GroupConnection.Type)
                                         {
                                             case ConnectionTypeEnum.ComPort:
                                             case ConnectionTypeEnum.RemoteComPort:

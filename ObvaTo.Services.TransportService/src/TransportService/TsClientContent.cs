@@ -110,7 +110,7 @@ namespace ObvaTo.Services.TransportService
             string str = null;
             try
             {
-                str = ((VspContent)GetResponse()).ToXml().ToString();
+                str = GetResponse().ToXml().ToString();
             }
             catch
             { }
@@ -218,7 +218,7 @@ namespace ObvaTo.Services.TransportService
             // As in GetValue, a serialisation failure gives null instead of throwing.
             try
             {
-                result = ((VspContent)response).ToXml().ToString();
+                result = response.ToXml().ToString();
             }
             catch
             { }

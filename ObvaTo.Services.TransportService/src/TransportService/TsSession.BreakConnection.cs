@@ -285,7 +285,7 @@ namespace ObvaTo.Services.TransportService
                     // Detach this session from the shared listening socket on that port, so that
                     // incoming data is no longer routed to it.
                     if (GroupConnection.NetworkPort.HasValue)
-                        Program.ServiceCore.TransportTask.DetachFromListenSocket((int)GroupConnection.NetworkPort.Value, this);
+                        Program.ServiceCore.TransportTask.DetachFromListenSocket(GroupConnection.NetworkPort.Value, this);
                     // Установить ошибку
                     if (ResetError != ErrorEnum.Ok)
                     {

@@ -29,7 +29,7 @@ namespace ObvaTo.Services.TransportService {
 					// The listening socket is opened only when a port is configured and the
 					// do-not-use-UDP property is not set; either missing condition ends with the
 					// no-network-params error.
-					if (!GroupConnection.NetworkPort.HasValue || ((DbGroupConnectionPropertyEnum)GroupConnection.Properties).HasFlag(DbGroupConnectionPropertyEnum.IKTS_DoNotUseUDP)) {
+					if (!GroupConnection.NetworkPort.HasValue || GroupConnection.Properties.HasFlag(DbGroupConnectionPropertyEnum.IKTS_DoNotUseUDP)) {
 						Error = ErrorEnum.Err113_NoNetworkPort;
 						break;
 					} else {
@@ -71,7 +71,7 @@ namespace ObvaTo.Services.TransportService {
 					// Only this SIP client type also needs its own listening socket before
 					// dialling.
 					if (GroupConnection.Type == ConnectionTypeEnum.IKTS1_SMS_SIP_Client) {
-						if (!GroupConnection.NetworkPort.HasValue || ((DbGroupConnectionPropertyEnum)GroupConnection.Properties).HasFlag(DbGroupConnectionPropertyEnum.IKTS_DoNotUseUDP)) {
+						if (!GroupConnection.NetworkPort.HasValue || GroupConnection.Properties.HasFlag(DbGroupConnectionPropertyEnum.IKTS_DoNotUseUDP)) {
 							Error = ErrorEnum.Err113_NoNetworkPort;
 							break;
 						}
@@ -326,7 +326,7 @@ namespace ObvaTo.Services.TransportService {
 					// Only this serial client type also opens a listening socket, with the same
 					// rules as the network server type.
 					if (GroupConnection.Type == ConnectionTypeEnum.IKTS3_SerialPort_Client) {
-						if (!GroupConnection.NetworkPort.HasValue || ((DbGroupConnectionPropertyEnum)GroupConnection.Properties).HasFlag(DbGroupConnectionPropertyEnum.IKTS_DoNotUseUDP)) {
+						if (!GroupConnection.NetworkPort.HasValue || GroupConnection.Properties.HasFlag(DbGroupConnectionPropertyEnum.IKTS_DoNotUseUDP)) {
 							Error = ErrorEnum.Err113_NoNetworkPort;
 							break;
 						}
