@@ -144,7 +144,7 @@ namespace ObvaTo.Adapters.Setup {
                     break;
             }
 
-            var arrCs = ((Protocol) Protocols.SpData).GetSum(ref pEeprom, iStartIndex, iLength);
+            var arrCs = Protocols.SpData.GetSum(ref pEeprom, iStartIndex, iLength);
 
             // The two checksum bytes go into arrIndex, which holds the array reference taken
             // before GetSum. If GetSum replaces pEeprom through ref, the sum still lands in the

@@ -1135,7 +1135,7 @@ namespace ObvaTo.Map.RasterMap
             else
             {
                 Level = 0;
-                ZoomToObject(ID, (double)3000);
+                ZoomToObject(ID, 3000);
             }
 
             // Only one marker flag is shown at a time. RemovePaintObject clears this list when the
