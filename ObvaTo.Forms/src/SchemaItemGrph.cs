@@ -1366,7 +1366,7 @@ namespace ObvaTo.Forms
 
                 dateTimeText.Text = StartTime.ToShortDateString() + " " + StartTime.ToLongTimeString() + " - " + EndTime.ToShortDateString() + " " + EndTime.ToLongTimeString();
 
-                foreach (Series series in chartControl.Series.Cast<Series>().Where(it => (it.Tag != null && it.Tag.GetType() == typeof(SchemaItemLabelValue) && (SchemaItemLabelValue)it.Tag == (SchemaItemLabelValue)item)).ToArray())
+                foreach (Series series in chartControl.Series.Cast<Series>().Where(it => (it.Tag != null && it.Tag.GetType() == typeof(SchemaItemLabelValue) && (SchemaItemLabelValue)it.Tag == item)).ToArray())
                 {
                     series.Points.Clear();
                 }
@@ -1510,7 +1510,7 @@ namespace ObvaTo.Forms
                     // Only the main series whose Name equals the item key gets the data. The limit
                     // series share the same Tag but have a suffix on the name, so they are left
                     // out here.
-                    series = chartControl.Series.Cast<Series>().Where(it => (it.Tag != null && it.Tag.GetType() == typeof(SchemaItemLabelValue) && (SchemaItemLabelValue)it.Tag == (SchemaItemLabelValue)item && it.Name == _seriesName)).ToArray();
+                    series = chartControl.Series.Cast<Series>().Where(it => (it.Tag != null && it.Tag.GetType() == typeof(SchemaItemLabelValue) && (SchemaItemLabelValue)it.Tag == item && it.Name == _seriesName)).ToArray();
 
                     if (series != null)
                     {
@@ -1572,7 +1572,7 @@ namespace ObvaTo.Forms
                         else
                             P = item.IDItem.ToString() + "_" + item.IDParam.ToString() + "_" + item.EquipIdAsoi.ToString() + "_" + item.ChanelNumberParam.ToString();
 
-                        Series[] series = chartControl.Series.Cast<Series>().Where(it => (it.Tag != null && it.Tag.GetType() == typeof(SchemaItemLabelValue) && (SchemaItemLabelValue)it.Tag == (SchemaItemLabelValue)item)).ToArray();
+                        Series[] series = chartControl.Series.Cast<Series>().Where(it => (it.Tag != null && it.Tag.GetType() == typeof(SchemaItemLabelValue) && (SchemaItemLabelValue)it.Tag == item)).ToArray();
 
                         for (int j = 0; j < series.Length; j++)
                         {

@@ -73,13 +73,13 @@ namespace ObvaTo.Forms
             BarItemRefresh = new BarButtonItem(BarManager, "Обновить", ImagesMenu.Images.Count - 1);
             BarItemRefresh.Tag = new VspDataControlAction(VspDataControlActionEnum.Unknown, "Refresh");
             BarItemRefresh.ItemClick += BarMenuItemClick;
-            BarItemRefresh.ItemShortcut = new BarShortcut((Keys)Keys.F5);
+            BarItemRefresh.ItemShortcut = new BarShortcut(Keys.F5);
 
             ImagesMenu.AddImage(global::ObvaTo.Forms.Properties.Resources.MessageLoadNext_16x16);
             BarItemNextLoad = new BarButtonItem(BarManager, string.Format("Загрузить следующие записи", SystemMessageUserRequestHelper.SelectBatchCount), ImagesMenu.Images.Count - 1);
             BarItemNextLoad.Tag = new VspDataControlAction(VspDataControlActionEnum.Unknown, "NextLoad");
             BarItemNextLoad.ItemClick += BarMenuItemClick;
-            BarItemNextLoad.ItemShortcut = new BarShortcut((Keys)Keys.F3);
+            BarItemNextLoad.ItemShortcut = new BarShortcut(Keys.F3);
 
             BarItemOpen.Caption = "Анализ";
             BarItemOpen.ImageOptions.Image = global::ObvaTo.Forms.Properties.Resources.Menu_Analysis_16x16;

@@ -666,7 +666,7 @@ namespace ObvaTo.Forms
             continue;
           }
 
-          var properties = GetQueryProperties((SchemeChannelInfo)directChannel, (SchemeChannelInfo)reversChannel);
+          var properties = GetQueryProperties(directChannel, reversChannel);
 
           for (int i = 0; ; i += MaxCountMeasureSchemeForRequest)
           {

@@ -123,7 +123,7 @@ namespace ObvaTo.Forms
             }
 
             // вид - измеряемые параметры
-            barView.EditValue = (ViewTypeEnum)FormConfiguration.GetSettingValue("ViewType", ViewTypeEnum.MeasureParam);
+            barView.EditValue = FormConfiguration.GetSettingValue("ViewType", ViewTypeEnum.MeasureParam);
         }
 
         private void FillData()

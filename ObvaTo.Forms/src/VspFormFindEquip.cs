@@ -111,7 +111,7 @@ namespace ObvaTo.Forms
                 if (item.GetType() == typeof(FindEquipTask))
                 {
                     // The task is cloned so the search does not change the caller's object.
-                    findEquipTask = (FindEquipTask)((FindEquipTask)item).Clone();                    
+                    findEquipTask = ((FindEquipTask)item).Clone();                    
                 }
             }
 

@@ -172,7 +172,7 @@ namespace ObvaTo.Forms
                 {
 
                   Type = PortType.AnyModem,
-                  Name = ((PortType)PortType.AnyModem).GetDescription()
+                  Name = PortType.AnyModem.GetDescription()
                 };
               else
                 Props.ComPort = null;

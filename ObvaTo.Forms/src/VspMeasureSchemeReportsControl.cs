@@ -124,7 +124,7 @@ namespace ObvaTo.Forms
 
                 // Only an explicit false shows "Книжная". True, or a missing value, shows
                 // "Альбомная".
-                reportName = reportName + " - " + ((bool?)wrapMeasureSchemeReport.Landscape == false ? "Книжная" : "Альбомная");
+                reportName = reportName + " - " + (wrapMeasureSchemeReport.Landscape == false ? "Книжная" : "Альбомная");
             }
 
             row[ColumnName] = reportName;

@@ -217,7 +217,7 @@ namespace ObvaTo.Forms
                 {
                     // With FILE_MAXSIZE at 50 * 1024 * 1024, the division shows "50" in the
                     // message.
-                    string message = $"Размер файла не может превышать {(int)FILE_MAXSIZE / (1024 * 1024)} Мб, следующие файлы будут проигнорированы:"
+                    string message = $"Размер файла не может превышать {FILE_MAXSIZE / (1024 * 1024)} Мб, следующие файлы будут проигнорированы:"
                         + Environment.NewLine
                         + Environment.NewLine
                         + excessiveFileNames.Aggregate((sum, next) => sum += Environment.NewLine + next);

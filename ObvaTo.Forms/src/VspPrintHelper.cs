@@ -312,10 +312,10 @@ namespace ObvaTo.Forms
         {
             // The current values seed the dialog. A result that is not a Tuple<int, float> arrives
             // here as null and leaves both values unchanged.
-            Tuple<int, float> scales = VspFormManager.OpenForm<VspFormScale>(VspFormManager.MainForm, VspFormShowTypeEnum.Dialog, VspFormReasonTypeEnum.Default, new Tuple<int, float>((int)this.AutoFitToPagesWidth, (float)this.ScaleFactor)) as Tuple<int, float>;
+            Tuple<int, float> scales = VspFormManager.OpenForm<VspFormScale>(VspFormManager.MainForm, VspFormShowTypeEnum.Dialog, VspFormReasonTypeEnum.Default, new Tuple<int, float>(this.AutoFitToPagesWidth, (float)this.ScaleFactor)) as Tuple<int, float>;
             if (scales != null)
             {
-                this.AutoFitToPagesWidth = (int)scales.Item1;
+                this.AutoFitToPagesWidth = scales.Item1;
                 this.ScaleFactor = scales.Item2;
             }
         }

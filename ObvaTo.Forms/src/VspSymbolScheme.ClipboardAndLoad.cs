@@ -168,7 +168,7 @@ namespace ObvaTo.Forms
 
                 // Table and graph schemes are not tied to one equipment type, so they get -1 and
                 // ignore the type stored in the XML.
-                EquipIdType = SymbolSchemePurpose == SetTypeEnum.TablGrph ? -1 : (int)SymbolSchema.EquipType;
+                EquipIdType = SymbolSchemePurpose == SetTypeEnum.TablGrph ? -1 : SymbolSchema.EquipType;
                 if ((int)SymbolSchema.TypeArch == -1) TypeParemeter = 0;
 
                 // Both flags are raised while elements are created, so loading does not fill the

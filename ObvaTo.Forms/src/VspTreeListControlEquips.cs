@@ -556,7 +556,7 @@ namespace ObvaTo.Forms
             }
             if ((bool)(e.Node.GetValue(ColumnNotConfirm) ?? false))
             {
-                e.Appearance.ForeColor = (System.Drawing.Color)VspFormCommonHelper.ColorTextNotConfirm;
+                e.Appearance.ForeColor = VspFormCommonHelper.ColorTextNotConfirm;
             }
         }
         /// <summary>
@@ -1797,7 +1797,7 @@ namespace ObvaTo.Forms
                                                 return;
                                             }
 
-                                            var sendSmsParams = (SystemPropertiesSmsSending)SystemPropertiesSmsSending.FromDb(Session!);
+                                            var sendSmsParams = SystemPropertiesSmsSending.FromDb(Session!);
                                             if (sendSmsParams.Properties.Count == 0)
                                             {
                                                 DevExpress.XtraEditors.XtraMessageBox.Show(ParentForm!, "Не настроены параметры отправки СМС сообщений.", VspFormManager.AppCaptionName, MessageBoxButtons.OK, MessageBoxIcon.Warning);

@@ -14,7 +14,7 @@ namespace ObvaTo.Forms
 		public new DbReportTaskMeasureScheme Object
 		{
 			get { return (DbReportTaskMeasureScheme)base.Object; }
-			protected set { base.Object = (DbReportTaskMeasureScheme)value; }
+			protected set { base.Object = value; }
 		}
 
 		public int MeasureSchemeId { get; set; }

@@ -14,7 +14,7 @@ namespace ObvaTo.Forms
 		public new DbReportTaskMeasureSchemeList Object
 		{
 			get { return (DbReportTaskMeasureSchemeList)base.Object; }
-			protected set { base.Object = (DbReportTaskMeasureSchemeList)value; }
+			protected set { base.Object = value; }
 		}
 
 		public int MeasureSchemeListId { get; set; }

@@ -316,7 +316,7 @@ namespace ObvaTo.Forms.SymbolScheme
             //обновляем объекты, если значения полей есть в списке доступных при авторизации
             if (objectInfo.Object.GetType() == typeof(DbSystemNode))
             {
-                if (StatusInfo.Default.IsAllowedSystemNode(((DbSystemNode)(object)objectInfo.Object).Id))
+                if (StatusInfo.Default.IsAllowedSystemNode(((DbSystemNode)objectInfo.Object).Id))
                 {
                     this.UpdateObjectNode(objectInfo.Object);
                 }
@@ -325,7 +325,7 @@ namespace ObvaTo.Forms.SymbolScheme
             {
                 // For a meter event the whole owning group is rebuilt, because adding or removing
                 // a meter can switch the group between shown and hidden.
-                var groupConnection = objectInfo.Object.GetType() == typeof(DbGroupConnection) ? (DbGroupConnection)(object)objectInfo.Object : ((DbEquip)(object)objectInfo.Object).GroupConnectionId;
+                var groupConnection = objectInfo.Object.GetType() == typeof(DbGroupConnection) ? (DbGroupConnection)objectInfo.Object : ((DbEquip)objectInfo.Object).GroupConnectionId;
                 if (groupConnection != null && StatusInfo.Default.IsAllowedGroupConnection(groupConnection.Id))
                 {
                     var dbEquips = this.Session.Query<DbEquip>().Where(it => it.GroupConnectionId == groupConnection).ToArray();
