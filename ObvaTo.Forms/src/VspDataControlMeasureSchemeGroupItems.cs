@@ -225,9 +225,9 @@ namespace ObvaTo.Forms
 		{
 			return new VspSelectedData(
 				StatusInfo.Default.GetDbMeasureSchemes(Session).Cast<object>()
-				.Concat((IEnumerable<object>)StatusInfo.Default.GetDbMeasureSchemeGroups(Session))
-				.Concat((IEnumerable<object>)StatusInfo.Default.GetDbMeasureSchemeLists(Session))
-				.Concat((IEnumerable<object>)StatusInfo.Default.GetDbAddresses(Session))
+				.Concat(StatusInfo.Default.GetDbMeasureSchemeGroups(Session))
+				.Concat(StatusInfo.Default.GetDbMeasureSchemeLists(Session))
+				.Concat(StatusInfo.Default.GetDbAddresses(Session))
 				);
 		}
 

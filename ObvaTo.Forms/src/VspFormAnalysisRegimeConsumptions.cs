@@ -985,7 +985,7 @@ namespace ObvaTo.Forms
 		private void gridControl_DragOver(object sender, DragEventArgs e)
 		{
 			VspDragObject data = VspDragObject.GetData(e.Data);
-			if (data != null && data.SourceControl != (object)this && data.DragObject is VspSelectedData)
+			if (data != null && data.SourceControl != this && data.DragObject is VspSelectedData)
 			{
 				VspSelectedData dragObject = (VspSelectedData)data.DragObject;
 				// A drop is accepted only from another control and only if it carries points
@@ -1002,7 +1002,7 @@ namespace ObvaTo.Forms
 		private void gridControl_DragDrop(object sender, DragEventArgs e)
 		{
 			VspDragObject data = VspDragObject.GetData(e.Data);
-			if (data != null && data.SourceControl != (object)this && data.DragObject is VspSelectedData)
+			if (data != null && data.SourceControl != this && data.DragObject is VspSelectedData)
 			{
 				VspSelectedData dragObject = (VspSelectedData)data.DragObject;
 				// The dropped points are added to the current set, and only their names are loaded

@@ -502,7 +502,7 @@ namespace ObvaTo.Forms
 
                         if (itbCalculatedMeasurementsResponse != null)
                         {
-                            var dataNode1 = treeList1.ObjectNodes.Add(responce, null, string.Format("BeginData = {0}, EndData = {1}, IsReturnTotalValues = {2}, MeteringPoints.Count() = {3}", ((MeasurementsResponse)(CalculatedMeasurementsResponse)responce).BeginDate, ((MeasurementsResponse)(CalculatedMeasurementsResponse)responce).EndDate, ((MeasurementsResponse)(CalculatedMeasurementsResponse)responce).IsReturnTotalValues, ((CalculatedMeasurementsResponse)responce).CalculatedMeteringPoints.Count()));
+                            var dataNode1 = treeList1.ObjectNodes.Add(responce, null, string.Format("BeginData = {0}, EndData = {1}, IsReturnTotalValues = {2}, MeteringPoints.Count() = {3}", ((CalculatedMeasurementsResponse)responce).BeginDate, ((CalculatedMeasurementsResponse)responce).EndDate, ((CalculatedMeasurementsResponse)responce).IsReturnTotalValues, ((CalculatedMeasurementsResponse)responce).CalculatedMeteringPoints.Count()));
 
                             int indexMp = -1;
                             foreach (CalculatedMeteringPointResponse mpp in ((CalculatedMeasurementsResponse)responce).CalculatedMeteringPoints)

@@ -61,7 +61,7 @@ namespace ObvaTo.Forms
                 this.worker.Run();
                 return;
             }
-            this.worker.Run((object)this.workerArgs);
+            this.worker.Run(this.workerArgs);
         }
         private void CloseCancelForm()
         {

@@ -522,7 +522,7 @@ namespace ObvaTo.Forms
             else
             {
                // New list and system-node wrappers are built from null and carry only the id.
-               oel = new WrapObjectEquipList((IObjectEquipList)null);
+               oel = new WrapObjectEquipList(null);
                oel.EquipListId = list.Id;
                ObjectEquipLists[list.Id] = oel;
             }
@@ -536,7 +536,7 @@ namespace ObvaTo.Forms
             }
             else
             {
-               value = new WrapObjectSystemNode((IObjectSystemNode)null);
+               value = new WrapObjectSystemNode(null);
                value.SystemNodeId = entry.Id;
                ObjectSystemNodes[entry.Id] = value;
             }

@@ -566,7 +566,7 @@ namespace ObvaTo.Forms
                 el = doc.CreateElement("TextAlign");
                 // Format "D" writes the alignment as its number, not its name, so the value does
                 // not depend on the enum member names.
-                text = doc.CreateTextNode(((Enum)item.TextAlign).ToString("D"));
+                text = doc.CreateTextNode(item.TextAlign.ToString("D"));
                 node_Item.AppendChild(el).AppendChild(text);
 
                 //DefaultText
