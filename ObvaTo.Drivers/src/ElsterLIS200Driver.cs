@@ -43,10 +43,10 @@ namespace ObvaTo.Drivers
             // byte get a checksum. The identification and programming-mode requests do not match
             // and go out unchanged. The sum covers everything from index 1 on, so the leading byte
             // is excluded, and it is written over the tail of the frame.
-            if (data.RequestData[0] == (byte)2 && (int)data.RequestData[data.RequestData.Length - 2] == (int)(byte)3 || data.RequestData[0] == (byte)2 && (int)data.RequestData[data.RequestData.Length - 2] == (int)(byte)4 || data.RequestData[0] == (byte)1 && (int)data.RequestData[data.RequestData.Length - 2] == (int)(byte)3)
+            if (data.RequestData[0] == 2 && data.RequestData[data.RequestData.Length - 2] == 3 || data.RequestData[0] == 2 && data.RequestData[data.RequestData.Length - 2] == 4 || data.RequestData[0] == 1 && data.RequestData[data.RequestData.Length - 2] == 3)
             {
                 byte[] sum = this.Protocol.GetSum(ref data.RequestData, 1, data.RequestData.Length - 1);
-                Array.Copy((Array)sum, 0, (Array)data.RequestData, data.RequestData.Length - sum.Length, sum.Length);
+                Array.Copy(sum, 0, data.RequestData, data.RequestData.Length - sum.Length, sum.Length);
             }
         }
 
@@ -83,37 +83,37 @@ namespace ObvaTo.Drivers
 
         private void ProcessIdentificationRequest(ProcessRequestData data, List<byte> request)
         {
-            request.Add((byte)47);
-            request.Add((byte)63);
-            request.Add((byte)33);
-            request.Add((byte)13);
-            request.Add((byte)10);
+            request.Add(47);
+            request.Add(63);
+            request.Add(33);
+            request.Add(13);
+            request.Add(10);
         }
 
         private void ProcessProgrammingModeRequest(ProcessRequestData data, List<byte> request)
         {
-            request.Add((byte)6);
-            request.Add((byte)48);
-            request.AddRange((IEnumerable<byte>)data.EquipTask.TempData);
-            request.Add((byte)49);
-            request.Add((byte)13);
-            request.Add((byte)10);
+            request.Add(6);
+            request.Add(48);
+            request.AddRange(data.EquipTask.TempData);
+            request.Add(49);
+            request.Add(13);
+            request.Add(10);
         }
 
         private void ProcessAccessCodeRequest(ProcessRequestData data, List<byte> request)
         {
-            request.Add((byte)1);
-            request.Add((byte)87);
-            request.Add((byte)49);
-            request.Add((byte)2);
-            request.AddRange((IEnumerable<byte>)Encoding.GetEncoding(1251).GetBytes("4:171.0"));
-            request.Add((byte)40);
-            request.Add((byte)48);
-            request.Add((byte)41);
-            request.Add((byte)3);
+            request.Add(1);
+            request.Add(87);
+            request.Add(49);
+            request.Add(2);
+            request.AddRange(Encoding.GetEncoding(1251).GetBytes("4:171.0"));
+            request.Add(40);
+            request.Add(48);
+            request.Add(41);
+            request.Add(3);
             // This trailing 0 only reserves the checksum slot. OnCompleteRequestData tests the
             // byte before it and overwrites the tail with the sum, so it must stay last.
-            request.Add((byte)0);
+            request.Add(0);
         }
 
         private void ProcessCurrentsRequest(ProcessRequestData data, List<byte> request)
@@ -130,31 +130,31 @@ namespace ObvaTo.Drivers
                     return;
                 }
             }
-            request.Add((byte)1);
-            request.Add((byte)82);
-            request.Add((byte)49);
-            request.Add((byte)2);
-            request.AddRange((IEnumerable<byte>)Encoding.GetEncoding(1251).GetBytes(data.EquipTask.ReqParam.ChannelCode.ToString()));
-            request.Add((byte)58);
+            request.Add(1);
+            request.Add(82);
+            request.Add(49);
+            request.Add(2);
+            request.AddRange(Encoding.GetEncoding(1251).GetBytes(data.EquipTask.ReqParam.ChannelCode.ToString()));
+            request.Add(58);
             // Under format 300, ReadCode goes out as uppercase hex, so 171 is sent as "AB". Every
             // other format sends it in decimal.
             if (data.EquipTask.ReqParam.Format == 300)
-                request.AddRange((IEnumerable<byte>)Encoding.GetEncoding(1251).GetBytes(Convert.ToString(data.EquipTask.ReqParam.ReadCode, 16).ToUpper()));
+                request.AddRange(Encoding.GetEncoding(1251).GetBytes(Convert.ToString(data.EquipTask.ReqParam.ReadCode, 16).ToUpper()));
             else
-                request.AddRange((IEnumerable<byte>)Encoding.GetEncoding(1251).GetBytes(data.EquipTask.ReqParam.ReadCode.ToString()));
+                request.AddRange(Encoding.GetEncoding(1251).GetBytes(data.EquipTask.ReqParam.ReadCode.ToString()));
             // A WriteCode of 0 means it is left out together with its separator.
             if (data.EquipTask.ReqParam.WriteCode != 0)
             {
-                request.Add((byte)95);
-                request.AddRange((IEnumerable<byte>)Encoding.GetEncoding(1251).GetBytes(data.EquipTask.ReqParam.WriteCode.ToString()));
+                request.Add(95);
+                request.AddRange(Encoding.GetEncoding(1251).GetBytes(data.EquipTask.ReqParam.WriteCode.ToString()));
             }
-            request.Add((byte)46);
-            request.AddRange((IEnumerable<byte>)Encoding.GetEncoding(1251).GetBytes(data.EquipTask.ReqParam.FunctionNumber.ToString()));
-            request.Add((byte)40);
-            request.Add((byte)49);
-            request.Add((byte)41);
-            request.Add((byte)3);
-            request.Add((byte)0);
+            request.Add(46);
+            request.AddRange(Encoding.GetEncoding(1251).GetBytes(data.EquipTask.ReqParam.FunctionNumber.ToString()));
+            request.Add(40);
+            request.Add(49);
+            request.Add(41);
+            request.Add(3);
+            request.Add(0);
         }
 
         protected virtual void ProcessArchiveRequest(ProcessRequestData data, List<byte> request)
@@ -172,83 +172,83 @@ namespace ObvaTo.Drivers
         /// </summary>
         protected void ProcessStructureRequest(ProcessRequestData data, List<byte> request, char attribute)
         {
-            request.Add((byte)1);
-            request.Add((byte)82);
-            request.Add((byte)49);
-            request.Add((byte)2);
+            request.Add(1);
+            request.Add(82);
+            request.Add(49);
+            request.Add(2);
 
             if (data.EquipTask.ReqParam.ParamNumber == 1504)
             {
                 if (!((LIS200Data)data.EquipTask.Tag).FirstHalfOfArchiveStructureСonsumed)
                 {
-                    request.AddRange((IEnumerable<byte>)Encoding.GetEncoding(1251).GetBytes(data.EquipTask.ReqParam.ReadCode.ToString()));
+                    request.AddRange(Encoding.GetEncoding(1251).GetBytes(data.EquipTask.ReqParam.ReadCode.ToString()));
                 }
                 else
                 {
-                    request.AddRange((IEnumerable<byte>)Encoding.GetEncoding(1251).GetBytes((data.EquipTask.ReqParam.ReadCode + 1).ToString()));
+                    request.AddRange(Encoding.GetEncoding(1251).GetBytes((data.EquipTask.ReqParam.ReadCode + 1).ToString()));
                 }
             }
             else
             {
-                request.AddRange((IEnumerable<byte>)Encoding.GetEncoding(1251).GetBytes(data.EquipTask.ReqParam.ReadCode.ToString()));
+                request.AddRange(Encoding.GetEncoding(1251).GetBytes(data.EquipTask.ReqParam.ReadCode.ToString()));
             }
-            request.Add((byte)58);
+            request.Add(58);
 
-            request.Add((byte)86);
-            request.Add((byte)46);
+            request.Add(86);
+            request.Add(46);
             request.Add((byte)attribute);
-            request.Add((byte)40);
-            request.Add((byte)49);
-            request.Add((byte)41);
-            request.Add((byte)3);
-            request.Add((byte)0);
+            request.Add(40);
+            request.Add(49);
+            request.Add(41);
+            request.Add(3);
+            request.Add(0);
         }
 
         protected void ProcessReadArchiveRecordRequest(ProcessRequestData data, List<byte> request)
         {
-            request.Add((byte)1);
-            request.Add((byte)82);
-            request.Add((byte)49);
-            request.Add((byte)2);
+            request.Add(1);
+            request.Add(82);
+            request.Add(49);
+            request.Add(2);
 
             if (data.EquipTask.ReqParam.ParamNumber == 1504)
             {
                 if (!((LIS200Data)data.EquipTask.Tag).FirstHalfOfArchiveValuesСonsumed)
                 {
-                    request.AddRange((IEnumerable<byte>)Encoding.GetEncoding(1251).GetBytes(data.EquipTask.ReqParam.ReadCode.ToString()));
+                    request.AddRange(Encoding.GetEncoding(1251).GetBytes(data.EquipTask.ReqParam.ReadCode.ToString()));
                 }
                 else
                 {
-                    request.AddRange((IEnumerable<byte>)Encoding.GetEncoding(1251).GetBytes((data.EquipTask.ReqParam.ReadCode + 1).ToString()));
+                    request.AddRange(Encoding.GetEncoding(1251).GetBytes((data.EquipTask.ReqParam.ReadCode + 1).ToString()));
                 }
             }
             else
             {
-                request.AddRange((IEnumerable<byte>)Encoding.GetEncoding(1251).GetBytes(data.EquipTask.ReqParam.ReadCode.ToString()));
+                request.AddRange(Encoding.GetEncoding(1251).GetBytes(data.EquipTask.ReqParam.ReadCode.ToString()));
             }
-            request.Add((byte)58);
+            request.Add(58);
 
-            request.Add((byte)86);
-            request.Add((byte)46);
-            request.Add((byte)48);
-            request.Add((byte)40);
-            request.Add((byte)51);
-            request.Add((byte)59);
+            request.Add(86);
+            request.Add(46);
+            request.Add(48);
+            request.Add(40);
+            request.Add(51);
+            request.Add(59);
             // Parameter 1500 asks for the RowKey time itself. The other archives ask for the
             // RowKey day with the contract hour put in.
             DateTime now = data.EquipTask.ReqParam.ParamNumber == 1500 ? data.EquipTask.RowKey.GetTime() : this.GetContractArchiveTime(data);
 
             string s = now.ToString("yyyy-MM-dd,HH:mm:ss");
-            request.AddRange((IEnumerable<byte>)Encoding.GetEncoding(1251).GetBytes(s));
-            request.Add((byte)59);
+            request.AddRange(Encoding.GetEncoding(1251).GetBytes(s));
+            request.Add(59);
             // The same timestamp is sent as both start and end, so exactly one record is
             // requested.
-            request.AddRange((IEnumerable<byte>)Encoding.GetEncoding(1251).GetBytes(s));
-            request.Add((byte)59);
-            request.Add((byte)49);
-            request.Add((byte)41);
-            request.Add((byte)3);
-            request.Add((byte)0);
+            request.AddRange(Encoding.GetEncoding(1251).GetBytes(s));
+            request.Add(59);
+            request.Add(49);
+            request.Add(41);
+            request.Add(3);
+            request.Add(0);
         }
 
         /// <summary>
@@ -256,26 +256,26 @@ namespace ObvaTo.Drivers
         /// </summary>
         private void ProcessReadJournalRecordRequest(ProcessRequestData data, List<byte> request)
         {
-            request.Add((byte)1);
-            request.Add((byte)82);
-            request.Add((byte)51);
-            request.Add((byte)2);
-            request.AddRange((IEnumerable<byte>)Encoding.GetEncoding(1251).GetBytes(data.EquipTask.ReqParam.ReadCode.ToString()));
-            request.Add((byte)58);
-            request.Add((byte)86);
-            request.Add((byte)46);
-            request.Add((byte)48);
-            request.Add((byte)40);
-            request.Add((byte)51);
-            request.Add((byte)59);
-            request.AddRange((IEnumerable<byte>)Encoding.GetEncoding(1251).GetBytes(data.EquipTask.Range.Start.GetTime().ToString("yyyy-MM-dd,HH:mm:ss")));
-            request.Add((byte)59);
-            request.AddRange((IEnumerable<byte>)Encoding.GetEncoding(1251).GetBytes(data.EquipTask.Range.End.GetTime().ToString("yyyy-MM-dd,HH:mm:ss")));
-            request.Add((byte)59);
-            request.AddRange((IEnumerable<byte>)Encoding.GetEncoding(1251).GetBytes("250"));
-            request.Add((byte)41);
-            request.Add((byte)3);
-            request.Add((byte)0);
+            request.Add(1);
+            request.Add(82);
+            request.Add(51);
+            request.Add(2);
+            request.AddRange(Encoding.GetEncoding(1251).GetBytes(data.EquipTask.ReqParam.ReadCode.ToString()));
+            request.Add(58);
+            request.Add(86);
+            request.Add(46);
+            request.Add(48);
+            request.Add(40);
+            request.Add(51);
+            request.Add(59);
+            request.AddRange(Encoding.GetEncoding(1251).GetBytes(data.EquipTask.Range.Start.GetTime().ToString("yyyy-MM-dd,HH:mm:ss")));
+            request.Add(59);
+            request.AddRange(Encoding.GetEncoding(1251).GetBytes(data.EquipTask.Range.End.GetTime().ToString("yyyy-MM-dd,HH:mm:ss")));
+            request.Add(59);
+            request.AddRange(Encoding.GetEncoding(1251).GetBytes("250"));
+            request.Add(41);
+            request.Add(3);
+            request.Add(0);
         }
 
         protected override void OnProcessResponse(ProcessResponseData data)
@@ -303,7 +303,7 @@ namespace ObvaTo.Drivers
                 // The reply must hold at least five bytes. Bytes 1 to 3 must read "ELS" in any
                 // case, and byte 4 is kept in TempData because the programming-mode request echoes
                 // it back.
-                Array.Copy((Array)data.ResponseData, 1, (Array)numArray, 0, 3);
+                Array.Copy(data.ResponseData, 1, numArray, 0, 3);
                 if (Encoding.GetEncoding(1251).GetString(numArray).ToUpper() != "ELS")
                 {
                     data.Error = ErrorEnum.InvalidDevice;
@@ -326,7 +326,7 @@ namespace ObvaTo.Drivers
             {
                 if (data.EquipTask.Stage == 2)
                 {
-                    if (data.ResponseData[0] == (byte)6)
+                    if (data.ResponseData[0] == 6)
                     {
                         ++data.EquipTask.Stage;
                         this.OnProcessRequest(data);
@@ -335,11 +335,11 @@ namespace ObvaTo.Drivers
                     // First byte 21 means the access code was refused. RetryCount goes up before
                     // the test, so the code is resent three times and the fourth refusal gives
                     // AccessFailed.
-                    if (data.ResponseData[0] == (byte)21)
+                    if (data.ResponseData[0] == 21)
                     {
                         LIS200Data tag = (LIS200Data)data.EquipTask.Tag;
                         ++tag.RetryCount;
-                        data.EquipTask.Tag = (object)tag;
+                        data.EquipTask.Tag = tag;
                         if (tag.RetryCount <= 3)
                             this.OnProcessRequest(data);
                         else
@@ -436,7 +436,7 @@ namespace ObvaTo.Drivers
                         var eventIndexInfo = tag.ArchiveFields.Select((item, index) => new { item, index }).FirstOrDefault(c => c.item.Name.Contains("Cоб"));
                         if (tag.ArchiveValues.ElementAt<string>(eventIndexInfo.index).Contains("0x8103"))
                         {
-                            stringList.Add(parsedDateTime.ToString("dd.MM.yyyy HH:mm:ss", (IFormatProvider)VspGlobal.CultureRu));
+                            stringList.Add(parsedDateTime.ToString("dd.MM.yyyy HH:mm:ss", VspGlobal.CultureRu));
                             stringList.AddRange(ParseArchive(data));
                         }
                         else
@@ -444,7 +444,7 @@ namespace ObvaTo.Drivers
                     }
                     else
                     {
-                        stringList.Add(parsedDateTime.ToString("dd.MM.yyyy HH:mm:ss", (IFormatProvider)VspGlobal.CultureRu));
+                        stringList.Add(parsedDateTime.ToString("dd.MM.yyyy HH:mm:ss", VspGlobal.CultureRu));
                         stringList.AddRange(ParseArchive(data));
                     }
                 }
@@ -453,14 +453,14 @@ namespace ObvaTo.Drivers
                     var eventIndexInfo = tag.ArchiveFields.Select((item, index) => new { item, index }).FirstOrDefault(c => c.item.Name.Contains("Cоб"));
                     if (tag.ArchiveValues.ElementAt<string>(eventIndexInfo.index).Contains("0x8104"))
                     {
-                        stringList.Add(parsedDateTime.ToString("dd.MM.yyyy HH:mm:ss", (IFormatProvider)VspGlobal.CultureRu));
+                        stringList.Add(parsedDateTime.ToString("dd.MM.yyyy HH:mm:ss", VspGlobal.CultureRu));
                         stringList.AddRange(this.ParseArchive(data));
                     }
                     else
                         stringList.AddRange(this.GetStringsNoData(parsedDateTime));
                 }
             }
-            return (IEnumerable<string>)stringList;
+            return stringList;
         }
 
         private IEnumerable<string> GetParsedJoinedArchive(ProcessResponseData data)
@@ -500,10 +500,10 @@ namespace ObvaTo.Drivers
                 data.EquipTask.Tag = dataLis200;
 
                 DateTime parsedDateTime = GetParsedDateTime(data, dataLis200.ArchiveValues.ElementAt<string>(2));
-                stringList.Add(parsedDateTime.ToString("dd.MM.yyyy HH:mm:ss", (IFormatProvider)VspGlobal.CultureRu));
+                stringList.Add(parsedDateTime.ToString("dd.MM.yyyy HH:mm:ss", VspGlobal.CultureRu));
                 stringList.AddRange(ParseArchive(data));
             }
-            return (IEnumerable<string>)stringList;
+            return stringList;
         }
 
         protected IEnumerable<string> ParseArchive(ProcessResponseData data)
@@ -511,7 +511,7 @@ namespace ObvaTo.Drivers
             List<string> stringList = new List<string>();
             string input = Encoding.GetEncoding(1251).GetString(data.ResponseData, 0, data.ResponseData.Length);
             LIS200Data tag = (LIS200Data)data.EquipTask.Tag;
-            List<TableFieldInfo> list = EquipTypeInfo.Tables[data.EquipTask.ReqParam.Id].Fields.Where<TableFieldInfo>((Func<TableFieldInfo, bool>)(info => info.StoreNatural != null && info.DataTypeRealDevice != null)).ToList<TableFieldInfo>();
+            List<TableFieldInfo> list = EquipTypeInfo.Tables[data.EquipTask.ReqParam.Id].Fields.Where<TableFieldInfo>(info => info.StoreNatural != null && info.DataTypeRealDevice != null).ToList<TableFieldInfo>();
 
             // The first field is the timestamp, which the caller emits on its own, so it is
             // skipped here.
@@ -530,9 +530,9 @@ namespace ObvaTo.Drivers
 
                     string str = fieldInfo.Name;
                     if (str.Contains("Time_"))
-                        obj = (object)GetParsedDateTime(data, archiveValue);
+                        obj = GetParsedDateTime(data, archiveValue);
                     else if (str.Contains("Cтат_"))
-                        obj = (object)GetBitFieldParam(archiveValue);
+                        obj = GetBitFieldParam(archiveValue);
                     else
                     {
                         switch (str)
@@ -544,22 +544,22 @@ namespace ObvaTo.Drivers
                             case "Cт6":
                             case "Cт7":
                             case "Cт8":
-                                obj = (object)GetBitFieldParam(archiveValue);
+                                obj = GetBitFieldParam(archiveValue);
                                 break;
                             case "Cоб":
                                 // The first two characters (a "0x" prefix) are dropped and the
                                 // rest is parsed as hex. For example, "0x8104" gives 33028.
-                                obj = (object)ushort.Parse(archiveValue.Substring(2, archiveValue.Length - 2), NumberStyles.HexNumber);
+                                obj = ushort.Parse(archiveValue.Substring(2, archiveValue.Length - 2), NumberStyles.HexNumber);
                                 break;
                             case "APXT":
-                                obj = (object)uint.Parse(archiveValue.Substring(2, archiveValue.Length - 2), NumberStyles.HexNumber);
+                                obj = uint.Parse(archiveValue.Substring(2, archiveValue.Length - 2), NumberStyles.HexNumber);
                                 break;
                             case "CRC":
                             case "КС":
-                                obj = (object)(archiveValue == "CRC Ok" ? 1 : 0);
+                                obj = archiveValue == "CRC Ok" ? 1 : 0;
                                 break;
                             default:
-                                obj = (object)this.ConvertStrValueToDataValue(data, archiveValue, typeCode, false);
+                                obj = this.ConvertStrValueToDataValue(data, archiveValue, typeCode, false);
                                 break;
                         }
                     }
@@ -567,7 +567,7 @@ namespace ObvaTo.Drivers
                 // A string is added even when obj stays null, which keeps one column per field.
                 stringList.Add(this.ConvertDataValueToStrValue(obj, true));
             }
-            return (IEnumerable<string>)stringList;
+            return stringList;
         }
 
         protected override IEnumerable<string> ParseJournalString(ProcessResponseData data)
@@ -597,7 +597,7 @@ namespace ObvaTo.Drivers
                 {
                     // The third value of each record holds its timestamp.
                     DateTime parsedDateTime = this.GetParsedDateTime(data, tag.ArchiveValues.ElementAt<string>(i + 2));
-                    list1.Add(parsedDateTime.ToString("dd.MM.yyyy HH:mm:ss", (IFormatProvider)VspGlobal.CultureRu));
+                    list1.Add(parsedDateTime.ToString("dd.MM.yyyy HH:mm:ss", VspGlobal.CultureRu));
                     foreach (TableFieldInfo tableFieldInfo in archiveFields.Skip<TableFieldInfo>(1))
                     {
                         object obj = null;
@@ -609,13 +609,13 @@ namespace ObvaTo.Drivers
                             switch (tableFieldInfo.Name)
                             {
                                 case "Cоб":
-                                    obj = (object)ushort.Parse(archiveValue.Substring(2, archiveValue.Length - 2), NumberStyles.HexNumber);
+                                    obj = ushort.Parse(archiveValue.Substring(2, archiveValue.Length - 2), NumberStyles.HexNumber);
                                     break;
                                 case "КС":
-                                    obj = (object)(archiveValue == "CRC Ok" ? 1 : 0);
+                                    obj = archiveValue == "CRC Ok" ? 1 : 0;
                                     break;
                                 default:
-                                    obj = (object)this.ConvertStrValueToDataValue(data, archiveValue, typeCode, false);
+                                    obj = this.ConvertStrValueToDataValue(data, archiveValue, typeCode, false);
                                     break;
                             }
                         }
@@ -625,7 +625,7 @@ namespace ObvaTo.Drivers
 
                     Row row = new Row(new TableKey(parsedDateTime));
                     row.Result = ErrorEnum.Ok;
-                    row.Value = DriverHelper.SetFramesAndJoin((IEnumerable<string>)list1);
+                    row.Value = DriverHelper.SetFramesAndJoin(list1);
                     list1.Clear();
                     data.EquipTask.Rows.Add(row);
                 }
@@ -637,7 +637,7 @@ namespace ObvaTo.Drivers
                 data.NextTableKey = tableKey;
                 data.Value = "";
                 data.Error = ErrorEnum.Ok;
-                list1 = (List<string>)null;
+                list1 = null;
             }
             return list1;
         }
@@ -724,7 +724,7 @@ namespace ObvaTo.Drivers
                 CaptureCollection captures = match.Groups[1].Captures;
                 for (int i = 0; i < captures.Count; ++i)
                     stringList.Add(this.PrepareFieldName(captures[i].Value).Trim(new char[2] { '(', ')' }));
-                return (IEnumerable<string>)stringList;
+                return stringList;
             }
             // If no group is found, the read is flagged as a structure parse error and an empty
             // name list is returned.
@@ -811,33 +811,33 @@ namespace ObvaTo.Drivers
 
         protected override string GetParsedParam(ProcessResponseData data)
         {
-            object val = (object)null;
+            object val = null;
             string stringParam = GetStringParam(data);
             if (data.EquipTask.ReqParam.Format == FORMAT_BITFIELD)
             {
-                val = (object)GetBitFieldParam(stringParam);
+                val = GetBitFieldParam(stringParam);
             }
             else
             {
                 TypeCode dataType = (TypeCode)data.EquipTask.ReqParam.DataType;
                 if (dataType == TypeCode.DateTime)
                 {
-                    val = (object)GetParsedDateTime(data, stringParam);
+                    val = GetParsedDateTime(data, stringParam);
                 }
                 else if (dataType == TypeCode.String)
                 {
-                    val = (object)stringParam;
+                    val = stringParam;
                 }
                 else
                 {
-                    val = (object)this.ConvertStrValueToDataValue(data, stringParam, dataType, false);
+                    val = this.ConvertStrValueToDataValue(data, stringParam, dataType, false);
                 }
 
                 if (data.EquipTask.ReqParam.RawDataType == 18)
-                    val = (object)PrepareFieldName(stringParam);
+                    val = PrepareFieldName(stringParam);
 
                 if (data.EquipTask.ReqParam.Format == 301)
-                    val = (object)((double)val - 273.15);
+                    val = (double)val - 273.15;
             }
             var measureUnitInfo = GetMeasureUnitInfo(data);
             // Without unit info, no value is returned and the read fails with
@@ -896,10 +896,10 @@ namespace ObvaTo.Drivers
         {
             // Each listed number n from 1 up sets bit n-1, and 0 or negatives add nothing. For
             // example, "1;3" gives 1 + 4 = 5, and an empty string gives 0.
-            return ((IEnumerable<int>)((IEnumerable<string>)sourceString.Split(new char[1]
+            return sourceString.Split(new char[1]
             {
         ';'
-            }, StringSplitOptions.RemoveEmptyEntries)).Select<string, int>((Func<string, int>)(s => int.Parse(s)))).Aggregate<int, int>(0, (Func<int, int, int>)((s, n) => s + (n > 0 ? 1 << n - 1 : 0)));
+            }, StringSplitOptions.RemoveEmptyEntries).Select<string, int>(s => int.Parse(s)).Aggregate<int, int>(0, (s, n) => s + (n > 0 ? 1 << n - 1 : 0));
 
         }
 
