@@ -421,7 +421,7 @@ namespace ObvaTo.Drivers.ObvaTo3
             // Keeps at most 11 characters counted from two positions before the first dot. With
             // idx 4, that is the first 13 characters.
             int ver2 = idx - 2 + 11;
-            if ((int)strVer.GetLength() >= ver2)
+            if (strVer.GetLength() >= ver2)
             {
                 strVer = Left(strVer, ver2);
             }

@@ -966,7 +966,7 @@ namespace ObvaTo.Drivers.ObvaTo3
             Int32 i, j, iStruktType = 0;
             bool bDateOk = false;
             DateTime myTime;
-            DOPSTRUCT myAddStruct = (DOPSTRUCT)myTask.pAddStruct;
+            DOPSTRUCT myAddStruct = myTask.pAddStruct;
 
             // Archive and log formats skip the function-code check. For all except format 25,
             // GetDateForAnswer instead rejects error replies through the high bit.

@@ -385,7 +385,7 @@ namespace ObvaTo.Drivers.ObvaTo3
 					Request.Add(0);
 					break;
 				case 4:
-					Request.Add((byte)4);
+					Request.Add(4);
 					Request.Add((byte)myTask.m_WriteCode);
 					if (!Sp3DriverHelper.Scanf(NewValue, out byte b))
 						return 13;
@@ -393,7 +393,7 @@ namespace ObvaTo.Drivers.ObvaTo3
 					break;
 				case 5:
 				case 7:
-					Request.Add((byte)5);
+					Request.Add(5);
 					Request.Add((byte)myTask.m_WriteCode);
 					if (!Sp3DriverHelper.Scanf(NewValue, out b))
 						return 13;
@@ -401,7 +401,7 @@ namespace ObvaTo.Drivers.ObvaTo3
 					Request.Add(0);
 					break;
 				case 6:
-					Request.Add((byte)6);
+					Request.Add(6);
 					Request.Add((byte)myTask.m_WriteCode);
 					Request.Add((byte)myTask.m_CanCode);
 					if (!Sp3DriverHelper.Scanf(NewValue, out b))
@@ -411,25 +411,25 @@ namespace ObvaTo.Drivers.ObvaTo3
 					break;
 				case 12:
 					// Only the write code and the CAN code are sent; NewValue is ignored.
-					Request.Add((byte)4);
+					Request.Add(4);
 					Request.Add((byte)myTask.m_WriteCode);
 					Request.Add((byte)myTask.m_CanCode);
 					break;
 				case 14:
-					Request.Add((byte)6);
+					Request.Add(6);
 					Request.Add((byte)myTask.m_WriteCode);
 					if (!Sp3DriverHelper.Scanf(NewValue, out b))
 						return 13;
 					Request.Add(b);
 					// Formats 14 and 15 put 0xff before the terminating zero byte.
-					Request.Add((byte)(0xff));
+					Request.Add(0xff);
 					Request.Add(0);
 					break;
 				case 15:
-					Request.Add((byte)6);
+					Request.Add(6);
 					Request.Add((byte)myTask.m_WriteCode);
 					Request.Add((byte)myTask.m_CanCode);
-					Request.Add((byte)(0xff));
+					Request.Add(0xff);
 					Request.Add(0);
 					break;
 				case 16:
@@ -465,15 +465,15 @@ namespace ObvaTo.Drivers.ObvaTo3
 			// the read code and the format.
 			if (myTask.m_ParPar == 1100 && myTask.iStage == 0)
 			{
-				Request.Add((byte)4);
-				Request.Add((byte)0x4F);
+				Request.Add(4);
+				Request.Add(0x4F);
 				Request.Add(0);
 				return UNIT_NOERR;
 			}
 			if (myTask.m_ParPar == 1100 && myTask.iStage == 1)
 			{
-				Request.Add((byte)4);
-				Request.Add((byte)0x46);
+				Request.Add(4);
+				Request.Add(0x46);
 				Request.Add(0);
 				return UNIT_NOERR;
 			}
@@ -490,24 +490,24 @@ namespace ObvaTo.Drivers.ObvaTo3
                 case 11:
                 case 14:
                 case 17:
-					Request.Add((byte)4);
+					Request.Add(4);
                 	Request.Add((byte)myTask.m_ReadCode);
 					Request.Add((byte)myTask.m_CanCode);
 					break;
                 case 9:
-                    Request.Add((byte)5);
+                    Request.Add(5);
                     Request.Add((byte)myTask.m_ReadCode);
                     Request.Add((byte)myTask.m_CanCode);
                     Request.Add(0);
 					break;
                 // Format 10 always sends the fixed command 0x43, whatever the read code.
                 case 10:
-                    Request.Add((byte)4);
-                    Request.Add((byte)0x43);
+                    Request.Add(4);
+                    Request.Add(0x43);
                     Request.Add(0);
                     break;
                 case 16:
-					Request.Add((byte)4);
+					Request.Add(4);
 					Request.Add((byte)myTask.m_ReadCode);
 					Request.Add(0);
 					break;

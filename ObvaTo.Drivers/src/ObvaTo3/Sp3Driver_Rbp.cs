@@ -163,7 +163,7 @@ internal class Sp3Driver_Rbp : Sp3Driver
                     if (Sp3DriverHelper.GetSize(Answer) < 5)
                         return 51;
                     m_mLen = (UInt32)Sp3DriverHelper.GetAt(Answer, 1) << 8 | Sp3DriverHelper.GetAt(Answer, 2);
-                    if ((uint)m_mLen != myTask.m_ReadCode)
+                    if (m_mLen != myTask.m_ReadCode)
                         return 53;
                     m_mLen = (UInt32)Sp3DriverHelper.GetAt(Answer, 3) << 8 | Sp3DriverHelper.GetAt(Answer, 4);
                     // A write of a 32-bit value must echo a count of two 16-bit registers;
@@ -189,7 +189,7 @@ internal class Sp3Driver_Rbp : Sp3Driver
                 if (Sp3DriverHelper.GetSize(Answer) < 5)
                   return 51;
                 m_mLen = (UInt32)Sp3DriverHelper.GetAt(Answer, 1) << 8 | Sp3DriverHelper.GetAt(Answer, 2);
-                if ((uint)m_mLen != myTask.m_ReadCode)
+                if (m_mLen != myTask.m_ReadCode)
                   return 53;
                 m_mLen = (UInt32)Sp3DriverHelper.GetAt(Answer, 3) << 8 | Sp3DriverHelper.GetAt(Answer, 4);
                 if (m_mLen != 2)
@@ -216,10 +216,10 @@ internal class Sp3Driver_Rbp : Sp3Driver
                 // later stages expect m_WriteCode.
                 if (myTask.iStage == 0)
                 {
-                  if ((uint)m_mLen != myTask.m_ReadCode)
+                  if (m_mLen != myTask.m_ReadCode)
                     return 53;
                 }
-                else if ((uint)m_mLen != myTask.m_WriteCode)
+                else if (m_mLen != myTask.m_WriteCode)
                   return 53;
                 m_mLen = (UInt32)Sp3DriverHelper.GetAt(Answer, 3) << 8 | Sp3DriverHelper.GetAt(Answer, 4);
                 if (m_mLen != 2)
@@ -252,7 +252,7 @@ internal class Sp3Driver_Rbp : Sp3Driver
                 if (Sp3DriverHelper.GetSize(Answer) < 5)
                   return 51;
                 m_mLen = (UInt32)Sp3DriverHelper.GetAt(Answer, 1) << 8 | Sp3DriverHelper.GetAt(Answer, 2);
-                if ((uint)m_mLen != myTask.m_ReadCode)
+                if (m_mLen != myTask.m_ReadCode)
                   return 53;
                 iDataType = Sp3DriverDataTypeEnum.t3_BYTE;
                 // Function 6 echoes address then value, so the low byte of the written value sits
@@ -283,7 +283,7 @@ internal class Sp3Driver_Rbp : Sp3Driver
                 if (Sp3DriverHelper.GetSize(Answer) < 5)
                   return 51;
                 m_mLen = (UInt32)Sp3DriverHelper.GetAt(Answer, 1) << 8 | Sp3DriverHelper.GetAt(Answer, 2);
-                if ((uint)m_mLen != myTask.m_ReadCode)
+                if (m_mLen != myTask.m_ReadCode)
                   return 53;
                 iDataType = Sp3DriverDataTypeEnum.t5_UShort;
                 // In the write echo the value is taken from offsets 3-4, one byte earlier than in
@@ -316,7 +316,7 @@ internal class Sp3Driver_Rbp : Sp3Driver
             iDataType = Sp3DriverDataTypeEnum.t8_Double;
             // The value is a signed 32-bit integer part at offsets 2-5 plus a float fraction at
             // offsets 6-9, e.g. 12345 + 0.678 gives 12345.678.
-            dValue = (double) BitConverter.ToInt32(Answer.Skip(2).Take(4).Reverse().ToArray(), 0);
+            dValue = BitConverter.ToInt32(Answer.Skip(2).Take(4).Reverse().ToArray(), 0);
             dValue += (double) BitConverter.ToSingle(Answer.Skip(6).Take(4).Reverse().ToArray(), 0);
           }
           else
@@ -324,7 +324,7 @@ internal class Sp3Driver_Rbp : Sp3Driver
             if (Sp3DriverHelper.GetSize(Answer) < 5)
                return 51;
             m_mLen = (UInt32)Sp3DriverHelper.GetAt(Answer, 1) << 8 | Sp3DriverHelper.GetAt(Answer, 2);
-            if ((uint)m_mLen != myTask.m_WriteCode)
+            if (m_mLen != myTask.m_WriteCode)
               return 53;
             m_mLen = (UInt32)Sp3DriverHelper.GetAt(Answer, 3) << 8 | Sp3DriverHelper.GetAt(Answer, 4);
             // A double write covers four registers, so the echoed count must be 4.
@@ -1113,7 +1113,7 @@ internal class Sp3Driver_Rbp : Sp3Driver
                 if (!Sp3DriverHelper.Scanf(NewValue, out cValue))
                     return 13;
                 // A byte value fills a whole 16-bit register, with the high byte zero.
-                Request.Add((byte)(0x00));
+                Request.Add(0x00);
                 Request.Add(cValue);
                 break;
             case 9:

@@ -469,7 +469,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                     // the Unix time of 2000-01-01 00:00 UTC. Example: dwValue 1440 gives
                     // 946771200, one day later. The product is computed in UInt32, so a minute
                     // count above about 71.5 million overflows.
-                    dwValue = (UInt32)(dwValue * 60) + 946684800;
+                    dwValue = dwValue * 60 + 946684800;
                     Value = Sp3DriverHelper.FormatDateTime(Sp3DriverHelper.TranslateSecsToDate(dwValue), false, 0);
                     break;
                 case 6:
@@ -685,7 +685,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                             // Archive timestamps count minutes from 2000-01-01 00:00 UTC; ×60
                             // gives seconds and 946684800 moves the origin to the Unix epoch.
                             // Example: 1 becomes 946684860. Stored in m_iUnits5 for later stages.
-                            dwValue = (UInt32)(dwValue * 60) + 946684800;
+                            dwValue = dwValue * 60 + 946684800;
                             myUzel.m_iUnits5 = (Int32)dwValue;
                             myTask.iStage++;
                             myTask.bClear = true;
@@ -717,7 +717,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                         // The hourly record keeps its time as a 3-byte big-endian minute count at
                         // payload offsets 24..26, read as (b24<<16)|(b25<<8)|b26; it is turned
                         // into Unix seconds the same way as the other archive times.
-                        dwValue = (UInt32)(dwValue * 60) + 946684800;
+                        dwValue = dwValue * 60 + 946684800;
                         DateTime dtTemp = Sp3DriverHelper.TranslateSecsToDate(dwValue);
                         // A record is only accepted when its time falls in the half-open window
                         // [ContractStartTimeOfRow, ContractStartTimeOfNextRow). Any other record
@@ -777,7 +777,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                         dwValue = Sp3DriverHelper.GetAt<byte>(Answer, (2 + 12));
                         dwValue = (dwValue << 8) | Sp3DriverHelper.GetAt<byte>(Answer, (2 + 13));
                         dwValue = (dwValue << 8) | Sp3DriverHelper.GetAt<byte>(Answer, (2 + 14));
-                        dwValue = (UInt32)(dwValue * 60) + 946684800;
+                        dwValue = dwValue * 60 + 946684800;
                         dtTemp = Sp3DriverHelper.TranslateSecsToDate(dwValue);
                         if (myTask.ContractStartTimeOfRow <= dtTemp && dtTemp < myTask.ContractStartTimeOfNextRow)
                         {
@@ -819,7 +819,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                         dwValue = Sp3DriverHelper.GetAt<byte>(Answer, 2);
                         dwValue = (dwValue << 8) | Sp3DriverHelper.GetAt<byte>(Answer, 3);
                         dwValue = (dwValue << 8) | Sp3DriverHelper.GetAt<byte>(Answer, 4);
-                        dwValue = (UInt32)(dwValue * 60) + 946684800;
+                        dwValue = dwValue * 60 + 946684800;
                         Value += Sp3DriverHelper.FormatDateTime(Sp3DriverHelper.TranslateSecsToDate(dwValue), true, 0);
                         Value += String.Format("\t{0}\x0C", Sp3DriverHelper.GetAt<byte>(Answer, 5));
                         myTask.m_Answer = Value;
@@ -837,12 +837,12 @@ namespace ObvaTo.Drivers.ObvaTo3
                         dwValue = Sp3DriverHelper.GetAt<byte>(Answer, 2);
                         dwValue = (dwValue << 8) | Sp3DriverHelper.GetAt<byte>(Answer, 3);
                         dwValue = (dwValue << 8) | Sp3DriverHelper.GetAt<byte>(Answer, 4);
-                        dwValue = (UInt32)(dwValue * 60) + 946684800;
+                        dwValue = dwValue * 60 + 946684800;
                         Value += Sp3DriverHelper.FormatDateTime(Sp3DriverHelper.TranslateSecsToDate(dwValue), true, 0);
                         dwValue = Sp3DriverHelper.GetAt<byte>(Answer, 5);
                         dwValue = (dwValue << 8) | Sp3DriverHelper.GetAt<byte>(Answer, 6);
                         dwValue = (dwValue << 8) | Sp3DriverHelper.GetAt<byte>(Answer, 7);
-                        dwValue = (UInt32)(dwValue * 60) + 946684800;
+                        dwValue = dwValue * 60 + 946684800;
                         Value += Sp3DriverHelper.FormatDateTime(Sp3DriverHelper.TranslateSecsToDate(dwValue), true, 0);
                         Value += String.Format("\t{0}\x0C", Sp3DriverHelper.GetAt<byte>(Answer, 8));
                         myTask.m_Answer = Value;
@@ -1055,9 +1055,9 @@ namespace ObvaTo.Drivers.ObvaTo3
                     Request.Add(0x10);
                     Request.Add((Byte)(myTask.m_ReadCode >> 8));
                     Request.Add((Byte)myTask.m_ReadCode);
-                    Request.Add((Byte)(0));
-                    Request.Add((Byte)(2));
-                    Request.Add((Byte)(4));
+                    Request.Add(0);
+                    Request.Add(2);
+                    Request.Add(4);
                     if (!Sp3DriverHelper.Scanf(NewValue, out _uint32_))
                         return 13;
                     Request.Add((Byte)(_uint32_ >> 24));
@@ -1072,9 +1072,9 @@ namespace ObvaTo.Drivers.ObvaTo3
                     Request.Add(0x10);
                     Request.Add((Byte)(myTask.m_ReadCode >> 8));
                     Request.Add((Byte)myTask.m_ReadCode);
-                    Request.Add((Byte)0);
-                    Request.Add((Byte)2);
-                    Request.Add((Byte)4);
+                    Request.Add(0);
+                    Request.Add(2);
+                    Request.Add(4);
                     if (!Sp3DriverHelper.Scanf(NewValue, out _float_))
                         return 13;
                     Request.AddRange(BitConverter.GetBytes(_float_).Reverse());
@@ -1091,8 +1091,8 @@ namespace ObvaTo.Drivers.ObvaTo3
                     Request.Add((Byte)myTask.m_ReadCode);
                     if (!Sp3DriverHelper.Scanf<Byte>(NewValue, out _byte_))
                         return 13;
-                    Request.Add((Byte)0);
-                    Request.Add((Byte)_byte_);
+                    Request.Add(0);
+                    Request.Add(_byte_);
                     break;
                 #endregion
                 case 9:
@@ -1133,16 +1133,16 @@ namespace ObvaTo.Drivers.ObvaTo3
                     Request.Add(0x03);
                     Request.Add((Byte)(myTask.m_ReadCode >> 8));
                     Request.Add((Byte)myTask.m_ReadCode);
-                    Request.Add((Byte)(0));
-                    Request.Add((Byte)(2));
+                    Request.Add(0);
+                    Request.Add(2);
                     break;
                 case 2:
                 case 4:                
                     Request.Add(0x04);
                     Request.Add((Byte)(myTask.m_ReadCode >> 8));
                     Request.Add((Byte)myTask.m_ReadCode);
-                    Request.Add((Byte)(0));
-                    Request.Add((Byte)(2));
+                    Request.Add(0);
+                    Request.Add(2);
                     break;
                 case 5:
                 case 7:
@@ -1151,8 +1151,8 @@ namespace ObvaTo.Drivers.ObvaTo3
                     Request.Add(0x03);
                     Request.Add((Byte)(myTask.m_ReadCode >> 8));
                     Request.Add((Byte)myTask.m_ReadCode);
-                    Request.Add((Byte)0);
-                    Request.Add((Byte)1);
+                    Request.Add(0);
+                    Request.Add(1);
                     break;
                 case 6:
                 case 8:
@@ -1161,18 +1161,18 @@ namespace ObvaTo.Drivers.ObvaTo3
                     Request.Add(0x04);
                     Request.Add((Byte)(myTask.m_ReadCode >> 8));
                     Request.Add((Byte)myTask.m_ReadCode);
-                    Request.Add((Byte)0);
-                    Request.Add((Byte)1);
+                    Request.Add(0);
+                    Request.Add(1);
                     break;
                 case 13:
-                    Request.Add((Byte)0x11);
+                    Request.Add(0x11);
                     break;
                 case 14:
-                    Request.Add((Byte)0x03);
+                    Request.Add(0x03);
                     Request.Add((Byte)(myTask.m_ReadCode >> 8));
                     Request.Add((Byte)myTask.m_ReadCode);
-                    Request.Add((Byte)0);
-                    Request.Add((Byte)(6));
+                    Request.Add(0);
+                    Request.Add(6);
                     break;
                 case 15:
                     // An m_mLen of −1 is refused with 39 before any request bytes are added.
@@ -1189,21 +1189,21 @@ namespace ObvaTo.Drivers.ObvaTo3
                         switch (myTask.iStage)
                         {
                             case 0: //получение конфигурации
-                                Request.Add((Byte)0x11);
+                                Request.Add(0x11);
                                 break;
                             case 1: //получение конфигурации
-                                Request.Add((Byte)0x04);
-                                Request.Add((Byte)0x80);
-                                Request.Add((Byte)8);
-                                Request.Add((Byte)(0));
-                                Request.Add((Byte)(2));
+                                Request.Add(0x04);
+                                Request.Add(0x80);
+                                Request.Add(8);
+                                Request.Add(0);
+                                Request.Add(2);
                                 break;
                             case 2: //получение конфигурации
-                                Request.Add((Byte)0x03);
-                                Request.Add((Byte)(0));
-                                Request.Add((Byte)29);
-                                Request.Add((Byte)(0));
-                                Request.Add((Byte)(1));
+                                Request.Add(0x03);
+                                Request.Add(0);
+                                Request.Add(29);
+                                Request.Add(0);
+                                Request.Add(1);
                                 break;
                             default:
                                 break;
@@ -1213,13 +1213,13 @@ namespace ObvaTo.Drivers.ObvaTo3
                     // Archive read by date, with function 0x41. The request carries the type code,
                     // 0 then 1, and two more bytes, then minute, hour, day and month. Fields finer
                     // than the archive step are sent as zero.
-                    Request.Add((Byte)0x41); //65
+                    Request.Add(0x41); //65
                     Request.Add((Byte)(myTask.m_ReadCode >> 8));
                     Request.Add((Byte)myTask.m_ReadCode);
-                    Request.Add((Byte)(0));
-                    Request.Add((Byte)(1));
-                    Request.Add((Byte)(1));
-                    Request.Add((Byte)(0));
+                    Request.Add(0);
+                    Request.Add(1);
+                    Request.Add(1);
+                    Request.Add(0);
                     switch (myTask.m_ReadCode)
                     {
                         case 0: //минуты
@@ -1229,20 +1229,20 @@ namespace ObvaTo.Drivers.ObvaTo3
                             Request.Add((Byte)(Sp3DriverHelper.GetMonth(myTask.taskTime)));
                             break;
                         case 1: //часы
-                            Request.Add((Byte)0);
+                            Request.Add(0);
                             Request.Add((Byte)(Sp3DriverHelper.GetHour(myTask.taskTime)));
                             Request.Add((Byte)(Sp3DriverHelper.GetDay(myTask.taskTime)));
                             Request.Add((Byte)(Sp3DriverHelper.GetMonth(myTask.taskTime)));
                             break;
                         case 2: //дни
-                            Request.Add((Byte)0);
-                            Request.Add((Byte)0);
+                            Request.Add(0);
+                            Request.Add(0);
                             Request.Add((Byte)(Sp3DriverHelper.GetDay(myTask.taskTime)));
                             Request.Add((Byte)(Sp3DriverHelper.GetMonth(myTask.taskTime)));
                             break;
                         case 3: //месяцы
-                            Request.Add((Byte)0);
-                            Request.Add((Byte)0);
+                            Request.Add(0);
+                            Request.Add(0);
                             Request.Add((Byte)(Sp3DriverHelper.GetDay(myTask.taskTime)));
                             Request.Add((Byte)(Sp3DriverHelper.GetMonth(myTask.taskTime)));
                             break;
@@ -1273,16 +1273,16 @@ namespace ObvaTo.Drivers.ObvaTo3
                     }
                     if (myTask.m_mLen == 0 && myTask.m_mStart == 0)
                     {
-                        Request.Add((Byte)0x11);
+                        Request.Add(0x11);
                     }
                     else
                     {
-                        Request.Add((Byte)(0x41));
+                        Request.Add(0x41);
                         Request.Add((Byte)(myTask.m_ReadCode >> 8));
                         Request.Add((Byte)(myTask.m_ReadCode));
-                        Request.Add((Byte)(0));
-                        Request.Add((Byte)(1));
-                        Request.Add((Byte)(0));
+                        Request.Add(0);
+                        Request.Add(1);
+                        Request.Add(0);
                         // Format 16 addresses records by index: m_mStart is sent as two big-endian
                         // bytes, with no date.
                         Request.Add((Byte)(myTask.m_mStart >> 8));
@@ -1293,17 +1293,17 @@ namespace ObvaTo.Drivers.ObvaTo3
                     Request.Add(0x04);
                     Request.Add((Byte)(myTask.m_ReadCode >> 8));
                     Request.Add((Byte)myTask.m_ReadCode);
-                    Request.Add((Byte)0);
-                    Request.Add((Byte)4);
+                    Request.Add(0);
+                    Request.Add(4);
                     break;
                 case 19:
                     Request.Add(0x04);
                     Request.Add((Byte)(myTask.m_ReadCode >> 8));
                     Request.Add((Byte)myTask.m_ReadCode);
-                    Request.Add((Byte)0);
+                    Request.Add(0);
                     // Format 19 reads 8 registers (16 bytes), which is the payload size
                     // UnpackFormat checks for.
-                    Request.Add((Byte)8);
+                    Request.Add(8);
                     break;
                 default:
                     return 2;

@@ -852,7 +852,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                                 // + (slot+1)*8 ends at (slot+1)*len - 1 minutes and 59 seconds.
                                 // For example, with len 30 and minute 40, slot 1 is at base+16 and
                                 // ends at xx:59:59.
-                                int iStep = (int)(iMin / task.pVerificationBuffer[9]);
+                                int iStep = iMin / task.pVerificationBuffer[9];
                                 ushort address = (ushort)((task.pVerificationBuffer[1] << 8) + task.pVerificationBuffer[2]);
                                 address += (ushort)((iStep + 1) * 8);
                                 DateTime dtRecord = new DateTime(Sp3DriverHelper.GetYear(myTask.taskTime), Sp3DriverHelper.GetMonth(myTask.taskTime), Sp3DriverHelper.GetDay(myTask.taskTime),
@@ -1207,7 +1207,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                         return 9;
                     }
                     // A code in 0..7 is reported as 1..8.
-                    Value = ((int)(bItem[0] + 1)).ToString();
+                    Value = (bItem[0] + 1).ToString();
                 }
                 else if (myTask.m_ParID >= 45293 && myTask.m_ParID <= 45301)
                 {
@@ -1919,25 +1919,25 @@ namespace ObvaTo.Drivers.ObvaTo3
                             if (bItem[0] >> 7 == 1)
                             {
                                 bMask |= 0x01;
-                                bItem[0] &= (byte)0x7F;
+                                bItem[0] &= 0x7F;
                             }
 
                             if (bItem[2] >> 7 == 1)
                             {
                                 bMask |= 0x02;
-                                bItem[2] &= (byte)0x7F;
+                                bItem[2] &= 0x7F;
                             }
 
                             if (bItem[4] >> 7 == 1)
                             {
                                 bMask |= 0x04;
-                                bItem[4] &= (byte)0x7F;
+                                bItem[4] &= 0x7F;
                             }
 
                             if (bItem[6] >> 7 == 1)
                             {
                                 bMask |= 0x08;
-                                bItem[6] &= (byte)0x7F;
+                                bItem[6] &= 0x7F;
                             }
 
                             // The answer is stamped with the slot end time that was saved in
@@ -2016,7 +2016,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                             int iMin = Sp3DriverHelper.GetMinute(myTask.taskTime);
                             // With 30-minute slots, minutes 0..29 pick slot 0 and minutes 30..59
                             // pick slot 1.
-                            int mStep = (int)(iMin / 30);
+                            int mStep = iMin / 30;
 
                             int jPos;
                             bool EmptyFlag = true;

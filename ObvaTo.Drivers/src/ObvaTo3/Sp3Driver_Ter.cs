@@ -1087,7 +1087,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                         {
                             // The time-based record request is 0x41, address, 0, 1, then 1,
                             // followed by second, minute, hour, day, month and a two-digit year.
-                            Request.Add((byte)0x41);
+                            Request.Add(0x41);
                             Request.Add((byte)(myTask.m_ReadCode >> 8));
                             Request.Add((byte)(myTask.m_ReadCode));
                             Request.Add(0);
@@ -1133,7 +1133,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                         // The index-based record request differs from format 15: the sixth byte is
                         // 0 and it is followed by m_mStart, high byte first, instead of the time
                         // fields.
-                        Request.Add((byte)0x41);
+                        Request.Add(0x41);
                         Request.Add((byte)(myTask.m_ReadCode >> 8));
                         Request.Add((byte)(myTask.m_ReadCode));
                         Request.Add(0);

@@ -1902,7 +1902,7 @@ namespace ObvaTo.Drivers.ObvaTo3
           // missing from that list returns 6.
           if (myTask.m_UnitsID != 36)
           {
-            for (i = 0; i < (Int32)(Sp3DriverHelper.GetSize(Units)); i++)
+            for (i = 0; i < Sp3DriverHelper.GetSize(Units); i++)
             {
               if (myTask.m_UnitsID == Sp3DriverHelper.GetAt(Units, i).m_UnitsID)
               {
@@ -1910,7 +1910,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                 break;
               }
             }
-            if (i == (Int32)(Sp3DriverHelper.GetSize(Units)))
+            if (i == Sp3DriverHelper.GetSize(Units))
             {
               return 6;
             }

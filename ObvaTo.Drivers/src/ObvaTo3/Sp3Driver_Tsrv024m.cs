@@ -887,7 +887,7 @@ new ARCSTRUCT("V34_итог", 236, 7, 0)
                     // Timestamp: 4 big-endian bytes at pByte[3..6], in seconds, converted by
                     // Sp3DriverHelper.TranslateSecsToDate.
                     uint dwValue;
-                    dwValue = (uint)pByte[3];
+                    dwValue = pByte[3];
                     dwValue = (dwValue << 8) + (uint)pByte[4];
                     dwValue = (dwValue << 8) + (uint)pByte[5];
                     dwValue = (dwValue << 8) + (uint)pByte[6];

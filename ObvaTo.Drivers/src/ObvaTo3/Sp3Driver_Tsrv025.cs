@@ -559,7 +559,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                     break;
 
                 case 11:
-                    double param2 = ((double)dwValue);
+                    double param2 = dwValue;
                     // Divides the raw count by 3600, so a count in seconds becomes hours. For
                     // example, 7200 gives "2.00".
                     param2 /= 3600.0;

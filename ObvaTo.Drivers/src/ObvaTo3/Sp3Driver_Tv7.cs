@@ -395,7 +395,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                     {
                         if (Answer.GetSize() < 5) return (int)Errors.BadLen;
 
-                        uint dwAnswerReadCode = (uint)Answer.GetAt(1);
+                        uint dwAnswerReadCode = Answer.GetAt(1);
                         dwAnswerReadCode = (dwAnswerReadCode << 8) + Answer.GetAt(2);
                         if (dwAnswerReadCode != myTask.m_ReadCode) return (int)Errors.BadParam;
 
@@ -439,7 +439,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                     {
                         if (Answer.GetSize() < 5) return (int)Errors.BadLen;
 
-                        uint wAnswerReadCode = (uint)Answer.GetAt(1); wAnswerReadCode = (uint)((wAnswerReadCode << 8) + Answer.GetAt(2));
+                        uint wAnswerReadCode = Answer.GetAt(1); wAnswerReadCode = (wAnswerReadCode << 8) + Answer.GetAt(2);
                         long wNeedReadCode;
                         // Stage 0 is matched against the read code, later stages against the write
                         // code.
@@ -481,8 +481,8 @@ namespace ObvaTo.Drivers.ObvaTo3
                     {
                         if (Answer.GetSize() < 5) return (int)Errors.BadLen;
 
-                        uint wAnswerReadCode = (uint)Answer.GetAt(1);
-                        wAnswerReadCode = (uint)((wAnswerReadCode << 8) + Answer.GetAt(2));
+                        uint wAnswerReadCode = Answer.GetAt(1);
+                        wAnswerReadCode = (wAnswerReadCode << 8) + Answer.GetAt(2);
                         if (wAnswerReadCode != myTask.m_ReadCode) return (int)Errors.BadParam;
 
                         iDataType = Sp3DriverDataTypeEnum.t5_UShort;
@@ -491,7 +491,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                         // F4 gives 500.
                         wValue = Answer.GetAt(3);
                         wValue = (ushort)((wValue << 8) + Answer.GetAt(4));
-                        wValue = BitConverter.ToUInt16((byte[])Answer.Skip(3).Take(2).Reverse().ToArray());
+                        wValue = BitConverter.ToUInt16(Answer.Skip(3).Take(2).Reverse().ToArray());
                     }
                     break;
                 /*******************************/
@@ -501,7 +501,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                     iDataType = Sp3DriverDataTypeEnum.t5_UShort;
                     wValue = Answer.GetAt(2);
                     wValue = (ushort)((wValue << 8) + Answer.GetAt(3));
-                    wValue = BitConverter.ToUInt16((byte[])Answer.Skip(2).Take(2).Reverse().ToArray());
+                    wValue = BitConverter.ToUInt16(Answer.Skip(2).Take(2).Reverse().ToArray());
                     break;
                 /*******************************/
                 case 11:
@@ -520,8 +520,8 @@ namespace ObvaTo.Drivers.ObvaTo3
                     {
                         if (Answer.GetSize() < 5) return (int)Errors.BadLen;
 
-                        uint wAnswerReadCode = (uint)Answer.GetAt(1);
-                        wAnswerReadCode = (uint)((wAnswerReadCode << 8) + Answer.GetAt(2));
+                        uint wAnswerReadCode = Answer.GetAt(1);
+                        wAnswerReadCode = (wAnswerReadCode << 8) + Answer.GetAt(2);
                         if (wAnswerReadCode != myTask.m_ReadCode) return (int)Errors.BadParam;
 
                         iDataType = Sp3DriverDataTypeEnum.t6_Short;
@@ -548,7 +548,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                     {
                         if (Answer.GetSize() < 5) return (int)Errors.BadLen;
 
-                        uint wAnswerReadCode = (uint)Answer.GetAt(1); wAnswerReadCode = (uint)((wAnswerReadCode << 8) + Answer.GetAt(2));
+                        uint wAnswerReadCode = Answer.GetAt(1); wAnswerReadCode = (wAnswerReadCode << 8) + Answer.GetAt(2);
                         if (wAnswerReadCode != myTask.m_ReadCode) return (int)Errors.BadParam;
 
                         uint dw = Answer.GetAt(3);
@@ -582,8 +582,8 @@ namespace ObvaTo.Drivers.ObvaTo3
                     {
                         if (Answer.GetSize() < 5) return (int)Errors.BadLen;
 
-                        uint wAnswerReadCode = (uint)Answer.GetAt(1);
-                        wAnswerReadCode = (uint)((wAnswerReadCode << 8) + Answer.GetAt(2));
+                        uint wAnswerReadCode = Answer.GetAt(1);
+                        wAnswerReadCode = (wAnswerReadCode << 8) + Answer.GetAt(2);
                         if (wAnswerReadCode != myTask.m_ReadCode) return (int)Errors.BadParam;
 
                         uint dw = Answer.GetAt(3);
@@ -610,8 +610,8 @@ namespace ObvaTo.Drivers.ObvaTo3
                     {
                         if (Answer.GetSize() < 5) return (int)Errors.BadLen;
 
-                        uint wAnswerReadCode = (uint)Answer.GetAt(1);
-                        wAnswerReadCode = (uint)((wAnswerReadCode << 8) + Answer.GetAt(2));
+                        uint wAnswerReadCode = Answer.GetAt(1);
+                        wAnswerReadCode = (wAnswerReadCode << 8) + Answer.GetAt(2);
                         if (wAnswerReadCode != myTask.m_ReadCode) return (int)Errors.BadParam;
 
                         iDataType = Sp3DriverDataTypeEnum.t6_Short;
@@ -634,8 +634,8 @@ namespace ObvaTo.Drivers.ObvaTo3
                     {
                         if (Answer.GetSize() < 5) return (int)Errors.BadLen;
 
-                        uint wAnswerReadCode = (uint)Answer.GetAt(1);
-                        wAnswerReadCode = (uint)((wAnswerReadCode << 8) + Answer.GetAt(2));
+                        uint wAnswerReadCode = Answer.GetAt(1);
+                        wAnswerReadCode = (wAnswerReadCode << 8) + Answer.GetAt(2);
                         if (wAnswerReadCode != myTask.m_ReadCode) return (int)Errors.BadParam;
 
                         iDataType = Sp3DriverDataTypeEnum.t6_Short;
@@ -652,7 +652,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                         // each word are swapped back into reading order, and an odd last byte
                         // stays where it is. The text ends at the first zero and is decoded with
                         // code page 1251.
-                        var pch = (byte[])Answer.Skip(2).Take((int)Answer.GetSize() - 2).ToArray();
+                        var pch = Answer.Skip(2).Take(Answer.GetSize() - 2).ToArray();
 
                         for (int i = 0; i < pch.Length - 1; i += 2)
                         {
@@ -662,7 +662,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                             pch[i + 1] = tmp;
                         }
 
-                        strValue = StringHelper.StringFromBytes(1251, (byte[])pch.TakeWhile(c => (c != 0)).ToArray());
+                        strValue = StringHelper.StringFromBytes(1251, pch.TakeWhile(c => (c != 0)).ToArray());
                     }
                     break;
                 /*********************************/
@@ -1191,8 +1191,8 @@ namespace ObvaTo.Drivers.ObvaTo3
                     // The descriptor text starts after the function byte and byte count and drops
                     // the last two bytes. It ends at the first zero or line feed and is decoded
                     // with code page 1251.
-                    dt = StringHelper.StringFromBytes(1251, (byte[])Answer.Skip(2).
-                            Take((int)Answer.GetSize() - 4).TakeWhile(c => (c != 0) && (c != 0xa)).ToArray());
+                    dt = StringHelper.StringFromBytes(1251, Answer.Skip(2).
+                            Take(Answer.GetSize() - 4).TakeWhile(c => (c != 0) && (c != 0xa)).ToArray());
                     Sp3DriverHelper.FillVersionGalleza(myTask, dt);		// Заполняем версию //
                     FillStruct(myTask);
                     myTask.bClear = false;
@@ -1292,8 +1292,8 @@ namespace ObvaTo.Drivers.ObvaTo3
             {
                 if (myTask.m_mLen == 0 && myTask.m_mStart == 0) // Получения описателя //
                 {
-                    dt = StringHelper.StringFromBytes(1251, (byte[])Answer.Skip(2).
-                        Take((int)Answer.GetSize() - 4).TakeWhile(c => (c != 0) && (c != 0xa)).ToArray());
+                    dt = StringHelper.StringFromBytes(1251, Answer.Skip(2).
+                        Take(Answer.GetSize() - 4).TakeWhile(c => (c != 0) && (c != 0xa)).ToArray());
                     Sp3DriverHelper.FillVersionGalleza(myTask, dt);		// Заполняем версию //
                     FillStruct(myTask);
                     myTask.bClear = false;
@@ -1771,19 +1771,19 @@ namespace ObvaTo.Drivers.ObvaTo3
                             // giving the 206 and 220 bytes GetDateForAnswer expects.
                             if (myTask.m_Format == 15)
                             {
-                                Request.Add((byte)3);
-                                Request.Add((byte)10);
-                                Request.Add((byte)180);
-                                Request.Add((byte)0);
-                                Request.Add((byte)103);
+                                Request.Add(3);
+                                Request.Add(10);
+                                Request.Add(180);
+                                Request.Add(0);
+                                Request.Add(103);
                             }
                             else
                             {
-                                Request.Add((byte)3);
-                                Request.Add((byte)11);
-                                Request.Add((byte)52);
-                                Request.Add((byte)0);
-                                Request.Add((byte)110);
+                                Request.Add(3);
+                                Request.Add(11);
+                                Request.Add(52);
+                                Request.Add(0);
+                                Request.Add(110);
                             }
                         }
                     }
@@ -1941,11 +1941,11 @@ namespace ObvaTo.Drivers.ObvaTo3
                     else		// Заново записывается поле для сдвига (для задач архивных)
                     {
                         // After stage 0, every later stage repeats the 103-register read.
-                        Request.Add((byte)3);
-                        Request.Add((byte)10);
-                        Request.Add((byte)180);
-                        Request.Add((byte)0);
-                        Request.Add((byte)103);
+                        Request.Add(3);
+                        Request.Add(10);
+                        Request.Add(180);
+                        Request.Add(0);
+                        Request.Add(103);
                     }
                 }
             }

@@ -558,7 +558,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                             if ((i & 0x1) != 0)
                                 break;
                             wValue2 = (ushort)(wValue2 >> 1);
-                            i = (int)(i >> 1);
+                            i = i >> 1;
                         }
                         // A zero mask shifts the value out entirely, so the result is 0.
                         wValue2 = (ushort)(wValue2 & i);
@@ -574,8 +574,8 @@ namespace ObvaTo.Drivers.ObvaTo3
                         {
                             if ((i & 0x1) != 0)
                                 break;
-                            dwValue2 = (uint)(dwValue2 >> 1);
-                            i = (int)(i >> 1);
+                            dwValue2 = dwValue2 >> 1;
+                            i = i >> 1;
                         }
                         dwValue2 &= (uint)(i);
                         Value = dwValue2.ToString();
@@ -592,7 +592,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                     {
                         dwValue2 = dwValue;
                         // Integer division truncates: 125 gives 2.
-                        dwValue2 = (uint)(dwValue2 / 60);
+                        dwValue2 = dwValue2 / 60;
                         Value = dwValue2.ToString();
                     }
                     break;

@@ -149,12 +149,12 @@ namespace ObvaTo.Drivers.ObvaTo3
                         if (Sp3DriverHelper.GetSize(Answer) < 5)
                             return 51;
                         uint x = Sp3DriverHelper.GetAt(Answer, 1);
-                        x = (uint)x << 8 | Sp3DriverHelper.GetAt(Answer, 2);
+                        x = x << 8 | Sp3DriverHelper.GetAt(Answer, 2);
 
                         if (x != myTask.m_ReadCode)
                             return 53;
                         x = Sp3DriverHelper.GetAt(Answer, 3);
-                        x = (uint)x << 8 | Sp3DriverHelper.GetAt(Answer, 4);
+                        x = x << 8 | Sp3DriverHelper.GetAt(Answer, 4);
                         if (x != 0x0002)
                             return 22;
                         iDataType = Sp3DriverDataTypeEnum.t1_DWORD;
@@ -178,11 +178,11 @@ namespace ObvaTo.Drivers.ObvaTo3
                         if (Sp3DriverHelper.GetSize(Answer) < 5)
                             return 51;
                         uint x = Sp3DriverHelper.GetAt(Answer, 1);
-                        x = (uint)x << 8 | Sp3DriverHelper.GetAt(Answer, 2);
+                        x = x << 8 | Sp3DriverHelper.GetAt(Answer, 2);
                         if (x != myTask.m_ReadCode)
                             return 53;
                         x = Sp3DriverHelper.GetAt(Answer, 3);
-                        x = (uint)x << 8 | Sp3DriverHelper.GetAt(Answer, 4);
+                        x = x << 8 | Sp3DriverHelper.GetAt(Answer, 4);
                         if (x != 0x0002)
                             return 22;
                         iDataType = Sp3DriverDataTypeEnum.t1_DWORD;
@@ -203,7 +203,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                         if (Sp3DriverHelper.GetSize(Answer) < 5)
                             return 51;
                         uint x = Sp3DriverHelper.GetAt(Answer, 1);
-                        x = (uint)x << 8 | Sp3DriverHelper.GetAt(Answer, 2);
+                        x = x << 8 | Sp3DriverHelper.GetAt(Answer, 2);
                         // At stage 0 the echo must name m_ReadCode; at later stages it must name
                         // m_WriteCode.
                         if (myTask.iStage == 0)
@@ -217,7 +217,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                                 return 53;
                         }
                         x = Sp3DriverHelper.GetAt(Answer, 3);
-                        x = (uint)x << 8 | Sp3DriverHelper.GetAt(Answer, 4);
+                        x = x << 8 | Sp3DriverHelper.GetAt(Answer, 4);
                         if (x != 0x0002)
                             return 22;
                         iDataType = Sp3DriverDataTypeEnum.t2_FLOAT;
@@ -248,7 +248,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                         if (Sp3DriverHelper.GetSize(Answer) < 5)
                             return 51;
                         uint x = Sp3DriverHelper.GetAt(Answer, 1);
-                        x = (uint)x << 8 | Sp3DriverHelper.GetAt(Answer, 2);
+                        x = x << 8 | Sp3DriverHelper.GetAt(Answer, 2);
                         if (x != myTask.m_ReadCode)
                             return 53;
                         iDataType = Sp3DriverDataTypeEnum.t3_BYTE;
@@ -280,7 +280,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                         if (Sp3DriverHelper.GetSize(Answer) < 5)
                             return 51;
                         uint x = Sp3DriverHelper.GetAt(Answer, 1);
-                        x = (uint)x << 8 | Sp3DriverHelper.GetAt(Answer, 2);
+                        x = x << 8 | Sp3DriverHelper.GetAt(Answer, 2);
                         if (x != myTask.m_ReadCode)
                             return 53;
                         iDataType = Sp3DriverDataTypeEnum.t5_UShort;
@@ -319,11 +319,11 @@ namespace ObvaTo.Drivers.ObvaTo3
                         if (Sp3DriverHelper.GetSize(Answer) < 5)
                             return 51;
                         uint x = Sp3DriverHelper.GetAt(Answer, 1);
-                        x = (uint)x << 8 | Sp3DriverHelper.GetAt(Answer, 2);
+                        x = x << 8 | Sp3DriverHelper.GetAt(Answer, 2);
                         if (x != myTask.m_WriteCode)
                             return 53;
                         x = Sp3DriverHelper.GetAt(Answer, 3);
-                        x = (uint)x << 8 | Sp3DriverHelper.GetAt(Answer, 4);
+                        x = x << 8 | Sp3DriverHelper.GetAt(Answer, 4);
                         if (x != 0x0004)
                             return 22;
                         iDataType = Sp3DriverDataTypeEnum.t8_Double;

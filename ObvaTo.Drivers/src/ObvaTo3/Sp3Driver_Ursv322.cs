@@ -638,7 +638,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                         
                         // Bytes 2 to 5 hold the record time as a big-endian count of seconds for
                         // TranslateSecsToDate.
-                        dwSecs = (uint)Answer.GetAt(2);
+                        dwSecs = Answer.GetAt(2);
                         dwSecs = (dwSecs << 8) | Answer.GetAt(3);
                         dwSecs = (dwSecs << 8) | Answer.GetAt(4);
                         dwSecs = (dwSecs << 8) | Answer.GetAt(5);
@@ -849,7 +849,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                             break;
                         }
 
-                        dwSecs = (uint)Answer.GetAt(2);
+                        dwSecs = Answer.GetAt(2);
                         dwSecs = (dwSecs << 8) | Answer.GetAt(3);
                         dwSecs = (dwSecs << 8) | Answer.GetAt(4);
                         dwSecs = (dwSecs << 8) | Answer.GetAt(5);
@@ -1001,7 +1001,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                     if (!NewValue.Scanf(out flValue)) return 13;
                     // BitConverter gives host order, and reversing puts the float on the wire
                     // big-endian.
-                    Request.AddRange((byte[])BitConverter.GetBytes(flValue).Reverse().ToArray());
+                    Request.AddRange(BitConverter.GetBytes(flValue).Reverse().ToArray());
                     myTask.m_Answer = Sp3DriverHelper.Format(flValue);
                     break;
 

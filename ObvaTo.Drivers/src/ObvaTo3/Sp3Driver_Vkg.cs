@@ -161,11 +161,11 @@ namespace ObvaTo.Drivers.ObvaTo3
 				default:
 					return 2;
 			}
-			if ((byte) Answer[0] == cmd)
+			if (Answer[0] == cmd)
 				return 0;
-			if ((byte) Answer[0] == (cmd | 0x80))
+			if (Answer[0] == (cmd | 0x80))
 			{
-				cmd = (byte) Answer[1];
+				cmd = Answer[1];
 				if (cmd == 3)
 					return 53;
 				return 50;
@@ -288,7 +288,7 @@ namespace ObvaTo.Drivers.ObvaTo3
 						if (Sp3DriverHelper.GetAt(Answer, 1) != 2)
 							return 54;
 						iDataType = Sp3DriverDataTypeEnum.t3_BYTE;
-						bValue = (byte) Sp3DriverHelper.GetAt(Answer, 3);
+						bValue = Sp3DriverHelper.GetAt(Answer, 3);
 					}
 					else
 					{
@@ -301,7 +301,7 @@ namespace ObvaTo.Drivers.ObvaTo3
 						iDataType = Sp3DriverDataTypeEnum.t3_BYTE;
 						// A 0x06 write answer echoes the address at 1–2 and the register at 3–4.
 						// The byte value is the low byte at 4.
-						bValue = (byte) Sp3DriverHelper.GetAt(Answer, 4);
+						bValue = Sp3DriverHelper.GetAt(Answer, 4);
 					}
 					break;
                 case 6: //Параметр без временного среза, byte
@@ -310,7 +310,7 @@ namespace ObvaTo.Drivers.ObvaTo3
 					if (Sp3DriverHelper.GetAt(Answer, 1) != 2)
 						return 54;
 					iDataType = Sp3DriverDataTypeEnum.t3_BYTE;
-					bValue = (byte) Sp3DriverHelper.GetAt(Answer, 3);
+					bValue = Sp3DriverHelper.GetAt(Answer, 3);
 					break;
                 case 9: //Параметр со временным срезом, ushort
                     if (iFlagReadWrite == 0)

@@ -196,67 +196,67 @@ namespace ObvaTo.Drivers.ObvaTo3
         /// </summary>
         private int CheckAnswer(int iFormat, byte[] Answer, int iFlag, int m_mLen, int m_mStart)
         {
-            if (Sp3DriverHelper.GetSize(Answer) < (int)2)
-                return (int)51;
+            if (Sp3DriverHelper.GetSize(Answer) < 2)
+                return 51;
             byte bFuncRepeat;
             switch (iFormat)
             {
-                case (int)1:
-                case (int)3:
-                case (int)14:
+                case 1:
+                case 3:
+                case 14:
                     if (iFlag == 0)
                         bFuncRepeat = 0x03;
                     else
                         bFuncRepeat = 0x10;
                     break;
-                case (int)2:
-                case (int)4:
-                case (int)6:
-                case (int)8:
-                case (int)10:
-                case (int)12:
+                case 2:
+                case 4:
+                case 6:
+                case 8:
+                case 10:
+                case 12:
                     bFuncRepeat = 0x04;
                     break;
-                case (int)5:
-                case (int)7:
-                case (int)9:
-                case (int)11:
+                case 5:
+                case 7:
+                case 9:
+                case 11:
                     if (iFlag == 0)
                         bFuncRepeat = 0x03;
                     else
                         bFuncRepeat = 0x06;
                     break;
-                case (int)13:
+                case 13:
                     bFuncRepeat = 0x11;
                     break;
-                case (int)15:
-                case (int)16:
+                case 15:
+                case 16:
                     // Table reads use a different code from range reads.
                     if (m_mLen == 0 && m_mStart == 0)
                         bFuncRepeat = 0x11;
                     else
                         bFuncRepeat = 0x41;
                     break;
-                case (int)17:
+                case 17:
                     if (iFlag == 0)
                         bFuncRepeat = 0x03;
                     else
                         bFuncRepeat = 0x10;
                     break;
                 default:
-                    return ((int)2);
+                    return 2;
             }
-            if (Sp3DriverHelper.GetAt<byte>(Answer, (int)0) == bFuncRepeat)
-                return (int)0;
-            if (Sp3DriverHelper.GetAt<byte>(Answer, (int)0) == (bFuncRepeat | (int)0x80))
+            if (Sp3DriverHelper.GetAt<byte>(Answer, 0) == bFuncRepeat)
+                return 0;
+            if (Sp3DriverHelper.GetAt<byte>(Answer, 0) == (bFuncRepeat | 0x80))
             {
-                bFuncRepeat = Sp3DriverHelper.GetAt<byte>(Answer, (int)1);
+                bFuncRepeat = Sp3DriverHelper.GetAt<byte>(Answer, 1);
                 if (bFuncRepeat == 0x03)
-                    return ((int)53);
+                    return 53;
                 else
-                    return ((int)50);
+                    return 50;
             }
-            return ((int)52);
+            return 52;
         }
 
         /// <summary>
@@ -280,7 +280,7 @@ namespace ObvaTo.Drivers.ObvaTo3
         /// </summary>
         internal override int FillRequestRead(EquipManagerParams parameters, ClientTask myTask, UzelDesc myUzel, List<byte> Request)
         {
-            if (myTask.iStage == (int)0)
+            if (myTask.iStage == 0)
             {
                 Request.Add(0x10);
                 Request.Add(0x3F);
@@ -293,7 +293,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                 Request.Add(0x00);
                 Request.Add(0x00);
             }
-            else if (myTask.iStage == (int)1)
+            else if (myTask.iStage == 1)
             {
                 Request.Add(0x03);
                 Request.Add(0x3F);
@@ -419,7 +419,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                     case 15:
                         // A range length of -1 is refused with 39 before anything is added.
                         if (myTask.m_mLen == -1)
-                            return ((int)39);          // ошибка длины
+                            return 39;          // ошибка длины
                         if (myTask.m_mLen == 0 && myTask.m_mStart == 0)
                         {
                             Request.Add(0x03);
@@ -441,7 +441,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                             // Stages past the table read use the stored table. Without it, 13 is
                             // returned.
                             if (myUzel.pDopStruct.pVerificationBuffer == null)
-                                return ((int)13);
+                                return 13;
                             switch (myTask.iStage)		// автомат этапов
                             {
                                 case 2:
@@ -484,7 +484,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                                     if (i > 1999)
                                         Request.Add((byte)(i - 2000));
                                     if (i < 1970)
-                                        return ((int)40);
+                                        return 40;
                                     // Hourly reads send the task's hour. Other archives send the
                                     // contract hour.
                                     if (myTask.m_ParPar == 1500)
@@ -503,9 +503,9 @@ namespace ObvaTo.Drivers.ObvaTo3
                                     iLen = (pData[0] + (pData[1] * 256));
                                     pData.Offset += 2;
                                     j = pData[1];
-                                    if (iLen < (int)(j + 2))
-                                        return ((int)39);          // ошибка длины
-                                    iLen = j / (int)6;
+                                    if (iLen < j + 2)
+                                        return 39;          // ошибка длины
+                                    iLen = j / 6;
                                     j = GetFirstCount(iLen);
                                     // Stage 4 sends the first half of the entries. Stage 6 skips
                                     // past the first half and sends the remaining iLen - j
@@ -546,7 +546,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                         break;
                     case 17:
                         if (myTask.m_mLen == -1)
-                            return ((int)39);          // ошибка длины
+                            return 39;          // ошибка длины
                         if (myTask.m_mLen == 0 && myTask.m_mStart == 0)
                         {
                             Request.Add(0x03);
@@ -565,7 +565,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                                     return 12;
                             }
                             if (myUzel.pDopStruct.pVerificationBuffer == null)
-                                return ((int)13);
+                                return 13;
                             switch (myTask.iStage)		// автомат этапов
                             {
                                 case 0:
@@ -610,7 +610,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                                     if (i > 1999)
                                         Request.Add((byte)(i - 2000));
                                     if (i < 1970)
-                                        return ((int)40);
+                                        return 40;
 
                                     Request.Add((byte)Sp3DriverHelper.GetHour(myTask.taskTime));
                                     break;
@@ -622,9 +622,9 @@ namespace ObvaTo.Drivers.ObvaTo3
                                     iLen = (pData[0] + (pData[1] * 256));
                                     pData.Offset += 2;
                                     j = pData[1];
-                                    if (iLen < (int)(j + 2))
-                                        return ((int)39);          // ошибка длины
-                                    iLen = j / (int)6;
+                                    if (iLen < j + 2)
+                                        return 39;          // ошибка длины
+                                    iLen = j / 6;
                                     j = GetFirstCount(iLen);
                                     if (myTask.iStage == 2)
                                         pData.Offset += 2;
@@ -659,9 +659,9 @@ namespace ObvaTo.Drivers.ObvaTo3
                                     iLen = (pData[0] + (pData[1] * 256));
                                     pData.Offset += 2;
                                     j = pData[1];
-                                    if (iLen < (int)(j + 2))
-                                        return ((int)39);          // ошибка длины
-                                    iLen = j / (int)6;
+                                    if (iLen < j + 2)
+                                        return 39;          // ошибка длины
+                                    iLen = j / 6;
                                     j = GetFirstCount(iLen);
                                     if (myTask.iStage == 8)
                                         pData.Offset += 2;
@@ -726,9 +726,9 @@ namespace ObvaTo.Drivers.ObvaTo3
                                 iLen = (pData[0] + (pData[1] * 256));
                                 pData.Offset += 2;
                                 j = pData[1];
-                                if (iLen < (int)(j + 2))
-                                    return ((int)39);          // ошибка длины
-                                iLen = j / (int)6;
+                                if (iLen < j + 2)
+                                    return 39;          // ошибка длины
+                                iLen = j / 6;
                                 j = GetFirstCount(iLen);
                                 if (myTask.iStage == 4)
                                     pData.Offset += 2;
@@ -767,10 +767,10 @@ namespace ObvaTo.Drivers.ObvaTo3
                         Request.Add(0x00);
                         break;
                     default:
-                        return ((int)2);
+                        return 2;
                 }
             }
-            return (int)0;
+            return 0;
         }
 
         /// <summary>
@@ -778,7 +778,7 @@ namespace ObvaTo.Drivers.ObvaTo3
         /// </summary>
         internal override int FillRequestWrite(EquipManagerParams parameters, ClientTask myTask, UzelDesc myUzel, List<byte> Request, string NewValue)
         {
-            return ((int)38);
+            return 38;
         }
 
         /// <summary>
@@ -801,30 +801,30 @@ namespace ObvaTo.Drivers.ObvaTo3
             VspSpan<byte> pVal;
             int iSizeAll;
             Int32 iBuf = 0;
-            int index = (int)0;
+            int index = 0;
             byte[] b2Convertor = new byte[10];
             byte[] b1Convertor;
             float fD;
             float scaleAnswerDivider;
             int cOut;
 
-            if (myTask.iStage == (int)0)
+            if (myTask.iStage == 0)
             {
                 myTask.bClear = true;
-                myTask.iStage = (int)1;
-                return (int)0;
+                myTask.iStage = 1;
+                return 0;
             }
-            if (myTask.iStage == (int)1)
+            if (myTask.iStage == 1)
             {
                 iSizeAll = Sp3DriverHelper.GetSize(Answer);
-                if (iSizeAll < ((int)8))
-                    return ((int)6);
+                if (iSizeAll < 8)
+                    return 6;
                 // Byte 0 of the answer is the function code, so the text starts at byte 2. It ends
                 // at the first control byte and is read in code page 866. Only "WKG3T" is
                 // accepted; anything else returns 2.
                 sAnsBuf = StringHelper.StringFromBytes(866, Answer.Skip(2).TakeWhile(c => c >= 0x20).ToArray());
                 if (!sAnsBuf.Equals("WKG3T"))
-                    return (int)2;
+                    return 2;
                 // Format 0 is the identification itself and ends here.
                 if (myTask.m_Format == 0)
                 {
@@ -835,8 +835,8 @@ namespace ObvaTo.Drivers.ObvaTo3
                 else
                 {
                     myTask.bClear = true;
-                    myTask.iStage = (int)2;
-                    return (int)0;
+                    myTask.iStage = 2;
+                    return 0;
                 }
             }
 
@@ -851,7 +851,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                     break;
                 case 1:
                     if (iSizeAll < 142)
-                        return ((int)6);
+                        return 6;
                     k = myTask.m_ReadCode;
                     // The text field is at most 8 bytes, starting at m_ReadCode.
                     sAnsBuf = StringHelper.StringFromBytes(866, Answer.Skip(k).Take(8).TakeWhile(c => c >= 0x20).ToArray());
@@ -859,7 +859,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                     break;
                 case 2:
                     if (iSizeAll < 142)
-                        return ((int)6);
+                        return 6;
                     k = myTask.m_ReadCode;
                     uiD = Sp3DriverHelper.GetAt<byte>(Answer, k);
                     myTask.m_Answer = String.Format("\t{0}\t{1}\f",
@@ -867,7 +867,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                     break;
                 case 3:
                     if (iSizeAll < 142)
-                        return ((int)6);
+                        return 6;
                     texD = Sp3DriverHelper.GetAt<byte>(Answer, 2);
                     // The version byte holds two nibbles, so 0x23 is shown as "2.3".
                     i = (texD & 0xF0) >> 4;
@@ -876,7 +876,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                     break;
                 case 4:
                     if (iSizeAll < 12)
-                        return ((int)6);
+                        return 6;
                     k = myTask.m_ReadCode;
                     b2Convertor[0] = Sp3DriverHelper.GetAt<byte>(Answer, k);
                     b2Convertor[1] = Sp3DriverHelper.GetAt<byte>(Answer, k + 1);
@@ -917,7 +917,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                             return 6;
                         // Byte 63 of the settings answer is kept in m_iUnits10 for later use.
                         texD = Sp3DriverHelper.GetAt<byte>(Answer, 63);
-                        myUzel.m_iUnits10 = (int)(texD);
+                        myUzel.m_iUnits10 = texD;
                         myTask.bClear = true;
                         myTask.iStage = 2;
                         return 0;
@@ -929,13 +929,13 @@ namespace ObvaTo.Drivers.ObvaTo3
                         return 0;
                     }
                     iSizeAll = Sp3DriverHelper.GetSize(Answer);
-                    k = (int)2;
+                    k = 2;
                     // Sixteen length-prefixed strings. The length is at k and the text at k+2, and
                     // the next string starts at k + length + 4. Format 5 returns the string
                     // numbered m_ReadCode.
                     for (int y = 0; y < 16; y++)
                     {
-                        sAnsBuf = StringHelper.StringFromBytes(866, Answer.Skip(k + (int)2).Take((int)Answer[k]).TakeWhile(c => c >= 0x20).ToArray());
+                        sAnsBuf = StringHelper.StringFromBytes(866, Answer.Skip(k + 2).Take((int)Answer[k]).TakeWhile(c => c >= 0x20).ToArray());
                         if (myTask.m_Format == 5 && y == myTask.m_ReadCode)
                         {
                             myTask.m_Answer = "\t" + sAnsBuf + "\t" + Sp3DriverHelper.GetMeasureUnitName(myTask.m_UnitsID) + "\f";
@@ -969,7 +969,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                     {
                         iSizeAll = Sp3DriverHelper.GetSize(Answer);
                         if (iSizeAll > 1024 - 2)
-                            return ((int)39);          // ошибка длины
+                            return 39;          // ошибка длины
                         myUzel.pDopStruct.pVerificationBuffer = new byte[1024];
                         pData = new VspSpan<byte>(myUzel.pDopStruct.pVerificationBuffer);
                         pData[0] = (byte)(iSizeAll & 0x00ff);		// size
@@ -988,8 +988,8 @@ namespace ObvaTo.Drivers.ObvaTo3
                         k = 2;
                         for (n = 0; n < iSizeAll; n++)
                         {
-                            m = GetElementIndex(Sp3DriverHelper.GetAt<byte>(Answer, k), Sp3DriverHelper.GetAt<byte>(Answer, k + (int)1),
-                                Sp3DriverHelper.GetAt<byte>(Answer, k + (int)2), Sp3DriverHelper.GetAt<byte>(Answer, k + (int)3), myUzel);
+                            m = GetElementIndex(Sp3DriverHelper.GetAt<byte>(Answer, k), Sp3DriverHelper.GetAt<byte>(Answer, k + 1),
+                                Sp3DriverHelper.GetAt<byte>(Answer, k + 2), Sp3DriverHelper.GetAt<byte>(Answer, k + 3), myUzel);
                             // A known address produces two columns, its value and its "_НС"
                             // status. An unknown address produces one empty column. The value
                             // parser writes the same number of cells per entry, so the headers and
@@ -1075,16 +1075,16 @@ namespace ObvaTo.Drivers.ObvaTo3
                                 iSizeAll = Sp3DriverHelper.GetSize(Answer);
                                 m = iSizeAll + 3;
                                 if (pData.Offset + m + 2 > myUzel.pDopStruct.pVerificationBuffer.Length)
-                                    return ((int)39);          // ошибка длины
+                                    return 39;          // ошибка длины
                                 pData[0] = (byte)(m & 0x00ff);		// size
                                 pData[1] = (byte)((m & 0xff00) >> 8);		// size
                                 pData.Offset += 2;
-                                pData[0] = (byte)(1);
+                                pData[0] = 1;
                                 pData.Offset++;
                                 for (k = 0; k < iSizeAll; k++)
                                     pData[k] = Sp3DriverHelper.GetAt<byte>(Answer, k);
-                                pData[k++] = (byte)0;
-                                pData[k++] = (byte)0;
+                                pData[k++] = 0;
+                                pData[k++] = 0;
                                 break;
                             case 2:
                             case 4:
@@ -1119,7 +1119,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                                     {
                                         int iSizeAll2 = (pData[0] + (pData[1] << 8));
                                         if (pData.Offset + 2 + iSizeAll2 + iSizeAll + 3 > myUzel.pDopStruct.pVerificationBuffer.Length)
-                                            return ((int)39);          // ошибка длины
+                                            return 39;          // ошибка длины
                                         iSizeAll += iSizeAll2;
                                         iSizeAll += 3;
                                         pData[0] = (byte)(iSizeAll & 0x00ff);		// size
@@ -1131,13 +1131,13 @@ namespace ObvaTo.Drivers.ObvaTo3
                                     {
                                         m = iSizeAll + 3;
                                         if (pData.Offset + m + 2 > myUzel.pDopStruct.pVerificationBuffer.Length)
-                                            return ((int)39);          // ошибка длины
+                                            return 39;          // ошибка длины
                                         pData[0] = (byte)(m & 0x00ff);		// size
                                         pData[1] = (byte)((m & 0xff00) >> 8);		// size
                                         pData.Offset += 2;
                                     }
 
-                                    pData[0] = (byte)(1);
+                                    pData[0] = 1;
                                     pData.Offset++;
                                     for (k = 0; k < iSizeAll; k++)
                                     {
@@ -1145,8 +1145,8 @@ namespace ObvaTo.Drivers.ObvaTo3
                                     }
                                     // Two zero bytes close each stored answer. The parser skips
                                     // them with its +2 step between the halves.
-                                    pData[k++] = (byte)0;
-                                    pData[k++] = (byte)0;
+                                    pData[k++] = 0;
+                                    pData[k++] = 0;
 
                                     // After the first half, another round of confirm and second
                                     // half follows. Only stage 7 falls through to parsing.
@@ -1160,7 +1160,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                                 break;
                             default:
                                 myTask.bClear = false;
-                                return (int)0;
+                                return 0;
                         }
 
                         {
@@ -1203,7 +1203,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                             {
                                 j = pData[4] + (pData[5] << 8);
                                 if (pVal.Offset + j + 2 > dopStruct.pVerificationBuffer.Length)
-                                    return ((int)39);          // ошибка длины
+                                    return 39;          // ошибка длины
                                 i = GetElementIndex(pData[0], pData[1], pData[2], pData[3], myUzel);
                                 intD = pData[0] + (pData[1] << 8) + (pData[2] << 16) + (pData[3] << 24);
 
@@ -1307,7 +1307,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                         // in format 15.
                         iSizeAll = Sp3DriverHelper.GetSize(Answer);
                         if (iSizeAll > 1024 - 2)
-                            return ((int)39);          // ошибка длины
+                            return 39;          // ошибка длины
                         DOPSTRUCT dopStruct2 = myUzel.pDopStruct;
                         dopStruct2.pVerificationBuffer = new byte[1024];
                         pData = new VspSpan<byte>(dopStruct2.pVerificationBuffer);
@@ -1339,7 +1339,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                         {
                             int iSizeAll2 = pData[0] + (pData[1] << 8);
                             if (pData.Offset + 2 + iSizeAll2 + iSizeAll + 3 > myUzel.pDopStruct.pVerificationBuffer.Length)
-                                return ((int)39);          // ошибка длины
+                                return 39;          // ошибка длины
                             iSizeAll += iSizeAll2;
                             iSizeAll += 3;
                             pData[0] = (byte)(iSizeAll & 0x00ff);		// size
@@ -1351,20 +1351,20 @@ namespace ObvaTo.Drivers.ObvaTo3
                         {
                             m = iSizeAll + 3;
                             if (pData.Offset + m + 2 > myUzel.pDopStruct.pVerificationBuffer.Length)
-                                return ((int)39);          // ошибка длины
+                                return 39;          // ошибка длины
                             pData[0] = (byte)(m & 0x00ff);		// size
                             pData[1] = (byte)((m & 0xff00) >> 8);		// size
                             pData.Offset += 2;
                         }
 
-                        pData[0] = (byte)(1);
+                        pData[0] = 1;
                         pData.Offset++;
                         for (k = 0; k < iSizeAll; k++)
                         {
                             pData[k] = Sp3DriverHelper.GetAt<byte>(Answer, k);
                         }
-                        pData[k++] = (byte)0;
-                        pData[k++] = (byte)0;
+                        pData[k++] = 0;
+                        pData[k++] = 0;
 
                         if (myTask.iStage == 5)
                         {
@@ -1408,7 +1408,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                             {
                                 j = pData[4] + (pData[5] << 8);
                                 if (pVal.Offset + j + 2 > dopStruct.pVerificationBuffer.Length)
-                                    return ((int)39);          // ошибка длины
+                                    return 39;          // ошибка длины
                                 intD = pData[0] + (pData[1] << 8) + (pData[2] << 16) + (pData[3] << 24);
 
                                 iAdresses[iAdr] = intD;
@@ -1427,23 +1427,23 @@ namespace ObvaTo.Drivers.ObvaTo3
                         // Parameter codes are stored without the 0x40000000 base. For example,
                         // code 0x0C looks for address 0x4000000C.
                         if (Array.IndexOf(iAdresses, myTask.m_ReadCode + 0x40000000) < 0)
-                            return (int)101;
-                        pVal.Offset = (int)iSav5;
-                        pData.Offset = (int)iSav3;
+                            return 101;
+                        pVal.Offset = iSav5;
+                        pData.Offset = iSav3;
 
                         m = GetFirstCount(iSizeAll);
                         iAdr = 0;
 
                         for (n = 0; n < 2; n++)
                         {
-                            pVal.Offset += (int)3;
+                            pVal.Offset += 3;
                             for (k = 0; k < m; k++)
                             {
                                 j = pData[4] + (pData[5] << 8);
                                 if (pVal.Offset + j + 2 > dopStruct.pVerificationBuffer.Length)
-                                    return ((int)39);          // ошибка длины
+                                    return 39;          // ошибка длины
                                 i = GetElementIndex(pData[0], pData[1], pData[2], pData[3], myUzel);
-                                intD = (int)(pData[0] + (pData[1] << 8) + (pData[2] << 16) + (pData[3] << 24));
+                                intD = pData[0] + (pData[1] << 8) + (pData[2] << 16) + (pData[3] << 24);
 
                                 cOut = GetScale(myTask, intD);
                                 scaleAnswerDivider = GetDivider(cOut);
@@ -1544,7 +1544,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                                                 break;
                                             }
                                         if (r == Sp3DriverHelper.GetSize(Units))
-                                            return ((int)6);
+                                            return 6;
                                     }
                                     else if (intD == 0x4000000C || intD == 0x4000000D || intD == 0x4000000E ||
                                         intD == 0x4000000F || intD == 0x40000010 || intD == 0x40000011 ||
@@ -1553,7 +1553,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                                         // The setting index is the address minus the base, so
                                         // 0x4000000E uses setting 14. The two main pressure
                                         // channels use settings 11 and 12 instead.
-                                        r = intD - (int)0x40000000;
+                                        r = intD - 0x40000000;
                                         if (intD == 0x4000000C)
                                             r = 11;
                                         else if (intD == 0x40000028)
@@ -1580,12 +1580,12 @@ namespace ObvaTo.Drivers.ObvaTo3
                                     return 0;
                                 }
 
-                                pData.Offset += (int)6;
+                                pData.Offset += 6;
                                 pVal.Offset += j;
-                                pVal.Offset += (int)2;
+                                pVal.Offset += 2;
                                 iAdr++;
                             }
-                            pVal.Offset += (int)2;
+                            pVal.Offset += 2;
                             m = iSizeAll - m;
                         }
 
@@ -1595,7 +1595,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                         if (iAdr < iSizeAll)
                         {
                             myTask.bClear = false;
-                            return (int)0;
+                            return 0;
                         }
 
                         myTask.m_Answer = "\t\t-\f";
@@ -1605,7 +1605,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                     break;
             }
             myTask.bClear = false;
-            return (int)0;
+            return 0;
         }
 
         /// <summary>

@@ -2189,12 +2189,12 @@ namespace ObvaTo.Drivers.ObvaTo3
 
                                 if (elementIndex < 0)
                                 {
-                                    if (_param == ((int)myTask.m_ReadCode + 0x40000000)) //Параметр не найден в таблице 
+                                    if (_param == (myTask.m_ReadCode + 0x40000000)) //Параметр не найден в таблице 
                                     {
                                         return RESULT_PARAMETER_NOT_FOUND;
                                     }
                                 }
-                                else if (_param == ((int)myTask.m_ReadCode + 0x40000000))
+                                else if (_param == (myTask.m_ReadCode + 0x40000000))
                                 {
                                     // A non-good quality on the wanted parameter becomes a result
                                     // code instead of a value. A quality byte not listed here
@@ -2277,7 +2277,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                                                     // prints "123.45". Scale 0 or above 6 uses "R".
                                                     // One-byte values print unscaled, and floats are
                                                     // never scaled.
-                                                    float fltemp = (float)lTemp;
+                                                    float fltemp = lTemp;
                                                     fltemp *= ftemp;
 
                                                     if (iSize == 1) //SBYTE
