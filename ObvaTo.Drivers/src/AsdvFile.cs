@@ -698,11 +698,11 @@ namespace ObvaTo.Drivers
 							EquipSettingParam esp;
 							if (hasVersionCount)
 							{
-								esp = equip.Driver.EquipTypeInfo.EquipSettings.FindByReadOrder((int)equip.EquipSettingBags[ii].ReadOrder - 1);
+								esp = equip.Driver.EquipTypeInfo.EquipSettings.FindByReadOrder(equip.EquipSettingBags[ii].ReadOrder - 1);
 							}
 							else
 							{
-								esp = equip.Driver.EquipTypeInfo.EquipSettings.FindByReadOrder((int)equip.EquipSettingBags[ii].ReadOrder);
+								esp = equip.Driver.EquipTypeInfo.EquipSettings.FindByReadOrder(equip.EquipSettingBags[ii].ReadOrder);
 							}
 							equip.EquipSettingBags[ii].ParamInfo = esp;
 							equip.EquipSettingBags[ii].ResponseData = responseBuf;

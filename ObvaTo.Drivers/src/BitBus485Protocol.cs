@@ -53,7 +53,7 @@ namespace ObvaTo.Drivers
             }
             return new byte[]
             {
-                (byte)(~(Byte)(sum_tmp) + 1)
+                (byte)(~sum_tmp + 1)
             };
         }
 

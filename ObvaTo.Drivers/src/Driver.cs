@@ -359,7 +359,7 @@ namespace ObvaTo.Drivers
 								continue;
 							}
 							bool equal = true;
-							for (int n = 0; n < (int)equipTask.RequestData.Length; n++)
+							for (int n = 0; n < equipTask.RequestData.Length; n++)
 							{
 								if (equipTask.RequestData[n] != task.RequestData[n])
 								{
@@ -627,10 +627,10 @@ namespace ObvaTo.Drivers
 					if (val != null && val.StartsWith("\t") && val.EndsWith("\f"))
 					{
 						string[] values = ResponseData.GetValues(val);
-						if ((int)values.Length == 1)
+						if (values.Length == 1)
 						{
 							string[] subValues = ResponseData.GetSubValues(values[0]);
-							if ((int)subValues.Length == 1)
+							if (subValues.Length == 1)
 							{
 								MeasureUnitInfo measureUnit = MeasureUnitHelper.FindMeasureUnit(data.EquipTask.ReqParam.MeasureUnitCode, false);
 								if (measureUnit != null)
@@ -782,7 +782,7 @@ namespace ObvaTo.Drivers
 			{
 				return 1;
 			}
-			if ((int)myReq.ResponseData.Length == 0)
+			if (myReq.ResponseData.Length == 0)
 			{
 				return 1;
 			}

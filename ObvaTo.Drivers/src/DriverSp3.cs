@@ -731,7 +731,7 @@ namespace ObvaTo.Drivers
                                         // counted. The cast throws if a key is missing or is not
                                         // an int, and the catch then returns
                                         // CommonInterrupResponse.
-                                        var value = (int)((Dictionary<string, object>)equipManagerParams.Objects)["Units_" + (i + 1)];
+                                        var value = (int)equipManagerParams.Objects["Units_" + (i + 1)];
                                         if (value > 0 && value < 9)
                                         {
                                             ++countU[value - 1];

@@ -182,7 +182,7 @@ namespace ObvaTo.Drivers
                         // month and day, in that order; out-of-range values throw and are reported
                         // as an unknown time format.
                         DateTime dt = new DateTime(year, day, month, hour, minute, sec, msec);
-                        value = DriverHelper.SetFrames(ConvertDataValueToStrValue((object)dt, true));
+                        value = DriverHelper.SetFrames(ConvertDataValueToStrValue(dt, true));
                     }
                     catch (Exception)
                     {

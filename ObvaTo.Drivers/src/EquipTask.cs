@@ -139,14 +139,14 @@ namespace ObvaTo.Drivers
             // Timing is recorded only on the first completion; later calls keep the first stamps.
             if (ResponseTimeStamp == null && responseTime != null)
             {
-                ResponseTimeStamp = (uint)VspCommonHelper.GetTickCount();
+                ResponseTimeStamp = VspCommonHelper.GetTickCount();
                 ResponseTime = responseTime.Value;
                 if (RequestTimeStamp != null)
                 {
                     // The difference is taken in uint so a wrapped tick counter still gives the
                     // elapsed time. For example, a start of 4294967000 and an end of 200 give 496
                     // ms.
-                    var dt = (uint)(ResponseTimeStamp.Value - RequestTimeStamp.Value);
+                    var dt = ResponseTimeStamp.Value - RequestTimeStamp.Value;
                     // The start time is worked back from the response time minus the measured
                     // duration, so both times come from the same clock.
                     RequestTime = ResponseTime.Value.AddMilliseconds(-(long)dt);

@@ -188,7 +188,7 @@ namespace ObvaTo.Drivers
             // Err270_ModBus + 2.
             if ((data.ResponseData[1] & 0x80) > 0)
             {
-                data.Error = (ErrorEnum)(ErrorEnum.Err270_ModBus + data.ResponseData[2]);
+                data.Error = ErrorEnum.Err270_ModBus + data.ResponseData[2];
                 return;
             }
 

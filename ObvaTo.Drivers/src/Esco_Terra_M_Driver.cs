@@ -268,7 +268,7 @@ namespace ObvaTo.Drivers
             // maps to Err270_ModBus plus that code.
             if ((data.ResponseData[1] & 0x80) > 0)
             {
-                data.Error = (ErrorEnum)(ErrorEnum.Err270_ModBus + data.ResponseData[2]);
+                data.Error = ErrorEnum.Err270_ModBus + data.ResponseData[2];
                 return;
             }
 

@@ -521,14 +521,14 @@ namespace ObvaTo.Drivers
                             funcNum = responseBytes[data.EquipTask.ReqParam.WriteCode];
                             if (algorithmFuncs.ContainsKey(funcNum))
                             {
-                                varwData = ((Func<object, object>)algorithmFuncs[funcNum])(varwData);
+                                varwData = algorithmFuncs[funcNum](varwData);
                             }
                         }
                         else
                         {
                             if (algorithmFuncs.ContainsKey(data.EquipTask.ReqParam.AlgorithmCode))
                             {
-                                varwData = ((Func<object, object>)algorithmFuncs[data.EquipTask.ReqParam.AlgorithmCode])(varwData);
+                                varwData = algorithmFuncs[data.EquipTask.ReqParam.AlgorithmCode](varwData);
                             }
                         }
                         value = ConvertDataValueToStrValue(varwData, true);

@@ -136,8 +136,8 @@ namespace ObvaTo.Drivers
 				request.Add(0x00);
 				request.Add(0x04);
 				request.Add(0x08);
-				byte a = (byte)0x01;
-				byte b = (byte)0x52;
+				byte a = 0x01;
+				byte b = 0x52;
 				// Every value in this payload is sent as a pair: first its bitwise complement,
 				// then the value. 0x01 goes out as FE 01, 0x52 as AD 52 and 0x0A as F5 0A. The
 				// four pairs fill the four registers (eight bytes) declared above.
@@ -145,10 +145,10 @@ namespace ObvaTo.Drivers
 				request.Add(a);
 				request.Add((byte)~b);
 				request.Add(b);
-				byte c = (byte)0x00;
+				byte c = 0x00;
 				request.Add((byte)~c);
 				request.Add(c);
-				byte f = (byte)0x0a;
+				byte f = 0x0a;
 				request.Add((byte)~f);
 				request.Add(f);
 			}
@@ -261,7 +261,7 @@ namespace ObvaTo.Drivers
 				request.Add(0x00);
 				request.Add(0x04);
 				request.Add(0x08);
-				byte a = (byte)0x01;
+				byte a = 0x01;
 				request.Add((byte)~a);
 				request.Add(a);
 				request.Add((byte)~data.EquipTask.ReqParam.WriteCode);
@@ -281,7 +281,7 @@ namespace ObvaTo.Drivers
 				// RND and size.
 				request.Add(0x06);
 				request.Add(0x0C);
-				byte a = (byte)0x01; //N
+				byte a = 0x01; //N
 				request.Add((byte)~a);
 				request.Add(a);
 				request.Add((byte)~data.EquipTask.ReqParam.WriteCode);
@@ -296,7 +296,7 @@ namespace ObvaTo.Drivers
 				request.Add((byte)(read & 255)); //lower
 				request.Add((byte)~(read >> 8));
 				request.Add((byte)(read >> 8));
-				byte b = (byte)0x00; //RND
+				byte b = 0x00; //RND
 				request.Add((byte)~b);
 				request.Add(b);
 				request.Add((byte)~data.EquipTask.ReqParam.RawDataSize);

@@ -52,11 +52,11 @@ namespace ObvaTo.Drivers
             // first pair (chNumber 0 or 1) or the second.
             if (dt.Month % 2 == 0) //четный месяц
             {
-                i2 = chNumber + 1 < (int)3 ? (int)1 : (int)2;
+                i2 = chNumber + 1 < 3 ? 1 : 2;
             }
             else
             {
-                i2 = chNumber + 1 < (int)3 ? (int)3 : (int)4;
+                i2 = chNumber + 1 < 3 ? 3 : 4;
             }
 
             switch (data.EquipTask.ReqParam.ParamNumber)
@@ -98,11 +98,11 @@ namespace ObvaTo.Drivers
                     {
                         // Both branches compute the same address; monthly records are 0x68 bytes
                         // apart, with a 0x1A-record block per channel.
-                        i1 = (int)0x68 * (span1 - 1 + 0x1A * (chNumber + 1 - 1)); //прибор Irga214
+                        i1 = 0x68 * (span1 - 1 + 0x1A * (chNumber + 1 - 1)); //прибор Irga214
                     }
                     else
                     {
-                        i1 = (int)0x68 * (span1 - 1 + 0x1A * (chNumber + 1 - 1)); //прибор Irga213, 212, 211
+                        i1 = 0x68 * (span1 - 1 + 0x1A * (chNumber + 1 - 1)); //прибор Irga213, 212, 211
                     }
                     i2 = 0x7;
                     break;
@@ -110,12 +110,12 @@ namespace ObvaTo.Drivers
 
             //[0x10],[0x0] [0x0][0x0] [0x6][0xC] [~chSumm][chSumm] [~0x46][0x46] [~nSrvLo][nSrvLo] [~nSrvHi][nSrvHi] [~Count][Count] [~0x1A][0x1A] [CS1][CS2]
 
-            request.Add((byte)0x10);
-            request.Add((byte)0x00);
-            request.Add((byte)0x00);
-            request.Add((byte)0x00);
-            request.Add((byte)0x06);
-            request.Add((byte)0x0C);
+            request.Add(0x10);
+            request.Add(0x00);
+            request.Add(0x00);
+            request.Add(0x00);
+            request.Add(0x06);
+            request.Add(0x0C);
             byte chSumm = 0x01;
             request.Add((byte)(~chSumm));
             request.Add(chSumm);
@@ -124,21 +124,21 @@ namespace ObvaTo.Drivers
             request.Add(ser);
             // Second and fourth channels address the upper half of the address space by setting
             // bit 15.
-            if (chNumber + 1 == (int)2 || chNumber + 1 == (int)4)
+            if (chNumber + 1 == 2 || chNumber + 1 == 4)
             {
                 i1 += 32768;
             }
 
             // Address goes low byte first; bytes above 16 bits are lost by the casts.
-            request.Add((byte)(~((int)i1 & 0xFF)));
-            request.Add((byte)((int)i1 & 0xFF));
-            request.Add((byte)(~((int)i1 >> 8)));
-            request.Add((byte)((int)i1 >> 8));
-            request.Add((byte)(~((int)i2)));
-            request.Add((byte)((int)i2));
+            request.Add((byte)(~(i1 & 0xFF)));
+            request.Add((byte)(i1 & 0xFF));
+            request.Add((byte)(~(i1 >> 8)));
+            request.Add((byte)(i1 >> 8));
+            request.Add((byte)(~i2));
+            request.Add((byte)i2);
             int i3 = 0x1A;
-            request.Add((byte)(~((int)i3)));
-            request.Add((byte)((int)i3));
+            request.Add((byte)(~i3));
+            request.Add((byte)i3);
         }
     }
 }

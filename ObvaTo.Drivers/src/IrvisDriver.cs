@@ -510,7 +510,7 @@ namespace ObvaTo.Drivers
 					// The row time is shifted to contract start and back, so an empty row lands on
 					// the same key a data row would.
 					ArchiveTimeStamp dateTimeRequest = data.EquipTask.TableContractTime.ArchiveToContractStart(new ArchiveTimeStamp(data.EquipTask.Span, data.EquipTask.RowKey.GetTime(), null));
-					data.TableKey = new TableKey(data.EquipTask.TableContractTime.ContractStartToArchiveTime((ArchiveTimeStamp)dateTimeRequest));
+					data.TableKey = new TableKey(data.EquipTask.TableContractTime.ContractStartToArchiveTime(dateTimeRequest));
 					return GetStringsNoData(data.EquipTask.TableContractTime.ContractStartToArchiveTime(dateTimeRequest));
 				}
 
@@ -553,7 +553,7 @@ namespace ObvaTo.Drivers
 					{
 						data.EquipTask.Tag = tagInfo;
 						ArchiveTimeStamp dateTimeRequest = data.EquipTask.TableContractTime.ArchiveToContractStart(new ArchiveTimeStamp(data.EquipTask.Span, data.EquipTask.RowKey.GetTime(), null));
-						data.TableKey = new TableKey(data.EquipTask.TableContractTime.ContractStartToArchiveTime((ArchiveTimeStamp)dateTimeRequest));
+						data.TableKey = new TableKey(data.EquipTask.TableContractTime.ContractStartToArchiveTime(dateTimeRequest));
 						return GetStringsNoData(data.EquipTask.TableContractTime.ContractStartToArchiveTime(dateTimeRequest));
 					}
 				}
@@ -576,7 +576,7 @@ namespace ObvaTo.Drivers
 					{
 						data.EquipTask.Tag = tagInfo;
 						ArchiveTimeStamp dateTimeRequest = data.EquipTask.TableContractTime.ArchiveToContractStart(new ArchiveTimeStamp(data.EquipTask.Span, data.EquipTask.RowKey.GetTime(), null));
-						data.TableKey = new TableKey(data.EquipTask.TableContractTime.ContractStartToArchiveTime((ArchiveTimeStamp)dateTimeRequest));
+						data.TableKey = new TableKey(data.EquipTask.TableContractTime.ContractStartToArchiveTime(dateTimeRequest));
 						return GetStringsNoData(data.EquipTask.TableContractTime.ContractStartToArchiveTime(dateTimeRequest));
 					}
 				}
@@ -677,7 +677,7 @@ namespace ObvaTo.Drivers
 						{
 							data.EquipTask.Tag = tagInfo;
 							ArchiveTimeStamp dateTimeRequest = data.EquipTask.TableContractTime.ArchiveToContractStart(new ArchiveTimeStamp(data.EquipTask.Span, data.EquipTask.RowKey.GetTime(), null));
-							data.TableKey = new TableKey(data.EquipTask.TableContractTime.ContractStartToArchiveTime((ArchiveTimeStamp)dateTimeRequest));
+							data.TableKey = new TableKey(data.EquipTask.TableContractTime.ContractStartToArchiveTime(dateTimeRequest));
 							return GetStringsNoData(data.EquipTask.TableContractTime.ContractStartToArchiveTime(dateTimeRequest));
 						}
 					}
@@ -701,7 +701,7 @@ namespace ObvaTo.Drivers
 						{
 							data.EquipTask.Tag = tagInfo;
 							ArchiveTimeStamp dateTimeRequest = data.EquipTask.TableContractTime.ArchiveToContractStart(new ArchiveTimeStamp(data.EquipTask.Span, data.EquipTask.RowKey.GetTime(), null));
-							data.TableKey = new TableKey(data.EquipTask.TableContractTime.ContractStartToArchiveTime((ArchiveTimeStamp)dateTimeRequest));
+							data.TableKey = new TableKey(data.EquipTask.TableContractTime.ContractStartToArchiveTime(dateTimeRequest));
 							return GetStringsNoData(data.EquipTask.TableContractTime.ContractStartToArchiveTime(dateTimeRequest));
 						}
 					}

@@ -742,7 +742,7 @@ namespace ObvaTo.Drivers
                                 // If byte 5 differs from the first read, the date is rebuilt and
                                 // the time read again. The flag is already set, so that time read
                                 // ends the cycle.
-                                if (buf[5] != (byte)data.EquipTask.TempData[2])
+                                if (buf[5] != data.EquipTask.TempData[2])
                                 {
                                     if (buf[3] >= 98)
                                     {
@@ -770,7 +770,7 @@ namespace ObvaTo.Drivers
                             // The time is three bytes shown as hh:mm:ss, in the order received.
                             text = text + buf[3].ToString("00") + ":" + buf[4].ToString("00") + ":" + buf[5].ToString("00");
                             data.EquipTask.Tag = text;
-                            if ((byte)data.EquipTask.TempData[3] == 0x00)
+                            if (data.EquipTask.TempData[3] == 0x00)
                             {
                                 // First time read: step ReadCode back to the date and re-check it.
                                 data.EquipTask.Stage = 1;

@@ -92,7 +92,7 @@ namespace ObvaTo.Drivers
             // This call's result is discarded, so the SOH search below runs on the raw buffer,
             // fill bytes included.
             ClearBuffer(data);
-            int offset = Array.IndexOf(data, (byte)SOH);
+            int offset = Array.IndexOf(data, SOH);
             // A frame is SOH, bus address, FRM, and then at bytes 5 and 6 a little-endian length.
             if (offset != -1 && data[offset] == SOH && data[offset + 1] == equipRequest.Equip.EquipDef.BusAddress && data[offset + 2] == FRM)
             {

@@ -66,13 +66,13 @@ namespace ObvaTo.Drivers
             {
                 request.Add(0x47);
                 request.Add(0x00);
-                request.Add((Byte)0);
-                request.Add((Byte)0);
-                request.Add((Byte)0);
-                request.Add((Byte)0);
-                request.Add((Byte)0);
-                request.Add((Byte)0);
-                request.Add((Byte)0);
+                request.Add(0);
+                request.Add(0);
+                request.Add(0);
+                request.Add(0);
+                request.Add(0);
+                request.Add(0);
+                request.Add(0);
                 return;
             }
             // Archive reads need the record count and youngest index from the settings reply, so
@@ -83,11 +83,11 @@ namespace ObvaTo.Drivers
                 request.Add(0x00);
                 request.Add((Byte)(this.HSNumber + 1));
                 request.Add((Byte)data.EquipTask.ReqParam.ReadCode);
-                request.Add((Byte)0);
-                request.Add((Byte)0);
-                request.Add((Byte)0);
-                request.Add((Byte)0);
-                request.Add((Byte)0);
+                request.Add(0);
+                request.Add(0);
+                request.Add(0);
+                request.Add(0);
+                request.Add(0);
                 return;
             }
 

@@ -1293,12 +1293,12 @@ namespace ObvaTo.Drivers
             }
             for (int i = 0; i < (bytesize * 2); i++)
             {
-                uint digit = (uint)(numericvalue % 10);
+                uint digit = numericvalue % 10;
                 // Digits are packed lowest first, two per byte, tens in the high nibble. Example:
                 // 25 gives 0x25, and with bytesize 2, 1234 gives {0x34, 0x12}. Digits beyond
                 // bytesize * 2 are dropped, so 123 gives 0x23.
                 res[i / 2] |= (byte)(digit << ((i % 2) * 4));
-                numericvalue = (uint)(numericvalue / 10);
+                numericvalue = numericvalue / 10;
             }
             return res;
         }

@@ -165,7 +165,7 @@ namespace ObvaTo.Drivers
             // Данные
             foreach (byte b in buffer)
             {
-                MicontBusASCIIProtocol.AddEncodedByte(encodedBytes, (byte)b);
+                MicontBusASCIIProtocol.AddEncodedByte(encodedBytes, b);
             }
             System.Array.Copy(encodedBytes.ToArray(), 0, framePDU, 1, encodedBytes.Count);
 
@@ -183,7 +183,7 @@ namespace ObvaTo.Drivers
         /// <param name="sourceNum">байт, который надо закодировать</param>
         public static void AddEncodedByte(List<byte> bytes, byte sourceNum)
         {
-            byte num = (byte)sourceNum;
+            byte num = sourceNum;
             int hi = num >> 4;
             int low = num & 0x0F;
             // The high nibble goes to 0x50|hi and the low nibble to 0x40|lo; for example 0x3A
@@ -225,7 +225,7 @@ namespace ObvaTo.Drivers
             {
                 MicontBusASCIIProtocol.GetEncodedByte(decodedBytes, framePDU[index], framePDU[index + 1]);
             }
-            byte[] bytes = new byte[(int)framePDU.Length / 2];
+            byte[] bytes = new byte[framePDU.Length / 2];
             System.Array.Copy(decodedBytes.ToArray(), 0, bytes, 0, decodedBytes.Count);
 
             return bytes;

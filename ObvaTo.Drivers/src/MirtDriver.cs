@@ -165,7 +165,7 @@ namespace ObvaTo.Drivers
                                     // The daily-period request sends a fixed 10 before the period
                                     // number; the length of 6 counts the record byte, three date
                                     // bytes, this byte and the period.
-                                    aBytes.Add((byte) 10);
+                                    aBytes.Add(10);
                                     aBytes.Add((byte) GetNumberPeriod(time));
                                     length = 6;
                                 }

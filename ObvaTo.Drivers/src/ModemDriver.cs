@@ -380,7 +380,7 @@ namespace ObvaTo.Drivers
         /// </summary>
         public SmsPdu DecodeShortMessage(ShortMessageFromPhone message) //расшифровываем код PDU в текст смс сообщения
         {
-            int stat = (int)message.Status;
+            int stat = message.Status;
             SmsPdu data = null;
             PhoneMessageStatus msgStat = (PhoneMessageStatus)stat;
 

@@ -100,7 +100,7 @@ namespace ObvaTo.Drivers
         {
             System.Collections.Generic.List<byte> request = new System.Collections.Generic.List<byte>();
 
-            request.Add((byte)0);
+            request.Add(0);
 
             if (data.EquipTask.ReqParam.FunctionNumber == 3)
             {

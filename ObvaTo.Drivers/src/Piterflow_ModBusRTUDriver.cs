@@ -60,7 +60,7 @@ namespace ObvaTo.Drivers
 
             // Index 0 is a slot for the bus address and the two trailing zeros are reserved for
             // the CRC. Both are filled when the frame is completed.
-            request.Add((byte)0);
+            request.Add(0);
             request.Add((byte)data.EquipTask.ReqParam.FunctionNumber);
 
             // Function 20 (0x14) is only built for ArrayFormat 63, and other formats are rejected.
@@ -397,7 +397,7 @@ namespace ObvaTo.Drivers
                 return data.EquipTask.ValueWrite;
 
            object resultVal=null;
-            TypeCode dataType = (TypeCode)(int)data.EquipTask.ReqParam.RawDataType;
+            TypeCode dataType = (TypeCode)data.EquipTask.ReqParam.RawDataType;
 
             byte[] clearedData = GetClearedAndSwappedData(data);
 

@@ -42,7 +42,7 @@ namespace ObvaTo.Drivers
             {
                 if (request.Task.RowKey == null)
                 {
-                    if (EquipTypesResponses[request.Equip.EquipDef.EquipTypeCode].TryGetValue((int)request.Task.ReqParam.Id, out Tuple<string, string> response))
+                    if (EquipTypesResponses[request.Equip.EquipDef.EquipTypeCode].TryGetValue(request.Task.ReqParam.Id, out Tuple<string, string> response))
                     {
                         string value = response.Item2;
                         bytes = HexString.ToBytes(ref value);
@@ -102,7 +102,7 @@ namespace ObvaTo.Drivers
                     Array.Copy(bytes, 4, value, 0, 8);
                     decimal longValue = BitConverter.ToInt64(value.Reverse().ToArray(), 0);
 
-                    if (EquipTypesResponses[request.Equip.EquipDef.EquipTypeCode].TryGetValue((int)request.Task.ReqParam.Id, out Tuple<string, string> response) == true)
+                    if (EquipTypesResponses[request.Equip.EquipDef.EquipTypeCode].TryGetValue(request.Task.ReqParam.Id, out Tuple<string, string> response) == true)
                     {
                         string unit = response.Item1;
 
@@ -135,7 +135,7 @@ namespace ObvaTo.Drivers
                                     if (request.MergeType != RequestMergeTypeEnum.None)
                                         foreach (var task in request.EquipTasks)
                                         {
-                                            if (EquipTypesResponses[request.Equip.EquipDef.EquipTypeCode].TryGetValue((int)task.ReqParam.Id, out response) == true)
+                                            if (EquipTypesResponses[request.Equip.EquipDef.EquipTypeCode].TryGetValue(task.ReqParam.Id, out response) == true)
                                             {
                                                 task.Value = '\t' + $"{response.Item2}" + '\f';
                                             }

@@ -219,7 +219,7 @@ namespace ObvaTo.Drivers
             object value = null;
 
             var typeCode = (TypeCode)data.EquipTask.ReqParam.RawDataType;
-            var rawDataSize = (int)data.EquipTask.ReqParam.RawDataSize;
+            var rawDataSize = data.EquipTask.ReqParam.RawDataSize;
 
             if (data.EquipTask.RequestType == RequestTypeEnum.SetCurrentDateTime)
             {
@@ -380,7 +380,7 @@ namespace ObvaTo.Drivers
             }
 
             //searching unit code for accociation unit type
-            var measureUnitCode = (int)data.EquipTask.ReqParam.MeasureUnitCode;
+            var measureUnitCode = data.EquipTask.ReqParam.MeasureUnitCode;
             // Unit code 36 means the unit is taken from the device's own settings: group 11 reads
             // UnitCode2 and group 12 reads UnitCode1.
             if (data.EquipTask.ReqParam.MeasureUnitCode == 36)

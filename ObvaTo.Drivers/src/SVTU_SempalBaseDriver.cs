@@ -48,7 +48,7 @@ public abstract class SVTU_SempalBaseDriver : DriverStandartBaseValues
 
     // Takes the current ID and increments the field, so the first request uses 0; byte arithmetic
     // wraps 255 back to 0.
-    byte IDNum = (byte)(this.IDNum++);
+    byte IDNum = this.IDNum++;
     List<byte> bytes = new List<byte>();
     // Frame layout: "Data", two length bytes at offsets 4 and 5, 1 at offset 6, message ID at
     // offset 7, then the payload and a 2-byte checksum.
@@ -177,7 +177,7 @@ public abstract class SVTU_SempalBaseDriver : DriverStandartBaseValues
   public static uint GetSecondsSinceEpoch(DateTime time)
   {
     // Fractional seconds are truncated by the cast.
-    TimeSpan span = (TimeSpan)(time - Epoch);
+    TimeSpan span = time - Epoch;
     return (uint)span.TotalSeconds;
   }
 
@@ -198,7 +198,7 @@ public abstract class SVTU_SempalBaseDriver : DriverStandartBaseValues
     // парсим результат ответа
     if (data.EquipTask.ReqParam.FunctionNumber == SempalProtocol.FUNCTION_CODE_ARCH)
     {
-      result = DriverHelper.SetFramesAndJoin((IEnumerable<string>)GetParsedArchive(data));
+      result = DriverHelper.SetFramesAndJoin(GetParsedArchive(data));
     }
     else
     {

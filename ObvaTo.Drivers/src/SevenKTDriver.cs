@@ -467,7 +467,7 @@ namespace ObvaTo.Drivers
             {
                 if (field.DataTypeRealDevice != null && field.StoreNatural != null)
                 {
-                    var typeCode = (TypeCode)Type.GetTypeCode(field.DataTypeRealDevice.Type);
+                    var typeCode = Type.GetTypeCode(field.DataTypeRealDevice.Type);
                     if (typeCode != TypeCode.Empty)
                     {
                         int dataSize = field.DataTypeRealDevice.Size;

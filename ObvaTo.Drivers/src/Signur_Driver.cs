@@ -83,9 +83,9 @@ namespace ObvaTo.Drivers
 					return;
 				}
 
-                request.Add((byte)0x00);
+                request.Add(0x00);
 				request.Add((byte)data.EquipTask.ReqParam.FunctionNumber);
-				request.Add((byte)0x00);
+				request.Add(0x00);
 
 				// Read codes 15, 16 and 18 pick the start register by device type and, for 0xF9
 				// and 0xD1, by channel. A type or channel not listed adds no register byte, so the
@@ -94,32 +94,32 @@ namespace ObvaTo.Drivers
 				{
 					if ((int)Equip.EquipDef.EquipTypeCode == 0xC6 || (int)Equip.EquipDef.EquipTypeCode == 0x173 || (int)Equip.EquipDef.EquipTypeCode == 0x109 || (int)Equip.EquipDef.EquipTypeCode == 0x10a)
 					{
-						request.Add((byte)6);
+						request.Add(6);
 					}
 					else if ((int)Equip.EquipDef.EquipTypeCode == 0xCe || (int)Equip.EquipDef.EquipTypeCode == 0xCF || (int)Equip.EquipDef.EquipTypeCode == 0x108 || (int)Equip.EquipDef.EquipTypeCode == 0x107)
 					{
-						request.Add((byte)4);
+						request.Add(4);
 					}
 					else if ((int)Equip.EquipDef.EquipTypeCode == 0xF9)
 					{
 						if (data.EquipTask.ReqParam.ChannelNumber == 1)
 						{
-							request.Add((byte)4);
+							request.Add(4);
 						}
 						else if (data.EquipTask.ReqParam.ChannelNumber == 2)
 						{
-							request.Add((byte)0x34);
+							request.Add(0x34);
 						}
 					}
 					else if ((int)Equip.EquipDef.EquipTypeCode == 0xD1)
 					{
 						if (data.EquipTask.ReqParam.ChannelNumber == 1)
 						{
-							request.Add((byte)6);
+							request.Add(6);
 						}
 						else if (data.EquipTask.ReqParam.ChannelNumber == 2)
 						{
-							request.Add((byte)0x36);
+							request.Add(0x36);
 						}
 					}
 				}
@@ -128,7 +128,7 @@ namespace ObvaTo.Drivers
 					request.Add((byte)data.EquipTask.ReqParam.RawDataOffset);
 				}
 
-				request.Add((byte)0);
+				request.Add(0);
 
 				// This is the register count, defaulting to 2. The type lists differ from the
 				// register lists above: 0xD1 gets 10 and 0xF9 gets 6 for either channel, and 0x107
@@ -155,8 +155,8 @@ namespace ObvaTo.Drivers
 				}
 
 				request.Add(len);
-				request.Add((byte)0);
-				request.Add((byte)0);
+				request.Add(0);
+				request.Add(0);
 
 				data.RequestData = new byte[request.Count];
 				request.CopyTo(data.RequestData);
@@ -198,10 +198,10 @@ namespace ObvaTo.Drivers
 				}
 				else
 				{
-					request.Add((byte)0x00);
+					request.Add(0x00);
 					request.Add((byte)data.EquipTask.ReqParam.FunctionNumber);
-					request.Add((byte)0x00);
-					request.Add((byte)0x00);
+					request.Add(0x00);
+					request.Add(0x00);
 				}
 
 				data.RequestData = new byte[request.Count];
@@ -219,19 +219,19 @@ namespace ObvaTo.Drivers
 				// the request is left empty.
 				if (Equip.EquipDef.Protocol == 0 || Equip.EquipDef.Protocol == 1 || Equip.EquipDef.Protocol == 2)
 				{
-					request.Add((byte)0x00);
-					request.Add((byte)0x6B);
-					request.Add((byte)0x64);
+					request.Add(0x00);
+					request.Add(0x6B);
+					request.Add(0x64);
 					request.Add(0x01);
-					request.Add((byte)0x00);
-					request.Add((byte)0x00);
+					request.Add(0x00);
+					request.Add(0x00);
 				}
 				else if (Equip.EquipDef.Protocol == 3)
 				{
 					request.Add(0xaa);
 					request.Add(0x07);
-					request.Add((byte)0x00);
-					request.Add((byte)0x00);
+					request.Add(0x00);
+					request.Add(0x00);
 					request.Add(0x01);
 				}
 
@@ -257,7 +257,7 @@ namespace ObvaTo.Drivers
 
 				if (Equip.EquipDef.Protocol == 0 || Equip.EquipDef.Protocol == 1 || Equip.EquipDef.Protocol == 2)
 				{
-					request.Add((byte)0x00);
+					request.Add(0x00);
 				}
 				else if(Equip.EquipDef.Protocol == 3)
 				{
@@ -272,15 +272,15 @@ namespace ObvaTo.Drivers
 					// anchors all later index arithmetic.
 					if (Equip.EquipDef.Protocol == 0 || Equip.EquipDef.Protocol == 1 || Equip.EquipDef.Protocol == 2)
 					{
-						request.Add((byte)0x68);
-						request.Add((byte)0x00);
-						request.Add((byte)0x01);
-						request.Add((byte)0x01);
+						request.Add(0x68);
+						request.Add(0x00);
+						request.Add(0x01);
+						request.Add(0x01);
 					}
 					else if (Equip.EquipDef.Protocol == 3)
 					{
 						request.Add(0x04);
-						request.Add((byte)0x00);
+						request.Add(0x00);
 						request.Add(0x01);
 						request.Add(0x01);
 					}
@@ -1049,7 +1049,7 @@ namespace ObvaTo.Drivers
 			}
 
 			// One record per request.
-			request.Add((byte)0x01);
+			request.Add(0x01);
 
 			return true;
 		}
@@ -1085,7 +1085,7 @@ namespace ObvaTo.Drivers
 					}
 				}
 				request.Add((byte)idx);
-				request.Add((byte)0x01);
+				request.Add(0x01);
 			}
 			else if (Equip.EquipDef.Protocol == 3)
 			{
@@ -1093,26 +1093,26 @@ namespace ObvaTo.Drivers
 				{
 					if (data.EquipTask.Stage == 1)
 					{
-						request.Add((byte)0x06);
+						request.Add(0x06);
 					}
 					else if (data.EquipTask.Stage == 2)
 					{
-						request.Add((byte)0x07);
+						request.Add(0x07);
 					}
 				}
 				else if (data.EquipTask.ReqParam.ChannelNumber == 2)
 				{
 					if (data.EquipTask.Stage == 1)
 					{
-						request.Add((byte)0x46);
+						request.Add(0x46);
 					}
 					else if (data.EquipTask.Stage == 2)
 					{
-						request.Add((byte)0x47);
+						request.Add(0x47);
 					}
 				}
 
-				request.Add((byte)0x00);
+				request.Add(0x00);
 
 				// Protocol 3 sends the entry number as BCD, so entry 45 goes out as 0x45. From 100
 				// up, the hex value exceeds a byte and only its low byte is sent: 100 becomes
@@ -1120,7 +1120,7 @@ namespace ObvaTo.Drivers
 				int.TryParse(idx.ToString(), NumberStyles.HexNumber, VspGlobal.CultureRu, out idx);
 				request.Add((byte)idx);
 
-				request.Add((byte)0x01);
+				request.Add(0x01);
 			}
 
 			return true;

@@ -82,7 +82,7 @@ namespace ObvaTo.Drivers
 			// An address equal to 0x10 is sent twice, so it is not read as the 0x10 control prefix
 			// that opens each frame section.
 			if (Equip.EquipDef.BusAddress == 0x10)
-				requestData.Add((byte)0x10);
+				requestData.Add(0x10);
 
 			// Without a gateway, or when the device is the gateway itself, the device's own
 			// address is used with the high bit set. Otherwise the gateway's address is used.
@@ -90,8 +90,8 @@ namespace ObvaTo.Drivers
 				requestData.Add((byte)(Equip.EquipDef.BusAddress | 0x80));
 			else
 				requestData.Add((byte)(Equip.EquipDef.BusAddressGatewayEquip | 0x80));
-			requestData.Add((byte)0x10);
-			requestData.Add((byte)0x1F);
+			requestData.Add(0x10);
+			requestData.Add(0x1F);
 			// The byte chosen here is the request function. Writes (stage 0) use their own codes,
 			// and every later stage of a write falls back to the matching read code.
 			if (data.EquipTask.ReqParam.ArrayCode == 0)

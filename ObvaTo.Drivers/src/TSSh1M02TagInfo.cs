@@ -58,9 +58,9 @@ namespace ObvaTo.Drivers
             if (!IsReceivedArchiveYoungestRecord)
                 request.Add((byte)data.EquipTask.ReqParam.FunctionNumber);
             else if (IsReceivedArchiveYoungestRecord && !IsReceivedRequiredArchiveRange)
-                request.Add((byte)7);
+                request.Add(7);
             else
-                request.Add((byte)3);
+                request.Add(3);
         }
 
         /// <summary>

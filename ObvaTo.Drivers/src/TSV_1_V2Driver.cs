@@ -554,7 +554,7 @@ namespace ObvaTo.Drivers
                 byte verh = (byte)(x & 0x0F);
                 // The major part is the low nibble at offset and the minor part is the whole byte
                 // 18 further on. Both print as two digits, so 0x23 and 0x05 give "03.05".
-                byte niz = (byte)(data.ResponseData[offset + 18]);
+                byte niz = data.ResponseData[offset + 18];
                 return $"{verh:D2}.{niz:D2}";
             }
             data.Error = ErrorEnum.ERROR_DATA_READ;

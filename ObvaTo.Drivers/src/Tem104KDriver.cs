@@ -66,14 +66,14 @@ namespace ObvaTo.Drivers {
             request.Add((byte)(255 - this.Equip.EquipDef.BusAddress));
             // ЗАПРОС ВЕРСИИ ПО (Ф17)
             if (data.EquipTask.ReqParam.FunctionNumber == 17) {
-                request.Add((byte)0);
-                request.Add((byte)0);
-                request.Add((byte)0);
+                request.Add(0);
+                request.Add(0);
+                request.Add(0);
             // ЗАПРОС ВРЕМЕНИ ПРИБОРА (F10)
             } else if (data.EquipTask.ReqParam.Format == 50) {
-                request.Add((byte)0);
-                request.Add((byte)1);
-                request.Add((byte)0);
+                request.Add(0);
+                request.Add(1);
+                request.Add(0);
             // ЗАПРОС АРХИВА
             } else if (data.EquipTask.ReqParam.FunctionNumber == 65) {
                 ProcessArchiveRequest(data, request);
@@ -134,7 +134,7 @@ namespace ObvaTo.Drivers {
             }
             // Placeholder for the checksum. OnCompleteRequestData overwrites the trailing bytes
             // when the protocol declares them.
-            request.Add((byte)0);
+            request.Add(0);
             data.RequestData = new byte[request.Count];
             request.CopyTo(data.RequestData);
             data.Error = ErrorEnum.Ok;

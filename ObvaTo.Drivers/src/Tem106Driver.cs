@@ -42,23 +42,23 @@ namespace ObvaTo.Drivers
         {
             List<byte> buf = new List<byte>();
             // Синхробайты.
-            buf.Add((byte)0x72);
-            buf.Add((byte)0x72);
+            buf.Add(0x72);
+            buf.Add(0x72);
 
             // Function 17 is checked before format 50, so a function 17 request with format 50
             // still gets the all-zero address.
             if (data.EquipTask.ReqParam.FunctionNumber == 17)
             {
                 // В качестве адреса - 3 байта (ID блока - 16 битный регистр и если равен 0xFFFF, то индекс - 8 бит).
-                buf.Add((byte)0);
-                buf.Add((byte)0);
-                buf.Add((byte)0);
+                buf.Add(0);
+                buf.Add(0);
+                buf.Add(0);
             }
             else if (data.EquipTask.ReqParam.Format == 50)
             {
-                buf.Add((byte)0);
-                buf.Add((byte)1);
-                buf.Add((byte)0);
+                buf.Add(0);
+                buf.Add(1);
+                buf.Add(0);
             }
             else if (data.EquipTask.ReqParam.FunctionNumber == 65)
             {
@@ -68,9 +68,9 @@ namespace ObvaTo.Drivers
             else if (data.EquipTask.ReqParam.FunctionNumber == 5)
             {
                 // Префикс команды, код чтения и количество байт.
-                buf.Add((byte)0x0F);
-                buf.Add((byte)0x01);
-                buf.Add((byte)0x03);
+                buf.Add(0x0F);
+                buf.Add(0x01);
+                buf.Add(0x03);
                 // Read code is sent high byte first.
                 buf.Add((byte)(data.EquipTask.ReqParam.ReadCode >> 8)); // ADRHu
                 buf.Add((byte)(data.EquipTask.ReqParam.ReadCode & 0xff)); // ADRLu
@@ -120,7 +120,7 @@ namespace ObvaTo.Drivers
                 return;
             }
             // Reserved tail byte, later replaced by the checksum in OnCompleteRequestData.
-            buf.Add((byte)0);
+            buf.Add(0);
 
             data.RequestData = new byte[buf.Count];
             buf.CopyTo(data.RequestData);

@@ -365,7 +365,7 @@ namespace ObvaTo.Drivers
             request.Add(0x0F);
             request.Add(0x03);
             request.Add(0x05);
-            request.Add((byte)MaxBytesInRequest);
+            request.Add(MaxBytesInRequest);
             // The address is sent as 4 bytes big-endian, so 0x00012340 goes out as 00 01 23 40.
             request.Add((byte)(address >> 24));
             request.Add((byte)(address >> 16));

@@ -86,7 +86,7 @@ namespace ObvaTo.Drivers
         public override bool FillDateTimeFromBuffer(out DateTime dateToBeFilled, byte[] buffer)
         {
             // A buffer under four bytes throws here, outside the try, rather than returning false.
-            uint uintDate = BitConverter.ToUInt32(((byte[])buffer).ToArray() , 0);
+            uint uintDate = BitConverter.ToUInt32(buffer.ToArray() , 0);
             try
             {
                 DateTime dt = EquipTypeHelper.UnixTimeStampToDateTime(uintDate);

@@ -841,7 +841,7 @@ namespace ObvaTo.Drivers
             if (data.EquipTask.TimeStampRow < new ArchiveTimeStamp(data.EquipTask.Span, searchTag.OldestRecordDateTime)
                 || data.EquipTask.TimeStampRow > new ArchiveTimeStamp(data.EquipTask.Span, searchTag.YoungestRecordDateTime))
             {
-                searchTag.SearchIndex = IndexDecrement(data, (ushort)searchTag.SearchIndex);
+                searchTag.SearchIndex = IndexDecrement(data, searchTag.SearchIndex);
 
                 if (currentVersion >= new Version(8, 0) && EquipTypeInfo?.Code == EquipTypeCodeEnum.kSpA)
                 {
@@ -871,7 +871,7 @@ namespace ObvaTo.Drivers
             {
                 // A record newer than the requested row means that row has no record. The row is
                 // reported empty and the index moves one slot back.
-                searchTag.SearchIndex = IndexDecrement(data, (ushort)searchTag.SearchIndex);
+                searchTag.SearchIndex = IndexDecrement(data, searchTag.SearchIndex);
 
                 if (currentVersion >= new Version(8, 0) && EquipTypeInfo?.Code == EquipTypeCodeEnum.kSpA)
                 {
@@ -906,7 +906,7 @@ namespace ObvaTo.Drivers
 
                     // With both parts in hand the row is emitted, the index moves one slot back,
                     // and the flag and both parts are cleared for the next row.
-                    searchTag.SearchIndex = IndexDecrement(data, (ushort)searchTag.SearchIndex);
+                    searchTag.SearchIndex = IndexDecrement(data, searchTag.SearchIndex);
 
                     var archiveTimeExParam2 = data.EquipTask.TableContractTime.ArchiveToContractStart(new ArchiveTimeStamp(data.EquipTask.Span, parsedDateTime));
                     var archiveResultTime2 = data.EquipTask.TableContractTime.ContractStartToArchiveTime(archiveTimeExParam2);
@@ -927,7 +927,7 @@ namespace ObvaTo.Drivers
                 }
                 else
                 {
-                    searchTag.SearchIndex = IndexDecrement(data, (ushort)searchTag.SearchIndex);
+                    searchTag.SearchIndex = IndexDecrement(data, searchTag.SearchIndex);
 
                     var archiveTimeExpectedParam = data.EquipTask.TableContractTime.ArchiveToContractStart(new ArchiveTimeStamp(data.EquipTask.Span, parsedDateTime));
                     var archiveTime = data.EquipTask.TableContractTime.ContractStartToArchiveTime(archiveTimeExpectedParam);
@@ -947,7 +947,7 @@ namespace ObvaTo.Drivers
             else
             {
                 // A record older than the requested row: move one slot forward and read again.
-                searchTag.SearchIndex = IndexIncrement(data, (ushort)searchTag.SearchIndex);
+                searchTag.SearchIndex = IndexIncrement(data, searchTag.SearchIndex);
 
                 if (currentVersion >= new Version(8, 0) && EquipTypeInfo?.Code == EquipTypeCodeEnum.kSpA)
                 {

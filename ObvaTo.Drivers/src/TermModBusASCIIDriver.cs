@@ -87,7 +87,7 @@ namespace ObvaTo.Drivers
                 request.Add((byte)data.EquipTask.ReqParam.FunctionNumber);
                 if (IsGetArchiveStructure(data) && data.EquipTask.Stage == 0)
                 {
-                    request[1] = (byte)3; //номер функции НЕ 20, а 3               
+                    request[1] = 3; //номер функции НЕ 20, а 3               
                     request.Add(0x80);    //функция запроса структуры архива - всегда значения 80 00 00 04, это установленное правило
                     request.Add(0x00);
                     request.Add(0x00);
@@ -120,7 +120,7 @@ namespace ObvaTo.Drivers
         {
             if (data.EquipTask.Stage == 0)
             {
-                request[1] = (byte)0x14;
+                request[1] = 0x14;
                 // Function 20 sub-request: 7 bytes follow, namely reference type 6, file 1, record
                 // number and record length in registers. Stage 0 reads 0x18 = 24 registers (48
                 // bytes) from record 8, which holds the indexes read by GetArchiveHeadInfo.
@@ -136,7 +136,7 @@ namespace ObvaTo.Drivers
             else if(data.EquipTask.Stage == 1)
             {
                 FileReadDataTerm readParams = (FileReadDataTerm)data.EquipTask.Tag;
-                request[1] = (byte)0x14;
+                request[1] = 0x14;
                 request.Add(0x07);
                 request.Add(0x06);
                 request.Add(0x00);
@@ -152,7 +152,7 @@ namespace ObvaTo.Drivers
             else if(data.EquipTask.Stage == 2)
             {
                 FileReadDataTerm readParams = (FileReadDataTerm)data.EquipTask.Tag;
-                request[1] = (byte)0x14;
+                request[1] = 0x14;
                 request.Add(0x07);
                 request.Add(0x06);
                 request.Add(0x00);
@@ -165,7 +165,7 @@ namespace ObvaTo.Drivers
             else if (data.EquipTask.Stage == 3)
             {
                 FileReadDataTerm readParams = (FileReadDataTerm)data.EquipTask.Tag;
-                request[1] = (byte)0x14;
+                request[1] = 0x14;
                 request.Add(0x07);
                 request.Add(0x06);
                 request.Add(0x00);

@@ -240,7 +240,7 @@ namespace ObvaTo.Drivers
           {
             request[4] = CMD_ARCHIVE_DATA;
             // 4 is the same value as ARCHIVE_NUMBER_JOURNAL.
-            request[5] = (byte) 4;
+            request[5] = 4;
             var index = data.EquipTask.RowKey.GetIndex();
             // The journal index is sent high byte first, the opposite of the archive index above.
             // For example 0x0123 goes out as 0x01, 0x23.

@@ -26,13 +26,13 @@ namespace ObvaTo.Drivers
             data[i++] = (byte)'=';
             Array.Copy(asciiHex, 0, data, i, asciiHex.Length);
             i += asciiHex.Length;
-            data[i++] = (byte)0;
+            data[i++] = 0;
             data[i++] = (byte)'o';
             data[i++] = (byte)'c';
             data[i++] = (byte)'t';
             data[i++] = (byte)'e';
             data[i++] = (byte)'t';
-            data[i++] = (byte)0;
+            data[i++] = 0;
             return data;
         }
     }

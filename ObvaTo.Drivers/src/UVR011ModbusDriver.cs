@@ -216,7 +216,7 @@ namespace ObvaTo.Drivers
                         // 0x05, followed by a 32-bit record address sent high byte first.
                         request.Add(0x08); //код функции
                         request.Add(0x80); //версия ModBus
-                        request.Add((byte)0x05); //код запроса архивной записи
+                        request.Add(0x05); //код запроса архивной записи
 
                         //запрос начала архива
                         if (data.EquipTask.Stage == 1)

@@ -92,7 +92,7 @@ namespace ObvaTo.Drivers
                     request.Add((byte)date.Month);
                     request.Add((byte)date.Day);
                     request.Add((byte)date.Hour);
-                    request.Add((byte)0x01);
+                    request.Add(0x01);
                 }
                 else if (data.EquipTask.ReqParam.ReadCode == 0x44 || data.EquipTask.ReqParam.ReadCode == 0x45)
                 {
