@@ -31,7 +31,7 @@ namespace ObvaTo.Drivers.ObvaTo3
         private int CheckAnswer(int iFormat, byte[] Answer, int iFlag, int m_mLen, int m_mStart)
         {
             if (Sp3DriverHelper.GetSize(Answer) < 2) return 51;
-            byte num;
+            byte code;
             switch (iFormat)
             {
                 case 1:
@@ -40,7 +40,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                     {
                         // iFlag selects the expected code: 0 expects 3 and anything else expects
                         // 16.
-                        num = (iFlag == 0 ? (byte)3 : (byte)16);
+                        code = (iFlag == 0 ? (byte)3 : (byte)16);
                         break;
                     }
                 case 2:
@@ -50,7 +50,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                 case 10:
                 case 12:
                     {
-                        num = 4;
+                        code = 4;
                         break;
                     }
                 case 5:
@@ -58,12 +58,12 @@ namespace ObvaTo.Drivers.ObvaTo3
                 case 9:
                 case 11:
                     {
-                        num = (iFlag == 0 ? (byte)3 : (byte)6);
+                        code = (iFlag == 0 ? (byte)3 : (byte)6);
                         break;
                     }
                 case 13:
                     {
-                        num = 17;
+                        code = 17;
                         break;
                     }
                 case 15:
@@ -72,12 +72,12 @@ namespace ObvaTo.Drivers.ObvaTo3
                         // When length and start are both zero the expected code is 17, otherwise
                         // 65. This is the same condition under which format 15 sends only a header
                         // request.
-                        num = ((m_mLen == 0 && m_mStart == 0) ? (byte)17 : (byte)65);
+                        code = ((m_mLen == 0 && m_mStart == 0) ? (byte)17 : (byte)65);
                         break;
                     }
                 case 17:
                     {
-                        num = (iFlag == 0 ? (byte)3 : (byte)16);
+                        code = (iFlag == 0 ? (byte)3 : (byte)16);
                         break;
                     }
                 default:
@@ -85,12 +85,12 @@ namespace ObvaTo.Drivers.ObvaTo3
                         return 2;
                     }
             }
-            if (Sp3DriverHelper.GetAt<byte>(Answer, 0) == num) return 0;
+            if (Sp3DriverHelper.GetAt<byte>(Answer, 0) == code) return 0;
             // An error reply echoes the expected code with bit 7 set, for example 3 becomes 131.
             // Any other first byte is treated as malformed.
-            if (Sp3DriverHelper.GetAt<byte>(Answer, 0) != (num | 128)) return 52;
-            num = Sp3DriverHelper.GetAt<byte>(Answer, 1);
-            if (num == 3) return 53;
+            if (Sp3DriverHelper.GetAt<byte>(Answer, 0) != (code | 128)) return 52;
+            code = Sp3DriverHelper.GetAt<byte>(Answer, 1);
+            if (code == 3) return 53;
             return 50;
         }
 
@@ -99,16 +99,16 @@ namespace ObvaTo.Drivers.ObvaTo3
         /// </summary>
         private int GetFirstCount(int iLen)
         {
-            int num;
+            int firstCount;
             if ((iLen & 1) != 1)
             {
-                num = iLen >> 1;
+                firstCount = iLen >> 1;
             }
             else
             {
-                num = (iLen >> 1) + 1;
+                firstCount = (iLen >> 1) + 1;
             }
-            return num;
+            return firstCount;
         }
 
         /// <summary>
@@ -117,13 +117,13 @@ namespace ObvaTo.Drivers.ObvaTo3
         /// </summary>
         private void FillStruct(ClientTask myTask)
         {
-            int num = 0;
-            if (myTask.m_Format == 15) num = 0;
+            int table = 0;
+            if (myTask.m_Format == 15) table = 0;
             myTask.m_Answer = "";
             // The loop stops at the first empty name as well as at the end of the table.
-            for (int i = 0; i < this.arcStructure[num].Length && this.arcStructure[num][i].ParamName != ""; i++)
+            for (int i = 0; i < this.arcStructure[table].Length && this.arcStructure[table][i].ParamName != ""; i++)
             {
-                myTask.m_Answer = string.Concat(myTask.m_Answer, "\t", this.arcStructure[num][i].ParamName, "\f");
+                myTask.m_Answer = string.Concat(myTask.m_Answer, "\t", this.arcStructure[table][i].ParamName, "\f");
             }
         }
 
@@ -135,10 +135,10 @@ namespace ObvaTo.Drivers.ObvaTo3
         /// </summary>
         private string GetValueFromAnswer(VspSpan<byte> pByte, int Index, int k)
         {
-            byte num;
-            string str;
-            float single;
-            byte[] numArray = new byte[8];
+            byte b;
+            string field;
+            float floatValue;
+            byte[] bytes = new byte[8];
             switch (this.arcStructure[Index][k].iType)
             {
                 case 0:
@@ -149,26 +149,26 @@ namespace ObvaTo.Drivers.ObvaTo3
                         // become 10.0f.
                         for (int i = 0; i < 4; i++)
                         {
-                            numArray[i] = pByte[3 + i + this.arcStructure[Index][k].iOffset];
+                            bytes[i] = pByte[3 + i + this.arcStructure[Index][k].iOffset];
                         }
-                        num = numArray[3];
-                        numArray[3] = numArray[0];
-                        numArray[0] = num;
-                        num = numArray[2];
-                        numArray[2] = numArray[1];
-                        numArray[1] = num;
-                        single = BitConverter.ToSingle(numArray, 0);
+                        b = bytes[3];
+                        bytes[3] = bytes[0];
+                        bytes[0] = b;
+                        b = bytes[2];
+                        bytes[2] = bytes[1];
+                        bytes[1] = b;
+                        floatValue = BitConverter.ToSingle(bytes, 0);
                         // Values that are not finite and usable are written as an empty field so
                         // the column count is kept. For entries in group 3, values outside -150 to
                         // 150 are also left empty.
-                        if (!VspCommonHelper.IsGood(single) || (this.arcStructure[Index][k].iGruppa == 3 && (-150f > single || single > 150f)))
+                        if (!VspCommonHelper.IsGood(floatValue) || (this.arcStructure[Index][k].iGruppa == 3 && (-150f > floatValue || floatValue > 150f)))
                         {
-                            str = "\t\f";
+                            field = "\t\f";
                             break;
                         }
                         else
                         {
-                            str = string.Concat("\t", single.ToString("G7", System.Globalization.CultureInfo.InvariantCulture), "\f");
+                            field = string.Concat("\t", floatValue.ToString("G7", System.Globalization.CultureInfo.InvariantCulture), "\f");
                             break;
                         }
                     }
@@ -176,78 +176,78 @@ namespace ObvaTo.Drivers.ObvaTo3
                     {
                         for (int j = 0; j < 4; j++)
                         {
-                            numArray[j] = pByte[3 + j + this.arcStructure[Index][k].iOffset];
+                            bytes[j] = pByte[3 + j + this.arcStructure[Index][k].iOffset];
                         }
-                        num = numArray[3];
-                        numArray[3] = numArray[0];
-                        numArray[0] = num;
-                        num = numArray[2];
-                        numArray[2] = numArray[1];
-                        numArray[1] = num;
-                        str = string.Format("\t{0}\f", BitConverter.ToUInt32(numArray, 0));
+                        b = bytes[3];
+                        bytes[3] = bytes[0];
+                        bytes[0] = b;
+                        b = bytes[2];
+                        bytes[2] = bytes[1];
+                        bytes[1] = b;
+                        field = string.Format("\t{0}\f", BitConverter.ToUInt32(bytes, 0));
                         break;
                     }
                 case 2:
                     {
-                        str = string.Format("\t{0}\f", pByte[3 + this.arcStructure[Index][k].iOffset]);
+                        field = string.Format("\t{0}\f", pByte[3 + this.arcStructure[Index][k].iOffset]);
                         break;
                     }
                 case 3:
                     {
                         for (int l = 0; l < 2; l++)
                         {
-                            numArray[l] = pByte[3 + l + this.arcStructure[Index][k].iOffset];
+                            bytes[l] = pByte[3 + l + this.arcStructure[Index][k].iOffset];
                         }
-                        num = numArray[1];
-                        numArray[1] = numArray[0];
-                        numArray[0] = num;
-                        str = string.Format("\t{0}\f", BitConverter.ToInt16(numArray, 0));
+                        b = bytes[1];
+                        bytes[1] = bytes[0];
+                        bytes[0] = b;
+                        field = string.Format("\t{0}\f", BitConverter.ToInt16(bytes, 0));
                         break;
                     }
                 // Type 5 never reads the buffer and always yields an empty field.
                 case 5:
                     {
-                        str = "\t\f";
+                        field = "\t\f";
                         break;
                     }
                 // Type 6 is a zero-terminated single-byte text field of at most 251 characters.
                 // Bytes are mapped through the Windows code page helper.
                 case 6:
                     {
-                        str = "\t";
-                        int num1 = 0;
+                        field = "\t";
+                        int charIndex = 0;
                         do
                         {
-                            num = pByte[3 + num1 + this.arcStructure[Index][k].iOffset];
-                            if (num == 0) break;
-                            string str1 = str;
-                            char charWin = StringHelper.ToCharWin(num);
-                            str = string.Concat(str1, charWin.ToString());
-                            num1++;
+                            b = pByte[3 + charIndex + this.arcStructure[Index][k].iOffset];
+                            if (b == 0) break;
+                            string fieldSoFar = field;
+                            char charWin = StringHelper.ToCharWin(b);
+                            field = string.Concat(fieldSoFar, charWin.ToString());
+                            charIndex++;
                         }
-                        while (num1 <= 250);
-                        str = string.Concat(str, "\f");
+                        while (charIndex <= 250);
+                        field = string.Concat(field, "\f");
                         break;
                     }
                 case 8:
                     {
                         for (int m = 0; m < 8; m++)
                         {
-                            numArray[m] = pByte[3 + m + this.arcStructure[Index][k].iOffset];
+                            bytes[m] = pByte[3 + m + this.arcStructure[Index][k].iOffset];
                         }
-                        num = numArray[7];
-                        numArray[7] = numArray[0];
-                        numArray[0] = num;
-                        num = numArray[6];
-                        numArray[6] = numArray[1];
-                        numArray[1] = num;
-                        num = numArray[5];
-                        numArray[5] = numArray[2];
-                        numArray[2] = num;
-                        num = numArray[4];
-                        numArray[4] = numArray[3];
-                        numArray[3] = num;
-                        str = string.Concat("\t", Sp3DriverHelper.Format(BitConverter.ToDouble(numArray, 0)), "\f");
+                        b = bytes[7];
+                        bytes[7] = bytes[0];
+                        bytes[0] = b;
+                        b = bytes[6];
+                        bytes[6] = bytes[1];
+                        bytes[1] = b;
+                        b = bytes[5];
+                        bytes[5] = bytes[2];
+                        bytes[2] = b;
+                        b = bytes[4];
+                        bytes[4] = bytes[3];
+                        bytes[3] = b;
+                        field = string.Concat("\t", Sp3DriverHelper.Format(BitConverter.ToDouble(bytes, 0)), "\f");
                         break;
                     }
                 // Any type not listed above, including type 4 used by the table, is read as a
@@ -256,16 +256,16 @@ namespace ObvaTo.Drivers.ObvaTo3
                     {
                         for (int n = 0; n < 2; n++)
                         {
-                            numArray[n] = pByte[3 + n + this.arcStructure[Index][k].iOffset];
+                            bytes[n] = pByte[3 + n + this.arcStructure[Index][k].iOffset];
                         }
-                        num = numArray[1];
-                        numArray[1] = numArray[0];
-                        numArray[0] = num;
-                        str = string.Format("\t{0}\f", BitConverter.ToInt16(numArray, 0));
+                        b = bytes[1];
+                        bytes[1] = bytes[0];
+                        bytes[0] = b;
+                        field = string.Format("\t{0}\f", BitConverter.ToInt16(bytes, 0));
                         break;
                     }
             }
-            return str;
+            return field;
         }
 
         /// <summary>
@@ -284,9 +284,9 @@ namespace ObvaTo.Drivers.ObvaTo3
         /// </summary>
         internal override int FillRequestRead(EquipManagerParams parameters, ClientTask myTask, UzelDesc myUzel, List<byte> Request)
         {
-            int num;
-            int num1 = myTask.m_Format;
-            switch (num1)
+            int year;
+            int format = myTask.m_Format;
+            switch (format)
             {
                 case 0:
                     {
@@ -413,9 +413,9 @@ namespace ObvaTo.Drivers.ObvaTo3
                                     Request.Add(8);
                                     // The year is sent big-endian in two bytes. Month and day each
                                     // follow a zero high byte.
-                                    num = Sp3DriverHelper.GetYear(myTask.taskTime);
-                                    Request.Add((byte)((num >> 8 & 255)));
-                                    Request.Add((byte)(num & 255));
+                                    year = Sp3DriverHelper.GetYear(myTask.taskTime);
+                                    Request.Add((byte)((year >> 8 & 255)));
+                                    Request.Add((byte)(year & 255));
                                     Request.Add(0);
                                     Request.Add((byte)Sp3DriverHelper.GetMonth(myTask.taskTime));
                                     Request.Add(0);
@@ -485,58 +485,58 @@ namespace ObvaTo.Drivers.ObvaTo3
         /// </summary>
         internal override int UnpackAnswer(EquipManagerParams parameters, ClientTask myTask, UzelDesc myUzel, byte[] Answer, List<UnitsDescription> Units, int iFlagReadWrite)
         {
-            int num1;
-            int num2;
+            int year;
+            int month;
             int num3;
             int num4;
             int num5;
             int num6;
             int num7;
-            byte num8;
-            int num9;
-            int num10;
-            int num11;
-            int num12;
-            int num13 = 0;
+            byte firstByte;
+            int offset;
+            int day;
+            int hour;
+            int minute;
+            int answerLength = 0;
             bool bReadFloat = false;
-            byte[] numArray = new byte[10];
+            byte[] bytes = new byte[10];
             myTask.bClear = false;
-            byte num14;
+            byte b;
             DOPSTRUCT dopstruct = myTask.pAddStruct;
             // Lookup texts for configuration codes. The device code is used as an index into these
             // arrays through GetAt.
-            string[] strArrays = new string[] { "СУ1л", "СУ1к", "СУ2л", "СУ2к", "СУ1лп", "СУ1кп", "СУ3л", "СУ3к", "Пропорц. I", "F", "Ирвис", "не изм." };
-            string[] strArrays1 = new string[] { "50П", "Pt50", "100П", "Pt100", "50М", "Cu50", "100М", "Cu100", "500П", "Pt500", "не изм." };
-            string[] strArrays2 = new string[] { "не измеряется", "измер. абсолютное", "измер. избыточное", "договорное" };
-            string[] strArrays4 = new string[] { "P1", "P2", "P3", "P4", "P5", "P6", "P7", "не использ." };
-            num13 = Sp3DriverHelper.GetSize(Answer);
-            int num15 = myTask.m_Format;
-            switch (num15)
+            string[] flowMeterTypes = new string[] { "СУ1л", "СУ1к", "СУ2л", "СУ2к", "СУ1лп", "СУ1кп", "СУ3л", "СУ3к", "Пропорц. I", "F", "Ирвис", "не изм." };
+            string[] temperatureSensors = new string[] { "50П", "Pt50", "100П", "Pt100", "50М", "Cu50", "100М", "Cu100", "500П", "Pt500", "не изм." };
+            string[] pressureModes = new string[] { "не измеряется", "измер. абсолютное", "измер. избыточное", "договорное" };
+            string[] differentialPressureCodes = new string[] { "P1", "P2", "P3", "P4", "P5", "P6", "P7", "не использ." };
+            answerLength = Sp3DriverHelper.GetSize(Answer);
+            int format = myTask.m_Format;
+            switch (format)
             {
                 case 0:
                     {
-                        if (num13 < 4)
+                        if (answerLength < 4)
                         {
                             return 6;
                         }
                         // The version byte holds major and minor in its nibbles, so 0x23 gives
                         // "2.3". A byte with a zero high nibble is printed as the whole value with
                         // ".0", so 0x05 gives "5.0".
-                        num14 = Sp3DriverHelper.GetAt<byte>(Answer, 3);
-                        if ((num14 & 240) != 0)
+                        b = Sp3DriverHelper.GetAt<byte>(Answer, 3);
+                        if ((b & 240) != 0)
                         {
-                            myTask.m_Answer = string.Format("\t{0}.{1}\t{2}\f", (num14 & 240) >> 4, num14 & 15, Sp3DriverHelper.GetMeasureUnitName(myTask.m_UnitsID));
+                            myTask.m_Answer = string.Format("\t{0}.{1}\t{2}\f", (b & 240) >> 4, b & 15, Sp3DriverHelper.GetMeasureUnitName(myTask.m_UnitsID));
                         }
                         else
                         {
-                            myTask.m_Answer = string.Format("\t{0}.0\t{1}\f", num14, Sp3DriverHelper.GetMeasureUnitName(myTask.m_UnitsID));
+                            myTask.m_Answer = string.Format("\t{0}.0\t{1}\f", b, Sp3DriverHelper.GetMeasureUnitName(myTask.m_UnitsID));
                         }
                         myTask.bClear = false;
                         break;
                     }
                 case 1:
                     {
-                        if (num13 < 16)
+                        if (answerLength < 16)
                         {
                             return 6;
                         }
@@ -545,20 +545,20 @@ namespace ObvaTo.Drivers.ObvaTo3
                         // long. It ends at the first control character.
                         for (int i = 0; i < 13; i++)
                         {
-                            num14 = Sp3DriverHelper.GetAt<byte>(Answer, 2 + i);
-                            if (num14 < 32)
+                            b = Sp3DriverHelper.GetAt<byte>(Answer, 2 + i);
+                            if (b < 32)
                             {
                                 break;
                             }
-                            myTask.m_Answer = string.Concat(myTask.m_Answer, ((char)num14).ToString());
+                            myTask.m_Answer = string.Concat(myTask.m_Answer, ((char)b).ToString());
                         }
-                        object[] m_Answer = new object[] { myTask.m_Answer, "\t", Sp3DriverHelper.GetMeasureUnitName(myTask.m_UnitsID), "\f" };
-                        myTask.m_Answer = string.Concat(m_Answer);
+                        object[] parts = new object[] { myTask.m_Answer, "\t", Sp3DriverHelper.GetMeasureUnitName(myTask.m_UnitsID), "\f" };
+                        myTask.m_Answer = string.Concat(parts);
                         break;
                     }
                 case 2:
                     {
-                        if (num13 < 34)
+                        if (answerLength < 34)
                         {
                             return 6;
                         }
@@ -570,22 +570,22 @@ namespace ObvaTo.Drivers.ObvaTo3
                         // sensor.
                         for (int j = 0; j < 3; j++)
                         {
-                            object[] objArray = new object[] { myTask.m_Answer, "G", j + 1, "=", Sp3DriverHelper.GetAt<string>(strArrays, Sp3DriverHelper.GetAt<byte>(Answer, num3 + j * 6 + 1)), "," };
-                            myTask.m_Answer = string.Concat(objArray);
-                            object[] objArray1 = new object[] { myTask.m_Answer, "P", j + 1, "=", Sp3DriverHelper.GetAt<string>(strArrays2, Sp3DriverHelper.GetAt<byte>(Answer, num3 + j * 6 + 2)), "," };
-                            myTask.m_Answer = string.Concat(objArray1);
-                            object[] m_Answer1 = new object[] { myTask.m_Answer, "t", j + 1, "=", Sp3DriverHelper.GetAt<string>(strArrays1, Sp3DriverHelper.GetAt<byte>(Answer, num3 + j * 6 + 3)), "," };
-                            myTask.m_Answer = string.Concat(m_Answer1);
-                            object[] objArray2 = new object[] { myTask.m_Answer, "dP", j + 1, "=", Sp3DriverHelper.GetAt<string>(strArrays4, Sp3DriverHelper.GetAt<byte>(Answer, num3 + j * 6)), " " };
-                            myTask.m_Answer = string.Concat(objArray2);
+                            object[] gParts = new object[] { myTask.m_Answer, "G", j + 1, "=", Sp3DriverHelper.GetAt<string>(flowMeterTypes, Sp3DriverHelper.GetAt<byte>(Answer, num3 + j * 6 + 1)), "," };
+                            myTask.m_Answer = string.Concat(gParts);
+                            object[] pParts = new object[] { myTask.m_Answer, "P", j + 1, "=", Sp3DriverHelper.GetAt<string>(pressureModes, Sp3DriverHelper.GetAt<byte>(Answer, num3 + j * 6 + 2)), "," };
+                            myTask.m_Answer = string.Concat(pParts);
+                            object[] tParts = new object[] { myTask.m_Answer, "t", j + 1, "=", Sp3DriverHelper.GetAt<string>(temperatureSensors, Sp3DriverHelper.GetAt<byte>(Answer, num3 + j * 6 + 3)), "," };
+                            myTask.m_Answer = string.Concat(tParts);
+                            object[] dpParts = new object[] { myTask.m_Answer, "dP", j + 1, "=", Sp3DriverHelper.GetAt<string>(differentialPressureCodes, Sp3DriverHelper.GetAt<byte>(Answer, num3 + j * 6)), " " };
+                            myTask.m_Answer = string.Concat(dpParts);
                         }
-                        object[] m_Answer2 = new object[] { myTask.m_Answer, "\t", Sp3DriverHelper.GetMeasureUnitName(myTask.m_UnitsID), "\f" };
-                        myTask.m_Answer = string.Concat(m_Answer2);
+                        object[] parts = new object[] { myTask.m_Answer, "\t", Sp3DriverHelper.GetMeasureUnitName(myTask.m_UnitsID), "\f" };
+                        myTask.m_Answer = string.Concat(parts);
                         break;
                     }
                 case 3:
                     {
-                        if (num13 < 12)
+                        if (answerLength < 12)
                         {
                             return 6;
                         }
@@ -601,7 +601,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                     }
                 case 4:
                     {
-                        if (num13 < 50)
+                        if (answerLength < 50)
                         {
                             return 6;
                         }
@@ -610,7 +610,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                     }
                 case 5:
                     {
-                        if (num13 < 26)
+                        if (answerLength < 26)
                         {
                             return 6;
                         }
@@ -619,7 +619,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                     }
                 case 6:
                     {
-                        if (num13 < 34)
+                        if (answerLength < 34)
                         {
                             return 6;
                         }
@@ -630,7 +630,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                     }
                 case 7:
                     {
-                        if (num13 < 34)
+                        if (answerLength < 34)
                         {
                             return 6;
                         }
@@ -646,27 +646,27 @@ namespace ObvaTo.Drivers.ObvaTo3
                     }
                 case 8:
                     {
-                        if (num13 < 41)
+                        if (answerLength < 41)
                         {
                             return 6;
                         }
                         // Each channel record is 10 bytes starting at byte 2, so channel 2 starts
                         // at byte 12. Channel 0 is read from byte 32 instead.
-                        num9 = (myTask.m_ParCh - 1) * 10 + 2;
+                        offset = (myTask.m_ParCh - 1) * 10 + 2;
                         if (myTask.m_ParCh == 0)
                         {
-                            num9 = 32;
+                            offset = 32;
                         }
-                        num1 = Sp3DriverHelper.GetAt<byte>(Answer, num9) * 256 + Sp3DriverHelper.GetAt<byte>(Answer, num9 + 1);
-                        num2 = Sp3DriverHelper.GetAt<byte>(Answer, num9 + 3);
-                        num10 = Sp3DriverHelper.GetAt<byte>(Answer, num9 + 5);
-                        num11 = Sp3DriverHelper.GetAt<byte>(Answer, num9 + 7);
-                        num12 = Sp3DriverHelper.GetAt<byte>(Answer, num9 + 9);
+                        year = Sp3DriverHelper.GetAt<byte>(Answer, offset) * 256 + Sp3DriverHelper.GetAt<byte>(Answer, offset + 1);
+                        month = Sp3DriverHelper.GetAt<byte>(Answer, offset + 3);
+                        day = Sp3DriverHelper.GetAt<byte>(Answer, offset + 5);
+                        hour = Sp3DriverHelper.GetAt<byte>(Answer, offset + 7);
+                        minute = Sp3DriverHelper.GetAt<byte>(Answer, offset + 9);
                         // DateTime throws on an impossible date, such as month 0 from an empty
                         // record. That case is reported as 501 instead of propagating.
                         try
                         {
-                            myTask.m_Answer = string.Concat(new string[] { "\t", Sp3DriverHelper.FormatDateTime(new DateTime(num1, num2, num10, num11, num12, 0), false, 0), "\t", Sp3DriverHelper.GetMeasureUnitName(myTask.m_UnitsID), "\f" });
+                            myTask.m_Answer = string.Concat(new string[] { "\t", Sp3DriverHelper.FormatDateTime(new DateTime(year, month, day, hour, minute, 0), false, 0), "\t", Sp3DriverHelper.GetMeasureUnitName(myTask.m_UnitsID), "\f" });
                         }
                         catch
                         {
@@ -676,27 +676,27 @@ namespace ObvaTo.Drivers.ObvaTo3
                     }
                 case 9:
                     {
-                        if (num13 < 58)
+                        if (answerLength < 58)
                         {
                             return 6;
                         }
-                        num9 = 2;
+                        offset = 2;
                         // m_ReadCode is the byte offset of the wanted value within the data after
                         // the two leading reply bytes.
-                        num9 = num9 + myTask.m_ReadCode;
+                        offset = offset + myTask.m_ReadCode;
                         for (int l = 0; l < 8; l++)
                         {
                             // The big-endian 8-byte double is reversed byte by byte into machine
                             // order.
-                            numArray[l] = Sp3DriverHelper.GetAt<byte>(Answer, num9 + 7 - l);
+                            bytes[l] = Sp3DriverHelper.GetAt<byte>(Answer, offset + 7 - l);
                         }
-                        double single = BitConverter.ToDouble(numArray, 0);
-                        myTask.m_Answer = string.Concat(new string[] { "\t", single.ToString("G14", System.Globalization.CultureInfo.InvariantCulture), "\t", Sp3DriverHelper.GetMeasureUnitName(myTask.m_UnitsID), "\f" });
+                        double doubleValue = BitConverter.ToDouble(bytes, 0);
+                        myTask.m_Answer = string.Concat(new string[] { "\t", doubleValue.ToString("G14", System.Globalization.CultureInfo.InvariantCulture), "\t", Sp3DriverHelper.GetMeasureUnitName(myTask.m_UnitsID), "\f" });
                         break;
                     }
                 case 10:
                     {
-                        if (num13 < 34)
+                        if (answerLength < 34)
                         {
                             return 6;
                         }
@@ -705,17 +705,17 @@ namespace ObvaTo.Drivers.ObvaTo3
                     }
                 case 11:
                     {
-                        if (num13 < 34)
+                        if (answerLength < 34)
                         {
                             return 6;
                         }
-                        num9 = 2;
-                        num9 = num9 + myTask.m_ReadCode;
+                        offset = 2;
+                        offset = offset + myTask.m_ReadCode;
                         // A big-endian signed 16-bit value at the requested offset.
-                        numArray[0] = Sp3DriverHelper.GetAt<byte>(Answer, num9 + 1);
-                        numArray[1] = Sp3DriverHelper.GetAt<byte>(Answer, num9);
-                        short num16 = BitConverter.ToInt16(numArray, 0);
-                        myTask.m_Answer = string.Concat(new string[] { "\t", num16.ToString("G7", System.Globalization.CultureInfo.InvariantCulture), "\t", Sp3DriverHelper.GetMeasureUnitName(myTask.m_UnitsID), "\f" });
+                        bytes[0] = Sp3DriverHelper.GetAt<byte>(Answer, offset + 1);
+                        bytes[1] = Sp3DriverHelper.GetAt<byte>(Answer, offset);
+                        short shortValue = BitConverter.ToInt16(bytes, 0);
+                        myTask.m_Answer = string.Concat(new string[] { "\t", shortValue.ToString("G7", System.Globalization.CultureInfo.InvariantCulture), "\t", Sp3DriverHelper.GetMeasureUnitName(myTask.m_UnitsID), "\f" });
                         break;
                     }
                 case 15:
@@ -724,11 +724,11 @@ namespace ObvaTo.Drivers.ObvaTo3
                         // FillStruct.
                         if (myTask.m_mLen == 0 && myTask.m_mStart == 0)
                         {
-                            if (num13 < 4)
+                            if (answerLength < 4)
                             {
                                 return 6;
                             }
-                            num14 = Sp3DriverHelper.GetAt<byte>(Answer, 3);
+                            b = Sp3DriverHelper.GetAt<byte>(Answer, 3);
                             this.FillStruct(myTask);
                             myTask.bClear = false;
                             break;
@@ -738,8 +738,8 @@ namespace ObvaTo.Drivers.ObvaTo3
                             this.ParseVersion(myTask);
                             // The staging buffer is kept in pAddStruct across calls, so the stages
                             // of one record share it. It is split into slots at 0, 200 and 400, of
-                            // sizes 200, 200 and 100. num21 is the capacity of the current slot.
-                            int num21 = 500;
+                            // sizes 200, 200 and 100. slotSize is the capacity of the current slot.
+                            int slotSize = 500;
                             if (dopstruct.pVerificationBuffer == null)
                             {
                                 dopstruct.pVerificationBuffer = new byte[500];
@@ -753,8 +753,8 @@ namespace ObvaTo.Drivers.ObvaTo3
                                         // The first reply byte decides whether the device has the
                                         // record. GetAnswerData also writes the record's timestamp
                                         // column into m_Answer.
-                                        num8 = Sp3DriverHelper.GetAt<byte>(Answer, 0);
-                                        if (!this.GetAnswerData(myTask, num8))
+                                        firstByte = Sp3DriverHelper.GetAt<byte>(Answer, 0);
+                                        if (!this.GetAnswerData(myTask, firstByte))
                                         {
                                             myTask.bClear = false;
                                             return 0;
@@ -767,20 +767,20 @@ namespace ObvaTo.Drivers.ObvaTo3
                                         }
                                         else
                                         {
-                                            num21 = 200;
+                                            slotSize = 200;
                                             break;
                                         }
                                     }
                                 case 2:
                                     {
                                         vspSpan.Offset = 200;
-                                        num21 = 200;
+                                        slotSize = 200;
                                         break;
                                     }
                                 case 3:
                                     {
                                         vspSpan.Offset = 400;
-                                        num21 = 100;
+                                        slotSize = 100;
                                         break;
                                     }
                                 default:
@@ -791,21 +791,21 @@ namespace ObvaTo.Drivers.ObvaTo3
                             }
                             // Longer replies are cut to the slot size so one stage cannot
                             // overwrite the next slot.
-                            if (num13 > num21)
+                            if (answerLength > slotSize)
                             {
-                                num13 = num21;
+                                answerLength = slotSize;
                             }
-                            if (num13 > 0)
+                            if (answerLength > 0)
                             {
                                 // Slot byte 0 is set to 1 and the reply is copied shifted by one.
                                 // This is why GetValueFromAnswer adds 3 to each offset.
                                 vspSpan[0] = 1;
-                                for (int n = 0; n < num13; n++)
+                                for (int n = 0; n < answerLength; n++)
                                 {
                                     vspSpan[n + 1] = Sp3DriverHelper.GetAt<byte>(Answer, n);
                                 }
-                                vspSpan[num13 - 2] = 0;
-                                vspSpan[num13 - 1] = 0;
+                                vspSpan[answerLength - 2] = 0;
+                                vspSpan[answerLength - 1] = 0;
                             }
                             if (myTask.iStage < 3)
                             {
@@ -821,7 +821,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                                 for (int o = 0; o < this.arcStructure[0].Length && this.arcStructure[0][o].ParamName != ""; o++)
                                 {
                                     vspSpan = new VspSpan<byte>(dopstruct.pVerificationBuffer);
-                                    bool num22 = true;
+                                    bool decodeValue = true;
                                     switch (this.arcStructure[0][o].iGruppa)
                                     {
                                         case 0:
@@ -847,8 +847,8 @@ namespace ObvaTo.Drivers.ObvaTo3
                                                 break;
                                             }
                                     }
-                                    string str = (num22 ? this.GetValueFromAnswer(vspSpan, 0, o) : "\t\f");
-                                    myTask.m_Answer = string.Concat(myTask.m_Answer, str);
+                                    string field = (decodeValue ? this.GetValueFromAnswer(vspSpan, 0, o) : "\t\f");
+                                    myTask.m_Answer = string.Concat(myTask.m_Answer, field);
                                 }
                                 myTask.bClear = false;
                                 return 0;
@@ -863,20 +863,20 @@ namespace ObvaTo.Drivers.ObvaTo3
             // A single big-endian float at the requested offset, shared by formats 4, 5 and 10.
             if (bReadFloat)
             {
-                num9 = 2;
-                num9 = num9 + myTask.m_ReadCode;
+                offset = 2;
+                offset = offset + myTask.m_ReadCode;
                 for (int p = 0; p < 4; p++)
                 {
-                    numArray[p] = Sp3DriverHelper.GetAt<byte>(Answer, num9 + p);
+                    bytes[p] = Sp3DriverHelper.GetAt<byte>(Answer, offset + p);
                 }
-                num14 = numArray[3];
-                numArray[3] = numArray[0];
-                numArray[0] = num14;
-                num14 = numArray[2];
-                numArray[2] = numArray[1];
-                numArray[1] = num14;
-                float single2 = BitConverter.ToSingle(numArray, 0);
-                myTask.m_Answer = string.Concat(new string[] { "\t", single2.ToString("G7", System.Globalization.CultureInfo.InvariantCulture), "\t", Sp3DriverHelper.GetMeasureUnitName(myTask.m_UnitsID), "\f" });
+                b = bytes[3];
+                bytes[3] = bytes[0];
+                bytes[0] = b;
+                b = bytes[2];
+                bytes[2] = bytes[1];
+                bytes[1] = b;
+                float floatValue = BitConverter.ToSingle(bytes, 0);
+                myTask.m_Answer = string.Concat(new string[] { "\t", floatValue.ToString("G7", System.Globalization.CultureInfo.InvariantCulture), "\t", Sp3DriverHelper.GetMeasureUnitName(myTask.m_UnitsID), "\f" });
             }
             myTask.bClear = false;
             return 0;
@@ -891,20 +891,20 @@ namespace ObvaTo.Drivers.ObvaTo3
         {
             if (myTask.m_ParPar == 1500)
             {
-                object[] objArray = new object[] { Sp3DriverHelper.FormatDateTime(new DateTime(myTask.taskTime.Year, myTask.taskTime.Month, myTask.taskTime.Day, myTask.taskTime.Hour, 59, 59), true, 1), "\tDopUkazatel", "\f" };
-                myTask.m_Answer = string.Concat(objArray);
+                object[] parts = new object[] { Sp3DriverHelper.FormatDateTime(new DateTime(myTask.taskTime.Year, myTask.taskTime.Month, myTask.taskTime.Day, myTask.taskTime.Hour, 59, 59), true, 1), "\tDopUkazatel", "\f" };
+                myTask.m_Answer = string.Concat(parts);
             }
             else
             {
-                object[] m_Answer = new object[] { Sp3DriverHelper.FormatDateTime(new DateTime(myTask.taskTime.Year, myTask.taskTime.Month, myTask.taskTime.Day, 23, 59, 59), true, 1), "\tDopUkazatel", "\f" };
-                myTask.m_Answer = string.Concat(m_Answer);
+                object[] parts = new object[] { Sp3DriverHelper.FormatDateTime(new DateTime(myTask.taskTime.Year, myTask.taskTime.Month, myTask.taskTime.Day, 23, 59, 59), true, 1), "\tDopUkazatel", "\f" };
+                myTask.m_Answer = string.Concat(parts);
             }
             // Bit 7 of the first reply byte marks an error reply. The row then gets a "Нет данных"
             // column and the staged read stops.
             if ((ver1 & 128) == 128)
             {
-                object[] objArray1 = new object[] { myTask.m_Answer, "\t", "Нет данных", "\f" };
-                myTask.m_Answer = string.Concat(objArray1);
+                object[] parts = new object[] { myTask.m_Answer, "\t", "Нет данных", "\f" };
+                myTask.m_Answer = string.Concat(parts);
                 return false;
             }
             return true;
