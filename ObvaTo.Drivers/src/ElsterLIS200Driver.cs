@@ -280,7 +280,7 @@ namespace ObvaTo.Drivers
 
         protected override void OnProcessResponse(ProcessResponseData data)
         {
-            string str = string.Empty;
+            string value = string.Empty;
             string input = Encoding.GetEncoding(1251).GetString(data.ResponseData, 0, data.ResponseData.Length);
             Match match1 = new Regex("\\(#(?<errCode>[0-9]+)\\)").Match(input);
             if (match1.Success)
@@ -289,9 +289,9 @@ namespace ObvaTo.Drivers
                 // with the RowKey time. Leading zeros are stripped first, so "0103" matches too.
                 if (match1.Groups[1].Value.TrimStart(new char[1] { '0' }) == "103")
                 {
-                    str = DriverHelper.SetFramesAndJoin(this.GetStringsNoData(data.EquipTask.RowKey.GetTime()));
+                    value = DriverHelper.SetFramesAndJoin(this.GetStringsNoData(data.EquipTask.RowKey.GetTime()));
                     data.TableKey = data.EquipTask.RowKey;
-                    data.Value = str;
+                    data.Value = value;
                     data.Error = ErrorEnum.Ok;
                 }
                 else
@@ -299,12 +299,12 @@ namespace ObvaTo.Drivers
             }
             else if (data.EquipTask.Stage == 0)
             {
-                byte[] numArray = new byte[3];
+                byte[] signatureBytes = new byte[3];
                 // The reply must hold at least five bytes. Bytes 1 to 3 must read "ELS" in any
                 // case, and byte 4 is kept in TempData because the programming-mode request echoes
                 // it back.
-                Array.Copy(data.ResponseData, 1, numArray, 0, 3);
-                if (Encoding.GetEncoding(1251).GetString(numArray).ToUpper() != "ELS")
+                Array.Copy(data.ResponseData, 1, signatureBytes, 0, 3);
+                if (Encoding.GetEncoding(1251).GetString(signatureBytes).ToUpper() != "ELS")
                 {
                     data.Error = ErrorEnum.InvalidDevice;
                 }
@@ -351,31 +351,31 @@ namespace ObvaTo.Drivers
                 {
                     if (data.EquipTask.ReqParam.ArrayFormat == 63)
                     {
-                        str = DriverHelper.SetFramesAndJoin(this.GetParsedArchive(data));
+                        value = DriverHelper.SetFramesAndJoin(this.GetParsedArchive(data));
                     }
                     else
                     {
-                        str = DriverHelper.SetFramesAndJoin(this.ParseJournalString(data));
+                        value = DriverHelper.SetFramesAndJoin(this.ParseJournalString(data));
                         // Journal records are pushed straight into EquipTask.Rows by
                         // ParseJournalString, which also sets TableKey, Value and Error. An empty
                         // result returns here so those values are not overwritten.
-                        if (StringHelper.IsNullOrWhiteSpace(str))
+                        if (StringHelper.IsNullOrWhiteSpace(value))
                             return;
                     }
                 }
                 else
-                    str = DriverHelper.SetFrames(this.GetParsedParam(data));
+                    value = DriverHelper.SetFrames(this.GetParsedParam(data));
                 if (data.Error != ErrorEnum.Unknown && data.Error != ErrorEnum.Ok)
                     return;
                 data.TableKey = data.EquipTask.RowKey;
-                data.Value = str;
+                data.Value = value;
                 data.Error = ErrorEnum.Ok;
             }
         }
 
         protected override IEnumerable<string> GetParsedArchive(ProcessResponseData data)
         {
-            List<string> stringList = new List<string>();
+            List<string> columns = new List<string>();
             LIS200Data tag = (LIS200Data)data.EquipTask.Tag;
             if (this.IsGetArchiveStructure(data))
             {
@@ -398,7 +398,7 @@ namespace ObvaTo.Drivers
                         tag.FirstHalfOfArchiveStructureСonsumed = true;
                         data.EquipTask.Tag = tag;
                         OnProcessRequest(data);
-                        return stringList;
+                        return columns;
                     }
                 }
                 else
@@ -409,12 +409,12 @@ namespace ObvaTo.Drivers
 
                 tag.ArchiveFields = GetFields(data);
                 data.EquipTask.Tag = tag;
-                stringList = tag.ArchiveFields.Select(f => f.Name).ToList();
-                return stringList;
+                columns = tag.ArchiveFields.Select(f => f.Name).ToList();
+                return columns;
             }
             else if (data.EquipTask.ReqParam.ParamNumber == 1504)
             {
-                stringList.AddRange(GetParsedJoinedArchive(data));
+                columns.AddRange(GetParsedJoinedArchive(data));
             }
             else
             {
@@ -428,7 +428,7 @@ namespace ObvaTo.Drivers
                     // contract time. Otherwise the row is emitted as no data with the device's
                     // timestamp.
                     if (ArchiveTimeStamp.GetDifferenceAbs(data.EquipTask.TableContractTime.TimeToContractStart(GetContractArchiveTime(data)), time) != 0)
-                        stringList.AddRange(GetStringsNoData(parsedDateTime));
+                        columns.AddRange(GetStringsNoData(parsedDateTime));
                     else if (data.EquipTask.ReqParam.ParamNumber == 1501)
                     {
                         // Rows of 1501 are kept only when the event field contains "0x8103". Rows
@@ -436,16 +436,16 @@ namespace ObvaTo.Drivers
                         var eventIndexInfo = tag.ArchiveFields.Select((item, index) => new { item, index }).FirstOrDefault(c => c.item.Name.Contains("Cоб"));
                         if (tag.ArchiveValues.ElementAt<string>(eventIndexInfo.index).Contains("0x8103"))
                         {
-                            stringList.Add(parsedDateTime.ToString("dd.MM.yyyy HH:mm:ss", VspGlobal.CultureRu));
-                            stringList.AddRange(ParseArchive(data));
+                            columns.Add(parsedDateTime.ToString("dd.MM.yyyy HH:mm:ss", VspGlobal.CultureRu));
+                            columns.AddRange(ParseArchive(data));
                         }
                         else
-                            stringList.AddRange(GetStringsNoData(parsedDateTime));
+                            columns.AddRange(GetStringsNoData(parsedDateTime));
                     }
                     else
                     {
-                        stringList.Add(parsedDateTime.ToString("dd.MM.yyyy HH:mm:ss", VspGlobal.CultureRu));
-                        stringList.AddRange(ParseArchive(data));
+                        columns.Add(parsedDateTime.ToString("dd.MM.yyyy HH:mm:ss", VspGlobal.CultureRu));
+                        columns.AddRange(ParseArchive(data));
                     }
                 }
                 else
@@ -453,19 +453,19 @@ namespace ObvaTo.Drivers
                     var eventIndexInfo = tag.ArchiveFields.Select((item, index) => new { item, index }).FirstOrDefault(c => c.item.Name.Contains("Cоб"));
                     if (tag.ArchiveValues.ElementAt<string>(eventIndexInfo.index).Contains("0x8104"))
                     {
-                        stringList.Add(parsedDateTime.ToString("dd.MM.yyyy HH:mm:ss", VspGlobal.CultureRu));
-                        stringList.AddRange(this.ParseArchive(data));
+                        columns.Add(parsedDateTime.ToString("dd.MM.yyyy HH:mm:ss", VspGlobal.CultureRu));
+                        columns.AddRange(this.ParseArchive(data));
                     }
                     else
-                        stringList.AddRange(this.GetStringsNoData(parsedDateTime));
+                        columns.AddRange(this.GetStringsNoData(parsedDateTime));
                 }
             }
-            return stringList;
+            return columns;
         }
 
         private IEnumerable<string> GetParsedJoinedArchive(ProcessResponseData data)
         {
-            List<string> stringList = new List<string>();
+            List<string> columns = new List<string>();
             LIS200Data dataLis200 = (LIS200Data)data.EquipTask.Tag;
             if (!dataLis200.FirstHalfOfArchiveValuesСonsumed)
             {
@@ -478,7 +478,7 @@ namespace ObvaTo.Drivers
                 var time = data.EquipTask.TableContractTime.TimeToContractStart(parsedDateTime);
                 if (ArchiveTimeStamp.GetDifferenceAbs(data.EquipTask.TableContractTime.TimeToContractStart(GetContractArchiveTime(data)), time) != 0)
                 {
-                    stringList.AddRange(GetStringsNoData(parsedDateTime));
+                    columns.AddRange(GetStringsNoData(parsedDateTime));
                 }
                 else
                 {
@@ -487,7 +487,7 @@ namespace ObvaTo.Drivers
                     dataLis200.FirstHalfOfArchiveValuesСonsumed = true;
                     data.EquipTask.Tag = dataLis200;
                     this.OnProcessRequest(data);
-                    return stringList;
+                    return columns;
                 }
             }
             else
@@ -500,42 +500,42 @@ namespace ObvaTo.Drivers
                 data.EquipTask.Tag = dataLis200;
 
                 DateTime parsedDateTime = GetParsedDateTime(data, dataLis200.ArchiveValues.ElementAt<string>(2));
-                stringList.Add(parsedDateTime.ToString("dd.MM.yyyy HH:mm:ss", VspGlobal.CultureRu));
-                stringList.AddRange(ParseArchive(data));
+                columns.Add(parsedDateTime.ToString("dd.MM.yyyy HH:mm:ss", VspGlobal.CultureRu));
+                columns.AddRange(ParseArchive(data));
             }
-            return stringList;
+            return columns;
         }
 
         protected IEnumerable<string> ParseArchive(ProcessResponseData data)
         {
-            List<string> stringList = new List<string>();
+            List<string> columns = new List<string>();
             string input = Encoding.GetEncoding(1251).GetString(data.ResponseData, 0, data.ResponseData.Length);
             LIS200Data tag = (LIS200Data)data.EquipTask.Tag;
-            List<TableFieldInfo> list = EquipTypeInfo.Tables[data.EquipTask.ReqParam.Id].Fields.Where<TableFieldInfo>(info => info.StoreNatural != null && info.DataTypeRealDevice != null).ToList<TableFieldInfo>();
+            List<TableFieldInfo> fields = EquipTypeInfo.Tables[data.EquipTask.ReqParam.Id].Fields.Where<TableFieldInfo>(info => info.StoreNatural != null && info.DataTypeRealDevice != null).ToList<TableFieldInfo>();
 
             // The first field is the timestamp, which the caller emits on its own, so it is
             // skipped here.
             foreach (TableFieldInfo fieldInfo in tag.ArchiveFields.Skip(1))
             {
-                object obj = null;
+                object value = null;
                 TypeCode typeCode = System.Type.GetTypeCode(fieldInfo.DataTypeRealDevice.Type);
                 // When the device reports fewer columns than the table defines, offsets come from
                 // the LIS200OlderSoftwareVersion bag. This is the same condition GetFields uses to
                 // keep only fields that carry a bag.
-                int index = !(tag.ArchiveConfiguration.Count() < list.Count()) ? fieldInfo.DataTypeRealDevice.Offset : ((LIS200OlderSoftwareVersion)fieldInfo.DataTypeRealDevice.Bag).Offset;
+                int index = !(tag.ArchiveConfiguration.Count() < fields.Count()) ? fieldInfo.DataTypeRealDevice.Offset : ((LIS200OlderSoftwareVersion)fieldInfo.DataTypeRealDevice.Bag).Offset;
 
                 if (typeCode != TypeCode.Empty)
                 {
                     string archiveValue = tag.ArchiveValues.ElementAt<string>(index);
 
-                    string str = fieldInfo.Name;
-                    if (str.Contains("Time_"))
-                        obj = GetParsedDateTime(data, archiveValue);
-                    else if (str.Contains("Cтат_"))
-                        obj = GetBitFieldParam(archiveValue);
+                    string fieldName = fieldInfo.Name;
+                    if (fieldName.Contains("Time_"))
+                        value = GetParsedDateTime(data, archiveValue);
+                    else if (fieldName.Contains("Cтат_"))
+                        value = GetBitFieldParam(archiveValue);
                     else
                     {
-                        switch (str)
+                        switch (fieldName)
                         {
                             case "CиcCт":
                             case "Cт2":
@@ -544,35 +544,35 @@ namespace ObvaTo.Drivers
                             case "Cт6":
                             case "Cт7":
                             case "Cт8":
-                                obj = GetBitFieldParam(archiveValue);
+                                value = GetBitFieldParam(archiveValue);
                                 break;
                             case "Cоб":
                                 // The first two characters (a "0x" prefix) are dropped and the
                                 // rest is parsed as hex. For example, "0x8104" gives 33028.
-                                obj = ushort.Parse(archiveValue.Substring(2, archiveValue.Length - 2), NumberStyles.HexNumber);
+                                value = ushort.Parse(archiveValue.Substring(2, archiveValue.Length - 2), NumberStyles.HexNumber);
                                 break;
                             case "APXT":
-                                obj = uint.Parse(archiveValue.Substring(2, archiveValue.Length - 2), NumberStyles.HexNumber);
+                                value = uint.Parse(archiveValue.Substring(2, archiveValue.Length - 2), NumberStyles.HexNumber);
                                 break;
                             case "CRC":
                             case "КС":
-                                obj = archiveValue == "CRC Ok" ? 1 : 0;
+                                value = archiveValue == "CRC Ok" ? 1 : 0;
                                 break;
                             default:
-                                obj = this.ConvertStrValueToDataValue(data, archiveValue, typeCode, false);
+                                value = this.ConvertStrValueToDataValue(data, archiveValue, typeCode, false);
                                 break;
                         }
                     }
                 }
-                // A string is added even when obj stays null, which keeps one column per field.
-                stringList.Add(this.ConvertDataValueToStrValue(obj, true));
+                // A string is added even when value stays null, which keeps one column per field.
+                columns.Add(this.ConvertDataValueToStrValue(value, true));
             }
-            return stringList;
+            return columns;
         }
 
         protected override IEnumerable<string> ParseJournalString(ProcessResponseData data)
         {
-            List<string> list1 = new List<string>();
+            List<string> columns = new List<string>();
             LIS200Data tag = (LIS200Data)data.EquipTask.Tag;
 
             if (IsGetArchiveStructure(data))
@@ -581,7 +581,7 @@ namespace ObvaTo.Drivers
                 tag.ArchiveFields = GetFields(data);
                 data.EquipTask.Tag = tag;
 
-                list1 = tag.ArchiveFields.Select(f => f.Name).ToList();
+                columns = tag.ArchiveFields.Select(f => f.Name).ToList();
             }
             else
             {
@@ -597,10 +597,10 @@ namespace ObvaTo.Drivers
                 {
                     // The third value of each record holds its timestamp.
                     DateTime parsedDateTime = this.GetParsedDateTime(data, tag.ArchiveValues.ElementAt<string>(i + 2));
-                    list1.Add(parsedDateTime.ToString("dd.MM.yyyy HH:mm:ss", VspGlobal.CultureRu));
+                    columns.Add(parsedDateTime.ToString("dd.MM.yyyy HH:mm:ss", VspGlobal.CultureRu));
                     foreach (TableFieldInfo tableFieldInfo in archiveFields.Skip<TableFieldInfo>(1))
                     {
-                        object obj = null;
+                        object value = null;
                         TypeCode typeCode = Type.GetTypeCode(tableFieldInfo.DataTypeRealDevice.Type);
                         int index = tableFieldInfo.DataTypeRealDevice.Offset;
                         if (typeCode != TypeCode.Empty)
@@ -609,24 +609,24 @@ namespace ObvaTo.Drivers
                             switch (tableFieldInfo.Name)
                             {
                                 case "Cоб":
-                                    obj = ushort.Parse(archiveValue.Substring(2, archiveValue.Length - 2), NumberStyles.HexNumber);
+                                    value = ushort.Parse(archiveValue.Substring(2, archiveValue.Length - 2), NumberStyles.HexNumber);
                                     break;
                                 case "КС":
-                                    obj = archiveValue == "CRC Ok" ? 1 : 0;
+                                    value = archiveValue == "CRC Ok" ? 1 : 0;
                                     break;
                                 default:
-                                    obj = this.ConvertStrValueToDataValue(data, archiveValue, typeCode, false);
+                                    value = this.ConvertStrValueToDataValue(data, archiveValue, typeCode, false);
                                     break;
                             }
                         }
 
-                        list1.Add(this.ConvertDataValueToStrValue(obj, true));
+                        columns.Add(this.ConvertDataValueToStrValue(value, true));
                     }
 
                     Row row = new Row(new TableKey(parsedDateTime));
                     row.Result = ErrorEnum.Ok;
-                    row.Value = DriverHelper.SetFramesAndJoin(list1);
-                    list1.Clear();
+                    row.Value = DriverHelper.SetFramesAndJoin(columns);
+                    columns.Clear();
                     data.EquipTask.Rows.Add(row);
                 }
                 data.EquipTask.RowComplete = true;
@@ -637,9 +637,9 @@ namespace ObvaTo.Drivers
                 data.NextTableKey = tableKey;
                 data.Value = "";
                 data.Error = ErrorEnum.Ok;
-                list1 = null;
+                columns = null;
             }
-            return list1;
+            return columns;
         }
 
         private void CheckElsterResponseError(ProcessResponseData data)
@@ -706,15 +706,15 @@ namespace ObvaTo.Drivers
             // This takes every innermost parenthesised group in order. An empty "()" still yields
             // "", so value positions stay aligned with field offsets.
             MatchCollection matchCollection = new Regex("\\(([^\\)\\(]*)\\)").Matches(input);
-            List<string> stringList = new List<string>(matchCollection.Count);
+            List<string> values = new List<string>(matchCollection.Count);
             for (int i = 0; i < matchCollection.Count; ++i)
-                stringList.Add(matchCollection[i].Groups[1].Value);
-            return stringList;
+                values.Add(matchCollection[i].Groups[1].Value);
+            return values;
         }
 
         protected IEnumerable<string> GetExternalFieldNameStrings(ProcessResponseData data)
         {
-            List<string> stringList = new List<string>();
+            List<string> fieldNames = new List<string>();
             string input = Encoding.GetEncoding(1251).GetString(data.ResponseData, 0, data.ResponseData.Length);
             // Only the first unbroken run of groups is read, and Captures gives one entry per
             // group in that run.
@@ -723,8 +723,8 @@ namespace ObvaTo.Drivers
             {
                 CaptureCollection captures = match.Groups[1].Captures;
                 for (int i = 0; i < captures.Count; ++i)
-                    stringList.Add(this.PrepareFieldName(captures[i].Value).Trim(new char[2] { '(', ')' }));
-                return stringList;
+                    fieldNames.Add(this.PrepareFieldName(captures[i].Value).Trim(new char[2] { '(', ')' }));
+                return fieldNames;
             }
             // If no group is found, the read is flagged as a structure parse error and an empty
             // name list is returned.
@@ -863,10 +863,10 @@ namespace ObvaTo.Drivers
             {
                 if (data.EquipTask.ReqParam.Format == FORMAT_BITFIELD)
                 {
-                    List<string> list21 = new List<string>(matchCollection.Count);
+                    List<string> values = new List<string>(matchCollection.Count);
                     for (int i = 0; i < matchCollection.Count; ++i)
-                        list21.Add(matchCollection[i].Value);
-                    strParam = string.Join(";", (IEnumerable<string>)list21);
+                        values.Add(matchCollection[i].Value);
+                    strParam = string.Join(";", (IEnumerable<string>)values);
                 }
                 else
                 {
