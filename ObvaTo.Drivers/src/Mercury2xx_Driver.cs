@@ -156,7 +156,7 @@ namespace ObvaTo.Drivers
             {
                 if (data.EquipTask.RowKey != null)
                 {
-                    int num;
+                    int unitCode5;
                     // Tariff count and the negative-value flag must be exactly "0" or "1". This is
                     // checked once per row at login.
                     if (data.EquipTask.Equip.EquipDef.Settings["UnitCode3"] != "0" && data.EquipTask.Equip.EquipDef.Settings["UnitCode3"] != "1")
@@ -171,9 +171,9 @@ namespace ObvaTo.Drivers
                     }
                     if (data.EquipTask.ReqParam.Format == 5 || data.EquipTask.ReqParam.Format == 8)
                     {
-                        if (Int32.TryParse(data.EquipTask.Equip.EquipDef.Settings["UnitCode5"], out num))
+                        if (Int32.TryParse(data.EquipTask.Equip.EquipDef.Settings["UnitCode5"], out unitCode5))
                         {
-                            if (num < 0 || num > 5)
+                            if (unitCode5 < 0 || unitCode5 > 5)
                             {
                                 data.Error = ErrorEnum.Mercury2xx_SetupMismatch;
                                 return;
@@ -466,11 +466,11 @@ namespace ObvaTo.Drivers
                                     }
                                     else
                                     {
-                                        int num;
+                                        int unitCode8;
 
-                                        if (Int32.TryParse(data.EquipTask.Equip.EquipDef.Settings["UnitCode8"], out num))
+                                        if (Int32.TryParse(data.EquipTask.Equip.EquipDef.Settings["UnitCode8"], out unitCode8))
                                         {
-                                            if (num == 0)
+                                            if (unitCode8 == 0)
                                             {
                                                 // 11 bytes means the leading byte, eight BCD time
                                                 // bytes and two trailing bytes. Bytes 0, 1, 2, 4, 5
@@ -1236,11 +1236,11 @@ namespace ObvaTo.Drivers
                         }
                         else
                         {
-                            int num;
+                            int unitCode8;
 
-                            if (Int32.TryParse(data.EquipTask.Equip.EquipDef.Settings["UnitCode8"], out num))
+                            if (Int32.TryParse(data.EquipTask.Equip.EquipDef.Settings["UnitCode8"], out unitCode8))
                             {
-                                if (num == 0)
+                                if (unitCode8 == 0)
                                 {
                                     request.Add(0x04);
                                     request.Add(0x00);
@@ -1320,11 +1320,11 @@ namespace ObvaTo.Drivers
                         }
                         else
                         {
-                            int num;
+                            int unitCode8;
 
-                            if (Int32.TryParse(data.EquipTask.Equip.EquipDef.Settings["UnitCode8"], out num))
+                            if (Int32.TryParse(data.EquipTask.Equip.EquipDef.Settings["UnitCode8"], out unitCode8))
                             {
-                                if (num == 0)
+                                if (unitCode8 == 0)
                                 {
                                     request.Add(0x04);
                                     request.Add(0x00);

@@ -472,9 +472,9 @@ namespace ObvaTo.Drivers
                             {
                                 // The Int32 part is at Bag and the Single part at Offset, four
                                 // bytes each. Both are reversed before conversion.
-                                IEnumerable<byte> b1 = data.EquipTask.TempData.Skip((int)fieldInfo.DataTypeRealDevice.Bag).Take(4).Reverse();
-                                IEnumerable<byte> b2 = data.EquipTask.TempData.Skip(fieldInfo.DataTypeRealDevice.Offset).Take(4).Reverse();
-                                rawDataValue = GetFormattedLongFloat(b1, b2, TypeCode.Int32, TypeCode.Single) / CoefficientOfReductionMV(comaQ[index - 1]);
+                                IEnumerable<byte> integerBytes = data.EquipTask.TempData.Skip((int)fieldInfo.DataTypeRealDevice.Bag).Take(4).Reverse();
+                                IEnumerable<byte> fractionBytes = data.EquipTask.TempData.Skip(fieldInfo.DataTypeRealDevice.Offset).Take(4).Reverse();
+                                rawDataValue = GetFormattedLongFloat(integerBytes, fractionBytes, TypeCode.Int32, TypeCode.Single) / CoefficientOfReductionMV(comaQ[index - 1]);
                             }
                             else
                             {
@@ -487,9 +487,9 @@ namespace ObvaTo.Drivers
                             int index = (int)char.GetNumericValue(fieldInfo.Name[1]);
                             if (index != -1)
                             {
-                                IEnumerable<byte> b1 = data.EquipTask.TempData.Skip((int)fieldInfo.DataTypeRealDevice.Bag).Take(4).Reverse();
-                                IEnumerable<byte> b2 = data.EquipTask.TempData.Skip(fieldInfo.DataTypeRealDevice.Offset).Take(4).Reverse();
-                                rawDataValue = GetFormattedLongFloat(b1, b2, TypeCode.Int32, TypeCode.Single) / CoefficientOfReductionQ(comaQ[index - 1]);
+                                IEnumerable<byte> integerBytes = data.EquipTask.TempData.Skip((int)fieldInfo.DataTypeRealDevice.Bag).Take(4).Reverse();
+                                IEnumerable<byte> fractionBytes = data.EquipTask.TempData.Skip(fieldInfo.DataTypeRealDevice.Offset).Take(4).Reverse();
+                                rawDataValue = GetFormattedLongFloat(integerBytes, fractionBytes, TypeCode.Int32, TypeCode.Single) / CoefficientOfReductionQ(comaQ[index - 1]);
                             }
                             else
                             {
@@ -499,9 +499,9 @@ namespace ObvaTo.Drivers
                         }
                         else
                         {
-                            IEnumerable<byte> b3 = data.EquipTask.TempData.Skip((int)fieldInfo.DataTypeRealDevice.Bag).Take(4).Reverse();
-                            IEnumerable<byte> b4 = data.EquipTask.TempData.Skip(fieldInfo.DataTypeRealDevice.Offset).Take(4).Reverse();
-                            rawDataValue = GetFormattedLongFloat(b3, b4, TypeCode.Int32, TypeCode.Single);
+                            IEnumerable<byte> integerBytes = data.EquipTask.TempData.Skip((int)fieldInfo.DataTypeRealDevice.Bag).Take(4).Reverse();
+                            IEnumerable<byte> fractionBytes = data.EquipTask.TempData.Skip(fieldInfo.DataTypeRealDevice.Offset).Take(4).Reverse();
+                            rawDataValue = GetFormattedLongFloat(integerBytes, fractionBytes, TypeCode.Int32, TypeCode.Single);
                         }
                     }
                     else

@@ -356,8 +356,8 @@ namespace ObvaTo.Drivers
 					{
 						// The byte is shown as its two hex digits with a dot, so 0x21 gives "2.1".
 						// The byte must be 0x10 or more for the second digit to exist.
-						string str = responseData[offset].ToString("X");
-						parsedValue = $"{str[0]}.{str[1]}";
+						string hex = responseData[offset].ToString("X");
+						parsedValue = $"{hex[0]}.{hex[1]}";
 					}
 					else if (data.EquipTask.ReqParam.ReadCode == 2)
 					{
@@ -574,8 +574,8 @@ namespace ObvaTo.Drivers
 					{
 						for (int i = 0; i < 4; i++)
 						{
-							string str = deviceTime[i].ToString("X");
-							deviceTime[i] = (byte)Convert.ToInt32(str, 10);
+							string hex = deviceTime[i].ToString("X");
+							deviceTime[i] = (byte)Convert.ToInt32(hex, 10);
 						}
 
 						date = new DateTime(2000 + deviceTime[3], deviceTime[2], deviceTime[1], deviceTime[0], 0, 0, 0, DateTimeKind.Utc);
@@ -1128,7 +1128,7 @@ namespace ObvaTo.Drivers
 
 		protected override IEnumerable<string> GetParsedArchive(ProcessResponseData data)
 		{
-			var list = new List<string>();
+			var columns = new List<string>();
 			// Only fields with a device type and a stored form take part, in table order, and the
 			// first is decoded as the record time.
 			var fields = EquipTypeInfo.Tables[data.EquipTask.ReqParam.Id].Fields.Where(field => field.DataTypeRealDevice != null && field.StoreNatural != null).ToList();
@@ -1156,7 +1156,7 @@ namespace ObvaTo.Drivers
 				date = new DateTime(2000 + buff[2], buff[1], buff[0], 0, 0, 0, 0, DateTimeKind.Utc);
 			}
 
-			list.Add(date.ToString("dd.MM.yyyy HH:mm:ss"));
+			columns.Add(date.ToString("dd.MM.yyyy HH:mm:ss"));
 
 			for (int i = 1; i < fields.Count; i++)
 			{
@@ -1181,10 +1181,10 @@ namespace ObvaTo.Drivers
 					value = GetFileDataFieldValue(prev[0].ReceivedBuffer, fields[i]);
 				}
 
-				list.Add(ConvertDataValueToStrValue(value, true));
+				columns.Add(ConvertDataValueToStrValue(value, true));
 			}
 
-			return list;
+			return columns;
 		}
 		
 		/// <summary>
@@ -1251,12 +1251,12 @@ namespace ObvaTo.Drivers
 
 		protected override IEnumerable<string> ParseJournalString(ProcessResponseData data)
 		{
-			var list = new List<string>();
+			var columns = new List<string>();
 			var fields = EquipTypeInfo.Tables[data.EquipTask.ReqParam.Id].Fields.Where(field => field.DataTypeRealDevice != null && field.StoreNatural != null).ToList();
 
 			// The row holds the entry index, then the date from the current stage-2 reply, then
 			// the date from the stage-1 reply kept in Tag.
-			list.Add(ConvertDataValueToStrValue(data.EquipTask.RowKey.Value, true)); // индекс записи
+			columns.Add(ConvertDataValueToStrValue(data.EquipTask.RowKey.Value, true)); // индекс записи
 
 			// на первом шаге чтения заполняем первое поле даты - на втором чтении - второе
 			byte[] buffer = new byte[5];
@@ -1276,16 +1276,16 @@ namespace ObvaTo.Drivers
 
 					eventDateTime = new DateTime(2000 + buffer[4], buffer[3], buffer[2], buffer[1], buffer[0], 0, 0, DateTimeKind.Utc);
 
-					list.Add(eventDateTime.ToString("dd.MM.yyyy HH:mm:ss"));
+					columns.Add(eventDateTime.ToString("dd.MM.yyyy HH:mm:ss"));
 				}
 				catch
 				{
-					list.Add("");
+					columns.Add("");
 				}
 			}
 			else
 			{
-				list.Add("");
+				columns.Add("");
 			}
 
 			try
@@ -1299,14 +1299,14 @@ namespace ObvaTo.Drivers
 
 				eventDateTime = new DateTime(2000 + buffer[4], buffer[3], buffer[2], buffer[1], buffer[0], 0, 0, DateTimeKind.Utc);
 
-				list.Add(eventDateTime.ToString("dd.MM.yyyy HH:mm:ss"));
+				columns.Add(eventDateTime.ToString("dd.MM.yyyy HH:mm:ss"));
 			}
 			catch
 			{
-				list.Add("");
+				columns.Add("");
 			}
 
-			return list;
+			return columns;
 		}
 
 		/// <summary>

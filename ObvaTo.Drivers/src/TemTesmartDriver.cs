@@ -487,10 +487,10 @@ namespace ObvaTo.Drivers
                 // The part after the gap is passed first and decoded as Int32. The part at offset
                 // 6 is passed second and decoded as Single. Each part is byte-reversed before
                 // decoding.
-                var array1 = data.ResponseData.Skip(6 + size + data.EquipTask.ReqParam.RawDataSize).Take(size).Reverse();
-                var array2 = data.ResponseData.Skip(6).Take(size).Reverse();
+                var integerBytes = data.ResponseData.Skip(6 + size + data.EquipTask.ReqParam.RawDataSize).Take(size).Reverse();
+                var fractionBytes = data.ResponseData.Skip(6).Take(size).Reverse();
 
-                return GetFormattedLongFloat(array1, array2, TypeCode.Int32, TypeCode.Single);
+                return GetFormattedLongFloat(integerBytes, fractionBytes, TypeCode.Int32, TypeCode.Single);
             }
             if (data.EquipTask.ReqParam.Format == FORMAT_LONGFLOATCOMMAQ)
             {
@@ -506,10 +506,10 @@ namespace ObvaTo.Drivers
                     return String.Empty;
                 }
 
-                var array1 = data.ResponseData.Skip(6 + size + data.EquipTask.ReqParam.RawDataSize).Take(size).Reverse();
-                var array2 = data.ResponseData.Skip(6).Take(size).Reverse();
+                var integerBytes = data.ResponseData.Skip(6 + size + data.EquipTask.ReqParam.RawDataSize).Take(size).Reverse();
+                var fractionBytes = data.ResponseData.Skip(6).Take(size).Reverse();
 
-                return GetFormattedLongFloat(array1, array2, TypeCode.Int32, TypeCode.Single) / CoefficientOfReductionQ(comma);
+                return GetFormattedLongFloat(integerBytes, fractionBytes, TypeCode.Int32, TypeCode.Single) / CoefficientOfReductionQ(comma);
             }
             if (data.EquipTask.ReqParam.Format == FORMAT_LONGFLOATCOMMAMV)
             {
@@ -521,10 +521,10 @@ namespace ObvaTo.Drivers
                     return String.Empty;
                 }
 
-                var array1 = data.ResponseData.Skip(6 + size + data.EquipTask.ReqParam.RawDataSize).Take(size).Reverse();
-                var array2 = data.ResponseData.Skip(6).Take(size).Reverse();
+                var integerBytes = data.ResponseData.Skip(6 + size + data.EquipTask.ReqParam.RawDataSize).Take(size).Reverse();
+                var fractionBytes = data.ResponseData.Skip(6).Take(size).Reverse();
 
-                return GetFormattedLongFloat(array1, array2, TypeCode.Int32, TypeCode.Single) / CoefficientOfReductionMV(comma);
+                return GetFormattedLongFloat(integerBytes, fractionBytes, TypeCode.Int32, TypeCode.Single) / CoefficientOfReductionMV(comma);
             }
             else
             {
@@ -694,9 +694,9 @@ namespace ObvaTo.Drivers
                         // A non-digit second character gives -1 and aborts the whole record.
                         if (index != -1)
                         {
-                            var array1 = (data.EquipTask.TempData.Skip((int)tableField.DataTypeRealDevice.Bag).Take(4)).Reverse();
-                            var array2 = (data.EquipTask.TempData.Skip(tableField.DataTypeRealDevice.Offset).Take(4)).Reverse();
-                            value = GetFormattedLongFloat(array1, array2, TypeCode.Int32, TypeCode.Single) / CoefficientOfReductionMV(comma[index - 1]);
+                            var integerBytes = (data.EquipTask.TempData.Skip((int)tableField.DataTypeRealDevice.Bag).Take(4)).Reverse();
+                            var fractionBytes = (data.EquipTask.TempData.Skip(tableField.DataTypeRealDevice.Offset).Take(4)).Reverse();
+                            value = GetFormattedLongFloat(integerBytes, fractionBytes, TypeCode.Int32, TypeCode.Single) / CoefficientOfReductionMV(comma[index - 1]);
                         }
                         else
                         {
@@ -709,9 +709,9 @@ namespace ObvaTo.Drivers
                         var index = (int)Char.GetNumericValue(tableField.Name[1]);
                         if (index != -1)
                         {
-                            var array1 = (data.EquipTask.TempData.Skip((int)tableField.DataTypeRealDevice.Bag).Take(4)).Reverse();
-                            var array2 = (data.EquipTask.TempData.Skip(tableField.DataTypeRealDevice.Offset).Take(4)).Reverse();
-                            value = GetFormattedLongFloat(array1, array2, TypeCode.Int32, TypeCode.Single) / CoefficientOfReductionQ(comma[index - 1]);
+                            var integerBytes = (data.EquipTask.TempData.Skip((int)tableField.DataTypeRealDevice.Bag).Take(4)).Reverse();
+                            var fractionBytes = (data.EquipTask.TempData.Skip(tableField.DataTypeRealDevice.Offset).Take(4)).Reverse();
+                            value = GetFormattedLongFloat(integerBytes, fractionBytes, TypeCode.Int32, TypeCode.Single) / CoefficientOfReductionQ(comma[index - 1]);
                         }
                         else
                         {
@@ -721,9 +721,9 @@ namespace ObvaTo.Drivers
                     }
                     else
                     {
-                        var array1 = (data.EquipTask.TempData.Skip((int)tableField.DataTypeRealDevice.Bag).Take(4)).Reverse();
-                        var array2 = (data.EquipTask.TempData.Skip(tableField.DataTypeRealDevice.Offset).Take(4)).Reverse();
-                        value = GetFormattedLongFloat(array1, array2, TypeCode.Int32, TypeCode.Single);
+                        var integerBytes = (data.EquipTask.TempData.Skip((int)tableField.DataTypeRealDevice.Bag).Take(4)).Reverse();
+                        var fractionBytes = (data.EquipTask.TempData.Skip(tableField.DataTypeRealDevice.Offset).Take(4)).Reverse();
+                        value = GetFormattedLongFloat(integerBytes, fractionBytes, TypeCode.Int32, TypeCode.Single);
                     }
                 }
                 else

@@ -937,18 +937,18 @@ namespace ObvaTo.Drivers.ObvaTo3
                     Request.Add(0);
                     Request.Add(2);
                     Request.Add(4);
-                    uint num;
-                    if (!NewValue.Scanf(out num))
+                    uint uintValue;
+                    if (!NewValue.Scanf(out uintValue))
                     {
                         return 13;
                     }
-                    Request.Add((byte)(num >> 24));
-                    Request.Add((byte)(num >> 16));
-                    Request.Add((byte)(num >> 8));
-                    Request.Add((byte)(num));
+                    Request.Add((byte)(uintValue >> 24));
+                    Request.Add((byte)(uintValue >> 16));
+                    Request.Add((byte)(uintValue >> 8));
+                    Request.Add((byte)(uintValue));
                     // UnpackFormat reads this text back as the reported value, because the write
                     // reply does not carry it.
-                    myTask.m_Answer = num.ToString();
+                    myTask.m_Answer = uintValue.ToString();
                     break;
 
                 case 3:
@@ -958,15 +958,15 @@ namespace ObvaTo.Drivers.ObvaTo3
                     Request.Add(0);
                     Request.Add(2);
                     Request.Add(4);
-                    float num3;
-                    if (!NewValue.Scanf(out num3))
+                    float floatValue;
+                    if (!NewValue.Scanf(out floatValue))
                     {
                         return 13;
                     }
                     // BitConverter gives host byte order, and reversing it sends the float high
                     // byte first.
-                    Request.AddRange((BitConverter.GetBytes(num3)).Reverse());
-                    myTask.m_Answer = Sp3DriverHelper.Format(num3);
+                    Request.AddRange((BitConverter.GetBytes(floatValue)).Reverse());
+                    myTask.m_Answer = Sp3DriverHelper.Format(floatValue);
                     break;
 
                 case 5:
@@ -975,26 +975,26 @@ namespace ObvaTo.Drivers.ObvaTo3
                     Request.Add(6);
                     Request.Add((byte)(myTask.m_ReadCode >> 8));
                     Request.Add((byte)(myTask.m_ReadCode));
-                    byte num4;
-                    if (!NewValue.Scanf(out num4))
+                    byte byteValue;
+                    if (!NewValue.Scanf(out byteValue))
                     {
                         return 13;
                     }
                     Request.Add(0);
-                    Request.Add(num4);
+                    Request.Add(byteValue);
                     break;
 
                 case 9:
                     Request.Add(6);
                     Request.Add((byte)(myTask.m_ReadCode >> 8));
                     Request.Add((byte)(myTask.m_ReadCode));
-                    ushort num5;
-                    if (!NewValue.Scanf(out num5))
+                    ushort ushortValue;
+                    if (!NewValue.Scanf(out ushortValue))
                     {
                         return 13;
                     }
-                    Request.Add((byte)(num5 >> 8));
-                    Request.Add((byte)(num5));
+                    Request.Add((byte)(ushortValue >> 8));
+                    Request.Add((byte)(ushortValue));
                     break;
 
                 // Formats without a case here cannot be written and return 38.

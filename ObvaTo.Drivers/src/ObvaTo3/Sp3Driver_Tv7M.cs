@@ -1120,13 +1120,13 @@ namespace ObvaTo.Drivers.ObvaTo3
                             {
                                 pByte = new VspSpan<byte>(rgVDop.pVerificationBuffer);
                                 int j = 0, k;
-                                string str1 = GetDateForAnswer(pByte, myTask, 0, ref bDrop), str2;
+                                string row = GetDateForAnswer(pByte, myTask, 0, ref bDrop), field;
                                 for (k = 0; arcStructure[j][k].ParamName != ""; k++)
                                 {
                                     if (arcStructure[j][k].ParamType == 5)
                                     {
                                         pByte.Offset += 211;
-                                        str2 = GetDateForAnswer(pByte, myTask, 1, ref bDrop);
+                                        field = GetDateForAnswer(pByte, myTask, 1, ref bDrop);
                                     }
                                     else
                                     {
@@ -1134,16 +1134,16 @@ namespace ObvaTo.Drivers.ObvaTo3
                                         // empty cell per column, so the column count stays equal
                                         // to the header.
                                         if (bDrop == false)
-                                            str2 = "\t\u000C";
+                                            field = "\t\u000C";
                                         else
                                         {
-                                            str2 = GetValueFromAnswer(pByte, j, k);
+                                            field = GetValueFromAnswer(pByte, j, k);
                                             Flag = "";
                                         }
                                     }
-                                    str1 += str2;
+                                    row += field;
                                 }
-                                myTask.m_Answer += str1;
+                                myTask.m_Answer += row;
                                 myTask.m_Answer += Flag;
                             }
                         }
@@ -1222,19 +1222,19 @@ namespace ObvaTo.Drivers.ObvaTo3
                             {
                                 pByte = new VspSpan<byte>(rgVDop.pVerificationBuffer);
                                 int j = 1, k;
-                                string str1 = GetDateForAnswer(pByte, myTask, 0, ref bDrop), str2;
+                                string row = GetDateForAnswer(pByte, myTask, 0, ref bDrop), field;
                                 for (k = 0; arcStructure[j][k].ParamName != ""; k++)
                                 {
                                     if (bDrop == false)
-                                        str2 = "\t\u000C";
+                                        field = "\t\u000C";
                                     else
                                     {
-                                        str2 = GetValueFromAnswer(pByte, j, k);
+                                        field = GetValueFromAnswer(pByte, j, k);
                                         Flag = "";
                                     }
-                                    str1 += str2;
+                                    row += field;
                                 }
-                                myTask.m_Answer += str1;
+                                myTask.m_Answer += row;
                                 myTask.m_Answer += Flag;
                             }
                         }
@@ -1358,7 +1358,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                 {
                     pByte = new VspSpan<byte>(rgVDop.pVerificationBuffer);
                     int j = 2, k;
-                    string str1 = GetDateForAnswer(pByte, myTask, 0, ref bDrop), str2;
+                    string row = GetDateForAnswer(pByte, myTask, 0, ref bDrop), field;
                     for (k = 0; arcStructure[j][k].ParamName != ""; k++)
                     {
                         if (arcStructure[j][k].ParamType == 5)
@@ -1370,21 +1370,21 @@ namespace ObvaTo.Drivers.ObvaTo3
 
                             // This second date check overwrites bDrop. Whether the "_итог" columns
                             // are filled depends on the second record's time, not the first.
-                            str2 = GetDateForAnswer(pByte, myTask, 1, ref bDrop);
+                            field = GetDateForAnswer(pByte, myTask, 1, ref bDrop);
                         }
                         else
                         {
                             if (bDrop == false)
-                                str2 = "\t\u000C";
+                                field = "\t\u000C";
                             else
                             {
-                                str2 = GetValueFromAnswer(pByte, j, k);
+                                field = GetValueFromAnswer(pByte, j, k);
                                 Flag = "";
                             }
                         }
-                        str1 += str2;
+                        row += field;
                     }
-                    myTask.m_Answer += str1;
+                    myTask.m_Answer += row;
                     myTask.m_Answer += Flag;
                 }
                 myTask.bClear = false;
