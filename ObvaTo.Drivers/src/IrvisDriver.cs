@@ -472,24 +472,24 @@ namespace ObvaTo.Drivers
 			if (IsGetArchiveStructure(data))
 			{
 				//Если запрос распарсен
-				IrvisTagInfo[] array = new IrvisTagInfo[data.EquipTask.ReqParam.RawDataSize];
+				IrvisTagInfo[] tags = new IrvisTagInfo[data.EquipTask.ReqParam.RawDataSize];
 				//Если 1 труба
 				if (data.EquipTask.ReqParam.RawDataSize == 1)
 				{
 					// For a single pipe only one tag is built, indexed from the 1-based channel
 					// number.
-					array[0] = new IrvisTagInfo(data.EquipTask.ReqParam.ChannelNumber - 1);
+					tags[0] = new IrvisTagInfo(data.EquipTask.ReqParam.ChannelNumber - 1);
 				}
 				//для всех труб
 				else
 				{
-					for (int i = 0; i < array.Length; i++)
+					for (int i = 0; i < tags.Length; i++)
 					{
-						array[i] = new IrvisTagInfo(i);
+						tags[i] = new IrvisTagInfo(i);
 					}
 				}
 
-				data.EquipTask.Tag = array;
+				data.EquipTask.Tag = tags;
 				// The structure reply returns only field names; the tags created here carry
 				// archive state into later requests.
 				strings = GetFieldNameStrings(data, true).ToList();
@@ -719,7 +719,7 @@ namespace ObvaTo.Drivers
 		{
 			var strings = new List<string>();
 
-			List<TableFieldInfo>[] array = new List<TableFieldInfo>[data.EquipTask.ReqParam.RawDataSize];
+			List<TableFieldInfo>[] fieldsByPipe = new List<TableFieldInfo>[data.EquipTask.ReqParam.RawDataSize];
 			//Если 1 труба
 			for (int i = 0; i < data.EquipTask.ReqParam.RawDataSize; i++)
 			{
@@ -727,12 +727,12 @@ namespace ObvaTo.Drivers
 				// otherwise by position i+1, so field names must end with their channel number.
 				if (data.EquipTask.ReqParam.RawDataSize == 1)
 				{
-					array[i] = EquipTypeInfo.Tables[data.EquipTask.ReqParam.Id].Fields
+					fieldsByPipe[i] = EquipTypeInfo.Tables[data.EquipTask.ReqParam.Id].Fields
 						.Where(f => f.Name.EndsWith(data.EquipTask.ReqParam.ChannelNumber.ToString())).ToList();
 				}
 				else
 				{
-					array[i] = EquipTypeInfo.Tables[data.EquipTask.ReqParam.Id].Fields
+					fieldsByPipe[i] = EquipTypeInfo.Tables[data.EquipTask.ReqParam.Id].Fields
 						.Where(f => f.Name.EndsWith((i + 1).ToString())).ToList();
 				}
 			}
@@ -744,7 +744,7 @@ namespace ObvaTo.Drivers
 			for (int j = 0; j < tagInfoArray.Length; j++)
 			{
 				//еще одна развилка, если по данным три столбца, если одни данные, три тома 
-				foreach (TableFieldInfo f in array[j])
+				foreach (TableFieldInfo f in fieldsByPipe[j])
 				{
 					if (f.DataTypeRealDevice != null && f.StoreNatural != null)
 					{

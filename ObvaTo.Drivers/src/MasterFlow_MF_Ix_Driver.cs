@@ -14,8 +14,8 @@ namespace ObvaTo.Drivers
         {
             // Byte 2 of the response is the payload length and the payload starts at byte 3. A
             // shorter payload leaves the trailing bytes zero.
-            byte[] array = new byte[Math.Max((int)data.ResponseData[2] + 1, 8)];
-            Array.Copy(data.ResponseData, 3, array, 0, (int)data.ResponseData[2]);
+            byte[] payload = new byte[Math.Max((int)data.ResponseData[2] + 1, 8)];
+            Array.Copy(data.ResponseData, 3, payload, 0, (int)data.ResponseData[2]);
 
             string equipVersion = string.Empty;
 
@@ -24,14 +24,14 @@ namespace ObvaTo.Drivers
                 case 0:
                     // Read code 0 reads 8 payload bytes: a 4-byte model name, then
                     // version bytes 4-5 and 6-7, each printed as two numbers joined by a dot.
-                    equipVersion += Encoding.Default.GetString(array, 0, 4) + " " + array[4].ToString() + "." + array[5].ToString() + " Ver " + array[6].ToString() + "." +
-                        array[7].ToString();
+                    equipVersion += Encoding.Default.GetString(payload, 0, 4) + " " + payload[4].ToString() + "." + payload[5].ToString() + " Ver " + payload[6].ToString() + "." +
+                        payload[7].ToString();
                     break;
                 case 1:
-                    equipVersion += array[4].ToString() + "." + array[5].ToString();
+                    equipVersion += payload[4].ToString() + "." + payload[5].ToString();
                     break;
                 case 2:
-                    equipVersion += array[6].ToString() + "." + array[7].ToString();
+                    equipVersion += payload[6].ToString() + "." + payload[7].ToString();
                     break;
                 // Any other read code yields an empty string.
                 default:

@@ -117,23 +117,23 @@ namespace ObvaTo.Drivers
                 // ReadCode is sent high byte first.
                 list.Add((byte)(data.EquipTask.ReqParam.ReadCode >> 0x08));
                 list.Add((byte)(data.EquipTask.ReqParam.ReadCode & 0xFF));
-                int num;
+                int size;
                 // Format 100 is the clock and always asks for 7 bytes. A hex string asks for its
                 // configured raw size. Anything else asks for the size of its data type.
                 if (data.EquipTask.ReqParam.Format == 100)
-                    num = 7;
+                    size = 7;
                 else if (data.EquipTask.ReqParam.Format == FORMAT_HEXSTRING)
-                    num = data.EquipTask.ReqParam.RawDataSize;
+                    size = data.EquipTask.ReqParam.RawDataSize;
                 else
-                    num = VspCommonHelper.GetDataSizeByTypeCode((TypeCode)data.EquipTask.ReqParam.RawDataType);
+                    size = VspCommonHelper.GetDataSizeByTypeCode((TypeCode)data.EquipTask.ReqParam.RawDataType);
 
                 // The length goes out as one byte, so only 1..255 is accepted.
-                if ((num == 0) || ((num >> 0x08) > 0))
+                if ((size == 0) || ((size >> 0x08) > 0))
                 {
                     data.Error = ErrorEnum.ProcessRequestReadInternal;
                     return;
                 }
-                list.Add((byte)num);
+                list.Add((byte)size);
             }
             // Only the three header bytes means no body was added, e.g. an archive stage outside
             // the valid range.
@@ -268,9 +268,9 @@ namespace ObvaTo.Drivers
         {
             // Byte 5 is the payload length and the payload starts at byte 6. This layout is shared
             // by the parsers below.
-            int num = data.ResponseData[5];
-            byte[] buffer = new byte[num];
-            Array.Copy(data.ResponseData, 6, buffer, 0, num);
+            int payloadLength = data.ResponseData[5];
+            byte[] buffer = new byte[payloadLength];
+            Array.Copy(data.ResponseData, 6, buffer, 0, payloadLength);
             // The first two bytes are read as Int16 in machine byte order, divided by 100 and
             // formatted with two decimals, so 500 becomes "5.00". Fewer than two bytes makes the
             // conversion throw.

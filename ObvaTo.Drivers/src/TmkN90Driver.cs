@@ -15,8 +15,8 @@ namespace ObvaTo.Drivers
         {
             // Byte 2 gives the payload length and the payload is copied from byte 3. A shorter
             // payload leaves the trailing bytes zero.
-            byte[] array = new byte[Math.Max((int)data.ResponseData[2] + 1, 10)];
-            Array.Copy(data.ResponseData, 3, array, 0, (int)data.ResponseData[2]);
+            byte[] payload = new byte[Math.Max((int)data.ResponseData[2] + 1, 10)];
+            Array.Copy(data.ResponseData, 3, payload, 0, (int)data.ResponseData[2]);
 
             string equipVersion = string.Empty;
 
@@ -25,14 +25,14 @@ namespace ObvaTo.Drivers
                 case 0:
                     // The layout is a 6-byte model name followed by version bytes 6-7 and 8-9.
                     // Read code 1 returns only the first pair and read code 2 only the second.
-                    equipVersion += Encoding.Default.GetString(array, 0, 6) + " " + array[6].ToString() + "." + array[7].ToString() + " Ver " + array[8].ToString() + "." +
-                        array[9].ToString();
+                    equipVersion += Encoding.Default.GetString(payload, 0, 6) + " " + payload[6].ToString() + "." + payload[7].ToString() + " Ver " + payload[8].ToString() + "." +
+                        payload[9].ToString();
                     break;
                 case 1:
-                    equipVersion += array[6].ToString() + "." + array[7].ToString();
+                    equipVersion += payload[6].ToString() + "." + payload[7].ToString();
                     break;
                 case 2:
-                    equipVersion += array[8].ToString() + "." + array[9].ToString();
+                    equipVersion += payload[8].ToString() + "." + payload[9].ToString();
                     break;
                 default:
                     break;
