@@ -278,8 +278,14 @@ namespace ObvaTo.Services.OpcService {
         /// <param name="userName">The username.</param>
         /// <param name="password">The password.</param>
         private void VerifyPassword(string userName, string password) {
-            // check for empty password.
-            if(String.IsNullOrEmpty(password)) {
+            // check for empty password, then for the password stored for the user in the database.
+            UserDef user = null;
+            if(!String.IsNullOrEmpty(password)) {
+                using(var session = new DevExpress.Xpo.Session(Session.DataLayer)) {
+                    user = AuthHelper.GetUserByFullName(session, userName);
+                }
+            }
+            if(user == null || !AuthHelper.ValidateUserWeb(user, password)) {
                 TranslationInfo info = new TranslationInfo(
                     "InvalidPassword",
                     "en-US",

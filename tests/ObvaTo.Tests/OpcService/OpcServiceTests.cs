@@ -95,5 +95,41 @@ namespace ObvaTo.Tests.OpcService
                 transport.Stop();
             }
         }
+
+        /// <summary>
+        /// A client that signs in with a user name is let in only with the password stored for that user (the
+        /// account admin that the install makes); another password or an unknown user is rejected.
+        /// </summary>
+        [Fact]
+        public void UserNameSignInChecksTheStoredPassword()
+        {
+            using var env = new ServiceTestEnvironment();
+            var configuration = VspGlobal.ServerConfiguration;
+            configuration.SetDataSource(env.Database.DataSource);
+            configuration.SystemNode.Id = env.SystemNodeId;
+            using var opcDatabase = new VspDatabase(VspDataHelper.GetConnectionProvider(VspDataHelper.GetConnectionString(env.Database.DataSource), AutoCreateOption.SchemaAlreadyExists, true), DataLayerTypeEnum.MultiClient);
+            Program.ServiceCore = new ServiceCore(null, env.OpcServicePort);
+            using var server = new VspOpcServer(opcDatabase);
+            try
+            {
+                server.Start(new ApplicationConfiguration { ApplicationName = "test" });
+                // The server's handler of the session manager's ImpersonateUser event, as the OPC stack calls it.
+                var impersonate = (ImpersonateEventHandler)typeof(SessionManager).GetField("ImpersonateUser", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(server.ServerInternal.SessionManager);
+                IUserIdentity SignIn(string user, string password)
+                {
+                    var args = new ImpersonateEventArgs(new UserNameIdentityToken { UserName = user, DecryptedPassword = password });
+                    impersonate(new Opc.Ua.Server.Session(), args);
+                    return args.Identity;
+                }
+
+                Assert.Equal("admin", SignIn("admin", ServiceTestEnvironment.AdminPassword).DisplayName);
+                Assert.Throws<ServiceResultException>(() => SignIn("admin", "wrong"));
+                Assert.Throws<ServiceResultException>(() => SignIn("nobody", ServiceTestEnvironment.AdminPassword));
+            }
+            finally
+            {
+                server.Stop();
+            }
+        }
     }
 }
