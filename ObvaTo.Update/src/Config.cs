@@ -75,7 +75,9 @@ namespace ObvaTo.Update
                         if (ci.SQLAuth)
                         {
                             ci.UserName = xconns[i].Attribute("UserName").Value;
-                            ci.Password = xconns[i].Attribute("Password").Value;
+                            // Saved through CryptHelper; a value that does not decrypt is a profile
+                            // saved with the password as plain text, and is taken as it is.
+                            ci.Password = CryptHelper.CryptStringToStringUTF8(xconns[i].Attribute("Password").Value, true, true) ?? xconns[i].Attribute("Password").Value;
                         }
                         Connections.Add(ci);
                     }
@@ -108,7 +110,7 @@ namespace ObvaTo.Update
                     if (Connections[i].SQLAuth)
                     {
                         xconn.Add(new XAttribute("UserName", Connections[i].UserName));
-                        xconn.Add(new XAttribute("Password", Connections[i].Password));
+                        xconn.Add(new XAttribute("Password", CryptHelper.CryptStringToStringUTF8(Connections[i].Password)));
                     }
                     conns.Add(xconn);
                 }
