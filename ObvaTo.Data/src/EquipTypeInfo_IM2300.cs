@@ -426,9 +426,9 @@ namespace ObvaTo.Data
                                 ss = rsp.Values[0].Split(',');
                                 for (int i = 0; i < ss.Length; i++)
                                 {
-                                    par = Int32.Parse(ss[i]);
                                     if (!StringHelper.IsNullOrWhiteSpace(ss[i]))
                                     {
+                                        par = Int32.Parse(ss[i]);
                                         // Each comma-separated entry of the 49402 reply fills the
                                         // numbered unit slot one above its position (entry 0 goes
                                         // to slot 1, entry 4 to slot 5). A positive raw code is
@@ -463,9 +463,9 @@ namespace ObvaTo.Data
                                 // 4 and 5 of the loop only when the reply is longer.
                                 for (int i = 0; i < ss.Length - 2; i++)
                                 {
-                                    par = Int32.Parse(ss[i]);
                                     if (!StringHelper.IsNullOrWhiteSpace(ss[i]))
                                     {
+                                        par = Int32.Parse(ss[i]);
                                         esProcessInfo.EquipSettingsInfo[10 + i] = par - (par > 0 ? units2[i] : 0);
                                     }
                                 }

@@ -1,7 +1,9 @@
+using System.Collections.Generic;
 using System.Linq;
 using DevExpress.Xpo;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
+using ObvaTo.Data.Transport;
 using Xunit;
 
 namespace ObvaTo.Tests.Data
@@ -91,6 +93,28 @@ namespace ObvaTo.Tests.Data
             var result = info.CheckEquipSettings(new EquipSettingsInfo { Version = "76.30.9" }, EquipSettingsCheckReasonEnum.Present);
 
             Assert.True(result.HasFlag(EquipSettingsCheckResultEnum.NoVersion));
+        }
+
+        /// <summary>
+        /// IM2300's unit-code replies 49402 and 49444 skip a blank entry (a trailing comma, or two commas in a row)
+        /// and still store the other unit codes.
+        /// </summary>
+        [Fact]
+        public void Im2300UnitCodeRepliesSkipABlankEntry()
+        {
+            InitHelperOfData.Init();
+            var info = EquipTypeHelper.FindEquipType(EquipTypeCodeEnum.IM2300);
+            var process = new EquipSettingProcessInfo(EquipSettingProcessReasonEnum.RefreshAll, 0, new EquipSettingsInfo());
+
+            info.ProcessEquipSettingResponses(process, new List<RequestDef>
+            {
+                new RequestDef { ParamId = 49402, Value = "\t17,145,49,129,65,\f" },
+                new RequestDef { ParamId = 49444, Value = "\t151,,17,17,33,39\f" },
+            });
+
+            var settings = process.EquipSettingsInfo;
+            Assert.Equal(new[] { 1, 1, 1, 1, 1 }, Enumerable.Range(1, 5).Select(i => settings[i]));
+            Assert.Equal(new[] { 1, 1, 1, -1, 1, 1 }, new[] { 8, 9, 10, 11, 12, 13 }.Select(i => settings[i]));
         }
     }
 }
