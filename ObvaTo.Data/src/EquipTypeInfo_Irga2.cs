@@ -532,7 +532,8 @@ namespace ObvaTo.Data
                                 {
                                     case "0":
                                         return new TableFieldSettings(MeasureUnitTypeEnum.Celsius);
-                                    
+                                    case "1":
+                                        return new TableFieldSettings(MeasureUnitTypeEnum.Kelvin);
                                 }
                  else
                                 if (tableField.Settings.MeasureUnitGroup.Type == MeasureUnitGroupTypeEnum.WeightExpense)

@@ -116,5 +116,21 @@ namespace ObvaTo.Tests.Data
             Assert.Equal(new[] { 1, 1, 1, 1, 1 }, Enumerable.Range(1, 5).Select(i => settings[i]));
             Assert.Equal(new[] { 1, 1, 1, -1, 1, 1 }, new[] { 8, 9, 10, 11, 12, 13 }.Select(i => settings[i]));
         }
+
+        /// <summary>
+        /// Irga-2's temperature fields take the unit chosen in UnitCode5: its list offers °C ("0") and K ("1").
+        /// </summary>
+        [Fact]
+        public void Irga2TemperatureFieldsFollowTheKelvinUnitCode()
+        {
+            InitHelperOfData.Init();
+            var info = EquipTypeHelper.FindEquipType(EquipTypeCodeEnum.Irga_2);
+            var temperature = info.Tables.Values.SelectMany(it => it.Fields)
+                .First(it => it.Settings?.MeasureUnitGroup?.Type == MeasureUnitGroupTypeEnum.Temperature);
+            var settings = new EquipSettingsInfo();
+            settings["UnitCode5"] = "1";
+
+            Assert.Equal(MeasureUnitTypeEnum.Kelvin, info.GetTableFieldSettings(temperature, settings)?.MeasureUnit.Type);
+        }
     }
 }
