@@ -98,9 +98,9 @@ namespace ObvaTo.Data
                 result |= EquipSettingsCheckResultEnum.NoVersion;
             }
 
-            // UnitCode1 is required although this type defines no such setting here; without it
-            // the settings are flagged as incomplete.
-            if (equipSettings["UnitCode1"] == null) // Обязательные
+            // The version is the setting this type reads from the device; without it the settings
+            // are flagged as incomplete.
+            if (equipSettings["Version"] == null) // Обязательные
             {
                 result |= EquipSettingsCheckResultEnum.NoSettings;
             }

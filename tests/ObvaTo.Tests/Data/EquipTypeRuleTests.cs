@@ -96,6 +96,21 @@ namespace ObvaTo.Tests.Data
         }
 
         /// <summary>
+        /// The URSV-31x LoRa type defines and reads only its version and serial number, so settings with a known
+        /// version pass its check.
+        /// </summary>
+        [Fact]
+        public void Ursv311LoRaSettingsWithAKnownVersionPassTheCheck()
+        {
+            InitHelperOfData.Init();
+            var info = EquipTypeHelper.FindEquipType(EquipTypeCodeEnum.Galleza_MR_URSV_311_Vega);
+
+            var result = info.CheckEquipSettings(new EquipSettingsInfo { Version = "78.0.10" }, EquipSettingsCheckReasonEnum.Present);
+
+            Assert.Equal(EquipSettingsCheckResultEnum.Ok, result);
+        }
+
+        /// <summary>
         /// IM2300's unit-code replies 49402 and 49444 skip a blank entry (a trailing comma, or two commas in a row)
         /// and still store the other unit codes.
         /// </summary>
