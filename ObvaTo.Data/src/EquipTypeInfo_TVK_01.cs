@@ -552,11 +552,11 @@ namespace ObvaTo.Data
             { AddressToPosition = new Dictionary<int, int> { { 0, 12 } } }));
 
           // M1 and M2 are floats at offsets 28 and 32, right after the volume block.
-          args.DefineMakeTotal(new TableFieldInfo(MeasureParams["M1"], "M1", MeasureUnitTypeEnum.TonPerHour,
+          args.DefineMakeTotal(new TableFieldInfo(MeasureParams["M1"], "M1", MeasureUnitTypeEnum.Ton,
             TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4)
             { AddressToPosition = new Dictionary<int, int> { { 0, 28 } } }));
 
-          args.DefineMakeTotal(new TableFieldInfo(MeasureParams["M2"], "M2", MeasureUnitTypeEnum.TonPerHour,
+          args.DefineMakeTotal(new TableFieldInfo(MeasureParams["M2"], "M2", MeasureUnitTypeEnum.Ton,
             TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4)
             { AddressToPosition = new Dictionary<int, int> { { 0, 32 } } }));
 
@@ -799,10 +799,10 @@ namespace ObvaTo.Data
             TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4)
             { AddressToPosition = new Dictionary<int, int> { { 0, 12 } } }), ZeroValue_1_000_000_000);
 
-          args.DefineMakeDelta(new TableFieldInfo(MeasureParams["M1"], "M1", MeasureUnitTypeEnum.TonPerHour,
+          args.DefineMakeDelta(new TableFieldInfo(MeasureParams["M1"], "M1", MeasureUnitTypeEnum.Ton,
             TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4)
             { AddressToPosition = new Dictionary<int, int> { { 0, 28 } } }), ZeroValue_1_000_000_000);
-          args.DefineMakeDelta(new TableFieldInfo(MeasureParams["M2"], "M2", MeasureUnitTypeEnum.TonPerHour,
+          args.DefineMakeDelta(new TableFieldInfo(MeasureParams["M2"], "M2", MeasureUnitTypeEnum.Ton,
             TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4)
             { AddressToPosition = new Dictionary<int, int> { { 0, 32 } } }), ZeroValue_1_000_000_000);
 
@@ -964,11 +964,11 @@ namespace ObvaTo.Data
             TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4)
             { AddressToPosition = new Dictionary<int, int> { { 0, 12 } } }));
 
-          args.DefineMakeTotal(new TableFieldInfo(MeasureParams["M1"], "M1", MeasureUnitTypeEnum.TonPerHour,
+          args.DefineMakeTotal(new TableFieldInfo(MeasureParams["M1"], "M1", MeasureUnitTypeEnum.Ton,
             TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4)
             { AddressToPosition = new Dictionary<int, int> { { 0, 28 } } }));
 
-          args.DefineMakeTotal(new TableFieldInfo(MeasureParams["M2"], "M2", MeasureUnitTypeEnum.TonPerHour,
+          args.DefineMakeTotal(new TableFieldInfo(MeasureParams["M2"], "M2", MeasureUnitTypeEnum.Ton,
             TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4)
             { AddressToPosition = new Dictionary<int, int> { { 0, 32 } } }));
 
@@ -1184,10 +1184,10 @@ namespace ObvaTo.Data
             TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4)
             { AddressToPosition = new Dictionary<int, int> { { 0, 12 } } }), ZeroValue_1_000_000_000);
 
-          args.DefineMakeDelta(new TableFieldInfo(MeasureParams["M1"], "M1_итог", MeasureUnitTypeEnum.TonPerHour,
+          args.DefineMakeDelta(new TableFieldInfo(MeasureParams["M1"], "M1_итог", MeasureUnitTypeEnum.Ton,
             TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4)
             { AddressToPosition = new Dictionary<int, int> { { 0, 28 } } }), ZeroValue_1_000_000_000);
-          args.DefineMakeDelta(new TableFieldInfo(MeasureParams["M2"], "M2_итог", MeasureUnitTypeEnum.TonPerHour,
+          args.DefineMakeDelta(new TableFieldInfo(MeasureParams["M2"], "M2_итог", MeasureUnitTypeEnum.Ton,
             TableFieldDataType.Double, new RealDeviceDataType(typeof(float), 4)
             { AddressToPosition = new Dictionary<int, int> { { 0, 32 } } }), ZeroValue_1_000_000_000);
 

@@ -1,7 +1,9 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using DevExpress.Xpo;
 using ObvaTo.Data;
+using ObvaTo.Data.SpData;
 using ObvaTo.Data.SpDef;
 using ObvaTo.Data.Transport;
 using Xunit;
@@ -146,6 +148,31 @@ namespace ObvaTo.Tests.Data
             settings["UnitCode5"] = "1";
 
             Assert.Equal(MeasureUnitTypeEnum.Kelvin, info.GetTableFieldSettings(temperature, settings)?.MeasureUnit.Type);
+        }
+
+        /// <summary>
+        /// TVK-01's archive masses M1 and M2 are masses: the archive view shows them in the mass unit asked
+        /// for (2.5 t as 2500 kg), as the web service's and the desktop's archive views ask MakeView.
+        /// </summary>
+        [Fact]
+        public void Tvk01ArchiveMassIsShownInTheMassUnitAskedFor()
+        {
+            using var database = new PgTestDatabase();
+            var tableInfo = EquipTypeHelper.FindEquipType(EquipTypeCodeEnum.TVK_01).FindArchiveTable(ArchiveTypeEnum.Hour);
+            using var db = new VspDatabase(database.CreateProvider(), DataLayerTypeEnum.Simple);
+            using var bag = db.CreateSessionBag<UnitOfWork, UnitOfWork>();
+            var classInfo = tableInfo.GetXPClassInfo(bag, ArchiveTableTypeEnum.Present);
+            var time = new ArchiveTimeStamp(tableInfo.Span, new DateTime(2024, 3, 5, 14, 0, 0));
+            var row = (DbBaseArchivePresent)classInfo.CreateNewObject(bag.SessionSpData);
+            row.Key.EquipId = 7;
+            row.Key.TimeStamp = time.ToInt();
+            row.SetMemberValue("M1", 2.5);
+            var kilograms = new Dictionary<MeasureUnitGroupTypeEnum, MeasureUnitInfo> { [MeasureUnitGroupTypeEnum.Weight] = MeasureUnitHelper.MeasureUnits[MeasureUnitTypeEnum.KiloGram] };
+
+            var view = PresentHelper.MakeView(bag, new DbEquip(bag.SessionSpDef) { Id = 7 }, new TableInfoBag(tableInfo), new ArchiveTimeStampInterval(time, time),
+                new List<DbBaseArchivePresent> { row }, new List<EquipSettingsInfo>(), kilograms, false);
+
+            Assert.Equal(2500.0, Convert.ToDouble(view.Rows.Single().GetMemberValue("M1")), 9);
         }
     }
 }
