@@ -73,7 +73,7 @@ namespace ObvaTo.Services.WebService.Filters.Address
                         else
                         {
                             // Якщо назва не унікальна для місце призначення.
-                            if (uow.Query<DbAddress>().Where(r => props.Id != null ? (r.AddressId.Id == props.Id) : (r.AddressId == null)).ToArray().
+                            if (uow.Query<DbAddress>().Where(r => props.AddressId != null ? (r.AddressId.Id == props.AddressId) : (r.AddressId == null)).ToArray().
                                 Any(r => r.Name.EqualCompareICTrimEnd(props.Name)))
                             {
                                 // Street duplicates are reported against the house number field,
