@@ -551,6 +551,30 @@ namespace ObvaTo.Tests.WebService
         }
 
         /// <summary>
+        /// A new address named as a sibling under the same parent is refused as not unique, and only one is stored.
+        /// </summary>
+        [Fact]
+        public async Task NewAddressNamedAsItsSiblingIsRefused()
+        {
+            int cityId = 0;
+            Seed(uow =>
+            {
+                var city = new DbAddress(uow) { Name = "Город", Type = (int)AddressTypeEnum.City };
+                new DbAddress(uow) { Name = "Центральный", Type = (int)AddressTypeEnum.District, AddressId = city };
+                uow.CommitChanges();
+                cityId = city.Id;
+            });
+            env.StartService("ObvaTo.Services.AppService", env.AppServicePort);
+            StartWebService();
+            await using var hub = await SignInAsync("admin", ServiceTestEnvironment.AdminPassword);
+
+            var answer = await PostAsync("Address/Address", new JObject { ["addressId"] = cityId, ["type"] = (int)AddressTypeEnum.District, ["name"] = "Центральный" });
+
+            Assert.Equal(551, (int)answer.StatusCode);
+            Assert.Equal(1, Read(uow => uow.Query<DbAddress>().Count(a => a.Name == "Центральный")));
+        }
+
+        /// <summary>
         /// With report mailing on and notification mailing off, the mail server entered on the system page is saved.
         /// </summary>
         [Fact]
@@ -659,6 +683,37 @@ namespace ObvaTo.Tests.WebService
             await PostOkAsync("GroupConnection/Save", props);
             Assert.Equal("COM1, опрос", Read(uow => uow.GetObjectByKey<DbGroupConnection>(groupId).Name));
             Assert.Equal(552, (int)(await http.DeleteAsync($"GroupConnection/Delete?id={groupId}")).StatusCode);
+        }
+
+        /// <summary>
+        /// A user of the "user" group granted the stored rights to view and edit the server instance (SystemNode,
+        /// SystemNode.Edit) changes a keep-alive timeout on the page of a node with the data service: the timeout is saved.
+        /// </summary>
+        [Fact]
+        public async Task UserGrantedTheServerInstanceRightsSavesAKeepAliveTimeout()
+        {
+            Seed(uow =>
+            {
+                uow.GetObjectByKey<DbSystemNode>(env.SystemNodeId).Components = (int)SetupComponent.Server;
+                uow.CommitChanges();
+            });
+            env.StartService("ObvaTo.Services.AppService", env.AppServicePort);
+            StartWebService();
+            await using (var hub = await SignInAsync("admin", ServiceTestEnvironment.AdminPassword))
+            {
+                var userGroup = (int)JArray.Parse(await http.GetStringAsync("User/Groups")).First(g => (string)g["code"] == "user")["id"];
+                var rights = new JArray(new JObject { ["key"] = (int)UserRightEnum.SystemNode, ["value"] = true }, new JObject { ["key"] = (int)UserRightEnum.SystemNodeEdit, ["value"] = true });
+                await PostOkAsync("User/SaveUser", new JObject { ["name"] = "operator", ["enabled"] = true, ["savePassword"] = true, ["password"] = "Oper-2026x", ["userGroups"] = new JArray(userGroup), ["userRights"] = rights });
+                Assert.Equal(HttpStatusCode.OK, (await http.PostAsync("Account/Logout", null)).StatusCode);
+            }
+            await using var operatorHub = await SignInAsync("operator", "Oper-2026x");
+
+            var node = JObject.Parse(await http.GetStringAsync($"SystemNode/SystemNode?id={env.SystemNodeId}"));
+            Assert.NotNull(node["groups"]);
+            node["groups"] = new JArray(new JObject { ["group"] = (int)ConnectionKeepAliveGroupEnum.ArchHoursData, ["value"] = 123 });
+            await PostOkAsync("SystemNode/SystemNode", node);
+
+            Assert.Equal(123u, Read(uow => SystemNodePropertiesKeepAlive.FromDb(uow, uow.GetObjectByKey<DbSystemNode>(env.SystemNodeId)).GetKeepAliveTime(ConnectionKeepAliveGroupEnum.ArchHoursData)));
         }
 
         /// <summary>

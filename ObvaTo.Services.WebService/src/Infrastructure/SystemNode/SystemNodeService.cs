@@ -315,8 +315,9 @@ namespace ObvaTo.Services.WebService.Infrastructure.SystemNode
 
                 #region Таймауты пакетов «живости»
 
-                // Saving timeouts requires OpcuaConfig and the data service component.
-                if (VspClient.UserRights.Allow(UserRightEnum.OpcuaConfig) &&
+                // Saving timeouts requires SystemNodeConfig and the data service component, as
+                // Edit requires them to send the timeouts.
+                if (VspClient.UserRights.Allow(UserRightEnum.SystemNodeConfig) &&
                     dbSystemNode.HasComponents(SetupComponent.Server))
                 {
                     var props = SystemNodePropertiesKeepAlive.FromDb(session, dbSystemNode);
