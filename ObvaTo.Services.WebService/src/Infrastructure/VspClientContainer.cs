@@ -500,9 +500,10 @@ namespace ObvaTo.Services.WebService.Infrastructure
             {
                 using (var session = Session.Write())
                 {
-                    // On Refresh, obj may be null. The DbUser branch below can then pass null to
-                    // UserChanged.
+                    // On Refresh, obj is null when the object was deleted before its update is
+                    // handled; its removal follows, so the tree is left as it is.
                     var obj = session.Object.GetObjectByKey(args.ClassInfo, args.Id, true);
+                    if (obj == null) return;
                     var existItem = Objects.FirstOrDefault(r => r.Id == args.Id && r.Type == args.ClassInfo.ClassType);
                     Item<Type> prevParent = null;
                     if (existItem == null)
@@ -549,11 +550,7 @@ namespace ObvaTo.Services.WebService.Infrastructure
                         if (args.ClassInfo.ClassType == typeof(DbGroupConnection))
                         {
                             var item = (DbGroupConnection)obj;
-                            // For an existing group connection or measure scheme, the parent is
-                            // changed in place. This assumes both the cached Parent and the new
-                            // parent reference are set.
-                            existItem.Parent.Id = item.SystemNodeId.Id;
-                            existItem.Parent.Type = item.SystemNodeId.ClassInfo.ClassType;
+                            existItem.Parent = item.SystemNodeId != null ? new Item<Type> { Id = item.SystemNodeId.Id, Type = item.SystemNodeId.ClassInfo.ClassType } : null;
                         }
                         else if (args.ClassInfo.ClassType == typeof(DbEquip))
                         {
@@ -583,8 +580,7 @@ namespace ObvaTo.Services.WebService.Infrastructure
                         else if (args.ClassInfo.ClassType == typeof(DbMeasureScheme))
                         {
                             var item = (DbMeasureScheme)obj;
-                            existItem.Parent.Id = item.NodeId.Id;
-                            existItem.Parent.Type = item.NodeId.ClassInfo.ClassType;
+                            existItem.Parent = item.NodeId != null ? new Item<Type> { Id = item.NodeId.Id, Type = item.NodeId.ClassInfo.ClassType } : null;
                         }
                     }
                     if (obj != null)
