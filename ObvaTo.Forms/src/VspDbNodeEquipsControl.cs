@@ -282,8 +282,7 @@ namespace ObvaTo.Forms
         }
         private void CreatEquip()
         {
-            // Throws when the user lacks edit rights. AddEquip has no such check, because the Add
-            // entry is shown to any user who is not read-only.
+            // Throws when the user lacks edit rights; AddEquip checks the same right.
             VspClient.Default.UserRights.ThrowExceptionIfDeny(UserRightEnum.NodeEquipEdit);
             var nodeEquipFilter = Filter as NodeEquipFilter;
             // Creating is blocked when the filter allows only equipment with a connection. The
@@ -312,6 +311,7 @@ namespace ObvaTo.Forms
         }
         private void AddEquip()
         {            
+            VspClient.Default.UserRights.ThrowExceptionIfDeny(UserRightEnum.NodeEquipEdit);
             var nodeEquipFilter = Filter as NodeEquipFilter;
             if (nodeEquipFilter != null)
             {
@@ -346,8 +346,8 @@ namespace ObvaTo.Forms
                 {
                     var nodeEquipFilter = Filter as NodeEquipFilter;
                     itemNew = nodeEquipFilter != null && !nodeEquipFilter.Equip.OnlyWithConnection;
+                    itemNewAdd = true;
                 }
-                itemNewAdd = true;
                 
 
                 // Opening and deleting links are never offered from this grid.
