@@ -2758,14 +2758,13 @@ internal partial class Module1
                         catch (OutOfMemoryException)
                         {
                             // If the large growth fails, this retries with only 8 extra bytes (two
-                            // slots). The count still rises by 4, so the count can exceed the
-                            // allocated slots in this path.
+                            // slots), and the count rises by the same two slots.
                             IntPtr local_brand_new = new IntPtr((Int32)(*__pexit_list_size * 4U + 8U));
                             IntPtr local_temp_block = new IntPtr((void*)__onexitbegin);
                             IntPtr local_new_onexitbegin = Marshal.ReAllocHGlobal(local_temp_block, local_brand_new);
                             __onexitend = (delegate*<void>*)((nint)local_new_onexitbegin.ToPointer() - (nint)__onexitbegin + (nint)__onexitend);
                             __onexitbegin = (delegate*<void>*)local_new_onexitbegin.ToPointer();
-                            *__pexit_list_size = *__pexit_list_size + 4U;
+                            *__pexit_list_size = *__pexit_list_size + 2U;
                         }
                     }
 
