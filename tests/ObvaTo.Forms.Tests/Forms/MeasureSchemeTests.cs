@@ -66,6 +66,58 @@ namespace ObvaTo.Forms.Tests
         }
 
         /// <summary>
+        /// A user of the "user" group granted the stored rights to view and edit measure points, but not the right to
+        /// edit an object's equipment (held by admins and moderators alone), opens a point's card: its sensor list,
+        /// loaded as the sensor cell's popup loads it, offers no "Добавить существующее оборудование", as it offers no
+        /// "Добавить новое оборудование".
+        /// </summary>
+        [Fact]
+        public void SensorListOffersNoAddingOfEquipmentToAUserWithoutTheRight()
+        {
+            DbNode node;
+            using (var uow = VspClient.Default.CreateUnitOfWork(true))
+            {
+                node = new DbNode(uow) { Name = "Объект", Type = (int)NodeTypeEnum.Ordinary };
+                var user = new DbUser(uow) { Name = "operator", Enabled = true, Password = CryptHelper.GetHashFromString("Oper-2026x") };
+                new DbUserGroupItem(uow) { UserId = user, UserGroupId = uow.Query<DbUserGroup>().Single(g => g.Code == (int)UserGroupEnum.User) };
+                uow.CommitChanges();
+                var rights = UserPropertiesRights.FromDb(uow, user);
+                rights.Rights[UserRightEnum.MeasureScheme] = rights.Rights[UserRightEnum.MeasureSchemeEdit] = true;
+                rights.Save(uow);
+                uow.CommitChanges();
+            }
+            var admin = VspClient.Default.ConnectionInfo;
+            SignIn(new VspClientConnectionSettings { Address = admin.Address, Port = admin.Port, ConnectTimeOut = admin.ConnectTimeOut, User = "operator", Password = CryptHelper.GetHashFromString("Oper-2026x") });
+            try
+            {
+                VspFormManager.OpenForm<VspFormMeasureScheme>(null, VspFormShowTypeEnum.Alone, VspFormReasonTypeEnum.New, out CreateFormResult<VspFormMeasureScheme> dialog, node);
+                using (var form = dialog.Form)
+                {
+                    Application.DoEvents();
+                    var editor = Field<VspPopupContainerEditRepositoryItem>(Field<VspDataControlMeasureSchemeParam>(form, "paramsControl"), "msParamNodeEquipsEditor");
+                    var sensors = ((VspPopupContainerControl)editor.PopupControl).DataControl;
+                    sensors.LoadData();
+                    var addExisting = (DevExpress.XtraBars.BarButtonItem)typeof(VspDbNodeEquipsControl).GetProperty("BarItemNewAdd", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(sensors);
+                    Assert.Equal(DevExpress.XtraBars.BarItemVisibility.Never, addExisting.Visibility);
+                    form.Close();
+                }
+            }
+            finally
+            {
+                SignIn(admin);
+            }
+        }
+
+        /// <summary>Signs the shared client in anew, as the client program does after "Сменить пользователя".</summary>
+        private static void SignIn(VspClientConnectionSettings settings)
+        {
+            StatusInfo.Default.Dispose();
+            VspClient.Default.Dispose();
+            Assert.Null(VspClient.Default.Connect(settings, System.Threading.CancellationToken.None, true).Error);
+            StatusInfo.Default.Init(System.Threading.CancellationToken.None, true);
+        }
+
+        /// <summary>
         /// The measure point's report list adds a report through its dialog (VspFormMeasureSchemeReport), which offers the
         /// shipped parameters sheet of a measure point for a point on the shipped scheme bound to a TSRV-024M device.
         /// </summary>
