@@ -583,10 +583,7 @@ namespace ObvaTo.Services.WebService.Infrastructure
                             existItem.Parent = item.NodeId != null ? new Item<Type> { Id = item.NodeId.Id, Type = item.NodeId.ClassInfo.ClassType } : null;
                         }
                     }
-                    if (obj != null)
-                    {
-                        ObjectChanged?.Invoke(this, new ObjectUpdateEventArgs(obj, prevParent));
-                    }
+                    ObjectChanged?.Invoke(this, new ObjectUpdateEventArgs(obj, prevParent));
                     if(args.ClassInfo.ClassType == typeof(DbUser))
                         UserChanged?.Invoke(this, new UserUpdateEventArgs((DbUser)obj));
                 }
