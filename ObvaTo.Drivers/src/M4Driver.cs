@@ -813,6 +813,7 @@ namespace ObvaTo.Drivers
                 else
                 {
                     data.Error = ErrorEnum.Err105;
+                    return;
                 }
 
                 data.Error = ErrorEnum.Ok;

@@ -485,5 +485,27 @@ namespace ObvaTo.Tests.Drivers
                 Assert.Equal(new byte[] { 0xAA, 0x05 }, stream.ToArray());
             }
         }
+
+        /// <summary>
+        /// A current parameter read whose measure unit is unknown ends with the unit error, not as a
+        /// success with no value.
+        /// </summary>
+        [Fact]
+        public void M4ReportsACurrentParameterWithAnUnknownMeasureUnit()
+        {
+            var driver = DriverHelper.GetDriver(EquipTypeCodeEnum.SPT941, null, null);
+            // format 12: one byte from 0x0100; stage 1 is the read after the identity exchange
+            var task = TaskOf(driver, new ParamDef { ParamNumber = 1001, Format = 12, ReadCode = 0x0100, AlgorithmCode = 1, MeasureUnitCode = -12345 });
+            task.Stage = 1;
+            var request = driver.ProcessRequest(false);
+
+            // 0x10, address, echo of 0x52, the byte 5, checksum, 0x16
+            var reply = new byte[] { 0x10, 17, 0x52, 5, 0, 0x16 };
+            reply[4] = Protocols.M4Data.GetSum(ref reply, 1, 3)[0];
+            request.ResponseData = reply;
+            driver.ProcessResponse(request);
+
+            Assert.Equal(ErrorEnum.Err105, task.Error);
+        }
     }
 }
