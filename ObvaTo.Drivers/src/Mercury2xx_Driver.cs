@@ -97,14 +97,20 @@ namespace ObvaTo.Drivers
                         {
                             ErrorEnum error = FillRequestFormat3(request, data);
                             if (error != ErrorEnum.Ok)
+                            {
                                 data.Error = error;
+                                return;
+                            }
                             break;
                         }
                     case 4:
                         {
                             ErrorEnum error = FillRequestFormat4(request, data);
                             if (error != ErrorEnum.Ok)
+                            {
                                 data.Error = error;
+                                return;
+                            }
                             break;
                         }
                     case 5:
@@ -112,21 +118,30 @@ namespace ObvaTo.Drivers
                         {
                             ErrorEnum error = FillIntrevalArchiveRequest(request, data);
                             if (error != ErrorEnum.Ok)
+                            {
                                 data.Error = error;
+                                return;
+                            }
                             break;
                         }
                     case 6:
                         {
                             ErrorEnum error = FillDayArchiveRequest(request, data);
                             if (error != ErrorEnum.Ok)
+                            {
                                 data.Error = error;
+                                return;
+                            }
                             break;
                         }
                     case 7:
                         {
                             ErrorEnum error = FillMounthArchiveRequest(request, data);
                             if (error != ErrorEnum.Ok)
+                            {
                                 data.Error = error;
+                                return;
+                            }
                             break;
                         }
                 }
@@ -248,7 +263,10 @@ namespace ObvaTo.Drivers
                         else if (measure != null)
                             data.Value = String.Format("\t{0}\t{1}\f", value, measure.Name);
                         else
+                        {
                             data.Error = ErrorEnum.Mercury2xx_SetupMismatch;
+                            return;
+                        }
                         data.Error = ErrorEnum.Ok;
                         return;
                     }

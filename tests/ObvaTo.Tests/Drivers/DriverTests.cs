@@ -507,5 +507,38 @@ namespace ObvaTo.Tests.Drivers
 
             Assert.Equal(ErrorEnum.Err105, task.Error);
         }
+
+        /// <summary>
+        /// A read code that format 4 does not know is refused; no request is sent for it.
+        /// </summary>
+        [Fact]
+        public void Mercury2xxRefusesAnUnknownReadCode()
+        {
+            var driver = DriverHelper.GetDriver(EquipTypeCodeEnum.Mercury230, null, null);
+            // stage 1 is the read after the login
+            var task = TaskOf(driver, new ParamDef { Format = 4, ReadCode = 1 });
+            task.Stage = 1;
+
+            Assert.Null(driver.ProcessRequest(false));
+            Assert.Equal(ErrorEnum.RequestCodeIsInvalid, task.Error);
+        }
+
+        /// <summary>
+        /// A format 4 reading whose measure unit is unknown ends with the setup error, not as a
+        /// success with no value.
+        /// </summary>
+        [Fact]
+        public void Mercury2xxReportsAReadingWithAnUnknownMeasureUnit()
+        {
+            var driver = DriverHelper.GetDriver(EquipTypeCodeEnum.Mercury230, null, null);
+            var task = TaskOf(driver, new ParamDef { Format = 4, ReadCode = 0xAB1A, MeasureUnitCode = -12345 });
+            task.Stage = 1;
+            var request = driver.ProcessRequest(false);
+
+            request.ResponseData = WithCrc(17, 5);
+            driver.ProcessResponse(request);
+
+            Assert.Equal(ErrorEnum.Mercury2xx_SetupMismatch, task.Error);
+        }
     }
 }
