@@ -82,7 +82,7 @@ namespace ObvaTo.Drivers
 				this.ProcessArchiveRequest(data, request);
 				// On an unsupported archive type the partial frame is dropped and RequestData is
 				// left unchanged.
-				if (data.Error != ErrorEnum.Ok)
+				if (data.Error != ErrorEnum.Unknown && data.Error != ErrorEnum.Ok)
 					return;
 			}
 			else
@@ -105,7 +105,7 @@ namespace ObvaTo.Drivers
 			request.Add(0x00);
 			request.Add(0x16);	// конец запроса
 
-            if (data.Error == ErrorEnum.Ok || data.Error == ErrorEnum.Ok)
+            if (data.Error == ErrorEnum.Ok || data.Error == ErrorEnum.Unknown)
             {
                 data.RequestData = new byte[request.Count];
                 request.CopyTo(data.RequestData);
@@ -356,7 +356,7 @@ namespace ObvaTo.Drivers
 				value = this.GetParsedParam(data).SetFrames();
 			}
 
-			if (data.Error != ErrorEnum.Ok && data.Error != ErrorEnum.Ok)
+			if (data.Error != ErrorEnum.Ok && data.Error != ErrorEnum.Unknown)
 				return;
 
 			data.Value = value;

@@ -540,5 +540,43 @@ namespace ObvaTo.Tests.Drivers
 
             Assert.Equal(ErrorEnum.Mercury2xx_SetupMismatch, task.Error);
         }
+
+        /// <summary>
+        /// The device time is asked for and read from bytes 6..9 of the reply (year - 1900, month,
+        /// day, hour).
+        /// </summary>
+        [Fact]
+        public void Sku01ReadsTheDeviceTime()
+        {
+            var driver = DriverHelper.GetDriver(EquipTypeCodeEnum.SKU_01, null, null);
+            var task = TaskOf(driver, new ParamDef { FunctionNumber = 0x21, Format = 100, ReadCode = 6, DataType = (int)TypeCode.DateTime });
+            var request = driver.ProcessRequest(false);
+            Assert.Equal(0x21, request.RequestData[29]);
+
+            // header, time bytes, three checksum bytes, 0x16
+            var reply = new byte[] { 0x68, 0, 14, 0x68, 0, 0, 124, 3, 15, 10, 0, 0, 0, 0x16 };
+            Protocols.Sku01.GetSum(ref reply, 0, 13).CopyTo(reply, 10);
+            request.ResponseData = reply;
+            driver.ProcessResponse(request);
+
+            Assert.Equal(ErrorEnum.Ok, task.Error);
+            Assert.StartsWith("\t15.03.2024 10:00:00", task.Value);
+        }
+
+        /// <summary>
+        /// The first request of a daily archive read asks for the archive structure with function
+        /// 0x28.
+        /// </summary>
+        [Fact]
+        public void Sku01AsksForTheDailyArchiveStructureFirst()
+        {
+            var driver = DriverHelper.GetDriver(EquipTypeCodeEnum.SKU_01, null, null);
+            // table 118124 is the daily archive
+            TaskOf(driver, new ParamDef { Id = 118124, Format = SKU01Driver.FORMAT_ARCHIVE, FunctionNumber = 0x21 });
+
+            var request = driver.ProcessRequest(false);
+
+            Assert.Equal(0x28, request.RequestData[29]);
+        }
     }
 }
