@@ -426,12 +426,12 @@ namespace ObvaTo.Drivers
 
 
         /// <summary>
-        /// A string row key marks a time-keyed archive row, so the placeholder row shows the time;
+        /// A time row key marks a time-keyed archive row, so the placeholder row shows the time;
         /// any other key shows its index.
         /// </summary>
         internal IEnumerable<string> GetStringsNoData(EquipTask equipTask)
         {
-            if (equipTask.RowKey.Type != TableKeyTypeEnum.String)
+            if (equipTask.RowKey.Type != TableKeyTypeEnum.Time)
                 return GetStringsNoData(equipTask.RowKey.GetIndex());
             else
                 return GetStringsNoData(equipTask.RowKey.GetTime());
@@ -439,7 +439,7 @@ namespace ObvaTo.Drivers
 
         internal IEnumerable<string> GetStringsNoData(TableKey rowKey)
         {
-            if (rowKey.Type != TableKeyTypeEnum.String)
+            if (rowKey.Type != TableKeyTypeEnum.Time)
                 return GetStringsNoData(rowKey.GetIndex());
             else
                 return GetStringsNoData(rowKey.GetTime());
