@@ -427,6 +427,9 @@ namespace ObvaTo.Drivers
                 // a different time counts as no data, not an error.
                 if (!adaf.FillDateTimeFromBuffer(out date, data.EquipTask.TempData.Take(4).ToArray()) || (data.EquipTask.RowKey.GetTime() != date))
                 {
+                    data.EquipTask.Stage = 0;
+                    adaf.Refresh();
+                    data.EquipTask.TempData.Clear();
                     data.Error = ErrorEnum.Ok;
                     return GetStringsNoData(data.EquipTask);
                 }

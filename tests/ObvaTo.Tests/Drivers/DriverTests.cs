@@ -578,5 +578,36 @@ namespace ObvaTo.Tests.Drivers
 
             Assert.Equal(0x28, request.RequestData[29]);
         }
+
+        /// <summary>
+        /// The record read at the found address comes back erased (0xFF) for the first row: that row
+        /// has no data, and the next row is searched anew and read.
+        /// </summary>
+        [Fact]
+        public void Rt05ReadsTheNextArchiveRowAfterARecordWhoseTimeDoesNotMatch()
+        {
+            var driver = DriverHelper.GetDriver(EquipTypeCodeEnum.RT_05, null, null);
+            var task = TaskOf(driver, new ParamDef { Id = 231131, FunctionNumber = 0x41, ArrayFormat = 63, ArrayCode = 1, ParamNumber = 1500 });
+            task.Range = new RangeDef(new DateTime(2024, 1, 10, 11, 0, 0), new DateTime(2024, 1, 10, 12, 0, 0));
+
+            var request = driver.ProcessRequest(false);
+            for (int i = 0; i < 20 && request != null; i++)
+            {
+                var data = request.RequestData;
+                // slot 11 (address 352) holds 12:00 and slot 10 holds 11:00; the write pointer is slot 12
+                byte[] payload = data[3] == 0x0F && data[4] == 0x01 ? new byte[] { 0, 0, 0x01, 0x80 }
+                    : data[3] == 0x0F ? new byte[] { data[10] == 0x60 ? (byte)0x12 : (byte)0x11, 0x10, 0x01, 0x24 }
+                    : data[3] == 12 ? (data[9] == 0x60 ? Enumerable.Repeat((byte)0xFF, 32) : new byte[] { 0x11, 0x10, 0x01, 0x24 }.Concat(new byte[28])).ToArray()
+                    : new byte[0];
+                var reply = new byte[] { 0xAA, 17, 238, data[3], data[4], (byte)payload.Length }.Concat(payload).Concat(new byte[1]).ToArray();
+                reply[reply.Length - 1] = Protocols.TemTesmart.GetSum(ref reply, 0, reply.Length - 1)[0];
+                request.ResponseData = reply;
+                request = driver.ProcessResponse(request).EquipRequest;
+            }
+
+            Assert.Equal(2, task.Rows.Count);
+            // the record's time alone, as the table has no other field
+            Assert.Equal("\t10.01.2024 11:00:00\f", task.Rows[1].Value);
+        }
     }
 }
