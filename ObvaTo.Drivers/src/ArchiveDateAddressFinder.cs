@@ -401,8 +401,8 @@ namespace ObvaTo.Drivers
 						{
 							continueSearch = false;
 							offset = maxRecordsCount - 1;
-							return Data.ErrorEnum.Ok;
 						}
+						return Data.ErrorEnum.Ok;
 					}
 				}
 				else

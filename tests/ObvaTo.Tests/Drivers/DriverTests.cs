@@ -609,5 +609,42 @@ namespace ObvaTo.Tests.Drivers
             // the record's time alone, as the table has no other field
             Assert.Equal("\t10.01.2024 11:00:00\f", task.Rows[1].Value);
         }
+
+        private static byte Bcd(int value) => (byte)(value / 10 * 16 + value % 10);
+
+        /// <summary>
+        /// A full hourly ring of 864 records, next write at slot 100, with three hours missing
+        /// between the second and third youngest records and two between the tenth and eleventh:
+        /// the gap-corrected first guess lands two records younger than the request, and the record
+        /// between it and the requested one does not decode. The search steps over that record and
+        /// finds the requested one.
+        /// </summary>
+        [Fact]
+        public void ArchiveFinderStepsOverAnUnreadableRecordWhileSearchingOlderRecords()
+        {
+            var young = new DateTime(2024, 1, 10, 12, 0, 0);
+            var task = TaskOf(DriverHelper.GetDriver(EquipTypeCodeEnum.RT_05, null, null), new ParamDef { ParamNumber = 1500 });
+            task.RowKey = new TableKey(young.AddHours(-8));
+            var finder = new TemTesmart_ADAF(task, 32);
+            byte[] Record(int back)
+            {
+                var time = young.AddHours(-(back + (back >= 2 ? 3 : 0) + (back >= 10 ? 2 : 0)));
+                return back == 4 ? new byte[] { 0x00, 0x32, 0x01, 0x24 } // day 32
+                    : new[] { Bcd(time.Hour), Bcd(time.Day), Bcd(time.Month), Bcd(time.Year % 100) };
+            }
+
+            for (int i = 0; i < 20 && finder.HaveRequests(); i++)
+            {
+                var request = new System.Collections.Generic.List<byte>();
+                Assert.True(finder.FillNextRequest(request));
+                // the write pointer is slot 100 (0x0C80), most significant byte first; slot 99 is the youngest
+                var payload = request[1] == 0x01 ? new byte[] { 0, 0, 0x0C, 0x80 }
+                    : Record((99 - ((request[6] << 8) | request[7]) / 32 + 864) % 864);
+                finder.ResponseAnswer(new ProcessResponseData(task, new byte[] { 0, 0, 0, 0, 0, 4 }.Concat(payload).ToArray()));
+            }
+
+            Assert.False(finder.IsEmptyAddress());
+            Assert.Equal(94 * 32, finder.GetAddress());
+        }
     }
 }
