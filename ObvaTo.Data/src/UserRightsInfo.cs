@@ -63,10 +63,10 @@ namespace ObvaTo.Data
                 return 1;
 
             if (x == y!.Parent)
-                return 1;
+                return -1;
 
             if (x!.Parent == y)
-                return -1;
+                return 1;
 
             return string.Compare(x.Description, y!.Description);
         }
