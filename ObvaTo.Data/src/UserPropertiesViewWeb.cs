@@ -39,10 +39,9 @@ namespace ObvaTo.Data {
         }
 
         /// <summary>
-        /// Takes the poll-data-info scope type as its source, so it copies from any scope of that
-        /// type, not a web view scope.
+        /// Copies the "View.Web" keys of any user scope, such as another web view scope.
         /// </summary>
-        public static UserPropertiesViewWeb FromScope(UserPropertiesViewPollDataInfo userPropertiesScope) {
+        public static UserPropertiesViewWeb FromScope(UserPropertiesScope userPropertiesScope) {
             var result = new UserPropertiesViewWeb(userPropertiesScope.User);
             result.Load(userPropertiesScope);
             return result;
