@@ -31,7 +31,8 @@ namespace ObvaTo.Data
             // - это период распростаняется на все дни (день по году)
             if (Start == End)
             {
-                // Equal start and end match only that single day.
+                // PeriodDay has no == operator, so these compare references and never match here;
+                // equal days reach the last branch, which includes every day.
                 if (period == Start)
                     return true;
             }
