@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
+using DevExpress.Xpo;
 using ObvaTo.Data;
+using ObvaTo.Data.SpDef;
 using ObvaTo.Data.Transport;
 using Xunit;
 
@@ -109,6 +112,32 @@ namespace ObvaTo.Tests.Data
             Assert.False(none == code);
             Assert.True(code != none);
             Assert.True(code == new SystemMessageCode(SystemMessageTypeEnum.EquipEvent, 5));
+        }
+
+        [Fact]
+        public void AWebViewCopiedFromAnotherWebViewKeepsItsSettings()
+        {
+            var session = new Session(VspDataHelper.XpoDictionary);
+            var user = new DbUser(session);
+            var web = UserPropertiesViewWeb.FromDb(session, user);
+            web.ViewWeb = new ViewWebProperties { Info = false, InfoEquipListIds = new List<int> { 7 } };
+            web.Save(new UserPropertiesScope(user, "View", true));
+
+            var copy = UserPropertiesViewWeb.FromScope(web).ViewWeb;
+
+            Assert.False(copy.Info);
+            Assert.Equal(new[] { 7 }, copy.InfoEquipListIds);
+        }
+
+        [Fact]
+        public void ARightSortsBeforeItsChildRight()
+        {
+            var parent = UserRightHelper.UserRights[UserRightEnum.Configurate];
+            var rights = new List<UserRightInfo> { parent.Childs[0], parent };
+
+            rights.Sort();
+
+            Assert.Same(parent, rights[0]);
         }
     }
 }
