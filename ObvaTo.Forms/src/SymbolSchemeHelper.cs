@@ -657,12 +657,14 @@ namespace ObvaTo.Forms
 
             string strName = string.Empty;
             string strSchemaVersion = Data.item.Name;
-            // Only the EquipVisual and EquipProperty purposes add the scheme; for any other
-            // purpose dataSchemes stays empty and dataSchemes[0] below throws.
+            // The meter and group purposes add the scheme; as in OpenSymbolScheme, a scheme
+            // without a purpose (a template) is not opened.
             switch ((SetTypeEnum)Data.item.PurposeGroup)
             {
+                case SetTypeEnum.None: return;
                 case SetTypeEnum.EquipVisual:
                 case SetTypeEnum.EquipProperty:
+                case SetTypeEnum.EquipGroup:
                     {
                         dataSchemes.Add(Data.item);
                         if (Data.itemsEquip[0] != null)

@@ -212,6 +212,28 @@ namespace ObvaTo.Forms.Tests
             });
         }
 
+        /// <summary>
+        /// A scheme on a group of devices, chosen among a device's schemes, opens in a viewer for that device.
+        /// </summary>
+        [Fact]
+        public void GroupSchemeOpensInViewerForItsDevice()
+        {
+            var (equipId, _) = SeedDevice();
+            WithMainForm(main =>
+            {
+                var editor = OpenScheme<VspFormSymbolSchemeEditor>(main, SetTypeEnum.EquipGroup, Equip(equipId));
+                Assert.True(editor.SaveSymbolScheme(false));
+                int schemeId = editor.SymbolSchemeId;
+                editor.Close();
+                using (var uow = VspClient.Default.CreateUnitOfWork(true))
+                    SymbolSchemeHelper.OpenVspSymbolSchemeViewer(uow, new DataForOpenVspSymbolSchemeViewer { item = uow.GetObjectByKey<DbSymbolScheme>(schemeId), itemsEquip = new[] { uow.GetObjectByKey<DbEquip>(equipId) } }, main);
+                Application.DoEvents();
+                var viewer = Application.OpenForms.OfType<VspFormSymbolSchemeViewer>().Single();
+                Assert.Equal(Equip(equipId).FullName + ". " + Scheme(schemeId).Name, viewer.Text);
+                viewer.Close();
+            });
+        }
+
         private static (int equipId, int paramId) SeedDevice()
         {
             using (var uow = VspClient.Default.CreateUnitOfWork(false))
