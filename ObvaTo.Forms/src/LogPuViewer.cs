@@ -95,7 +95,6 @@ namespace ObvaTo.Forms
         /// </summary>
         public void FillData()
         {
-            DbEquip dbEq = null;
             schemaControl.TypeParams = TypeParam.Jornal;
             schemaControl.dateTimePickerEnd.Visible = false;
             schemaControl.dateTimePickerHome.Visible = false;
@@ -117,7 +116,7 @@ namespace ObvaTo.Forms
                         {
                             if ((this.EquipSchemes[i].ParamsLog[j].Array.Format == 64))
                             {
-                                ComboLogPu.Items.Add(String.Concat(dbEq.FullName, "/", this.EquipSchemes[i].ParamsLog[j].ParamName));
+                                ComboLogPu.Items.Add(String.Concat(this.EquipSchemes[i].EquipExtraFullName, "/", this.EquipSchemes[i].ParamsLog[j].ParamName));
 
                             }
                         }
@@ -139,7 +138,6 @@ namespace ObvaTo.Forms
         private void ComboLogPu_IndexChanged(object sender, EventArgs e)
         {
             ParamArch = null;
-            DbEquip dbEq = null;
             // Определяем лог ПУ
             if (this.EquipSchemes != null)
             {
@@ -156,7 +154,7 @@ namespace ObvaTo.Forms
 
                         for (int j = 0; j < this.EquipSchemes[i].ParamsLog.Count; j++)
                         {
-                            if ((string)ComboLogPu.SelectedItem == String.Concat(dbEq.FullName, "/", this.EquipSchemes[i].ParamsLog[j].ParamName))
+                            if ((string)ComboLogPu.SelectedItem == String.Concat(this.EquipSchemes[i].EquipExtraFullName, "/", this.EquipSchemes[i].ParamsLog[j].ParamName))
                             {
                                 ParamArch = this.EquipSchemes[i].ParamsLog[j];
                             }
@@ -182,7 +180,7 @@ namespace ObvaTo.Forms
                 datasource.Columns.Add(defGlobal.DateTimeName, typeof(DateTime));
                 datasource.Columns.Add(ParamArch.ParamName);
                 // Задаем схемному контролу необходимые параметры.
-                schemaControl.SchemaName = dbEq.FullName + "/" + ParamArch.ParamName;
+                schemaControl.SchemaName = (string)ComboLogPu.SelectedItem;
                 schemaControl.EquipId = EquipId;
                 schemaControl.EquipIdType = EquipTypeId;
                 schemaControl.EquipIdAsoi = EquipAsoiId;
