@@ -242,10 +242,11 @@ namespace ObvaTo.Drivers.ObvaTo3
                         dwtmp = Sp3DriverHelper.GetAt(Answer, 1);
                         dwtmp = (dwtmp << 8) + Sp3DriverHelper.GetAt(Answer, 2);
 
-                        // A two-stage float write addresses m_ReadCode in stage 0 and m_WriteCode
-                        // in stage 1. This check accepts whichever address the current stage
+                        // A two-stage float write (parameters 1016 to 1024) addresses m_WriteCode
+                        // in stage 0 and m_ReadCode in stage 1; any other float write addresses
+                        // m_ReadCode. This check accepts whichever address the current stage
                         // expects.
-                        if (myTask.iStage == 0)
+                        if (myTask.iStage != 0 || myTask.m_ParPar < 1016 || myTask.m_ParPar > 1024)
                         {
                             if (dwtmp != myTask.m_ReadCode)
                                 return 53;

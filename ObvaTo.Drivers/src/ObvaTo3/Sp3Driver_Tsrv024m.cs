@@ -1238,9 +1238,9 @@ new ARCSTRUCT("V34_итог", 236, 7, 0)
                         //  Сравнить код запрошенной переменной с кодом в ответе
                         iTemp = Sp3DriverHelper.GetAt(Answer, 1);
                         iTemp = (iTemp << 8) + Sp3DriverHelper.GetAt(Answer, 2);
-                        // At stage 0 the reply must echo the read code. At later stages it must
-                        // echo the write code.
-                        if (myTask.iStage == 0)
+                        // The reply must echo the read code, except at stage 0 of parameters
+                        // 1016 to 1024, whose first request goes to the write code.
+                        if (myTask.iStage != 0 || myTask.m_ParPar < 1016 || myTask.m_ParPar > 1024)
                         {
                             if (iTemp != myTask.m_ReadCode)
                                 return 53; // код переменной в ответе не соответствует запросу

@@ -438,7 +438,11 @@ namespace ObvaTo.Drivers.ObvaTo3
                             return 51;
                         Rdsz = Answer.GetAt(1);
                         Rdsz = (Rdsz << 8) | Answer.GetAt(2);
-                        if (myTask.iStage == 0)
+                        // Trend and SVK writes address m_WriteCode at stage 0 and m_ReadCode at
+                        // stage 1; any other write addresses m_ReadCode.
+                        if (myTask.iStage != 0 || !new[] { (int)SPECFUNCTION.sfSVK, (int)SPECFUNCTION.sfTrend1, (int)SPECFUNCTION.sfTrend2,
+                            (int)SPECFUNCTION.sfTrend3, (int)SPECFUNCTION.sfTrend4, (int)SPECFUNCTION.sfTrend5, (int)SPECFUNCTION.sfTrend6,
+                            (int)SPECFUNCTION.sfTrend7, (int)SPECFUNCTION.sfTrend8 }.Contains(myTask.m_ParPar))
                         {
                             if (Rdsz != myTask.m_ReadCode)
                                 return 53;

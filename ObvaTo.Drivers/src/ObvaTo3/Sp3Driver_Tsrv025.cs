@@ -304,9 +304,10 @@ namespace ObvaTo.Drivers.ObvaTo3
                         }
                         uint Code = Sp3DriverHelper.GetAt(Answer, 1);
                         Code <<= 8; Code |= Sp3DriverHelper.GetAt(Answer, 2);
-                        // During a counter reset, stage 0 writes to m_WriteCode, so the echoed
-                        // address is checked against the address actually written at that stage.
-                        if (myTask.iStage == 0)
+                        // During a counter reset (1016 to 1024), stage 0 writes to m_WriteCode and
+                        // stage 1 to m_ReadCode; other writes go to m_ReadCode. The echoed address
+                        // is checked against the address actually written at that stage.
+                        if (myTask.iStage != 0 || myTask.m_ParPar < 1016 || myTask.m_ParPar > 1024)
                         {
                             if (Code != myTask.m_ReadCode)
                             {
@@ -2075,6 +2076,14 @@ namespace ObvaTo.Drivers.ObvaTo3
             if (iRC != 0)
             {
                 return iRC;
+            }
+            // A counter reset has zeroed m_WriteCode at stage 0; the value itself is written to
+            // m_ReadCode at stage 1, whose reply gives the result.
+            if (iFlagReadWrite != 0 && myTask.m_Format == 3 && myTask.iStage == 0 && myTask.m_ParPar >= 1016 && myTask.m_ParPar <= 1024)
+            {
+                myTask.bClear = true;
+                myTask.iStage = 1;
+                return 0;
             }
 
             string sUnits = "";

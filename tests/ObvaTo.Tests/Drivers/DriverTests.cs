@@ -646,5 +646,41 @@ namespace ObvaTo.Tests.Drivers
             Assert.False(finder.IsEmptyAddress());
             Assert.Equal(94 * 32, finder.GetAddress());
         }
+
+        /// <summary>
+        /// A float write of a parameter 1016 to 1024 first writes zero to its write register, then
+        /// the value to its read register; each echo is checked against the register of its stage.
+        /// </summary>
+        [Theory]
+        [InlineData(EquipTypeCodeEnum.TSRV_024)]
+        [InlineData(EquipTypeCodeEnum.TSRV_024M)]
+        [InlineData(EquipTypeCodeEnum.TSRV_025)]
+        public void TsrvCounterWriteZeroesTheWriteRegisterThenWritesTheValueAndTakesBothEchoes(EquipTypeCodeEnum code)
+        {
+            var driver = DriverHelper.GetDriver(code, null, null);
+            var task = TaskOf(driver, new ParamDef
+            {
+                Format = 3,
+                ParamNumber = 1016,
+                ReadCode = 0x0102,
+                WriteCode = 0x0202,
+                MeasureUnitCode = (int)MeasureUnitHelper.MeasureUnits.Keys.First(),
+            });
+            // an order by value (ArchiveRecord with a value): the SP3 manager hands the reply to
+            // the driver as a write reply and builds the next stage as a write
+            task.RequestType = RequestTypeEnum.ArchiveRecord;
+            task.ValueWrite = "1.5";
+
+            var request = driver.ProcessRequest(false);
+            Assert.Equal(WithCrc(17, 16, 0x02, 0x02, 0x00, 0x02, 4, 0, 0, 0, 0), request.RequestData);
+            // the echo: function 16, the register, 2 registers
+            request.ResponseData = WithCrc(17, 16, 0x02, 0x02, 0x00, 0x02);
+            var next = driver.ProcessResponse(request).EquipRequest;
+
+            Assert.Equal(WithCrc(17, 16, 0x01, 0x02, 0x00, 0x02, 4, 0x3F, 0xC0, 0x00, 0x00), next.RequestData);
+            next.ResponseData = WithCrc(17, 16, 0x01, 0x02, 0x00, 0x02);
+            driver.ProcessResponse(next);
+            Assert.Equal(ErrorEnum.Ok, task.Error);
+        }
     }
 }
