@@ -1000,7 +1000,7 @@ internal class Sp3Driver_Rbp : Sp3Driver
     /// <summary>
     /// Builds a write request from the user's text. The comma is first replaced with a dot so that
     /// values typed with a comma decimal separator still parse. Converts values for the
-    /// unit-selectable parameters back to the device units (m3, or m3/h for 1021) and turns dates
+    /// unit-selectable parameters back to the device units (m3, or m3/s for 1021) and turns dates
     /// into seconds for algorithm 5, then encodes the value big-endian for the format. The value as
     /// sent is stored in m_Answer for logging, and UnpackFormat parses it back to report the
     /// result.
@@ -1025,13 +1025,13 @@ internal class Sp3Driver_Rbp : Sp3Driver
 
           // 1006 is stored as a float, so the converted value is narrowed before formatting; 1007
           // keeps double precision.
-          NewValue = Sp3DriverHelper.Format((float)MeasureUnitHelper.Convert(dValue, parameters.EquipTask.MeasureUnit.Type, MeasureUnitTypeEnum.m3));
+          NewValue = Sp3DriverHelper.Format((float)MeasureUnitHelper.Convert(dValue, parameters.EquipTask.MeasureUnit.Type, MeasureUnitTypeEnum.MeterCubic));
             break;
 
         case 1007: // keep м3                        
             if ((parameters.EquipTask.MeasureUnit == null) || !Sp3DriverHelper.Scanf(NewValue, out dValue))
             return 13; // Не удалось разобрать значение
-            NewValue = Sp3DriverHelper.Format(MeasureUnitHelper.Convert(dValue, parameters.EquipTask.MeasureUnit.Type, MeasureUnitTypeEnum.m3));
+            NewValue = Sp3DriverHelper.Format(MeasureUnitHelper.Convert(dValue, parameters.EquipTask.MeasureUnit.Type, MeasureUnitTypeEnum.MeterCubic));
 
             break;
 
@@ -1039,7 +1039,7 @@ internal class Sp3Driver_Rbp : Sp3Driver
             if ((parameters.EquipTask.MeasureUnit == null) || !Sp3DriverHelper.Scanf(NewValue, out dValue))
             return 13; // Не удалось разобрать значение
             NewValue = Sp3DriverHelper.Format((float)
-                            MeasureUnitHelper.Convert(dValue, parameters.EquipTask.MeasureUnit.Type, MeasureUnitTypeEnum.m3_hour));
+                            MeasureUnitHelper.Convert(dValue, parameters.EquipTask.MeasureUnit.Type, MeasureUnitTypeEnum.MeterCubicSecond));
           break;
 
         default:

@@ -1337,7 +1337,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                         }
                         // The write sends the value converted into the same unit that reading
                         // treats as the device's base unit.
-                        NewValue = Sp3DriverHelper.Format((float)MeasureUnitHelper.Convert(dValue, parameters.EquipTask.MeasureUnit.Type, MeasureUnitTypeEnum.GCal));
+                        NewValue = Sp3DriverHelper.Format((float)MeasureUnitHelper.Convert(dValue, parameters.EquipTask.MeasureUnit.Type, MeasureUnitTypeEnum.GigaCalorie));
                         break;
 
                     case 1004: // Объемный расход
@@ -1345,7 +1345,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                         {
                             return 13;
                         }
-                        NewValue = Sp3DriverHelper.Format((float)MeasureUnitHelper.Convert(dValue, parameters.EquipTask.MeasureUnit.Type, MeasureUnitTypeEnum.Qv));
+                        NewValue = Sp3DriverHelper.Format((float)MeasureUnitHelper.Convert(dValue, parameters.EquipTask.MeasureUnit.Type, MeasureUnitTypeEnum.MeterCubicHour));
                         break;
 
                     case 1005: // Массовый расход
@@ -1353,7 +1353,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                         {
                             return 13;
                         }
-                        NewValue = Sp3DriverHelper.Format((float)MeasureUnitHelper.Convert(dValue, parameters.EquipTask.MeasureUnit.Type, MeasureUnitTypeEnum.Qm1));
+                        NewValue = Sp3DriverHelper.Format((float)MeasureUnitHelper.Convert(dValue, parameters.EquipTask.MeasureUnit.Type, MeasureUnitTypeEnum.TonPerHour));
                         break;
 
                     case 1006: // Объем
@@ -1361,7 +1361,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                         {
                             return 13;
                         }
-                        NewValue = Sp3DriverHelper.Format((float)MeasureUnitHelper.Convert(dValue, parameters.EquipTask.MeasureUnit.Type, MeasureUnitTypeEnum.m3));
+                        NewValue = Sp3DriverHelper.Format((float)MeasureUnitHelper.Convert(dValue, parameters.EquipTask.MeasureUnit.Type, MeasureUnitTypeEnum.MeterCubic));
                         break;
 
                     case 1007: // Давление
@@ -1369,7 +1369,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                         {
                             return 13;
                         }
-                        dValue = MeasureUnitHelper.Convert(dValue, parameters.EquipTask.MeasureUnit.Type, MeasureUnitTypeEnum.KPa);
+                        dValue = MeasureUnitHelper.Convert(dValue, parameters.EquipTask.MeasureUnit.Type, MeasureUnitTypeEnum.MegaPascal);
                         if (myTask.m_Format == 9)
                         {
                             // Format 9 writes pressure as a word in thousandths; (ushort) wraps
@@ -1388,7 +1388,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                         {
                             return 13;
                         }
-                        NewValue = Sp3DriverHelper.Format((float)MeasureUnitHelper.Convert(dValue, parameters.EquipTask.MeasureUnit.Type, MeasureUnitTypeEnum.t));
+                        NewValue = Sp3DriverHelper.Format((float)MeasureUnitHelper.Convert(dValue, parameters.EquipTask.MeasureUnit.Type, MeasureUnitTypeEnum.Ton));
                         break;
 
                     default:
@@ -1418,7 +1418,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                                 {
                                     return 13;
                                 }
-                                flValue = ((float)MeasureUnitHelper.Convert(flValue, parameters.EquipTask.MeasureUnit.Type, MeasureUnitTypeEnum.C));
+                                flValue = ((float)MeasureUnitHelper.Convert(flValue, parameters.EquipTask.MeasureUnit.Type, MeasureUnitTypeEnum.Celsius));
                                 if ((myTask.m_Format == 9) || (myTask.m_Format == 10))
                                 {
                                     wValue = (ushort)(flValue * 100f);

@@ -682,5 +682,27 @@ namespace ObvaTo.Tests.Drivers
             driver.ProcessResponse(next);
             Assert.Equal(ErrorEnum.Ok, task.Error);
         }
+
+        /// <summary>
+        /// A value of a unit-selectable parameter is written in the unit the driver reads it in:
+        /// RBP flow (1021) in m3/s and volume (1006) in m3, TSRV-025 heat (1002) in Gcal.
+        /// </summary>
+        [Theory]
+        [InlineData(EquipTypeCodeEnum.GallezaRbp, 1021, MeasureUnitTypeEnum.MeterCubicHour, "3600")]
+        [InlineData(EquipTypeCodeEnum.GallezaRbp, 1006, MeasureUnitTypeEnum.Liter, "1000")]
+        [InlineData(EquipTypeCodeEnum.TSRV_025, 1002, MeasureUnitTypeEnum.GigaJoule, "4.1868")]
+        public void SelectableUnitValuesAreWrittenInTheUnitTheyAreReadIn(EquipTypeCodeEnum code, int param, MeasureUnitTypeEnum unit, string value)
+        {
+            var driver = DriverHelper.GetDriver(code, null, null);
+            var task = TaskOf(driver, new ParamDef { Format = 3, ParamNumber = param, ReadCode = 0x0102 });
+            task.MeasureUnit = MeasureUnitHelper.MeasureUnits[unit];
+            task.RequestType = RequestTypeEnum.Write;
+            task.ValueWrite = value;
+
+            var request = driver.ProcessRequest(false);
+
+            // function 16, register 0x0102, 2 registers, 4 bytes: 1.0f
+            Assert.Equal(WithCrc(17, 16, 0x01, 0x02, 0x00, 0x02, 4, 0x3F, 0x80, 0x00, 0x00), request.RequestData);
+        }
     }
 }
