@@ -660,7 +660,8 @@ namespace ObvaTo.Drivers.ObvaTo3
 
                         case 3:
                             Unit = "МВт*ч";
-                            dValue *= 0.278;
+                            // 1 Gcal = 1.163 MWh.
+                            dValue *= 1.163;
                             Value = dValue.ToString("f3", CultureInfo.InvariantCulture);
                             break;
 

@@ -704,5 +704,26 @@ namespace ObvaTo.Tests.Drivers
             // function 16, register 0x0102, 2 registers, 4 bytes: 1.0f
             Assert.Equal(WithCrc(17, 16, 0x01, 0x02, 0x00, 0x02, 4, 0x3F, 0x80, 0x00, 0x00), request.RequestData);
         }
+
+        /// <summary>
+        /// Heat (parameter 1002) comes from the device in Gcal; with MWh chosen as the node's
+        /// energy unit it is shown times 1.163.
+        /// </summary>
+        [Fact]
+        public void Tsrv025ShowsHeatInMegawattHours()
+        {
+            var driver = DriverHelper.GetDriver(EquipTypeCodeEnum.TSRV_025, null, null);
+            // unit code 36: the unit chosen in the node's settings
+            var task = TaskOf(driver, new ParamDef { Format = 3, ParamNumber = 1002, ReadCode = 0x0102, MeasureUnitCode = 36 });
+            task.Equip.EquipDef.Settings.Units1 = 3;
+            var request = driver.ProcessRequest(false);
+
+            // 10.0f Gcal
+            request.ResponseData = WithCrc(17, 3, 4, 0x41, 0x20, 0x00, 0x00);
+            driver.ProcessResponse(request);
+
+            Assert.Equal(ErrorEnum.Ok, task.Error);
+            Assert.StartsWith("\t11.630\t", task.Value);
+        }
     }
 }
