@@ -44,23 +44,23 @@ namespace ObvaTo.Drivers {
                 Tuple<EquipTypeCodeEnum, ArchiveTypeEnum> idTypes;
                 if (!WirelessHelper.EquipWirelessTypes.TryGetValue(idTuple, out idTypes)) {
                     this.Equips.Add(CreateErrorEquip(ErrorEnum.WirelessUnknownDriveType, string.Format("Неизвестный тип прибора. Код типа: {0}.", identificator._Type.GetDescription<Project_WMBus.wMBusModule.DeviceTypeCode>())));
-                    // Any rejection returns at once with NoError after adding an error record, so
-                    // packets after the rejected one in the file are not processed at all.
-                    return ErrorEnum.Ok;
+                    // An unknown or unsupported type adds an error record and the load goes on
+                    // with the next response in the file.
+                    continue;
                 }
                 var equipType = idTypes.Item1;
 
                 var equipTypeInfo = EquipTypeHelper.FindEquipType(equipType);
                 if (equipTypeInfo == null) {
                     this.Equips.Add(CreateErrorEquip(ErrorEnum.WirelessUnknownDriveType, string.Format("Неизвестный тип прибора. Код типа: {0}.", (int)equipType)));
-                    return ErrorEnum.Ok;
+                    continue;
                 }
                 var archiveType = idTypes.Item2;
 
                 var driver = DriverHelper.GetDriver(equipTypeInfo.Code);
                 if (driver == null) {
                     this.Equips.Add(CreateErrorEquip(ErrorEnum.UnsupportedEquipType, string.Format("Неподдерживаемый тип прибора: \"{0}\".", equipTypeInfo.Name)));
-                    return ErrorEnum.Ok;
+                    continue;
                 }
 
                 // Outside debug builds only types in the Work state pass; a Test type passes only
@@ -70,7 +70,7 @@ namespace ObvaTo.Drivers {
                     if (driver.EquipTypeInfo.State != UsageStateEnum.Release) {
                         if (driver.EquipTypeInfo.State != UsageStateEnum.Debug || !commonProperties.AllowDebugEquips) {
                             this.Equips.Add(CreateErrorEquip(ErrorEnum.UnsupportedEquipType, string.Format("Неподдерживаемый тип прибора: \"{0}\".", equipTypeInfo.Name)));
-                            return ErrorEnum.Ok;
+                            continue;
                         }
                     }
                 }
@@ -94,7 +94,7 @@ namespace ObvaTo.Drivers {
                 // separate error.
                 if (GetVersion(equipType, identificator, out ver) != ErrorEnum.Ok) {
                     this.Equips.Add(CreateErrorEquip(ErrorEnum.WirelessUnknownDriveType, string.Format("Неизвестный тип прибора. Код типа: {0}.", (int)equipType)));
-                    return ErrorEnum.Ok;
+                    continue;
                 }
                 equip.Version = ver;
 

@@ -725,5 +725,27 @@ namespace ObvaTo.Tests.Drivers
             Assert.Equal(ErrorEnum.Ok, task.Error);
             Assert.StartsWith("\t11.630\t", task.Value);
         }
+
+        /// <summary>
+        /// An adapter file (.asdp) whose first telegram is of an unknown device type (a version no
+        /// TSRK type is known by): the type is recorded as unknown and the TSRK telegram after it
+        /// is still read, here as far as the licence, which is missing.
+        /// </summary>
+        [Fact]
+        public void AdapterFileReadsTheTelegramsAfterOneOfAnUnknownType()
+        {
+            // manufacturer 52890 (bytes reversed), ident number, version, type TSRK (water)
+            System.Xml.Linq.XElement Response(byte version) => new("Response",
+                new System.Xml.Linq.XElement("TimeReceived", "15.03.2024 12:30:45.0000000 UTC+03:00"),
+                new System.Xml.Linq.XElement("Ident", HexString.FromBytes(new byte[] { 0xCE, 0x9A, 0x78, 0x56, 0x34, 0x12, version, (byte)Project_WMBus.wMBusModule.DeviceTypeCode.TSRK_Water })),
+                new System.Xml.Linq.XElement("Data", ""));
+            var xml = new System.Xml.Linq.XElement("Asdp", new System.Xml.Linq.XElement("Responses", Response(0x01), Response(0x23)));
+            using var stream = new System.IO.MemoryStream(System.Text.Encoding.UTF8.GetBytes(xml.ToString()));
+            var file = AdapterHelper.GetAdapterFile("E1+A1.asdp");
+
+            Assert.Equal(ErrorEnum.Ok, file.Load(null, null, null, stream));
+            Assert.Equal(new[] { ErrorEnum.WirelessUnknownDriveType, ErrorEnum.EquipTypeNotAvalable },
+                file.Equips.Select(equip => Assert.Single(equip.ArchiveTables).Error));
+        }
     }
 }
