@@ -73,9 +73,8 @@ namespace ObvaTo.Drivers
 				ModBusRTUProtocol.SwapByte(seconds, data.EquipTask.ReqParam.ChannelCode);
 				ModBusRTUProtocol.SwapByte(nanoseconds, data.EquipTask.ReqParam.ChannelCode);
 				long s = (int)ObvaTo.VspCommonHelper.GetRawDataValue(seconds.ToArray(), 0, TypeCode.Int32);
-				// The product is computed in int before widening to long, so it overflows for any
-				// value outside -2..2.
-				long ns = ((int)ObvaTo.VspCommonHelper.GetRawDataValue(nanoseconds.ToArray(), 0, TypeCode.Int32))*1000000000;
+				// The product is computed in long, so no value of the 32-bit field overflows it.
+				long ns = ((int)ObvaTo.VspCommonHelper.GetRawDataValue(nanoseconds.ToArray(), 0, TypeCode.Int32))*1000000000L;
 				dataValueObj = s + ns;
 			}
 			else if ((TypeCode)data.EquipTask.ReqParam.DataType != TypeCode.Empty)

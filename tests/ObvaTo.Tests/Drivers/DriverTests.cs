@@ -747,5 +747,32 @@ namespace ObvaTo.Tests.Drivers
             Assert.Equal(new[] { ErrorEnum.WirelessUnknownDriveType, ErrorEnum.EquipTypeNotAvalable },
                 file.Equips.Select(equip => Assert.Single(equip.ArchiveTables).Error));
         }
+
+        /// <summary>
+        /// Format 102 joins the 32-bit field of bytes 0-3 with the one of bytes 8-11 times 10^9 in
+        /// 64 bits: 5 and 3 give 3000000005.
+        /// </summary>
+        [Fact]
+        public void BelugaJoinsTheFieldsOfFormat102WithoutOverflow()
+        {
+            var driver = DriverHelper.GetDriver(EquipTypeCodeEnum.Beluga_Segnetics, null, null);
+            var task = TaskOf(driver, new ParamDef
+            {
+                Format = 102,
+                FunctionNumber = ModBusRTUProtocol.MODBUS_FUNCTION_NUMBER_READ_HOLDING_REGISTER,
+                ReadCode = 0x0102,
+                DataType = (int)TypeCode.Int64,
+                ChannelCode = 1,
+                MeasureUnitCode = (int)MeasureUnitHelper.MeasureUnits.Keys.First(),
+            });
+            var request = driver.ProcessRequest(false);
+
+            // 6 registers, each field high byte first
+            request.ResponseData = WithCrc(17, 3, 12, 0, 0, 0, 5, 0, 0, 0, 0, 0, 0, 0, 3);
+            driver.ProcessResponse(request);
+
+            Assert.Equal(ErrorEnum.Ok, task.Error);
+            Assert.StartsWith("\t3000000005\t", task.Value);
+        }
     }
 }
