@@ -310,15 +310,17 @@ namespace ObvaTo.Drivers
 				value = DriverHelper.SetFrames(GetParsedParam(data));
 			}
 
-			// Errors set during parsing stop the row from being stored; Processing still counts as
-			// a good result.
-			if (data.Error != ErrorEnum.Processing
+			// Errors set during parsing stop the row from being stored; Unknown, the state of a
+			// reply that no step marked, counts as a good result.
+			if (data.Error != ErrorEnum.Unknown
 				&& data.Error != ErrorEnum.Ok)
 			{
 				return;
 			}
 
-			data.TableKey = data.EquipTask.RowKey;
+			// An archive row keeps the key GetParsedArchive gave it; other replies take the task's
+			// row key.
+			data.TableKey = data.TableKey ?? data.EquipTask.RowKey;
 			data.Value = value;
 			data.Error = ErrorEnum.Ok;
 		}
@@ -517,7 +519,7 @@ namespace ObvaTo.Drivers
 				tagInfo[0].ResponseAnswer(data);
 				data.EquipTask.Tag = tagInfo;
 
-				if (data.Error != ErrorEnum.Processing
+				if (data.Error != ErrorEnum.Unknown
 					&& data.Error != ErrorEnum.Ok)
 				{
 					return strings;
@@ -594,7 +596,7 @@ namespace ObvaTo.Drivers
 					tagInfo[0].ResponseAnswer(data);
 					data.EquipTask.Tag = tagInfo;
 
-					if (data.Error != ErrorEnum.Processing
+					if (data.Error != ErrorEnum.Unknown
 						&& data.Error != ErrorEnum.Ok)
 					{
 						return strings;
@@ -613,7 +615,7 @@ namespace ObvaTo.Drivers
 					tagInfo[i].ResponseAnswer(data);
 					data.EquipTask.Tag = tagInfo;
 
-					if (data.Error != ErrorEnum.Processing
+					if (data.Error != ErrorEnum.Unknown
 						&& data.Error != ErrorEnum.Ok)
 					{
 						return strings;

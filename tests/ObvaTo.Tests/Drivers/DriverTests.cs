@@ -774,5 +774,39 @@ namespace ObvaTo.Tests.Drivers
             Assert.Equal(ErrorEnum.Ok, task.Error);
             Assert.StartsWith("\t3000000005\t", task.Value);
         }
+
+        /// <summary>
+        /// A day archive row of one pipe (parameter 1501) is the record of the day before, dated a
+        /// day later: the reply, which no step marks with an error, gives the row, and its key is
+        /// that date (15 January 10:00), the time the row itself holds, not the start of the
+        /// requested day.
+        /// </summary>
+        [Fact]
+        public void IrvisKeysAnArchiveRowByTheDateItHolds()
+        {
+            var driver = new IrvisDriver(EquipTypeHelper.FindEquipType(EquipTypeCodeEnum.Irvis_RS_4));
+            var task = TaskOf(driver, new ParamDef { Id = 157051, Format = IrvisDriver.FORMAT_ARCHIVE, ArrayCode = 1, ArrayFormat = 63, RawDataSize = 1, ChannelNumber = 1, ParamNumber = 1501 });
+            task.Equip.EquipDef.Password = "0000";
+            task.Equip.EquipDef.Settings.Units2 = 1;
+            var day = ArchiveTimeSpan.FromDays(0, 0, 1);
+            task.Span = day;
+            task.RowKey = new TableKey(new DateTime(2024, 1, 15));
+            task.TimeStampRow = new ArchiveTimeStamp(day, new DateTime(2024, 1, 15));
+            task.IsParseOnly = true;
+            // the record read before: minute, hour, day, month, year, then its values
+            var tag = new IrvisTagInfo(0);
+            var recorded = new DateTime(2024, 1, 14, 10, 0, 0);
+            tag.ArchiveResponsesDictionary.Add(new ArchiveTimeStamp(day, recorded), Tuple.Create((DateTime?)recorded, new byte[] { 0, 10, 14, 1, 24 }.Concat(new byte[28]).ToArray()));
+            task.Tag = new[] { tag };
+            var request = driver.ProcessRequest(false);
+
+            // function 0x46, no further records
+            request.ResponseData = WithCrc(17, 0x46, 0, 0, 0, 0);
+            driver.ProcessResponse(request);
+
+            var row = Assert.Single(task.Rows);
+            Assert.StartsWith("\t15.01.2024 10:00:00\f", row.Value);
+            Assert.Equal(new TableKey(new DateTime(2024, 1, 15, 10, 0, 0)), row.Key);
+        }
     }
 }
