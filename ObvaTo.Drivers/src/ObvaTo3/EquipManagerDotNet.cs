@@ -497,7 +497,7 @@ namespace ObvaTo.Drivers.ObvaTo3
 					}
 				}
 
-				int arch = (RequestTypeEnum.ArchiveRecord == parameters.EquipTask.RequestType ? 1 : 0);
+				int arch = (RequestTypeEnum.Write == parameters.EquipTask.RequestType ? 1 : 0);
 				int iRes = driverDotNet.UnpackAnswer(parameters, pTask, pEquip, answerData, units, arch);
 
 				result.Error = EquipTypeHelper.ConvertDllResToServiceRes(iRes);
@@ -611,7 +611,7 @@ namespace ObvaTo.Drivers.ObvaTo3
 					// Мы сейчас не в состоянии отдать значение. Надо создать новый запрос к устройству, чтобы продолжить заказ. 
 					CreateRequestDataResult createRequestResult;
 					// Если тип заказа "по значению" - создаем запрос не по записи архива, а по записи, содержащей записанное значение.
-					if (RequestTypeEnum.ArchiveRecord == parameters.EquipTask.RequestType &&
+					if (RequestTypeEnum.Write == parameters.EquipTask.RequestType &&
 						null != parameters.EquipTask.ValueWrite)
 					{
 						createRequestResult = CreateRequest(parameters, parameters.EquipTask.ValueWrite);

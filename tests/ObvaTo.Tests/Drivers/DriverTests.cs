@@ -666,9 +666,9 @@ namespace ObvaTo.Tests.Drivers
                 WriteCode = 0x0202,
                 MeasureUnitCode = (int)MeasureUnitHelper.MeasureUnits.Keys.First(),
             });
-            // an order by value (ArchiveRecord with a value): the SP3 manager hands the reply to
-            // the driver as a write reply and builds the next stage as a write
-            task.RequestType = RequestTypeEnum.ArchiveRecord;
+            // a write: the SP3 manager hands the reply to the driver as a write reply and builds
+            // the next stage as a write
+            task.RequestType = RequestTypeEnum.Write;
             task.ValueWrite = "1.5";
 
             var request = driver.ProcessRequest(false);
