@@ -204,9 +204,9 @@ namespace ObvaTo.Drivers
             else
                 value = DriverHelper.SetFrames(GetParsedParam(data));
 
-            // Parsers report failure through data.Error; NO_ERROR and ERROR_NONE both count as
-            // success.
-            if (data.Error != ErrorEnum.Ok && data.Error != ErrorEnum.Ok)
+            // Parsers report failure through data.Error; Ok and Unknown (the state of a reply
+            // that no parser marked) both count as success.
+            if (data.Error != ErrorEnum.Ok && data.Error != ErrorEnum.Unknown)
                 return;
 
             data.TableKey = data.EquipTask.RowKey;

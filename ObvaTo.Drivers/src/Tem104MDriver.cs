@@ -133,7 +133,7 @@ namespace ObvaTo.Drivers
             }
 
             // A branch may have set an error already; the request is then left unsent.
-            if (data.Error != ErrorEnum.Ok && data.Error != ErrorEnum.Ok)
+            if (data.Error != ErrorEnum.Ok && data.Error != ErrorEnum.Unknown)
                 return;
 
             // The trailing zero byte is appended last so that it follows the whole command.
@@ -231,7 +231,7 @@ namespace ObvaTo.Drivers
                 return;
             }
 
-            if (data.Error != ErrorEnum.Ok && data.Error != ErrorEnum.Ok)
+            if (data.Error != ErrorEnum.Ok && data.Error != ErrorEnum.Unknown)
                 return;
 
             // The row key is copied so that archive replies land in the row that was requested.

@@ -580,6 +580,44 @@ namespace ObvaTo.Tests.Drivers
         }
 
         /// <summary>
+        /// A current parameter is asked for with command 0x0C 0x01 0x03, its address and its size.
+        /// </summary>
+        [Fact]
+        public void Tem104MAsksForACurrentParameter()
+        {
+            var driver = DriverHelper.GetDriver(EquipTypeCodeEnum.TEM104M, null, null);
+            TaskOf(driver, new ParamDef { Format = Tem104MDriver.FORMAT_CURRENTPARAMETERS, ReadCode = 0x0102, DataType = (int)TypeCode.Single });
+
+            var request = driver.ProcessRequest(false);
+
+            Assert.Equal(new byte[] { 0x55, 17, 0xFF - 17, 0x0C, 0x01, 0x03, 0x01, 0x02, 4 }, request.RequestData.Take(9));
+        }
+
+        /// <summary>
+        /// A Piterflow reading of a holding register is taken from the reply (0x0102 = 258).
+        /// </summary>
+        [Fact]
+        public void PiterflowReadsARegister()
+        {
+            var driver = DriverHelper.GetDriver(EquipTypeCodeEnum.Piterflow_RS, null, null);
+            var task = TaskOf(driver, new ParamDef
+            {
+                FunctionNumber = 3,
+                ReadCode = 0x0102,
+                DataType = (int)TypeCode.UInt16,
+                RawDataType = (int)TypeCode.UInt16,
+                MeasureUnitCode = (int)MeasureUnitHelper.MeasureUnits.Keys.First(),
+            });
+            var request = driver.ProcessRequest(false);
+
+            request.ResponseData = WithCrc(17, 3, 2, 0x01, 0x02);
+            driver.ProcessResponse(request);
+
+            Assert.Equal(ErrorEnum.Ok, task.Error);
+            Assert.StartsWith("\t258\t", task.Value);
+        }
+
+        /// <summary>
         /// The record read at the found address comes back erased (0xFF) for the first row: that row
         /// has no data, and the next row is searched anew and read.
         /// </summary>
