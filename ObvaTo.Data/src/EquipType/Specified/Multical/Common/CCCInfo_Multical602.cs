@@ -160,7 +160,7 @@ namespace ObvaTo.Data.EquipType.Specified.Multical.Common
             currentTable.AddInfo(new CCCTableLine(CCC_Code: "111", C2_Qmax: 404, C2_Resolution_Rmax: 583_975, CCC_Format: new SeparatorOffsets(0, 3, 2, 2, 0, null, 1, null), X1: 40.4, Y1: "1.5 2.5", CCC_analog: new[] { "HM", "GWF" }));
             currentTable.AddInfo(new CCCTableLine(CCC_Code: "112", C2_Qmax: 502, C2_Resolution_Rmax: 469_972, CCC_Format: new SeparatorOffsets(0, 3, 2, 2, 0, null, 1, null), X1: 50.2, Y1: "1.5-2.5*", CCC_analog: new[] { "GWF" }));
             currentTable.AddInfo(new CCCTableLine(CCC_Code: "113", C2_Qmax: 2350, C2_Resolution_Rmax: 1_003_940, CCC_Format: new SeparatorOffsets(null, 2, 1, 1, 0, null, 1, null), X1: 23.5, Y1: "3.5-6*", CCC_analog: new[] { "GWF" }));
-            currentTable.AddInfo(new CCCTableLine(CCC_Code: "114", C2_Qmax: 712, C2_Resolution_Rmax: 331_357, CCC_Format: new SeparatorOffsets(null, 2, 1, 1, 0, null, 1, null), X1: 7.12, Y1: "10-15*", CCC_analog: new[] { "GWF" }));
+            currentTable.AddInfo(new CCCTableLine(CCC_Code: "114", C2_Qmax: 712, C2_Resolution_Rmax: 3_313_567, CCC_Format: new SeparatorOffsets(null, 2, 1, 1, 0, null, 1, null), X1: 7.12, Y1: "10-15*", CCC_analog: new[] { "GWF" }));
             currentTable.AddInfo(new CCCTableLine(CCC_Code: "115", C2_Qmax: 757, C2_Resolution_Rmax: 311_659, CCC_Format: new SeparatorOffsets(0, 3, 2, 2, 0, null, 1, null), X1: 75.7, Y1: "1*", CCC_analog: new[] { "GWF" }));
             // The same code, 116, as in both ULTRAFLOW tables, with identical numbers but Y1
             // "0.6*" and analog "GWF". This is a third candidate for one code.
