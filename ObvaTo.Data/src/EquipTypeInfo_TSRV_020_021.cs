@@ -82,7 +82,7 @@ namespace ObvaTo.Data
       par.ReadOnly = true;
       par.Visible = false;
 
-      // Scale 1:1000 switches W fields to TJ and m fields to kilotons in GetTableFieldSettings.
+      // Scale 1:1000 switches W fields to TJ (Tcal) and m fields to kilotons in GetTableFieldSettings.
       EquipSettingParam parScale = DefineSettings(new EquipSettingParam(20865, EquipSettingParamPurposeEnum.Equip,
         null, "UnitCode2", "Масштаб измерений", EquipSettingParamValueTypeEnum.List));
       parScale.values.Add("0", "1:1");
@@ -345,9 +345,11 @@ namespace ObvaTo.Data
     public override TableFieldSettings? GetTableFieldSettings(TableFieldInfo tableField, EquipSettingsInfo equipSettings)
     {
       // The unit is chosen by name prefix: every field starting with "W" or "m" follows the scale
-      // setting, and other fields keep their defined unit.
+      // setting, "W" fields also the heat unit (UnitCode1: 0 GJ, 1 Gcal), and other fields keep
+      // their defined unit.
       if (tableField.Name.StartsWith("W"))
       {
+        if (equipSettings.Units1 == 1) return new TableFieldSettings(equipSettings.Units2 == 1 ? MeasureUnitTypeEnum.TeraCalorie : MeasureUnitTypeEnum.GigaCalorie);
         if (equipSettings.Units2 == 1) return new TableFieldSettings(MeasureUnitTypeEnum.TeraJoule);
         return new TableFieldSettings(MeasureUnitTypeEnum.GigaJoule);
       }

@@ -83,6 +83,25 @@ namespace ObvaTo.Tests.Data
         }
 
         /// <summary>
+        /// TSRV-020/021's archive heat takes the heat unit of UnitCode1, whose list offers GJ (TJ) ("0") and
+        /// Gcal (Tcal) ("1"), with the scale of UnitCode2, as TSRV-027 does.
+        /// </summary>
+        [Fact]
+        public void Tsrv020HeatFollowsTheHeatUnitCode()
+        {
+            InitHelperOfData.Init();
+            var info = EquipTypeHelper.FindEquipType(EquipTypeCodeEnum.TSRV_020_021);
+            var heat = info.Tables.Values.SelectMany(it => it.Fields).First(it => it.Name == "W11");
+            var settings = new EquipSettingsInfo();
+            settings.Units1 = 1;
+            settings.Units2 = 0;
+
+            Assert.Equal(MeasureUnitTypeEnum.GigaCalorie, info.GetTableFieldSettings(heat, settings)?.MeasureUnit.Type);
+            settings.Units2 = 1;
+            Assert.Equal(MeasureUnitTypeEnum.TeraCalorie, info.GetTableFieldSettings(heat, settings)?.MeasureUnit.Type);
+        }
+
+        /// <summary>
         /// The settings check of TSRV-024 reads a fourth version part only for 76.30.9; a three-part version
         /// 76.30.9 is reported as an unknown version instead of throwing.
         /// </summary>
