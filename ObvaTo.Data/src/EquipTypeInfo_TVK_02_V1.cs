@@ -152,6 +152,7 @@ namespace ObvaTo.Data
             new Request(233504, 0x0101), // 105, 106 
             new Request(233505, 0x0101),
             new Request(233506, 0x0101),
+            new Request(233507, 0x0101),
             new Request(233508, 0x0101),
             new Request(233509, 0x0101),
             new Request(233510, 0x0101),
