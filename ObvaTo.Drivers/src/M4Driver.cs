@@ -695,7 +695,7 @@ namespace ObvaTo.Drivers
                         {
                             // Three bytes, little-endian: 0x10, 0x27, 0x01 gives 10000 + 65536 =
                             // 75536.
-                            text = text + (BitConverter.ToInt16(buf, 3) + (buf[5] << 16));
+                            text = text + (BitConverter.ToUInt16(buf, 3) + (buf[5] << 16));
                         }
                         else if (data.EquipTask.ReqParam.AlgorithmCode == 2)
                         {

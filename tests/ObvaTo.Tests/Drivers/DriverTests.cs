@@ -509,6 +509,27 @@ namespace ObvaTo.Tests.Drivers
         }
 
         /// <summary>
+        /// A three-byte integer (format 12, width 3) is read little-endian and unsigned: 0x50, 0xC3, 0x00 is 50000.
+        /// </summary>
+        [Fact]
+        public void M4ReadsAThreeByteIntegerWithTheHighBitOfItsLowWordSet()
+        {
+            var driver = DriverHelper.GetDriver(EquipTypeCodeEnum.SPT941, null, null);
+            var task = TaskOf(driver, new ParamDef { ParamNumber = 1001, Format = 12, ReadCode = 0x0100, AlgorithmCode = 3, MeasureUnitCode = (int)MeasureUnitTypeEnum.MeterCubic });
+            task.Stage = 1;
+            var request = driver.ProcessRequest(false);
+
+            // 0x10, address, echo of 0x52, the three bytes, checksum, 0x16
+            var reply = new byte[] { 0x10, 17, 0x52, 0x50, 0xC3, 0x00, 0, 0x16 };
+            reply[6] = Protocols.M4Data.GetSum(ref reply, 1, 5)[0];
+            request.ResponseData = reply;
+            driver.ProcessResponse(request);
+
+            Assert.Equal(ErrorEnum.Ok, task.Error);
+            Assert.StartsWith("\t50000\t", task.Value);
+        }
+
+        /// <summary>
         /// A read code that format 4 does not know is refused; no request is sent for it.
         /// </summary>
         [Fact]
