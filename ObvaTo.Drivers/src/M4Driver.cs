@@ -1341,7 +1341,7 @@ namespace ObvaTo.Drivers
                                 value = BitConverter.ToInt16(buffer, k);
                                 break;
                             case 3:
-                                value = BitConverter.ToInt16(buffer, k);
+                                value = BitConverter.ToUInt16(buffer, k);
                                 value += buffer[k + 2] << 16;
                                 break;
                             default:

@@ -530,6 +530,37 @@ namespace ObvaTo.Tests.Drivers
         }
 
         /// <summary>
+        /// A three-byte integer field of an archive record (SPT941.11's status НС) is read the same way:
+        /// 0x00, 0x80, 0x01 is 0x018000 = 98304.
+        /// </summary>
+        [Fact]
+        public void M4ReadsAThreeByteArchiveFieldWithTheHighBitOfItsLowWordSet()
+        {
+            var driver = DriverHelper.GetDriver(EquipTypeCodeEnum.SPT941_11, null, null);
+            // the hourly archive 39252; stage 1 is the record read after the identity exchange
+            var task = TaskOf(driver, new ParamDef { Id = 39252, ParamNumber = 1500 });
+            task.RowKey = new TableKey(new DateTime(2024, 3, 5, 14, 0, 0));
+            task.Stage = 1;
+            var request = driver.ProcessRequest(false);
+
+            // 0x10, address, echo of the command, НС (3 bytes), СП, 10 floats, checksum, 0x16
+            var reply = new byte[3 + 44 + 2];
+            reply[0] = 0x10;
+            reply[1] = 17;
+            reply[2] = request.RequestData[2];
+            reply[3] = 0x00;
+            reply[4] = 0x80;
+            reply[5] = 0x01;
+            reply[^1] = 0x16;
+            reply[^2] = Protocols.M4Data.GetSum(ref reply, 1, reply.Length - 3)[0];
+            request.ResponseData = reply;
+            driver.ProcessResponse(request);
+
+            Assert.Equal(ErrorEnum.Ok, task.Error);
+            Assert.Equal("98304", task.Value.Split('\f')[1].TrimStart('\t'));
+        }
+
+        /// <summary>
         /// A read code that format 4 does not know is refused; no request is sent for it.
         /// </summary>
         [Fact]
