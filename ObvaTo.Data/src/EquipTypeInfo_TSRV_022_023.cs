@@ -112,7 +112,7 @@ namespace ObvaTo.Data
             userActionsRowCountParam.Visible = false;
 
             // UnitCode2 selects the scale. In GetTableFieldSettings the value 1 (1:1000) switches
-            // W fields to TJ and m fields to kt.
+            // W fields to TJ (Tcal) and m fields to kt.
             EquipSettingParam mu2SP = this.DefineSettings(new EquipSettingParam(36168, EquipSettingParamPurposeEnum.Equip, null,
                 "UnitCode2", "Масштаб измерений", EquipSettingParamValueTypeEnum.List));
             mu2SP.values.Add("0", "1:1");
@@ -546,14 +546,16 @@ namespace ObvaTo.Data
         }
 
         /// <summary>
-        /// Scale by name prefix: every field starting with "W" (including Wсум) gets GJ or TJ, and
-        /// every field starting with "m" gets t or kt. A null return leaves the field's own unit in
-        /// effect.
+        /// Scale by name prefix: every field starting with "W" (including Wсум) gets GJ or TJ, or Gcal
+        /// or Tcal when the heat unit (UnitCode1) is 1, and every field starting with "m" gets t or kt.
+        /// A null return leaves the field's own unit in effect.
         /// </summary>
         public override TableFieldSettings GetTableFieldSettings(TableFieldInfo tableField, EquipSettingsInfo equipSettings)
         {
             if (tableField.Name.StartsWith("W"))
             {
+                if (equipSettings.Units1 == 1)
+                    return new TableFieldSettings(equipSettings.Units2 == 1 ? MeasureUnitTypeEnum.TeraCalorie : MeasureUnitTypeEnum.GigaCalorie);
                 return equipSettings.Units2 == 1
                     ? new TableFieldSettings(MeasureUnitTypeEnum.TeraJoule)
                     : new TableFieldSettings(MeasureUnitTypeEnum.GigaJoule);

@@ -83,15 +83,17 @@ namespace ObvaTo.Tests.Data
         }
 
         /// <summary>
-        /// TSRV-020/021's archive heat takes the heat unit of UnitCode1, whose list offers GJ (TJ) ("0") and
-        /// Gcal (Tcal) ("1"), with the scale of UnitCode2, as TSRV-027 does.
+        /// TSRV-020/021's and TSRV-022/023's archive heat takes the heat unit of UnitCode1, whose list offers
+        /// GJ (TJ) ("0") and Gcal (Tcal) ("1"), with the scale of UnitCode2, as TSRV-027 does.
         /// </summary>
-        [Fact]
-        public void Tsrv020HeatFollowsTheHeatUnitCode()
+        [Theory]
+        [InlineData(EquipTypeCodeEnum.TSRV_020_021)]
+        [InlineData(EquipTypeCodeEnum.TSRV_022_023)]
+        public void TsrvHeatFollowsTheHeatUnitCode(EquipTypeCodeEnum type)
         {
             InitHelperOfData.Init();
-            var info = EquipTypeHelper.FindEquipType(EquipTypeCodeEnum.TSRV_020_021);
-            var heat = info.Tables.Values.SelectMany(it => it.Fields).First(it => it.Name == "W11");
+            var info = EquipTypeHelper.FindEquipType(type);
+            var heat = info.Tables.Values.SelectMany(it => it.Fields).First(it => it.Name.StartsWith("W"));
             var settings = new EquipSettingsInfo();
             settings.Units1 = 1;
             settings.Units2 = 0;
