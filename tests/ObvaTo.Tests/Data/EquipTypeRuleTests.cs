@@ -83,6 +83,27 @@ namespace ObvaTo.Tests.Data
         }
 
         /// <summary>
+        /// TSRV-020/021's and TSRV-022/023's archive heat takes the heat unit of UnitCode1, whose list offers
+        /// GJ (TJ) ("0") and Gcal (Tcal) ("1"), with the scale of UnitCode2, as TSRV-027 does.
+        /// </summary>
+        [Theory]
+        [InlineData(EquipTypeCodeEnum.TSRV_020_021)]
+        [InlineData(EquipTypeCodeEnum.TSRV_022_023)]
+        public void TsrvHeatFollowsTheHeatUnitCode(EquipTypeCodeEnum type)
+        {
+            InitHelperOfData.Init();
+            var info = EquipTypeHelper.FindEquipType(type);
+            var heat = info.Tables.Values.SelectMany(it => it.Fields).First(it => it.Name.StartsWith("W"));
+            var settings = new EquipSettingsInfo();
+            settings.Units1 = 1;
+            settings.Units2 = 0;
+
+            Assert.Equal(MeasureUnitTypeEnum.GigaCalorie, info.GetTableFieldSettings(heat, settings)?.MeasureUnit.Type);
+            settings.Units2 = 1;
+            Assert.Equal(MeasureUnitTypeEnum.TeraCalorie, info.GetTableFieldSettings(heat, settings)?.MeasureUnit.Type);
+        }
+
+        /// <summary>
         /// The settings check of TSRV-024 reads a fourth version part only for 76.30.9; a three-part version
         /// 76.30.9 is reported as an unknown version instead of throwing.
         /// </summary>
