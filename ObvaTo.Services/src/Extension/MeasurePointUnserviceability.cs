@@ -62,7 +62,7 @@ namespace ObvaTo.Services.Extension
         /// A malformed string, or a root name other than RootName, gives null instead of an
         /// exception.
         /// </summary>
-        public static MeasurePointShutdownResponse Parse(string str)
+        public static MeasurePointUnserviceabilityResponse Parse(string str)
         {
             try
             {
@@ -70,7 +70,7 @@ namespace ObvaTo.Services.Extension
                 if (xElement.Name != RootName)
                     return null;
 
-                return new MeasurePointShutdownResponse(xElement);
+                return new MeasurePointUnserviceabilityResponse(xElement);
             }
             catch
             {

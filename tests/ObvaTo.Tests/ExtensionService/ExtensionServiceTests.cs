@@ -3,6 +3,7 @@ using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 using ObvaTo.Data;
 using ObvaTo.Data.SpDef;
+using ObvaTo.Services.Extension;
 using ObvaTo.Services.Extension.Itb;
 using ObvaTo.Tests.AppService;
 using Xunit;
@@ -62,6 +63,27 @@ namespace ObvaTo.Tests.ExtensionService
             var back = StatisticRequest.Parse(request.ToString());
 
             Assert.Equal(2, back.MeteringPoints.Single().ResourceCode);
+        }
+
+        /// <summary>
+        /// An out-of-service reply, read back with its own parser, is an out-of-service reply again and keeps its points
+        /// and their periods.
+        /// </summary>
+        [Fact]
+        public void AnOutOfServiceReplyKeepsItsPeriods()
+        {
+            var response = new MeasurePointUnserviceabilityResponse();
+            response.MeteringPointShutdownList.Add(new MeteringPointTimePeriods<TimePeriod>(new MeteringPointItb { MeteringPointCode = 5, FactoryNumber = "1234", HouseCode = 7 })
+            {
+                Periods = { new TimePeriod { Start_period = new System.DateTime(2026, 3, 1, 8, 0, 0), End_period = new System.DateTime(2026, 3, 2, 8, 0, 0) } }
+            });
+
+            MeasurePointUnserviceabilityResponse back = MeasurePointUnserviceabilityResponse.Parse(response.ToString());
+
+            var point = back.MeteringPointShutdownList.Single();
+            Assert.Equal(5, point.MeteringPoint.MeteringPointCode);
+            Assert.Equal(new System.DateTime(2026, 3, 1, 8, 0, 0), point.Periods.Single().Start_period);
+            Assert.Equal(new System.DateTime(2026, 3, 2, 8, 0, 0), point.Periods.Single().End_period);
         }
 
         /// <summary>
