@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
 
@@ -42,8 +43,9 @@ namespace ObvaTo.Update
                 for (int j = 0; j < xValues.Count; j++)
                 {
                     string key = xValues[j].Attribute("Name").Value;
-                    // Types other than string, bool, double and float are parsed as int, so any
-                    // other stored type that is not an integer fails to load.
+                    // Binary values are hex text in the element (as ScriptManager.CreateData writes
+                    // them); other types are parsed into the stored type, e.g. "System.Int64"
+                    // gives a long and "System.Guid" a Guid.
                     Type type = Type.GetType(xValues[j].Attribute("Type").Value);
                     if (type == typeof(string))
                         item.Values.Add(key, xValues[j].Attribute("Value").Value);
@@ -53,8 +55,12 @@ namespace ObvaTo.Update
                         item.Values.Add(key, StringHelper.StringToDouble(xValues[j].Attribute("Value").Value));
                     else if (type == typeof(float))
                         item.Values.Add(key, StringHelper.StringToFloat(xValues[j].Attribute("Value").Value));
+                    else if (type == typeof(Guid))
+                        item.Values.Add(key, new Guid(xValues[j].Attribute("Value").Value));
+                    else if (type == typeof(byte[]))
+                        item.Values.Add(key, StreamHelper.ToBytes(xValues[j].Value));
                     else
-                        item.Values.Add(key, int.Parse(xValues[j].Attribute("Value").Value));
+                        item.Values.Add(key, Convert.ChangeType(xValues[j].Attribute("Value").Value, type, CultureInfo.InvariantCulture));
                 }
                 Rows.Add(item);
             }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Xml.Linq;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 using ObvaTo;
@@ -139,6 +140,37 @@ namespace ObvaTo.Tests.Update
             Assert.Equal(
                 new[] { "Table_TSRV_044_LITE_Natural_Hour", "Table_TSRV_044_PRO_Natural_Day", "Table_TSRV_044_PRO_Natural_Hour" },
                 ((string)db.Scalar("SELECT string_agg(table_name, ',' ORDER BY table_name) FROM information_schema.tables WHERE table_schema = 'public' AND table_name LIKE 'Table\\_TSRV\\_044\\_%'")).Split(','));
+        }
+
+        /// <summary>
+        /// A table data file as ScriptManager.CreateData writes a row: each value under its column's type, binary values as hex
+        /// text in the element; SyncBase loads it with DataBaseTable.LoadData and sets each value on a member of that type.
+        /// </summary>
+        [Fact]
+        public void TableDataFileGivesEachValueTheTypeItWasWrittenWith()
+        {
+            var written = new (string Name, object Value)[] { ("Id", 5000000000L), ("Guid", Guid.NewGuid()), ("Price", 12.5m), ("Code", (short)7), ("Code2", 3) };
+            var xRow = new XElement("Row", written.Select(it => new XElement("Value",
+                new XAttribute("Name", it.Name), new XAttribute("Type", it.Value.GetType()), new XAttribute("Value", it.Value))));
+            xRow.Add(new XElement("Value", new XAttribute("Name", "Data"), new XAttribute("Type", typeof(byte[])),
+                new XCData(StreamHelper.ToHexString(new byte[] { 0x0A, 0xFF }))));
+            var dir = Path.Combine(Path.GetTempPath(), "obvato-dbtd-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                new XElement("DatabaseTableData", new XAttribute("TableName", "Sample"), new XAttribute("CopyMode", DataCopyModeEnum.All),
+                    new XAttribute("OnlyIsSystem", false), xRow).Save(Path.Combine(dir, "Sample.dbtd"));
+
+                var row = Assert.Single(DataBaseTable.LoadFromFile(dir, "Sample").Rows);
+
+                foreach (var it in written)
+                    Assert.Equal(it.Value, row.Values[it.Name]);
+                Assert.Equal(new byte[] { 0x0A, 0xFF }, row.Values["Data"]);
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
         }
 
         [Fact]
