@@ -162,13 +162,12 @@ namespace ObvaTo.Update
                             XElement xDependenceRows = new XElement("DependenceRows");
                             for (int j = 0; j < rows.Count; j++)
                             {
-                                // Every dependence is written with the first column of the first
-                                // foreign key, which requires at least one foreign key.
-                                var foreignKeys = dbTable.ForeignKeys.ToArray();
+                                // Each dependence names the child row and the child's column that
+                                // refers to this row.
                                 XElement xDependenceRow = new XElement("Row");
                                 xDependenceRow.Add(new XAttribute("Table", rows[j].ChildTable));
                                 xDependenceRow.Add(new XAttribute("Key", rows[j].ChildRowID));
-                                xDependenceRow.Add(new XAttribute("Column", foreignKeys[0].Columns[0]));
+                                xDependenceRow.Add(new XAttribute("Column", rows[j].ChildColumn));
                                 xDependenceRows.Add(xDependenceRow);
                             }
                             xRow.Add(xDependenceRows);
