@@ -526,7 +526,7 @@ namespace ObvaTo.Update.Setup
                             "Bin/VspExternalConfiguration.cfg",
                             "Bin/ObvaTo.Adapters.Asev.cfg",
                             "Bin/ObvaTo.Adapters.Assv.cfg",
-                        }.Select(it => VspUtils.NormalizePath(it)).ToArray();
+                        }.Select(it => VspUtils.NormalizePath(it, false)).ToArray();
 
                         List<string> forwardFilesList = new List<string>();
                         foreach (var fileName in forwardPathsList)
@@ -547,8 +547,8 @@ namespace ObvaTo.Update.Setup
                         {
                             if (Directory.Exists(VspUtils.CombinePath(pathStores[VspPathStoreEnum.PathSetup].Path, dirName)))
                             {
-                                // Remove keeps the leading separator, so later code joins the root
-                                // and this name by plain concatenation, with no extra separator.
+                                // Remove keeps the leading separator; CombinePath joins the root and
+                                // such a name as it joins the fixed names, which have none.
                                 forwardFilesList.AddRange(DirectoryHelper.GetFilesSafe(VspUtils.CombinePath(pathStores[VspPathStoreEnum.PathSetup].Path, dirName), "*.*", SearchOption.AllDirectories).Select(c => c.Remove(0, pathStores[VspPathStoreEnum.PathSetup].Path.Length)));
                             }
                         }
@@ -566,12 +566,12 @@ namespace ObvaTo.Update.Setup
                                     && !File.Exists(VspUtils.CombinePath(pathStores[VspPathStoreEnum.PathSoftwarePath].Path, fileName))
                                     )
                                 {
-                                    string dir = Path.GetDirectoryName(pathStores[VspPathStoreEnum.PathSoftwarePath].Path + fileName);
+                                    string dir = Path.GetDirectoryName(VspUtils.CombinePath(pathStores[VspPathStoreEnum.PathSoftwarePath].Path, fileName));
                                     if (!Directory.Exists(dir))
                                         VspUtilsWin.CreateDirectory(dir, accessRules);
 
                                     File.Move(VspUtils.CombinePath(pathStores[VspPathStoreEnum.PathSetup].Path, fileName), VspUtils.CombinePath(pathStores[VspPathStoreEnum.PathSoftwarePath].Path, fileName));
-                                    VspUtilsWin.SetFileSecurity(pathStores[VspPathStoreEnum.PathSoftwarePath].Path + fileName, accessRules);
+                                    VspUtilsWin.SetFileSecurity(VspUtils.CombinePath(pathStores[VspPathStoreEnum.PathSoftwarePath].Path, fileName), accessRules);
                                 }
                             }
                         }
