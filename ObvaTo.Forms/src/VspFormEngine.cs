@@ -824,10 +824,6 @@ namespace ObvaTo.Forms
                                     }
 
                                     gridColumn.Visible = columnData.Visible;
-                                    // The width step is skipped for columns handled here. Only
-                                    // hidden or unmatched-visibility columns get their saved
-                                    // width.
-                                    continue;
                                 }
                             }
 
@@ -929,7 +925,6 @@ namespace ObvaTo.Forms
                                 }
 
                                 treeListColumn.Visible = columnData.Visible;
-                                continue;
                             }
                         }
 

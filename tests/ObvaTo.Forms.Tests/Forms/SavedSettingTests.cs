@@ -84,6 +84,70 @@ namespace ObvaTo.Forms.Tests
         }
 
         /// <summary>
+        /// A column of the devices list widened by the user is as wide when the list opens again (the window keeps its
+        /// grid's layout in the user's window configuration file).
+        /// </summary>
+        [Fact]
+        public void DeviceListOpensWithTheColumnWidthSet()
+        {
+            VspFormCommonHelper.CreateUserPathIfDontExist();
+            DbEquip[] equips;
+            using (var uow = VspClient.Default.CreateUnitOfWork(true))
+            {
+                var group = new DbGroupConnection(uow) { Name = "Список приборов", SystemNodeId = uow.Query<DbSystemNode>().First(), IsAlone = true, Type = (int)ConnectionTypeEnum.ComPort_RS232 };
+                equips = new[] { new DbEquip(uow) { Name = "Список приборов", SerialNumber = "1", EquipTypeId = uow.Query<DbEquipType>().Single(t => t.Code == (int)EquipTypeCodeEnum.TSRV_024M), GroupConnectionId = group } };
+                uow.CommitChanges();
+            }
+            int width;
+            using (var form = Open<VspFormEquipList>(VspFormReasonTypeEnum.Default, (object)equips))
+            {
+                var column = Control<DevExpress.XtraGrid.Columns.GridColumn>(form, "colNode");
+                Assert.True(column.Visible);
+                column.Width = width = column.Width + 57;
+                form.Close();
+            }
+
+            using (var form = Open<VspFormEquipList>(VspFormReasonTypeEnum.Default, (object)equips))
+            {
+                Assert.Equal(width, Control<DevExpress.XtraGrid.Columns.GridColumn>(form, "colNode").Width);
+                form.Close();
+            }
+        }
+
+        /// <summary>
+        /// The name column of a user's rights tree widened by the user is as wide when the user's card opens again.
+        /// </summary>
+        [Fact]
+        public void UserRightsTreeOpensWithTheColumnWidthSet()
+        {
+            VspFormCommonHelper.CreateUserPathIfDontExist();
+            int userId;
+            using (var uow = VspClient.Default.CreateUnitOfWork(true))
+            {
+                var user = new DbUser(uow) { Name = "Оператор прав", Enabled = true };
+                uow.CommitChanges();
+                userId = user.Id;
+            }
+            int width;
+            using (var session = VspClient.Default.CreateUnitOfWork(false))
+            {
+                using (var form = Open<VspFormUser>(VspFormReasonTypeEnum.Modify, session.GetObjectByKey<DbUser>(userId)))
+                {
+                    var column = Control<VspTreeUserRights>(form, "userRightsControl").ColumnName;
+                    Assert.True(column.Visible);
+                    column.Width = width = column.Width + 57;
+                    form.Close();
+                }
+
+                using (var form = Open<VspFormUser>(VspFormReasonTypeEnum.Modify, session.GetObjectByKey<DbUser>(userId)))
+                {
+                    Assert.Equal(width, Control<VspTreeUserRights>(form, "userRightsControl").ColumnName.Width);
+                    form.Close();
+                }
+            }
+        }
+
+        /// <summary>
         /// A user's card saved with "ОК" and nothing changed keeps the user's view settings: the web "Информация" lists,
         /// kept while that tab is off, and the times of day of the telemetry view interval.
         /// </summary>
