@@ -401,15 +401,18 @@ namespace ObvaTo.Forms
             nodeReports.Visible = visibleReport;
             nodeEquipSettings.Visible = visibleSettings;
 
-            // The expense sensor group is hidden whenever the measurement node is hidden or no
-            // type is chosen; when visible and the type is a volume sensor, the impulse weight
-            // text is cleared.
+            // The expense sensor group is shown, with the impulse weight text cleared, only for a
+            // volume sensor type while the measurement node is visible; otherwise it is hidden.
             if(nodeMeasurement.Visible && Equip != null && equipType != null)
             {
                 if(equipType.IsExpenseVolumeSensor)
                 {
                     ExpSensorGroupControl.Visible = true;
                     ExpSensorImpulseWeightValue.Text = String.Empty;
+                }
+                else
+                {
+                    ExpSensorGroupControl.Visible = false;
                 }
             }
             else

@@ -115,6 +115,42 @@ namespace ObvaTo.Forms.Tests
         }
 
         /// <summary>
+        /// On the card's "Средство измерения" page the flow-sensor group shows for a volume-sensor type only: it goes
+        /// away again when another type is chosen.
+        /// </summary>
+        [Fact]
+        public void FlowSensorGroupGoesWithTheVolumeSensorType()
+        {
+            DbSystemNode systemNode;
+            using (var uow = VspClient.Default.CreateUnitOfWork(true))
+            {
+                new DbEquipType(uow) { Name = "Водосчётчик", Guid = Guid.NewGuid().ToString("D"), IsExpenseVolumeSensor = true };
+                uow.CommitChanges();
+                systemNode = uow.Query<DbSystemNode>().First();
+            }
+            using (new Adapters.ModemSetupTests.MessageBoxes())
+            {
+                VspFormManager.OpenForm<VspFormEquip>(null, VspFormShowTypeEnum.Alone, VspFormReasonTypeEnum.New, out CreateFormResult<VspFormEquip> card, systemNode);
+                Application.DoEvents();
+                var form = card.Form;
+                try
+                {
+                    Field<VspNavTreeList>(form, "navTree").FocusedNode = Field<DevExpress.XtraTreeList.Nodes.TreeListNode>(form, "nodeMeasurement");
+                    var types = Field<VspPopupContainerEdit>(form, "comboEquipTypes");
+                    var group = Field<GroupControl>(form, "ExpSensorGroupControl");
+                    types.EditValue = types.Properties.ToEditValue(form.Session.Query<DbEquipType>().Single(t => t.Name == "Водосчётчик"));
+                    Assert.True(group.Visible);
+                    types.EditValue = types.Properties.ToEditValue(form.Session.Query<DbEquipType>().Single(t => t.Code == (int)EquipTypeCodeEnum.APS79));
+                    Assert.False(group.Visible);
+                }
+                finally
+                {
+                    form.Close();
+                }
+            }
+        }
+
+        /// <summary>
         /// A connection group that calls through a SIP account, opened from its card and saved unchanged, keeps its
         /// account: the settings panel shows the stored account and saves it back.
         /// </summary>
