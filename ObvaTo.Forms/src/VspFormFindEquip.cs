@@ -237,11 +237,13 @@ namespace ObvaTo.Forms
         }
 
         /// <summary>
-        /// The list head is always the speed in use. Removing it selects the next speed. The method
-        /// returns false once no speed is left.
+        /// The list head is always the speed in use. Removing it selects the next speed and drops
+        /// the replies stored at the previous one, so each stage at the new speed is judged by its
+        /// own reply. The method returns false once no speed is left.
         /// </summary>
         private bool DoNextComSpeed()
         {
+            objects.Clear();
             if (currentComSpeeds.Count > 0)
             {
                 currentComSpeeds.RemoveAt(0);
@@ -327,10 +329,11 @@ namespace ObvaTo.Forms
                 // Получаем ответ
                 if (stopArgs != null)
                 {
-                    // Stop and DeleteEquipSession also end in a Stopped event. Those two stages
-                    // mark that no read is pending, so that event is ignored here instead of being
-                    // treated as a failed reply.
-                    if (currentStage == Stage_None || currentStage == Stage_DeleteSession)
+                    // Stop and DeleteEquipSession also end in a Stopped event. It is ignored here
+                    // instead of being treated as the end of a read: Stop leaves no stage, and the
+                    // delete task is known by its type, since after a failed speed the next read
+                    // is already pending when the delete ends.
+                    if (currentStage == Stage_None || currentStage == Stage_DeleteSession || stopArgs.Task?.Type == TsHelperTaskTypeEnum.DeleteIdent)
                     {
                         return;
                     }
