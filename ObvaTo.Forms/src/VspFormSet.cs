@@ -773,7 +773,7 @@ namespace ObvaTo.Forms
 								}
 								// The data type conversion comes after the unit conversion, so the
 								// type applies to the value already expressed in the display unit.
-								var dataTypeInfo = (DataTypeInfo)this.TabSetParams.Rows[i][this.cDataType];
+								var dataTypeInfo = this.TabSetParams.Rows[i].Field<DataTypeInfo>(this.cDataType);
 								if (dataTypeInfo != null)
 								{
 									measureValue = measureValue.ConvertDataType(dataTypeInfo);

@@ -338,6 +338,56 @@ namespace ObvaTo.Forms.Tests
             }
         }
 
+        /// <summary>
+        /// A read of a set's parameter whose data type the user has cleared in the table (as the type cell's editor
+        /// clears it, Ctrl+Del) is shown in its row, as is the read of the parameter after it.
+        /// </summary>
+        [Fact]
+        public void SetReadIsShownForAParameterWithItsDataTypeCleared()
+        {
+            using (var main = new XtraForm { IsMdiContainer = true })
+            using (var uow = VspClient.Default.CreateUnitOfWork(true))
+            using (new Adapters.ModemSetupTests.MessageBoxes())
+            {
+                var model = uow.Query<DbEquipType>().FirstOrDefault(t => t.Code == (int)EquipTypeCodeEnum.Galleza_MR_URSV_04X)
+                    ?? new DbEquipType(uow) { Code = (int)EquipTypeCodeEnum.Galleza_MR_URSV_04X, Name = "УРСВ-04Х", Guid = Guid.NewGuid().ToString("D"), IsSystem = true };
+                new DbEquipTypeParam(uow) { Id = 910031, EquipTypeId = model, Name = "P1", ChannelNumber = 1, ParamNumber = 1 };
+                new DbEquipTypeParam(uow) { Id = 910032, EquipTypeId = model, Name = "P2", ChannelNumber = 1, ParamNumber = 2 };
+                uow.CommitChanges();
+                main.Show();
+                VspFormManager.MainForm = main;
+                try
+                {
+                    VspFormManager.OpenForm<VspFormSet>(main, VspFormShowTypeEnum.Mdi, VspFormReasonTypeEnum.New, new object[] { SetTypeEnum.EquipType, model });
+                    Application.DoEvents();
+                    var set = main.MdiChildren.OfType<VspFormSet>().Single();
+                    var paramControl = Field<Controls.Set.VspEquipTypeParamControl>(set, "vspEquipTypeParamControl1");
+                    var listed = new VspDragEquipTypeParams(null);
+                    listed.EquipTypeParams.AddRange(Field<VspTreeList>(paramControl, "treeParams").Nodes.Select(n => n.Tag).OfType<DbEquipTypeParam>().OrderBy(p => p.Id));
+                    Drop(set, listed);
+                    var gridView = Field<DevExpress.XtraGrid.Views.Grid.GridView>(set, "gridView");
+                    var table = Field<DataTable>(set, "TabSetParams");
+                    var first = table.Rows.Cast<DataRow>().Single(r => r.Field<WrapSetParam>("Object").EquipTypeParam.Id == 910031);
+                    gridView.SetRowCellValue(table.Rows.IndexOf(first), Field<DevExpress.XtraGrid.Columns.GridColumn>(set, "colDataType"), null);
+
+                    var response = new TsResponseContent();
+                    response.Responses.Add(new ObvaTo.Data.Transport.RequestDef { ParamId = 910031, Result = ErrorEnum.Ok, Value = "\t12.5\f" });
+                    response.Responses.Add(new ObvaTo.Data.Transport.RequestDef { ParamId = 910032, Result = ErrorEnum.Ok, Value = "\t7\f" });
+                    typeof(VspFormSet).GetMethod("tsHelper_OnAnalysisResponse", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                        .Invoke(set, new object[] { null, new TsHelperResponseEventArgs(new TsHelperTask(), response) });
+                    Assert.Equal(new[] { "12.5", "7" }, table.Rows.Cast<DataRow>().OrderBy(r => r.Field<WrapSetParam>("Object").EquipTypeParam.Id).Select(r => r["RawValue"] as string));
+                    Assert.Equal(new[] { "12.5", "7" }, table.Rows.Cast<DataRow>().OrderBy(r => r.Field<WrapSetParam>("Object").EquipTypeParam.Id).Select(r => Convert.ToString(r["Value"], System.Globalization.CultureInfo.InvariantCulture)));
+                    Field<DevExpress.XtraBars.BarButtonItem>(set, "BarItemSave").PerformClick();
+                    Application.DoEvents();
+                    set.Close();
+                }
+                finally
+                {
+                    VspFormManager.MainForm = null;
+                }
+            }
+        }
+
         /// <summary>A device of a ТСРВ-026М and one of a ТСРВ-027, each model with one parameter of the given id and the next, among the user's objects.</summary>
         private static DbEquip[] NewDevices(DevExpress.Xpo.UnitOfWork uow, int paramId)
         {
