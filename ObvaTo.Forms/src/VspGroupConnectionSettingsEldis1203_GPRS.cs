@@ -29,7 +29,7 @@ namespace ObvaTo.Forms
             // 15 matches the IMEI length; the digit mask still accepts shorter input.
             adapter.Properties.MaxLength = 15;
             adapter.Text = Props.Adapter;
-            checkDisconnect.Checked = Props.Properties.HasFlag(DbGroupConnectionPropertyEnum.IsPrivateDedicatedLine);
+            checkDisconnect.Checked = Props.Properties.HasFlag(DbGroupConnectionPropertyEnum.ForcedDisconnect);
             // Keep a stored timeout only if the current type uses one; otherwise start from 30
             // seconds, within the 1–1000 range.
             if (ConnectionTypeHelper.IsModemOrGprsConnectionTimeOut(Props.Type)) timeOut.Value = Props.TimeOut;
@@ -44,10 +44,10 @@ namespace ObvaTo.Forms
             Props.TimeOut = (int)timeOut.Value;
             // Blank or whitespace-only input is saved as null, not an empty string.
             Props.Phone = !phone.Text.IsNullOrWhiteSpace() ? phone.Text : null;
-            // This replaces the whole flag set, so any flag other than IsPrivateDedicatedLine is
-            // cleared on save.
+            // This replaces the whole flag set, so any flag other than ForcedDisconnect is cleared
+            // on save.
             Props.Properties =
-                (checkDisconnect.Checked ? DbGroupConnectionPropertyEnum.IsPrivateDedicatedLine : DbGroupConnectionPropertyEnum.None);
+                (checkDisconnect.Checked ? DbGroupConnectionPropertyEnum.ForcedDisconnect : DbGroupConnectionPropertyEnum.None);
         }
 
         #region Windows Form Designer generated code

@@ -388,6 +388,51 @@ namespace ObvaTo.Forms.Tests
             }
         }
 
+        /// <summary>
+        /// The dialog of a group of Eldis 1203 GPRS adapters that disconnects when it has no tasks (the group's forced
+        /// disconnect) shows "Принудительно разрывать соединение при отсутствии задач" ticked; unticked and saved, the
+        /// group keeps no forced disconnect, and ticked and saved again, it has it again.
+        /// </summary>
+        [Fact]
+        public void Eldis1203GroupKeepsItsForcedDisconnect()
+        {
+            int groupId;
+            using (var uow = VspClient.Default.CreateUnitOfWork(true))
+            {
+                var group = new DbGroupConnection(uow) { Name = "Эльдис 1203", SystemNodeId = uow.Query<DbSystemNode>().First(), Type = (int)ConnectionTypeEnum.Eldis1203_GPRS, AdapterId = "35" + (DateTime.UtcNow.Ticks % 10000000000000L).ToString("D13"), TimeOut = 30, Properties = (int)DbGroupConnectionPropertyEnum.ForcedDisconnect };
+                uow.CommitChanges();
+                groupId = group.Id;
+            }
+            var shown = new bool[2];
+            var saved = new DbGroupConnectionPropertyEnum[2];
+            // The dialog warns that the device list cannot be had (no transport service runs here); the box is closed.
+            using (new Adapters.ModemSetupTests.MessageBoxes())
+            {
+                for (int i = 0; i < 2; i++)
+                {
+                    CreateFormResult<VspFormGroupConnection> dialog;
+                    using (var uow = VspClient.Default.CreateUnitOfWork(true))
+                        VspFormManager.OpenForm<VspFormGroupConnection>(null, VspFormShowTypeEnum.Alone, VspFormReasonTypeEnum.Modify, out dialog, uow.GetObjectByKey<DbGroupConnection>(groupId));
+                    var form = dialog.Form;
+                    Application.DoEvents();
+                    var settings = Descendants(form).Single(c => c.GetType().Name == "VspGroupConnectionSettingsEldis1203_GPRS");
+                    var check = (CheckEdit)settings.GetType().GetField("checkDisconnect", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(settings);
+                    shown[i] = check.Checked;
+                    check.Checked = i == 1;
+                    Field<SimpleButton>(form, "butOk").PerformClick();
+                    Application.DoEvents();
+                    form.Dispose();
+                    using (var uow = VspClient.Default.CreateUnitOfWork(true))
+                        saved[i] = (DbGroupConnectionPropertyEnum)uow.GetObjectByKey<DbGroupConnection>(groupId).Properties;
+                }
+            }
+            Assert.Equal(new[] { true, false }, shown);
+            Assert.Equal(new[] { DbGroupConnectionPropertyEnum.None, DbGroupConnectionPropertyEnum.ForcedDisconnect }, saved);
+        }
+
+        private static System.Collections.Generic.IEnumerable<Control> Descendants(Control parent) =>
+            parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
+
         /// <summary>A device of a ТСРВ-026М and one of a ТСРВ-027, each model with one parameter of the given id and the next, among the user's objects.</summary>
         private static DbEquip[] NewDevices(DevExpress.Xpo.UnitOfWork uow, int paramId)
         {
