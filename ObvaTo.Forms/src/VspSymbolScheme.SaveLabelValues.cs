@@ -104,10 +104,9 @@ namespace ObvaTo.Forms
                 if (item.ImageSoundGD != null)
                 {
                     MemoryStream br = new MemoryStream(item.ImageSoundGD);
-                    // The sound bytes have two text forms. For a normal save they are written as
-                    // hex in a CDATA section. While FUndoRedoAddList is set they are written as
-                    // raw decoded text in a plain text node. The reader has to know which form it
-                    // is reading.
+                    // The sound bytes are written as hex in a CDATA section, for a normal save and
+                    // for an undo/redo snapshot (FUndoRedoAddList) alike, so any bytes read back
+                    // unchanged.
                     if (!FUndoRedoAddList)
                     {
                         br.Position = 0;
@@ -125,11 +124,7 @@ namespace ObvaTo.Forms
                     }
                     else
                     {
-                        // Encoding.Default decodes the bytes to a string with no hex step. On .NET
-                        // 5 that is UTF-8, so the text depends on that encoding rather than on
-                        // fixed digit pairs.
-                        xmlText_0 = doc.CreateTextNode(Encoding.Default.GetString(br.ToArray()).ToString());
-                        xmlNode_0.AppendChild(xmlText_0);
+                        xmlNode_0.AppendChild(doc.CreateCDataSection(BitConverter.ToString(br.ToArray()).Replace("-", "")));
                     }
                     br.Close();
                 }
@@ -164,8 +159,7 @@ namespace ObvaTo.Forms
                 #endregion
 
                 #region ImageSoundAG
-                // Same encoding rules as ImageSoundGD: hex in CDATA for a save, raw decoded text
-                // during undo/redo, empty CDATA when null.
+                // Same encoding rules as ImageSoundGD: hex in CDATA, empty CDATA when null.
                 el = doc.CreateElement("ImageSoundAG");
                 xmlNode_0 = node_Item.AppendChild(el);
                 if (item.ImageSoundAG != null)
@@ -183,8 +177,7 @@ namespace ObvaTo.Forms
                     }
                     else
                     {
-                        xmlText_0 = doc.CreateTextNode(Encoding.Default.GetString(gr.ToArray()).ToString());
-                        xmlNode_0.AppendChild(xmlText_0);
+                        xmlNode_0.AppendChild(doc.CreateCDataSection(BitConverter.ToString(gr.ToArray()).Replace("-", "")));
                     }
                     gr.Close();
                 }
@@ -233,8 +226,7 @@ namespace ObvaTo.Forms
                     }
                     else
                     {
-                        xmlText_0 = doc.CreateTextNode(Encoding.Default.GetString(hr.ToArray()).ToString());
-                        xmlNode_0.AppendChild(xmlText_0);
+                        xmlNode_0.AppendChild(doc.CreateCDataSection(BitConverter.ToString(hr.ToArray()).Replace("-", "")));
                     }
                     hr.Close();
                 }
@@ -479,8 +471,8 @@ namespace ObvaTo.Forms
                 #endregion
 
                 #region ImageSoundGD
-                // Sound data follows the same rule as the value label: hex CDATA normally, raw
-                // decoded text while FUndoRedoAddList is set, and empty CDATA when null.
+                // Sound data follows the same rule as the value label: hex CDATA, and empty CDATA
+                // when null.
                 el = doc.CreateElement("ImageSoundGD");
                 xmlNode_0 = node_Item.AppendChild(el);
                 if (item.ImageSoundGD != null)
@@ -500,10 +492,7 @@ namespace ObvaTo.Forms
                     }
                     else
                     {
-                        // Encoding.Default on .NET 5 is UTF-8, so this text is not the hex form
-                        // written for a normal save.
-                        xmlText_0 = doc.CreateTextNode(Encoding.Default.GetString(br.ToArray()).ToString());
-                        xmlNode_0.AppendChild(xmlText_0);
+                        xmlNode_0.AppendChild(doc.CreateCDataSection(BitConverter.ToString(br.ToArray()).Replace("-", "")));
                     }
                     br.Close();
                 }
@@ -554,8 +543,7 @@ namespace ObvaTo.Forms
                     }
                     else
                     {
-                        xmlText_0 = doc.CreateTextNode(Encoding.Default.GetString(gr.ToArray()).ToString());
-                        xmlNode_0.AppendChild(xmlText_0);
+                        xmlNode_0.AppendChild(doc.CreateCDataSection(BitConverter.ToString(gr.ToArray()).Replace("-", "")));
                     }
                     gr.Close();
                 }

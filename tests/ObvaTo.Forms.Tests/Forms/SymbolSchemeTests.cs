@@ -98,6 +98,29 @@ namespace ObvaTo.Forms.Tests
         }
 
         /// <summary>
+        /// A value's sound (the bytes of a WAV file) recorded for undo with an edit of the value comes back whole when
+        /// the edit is undone.
+        /// </summary>
+        [Fact]
+        public void ValueSoundComesBackWholeOnUndo()
+        {
+            var (equipId, paramId) = SeedDevice();
+            WithMainForm(main =>
+            {
+                var editor = OpenScheme<VspFormSymbolSchemeEditor>(main, SetTypeEnum.EquipTypeCode, Equip(equipId).EquipTypeId);
+                var scheme = editor.VspSymbolScheme;
+                var value = (SchemaItemLabelValue)scheme.AddParamLabel(new System.Drawing.Point(10, 60), (PAMelvizaParamItem)FindParamNode(editor, paramId).Tag, null);
+                byte[] sound = { 0x52, 0x49, 0x46, 0x46, 0x24, 0x08, 0x00, 0x00, 0x57, 0x41, 0x56, 0x45, 0x80, 0xFF, 0xC3, 0x7F };
+                value.ImageSoundGD = sound;
+                scheme.AddUndoRedoUzelSchemaEditorList(0, new SchemaItem[] { value });
+                scheme.Undo();
+                Assert.Equal(sound, scheme.ItemsSchema.OfType<SchemaItemLabelValue>().Single(it => it.IDItem == value.IDItem).ImageSoundGD);
+                Assert.True(editor.SaveSymbolScheme(false));
+                editor.Close();
+            });
+        }
+
+        /// <summary>
         /// A scheme file longer than one read block, written in the encoding the scheme writes its files in, reads back
         /// as the text it holds.
         /// </summary>
