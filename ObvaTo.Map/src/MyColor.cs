@@ -140,10 +140,8 @@ namespace ObvaTo.Map
         /// <param name="status">уровень</param>
         public static void SetColor(Color Color, StatusEnum status, bool ColorBlink)
         {
+            // Stored as ARGB, as the default tables hold the colours and every reader decodes them.
             int color = Color.ToArgb();
-            // Swaps the red and blue bytes and drops alpha, for example 0xFF102030 becomes
-            // 0x302010.
-            color = ((color & 0xff) << 16) | ((color >> 8) & 0xff) << 8 | ((color >> 16) & 0xff);
             if (!ColorBlink)
                 MyColor.color[(int)status] = color;
             else
