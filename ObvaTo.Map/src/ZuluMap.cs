@@ -528,18 +528,19 @@ namespace ObvaTo.Map
                     break;
                 case CupOp.MovePoint:
                     // Releasing the left button during a vertex drag commits the dragged contour
-                    // to the element and returns to contour editing.
+                    // (the drag copy on the edit layer) to the source element and returns to
+                    // contour editing.
                     if (e.state != ZuluOcx.eMouseState.eLeftButton)
                     {
                         if (WorkLayer.TempLayer.Elements.Count != -1)
                             throw new Exception("Доступ к элементам слоя не по ключу");
-                        ZuluLib.Element El = MyZuluTools.GetElement(WorkLayer.TempLayer, FtempID);
+                        ZuluLib.Element El = MyZuluTools.GetElement(WorkLayer.EditLayer, FtempID);
                         ZuluLib.Contour Contour = El.Contour;
-                        El = MyZuluTools.GetElement(WorkLayer.TempLayer, FEditID);
+                        El = MyZuluTools.GetElement(WorkLayer.Layer, FEditID);
                         El.SetContour(Contour);
-                        El = MyZuluTools.GetElement(WorkLayer.TempLayer, FListEditPoint[FEditPoint - 1]);
+                        El = MyZuluTools.GetElement(WorkLayer.EditLayer, FListEditPoint[FEditPoint - 1]);
                         El.MoveToXY(Contour.GetX(FEditPoint), Contour.GetY(FEditPoint), false, false);
-                        WorkLayer.TempLayer.DeleteElement(FtempID);
+                        WorkLayer.EditLayer.DeleteElement(FtempID);
                         FtempID = -1;
                         FEditPoint = -1;
                         FCurOp = CupOp.EditContour;
