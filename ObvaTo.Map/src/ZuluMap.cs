@@ -522,7 +522,7 @@ namespace ObvaTo.Map
                     {
                         if (WorkLayer.TempLayer.Elements.Count != -1)
                             throw new Exception("Доступ к элементам слоя не по ключу");
-                        ZuluLib.Element El = MyZuluTools.GetElement(WorkLayer.TempLayer, FtempID);
+                        ZuluLib.Element El = MyZuluTools.GetElement(WorkLayer.EditLayer, FtempID);
                         El.MoveToXY(realX - FdX, realY - FdY, false, false);
                     }
                     break;
@@ -549,7 +549,7 @@ namespace ObvaTo.Map
                     {
                         if (WorkLayer.TempLayer.Elements.Count != -1)
                             throw new Exception("Доступ к элементам слоя не по ключу");
-                        ZuluLib.Element El = MyZuluTools.GetElement(WorkLayer.TempLayer, FtempID);
+                        ZuluLib.Element El = MyZuluTools.GetElement(WorkLayer.EditLayer, FtempID);
                         ZuluLib.Contour Contour = El.Contour;
 
                         ZuluLib.Contour NewContour = (ZuluLib.Contour)Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("12507071-0B01-11D2-B55D-444553540000")));
@@ -940,7 +940,7 @@ namespace ObvaTo.Map
                     {
                         if (WorkLayer.Layer.Elements.Count != -1)
                             throw new Exception("Доступ к элементам слоя не по ключу");
-                        WorkLayer.TempLayer.DeleteElement(FtempID);
+                        WorkLayer.EditLayer.DeleteElement(FtempID);
                         MyZuluTools.GetElement(WorkLayer.Layer, FEditID).MoveToXY(realX - FdX, realY - FdY, false, false);
                         OnUpdateObjectEvent(new UpdateObjectEventArgs { item = WorkLayer.itemMapLevel, IDObject = WorkLayer.Layer.UserName + "_" + FEditID.ToString() });
                         FCurOp = CupOp.None;
@@ -951,13 +951,13 @@ namespace ObvaTo.Map
                 case CupOp.MovePoint:
                     if (WorkLayer.TempLayer.Elements.Count != -1)
                         throw new Exception("Доступ к элементам слоя не по ключу");
-                    ZuluLib.Element El1 = MyZuluTools.GetElement(WorkLayer.TempLayer, FtempID);
+                    ZuluLib.Element El1 = MyZuluTools.GetElement(WorkLayer.EditLayer, FtempID);
                     ZuluLib.Contour Contour = El1.Contour;
                     El1 = MyZuluTools.GetElement(WorkLayer.Layer, FEditID);
                     El1.SetContour(Contour);
-                    El1 = MyZuluTools.GetElement(WorkLayer.TempLayer, FListEditPoint[FEditPoint - 1]);
+                    El1 = MyZuluTools.GetElement(WorkLayer.EditLayer, FListEditPoint[FEditPoint - 1]);
                     El1.MoveToXY(realX - FdX, realY - FdY, false, false);
-                    WorkLayer.TempLayer.DeleteElement(FtempID);
+                    WorkLayer.EditLayer.DeleteElement(FtempID);
                     FtempID = -1;
                     FEditPoint = -1;
                     FCurOp = CupOp.EditContour;
@@ -990,7 +990,7 @@ namespace ObvaTo.Map
                                 // FListEditPoint is indexed TopNum - 1 because contour vertices
                                 // are 1-based. The marker list must stay in step with the vertex
                                 // order.
-                                WorkLayer.TempLayer.DeleteElement(FListEditPoint[CInfo.TopNum - 1]);
+                                WorkLayer.EditLayer.DeleteElement(FListEditPoint[CInfo.TopNum - 1]);
                                 FListEditPoint.RemoveAt(CInfo.TopNum - 1);
                                 OnUpdateObjectEvent(new UpdateObjectEventArgs { item = WorkLayer.itemMapLevel, IDObject = WorkLayer.Layer.UserName + "_" + FEditID.ToString() });
                             }
