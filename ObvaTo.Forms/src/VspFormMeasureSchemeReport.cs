@@ -353,10 +353,11 @@ namespace ObvaTo.Forms
 
             try // Иногда исключения вызывает код DevExpress. (BeginUpdate/EndUpdate)
             {
+                // The chosen template is read before the items are cleared, while it is still among them.
+                var savedReportTableInfo = (comboReportTableInfo.SelectedItem as ImageComboBoxItem)?.Value as ReportTableInfo;
+
                 comboReportTableInfo.Properties.BeginUpdate();
                 comboReportTableInfo.Properties.Items.Clear();
-
-                var savedReportTableInfo = (comboReportTableInfo.SelectedItem as ImageComboBoxItem)?.Value as ReportTableInfo;
                 ReportTableInfo oldedReportTableInfo = null;
 
                 var selectedDbReport = (DbReport)reportEdit.Properties.FromEditValue(Session, reportEdit.EditValue);
