@@ -338,6 +338,101 @@ namespace ObvaTo.Forms.Tests
             }
         }
 
+        /// <summary>
+        /// A read of a set's parameter whose data type the user has cleared in the table (as the type cell's editor
+        /// clears it, Ctrl+Del) is shown in its row, as is the read of the parameter after it.
+        /// </summary>
+        [Fact]
+        public void SetReadIsShownForAParameterWithItsDataTypeCleared()
+        {
+            using (var main = new XtraForm { IsMdiContainer = true })
+            using (var uow = VspClient.Default.CreateUnitOfWork(true))
+            using (new Adapters.ModemSetupTests.MessageBoxes())
+            {
+                var model = uow.Query<DbEquipType>().FirstOrDefault(t => t.Code == (int)EquipTypeCodeEnum.Galleza_MR_URSV_04X)
+                    ?? new DbEquipType(uow) { Code = (int)EquipTypeCodeEnum.Galleza_MR_URSV_04X, Name = "УРСВ-04Х", Guid = Guid.NewGuid().ToString("D"), IsSystem = true };
+                new DbEquipTypeParam(uow) { Id = 910031, EquipTypeId = model, Name = "P1", ChannelNumber = 1, ParamNumber = 1 };
+                new DbEquipTypeParam(uow) { Id = 910032, EquipTypeId = model, Name = "P2", ChannelNumber = 1, ParamNumber = 2 };
+                uow.CommitChanges();
+                main.Show();
+                VspFormManager.MainForm = main;
+                try
+                {
+                    VspFormManager.OpenForm<VspFormSet>(main, VspFormShowTypeEnum.Mdi, VspFormReasonTypeEnum.New, new object[] { SetTypeEnum.EquipType, model });
+                    Application.DoEvents();
+                    var set = main.MdiChildren.OfType<VspFormSet>().Single();
+                    var paramControl = Field<Controls.Set.VspEquipTypeParamControl>(set, "vspEquipTypeParamControl1");
+                    var listed = new VspDragEquipTypeParams(null);
+                    listed.EquipTypeParams.AddRange(Field<VspTreeList>(paramControl, "treeParams").Nodes.Select(n => n.Tag).OfType<DbEquipTypeParam>().OrderBy(p => p.Id));
+                    Drop(set, listed);
+                    var gridView = Field<DevExpress.XtraGrid.Views.Grid.GridView>(set, "gridView");
+                    var table = Field<DataTable>(set, "TabSetParams");
+                    var first = table.Rows.Cast<DataRow>().Single(r => r.Field<WrapSetParam>("Object").EquipTypeParam.Id == 910031);
+                    gridView.SetRowCellValue(table.Rows.IndexOf(first), Field<DevExpress.XtraGrid.Columns.GridColumn>(set, "colDataType"), null);
+
+                    var response = new TsResponseContent();
+                    response.Responses.Add(new ObvaTo.Data.Transport.RequestDef { ParamId = 910031, Result = ErrorEnum.Ok, Value = "\t12.5\f" });
+                    response.Responses.Add(new ObvaTo.Data.Transport.RequestDef { ParamId = 910032, Result = ErrorEnum.Ok, Value = "\t7\f" });
+                    typeof(VspFormSet).GetMethod("tsHelper_OnAnalysisResponse", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                        .Invoke(set, new object[] { null, new TsHelperResponseEventArgs(new TsHelperTask(), response) });
+                    Assert.Equal(new[] { "12.5", "7" }, table.Rows.Cast<DataRow>().OrderBy(r => r.Field<WrapSetParam>("Object").EquipTypeParam.Id).Select(r => r["RawValue"] as string));
+                    Assert.Equal(new[] { "12.5", "7" }, table.Rows.Cast<DataRow>().OrderBy(r => r.Field<WrapSetParam>("Object").EquipTypeParam.Id).Select(r => Convert.ToString(r["Value"], System.Globalization.CultureInfo.InvariantCulture)));
+                    Field<DevExpress.XtraBars.BarButtonItem>(set, "BarItemSave").PerformClick();
+                    Application.DoEvents();
+                    set.Close();
+                }
+                finally
+                {
+                    VspFormManager.MainForm = null;
+                }
+            }
+        }
+
+        /// <summary>
+        /// The dialog of a group of Eldis 1203 GPRS adapters that disconnects when it has no tasks (the group's forced
+        /// disconnect) shows "Принудительно разрывать соединение при отсутствии задач" ticked; unticked and saved, the
+        /// group keeps no forced disconnect, and ticked and saved again, it has it again.
+        /// </summary>
+        [Fact]
+        public void Eldis1203GroupKeepsItsForcedDisconnect()
+        {
+            int groupId;
+            using (var uow = VspClient.Default.CreateUnitOfWork(true))
+            {
+                var group = new DbGroupConnection(uow) { Name = "Эльдис 1203", SystemNodeId = uow.Query<DbSystemNode>().First(), Type = (int)ConnectionTypeEnum.Eldis1203_GPRS, AdapterId = "35" + (DateTime.UtcNow.Ticks % 10000000000000L).ToString("D13"), TimeOut = 30, Properties = (int)DbGroupConnectionPropertyEnum.ForcedDisconnect };
+                uow.CommitChanges();
+                groupId = group.Id;
+            }
+            var shown = new bool[2];
+            var saved = new DbGroupConnectionPropertyEnum[2];
+            // The dialog warns that the device list cannot be had (no transport service runs here); the box is closed.
+            using (new Adapters.ModemSetupTests.MessageBoxes())
+            {
+                for (int i = 0; i < 2; i++)
+                {
+                    CreateFormResult<VspFormGroupConnection> dialog;
+                    using (var uow = VspClient.Default.CreateUnitOfWork(true))
+                        VspFormManager.OpenForm<VspFormGroupConnection>(null, VspFormShowTypeEnum.Alone, VspFormReasonTypeEnum.Modify, out dialog, uow.GetObjectByKey<DbGroupConnection>(groupId));
+                    var form = dialog.Form;
+                    Application.DoEvents();
+                    var settings = Descendants(form).Single(c => c.GetType().Name == "VspGroupConnectionSettingsEldis1203_GPRS");
+                    var check = (CheckEdit)settings.GetType().GetField("checkDisconnect", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(settings);
+                    shown[i] = check.Checked;
+                    check.Checked = i == 1;
+                    Field<SimpleButton>(form, "butOk").PerformClick();
+                    Application.DoEvents();
+                    form.Dispose();
+                    using (var uow = VspClient.Default.CreateUnitOfWork(true))
+                        saved[i] = (DbGroupConnectionPropertyEnum)uow.GetObjectByKey<DbGroupConnection>(groupId).Properties;
+                }
+            }
+            Assert.Equal(new[] { true, false }, shown);
+            Assert.Equal(new[] { DbGroupConnectionPropertyEnum.None, DbGroupConnectionPropertyEnum.ForcedDisconnect }, saved);
+        }
+
+        private static System.Collections.Generic.IEnumerable<Control> Descendants(Control parent) =>
+            parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
+
         /// <summary>A device of a ТСРВ-026М and one of a ТСРВ-027, each model with one parameter of the given id and the next, among the user's objects.</summary>
         private static DbEquip[] NewDevices(DevExpress.Xpo.UnitOfWork uow, int paramId)
         {
