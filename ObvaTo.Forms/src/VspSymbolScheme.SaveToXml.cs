@@ -615,10 +615,9 @@ namespace ObvaTo.Forms
                 if (item.ImagePict != null)
                 {
                     MemoryStream ms = new MemoryStream(item.ImagePict);
-                    // There are two encodings. Normal saves write each byte as two hex digits
-                    // inside CDATA, so 3 bytes become 6 characters. Undo/redo snapshots instead
-                    // decode the bytes as text with Encoding.Default, which is a different layout
-                    // that the reader has to tell apart.
+                    // Each byte is written as two hex digits inside CDATA, so 3 bytes become 6
+                    // characters, for a normal save and for an undo/redo snapshot alike, so any
+                    // bytes read back unchanged.
                     if (!FUndoRedoAddList)
                     {
                         // A MemoryStream built on an array already starts at position 0, so this
@@ -637,8 +636,7 @@ namespace ObvaTo.Forms
                     }
                     else
                     {
-                        text = doc.CreateTextNode(System.Text.Encoding.Default.GetString(ms.ToArray()).ToString());
-                        child_Node.AppendChild(text);
+                        child_Node.AppendChild(doc.CreateCDataSection(BitConverter.ToString(ms.ToArray()).Replace("-", "")));
                     }
                     ms.Close();
                 }

@@ -571,9 +571,8 @@ namespace ObvaTo.Forms
                 if (item.DataLayot != null)
                 {
                     MemoryStream ms = new MemoryStream(item.DataLayot);
-                    // The storage form depends on the undo/redo flag. A normal save writes hex in
-                    // CDATA. An undo/redo snapshot writes the raw bytes decoded with the system
-                    // default encoding, as plain text.
+                    // A normal save and an undo/redo snapshot alike write hex in CDATA, so any
+                    // bytes read back unchanged.
                     if (!FUndoRedoAddList)
                     {
                         ms.Position = 0;
@@ -589,8 +588,7 @@ namespace ObvaTo.Forms
                     }
                     else
                     {
-                        t_Type = doc.CreateTextNode(System.Text.Encoding.Default.GetString(ms.ToArray()).ToString());
-                        node_Value.AppendChild(t_Type);
+                        node_Value.AppendChild(doc.CreateCDataSection(BitConverter.ToString(ms.ToArray()).Replace("-", "")));
                     }
                     ms.Close();
                 }
