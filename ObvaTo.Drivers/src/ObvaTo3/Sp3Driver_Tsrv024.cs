@@ -1208,7 +1208,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                             return 13;
 
                         NewValue = Sp3DriverHelper.Format((float)MeasureUnitHelper.Convert(f,
-                            parameters.EquipTask.MeasureUnit.Type, MeasureUnitTypeEnum.Пар_кгс_см2));
+                            parameters.EquipTask.MeasureUnit.Type, MeasureUnitTypeEnum.MegaPascal));
 
                         break;
 
@@ -1220,7 +1220,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                             return 13;
 
                         NewValue = Sp3DriverHelper.Format((float)MeasureUnitHelper.Convert(f,
-                            parameters.EquipTask.MeasureUnit.Type, MeasureUnitTypeEnum.Расход_пара_м3_час));
+                            parameters.EquipTask.MeasureUnit.Type, MeasureUnitTypeEnum.MeterCubicHour));
                         break;
 
                     case 1005:  // Q
@@ -1231,7 +1231,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                             return 13;
 
                         NewValue = Sp3DriverHelper.Format((float)MeasureUnitHelper.Convert(f,
-                            parameters.EquipTask.MeasureUnit.Type, MeasureUnitTypeEnum.Тепловая_мощность_Гкал_час));
+                            parameters.EquipTask.MeasureUnit.Type, MeasureUnitTypeEnum.GigaCaloriePerHour));
                         break;
                 }
             }

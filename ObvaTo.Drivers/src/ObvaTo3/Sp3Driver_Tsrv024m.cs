@@ -2099,7 +2099,7 @@ new ARCSTRUCT("V34_итог", 236, 7, 0)
                             return 13;    // невозможно записать параметр с указанными атрибутами
                         NewValue = Sp3DriverHelper.Format((float)MeasureUnitHelper.Convert(fVal,
                                     parameters.EquipTask.MeasureUnit.Type,
-                                    MeasureUnitTypeEnum.MPa));
+                                    MeasureUnitTypeEnum.MegaPascal));
                         break;
 
                     case 1002:
@@ -2107,7 +2107,7 @@ new ARCSTRUCT("V34_итог", 236, 7, 0)
                             return 13;    // невозможно записать параметр с указанными атрибутами
                         NewValue = Sp3DriverHelper.Format((float)MeasureUnitHelper.Convert(fVal1,
                                     parameters.EquipTask.MeasureUnit.Type,
-                                    MeasureUnitTypeEnum.KilogramPerHour));
+                                    MeasureUnitTypeEnum.MeterCubicHour));
 
                         break;
 

@@ -1650,7 +1650,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                         NewValue = Sp3DriverHelper.Format((float)ObvaTo.Data.MeasureUnitHelper.Convert(
                             val,
                             parameters.EquipTask.MeasureUnit.Type,
-                            MeasureUnitTypeEnum.Barr));
+                            MeasureUnitTypeEnum.MegaPascal));
                         break;
                     case (int)SPECFUNCTION.sfFlow:
                         if (!Sp3DriverHelper.Scanf(NewValue, out val) || parameters.EquipTask.MeasureUnit == null)
@@ -1659,7 +1659,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                         NewValue = Sp3DriverHelper.Format((float)ObvaTo.Data.MeasureUnitHelper.Convert(
                             val,
                             parameters.EquipTask.MeasureUnit.Type,
-                            MeasureUnitTypeEnum.LitrePerMinutes));
+                            MeasureUnitTypeEnum.MeterCubicHour));
 
                         break;
                     case (int)SPECFUNCTION.sfPower:
@@ -1669,7 +1669,7 @@ namespace ObvaTo.Drivers.ObvaTo3
                         NewValue = Sp3DriverHelper.Format((float)ObvaTo.Data.MeasureUnitHelper.Convert(
                             val,
                             parameters.EquipTask.MeasureUnit.Type,
-                            MeasureUnitTypeEnum.Gigacalories));
+                            MeasureUnitTypeEnum.GigaCaloriePerHour));
 
                         break;
 

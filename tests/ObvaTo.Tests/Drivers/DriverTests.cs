@@ -775,12 +775,19 @@ namespace ObvaTo.Tests.Drivers
 
         /// <summary>
         /// A value of a unit-selectable parameter is written in the unit the driver reads it in:
-        /// RBP flow (1021) in m3/s and volume (1006) in m3, TSRV-025 heat (1002) in Gcal.
+        /// RBP flow (1021) in m3/s and volume (1006) in m3, TSRV-025 heat (1002) in Gcal, TSRV-024
+        /// and TSRV-024M pressure (1001) in MPa and flow (1002) in m3/h, TSRV-024 power (1005) in
+        /// Gcal/h.
         /// </summary>
         [Theory]
         [InlineData(EquipTypeCodeEnum.GallezaRbp, 1021, MeasureUnitTypeEnum.MeterCubicHour, "3600")]
         [InlineData(EquipTypeCodeEnum.GallezaRbp, 1006, MeasureUnitTypeEnum.Liter, "1000")]
         [InlineData(EquipTypeCodeEnum.TSRV_025, 1002, MeasureUnitTypeEnum.GigaJoule, "4.1868")]
+        [InlineData(EquipTypeCodeEnum.TSRV_024, 1001, MeasureUnitTypeEnum.Bar, "10")]
+        [InlineData(EquipTypeCodeEnum.TSRV_024, 1002, MeasureUnitTypeEnum.LiterHour, "1000")]
+        [InlineData(EquipTypeCodeEnum.TSRV_024, 1005, MeasureUnitTypeEnum.MegaCaloriePerHour, "1000")]
+        [InlineData(EquipTypeCodeEnum.TSRV_024M, 1001, MeasureUnitTypeEnum.Bar, "10")]
+        [InlineData(EquipTypeCodeEnum.TSRV_024M, 1002, MeasureUnitTypeEnum.LiterHour, "1000")]
         public void SelectableUnitValuesAreWrittenInTheUnitTheyAreReadIn(EquipTypeCodeEnum code, int param, MeasureUnitTypeEnum unit, string value)
         {
             var driver = DriverHelper.GetDriver(code, null, null);
