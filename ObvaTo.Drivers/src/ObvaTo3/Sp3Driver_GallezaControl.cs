@@ -130,6 +130,16 @@ internal class Sp3Driver_GallezaControl : Sp3Driver {
                 }
 
                 break;
+            case 13:
+                if (Sp3DriverHelper.GetSize(Answer) < 2) {
+                    return (int) ErrorEnum.InvalidAnswer;
+                }
+
+                // The reply to function 0x11 is code page 1251 text from byte 2 up to the first
+                // zero byte, or to the end of the reply.
+                iDataType = Sp3DriverDataTypeEnum.t7_String;
+                strValue = StringHelper.StringFromBytes(1251, Answer.Skip(2).TakeWhile(c => c != 0).ToArray(), 0);
+                break;
             default:
                 return (int) ErrorEnum.FormatDisabled;
         }

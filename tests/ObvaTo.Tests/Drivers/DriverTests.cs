@@ -803,6 +803,25 @@ namespace ObvaTo.Tests.Drivers
         }
 
         /// <summary>
+        /// Galleza Control reads the device name (format 13, function 0x11) as the text after the
+        /// byte count, up to the first zero byte.
+        /// </summary>
+        [Fact]
+        public void GallezaControlReadsTheDeviceNameOfFormat13()
+        {
+            var driver = DriverHelper.GetDriver(EquipTypeCodeEnum.GallezaControl, null, null);
+            var task = TaskOf(driver, new ParamDef { Format = 13, MeasureUnitCode = (int)MeasureUnitHelper.MeasureUnits.Keys.First() });
+            var request = driver.ProcessRequest(false);
+            Assert.Equal(WithCrc(17, 0x11), request.RequestData);
+
+            request.ResponseData = WithCrc(17, 0x11, 5, (byte)'G', (byte)'C', (byte)'1', 0, 0);
+            driver.ProcessResponse(request);
+
+            Assert.Equal(ErrorEnum.Ok, task.Error);
+            Assert.StartsWith("\tGC1\t", task.Value);
+        }
+
+        /// <summary>
         /// Heat (parameter 1002) comes from the device in Gcal; with MWh chosen as the node's
         /// energy unit it is shown times 1.163.
         /// </summary>
