@@ -775,12 +775,19 @@ namespace ObvaTo.Tests.Drivers
 
         /// <summary>
         /// A value of a unit-selectable parameter is written in the unit the driver reads it in:
-        /// RBP flow (1021) in m3/s and volume (1006) in m3, TSRV-025 heat (1002) in Gcal.
+        /// RBP flow (1021) in m3/s and volume (1006) in m3, TSRV-025 heat (1002) in Gcal, TSRV-024
+        /// and TSRV-024M pressure (1001) in MPa and flow (1002) in m3/h, TSRV-024 power (1005) in
+        /// Gcal/h.
         /// </summary>
         [Theory]
         [InlineData(EquipTypeCodeEnum.GallezaRbp, 1021, MeasureUnitTypeEnum.MeterCubicHour, "3600")]
         [InlineData(EquipTypeCodeEnum.GallezaRbp, 1006, MeasureUnitTypeEnum.Liter, "1000")]
         [InlineData(EquipTypeCodeEnum.TSRV_025, 1002, MeasureUnitTypeEnum.GigaJoule, "4.1868")]
+        [InlineData(EquipTypeCodeEnum.TSRV_024, 1001, MeasureUnitTypeEnum.Bar, "10")]
+        [InlineData(EquipTypeCodeEnum.TSRV_024, 1002, MeasureUnitTypeEnum.LiterHour, "1000")]
+        [InlineData(EquipTypeCodeEnum.TSRV_024, 1005, MeasureUnitTypeEnum.MegaCaloriePerHour, "1000")]
+        [InlineData(EquipTypeCodeEnum.TSRV_024M, 1001, MeasureUnitTypeEnum.Bar, "10")]
+        [InlineData(EquipTypeCodeEnum.TSRV_024M, 1002, MeasureUnitTypeEnum.LiterHour, "1000")]
         public void SelectableUnitValuesAreWrittenInTheUnitTheyAreReadIn(EquipTypeCodeEnum code, int param, MeasureUnitTypeEnum unit, string value)
         {
             var driver = DriverHelper.GetDriver(code, null, null);
@@ -793,6 +800,25 @@ namespace ObvaTo.Tests.Drivers
 
             // function 16, register 0x0102, 2 registers, 4 bytes: 1.0f
             Assert.Equal(WithCrc(17, 16, 0x01, 0x02, 0x00, 0x02, 4, 0x3F, 0x80, 0x00, 0x00), request.RequestData);
+        }
+
+        /// <summary>
+        /// Galleza Control reads the device name (format 13, function 0x11) as the text after the
+        /// byte count, up to the first zero byte.
+        /// </summary>
+        [Fact]
+        public void GallezaControlReadsTheDeviceNameOfFormat13()
+        {
+            var driver = DriverHelper.GetDriver(EquipTypeCodeEnum.GallezaControl, null, null);
+            var task = TaskOf(driver, new ParamDef { Format = 13, MeasureUnitCode = (int)MeasureUnitHelper.MeasureUnits.Keys.First() });
+            var request = driver.ProcessRequest(false);
+            Assert.Equal(WithCrc(17, 0x11), request.RequestData);
+
+            request.ResponseData = WithCrc(17, 0x11, 5, (byte)'G', (byte)'C', (byte)'1', 0, 0);
+            driver.ProcessResponse(request);
+
+            Assert.Equal(ErrorEnum.Ok, task.Error);
+            Assert.StartsWith("\tGC1\t", task.Value);
         }
 
         /// <summary>
