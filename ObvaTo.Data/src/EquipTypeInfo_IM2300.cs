@@ -225,7 +225,7 @@ namespace ObvaTo.Data
                     DefineMeasureParam(new MeasureParam(measureChannel, "Wt" + channelNo.ToString(), wt[channelNo - 1], CommonParamEnum.ExpenseThermalEnergy));
                     DefineMeasureParam(new MeasureParam(measureChannel, "Gm" + channelNo.ToString(), gm[channelNo - 1], CommonParamEnum.Weight));
                     DefineMeasureParam(new MeasureParam(measureChannel, "Qm" + channelNo.ToString(), qm[channelNo - 1], CommonParamEnum.ExpenseWeight));
-                    DefineMeasureParam(new MeasureParam(measureChannel, "Qo" + channelNo.ToString(), qo[channelNo - 1], CommonParamEnum.Volume));
+                    DefineMeasureParam(new MeasureParam(measureChannel, "Qo" + channelNo.ToString(), qo[channelNo - 1], CommonParamEnum.ExpenseVolume));
                     DefineMeasureParam(new MeasureParam(measureChannel, "T" + channelNo.ToString(), t[channelNo - 1], CommonParamEnum.Temperature));
                     DefineMeasureParam(new MeasureParam(measureChannel, "P" + channelNo.ToString(), p[channelNo - 1], CommonParamEnum.Pressure));
                 }

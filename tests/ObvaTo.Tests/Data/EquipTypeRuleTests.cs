@@ -156,6 +156,21 @@ namespace ObvaTo.Tests.Data
         }
 
         /// <summary>
+        /// IM2300's Qo is a volume flow (archived in a volume flow unit, compared with Qmax and Qmin): the point editor
+        /// offers it for a channel's volume flow, not for its volume.
+        /// </summary>
+        [Fact]
+        public void Im2300QoIsOfferedAsTheVolumeFlowOfAChannel()
+        {
+            InitHelperOfData.Init();
+            var info = EquipTypeHelper.FindEquipType(EquipTypeCodeEnum.IM2300);
+            var channel = new SchemeChannelInfo(new SchemeInfo(), new SchemeChannelKey(SchemeChannelTypeEnum.HVS));
+
+            Assert.Contains(info.GetPossibleMeasureParams(channel.SchemeParams[CommonParamEnum.ExpenseVolume], MeasureTypeEnum.Archive, (MeasureSystem)null), it => it.Name == "Qo1");
+            Assert.DoesNotContain(info.GetPossibleMeasureParams(channel.SchemeParams[CommonParamEnum.Volume], MeasureTypeEnum.Archive, (MeasureSystem)null), it => it.Name == "Qo1");
+        }
+
+        /// <summary>
         /// Irga-2's temperature fields take the unit chosen in UnitCode5: its list offers °C ("0") and K ("1").
         /// </summary>
         [Fact]
