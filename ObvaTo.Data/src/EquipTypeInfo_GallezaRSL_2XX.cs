@@ -570,15 +570,15 @@ namespace ObvaTo.Data
 						//
 						// Объемы в резервуаре.
 						//
-						args.DefineMakeTotal(
+						args.Fields.Add(
 							new TableFieldInfo(this.MeasureParams[string.Concat("Vмин", channelNo.ToString())], string.Concat("Vмин", channelNo.ToString()), MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double));
-						// Tank volume min, max and average go through DefineMakeTotal here, unlike
-						// the level and flow min/max fields, which are plain.
-						args.DefineMakeTotal(
+						// Tank volume min, max and average are values of the interval, plain
+						// fields like the level and flow min/max, with no totals.
+						args.Fields.Add(
 							new TableFieldInfo(this.MeasureParams[string.Concat("Vмакс", channelNo.ToString())], string.Concat("Vмакс", channelNo.ToString()), MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double));
-						// The tank volume average also goes through totals in the journal only; in
-						// the hour archive Vср is not present at all.
-						args.DefineMakeTotal(
+						// The tank volume average is in the journal only; in the hour archive Vср
+						// is not present at all.
+						args.Fields.Add(
 							new TableFieldInfo(this.MeasureParams[string.Concat("Vср", channelNo.ToString())], string.Concat("Vср", channelNo.ToString()), MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double));
 
 						//

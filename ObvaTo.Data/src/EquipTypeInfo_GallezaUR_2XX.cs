@@ -234,9 +234,9 @@ namespace ObvaTo.Data {
                         args.Fields.Add(new TableFieldInfo(MeasureParams["Hмакс" + i.ToString()], "Hмакс" + i.ToString(), MeasureUnitTypeEnum.Meter, TableFieldDataType.Double));
                         args.Fields.Add(new TableFieldInfo(MeasureParams["Hср" + i.ToString()], "Hср" + i.ToString(), MeasureUnitTypeEnum.Meter, TableFieldDataType.Double));
                         // Volumes are always given in cubic meters here, whatever UnitCode3 reads.
-                        args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Vмин" + i.ToString()], "Vмин" + i.ToString(), MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double));
-                        args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Vмакс" + i.ToString()], "Vмакс" + i.ToString(), MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double));
-                        args.DefineMakeTotal(new TableFieldInfo(MeasureParams["Vср" + i.ToString()], "Vср" + i.ToString(), MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double));
+                        args.Fields.Add(new TableFieldInfo(MeasureParams["Vмин" + i.ToString()], "Vмин" + i.ToString(), MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double));
+                        args.Fields.Add(new TableFieldInfo(MeasureParams["Vмакс" + i.ToString()], "Vмакс" + i.ToString(), MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double));
+                        args.Fields.Add(new TableFieldInfo(MeasureParams["Vср" + i.ToString()], "Vср" + i.ToString(), MeasureUnitTypeEnum.MeterCubic, TableFieldDataType.Double));
                         args.Fields.Add(new TableFieldInfo(MeasureParams["Cмин" + i.ToString()], "Cмин" + i.ToString(), MeasureUnitTypeEnum.MeterSecond, TableFieldDataType.Double));
                         args.Fields.Add(new TableFieldInfo(MeasureParams["Cмакс" + i.ToString()], "Cмакс" + i.ToString(), MeasureUnitTypeEnum.MeterSecond, TableFieldDataType.Double));
                         args.Fields.Add(new TableFieldInfo(MeasureParams["Cср" + i.ToString()], "Cср" + i.ToString(), MeasureUnitTypeEnum.MeterSecond, TableFieldDataType.Double));

@@ -171,6 +171,21 @@ namespace ObvaTo.Tests.Data
         }
 
         /// <summary>
+        /// Tank volume min, max and average are values of their interval, like the level's: RSL-2xx's parameter journal
+        /// and UR-2xx's interval archive give a scheme no running total of them.
+        /// </summary>
+        [Theory]
+        [InlineData(EquipTypeCodeEnum.GallezaRSL_2XX, 42948)]
+        [InlineData(EquipTypeCodeEnum.GallezaUR_2XX, 45147)]
+        public void TankVolumesOfAnIntervalHaveNoTotal(EquipTypeCodeEnum type, int tableId)
+        {
+            InitHelperOfData.Init();
+            var info = EquipTypeHelper.FindEquipType(type);
+
+            Assert.All(new[] { "Vмин1", "Vмакс1", "Vср1" }, name => Assert.Null(info.FindField(info.FindMeasureParam(name), info.Tables[tableId], true)));
+        }
+
+        /// <summary>
         /// Irga-2's temperature fields take the unit chosen in UnitCode5: its list offers °C ("0") and K ("1").
         /// </summary>
         [Fact]
