@@ -569,8 +569,8 @@ namespace ObvaTo.Data
 		}
 		/// <summary>
 		/// Always scans the shared system-scheme folder. The executable's scheme folder is added
-		/// only when onlySystemScheme is false, and rows without a matching file are always
-		/// removed.
+		/// only when onlySystemScheme is false, and rows without a matching file are removed
+		/// unless a file failed to load.
 		/// </summary>
 		public static void Sync(UnitOfWork session, bool onlySystemScheme)
 		{
@@ -603,8 +603,8 @@ namespace ObvaTo.Data
 
 			Dictionary<Guid, SchemeInfo> schemesInfo = new Dictionary<Guid, SchemeInfo>();
 			bool loadFailed = false;
-			// Files that fail to load or throw are skipped silently. When two files carry the same
-			// scheme Guid, the one enumerated last wins.
+			// Files that fail to load or throw are skipped, and the removal step below then deletes
+			// nothing. When two files carry the same scheme Guid, the one enumerated last wins.
 			foreach (string f in listFilePath) {
 				if (File.Exists(f)) {
 					try {

@@ -87,8 +87,8 @@ namespace ObvaTo.Data
 
 			foreach (string filePath in filePathCatalogue)
 			{
-				// Files that fail to load are skipped silently; with a duplicate Guid the last
-				// file loaded wins.
+				// Files that fail to load are skipped, and then no row is deleted as excess; with
+				// a duplicate Guid the last file loaded wins.
 				if (File.Exists(filePath) == true)
 				{
 					try

@@ -149,6 +149,42 @@ namespace ObvaTo.Tests.Data
             Assert.Equal(0.5, Convert.ToDouble(present.Single().GetMemberValue("Tнарг")), 9);
         }
 
+        /// <summary>
+        /// A scheme sync that meets a scheme file it cannot load (here one that is not XML) deletes no stored scheme:
+        /// that file may be the one behind it, so no row counts as having no file.
+        /// </summary>
+        [Fact]
+        public void SchemeSyncKeepsStoredSchemesWhenAFileFailsToLoad()
+        {
+            using var database = new PgTestDatabase();
+            using (var setupProvider = database.CreateProvider())
+                database.CreateSchemaWithTriggers(setupProvider);
+            using var db = new VspDatabase(database.CreateProvider(), DataLayerTypeEnum.Simple);
+            var scheme = new SchemeInfo(SchemeSystemTypeEnum.HVS, new[] { new SchemeChannelKey(SchemeChannelTypeEnum.HVS) }) { Name = "ХВС", IsSystem = true };
+            using (var uow = db.CreateUnitOfWork())
+            {
+                scheme.Save(FileStore.FromDatabase(new DbScheme(uow)));
+                uow.CommitChanges();
+            }
+            var folder = VspGlobal.GetPath(VspPathInfo.Create(VspPathStoreEnum.Common, VspPathEnum.SystemScheme));
+            var file = System.IO.Path.Combine(folder, Guid.NewGuid().ToString("N") + "." + VspGlobal.FileExtentions.SchemeFile);
+            System.IO.Directory.CreateDirectory(folder);
+            System.IO.File.WriteAllText(file, "not a scheme");
+            try
+            {
+                using var uow = db.CreateUnitOfWork();
+                SchemeHelper.Sync(uow, true);
+                uow.CommitChanges();
+            }
+            finally
+            {
+                System.IO.File.Delete(file);
+            }
+
+            using (var uow = db.CreateUnitOfWork())
+                Assert.Contains(uow.Query<DbScheme>().ToList(), it => it.Guid == scheme.Guid.ToString("D"));
+        }
+
         private sealed class TestSubscriber : ISubscriberToObject
         {
             public List<DataEventToObjectEventArgs> Events { get; } = new List<DataEventToObjectEventArgs>();
