@@ -2619,7 +2619,7 @@ namespace ObvaTo.Map
         /// Creates a rectangle half the view's size with its corner at the click and opens it for
         /// contour editing. Only area levels are accepted.
         /// </summary>
-        public virtual string AddArea(int aX, int aY, int Lеvel)
+        public virtual string AddArea(int aX, int aY, int Level)
         {
             WorkLayer WorkLayer = WorkLayers[Level];
             if (WorkLayer == null || WorkLayer.itemMapLevel.TypeLevel != (int)TypeLevelEnum.MapArea)

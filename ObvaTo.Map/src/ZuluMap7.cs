@@ -832,10 +832,10 @@ namespace ObvaTo.Map
 
         /// <summary>
         /// Adds a rectangle whose top-right corner is at the clicked point and whose size is half
-        /// the visible view, then opens it for editing. Returns its map ID, or "" on failure. The
-        /// Lеvel parameter is not used; the current Level is used instead.
+        /// the visible view on the work layer of the given level, then opens it for editing. Returns
+        /// its map ID, or "" on failure.
         /// </summary>
-        public override string AddArea(int aX, int aY, int Lеvel)
+        public override string AddArea(int aX, int aY, int Level)
         {
             WorkLayer WorkLayer = this.WorkLayers[Level];
             if (WorkLayer == null) return "";
