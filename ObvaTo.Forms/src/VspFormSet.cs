@@ -922,6 +922,9 @@ namespace ObvaTo.Forms
 			List<RequestDef> requests = new List<RequestDef>();
 			foreach (DataRow row in rows)
 			{
+				// In a group set a row without a device is skipped, as the read skips it.
+				if (this.wrapSet.Type == SetTypeEnum.EquipGroup && row.Field<WrapSetParam>(this.gridControl.ColumnObject).EquipId == null)
+					continue;
 				var dataType = row.Field<DataTypeInfo>(this.cDataType);
 				var measureUnitInfo = row.Field<MeasureUnitInfo>(this.cMeasureUnit);
 				MeasureValue value = MeasureValue.FromValue(row[this.cValue], dataType, measureUnitInfo);

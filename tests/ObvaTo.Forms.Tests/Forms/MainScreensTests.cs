@@ -339,6 +339,54 @@ namespace ObvaTo.Forms.Tests
         }
 
         /// <summary>
+        /// "Записать" in a group's set, with a value in a row of a device and in a row without one (as a drag from the
+        /// "Параметры" list with no device focused drops it), writes to the device and skips the other row, as
+        /// "Прочитать" skips it: the write's end is logged for the device.
+        /// </summary>
+        [Fact]
+        public void SetWriteSkipsARowWithoutADevice()
+        {
+            using (var main = new XtraForm { IsMdiContainer = true })
+            using (var uow = VspClient.Default.CreateUnitOfWork(true))
+            using (new Adapters.ModemSetupTests.MessageBoxes())
+            {
+                var equip = NewDevice(uow);
+                new DbEquipTypeParam(uow) { Id = 910041, EquipTypeId = equip.EquipTypeId, Name = "P", ChannelNumber = 1, ParamNumber = 1 };
+                uow.CommitChanges();
+                main.Show();
+                VspFormManager.MainForm = main;
+                try
+                {
+                    var list = Open<VspFormEquipList>(main, new VspSelectedData(new[] { equip }));
+                    Field<DevExpress.XtraGrid.Views.Grid.GridView>(list, "gridView").SelectAll();
+                    Field<DevExpress.XtraBars.BarButtonItem>(list, "barNewSetGroup").PerformClick();
+                    Application.DoEvents();
+                    var set = main.MdiChildren.OfType<VspFormSet>().Single();
+                    foreach (var device in new[] { equip, null })
+                    {
+                        var dragged = new VspDragEquipTypeParams(device);
+                        dragged.EquipTypeParams.Add(uow.GetObjectByKey<DbEquipTypeParam>(910041));
+                        Drop(set, dragged);
+                    }
+                    // A value is typed in each row's "Значение" cell.
+                    foreach (DataRow row in Field<DataTable>(set, "TabSetParams").Rows)
+                        row["Value"] = "5";
+                    Field<DevExpress.XtraGrid.Views.Grid.GridView>(set, "gridView").SelectAll();
+                    Field<DevExpress.XtraBars.BarButtonItem>(set, "BarItemWrite").PerformClick();
+                    var log = Field<DataTable>(Field<VspLogControl>(set, "vspLogControl1"), "tabLog");
+                    for (var until = DateTime.UtcNow.AddSeconds(30); log.Rows.Count == 0 && DateTime.UtcNow < until; System.Threading.Thread.Sleep(50))
+                        Application.DoEvents();
+                    Assert.Equal(new[] { ObvaTo.Data.Transport.EquipDef.FromDb(equip).FullName }, log.Rows.Cast<DataRow>().Select(r => r["Прибор"] as string).Distinct());
+                    set.Close();
+                }
+                finally
+                {
+                    VspFormManager.MainForm = null;
+                }
+            }
+        }
+
+        /// <summary>
         /// A read of a set's parameter whose data type the user has cleared in the table (as the type cell's editor
         /// clears it, Ctrl+Del) is shown in its row, as is the read of the parameter after it.
         /// </summary>
@@ -432,6 +480,18 @@ namespace ObvaTo.Forms.Tests
 
         private static System.Collections.Generic.IEnumerable<Control> Descendants(Control parent) =>
             parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
+
+        /// <summary>A device of a ТСРВ-043 among the user's objects.</summary>
+        private static DbEquip NewDevice(DevExpress.Xpo.UnitOfWork uow)
+        {
+            var model = uow.Query<DbEquipType>().FirstOrDefault(t => t.Code == (int)EquipTypeCodeEnum.TSRV_043)
+                ?? new DbEquipType(uow) { Code = (int)EquipTypeCodeEnum.TSRV_043, Name = "ТСРВ-043", Guid = Guid.NewGuid().ToString("D"), IsSystem = true };
+            var group = new DbGroupConnection(uow) { Name = "ТСРВ-043", SystemNodeId = uow.Query<DbSystemNode>().First(), IsAlone = true, Type = (int)ConnectionTypeEnum.ComPort_RS232 };
+            var equip = new DbEquip(uow) { Name = "ТСРВ-043", SerialNumber = "2", EquipTypeId = model, GroupConnectionId = group };
+            uow.CommitChanges();
+            StatusInfo.Default.Init(System.Threading.CancellationToken.None, true);
+            return equip;
+        }
 
         /// <summary>A device of a ТСРВ-026М and one of a ТСРВ-027, each model with one parameter of the given id and the next, among the user's objects.</summary>
         private static DbEquip[] NewDevices(DevExpress.Xpo.UnitOfWork uow, int paramId)
