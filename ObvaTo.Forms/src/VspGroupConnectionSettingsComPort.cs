@@ -92,8 +92,7 @@ namespace ObvaTo.Forms
             else
             {
                 this.checkRS.Checked = true;
-                if (Props.Type == ConnectionTypeEnum.ComPort_RS485)
-                    this.checkRS485.Checked = true;
+                this.checkRS485.Checked = Props.Type == ConnectionTypeEnum.ComPort_RS485;
                 if (Props.ComSpeed != null)
                 {
                     // Filled a second time, now passing the saved speed so it can be selected; a

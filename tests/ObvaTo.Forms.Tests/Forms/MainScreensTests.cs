@@ -478,6 +478,43 @@ namespace ObvaTo.Forms.Tests
             Assert.Equal(new[] { DbGroupConnectionPropertyEnum.None, DbGroupConnectionPropertyEnum.ForcedDisconnect }, saved);
         }
 
+        /// <summary>
+        /// The dialog of a group on an RS-485 converter shows "через преобразователь RS-485" ticked; its connection type
+        /// changed to another and back to the COM port (which starts anew as RS-232) shows it unticked and gives RS-232.
+        /// </summary>
+        [Fact]
+        public void ComPortGroupChosenAgainStartsAsRs232()
+        {
+            int groupId;
+            using (var uow = VspClient.Default.CreateUnitOfWork(true))
+            {
+                var group = new DbGroupConnection(uow) { Name = "RS-485", SystemNodeId = uow.Query<DbSystemNode>().First(), Type = (int)ConnectionTypeEnum.ComPort_RS485, TimeOut = 3 };
+                uow.CommitChanges();
+                groupId = group.Id;
+            }
+            using (new Adapters.ModemSetupTests.MessageBoxes())
+            {
+                CreateFormResult<VspFormGroupConnection> dialog;
+                using (var uow = VspClient.Default.CreateUnitOfWork(true))
+                    VspFormManager.OpenForm<VspFormGroupConnection>(null, VspFormShowTypeEnum.Alone, VspFormReasonTypeEnum.Modify, out dialog, uow.GetObjectByKey<DbGroupConnection>(groupId));
+                using (var form = dialog.Form)
+                {
+                    Application.DoEvents();
+                    var control = Descendants(form).OfType<VspGroupConnectionControl>().Single();
+                    var combo = Field<ImageComboBoxEdit>(control, "comboConnectionTypes");
+                    var settings = Descendants(form).Single(c => c.GetType().Name == "VspGroupConnectionSettingsComPort");
+                    var rs485 = Field<CheckEdit>(settings, "checkRS485");
+                    var shown = new[] { rs485.Checked, false };
+                    var comPort = combo.SelectedItem;
+                    combo.SelectedItem = combo.Properties.Items.Cast<DevExpress.XtraEditors.Controls.ImageComboBoxItem>().Single(i => i.Description == ConnectionGroupTypeEnum.Eldis1203_GPRS.GetDescription());
+                    combo.SelectedItem = comPort;
+                    shown[1] = rs485.Checked;
+                    Assert.Equal(new[] { true, false }, shown);
+                    Assert.Equal(ConnectionTypeEnum.ComPort_RS232, control.ConnectionType);
+                }
+            }
+        }
+
         private static System.Collections.Generic.IEnumerable<Control> Descendants(Control parent) =>
             parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
 
