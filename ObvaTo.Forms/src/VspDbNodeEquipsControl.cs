@@ -97,15 +97,15 @@ namespace ObvaTo.Forms
             rc.SmallImages = imageCollection1;
             rc.LargeImages = rc.SmallImages;
             rc.GlyphAlignment = DevExpress.Utils.HorzAlignment.Center;
-            // Each status maps to an image index in imageCollection1 as filled in
-            // InitializeComponent; -1 means no image is shown for EquipNone. Changing the image
-            // order means changing these indexes too.
-            rc.Items.Add(new ImageComboBoxItem(CommonStatusEnum.EquipNone.GetDescription(), (int)CommonStatusEnum.EquipNone, -1));
-            rc.Items.Add(new ImageComboBoxItem(CommonStatusEnum.OkData.GetDescription(), (int)CommonStatusEnum.OkData, 1));
-            rc.Items.Add(new ImageComboBoxItem(CommonStatusEnum.WarningConnection.GetDescription(), (int)CommonStatusEnum.WarningConnection, 2));
-            rc.Items.Add(new ImageComboBoxItem(CommonStatusEnum.WarningData.GetDescription(), (int)CommonStatusEnum.WarningData, 3));
-            rc.Items.Add(new ImageComboBoxItem(CommonStatusEnum.ErrorNoData.GetDescription(), (int)CommonStatusEnum.ErrorNoData, 4));
-            rc.Items.Add(new ImageComboBoxItem(CommonStatusEnum.ErrorAlarm.GetDescription(), (int)CommonStatusEnum.ErrorAlarm, 5));
+            // Each status FillRow stores (the most severe one) maps to the image of its name in
+            // imageCollection1 as filled in InitializeComponent; -1 means no image is shown for
+            // Unknown. Changing the image order means changing these indexes too.
+            rc.Items.Add(new ImageComboBoxItem(CommonStatusEnum.Unknown.GetDescription(), (int)CommonStatusEnum.Unknown, -1));
+            rc.Items.Add(new ImageComboBoxItem(CommonStatusEnum.Ok.GetDescription(), (int)CommonStatusEnum.Ok, 1));
+            rc.Items.Add(new ImageComboBoxItem(CommonStatusEnum.NoControl.GetDescription(), (int)CommonStatusEnum.NoControl, 2));
+            rc.Items.Add(new ImageComboBoxItem(CommonStatusEnum.NoData.GetDescription(), (int)CommonStatusEnum.NoData, 3));
+            rc.Items.Add(new ImageComboBoxItem(CommonStatusEnum.Warning.GetDescription(), (int)CommonStatusEnum.Warning, 4));
+            rc.Items.Add(new ImageComboBoxItem(CommonStatusEnum.Error.GetDescription(), (int)CommonStatusEnum.Error, 5));
             col = GridView.Columns[colStatusIcon.ColumnName];
             col.ColumnEdit = rc;
             col.OptionsColumn.ShowCaption = false;

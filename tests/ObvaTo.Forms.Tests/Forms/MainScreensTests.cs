@@ -515,6 +515,30 @@ namespace ObvaTo.Forms.Tests
             }
         }
 
+        /// <summary>
+        /// The list of a node's devices (the sensors offered to a measure point's parameter) shows each device's status
+        /// with the image of that status' name, as the device lists do.
+        /// </summary>
+        [Fact]
+        public void NodeDevicesShowTheImageOfTheDeviceStatus()
+        {
+            using (var uow = VspClient.Default.CreateUnitOfWork(true))
+            using (var control = new VspDbNodeEquipsControl())
+            {
+                var equip = NewDevice(uow);
+                var node = new DbNode(uow) { Name = "Объект", Type = (int)NodeTypeEnum.Ordinary };
+                new DbNodeEquip(uow) { NodeId = node, EquipId = equip };
+                uow.CommitChanges();
+                control.Filter = new NodeEquipFilter { NodeId = node.Id };
+                control.LoadData();
+                var column = Field<DataColumn>(control, "colStatusIcon");
+                var gridView = (DevExpress.XtraGrid.Views.Grid.GridView)typeof(VspDataControlGridBase).GetProperty("GridView", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(control);
+                var status = (CommonStatusEnum)column.Table.Rows.Cast<DataRow>().Single()[column];
+                var item = ((DevExpress.XtraEditors.Repository.RepositoryItemImageComboBox)gridView.Columns[column.ColumnName].ColumnEdit).Items.GetItem((int)status);
+                Assert.Equal("EquipStatus_" + status, item == null ? null : Field<DevExpress.Utils.ImageCollection>(control, "imageCollection1").Images.Keys[item.ImageIndex]);
+            }
+        }
+
         private static System.Collections.Generic.IEnumerable<Control> Descendants(Control parent) =>
             parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
 
