@@ -130,7 +130,7 @@ namespace ObvaTo.Map
 
                 mapObject.MapId = map;
                 mapObject.NodeId = it;
-                mapObject.MapObjectId = string.Format("Точки учета#ВЗЛЕТСП_{0}", it.Id);
+                mapObject.MapObjectId = string.Format("Объекты учета#ВЗЛЕТСП_{0}", it.Id);
             }
 
             foreach (var it in nodeMapObjects.Values)

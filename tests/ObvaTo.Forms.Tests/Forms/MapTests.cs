@@ -1,13 +1,18 @@
 using System.Drawing;
+using System.Linq;
+using ObvaTo.Data;
+using ObvaTo.Data.SpDef;
 using ObvaTo.Map;
+using ObvaTo.Services.Clients;
 using Xunit;
 
 namespace ObvaTo.Forms.Tests
 {
     /// <summary>
-    /// The colours the maps paint the states of their objects in.
+    /// The colours the maps paint the states of their objects in, and the links of the objects placed on a map.
     /// </summary>
-    public class MapTests
+    [Collection("Client")]
+    public class MapTests : IClassFixture<ClientEnvironment>
     {
         /// <summary>
         /// A steady and a blink colour the user sets for a state are the colours the maps paint the state in: the raster
@@ -28,6 +33,26 @@ namespace ObvaTo.Forms.Tests
             finally
             {
                 MyColor.SetDef();
+            }
+        }
+
+        /// <summary>
+        /// A street map opened by the maps screen links a node that has a position under the layer the street map puts
+        /// nodes on ("Объекты учета"), as the map's key of a placed node reads: the node's link is not taken for a measure
+        /// point's link of the same Id.
+        /// </summary>
+        [Fact]
+        public void StreetMapLinksANodeUnderTheNodeLayer()
+        {
+            using (var uow = VspClient.Default.CreateUnitOfWork(true))
+            {
+                var node = new DbNode(uow) { Name = "Объект", Type = (int)NodeTypeEnum.Ordinary, Latitude = 55.75, Longitude = 37.62 };
+                var map = new DbMap(uow) { Name = "OpenStreetMap", GISType = (int)TypeMapEnum.OpenStreetMap, ConnectParams = new OpenStreetConnectParams().ToString(), StreetDefines = string.Empty, MapObjectParams = new MapObjectParams().ToString() };
+                uow.CommitChanges();
+                MapsHelper.SincMapObjects(map);
+                uow.CommitChanges();
+                var link = uow.Query<DbMapNode>().Single(it => it.MapId.Id == map.Id && it.NodeId.Id == node.Id);
+                Assert.Equal(new LevelItem(uow) { TypeLevel = TypeLevelEnum.Node }.GetDefLevelName() + "_" + node.Id, link.MapObjectId);
             }
         }
     }
