@@ -17,17 +17,18 @@ namespace ObvaTo.Forms.FormAnalysisEquipCustomizing
     }
 
     /// <summary>
-    /// Values are read-only from outside and are never assigned in this class.
+    /// One parameter at a reading time: its current value and the values of the standard and
+    /// project sets, all settable by the code that builds the item.
     /// </summary>
     class WorkerResultTimeItem
     {
         // Время
         internal string Name { get; set; }
         // Значение ЗУ: Текущая
-        internal MeasureValue Current { get; private set; }
+        internal MeasureValue Current { get; set; }
         // Значение ЗУ: Стандартная
-        internal MeasureValue Standart { get; private set; }
+        internal MeasureValue Standart { get; set; }
         // Значение ЗУ: Проектная
-        internal MeasureValue Project { get; private set; }
+        internal MeasureValue Project { get; set; }
     }
 }
