@@ -713,8 +713,9 @@ namespace ObvaTo.Forms
         protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
         {
             // Left and Right collapse and expand at once and are consumed, except on the fictive
-            // node.
-            if (FocusedNode != null && FocusedNode.Id != VspTreeListNode.FictiveNodeId)
+            // node and when the key goes to a child of the tree list (a cell editor or the find
+            // panel), which gets it to move its caret.
+            if (msg.HWnd == Handle && FocusedNode != null && FocusedNode.Id != VspTreeListNode.FictiveNodeId)
             {
                 if (keyData == Keys.Left)
                 {
