@@ -43,8 +43,10 @@ namespace ObvaTo.Forms
 		{
 			SerialPortViewOptions viewOpt = new SerialPortViewOptions { AllowUseNotExistPort1 = true, AllowUseNotExistSelectedPort = true };
 			
-			object oldSelected = null;
-			SerialPortContext context = SerialPortHelper.GetSerialPorts(service.Devices, null, viewOpt);
+			// The current selection is kept: a modem, pool or "AnyModem" as it is, a COM port by its
+			// name through the rebuilt list.
+			object oldSelected = modemPortEdit.EditValue;
+			SerialPortContext context = SerialPortHelper.GetSerialPorts(service.Devices, (oldSelected as SerialPortInfo)?.PortName, viewOpt);
 			if (oldSelected == null || oldSelected is SerialPortInfo)
 			{
 				oldSelected = context.Selected;

@@ -184,6 +184,43 @@ namespace ObvaTo.Forms.Tests
                 Assert.Equal(sipId, uow.GetObjectByKey<DbGroupConnection>(groupId).SipAccountId?.Id);
         }
 
+        /// <summary>
+        /// The modem call mode dialog of the group operations keeps the port chosen in it (a modem, a pool or a COM port)
+        /// when its port list is refreshed.
+        /// </summary>
+        [Theory]
+        [InlineData("modem")]
+        [InlineData("pool")]
+        [InlineData("COM5")]
+        public void ModemCallModeKeepsTheChosenPortOnRefresh(string chosen)
+        {
+            var service = new ObvaTo.Api.Services.GroupConnection.GroupConnectionTypeService(VspClient.Default, ObvaTo.Services.StatusInfo.Default, new ObvaTo.Api.Services.GroupConnection.GroupConnectionTypeServiceOptions());
+            using (var uow = VspClient.Default.CreateUnitOfWork(true))
+            {
+                var node = uow.Query<DbSystemNode>().First();
+                new DbModem(uow) { Name = "Модем " + chosen, SystemNodeId = node, ModemPoolId = new DbModemPool(uow) { Name = "Пул " + chosen, SystemNodeId = node }, ComPortName = "COM7" };
+                uow.CommitChanges();
+                service.Init(node.Id);
+            }
+            VspFormManager.OpenForm<GroupConnectionGroupOpModemForm>(null, VspFormShowTypeEnum.Alone, VspFormReasonTypeEnum.New, out CreateFormResult<GroupConnectionGroupOpModemForm> dialog, service);
+            Application.DoEvents();
+            try
+            {
+                var comPort = Field<VspPopupContainerEdit>(dialog.Form, "comPort");
+                var helper = Field<GroupConnectionGroupOpModemFormHelper>(dialog.Form, "helper");
+                comPort.EditValue = comPort.Properties.ToEditValue(chosen == "modem" ? (object)dialog.Form.Session.Query<DbModem>().Single(m => m.Name == "Модем " + chosen)
+                    : chosen == "pool" ? (object)dialog.Form.Session.Query<DbModemPool>().Single(m => m.Name == "Пул " + chosen) : new SerialPortInfo(chosen, false));
+                var port = helper.GetPort(comPort);
+                helper.UpdateSerialPorts(service, comPort);
+                var kept = helper.GetPort(comPort);
+                Assert.Equal($"{port.Type} {port.Id} {port.Name}", $"{kept?.Type} {kept?.Id} {kept?.Name}");
+            }
+            finally
+            {
+                dialog.Form.Close();
+            }
+        }
+
         private static T Field<T>(object owner, string name) => (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
     }
 }
