@@ -257,6 +257,23 @@ namespace ObvaTo.Forms.Tests
             });
         }
 
+        /// <summary>
+        /// The archive parameters a scheme of a device model offers are the archive fields of that model, found by its
+        /// code (its row id in the catalogue differs from the code).
+        /// </summary>
+        [Fact]
+        public void ArchiveFieldsOfAModelAreItsOwn()
+        {
+            using (var uow = VspClient.Default.CreateUnitOfWork(true))
+            {
+                var type = uow.Query<DbEquipType>().ToArray().First(t => t.Id != t.Code && EquipTypeHelper.FindEquipType((EquipTypeCodeEnum)t.Code)?.FindArchiveTable(ArchiveTypeEnum.Archive) != null);
+                var table = EquipTypeHelper.FindEquipType((EquipTypeCodeEnum)type.Code).FindArchiveTable(ArchiveTypeEnum.Archive);
+                var groups = SymbolSchemeHelper.GetEquipTypeSchemes(uow, "", TypeParameterViewSymbolSchemeEnum.Param, type).Single().Itemlist;
+                Assert.Equal(table.Fields.Select(f => f.Name).OrderBy(n => n),
+                    groups.Single(g => g.Name == VspCommonHelper.GetDescription(ArchiveTypeEnum.Archive)).Params.Select(p => p.ParamName).OrderBy(n => n));
+            }
+        }
+
         private static (int equipId, int paramId) SeedDevice()
         {
             using (var uow = VspClient.Default.CreateUnitOfWork(false))
