@@ -473,9 +473,11 @@ namespace ObvaTo.Services.WebService.Infrastructure
             }
             var measureUnitTypeEnum = typeof(MeasureUnitTypeEnum);
             initJObject["measureUnitTypes"] = new JObject();
-            foreach (var item in Enum.GetValues(measureUnitTypeEnum))
+            // Listed by name: a unit that an appended name points at has several names, and
+            // Enum.GetName gives only one of them.
+            foreach (var name in Enum.GetNames(measureUnitTypeEnum))
             {
-                initJObject["measureUnitTypes"][$"{Enum.GetName(measureUnitTypeEnum, item)?.ToCamelCase()}"] = (int)item;
+                initJObject["measureUnitTypes"][name.ToCamelCase()] = (int)Enum.Parse(measureUnitTypeEnum, name);
             }
             var vspClient = connection.VspClient;
             if (vspClient.IsOpened)

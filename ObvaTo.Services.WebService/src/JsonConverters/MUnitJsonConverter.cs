@@ -1,4 +1,6 @@
 using System;
+using System.Linq;
+using System.Reflection;
 using ObvaTo.Data;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -16,7 +18,9 @@ namespace ObvaTo.Services.WebService.JsonConverters
             JObject jobj = new()
             {
                 ["value"] = (int)unit.Type,
-                ["type"] = Enum.GetName(unit.Type.GetType(), unit.Type).ToCamelCase(),
+                // The first declared name: a name appended later that points at the unit is not
+                // its name, and Enum.GetName may give either.
+                ["type"] = typeof(MeasureUnitTypeEnum).GetFields(BindingFlags.Public | BindingFlags.Static).First(it => unit.Type.Equals(it.GetValue(null))).Name.ToCamelCase(),
                 ["base"] = (int)unit.BaseType,
                 ["text"] = unit.Name
             };

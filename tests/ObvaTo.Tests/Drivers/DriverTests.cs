@@ -777,7 +777,7 @@ namespace ObvaTo.Tests.Drivers
         /// A value of a unit-selectable parameter is written in the unit the driver reads it in:
         /// RBP flow (1021) in m3/s and volume (1006) in m3, TSRV-025 heat (1002) in Gcal, TSRV-024
         /// and TSRV-024M pressure (1001) in MPa and flow (1002) in m3/h, TSRV-024 power (1005) in
-        /// Gcal/h.
+        /// Gcal/h, TER volume (1003) in m3, IVK-101 flow (1002) in m3/h.
         /// </summary>
         [Theory]
         [InlineData(EquipTypeCodeEnum.GallezaRbp, 1021, MeasureUnitTypeEnum.MeterCubicHour, "3600")]
@@ -788,6 +788,8 @@ namespace ObvaTo.Tests.Drivers
         [InlineData(EquipTypeCodeEnum.TSRV_024, 1005, MeasureUnitTypeEnum.MegaCaloriePerHour, "1000")]
         [InlineData(EquipTypeCodeEnum.TSRV_024M, 1001, MeasureUnitTypeEnum.Bar, "10")]
         [InlineData(EquipTypeCodeEnum.TSRV_024M, 1002, MeasureUnitTypeEnum.LiterHour, "1000")]
+        [InlineData(EquipTypeCodeEnum.GallezaTER, 1003, MeasureUnitTypeEnum.Liter, "1000")]
+        [InlineData(EquipTypeCodeEnum.Galleza_IVK_101, 1002, MeasureUnitTypeEnum.LiterHour, "1000")]
         public void SelectableUnitValuesAreWrittenInTheUnitTheyAreReadIn(EquipTypeCodeEnum code, int param, MeasureUnitTypeEnum unit, string value)
         {
             var driver = DriverHelper.GetDriver(code, null, null);
