@@ -217,9 +217,9 @@ namespace ObvaTo.Drivers
 				value = DriverHelper.SetFrames(GetParsedParam(data));
 			}
 
-			// NoData still falls through, so an empty result is stored and the error is reset to
-			// NoError. Any other error leaves data.Value and TableKey unset.
-			if ((data.Error != ErrorEnum.NoData) && (data.Error != ErrorEnum.Ok))
+			// A reply that no step marked (Unknown) falls through, so the result is stored and the
+			// error set to Ok. Any other error leaves data.Value and TableKey unset.
+			if ((data.Error != ErrorEnum.Unknown) && (data.Error != ErrorEnum.Ok))
 				return;
 
 			data.TableKey = data.EquipTask.RowKey;
@@ -537,7 +537,7 @@ namespace ObvaTo.Drivers
 					switch (data.EquipTask.Equip.EquipDef.Settings["UnitCode" + (data.EquipTask.ReqParam.ChannelNumber + 23).ToString()])
 					{
 						case "0":
-							muType = MeasureUnitTypeEnum.geaCubicMeter;
+							muType = MeasureUnitTypeEnum.MeterCubicHour;
 							break;
 						case "5":
 							muType = MeasureUnitTypeEnum.geaLitrePerHour;

@@ -845,6 +845,35 @@ namespace ObvaTo.Tests.Drivers
         }
 
         /// <summary>
+        /// TST-1M flow (format 305) with the channel's unit setting 0 is read in m3/h, as settings
+        /// 5 and 13 give l/h and t/h; the volume of setting 0 is in m3.
+        /// </summary>
+        [Theory]
+        [InlineData(305, "м3/ч")]
+        [InlineData(306, "м3")]
+        public void Tst1mReadsUnitSetting0InCubicMeters(int format, string unit)
+        {
+            var driver = DriverHelper.GetDriver(EquipTypeCodeEnum.TST_1M, null, null);
+            var task = TaskOf(driver, new ParamDef
+            {
+                Format = format, FunctionNumber = 1, ChannelNumber = 1, RawDataOffset = 8,
+                RawDataType = (int)TypeCode.Int32, MeasureUnitCode = 36,
+            });
+            // UnitCode1: the decimal exponent of channel 1; UnitCode24: its unit
+            task.Equip.EquipDef.Settings["UnitCode1"] = "3";
+            task.Equip.EquipDef.Settings["UnitCode24"] = "0";
+            var request = driver.ProcessRequest(false);
+
+            // 0xFF, 0, 0, address 17, 7 bytes follow: 0, function 1, 12345 low byte first, the sum
+            var reply = new byte[] { 0xFF, 0, 0, 17, 0, 7, 0, 1, 0x39, 0x30, 0, 0 };
+            request.ResponseData = reply.Append((byte)reply.Sum(b => b)).ToArray();
+            driver.ProcessResponse(request);
+
+            Assert.Equal(ErrorEnum.Ok, task.Error);
+            Assert.Equal("\t12.345\t" + unit + "\f", task.Value);
+        }
+
+        /// <summary>
         /// An adapter file (.asdp) whose first telegram is of an unknown device type (a version no
         /// TSRK type is known by): the type is recorded as unknown and the TSRK telegram after it
         /// is still read, here as far as the licence, which is missing.
