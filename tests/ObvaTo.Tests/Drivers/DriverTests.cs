@@ -777,7 +777,7 @@ namespace ObvaTo.Tests.Drivers
         /// A value of a unit-selectable parameter is written in the unit the driver reads it in:
         /// RBP flow (1021) in m3/s and volume (1006) in m3, TSRV-025 heat (1002) in Gcal, TSRV-024
         /// and TSRV-024M pressure (1001) in MPa and flow (1002) in m3/h, TSRV-024 power (1005) in
-        /// Gcal/h.
+        /// Gcal/h, TER volume (1003) in m3, IVK-101 flow (1002) in m3/h.
         /// </summary>
         [Theory]
         [InlineData(EquipTypeCodeEnum.GallezaRbp, 1021, MeasureUnitTypeEnum.MeterCubicHour, "3600")]
@@ -788,6 +788,8 @@ namespace ObvaTo.Tests.Drivers
         [InlineData(EquipTypeCodeEnum.TSRV_024, 1005, MeasureUnitTypeEnum.MegaCaloriePerHour, "1000")]
         [InlineData(EquipTypeCodeEnum.TSRV_024M, 1001, MeasureUnitTypeEnum.Bar, "10")]
         [InlineData(EquipTypeCodeEnum.TSRV_024M, 1002, MeasureUnitTypeEnum.LiterHour, "1000")]
+        [InlineData(EquipTypeCodeEnum.GallezaTER, 1003, MeasureUnitTypeEnum.Liter, "1000")]
+        [InlineData(EquipTypeCodeEnum.Galleza_IVK_101, 1002, MeasureUnitTypeEnum.LiterHour, "1000")]
         public void SelectableUnitValuesAreWrittenInTheUnitTheyAreReadIn(EquipTypeCodeEnum code, int param, MeasureUnitTypeEnum unit, string value)
         {
             var driver = DriverHelper.GetDriver(code, null, null);
@@ -840,6 +842,35 @@ namespace ObvaTo.Tests.Drivers
 
             Assert.Equal(ErrorEnum.Ok, task.Error);
             Assert.StartsWith("\t11.630\t", task.Value);
+        }
+
+        /// <summary>
+        /// TST-1M flow (format 305) with the channel's unit setting 0 is read in m3/h, as settings
+        /// 5 and 13 give l/h and t/h; the volume of setting 0 is in m3.
+        /// </summary>
+        [Theory]
+        [InlineData(305, "м3/ч")]
+        [InlineData(306, "м3")]
+        public void Tst1mReadsUnitSetting0InCubicMeters(int format, string unit)
+        {
+            var driver = DriverHelper.GetDriver(EquipTypeCodeEnum.TST_1M, null, null);
+            var task = TaskOf(driver, new ParamDef
+            {
+                Format = format, FunctionNumber = 1, ChannelNumber = 1, RawDataOffset = 8,
+                RawDataType = (int)TypeCode.Int32, MeasureUnitCode = 36,
+            });
+            // UnitCode1: the decimal exponent of channel 1; UnitCode24: its unit
+            task.Equip.EquipDef.Settings["UnitCode1"] = "3";
+            task.Equip.EquipDef.Settings["UnitCode24"] = "0";
+            var request = driver.ProcessRequest(false);
+
+            // 0xFF, 0, 0, address 17, 7 bytes follow: 0, function 1, 12345 low byte first, the sum
+            var reply = new byte[] { 0xFF, 0, 0, 17, 0, 7, 0, 1, 0x39, 0x30, 0, 0 };
+            request.ResponseData = reply.Append((byte)reply.Sum(b => b)).ToArray();
+            driver.ProcessResponse(request);
+
+            Assert.Equal(ErrorEnum.Ok, task.Error);
+            Assert.Equal("\t12.345\t" + unit + "\f", task.Value);
         }
 
         /// <summary>
