@@ -22,7 +22,7 @@ namespace ObvaTo.Tests.OpcService
         /// The OPC server's node manager builds the tree system node, group connection, equipment, set and set
         /// parameter from the database; a client's read of the parameter becomes a task that the OPC service's
         /// transport link hands to the transport service of the node, whose answer comes back to the variable
-        /// (here the answer of a device on a serial port that does not exist).
+        /// (here the transport service's answer that it serves no RS-232 group: CorrespondingConnectionTypeNotFound).
         /// </summary>
         [Fact]
         public void ReadOfASetParameterIsAnsweredByTheTransportService()
